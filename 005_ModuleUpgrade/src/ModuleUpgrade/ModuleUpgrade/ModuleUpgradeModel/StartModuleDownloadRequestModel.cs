@@ -1,0 +1,11 @@
+namespace ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel
+{
+    public class StartModuleDownloadRequestModel
+    {
+        public long upgradeRuleUid
+        {
+            get;
+            set;
+        }
+    }
+}

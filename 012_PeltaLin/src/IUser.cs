@@ -1,0 +1,7 @@
+namespace PeltaLin
+{
+    internal interface IUser
+    {
+        string GetAccount();
+    }
+}

@@ -1,0 +1,20 @@
+namespace PeltaLin.Skin.Common.Styles
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Media.Animation;
+    
+    
+    public partial class PasswordBoxEx : ResourceDictionary
+    {
+        public PasswordBoxEx()
+        {
+            // Merged before InitializeComponent so this XAML can resolve its keys, and its own
+            // keys override them.
+            MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/PeltaLin.Skin.Common;component/Styles/PasswordBoxEx.Internal.xaml") });
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace PeltaLin.Skin.Common.Styles
+{
+    using System;
+    using System.CodeDom.Compiler;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Media.Animation;
+    
+    
+    public partial class TreeView : ResourceDictionary
+    {
+        public TreeView()
+        {
+            // Added before InitializeComponent so this XAML can reference its keys; own entries
+            // override them.
+            MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/PeltaLin.Skin.Common;component/Styles/TreeView.Internal.xaml") });
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using PeltaLin.UIKit.Controls;
+
+namespace PeltaLin.MessageCenterModule.ViewModels
+{
+    /// <summary>
+    /// Web page info whose browser content size is set from the given width and height.
+    /// </summary>
+    class SMSWebPageInfo : WebPageInfo
+    {
+        public SMSWebPageInfo(string requestURL, double browserWidth, double browserHeight):base(requestURL, new BrowserWindowSettings() { ContentWidth=browserWidth, ContentHeight=browserHeight })
+        {
+
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells
+{
+    class LineCell : ITemplateCell
+    {
+        public int CharNumber { get; set; }
+
+        public ContentType ContentType
+        {
+            get { return ContentType.Line; }
+        }
+
+        public RecF RecF { get; set; }
+
+        public string ColorString { get; set; }
+        public string BorderWidth { get; set; }
+
+        public string Transform { get; set; }
+    }
+}

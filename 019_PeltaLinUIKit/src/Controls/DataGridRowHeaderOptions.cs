@@ -1,0 +1,15 @@
+using System.Windows;
+using System.Windows.Controls.Primitives;
+using System.Windows.Markup;
+
+using PeltaLin.UIKit.Utilities;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// This adds no members of its own and exposes only what ButtonBaseOptions provides.
+    /// </summary>
+    public class DataGridRowHeaderOptions : ButtonBaseOptions
+    {
+    }
+}

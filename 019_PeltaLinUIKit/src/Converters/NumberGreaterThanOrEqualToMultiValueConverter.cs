@@ -1,0 +1,60 @@
+using PeltaLin.Extension;
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Data;
+
+namespace PeltaLin.UIKit.Converters
+{
+    /// <summary>
+    /// Returns true when the first bound value is greater than or equal to the second. It needs
+    /// exactly two values.
+    /// </summary>
+    public class NumberGreaterThanOrEqualToMultiValueConverter : IMultiValueConverter
+    {
+        public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            try
+            {
+                if (values == null)
+                    throw new ArgumentNullException("values");
+                if (values.Length != 2)
+                    throw new InvalidOperationException("当前集合只能包含两条数据，否则无法进行比较。");
+                // If either value is still unset, no comparison is made, so triggers wait until
+                // both bindings resolve.
+                if (values.Any(item => item == DependencyProperty.UnsetValue))
+                    return DependencyProperty.UnsetValue;
+                dynamic dyn1 = values[0];
+                dynamic dyn2 = values[1];
+                // Mixing decimal with another type makes both sides decimal, because decimal and
+                // double have no common dynamic operator. Parsing follows the current culture.
+                if(dyn1 is decimal || dyn2 is decimal)
+                { 
+                    if (!(dyn1 is decimal))
+                        dyn1 = decimal.Parse(dyn1.ToString());
+                    if (!(dyn2 is decimal))
+                        dyn2 = decimal.Parse(dyn2.ToString());
+                }
+                else
+                {
+                    if (dyn1 is string)
+                        dyn1 = double.Parse(dyn1.ToString());
+                    if (dyn2 is string)
+                        dyn2 = double.Parse(dyn2.ToString());
+                }            
+                // A null on either side makes the lifted comparison give false and does not throw.
+                return dyn1 >= dyn2;
+            }
+            catch (Exception ex)
+            {
+                Logger.ErrorAsync(ex);
+                return DependencyProperty.UnsetValue;
+            }
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

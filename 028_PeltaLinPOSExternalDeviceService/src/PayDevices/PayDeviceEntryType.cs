@@ -1,0 +1,17 @@
+namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
+{
+    /// <summary>
+    /// 刷卡模式。
+    /// </summary>
+    public enum PayDeviceEntryType
+    {
+        /// <summary>
+        /// Values 0 to 2, one per card source.
+        /// </summary>
+        UnionPay=0,
+
+        PrepaidCard =1,
+
+        ControllingCompanyPrepaidCard =2
+    }
+}

@@ -1,0 +1,70 @@
+namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
+{
+    /// <summary>
+    /// 银行签购设备类型。
+    /// </summary>
+    public enum PayDeviceType
+    {
+        /// <summary>
+        /// 国民支付常规集成。
+        /// </summary>
+        GMC = 0,
+
+        /// <summary>
+        /// 国民支付常规集成-无纸化模式。
+        /// </summary>
+        GMC_K = 4,
+
+        /// <summary>
+        /// 国民支付指纹集成。
+        /// </summary>
+        GMC_TK = 1,
+
+
+        /// <summary>
+        /// Numbers do not follow declaration order; stored settings rely on each value, so keep
+        /// them.
+        /// </summary>
+        JLK = 2,
+
+        JLK_JF = 3,
+
+        #region ICBC
+        /// <summary>
+        /// Placed under the ICBC region but named GMC.
+        /// </summary>
+        GMC_ABCSoftPos = 5,
+        CBCPOS = 8, 
+
+        #endregion
+
+        #region MIS集成
+
+        /// <summary>
+        /// 国民支付MIS集成。
+        /// </summary>
+        GMC_MISPOS = 9,
+        #endregion
+
+
+        /// <summary>
+        /// 拉卡拉
+        /// </summary>
+        LKLPay =6,
+
+        /// <summary>
+        /// 通联支付
+        /// </summary>
+        AllinPay = 7,
+        JLPay = 10,
+        JLPayYL = 11,
+
+        //东软
+        LD_E520POS = 12,
+
+        //东软优惠券（返回结果集）
+        LD_E520Coupon = 13,
+
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds
+{
+    /// <summary>
+    /// 任务完成回调
+    /// </summary>
+    /// <param name="args"></param>
+    public delegate void KdsTaskExecuteCallback(KdsExecuteEventArgs args);
+}

@@ -1,0 +1,14 @@
+namespace PosTouch.CustomerDisplay
+{
+    /// <summary>
+    /// Members are declared in ascending order, so their implicit values rise from Low to Payment.
+    /// </summary>
+    public enum CustomerDisplayPriority
+    {
+        Low,
+
+        Normal,
+
+        Payment
+    }
+}

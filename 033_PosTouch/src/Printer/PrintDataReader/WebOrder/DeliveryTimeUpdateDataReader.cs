@@ -1,0 +1,69 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using System.Text;
+
+namespace PosTouch.Printer.PrintDataReader.WebOrder
+{
+    /// <summary>
+    /// Prints a notice that the delivery time of a pre-booked delivery order was changed, using a
+    /// built-in template.
+    /// </summary>
+    public class DeliveryTimeUpdateDataReader : TagTicketTempDataReader
+    {
+        IUserOptionRepository userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
+        protected override PrintTemplateType GetTemplateType()
+        {
+            return PrintTemplateType.WeiDian_DeliveryTime;
+        }
+
+        /// <summary>
+        /// Only 58, 80 and 110 map to a paper size; any other setting yields null.
+        /// </summary>
+        protected override PrintTemplateSize? OnGetPrinterSize()
+        {
+            switch (userOptionRepository.Get().SelectedTicketPrinterTemplate)
+            {
+                case 58:
+                    return PrintTemplateSize.Width58;
+                case 80:
+                    return PrintTemplateSize.Width80;
+                case 110:
+                    return PrintTemplateSize.Width110;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The new and the original delivery times are separate fields. The new time is shown
+        /// between the dividers so it stands out on the slip.
+        /// </summary>
+        protected override string OnGetTemplate()
+        {
+            StringBuilder info = new StringBuilder();
+            info.AppendLine("[$外卖预订单送达时间修改$]-align<center>-font<large>-blod<true>");
+            info.AppendLine();
+            info.AppendLine("#{外卖平台名称}：#{派单序号}");
+            info.AppendLine("--------------------------------");
+            info.AppendLine("变更后的送达时间：#{新送达时间}");
+            info.AppendLine("--------------------------------");
+            info.AppendLine("网单号：#{网单号}");
+            info.AppendLine("原送达时间：#{原送达时间}");
+            info.AppendLine("打印时间：#{打印时间}");
+            return info.ToString();
+        }
+
+        protected override void OnInitCommonProperty(CommonProperty commonProperty, object model)
+        {
+            if (commonProperty == null) return;
+            if (model is P.DataTemp)
+            {
+                var couponModel = model as P.DataTemp;
+                commonProperty.Description = couponModel.Title;
+            }
+            commonProperty.DeviceName = "小票打印机(外卖预订单送达时间修改提醒小票)";
+        }
+    }
+}

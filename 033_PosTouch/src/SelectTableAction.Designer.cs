@@ -1,0 +1,13 @@
+using System;
+using System.Resources;
+using System.Windows.Forms;
+
+namespace PosTouch
+{
+	public enum SelectTableAction
+	{
+		Single,
+		Pull,
+		Merge
+	}
+}

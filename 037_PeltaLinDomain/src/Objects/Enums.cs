@@ -1,0 +1,1693 @@
+using System;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Identifiers for windows that callers can reference by number.
+    /// </summary>
+    public enum WindowIds 
+    {
+        /// <summary>
+        /// The explicit 0 makes this the enum's default value, so an uninitialized WindowIds field
+        /// reads as SpecialAuthority.
+        /// </summary>
+        SpecialAuthority = 0
+    }
+
+    /// <summary>
+    /// Identifiers for features that are limited by version. Each member is referenced by its
+    /// numeric value.
+    /// </summary>
+    public enum VersionLimitCode
+    {
+        /// <summary>
+        /// 扫描点餐
+        /// </summary>
+        ScanCodeOrder = 0
+    } 
+
+    /// <summary>
+    /// Keys for every store and terminal setting. Members carry explicit numbers and the enum is
+    /// [Serializable], so a key's identity is its integer. Never renumber, reorder or reuse a
+    /// value; append new keys after the highest value, 644. Keys that are marked as no longer used
+    /// must keep their numbers so that the gaps stay filled. Member names are also used as string
+    /// ids by the string overloads, so renaming a member changes that id.
+    /// </summary>
+    [Serializable]
+    public enum SystemSettingKey
+    {
+        #region 硬件设置
+
+        /// <summary>
+        /// This key holds 0, the enum default, so an unset SystemSettingKey variable silently
+        /// refers to IsRF rather than to "no key".
+        /// </summary>
+        IsRF = 0,
+        /// <summary>
+        /// Hardware region keys 0 to 11 cover the customer display, drive printing and ticket
+        /// printing.
+        /// </summary>
+        IsCusDisplay = 1,
+        CusDisplaySerialPort = 2,
+        CusDisplayBaudRate = 3,
+        /// <summary>
+        /// The drive printing keys (4 to 6 here) and the ticket print count and spec keys (7 to 9)
+        /// are related settings that are spread across adjacent numbers.
+        /// </summary>
+        IsDrivePrint = 4,
+        DriveType = 5,
+        DriveTemplate = 6,
+        TicketPrintNum = 7,
+        DisTicketPrintNum = 8,
+        TicketPrintSpec = 9,
+        IsPressureTable = 10,
+        /// <summary>
+        /// This is the last hardware key. The software-function region continues at 12 without a
+        /// gap.
+        /// </summary>
+        TicketPrinterIP = 11,
+
+        #endregion 硬件设置
+
+        #region 软件功能设置
+
+        /// <summary>
+        /// The software-function region runs from 12 to 71.
+        /// </summary>
+        IsChildStore = 12,
+        IsMerger = 13,
+        IsShowRestaurantSearch = 14,
+        IsTicketPrinterForCashier = 15,
+        Industry = 16,
+        ArrangementRowCount = 17,
+        ArrangementPageSize = 18,
+        IsPromptGuider = 19,
+        IsPromptGuiderForItem = 20,
+        TotalAmountOffsetValue = 21,
+        QuickAddNoneBarcode = 22,
+        /// <summary>
+        /// The value is stored as a string through GetValue and Set, so callers parse a time period
+        /// from the text themselves.
+        /// </summary>
+        BrokenNetworkPeriodTime = 23,
+        ServingTimeout = 24,
+        /// <summary>
+        /// ServingTimeout, ApplyServingState and ServingEarlyWarning (24 to 26) are adjacent keys
+        /// for the same serving feature.
+        /// </summary>
+        ApplyServingState = 25,
+        ServingEarlyWarning = 26,
+        LabelDriveName = 27,
+        IsLabelDrivePrint = 28,
+        LabelFont = 29,
+        LabelSize = 30,
+        IsMergerLabel = 31,
+        LabelPrintQtyFromStock = 32,
+        IsRevolvingAmount = 33,
+        TicketFamilies = 34,
+        TicketSize = 35,
+        IsTabletWarning = 36,
+        CouponPicUrl = 37,
+        RequiredAmountOfAllianceTask = 38,
+        AllianceTaskPatrolTime = 39,
+        HomeMenuMode = 40,
+        /// <summary>
+        /// SnSeq and SnRecordTime are stored as a pair of separate keys. Code that changes one of
+        /// them should also keep the other current.
+        /// </summary>
+        SnSeq = 41,
+        SnRecordTime = 42,
+        CustomerBirthdayRemind = 43,
+        CustomerBirthdayCheckDays = 44,
+        IsExtension = 45,
+        AccessHostIPInExtension = 46,
+        IsPressureTableFromExtension = 47,
+        /// <summary>
+        /// The existing comment gives the allowed range as 0001 to 9999. The value is stored as a
+        /// string, so the leading zeros are kept.
+        /// </summary>
+        UnionPayPosId = 48,//表达式为：0001-9999
+        /// <summary>
+        /// The existing comment gives the allowed range as 01 to 99, with two digits and leading
+        /// zeros kept.
+        /// </summary>
+        UnionPayOperId = 49,//表达式为：01-99
+        /// <summary>
+        /// Holds the text 0 or 1 rather than a bool, so compare it as a string, for example with
+        /// EqualsValue(key, "1").
+        /// </summary>
+        UnionPayNoReminder = 50,//0表示不启用，1表示启用
+        IsPrintQrCodeOfComment = 51,
+        KitchenTotalPrinterIP = 52,
+        IsAllowOutOfAccount = 53,
+        CustomerDisplay = 54,
+        ExistStockTakingProduct = 55,
+        ScanMode = 56,
+        StockTakingScanMode = 57,
+        StockTakingPageCount = 58,
+        IsWeightProductContinue = 59,
+        PriceLabelWidth = 60,
+        PriceLabelHeight = 61,
+        SelectedPriceLabel = 62,
+        PriceLabelCustomeShopName = 63,
+        GoPagerNum = 64,
+        AutoLogin = 65,
+        AutoLoginCashierNum = 66,
+        /// <summary>
+        /// AutoLoginCashierNum and AutoLoginPassword are stored as plain setting values alongside
+        /// AutoLogin.
+        /// </summary>
+        AutoLoginPassword = 67,
+        AutoWinLockedTime = 68,
+        IsOpenAutoWinLocked = 69,
+        IsHandOverPrint = 70,
+        PrintConfirmAfterHandover = 71,
+
+        #endregion 软件功能设置
+
+        #region 美团通信
+
+        /// <summary>
+        /// These three keys (72 to 73 and 74) are grouped in their own region.
+        /// </summary>
+        MeiTuanAccountPwd = 72,
+        DianPingAccountPwd = 73,
+        NuoMiAccountPwd = 74,
+
+        #endregion 美团通信
+
+        /// <summary>
+        /// This key sits outside every region, between 74 and 76. It still occupies number 75, so
+        /// the numbering stays contiguous.
+        /// </summary>
+        ReLoadAreaDomainConfig = 75,
+
+        #region 系统其他设置
+
+        /// <summary>
+        /// The system-other region runs from 76 to 148.
+        /// </summary>
+        IntelligenceText = 76,
+        /// <summary>
+        /// The member name is spelled this way in the code. Because names double as string ids, it
+        /// must stay as written.
+        /// </summary>
+        TicketTimeSpanSocpe = 77,
+        ShowNewProduct = 78,
+        IsLineUp = 79,
+        IsTakeOut = 80,
+        IsDelivery = 81,
+        IsDine = 82,
+        IsGroupMeal = 83,
+        LineupPrefix = 84,
+        /// <summary>
+        /// The name is spelled as written. It is paired with PeopelMealsForCashier at 123, which
+        /// repeats the same spelling.
+        /// </summary>
+        IsEnterPeopelMeals = 85,
+        /// <summary>
+        /// LineupMax (86) and LineupMin (102) form one range but are not adjacent. Search for both
+        /// when changing either.
+        /// </summary>
+        LineupMax = 86,
+        ClientBrowser = 87,
+        AdditionalOrderStop = 88,
+        CheckedRestoreSetting = 89,
+        ClosedLevelCategory = 90,
+        TicketUploadDiscontinued = 91,
+        NotifiCationLastTime = 92,
+        CashFlowPrintCopies = 93,
+        StockFlowGlobalUid = 94,
+        /// <summary>
+        /// The spelling differs from StockFlowGlobalUid, but both are independent keys with fixed
+        /// numbers.
+        /// </summary>
+        InvertoryGlobalUid = 95,
+        ElecScaleBrand = 96,
+        ElecScaleType = 97,
+        ElecScaleComBaudRate = 98,
+        KitchenPrintSpec = 99,
+        /// <summary>
+        /// This is a separate key from HomeMenuMode (40), so the two settings can hold different
+        /// values.
+        /// </summary>
+        HomeMenuModeForPopup = 100,
+        HideSNInTicket = 101,
+        LineupMin = 102,
+        IsPrintForAddInventory = 103,
+        PrintReportCopies = 104,
+        AutoReceiveNewProductOrder = 105,
+        LoopNewOrderNextQueryTime = 106,
+        GuiderReuse = 107,
+        AutoClearUsingTable = 108,
+        SwitchStockTakingGroup = 109,
+        WebOrderAutoKitchen = 110,
+        WebOrderAutoDispatching = 111,
+        WebOrderAutoCashier = 112,
+        DepositPrinter = 113,
+        AutoHangOrder = 114,
+        IsReceiveSelfServiceOrder = 115,
+        PlayAdvInOrder = 116,
+        CanPrepare = 117,
+        SyncSubmitCustomerOrder = 118,
+        CustomerBirthdayRemindSet = 119,
+        MainProductNameFontSize = 120,
+        VoiceNotifyForWebOrderAutomation = 121,
+        IsLoopICReader = 122,
+        PeopelMealsForCashier = 123,
+        /// <summary>
+        /// The name is spelled as written, and the number 124 is fixed.
+        /// </summary>
+        IsMontitor = 124,
+        ScreenShowElectScale = 125,
+        FixShopcartInCustomerDisplay = 126,
+        AdPicShowStyle = 127,
+        AddToSelfHangOrder = 128,
+        SelectSupplierInAddInventory = 129,
+        /// <summary>
+        /// These three keys (130 to 132) apply the same rule to three different inventory screens,
+        /// and each is stored separately.
+        /// </summary>
+        RepeatPAddNewRowInAddInventory = 130,
+        RepeatPAddNewRowInTransfer = 131,
+        RepeatPAddNewRowInDiscard = 132,
+        ReceiveNewTakeOrder = 133,
+        IsLoopICReaderInPrepaidCardBuy = 134,
+        SplitOrder = 135,
+        SingleProductSplitOrder = 136,
+        OpenPopNotifyForWebOrderAutomation = 137,
+        /// <summary>
+        /// Compare ShowAttribute4InAddInventory at 191. The two are separate keys with separate
+        /// values.
+        /// </summary>
+        IsShowAttribute4 = 138,
+        PrintDiscardInventory = 139,
+        DisplayTasteByGroup = 140,
+        IsProductRequestPrint = 141,
+        ProductRequestPrintNum = 142,
+        ProductRequestSafeStockRate = 143,
+        CombineHangeOrder = 144,
+        PrintQrCodeInPrepaidCardBuy = 145,
+        ShowGiftInAddInventory = 146,
+        ShowCustomerBalanceNotice = 147,
+        /// <summary>
+        /// This is the last key in the system-other region. ZeroStockPrintForStockTemplate (391) is
+        /// a separate key.
+        /// </summary>
+        ZeroStockPrint = 148,
+
+        #endregion 系统其他设置
+
+        /// <summary>
+        /// 广告目录
+        /// </summary>
+        advImageDirectory = 149,
+
+        /// <summary>
+        /// 启用软键盘
+        /// </summary>
+        IsKeyboard = 150,
+
+        /// <summary>
+        /// 首次登录
+        /// </summary>
+        IsFirstLogin = 151,
+
+        //价签机打印时打印的字段
+        LabelIsData = 152,
+        /// <summary>
+        /// The label print field flags run from 152 to 157 and are meant to be read together as one
+        /// set.
+        /// </summary>
+        LabelIsBarcode = 153,
+        /// <summary>
+        /// The label print field flags are stored as separate keys.
+        /// </summary>
+        LabelIsProductName = 154,
+        /// <summary>
+        /// One field flag within the label print set that runs from 152 to 157.
+        /// </summary>
+        LabelIsSellPrice = 155,
+        /// <summary>
+        /// One field flag within the label print set that runs from 152 to 157.
+        /// </summary>
+        LabelIsCustomerPrice = 156,
+        /// <summary>
+        /// This is the last of the label print field flags. The next key, 158, starts the
+        /// system-configuration region.
+        /// </summary>
+        LabelIsEndNote = 157,
+
+        #region 系统配置
+
+        /// <summary>
+        /// 记录上次收银机窗口状态，用于调试
+        /// </summary>
+        RetailWindowState = 158,
+
+        /// <summary>
+        /// 客户端本地socket服务端口号
+        /// </summary>
+        WSIpAddress = 159,
+
+        /// <summary>
+        /// 打印暂停时间
+        /// </summary>
+        PrintPauseTime = 160,
+
+        //以下价签相关配置不再使用
+        LabelPrinterUSB = 161,
+        /// <summary>
+        /// Keys 161 to 168 are marked as no longer used, but they keep their numbers so that later
+        /// values stay unchanged.
+        /// </summary>
+        LabelPrinterRegistryKey = 162,
+        /// <summary>
+        /// One of the unused label keys whose number 163 is fixed.
+        /// </summary>
+        LabelPrinterDeviceFullPath = 163,
+        /// <summary>
+        /// One of the unused label keys whose number 164 is fixed.
+        /// </summary>
+        LabelPrinterSerialPort = 164,
+        /// <summary>
+        /// One of the unused label keys whose number 165 is fixed.
+        /// </summary>
+        LabelDestinePrinterMode = 165,
+        /// <summary>
+        /// One of the unused label keys whose number 166 is fixed.
+        /// </summary>
+        LabelPrinterIP = 166,
+        /// <summary>
+        /// One of the unused label keys whose number 167 is fixed.
+        /// </summary>
+        LabelDestineDrivePrintName = 167,
+        /// <summary>
+        /// This is the last unused label key. The name is spelled as written.
+        /// </summary>
+        LablePagerSize = 168,
+
+        /// <summary>
+        /// 电脑端条码打印模板
+        /// </summary>
+        ProductTagTemplate = 169,
+
+        /// <summary>
+        /// 电脑端销售小票打印模板
+        /// </summary>
+        SaleTagTemplate = 170,
+
+        /// <summary>
+        /// 电脑端价格标签打印模板
+        /// </summary>
+        PriceTagTemplate = 171,
+
+        /// <summary>
+        /// 条码秤格式
+        /// </summary>
+        BarcodeScaleFormat = 172,
+
+        /// <summary>
+        /// 下次获取时间（收银机记录）PAD端没使用
+        /// </summary>
+        NextQueryTime = 173,
+
+        /// <summary>
+        /// 当前皮肤
+        /// </summary>
+        CurrentSkin = 174,
+
+        /// <summary>
+        /// advSwitchTime and advWaitTime start with a lower-case letter. Their string ids are
+        /// case-sensitive if they are compared as ordinal strings.
+        /// </summary>
+        advSwitchTime = 175,
+        /// <summary>
+        /// This is paired with advSwitchTime at 175 and is stored as a string value.
+        /// </summary>
+        advWaitTime = 176,
+        /// <summary>
+        /// 广告语目录
+        /// </summary>
+        advSoundDirectory = 177,
+
+        /// <summary>
+        /// 堂食单打印小票
+        /// </summary>
+        IsTagPrintForDine = 178,
+        /// <summary>
+        /// 账户催费提醒
+        /// </summary>
+        repeatedlyReminded = 179,
+        /// <summary>
+        /// 安装的数据库
+        /// </summary>
+        safeMarkDB = 180,
+        /// <summary>
+        /// 收银机软启时间标识（用于判断是否记录日志）
+        /// </summary>
+        PressureCount = 181,
+        /// <summary>
+        /// 保存按key同步数量设置
+        /// </summary>
+        MaxSizeOfQuerySyncByEntityKeys = 182,
+        /// <summary>
+        /// 第二屏SN号（电脑端未使用）
+        /// </summary>
+        DeviceSN = 183,
+        /// <summary>
+        /// 父URL配置
+        /// </summary>
+        PostBackKey = 184,
+        /// <summary>
+        /// usb通用打印名称 已废弃
+        /// </summary>
+        UsbPrintName = 185,
+        /// <summary>
+        /// usb通用打印注册表名称 已废弃
+        /// </summary>
+        UsbPrintRegistryKey = 186,
+        /// <summary>
+        /// usb通用打印全路径 已废弃
+        /// </summary>
+        UsbPrintFullPath = 187,
+        /// <summary>
+        /// 启用收银台订单的小票打印
+        /// </summary>
+        IsTicketPrinterForCashierByWebOrder = 188,
+        /// <summary>
+        /// 启用收银台订单的后程小票打印
+        /// </summary>
+        IsDisTicketPrinterForCashierByWebOrder = 189,
+
+        /// <summary>
+        /// 允许数据库文件超过硬盘容量
+        /// </summary>
+        IngoreOutOfDiskSpace = 190,
+
+        /// <summary>
+        /// 进货单是否显示属性4
+        /// </summary>
+        ShowAttribute4InAddInventory = 191,
+
+        /// <summary>
+        /// 进货单是否显示小计
+        /// </summary>
+        ShowSubtotalInAddInventory = 192,
+
+        /// <summary>
+        /// 进货单是否显示产品类别
+        /// </summary>
+        ShowCategoryInAddInventory = 193,
+
+        /// <summary>
+        /// 进货单是否显示产品单位类别
+        /// </summary>
+        ShowUnitInAddInventory = 194,
+
+        /// <summary>
+        /// 进货单是否显示生产日期
+        /// </summary>
+        ShowProductionDateInAddInventory = 195,
+
+        /// <summary>
+        /// 进货单是否显示过期日期
+        /// </summary>
+        ShowExpiryDateInAddInventory = 196,
+
+        /// <summary>
+        /// 进货单是否显示保鲜期
+        /// </summary>
+        ShowShelfLifeInAddInventory = 197,
+
+        /// <summary>
+        /// 进货单是否显示最后进价
+        /// </summary>
+        ShowLastBuyPriceInAddInventory = 198,
+
+        /// <summary>
+        /// 忽略确认宝宝是否倒牙提醒
+        /// </summary>
+        IngoreNoBabyReminder = 199,
+
+        /// <summary>
+        /// 指定美容预约时间(开始)
+        /// </summary>
+        AppointmentBeginTime = 200,
+
+        /// <summary>
+        /// 指定美容预约时间(结束)
+        /// </summary>
+        AppointmentEndTime = 201,
+
+        /// <summary>
+        /// 获取不足KG的电子秤状态
+        /// </summary>
+        IsContinuityWeight = 202,
+
+        /// <summary>
+        /// 启用选中默认导购员
+        /// </summary>
+        IsDefaultGuiderSelector = 203,
+
+        /// <summary>
+        /// 开启副屏信息
+        /// </summary>
+        SecondScreenMode = 204,
+
+        /// <summary>
+        /// 扫码枪自扫描
+        /// </summary>
+        SelfAutoScan = 205,
+
+        /// <summary>
+        /// 限制手机号最后一位
+        /// </summary>
+        ValidEndPhoneNumber = 206,
+
+        #endregion 系统配置
+
+        /// <summary>
+        /// 会员摄像头?无用
+        /// </summary>
+        MemberCamera = 207,
+        /// <summary>
+        /// 会员摄像头显示入口？无用
+        /// </summary>
+        ShowMemberCameraView = 208,
+        /// <summary>
+        /// 会员到店提醒
+        /// </summary>
+        MemberComingNotify = 209,
+        /// <summary>
+        /// 头像音频传输-图片宽度
+        /// </summary>
+        FacePicWidth = 210,
+        /// <summary>
+        /// 头像音频传输-图片高度
+        /// </summary>
+        FacePicHeight = 211,
+        /// <summary>
+        /// 产品摄像头
+        /// </summary>
+        ProductCamera = 212,
+        /// <summary>
+        /// 产品摄像头是否显示
+        /// </summary>
+        ShowProductCameraView = 213,
+        /// <summary>
+        /// 产品识别模块图片上传宽度
+        /// </summary>
+        ProductPicWidth = 214,
+        /// <summary>
+        /// 产品识别模块图片上传高度
+        /// </summary>
+        ProductPicHeight = 215,
+
+        /// <summary>
+        /// 自助收银模式下选中的付款方式
+        /// </summary>
+        SelfModePayType = 216,
+
+        /// <summary>
+        /// 顾客查询方式
+        /// </summary>
+        MemberRealSearch = 217,
+
+        #region 产品效期提醒
+        /// <summary>
+        /// 产品效期提醒查询保质期系统（远程）返回的可提醒的商品类型间隔
+        /// </summary>
+        QualityGuaranteePeriodRemindCheckDays = 218,
+
+        #endregion
+
+        #region 大屏收银机配置
+
+        /// <summary>
+        /// 刷新Token
+        /// </summary>
+        RefreshToken = 219,
+
+        /// <summary>
+        /// 访问Token
+        /// </summary>
+        AccessToken = 220,
+
+        /// <summary>
+        /// 是否Store端,Web端API需要支持SSL
+        /// </summary>
+        VerifyStoreApiSSL = 221,
+
+        /// <summary>
+        /// 是否验证远程接口数据Token签名
+        /// </summary>
+        UseDataTokenSignature = 222,
+
+        /// <summary>
+        /// 是否启动设备授权
+        /// </summary>
+        CheckLocalDeviceAuth = 223,
+
+        /// <summary>
+        /// 到货验收：是否读取电子秤
+        /// </summary>
+        IsReadScaleOnArrival = 224,
+
+        /// <summary>
+        /// 到货验收：是否启用扫描枪校验数量
+        /// </summary>
+        IsScanningCheckOnArrival = 225,
+
+        /// <summary>
+        /// 配送验收：供应链精准校验开关
+        /// </summary>
+        IsAccurateVerification = 226,
+
+        /// <summary>
+        /// 专项调拨商品
+        /// </summary>
+        IsDesignatedSupplyWarehouse = 227,
+
+        /// <summary>
+        /// 开单备注二次确认
+        /// </summary>
+        IsWriteTicketRemark = 228,
+
+        /// <summary>
+        /// 启用工作记录表
+        /// </summary>
+        IsPrintNursingRecord = 229,
+
+        /// <summary>
+        /// 收银机显示大类
+        /// </summary>
+        ShowBigCategroy = 230,
+
+        /// <summary>
+        /// 余额不足提醒
+        /// </summary>
+        BalanceNotEnoughRemind = 231,
+
+        /// <summary>
+        /// 在叫货记录列表编辑工时开关
+        /// </summary>
+        IsEditHoursOnProductRequest = 232,
+
+        /// <summary>
+        /// 挂单提醒招待单号
+        /// </summary>
+        HangOrderIsRemindInputMarkNo = 233,
+
+        /// <summary>
+        /// 招待单号自动生成
+        /// </summary>
+        HangOrderAutoMarkNo = 234,
+
+        /// <summary>
+        /// 启用信息公告
+        /// </summary>
+        IsShowInfoNotice = 235,
+
+        /// <summary>
+        /// 后台产品库存编辑方式开关
+        /// </summary>
+        IsShowProductDetail = 236,
+
+        /// <summary>
+        /// 支持扫码的拉卡拉终端注册和登录时间
+        /// </summary>
+        LKLCodePayRegisterLoginTime = 237,
+
+        /// <summary>
+        /// 合并台位开台是否使用模糊查询
+        /// </summary>
+        IsOpenMergeTableSearch = 238,
+
+        #endregion
+
+        #region 餐饮小票配置
+
+        /// <summary>
+        /// 是否指定打印机
+        /// </summary>
+        IsDestinePrinter = 239,
+
+        #endregion
+
+        #region 宠物配置
+
+        /// <summary>
+        /// 是否开启宠物寄养开单小票打印
+        /// </summary>
+        IsPrintTicketInPetFoster = 240,
+
+        #endregion
+
+
+        #region 美容配置
+
+        /// <summary>
+        /// 预约单小票打印份数
+        /// </summary>
+        AppointmentTicketPrintNumber = 241,
+
+        /// <summary>
+        /// 充值卡小票打印份数
+        /// </summary>
+        RechargeTicketPrintNumber = 242,
+
+        #endregion
+
+        #region 批发市场配置
+
+        /// <summary>
+        /// 布尔值，表示是否使用驱动打印
+        /// </summary>
+        IsUseDriverPrintInWholesale = 243,
+
+        /// <summary>
+        /// 字符串值，表示批发的订单小票打印驱动类型
+        /// </summary>
+        WholesaleTicketPrintDriveType = 244,
+
+        #endregion
+
+        /// <summary>
+        /// PrePackage keys 245 to 247 mirror the store-name, scale-format and template keys used
+        /// for price labels (63, 172 and 62) but are stored separately.
+        /// </summary>
+        PrePackageCustomeShopName = 245,
+        /// <summary>
+        /// This is separate from BarcodeScaleFormat (172), so prepackaged goods can use a different
+        /// scale format.
+        /// </summary>
+        PrePackageBarcodeScaleFormat = 246,
+        /// <summary>
+        /// The selected template is stored as a string, like the other template keys.
+        /// </summary>
+        PrePackageSelectedTemplate = 247,
+
+
+        /// <summary>
+        /// This key stands alone. The blank lines around it carry no meaning, and the number 248 is
+        /// fixed.
+        /// </summary>
+        LocalPrepackageCodeType = 248,
+
+
+        /// <summary>
+        /// ClientSplashScreenEndTime and ClientSplashScreenImageUrl (249 and 250) form a pair of
+        /// separate keys.
+        /// </summary>
+        ClientSplashScreenEndTime = 249,
+        /// <summary>
+        /// The URL is stored as plain setting text.
+        /// </summary>
+        ClientSplashScreenImageUrl = 250,
+       
+        /// <summary>
+        /// 配菜时厨打开关
+        /// </summary>
+        PrepareIsKitchenPrint = 251,
+        /// <summary>
+        /// 反结账厨打开关
+        /// </summary>
+        ReverseCheckoutIsKitchenPrint = 252,
+        /// <summary>
+        /// 快结收银开关
+        /// </summary>
+        RapidCashier = 253,
+
+        #region 图片识别产品
+
+        /// <summary>
+        /// 电脑摄像头分辨率
+        /// </summary>
+        ProductCameraResolution = 254,
+
+        /// <summary>
+        /// 图像识别产品
+        /// </summary>
+        ProductImageRecognition = 255,
+
+        #endregion
+
+        /// <summary>
+        /// From 256 onward the keys are listed without regions. They remain contiguous up to 644.
+        /// </summary>
+        IsUseCrossStorePrint = 256,
+        TransferPrintNum = 257,
+        IsTransferUnit = 258,
+        TransferUnitType = 259,
+        /// <summary>
+        /// The card device keys 260 to 270 describe one reader configuration and are meant to be
+        /// read together.
+        /// </summary>
+        CardDeviceBaudRate = 260,
+        CardDevicePort = 261,
+        CardReadMode = 262,
+        /// <summary>
+        /// The key material is stored as a setting string. RFCardKeyMode (344) is a separate key
+        /// that appears later.
+        /// </summary>
+        RFCardKey = 263,
+        CardSectorDataKey = 264,
+        CardSectorBlockDataType = 265,
+        CardDeviceType = 266,
+        CardNumberBlock = 267,
+        CardNumberSector = 268,
+        /// <summary>
+        /// The end point (269) is listed before the start point (270). Keep the numbers, not the
+        /// order of the lines, when mapping these keys.
+        /// </summary>
+        CardSLE4442DataEndPoint = 269,
+        /// <summary>
+        /// Together with 269, this defines a data range. Both values are strings that the caller
+        /// has to parse.
+        /// </summary>
+        CardSLE4442DataStartPoint = 270,
+        IsPrintAfterStock = 271,
+        RechargeIsNotPrintCardNumber = 272,
+        /// <summary>
+        /// The pay device keys 273 to 279 belong together. The device has both network settings (IP
+        /// and port) and serial settings.
+        /// </summary>
+        SelectedPayDevice = 273,
+        PayDeviceIP = 274,
+        PayDevicePort = 275,
+        PayDeviceSN = 276,
+        PayDeviceSerialPort = 277,
+        PayDeviceSerialPortName = 278,
+        PayDeviceBaudRate = 279,
+        ShipPrinterIP = 280,
+        IsCashierPrintLabel = 281,
+        IsHangOrderPrintLabel = 282,
+        /// <summary>
+        /// The face camera keys 283 to 286 belong together. FaceLastQueryTime holds a time value as
+        /// a string.
+        /// </summary>
+        FaceCameraResolution = 283,
+        FaceCameraMode = 284,
+        FaceScanProportion = 285,
+        FaceLastQueryTime = 286,
+        HideBrandNumber = 287,
+        ShowLastAmount = 288,
+        IsLoadGuiderListCacheForLeisure = 289,
+        PrintDevice = 290,
+        /// <summary>
+        /// The name is spelled as written. It is paired with ElectionicPriceTagDeviceType at 294.
+        /// </summary>
+        ElectionicPriceTagDeviceUrl = 291,
+        /// <summary>
+        /// HanShowStoreCode and HanShowCustomerStoreCode (292 and 293) are separate store codes.
+        /// </summary>
+        HanShowStoreCode = 292,
+        HanShowCustomerStoreCode = 293,
+        ElectionicPriceTagDeviceType = 294,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        IsDirectKitchenPrintForAppointmennt = 295,
+        ImageRecognitionRemainingTimes = 296,
+        BarcodeFormatApparel = 297,
+        /// <summary>
+        /// IsBarcodeFormatApparel (298) is the switch for BarcodeFormatApparel (297).
+        /// </summary>
+        IsBarcodeFormatApparel = 298,
+        IsReadScaleOnTransfer = 299,
+        /// <summary>
+        /// Each default-type key is followed by its Is* switch: 300 with 301, and 302 with 303.
+        /// </summary>
+        ShunFengDefaultType = 300,
+        IsShunFengDefaultType = 301,
+        ShanSongDefaultType = 302,
+        IsShanSongDefaultType = 303,
+        ProductSize = 304,
+        QuickCashier = 305,
+        RemindAvailableCouponOnQuickCashier = 306,
+        ShowCustomerCouponView = 307,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        IsRemiandSelectGuiderForPet = 308,
+        /// <summary>
+        /// These keys (309 and 310) are separate from WSIpAddress (159) and are not a rename of it.
+        /// </summary>
+        NewWSIpAddress = 309,
+        NewWSPort = 310,
+        AIDistinguishFaceCount = 311,
+        IsOpenKeyboardOnRefundProduct = 312,
+        AppointmentTakeStore = 313,
+        AppointmentProductionStore = 314,
+        IsDisableEditCustomerNumberWhenAddCustomer = 315,
+        IsProductRequestListOrderSpecifiedArriveTime = 316,
+        IsDefaultUseProductRequestTemplate = 317,
+        WechatPayChannel = 318,
+        AlipayChannel = 319,
+        DiscardInventoryPrintNumber = 320,
+        SectorBlockDataSpecifyTerminator = 321,
+        /// <summary>
+        /// This is a boolean flag for baking appointments, stored as text.
+        /// </summary>
+        IsPreAmountAllowLargerThanTotalAmountForBakingAppoint = 322,
+        KitchenPrintAsShipTemp = 323,
+        IsShowProductThumbnailOnMainPage = 324,
+        IsShowProductThumbnailOnCusHistory = 325,
+        IsMergeSamePassproduct = 326,
+        OldManMode = 327,
+        CateringFontSize = 328,
+        PrintBeautyList = 329,
+        PetBeautyListPrinterName = 330,
+        UseOrderBySpecifiedArriveTimeOnArrival = 331,
+        CustomerPhoneCheck = 332,
+        IsPlayCashMsg = 333,
+        PetDiagnosisMerge = 334,
+        /// <summary>
+        /// The key material is stored as a setting string and is read through the same GetValue
+        /// path as every other key.
+        /// </summary>
+        HostRSAPrivateKey = 335,
+        IsSaleAmountShowPaymentDetails = 336,
+        IsPaymentShowOrderDetails = 337,
+        IsSaleAmountWithoutCardSaleShowPaymentDetails = 338,
+        IsRechargeShowPaymentDetails = 339,
+        FeiJiInvoiceCertificateName = 340,
+        FeiJiInvoiceApiPAC = 341,
+        SelectedInvoiceType = 342,
+        DeviceId = 343,
+        RFCardKeyMode = 344,
+        FilterAppointmentOrderMode = 345,
+        CustomerDisplaySize = 346,
+        SemiFinishedProductPrintTicketNum = 347,
+        AutoHangOverExitApplication = 348,
+        IsShowedSearchGuideImg = 349,
+        /// <summary>
+        /// ClearTicketLimitTime, ClearTicketTimes and ClearTicketLimitPassword (350 to 352) are
+        /// meant to be read together.
+        /// </summary>
+        ClearTicketLimitTime = 350,
+        ClearTicketTimes = 351,
+        ClearTicketLimitPassword = 352,
+        IsReceiveFlowInfo = 353,
+        AppointmentAutomation = 354,
+        NotInputAmountOnCash = 355,
+        NotInputAmountOnCustomPay = 356,
+        NotInputAmountOnStoredValueCard = 357,
+        AutoSetCashPayAmount = 358,
+        AutoSetDepositMode = 359,
+        AppointmentRemarkRequired = 360,
+        AppointmentKDSRequired = 361,
+        /// <summary>
+        /// The lower-case k is part of the name and is kept as written.
+        /// </summary>
+        Restorehotkey = 362,
+        IsChangeTablePrintDetail = 363,
+        AppointmentSelectMode = 364,
+        IsAppointmentTicketPrint = 365,
+        IsPrintDelayedProducts = 366,
+        IsProductionPrintDetail = 367,
+        IsDelayedProductionPrintDetail = 368,
+        BillPrintAreaRange = 369,
+        IsReceiveNewOrderPrintTicket = 370,
+        ReceiveNewOrderPrintNumber = 371,
+        IsNeedInputFengNiaoData = 372,
+        IsPushSocketOrderTakeFoodNotice = 373,
+        AppointmentNoticeTime = 374,
+        TableNoticeTimeForChineseFood = 375,
+        IsMustChooseStation = 376,
+        DoCashierProductTagGroupUid = 377,
+        KeyboardInputMode = 378,
+        SocketOrderMealPreparationTime = 379,
+        PriceTagUnitSetting = 380,
+        IsAppointmentPrint = 381,
+        SearchProduct = 382,
+        PrintLabel = 383,
+        AddInventoryUpdateSupplier = 384,
+        IsTicketPrintInvoiceQRCodeForDQ = 385,
+        IsKitchenPrintUseTicketPrintDevice = 386,
+        AutoSendSerialAndParallelData = 387,
+        ClickProductMode = 388,
+        IsAppointmentNotify = 389,
+        TicketHistoryTime = 390,
+        ZeroStockPrintForStockTemplate = 391,
+        IsPrintAfterStockForStockTemplate = 392,
+        /// <summary>
+        /// TicketOrderIndex and TicketOrderIndexDate (393 and 394) are stored as a pair, and
+        /// updates should write both.
+        /// </summary>
+        TicketOrderIndex = 393,
+        TicketOrderIndexDate = 394,
+        /// <summary>
+        /// The serial and parallel port keys (395 and 396) sit next to the encoding and baud rate
+        /// keys (397 and 398).
+        /// </summary>
+        PrintTicketSerialPort = 395,
+        PrintTicketParallelPort = 396,
+        TicketPrinterEncoding = 397,
+        TicketPrinterSerialPortBaudRate = 398,
+        IsPassProductPrint = 399,
+        ProduceRequired = 400,
+        IsOpenSocketOrder = 401,
+        IsHangOrderKitchenPrint = 402,
+        IsDarkThemeCommonKeyboard = 403,
+        IsCommonKeyboardWithNumber = 404,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        LablePrintDirection = 405,
+        ProductOrderPrintTagLink = 406,
+        AlreadyStockShowSell = 407,
+        CustomOrderDiscountRateList = 408,
+        IsPrintForRecharge = 409,
+        ScanCodeMachineType = 410,
+        HomeStyle = 411,
+        ButtonShowHotKey = 412,
+        FontSize = 413,
+        DefaultInfo = 414,
+        IsPointsForTicket = 415,
+        SemiFinishedProductDisplayOrder = 416,
+        IsNoticeProductOrderCancel = 417,
+        ProductForBarcode = 418,
+        ProductForTotalAmount = 419,
+        IsShowElectronicScalePanelOnMainPage = 420,
+        LabelPrintAddSameProduct = 421,
+        LabelPricePrintScanMode = 422,
+        IsPrintPackageDetails = 423,
+        IsCrossStoreUserPrinter = 424,
+        CustomerDisplayIsShowCustomerInfo = 425,
+        IsHardwareAcceleration = 426,
+        MainStyle = 427,
+        ShowCustomerInfo = 428,
+        ShowGuiderInfo = 429,
+        ShowOrderTag = 430,
+        ShowOrderRemark = 431,
+        PaymentUIMode = 432,
+        RecommendSetDefaultPaymentMethodTime = 433,
+        DefaultSelectPaymentMethod = 434,
+        UseDefaultSelectPaymentMethodFirst = 435,
+        ModeDownloadUpdateTime = 436,
+        FreshUpdateModelIsCustom = 437,
+        FreshIsVisibilityMedia = 438,
+        WebOrderDelayCashier = 439,
+        IsInvoicePrinterForCashier = 440,
+        IsPrintForPrivilegeCard = 441,
+        IsPrintSellPromotionCoupon = 442,
+        MultiBarcodeInAddInventory = 443,
+        MultiBarcodeInStocktaking = 444,
+        IsOpenDns = 445,
+        IsPrintSellPromotionCouponDetail = 446,
+        IsPrintAfterWebOrderWriteOff = 447,
+        IsAutoMarkNo = 448,
+        IsMustTraceCode = 449,
+
+        /// <summary>
+        /// The AI keys run from 450 to 492. Several names in this range contain misspellings
+        /// (Palay, Voide, Sacn), and they must stay as written.
+        /// </summary>
+        AIBackupRecognizer = 450,
+        ModeVersionWebUpdateTime = 451,
+        ModeVersion = 452,
+        IsOpenAI = 453,
+        AIEngineMode = 454,
+        AutoScanInAIProduct = 455,
+        AutoScanAfterStop = 456,
+        AIIsShowMainForm = 457,
+        AutoScanThresholdInAiProduct = 458,
+        LastAutoUploadAIModel = 459,
+        AIDetectProductScore = 460,
+        AIFindProductScore = 461,
+        /// <summary>
+        /// AiRectX, AiRectY, AiRectWidth and AiRectHeight (462 to 465) are meant to be read
+        /// together as one rectangle.
+        /// </summary>
+        AiRectX = 462,
+        AiRectY = 463,
+        AiRectWidth = 464,
+        AiRectHeight = 465,
+        AiBelowScorePayVoice = 466,
+        AiCheckOrderPay = 467,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        AIScanOverPalyVoide = 468,
+        AutoScanOrderInterval = 469,
+        AiPayVoice = 470,
+        AIIsStableScan = 471,
+        ToAiScanView = 472,
+        AiFreshAlgorithm = 473,
+        AiFreshAlgorithmThreshold = 474,
+        /// <summary>
+        /// The name is spelled as written, and the number 475 is fixed.
+        /// </summary>
+        AISacnAutoStudy = 475,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        AISacnShowReplaceTitle = 476,
+        IsCustomAIProduct = 477,
+        AIReplaceIsShowMain = 478,
+        AIIsGather = 479,
+        AICameraAutoExposure = 480,
+        AICardModeUpdateTime = 481,
+        ScanSpeed = 482,
+        ScanShowNumber = 483,
+        ScanWeight = 484,
+        AIDeviceName = 485,
+        AIEdition = 486,
+        AIBaseDeviceUserId = 487,
+        AIBaseDeviceId = 488,
+        AIBaseDeviceEdition = 489,
+        AISearchInMain = 490,
+        AICaptionShowPrice = 491,
+        AICaptionFontSize = 492,
+        #region 
+
+        /// <summary>
+        /// 充值变动退款
+        /// </summary>
+        RechargeForBack = 493,
+
+        #endregion
+
+
+        #region
+
+        /// <summary>
+        /// 下载最新图片
+        /// </summary>
+        IsDownloadProductImage = 494,
+
+        #endregion
+
+
+        #region
+
+        /// <summary>
+        /// This key is separate from AIEngineMode (454).
+        /// </summary>
+        AiMode = 495,
+
+        #endregion
+
+
+        /// <summary>
+        /// 后厨打印出货单
+        /// </summary>
+        IsPrintShipOrder = 496,
+
+        /// <summary>
+        /// 使用口袋
+        /// </summary>
+        IsUsePocket = 497,
+
+
+        /// <summary>
+        /// This key sits outside any summary and has the number 498.
+        /// </summary>
+        StoreWebSizeFullDomain = 498,
+
+        /// <summary>
+        /// 语音播报全局开关
+        /// </summary>
+        AllVoicePlay = 499,
+        /// <summary>
+        /// This is related to AllVoicePlay (499) but is stored separately.
+        /// </summary>
+        VoicePlaySPD = 500,
+
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        IsCaculateServiceFeeWhenPaying = 501,
+
+        /// <summary>
+        /// This is a flag stored as text.
+        /// </summary>
+        IsPrintForDeletePendingOrderItem = 502,
+
+        /// <summary>
+        /// This key has the number 503 and must stay fixed.
+        /// </summary>
+        ShowTemporaryProduct = 503,
+
+        /// <summary>
+        ///  美团外卖收银台查询是否需要选择配送平台
+        /// </summary>
+        IsNeedSelectDistributionPlatform = 504,
+
+        /// <summary>
+        /// 新电视标识
+        /// </summary>
+        ClientDeviceName = 505,
+
+        /// <summary>
+        /// 新电视标识
+        /// </summary>
+        TVIpAddress = 506,
+
+        /// <summary>
+        /// 电视标记字体大小
+        /// </summary>
+        TVMarkFontSize = 507,
+        /// <summary>
+        /// 电视标记筛选
+        /// </summary>
+        TVShowMark = 508,
+        /// <summary>
+        /// 电视视频广告板块显示
+        /// </summary>
+        TVShowVideoModule = 509,
+        /// <summary>
+        /// 电视窗口滚动播放速度
+        /// </summary>
+        TVMarkRoll = 510,
+        /// <summary>
+        /// 电视呼叫状态设置
+        /// </summary>
+        TVMarkCall = 511,
+        /// <summary>
+        /// 开启订单编辑变红后解锁
+        /// </summary>
+        CheckOrderEditLock = 512,
+
+        #region RFID
+
+        /// <summary>
+        /// RFID的RFIDSN前缀
+        /// </summary>
+        RFIDPrinterModel = 513,
+        /// <summary>
+        /// RFID篮子开启开关
+        /// </summary>
+        IsUseRFIDBasket = 514,
+        /// <summary>
+        /// RFID篮子type
+        /// </summary>
+        RFIDBasketType = 515,
+        /// <summary>
+        /// RFID篮子端口
+        /// </summary>
+        RFIDBasketReaderType = 516,
+        /// <summary>
+        /// RFID的通信端口号
+        /// </summary>
+        RFIDBasketPort = 517,
+        /// <summary>
+        /// RFID的重复读取产品时间间隔
+        /// </summary>
+        RFIDBasketTime = 518,
+        /// <summary>
+        /// rfid篮子代理收银ip
+        /// </summary>
+        RFIDSyncIp = 519,
+        /// <summary>
+        /// 半成品打印标签
+        /// </summary>
+        IsSemiFinishedForTag = 520,
+        #endregion
+
+        /// <summary>
+        /// 预约语音播报开关
+        /// </summary>
+        AppointmentVoicePlay = 521,
+        /// <summary>
+        /// 预约语音播报次数
+        /// </summary>
+        AppointmentVoicePlayNum = 522,
+
+        /// <summary>
+        /// 小票截止打印时间
+        /// </summary>
+        TicketTimeOut = 523,
+
+        /// <summary>
+        /// 订单详情标签显示开始时间
+        /// </summary>
+        ReturnMainViewBeginTime = 524,
+        /// <summary>
+        /// 订单详情标签显示结束时间
+        /// </summary>
+        ReturnMainViewEndTime = 525,
+        /// <summary>
+        /// 按重量生成商品标签
+        /// </summary>
+        IsPackageWeight = 526,
+        /// <summary>
+        /// 按数量生成商品标签
+        /// </summary>
+        IsProductForTag = 527,
+
+        ///<summary>
+        ///小票打印模式
+        /// </summary>
+        TicketPrintModule = 528,
+
+        ///<summary>
+        ///小票打印品牌 
+        /// </summary>
+        TicketPrintBrand = 529,
+
+        ///<summary>
+        ///小票打印SN
+        /// </summary>
+        TicketPrintSN = 530,
+
+        ///<summary>
+        ///小票打印Key
+        /// </summary>
+        TicketPrintKey = 531,
+
+        ///<summary>
+        ///小票打印备注
+        /// </summary>
+        TicketPrintRemark = 532,
+
+        ///<summary>
+        ///小票打印卡号
+        /// </summary>
+        TicketPrintCardNo = 533,
+
+        /// <summary>
+        /// 后厨总打印机配置
+        /// </summary>
+        KitchenTotalCloudPrinter = 534,
+        /// <summary>
+        /// 后厨总打印机选择打印机方式
+        /// </summary>
+        KitchenTotalPrinterMode = 535,
+        /// <summary>
+        /// 后厨总打印机指定打印机
+        /// </summary>
+        KitchenTotalDrivePrintName = 536,
+
+        /// <summary>
+        /// 是否启用KDS
+        /// </summary>
+        IsOpenKDS = 537,
+
+        ///<summary>
+        ///营业汇总界面：开始日期
+        /// </summary>
+        DailyCashiserSummariesBeginDateTime = 538,
+
+        /// <summary>
+        /// 收银完成返回首页
+        /// </summary>
+        IsQuickCashierBackMainForm = 539,
+
+        /// <summary>
+        /// 编辑产品是否打印厨房
+        /// </summary>
+        IsEditProdutKitchenPrint = 540,
+
+        /// <summary>
+        /// 产品搜索项目字段设置
+        /// </summary>
+        SearchProductShowColumn = 541,
+
+        /// <summary>
+        /// 产品搜索项目字段设置
+        /// </summary>
+        LabelPriceColumnShow = 542,
+
+        /// <summary>
+        /// 产品编辑方式
+        /// </summary>
+        ProductEditMode = 543,
+
+        /// <summary>
+        /// 收银小票打印发票二维码
+        /// </summary>
+        IsPrintInvoiceQRCode = 544,
+
+        /// <summary>
+        /// 厨单打印-全部
+        /// </summary>
+        KitchenPrintType_All = 545,
+
+        /// <summary>
+        /// 厨单打印-分开
+        /// </summary>
+        KitchenPrintType_Split = 546,
+
+        /// <summary>
+        /// This is placed with the kitchen print type keys 545 and 546.
+        /// </summary>
+        IsPrintOnlyDiff = 547,
+
+        /// <summary>
+        /// 盘点上传方式
+        /// </summary>
+        StockTakingMode = 548,
+
+        /// <summary>
+        /// 显示定金
+        /// </summary>
+        ShowDeposit = 549,
+
+        /// <summary>
+        /// 快捷结账
+        /// </summary>
+        IsFastPayByCashEnabled = 550,
+
+        /// <summary>
+        /// 打印小票 => 收银小票 => 充值商品小票中充值卡换卡打印卡号
+        /// </summary>
+        PrintTicketRechargeCardToCard = 551,
+
+        /// <summary>
+        /// RFID积分柜活动未开始检测
+        /// </summary>
+        CheckRFIDType = 552,
+
+        /// <summary>
+        /// RFID柜活动未开始检测
+        /// </summary>
+        RFIDDeviceName = 553,
+        /// <summary>
+        /// This is paired with RFIDDeviceName at 553.
+        /// </summary>
+        RFIDDevicePort = 554,
+
+        // 柜机扫描仪配置
+        YCD_RFID_AutoFilter = 555,
+        /// <summary>
+        /// This uses the underscore prefix shared with 555, while the related key YCDRFIDAutoRead
+        /// (586) has no underscores.
+        /// </summary>
+        YCD_RFID_AutoScanOrderInterval = 556,
+
+        /// <summary>
+        /// 最大面值
+        /// </summary>
+        LargestDenominationCurrency = 557,
+        /// <summary>
+        /// 是否启用云主机打印
+        /// </summary>
+        IsHostPrint = 558,
+        /// <summary>
+        /// 云主机打印类型
+        /// </summary>
+        HostPrintType = 559,
+
+
+
+        // 是否连接了云主机
+        ConnectCloudHostStatus = 560,
+        // 当前是否启用服务器模式
+        HostServerStatus = 561,
+        // 是否是云主机服务器
+        IsHostServer = 562,
+        // 是否正在连接主机
+        HostConnectStatus = 563,
+
+        // 特殊需求标识
+        RFIDACSDevice = 564,
+        // 特殊需求配置
+        RFIDACSDeviceWarnMode = 565,
+        /// <summary>
+        /// 填写指定的支付方式编码
+        /// </summary>
+        PaymentMethodCodesOfSupportQueryCustomer = 566,
+        /// <summary>
+        /// 启用送货小票
+        /// </summary>
+        IsDrivePrintForShip = 567,
+        /// <summary>
+        /// 送货小票模板
+        /// </summary>
+        DriveTypeForShip = 568,
+        /// <summary>
+        /// 中餐显示台号
+        /// </summary>
+        ShowTableNumForChineseFood = 569,
+        /// <summary>
+        /// 验收时扫描数量超出原单
+        /// </summary>
+        ScanCheckQtyIntoArrival = 570,
+        /// <summary>
+        /// 专彩单旋转彩票割角标记
+        /// </summary>
+        IsZhuanCaiKitchenPrint = 571,
+
+        /// <summary>
+        /// Keys from 572 onward are listed without comments. Their numbers are fixed.
+        /// </summary>
+        TableDisplaySetting = 572,
+        OutboundOrderPrintNumber = 573,
+        IsCustomizeForShoppingcard = 574,
+        LastCallTvMark = 575,
+        IsOpenPosToMonitor = 576,
+        /// <summary>
+        /// PosToMonitorIp, PosToMonitorPort and PosToMonitorDataType (577 to 579) are meant to be
+        /// read together under IsOpenPosToMonitor (576).
+        /// </summary>
+        PosToMonitorIp = 577,
+        PosToMonitorPort = 578,
+        PosToMonitorDataType = 579,
+        ShowPayOnShoppingCart = 580,
+        IsWindowChromeEnabled = 581,
+        /// <summary>
+        /// The name is spelled as written and must stay unchanged.
+        /// </summary>
+        RFIFDoorAlarm = 582,
+        OrderDiscountFreeAll = 583,
+        ApplicationUpdated = 584,
+        CouponUserFastConsume = 585,
+        YCDRFIDAutoRead = 586,
+        CateringSearchFilterTag = 587,
+        AlipayTouchDeviceSn = 588,
+        UseManageMainSiteMenuSetting = 589,
+        QuickPayments = 590,
+        UseShoppingcartEditorBar = 591,
+        TemporaryTicketDisplayMode = 592,
+        UseShoppingcartProductNumberEditorBar = 593,
+        TableConflictNotice = 594,
+        IsPromptCashier = 595,
+        IsPromptItemGuiderForChineseFood = 596,
+        AppointmentPageStyle = 597,
+        EPCNoticeNoFindProduct = 598,
+        ShortcutMenuDisplayMode = 599,
+        QuickPaymentShowHotKey = 600,
+        QuickPaymentCustomCodeCouponShowConfirmDialog = 601,
+        /// <summary>
+        /// The search option keys run from 602 to 609. Each Enable key has its own UsePrecision
+        /// key, but they are not numbered in pairs.
+        /// </summary>
+        SearchProductOptionsEnableSearchName = 602,
+        SearchProductOptionsEnableSearchBarcode = 603,
+        SearchProductOptionsEnableSearchPinyin = 604,
+        SearchProductOptionsEnableSearchProductNo = 605,
+        SearchProductOptionsUsePrecision = 606,
+        SearchProductOptionsEnableSearchMnemonicCode = 607,
+        SearchProductOptionsSearchMnemonicCodeUsePrecision = 608,
+        SearchProductOptionsSearchPinyinUsePrecision = 609,
+        ProductSearchNotFoundMessageMode = 610,
+        IsRemoteToolDeclarationNotice = 611,
+        ProductNotBarcodeIsWeightKG = 612,
+        CurrentLanguageAndRegion = 613,
+        OpenGlobalScan = 614,
+        /// <summary>
+        /// Each device path (615 to 617) is a separate key.
+        /// </summary>
+        ScanGun1DevicePath = 615,
+        ScanGun2DevicePath = 616,
+        Keyboard1DevicePath = 617,
+        CouponUserFastConsumeForQuantity = 618,
+
+        /// <summary>
+        /// 分隔符隔离rfid
+        /// </summary>
+        RFIDSpecialEpc = 619,
+
+        DisableWPFTabletSupport = 620,
+        /// <summary>
+        /// ClientSystemSettingPlanUid (621), ClientSystemSettingPlanUpdateTime (628) and
+        /// ClientSystemSettingPlanLastNoticeTime (629) are related keys that are not adjacent.
+        /// </summary>
+        ClientSystemSettingPlanUid = 621,
+        WindowStartWithOpenApp = 622,
+        PaymentDiscountDetailViewType = 623,
+        ShowScanEntryWindow = 624,
+        IsAddCustomerForNumber = 625,
+        TVMarkPrepareTime = 626,
+        TVMarkWaitTime = 627,
+        /// <summary>
+        /// This is related to ClientSystemSettingPlanUid at 621.
+        /// </summary>
+        ClientSystemSettingPlanUpdateTime = 628,
+        ClientSystemSettingPlanLastNoticeTime = 629,
+        PreOrderPrintModeForLorroDor = 630,
+        OffLineMode = 631,
+        SpecifiedLocalHostIP = 632,
+        AutoPendOrderIntervalTime = 633,
+        ShowWipeZeroButton = 634,
+        CashierAuthorityViewMode = 635,
+        DisableSyncOtherDevices = 636,
+        MealCompleteByCodeScanDevice = 637,
+        OpenTableWithoutChooseStation = 638,
+        BackPageAfterPendingOrder = 639,
+        IsDisplayOrderedProductsOnShoppingCart = 640,
+        AutoExitProductSearchAfterAddingToCart = 641,
+        SelfServiceOrderNoticeType = 642,
+        ShoppingcartEditorBarTouchViewMode = 643,
+        /// <summary>
+        /// This is the highest value. New keys start at 645.
+        /// </summary>
+        TakeOutBeverageDepositOrderRemind = 644
+    }
+
+    /// <summary> 餐桌状态枚举
+    /// </summary>
+    public enum TableInStatus : short
+    {
+        /// <summary> 不改变餐桌状态,ddlTableStatus.SelectedIndex = 0;
+        /// </summary>
+        Unchanged = -1,
+        /// <summary>
+        /// 查询所有餐桌
+        /// </summary>
+        AllStatus = 999,
+        /// <summary>
+        /// 没有开单，也没有订位
+        /// </summary>
+        Normal = 0,
+        /// <summary>
+        /// 订台（预约）
+        /// </summary>
+        BookedUp = 1,
+        /// <summary>
+        /// 开单
+        /// </summary>
+        Ordered = 2,
+        /// <summary>
+        /// 顾客全部已经结算
+        /// </summary>
+        Paid = 3,
+        /// <summary>
+        /// The underlying type is short, so every member must fit in the range -32768 to 32767. The
+        /// values -1 (Unchanged), 999 (AllStatus) and 1000 (SelfOrder) lie outside the 0 to 7 range
+        /// of the other states, so treat them as special values when mapping statuses.
+        /// </summary>
+        PartialPaid = 4,
+        /// <summary>
+        /// 待会员开发卡提交界面加载时修改该值
+        /// </summary>
+        ToBeCleared = 5,
+        /// <summary>
+        /// 已结帐未上传，仅作本地修改差异使用
+        /// </summary>
+        PaidUnUpload = 6,
+
+        /// <summary>
+        /// 预打印状态
+        /// </summary>
+        PreOrderTicketPrinted = 7,
+
+        /// <summary>
+        /// 自助开台
+        /// </summary>
+        SelfOrder = 1000
+    }
+}

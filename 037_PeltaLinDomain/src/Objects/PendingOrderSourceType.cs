@@ -1,0 +1,28 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Read from the sourceType column of the table status; the existing values must keep their
+    /// numbers.
+    /// </summary>
+    public enum PendingOrderSourceType
+    {
+        Normal = 0,
+        /// <summary>
+        /// 用于POS点餐机自助点餐扫码生成台桌
+        /// </summary>
+        SelfServiceOrder = 1,
+        /// <summary>
+        /// 预约单
+        /// </summary>
+        Appointment = 2,
+        /// <summary>
+        /// POS点餐机自助点餐预付单默认开一个PrePay台桌
+        /// </summary>
+        SelfServicePrePayOrder = 3,
+        /// <summary>
+        /// 网络订单
+        /// </summary>
+        WebOrder = 4
+    }
+
+}

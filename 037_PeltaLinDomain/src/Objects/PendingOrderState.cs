@@ -1,0 +1,16 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Short-backed, with -1 kept for an unknown state.
+    /// </summary>
+    public enum PendingOrderState:short
+    {
+        Unknown = -1, 
+        Unpaid = 0,
+        Paying = 1,
+        Paid = 2,
+        Modify = 3,
+        Finish = 4,
+        PaidUnUpload = 5
+    }
+}

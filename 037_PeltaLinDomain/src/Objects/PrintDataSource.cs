@@ -1,0 +1,17 @@
+using System;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Plain settable implementation of IPrintDataSource; both table fields may be filled at the
+    /// same time.
+    /// </summary>
+    public class PrintDataSource : IPrintDataSource
+    {
+        public Int64? TableUid { get; set; }
+        public Int64[] TableUidList { get; set; }
+        public String AreaName { get; set; }
+        public String TableName { get; set; }
+        public Int64? OpenTableCashierUid { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PeltaLin.CustomerDisplayModule
+{
+    public partial class App : Application
+    {
+    }
+}

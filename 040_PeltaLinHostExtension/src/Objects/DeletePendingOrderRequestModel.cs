@@ -1,0 +1,10 @@
+namespace PeltaLin.HostExtension.Objects
+{
+    /// <summary>
+    /// Carries the whole order, not only its Uid.
+    /// </summary>
+    public class DeletePendingOrderRequestModel
+    {
+        public PendingOrder Order { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using PeltaLin.Domain.Objects;
+
+namespace PeltaLin.HostExtension.Objects
+{
+    public interface IProductStockOccupateableWithPendingOrder : IProductStockOccupateable
+    {
+        /// <summary>
+        /// The order and its items travel together so that stock can be occupied per item.
+        /// </summary>
+        PendingOrder Order { get; set; }
+
+        IEnumerable<PendingOrderItem> OrderItems { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PeltaLin.HostExtension.Objects
+{
+    /// <summary>
+    /// Bundles a KaiTai request and an add-order request so both travel in one call.
+    /// </summary>
+    public class KaiTaiAndAddPendingOrderRequestModel
+    {
+        public KaiTaiRequestModel KaiTaiRequestModel { get; set; }
+        public AddPendingOrderRequestModel AddPendingOrderRequestModel { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace PeltaLin.HostExtension.Objects
+{
+    /// <summary>
+    /// Applies one DishesStatus to every listed item Uid of the given order.
+    /// </summary>
+    public class ModifyDishesStatusRequestModel
+    {
+        //挂单Uid
+        public long PendingOrderUid { get; set; }
+
+        //挂单项Uid
+        public IEnumerable<long> PendingOrderItemUids { get; set; }
+
+        public DishesStatus DishesStatus { get; set; }
+    }
+
+}

@@ -1,0 +1,14 @@
+namespace PeltaLin.HostExtension.Services
+{
+    public enum ClientActionType
+    {
+        /// <summary>
+        /// Values after the default number upward from 0, so Add is 1, Remove is 2 and PartRemove
+        /// is 3.
+        /// </summary>
+        Defualt = 0,
+        Add,
+        Remove,
+        PartRemove
+    }
+}

@@ -1,0 +1,26 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PeltaLin.HostExtension.Helpers;
+using PeltaLin.HostService.ViewModels;
+using PeltaLin.UIKit.Dialogs;
+using PeltaLin.UserModule.AppCommand;
+using PosTouch;
+using System.Net.NetworkInformation;
+using System.Windows;
+using System.Windows.Interop;
+
+namespace PeltaLin.HostService
+{
+    /// <summary>
+    /// The enum relies on implicit numbering: MobileOrTel 0 through IpAddress 4. Inserting a member
+    /// shifts every later value.
+    /// </summary>
+    internal enum ValueTypeInClipboard
+    {
+        MobileOrTel = 0,
+        Name,
+        Barcode,
+        ProductName,
+        IpAddress
+    }
+}

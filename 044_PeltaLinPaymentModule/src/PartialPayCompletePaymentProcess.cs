@@ -1,0 +1,26 @@
+using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
+using PeltaLin.Domain.Utilities;
+using PeltaLin.Infrastructure;
+using PeltaLin.POSExternalDeviceServiceFramework;
+using PeltaLin.POSExternalDeviceServiceFramework.Printing;
+using PeltaLin.POSExternalDeviceServiceFramework.Ticket;
+using PeltaLin.UIKit;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PeltaLin.PaymentModule
+{
+    /// <summary>
+    /// The completing step, which runs with partial pay mode off.
+    /// </summary>
+    internal class PartialPayCompletePaymentProcess : StoreOrderPaymentProcess
+    {
+        public PartialPayCompletePaymentProcess(PaymentPageViewModel paymentPageViewModel, PaymentCaculateContext context) : base(paymentPageViewModel, context)
+        {
+            UsePartialPayMode = false;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+using IHotkeyHandlerMap = PeltaLin.UIKit.IHotkeyHandlerMap;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
+
+namespace PeltaLin.PaymentModule.Views
+{
+    public partial class SelectPrivilegeCardPage : OrderOperateViewBase
+    {
+        /// <summary>
+        /// Only builds the XAML view; everything else comes from its bindings.
+        /// </summary>
+        public SelectPrivilegeCardPage()
+        {
+            InitializeComponent();
+        }
+    }
+}

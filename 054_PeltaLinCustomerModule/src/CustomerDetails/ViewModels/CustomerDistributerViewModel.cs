@@ -1,0 +1,39 @@
+using PeltaLin.Core;
+using PeltaLin.Domain.Objects;
+using System;
+
+namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
+{
+    public class CustomerDistributerViewModel : Bindable
+    {
+        
+        /// <summary>
+        /// The category name is cleared first, so a null distributer or one with uid 0 shows no
+        /// name. ExpiredDate is assigned only when data is present.
+        /// </summary>
+        public void Init(DistributerBasicInfo distributerInfo)
+        {
+            this.PartnerCategoryName = string.Empty;
+            if (distributerInfo == null || distributerInfo.uid == 0L)
+            {
+                return;
+            }
+            this.PartnerCategoryName = distributerInfo.partnerCategoryName;
+            this.ExpiredDate = distributerInfo.expiredDate;
+        }
+
+        public string PartnerCategoryName
+        {
+            get { return _partnerCategoryName; }
+            set { RaiseNotifyPropertyChanged(ref _partnerCategoryName, value, () => this.PartnerCategoryName); }
+        }
+        private string _partnerCategoryName;
+
+        public DateTime? ExpiredDate
+        {
+            get { return _expiredDate; }
+            set { RaiseNotifyPropertyChanged(ref _expiredDate, value, () => this.ExpiredDate); }
+        }
+        private DateTime? _expiredDate;
+    }
+}

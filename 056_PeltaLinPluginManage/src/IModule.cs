@@ -1,0 +1,12 @@
+namespace PeltaLin.PluginManage
+{
+    /// <summary>
+    /// 模块
+    /// </summary>
+    public interface IModule
+    {
+        bool Init();
+
+        bool Reset();
+    }
+}

@@ -1,0 +1,9 @@
+using PeltaLin.Infrastructure.Data.Serialization;
+
+namespace PeltaLin.PluginManage
+{
+    public interface IModulePlugin
+    {
+        void Init();
+    }
+}

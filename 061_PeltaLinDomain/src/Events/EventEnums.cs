@@ -1,0 +1,167 @@
+namespace PeltaLin.Domain.Events
+{
+    /// <summary>
+    /// No explicit values are set, so these enums number from 0 in declaration order.
+    /// </summary>
+    public enum AIFaceOperateType
+    {
+        OpenRightCustomer,
+        CloseRightCustomer,
+        DetectFace,
+        OpenServiceLog,
+        ClearTicket,
+    }
+
+    public enum AddCustomerType
+    {
+        None,
+        CustomerKinship,
+    }
+
+    public enum AddStateReportLogEntry
+    {
+        LocalHostDevice,
+        ChineseFoodDevice,
+        CateringDevice,
+    }
+
+    public enum AppointmentType
+    {
+        Appointment,
+        AppointmentRefund,
+    }
+
+    public enum BarItemEventAction
+    {
+        Default,
+        KitchenPrint,
+        TemporaryProduct,
+        BillPrint,
+    }
+
+    public enum BatchShowViewType
+    {
+        BatchCost,
+        ArrivalStockItemBarch,
+    }
+
+    public enum CustomerDetailOperationType
+    {
+        Default,
+        Point,
+        Coupon,
+        CustomerLevel,
+        PassProduct,
+        ShoppingCard,
+        DiscountDetail,
+        TakeDeposit,
+        AddDeposit,
+        Repayment,
+    }
+
+    /// <summary>
+    /// Inserting or reordering members shifts every value after them; anything that stores the
+    /// number would then read the wrong member.
+    /// </summary>
+    public enum CustomerOperationType
+    {
+        Default,
+        Search,
+        Search2,
+        SearchForBar,
+        Validate,
+        Lose,
+        SMSVerification,
+        CardToCard,
+        PasswordVerification,
+        PrepaidCard,
+        TakeDeposit,
+        PrepaidCardRecharge,
+        PassProductHistory,
+        CustomerBalanceDetails,
+        CustomerDetails,
+    }
+
+    public enum DepositOperateEnum
+    {
+        ShowDepositList,
+        DoDeposit,
+        RefundDeposit,
+    }
+
+    public enum EditDomainValidEnum
+    {
+        Password,
+        AddCustomer,
+        Remark,
+        ScanCode,
+        InputText,
+    }
+
+    public enum EventAction
+    {
+        Default,
+        Update,
+        Clear,
+    }
+
+    public enum EventOperateType
+    {
+        DefaultType,
+        Init,
+        Shoppingcart,
+        Payment,
+        Customer,
+        Payment_QRCode,
+        TicketItem_InfoChange,
+    }
+
+    public enum ExtDeviceEvent
+    {
+        NotifyRFIDDevice,
+        ShowRFIDWriteOff,
+        ShowScaleTransfer,
+    }
+
+    /// <summary>
+    /// RFID basket actions requested through device events.
+    /// </summary>
+    public enum ExtDeviceEventAction
+    {
+        RFIDBasketConnect,
+        RFIDBasketConnectWithoutMsg,
+        RFIDBasketRead,
+        RFIDBasketReadContinue,
+        RFIDBasketReadContOnlyRead,
+        RFIDBasketReadContNotInvert,
+        RFIDBasketReadStop,
+        RFIDBasketWrite,
+        RFIDBasketDispose,
+    }
+
+    public enum HandOverReportEventAction
+    {
+        ShowHandOverReport,
+        UnionPaySettleAccount,
+        DailyCashiserSummariesPage,
+        SaleProductPage,
+        HandOverReportConfirm,
+        CallMasterWorkStop,
+    }
+
+    /// <summary>
+    /// Default is 0, so an uninitialised field reads as Default.
+    /// </summary>
+    public enum HangOrderOprateType
+    {
+        Default,
+        UpdatePayFlag,
+        HangOrderForBar,
+        StartUsingTable,
+        TakeOrder,
+        SelfServiceOrder,
+        UpdateCountEntity,
+        UpdateOprateMode,
+        SetUsingTable,
+    }
+}

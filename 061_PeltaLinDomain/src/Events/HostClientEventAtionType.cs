@@ -1,0 +1,23 @@
+namespace PeltaLin.Domain.Events {
+    /// <summary>
+    /// Default is 0, so an unset value of this type reads as Default rather than as a real host
+    /// action.
+    /// </summary>
+    public enum HostClientEventAtionType {
+        Default,
+        OpenHostSettingTool,
+        SyncHostData,
+        HostPrint,
+        HostRoute,
+        PendingOrderDataChanged,
+        SavePaymentStatus,
+        RefundDeposit,
+        UpdateConnMode       
+    }
+    /// <summary>
+    /// PrintError is the only member, so it is also the zero and default value.
+    /// </summary>
+    public enum MessageBusType {
+         PrintError,
+    }
+}

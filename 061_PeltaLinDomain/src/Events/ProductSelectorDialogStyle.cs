@@ -1,0 +1,15 @@
+namespace PeltaLin.Domain.Events {
+    /// <summary>
+    /// 此枚举与UserControlType一一对应，两个枚举间建立关联关系
+    /// </summary>
+    public enum ProductSelectorDialogStyle { 
+        /// <summary>
+        /// 卡片列表
+        /// </summary>
+        CardListView,
+        /// <summary>
+        /// 搜索商品F5界面
+        /// </summary>
+        SearchProductF5View,
+    }
+}

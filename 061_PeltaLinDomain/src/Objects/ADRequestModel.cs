@@ -1,0 +1,17 @@
+using cn.dalrerio.peltalin.app.sync.model;
+using PeltaLin.Infrastructure.Data;
+using FenlaTra;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Request model for fetching advertisements for one display position.
+    /// </summary>
+    public class ADRequestModel : BaseApiModel
+    {
+        /// <summary>
+        /// 广告展示位置类型
+        /// </summary>
+        public int noticeType { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+namespace PeltaLin.Domain.Objects
+{
+    public enum AISettingsEnum
+    {
+
+        /// <summary>
+        /// Values 1 and 3 are unused; 0 turns AI off, so an unset setting reads as Close.
+        /// </summary>
+        Close = 0,
+        AcceleratorCard = 2,//AI加速卡
+        AIFreshDll = 4,//生鲜AI本地库
+        AIRetailDll = 5,//零售AI本地库
+        AIFreshDllV4 = 6,//生鲜AI本地库
+        AIBakingDllV4 = 7,//烘焙AI本地库
+        AIDishesDllV4 = 8,//中式AI本地库
+        AIPlateDllV4 = 9,//搜品AI本地库
+        AIRetailDllV4 = 10,//零售AI本地库
+    
+    }
+}

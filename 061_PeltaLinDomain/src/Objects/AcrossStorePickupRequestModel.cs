@@ -1,0 +1,10 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Sends one pickup record.
+    /// </summary>
+    public class AcrossStorePickupRequestModel : BaseApiModel
+    {
+        public AcrossStorePickupInfo pickupInfo { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using Newtonsoft.Json;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Starts at 1, so 0 matches no source type; CUSTOMER_RECHARGE is 5.
+    /// </summary>
+    [System.Serializable]
+    public enum CommissionRuleSourceType
+    {
+        /// <summary>
+        /// 出售商品时
+        /// </summary>
+        PRODUCT_SELL = 1,
+        /// <summary>
+        /// 出售服务时
+        /// </summary>
+        SERVICE_SELL,
+        /// <summary>
+        /// 完成服务时
+        /// </summary>
+        SERVICE_WORK,
+        /// <summary>
+        /// 购物卡充值时
+        /// </summary>
+        SHOPPINGCARD_RECHARGE,
+        /// <summary>
+        /// 会员充值时
+        /// </summary>
+        CUSTOMER_RECHARGE
+    }
+}

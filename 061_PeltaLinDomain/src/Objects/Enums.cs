@@ -1,0 +1,448 @@
+using System;
+using PeltaLin.Infrastructure.Attributes;
+
+namespace PeltaLin.Domain.Objects
+{
+    public enum IndustryVersion
+    {
+        /// <summary>
+        /// All and Initializing are negative so they never clash with a real edition; only values
+        /// from 0 up carry a display description.
+        /// </summary>
+        All = -2,
+        Initializing = -1,
+        /// <summary>
+        /// Each real edition has an EnumDescription holding the name shown to the user, so a new
+        /// edition needs one as well.
+        /// </summary>
+        [EnumDescription("零售版")]
+        Retail = 0,
+        [EnumDescription("餐饮版")]
+        Catering = 1,
+        [EnumDescription("服装版")]
+        Apparel = 2,
+        [EnumDescription("生活服务")]
+        LifeService = 3,
+        [EnumDescription("母婴版")]
+        MotherAndBaby = 4,
+        [EnumDescription("宠物版")]
+        Pet = 5,
+        [EnumDescription("烘焙版")]
+        Baking = 6,
+        [EnumDescription("艺培版")]
+        Piano = 7,
+        [EnumDescription("美业版")]
+        Leisure = 8,
+        [EnumDescription("生鲜称重")]
+        Fresh = 9,
+        [EnumDescription("中餐")]
+        ChinaeseFood = 10
+    }
+    public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
+    /// <summary>
+    /// Flags enum: values are distinct bits so modifiers combine, e.g. Ctrl | Shift = 6 and Alt |
+    /// Ctrl | Shift = 7.
+    /// </summary>
+    [Flags]
+    public enum KeyModifiers
+    {
+        None = 0,
+        Alt = 1,
+        Ctrl = 2,
+        Shift = 4,
+        /// <summary>
+        /// Any new modifier must take the next unused bit (16), not 9 or 10, or combined values
+        /// become ambiguous.
+        /// </summary>
+        WindowsKey = 8
+    }
+    /// <summary>
+    /// The values are not contiguous: Delete is -1 and 3 is skipped, so code must not treat the
+    /// states as an ordered range or index by them.
+    /// </summary>
+    public enum KitchenOrderState
+    {
+        Normal = 0,
+        Modify = 1,
+        Delete = -1,
+        Quick = 2,
+        ChangeTable = 4,
+        Prepare = 5,
+        Serve = 6
+    }
+    /// <summary>
+    /// 标签类型
+    /// </summary>
+    public enum LabelType
+    {
+        /// <summary>
+        /// 商品
+        /// </summary>
+        Procut = 0,
+        /// <summary>
+        /// 收银标签
+        /// </summary>
+        Cashier = 1,
+        /// <summary>
+        /// 预包装商品
+        /// </summary>
+        PrePackage = 2,
+
+        PriceTag = 3,
+    }
+    [Serializable]
+    public enum LogLevel
+    {
+        Normal = 0,
+        High = 1,
+        Low = 2,
+        Upload = 3,
+        Uploaded = 4
+    }
+    [Serializable]
+    internal enum LogType
+    {
+        Error = 0,
+        Info = 1
+    }
+    /// <summary>
+    /// UnKnow has no explicit value and so is 0, the default of an unset field; the members after
+    /// it take 1 to 4 in declaration order.
+    /// </summary>
+    public enum MainViewType
+    {
+        UnKnow,
+        /// <summary>
+        /// 商超
+        /// </summary>
+        Retail,
+        /// <summary>
+        /// 餐饮
+        /// </summary>
+        Catering,
+        /// <summary>
+        /// 零售版(新UI)
+        /// </summary>
+        RetailDark,
+        /// <summary>
+        /// 餐饮版(新UI)
+        /// </summary>
+        RetailLight
+    }
+    /// <summary>
+    /// Self (0) and SELF (6) are separate members that differ only by case, so compare by value and
+    /// not by name without case.
+    /// </summary>
+    public enum LogisticsPlatform
+    {
+        //自行配送
+        Self = 0,
+        DADA = 1,
+        FengNiao = 2,
+        KFW = 3,
+        ShunFeng = 4,
+        FengNiaoPaoTui = 5,
+        SELF = 6,
+        MeiTuanPeiSong = 7,
+        ShanSong = 8,
+        UUPT = 9,
+        MYT = 10,
+        FNKA = 11,
+        /// <summary>
+        /// CaiNiaoGuoGuo sits at 200, apart from the 0 to 11 run; it is not the next number in
+        /// sequence.
+        /// </summary>
+        CaiNiaoGuoGuo = 200
+
+    }
+    public enum MenuCategory
+    {
+        Else = 0,
+        CashierManagement = 1,
+        ProductManagement = 2,
+        Stock = 3,
+    }
+    /// <summary>
+    /// Ids are not assigned in order: 17 and 43 to 50 are unused, the ranges 66 to 75 and 101 to
+    /// 120 are interleaved, and 600, 9999 and 10000 stand alone. Check for an existing value before
+    /// adding one.
+    /// </summary>
+    public enum MenuIds
+    {
+        PluginMenuItem = 9999,
+        None = 0,
+        Handover = 1,
+        AddCustomer = 2,
+        SalesTicket = 3,
+        Refund = 4,
+        Stocktaking = 5,
+        Arrival = 6,
+        Transfer = 7,
+        AddInventory = 8,
+        ProductRequest = 9,
+        EditProduct = 10,
+        Setting = 11,
+        OpenCashbox = 12,
+        DiscardInventory = 13,
+        Produce = 14,
+        SellOff = 15,
+        Help = 16,
+        PrepaidCard = 18,
+        Appointment = 19,
+        PetFoster = 20,
+        PromotionCoupon = 21,
+        FullMenus = 22,
+        PrePackage = 23,
+        CustomService = 24,
+        MessageCenter = 25,
+        UsingTable = 26,
+        InventoryCheck = 27,
+        WriteOff = 28,
+        ProductPriceSchedule = 29,
+        WriteNumber = 30,
+        PetDiagnosis = 31,
+        Pack = 32,
+        NewWholesaleOrder = 33,
+        MemberPayUpgrade = 34,
+        OpenManage = 35,
+        RapiCashier = 36,
+        GiftPlatter = 37,
+        RechargeCard = 38,
+        ChangeCashier = 39,
+        DailySummary = 40,
+        Distributer = 41,
+        BeverageDeposit = 42,
+        ProductOrderEntry = 51,
+        FastTransScale = 52,
+        LabelPriceTag = 53,
+        PromotionLead = 54,
+        OutboundOrder = 55,
+        CustomerLose = 56,
+        HotKeys = 60,
+        AddProduct = 61,
+        CreditOrderRepayment = 62,
+        CloseApp = 63,
+        ProductSeparable = 64,
+        WholesaleMode = 65,
+        /// <summary>
+        /// 101 to 104 are table operations, as the trailing notes show.
+        /// </summary>
+        ChaiTai = 101,//拆台
+        LorroDor = 102,//联台
+        HuanTai = 103,//换台
+        AdditionalOrder = 104,//加单
+        CashFlow = 105,
+        UploadTicket = 106,
+        QuickOrder = 107,
+        FastScanCouponAddPlaceOrder = 108,
+        CommonProduct = 66,
+        ExpressServiceManage = 109,
+        TemporaryTicket = 67,
+        Invoicing = 600,
+        BatchRecharge = 10000,
+        StockOccupation = 110,
+        DataSync = 68,
+        Deposit = 120,
+        RFIDWriteOff = 69,
+        AIProduct = 70,
+        ProductSort = 71,
+        RFIDManualBind = 72,
+        Report = 73,
+        ProductGalvoNiaage = 74,
+        PreBookingOrder = 75,
+        TableOptLog = 111,
+        DeviceManage = 112,
+        ClientSystemSettingPlan = 113,
+        CommunityGroupPurchaseOrder = 114,
+        MealCompleteByCode = 115,
+    }
+    public enum MenuMode
+    {
+        MainMenu = 1,
+        ShortcutMenu = 2,
+        ShortcutMenuEdit = 3
+    }
+    /// <summary>
+    /// These strings are used as identifiers, so they must match exactly.
+    /// </summary>
+    public static class MessageComponentIds
+    {
+        /// <summary>
+        /// 提醒模块Id
+        /// </summary>
+        public const string ServiceReminder = " PeltaLin.Domain.Services.Implementations.ServiceReminder";
+        /// <summary>
+        /// 打印失败模块Id
+        /// </summary>
+        public const string PrintHistory = "PeltaLin.MessageCenterModule.PrintHistory";
+    }
+    /// <summary>
+    /// Each value is the group number times 1000 plus a sequence number, and the group is repeated
+    /// as the second EnumDescription argument, e.g. 3008 is group 3, entry 8.
+    /// </summary>
+    public enum MessageNoticeSubType
+    {
+        Default = 0,
+
+        #region 库存消息 = 2
+        /// <summary>
+        /// 调货单
+        /// </summary>
+        [EnumDescription("调货单", 2)]
+        TransferOrder = 2001,
+        /// <summary>
+        /// 进货单
+        /// </summary>
+        [EnumDescription("进货单", 2)]
+        PurchaseOrder = 2002,
+        /// <summary>
+        /// 订货单
+        /// </summary>
+        [EnumDescription("订货单", 2)]
+        RequestOrder = 2003,
+        /// <summary>
+        /// 调拨退货出库单
+        /// </summary>
+        [EnumDescription("调拨退货出库单", 2)]
+        StockFlowOutReturnNotify = 2004,
+        /// <summary>
+        /// 拒绝调拨退货通知
+        /// </summary>
+        [EnumDescription("拒绝调拨退货通知", 2)]
+        RefuseStockFlowOutReturnNotify = 2005,
+        #endregion
+        #region 外卖消息 = 3
+        /// <summary>
+        /// 外卖订单
+        /// </summary>
+        [EnumDescription("外卖订单", 3)]
+        NetworkOrder = 3001,
+        /// <summary>
+        /// 饿了么外卖订单
+        /// </summary>
+        [EnumDescription("饿了么外卖订单", 3)]
+        EleNetworkOrder = 3002,
+
+        /// <summary>
+        /// 美团外卖订单
+        /// </summary>
+        [EnumDescription("美团外卖订单", 3)]
+        MeiTuanNetworkOrder = 3003,
+
+        /// <summary>
+        /// 取消外卖订单
+        /// </summary>
+        [EnumDescription("取消外卖订单", 3)]
+        CancelNetworkOrder = 3004,
+
+        /// <summary>
+        /// 网单未发货
+        /// </summary>
+        [EnumDescription("网单未发货", 3)]
+        UnshippedNetworkOrder = 3005,
+
+        /// <summary>
+        /// 订单取消配送
+        /// </summary>
+        [EnumDescription("订单取消配送", 3)]
+        NetworkOrderCancelDelivery = 3006,
+
+        /// <summary>
+        /// 订单地址超出配送范围
+        /// </summary>
+        [EnumDescription("订单地址超出配送范围", 3)]
+        BeyondDistributionScope = 3007,
+        /// <summary>
+        /// 网单退货
+        /// </summary>
+        [EnumDescription("网单退货", 3)]
+        ReturnWebOrder = 3008,
+        /// <summary>
+        /// 口碑外卖订单
+        /// </summary>
+        [EnumDescription("口碑外卖订单", 3)]
+        KouBeiNetworkOrder = 3009,
+        /// <summary>
+        /// 网单预约提醒
+        /// </summary>
+         [EnumDescription("网单预约提醒", 3)]
+        ProductOrderAppointmentNotice = 3010,
+
+        /// <summary>
+        /// 抖音提醒
+        /// </summary>
+         [EnumDescription("抖音提醒", 3)]
+         ObbeVanNetworkOrder = 3011,
+
+         /// <summary>
+         /// 京东秒送提醒
+         /// </summary>
+         [EnumDescription("京东秒送提醒", 3)]
+         JingDongNetworkOrder = 3012,
+
+         /// <summary>
+         /// 饿了么拒绝配送
+         /// </summary>
+         [EnumDescription("饿了么拒绝配送", 3)]
+         OrderDeliveryDowngrade = 3013,
+
+        #endregion
+
+        #region 预约消息 = 6
+        /// <summary>
+        /// 预约提醒
+        /// </summary>
+        [EnumDescription("预约提醒", 6)]
+        AppointmentNotice = 6001,
+        /// <summary>
+        /// 预约取消提醒
+        /// </summary>
+        [EnumDescription("预约取消提醒", 6)]
+        AppointmentCancelNotice = 6002,
+        /// <summary>
+        /// 课程提醒
+        /// </summary>
+        [EnumDescription("课程提醒", 6)]
+        CourseNotice = 6003,
+        #endregion
+
+        #region 账期消息 = 9
+        /// <summary>
+        /// 账期消息
+        /// </summary>
+        [EnumDescription("账期提醒", 9)]
+        ChargeOrderNotice = 9001
+
+        #endregion
+        ,
+        #region 打印消息 = 12
+        /// <summary>
+        /// 打印消息
+        /// </summary>
+        [EnumDescription("打印失败提醒", 12)]
+        PrintFailedMessage = 10001
+
+        #endregion
+        ,
+        #region 半成品消息 = 16
+        /// <summary>
+        /// 半成品提前提醒
+        /// </summary>
+        [EnumDescription("半成品提前提醒", 16)]
+        SemiFinishedRemind = 16001,
+        /// <summary>
+        /// 半成品到时提醒
+        /// </summary>
+        [EnumDescription("半成品到时提醒", 16)]
+        SemiFinishedOverdueRemind = 16002,
+        #endregion
+
+        #region 主机消息 = 17
+        /// <summary>
+        /// 主机消息
+        /// </summary>
+        [EnumDescription("主机消息提醒", 17)]
+        HostSyncMessage = 17001
+        #endregion
+    }
+}

@@ -1,0 +1,11 @@
+using PeltaLin.Infrastructure.Extensions;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Has no members yet; it exists only as a type name.
+    /// </summary>
+    public class OrderDiscountDetail
+    {     
+    }
+}

@@ -1,0 +1,47 @@
+namespace PeltaLin.Domain.Objects
+{
+    //支付方式
+    public enum PayMethodType
+    {
+        //现金
+        Cash = 0,
+
+        //预付卡
+        PrepaidCard = 1,
+
+        //银联
+        UnionPay = 2,
+
+        //充值卡
+        StoredValueCard = 3,
+
+        //购物卡
+        ShoppingCard = 4,
+
+        //卡券
+        PassProduct = 5,
+
+        //第三方支付
+        ThirdPay = 6,
+
+        //自定义支付方式
+        CustomPay = 7,
+
+        //支付套餐
+        PaymentPackage = 8,
+
+	    //挂账
+        OnCredit=9,
+
+        //优惠券
+        CommonCoupon = 10,
+
+        //押金
+        Deposit = 11,
+
+        /// <summary>
+        /// 会员积分支付
+        /// </summary>
+        CustomerPointsPay
+    }
+}

@@ -1,0 +1,19 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// The values match TicketRefundServiceMode: Refund = 0, RefundOrder = 1.
+    /// </summary>
+    public enum PaymentRefundMode
+    {
+        /// <summary>
+        /// 直接退
+        /// </summary>
+        Refund = 0,
+
+        /// <summary>
+        /// 退单发起退款
+        /// </summary>
+        RefundOrder = 1
+        
+    }
+}

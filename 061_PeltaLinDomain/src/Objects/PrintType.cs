@@ -1,0 +1,10 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// The only member starts at 1, so 0 matches nothing.
+    /// </summary>
+    public enum PrintType
+    {
+        CashierTicket = 1
+    }
+}

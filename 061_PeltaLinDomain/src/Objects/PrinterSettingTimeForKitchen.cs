@@ -1,0 +1,10 @@
+namespace PeltaLin.Domain.Objects
+{
+	[System.Serializable]
+	public class PrinterSettingTimeForKitchen
+	{
+		public string StartTime { get; set; }
+
+		public string EndTime { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Values 0 to 4 are explicit; AIProductEntry is 4.
+    /// </summary>
+    public enum ProductSelectorEntry
+    {
+        ProductEntry = 0,
+        ImageEntry = 1,
+        NullBarcodeEntry = 2,
+        SearchKeyEntry = 3,
+
+        AIProductEntry = 4,
+    }
+}

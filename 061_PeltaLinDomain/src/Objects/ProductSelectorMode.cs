@@ -1,0 +1,28 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// The two AI selector modes are 1 and 3, separated by the search mode at 2.
+    /// </summary>
+    public enum ProductSelectorMode
+    {
+        /// <summary>
+        /// 品类、商品列表
+        /// </summary>
+        ProductCategroySelector = 0,
+
+        /// <summary>
+        /// AI扫盘
+        /// </summary>
+        AIScanProductSelector = 1,
+
+        /// <summary>
+        /// 搜索商品
+        /// </summary>
+        SearchProductSelector = 2,
+
+        /// <summary>
+        /// AI扫描匹配相近商品指引列表
+        /// </summary>
+        AIScanSearchProductSelector = 3,
+    }
+}

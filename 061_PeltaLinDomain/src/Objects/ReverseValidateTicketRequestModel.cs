@@ -1,0 +1,10 @@
+namespace PeltaLin.Domain.Objects
+{
+    public class ReverseValidateTicketRequestModel : BaseApiModel
+    {
+        /// <summary>
+        /// Reversal looks the ticket up by sn rather than uid.
+        /// </summary>
+        public string sn { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// ScanCodeGun = 0 is the unset value.
+    /// </summary>
+    public enum ScanCodeMachineTypes
+    {
+        /// <summary>
+        /// 扫码枪
+        /// </summary>
+        ScanCodeGun = 0,
+        /// <summary>
+        /// 台式扫码器
+        /// </summary>
+        SittingScanCodeMachine = 1
+    }
+}

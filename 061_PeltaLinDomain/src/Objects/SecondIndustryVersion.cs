@@ -1,0 +1,142 @@
+using PeltaLin.Infrastructure.Attributes;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// 第二行业版本标识
+    /// </summary>
+    public enum SecondIndustryVersion
+    {
+        /// <summary>
+        /// 默认,全部
+        /// </summary>
+        All = -1,
+        /// <summary>
+        /// 不做区分
+        /// </summary>
+        Normal,
+        /// <summary>
+        /// 商超便利
+        /// </summary>
+        [EnumDescription("商超便利", 0)]
+        Market = 1,
+        /// <summary>
+        /// 宠物医院
+        /// </summary>
+        [EnumDescription("宠物医院", 5)]
+        PetHospital,
+        /// <summary>
+        /// 智慧农贸
+        /// </summary>
+        [EnumDescription("智慧农贸", 9)]
+        AgriculturalTrade = 3,
+        /// <summary>
+        /// 生鲜超市
+        /// </summary>
+        [EnumDescription("生鲜超市", 9), EnumDescription("生鲜超市(大超版)", 9)]
+        FreshMarket = 4,
+
+        /// <summary>
+        /// 产后恢复
+        /// </summary>
+        [EnumDescription("产后恢复", 4)]
+        PostpartumRecovery = 5,
+
+        /// <summary>
+        /// 婴童游泳
+        /// </summary>
+        [EnumDescription("婴童游泳", 4)]
+        BabySwimming = 6,
+
+        /// <summary>
+        ///  数码家电
+        /// </summary>
+        [EnumDescription("数码家电", 0)]
+        DigitJuicer = 7,
+
+        /// <summary>
+        /// 美发
+        /// </summary>
+        [EnumDescription("美发", 8)]
+        HairDresser = 8,
+
+        /// <summary>
+        /// 美容
+        /// </summary>
+        [EnumDescription("美容", 8)]
+        Cosmetology = 9,
+
+        /// <summary>
+        /// 综合
+        /// </summary>
+        [EnumDescription("综合", 8)]
+        Composite = 10,
+
+        /// <summary>
+        /// 中餐
+        /// </summary>
+        [EnumDescription("中餐", 1)]
+        ChineseFood = 11,
+
+        /// <summary>
+        /// 精品百货
+        /// </summary>
+        [EnumDescription("精品百货", 0)]
+        BoutiqueStores = 12,
+
+        /// <summary>
+        /// 母婴专卖
+        /// </summary>
+        [EnumDescription("母婴专卖", 4)]
+        MotherAndBabyMonopoly = 13,
+
+        /// <summary>
+        /// 婴童棉品
+        /// </summary>
+        [EnumDescription("婴童棉品", 4)]
+        BabyCottonProducts = 14,
+        /// <summary>
+        /// 童车玩具
+        /// </summary>
+        [EnumDescription("童车玩具", 4)]
+        BuggiesToys = 15,
+        /// <summary>
+        /// 生鲜超市(鲜慧)
+        /// </summary>
+        [EnumDescription("生鲜超市(鲜慧版)", 9)]
+        FreshMarketWisdom = 16,
+
+        /// <summary>
+        /// 社区生鲜超市
+        /// </summary>
+        [EnumDescription("社区生鲜", 9), EnumDescription("社区生鲜超市", 9)]
+        CommunityFresh = 17,
+        /// <summary>
+        /// 卤味熟食
+        /// </summary>
+        [EnumDescription("卤味熟食", 9)]
+        HalogenCookedFood = 18,
+        /// <summary>
+        /// 中式烘焙
+        /// </summary>
+        [EnumDescription("中式烘焙", 6)]
+        ChineseBaking = 19,
+        /// <summary>
+        /// 水果门店
+        /// </summary>
+        [EnumDescription("水果门店", 9)]
+        Fruit = 20,
+
+        /// <summary>
+        /// 散称零售
+        /// </summary>
+        [EnumDescription("散称零售", 9)]
+        ScaleRetail = 21,
+
+        /// <summary>
+        /// 中老年行业
+        /// </summary>
+        [EnumDescription("中老年行业", 4)]
+        OldPeople = 22,
+    }
+}

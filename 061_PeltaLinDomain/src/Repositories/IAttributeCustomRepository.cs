@@ -1,0 +1,13 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Objects;
+
+namespace PeltaLin.Domain.Repositories
+{
+    public interface IAttributeCustomRepository
+    {
+        /// <summary>
+        /// Takes no uid despite its name.
+        /// </summary>
+        AttributeCustom GetAttributeByUid();
+    }
+}

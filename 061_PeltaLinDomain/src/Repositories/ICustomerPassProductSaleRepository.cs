@@ -1,0 +1,25 @@
+using PeltaLin.Domain.Objects;
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Repositories
+{
+    /// <summary>
+    /// Sales records for members' pass cards.
+    /// </summary>
+    public interface ICustomerPassProductSaleRepository
+    {
+        /// <summary>
+        /// 保存会员计次卡的销售记录
+        /// </summary>
+        /// <param name="model"></param>
+        /// <returns></returns>
+        bool AddCustomerPassProductSale(PeltaLin.Domain.CustomerPassProductSale model);
+
+        /// <summary>
+        /// Filters by cashier, by time range and by payment method string.
+        /// </summary>
+        List<PeltaLin.Domain.CustomerPassProductSale> GetCustomerPassProductSaleList(long cashierUId, DateTime begingDateTime, DateTime endDateTime,string payMethod);
+
+    }
+}

@@ -1,0 +1,62 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Infrastructure.Data.Sqlite;
+using PeltaLin.Infrastructure.Extensions;
+using System;
+using System.Data;
+using System.Data.SQLite;
+using PeltaLin.Infrastructure.Data.SqlBuilder;
+
+namespace PeltaLin.Domain.Repositories.Implementations
+{
+    /// <summary>
+    /// 开单号查看Repository
+    /// </summary>
+    public class UserBrandNoRuleRepository : IUserBrandNoRuleRepository, ICacheable
+    {
+        /// <summary>
+        /// 缓存项
+        /// </summary>
+        private static UserBrandNoRule cacheItem = null;
+        /// <summary>
+        /// 获取开单号查看配置信息
+        /// </summary>
+        /// <returns>查看配置信息</returns>
+        public UserBrandNoRule GetBrandNoRule(short ruleType)
+        {
+            // The cached rule is returned whatever ruleType is passed, so a later call with
+            // another type gets the first type's rule.
+            var model = cacheItem; if (model != null) return model;
+            var selectSql = SqlStatements.Select("*").From("userBrandNoRule").Where("ruleType = @ruleType").Where("status = 1");
+            try
+            {
+                DataTable dt;
+                using (var conn = DBConnectionFactory.Create(Databases.PeltaLinDb))
+                {
+                    dt = conn.GetDataTable(selectSql, new SQLiteParameter("ruleType", ruleType));
+                }
+
+                // A null result is stored too, which leaves the cache empty and the next call
+                // queries again.
+                cacheItem= model= dt.FirstOrDefault(row => UserBrandNoRule.Create(row));
+
+            }
+            catch (Exception ex)
+            {
+                LogExtension.ErrorAsync(LoggerFactory.GetLogger(), "获取UserBrandNoRule出错：" + ex.ToString());
+            }
+            return model;
+        }
+
+        /// <summary>
+        /// 刷新配置缓存
+        /// </summary>
+        /// <param name="syncEntityName">配置表名称（不分大小写）|如果参数为 null 则清理所有此接口缓存</param>
+        public void RefreshCache(string syncEntityName)
+        {
+            // Clears the cache for any entity name, including null.
+            cacheItem = null;
+        }     
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using PeltaLin.Domain.Objects;
+
+namespace PeltaLin.Domain.Services
+{
+	public enum CouponBatchCancelOutcome
+	{
+		Success,
+		DefiniteFailure,
+		Unknown,
+	}
+
+	public interface ICouponBatchCancelService
+	{
+		/// <summary>
+		/// persistProgress is optional. It receives the detail so that progress can be saved while
+		/// the batch is being cancelled.
+		/// </summary>
+		CouponBatchCancelResult CancelBatch(CouponConsumeRecoveryDetail detail, Func<CouponConsumeRecoveryDetail, bool> persistProgress = null);
+	}
+}

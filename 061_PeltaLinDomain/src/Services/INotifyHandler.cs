@@ -1,0 +1,11 @@
+using FenlaTra.Entity;
+using FenlaTra.Entity.NotifyMessageDataStructure;
+
+namespace PeltaLin.Domain.Services
+{
+    /// <summary>
+    /// 通知消息处理器
+    /// </summary>
+    /// <param name="message"></param>
+    public delegate void INotifyHandler(NotifyMessage message);
+}

@@ -1,0 +1,16 @@
+namespace PeltaLin.Domain.Services.Implementations.Coupon
+{
+	/// <summary>
+	/// 应用启动恢复核销时判断平台侧应执行的动作。
+	/// </summary>
+	public enum CouponRecoveryPlatformState
+	{
+		/// <summary>
+		/// Unknown is kept separate from NotRefunded when the platform state cannot be read.
+		/// </summary>
+		NotRefunded,
+		AlreadyRefunded,
+		Unknown,
+		RefundOnly,
+	}
+}

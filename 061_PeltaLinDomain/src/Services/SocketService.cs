@@ -1,0 +1,10 @@
+using FenlaTra.Constant;
+using FenlaTra.Service;
+
+namespace PeltaLin.Domain.Services
+{
+    /// <summary>
+    /// Raised when the connection status changes; obj carries extra data for that status.
+    /// </summary>
+    public delegate void StatusUpdateHandler(SocketStatusEnum status, object obj);
+}

@@ -1,0 +1,7 @@
+namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices
+{
+    public interface ICardDevice
+    {
+        string ReadNumber(out string msg, CardDeviceSetting setting);
+    }
+}

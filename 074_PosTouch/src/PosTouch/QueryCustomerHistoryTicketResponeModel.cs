@@ -1,0 +1,11 @@
+using System;
+using PeltaLin.Domain.Objects;
+
+namespace PosTouch
+{
+    [Serializable]
+    class QueryCustomerHistoryTicketResponeModel : NewJsonResult
+    {
+        public QueryCustomerHistoryTicketResult data { get; set; }
+    }
+}

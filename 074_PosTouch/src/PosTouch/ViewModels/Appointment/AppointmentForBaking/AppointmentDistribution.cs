@@ -1,0 +1,14 @@
+using PeltaLin.Core;
+using PeltaLin.Domain.Enums;
+
+namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
+{
+	/// <summary>
+	/// Bindable option that pairs a distribution name with its order status type.
+	/// </summary>
+	public class AppointmentDistribution : Bindable
+	{
+		public string DistributionName { get; set; }
+		public int OrderStatusType { get; set; }
+	}
+}

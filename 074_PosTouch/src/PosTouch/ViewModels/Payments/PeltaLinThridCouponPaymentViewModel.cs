@@ -1,0 +1,180 @@
+using PeltaLin;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Threading;
+using PosTouch.Views;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Forms;
+
+namespace PosTouch.ViewModels.Payments
+{
+    /// <summary>
+    /// Coupon payment view model: the amount is confirmed explicitly and applied discounts are
+    /// shown in the payment detail line.
+    /// </summary>
+    public class PeltaLinThridCouponPaymentViewModel : PaymentViewModel
+    {
+        public PeltaLinThridCouponPaymentViewModel(PaymentPageViewModel pageViewModel, PaymentCaculateContext context, IPayment payment)
+            : base(pageViewModel, context, payment)
+        {
+            // Auto-completion is off, so the payment only takes effect through
+            // ConfirmPayAmountCommand.
+            EnableAutoComplete = false;
+        }
+
+        /// <summary>
+        /// The action is empty, so selecting an already-selected coupon payment does nothing.
+        /// </summary>
+        public virtual IViewCommand ReviewCommand
+        {
+            get
+            {
+                return new ActionCommand(o =>
+                {
+                });
+            }
+        }
+
+        public override IViewCommand SelectCommand
+        {
+            get
+            {
+                // A payment already in the page's selected list is not re-selected; the context's
+                // selection hook runs only on first selection.
+                if (pageViewModel.SelectedPayments != null
+                    && pageViewModel.SelectedPayments.Contains(this))
+                {
+                    return ReviewCommand;
+                }
+                else
+                {
+                    return new ActionCommand(obj =>
+                        {
+                            string message;
+                            if (!context.OnPaymentSelected(payment, out message))
+                            {
+                                AppMessageBox.Show(message, FormStartPosition.CenterScreen);
+                            }
+                            else
+                                UpdatePaymentContext();
+                        });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Plain storage that bypasses any base-class logic, so the value set in
+        /// UpdatePaymentContext is kept as is.
+        /// </summary>
+        public override decimal RequestPayAmount
+        {
+            get
+            {
+                return requestPayAmount;
+            }
+            set
+            {
+                requestPayAmount = value;
+            }
+        }
+
+        protected internal override void UpdatePaymentContext()
+        {
+            BookAmount = payment.BookAmount;
+            // The amount still due is the payable total minus what other payments have paid,
+            // excluding this payment's own share.
+            PayAmount = context.PayableAmount - context.GetPaidAmount(payment);
+            RequestPayAmount = payment.PayAmount;
+            DetailContent = AppConvert.ToMoney(BookAmount, false);
+
+            // The detail line is set only when the discount is positive; otherwise the previous
+            // text is left unchanged.
+            var discountAmout = context.GetPassProductDiscountAmount();
+            if (discountAmout > 0) //存在有效优惠折扣金额
+                PaymentDetailContent = string.Format("Key_已优惠".Localize("Full", "已优惠{0:0.##}"), discountAmout);
+        }
+
+        public override IViewCommand ConfirmPayAmountCommand
+        {
+            get
+            {
+                return new ActionCommand(obj =>
+                {
+                    // The requested amount has to reach the context before Caculate runs, because
+                    // the calculation reads it from there.
+                    context.RequestPayAmount = RequestPayAmount;
+                    string message;
+                    bool result = payment.Caculate(context, out message);
+                    if (!result)
+                    {
+                        AppMessageBox.Show(message, FormStartPosition.CenterScreen);
+                    }
+                    else if (!context.OnSelectedPaymentsChanged(payment, out message))
+                    {
+                        AppMessageBox.Show(message, FormStartPosition.CenterScreen);
+                    }
+                    else
+                    {
+                        UpdatePaymentContext();
+                        if (pageViewModel.SelectedPayments == null)
+                        {
+                            pageViewModel.SelectedPayments = new List<PaymentViewModel>();
+                        }
+                        // Removes entries whose payment the context no longer holds, and this
+                        // entry itself, so it appears exactly once after Add.
+                        pageViewModel.SelectedPayments.RemoveAll(o =>
+                            !context.SelectedPayments.Contains(o.payment) || o == this);
+                        pageViewModel.SelectedPayments.Add(this);
+                    }
+                });
+            }
+        }
+
+        public override IViewCommand RemovePaymentCommand
+        {
+            get
+            {
+                return new ActionCommand(state =>
+                {
+                    // With the "DisableResetContext" state the context is not reset and the
+                    // pass-product flag is not cleared; otherwise a failed removal stops here and
+                    // the view stays unchanged.
+                    if (state == null || !state.Equals("DisableResetContext"))
+                    {
+                        GlobalProperty.ApplyPassProduct = false;
+                        string message;
+                        if (!context.OnRemovePayment(payment, out message))
+                        {
+                            AppMessageBox.Show(message, FormStartPosition.CenterScreen);
+                            return;
+                        }
+                    }
+
+                    if (pageViewModel.SelectedPayments != null)
+                        pageViewModel.SelectedPayments.Remove(this);
+
+                    // Zeroed before the refresh so the context recalculates without this payment's
+                    // amount.
+                    BookAmount = 0;
+                    context.RequestPayAmount = 0;
+                    UpdatePaymentContext();
+
+                    // Zeroed again because UpdatePaymentContext reloads BookAmount from the
+                    // payment.
+                    BookAmount = 0;
+
+                    // The "DisableRefreshOrderDiscountAndPayments" state lets callers skip
+                    // refreshing the page and the operation panel.
+                    if (state != null && state.Equals("DisableRefreshOrderDiscountAndPayments"))
+                        return;
+
+                    pageViewModel.RefreshOrderDiscountAndPayments();
+                    pageViewModel.PaymentOpratePageData = pageViewModel;
+                });
+            }
+        }
+    }
+}

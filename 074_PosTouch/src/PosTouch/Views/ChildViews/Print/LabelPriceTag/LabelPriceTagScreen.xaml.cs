@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using PosTouch.ViewModels.Print.LabelPriceTag;
+
+namespace PosTouch.Views.ChildViews.Print.LabelPriceTag
+{
+    /// <summary>
+    /// LabelPriceTagScreen.xaml 的交互逻辑
+    /// </summary>
+    public partial class LabelPriceTagScreen : UserControl
+    {
+        public LabelPriceTagScreen()
+        {
+            // Builds the layout; all behaviour comes from the bound view model.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.Windows;
+using System.Windows.Controls;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain;
+using PosTouch.ViewModels;
+using PosTouch.ViewModels.Menus;
+using PosTouch.Resources;
+using PeltaLin.Domain.Enum;
+using PosTouch.Lib;
+using PosTouch.Views.ChildViews.MenuViews;
+using PosTouch.ViewModels.TicketViewModels;
+using PeltaLin.Domain.Models;
+using LocalMessage = PosTouch.Resources.LocalMessage.LocalMessage;
+using PosTouch.Resources.Scales;
+using PeltaLin.Service.Printing;
+using System.Windows.Interop;
+using PeltaLin.Domain.Models.Settings;
+using PeltaLin.Service.Report.Puller;
+using System.IO.Ports;
+namespace PosTouch.Views.ChildViews.ShoppingcartPage
+{
+    /// <summary>
+    /// ElectronicScalePanel.xaml 的交互逻辑
+    /// </summary>
+    public partial class ElectronicScalePanel : UserControl, IWPFView
+    {
+        public ElectronicScalePanel()
+        {
+            InitializeComponent();
+        }
+
+        #region IWPFView 成员
+
+        public IPage CurrentPage
+        {
+            get;
+            set;
+        }
+
+        public IViewLocator ViewLocator
+        {
+            get;
+            set;
+        }
+
+        public void ViewBinding(object viewModel)
+        {
+            // The panel itself binds to the shared scale view model, whatever viewModel is passed
+            // in. Only the embedded shortcut menu receives viewModel.
+            this.DataContext = ElectronicScalePanelViewModel.Current;
+            pShortcutMenu.DataContext = viewModel;
+        }
+        #endregion
+
+      
+    }
+}

@@ -1,0 +1,35 @@
+using PosTouch.Resources;
+using PeltaLin.Service;
+using System.Windows;
+using PosTouch.Extension;
+using PeltaLin.DatabaseService;
+using PeltaLin.UIKit;
+using PosTouch.ViewModels;
+using PosTouch.Views.ChildViews.SytemSettings.ScaleSettings.TransferScaleSettings;
+using System.Windows.Forms.Integration;
+using PosTouch.Views.Extensions;
+
+namespace PosTouch.Views.Pages
+{
+    internal class HotkeySettingPage : BaseWinFormPage<ElementHostView>
+    {
+        /// <summary>
+        /// Window is 400 by 245 and normal-sized. The view comes from the transfer scale settings
+        /// namespace.
+        /// </summary>
+        public HotkeySettingPage(HotKeySettingViewModel model) :base(true)
+        {
+            this.FormSize = new System.Drawing.Size(400, 245);
+            this.WindowState = System.Windows.Forms.FormWindowState.Normal;
+            PageViewModel = model;
+        }
+
+        /// <summary>
+        /// Hosts HotkeySettingView in an ElementHostView.
+        /// </summary>
+        public override ElementHostView RenderPageView()
+        {
+            return new ElementHostView(new HotkeySettingView());
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using PosTouch.Resources;
+using PeltaLin.Service;
+using System.Windows;
+using PosTouch.Extension;
+using PeltaLin.DatabaseService;
+using PeltaLin.UIKit;
+using PosTouch.ViewModels.Products.ProductPackageViewModel;
+using PosTouch.Views.ChildViews.Products.ProductPackage;
+using PosTouch.Views.Extensions;
+
+namespace PosTouch.Views.Pages
+{
+    internal class ProductPackagePage : BaseWinFormPage<ProductPackageView>
+    {
+        /// <summary>
+        /// WindowState is left at whatever the base sets. This page creates its own view model.
+        /// </summary>
+        public ProductPackagePage() : base(true)
+        {
+            this.FormSize = new System.Drawing.Size(560, 480);
+            PageViewModel = new ProductPackageViewModel();
+        }
+
+        /// <summary>
+        /// ProductPackageView is used directly, with no ElementHostView wrapper.
+        /// </summary>
+        public override ProductPackageView RenderPageView()
+        {
+            return new ProductPackageView();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using PosTouch.P;
+
+namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
+{
+    public class ShipticketPrintItemModel
+    {
+    }
+}

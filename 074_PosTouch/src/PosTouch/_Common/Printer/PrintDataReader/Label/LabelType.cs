@@ -1,0 +1,14 @@
+using PosTouch._Common.Printer.Base;
+
+namespace PosTouch._Common.Printer.PrintDataReader.Label
+{
+    /// <summary>
+    /// Implicit numbering makes Procut zero and the default label kind.
+    /// </summary>
+    public enum LabelType
+    {
+        Procut,
+        Cashier,
+        PrePackage
+    }
+}
