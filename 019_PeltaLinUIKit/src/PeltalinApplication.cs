@@ -2,16 +2,12 @@ using System;
 using System.IO;
 using System.Windows;
 using PeltaLin.Core;
-using PeltaLin.Core.Platform;
-using PeltaLin.Core.Settings;
-using PeltaLin.Core.WinStorage;
 using PeltaLin.UIKit.Common;
 using PeltaLin.UIKit.Controls;
 using System.Reflection;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Diagnostics;
-using PeltaLin.UIKit.Theme;
 
 namespace PeltaLin.UIKit
 {

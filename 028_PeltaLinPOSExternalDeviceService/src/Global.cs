@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.POSProvider;
 
 
 namespace PeltaLin.POSExternalDeviceServiceFramework

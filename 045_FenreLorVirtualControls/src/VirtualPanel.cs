@@ -1,5 +1,4 @@
 using DevAge.Drawing;
-using FenreLor.Keyboard;
 using FenreLor.Themes;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
-using PeltaLin.Utilities;
 using System;
 using System.Linq;
 using System.Windows;

@@ -10,7 +10,7 @@ using System.Security.Cryptography.X509Certificates;
 
 namespace PeltaLin.PluginManage
 {
-    public class DllItem
+    public partial class DllItem
     {
         public AssemblyName AssemblyName { get; internal set; }
         public Assembly Assembly { get; internal set; }

@@ -1,5 +1,3 @@
-using PeltaLin.Infrastructure.Data.Serialization;
-
 namespace PeltaLin.PluginManage
 {
     public interface IModulePlugin

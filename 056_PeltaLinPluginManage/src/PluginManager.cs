@@ -11,6 +11,7 @@ namespace PeltaLin.PluginManage
 {
     public class PluginManager
     {
+        internal static readonly string PluginsRootPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins");
         private readonly string PluginsPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins");
         private readonly List<PluginItem> PluginItems = new List<PluginItem>();
         private static readonly PluginManager current = new PluginManager();

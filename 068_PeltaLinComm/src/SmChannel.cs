@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
+using PeltaLin.Core.SmHelpers;
 
 
 namespace PeltaLin.Comm

@@ -1081,7 +1081,7 @@ namespace PeltaLin.Comm
         }
         public string Field
         {
-            get { return field; }
+            get { return this.field; }
         }
         public Type ToType
         {

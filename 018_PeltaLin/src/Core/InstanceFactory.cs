@@ -377,7 +377,7 @@ namespace PeltaLin.Core
         /// <typeparam name="TBase">接口类型</typeparam>
         /// <param name="key">当初注册时的Key</param>
         /// <returns>指定的一个实例</returns>
-        public TBase GetInstance<TBase>(string key, bool useDefualt = false, TBase defualtValue = default(TBase))
+        public TBase GetInstance<TBase>(string key = null, bool useDefualt = false, TBase defualtValue = default(TBase))
         {
             // Only one key-to-key hop is followed. A target that is itself mapped again is not
             // resolved further.

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Media;
-using PeltaLin.UIKit.Imaging;
 using System.Windows.Controls;
 
 namespace PeltaLin.UIKit.Controls

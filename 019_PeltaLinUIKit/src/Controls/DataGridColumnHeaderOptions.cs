@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 
-using PeltaLin.UIKit.Utilities;
 
 namespace PeltaLin.UIKit.Controls
 {

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-using PeltaLin.UIKit.Extensions;
 
 /// <summary>
 /// Content host for the busy overlay; it carries a mask brush and shifts itself through its own

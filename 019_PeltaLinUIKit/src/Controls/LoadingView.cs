@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using PeltaLin.UIKit.Extensions;
 
 /// <summary>
 /// Shows one overlay at a time in Presenter; each show returns an id that Close can match before

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 
-using PeltaLin.UIKit.Extensions;
 
 public abstract class MessageBoxBaseWindowPage
     : WindowPage

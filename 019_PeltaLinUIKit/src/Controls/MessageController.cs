@@ -1,4 +1,3 @@
-using PeltaLin.UIKit.Services;
 using PeltaLin.UIKit.Util;
 using System;
 using System.Threading.Tasks;

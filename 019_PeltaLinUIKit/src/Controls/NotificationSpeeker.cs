@@ -11,12 +11,12 @@ namespace PeltaLin.UIKit.Controls
             {
                 throw new System.ArgumentException();
             }
-            var notificationFilter = PeltaLin.Core.InstanceFactory.Current.GetInstance<INotificationFilter>();
+            var notificationFilter = PeltaLin.Core.InstanceFactory.Current.GetInstance<INotificationFilter>(null, true);
             if (notificationFilter == null || !notificationFilter.EnableTTS(notification))
             {
                 return;
             }
-            var speek = PeltaLin.Core.InstanceFactory.Current.GetInstance<ISpeekVoice>();
+            var speek = PeltaLin.Core.InstanceFactory.Current.GetInstance<ISpeekVoice>(null, true);
             if (speek != null)
             {
                 speek.GetVoice(notification.SpeekContent);

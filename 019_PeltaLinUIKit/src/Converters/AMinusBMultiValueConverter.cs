@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using System.Collections.Generic;
-using PeltaLin.Log;
 
 namespace PeltaLin.UIKit.Converters
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using PeltaLin.Log;
 
 namespace PeltaLin.UIKit.Converters
 {

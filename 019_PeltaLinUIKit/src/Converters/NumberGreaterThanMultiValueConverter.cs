@@ -1,4 +1,3 @@
-using PeltaLin.Extension;
 using System;
 using System.Linq;
 using System.Windows;

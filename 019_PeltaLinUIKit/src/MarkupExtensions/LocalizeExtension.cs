@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Markup;
 
-using PeltaLin.Localization;
 using PeltaLin.Core;
 using System.Resources;
 using System.IO;

@@ -242,7 +242,7 @@ namespace PeltaLin.UIKit.Util
         /// <summary>
         /// 找到对应的WinForm窗体
         /// </summary>
-        public static Form FindParentForm(UIElement control)
+        public static Form FindParentForm(this UIElement control)
         {
             var adapter = FindElementHost(control);
             if (adapter == null)
@@ -255,7 +255,7 @@ namespace PeltaLin.UIKit.Util
         /// <summary>
         /// 找到对应的WPF窗体
         /// </summary>
-        public static Window FindParentWindow(DependencyObject dependencyObject)
+        public static Window FindParentWindow(this DependencyObject dependencyObject)
         {
             if (dependencyObject == null)
             {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Device.Print;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 {

@@ -1,7 +1,5 @@
 using System;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Device.Print;
-using PeltaLin.Infrastructure.Device.Print.PrintContent;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.POSExternalDeviceServiceFramework.AICamera.AIDetect;
 using PeltaLin.UIKit.Controls;
 using System.Collections.Generic;
 using System.Drawing;

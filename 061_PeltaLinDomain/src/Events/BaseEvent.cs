@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Interface;
 using System;
 
 namespace PeltaLin.Domain.Events

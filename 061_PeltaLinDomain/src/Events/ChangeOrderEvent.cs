@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Core;
 using PeltaLin.Domain.Objects;
 using System.Collections.Generic;
 

@@ -1,9 +1,4 @@
 using PeltaLin.Persistence;
-using PeltaLin.Domain.Models;
-using PeltaLin.Domain.Enums;
-using PeltaLin.Persistence.Models;
-using PeltaLin.Persistence.Helper;
-using PeltaLin.Domain.Constants;
 using System.Windows.Threading;
 using PeltaLin.Domain.Services;
 

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Interface.RequestViewModel;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
 using System.Collections.Generic;

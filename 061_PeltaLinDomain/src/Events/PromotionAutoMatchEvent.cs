@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using System;
 using System.Windows.Controls;
-using PeltaLin.Domain.Core;
 using System.Windows;
 
 namespace PeltaLin.Domain.Events

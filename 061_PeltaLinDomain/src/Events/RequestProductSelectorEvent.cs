@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Events;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using cn.dalrerio.peltalin.app.sync.model;
 using PeltaLin.Infrastructure.Data;
 using FenlaTra;
 

@@ -4,11 +4,7 @@ using Newtonsoft.Json;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Management;
-using PeltaLin.Infrastructure.Text;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Data;
-using PeltaLin.Persistence.Stores;
 
 namespace PeltaLin.Domain.Objects
 {

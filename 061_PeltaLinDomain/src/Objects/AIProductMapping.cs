@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Attributes;
-using PeltaLin.Infrastructure.Enums;
 using PeltaLin.Infrastructure.Extensions;
 using System;
 using System.Data;

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Data.Contexts;
 using System.Collections.Generic;
 using System.Drawing;
 

@@ -5,7 +5,6 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

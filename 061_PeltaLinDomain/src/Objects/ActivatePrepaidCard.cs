@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data.Json;
-using cn.dalrerio.peltalin.checkout.service;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data.Json;
-using cn.dalrerio.peltalin.checkout.service;
 
 namespace PeltaLin.Domain.Objects
 {

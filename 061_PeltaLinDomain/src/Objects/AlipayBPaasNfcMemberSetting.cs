@@ -10,8 +10,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
 
     /// <summary>
     /// Payment-app NFC member settings for one userId, built from a local database row. Every

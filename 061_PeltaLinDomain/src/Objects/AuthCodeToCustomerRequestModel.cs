@@ -1,5 +1,4 @@
 using System;
-using cn.dalrerio.peltalin.checkout.service;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Serialization;
 using PeltaLin.Infrastructure.Threading;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ namespace PeltaLin.Domain.Objects
 {
 	using System;
 	using System.Linq;
-	using SQLite4Net.Attributes;
 
 #region Codegeneration coming from MDF
     /// <summary>

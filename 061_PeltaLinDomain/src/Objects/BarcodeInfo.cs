@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Service;
-using PeltaLin.Utils.ExceptionManage;
-using PeltaLin.Domain.Interface;
-using PeltaLin.Infrastructure.Common;
 
 namespace PeltaLin.Domain.Objects
 {

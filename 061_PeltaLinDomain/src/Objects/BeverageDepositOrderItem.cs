@@ -9,8 +9,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
 
     /// <summary>
     /// One stored drink line inside a deposit order. remainQuantity drops with each take-out while

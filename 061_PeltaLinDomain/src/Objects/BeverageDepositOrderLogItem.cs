@@ -9,8 +9,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
     /// <summary>
     /// One row per deposit or take-out on a stored-drink order item. operateType 0 is a take-out
     /// and 1 adds stock; afterOperateQuantity is the remaining quantity after this step, so entries

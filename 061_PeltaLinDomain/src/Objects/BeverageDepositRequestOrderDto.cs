@@ -1,4 +1,3 @@
-using PeltaLin.Core.Caching;
 using PeltaLin.Core.Json;
 
 using Newtonsoft.Json;

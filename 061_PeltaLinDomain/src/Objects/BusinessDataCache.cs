@@ -2,10 +2,8 @@ namespace PeltaLin.Domain.Objects
 {
     using PeltaLin.Domain;
     using PeltaLin.Infrastructure.Data.SqlBuilder;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
     using System.Runtime.CompilerServices;
 

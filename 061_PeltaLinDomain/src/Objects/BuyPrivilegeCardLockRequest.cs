@@ -1,6 +1,5 @@
 namespace PeltaLin.Domain.Objects
 {
-    using PeltaLin.Domain.Attributes;
     using System;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using MadWizard.WinUSBNet;
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure.Data.Log;
 using System;

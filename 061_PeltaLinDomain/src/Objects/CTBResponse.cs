@@ -1,5 +1,3 @@
-using MadWizard.WinUSBNet;
-using PeltaLin.Core.Extensions;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;

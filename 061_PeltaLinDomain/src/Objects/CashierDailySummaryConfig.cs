@@ -1,5 +1,4 @@
 using System;
-using cn.dalrerio.whale.utils;
 
 namespace PeltaLin.Domain.Objects
 {

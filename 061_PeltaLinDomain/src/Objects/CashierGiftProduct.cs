@@ -1,6 +1,5 @@
 using System.Data;
 using System.Data.Common;
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.Domain.Objects

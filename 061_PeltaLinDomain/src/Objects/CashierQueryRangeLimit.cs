@@ -1,10 +1,8 @@
 using System;
 using Newtonsoft.Json;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Constants;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.Services;
 
 namespace PeltaLin.Domain.Objects
 {

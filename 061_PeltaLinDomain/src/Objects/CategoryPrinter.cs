@@ -2,7 +2,6 @@ namespace PeltaLin.Domain.Objects
 {
     using System.Data;
     using System.Data.SQLite;
-    using PeltaLin.Infrastructure.Data.Logistics;
     using PeltaLin.Infrastructure.Extensions;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using System;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// Print job for the table bill slip; PrintCount starts at 1, so a job built without setting it

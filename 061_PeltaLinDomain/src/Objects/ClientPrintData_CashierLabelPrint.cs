@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using System.Collections.Generic;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// Print job for cashier labels; the items come either from PrintPendingOrderItemUids or from

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using System;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// Print job for the invoice slip, keyed by the ticket serial number and time.

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using System.Collections.Generic;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// Print job for the pre-settlement slip; unlike the bill slip, PrintCount defaults to 0 here,

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using System.Collections.Generic;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// Print job for the checkout receipt; the printer framework reads its type label and carries

@@ -7,7 +7,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Extensions;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer;
     using POSExternalDeviceServiceFramework;
-    using SQLite4Net.Attributes;
 
     /// <summary>
     /// 云端数据同步对象

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data.Json;
 using cn.dalrerio.peltalin.checkout;
-using cn.dalrerio.peltalin.checkout.service.customerdistimetime;
-using cn.dalrerio.peltalin.checkout.service.customerfllowupguider;
-using cn.dalrerio.peltalin.checkout.service.debtSubjectAccount;
 
 namespace PeltaLin.Domain.Objects
 {

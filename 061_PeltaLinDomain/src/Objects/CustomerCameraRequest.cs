@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using cn.dalrerio.peltalin.checkout.service;
 
 namespace PeltaLin.Domain.Objects
 {

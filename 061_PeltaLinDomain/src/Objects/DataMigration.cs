@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.Domain.Interface;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Objects.Cashcoupon;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Objects

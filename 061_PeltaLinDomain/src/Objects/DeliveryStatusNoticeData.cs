@@ -1,4 +1,3 @@
-using PeltaLin.Printer;
 
 using System;
 

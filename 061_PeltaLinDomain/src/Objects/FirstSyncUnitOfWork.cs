@@ -4,10 +4,8 @@ using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using cn.dalrerio.peltalin.sync;
-using cn.dalrerio.peltalin.sync.mapping;
 using cn.dalrerio.peltalin.sync.query;
 using cn.dalrerio.peltalin.sync.subscription;
-using cn.dalrerio.peltalin.sync.subscription.sql;
 using PeltaLin.Infrastructure.Data.Sqlite;
 using PeltaLin.Persistence;
 

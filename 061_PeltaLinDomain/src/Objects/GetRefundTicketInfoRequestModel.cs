@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Log;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenlaTra.Entity;
 
 namespace PeltaLin.Domain.Objects
 {

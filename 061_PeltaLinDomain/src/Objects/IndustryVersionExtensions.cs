@@ -1,4 +1,3 @@
-using AI.API.Objects;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,7 +1,6 @@
 #nullable enable
 
 using System.Data;
-using PeltaLin.Infrastructure.Data.Logistics;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.Domain.Objects;

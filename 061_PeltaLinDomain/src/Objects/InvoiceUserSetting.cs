@@ -7,7 +7,6 @@ using System.Data.Common;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Service;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Objects.Enums;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -2,14 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using PeltaLin.Print;
 using Newtonsoft.Json;
-using PeltaLin.UIKit.Configuration;
-using PeltaLin.Networking;
-using AI.API.Objects;
 using System.Data.SQLite;
-using PeltaLin.Debugging;
-using Ready2Use.Utilitys;
 
 namespace PeltaLin.Domain.Objects
 {

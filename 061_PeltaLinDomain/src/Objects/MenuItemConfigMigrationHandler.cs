@@ -1,10 +1,8 @@
 namespace PeltaLin.Domain.Objects
 {
     using log4net;
-    using PeltaLin.Infrastructure.Cryptography;
     using PeltaLin.Infrastructure.Data;
     using PeltaLin.Infrastructure.Data.Sqlite;
-    using PeltaLin.Infrastructure.Exceptions;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -16,8 +14,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
 
     using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 namespace PeltaLin.Domain.Objects;
 
-using Infrastructure.Data.Jdbc;
 using Infrastructure.Extensions;
 using System;
 using System.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Log;
 
 namespace PeltaLin.Domain.Objects
 {

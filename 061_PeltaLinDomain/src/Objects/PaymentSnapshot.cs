@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.PluginManage;
-using PeltaLin.Infrastructure.Constants;
 using Newtonsoft.Json;
 
 namespace PeltaLin.Domain.Objects

@@ -1,4 +1,3 @@
-using cn.dalrerio.peltalin.checkout.domain;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Objects

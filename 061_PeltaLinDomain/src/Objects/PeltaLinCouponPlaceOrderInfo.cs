@@ -1,4 +1,3 @@
-using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PeltaLin.Domain.Objects
 {

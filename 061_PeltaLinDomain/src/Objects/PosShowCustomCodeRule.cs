@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
-using PeltaLin.Infrastructure.Data.Logistics;
 using PeltaLin.Infrastructure.Extensions;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using PeltaLin.Infrastructure.Data;
-using SQLite4Net.Attributes;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -3,7 +3,6 @@ namespace PeltaLin.Domain.Objects;
 using System;
 using System.Data;
 using System.Data.SQLite;
-using PeltaLin.Infrastructure.Data.Logistics;
 using PeltaLin.Infrastructure.Extensions;
 
 /// <summary>

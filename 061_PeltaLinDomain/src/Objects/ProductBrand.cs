@@ -1,11 +1,8 @@
 using System;
 using System.Data;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.msWs;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.ConfigModel;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Domain.Resources;
 using log4net;
 using Log = PeltaLin.Domain.Log;
 using Newtonsoft.Json;

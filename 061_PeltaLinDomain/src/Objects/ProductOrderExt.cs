@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
 	using System.Linq;
-	using SQLite4Net.Attributes;
 
 #region Codegeneration coming from MDF
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.Domain.Base;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Infrastructure.Helpers;

@@ -1,7 +1,5 @@
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Service;
-using PeltaLin.Utils.ExceptionManage;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Common;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Objects

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using PeltaLin.Infrastructure.Extensions;
-    using PeltaLin.Persistence.SQLite;
     using System;
     using System.Data;
 

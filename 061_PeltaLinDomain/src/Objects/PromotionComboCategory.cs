@@ -1,5 +1,4 @@
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Persistence.SQLite;
 using System;
 using System.Data;
 

@@ -1,5 +1,4 @@
 using PeltaLin.Core.Json;
-using PeltaLin.Domain.Data.Repositories.ProcessorSet;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
 using System;

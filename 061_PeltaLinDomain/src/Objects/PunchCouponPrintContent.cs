@@ -1,6 +1,4 @@
-using PeltaLin.Printer;
 using System;
-using PeltaLin.Infrastructure.Models;
 
 namespace PeltaLin.Domain.Objects
 {

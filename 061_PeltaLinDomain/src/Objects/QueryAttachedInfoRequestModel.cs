@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.Domain.Sync;
 using PeltaLin.Infrastructure.Data;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 namespace PeltaLin.Domain.Objects
 {
     using Newtonsoft.Json;
-    using PeltaLin.Domain.Enums;
-    using PeltaLin.Domain.Objects.Card;
     using PeltaLin.Infrastructure.Data;
     using PeltaLin.Infrastructure.Extensions;
     using System.Net.NetworkInformation;
@@ -11,8 +9,6 @@ namespace PeltaLin.Domain.Objects
     using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
     using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
-    using PeltaLin.Infrastructure.Data.SqlBuilder.Sort;
 
     /// <summary>
     /// 根据支付宝UserId-特殊查询详情

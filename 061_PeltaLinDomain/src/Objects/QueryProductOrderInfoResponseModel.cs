@@ -1,4 +1,3 @@
-using PeltaLin.Domain.PrintTemplateElement;
 using System;
 
 namespace PeltaLin.Domain.Objects

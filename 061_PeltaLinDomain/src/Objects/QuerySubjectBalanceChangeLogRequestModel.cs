@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using cn.dalrerio.peltalin.checkout.api.debt;
-using cn.dalrerio.peltalin.checkout.vo.debtRefund;
-using cn.dalrerio.peltalin.checkout.vo.debtServiceConfig;
-using cn.dalrerio.peltalin.checkout.vo.debtExpireRefundSummary;
-using cn.dalrerio.peltalin.checkout.service;
 
 
 namespace PeltaLin.Domain.Objects

@@ -1,7 +1,6 @@
 using System;
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Utility;
 
 namespace PeltaLin.Domain.Objects
 {

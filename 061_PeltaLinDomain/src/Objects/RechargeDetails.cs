@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using PeltaLin.Abstractions;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PosTouch;

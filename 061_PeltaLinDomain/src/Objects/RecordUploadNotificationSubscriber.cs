@@ -1,7 +1,6 @@
 using cn.dalrerio.peltalin.sync.entity;
 using Newtonsoft.Json;
 using PosCheckout;
-using PeltaLin.Domain.Entities.Member;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;

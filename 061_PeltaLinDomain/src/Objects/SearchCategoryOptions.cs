@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Objects;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using PeltaLin.Infrastructure.Data.Logistics;
 using PeltaLin.Infrastructure.Extensions;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using PeltaLin.Infrastructure.Data;
-using cn.dalrerio.peltalin.checkout.service;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,14 +1,11 @@
 using System;
 using System.Data;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Utils;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Cache;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Threads;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Operations;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Sync;
 
 namespace PeltaLin.Domain.Objects
 {

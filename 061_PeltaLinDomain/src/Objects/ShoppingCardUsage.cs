@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Extensions;
 using System;
 

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Caching;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.SyncActivation;
 using System.Data;
 using PosCheckout;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Objects;
-using PosTool.Model.ApplicationRpcRequest;
 using cn.dalrerio.peltalin.checkout.vo;
 
 namespace PeltaLin.Domain.Objects

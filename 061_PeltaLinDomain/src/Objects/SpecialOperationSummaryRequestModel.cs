@@ -1,4 +1,3 @@
-using cn.dalrerio.peltalin.checkout.service;
 using System;
 
 namespace PeltaLin.Domain.Objects

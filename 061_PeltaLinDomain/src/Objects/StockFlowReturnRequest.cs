@@ -3,7 +3,6 @@ namespace PeltaLin.Domain.Objects
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using SQLite4Net.Attributes;
 
 #region Codegeneration coming from MDF
 

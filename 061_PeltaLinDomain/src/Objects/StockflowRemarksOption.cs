@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using cn.dalrerio.peltalin.sync.mapping;
-using PeltaLin.Domain.Extend;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 

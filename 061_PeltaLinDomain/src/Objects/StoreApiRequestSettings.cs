@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System;
 using System.Text;
 using System.Web;
-using PeltaLin.Infrastructure.Logging;
 
 namespace PeltaLin.Domain.Objects
 {

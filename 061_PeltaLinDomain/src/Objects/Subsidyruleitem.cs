@@ -1,5 +1,3 @@
-using PeltaLin.Core.Caching;
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Extensions;
 using System;
 using System.Data;

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Models;
 using System;
 using System.Collections.Generic;
 

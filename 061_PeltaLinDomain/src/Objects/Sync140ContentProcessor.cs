@@ -5,7 +5,6 @@ using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;
 using System;
 using cn.dalrerio.peltalin.sync;
-using PeltaLin.Infrastructure.ServiceLocation;
 using PeltaLin.Core;
 
 namespace PeltaLin.Domain.Objects

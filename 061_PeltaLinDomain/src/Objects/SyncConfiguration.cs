@@ -3,13 +3,10 @@ using cn.dalrerio.peltalin.sync.configuration;
 using cn.dalrerio.peltalin.sync.sqlbuilder;
 using cn.dalrerio.peltalin.sync.subscription;
 using cn.dalrerio.peltalin.sync.entity;
-using PeltaLin.Domain.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PeltaLin.Infrastructure.Utility;
 using PeltaLin.Infrastructure.Data;
-using ObneTo.entity;
 
 namespace PeltaLin.Domain.Objects
 {

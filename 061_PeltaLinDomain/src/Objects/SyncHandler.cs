@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using FenlaTra.Entity;
 using System.Linq;
 
 namespace PeltaLin.Domain.Objects

@@ -1,11 +1,7 @@
 using cn.dalrerio.peltalin.sync;
-using cn.dalrerio.peltalin.sync.mapping;
 using System.Linq.Expressions;
-using cn.dalrerio.whale.utils;
 using cn.dalrerio.peltalin.sync.entity;
 using cn.dalrerio.peltalin.sync.query;
-using cn.dalrerio.peltalin.sync.exception;
-using cn.dalrerio.peltalin.sync.util;
 
 namespace PeltaLin.Domain.Objects
 {

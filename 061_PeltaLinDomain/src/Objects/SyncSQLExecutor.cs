@@ -1,5 +1,4 @@
 using cn.dalrerio.peltalin.sync;
-using cn.dalrerio.peltalin.sync.mapping;
 using cn.dalrerio.peltalin.sync.query;
 using cn.dalrerio.peltalin.sync.subscription;
 using PeltaLin.Domain.Services;

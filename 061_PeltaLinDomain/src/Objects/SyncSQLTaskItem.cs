@@ -1,5 +1,4 @@
 using cn.dalrerio.peltalin.sync;
-using cn.dalrerio.peltalin.sync.mapping;
 using System.Data.SQLite;
 
 namespace PeltaLin.Domain.Objects

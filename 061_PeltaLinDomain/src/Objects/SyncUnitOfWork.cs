@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Base;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
 using System.Data.SQLite;

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;

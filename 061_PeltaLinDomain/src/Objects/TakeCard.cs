@@ -1,4 +1,3 @@
-using PeltaLin.Abstractions;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Objects

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;

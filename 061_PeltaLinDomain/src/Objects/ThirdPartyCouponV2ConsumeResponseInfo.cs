@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.Domain.Objects

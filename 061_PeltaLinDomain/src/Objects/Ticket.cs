@@ -6,23 +6,8 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using PosCheckout.cn.dalrerio.peltalin.checkout.vo;
-using PeltaLin.Domain.Objects.api;
-using PeltaLin.Domain.Objects.printReceipt;
 using PeltaLin;
-using PeltaLin.Domain.Objects.activation;
-using PeltaLin.Domain.Objects.update;
-using PeltaLin.Domain.Objects.member;
-using PeltaLin.Domain.Objects.options;
-using PeltaLin.Domain.Objects.platform;
-using PeltaLin.Domain.Objects.queue;
-using PeltaLin.Domain.Objects.print;
-using PeltaLin.Domain.Objects.shared;
-using PeltaLin.Domain.Objects.uniCashbox;
-using PeltaLin.Domain.Random;
-using PeltaLin.Domain.Front;
 using static PeltaLin.Domain.Objects.TicketAddRequestModel;
-using PeltaLin.Domain.Objects.login;
-using PeltaLin.Domain.Objects.refund;
 
 namespace PeltaLin.Domain.Objects
 {

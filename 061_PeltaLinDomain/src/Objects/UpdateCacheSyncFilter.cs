@@ -1,6 +1,5 @@
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.ServiceLocation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

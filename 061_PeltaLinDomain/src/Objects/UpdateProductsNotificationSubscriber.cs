@@ -1,5 +1,4 @@
 using cn.dalrerio.peltalin.sync.entity;
-using cn.dalrerio.peltalin.sync.subscription.sql;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Common;
 using System;
 
 namespace PeltaLin.Domain.Objects

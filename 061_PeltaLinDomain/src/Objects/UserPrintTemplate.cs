@@ -1,5 +1,4 @@
 using System;
-using SQLite4Net.Attributes;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -5,15 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Enum;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Caches;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Event;
-using PeltaLin.UIKit.Printing;
 using Newtonsoft.Json.Linq;
-using PeltaLin.Domain.IPrintTicket;
 using PeltaLin.Domain.Services;
 
 namespace PeltaLin.Domain.Objects

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Log;
 
 using System.Collections.Generic;
 

@@ -5,8 +5,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.IO;
-using PeltaLin.Infrastructure.Text;
-using PeltaLin.Infrastructure.Util;
 
 namespace PeltaLin.Domain.Objects
 {

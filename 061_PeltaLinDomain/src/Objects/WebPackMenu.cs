@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using System.Data.SQLite;
 using PeltaLin.Domain.Objects.LocalWebsite;
-using PeltaLin.Infrastructure.Data.Logistics;
 using PeltaLin.Infrastructure.Extensions;
 
 /// <summary>

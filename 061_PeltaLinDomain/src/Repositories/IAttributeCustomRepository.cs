@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Objects;
 
 namespace PeltaLin.Domain.Repositories
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
 using PeltaLin.Domain.Objects;

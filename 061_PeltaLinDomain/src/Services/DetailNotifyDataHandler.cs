@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FenlaTra.Json;
-using FenlaTra.Entity;
 
 using System.Threading;
 using PeltaLin.Core;

@@ -1,5 +1,3 @@
-using FenlaTra.Entity;
-using FenlaTra.Entity.NotifyMessageDataStructure;
 
 namespace PeltaLin.Domain.Services
 {

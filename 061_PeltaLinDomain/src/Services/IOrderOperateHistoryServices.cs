@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using System;
 using System.Collections.Generic;
-using PeltaLin.Domain.Data.Expansions;
 
 namespace PeltaLin.Domain.Services
 {

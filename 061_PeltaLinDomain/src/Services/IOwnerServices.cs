@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Data;
 
 namespace PeltaLin.Domain.Services
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.ProductOrder.Logistic;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Data.Expansions;
 using PeltaLin.Domain.Objects;
 using System;
 using System.Collections.Generic;

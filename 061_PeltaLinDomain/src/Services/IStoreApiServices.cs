@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Legacy;
 using System;
 namespace PeltaLin.Domain.Services
 {

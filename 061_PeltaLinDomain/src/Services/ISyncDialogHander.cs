@@ -1,4 +1,3 @@
-using FenlaTra.Entity;
 
 namespace PeltaLin.Domain.Services
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Legacy;
 using PeltaLin.Domain.Objects.Tickets;
 using System;
 using System.Collections.Generic;

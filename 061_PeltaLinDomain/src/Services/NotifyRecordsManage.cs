@@ -1,4 +1,3 @@
-using FenlaTra.Entity;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;

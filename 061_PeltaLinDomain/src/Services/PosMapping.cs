@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Services
 {
     using cn.dalrerio.peltalin.sync.entity;
-    using cn.dalrerio.peltalin.sync.mapping;
 
     /// <summary>
     /// handle sync data how to persistent

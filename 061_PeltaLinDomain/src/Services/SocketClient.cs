@@ -6,10 +6,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
-using FenlaTra.Constant;
-using FenlaTra.Entity;
-using FenlaTra.Tcp;
-using FenlaTra.Util;
 using PeltaLin.Core;
 using System.Threading;
 

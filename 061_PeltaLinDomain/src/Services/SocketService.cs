@@ -1,5 +1,3 @@
-using FenlaTra.Constant;
-using FenlaTra.Service;
 
 namespace PeltaLin.Domain.Services
 {

@@ -2,9 +2,7 @@ namespace PeltaLin.Domain.Services
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Domain.Utilities;
     using PeltaLin.Infrastructure.Data.Log;
-    using FenlaTra.Entity;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -182,7 +182,7 @@ namespace PeltaLin.Comm.Http
                 HttpListenerContext context = this.listener.EndGetContext(asyncResult);//当前回调已经处理完毕，客户端和服务器的连接已经是新建的了。
 
                 //对请求进行处理（如果采用线程池的话，http对带宽的利用率会高很多，只是开销大），与监听http请求是并行执行的
-                ThreadWorkPool.QueueThreadWork(new CallbackThreadWork(ProcessRequest, context));
+                ThreadWorkPool.QueueThreadWork(new CallbackThreadWork(new WaitCallback(ProcessRequest), context));
             }
             catch (Exception ex)
             {//回调中的异常统一归口在这里，处理完了继续begin开始下一个回调

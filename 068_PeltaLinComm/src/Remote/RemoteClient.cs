@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using PeltaLin.Core.SmHelpers;
 
 namespace PeltaLin.Comm.Remote {
     /// <summary>
@@ -90,7 +91,7 @@ namespace PeltaLin.Comm.Remote {
         /// the service block starts at offset 16.
         /// </summary>
         private Stream CreateInvokeRequest(string service, string method, object[] args) {
-            CacheStream stream = new CacheStream();
+            CacheStream stream = new CacheStream(SmChannel.Buffers, 4);
             SmUtils.WriteShort(stream, RemoteServer.VERSION);
             // Declares a 12-byte header. Only the first 8 bytes are written, and the server needs
             // at least 8.

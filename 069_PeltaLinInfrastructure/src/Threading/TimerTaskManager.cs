@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Core;
 
 namespace PeltaLin.Infrastructure.Threading
 {

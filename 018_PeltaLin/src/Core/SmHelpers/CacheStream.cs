@@ -71,9 +71,9 @@ namespace PeltaLin.Core.SmHelpers
             set
             {
                 CheckDisposed();
-                if (position < 0 || position >= length)
+                if (value < 0 || value > length)
                 {
-                    throw new ArgumentOutOfRangeException("value", string.Format("设置的“Position”的大小“{0}”不合法！", position));
+                    throw new ArgumentOutOfRangeException("value", string.Format("设置的“Position”的大小“{0}”不合法！", value));
                 }
 
                 position = (int)value;

@@ -8,8 +8,6 @@ using System.Collections.Concurrent;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Utility;
-using PeltaLin.Utility.XmlSerializer;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 {

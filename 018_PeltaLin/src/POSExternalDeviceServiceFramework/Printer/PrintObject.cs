@@ -347,12 +347,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             return string.Empty;
         }
 
-        public object GetFieldValue(TemplateBuildArgs args, string field)
+        public string GetFieldValue(TemplateBuildArgs args, string field)
         {
             var printProperty = GetProperty(field);
             if (printProperty != null)
             {
-                return printProperty.GetValue();
+                return printProperty.FormatValue(null);
             }
 
             return null;

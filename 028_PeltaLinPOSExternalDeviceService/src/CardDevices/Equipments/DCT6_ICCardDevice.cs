@@ -86,6 +86,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
             this.Close();
         }
 
+        public bool WriteNumber(out string msg, CardDeviceSetting setting, string inputNumber)
+        {
+            msg = "该读卡器不支持写卡！";
+            return false;
+        }
+
         /// <summary>
         /// Sequence is fixed: find card, authenticate the block, then read it; each step needs the
         /// previous one to have succeeded on icdev.

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Infrastructure.Check;
 using System.Text;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,4 @@
 using PeltaLin.POSExternalDeviceServiceFramework.CardDevices;
-using PeltaLin.Entity.ExternalDevice;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -1,5 +1,4 @@
 using System;
-using Common = PeltaLin.POSExternalDeviceServiceFramework.Common;
 
 using System.IO;
 
@@ -73,13 +72,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 				switch (requestContext.TransactionType)
 				{
 					//消费交易
-					case PeltaLin.POSExternalDeviceServiceFramework.Common.TransactionType.Consumption:
+					case TransactionType.Consumption:
 						transType = "02";
 						break;
-					case PeltaLin.POSExternalDeviceServiceFramework.Common.TransactionType.Refund:
+					case TransactionType.Refund:
 						transType = "03";
 						break;
-					case PeltaLin.POSExternalDeviceServiceFramework.Common.TransactionType.RePrint:
+					case TransactionType.RePrint:
 						transType = "16";
 						break;
 				}
@@ -130,7 +129,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 			}
 			catch (Exception ex)
 			{
-				Log.LoggerFactory.GetLogger().ErrorAsync("通联支付操作异常：" + ex.ToString());
+				Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("通联支付操作异常：" + ex.ToString());
 			}
 
 			finally

@@ -3,8 +3,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using System.IO;
 using PeltaLin.POSExternalDeviceServiceFramework;
-using PeltaLin.POSExternalDeviceServiceFramework.Common;
-using Common = PeltaLin.POSExternalDeviceServiceFramework.Common;
 
 
 
@@ -138,7 +136,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 			}
 			catch (Exception ex)
 			{
-				Log.LoggerFactory.GetLogger().ErrorAsync("构造银联交易数据时出错：" + ex.Message);
+				Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("构造银联交易数据时出错：" + ex.Message);
 			}
 
 			return builder.ToString();
@@ -223,7 +221,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 				}
 				catch (Exception ex)
 				{
-					Log.LoggerFactory.GetLogger().ErrorAsync("银联付款后返回数据记录错误：" + ex.Message + "\r\n数据：" + response);
+					Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("银联付款后返回数据记录错误：" + ex.Message + "\r\n数据：" + response);
 				}
 			}
 

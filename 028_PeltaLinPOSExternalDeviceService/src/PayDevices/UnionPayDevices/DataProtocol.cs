@@ -33,7 +33,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
             }
             catch(Exception ex)
             {
-                var logger = InstanceFactory.Current.GetInstance<ILogger>();
+                var logger = InstanceFactory.Current.GetInstance<Core.ILogger>(null);
                 logger.ErrorAsync("调用设备失败！", ex);
             }
 

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.POSExternalDeviceServiceFramework.Common;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 {

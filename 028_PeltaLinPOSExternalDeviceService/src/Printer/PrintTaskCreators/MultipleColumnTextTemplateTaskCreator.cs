@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.ESCPOS;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TaskQueue;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;

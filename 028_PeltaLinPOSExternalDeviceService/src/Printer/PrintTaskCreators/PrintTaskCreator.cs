@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.ESCPOS;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TaskQueue;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -102,7 +101,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintTaskCreators
         {
             List<IPrintAdapter> enablePrinters = new List<IPrintAdapter>();
 
-            var configuration = InstanceFactory.Current.GetInstance<IPrintSettingsConfiguration>();
+            var configuration = InstanceFactory.Current.GetInstance<IPrintSettingsConfiguration>(null);
             var currentPrinters = PrintAdapterFactory.CreatePrintersWithSettings(printAction, configuration);
 
             foreach (IPrintAdapter printer in currentPrinters)

@@ -1,6 +1,4 @@
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Device.Print.PrintContent;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.Tso;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 {

@@ -22,5 +22,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         /// <param name="field"></param>
         /// <returns></returns>
         string GetFieldValue(TemplateBuildArgs args, string field);
+
+        ITemplateElementFilter GetListFilter(TemplateBuildArgs args, string field);
     }
 }

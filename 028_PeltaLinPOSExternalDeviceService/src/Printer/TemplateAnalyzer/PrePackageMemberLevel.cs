@@ -1,5 +1,4 @@
 using System.Windows;
-using PeltaLin.Infrastructure.Configuration;
 
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer

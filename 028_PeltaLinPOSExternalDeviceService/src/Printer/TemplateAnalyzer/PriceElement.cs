@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
-using PeltaLin.Infrastructure.Configuration;
 using System.Drawing;
 using Newtonsoft.Json;
 

@@ -1,5 +1,3 @@
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.AutoCode;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.PrinterMapper;
 using System.Collections.ObjectModel;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer

@@ -2,16 +2,11 @@ using System;
 using System.Reflection;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.DriveCells;
 using System.Windows.Documents;
-using CARTPostPrinting.PeltalinPrintProtocol;
-using CARTPostPrinting.PeltalinPrintProtocol.PrintElements;
-using CARTPostPrinting.PeltalinPrintProtocol.PrintElements.Formattable;
-using CARTPostPrinting.PeltalinPrintProtocol.PrintElements.Text;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
 using System.Text;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using PeltaLin.Framework.Printer;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 {
@@ -524,7 +519,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                         if (imgsb.Length > 0)
                         {
                             string content = imgsb.ToString();
-                            BlockDriveCell cell = null;
+                            ImageDriveCell cell = null;
 
                             var pprovider = provider as IPrinterInfoProvider;
                             switch (image.Type)

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Documents;
-using PeltaLin.Infrastructure.Configuration;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 {

@@ -16,7 +16,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
     {
         protected string inputTemplate;//入模板,入模板可能包含有标签(例如:[#1#] )
         protected string currentTemplate;//当前处理的模板(例如:未删除标签时)
-        public PeltalinPrintDocument GetPeltalinPrintDocument(object model,ITextTemplatePrintDataProvider reader)
+        public PeltalinPrintDocument GetPeltalinPrintDocument(IPrintAdapter adapter, object model,ITextTemplatePrintDataProvider reader)
         {
             inputTemplate = reader.GetTemplate();
             currentTemplate = reader.Pretreatment(model, inputTemplate, null, null);
@@ -28,7 +28,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             var formatter = new TemplateFormatter();
             var element = new TemplateElement { Template = currentTemplate };
             formatter.Format(element);
-            var rows =  formatter.RowFormat(element,isUseDebugModeParser: false);
+            var rows =  formatter.RowFormat(element, false);
             //currentTemplate----【剔除[##]、[[]]、@p#p@、-si<18>】
             PeltalinPrintDocument doc = PeltalinPrintDocument.Create(reader, model);
             // The display copy strips the [[ and ]] and [% and %] markers, the @p#1# and #1#p@
@@ -40,7 +40,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             return doc;
         }
 
-        public IEnumerable<PeltalinPrintDocument> GetPeltalinPrintDocuments(IEnumerable<TemplatePrintModelStruct> modelStructs, ITextTemplatePrintDataProvider reader)
+        public IEnumerable<PeltalinPrintDocument> GetPeltalinPrintDocuments(IPrintAdapter adapter, IEnumerable<TemplatePrintModelStruct> modelStructs, ITextTemplatePrintDataProvider reader)
         {
             // This processor does not build multi-label batches and always returns null.
             return null;

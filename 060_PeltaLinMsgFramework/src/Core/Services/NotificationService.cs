@@ -130,7 +130,7 @@ namespace PeltaLin.MsgFramework.Core.Services
         {
             // State is set before Save so the stored row already says Scheduled or OnLine. A
             // CreatedAt left at default is filled in with the current UTC time.
-            message.State = message.DelayUntil != null ? MessageState.Scheduled : MessageState.OnLine;
+            message.State = message.DelayUntil != null ? MessageState.Scheduled : MessageState.Pending;
             if (message.CreatedAt == default(DateTimeOffset))
                 message.CreatedAt = DateTimeOffset.UtcNow;
 

@@ -153,7 +153,7 @@ namespace PeltaLin.MsgFramework.Infrastructure.Persistence
                 if (end.HasValue) sb.Append(" AND CreatedAt < @End");
                 if (!string.IsNullOrEmpty(type)) sb.Append(" AND Type = @Type");
                 if (!string.IsNullOrEmpty(subType)) sb.Append(" AND SubType = @SubType");
-                if (state.HasValue && state.Value != MessageState.None)
+                if (state.HasValue && state.Value != MessageState.All)
                 {
                     if (state.Value == MessageState.Todo) sb.Append(" AND State IN (@S1,@S2,@S3)"); else sb.Append(" AND State = @State");
                 }
@@ -166,7 +166,7 @@ namespace PeltaLin.MsgFramework.Infrastructure.Persistence
                 if (end.HasValue) cmd.Parameters.Add(new SQLiteParameter("@End", end.Value.ToUniversalTime().ToString("o")));
                 if (!string.IsNullOrEmpty(type)) cmd.Parameters.Add(new SQLiteParameter("@Type", type));
                 if (!string.IsNullOrEmpty(subType)) cmd.Parameters.Add(new SQLiteParameter("@SubType", subType));
-                if (state.HasValue && state.Value != MessageState.None)
+                if (state.HasValue && state.Value != MessageState.All)
                 {
                     if (state.Value == MessageState.Todo)
                     { cmd.Parameters.Add(new SQLiteParameter("@S1", 2)); cmd.Parameters.Add(new SQLiteParameter("@S2", 3)); cmd.Parameters.Add(new SQLiteParameter("@S3", 5)); }
@@ -216,7 +216,7 @@ namespace PeltaLin.MsgFramework.Infrastructure.Persistence
                 int stateMode = 0; // 0 none, 1 exact, 2 todo-3 states
                 if (state.HasValue)
                 {
-                    if (state.Value == MessageState.None)
+                    if (state.Value == MessageState.All)
                     {
                         stateMode = 0;
                     }

@@ -4,7 +4,6 @@ using System.Windows;
 
 namespace PeltaLin.Domain.Events.User
 {
-    using PeltaLin.Domain.Services.Core;
 
     /// <summary>
     /// 请求用户登录

@@ -1,4 +1,3 @@
-using ProtoBuf;
 
 namespace PeltaLin.Domain.Objects.DataReport
 {

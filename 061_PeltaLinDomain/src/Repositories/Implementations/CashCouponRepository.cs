@@ -5,7 +5,6 @@ using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.CacheManager;
 using SQLite = System.Data.SQLite;
 using PeltaLin.Infrastructure.Data.Log;
 

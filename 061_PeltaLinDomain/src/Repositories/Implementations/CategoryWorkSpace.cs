@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
-using PeltaLin.Infrastructure.Util.Enums;
 using System.Linq;
 
 namespace PeltaLin.Domain.Repositories.Implementations

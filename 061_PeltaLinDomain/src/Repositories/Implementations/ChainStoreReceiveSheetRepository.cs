@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.POSProtocol;
 using System;
 using PeltaLin.Infrastructure.Extensions;
 using System.Data.SQLite;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.SQLBuilder;
-using PeltaLin.Domain.SQLBuilder.Dialect;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;

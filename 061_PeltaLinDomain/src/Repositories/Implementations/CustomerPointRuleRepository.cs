@@ -1,8 +1,5 @@
-using PeltaLin.Core.Weixin;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.SQLBuilder;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Data.Session;
 using PeltaLin.Infrastructure.Extensions;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Repositories.Interfaces;
 using System.Data;
 
 namespace PeltaLin.Domain.Repositories.Implementations

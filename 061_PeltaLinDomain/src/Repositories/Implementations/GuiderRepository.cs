@@ -1,10 +1,8 @@
-using Peltalin.Domain.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Serialization;
 using System;
 using System.Collections.Generic;
 using System.Data;

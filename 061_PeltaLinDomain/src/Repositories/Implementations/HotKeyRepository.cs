@@ -10,7 +10,6 @@ using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Domain.I18N;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
 

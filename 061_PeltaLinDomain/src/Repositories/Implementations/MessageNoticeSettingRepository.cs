@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Persistence;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using System.Data.SQLite;

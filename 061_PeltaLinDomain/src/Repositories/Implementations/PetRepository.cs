@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Domain.Objects.ParameterObjects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
 

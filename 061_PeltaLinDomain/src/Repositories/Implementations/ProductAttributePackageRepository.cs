@@ -1,6 +1,4 @@
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Repositories.Abstractions;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using System;

@@ -7,7 +7,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
-using PeltaLin.Infrastructure.Data.SqlBuilder.Where.Comparisons;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Extensions;

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Caching;
 using PeltaLin.Infrastructure.Data;
 using System.Collections.Concurrent;
 

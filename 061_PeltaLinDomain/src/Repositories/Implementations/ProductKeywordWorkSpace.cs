@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Param;
 using PeltaLin.Domain.Services;
 using System.Data.Common;
 using System.Data.SQLite;

@@ -1,14 +1,9 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Repositories.Implementations.Comparers;
-using PeltaLin.Domain.Repositories.Implementations.Connectors;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.CacheManager;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Insert;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Utils.Misc;
 using PeltaLin.Persistence;
-using PeltaLin.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
-using PeltaLin.Infrastructure.Yogapay;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;

@@ -5,7 +5,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
-using PeltaLin.Infrastructure.Data.SqlBuilder.Functions;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Persistence;
@@ -15,9 +14,6 @@ using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
-using cn.dalrerio.peltalin.checkout.dto;
-using cn.dalrerio.peltalin.checkout.domain;
-using cn.dalrerio.peltalin.checkout.domain.rule;
 using Newtonsoft.Json;
 namespace PeltaLin.Domain.Repositories.Implementations
 {

@@ -8,10 +8,7 @@ using System.Data.Common;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
-using PeltaLin.Infrastructure.Cache;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Data.SqlBuilder.Parsers;
-using PeltaLin.Infrastructure.Caching;
 using PeltaLin.Domain.Objects;
 
 

@@ -10,10 +10,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
-using PeltaLin.Infrastructure.Cache;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Data.SqlBuilder.Parsers;
-using PeltaLin.Infrastructure.Caching;
 
 
 namespace PeltaLin.Domain.Repositories.Implementations

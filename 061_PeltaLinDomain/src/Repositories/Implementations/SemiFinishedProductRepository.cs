@@ -8,7 +8,6 @@ using System.Data.SQLite;
 using System.Data;
 using PeltaLin.Persistence;
 using Newtonsoft.Json;
-using PeltaLin.POSProtocol;
 using PeltaLin.Infrastructure.Data.Sqlite;
 
 namespace PeltaLin.Domain.Repositories.Implementations

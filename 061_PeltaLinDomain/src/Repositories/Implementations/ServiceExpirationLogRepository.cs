@@ -3,7 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Infrastructure.Data.Sqlite;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Domain.Repositories.Interfaces;
 using System.Collections.Generic;
 using System;
 using System.Linq;

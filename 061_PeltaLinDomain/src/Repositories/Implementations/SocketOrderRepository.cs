@@ -1,6 +1,5 @@
 using log4net.Util;
 using Newtonsoft.Json.Linq;
-using PeltaLin.Domain.Constants;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Orders;
 using PeltaLin.Infrastructure;
@@ -9,7 +8,6 @@ using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;

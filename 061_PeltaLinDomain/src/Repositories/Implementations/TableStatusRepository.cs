@@ -9,7 +9,6 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
-using PeltaLin.Infrastructure.DbBase.ProtocolEntities;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.Domain.Repositories.Implementations

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Constant;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;

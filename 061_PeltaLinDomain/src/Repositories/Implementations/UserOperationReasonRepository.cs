@@ -5,7 +5,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.CacheManager;
 using PeltaLin.Infrastructure.Data.Log;
 using SQLite = System.Data.SQLite;
 

@@ -1,7 +1,6 @@
 namespace PeltaLin.Domain.Repositories.Implementations
 {
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Domain.SqlRepositories;
     using PeltaLin.Infrastructure.Data;
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.Infrastructure.Data.SqlBuilder;

@@ -9,7 +9,6 @@ namespace PeltaLin.Domain.Repositories.Implementations
     using System.Data;
     using System.Data.Common;
     using System.Data.SQLite;
-    using PeltaLin.Domain.Sync.Objects;
     using PeltaLin.Infrastructure.Data.Sqlite;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using PeltaLin.Domain.Repositories.Interfaces;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;

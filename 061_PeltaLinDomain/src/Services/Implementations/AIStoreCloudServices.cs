@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.DAO;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Helpers;

@@ -4,8 +4,6 @@ using System.Text.RegularExpressions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Infrastructure.Exceptions;
-using PeltaLin.Infrastructure.Utility;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data;
 

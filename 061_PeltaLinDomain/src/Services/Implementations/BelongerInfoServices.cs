@@ -1,9 +1,7 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.NetworkObjects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Services;
 using System;
 
 namespace PeltaLin.Domain.Services.Implementations

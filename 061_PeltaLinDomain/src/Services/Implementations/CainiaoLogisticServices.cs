@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using PeltaLin.Domain.Objects.ProductOrder;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Domain.Services.Implementations.BaseServices;
 using System.Linq;
 
 namespace PeltaLin.Domain.Services.Implementations

@@ -1,14 +1,6 @@
-using PeltaLin.Domain.DataSync;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Services.CustomExtensions;
-using PeltaLin.Domain.Services.CustomExtensions.Sync;
-using PeltaLin.Domain.Utils.DB;
-using PeltaLin.Domain.Utils.String;
 using PeltaLin.Infrastructure.Data.Log;
-using ObneTo;
-using ObneTo.Objects.Response;
-using ObneTo.Plugins;
 using System;
 using System.Collections.Generic;
 using System.Linq;

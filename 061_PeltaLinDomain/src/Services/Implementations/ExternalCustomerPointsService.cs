@@ -1,7 +1,5 @@
 using PeltaLin.Domain.Objects;
 using System;
-using PeltaLin.Domain.Objects.Payment;
-using PeltaLin.Domain.Objects.ExternalCustomerPoints;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

@@ -2,17 +2,12 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.CodeEncoders;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Messaging;
-using PeltaLin.Services;
-using PeltaLin.Services.Entities;
-using PeltaLin.Services.Objects;
 using System;
 using System.Drawing;
 using System.Linq;
-using static PeltaLin.LocalizeExtensions;
 using Plugin = PeltaLin.Domain.Objects.Plugin;
+using static PeltaLin.LocalizeExtensions;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

@@ -4,29 +4,8 @@ using System.Collections.Generic;
 using PeltaLin.Core;
 using System.Threading;
 using System.Threading.Tasks;
-using PeltaLin.Domain.Services.Queues;
 using System.Windows;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Services.ModelMappers;
-using PeltaLin.Domain.Objects.Outputs.CreateSalesOrder;
-using PeltaLin.Domain.Objects.Outputs.CreateReturnGoodsSingle;
-using PeltaLin.Domain.Services.Queues.Items.CreateSalesOrder;
-using PeltaLin.Domain.Services.Queues.Items.CreateReturnGoodsSingle;
-using PeltaLin.Domain.Services.Queues.Items.SyncProducts;
-using PeltaLin.Domain.Services.Queues.Items.SyncPromotions;
-using PeltaLin.Domain.Services.Queues.Items.CreateWholeDay;
-using PeltaLin.Domain.Services.Queues.Items.CreateGiftDeposit;
-using PeltaLin.Domain.Services.Queues.Items.CreateCustomer;
-using PeltaLin.Domain.Services.Queues.Items.DeleteCustomerCard;
-using PeltaLin.Domain.Services.Queues.Items.UpdateCustomerCard;
-using PeltaLin.Domain.Services.Queues.Items.UpdateCustomer;
-using PeltaLin.Domain.Services.Queues.Items.AddCustomerCardBalance;
-using PeltaLin.Domain.Services.Queues.Items.CutCustomerCardBalance;
-using PeltaLin.Domain.Services.Queues.Items.CreateSalesOrderPayment;
-using PeltaLin.Domain.Services.Queues.Items.AddressServices;
-using PeltaLin.Domain.Services.Queues.Items.UpdateStore;
-using PeltaLin.Domain.Services.Queues.Items.CreateUseGiftCoupon;
-using PeltaLin.Domain.Services.Queues.Items.RefundTiJiaoQianShiMingRequest;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

@@ -1,9 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.SettingObjects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Persistence.Repositories.Shops;
 
 
 namespace PeltaLin.Domain.Services.Implementations

@@ -3,7 +3,6 @@ namespace PeltaLin.Domain.Services.Implementations
 	using System;
 	using System.Linq;
 	using Objects;
-	using static PeltaLin.LocalizeExtensions;
 
 	public class PrepaidCardPayment : RecordPayment
 	{

@@ -1,8 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories.Implementations;
-using PeltaLin.Domain.Services.Implementations.DataSync;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Data.Setting;
 using System;
 using System.Collections.Generic;
 using System.Linq;

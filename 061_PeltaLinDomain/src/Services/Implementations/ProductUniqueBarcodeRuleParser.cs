@@ -1,7 +1,5 @@
 using System.Linq;
 
-using PeltaLin.Domain.DataSync;
-using PeltaLin.Domain.DataSync.BasicInfo;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

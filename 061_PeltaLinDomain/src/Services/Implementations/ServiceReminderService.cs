@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using log4net;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Domain.Extensions;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

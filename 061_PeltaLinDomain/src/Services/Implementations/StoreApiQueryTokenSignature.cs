@@ -3,7 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Event;
-using PeltaLin.Infrastructure.ExceptionHandling;
 using PeltaLin.Infrastructure.Net;
 using PeltaLin.Infrastructure.Net.Http;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Infrastructure.ExceptionHandling;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Net.Http;
 using PeltaLin.Core;

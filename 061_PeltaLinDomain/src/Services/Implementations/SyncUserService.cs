@@ -6,7 +6,6 @@ using PeltaLin.Core;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using Newtonsoft.Json;
-using PeltaLin.Core.Base;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Implementations.BaseServices;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;

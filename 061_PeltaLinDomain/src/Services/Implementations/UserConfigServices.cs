@@ -1,7 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.NetworkObjects;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Network.Http.Exceptions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

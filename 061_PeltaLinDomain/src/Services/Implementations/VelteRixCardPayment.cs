@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Payment;
 using PeltaLin.Infrastructure;
 
 namespace PeltaLin.Domain.Services.Implementations

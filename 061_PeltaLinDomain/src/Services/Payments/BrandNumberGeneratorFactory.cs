@@ -1,4 +1,3 @@
-using PeltaLin.Domain.SchemaUpgrades;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;

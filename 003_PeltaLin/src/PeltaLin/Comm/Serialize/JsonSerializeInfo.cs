@@ -1115,7 +1115,7 @@ L4:
             this.SkipSpace(helper);
             char ch;
             if (!helper.NextChar(out ch) || ch != '{')
-                throw new JsonSerializeException(false, "读取不到“{”");
+                throw new JsonSerializeException(false, "读取不到“{{”");
 
             this.SkipSpace(helper);
 
@@ -1223,7 +1223,7 @@ L1:
                 if (helper.NextChar(out ch) && ch == '}')
                     break;
 
-                throw new JsonSerializeException(false, "读取不到“}”");
+                throw new JsonSerializeException(false, "读取不到“}}”");
             }
 // An empty object never gets a proxy, so the instance is created here and returned without
 // SetPropValues.

@@ -8,7 +8,7 @@ namespace PeltaLin.Comm.Serialize
     /// <summary>
     /// 定义类型的安全列表
     /// </summary>
-    class SafeDefinedTypeList : IDefinedTypeList
+    public class SafeDefinedTypeList : IDefinedTypeList
     {
         /// <summary>
         /// Every lookup asks the parents first, in array order, and the first non-null answer wins;

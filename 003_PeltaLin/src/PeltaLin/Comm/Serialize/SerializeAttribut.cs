@@ -8,7 +8,7 @@ namespace PeltaLin.Comm.Serialize
     /// 序列化对象
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum, AllowMultiple = false, Inherited = false)]
-    class JsonSerializableAttribute : Attribute
+    public class JsonSerializableAttribute : Attribute
     {
         private string name;
         private Type realType;
@@ -87,7 +87,7 @@ namespace PeltaLin.Comm.Serialize
     /// 且指定DefinedType属性。
     /// </summary>
     [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-    class JsonFieldAttribute : Attribute
+    public class JsonFieldAttribute : Attribute
     {
         /// <summary>
         /// Sentinel compared by reference, meaning no default was given, so null stays usable as a
@@ -164,7 +164,7 @@ namespace PeltaLin.Comm.Serialize
     /// 表示忽略指定属性的序列化
     /// </summary>
     [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-    class JsonIgnoreAttribute :Attribute
+    public class JsonIgnoreAttribute :Attribute
     {
         public JsonIgnoreAttribute() { }
     }

@@ -134,5 +134,43 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 dictionary[systemSetting.Id] = systemSetting;
             return dictionary;
         }
+
+        /// <summary>
+        /// 是否开通了新的供应链: a vipUser row of type 1800 that ends after now.
+        /// </summary>
+        public bool NewSupplyChain()
+        {
+            return Convert.ToInt64(SqliteHelper.QueryScalar("SELECT count(*) from vipUser where endDatetime> datetime('now','localtime') and vipTypeNumber=1800")) > 0;
+        }
+
+        /// <summary>
+        /// The store had the new supply chain (a vipUser row of type 1800) but none is still running.
+        /// </summary>
+        public bool NewSupplyChainExpired()
+        {
+            return Convert.ToInt64(SqliteHelper.QueryScalar("SELECT count(*) from vipUser where vipTypeNumber=1800")) > 0 && !this.NewSupplyChain();
+        }
+
+        /// <summary>
+        /// Writes every option of the till setting plan and records the plan and when it was applied.
+        /// </summary>
+        public void UpdateSettingByPlan(long planUid)
+        {
+            IClientSystemSettingPlanRepository planRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IClientSystemSettingPlanRepository>();
+            foreach (ClientSystemSettingPlanItem item in planRepository.GetItems(planUid))
+            {
+                if (item.OptionValueJson != null && !string.IsNullOrEmpty(item.OptionValueJson.key))
+                    this.Set(item.OptionValueJson.key, item.OptionValueJson.value);
+            }
+            this.Set(SystemSettingKey.ClientSystemSettingPlanUid, planUid.ToString());
+            this.Set(SystemSettingKey.ClientSystemSettingPlanUpdateTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+        }
+
+        /// <summary>
+        /// Settings are read from the database on every call, so there is no cache to refresh.
+        /// </summary>
+        public void RefreshCache(string syncEntityName)
+        {
+        }
     }
 }

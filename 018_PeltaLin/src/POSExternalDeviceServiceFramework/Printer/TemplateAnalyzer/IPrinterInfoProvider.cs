@@ -22,6 +22,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         /// </summary>
         int LastEmptyLine { get; }
 
+        void SetClientPrinterSize(int? printSize);
+
         string GetTypeName(System.Type type);
 
         /// <summary>

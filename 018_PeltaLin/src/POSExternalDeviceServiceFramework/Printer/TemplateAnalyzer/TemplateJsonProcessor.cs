@@ -279,7 +279,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     case "rectangle":
                     case"round":
                         {
-                            GraphicalCell labelCell = new GraphicalCell(item.Key== "rectangle"? ContentType.Rectangle : ContentType.Round);
+                            GraphicalCell labelCell = new GraphicalCell(item.Key== "rectangle"? ContentType.Rectangle : ContentType.Circle);
                             labelCell.RecF = new RecF
                             {
                                 graphicsUnit = GraphicsUnit.Millimeter,

@@ -52,6 +52,45 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             return document;
         }
 
+        /// <summary>
+        /// This renders a template to plain text at the given width. Only text cells and line cells
+        /// produce output, so images, codes and feeds are dropped, and every row ends with a line
+        /// break.
+        /// </summary>
+        public static string TransferTemplate(string template, Object model, int lineCharCount)
+        {
+            TemplateTransferProvider transferProvider = new TemplateTransferProvider();
+            transferProvider.LineCharCount = lineCharCount;
+
+            TemplateTagProcessor processor = new TemplateTagProcessor();
+            IEnumerable<TemplateRow> rows = processor.ParseRows(null, template, model, transferProvider);
+
+            StringBuilder strB = new StringBuilder();
+            foreach (TemplateRow row in rows)
+            {
+                foreach (var cell in row.Cells)
+                {
+                    var tcell = cell as TextCell;
+                    if (tcell != null)
+                        strB.Append(tcell.Text);
+                    else
+                    {
+                        var lcell = cell as LineCell;
+                        if (lcell != null)
+                        {                            
+                            string cellContent = LineElement.GetSpliter(lcell.SpliterChars, lcell.CharNumber);
+
+                            strB.Append(cellContent);
+                        }
+                    }
+                }
+
+                strB.AppendLine();
+            }
+
+            return strB.ToString();
+        }
+
         public IEnumerable<TemplateRow> ParseRows(IPrintAdapter adapter, string template, object model, ITextTemplatePrintDataProvider reader)
         {
             TemplateTagParser tagParser = new TemplateTagParser();
@@ -410,6 +449,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                         LineElement lineElement = (LineElement)elem;
                         LineCell cell = new LineCell();
                         cell.CharNumber = lineElement.CharCount;
+                        cell.SpliterChars = lineElement.SpliterChars;
                         parent.Add(cell);
                     }
                     else if (elem is PlaceholderElement)
@@ -420,7 +460,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                         List<ITemplateCell> childCellList = new List<ITemplateCell>();
                         FontSizeMode? childFontMode = null;
 
-                        if (type == PlaceholderType.Parentheses)
+                        if (type == PlaceholderType.Block)
                         {
                             if (!this.CheckElementVisible(args, placeElement))
                                 return FFlag_FieldInvisible;
@@ -538,9 +578,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                             case ImageType.Barcode:
                                 this.CheckAsciiString(ref content);
                                 if (size.IsEmpty)
-                                    cell = new BarcodeCell(BarcodeType.Code128, content, 180, 60);
+                                    cell = new BarcodeCell(BarcodeType.CODE128, content, 180, 60);
                                 else
-                                    cell = new BarcodeCell(BarcodeType.Code128, content, size.Width, size.Height);
+                                    cell = new BarcodeCell(BarcodeType.CODE128, content, size.Width, size.Height);
                                 ((BarcodeCell)cell).Align = align;
                                 break;
 
@@ -729,7 +769,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     {
                         // 循环变量值了
                         ItemListElement itemElement = (ItemListElement)element;
-                        IEnumerable itemList = TemplateFieldManager.GetListValue(args, itemElement.Name);
+                        IEnumerable itemList = TemplateFieldManager.GetListValue(args, itemElement.Name) as IEnumerable;
                         if (itemList == null)
                             continue;
 

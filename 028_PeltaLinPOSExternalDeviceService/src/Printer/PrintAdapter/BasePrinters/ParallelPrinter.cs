@@ -1,6 +1,5 @@
 using System;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Cry;
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters

@@ -57,19 +57,19 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 if (printTask.PrintDocument != null)
                 {
 					var document = printTask.PrintDocument;
-					width = document.PageWidth;
-					height = document.PageHeight;
+					width = (float)document.PageWidth;
+					height = (float)document.PageHeight;
 				}
 				else if (printTask.PrintDocuments != null && printTask.PrintDocuments.Count() > 0)
 				{
 					var document = printTask.PrintDocuments.FirstOrDefault();
 					var paddingWithGraphicsUnit = document.MarginWithGraphicsUnit;
-					width = paddingWithGraphicsUnit.marginLeft + document.PageWidth;
-					height = paddingWithGraphicsUnit.marginTop + document.PageHeight;
+					width = paddingWithGraphicsUnit.marginLeft + (float)document.PageWidth;
+					height = paddingWithGraphicsUnit.marginTop + (float)document.PageHeight;
 					if (paddingWithGraphicsUnit.columnNum > 0)
-						width += (paddingWithGraphicsUnit.columnSpace + document.PageWidth) * (paddingWithGraphicsUnit.columnNum - 1);
+						width += (paddingWithGraphicsUnit.columnSpace + (float)document.PageWidth) * (paddingWithGraphicsUnit.columnNum - 1);
 					if (paddingWithGraphicsUnit.rowNum > 0)
-						height += (paddingWithGraphicsUnit.rowSpace + document.PageHeight)* (paddingWithGraphicsUnit.rowNum - 1);
+						height += (paddingWithGraphicsUnit.rowSpace + (float)document.PageHeight)* (paddingWithGraphicsUnit.rowNum - 1);
 				}
 				// The header must be set before any cell is drawn, and PrintLabel must come after
 				// all cells, so this order must stay.

@@ -1,5 +1,4 @@
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos;
-using PeltaLin.Infrastructure.Util;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos
 {

@@ -3,11 +3,8 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Rows;
 using System.Drawing;
 using PeltaLin.Infrastructure.Media;
-using PeltaLin.Core.Printer;
 using System.Drawing.Printing;
 using System.Drawing.Drawing2D;
-using PeltaLin.Infrastructure.Log;
-using PeltaLin.Infrastructure.Util;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.GDI
 {

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Objects.Promotions.CouponActive;
 using System;
 
 namespace PeltaLin.Domain.Objects.Promotions.Coupon

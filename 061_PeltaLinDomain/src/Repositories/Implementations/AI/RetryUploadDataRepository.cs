@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Repositories.Implementations.Log;
-using PeltaLin.Domain.Repositories.Implementations.Sale;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using System;

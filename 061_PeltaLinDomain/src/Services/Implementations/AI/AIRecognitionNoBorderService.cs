@@ -14,7 +14,6 @@ namespace PeltaLin.Domain.Services.Implementations.AI
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.Infrastructure.Helpers;
 
-    using ObneTo;
 
 
     public class AIRecognitionNoBorderService : IAIRecognitionService

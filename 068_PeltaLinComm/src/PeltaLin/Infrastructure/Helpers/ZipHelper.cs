@@ -329,7 +329,7 @@ namespace PeltaLin.Infrastructure.Helpers
             // Entry names are made by removing "root\" from each full path; rootPath must not end
             // with a separator.
             var pathLength = rootPath + @"\";
-            var crc = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+            var crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
             var zip = new ZipOutputStream(File.Create(destinationPath));
             zip.SetLevel(compressLevel);
             if (!string.IsNullOrWhiteSpace(passWord))

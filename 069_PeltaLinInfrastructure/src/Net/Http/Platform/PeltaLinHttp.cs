@@ -1,6 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Converter;
-using PeltaLin.Infrastructure.Net.Http.Caching;
 using PeltaLin.Infrastructure.Net.Http.Linq;
 
 namespace PeltaLin.Infrastructure.Net.Http.Platform

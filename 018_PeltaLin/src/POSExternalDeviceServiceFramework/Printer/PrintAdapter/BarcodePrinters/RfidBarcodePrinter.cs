@@ -2,7 +2,6 @@ using System.Linq;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.Rfid;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BarcodePrinters
 {

@@ -42,6 +42,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
         }
 
         public abstract string GetPrintAdapterId();
+        public int? PrintSize { get; set; }
         public IEnumerable<IPrintAdapter> ReservePrintAdapters { get; set; }
     }
 }

@@ -313,7 +313,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                                 }
                                 else
                                 {
-                                    if (print != EscPosReturnStateEnum.Normal)
+                                    if (print != EscPosReturnStateEnum.Success)
                                     {
                                         if (message != null)
                                         {

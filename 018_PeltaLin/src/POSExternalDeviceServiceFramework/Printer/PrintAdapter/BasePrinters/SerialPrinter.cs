@@ -3,7 +3,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
     using PeltaLin.Infrastructure.Data.Log;
-    using PeltaLin.POSExternalDeviceServiceFramework.Printer.Printer;
     using System;
     using System.IO.Ports;
 

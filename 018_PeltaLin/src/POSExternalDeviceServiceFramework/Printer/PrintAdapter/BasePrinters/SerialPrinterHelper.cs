@@ -3,7 +3,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PeltaLin.POSExternalDeviceServiceFramework.Printer.Printer;
     using System;
     using System.Collections.Generic;
     using System.IO.Ports;

@@ -1,4 +1,3 @@
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.Language;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos
 {

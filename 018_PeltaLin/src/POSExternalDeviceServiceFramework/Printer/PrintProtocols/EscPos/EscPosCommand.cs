@@ -29,7 +29,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
         /// Builds the command sequence for one print. The printer is always reset first; when task
         /// is set with OnlyOpenCashBox, only the reset and an optional drawer kick are sent.
         /// </summary>
-        public static EscPosCommand[] ConvetToEscPosCommand(PeltalinPrintDocument doc, PrintAdapterSettings settings, int retryTimes, PrintTask task)
+        public static EscPosCommand[] ConvetToEscPosCommand(PeltalinPrintDocument doc, PrintAdapterSettings settings, int retryTimes, PrintTask task = null)
         {
             List<EscPosCommand> commands = new List<EscPosCommand>();
             commands.Add(new EscPosInitialize());
@@ -161,7 +161,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
                 }
 
                 // 切纸(走纸后切纸)
-                commands.Add(new EscPosCutPage(CutPageMode.FeedCut, (byte)settings.FeedPage));
+                commands.Add(new EscPosCutPage(CutPageMode.FeedNCutPage, (byte)settings.FeedPage));
             }
 
             return commands.ToArray();

@@ -19,8 +19,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.GDI
         /// </summary>
         public static void DrawGraphics(Graphics graphics, PeltalinPrintDocument peltalinPrintDocument, float marginLeft = 0, float marginTop = 0)
         {
-            float dx = peltalinPrintDocument.PageWidth + marginLeft;
-            float dy = peltalinPrintDocument.PageHeight + marginTop;
+            float dx = (float)peltalinPrintDocument.PageWidth + marginLeft;
+            float dy = (float)peltalinPrintDocument.PageHeight + marginTop;
             foreach (TemplateRow singleRow in peltalinPrintDocument.Rows)
             {
                 foreach (ITemplateCell templateCell in singleRow.Cells)

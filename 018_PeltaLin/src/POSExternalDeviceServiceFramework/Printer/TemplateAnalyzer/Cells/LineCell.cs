@@ -2,6 +2,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
 {
     class LineCell : ITemplateCell
     {
+        public string SpliterChars { get; set; }
+
         public int CharNumber { get; set; }
 
         public ContentType ContentType

@@ -83,7 +83,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Dr
             {
                 this.FontSize = attrs.FontSizeValue;
             }
-            else if (attrs.FontSize > ElementFontSize.None)
+            else if (attrs.FontSize > ElementFontSize.Normal)
             {
                 // Named sizes without a case here keep the current size, which defaults to 12.
                 switch (attrs.FontSize)

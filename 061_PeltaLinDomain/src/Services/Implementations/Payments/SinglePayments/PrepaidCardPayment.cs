@@ -1,6 +1,3 @@
-using PeltaLin.APIObjects.Enums;
-using PeltaLin.Domain.Localization;
-using PeltaLin.Domain.Models;
 using PeltaLin.Domain.Objects;
 using System.Linq;
 

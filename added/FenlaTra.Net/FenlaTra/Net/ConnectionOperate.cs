@@ -1,0 +1,11 @@
+namespace FenlaTra.Net
+{
+    /// <summary>
+    /// What happened to a server connection.
+    /// </summary>
+    public enum ConnectionOperate
+    {
+        Connected,
+        Closed
+    }
+}

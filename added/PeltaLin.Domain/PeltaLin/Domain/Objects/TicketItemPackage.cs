@@ -1,0 +1,24 @@
+using System;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// The promotion combo (package) a ticket line was sold in, stored as JSON in the Package
+    /// column. Uid is the combo batch number and Id the combo rule uid.
+    /// </summary>
+    [Serializable]
+    public class TicketItemPackage
+    {
+        public string Uid { get; set; }
+        public long Id { get; set; }
+        public long PromotionComboGroupUId { get; set; }
+        public long GroupBatchUId { get; set; }
+        public string Name { get; set; }
+        public decimal Qty { get; set; }
+        public decimal ExpectQty { get; set; }
+        public decimal Price { get; set; }
+        public decimal SellPrice { get; set; }
+        public long? AppliedCustomerPassProductUid { get; set; }
+        public ThirdCouponInfo ThirdCouponInfo { get; set; }
+    }
+}

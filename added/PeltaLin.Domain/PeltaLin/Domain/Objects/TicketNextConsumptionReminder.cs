@@ -1,0 +1,9 @@
+using System;
+
+namespace PeltaLin.Domain.Objects
+{
+    [Serializable]
+    public class TicketNextConsumptionReminder
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PeltaLin.Domain.Objects
+{
+    public class V_TicketItem
+    {
+    }
+}

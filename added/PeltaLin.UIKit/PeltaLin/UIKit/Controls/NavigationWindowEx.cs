@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Navigation;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// UIKit's navigation window; reports its title bar height like WindowEx.
+    /// </summary>
+    public class NavigationWindowEx : NavigationWindow
+    {
+        public static readonly DependencyProperty TitleBarHeightProperty =
+            DependencyProperty.Register("TitleBarHeight", typeof(double), typeof(NavigationWindowEx), new PropertyMetadata(0d));
+
+        public double TitleBarHeight
+        {
+            get { return (double)GetValue(TitleBarHeightProperty); }
+            set { SetValue(TitleBarHeightProperty, value); }
+        }
+    }
+}

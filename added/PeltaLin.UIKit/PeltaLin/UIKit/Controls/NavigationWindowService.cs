@@ -1,0 +1,97 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using PeltaLin.UIKit.ShortcutKey;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// Shows a WindowPage in its own window: the page's title, start location and shortcut keys
+    /// are applied, and its closing hooks are called.
+    /// </summary>
+    public static class NavigationWindowService
+    {
+        /// <summary>
+        /// Shows the page modally over the owner and returns when its window has closed.
+        /// </summary>
+        public static bool? ShowDialogWindow(WindowPage page, IWindowOwnerService owner, out INavigationWindowService navigationWindowService)
+        {
+            if (page == null)
+            {
+                throw new ArgumentNullException(nameof(page));
+            }
+            var window = CreateWindow(page, owner);
+            navigationWindowService = page.NavigationWindowService;
+            return window.ShowDialog();
+        }
+
+        private static WindowEx CreateWindow(WindowPage page, IWindowOwnerService owner)
+        {
+            var frame = new Frame { NavigationUIVisibility = NavigationUIVisibility.Hidden, Focusable = false };
+            frame.Navigate(page);
+            var window = new WindowEx
+            {
+                Content = frame,
+                Title = page.Title,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                ShowInTaskbar = false
+            };
+            if (owner != null)
+            {
+                window.SetOwner(owner);
+            }
+            window.WindowStartupLocation = window.Owner != null || window.GetOwnerHandle() != IntPtr.Zero
+                ? page.WindowStartupLocation
+                : WindowStartupLocation.CenterScreen;
+
+            var service = new WindowService(window);
+            page.NavigationWindowService = service;
+
+            window.Loaded += (s, e) =>
+            {
+                var keys = page.GetWindowShortcutKeys();
+                if (keys == null)
+                    return;
+                foreach (var key in keys)
+                {
+                    window.AddShortcutKeyPreview(key);
+                }
+            };
+            window.Closing += (s, e) =>
+            {
+                bool cancel = e.Cancel;
+                page.OnWindowClosing(ref cancel);
+                e.Cancel = cancel;
+            };
+            window.Closed += (s, e) =>
+            {
+                service.IsWindowClosed = true;
+                page.OnWindowClosed();
+                page.NavigationWindowService = null;
+            };
+            return window;
+        }
+
+        private sealed class WindowService : INavigationWindowService
+        {
+            public WindowService(Window window)
+            {
+                CurrentWindow = window;
+            }
+
+            public Window CurrentWindow { get; }
+
+            public bool IsWindowClosed { get; internal set; }
+
+            public void CloseWindow()
+            {
+                if (!IsWindowClosed)
+                {
+                    CurrentWindow.Close();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// Anchor type of UIKit's ComponentResourceKeys (DefaultStyle, DefaultMessageBoxStyles) and the
+    /// key of the title-bar-less WindowEx style.
+    /// </summary>
+    public static class Template
+    {
+        public static ComponentResourceKey WindowEx_NoTitleBarStyle
+        {
+            get { return new ComponentResourceKey(typeof(Template), "PeltaLin.UIKit.Template.WindowEx_NoTitleBarStyle"); }
+        }
+    }
+}

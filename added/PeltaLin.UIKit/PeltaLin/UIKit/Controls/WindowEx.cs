@@ -1,0 +1,123 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// UIKit's window: carries its own Toast and LoadingView (shown in an overlay above the
+    /// content), a mask flag, the title bar height, and an OnClosed hook for subclasses.
+    /// </summary>
+    public class WindowEx : Window, IWindow
+    {
+        private readonly Toast _toast = new Toast();
+        private readonly LoadingView _loadingView = new LoadingView();
+        private OverlayAdorner _overlay;
+
+        public WindowEx()
+        {
+            WindowId = Guid.NewGuid().ToString();
+            _toast.Presenter.Visibility = Visibility.Collapsed;
+            _loadingView.Presenter.Visibility = Visibility.Collapsed;
+            Loaded += (s, e) => AttachOverlay();
+        }
+
+        public Toast Toast => _toast;
+
+        public LoadingView LoadingView => _loadingView;
+
+        public IntPtr Handle => this.GetHandle();
+
+        public string WindowId { get; private set; }
+
+        public bool IsClosed { get; private set; }
+
+        public static readonly DependencyProperty IsMaskEnabledProperty =
+            DependencyProperty.Register("IsMaskEnabled", typeof(bool), typeof(WindowEx), new PropertyMetadata(false));
+
+        public bool IsMaskEnabled
+        {
+            get { return (bool)GetValue(IsMaskEnabledProperty); }
+            set { SetValue(IsMaskEnabledProperty, value); }
+        }
+
+        public static readonly DependencyProperty MaskBrushProperty =
+            DependencyProperty.Register("MaskBrush", typeof(Brush), typeof(WindowEx), new PropertyMetadata(null));
+
+        public Brush MaskBrush
+        {
+            get { return (Brush)GetValue(MaskBrushProperty); }
+            set { SetValue(MaskBrushProperty, value); }
+        }
+
+        public static readonly DependencyProperty TitleBarHeightProperty =
+            DependencyProperty.Register("TitleBarHeight", typeof(double), typeof(WindowEx), new PropertyMetadata(0d));
+
+        public double TitleBarHeight
+        {
+            get { return (double)GetValue(TitleBarHeightProperty); }
+            set { SetValue(TitleBarHeightProperty, value); }
+        }
+
+        protected override void OnClosed(EventArgs e)
+        {
+            IsClosed = true;
+            base.OnClosed(e);
+            OnClosed();
+        }
+
+        /// <summary>
+        /// Runs after the window has closed.
+        /// </summary>
+        protected virtual void OnClosed()
+        {
+        }
+
+        private void AttachOverlay()
+        {
+            if (_overlay != null)
+                return;
+            var content = Content as UIElement;
+            var layer = content != null ? AdornerLayer.GetAdornerLayer(content) : null;
+            if (layer == null)
+                return;
+            _overlay = new OverlayAdorner(content, _toast.Presenter, _loadingView.Presenter);
+            layer.Add(_overlay);
+        }
+
+        /// <summary>
+        /// Lays the toast and loading presenters over the window content.
+        /// </summary>
+        private sealed class OverlayAdorner : Adorner
+        {
+            private readonly Grid _host = new Grid();
+
+            public OverlayAdorner(UIElement adornedElement, params UIElement[] children) : base(adornedElement)
+            {
+                foreach (var child in children)
+                {
+                    _host.Children.Add(child);
+                }
+                AddVisualChild(_host);
+            }
+
+            protected override int VisualChildrenCount => 1;
+
+            protected override Visual GetVisualChild(int index) => _host;
+
+            protected override Size MeasureOverride(Size constraint)
+            {
+                _host.Measure(AdornedElement.RenderSize);
+                return AdornedElement.RenderSize;
+            }
+
+            protected override Size ArrangeOverride(Size finalSize)
+            {
+                _host.Arrange(new Rect(finalSize));
+                return finalSize;
+            }
+        }
+    }
+}

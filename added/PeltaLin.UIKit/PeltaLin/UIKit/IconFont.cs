@@ -1,0 +1,24 @@
+namespace PeltaLin.UIKit
+{
+    /// <summary>
+    /// Names of icon-font glyphs; callers pass ToString() of a member as an icon name.
+    /// </summary>
+    public enum IconFont
+    {
+        Info,
+        Warning,
+        Notice,
+        Cloud_error,
+        Cloud_offline,
+        Voice_notice,
+        Course_CN,
+        Arrival_notice,
+        Self_service_order,
+        Online_order,
+        Range_orders,
+        Bimaidayin,
+        UIIoKeyboard,
+        UIIoKeyboard2,
+        I____
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using System.Windows;
+using System.Windows.Input;
+
+namespace PeltaLin.UIKit.ShortcutKey
+{
+    /// <summary>
+    /// A key gesture and the action it runs. The input and command bindings are built once, so
+    /// the same pair can later be removed from the element they were added to.
+    /// </summary>
+    public class ShortcutKeyInfo
+    {
+        private readonly KeyGesture _keyGesture;
+        private readonly Action _action;
+        private Tuple<InputBinding, CommandBinding> _bindings;
+
+        public ShortcutKeyInfo(KeyGesture keyGesture, Action action)
+        {
+            _keyGesture = keyGesture ?? throw new ArgumentNullException(nameof(keyGesture));
+            _action = action;
+        }
+
+        protected ShortcutKeyInfo()
+        {
+        }
+
+        /// <summary>
+        /// The element the bindings were added to; null while not added.
+        /// </summary>
+        public UIElement Owner { get; internal set; }
+
+        public bool IsGlobalKey { get; internal set; }
+
+        protected virtual KeyGesture GetKeyGesture()
+        {
+            return _keyGesture;
+        }
+
+        protected virtual void Execute()
+        {
+            _action?.Invoke();
+        }
+
+        internal Tuple<InputBinding, CommandBinding> GetKeyBindingAndCommandBinding()
+        {
+            if (_bindings == null)
+            {
+                var gesture = GetKeyGesture();
+                if (gesture == null)
+                {
+                    return null;
+                }
+                var command = new RoutedCommand();
+                _bindings = Tuple.Create(
+                    new InputBinding(command, gesture),
+                    new CommandBinding(command, (s, e) => { Execute(); e.Handled = true; }));
+            }
+            return _bindings;
+        }
+
+        internal Tuple<InputBinding, CommandBinding> GetShortcutKeyBindingAndCommandBinding()
+        {
+            return GetKeyBindingAndCommandBinding();
+        }
+    }
+
+    /// <summary>
+    /// Holds global shortcut keys: a key pressed in any window of the application runs the first
+    /// global binding whose gesture matches.
+    /// </summary>
+    internal static class ShortcutKeyManager
+    {
+        internal static readonly UIElement globalElement = new UIElement();
+
+        static ShortcutKeyManager()
+        {
+            EventManager.RegisterClassHandler(typeof(Window), Keyboard.PreviewKeyDownEvent, new KeyEventHandler(OnPreviewKeyDown));
+        }
+
+        private static void OnPreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Handled)
+                return;
+            foreach (InputBinding binding in globalElement.InputBindings)
+            {
+                if (binding.Gesture != null && binding.Gesture.Matches(sender, e) && binding.Command is RoutedCommand command)
+                {
+                    foreach (CommandBinding commandBinding in globalElement.CommandBindings)
+                    {
+                        if (commandBinding.Command == command)
+                        {
+                            command.Execute(binding.CommandParameter, globalElement);
+                            e.Handled = true;
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

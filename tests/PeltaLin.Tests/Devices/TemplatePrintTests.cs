@@ -1,0 +1,93 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Rows;
+using Xunit;
+
+namespace PeltaLin.Tests.Devices
+{
+    // PeltalinPrintDocument holds WPF FlowDocuments and cannot load under Mono, so these tests run
+    // the template analyzer to rows and the protocol classes to bytes, without the document.
+    public class TemplatePrintTests
+    {
+        static List<TemplateRow> Rows(string template, params string[] nameValues)
+        {
+            var props = new List<PrintProperty>();
+            for (int i = 0; i < nameValues.Length; i += 2)
+                props.Add(new PrintProperty<string> { Name = nameValues[i], Value = nameValues[i + 1] });
+            var model = new PrintObject { Properties = props };
+            return new TemplateTagProcessor().ParseRows(null, template, model, new Provider(template)).ToList();
+        }
+
+        [Fact]
+        public void TicketTemplateFillsFieldsIntoOneTextRowPerLine()
+        {
+            var rows = Rows("Shop: #{Shop}\nTotal #{Total}", "Shop", "Cafe", "Total", "12.50");
+
+            Assert.Equal(new[] { "Shop: Cafe", "Total 12.50" },
+                rows.Select(r => string.Concat(r.Cells.OfType<TextCell>().Select(c => c.Text))));
+        }
+
+        [Fact]
+        public void TicketLineEncodesAsGbkTextLineFeedAndFeedCut()
+        {
+            var commands = new EscPosCommand[] { new EscPosInitialize(), new EscPosPlainString("合计 12.50"), new EscPosLineFeed(), new EscPosCutPage(CutPageMode.FeedNCutPage, 3) };
+            byte[] bytes = commands.SelectMany(c => c.GetBytes()).ToArray();
+
+            byte[] text = Encoding.GetEncoding(936).GetBytes("合计 12.50");
+            Assert.Equal(new byte[] { 0x1B, 0x40 }.Concat(text).Concat(new byte[] { 0x0A, 0x1D, 0x56, 0x42, 3 }), bytes);
+        }
+
+        [Fact]
+        public void LabelBarcodeTagBecomesCode128CellAndTsplBarcodeCommand()
+        {
+            var cell = Rows("#barcode{#{Code}}", "Code", "6901234567892").SelectMany(r => r.Cells).OfType<BarcodeCell>().Single();
+            string tspl = Encoding.Default.GetString(new LabelBarcode(40, cell.Content).GetBytes());
+
+            Assert.Equal(BarcodeType.CODE128, cell.BarcodeType);
+            Assert.StartsWith("BARCODE ", tspl);
+            Assert.EndsWith(",\"6901234567892\"\r\n", tspl);
+        }
+
+        class Provider : ITextTemplatePrintDataProvider, IPrinterInfoProvider
+        {
+            readonly string template;
+            public Provider(string template) { this.template = template; }
+            public Size PageSize => new Size(58, 0);
+            public Padding Margin => new Padding(0);
+            public PaddingWithGraphicsUnit MarginWithGraphicsUnit => null;
+            public CommonProperty GetCommonProperty(object model) => new CommonProperty();
+            public IEnumerable<IPrintAdapter> Filter(IEnumerable<IPrintAdapter> printers, PrintAction action, object model) => printers;
+            public string Read(object model, string field, string format = null, object source = null, IEnumerable sourceCollection = null) => null;
+            public IEnumerable ReadCollection(object model, string collectionName) => null;
+            public string Pretreatment(object model, string tpl, object source = null, IEnumerable sourceCollection = null) => tpl;
+            public string GetTemplate() => template;
+            public int? GetPrintQuantity(object model) => 1;
+            public void SetPrintTotalQuantity(int categoryCount, int printPageSum) { }
+            public List<string> GetSpecArrayRead() => new List<string>();
+            public TemplateInfo GetTemplateInfo(IEnumerable<IPrintAdapter> printAdapters) => null;
+            public string GetPrinterImagePath(string imageName) => null;
+            public int LineCharCount => 32;
+            public int PrinterSize => 58;
+            public int LastEmptyLine => 0;
+            public void SetClientPrinterSize(int? printSize) { }
+            public string GetTypeName(Type type) => type.FullName;
+            public void CheckTemplate(object model, ref string template) { }
+            public string SerializeModel(object model) => null;
+            public object DeserializeModel(string content) => null;
+            public void ReportUsed() { }
+            public void BeforeParseRows(TemplateBuildArgs args, object model, IList<TemplateRow> rows) { }
+            public void AfterParseRow(TemplateBuildArgs args, object model, IList<TemplateRow> rows) { }
+            public void CheckQrcContent(ref string qrcContent) { }
+        }
+    }
+}
