@@ -10,7 +10,7 @@ namespace PeltaLin
     /// Opens connections and counts open ones per database file, so CloseConnections can wait until
     /// a file is unused.
     /// </summary>
-    public class SqliteConnectionFactory
+    public partial class SqliteConnectionFactory
     {
         /// <summary>
         /// Keyed by the exact dbFile string; the same file under a different path string gets a

@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace PeltaLin
 {
-    public class SqliteTool
+    public partial class SqliteTool
     {
         /// <summary>
         /// Writes the stream's bytes over dbFile, backing up any existing file first when

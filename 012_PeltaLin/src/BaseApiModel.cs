@@ -6,7 +6,7 @@ namespace PeltaLin
     /// <summary>
     /// 应用服务请求模型
     /// </summary>
-    class BaseApiModel
+    public class BaseApiModel
     {
         /// <summary>
         /// 账号

@@ -39,7 +39,7 @@ namespace PeltaLin.UIKit.Controls
         /// 获取应用图标
         /// </summary>
         /// <returns></returns>
-        public Icon GetDefaultAppIcon()
+        public System.Drawing.Icon GetDefaultAppIcon()
         {
             // Uses the entry assembly's file icon, so the tray shows the same icon as the
             // executable.

@@ -19,6 +19,23 @@ namespace PeltaLin.UIKit.Controls
 
     #endregion
 
+    //
+    //  Handles Year data type.
+    //
+    public struct YearInfo
+    {
+        //
+        // Returns a list of years that are included in the list.
+        // Range: Anything
+        public List<int> Years
+        {
+            get;
+            set;
+        }
+
+        public int? PageSize { get; set; }
+    }
+
     /// <summary>
     /// 按“年”选择日期的控件
     /// </summary>

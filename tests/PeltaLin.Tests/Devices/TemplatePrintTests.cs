@@ -38,6 +38,14 @@ namespace PeltaLin.Tests.Devices
         }
 
         [Fact]
+        public void UnclosedFieldTagIsPrintedAsPlainText()
+        {
+            var rows = Rows("Total #{Total", "Total", "12.50");
+
+            Assert.Equal("Total #{Total", string.Concat(rows.Single().Cells.OfType<TextCell>().Select(c => c.Text)));
+        }
+
+        [Fact]
         public void TicketLineEncodesAsGbkTextLineFeedAndFeedCut()
         {
             var commands = new EscPosCommand[] { new EscPosInitialize(), new EscPosPlainString("合计 12.50"), new EscPosLineFeed(), new EscPosCutPage(CutPageMode.FeedNCutPage, 3) };

@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading.Tasks;
+using PeltaLin.Core;
 using PeltaLin.PluginManage;
 using PeltaLin.PluginManage.Module;
 using Xunit;
@@ -12,9 +17,26 @@ namespace PeltaLin.Tests.PluginManage
         public bool Reset() { return true; }
     }
 
+    internal class SilentLogger : RealProxy
+    {
+        public SilentLogger() : base(typeof(ILogger)) { }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            bool isTask = ((MethodInfo)call.MethodBase).ReturnType == typeof(Task);
+            return new ReturnMessage(isTask ? Task.CompletedTask : null, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
     public class ModuleLoadingTests
     {
         private static readonly string TestDll = typeof(UnsignedTestModuleMain).Assembly.Location;
+
+        public ModuleLoadingTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExitWithKey(() => (ILogger)new SilentLogger().GetTransparentProxy());
+        }
 
         [Fact]
         public void ManifestText_KeepsCompleteLinesOnly_WithOptionalKey()

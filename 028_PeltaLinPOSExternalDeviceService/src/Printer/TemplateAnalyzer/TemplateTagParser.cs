@@ -728,6 +728,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 					// 不是需要打印的字段，那么按照普通字符处理
 					this.offset = fieldNameIndex;
 					this.AcceptToText();
+					this.offset--;
 				}
 				else
 				{

@@ -44,7 +44,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
             // Settings are stored as "1" or "0"; a missing dark theme setting means light.
             // Changing IsChecked raises the handler, which applies the theme, closes the popup and
             // saves the value back.
-            cbDarkTheme.IsChecked = systemSettingRepository.GetValue(SystemSettingKey.KeyBoardDarkTheme, "0") == "1";
+            cbDarkTheme.IsChecked = systemSettingRepository.GetValue(SystemSettingKey.IsDarkThemeCommonKeyboard, "0") == "1";
             // Applied explicitly because an unchanged IsChecked raises no handler.
             if (cbDarkTheme.IsChecked == true)
                 SetDarkTheme();
@@ -52,7 +52,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
                 SetLightTheme();
             // A missing setting means the number pad is open. Only a change raises the handler
             // that sets keyboard.IsOpenNumberKeyborad and saves.
-            cbsOpenNumberKeyborad.IsChecked = systemSettingRepository.GetValue(SystemSettingKey.IsOpenNumberKeyboard, "1") == "1";
+            cbsOpenNumberKeyborad.IsChecked = systemSettingRepository.GetValue(SystemSettingKey.IsCommonKeyboardWithNumber, "1") == "1";
             this.tbTitle.Text = title;
             this.txtInput.Text = oldText;
             // Old text is selected so new input can replace it.
@@ -215,7 +215,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
             keyboard.IsOpenNumberKeyborad = true;
             popupSetting.IsOpen = false;
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            systemSettingRepository.Set(SystemSettingKey.IsOpenNumberKeyboard, "1", "");
+            systemSettingRepository.Set(SystemSettingKey.IsCommonKeyboardWithNumber, "1", "");
         }
 
         private void cbsOpenNumberKeyborad_Unchecked(object sender, RoutedEventArgs e)
@@ -223,7 +223,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
             keyboard.IsOpenNumberKeyborad = false;
             popupSetting.IsOpen = false;
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            systemSettingRepository.Set(SystemSettingKey.IsOpenNumberKeyboard, "0", "");
+            systemSettingRepository.Set(SystemSettingKey.IsCommonKeyboardWithNumber, "0", "");
         }
 
         private void cbDarkTheme_Checked(object sender, RoutedEventArgs e)
@@ -231,7 +231,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
             SetDarkTheme();
             popupSetting.IsOpen = false;
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            systemSettingRepository.Set(SystemSettingKey.KeyBoardDarkTheme, "1", "");
+            systemSettingRepository.Set(SystemSettingKey.IsDarkThemeCommonKeyboard, "1", "");
         }
 
         private void cbDarkTheme_Unchecked(object sender, RoutedEventArgs e)
@@ -239,7 +239,7 @@ namespace PeltaLin.WPFControls.Themes.Keyboard
             SetLightTheme();
             popupSetting.IsOpen = false;
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            systemSettingRepository.Set(SystemSettingKey.KeyBoardDarkTheme, "0", "");
+            systemSettingRepository.Set(SystemSettingKey.IsDarkThemeCommonKeyboard, "0", "");
         }
 
         private void SetDarkTheme()

@@ -1,3 +1,4 @@
+using ProtoBuf;
 
 namespace PeltaLin.Domain.Objects.DataReport
 {

@@ -39,6 +39,9 @@ namespace PeltaLin.UIKit.Common
         public static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
 
         [DllImport("user32.dll")]
+        public static extern bool GetWindowRect(IntPtr hWnd, ref PeltaLin.UIKit.Common.RECT lpRect);
+
+        [DllImport("user32.dll")]
         public static extern int GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
 
         [DllImport("user32.dll")]

@@ -12,5 +12,11 @@ namespace PeltaLin.UIKit.Controls
         bool IsWindowClosed { get; }
 
         void CloseWindow();
+
+        /// <summary>
+        /// The navigation of the region regionName of the shown page (see
+        /// WindowPage.ConfigureRegions), or null when the page has no such region.
+        /// </summary>
+        INavigationRegionService GetNavigationRegionService(string regionName);
     }
 }

@@ -22,12 +22,25 @@ namespace PeltaLin.UIKit.Controls
             {
                 throw new ArgumentNullException(nameof(page));
             }
-            var window = CreateWindow(page, owner);
+            var window = CreateWindow(page, owner == null ? (Action<Window>)null : w => w.SetOwner(owner));
             navigationWindowService = page.NavigationWindowService;
             return window.ShowDialog();
         }
 
-        private static WindowEx CreateWindow(WindowPage page, IWindowOwnerService owner)
+        /// <summary>
+        /// Shows the page modally; setWindowOwnerCallback (when given) sets the owner of the
+        /// window before it opens.
+        /// </summary>
+        public static bool? ShowDialogWindow(WindowPage page, Action<Window> setWindowOwnerCallback)
+        {
+            if (page == null)
+            {
+                throw new ArgumentNullException(nameof(page));
+            }
+            return CreateWindow(page, setWindowOwnerCallback).ShowDialog();
+        }
+
+        private static WindowEx CreateWindow(WindowPage page, Action<Window> setWindowOwnerCallback)
         {
             var frame = new Frame { NavigationUIVisibility = NavigationUIVisibility.Hidden, Focusable = false };
             frame.Navigate(page);
@@ -38,15 +51,12 @@ namespace PeltaLin.UIKit.Controls
                 SizeToContent = SizeToContent.WidthAndHeight,
                 ShowInTaskbar = false
             };
-            if (owner != null)
-            {
-                window.SetOwner(owner);
-            }
+            setWindowOwnerCallback?.Invoke(window);
             window.WindowStartupLocation = window.Owner != null || window.GetOwnerHandle() != IntPtr.Zero
                 ? page.WindowStartupLocation
                 : WindowStartupLocation.CenterScreen;
 
-            var service = new WindowService(window);
+            var service = new WindowService(window, page);
             page.NavigationWindowService = service;
 
             window.Loaded += (s, e) =>
@@ -76,9 +86,17 @@ namespace PeltaLin.UIKit.Controls
 
         private sealed class WindowService : INavigationWindowService
         {
-            public WindowService(Window window)
+            private readonly WindowPage _page;
+
+            public WindowService(Window window, WindowPage page)
             {
                 CurrentWindow = window;
+                _page = page;
+            }
+
+            public INavigationRegionService GetNavigationRegionService(string regionName)
+            {
+                return _page.GetNavigationRegionService(regionName);
             }
 
             public Window CurrentWindow { get; }

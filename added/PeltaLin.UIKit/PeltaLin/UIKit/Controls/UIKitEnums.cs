@@ -51,4 +51,15 @@ namespace PeltaLin.UIKit.Controls
         CenterScreenOfSecondScreen,
         CenterOwnerOfSecondScreen
     }
+
+    /// <summary>
+    /// The screen a WindowEx opens on (see WindowEx.InScreen).
+    /// </summary>
+    public enum WindowInScreen
+    {
+        Defualt,
+        PrimaryScreen,
+        SecondScreen,
+        BottomRightOfPrimaryScreen
+    }
 }

@@ -22,6 +22,34 @@ namespace PeltaLin.UIKit.Controls
             _toast.Presenter.Visibility = Visibility.Collapsed;
             _loadingView.Presenter.Visibility = Visibility.Collapsed;
             Loaded += (s, e) => AttachOverlay();
+            Loaded += (s, e) => PlaceInScreen();
+        }
+
+        /// <summary>
+        /// The screen the window opens on; Defualt leaves placement to WindowStartupLocation.
+        /// </summary>
+        public WindowInScreen InScreen { get; set; }
+
+        private void PlaceInScreen()
+        {
+            switch (InScreen)
+            {
+                case WindowInScreen.BottomRightOfPrimaryScreen:
+                    this.SetBottomRightOfPrimaryScreen(ActualWidth, ActualHeight);
+                    break;
+                case WindowInScreen.PrimaryScreen:
+                    if (WindowStartupLocation == WindowStartupLocation.CenterScreen)
+                    {
+                        this.SetCenterScreenOfPrimaryScreen(ActualWidth, ActualHeight);
+                    }
+                    break;
+                case WindowInScreen.SecondScreen:
+                    if (WindowStartupLocation == WindowStartupLocation.CenterScreen)
+                    {
+                        this.SetCenterScreenOfSecondScreen(ActualWidth, ActualHeight);
+                    }
+                    break;
+            }
         }
 
         public Toast Toast => _toast;

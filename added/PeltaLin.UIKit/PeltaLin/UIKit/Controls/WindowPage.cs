@@ -37,6 +37,30 @@ namespace PeltaLin.UIKit.Controls
             NavigationWindowService?.CloseWindow();
         }
 
+        private Dictionary<string, Frame> _regions;
+
+        /// <summary>
+        /// The named navigation regions (frames) of the page; asked once, when a region is first
+        /// looked up.
+        /// </summary>
+        protected virtual Dictionary<string, Frame> ConfigureRegions()
+        {
+            return null;
+        }
+
+        internal INavigationRegionService GetNavigationRegionService(string regionName)
+        {
+            if (_regions == null)
+            {
+                _regions = ConfigureRegions() ?? new Dictionary<string, Frame>();
+            }
+            if (regionName != null && _regions.TryGetValue(regionName, out var frame) && frame != null)
+            {
+                return new NavigationRegionService(frame);
+            }
+            return null;
+        }
+
         protected virtual IEnumerable<ShortcutKeyInfo> ConfigureWindowShortcutKeys()
         {
             var keys = new List<ShortcutKeyInfo>();

@@ -14,5 +14,14 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder
             fragment.BuildSql(builder, renderer ?? new DefaultSqlRenderer());
             return builder.ToString();
         }
+
+        /// <summary>
+        /// The rows of both queries: UNION when distinct (the default), else UNION ALL.
+        /// </summary>
+        public static ISetQuery Union(this ISetQuery first, ISetQuery second, bool distinct = true)
+        {
+            var union = first as UnionQuery ?? new UnionQuery(first);
+            return union.Add(second, distinct);
+        }
     }
 }

@@ -10,6 +10,14 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder
 
         public readonly bool Or;
 
+        /// <summary>
+        /// One alternative of a group of conditions (SubWhereClause): joined to the one before it
+        /// with OR.
+        /// </summary>
+        public WhereClause(string clause) : this(clause, true)
+        {
+        }
+
         public WhereClause(string clause, bool or)
         {
             Clause = clause;

@@ -13,16 +13,47 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder.Renderers
     /// </summary>
     public class DefaultSqlRenderer : ISqlRenderer
     {
+        /// <summary>
+        /// SQLite has no OFFSET without LIMIT, so an offset alone is written with LIMIT -1.
+        /// </summary>
         public virtual string RenderSelect(SelectStatement statement)
         {
             var builder = new StringBuilder("SELECT ");
             builder.Append(statement.ColumnsList.Count == 0 ? "*" : string.Join(",", statement.ColumnsList));
             if (statement.Tables.Count > 0)
             {
-                builder.Append(" FROM ").Append(string.Join(",", statement.Tables));
+                builder.Append(" FROM ").Append(string.Join(",", statement.Tables.Select(RenderSource)));
+            }
+            foreach (var join in statement.Joins)
+            {
+                builder.Append(' ').Append(join.JoinType).Append(' ').Append(join.Table.ToSql(this)).Append(" ON ").Append(join.On);
             }
             AppendWhere(builder, statement.WhereClauses);
+            if (statement.GroupByList.Count > 0)
+            {
+                builder.Append(" GROUP BY ").Append(string.Join(",", statement.GroupByList));
+            }
+            if (statement.OrderByList.Count > 0)
+            {
+                builder.Append(" ORDER BY ").Append(string.Join(",", statement.OrderByList));
+            }
+            if (statement.LimitCount != null || statement.OffsetCount != null)
+            {
+                builder.Append(" LIMIT ").Append(statement.LimitCount ?? -1);
+            }
+            if (statement.OffsetCount != null)
+            {
+                builder.Append(" OFFSET ").Append(statement.OffsetCount);
+            }
             return builder.ToString();
+        }
+
+        /// <summary>
+        /// A table as it is; a query in brackets, as a sub-query.
+        /// </summary>
+        protected virtual string RenderSource(ISqlFragment source)
+        {
+            return source is TableClause ? source.ToSql(this) : "(" + source.ToSql(this) + ")";
         }
 
         public virtual string RenderInsert(InsertStatement statement)

@@ -1,0 +1,160 @@
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// Run-time state of this till client: which device and edition it is, its industry version
+    /// and modes. The host program fills it at start-up and after sign-in; Domain code reads it.
+    /// </summary>
+    public static class PosClientContext
+    {
+        private static IndustryVersion industryVersion = IndustryVersion.Initializing;
+
+        /// <summary>
+        /// Raised after IndustryVersion changes to another value.
+        /// </summary>
+        public static event EventHandler IndustryVersionChanged;
+
+        public static IndustryVersion IndustryVersion
+        {
+            get { return industryVersion; }
+            set
+            {
+                if (industryVersion == value) return;
+                industryVersion = value;
+                IndustryVersionChanged?.Invoke(null, EventArgs.Empty);
+            }
+        }
+
+        public static SecondIndustryVersion SecondIndustryVersion { get; set; }
+
+        /// <summary>
+        /// The restaurant runs the Chinese-food (table service) mode.
+        /// </summary>
+        public static bool IsChineseFood { get; set; }
+
+        public static ApplicationState ApplicationState { get; set; }
+
+        public static string DeviceId { get; set; }
+
+        /// <summary>
+        /// The same value as DeviceId.
+        /// </summary>
+        public static string deviceId
+        {
+            get { return DeviceId; }
+            set { DeviceId = value; }
+        }
+
+        /// <summary>
+        /// The device id used before the device was re-bound, if any.
+        /// </summary>
+        public static string OldDeviceId { get; set; }
+
+        public static string DeviceName { get; set; }
+
+        public static string DeviceSN { get; set; }
+
+        /// <summary>
+        /// Edition code of the installed client, e.g. PC_POS_Special_DQ for a special build.
+        /// </summary>
+        public static string ApplicationEdition { get; set; }
+
+        /// <summary>
+        /// The folder the client runs from.
+        /// </summary>
+        public static string ApplicationPath { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>
+        /// Where downloaded packages are stored: Download under ApplicationPath unless set.
+        /// </summary>
+        public static string DownloadPath
+        {
+            get { return downloadPath ?? Path.Combine(ApplicationPath, "Download"); }
+            set { downloadPath = value; }
+        }
+        private static string downloadPath;
+
+        /// <summary>
+        /// Major.minor.build of the entry program unless set.
+        /// </summary>
+        public static string ApplicationVersion
+        {
+            get { return applicationVersion ?? EntryVersion()?.ToString(3); }
+            set { applicationVersion = value; }
+        }
+        private static string applicationVersion;
+
+        /// <summary>
+        /// The full four-part version of the entry program unless set.
+        /// </summary>
+        public static string ApplicationFullVersion
+        {
+            get { return applicationFullVersion ?? EntryVersion()?.ToString(); }
+            set { applicationFullVersion = value; }
+        }
+        private static string applicationFullVersion;
+
+        public static bool UseTestMode { get; set; }
+        public static bool UseOemMode { get; set; }
+        public static bool UseFreeTrialMode { get; set; }
+        public static bool UseWholesaleMode { get; set; }
+        public static bool IsUseMultiColorSize { get; set; }
+        public static bool IsUseInventoryLock { get; set; }
+        public static bool NewSellOff { get; set; }
+
+        public static bool IsHostService { get; private set; }
+        public static bool IsHostSetting { get; private set; }
+
+        public static void SetAsHostService()
+        {
+            IsHostService = true;
+        }
+
+        public static void SetAsHostSetting()
+        {
+            IsHostSetting = true;
+        }
+
+        /// <summary>
+        /// The assembly holding the shared resources (PeltaLin.Resources), or null when it is not
+        /// installed.
+        /// </summary>
+        public static Assembly GetPeltaLinResourcesAssembly()
+        {
+            return TryLoad("PeltaLin.Resources");
+        }
+
+        /// <summary>
+        /// Name of the OEM edition's resource assembly, set by the host when UseOemMode is on.
+        /// </summary>
+        public static string OemAssemblyName { get; set; }
+
+        /// <summary>
+        /// The OEM edition's resource assembly, or null when none is named or it is absent.
+        /// </summary>
+        public static Assembly GetOemAssembly()
+        {
+            return string.IsNullOrEmpty(OemAssemblyName) ? null : TryLoad(OemAssemblyName);
+        }
+
+        private static Assembly TryLoad(string name)
+        {
+            try
+            {
+                return Assembly.Load(name);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+        }
+
+        private static Version EntryVersion()
+        {
+            return (Assembly.GetEntryAssembly() ?? typeof(PosClientContext).Assembly).GetName().Version;
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Text;
+
+namespace PeltaLin.Infrastructure.Extensions
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Half-width ASCII to full-width: the space becomes U+3000, '!'..'~' move by 0xFEE0.
+        /// </summary>
+        public static string ToSBC(this string input)
+        {
+            if (input == null)
+            {
+                return null;
+            }
+            var builder = new StringBuilder(input.Length);
+            foreach (char c in input)
+            {
+                builder.Append(c == ' ' ? '\u3000' : c > ' ' && c < '\u007f' ? (char)(c + 0xFEE0) : c);
+            }
+            return builder.ToString();
+        }
+
+        /// <summary>
+        /// Full-width to half-width ASCII, the reverse of ToSBC.
+        /// </summary>
+        public static string ToDBC(this string input)
+        {
+            if (input == null)
+            {
+                return null;
+            }
+            var builder = new StringBuilder(input.Length);
+            foreach (char c in input)
+            {
+                builder.Append(c == '\u3000' ? ' ' : c > '\uFF00' && c < '\uFF5F' ? (char)(c - 0xFEE0) : c);
+            }
+            return builder.ToString();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// The UIKit StackPanel; styled by the skin under its own type key.
+    /// </summary>
+    public class StackPanelEx : StackPanel
+    {
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using PeltaLin.UIKit.Controls.Setting;
+
+namespace PeltaLin.UIKit.Controls
+{
+    /// <summary>
+    /// One line of a settings group (or a row inside one): a caption and the editors built on it
+    /// with Switch, ComboBox, TextBox, Button, ... Its value is the values of those children.
+    /// </summary>
+    public class SystemSettingItemViewModel : SystemSettingItemChildViewModel
+    {
+        private bool _isVisibility = true;
+
+        public SystemSettingItemViewModel(string caption, string itemName)
+        {
+            Type = "Item";
+            Caption = caption;
+            ItemName = itemName;
+        }
+
+        /// <summary>
+        /// The name code refers to the item by (the caption may be translated).
+        /// </summary>
+        public string ItemName { get; }
+
+        public SystemSettingGroupViewModel Group { get; internal set; }
+
+        public ObservableCollection<SystemSettingItemChildViewModel> Children { get; } = new ObservableCollection<SystemSettingItemChildViewModel>();
+
+        public bool IsVisibility
+        {
+            get { return _isVisibility; }
+            set { RaiseNotifyPropertyChanged(ref _isVisibility, value, nameof(IsVisibility)); }
+        }
+
+        private T AddChild<T>(T child) where T : SystemSettingItemChildViewModel
+        {
+            child.Parent = this;
+            Children.Add(child);
+            return child;
+        }
+
+        public SettingSwitchItemViewModel Switch(Func<bool> getValueCallBack = null)
+        {
+            var child = AddChild(new SettingSwitchItemViewModel());
+            child.SetGetValueCallBack(getValueCallBack);
+            return child;
+        }
+
+        public SettingCheckBoxItemViewModel CheckBox(string caption)
+        {
+            return AddChild(new SettingCheckBoxItemViewModel { Caption = caption });
+        }
+
+        public SettingRadioButtonItemViewModel RadioButton(string caption)
+        {
+            return AddChild(new SettingRadioButtonItemViewModel { Caption = caption });
+        }
+
+        public SettingTextBoxItemViewModel TextBox(Func<string> getValueCallBack = null)
+        {
+            var child = AddChild(new SettingTextBoxItemViewModel());
+            child.SetGetValueCallBack(getValueCallBack);
+            return child;
+        }
+
+        public SettingTextBlockItemViewModel TextBlock(Func<string> getValueCallBack)
+        {
+            var child = AddChild(new SettingTextBlockItemViewModel());
+            child.SetGetValueCallBack(getValueCallBack);
+            return child;
+        }
+
+        public SettingComboBoxItemViewModel<T> ComboBox<T>(Func<IEnumerable<SettingComboBoxItemViewModel<T>.ComboBoxItem>> getItemsCallBack)
+        {
+            return AddChild(new SettingComboBoxItemViewModel<T>(getItemsCallBack));
+        }
+
+        public SettingButtonItemViewModel Button(string caption, Action<SystemSettingItemViewModel> click)
+        {
+            return AddChild(new SettingButtonItemViewModel(caption, click));
+        }
+
+        /// <summary>
+        /// A row of editors inside this line; fill it with LoadChildren.
+        /// </summary>
+        public SystemSettingItemViewModel Row()
+        {
+            var row = new SystemSettingItemViewModel(null, null) { Type = "Row", Group = Group };
+            return AddChild(row);
+        }
+
+        /// <summary>
+        /// Builds the children of this line now through loader.
+        /// </summary>
+        public SystemSettingItemViewModel LoadChildren(Action<SystemSettingItemViewModel> loader)
+        {
+            loader?.Invoke(this);
+            return this;
+        }
+
+        /// <summary>
+        /// The line is enabled only while the switch is on.
+        /// </summary>
+        public SystemSettingItemViewModel EnableBy(SettingItemViewModel<bool> source)
+        {
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+            IsEnabled = source.Value;
+            source.ValueChanged += (newValue, oldValue) => IsEnabled = newValue;
+            return this;
+        }
+
+        public override void Load()
+        {
+            foreach (var child in Children.ToList())
+            {
+                child.Load();
+            }
+        }
+
+        public override bool IsValueChanged => Children.Any(o => o.IsValueChanged);
+
+        public override bool Save(out string msg)
+        {
+            msg = string.Empty;
+            foreach (var child in Children)
+            {
+                if (!child.Save(out msg))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+}
