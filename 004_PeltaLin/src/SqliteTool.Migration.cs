@@ -11,6 +11,10 @@ namespace PeltaLin
     {
         EmptyTableCopy,
         NotEmptyTableUpdate,
-        NotEmptyTableCopy
+        NotEmptyTableCopy,
+        /// <summary>
+        /// Copies a source table into a target table of another name; runs as a copy.
+        /// </summary>
+        SourceTableOnly
     }
 }

@@ -191,7 +191,7 @@ namespace PeltaLin.Client
 
 			var json = JsonSerializer.Serialize(location);
 			// ResumeBounds reads the same "formLocation" key.
-			repository.Set<string>("formLocation", json, "");
+			repository.Set("formLocation", json, "");
 		}
 
 		/// <summary>
@@ -202,7 +202,7 @@ namespace PeltaLin.Client
 		private void ResumeBounds()
 		{
 			var repository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-			var json = repository.GetValue<String>("formLocation");
+			var json = repository.GetValue("formLocation");
 			var setted = false;
 			if (string.IsNullOrEmpty(json))
 			{

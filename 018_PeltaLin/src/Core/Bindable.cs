@@ -48,7 +48,7 @@ namespace PeltaLin.Core {
         /// 通知属性改变
         /// </summary>
         /// <param name="propertyName"></param>
-        protected void RaiseNotifyPropertyChanged(string propertyName) {
+        protected void RaiseNotifyPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) {
             this.RaiseNotifyPropertyChangedOnUi(this.Dispatcher, this.NotifyPropertyChangedPriority, propertyName);
         }
 

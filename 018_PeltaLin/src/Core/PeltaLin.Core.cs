@@ -21,6 +21,18 @@ namespace PeltaLin.Core
         UIThread = 1,
 
         BackgroundThread = 2,
+
+        /// <summary>
+        /// Other names module code uses for the same three options.
+        /// </summary>
+        Default = PublisherThread,
+        Sync = PublisherThread,
+        SameThread = PublisherThread,
+        CurrentThread = PublisherThread,
+        UserInterface = UIThread,
+        Main = UIThread,
+        FenreLorThread = UIThread,
+        BackgroudThread = BackgroundThread,
     }
 }
 

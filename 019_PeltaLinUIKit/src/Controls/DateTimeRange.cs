@@ -38,7 +38,7 @@ namespace PeltaLin.UIKit.Controls
             /// from the current year minus 5 to plus 5. A pageSize of null is passed through
             /// unchanged.
             /// </summary>
-            public static YearInfo CreateBeforeAndAfterYear(int numberOfYears, int? pageSize)
+            public static YearInfo CreateBeforeAndAfterYear(int numberOfYears, int? pageSize = null)
             {
                 if (numberOfYears < 0)
                 {

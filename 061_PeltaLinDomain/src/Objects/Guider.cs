@@ -52,7 +52,7 @@ namespace PeltaLin.Domain.Objects
                 GuiderUid = UId,
                 GuiderJobNumber = JobNumber,
                 GuiderName = Name,
-                GuiderType = IsDesignated ? SaleGuiderType.ClientDesignated : SaleGuiderType.Friendly
+                GuiderType = IsDesignated ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM
             };
         }
     }

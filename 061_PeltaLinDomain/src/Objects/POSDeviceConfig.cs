@@ -3,6 +3,7 @@ namespace PeltaLin.Domain.Objects;
 using System;
 using System.Linq;
 using PeltaLin.Core.Json;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 
 /// <summary>

@@ -2,7 +2,7 @@ using System;
 
 namespace PeltaLin.Infrastructure.Utilities
 {
-    public class BaseConverter
+    public partial class BaseConverter
     {
         public static decimal ToDecimal(string value, keysEnum keysEnum)
         {

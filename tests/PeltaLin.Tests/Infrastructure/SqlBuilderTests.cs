@@ -41,5 +41,34 @@ namespace PeltaLin.Tests.Infrastructure
                 Assert.Equal(2, Convert.ToInt32(table.Rows[0][0]));
             }
         }
+
+        [Fact]
+        public void SelectWithJoinOrderAndPagingRunsOnSqlite()
+        {
+            var select = SqlStatements.Select("p.name", "c.name AS category")
+                .From("product p")
+                .LeftOuterJoin(new TableClause("category c"), "c.uid = p.categoryUid")
+                .Where("p.price > @min")
+                .OrderBy("p.price", desc: true)
+                .Limit(2)
+                .Offset(1);
+            Assert.Equal("SELECT p.name,c.name AS category FROM product p LEFT OUTER JOIN category c ON c.uid = p.categoryUid WHERE p.price > @min ORDER BY p.price DESC LIMIT 2 OFFSET 1", select.ToSql());
+
+            using (var conn = new SQLiteConnection("Data Source=:memory:"))
+            {
+                conn.Open();
+                conn.ExecuteNonQuery("create table product (name text, price int, categoryUid int); create table category (uid int, name text);"
+                    + "insert into category values (1, 'tea'); insert into product values ('a', 1, 1), ('b', 2, 1), ('c', 3, null), ('d', 4, 1);");
+                var min = new SQLiteParameter("@min", 1);
+                var rows = conn.GetDataTable(select.ToSql(), min);
+                Assert.Equal(new[] { "c", "b" }, new[] { rows.Rows[0][0], rows.Rows[1][0] });
+                Assert.Equal(DBNull.Value, rows.Rows[0][1]);
+
+                var cheap = SqlStatements.Select("name").From("product").Where("price < 3");
+                var next = SqlStatements.Select("name").From("product").Where("price > 1").OrderBy("price").Limit(1);
+                var count = SqlStatements.Select("name").From(cheap.Union(next)).ToCount();
+                Assert.Equal(2L, conn.ExecuteScalar(count.ToSql()));
+            }
+        }
     }
 }

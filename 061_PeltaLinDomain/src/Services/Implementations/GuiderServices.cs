@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 saleGuider.GuiderJobNumber = guider.JobNumber;
                 saleGuider.GuiderName = guider.Name;
-                saleGuider.GuiderType = guider.IsDesignated ? SaleGuiderType.Designated : SaleGuiderType.NotDesignated;
+                saleGuider.GuiderType = guider.IsDesignated ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM;
                 saleGuider.GuiderUid = guider.UId;
             }
             return saleGuider;

@@ -1,4 +1,5 @@
 using PeltaLin.Client.Extend.ModuleUpgrade.Service;
+using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
 using System.IO;

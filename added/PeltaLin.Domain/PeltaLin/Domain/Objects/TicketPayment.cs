@@ -37,7 +37,7 @@ namespace PeltaLin.Domain.Objects
         public TicketPaymentContent PaymentContent { get; set; }
         public int OperateType { get; set; }
         public List<TicketPaymentDiscount> discountDetails { get; set; }
-        public List<TicketCashCouponPayItem> ticketCashCouponPayItems { get; set; }
+        public List<TicketAddRequestModel.TicketCashCouponPayItem> ticketCashCouponPayItems { get; set; }
 
         public static TicketPayment Create(DataRow row)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace PeltaLin.Infrastructure.Data
 {
@@ -44,6 +46,41 @@ namespace PeltaLin.Infrastructure.Data
             }
 
             return cstmp * 1000000 + machineId * 1000 + idx;
+        }
+
+        /// <summary>
+        /// A new id for the index-th of several items made together; the ids stay unique and
+        /// increasing whatever the index, which callers use only to tell the items apart.
+        /// </summary>
+        public static long CreateNew(int index)
+        {
+            return CreateNew();
+        }
+
+        /// <summary>
+        /// The uid of an order, derived from its serial number: the same serial always gives the
+        /// same positive id, so a resubmitted order keeps its uid.
+        /// </summary>
+        public static long GenerateUid(string sn)
+        {
+            return HashToUid("order:" + sn);
+        }
+
+        /// <summary>
+        /// The uid of a product, derived from its barcode in the same way.
+        /// </summary>
+        public static long GenerateProductUid(string barcode)
+        {
+            return HashToUid("product:" + barcode);
+        }
+
+        private static long HashToUid(string text)
+        {
+            using (var md5 = MD5.Create())
+            {
+                byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text ?? string.Empty));
+                return BitConverter.ToInt64(hash, 0) & long.MaxValue;
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 
 namespace PeltaLin.Infrastructure.Extensions
@@ -36,6 +37,14 @@ namespace PeltaLin.Infrastructure.Extensions
                 builder.Append(c == '\u3000' ? ' ' : c > '\uFF00' && c < '\uFF5F' ? (char)(c - 0xFEE0) : c);
             }
             return builder.ToString();
+        }
+
+        /// <summary>
+        /// The items' text joined by separator, e.g. "1, 2, 3".
+        /// </summary>
+        public static string JoinToString<T>(this IEnumerable<T> items, string separator)
+        {
+            return string.Join(separator, items);
         }
     }
 }

@@ -27,13 +27,18 @@ namespace PeltaLin.Infrastructure.Helpers
         }
 
         /// <summary>
-        /// Starts resolving the host unless it is an IP address or already being resolved.
+        /// Starts resolving the host unless it is an IP address or already being resolved. False
+        /// when there is no host name to resolve (empty, or an IP address).
         /// </summary>
-        public void AddHostResolve(string host)
+        public bool AddHostResolve(string host)
         {
-            if (string.IsNullOrEmpty(host) || IPAddress.TryParse(host, out _) || !resolving.TryAdd(host, 0))
+            if (string.IsNullOrEmpty(host) || IPAddress.TryParse(host, out _))
             {
-                return;
+                return false;
+            }
+            if (!resolving.TryAdd(host, 0))
+            {
+                return true;
             }
             ThreadPool.QueueUserWorkItem(_ =>
             {
@@ -53,6 +58,38 @@ namespace PeltaLin.Infrastructure.Helpers
                     resolving.TryRemove(host, out byte removed);
                 }
             });
+            return true;
+        }
+
+        /// <summary>
+        /// The IPv4 address of the host: the cached one, else resolved now and cached; null when
+        /// it cannot be resolved. An IP address is returned as it is.
+        /// </summary>
+        public string DnsLookupEx(string host)
+        {
+            if (string.IsNullOrEmpty(host) || IPAddress.TryParse(host, out _))
+            {
+                return host;
+            }
+            string ip = GetDnsCacheIp(host);
+            if (ip != null)
+            {
+                return ip;
+            }
+            try
+            {
+                var address = Dns.GetHostAddresses(host).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork);
+                return address == null ? null : (cache[host] = address.ToString());
+            }
+            catch (SocketException)
+            {
+                return null;
+            }
+        }
+
+        public static string DnsLookup(string host)
+        {
+            return instance.DnsLookupEx(host);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace PeltaLin.UIKit.Controls
 {
     /// <summary>
     /// Page that passes its Loaded and Unloaded events to the overridable OnPageLoaded and
-    /// OnPageUnloaded.
+    /// OnPageUnloaded, and carries the title bar height it wants from its window (NaN: none).
     /// </summary>
     public class PageEx : Page
     {
@@ -13,6 +13,15 @@ namespace PeltaLin.UIKit.Controls
         {
             Loaded += PageExLoaded;
             Unloaded += PageExUnloaded;
+        }
+
+        public static readonly DependencyProperty TitleBarHeightProperty =
+            DependencyProperty.Register("TitleBarHeight", typeof(double), typeof(PageEx), new PropertyMetadata(double.NaN));
+
+        public double TitleBarHeight
+        {
+            get { return (double)GetValue(TitleBarHeightProperty); }
+            set { SetValue(TitleBarHeightProperty, value); }
         }
 
         private void PageExLoaded(object sender, RoutedEventArgs e)

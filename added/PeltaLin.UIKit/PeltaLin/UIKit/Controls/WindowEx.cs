@@ -62,6 +62,11 @@ namespace PeltaLin.UIKit.Controls
 
         public bool IsClosed { get; private set; }
 
+        /// <summary>
+        /// The result the window reports to the code that showed it (beyond WPF's bool? DialogResult).
+        /// </summary>
+        public MessageBoxResult DialogResultEx { get; set; }
+
         public static readonly DependencyProperty IsMaskEnabledProperty =
             DependencyProperty.Register("IsMaskEnabled", typeof(bool), typeof(WindowEx), new PropertyMetadata(false));
 
@@ -78,6 +83,37 @@ namespace PeltaLin.UIKit.Controls
         {
             get { return (Brush)GetValue(MaskBrushProperty); }
             set { SetValue(MaskBrushProperty, value); }
+        }
+
+        public static readonly DependencyProperty TitleResIdProperty =
+            DependencyProperty.Register("TitleResId", typeof(string), typeof(WindowEx),
+                new PropertyMetadata(null, (d, e) =>
+                {
+                    if (e.NewValue is string resId && resId.Length > 0)
+                    {
+                        ((WindowEx)d).Title = new PeltaLin.UIKit.MarkupExtensions.LocalizeExtension(resId).ProvideValue(null) as string;
+                    }
+                }));
+
+        /// <summary>
+        /// Resource key of the title: setting it sets Title to its translation (or the key itself).
+        /// </summary>
+        public string TitleResId
+        {
+            get { return (string)GetValue(TitleResIdProperty); }
+            set { SetValue(TitleResIdProperty, value); }
+        }
+
+        public static readonly DependencyProperty TitleBarContentProperty =
+            DependencyProperty.Register("TitleBarContent", typeof(object), typeof(WindowEx), new PropertyMetadata(null));
+
+        /// <summary>
+        /// Extra content the window's title bar shows.
+        /// </summary>
+        public object TitleBarContent
+        {
+            get { return GetValue(TitleBarContentProperty); }
+            set { SetValue(TitleBarContentProperty, value); }
         }
 
         public static readonly DependencyProperty TitleBarHeightProperty =

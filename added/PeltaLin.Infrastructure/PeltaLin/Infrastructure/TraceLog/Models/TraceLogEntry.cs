@@ -4,6 +4,7 @@ using PeltaLin.Infrastructure.AppInfo;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Device;
 using PeltaLin.Infrastructure.Identity;
+using PeltaLin.Infrastructure.TraceLog.Services;
 
 namespace PeltaLin.Infrastructure.TraceLog.Models
 {
@@ -11,7 +12,7 @@ namespace PeltaLin.Infrastructure.TraceLog.Models
     /// One trace log record. A new entry takes a fresh UId, the creation time, and the current
     /// account, device and app version.
     /// </summary>
-    public class TraceLogEntry
+    public class TraceLogEntry : IDisposable
     {
         public TraceLogEntry()
         {
@@ -81,6 +82,35 @@ namespace PeltaLin.Infrastructure.TraceLog.Models
         public void SetCost(ulong cost)
         {
             BizFields["cost"] = cost;
+        }
+
+        private TraceCostRecorder costRecorder;
+        private bool disposed;
+
+        /// <summary>
+        /// Starts timing this entry; the time is recorded as its cost when the recorder stops or
+        /// the entry is disposed.
+        /// </summary>
+        public TraceCostRecorder StartCostRecorder()
+        {
+            costRecorder = new TraceCostRecorder(this);
+            costRecorder.Start();
+            return costRecorder;
+        }
+
+        /// <summary>
+        /// Ends the entry opened with a using block: stops a running cost recorder and writes the
+        /// entry through TraceLogger.Current, once.
+        /// </summary>
+        public void Dispose()
+        {
+            if (disposed)
+            {
+                return;
+            }
+            disposed = true;
+            costRecorder?.Stop();
+            TraceLogger.Current?.Log(this);
         }
     }
 }

@@ -43,6 +43,28 @@ namespace PeltaLin.Infrastructure.Net.Http.Linq
             return options;
         }
 
+        /// <summary>
+        /// Sets the header only when the request does not carry it yet.
+        /// </summary>
+        public static HttpRequestOptions SetHeaderIfNotExit(this HttpRequestOptions options, string name, string value)
+        {
+            if (!options.Headers.ContainsKey(name))
+            {
+                options.Headers[name] = value;
+            }
+            return options;
+        }
+
+        /// <summary>
+        /// The context path (e.g. "/orderservice/") used instead of the request path to choose the
+        /// area domain; kept in Settings["CustomContextPath"].
+        /// </summary>
+        public static HttpRequestOptions SetCustomContextPath(this HttpRequestOptions options, string contextPath)
+        {
+            options.Settings["CustomContextPath"] = contextPath;
+            return options;
+        }
+
         public static HttpRequestOptions SetJsonContent(this HttpRequestOptions options, object data)
         {
             options.Content = new HttpJsonContent(data);

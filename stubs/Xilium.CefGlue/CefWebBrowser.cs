@@ -1,0 +1,65 @@
+// Stand-in for the CEF engine (Xilium.CefGlue.WindowsForms): the browser control. It is a plain
+// Windows Forms control that shows nothing and loads no page.
+using System;
+using System.Windows.Forms;
+
+namespace Xilium.CefGlue.WindowsForms
+{
+    public sealed class LoadEndEventArgs : EventArgs
+    {
+        public LoadEndEventArgs(CefFrame frame, int httpStatusCode)
+        {
+            Frame = frame;
+            HttpStatusCode = httpStatusCode;
+        }
+
+        public CefFrame Frame { get; private set; }
+
+        public int HttpStatusCode { get; private set; }
+    }
+
+    public class CefWebClient : CefClient
+    {
+        public CefWebClient(CefWebBrowser core)
+        {
+        }
+    }
+
+    public class CefWebBrowser : Control
+    {
+        public CefWebBrowser()
+        {
+            Browser = new CefBrowser();
+            Client = CreateWebClient();
+        }
+
+        public event EventHandler<LoadEndEventArgs> LoadEnd;
+
+        public string StartUrl { get; set; }
+
+        public CefBrowserSettings BrowserSettings { get; set; }
+
+        public CefBrowser Browser { get; private set; }
+
+        public CefWebClient Client { get; private set; }
+
+        protected virtual CefWebClient CreateWebClient()
+        {
+            return new CefWebClient(this);
+        }
+
+        /// <summary>
+        /// Loads no page: there is no engine.
+        /// </summary>
+        public void NavigateTo(string url)
+        {
+        }
+
+        /// <summary>
+        /// Opens the developer tools; without an engine there are none to show.
+        /// </summary>
+        public void OpenTool()
+        {
+        }
+    }
+}
