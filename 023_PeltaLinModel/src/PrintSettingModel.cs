@@ -7,7 +7,7 @@ namespace PeltaLin.Model
         /// <summary>
         /// Drive is value zero, so an unset Type defaults to driver printing.
         /// </summary>
-        Drive, Net,Label
+        Drive, Net,Label, Serial, USB
     }
     public class PrintSettingModel
     {

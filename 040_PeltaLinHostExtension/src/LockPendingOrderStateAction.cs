@@ -47,7 +47,7 @@ namespace PeltaLin.HostExtension
             }
             else callBack(req);
 
-            return ActionResponse.Success(default(object), true);
+            return ActionResponse.Success(default(string), true);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension
         public static ILogger GetLogger()
         {
             // Resolved with tryOnly false on every call, so the logger is not cached here.
-            return InstanceFactory.Current.GetInstance<ILogger>(typeName: null, tryOnly: false, defVal: null);
+            return InstanceFactory.Current.GetInstance<ILogger>(null, false, null);
         }
     }
 }

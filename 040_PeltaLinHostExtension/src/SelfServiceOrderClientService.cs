@@ -1,4 +1,3 @@
-using PeltaLin.Base.Common;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;

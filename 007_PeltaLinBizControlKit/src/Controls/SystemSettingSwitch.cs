@@ -41,7 +41,7 @@ namespace PeltaLin.BizControlKit.Controls
         {
             // Kept in a field so the delegate stays reachable for as long as this control is.
             _settingChangedHandler = new EventHandler<SystemSettingChangedEventArgs>(OnSettingChanged);
-            WeakEventManager<Domain.Objects.SystemSetting, SystemSettingChangedEventArgs>.AddHandler(_settingChangedHandler);
+            PeltaLin.Infrastructure.Event.WeakEventManager<Domain.Objects.SystemSetting, SystemSettingChangedEventArgs>.AddHandler(_settingChangedHandler);
 
             // Deferred to Loaded priority so SettingKey and the values set from XAML are in place
             // before the first read.

@@ -1635,7 +1635,19 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// This is the highest value. New keys start at 645.
         /// </summary>
-        TakeOutBeverageDepositOrderRemind = 644
+        TakeOutBeverageDepositOrderRemind = 644,
+        /// <summary>
+        /// Web host HTTP port.
+        /// </summary>
+        HttpPort = 645,
+        /// <summary>
+        /// Web host starts HTTP by itself ("1") or not.
+        /// </summary>
+        HttpAutoStart = 646,
+        /// <summary>
+        /// No setting.
+        /// </summary>
+        None = -1
     }
 
     /// <summary> 餐桌状态枚举

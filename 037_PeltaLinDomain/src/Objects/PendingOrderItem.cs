@@ -363,6 +363,27 @@ namespace PeltaLin.Domain.Objects
         {
             return this.Quantity;
         }
+
+        /// <summary>
+        /// A line sold without a barcode is parked with product uid 0 (and sold as 9998).
+        /// </summary>
+        public bool IsNullBarcodeProduct()
+        {
+            return this.ProductUid == 0 || this.ProductUid == 9998;
+        }
+
+        /// <summary>
+        /// Takes the quantity the sale inventory allows; a negative quantity is refused.
+        /// </summary>
+        public bool SetQuantityWithSaleInventory(decimal qty)
+        {
+            if (qty < 0)
+            {
+                return false;
+            }
+            this.Quantity = qty;
+            return true;
+        }
         #endregion
 
     }

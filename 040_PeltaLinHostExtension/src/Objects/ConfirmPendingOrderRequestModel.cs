@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.Base;
 using System.Collections.Generic;
 
 namespace PeltaLin.HostExtension.Objects

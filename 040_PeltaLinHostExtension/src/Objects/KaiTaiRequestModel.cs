@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PeltaLin.Base;
 
 namespace PeltaLin.HostExtension.Objects
 {

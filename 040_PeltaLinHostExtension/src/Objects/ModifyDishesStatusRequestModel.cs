@@ -14,6 +14,14 @@ namespace PeltaLin.HostExtension.Objects
         public IEnumerable<long> PendingOrderItemUids { get; set; }
 
         public DishesStatus DishesStatus { get; set; }
+
+        public IEnumerable<long> DishesStatusOrderItemUids { get; set; }
+
+        public IEnumerable<long> PendingOrderItemProductUids { get; set; }
+
+        public long PendingOrderRowVersion { get; set; }
+
+        public long TableStatusUid { get; set; }
     }
 
 }

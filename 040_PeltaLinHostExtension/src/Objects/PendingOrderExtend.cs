@@ -1,4 +1,3 @@
-using PeltaLin.Base.Order;
 using System.Collections.Generic;
 
 namespace PeltaLin.HostExtension.Objects

@@ -1,4 +1,3 @@
-using PeltaLin.Base;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using PeltaLin.Base;
 
 namespace PeltaLin.HostExtension.Objects
 {

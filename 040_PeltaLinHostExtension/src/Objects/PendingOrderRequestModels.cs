@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Base;
 using PeltaLin.HostExtension.Services;
 
 namespace PeltaLin.HostExtension.Objects
@@ -13,6 +12,8 @@ namespace PeltaLin.HostExtension.Objects
     {
         public bool IsClearTable { get; set; }
         public string TicketSn { get; set; }
+        public string Description { get; set; }
+        public System.Collections.Generic.IEnumerable<ClientActionDetailItem> ActionDetailItems { get; set; }
 
         /// <summary>
         /// When TicketSn is empty, Description is left as it was.

@@ -1,4 +1,3 @@
-using Peltalin.API.Requests;
 using System;
 using System.Collections.Generic;
 namespace PeltaLin.HostExtension.Objects

@@ -1,4 +1,3 @@
-using PeltaLin.Database;
 using System;
 
 namespace PeltaLin.HostExtension.Objects

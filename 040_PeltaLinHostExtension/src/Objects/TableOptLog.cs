@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.Domain.Common;
 using PeltaLin.Domain.Objects;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.HostExtension.Services.Tables.Objects;
 
 namespace PeltaLin.HostExtension.Objects
 {

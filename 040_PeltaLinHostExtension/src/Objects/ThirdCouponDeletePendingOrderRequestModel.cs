@@ -1,8 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.HostExtension.Utilities;
-using PeltaLin.Print.CommPC;
 
 namespace PeltaLin.HostExtension.Objects
 {

@@ -1,8 +1,4 @@
-using PeltaLin.HostExtension.Services.Tables.Objects;
-using PeltaLin.HostExtension.Services.Merchandise.Objects;
-using PeltaLin.HostExtension.Controller;
 using System.Data;
-using PeltaLin.Debug;
 
 namespace PeltaLin.HostExtension.Objects
 {

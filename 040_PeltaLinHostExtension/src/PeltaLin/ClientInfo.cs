@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using PeltaLin.Core.Json;
 using System;
 using System.Web;
 

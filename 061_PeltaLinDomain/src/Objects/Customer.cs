@@ -337,7 +337,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 是否有效
         /// </summary>
-        [JsonConverter(typeof(BoolToInt32JsonConverter))]
+        [JsonConverter(typeof(PeltaLin.Core.Json.BoolToInt32JsonConverter))]
         public int Active
         {
             get { return active; }

@@ -438,7 +438,7 @@ namespace PeltaLin.Domain.Objects
         public WipeZeroMode GetWipeZeroMode() {
             // The repository is fetched with throwIfMissing false, yet used without a null check,
             // so a missing registration surfaces as a null reference here.
-            IUserOptionRepository db = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserOptionRepository>(throwIfMissing: false);
+            IUserOptionRepository db = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserOptionRepository>();
             var option = db.Get();
             return option.GetWipeZeroMode();
         }
@@ -664,7 +664,7 @@ namespace PeltaLin.Domain.Objects
         public virtual bool EnableSyncComplete()
         {
             var systemSettingRepository =
-                PeltaLin.Infrastructure.ObjectsContainer.GetObject<ISystemSettingRepository>(throwIfMissing: false);
+                PeltaLin.Infrastructure.ObjectsContainer.GetObject<ISystemSettingRepository>();
             // The setting is compared with the string "1", and a missing setting counts as off. A
             // member with a number is also required.
             return this.Customer != null && !string.IsNullOrEmpty(this.Customer.Number)
@@ -772,7 +772,7 @@ namespace PeltaLin.Domain.Objects
                 canUseAmount = null;
                 creditAmount = 0;
                 canUseCreditAmount = 0;
-                msg = PeltaLin.LocalizeExtensions.Localize("Key_会员余额请求支付金额无效", "Full", "会员余额请求支付金额无效!");
+                msg = PeltaLin.LocalizeExtensions.Localize("Key_会员余额请求支付金额无效", "Full", defaultText: "会员余额请求支付金额无效!");
                 return false;
             }
             // A negative remain is the shortfall the member's balance leaves after this payment.
@@ -786,7 +786,7 @@ namespace PeltaLin.Domain.Objects
                 canUseAmount = null;
                 creditAmount = 0;
                 canUseCreditAmount = 0;
-                msg = PeltaLin.LocalizeExtensions.Localize("Key_会员余额充足无需赊账", "Full", "会员余额充足无需赊账!");
+                msg = PeltaLin.LocalizeExtensions.Localize("Key_会员余额充足无需赊账", "Full", defaultText: "会员余额充足无需赊账!");
                 return false;
             }
             remain = Math.Abs(remain);//返回绝对值
@@ -818,7 +818,7 @@ namespace PeltaLin.Domain.Objects
             canUseCreditAmount= customer.Money < 0 ? customer.Money + creditAmount : creditAmount;
             //如果还不足够，那么说明，总额不够，无法完成赊账
             canUseAmount = customer.Money+customer.creditLimit;
-            msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_会员已赊账_剩余赊账额度不足", "Full", "赊账额度不足！会员余额{0:0.##},当前可用赊账额度{1:0.##},赊账总额度{2:0.##}。"), customer.Money, canUseAmount, creditAmount);
+            msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_会员已赊账_剩余赊账额度不足", "Full", defaultText: "赊账额度不足！会员余额{0:0.##},当前可用赊账额度{1:0.##},赊账总额度{2:0.##}。"), customer.Money, canUseAmount, creditAmount);
             return false;
                 
            
@@ -1068,14 +1068,14 @@ namespace PeltaLin.Domain.Objects
             }
             if (paidAmount != 0)
             {
-                msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_尚未完成支付_待支付金额", "Full", "尚未完成支付，待支付金额{0:N2}元!"), paidAmount);
+                msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_尚未完成支付_待支付金额", "Full", defaultText: "尚未完成支付，待支付金额{0:N2}元!"), paidAmount);
                 return false;
             }
             // The amount check runs first. With a zero amount due and nothing selected, this
             // branch is what stops confirmation.
             if (!this.SelectedPayments.Any())
             {
-                msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_未设置支付方式", "Full", "未设置支付方式!"), paidAmount);
+                msg = string.Format(PeltaLin.LocalizeExtensions.Localize("Key_未设置支付方式", "Full", defaultText: "未设置支付方式!"), paidAmount);
                 return false;
             }
             msg = string.Empty;
@@ -1245,7 +1245,7 @@ namespace PeltaLin.Domain.Objects
             // Held orders get a number only when the brand-number rule is set to "1".
             if (ticket.IsHangOrder == 1)
             {
-                var userConfigRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserConfigRepository>(throwIfMissing: false);
+                var userConfigRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserConfigRepository>();
                 if (!userConfigRepository.EqualsValue(UserConfigKeys.BrandNumberRuleType, "1")) return;//挂单并且没有按照挂单重新生成单位序列号
             }
             var service = BrandNumberGeneratorFactory.Create();

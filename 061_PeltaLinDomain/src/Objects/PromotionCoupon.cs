@@ -417,7 +417,7 @@ namespace PeltaLin.Domain.Objects
                 UnpaidAmount = UsedInfo?.UnpaidAmount ?? 0,
                 PaidAmount = UsedInfo?.PaidAmount ?? 0,
                 PendingOrderUid = pendingOrderUid,
-                PromotionCouponStr = JsonHelper.ToJson(this),
+                PromotionCouponStr = PeltaLin.Infrastructure.Data.JsonHelper.ToJson(this),
                 TableUid = tableUid,
                 Uid = UIdGenerator.CreateNew(),
                 UserId = SecurityContext.Account.UserIdInt,

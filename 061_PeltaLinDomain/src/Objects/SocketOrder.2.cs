@@ -441,9 +441,9 @@ namespace PeltaLin.Domain.Objects
             // meaning a normal order.
             return new ProductOrderTakeAwayInfo
             {
-                productOrderId = DataTableExtensions.GetValue<Int64>(row, "productOrderId", 0),
-                lowIncomeOrder = DataTableExtensions.GetValue<int>(row, "lowIncomeOrder", 0),
-                createTime = DataTableExtensions.GetValue<DateTime>(row, "createTime", new DateTime())
+                productOrderId = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<Int64>(row, "productOrderId", 0),
+                lowIncomeOrder = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<int>(row, "lowIncomeOrder", 0),
+                createTime = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<DateTime>(row, "createTime", new DateTime())
             };
         }
         #endregion

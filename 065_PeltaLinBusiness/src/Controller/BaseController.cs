@@ -29,13 +29,13 @@ namespace PeltaLin.Business.Controller
                     errorMessage = "发生未知异常",
                 };
             }
-            args.SetSuccss(HttpResultType.Object, response);
+            args.SetSuccss(HttpResultType.Json, response);
             return true;
         }
 
         public void AfterProcessSuccess(HttpInvokeArgs args)
         {
-            args.SetSuccss(HttpResultType.Object, new SuccessResposeWrapper()
+            args.SetSuccss(HttpResultType.Json, new SuccessResposeWrapper()
             {
                 result = args.Result,
             });

@@ -22,7 +22,7 @@ namespace PeltaLin.Business.Controller
                 "PeltaLin.DeviceModule",
                 "PeltaLin.DeviceModule.IdCardReader.CRV.CrvReader",
                 "read", string.Empty,
-                 HostPlatform.WindowsForm, false);
+                 HostPlatform.AnyCPU, false);
             return JsonSerializer.Deserialize<JsonObject>(json);
 
 

@@ -81,9 +81,9 @@ namespace PeltaLin.Business.Controller
                         list.Add(setting);
                     }
                     break;
-                case WebPrinterType.USB:
+                case WebPrinterType.Usb:
                     List<UsbPrintDevice> usbList;
-                    bool b = ObjectsContainer.GetObject<IUSBPrintServices>().GetUsbPrintList(out usbList);
+                    var b = ObjectsContainer.GetObject<IUSBPrintServices>().GetUsbPrintList(out usbList);
                     if (usbList != null)
                     {
                         foreach (UsbPrintDevice u in usbList)
@@ -120,7 +120,7 @@ namespace PeltaLin.Business.Controller
                 DataErrorException.Throw("打印机配置的名称，不能为空！");
             }
 
-            if (setting.ticketType == WebTicketType.Ticket || setting.ticketType == WebTicketType.Label)
+            if (setting.ticketType == WebTicketType.FreeTicket || setting.ticketType == WebTicketType.Label)
             {
                 if (setting.printerType != WebPrinterType.Drive)
                 {
@@ -131,7 +131,7 @@ namespace PeltaLin.Business.Controller
         }
 
         [HttpMethod(Method=HttpMethodType.Post)]
-        public void DeletePrinterSetting([HttpParam(Name="name", ParamType=HttpParamType.Form)] string name)
+        public void DeletePrinterSetting([HttpParam(Name="name", ParamType=HttpParamType.BodyForm)] string name)
         {
             if (string.IsNullOrEmpty(name))
             {
@@ -172,9 +172,9 @@ namespace PeltaLin.Business.Controller
                 DataErrorException.Throw("打印机“{0}”不存在！", printerName);
             }
 
-            if (model.printAction == PrintAction.Goods)
+            if (model.printAction == PrintAction.Label)
             {
-                if (setting.ticketType != WebTicketType.Ticket && setting.ticketType != WebTicketType.Label)
+                if (setting.ticketType != WebTicketType.FreeTicket && setting.ticketType != WebTicketType.Label)
                 {
                     DataErrorException.Throw("打印机“{0}”是小票打印机，不能打印门票或标签！", printerName);
                 }
@@ -186,7 +186,7 @@ namespace PeltaLin.Business.Controller
             }
             else
             {
-                if (setting.ticketType != WebTicketType.Receipt)
+                if (setting.ticketType != WebTicketType.Ticket)
                 {
                     DataErrorException.Throw("打印机“{0}”是门票打印机，不能打印小票！", printerName);
                 }
@@ -198,7 +198,7 @@ namespace PeltaLin.Business.Controller
             service.AddPrintTask(creator);
 
         }
-        [HttpMethod(Method = HttpMethodType.Post, ParamType = HttpParamType.Form)]
+        [HttpMethod(Method = HttpMethodType.Post, ParamType = HttpParamType.BodyForm)]
         public void OpenCashBox(string printerName)
         {
             if (string.IsNullOrEmpty(printerName))
@@ -213,12 +213,12 @@ namespace PeltaLin.Business.Controller
 
             IPrintService service = PrintServiceFactory.Create();
             PrintModelTaskCreator creator = new PrintModelTaskCreator(
-                PrintAction.OpenCashBox , 1, setting, new PrintModel(),
+                PrintAction.Ticket , 1, setting, new PrintModel(),
                 new PrintModelTemplateDataReader(setting, null, string.Empty), true, true);
             service.AddPrintTask(creator);
         }
 
-        [HttpMethod(Method=HttpMethodType.Post, ParamType=HttpParamType.Form)]
+        [HttpMethod(Method=HttpMethodType.Post, ParamType=HttpParamType.BodyForm)]
         public Domain.Repositories.PrintHistory[] QueryHistoryList(int? state, DateTime? startTime, DateTime? endTime, int pageNo, int pageSize)
         {
             return ObjectsContainer.GetObject<IPrintHistoryRepository>().QueryList(state, startTime, endTime, pageNo, pageSize).ToArray();

@@ -1,9 +1,7 @@
 namespace PeltaLin.ScaleTool.Models
 {
-    using PeltaLin.Core.Managers;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Services.Implementations;
-    using PeltaLin.Domain.Utils;
     using PeltaLin.Infrastructure;
     using PeltaLin.UIKit;
     using PeltaLin.Domain.Objects;

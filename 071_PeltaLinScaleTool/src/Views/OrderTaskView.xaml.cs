@@ -27,7 +27,7 @@ namespace PeltaLin.ScaleTool.Views
             // "now" is read when the picker opens, so the range moves with the clock.
             var dateTime = SelectDateTimeService.SelectDay(
                 dateTimePickerTextBox.DateTime,
-                DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3),
+                DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3, null),
                 DateTimeRange.Month.All,
                 window: Window.GetWindow(dateTimePickerTextBox),
                 style: "Theme.DateTimePickerWindow.SelectDayStyle1");

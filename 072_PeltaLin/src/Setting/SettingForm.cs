@@ -12,6 +12,7 @@ using PeltaLin.Core;
 using PeltaLin.Business.Local;
 using System.Threading;
 using PeltaLin.Model;
+using SmChannel = PeltaLin.Comm.SmChannel;
 
 namespace PeltaLin.Setting
 {
@@ -408,11 +409,11 @@ namespace PeltaLin.Setting
                                         ServiceControllerStatus? status = ServiceHelper.CheckStartService(
                                             "PeltaLinWebHost", exePath, (step) =>
                                             {
-                                                if (step == ServiceStartStep.Install)
+                                                if (step == ServiceStartStep.Installing)
                                                 {
                                                     RefreshServerStatus(2);
                                                 }
-                                                else if (step == ServiceStartStep.Start)
+                                                else if (step == ServiceStartStep.Starting)
                                                 {
                                                     RefreshServerStatus(3);
                                                 }
@@ -456,7 +457,7 @@ namespace PeltaLin.Setting
                                         "PeltaLinWebHost", (step) =>
                                         {
                                             // For a stop, the Start step is shown as stopping (4).
-                                            if (step == ServiceStartStep.Start)
+                                            if (step == ServiceStartStep.Starting)
                                             {
                                                 RefreshServerStatus(4);
                                             }

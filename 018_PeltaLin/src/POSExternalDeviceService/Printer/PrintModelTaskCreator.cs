@@ -7,7 +7,6 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BarcodePri
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintTaskCreators;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintTaskCreators.Data;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using System;
 using System.Collections.Generic;
@@ -84,7 +83,7 @@ namespace PeltaLin.POSExternalDeviceService.Printer
             // Invoice tickets get one adapter for the configured port type. Tickets and labels are
             // only supported on a driver printer, printed through GDI; any other printer type
             // throws.
-            if (setting.ticketType == WebTicketType.Invoice)
+            if (setting.ticketType == WebTicketType.Ticket)
             {
                 switch (setting.printerType)
                 {
@@ -256,7 +255,7 @@ namespace PeltaLin.POSExternalDeviceService.Printer
             // The template processor follows the ticket type: invoices on a driver printer use the
             // drive processor, other invoices use the tag processor, tickets and labels use the
             // JSON processor, and any other type is not supported.
-            if (setting.ticketType == WebTicketType.Invoice )
+            if (setting.ticketType == WebTicketType.Ticket )
             {
                 if (setting.printerType == WebPrinterType.Drive)
                 {

@@ -209,6 +209,10 @@ namespace PeltaLin.POSExternalDeviceService.Printer
         {
         }
 
+        void IPrinterInfoProvider.SetClientPrinterSize(int? printSize)
+        {
+        }
+
         string IPrinterInfoProvider.SerializeModel(object model)
         {
             return JsonSerializer.Serialize(model);

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using PeltaLin.HostExtension.Communication.Entity;
+using PeltaLin.HostExtension.Communication.Common;
 using FenlaTra.Tcp;
 using FenlaTra.Util;
 using System;

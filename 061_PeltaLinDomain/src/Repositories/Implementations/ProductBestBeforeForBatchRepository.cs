@@ -51,7 +51,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_新增商品批次最佳赏味期记录失败:", "Full", "新增商品批次最佳赏味期记录失败:{0}"), ex.ToString());
+                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_新增商品批次最佳赏味期记录失败:", "Full", defaultText: "新增商品批次最佳赏味期记录失败:{0}"), ex.ToString());
             }
             return false;
         }
@@ -87,7 +87,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_删除商品批次最佳赏味期记录失败:", "Full", "删除商品批次最佳赏味期记录失败:{0}"), ex.ToString());
+                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_删除商品批次最佳赏味期记录失败:", "Full", defaultText: "删除商品批次最佳赏味期记录失败:{0}"), ex.ToString());
             }
             return false;
         }
@@ -118,7 +118,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_删除商品批次最佳赏味期记录失败:", "Full", "删除商品批次最佳赏味期记录失败:{0}"), ex.ToString());
+                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_删除商品批次最佳赏味期记录失败:", "Full", defaultText: "删除商品批次最佳赏味期记录失败:{0}"), ex.ToString());
             }
             return false;
         }
@@ -156,7 +156,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_查询商品批次最佳赏味期记录失败:", "Full", "查询商品批次最佳赏味期记录失败:{0}"), ex.ToString());
+                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_查询商品批次最佳赏味期记录失败:", "Full", defaultText: "查询商品批次最佳赏味期记录失败:{0}"), ex.ToString());
             }
             // Null on failure, unlike the empty list returned when nothing matches.
             return null;

@@ -20,7 +20,7 @@ namespace PeltaLin.Domain.Services.Implementations
     public class FenmeRixCouponPayment : RecordPayment
     {
         const string ComponentPath = @"C:\gmc\ICBC\tonghe.ini";
-        public FenmeRixCouponPayment() : base(-1175, LocalizeExtensions.Localize("Key_三方优惠券", "Full", "三方优惠券"), "三方优惠券")
+        public FenmeRixCouponPayment() : base(-1175, LocalizeExtensions.Localize("Key_三方优惠券", "Full", defaultText: "三方优惠券"), "三方优惠券")
         {
         }
 
@@ -55,7 +55,7 @@ namespace PeltaLin.Domain.Services.Implementations
             // Rejects a request larger than what is still unpaid.
             if (requestPay > leftAmount)
             {
-                msg = LocalizeExtensions.Localize("Key_支付金额大于应支付金额", "Full", "支付金额大于应支付金额，请检查！");
+                msg = LocalizeExtensions.Localize("Key_支付金额大于应支付金额", "Full", defaultText: "支付金额大于应支付金额，请检查！");
                 return false;
             }
             else if (requestPay == 0)//按未支付支账

@@ -484,7 +484,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				{
 					IsSuccess = false,
 					Sender = this,
-					Message = Localize("Key_尚未获取支付二维码", "Full", "支付二维码获取异常！"),
+					Message = Localize("Key_尚未获取支付二维码", "Full", defaultText: "支付二维码获取异常！"),
 					MessageSource = "WaitMessage"
 				});
 				return false;
@@ -520,7 +520,7 @@ namespace PeltaLin.Domain.Services.Implementations
 							{
 								IsSuccess = false,
 								Sender = this,
-								Message = string.Format(Localize("Key_支付失败状态代码", "Full", "支付失败！错误代码：{0}"), (WaitForUserPayingResult?.payStatus.ToString() ?? "未知状态")),
+								Message = string.Format(Localize("Key_支付失败状态代码", "Full", defaultText: "支付失败！错误代码：{0}"), (WaitForUserPayingResult?.payStatus.ToString() ?? "未知状态")),
 								MessageSource = "WaitMessage"
 							});
 						}

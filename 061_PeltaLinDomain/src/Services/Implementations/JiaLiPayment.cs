@@ -40,7 +40,7 @@ namespace PeltaLin.Domain.Services.Implementations
     public class LDE520PosPayment : LocalDevicePay
     {
         public LDE520PosPayment()
-            : base(PayDeviceType.LDE520DeviceCall, -1141, Localize("Key_三方支付", "Full", "三方支付"), "三方支付")
+            : base(PayDeviceType.LDE520DeviceCall, -1141, Localize("Key_三方支付", "Full", defaultText: "三方支付"), "三方支付")
         {
         }
     }

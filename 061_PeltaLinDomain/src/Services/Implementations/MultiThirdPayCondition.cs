@@ -35,7 +35,7 @@ namespace PeltaLin.Domain.Services.Implementations
             //不支持多个第三方支付
             if (thirdPayMethodsInTicket.Count > 1)
             {
-                callBack?.Invoke(new ProgressStep { MessageSource = "ErrorMessage", Message = LocalizeExtensions.Localize("Key_多个第三方支付限定退款", "Full", "本单据使用多个第三方支付，暂不支持退货！") });
+                callBack?.Invoke(new ProgressStep { MessageSource = "ErrorMessage", Message = LocalizeExtensions.Localize("Key_多个第三方支付限定退款", "Full", defaultText: "本单据使用多个第三方支付，暂不支持退货！") });
                 return false;
             }
 

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Services.Implementations
 	public class PrepaidCardPayment : RecordPayment
 	{
 		public PrepaidCardPayment()
-			: base(48, Localize("Key_预付卡", "Full", "预付卡"), "预付卡")
+			: base(48, Localize("Key_预付卡", "Full", defaultText: "预付卡"), "预付卡")
 		{ }
 
 		public override bool Caculate(PaymentCaculateContext context, out string msg)
@@ -30,7 +30,7 @@ namespace PeltaLin.Domain.Services.Implementations
 			// is unpaid.
 			if (requestPayAmount > unpaidAmount)
 			{
-				msg = Localize("Key_支付金额大于应支付金额", "Full", "支付金额大于应支付金额，请检查！");
+				msg = Localize("Key_支付金额大于应支付金额", "Full", defaultText: "支付金额大于应支付金额，请检查！");
 				return false;
 			}
 

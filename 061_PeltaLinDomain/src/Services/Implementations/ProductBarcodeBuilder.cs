@@ -78,7 +78,7 @@ namespace PeltaLin.Domain.Services.Implementations
 			var barcodeRuleString = settingRepository.GetValue(SystemSettingKey.WeightBarcodeRuleString, "");
 			// A setting equal to the localized "none" text counts as no rule, so the method
 			// returns null as it does for an empty setting.
-			if (barcodeRuleString == global::PeltaLin.LocalizeExtensions.Localize("Key_WeightBarcode_Normal", "Full", "无"))
+			if (barcodeRuleString == global::PeltaLin.LocalizeExtensions.Localize("Key_WeightBarcode_Normal", "Full", defaultText: "无"))
 				barcodeRuleString = string.Empty;
 			if (string.IsNullOrEmpty(barcodeRuleString))
 			{
@@ -90,7 +90,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				{
 					BarcodeRuleText = barcodeRuleString,
 					Entries = new BarcodeInputEntry[1],
-					Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultWeightBarcodeRuleName", "Full", "默认称重条码规则"),
+					Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultWeightBarcodeRuleName", "Full", defaultText: "默认称重条码规则"),
 					Uid = 202010271017,
 					BarcodeType = ProductBarcodeRuleType.Weight,
 				};
@@ -108,7 +108,7 @@ namespace PeltaLin.Domain.Services.Implementations
 			var settingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
 			var barcodeRuleString = settingRepository.GetValue(SystemSettingKey.BarcodeRuleString, "");
 			// A setting equal to the localized "none" text counts as no unique-code rule.
-			if (barcodeRuleString == global::PeltaLin.LocalizeExtensions.Localize("Key_UniqueBarcode_Normal", "Full", "无"))
+			if (barcodeRuleString == global::PeltaLin.LocalizeExtensions.Localize("Key_UniqueBarcode_Normal", "Full", defaultText: "无"))
 				barcodeRuleString = string.Empty;
 			if (string.IsNullOrEmpty(barcodeRuleString))
 			{
@@ -122,7 +122,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				{
 					BarcodeRuleText = barcodeRuleString,
 					Entries = new BarcodeInputEntry[1],
-					Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultUniqueBarcodeRuleName", "Full", "默认唯一码规则"),
+					Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultUniqueBarcodeRuleName", "Full", defaultText: "默认唯一码规则"),
 					BarcodeType = ProductBarcodeRuleType.UniqueBarcode,
 				};
 
@@ -137,9 +137,9 @@ namespace PeltaLin.Domain.Services.Implementations
 		{
 			var barcodeRule = new BarcodeRule
 			{
-				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductBarcodeRule", "Full", "商品条码与输入完全匹配"),
+				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductBarcodeRule", "Full", defaultText: "商品条码与输入完全匹配"),
 				Entries = new BarcodeInputEntry[1],
-				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductBarcodeRuleName", "Full", "默认商品条码规则"),
+				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductBarcodeRuleName", "Full", defaultText: "默认商品条码规则"),
 				Uid = 202010271018,
 				BarcodeType = ProductBarcodeRuleType.ProductBarcode,
 			};
@@ -155,9 +155,9 @@ namespace PeltaLin.Domain.Services.Implementations
 		{
 			var barcodeRule = new BarcodeRule
 			{
-				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductSNBarcodeRule", "Full", "设备序列号与输入完全匹配"),
+				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductSNBarcodeRule", "Full", defaultText: "设备序列号与输入完全匹配"),
 				Entries = new BarcodeInputEntry[1],
-				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductSNBarcodeRuleName", "Full", "默认设备序列号规则"),
+				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductSNBarcodeRuleName", "Full", defaultText: "默认设备序列号规则"),
 				Uid = 202010271019,
 				BarcodeType = ProductBarcodeRuleType.BarcodeSN,
 			};
@@ -208,9 +208,9 @@ namespace PeltaLin.Domain.Services.Implementations
 		{
 			var barcodeRule = new BarcodeRule
 			{
-				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultPromotionComboGroupBarcodeRule", "Full", "套餐条码与输入完全匹配"),
+				BarcodeRuleText = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultPromotionComboGroupBarcodeRule", "Full", defaultText: "套餐条码与输入完全匹配"),
 				Entries = new BarcodeInputEntry[1],
-				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultPromotionComboGroupBarcodeRuleName", "Full", "默认套餐条码规则"),
+				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultPromotionComboGroupBarcodeRuleName", "Full", defaultText: "默认套餐条码规则"),
 				Uid = 202010271020,
 				BarcodeType = ProductBarcodeRuleType.ProductComboGroup
 			};

@@ -33,20 +33,20 @@ namespace PeltaLin.Domain.Services.Implementations
             // failure returns its localized message.
             if (costOrder == null)
             {
-                msg = LocalizeExtensions.Localize("Key_Request_OrderType", "Full", "单据类型错误！");
+                msg = LocalizeExtensions.Localize("Key_Request_OrderType", "Full", defaultText: "单据类型错误！");
                 return isSuccess;
             }
             IEnumerable<IInventoryCostItem> inventoryCosts = costOrder.GetInventoryCostItems();
             if (inventoryCosts == null || inventoryCosts.Count() == 0)
             {
-                msg = LocalizeExtensions.Localize("Key_Request_InventoryCosts", "Full", "商品列表不能为空！");
+                msg = LocalizeExtensions.Localize("Key_Request_InventoryCosts", "Full", defaultText: "商品列表不能为空！");
                 return isSuccess;
             }
             string orderSN = costOrder.GetOrderSN();
             // The order number "0" counts as missing, the same as null or empty.
             if (string.IsNullOrEmpty(orderSN) || orderSN == "0")
             {
-                msg = LocalizeExtensions.Localize("Key_Request_OrderSN", "Full", "订单编号不能为空！");
+                msg = LocalizeExtensions.Localize("Key_Request_OrderSN", "Full", defaultText: "订单编号不能为空！");
                 return isSuccess;
             }
             isSuccess = true;
@@ -115,7 +115,7 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 // The localized text is added after any server message. If that message is not
                 // empty, the two run together with no separator.
-                msg += LocalizeExtensions.Localize("Key_Save_ProductStockOccupation_Error", "Full", "提交锁库记录失败，请重试！");
+                msg += LocalizeExtensions.Localize("Key_Save_ProductStockOccupation_Error", "Full", defaultText: "提交锁库记录失败，请重试！");
                 return false;
             }
             if (storeDeviceSyncService != null)

@@ -63,7 +63,7 @@ namespace PeltaLin.Domain.Services.Implementations
 
             bool isRefunded = false;//是否已退款
             bool hasErrorInRefund = false;//是否存在错误
-            string errorMessage = LocalizeExtensions.Localize("Key_RefundPaymentPartialFailure", "Full", "发生部分退款失败，请手动处理这部分退款！由于部分金额已退款，我们将正常生成单据记录。");
+            string errorMessage = LocalizeExtensions.Localize("Key_RefundPaymentPartialFailure", "Full", defaultText: "发生部分退款失败，请手动处理这部分退款！由于部分金额已退款，我们将正常生成单据记录。");
             string failSuccessMessage = string.Empty;
             string succuessMessage = string.Empty;
             foreach (IPayment payment in payments)
@@ -85,11 +85,11 @@ namespace PeltaLin.Domain.Services.Implementations
 
                         // failSuccessMessage is built only on this path, and that path returns at
                         // once.
-                        failSuccessMessage += string.Format(LocalizeExtensions.Localize("Key_支付方式退款失败", "Full", "{0}退款失败，应退{1:0.##}元；"), payment.PaymentName, payment.PayAmount) + Environment.NewLine;
+                        failSuccessMessage += string.Format(LocalizeExtensions.Localize("Key_支付方式退款失败", "Full", defaultText: "{0}退款失败，应退{1:0.##}元；"), payment.PaymentName, payment.PayAmount) + Environment.NewLine;
                         return false;
                     }
 
-                    succuessMessage += string.Format(LocalizeExtensions.Localize("Key_支付方式已成功退款", "Full", "{0}已成功退款{1:0.##}元；"), payment.PaymentName, payment.PayAmount) + Environment.NewLine;
+                    succuessMessage += string.Format(LocalizeExtensions.Localize("Key_支付方式已成功退款", "Full", defaultText: "{0}已成功退款{1:0.##}元；"), payment.PaymentName, payment.PayAmount) + Environment.NewLine;
                     //记录
                     isRefunded = true;
                 }

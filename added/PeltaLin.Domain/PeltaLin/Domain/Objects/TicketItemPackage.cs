@@ -19,6 +19,5 @@ namespace PeltaLin.Domain.Objects
         public decimal Price { get; set; }
         public decimal SellPrice { get; set; }
         public long? AppliedCustomerPassProductUid { get; set; }
-        public ThirdCouponInfo ThirdCouponInfo { get; set; }
     }
 }

@@ -64,8 +64,8 @@ namespace PeltaLin.Infrastructure.Net.Http
         }
 
         /// <summary>
-        /// Sends the body (unless the method is GET) and returns the response; an HTTP error status
-        /// is returned as a response, not thrown.
+        /// Sends the body (none for GET; an empty one when GetContent gives none) and returns the
+        /// response; an HTTP error status is returned as a response, not thrown.
         /// </summary>
         public HttpWebResponse GetResponse()
         {
@@ -73,12 +73,19 @@ namespace PeltaLin.Infrastructure.Net.Http
             {
                 return response;
             }
-            if (!string.Equals(request.Method, "GET", StringComparison.OrdinalIgnoreCase) && Setting.GetContent(out byte[] buffer) && buffer != null)
+            if (!string.Equals(request.Method, "GET", StringComparison.OrdinalIgnoreCase))
             {
-                request.ContentLength = buffer.Length;
-                using (Stream stream = request.GetRequestStream())
+                if (!Setting.GetContent(out byte[] buffer) || buffer == null)
                 {
-                    stream.Write(buffer, 0, buffer.Length);
+                    buffer = new byte[0];
+                }
+                request.ContentLength = buffer.Length;
+                if (buffer.Length > 0)
+                {
+                    using (Stream stream = request.GetRequestStream())
+                    {
+                        stream.Write(buffer, 0, buffer.Length);
+                    }
                 }
             }
             try

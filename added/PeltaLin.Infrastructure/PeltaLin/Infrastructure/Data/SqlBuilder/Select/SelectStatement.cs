@@ -66,6 +66,12 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder.Select
             return this;
         }
 
+        public SelectStatement From(TableClause table)
+        {
+            tables.Add(table);
+            return this;
+        }
+
         /// <summary>
         /// Selects from the rows of another query, written as a sub-query.
         /// </summary>

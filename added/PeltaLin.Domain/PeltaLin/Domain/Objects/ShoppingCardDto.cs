@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// A customer's shopping card with its validity window.
+    /// </summary>
+    [Serializable]
+    public class ShoppingCardDto
+    {
+        /// <summary>
+        /// 0 when the card may be used.
+        /// </summary>
+        public int Flag { get; set; }
+        public DateTime? StartUseDateTime { get; set; }
+        public DateTime? ExpireDateTime { get; set; }
+        /// <summary>
+        /// What the card may be spent on.
+        /// </summary>
+        public List<ShoppingCardBasis> Basis { get; set; }
+    }
+}

@@ -1,0 +1,71 @@
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using PeltaLin.Comm.Serialize;
+using PeltaLin.WebHost;
+using Xunit;
+
+namespace PeltaLin.Tests.WebHost
+{
+    public class WebServerHttpTests
+    {
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        private static JsonObject Get(WebServer server, string path)
+        {
+            int port = FreePort();
+            server.StartHttp(port);
+            Assert.True(server.IsHttpStarted);
+            Assert.Equal(port, server.HttpPort);
+            using (var client = new HttpClient())
+            {
+                string body = client.GetStringAsync("http://127.0.0.1:" + port + path).Result;
+                return JsonSerializer.Deserialize<JsonObject>(body);
+            }
+        }
+
+        [Fact]
+        public void PrintControllerAnswersWithWrappedResult()
+        {
+            var server = new WebServer("SmWebHostTest1");
+            try
+            {
+                JsonObject answer = Get(server, "/print/GetPrinterTypes");
+
+                Assert.True(answer.GetValue<bool>("success"));
+                var result = (object[])answer.GetValue("result");
+                Assert.NotEmpty(result);
+                Assert.False(string.IsNullOrEmpty(((JsonObject)result[0]).GetValue<string>("text")));
+            }
+            finally
+            {
+                server.StopHttp();
+            }
+            Assert.False(server.IsHttpStarted);
+        }
+
+        [Fact]
+        public void InvalidPrinterTypeAnswersWithErrorMessage()
+        {
+            var server = new WebServer("SmWebHostTest2");
+            try
+            {
+                JsonObject answer = Get(server, "/print/GetPrinterOptions?printerType=9");
+
+                Assert.False(answer.GetValue<bool>("success"));
+                Assert.Equal("打印机类型“9”不合法", answer.GetValue<string>("errorMessage"));
+            }
+            finally
+            {
+                server.StopHttp();
+            }
+        }
+    }
+}
