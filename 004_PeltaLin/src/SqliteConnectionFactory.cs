@@ -28,7 +28,10 @@ namespace PeltaLin
         {
             var connectStringBuilder = new SQLiteConnectionStringBuilder();
             connectStringBuilder.DataSource = dbFile;
-            connectStringBuilder.Password = password;
+            // An empty password means no key: it is left out of the connection string, since
+            // System.Data.SQLite 2.0.4 would call sqlite3_key for "password=" as well.
+            if (!string.IsNullOrEmpty(password))
+                connectStringBuilder.Password = password;
             if (isWal)
             {
                 connectStringBuilder.JournalMode = SQLiteJournalModeEnum.Wal;

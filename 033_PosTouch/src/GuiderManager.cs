@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ObjectValues;
 using PosTouch.DAL;
-using PosTouch.OrderBo;
 
 namespace PosTouch
 {

@@ -1,4 +1,3 @@
-using DataProviders;
 using System;
 namespace PosTouch
 {

@@ -1,7 +1,6 @@
 namespace PosTouch
 {
     using PeltaLin;
-    using PosBar;
     using System;
     using System.Linq;
 

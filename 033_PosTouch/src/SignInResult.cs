@@ -1,12 +1,10 @@
 using System;
-using PeltaLin.Domain.Model;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure;
 using PeltaLin.Persistence;
 using Newtonsoft.Json;
 using System.Transactions;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Model.TouchFREE;
 
 namespace PosTouch
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.BLL;
 using System.Collections.Generic;
 
 namespace PosTouch

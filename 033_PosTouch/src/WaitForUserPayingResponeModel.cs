@@ -1,6 +1,5 @@
 using System;
 using PeltaLin.Domain.Objects;
-using PeltaLin.UIKit.Data;
 using Newtonsoft.Json;
 
 

@@ -6,6 +6,8 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.Persistence;
 using System.Data.Common;
+using PeltaLin.Domain.Constants;
+using PeltaLin.Domain.Common;
 using System.Data;
 
 namespace PeltaLin.HostExtension

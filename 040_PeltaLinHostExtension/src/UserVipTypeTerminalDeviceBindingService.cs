@@ -1,3 +1,4 @@
+using PeltaLin.DataEntity;
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using System;

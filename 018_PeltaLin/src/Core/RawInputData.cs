@@ -1,12 +1,12 @@
 using System;
 using System.ComponentModel;
-using Linearstar.Windows.RawInput;
+using PeltaLin.Core.Platform.Windows.RawInput;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure.Systems;
 
 namespace PeltaLin.Core
 {
-    public class RawInputData : Bindable
+    public partial class RawInputData : Bindable
     {
         private bool canInput;
         private bool enableGetRawInputData;
@@ -77,7 +77,7 @@ namespace PeltaLin.Core
                     return;
                 }
 
-                var x = Linearstar.Windows.RawInput.RawInputData.FromHandle(lParam) as RawInputKeyboardData;
+                var x = WindowsRawInputData.FromHandle(lParam) as RawInputKeyboardData;
 
                 // This is a static setting, so it applies to all keyboard data, not only this
                 // message.

@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Collections.Generic;
-using PeltaLin.Persistence.Services;
 
 namespace PosTouch.DAL
 {

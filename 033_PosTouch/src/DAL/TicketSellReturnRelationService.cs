@@ -4,7 +4,6 @@ using System.Linq;
 using PeltaLin.Domain.Objects;
 using System.Data.SQLite;
 using PeltaLin.Infrastructure.Data.Log;
-using PosTouch.Utils;
 
 namespace PosTouch.DAL
 {

@@ -1,6 +1,5 @@
 using PosCheckout;
 using PeltaLin.Core;
-using PeltaLin.Core.Platform;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -14,10 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using PeltaLin.UIKit.Component;
-using PeltaLin.UIKit.Component.Popup;
-using FenreLor;
-using System.Windows.Forms;
 
 namespace PosTouch.P
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Drawing.Printing;
 using PeltaLin.Domain.Objects;
 using System.Data.Common;
-using PeltaLin.Domain.Objects.Events;
-using PosTouch.P.Print;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 
 namespace PosTouch.P

@@ -1,6 +1,5 @@
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PosTouch._Common.Printer.NewPrintData.KitchenTicketOrder;
 
 namespace PosTouch.P
 {

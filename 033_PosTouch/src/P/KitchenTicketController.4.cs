@@ -15,33 +15,15 @@ using PeltaLin.Persistence;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Logs;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Domain.Logs.BusinessLogs;
 using PosTouch.DAL;
-using PosTouch.PaxManager;
-using PosTouch.CmdMessageOutputServiceFramework.Message;
-using PosBar.Model;
 using PosTouch._Common.Printer.PrintDataReader.KitchenTicket;
 using PosTouch.Printer.PrintDataReader.KitchenTicket;
-using PosTouch.Managers;
-using FenreLor;
-using PeltaLin.Domain.Logs.PaymentLogs;
-using PosTouch.Contracts.Print;
-using PosTouch.Services.Implementation;
-using PosTouch.Core.Platform.FingerPrints;
-using PosTouch.CMemberServices.Enums;
-using PosTouch.CMemberServices.Objects;
-using PosTouch.Enums;
 
 namespace PosTouch.P
 {
     partial class KitchenTicketController
     {
-        public bool IsKitchenPrintUseTicketPrintDevice { get; }
-
-        public PrintAction KitchenTicketPrintAction { get; }
-
         private void AddToKitchenPrint(KictchenTicketPrintModel printModel, IEnumerable<V_TicketItem> vTicketItems, List<HostKitchenPrintTask> hostPrintTasks)
         {
             // A null item list is treated as empty so the rest of the method can enumerate it

@@ -1,4 +1,3 @@
-using PosTouch.BLL;
 using PosTouch.DAL;
 using PosTouch.Printer;
 using PosTouch.Printer.PrintDataReader.KitchenTicket;
@@ -10,10 +9,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.TagPrintAdapter;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.POSExternalDeviceServiceFramework.SerialPortDevice;
-using PeltaLin.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,8 +20,6 @@ namespace PosTouch.P
     partial class KitchenTicketController
     {
         #region 厨打打印数据初始化
-        public bool IsKitchenPrintUseTicketPrintDevice { get; }
-        public PrintAction KitchenTicketPrintAction { get; }
         /// <summary>
         /// Builds per-printer kitchen tickets for the given dishes, queues them unless kitchen
         /// printing goes through the ticket print device, then prints the master summary ticket. A

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Ticket;
 using System.Collections.Generic;
 
 namespace PosTouch.P

@@ -1,5 +1,4 @@
 using PeltaLin.Domain;
-using PosTouch.TableMap;
 using System.Collections.Generic;
 
 namespace PosTouch.P

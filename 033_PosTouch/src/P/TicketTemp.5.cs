@@ -11,13 +11,10 @@ using PeltaLin.Domain.Services;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.Infrastructure.Utilities;
-using PeltaLin.Domain.Objects.Ticket;
-using PeltaLin.Domain.Utilities;
 
 namespace PosTouch.P
 {
-    [TemplateClass(DefaultFieldFormatterType = typeof(AppInstanceFormatter))]
-    class TicketTemp: BaseTemp
+    partial class TicketTemp: BaseTemp
     {
         private string getContent(string template, bool isCommand = true)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.P;
-using PeltaLin.Persistence.Common;
 using PeltaLin.Infrastructure;
 using PosTouch.DAL;
 using PeltaLin.Domain.Repositories;
@@ -12,13 +11,11 @@ using System.Data;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Transaction;
-using PeltaLin.Service;
 
 namespace PosTouch.P
 {
     [TemplateClass(DefaultFieldFormatterType = typeof(AppInstanceFormatter))]
-    class TicketTemp : BaseTemp
+    partial class TicketTemp : BaseTemp
     {
         #region 快速更改312打印模板
         /// <summary>
@@ -68,7 +65,6 @@ namespace PosTouch.P
 
         public bool IsPrintInvoiceQRcodeWaiMai { get; set; } = true;
 
-        public bool NotNeedRewardPoint { get; set; }
         /// <summary>
         /// Private, so instances come only from code inside this class.
         /// </summary>
@@ -1108,11 +1104,6 @@ namespace PosTouch.P
         private string customerRewardPoint;
         
         List<TicketItemTemp> ticketItems;
-        public List<TicketItemTemp> TicketItems
-        {
-            get{return ticketItems;}
-            set { ticketItems = value; }
-        }
         List<TicketItemTemp> refundItems;
 
         CustomerBalanceUsedLog customerBalanceUsedLog;

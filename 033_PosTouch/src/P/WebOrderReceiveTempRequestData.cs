@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Transfers;
 
 namespace PosTouch.P
 {

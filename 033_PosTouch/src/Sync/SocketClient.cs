@@ -6,9 +6,7 @@ using System.Net;
 using System.Threading;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Runtime.InteropServices;
-using FenlaTra.Entity;
 using FenlaTra.Util;
-using FenlaTra.Constant;
 
 namespace PosTouch.Sync
 {

@@ -9,6 +9,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.Base.Util;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
@@ -17,8 +18,9 @@ using PeltaLin.HostExtension.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Persistence;
-using JsonHelper = PeltaLin.Core.Json.JsonHelper;
-using LoggerFactory = PeltaLin.HostExtension.LoggerFactory;
+using PeltaLin.Services;
+using JsonHelper = PeltaLin.Core.JsonHelper;
+using LoggerFactory = PeltaLin.HostExtension.Common.LoggerFactory;
 
 namespace PeltaLin.HostExtension.DataServices
 {

@@ -579,7 +579,7 @@ namespace PeltaLin.Domain.Objects
             // When cash is excluded, only non-cash payments count, since cash can exceed what is
             // due and produce change.
             if (!includeCach)
-                query = this.SelectedPayments.Where(o => o.PayMethodType != PayMethod.Cash);
+                query = this.SelectedPayments.Where(o => o.PayMethodType != PayMethodType.Cash);
 
             // Equals is used to leave out the current entry. A null payment excludes nothing, so
             // every selected payment's PayAmount is summed regardless of completion.

@@ -12,6 +12,8 @@ namespace PeltaLin.Business.Controller
         public bool AfterProcessFail(HttpInvokeArgs args)
         {
             Exception error = args.Error;
+            if (error is System.Reflection.TargetInvocationException && error.InnerException != null)
+                error = error.InnerException;
             DataErrorException dataError = error as DataErrorException;
             FailResponseWrapper response;
             if (dataError != null)

@@ -1,4 +1,3 @@
-using PosBar;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,13 +1,9 @@
-using PosCheckout.PresentationFlow.PopUp;
 using PeltaLin;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Magager;
-using PeltaLin.Service;
-using PeltaLin.Service.Objects;
 using PosTouch;
 using System.Collections.Concurrent;
 using System.Windows;

@@ -1,4 +1,3 @@
-using PosBar;
 using PeltaLin.Domain.Objects;
 using System.Collections.Generic;
 using System.Windows.Forms;

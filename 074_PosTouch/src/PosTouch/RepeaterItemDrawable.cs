@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using PosBar;
 namespace PosTouch
 {
 	internal class RepeaterItemDrawable : IControlDrawable

@@ -1,5 +1,4 @@
 using System;
-using PosBar;
 using System.Windows.Forms;
 using System.Drawing;
 

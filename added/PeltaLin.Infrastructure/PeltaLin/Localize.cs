@@ -61,6 +61,27 @@ namespace PeltaLin
             return text ?? notFound;
         }
 
+        /// <summary>
+        /// Texts looked up under their key (the member name) in the "Full" category; without a
+        /// text, the Chinese source text is given.
+        /// </summary>
+        public static string Key_已发送打印机 => "Key_已发送打印机".Localize(defaultText: "已发送打印机");
+
+        public static string Key_未设置价签模板 => "Key_未设置价签模板".Localize(defaultText: "未设置价签模板");
+
+        public static string Key_RFID打印机型号选择有误无法打印请确认 => "Key_RFID打印机型号选择有误无法打印请确认".Localize(defaultText: "RFID打印机型号选择有误，无法打印，请确认");
+
+        public static string Key_RFID打印机SDK未下载无法打印请确认 => "Key_RFID打印机SDK未下载无法打印请确认".Localize(defaultText: "RFID打印机SDK未下载，无法打印，请确认");
+
+        public static string Key_条码超过14位无法发送到RFID打印机请确认 => "Key_条码超过14位无法发送到RFID打印机请确认".Localize(defaultText: "条码超过14位，无法发送到RFID打印机，请确认");
+
+        public static string Key_条码含字符无法发送到RFID打印机请确认 => "Key_条码含字符无法发送到RFID打印机请确认".Localize(defaultText: "条码含字符，无法发送到RFID打印机，请确认");
+
+        /// <summary>
+        /// A format: {0} is the reason.
+        /// </summary>
+        public static string Key_请求Rfid数量出错原因为0 => "Key_请求Rfid数量出错原因为0".Localize(defaultText: "请求Rfid数量出错，原因为：{0}");
+
         private DataTable GetTable()
         {
             string tableName = category + "." + Language;

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace PeltaLin.Tests.Domain
 {
+    [Collection("Domain database")]
     public class SettingsStoreTests : IDisposable
     {
         private readonly string dbFile = Path.Combine(Path.GetTempPath(), "domain-" + Guid.NewGuid().ToString("N"), "posDB.db");

@@ -18,7 +18,7 @@ namespace PeltaLin.Tests.WebHost
             return port;
         }
 
-        private static JsonObject Get(WebServer server, string path)
+        private static JsonObject Send(WebServer server, string path, string jsonBody = null)
         {
             int port = FreePort();
             server.StartHttp(port);
@@ -26,7 +26,10 @@ namespace PeltaLin.Tests.WebHost
             Assert.Equal(port, server.HttpPort);
             using (var client = new HttpClient())
             {
-                string body = client.GetStringAsync("http://127.0.0.1:" + port + path).Result;
+                string url = "http://127.0.0.1:" + port + path;
+                string body = jsonBody == null
+                    ? client.GetStringAsync(url).Result
+                    : client.PostAsync(url, new StringContent(jsonBody)).Result.Content.ReadAsStringAsync().Result;
                 return JsonSerializer.Deserialize<JsonObject>(body);
             }
         }
@@ -37,7 +40,7 @@ namespace PeltaLin.Tests.WebHost
             var server = new WebServer("SmWebHostTest1");
             try
             {
-                JsonObject answer = Get(server, "/print/GetPrinterTypes");
+                JsonObject answer = Send(server, "/print/GetPrinterTypes");
 
                 Assert.True(answer.GetValue<bool>("success"));
                 var result = (object[])answer.GetValue("result");
@@ -57,7 +60,7 @@ namespace PeltaLin.Tests.WebHost
             var server = new WebServer("SmWebHostTest2");
             try
             {
-                JsonObject answer = Get(server, "/print/GetPrinterOptions?printerType=9");
+                JsonObject answer = Send(server, "/print/GetPrinterOptions", "9");
 
                 Assert.False(answer.GetValue<bool>("success"));
                 Assert.Equal("打印机类型“9”不合法", answer.GetValue<string>("errorMessage"));

@@ -29,9 +29,9 @@ namespace PosTouch.Printer.PrintDataReader
 					{
 						// Characters per line at normal width: 58 mm gives 32, 80 mm gives 48, 110
 						// mm gives 64.
-						case PrintTemplateSize.Size58: return 32;
-						case PrintTemplateSize.Size80: return 48;
-						case PrintTemplateSize.Size110: return 64;
+						case PrintTemplateSize.Ticket58: return 32;
+						case PrintTemplateSize.Ticket80: return 48;
+						case PrintTemplateSize.Ticket110: return 64;
 					}
 				}
 				// -1 means the width is unknown, either because there is no size or because the
@@ -49,9 +49,9 @@ namespace PosTouch.Printer.PrintDataReader
 				{
 					switch (size)
 					{
-						case PrintTemplateSize.Size58: return 58;
-						case PrintTemplateSize.Size80: return 80;
-						case PrintTemplateSize.Size110: return 110;
+						case PrintTemplateSize.Ticket58: return 58;
+						case PrintTemplateSize.Ticket80: return 80;
+						case PrintTemplateSize.Ticket110: return 110;
 					}
 				}
 

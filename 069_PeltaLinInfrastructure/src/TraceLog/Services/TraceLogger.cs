@@ -15,7 +15,7 @@ namespace PeltaLin.Infrastructure.TraceLog.Services
     /// 操作日志记录器（单例模式）
     /// 支持配置化控制 + 跨服务 TraceId
     /// </summary>
-    public sealed class TraceLogger
+    public sealed partial class TraceLogger
     {
         #region 单例
         

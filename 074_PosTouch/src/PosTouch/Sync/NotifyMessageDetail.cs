@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenlaTra.Entity;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.Sync

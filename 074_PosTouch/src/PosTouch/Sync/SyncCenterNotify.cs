@@ -1,5 +1,3 @@
-using FenlaTra.Entity;
-using FenlaTra.Constant;
 
 namespace PosTouch.Sync
 {

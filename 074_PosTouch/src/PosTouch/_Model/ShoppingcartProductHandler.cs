@@ -1,4 +1,3 @@
-using Common.UIKit;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
 

@@ -28,11 +28,6 @@ namespace FenlaTra.Util
                 return null;
             }
         }
-
-        public static byte[] ObjectToBytes(object obj)
-        {
-            return obj == null ? null : Encoding.UTF8.GetBytes(JsonHelper.ToJson(obj));
-        }
     }
 
     public static class JsonHelper

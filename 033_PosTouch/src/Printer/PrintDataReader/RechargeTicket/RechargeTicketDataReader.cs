@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.Core.Utilities;
 
 namespace PosTouch.Printer.PrintDataReader.RechargeTicket
 {

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Core.Utilities;
 
 namespace PosTouch.Printer.PrintDataReader.RechargeTicket
 {

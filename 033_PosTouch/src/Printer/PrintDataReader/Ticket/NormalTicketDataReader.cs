@@ -9,7 +9,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Log;
 
 namespace PosTouch.Printer.PrintDataReader.Ticket
 {

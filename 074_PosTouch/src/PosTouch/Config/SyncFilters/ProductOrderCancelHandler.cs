@@ -6,7 +6,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Collections.Generic;
 using System.Linq;
-using FenlaTra.Entity;
 using System.Threading.Tasks;
 
 namespace PosTouch.Config.SyncFilters

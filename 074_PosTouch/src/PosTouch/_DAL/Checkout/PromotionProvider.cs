@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
-using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PosTouch._DAL.Checkout
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
-using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PosTouch._DAL.Checkout
 {

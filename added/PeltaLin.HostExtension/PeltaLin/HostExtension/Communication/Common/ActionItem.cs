@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using Newtonsoft.Json;
-using PeltaLin.HostExtension.Services;
 
 namespace PeltaLin.HostExtension.Communication.Common
 {
@@ -19,17 +17,7 @@ namespace PeltaLin.HostExtension.Communication.Common
 
         public long SyncId { get; set; }
 
-        public int Sequence { get; set; }
-
         public string FromDeviceId { get; set; }
-
-        public string FromDeviceName { get; set; }
-
-        public long CashierUid { get; set; }
-
-        public string ActionDescription { get; set; }
-
-        public IEnumerable<ClientActionDetailItem> ActionDetailItems { get; set; }
 
         /// <summary>
         /// Returns default(T) when there is no data.
@@ -44,17 +32,11 @@ namespace PeltaLin.HostExtension.Communication.Common
         }
 
         /// <summary>
-        /// Stores the model as JSON and, when it describes itself, its description and details.
+        /// Stores the model as JSON.
         /// </summary>
         public void SetActionData(object actionData)
         {
             ActionData = actionData == null ? null : JsonConvert.SerializeObject(actionData);
-            if (actionData is IClientActionDescription description)
-            {
-                description.BuildDescription();
-                ActionDescription = description.Description;
-                ActionDetailItems = description.ActionDetailItems;
-            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using PosTouch._Common.Printer.Base;
 
 namespace PosTouch._Common.Printer.PrintDataReader.Label
 {
