@@ -1,4 +1,5 @@
 using System.Data;
+using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin
 {

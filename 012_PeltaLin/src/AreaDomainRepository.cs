@@ -2,6 +2,7 @@ using PeltaLin.WinClient.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using PeltaLin.Infrastructure.Extensions;
 using System.Data.Common;
 
 namespace PeltaLin

@@ -6,6 +6,7 @@ using System.Data.Common;
 using System.IO;
 using System.Reflection;
 using PeltaLin.WinClient.Common;
+using PeltaLin.Infrastructure.Localization;
 
 namespace PeltaLin
 {

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System.Security.Cryptography.X509Certificates;
+using PeltaLin.Infrastructure.Net.Http;
 
 namespace PeltaLin
 {

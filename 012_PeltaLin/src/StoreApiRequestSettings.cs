@@ -5,6 +5,9 @@ using System.Net;
 using System.IO;
 using System.Web;
 using System.Web.Security;
+using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.Helpers;
+using PeltaLin.Infrastructure.Net.Http;
 
 namespace PeltaLin
 {
@@ -161,7 +164,7 @@ namespace PeltaLin
             string apiPath = ApiUri.AbsolutePath;
             if (areaDomains == null)
             {
-                var area = new Service.AreaDomainServices();
+                var area = new AreaDomainServices();
                 areaDomains = area.DispatchAreaDomains(apiPath);
             }
             if ((areaDomains != null) && areaDomains.Count > (domainIdx + 1))

@@ -2,6 +2,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using PeltaLin.WinClient;
 using System;
+using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.Net.Http;
 
 namespace PeltaLin
 {

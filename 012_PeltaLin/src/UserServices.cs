@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Base;
 using PeltaLin.WinClient;
 
 namespace PeltaLin

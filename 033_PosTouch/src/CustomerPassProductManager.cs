@@ -1,4 +1,5 @@
 using PeltaLin;
+using PeltaLin.API.Account;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -13,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
+using PosTouch.共通控件.IV.次卡包;
 
 namespace PosTouch
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
+using PeltaLin.DataGenies;
 using PeltaLin.Infrastructure;
 using System.IO;
 using PeltaLin.Domain.Services;

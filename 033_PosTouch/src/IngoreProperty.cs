@@ -1,3 +1,4 @@
+using DataProviders;
 using System;
 namespace PosTouch
 {

@@ -1,6 +1,7 @@
 namespace PosTouch
 {
     using PeltaLin;
+    using PosBar;
     using System;
     using System.Linq;
 

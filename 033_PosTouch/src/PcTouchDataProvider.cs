@@ -1,6 +1,9 @@
+using DataProviders;
+using PeltaLin.Domain.Dao;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using PeltaLin.Persistence.Dao;
 using PosTouch;
 
 namespace PosTouch

@@ -1,3 +1,4 @@
+using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PosTouch.DAL;
 namespace PosTouch

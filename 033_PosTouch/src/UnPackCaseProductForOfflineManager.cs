@@ -1,4 +1,7 @@
+using PosTouch.BLL;
 using PeltaLin.Infrastructure.Data.Log;
+using PosTouch.Interface;
+using PosTouch.Model;
 using System.Collections.Generic;
 using PosTouch.DAL;
 

@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using PosTouch.BLL;
 using System.Collections.Generic;
 
 namespace PosTouch

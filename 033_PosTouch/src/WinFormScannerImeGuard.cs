@@ -1,6 +1,9 @@
 using System;
 using System.Text;
 using System.Windows.Forms;
+using PosBar;
+using PeltaLin.Core.Platform.Windows;
+using PeltaLin.Core.Platform.Windows.RawInput;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.ScanGun;
 

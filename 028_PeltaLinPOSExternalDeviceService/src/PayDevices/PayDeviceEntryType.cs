@@ -12,6 +12,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
 
         PrepaidCard =1,
 
-        ControllingCompanyPrepaidCard =2
+        ControllingCompanyPrepaidCard =2,
+
+        BCCard = 3,
+        BCUnionPayQRCode = 4,
+        BCDigitalRMB = 5,
+        BCO2O = 6
     }
 }

@@ -64,6 +64,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
 
         //东软优惠券（返回结果集）
         LD_E520Coupon = 13,
+        IOOPOSDevice = 14,
+        YingRongDevice = 15,
 
 
     }

@@ -6,6 +6,7 @@ using System.Linq;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
+using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
 using PeltaLin.Domain.Objects;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
+using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 

@@ -1,3 +1,5 @@
+using cn.dalrerio.peltalin.checkout.domain;
+using PeltaLin.Global;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

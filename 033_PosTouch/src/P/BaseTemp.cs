@@ -1,5 +1,6 @@
 using PosCheckout;
 using PeltaLin.Core;
+using PeltaLin.Core.Platform;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -13,6 +14,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using PeltaLin.UIKit.Component;
+using PeltaLin.UIKit.Component.Popup;
+using FenreLor;
+using System.Windows.Forms;
 
 namespace PosTouch.P
 {

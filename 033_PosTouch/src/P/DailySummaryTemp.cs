@@ -5,6 +5,8 @@ using System.Linq;
 using System.Drawing.Printing;
 using PeltaLin.Domain.Objects;
 using System.Data.Common;
+using PeltaLin.Domain.Objects.Events;
+using PosTouch.P.Print;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 
 namespace PosTouch.P

@@ -1,10 +1,16 @@
+using PosTouch.Modules.Report.Business;
 using PosCheckout;
+using PeltaLin.Domain.Entities.Objects;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.BuildInTemplate;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintTemplateNamePrintInfo;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.POSExternalDeviceServiceFramework.Taxation.Objects;
 using PosTouch.DAL;
 using PosTouch.Helper;
+using PosTouch.P.Dependency;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.P;
 using PeltaLin.Infrastructure;

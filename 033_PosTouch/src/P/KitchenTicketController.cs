@@ -1,6 +1,16 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
+using PosCheckout.Utility;
 using PeltaLin.Domain.Repositories;
+using PosCheckout.Domain.Models;
+using PosCheckout.Services;
+using PosCheckout.Domain.Objects;
+using PosCheckout.Domain.ValueObjects;
+using PosCheckout.Repository;
+using PosCheckout.Services.Menus;
+using PosCheckout.Domain.Services;
+using NLog;
+using PeltaLin.Domain.Models;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 
 namespace PosTouch.P

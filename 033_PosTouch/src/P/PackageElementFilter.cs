@@ -111,6 +111,12 @@ namespace PosTouch.P
 
         protected abstract IEnumerable<ElementBase> OnFilterElements(TemplateBuildArgs args, ItemListElement parent, ref object instance, ref string groupName);
 
+        IEnumerable<ElementBase> ITemplateElementFilter.FilterElements(TemplateBuildArgs args, ItemListElement parent, ref object instance)
+        {
+            string groupName = null;
+            return FilterElements(args, parent, ref instance, ref groupName);
+        }
+
         protected virtual void AfterInited()
         {
 

@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Objects.Ticket;
 using System.Collections.Generic;
 
 namespace PosTouch.P

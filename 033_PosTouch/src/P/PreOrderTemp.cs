@@ -9,6 +9,8 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using System.Windows.Forms;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.Domain.Objects.Ticket;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.Exceptions;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.HostExtension.Objects;

@@ -4,6 +4,7 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Persistence;
 using PeltaLin.UIKit;
+using PeltaLin.Domain.Enums;
 
 namespace PosTouch.P
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.Utility;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.P

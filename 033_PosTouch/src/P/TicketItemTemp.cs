@@ -1,4 +1,7 @@
+using PeltaLin.Controller;
+using PeltaLin.Core.Language;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Objects.Component.PocketDevices;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Security;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.DAL;

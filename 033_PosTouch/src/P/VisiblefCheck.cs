@@ -1,4 +1,5 @@
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.Utility;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.P

@@ -6,7 +6,9 @@ using System.Net;
 using System.Threading;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Runtime.InteropServices;
+using FenlaTra.Entity;
 using FenlaTra.Util;
+using FenlaTra.Constant;
 
 namespace PosTouch.Sync
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic; 
 using PeltaLin.Domain.Repositories;
+using FenlaTra.Entity;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 

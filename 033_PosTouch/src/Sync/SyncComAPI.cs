@@ -5,6 +5,7 @@ using System.Threading;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using FenlaTra.Entity;
 using PeltaLin.Domain.Objects;
 using System.Windows.Forms;
 

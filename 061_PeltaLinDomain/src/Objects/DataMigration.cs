@@ -40,8 +40,8 @@ namespace PeltaLin.Domain.Objects
             bool result = false;
             try
             {
-                using (var oldConnection = PeltaLin.Infrastructure.Data.Sqlite.SqliteConnectionFactory.Create(OldDbFile, DbPassword))
-                using (var newConnection = PeltaLin.Infrastructure.Data.Sqlite.SqliteConnectionFactory.Create(NewDbFile, DbPassword))
+                using (var oldConnection = PeltaLin.SqliteConnectionFactory.Create(OldDbFile, DbPassword))
+                using (var newConnection = PeltaLin.SqliteConnectionFactory.Create(NewDbFile, DbPassword))
                 {
                     // Lists the tables of the new schema, not the old one, so a table that exists
                     // only in the old file is copied only when a mapping below names it.

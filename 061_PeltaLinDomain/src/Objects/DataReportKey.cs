@@ -1104,13 +1104,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 账号启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_ACCOUNTANDSYSTEMINFOPAGE_COST = 1469,
 
         /// <summary>
         /// 账号保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_ACCOUNTANDSYSTEMINFOPAGE_SAVE_COST = 1470,
         #endregion
 
@@ -1119,13 +1119,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 快捷菜单启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_SHORTCUTMENUEDITORPAGE_COST = 1467,
 
         /// <summary>
         /// 快捷菜单保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_SHORTCUTMENUEDITORPAGE_SAVE_COST = 1468,
         #endregion
 
@@ -1134,13 +1134,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 电视启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_TVSETTINGPAGE_COST = 1465,
 
         /// <summary>
         /// 电视保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_TVSETTINGPAGE_SAVE_COST = 1466,
         #endregion
 
@@ -1149,13 +1149,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 鲜购设备启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_FRESH_DEVICESETTINGPAGE_COST = 1463,
 
         /// <summary>
         /// 鲜购设备保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_FRESH_DEVICESETTINGPAGE_SAVE_COST = 1464,
         #endregion
 
@@ -1164,13 +1164,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// AI设置启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_AISETTINGPAGE_COST = 1461,
 
         /// <summary>
         /// AI设置保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_AISETTINGPAGE_SAVE_COST = 1462,
         #endregion
 
@@ -1179,14 +1179,14 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 外设启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_EXTERNALDEVICESETTINGPAGE_COST = 1459,
 
 
         /// <summary>
         /// 外设保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_EXTERNALDEVICESETTINGPAGE_SAVE_COST = 1460,
         #endregion
 
@@ -1195,13 +1195,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 厨打启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_KITCHENTICKETSETTINGPAGE_COST = 1457,
 
         /// <summary>
         /// 厨打保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_KITCHENTICKETSETTINGPAGE_SAVE_COST = 1458,
         #endregion
 
@@ -1210,13 +1210,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 标签打印启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_LABELPRINTSETTINGPAGE_COST = 1456,
 
         /// <summary>
         /// 标签打印保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_LABELPRINTSETTINGPAGE_SAVE_COST = 1455,
         #endregion
 
@@ -1225,13 +1225,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 小票启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_TICKETPRINTSETTINGPAGE_COST = 1454,
 
         /// <summary>
         /// 小票保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_TICKETPRINTSETTINGPAGE_SAVE_COST = 1453,
         #endregion
 
@@ -1240,13 +1240,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 分屏多店启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_SCREENANDMULTIPLEHOSTSETTINGPAGE_COST = 1451,
 
         /// <summary>
         /// 分屏多店保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_SCREENANDMULTIPLEHOSTSETTINGPAGE_SAVE_COST = 1452,
         #endregion
 
@@ -1255,13 +1255,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 银行启动cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_NEXTPAGE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_NEXTPAGE_COST)]
         RK_SYSTEMSETTING_GENERALSETTINGPAGE_COST = 1450,
 
         /// <summary>
         /// 银行保存cost
         /// </summary>
-        [EnumDescription("", RK_SYSTEMSETTING_SAVE_COST)]
+        [EnumDescription("", (int)RK_SYSTEMSETTING_SAVE_COST)]
         RK_SYSTEMSETTING_GENERALSETTINGPAGE_SAVE_COST = 1449,
         #endregion
         #endregion

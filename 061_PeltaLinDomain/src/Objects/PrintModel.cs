@@ -655,7 +655,7 @@ namespace PeltaLin.Domain.Objects
 
         #region ITemplateElementFilter Members
 
-        public IEnumerable<ElementBase> FilterElements(TemplateBuildArgs args, ItemListElement parent, ref object instance, ref string groupName)
+        public IEnumerable<ElementBase> FilterElements(TemplateBuildArgs args, ItemListElement parent, ref object instance)
         {
             CheckInited(parent);
             PrintObject bookmark = instance as PrintObject;

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using PosCheckout.cn.dalrerio.peltalin.checkout.vo;
+using cn.dalrerio.peltalin.checkout.vo;
 using PeltaLin;
 using static PeltaLin.Domain.Objects.TicketAddRequestModel;
 
@@ -313,7 +314,7 @@ namespace PeltaLin.Domain.Objects
 
         public DateTime? ReservationTime { get; set; }
 
-        public List<PeltaLin.Domain.Objects.queue.SocketOrderItem> SocketOrderPackageItems { get; set; }
+        public List<SocketOrderItem> SocketOrderPackageItems { get; set; }
 
         public string ReservationTel { get; set; }
 

@@ -22,7 +22,7 @@ namespace PeltaLin.Domain.Services
         {
             get
             {
-                int.TryParse(settingRepository.GetValue(SystemSettingKey.AIMode, "0"), out int valInt);
+                int.TryParse(settingRepository.GetValue(SystemSettingKey.AiMode, "0"), out int valInt);
                 return valInt.Prase<AISettingsEnum>();
             }
         }

@@ -1,3 +1,5 @@
+using PeltaLin.Domain.Objects;
+
 namespace PeltaLin.Domain.Services
 {
     /// <summary>

@@ -114,11 +114,11 @@ namespace PeltaLin.PrintService
             {
                 switch (printSize)
                 {
-                    case SimplePrintTicketSize.Ticket58:
+                    case SimplePrintTicketSize.Small58:
                         return 32;
-                    case SimplePrintTicketSize.Ticket80:
+                    case SimplePrintTicketSize.Middle80:
                         return 48;
-                    case SimplePrintTicketSize.Ticket110:
+                    case SimplePrintTicketSize.Large110:
                         return 64;
                     default:
                         return -1;
@@ -135,11 +135,11 @@ namespace PeltaLin.PrintService
             {
                 switch (printSize)
                 {
-                    case SimplePrintTicketSize.Ticket58:
+                    case SimplePrintTicketSize.Small58:
                         return 58;
-                    case SimplePrintTicketSize.Ticket80:
+                    case SimplePrintTicketSize.Middle80:
                         return 80;
-                    case SimplePrintTicketSize.Ticket110:
+                    case SimplePrintTicketSize.Large110:
                         return 110;
                     default:
                         return 0;
@@ -222,10 +222,6 @@ namespace PeltaLin.PrintService
         }
 
         void IPrinterInfoProvider.ReportUsed()
-        {
-        }
-
-        void IPrinterInfoProvider.SetClientPrinterSize(int? printSize)
         {
         }
 

@@ -1,3 +1,4 @@
+using PosBar;
 using PeltaLin.Domain.Objects;
 using System.Collections.Generic;
 using System.Windows.Forms;

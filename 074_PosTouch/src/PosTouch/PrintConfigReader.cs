@@ -1,4 +1,6 @@
 using PeltaLin.Domain;
+using PeltaLin.Domain.Models;
+using PeltaLin.Domain.Models.Printer;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;

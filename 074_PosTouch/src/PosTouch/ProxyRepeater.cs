@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using PosTouch.Controls;
+using PosBar;
 using System.Reflection;
 using System.Drawing.Imaging;
 using System.Collections.Generic;

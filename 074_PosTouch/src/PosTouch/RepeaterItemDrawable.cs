@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using PosBar;
 namespace PosTouch
 {
 	internal class RepeaterItemDrawable : IControlDrawable

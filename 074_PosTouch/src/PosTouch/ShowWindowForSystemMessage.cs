@@ -11,10 +11,13 @@ using System.Media;
 using System.Windows.Threading;
 
 using PeltaLin;
+using PeltaLin.Entity;
 using PeltaLin.Persistence;
 using PeltaLin.ApplicationServices;
 using PeltaLin.Domain;
 
+using PeltaLin.Debug;
+using PeltaLin.Properties;
 
 namespace PosTouch
 {

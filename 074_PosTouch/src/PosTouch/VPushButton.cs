@@ -1,4 +1,5 @@
 using System;
+using PosBar;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PosBar;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -1,3 +1,4 @@
+using PosBar;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;

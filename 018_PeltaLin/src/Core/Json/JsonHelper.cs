@@ -10,7 +10,7 @@ using PeltaLin.Core.SmHelpers;
 
 namespace PeltaLin.Core.Json
 {
-    public class JsonHelper
+    public static partial class JsonHelper
     {
         /// <summary>
         /// The shared default: null members are omitted, reference loops are skipped, and dates use

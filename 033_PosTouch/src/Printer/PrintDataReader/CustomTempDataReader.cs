@@ -2,6 +2,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using PeltaLin.Domain.Models;
 
 namespace PosTouch.Printer.PrintDataReader
 {

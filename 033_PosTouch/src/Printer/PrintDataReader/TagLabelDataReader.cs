@@ -153,6 +153,15 @@ namespace PosTouch.Printer.PrintDataReader
             // Produces "Full.Type.Name,AssemblyName", the form GetTypeFromName splits back apart.
             return type.FullName + "," + type.Assembly.GetName().Name;
         }
+        public string SerializeModel(object model)
+        {
+            return PrinterRetryUtils.SerializeModel(model);
+        }
+
+        public object DeserializeModel(string content)
+        {
+            return PrinterRetryUtils.DeserializeModel(content);
+        }
         /// <summary>
         /// 根据类型名称得到类型
         /// </summary>

@@ -2,6 +2,7 @@ using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using cn.dalrerio.peltalin.checkout.domain;
 using System.Data.SQLite;
 
 namespace PosTouch.DAL

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Data.SQLite;
 using PeltaLin.Domain;

@@ -1,4 +1,5 @@
 using PeltaLin.Infrastructure.Data.Log;
+using cn.dalrerio.peltalin.checkout.domain;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

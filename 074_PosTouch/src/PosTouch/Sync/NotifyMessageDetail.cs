@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenlaTra.Entity;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.Sync

@@ -1,3 +1,5 @@
+using FenlaTra.Entity;
+using FenlaTra.Constant;
 
 namespace PosTouch.Sync
 {

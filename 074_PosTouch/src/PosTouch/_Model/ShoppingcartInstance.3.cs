@@ -11,11 +11,14 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Repositories.SQLite;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit.Controls;
+using PosTouch._Message;
+using PosTouch.Command;
 
 namespace PosTouch._Model
 {

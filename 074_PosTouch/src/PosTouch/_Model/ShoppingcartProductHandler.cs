@@ -1,3 +1,4 @@
+using Common.UIKit;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
 

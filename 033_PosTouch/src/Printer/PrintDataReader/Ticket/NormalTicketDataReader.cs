@@ -9,6 +9,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.Log;
 
 namespace PosTouch.Printer.PrintDataReader.Ticket
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Terminal.Common;
 using System.Collections.Generic;
 
 namespace PosTouch.Config.SyncFilters

@@ -6,6 +6,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Collections.Generic;
 using System.Linq;
+using FenlaTra.Entity;
 using System.Threading.Tasks;
 
 namespace PosTouch.Config.SyncFilters

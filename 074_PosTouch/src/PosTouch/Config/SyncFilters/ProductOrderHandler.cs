@@ -5,6 +5,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Collections.Generic;
 using System.Linq;
+using FenlaTra.Entity;
 
 namespace PosTouch.Config.SyncFilters
 {

@@ -4,6 +4,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
+using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
+using cn.dalrerio.peltalin.checkout.domain;
+using cn.dalrerio.peltalin.checkout.util;
 using cn.dalrerio.peltalin.checkout.data.access;
 
 namespace PosTouch._DAL.Checkout

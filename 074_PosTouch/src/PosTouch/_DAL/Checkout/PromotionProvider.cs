@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
+using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PosTouch._DAL.Checkout
 {

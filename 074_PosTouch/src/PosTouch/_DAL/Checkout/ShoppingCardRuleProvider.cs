@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 
+using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PosTouch._DAL.Checkout
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PeltaLin.Domain.Objects;
+using PosTouch._AppContext;
 using System;
 
 namespace PosTouch._Model.NAPI

@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Objects
     /// the package, guider and batch data the line carries into the ticket.
     /// </summary>
     [Serializable]
-    public class V_TicketItem
+    public class V_TicketItem : IComparable<V_TicketItem>
     {
         public long ProductUId { get; set; }
         public Product BelongProduct { get; set; }
@@ -56,5 +56,16 @@ namespace PeltaLin.Domain.Objects
         public AuxiliaryUnitQuantity AuxiliaryUnitQuantity { get; set; }
         public SelfServiceOrderExtData SelfServiceOrderExtData { get; set; }
         public TicketNextConsumptionReminder ticketItemNextConsumptionReminder { get; set; }
+
+        /// <summary>
+        /// 0 for the same line; other lines are ordered by their Sort position.
+        /// </summary>
+        public int CompareTo(V_TicketItem other)
+        {
+            if (ReferenceEquals(this, other)) return 0;
+            if (other == null) return 1;
+            int bySort = Sort.CompareTo(other.Sort);
+            return bySort != 0 ? bySort : 1;
+        }
     }
 }

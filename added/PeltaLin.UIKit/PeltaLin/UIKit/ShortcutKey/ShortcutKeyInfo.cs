@@ -12,6 +12,7 @@ namespace PeltaLin.UIKit.ShortcutKey
     {
         private readonly KeyGesture _keyGesture;
         private readonly Action _action;
+        private readonly ICommand _command;
         private Tuple<InputBinding, CommandBinding> _bindings;
 
         public ShortcutKeyInfo(KeyGesture keyGesture, Action action)
@@ -25,6 +26,14 @@ namespace PeltaLin.UIKit.ShortcutKey
         }
 
         /// <summary>
+        /// For subclasses that give their key through GetShortcutKey; the command runs when the key is pressed.
+        /// </summary>
+        protected ShortcutKeyInfo(ICommand command)
+        {
+            _command = command;
+        }
+
+        /// <summary>
         /// The element the bindings were added to; null while not added.
         /// </summary>
         public UIElement Owner { get; internal set; }
@@ -33,12 +42,32 @@ namespace PeltaLin.UIKit.ShortcutKey
 
         protected virtual KeyGesture GetKeyGesture()
         {
-            return _keyGesture;
+            if (_keyGesture != null)
+            {
+                return _keyGesture;
+            }
+            var shortcutKey = GetShortcutKey();
+            return shortcutKey == null ? null : new KeyGesture(shortcutKey.Key, shortcutKey.Modifiers);
+        }
+
+        /// <summary>
+        /// The key of a subclass that has no fixed gesture; null when there is none.
+        /// </summary>
+        protected virtual ShortcutKey GetShortcutKey()
+        {
+            return null;
         }
 
         protected virtual void Execute()
         {
-            _action?.Invoke();
+            if (_action != null)
+            {
+                _action();
+            }
+            else if (_command != null && _command.CanExecute(null))
+            {
+                _command.Execute(null);
+            }
         }
 
         internal Tuple<InputBinding, CommandBinding> GetKeyBindingAndCommandBinding()

@@ -42,6 +42,12 @@ namespace PeltaLin.Infrastructure.Net.Http
         public object Content { get; set; }
 
         /// <summary>
+        /// Settings for the JSON of the body (and of the reply, for callers that read it with
+        /// them); Json.NET's defaults when null.
+        /// </summary>
+        public JsonSerializerSettings JsonSerializerSettings { get; set; }
+
+        /// <summary>
         /// Runs once before the request is built (signing, compressing the body ...).
         /// </summary>
         public virtual void Initialize()
@@ -54,7 +60,7 @@ namespace PeltaLin.Infrastructure.Net.Http
             {
                 return string.Empty;
             }
-            return Content as string ?? JsonConvert.SerializeObject(Content);
+            return Content as string ?? JsonConvert.SerializeObject(Content, JsonSerializerSettings);
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using PeltaLin.Infrastructure.Data.SqlBuilder.Renderers;
 
 namespace PeltaLin.Infrastructure.Data.SqlBuilder
 {
-    public static class SqlFragmentExtensions
+    public static class SqlBuilderExtensions
     {
         /// <summary>
         /// Renders the fragment to SQL text, with the default renderer when none is given.

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web.Security;
+using PeltaLin;
+using Xunit;
+
+namespace PeltaLin.Tests.WinClient
+{
+    public class StoreApiServicesTests
+    {
+        class TestEnvironment : ClientEnvironment
+        {
+            public TestEnvironment(string db) : base(SQLiteFactory.Instance, "Data Source=" + db, false, "ua", "1.0") { }
+            protected internal override string GetAccount() { return "acc1"; }
+            public override Assembly GetPeltaLinResourcesAssembly() { return null; }
+            public override Assembly GetOemResourcesAssembly() { return null; }
+            public override string DeviceId { get { return "dev1"; } }
+        }
+
+        class Req : BaseApiModel { public int x { get; set; } }
+
+        class Caller : IEnableCallStoreApi { }
+
+        // Serves one request on 127.0.0.1 with the reply, and hands back the request seen.
+        static ApiResult<List<long>> Call(string reply, out HttpListenerRequest seen, out string body)
+        {
+            var db = Path.GetTempFileName();
+            using (var c = new SQLiteConnection("Data Source=" + db))
+            {
+                c.Open();
+                new SQLiteCommand("CREATE TABLE systemSetting(id TEXT PRIMARY KEY, value TEXT, remark TEXT)", c).ExecuteNonQuery();
+            }
+            ClientEnvironment.Current = new TestEnvironment(db);
+            new SystemSettingRepository().Clear();
+            new SystemSettingRepository().Set("AccessToken", "tok");
+
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            try
+            {
+                var serve = Task.Run(() =>
+                {
+                    var ctx = listener.GetContext();
+                    string b = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                    var bytes = Encoding.UTF8.GetBytes(reply);
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                    return Tuple.Create(ctx.Request, b);
+                });
+                var result = new Caller().DoRequest<Req, ApiResult<List<long>>>("http://127.0.0.1:" + port, "/api/q", new Req { x = 3 }, "9.1", 5000, disableDispatchAreaDomains: true);
+                seen = serve.Result.Item1;
+                body = serve.Result.Item2;
+                return result;
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+
+        [Fact]
+        public void DoRequest_SendsSignedPostAndParsesSuccess()
+        {
+            var result = Call("{\"status\":2,\"data\":[5,6]}", out var request, out var body);
+
+            Assert.Equal("POST", request.HttpMethod);
+            Assert.Equal("/api/q", request.Url.AbsolutePath);
+            Assert.Contains("\"account\":\"acc1\"", body);
+            Assert.Contains("\"x\":3", body);
+            Assert.Equal("9.1", request.Headers["clientVersion"]);
+            Assert.Equal("dev1", request.Headers["deviceNumber"]);
+            Assert.Equal(FormsAuthentication.HashPasswordForStoringInConfigFile(body + request.Headers["time-stamp"] + "tok", "MD5"),
+                request.Headers["data-token-signature"]);
+            Assert.Equal(ResponseStatus.Success, result.Status);
+            Assert.Equal(new List<long> { 5, 6 }, result.Data);
+        }
+
+        [Fact]
+        public void DoRequest_ParsesErrorStatus()
+        {
+            var result = Call("{\"status\":0,\"errorCode\":1001,\"message\":\"bad\",\"messages\":[\"x\"]}", out _, out _);
+
+            Assert.Equal(ResponseStatus.Error, result.Status);
+            Assert.Equal(1001, result.ErrorCode);
+            Assert.Equal("bad;x", result.GetMessage());
+        }
+    }
+}
