@@ -38,19 +38,19 @@ namespace PeltaLin.Domain.Services.Implementations
 				parser = null;
 				switch (item.BarcodeType)
 				{
-					case ProductBarcodeRuleType.Weight:
+					case ProductBarcodeRuleType.WeightBarcode:
 						parser = new ProductWeightBarcodeRuleParser();
 						break;
 					case ProductBarcodeRuleType.ProductBarcode:
 						parser = new ProductBarcodeRuleParser();
 						break;
-					case ProductBarcodeRuleType.BarcodeSN:
+					case ProductBarcodeRuleType.ProductSN:
 						parser = new ProductSNBarcodeRuleParser();
 						break;
 					case ProductBarcodeRuleType.UniqueBarcode:
 						parser = new ProductUniqueBarcodeRuleParser();
 						break;
-					case ProductBarcodeRuleType.ProductComboGroup:
+					case ProductBarcodeRuleType.PromotionComboGroup:
 						parser = new PromotionComboGroupBarcodeRuleParser();
 						break;
 				}
@@ -92,7 +92,7 @@ namespace PeltaLin.Domain.Services.Implementations
 					Entries = new BarcodeInputEntry[1],
 					Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultWeightBarcodeRuleName", "Full", defaultText: "默认称重条码规则"),
 					Uid = 202010271017,
-					BarcodeType = ProductBarcodeRuleType.Weight,
+					BarcodeType = ProductBarcodeRuleType.WeightBarcode,
 				};
 
 				return barcodeRule;
@@ -159,7 +159,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				Entries = new BarcodeInputEntry[1],
 				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultProductSNBarcodeRuleName", "Full", defaultText: "默认设备序列号规则"),
 				Uid = 202010271019,
-				BarcodeType = ProductBarcodeRuleType.BarcodeSN,
+				BarcodeType = ProductBarcodeRuleType.ProductSN,
 			};
 
 			return barcodeRule;
@@ -212,7 +212,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				Entries = new BarcodeInputEntry[1],
 				Name = global::PeltaLin.LocalizeExtensions.Localize("Key_DefaultPromotionComboGroupBarcodeRuleName", "Full", defaultText: "默认套餐条码规则"),
 				Uid = 202010271020,
-				BarcodeType = ProductBarcodeRuleType.ProductComboGroup
+				BarcodeType = ProductBarcodeRuleType.PromotionComboGroup
 			};
 
 			return barcodeRule;

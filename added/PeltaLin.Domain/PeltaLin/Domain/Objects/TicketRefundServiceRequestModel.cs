@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// A refund request: the refund ticket being made with its payments, and the sold (source)
+    /// ticket it refunds, whose ticket, items and payments are read lazily by uid.
+    /// </summary>
+    [Serializable]
+    public class TicketRefundServiceRequestModel
+    {
+        /// <summary>
+        /// The refund ticket.
+        /// </summary>
+        public Ticket Ticket { get; set; }
+
+        /// <summary>
+        /// The refund ticket's payments.
+        /// </summary>
+        public IEnumerable<TicketPayment> Payments { get; set; }
+
+        public Customer Customer { get; set; }
+
+        /// <summary>
+        /// Uid of the sold ticket that is refunded.
+        /// </summary>
+        public long TicketSourceUid { get; set; }
+
+        public Ticket TicketSource { get; set; }
+
+        public IEnumerable<TicketItem> TicketSourceItems { get; set; }
+
+        public IEnumerable<TicketPayment> TicketSourcePayments { get; set; }
+    }
+}
