@@ -23,7 +23,7 @@ namespace PeltaLin.PromotionCouponModule
         {
             // Module setup is deferred until the home window has loaded; the filter ignores every
             // other application state, so nothing is mapped or subscribed before then.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.UIThread, false, eventItem => (eventItem as ApplicationEventArgs).ApplicationState == ApplicationState.Loaded_HomeWindow);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.UIThread, false, eventItem => (eventItem as ApplicationEventArgs).ApplicationState == ApplicationState.MainWindowLoaded);
             return true;
         }
 
@@ -60,7 +60,7 @@ namespace PeltaLin.PromotionCouponModule
             {
                 switch (moduleArgs.EventAction)
                 {
-                    case PromotionCouponModuleEventAction.PromotionCouponSellHistory:
+                    case PromotionCouponModuleEventAction.ShowPromotionCouponSellHistory:
                         // A new window and view model are built per request, so no search result
                         // or selection carries over between openings.
                         Window PromotionCouponSellHistoryWin = new PromotionCouponSellHistoryWindow();

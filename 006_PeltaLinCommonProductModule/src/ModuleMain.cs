@@ -4,7 +4,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Repositories.Implementations;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Resources;
 using PeltaLin.PluginManage;
 using PeltaLin.CommonProductModule.ViewModels;
 using System;

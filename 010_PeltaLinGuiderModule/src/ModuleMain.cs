@@ -8,7 +8,6 @@ using PeltaLin.Core;
 using PeltaLin.GuiderModule.ViewModels;
 using PeltaLin.GuiderModule.Views;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.GuiderModule.LocalizeResources;
 namespace PeltaLin.GuiderModule
 {
     /// <summary>

@@ -8,7 +8,7 @@ using PeltaLin.ProductPackModule.ViewModels;
 using PeltaLin.ProductPackModule.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using GalleTor;
+using PosTouch;
 using System;
 
 namespace PeltaLin.ProductPackModule

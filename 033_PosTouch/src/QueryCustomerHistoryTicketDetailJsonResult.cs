@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Persistent;
-using PeltaLin.Persistence.Util;
 using System;
 using System.Collections.Generic;
 

@@ -1,16 +1,8 @@
 using System.Transactions;
-using PeltaLin.Domain.Data;
-using PeltaLin.Domain.Implements;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.ServiceContract;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Data.EntityFramework.CodeFirst;
-using PeltaLin.Infrastructure.Notifications;
-using PeltaLin.Infrastructure.Data.MemoryCache;
-using PeltaLin.Infrastructure.Data.MemoryCache.CacheKeys;
-using PeltaLin.Infrastructure.Exceptions;
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch

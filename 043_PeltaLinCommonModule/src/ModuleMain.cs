@@ -6,7 +6,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Infrastructure.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using PeltaLin.CommonProductModule.ViewModels;
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Resources;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Resources;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Text.RegularExpressions;

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.GuiderModule.Models;
 using PeltaLin.GuiderModule.Views;
-using PeltaLin.PluginAdk.Services;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Linq;

@@ -8,7 +8,6 @@ namespace PeltaLin.GuiderModule.ViewModels {
 	using PeltaLin.Domain.Objects;
 	using PeltaLin.Domain.Repositories;
 	using PeltaLin.Infrastructure;
-    using PeltaLin.Core.Localization;
 
 	/// <summary>
 	/// Dialog state for picking one or more guiders; selection lives on the cached item view

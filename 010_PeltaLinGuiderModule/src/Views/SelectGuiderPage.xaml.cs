@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.GuiderModule.LocalizeResources;
 using PeltaLin.GuiderModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;

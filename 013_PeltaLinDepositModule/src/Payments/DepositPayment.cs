@@ -1,10 +1,7 @@
-using PeltaLin.Core.Services;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.EventMsg;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PosTouch.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -182,7 +179,7 @@ namespace PeltaLin.DepositModule.Payments
             // of its Caculate decides success.
             if (payment != null)
             {
-                return payment.Caculate(this, ref msg);
+                return payment.Caculate(this, out msg);
             }
             return true;
         }

@@ -2,7 +2,6 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.P;
 using System;
-using PosTouch.Common.Utilities;
 
 namespace PeltaLin.DepositModule.Printer
 {

@@ -439,7 +439,7 @@ namespace PeltaLin.Core
             return mapList;
         }
 
-        public static TBase GetObject<TBase>(string key, bool useDefualt = false)
+        public static TBase GetObject<TBase>(string key = null, bool useDefualt = false)
         {
             return Current.GetInstance<TBase>(key, useDefualt, default(TBase));
         }

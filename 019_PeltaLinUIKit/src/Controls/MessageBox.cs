@@ -6,7 +6,7 @@ namespace PeltaLin.UIKit.Controls
     /// <summary>
     /// 消息窗体
     /// </summary>
-    public static class MessageBox
+    public static partial class MessageBox
     {
         /// <summary>
         /// 显示消息
@@ -18,13 +18,15 @@ namespace PeltaLin.UIKit.Controls
         /// <returns></returns>
         public static MessageBoxResult Show(IWindowOwnerService owner, string message, string caption, MessageBoxButton button)
         {
-            // Only OK and OKCancel are supported; any other button set throws.
+            // Only OK, OKCancel and YesNo are supported; any other button set throws.
             switch (button)
             {
                 case MessageBoxButton.OK:
                     return OKShow(owner, message, caption, null, null);
                 case MessageBoxButton.OKCancel:
                     return OKCancelShow(owner, message, caption, null, null, null);
+                case MessageBoxButton.YesNo:
+                    return YesNoShow(owner, message, caption);
                 default:
                     throw new System.NotImplementedException();
             }

@@ -11,6 +11,7 @@ namespace PeltaLin.UIKit.Controls
     {
         OK,
         OKCancel,
+        YesNo,
     }
 
     public enum MessageBoxResult

@@ -79,7 +79,7 @@ namespace PeltaLin.UIKit.Util
         /// <summary>
         /// 获取指定控件所在窗口的句柄，适用于WPF或WinForm
         /// </summary>
-        public static IntPtr? GetWindowHandle(UIElement control)
+        public static IntPtr? GetWindowHandle(this UIElement control)
         {
             IntPtr? hwnd = null;
             // Reading Dispatcher throws if control is null, before the null check inside

@@ -13,6 +13,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using PeltaLin.UIKit.Util;
 using System.Windows.Interop;
+using IMessageController = PeltaLin.UIKit.Controls.IMessageController;
 
 namespace PeltaLin.ScaleManageModule.ViewModels
 {

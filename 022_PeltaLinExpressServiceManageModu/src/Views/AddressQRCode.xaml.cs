@@ -7,7 +7,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Core;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Http.Client;
 using PeltaLin.Infrastructure.CodeEncoders;
 namespace PeltaLin.ExpressServiceManageModule.Views
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Exceptions.ProductException;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.ProductArrival;
 using PeltaLin.Domain.Repositories;

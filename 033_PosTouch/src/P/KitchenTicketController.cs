@@ -1,16 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
-using PosCheckout.Utility;
 using PeltaLin.Domain.Repositories;
-using PosCheckout.Domain.Models;
-using PosCheckout.Services;
-using PosCheckout.Domain.Objects;
-using PosCheckout.Domain.ValueObjects;
-using PosCheckout.Repository;
-using PosCheckout.Services.Menus;
-using PosCheckout.Domain.Services;
-using NLog;
-using PeltaLin.Domain.Models;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 
 namespace PosTouch.P
@@ -24,7 +14,7 @@ namespace PosTouch.P
                 var systemSettingRepo = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
                 // The stored setting is read on every access and defaults to "0" when absent, so
                 // an unset key means kitchen tickets are not sent to the ticket printer.
-                var value = systemSettingRepo.GetValue(SystemSettingKey.KitchenPrintUseTicketPrintDevice, "0");
+                var value = systemSettingRepo.GetValue(SystemSettingKey.IsKitchenPrintUseTicketPrintDevice, "0");
                 // Only the exact string "1" enables it; "true", " 1" or "yes" all count as off.
                 return value == "1";
             }

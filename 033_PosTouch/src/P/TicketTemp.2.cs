@@ -26,9 +26,9 @@ namespace PosTouch.P
             PrintTemplateSize? templateSize = null;
             switch (objUserOption?.SelectedTicketPrinterTemplate)
             {
-                case 58: templateSize = PrintTemplateSize.Mm58; break;
-                case 80: templateSize = PrintTemplateSize.Mm80; break;
-                case 110: templateSize = PrintTemplateSize.Mm110; break;
+                case 58: templateSize = PrintTemplateSize.Ticket58; break;
+                case 80: templateSize = PrintTemplateSize.Ticket80; break;
+                case 110: templateSize = PrintTemplateSize.Ticket110; break;
             }
             var template = userOptionRepository.GetNewTicketTemplate(null, templateSize);
             return ContainsCouponDetailListTemplate(template?.JsonData) || ContainsCouponDetailListTemplate(objUserOption?.GetTicketTemplate());

@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
-using static PeltaLin.Domain.Objects.TicketAddRequestModel;
+using PeltaLin.Domain.Objects.TicketAddRequestModel;
 using PeltaLin.HostExtension.Objects;
+using PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;

@@ -8,13 +8,24 @@ using System;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using System.Windows.Forms;
+using PosBar;
+using FastReflectionLib;
 using PosTouch.DAL;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.Domain.Objects.Ticket;
+using PeltaLin.Domain.DTO.Client;
+using PeltaLin.Domain.Objects.Transaction;
 using PosCheckout;
+using PeltaLin.Domain.Services.BargainingPrice;
+using PeltaLin.Domain.Objects.OldObjects;
+using PeltaLin.Domain.Objects.ConfigCenter;
+using PeltaLin.Domain.Objects.WeighModel;
+using PeltaLin.Domain.Services.WeighLabelFactory;
 using log4net;
 using PeltaLin.HostExtension.Objects;
 using System.Linq;
-using static PeltaLin.Domain.Objects.TicketAddRequestModel;
+using PeltaLin.Common;
+using PeltaLin.Domain.Objects.TicketAddRequestModel;
 using PeltaLin.Infrastructure.Helpers;
 
 namespace PosTouch.P

@@ -6,7 +6,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
 using Application = System.Windows.Application;
 
 namespace PeltaLin.CashierManagerModule.Views

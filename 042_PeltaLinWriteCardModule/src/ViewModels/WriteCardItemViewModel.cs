@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Objects.BasicData.Card;
 using System.Threading.Tasks;
 
 namespace PeltaLin.WriteCardModule.ViewModels

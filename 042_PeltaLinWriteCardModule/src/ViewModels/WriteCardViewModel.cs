@@ -2,7 +2,6 @@ using PeltaLin.ApplicationServices.Implementations;
 using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.BasicData.Card;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;

@@ -1,5 +1,4 @@
 using PeltaLin.Domain;
-using PeltaLin.Domain.Objects.BasicData.Card;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using System.Windows;

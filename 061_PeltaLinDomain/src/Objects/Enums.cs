@@ -36,7 +36,11 @@ namespace PeltaLin.Domain.Objects
         [EnumDescription("生鲜称重")]
         Fresh = 9,
         [EnumDescription("中餐")]
-        ChinaeseFood = 10
+        ChinaeseFood = 10,
+        [EnumDescription("中餐")]
+        ChineseFood = ChinaeseFood,
+        Normal = 11,
+        StandardBase = 12
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

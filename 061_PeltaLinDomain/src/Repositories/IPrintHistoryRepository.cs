@@ -42,5 +42,9 @@ namespace PeltaLin.Domain.Repositories
         bool IsExistFailedPrintHistory(out int dataCount);
 
         bool IgnoreAllFailedPrintHistory();
+
+        PrintHistory GetHistory(string id);
+
+        List<PrintHistory> QueryList(int? state, DateTime? startTime, DateTime? endTime, int pageNo, int pageSize);
     }
 }

@@ -81,11 +81,11 @@ namespace PeltaLin.ScaleTool.ViewModels
             string codeFormat = "";
             var setting = InstanceFactory.GetObject<IUserConfigRepository>(null, false);
             //如果【是否设置每台传秤独立的码格式】==1；代表“是”，则需要解析每台设备绑定的码格式
-            if (setting.EqualsValue(1302, "1"))
+            if (setting.EqualsValue((UserConfigKeys)1302, "1"))
             {
                 var dataFormats = InstanceFactory.GetObject<IBarcodeDataFormatRepository>(null, false).GetBarcodeDataFormats();
                 //获取【每台传秤独立的码格式是否与前N位相同】
-                int codeType = setting.EqualsValue(1303, "1") ? 2 : 1;
+                int codeType = setting.EqualsValue((UserConfigKeys)1303, "1") ? 2 : 1;
                 foreach (var item in dataFormats)
                 {
                     // If several formats share the type, the last one in the list wins.

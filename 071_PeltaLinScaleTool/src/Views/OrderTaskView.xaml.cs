@@ -29,8 +29,8 @@ namespace PeltaLin.ScaleTool.Views
                 dateTimePickerTextBox.DateTime,
                 DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3, null),
                 DateTimeRange.Month.All,
-                window: Window.GetWindow(dateTimePickerTextBox),
-                style: "Theme.DateTimePickerWindow.SelectDayStyle1");
+                null, Window.GetWindow(dateTimePickerTextBox),
+                "Theme.DateTimePickerWindow.SelectDayStyle1");
             // A null result means no day was chosen, so the box keeps its previous value.
             if (dateTime != null)
             {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using ObneTo;
 using System;
 
 namespace PosTouch

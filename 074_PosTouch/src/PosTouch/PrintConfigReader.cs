@@ -1,6 +1,4 @@
 using PeltaLin.Domain;
-using PeltaLin.Domain.Models;
-using PeltaLin.Domain.Models.Printer;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;

@@ -1,13 +1,14 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
-using PeltaLin.Comm.Sqlite;
-using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Repositories.Implementations;
 using Xunit;
 
 namespace PeltaLin.Tests.Domain
 {
+    using PeltaLin.Comm.Sqlite;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories.Implementations;
+
     [Collection("Domain database")]
     public class SettingsStoreTests : IDisposable
     {

@@ -54,6 +54,34 @@ namespace PeltaLin.Tests.Infrastructure
             }
         }
 
+        [Fact]
+        public void ErrorStatusThrowsProtocolErrorAsHttpWebRequestDoes()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string prefix = "http://127.0.0.1:" + port + "/";
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(prefix);
+                listener.Start();
+                Task serve = Task.Run(() =>
+                {
+                    var context = listener.GetContext();
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
+                });
+
+                using (var request = new HttpCommonRequest(new EchoSetting { Url = prefix + "api" }))
+                {
+                    var ex = Assert.Throws<WebException>(() => request.GetResponse());
+                    Assert.Equal(WebExceptionStatus.ProtocolError, ex.Status);
+                }
+                serve.Wait(5000);
+            }
+        }
+
         private class Reply
         {
             public Echo echo { get; set; }

@@ -11,11 +11,16 @@ namespace PeltaLin.Tests.ScaleTool
 {
     // The scale tool hands its products to a barcode-scale device; the Dahua device sends one
     // PLU record per product over TCP, so a loopback listener stands in for the scale.
+    // Run alone: the device waits for its connect on the thread pool, which the parallel tests load.
+    [CollectionDefinition("Scale serial", DisableParallelization = true)]
+    public class ScaleSerial { }
+
+    [Collection("Scale serial")]
     public class ScalePluTests
     {
         static Task<List<string>> FakeScale(TcpListener listener, int records)
         {
-            return Task.Run(() =>
+            return Task.Factory.StartNew(() =>
             {
                 var received = new List<string>();
                 using (var client = listener.AcceptTcpClient())
@@ -35,7 +40,7 @@ namespace PeltaLin.Tests.ScaleTool
                     }
                 }
                 return received;
-            });
+            }, TaskCreationOptions.LongRunning);
         }
 
         [Fact]
@@ -48,11 +53,10 @@ namespace PeltaLin.Tests.ScaleTool
             var product = new ProductForBarcodeScaleDto { PluCode = "12", barcode = "2100012", name = "A", sellPrice = 12.5m, shelfLife = 7, isCounting = 1 };
 
             bool ok = new DahuaBarcodeScaleDevice().DownloadPLU(device, new[] { product }, out string msg);
+            Assert.True(ok, msg);
+            var record = (await scale)[0];
             listener.Stop();
 
-            var record = (await scale)[0];
-
-            Assert.True(ok, msg);
             Assert.StartsWith("!0V0012A2100012" + "001250" + "1" + "000000" + "007" + "21" + "00", record);
             Assert.EndsWith("C00D00E\r\n", record);
         }

@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
-using PeltaLin.Domain.Models;
 
 namespace PosTouch.Printer.PrintDataReader
 {
@@ -29,11 +28,11 @@ namespace PosTouch.Printer.PrintDataReader
             switch (ObjectsContainer.GetObject<IUserOptionRepository>().GetInDB().SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Width58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Width110;
+                    return PrintTemplateSize.Ticket110;
                 default:
                     return null;
             }

@@ -23,18 +23,18 @@ namespace PosTouch.Printer.PrintDataReader
             switch (userOption.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    CurrentPrintSize = PrintTemplateSize.Width58;
-                    return PrintTemplateSize.Width58;
+                    CurrentPrintSize = PrintTemplateSize.Ticket58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    CurrentPrintSize = PrintTemplateSize.Width80;
-                    return PrintTemplateSize.Width80;
+                    CurrentPrintSize = PrintTemplateSize.Ticket80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    CurrentPrintSize = PrintTemplateSize.Width110;
-                    return PrintTemplateSize.Width110;
+                    CurrentPrintSize = PrintTemplateSize.Ticket110;
+                    return PrintTemplateSize.Ticket110;
                 default:
                     // Unknown widths print at 80 mm but leave CurrentPrintSize unchanged, which
                     // starts at 80 mm.
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
             }
         }
 
@@ -49,9 +49,9 @@ namespace PosTouch.Printer.PrintDataReader
             // uses the narrow 31-column layout.
             switch (printTemplateSize)
             {
-                case PrintTemplateSize.Width80:
+                case PrintTemplateSize.Ticket80:
                     return "#table{26,11,11}";
-                case PrintTemplateSize.Width110:
+                case PrintTemplateSize.Ticket110:
                     return "#table{35,15,15}";
                 default:
                     return "#table{16,7,8}";
@@ -66,15 +66,15 @@ namespace PosTouch.Printer.PrintDataReader
             var lineString = "";
             switch (CurrentPrintSize)
             {
-                case PrintTemplateSize.Width58:
+                case PrintTemplateSize.Ticket58:
                     // Separator lengths are 32, 48 and 64 dashes for 58, 80 and 110 mm.
                     lineString = lineString.PadLeft(32, '-');
                     break;
-                case PrintTemplateSize.Width80:
+                case PrintTemplateSize.Ticket80:
                 default:
                     lineString = lineString.PadLeft(48, '-');
                     break;
-                case PrintTemplateSize.Width110:
+                case PrintTemplateSize.Ticket110:
                     lineString = lineString.PadLeft(64, '-');
                     break;
             }
@@ -125,7 +125,7 @@ namespace PosTouch.Printer.PrintDataReader
             commonProperty.DeviceName = "优惠智能推荐";
         }
 
-        private PrintTemplateSize CurrentPrintSize { get; set; } = PrintTemplateSize.Width80;
+        private PrintTemplateSize CurrentPrintSize { get; set; } = PrintTemplateSize.Ticket80;
 
     }
 }

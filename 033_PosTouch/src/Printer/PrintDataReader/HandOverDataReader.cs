@@ -36,7 +36,7 @@ namespace PosTouch.Printer.PrintDataReader
         {
             // An unset or unrecognised paper width falls back to 80 mm, so the default layout
             // always has a width to size its columns and rules.
-            var printSize = GetTemplateSize() ?? PrintTemplateSize.Size80;
+            var printSize = GetTemplateSize() ?? PrintTemplateSize.Ticket80;
             var printType = IsNormalDrivePrint ? PrintPrinterType.ReceiptNormal : PrintPrinterType.ReceiptTsc;
             var template = ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(printType, PrintTemplateType.TransferLog, printSize);
             if (template != null && !string.IsNullOrWhiteSpace(template.JsonData) && !string.IsNullOrWhiteSpace(template.HandOverData))
@@ -78,11 +78,11 @@ namespace PosTouch.Printer.PrintDataReader
             // width; e.g. 80 mm gives ratio 24:12:12 and a 48-dash rule.
             switch (printSize)
             {
-                case PrintTemplateSize.Size58:
+                case PrintTemplateSize.Ticket58:
                     columnRatio = "14,8,10";
                     dashCount = 32;
                     break;
-                case PrintTemplateSize.Size110:
+                case PrintTemplateSize.Ticket110:
                     columnRatio = "32,16,16";
                     dashCount = 64;
                     break;
@@ -281,11 +281,11 @@ namespace PosTouch.Printer.PrintDataReader
             switch (ObjectsContainer.GetObject<IUserOptionRepository>().GetInDB().SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Size58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Size80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Size110;
+                    return PrintTemplateSize.Ticket110;
             }
 
             return null;

@@ -96,11 +96,11 @@ namespace PosTouch.Printer.PrintDataReader
             switch (option.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Size58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Size80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Size110;
+                    return PrintTemplateSize.Ticket110;
             }
 
             return null;

@@ -47,7 +47,7 @@ namespace PosTouch.Printer.PrintDataReader
         private static PrintTemplate GetNewTemplate()
         {
             // The 80 mm fallback keeps the size non-null, so this always queries the repository.
-            PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Width80;
+            PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Ticket80;
             if (printTemplateSize != null)
             {
                 return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.BillTemplate, printTemplateSize.Value, null);
@@ -72,11 +72,11 @@ namespace PosTouch.Printer.PrintDataReader
                 switch (userOption.SelectedTicketPrinterTemplate)
                 {
                     case 58:
-                        return PrintTemplateSize.Width58;
+                        return PrintTemplateSize.Ticket58;
                     case 80:
-                        return PrintTemplateSize.Width80;
+                        return PrintTemplateSize.Ticket80;
                     case 110:
-                        return PrintTemplateSize.Width110;
+                        return PrintTemplateSize.Ticket110;
                     // Unrecognised widths give no printer size, though template lookup still falls
                     // back to 80 mm.
                     default:

@@ -348,14 +348,14 @@ namespace PosTouch.Printer.PrintDataReader
             switch (userOption.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Width58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Width110;
+                    return PrintTemplateSize.Ticket110;
                 default:
                     // Widths other than 58, 80 and 110 print at 80 mm.
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
             }
         }
         /// <summary>
@@ -367,9 +367,9 @@ namespace PosTouch.Printer.PrintDataReader
         {
             switch (printTemplateSize)
             {
-                case PrintTemplateSize.Width80:
+                case PrintTemplateSize.Ticket80:
                     return "#table{26,11,11}";
-                case PrintTemplateSize.Width110:
+                case PrintTemplateSize.Ticket110:
                     return "#table{35,15,15}";
                 default:
                     return "#table{16,7,8}";

@@ -54,7 +54,7 @@ namespace PosTouch.Printer.PrintDataReader
         {
             // Falling back to 80 mm means the size is never null here, so the null branch below is
             // never reached.
-            PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Width80;
+            PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Ticket80;
             if (printTemplateSize != null)
             {
                 return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.PreOrderTemplate, printTemplateSize.Value, null);
@@ -80,11 +80,11 @@ namespace PosTouch.Printer.PrintDataReader
                 switch (userOption.SelectedTicketPrinterTemplate)
                 {
                     case 58:
-                        return PrintTemplateSize.Width58;
+                        return PrintTemplateSize.Ticket58;
                     case 80:
-                        return PrintTemplateSize.Width80;
+                        return PrintTemplateSize.Ticket80;
                     case 110:
-                        return PrintTemplateSize.Width110;
+                        return PrintTemplateSize.Ticket110;
                     // Widths other than 58, 80 and 110 give no size; template lookup then still
                     // uses 80 mm through the fallback above.
                     default:

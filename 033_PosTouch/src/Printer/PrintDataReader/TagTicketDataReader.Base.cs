@@ -161,7 +161,7 @@ namespace PosTouch.Printer.PrintDataReader
 		/// </summary>
 		public static bool IsNormalDrivePrint => ObjectsContainer
 			.GetObject<ISystemSettingRepository>()
-			.EqualsValue(SystemSettingKey.DrivePrint, "1");
+			.EqualsValue(SystemSettingKey.IsDrivePrint, "1");
 
 		protected virtual bool IsDrivePrint => IsNormalDrivePrint;
 
@@ -448,11 +448,11 @@ namespace PosTouch.Printer.PrintDataReader
 		{
 			switch (size)
 			{
-				case 0: return PrintTemplateSize.Size58;
-				case 1: return PrintTemplateSize.Size80;
-				case 2: return PrintTemplateSize.Size110;
+				case 0: return PrintTemplateSize.Ticket58;
+				case 1: return PrintTemplateSize.Ticket80;
+				case 2: return PrintTemplateSize.Ticket110;
 				// Unknown size codes fall back to 80 mm.
-				default: return PrintTemplateSize.Size80;
+				default: return PrintTemplateSize.Ticket80;
 			}
 		}
 	}

@@ -221,7 +221,7 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
             }
 
             var userServices = InstanceFactory.GetObject<IOwnerServices>();
-            if (!userServices.EditUserInfo(userRegesterRequestModel, ref msg))
+            if (!userServices.EditUserInfo(userRegesterRequestModel, out msg))
             {
                 MessageController.Alert(msg, "提示".Localize());
                 return false;

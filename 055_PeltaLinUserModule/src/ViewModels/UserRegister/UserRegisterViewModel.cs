@@ -7,7 +7,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Utility;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.UserModule.ViewModels.UserRegister
@@ -212,7 +211,7 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
 
             var services = InstanceFactory.GetObject<IOwnerServices>();
             UserViewController.Current?.OnRegistering();
-            if (!services.Register(registerModel, ref msg))
+            if (!services.Register(registerModel, out msg))
             {
                 MessageController.Alert(msg, "提示".Localize());
                 UserViewController.Current?.OnRegisterFailed();

@@ -508,7 +508,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 using (var conn = DBConnectionFactory.Create(Databases.POS))
                 {
                     // Returns false when no row has this orderUid, not only on error.
-                    flag = conn.ExecuteNonQuery(sql, new SQLiteParameter("@orderUid", orderUid), new SQLiteParameter("@saleGuiderList", JsonHelper.ToJson(saleGuiderList)))
+                    flag = conn.ExecuteNonQuery(sql, new SQLiteParameter("@orderUid", orderUid), new SQLiteParameter("@saleGuiderList", PeltaLin.Infrastructure.Data.JsonHelper.ToJson(saleGuiderList)))
                                 > 0;
                 }
 

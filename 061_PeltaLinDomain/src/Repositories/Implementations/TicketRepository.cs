@@ -14,7 +14,7 @@ using PeltaLin.Persistence;
 
 namespace PeltaLin.Domain.Repositories.Implementations
 {
-    public class TicketRepository : ITicketRepository
+    public partial class TicketRepository : ITicketRepository
     {
         /// <summary>
         /// Returns the sell ticket linked to a return ticket. The result is 0 when there is no

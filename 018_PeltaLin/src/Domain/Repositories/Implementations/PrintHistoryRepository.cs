@@ -9,7 +9,7 @@ using System.Text;
 
 namespace PeltaLin.Domain.Repositories.Implementations
 {
-    public class PrintHistoryRepository : IPrintHistoryRepository, IPrintTaskRepository
+    public partial class PrintHistoryRepository : IPrintHistoryRepository, IPrintTaskRepository
     {
         /// <summary>
         /// 添加打印任务

@@ -21,13 +21,13 @@ namespace PosTouch.Printer.PrintDataReader.EnterpriseProductTicket
             switch (printerSize)
             {
                 case 58:
-                    return PrintTemplateSize.Width58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Width110;
+                    return PrintTemplateSize.Ticket110;
                 default:
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
             }
         }
 

@@ -75,13 +75,13 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
             switch (printerSize)
             {
                 case 0:
-                    return PeltaLin.Domain.Objects.PrintTemplateSize.Width58;
+                    return PeltaLin.Domain.Objects.PrintTemplateSize.Ticket58;
                 case 1:
-                    return PeltaLin.Domain.Objects.PrintTemplateSize.Width80;
+                    return PeltaLin.Domain.Objects.PrintTemplateSize.Ticket80;
                 case 2:
-                    return PeltaLin.Domain.Objects.PrintTemplateSize.Width110;
+                    return PeltaLin.Domain.Objects.PrintTemplateSize.Ticket110;
                 default:
-                    return PeltaLin.Domain.Objects.PrintTemplateSize.Width80;
+                    return PeltaLin.Domain.Objects.PrintTemplateSize.Ticket80;
                 
             }
          }

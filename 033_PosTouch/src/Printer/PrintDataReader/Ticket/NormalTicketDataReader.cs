@@ -9,7 +9,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Log;
 
 namespace PosTouch.Printer.PrintDataReader.Ticket
 {
@@ -110,11 +109,11 @@ namespace PosTouch.Printer.PrintDataReader.Ticket
             switch (printWidth)
             {
                 case 58:
-                return PrintTemplateSize.Length58MM;
+                return PrintTemplateSize.Ticket58;
                 case 80:
-                return PrintTemplateSize.Length80MM;
+                return PrintTemplateSize.Ticket80;
                 case 110:
-                return PrintTemplateSize.Length110MM;
+                return PrintTemplateSize.Ticket110;
                 default:
                 return null;
             }

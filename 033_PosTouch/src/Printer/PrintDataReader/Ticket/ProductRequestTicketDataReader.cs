@@ -98,9 +98,9 @@ namespace PosTouch.Printer.PrintDataReader.Ticket
             var userOption = ObjectsContainer.GetObject<IUserOptionRepository>(false).Get();
             switch (userOption.SelectedTicketPrinterTemplate)
             {
-                case 58: return PrintTemplateSize.Size58;
-                case 80: return PrintTemplateSize.Size80;
-                case 110: return PrintTemplateSize.Size110;
+                case 58: return PrintTemplateSize.Ticket58;
+                case 80: return PrintTemplateSize.Ticket80;
+                case 110: return PrintTemplateSize.Ticket110;
                 // Unknown template codes give null, leaving the size choice to the caller.
                 default: return null;
             }

@@ -209,10 +209,10 @@ namespace PosTouch.Printer.PrintDataReader.Ticket
             // Character widths per paper: 58 mm = 32, 110 mm = 64, anything else (80 mm) = 48.
             switch (templateSize)
             {
-                case PrintTemplateSize.Size58:
+                case PrintTemplateSize.Ticket58:
                     width = 32;
                     break;
-                case PrintTemplateSize.Size110:
+                case PrintTemplateSize.Ticket110:
                     width = 64;
                     break;
                 default:
@@ -303,7 +303,7 @@ namespace PosTouch.Printer.PrintDataReader.Ticket
         {
             var printerSize = OnGetPrinterSize();
             // Falls back to the 80 mm layout when the configured size code is not recognized.
-            return GetTemplate(printerSize ?? PrintTemplateSize.Size80);
+            return GetTemplate(printerSize ?? PrintTemplateSize.Ticket80);
         }
 
         protected override PrintTemplateSize? OnGetPrinterSize()
@@ -311,9 +311,9 @@ namespace PosTouch.Printer.PrintDataReader.Ticket
             var userOption = ObjectsContainer.GetObject<IUserOptionRepository>(false).Get();
             switch (userOption.SelectedTicketPrinterTemplate)
             {
-                case 58: return PrintTemplateSize.Size58;
-                case 80: return PrintTemplateSize.Size80;
-                case 110: return PrintTemplateSize.Size110;
+                case 58: return PrintTemplateSize.Ticket58;
+                case 80: return PrintTemplateSize.Ticket80;
+                case 110: return PrintTemplateSize.Ticket110;
                 default: return null;
             }
         }

@@ -25,11 +25,11 @@ namespace PosTouch.Printer.PrintDataReader.WebOrder
             switch (userOptionRepository.Get().SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Width58;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Width80;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Width110;
+                    return PrintTemplateSize.Ticket110;
                 default:
                     return null;
             }

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PeltaLin.Domain.Objects;
-using PosTouch._AppContext;
 using System;
 
 namespace PosTouch._Model.NAPI

@@ -89,6 +89,29 @@ namespace PeltaLin.Comm.Sqlite
             });
         }
 
+        /// <summary>
+        /// Runs the SQL with each entry as a parameter; a key without a leading '@', ':' or '$' is
+        /// taken as "@key".
+        /// </summary>
+        public static int ExecuteNonQuery(string sql, Dictionary<string, object> parameters)
+        {
+            return Run(connection =>
+            {
+                using (var command = new SQLiteCommand(sql, connection))
+                {
+                    if (parameters != null)
+                    {
+                        foreach (var pair in parameters)
+                        {
+                            var name = pair.Key.Length > 0 && "@:$".IndexOf(pair.Key[0]) >= 0 ? pair.Key : "@" + pair.Key;
+                            command.Parameters.AddWithValue(name, pair.Value ?? DBNull.Value);
+                        }
+                    }
+                    return command.ExecuteNonQuery();
+                }
+            });
+        }
+
         public static object QueryScalar(string sql)
         {
             return Run(connection =>

@@ -60,6 +60,25 @@ namespace PeltaLin.Domain.Objects
             return result;
         }
 
+        /// <summary>
+        /// The first row made by the creator, or default when there is none; the reader is
+        /// disposed afterwards when autoDispose is true.
+        /// </summary>
+        public static T FirstOrDefault<T>(this DbDataReader reader, Func<DbDataReader, T> creator, bool autoDispose)
+        {
+            try
+            {
+                return reader.Read() ? creator(reader) : default(T);
+            }
+            finally
+            {
+                if (autoDispose)
+                {
+                    reader.Dispose();
+                }
+            }
+        }
+
         private static int FindOrdinal(DbDataReader reader, string columnName)
         {
             for (int i = 0; i < reader.FieldCount; i++)

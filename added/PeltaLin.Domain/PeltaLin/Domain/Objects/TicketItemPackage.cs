@@ -19,5 +19,10 @@ namespace PeltaLin.Domain.Objects
         public decimal Price { get; set; }
         public decimal SellPrice { get; set; }
         public long? AppliedCustomerPassProductUid { get; set; }
+
+        /// <summary>
+        /// The third-party coupon the package was redeemed with; null when none.
+        /// </summary>
+        public ThirdCouponInfo ThirdCouponInfo { get; set; }
     }
 }

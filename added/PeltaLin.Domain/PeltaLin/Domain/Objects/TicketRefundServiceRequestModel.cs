@@ -20,6 +20,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public IEnumerable<TicketPayment> Payments { get; set; }
 
+        /// <summary>
+        /// The refund ticket's items.
+        /// </summary>
+        public IEnumerable<TicketItem> TicketItems { get; set; }
+
         public Customer Customer { get; set; }
 
         /// <summary>

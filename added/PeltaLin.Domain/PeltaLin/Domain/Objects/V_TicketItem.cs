@@ -56,6 +56,9 @@ namespace PeltaLin.Domain.Objects
         public AuxiliaryUnitQuantity AuxiliaryUnitQuantity { get; set; }
         public SelfServiceOrderExtData SelfServiceOrderExtData { get; set; }
         public TicketNextConsumptionReminder ticketItemNextConsumptionReminder { get; set; }
+        public PendingOrderItemAdditionalInfoExt AdditionalInfo { get; set; }
+        public TicketItemPackage Package { get; set; }
+        public ThirdCouponInfo UseThirdCoupon { get; set; }
 
         /// <summary>
         /// 0 for the same line; other lines are ordered by their Sort position.

@@ -28,6 +28,42 @@ namespace PeltaLin.UIKit.Controls
         }
 
         /// <summary>
+        /// Shows the page modally without an owner, centred on the screen.
+        /// </summary>
+        public static bool? ShowDialogWindow(WindowPage page)
+        {
+            return ShowDialogWindow(page, (IWindowOwnerService)null, out _);
+        }
+
+        public static bool? ShowDialogWindow(WindowPage page, IWindowOwnerService owner)
+        {
+            return ShowDialogWindow(page, owner, out _);
+        }
+
+        public static bool? ShowDialogWindow(WindowPage page, Window owner)
+        {
+            return ShowDialogWindow(page, owner, out _);
+        }
+
+        public static bool? ShowDialogWindow(WindowPage page, Window owner, out INavigationWindowService navigationWindowService)
+        {
+            return ShowDialogWindow(page, owner == null ? null : new BaseWindowOwner(owner), out navigationWindowService);
+        }
+
+        /// <summary>
+        /// Shows the page modally over the window behind ownerHandle (no owner when it is zero).
+        /// </summary>
+        public static bool? ShowDialogWindow(WindowPage page, IntPtr ownerHandle)
+        {
+            return ShowDialogWindow(page, ownerHandle, out _);
+        }
+
+        public static bool? ShowDialogWindow(WindowPage page, IntPtr ownerHandle, out INavigationWindowService navigationWindowService)
+        {
+            return ShowDialogWindow(page, ownerHandle == IntPtr.Zero ? null : new BaseWindowOwner(ownerHandle), out navigationWindowService);
+        }
+
+        /// <summary>
         /// Shows the page modally; setWindowOwnerCallback (when given) sets the owner of the
         /// window before it opens.
         /// </summary>
@@ -56,7 +92,7 @@ namespace PeltaLin.UIKit.Controls
                 ? page.WindowStartupLocation
                 : WindowStartupLocation.CenterScreen;
 
-            var service = new WindowService(window, page);
+            var service = new WindowService(window, frame, page);
             page.NavigationWindowService = service;
 
             window.Loaded += (s, e) =>
@@ -77,7 +113,7 @@ namespace PeltaLin.UIKit.Controls
             };
             window.Closed += (s, e) =>
             {
-                service.IsWindowClosed = true;
+                service.Closed = true;
                 page.OnWindowClosed();
                 page.NavigationWindowService = null;
             };
@@ -86,12 +122,22 @@ namespace PeltaLin.UIKit.Controls
 
         private sealed class WindowService : INavigationWindowService
         {
-            private readonly WindowPage _page;
+            private readonly Frame _frame;
+            private WindowPage _page;
 
-            public WindowService(Window window, WindowPage page)
+            public WindowService(Window window, Frame frame, WindowPage page)
             {
                 CurrentWindow = window;
+                _frame = frame;
                 _page = page;
+                _frame.Navigated += (s, e) =>
+                {
+                    if (e.Content is WindowPage shown)
+                    {
+                        _page = shown;
+                        shown.NavigationWindowService = this;
+                    }
+                };
             }
 
             public INavigationRegionService GetNavigationRegionService(string regionName)
@@ -101,14 +147,94 @@ namespace PeltaLin.UIKit.Controls
 
             public Window CurrentWindow { get; }
 
-            public bool IsWindowClosed { get; internal set; }
+            internal bool Closed { get; set; }
+
+            public bool IsWindowClosed()
+            {
+                return Closed;
+            }
 
             public void CloseWindow()
             {
-                if (!IsWindowClosed)
+                if (!Closed)
                 {
                     CurrentWindow.Close();
                 }
+            }
+
+            public void Navigate(WindowPage page)
+            {
+                if (page == null)
+                {
+                    throw new ArgumentNullException(nameof(page));
+                }
+                page.NavigationWindowService = this;
+                _frame.Navigate(page);
+            }
+
+            public void GoBack()
+            {
+                if (_frame.CanGoBack)
+                {
+                    _frame.GoBack();
+                }
+            }
+
+            public MessageBoxResult ShowMessageBox(string message, string caption, MessageBoxButton button = MessageBoxButton.OK)
+            {
+                return MessageBox.Show(CurrentWindow, message, caption, button);
+            }
+
+            public bool? ShowChildWindow(WindowPage page, bool isMaskEnabled = false)
+            {
+                return ShowChildWindow(page, isMaskEnabled, out _);
+            }
+
+            public bool? ShowChildWindow(WindowPage page, bool isMaskEnabled, out INavigationWindowService childWindowService)
+            {
+                if (page == null)
+                {
+                    throw new ArgumentNullException(nameof(page));
+                }
+                var maskWindow = isMaskEnabled ? CurrentWindow as WindowEx : null;
+                var wasMasked = maskWindow != null && maskWindow.IsMaskEnabled;
+                if (maskWindow != null)
+                {
+                    maskWindow.IsMaskEnabled = true;
+                }
+                try
+                {
+                    var window = CreateWindow(page, w => w.Owner = CurrentWindow);
+                    childWindowService = page.NavigationWindowService;
+                    return window.ShowDialog();
+                }
+                finally
+                {
+                    if (maskWindow != null)
+                    {
+                        maskWindow.IsMaskEnabled = wasMasked;
+                    }
+                }
+            }
+
+            bool? INavigationWindowService.ShowDialogWindow(WindowPage page)
+            {
+                return NavigationWindowService.ShowDialogWindow(page);
+            }
+
+            bool? INavigationWindowService.ShowDialogWindow(WindowPage page, IntPtr ownerHandle)
+            {
+                return NavigationWindowService.ShowDialogWindow(page, ownerHandle);
+            }
+
+            bool? INavigationWindowService.ShowDialogWindow(WindowPage page, Window owner, out INavigationWindowService navigationWindowService)
+            {
+                return NavigationWindowService.ShowDialogWindow(page, owner, out navigationWindowService);
+            }
+
+            public bool? ShowMaskModalWindow(WindowPage page)
+            {
+                return ShowChildWindow(page, true);
             }
         }
     }

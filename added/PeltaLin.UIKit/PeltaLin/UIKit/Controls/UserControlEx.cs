@@ -5,18 +5,38 @@ namespace PeltaLin.UIKit.Controls
 {
     /// <summary>
     /// User control that passes its Loaded and Unloaded events to the overridable OnLoaded and
-    /// OnUnloaded.
+    /// OnUnloaded, and carries its own Toast and LoadingView (shown over its content).
     /// </summary>
     public class UserControlEx : UserControl
     {
+        private readonly Toast _toast = new Toast();
+        private readonly LoadingView _loadingView = new LoadingView();
+        private OverlayAdorner _overlay;
+
         public UserControlEx()
         {
+            _toast.Presenter.Visibility = Visibility.Collapsed;
+            _loadingView.Presenter.Visibility = Visibility.Collapsed;
             Loaded += UserControlExLoaded;
             Unloaded += UserControlExUnloaded;
         }
 
+        /// <summary>
+        /// Loading view shown over the control's content.
+        /// </summary>
+        public LoadingView LoadingView => _loadingView;
+
+        public void ShowToast(string text)
+        {
+            _toast.Show(text);
+        }
+
         private void UserControlExLoaded(object sender, RoutedEventArgs e)
         {
+            if (_overlay == null)
+            {
+                _overlay = OverlayAdorner.Attach(Content as UIElement, _toast.Presenter, _loadingView.Presenter);
+            }
             OnLoaded();
         }
 

@@ -1,8 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Media;
+using PeltaLin.UIKit.ShortcutKey;
 
 namespace PeltaLin.UIKit.Controls
 {
@@ -23,6 +24,34 @@ namespace PeltaLin.UIKit.Controls
             _loadingView.Presenter.Visibility = Visibility.Collapsed;
             Loaded += (s, e) => AttachOverlay();
             Loaded += (s, e) => PlaceInScreen();
+            Loaded += (s, e) => OnLoaded();
+            Loaded += (s, e) => AddWindowShortcutKeys();
+        }
+
+        /// <summary>
+        /// Runs each time the window is loaded, before its shortcut keys are configured.
+        /// </summary>
+        protected virtual void OnLoaded()
+        {
+        }
+
+        /// <summary>
+        /// The keys the window handles, asked when it loads (after OnLoaded); none by default.
+        /// </summary>
+        protected virtual IEnumerable<ShortcutKeyInfo> ConfigureWindowShortcutKeys()
+        {
+            return new List<ShortcutKeyInfo>();
+        }
+
+        private void AddWindowShortcutKeys()
+        {
+            var keys = ConfigureWindowShortcutKeys();
+            if (keys == null)
+                return;
+            foreach (var key in keys)
+            {
+                this.AddShortcutKeyPreview(key);
+            }
         }
 
         /// <summary>
@@ -141,46 +170,9 @@ namespace PeltaLin.UIKit.Controls
 
         private void AttachOverlay()
         {
-            if (_overlay != null)
-                return;
-            var content = Content as UIElement;
-            var layer = content != null ? AdornerLayer.GetAdornerLayer(content) : null;
-            if (layer == null)
-                return;
-            _overlay = new OverlayAdorner(content, _toast.Presenter, _loadingView.Presenter);
-            layer.Add(_overlay);
-        }
-
-        /// <summary>
-        /// Lays the toast and loading presenters over the window content.
-        /// </summary>
-        private sealed class OverlayAdorner : Adorner
-        {
-            private readonly Grid _host = new Grid();
-
-            public OverlayAdorner(UIElement adornedElement, params UIElement[] children) : base(adornedElement)
+            if (_overlay == null)
             {
-                foreach (var child in children)
-                {
-                    _host.Children.Add(child);
-                }
-                AddVisualChild(_host);
-            }
-
-            protected override int VisualChildrenCount => 1;
-
-            protected override Visual GetVisualChild(int index) => _host;
-
-            protected override Size MeasureOverride(Size constraint)
-            {
-                _host.Measure(AdornedElement.RenderSize);
-                return AdornedElement.RenderSize;
-            }
-
-            protected override Size ArrangeOverride(Size finalSize)
-            {
-                _host.Arrange(new Rect(finalSize));
-                return finalSize;
+                _overlay = OverlayAdorner.Attach(Content as UIElement, _toast.Presenter, _loadingView.Presenter);
             }
         }
     }

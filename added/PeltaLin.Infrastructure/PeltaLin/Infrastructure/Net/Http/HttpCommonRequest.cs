@@ -65,7 +65,8 @@ namespace PeltaLin.Infrastructure.Net.Http
 
         /// <summary>
         /// Sends the body (none for GET; an empty one when GetContent gives none) and returns the
-        /// response; an HTTP error status is returned as a response, not thrown.
+        /// response; as with HttpWebRequest, an HTTP error status (4xx/5xx) throws a WebException
+        /// with the status ProtocolError.
         /// </summary>
         public HttpWebResponse GetResponse()
         {
@@ -88,14 +89,7 @@ namespace PeltaLin.Infrastructure.Net.Http
                     }
                 }
             }
-            try
-            {
-                response = (HttpWebResponse)request.GetResponse();
-            }
-            catch (WebException ex) when (ex.Response is HttpWebResponse errorResponse)
-            {
-                response = errorResponse;
-            }
+            response = (HttpWebResponse)request.GetResponse();
             return response;
         }
 

@@ -1,15 +1,9 @@
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Logs;
 using System;
 using System.Windows;
-using PosTouch._Common.Constant;
-using PeltaLin.Persistence.Protocol;
 using PeltaLin.Persistence;
-using PeltaLin.Domain.Response;
-using PeltaLin.Domain.Request;
-using PeltaLin.Domain.Base;
 
 namespace PosTouch._Common.Printer.PrintDataReader.Label
 {

@@ -1,0 +1,18 @@
+using System;
+
+namespace PeltaLin.Domain.Objects
+{
+    /// <summary>
+    /// A hung order as kept online: details is the JSON of the order with its items.
+    /// </summary>
+    public class HangOrderTemp
+    {
+        public long uid { get; set; }
+        public string details { get; set; }
+        public DateTime hangTime { get; set; }
+        public string orderNo { get; set; }
+        public int status { get; set; }
+        public string tableNo { get; set; }
+        public string hostExtensionVersion { get; set; }
+    }
+}
