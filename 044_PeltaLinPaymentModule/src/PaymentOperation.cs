@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Messages;
-using PeltaLin.WinForms;
 
 namespace PeltaLin.PaymentModule
 {

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Domain.PaymentTerminal;
 namespace PeltaLin.PaymentModule {
     /// <summary>
     ///     Event of payment process completed.

@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.MessageCenterModule.ViewModels;
 using PeltaLin.MessageCenterModule.Views;
-using PeltaLin.MessageCenterModule.Views.PrintHistory;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System;

@@ -11,7 +11,6 @@ using PeltaLin.MessageCenterModule.Services;
 using PeltaLin.MessageCenterModule.ViewModels;
 using PeltaLin.MessageCenterModule.ViewModels.PrintHistory;
 using PeltaLin.MessageCenterModule.Views;
-using PeltaLin.MessageCenterModule.Views.PrintHistory;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PeltaLin.MsgFramework.Core.Models;
 using PeltaLin.PluginManage;

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.PaymentModule.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;

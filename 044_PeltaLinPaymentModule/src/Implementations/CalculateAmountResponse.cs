@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Services;
-using PeltaLin.PaymentModule.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls.Primitives;

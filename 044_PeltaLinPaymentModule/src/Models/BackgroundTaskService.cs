@@ -1,7 +1,3 @@
-using PeltaLin.Domain.Implementations;
-using PeltaLin.Down.Service;
-using PeltaLin.HttpServer;
-using PeltaLin.Service;
 
 namespace PeltaLin.PaymentModule.Models
 {

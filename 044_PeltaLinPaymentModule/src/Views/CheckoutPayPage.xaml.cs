@@ -2,16 +2,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using PeltaLin.Infrastructure;
-using PeltaLin.Plugin;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Infrastructure.Logging;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Models;
 using PeltaLin.Domain;
-using PeltaLin.UIKit.Screens;
 using PeltaLin.UIKit;
-using PeltaLin.Task;
 
 namespace PeltaLin.PaymentModule.Views
 {

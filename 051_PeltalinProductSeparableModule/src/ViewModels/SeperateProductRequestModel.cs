@@ -1,3 +1,4 @@
+using PeltaLin;
 using PeltaLin.Domain.Objects;
 
 namespace Peltalin.ProductSeparableModule.ViewModels

@@ -2,7 +2,6 @@ using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Data.Di;
 
 namespace PeltaLin.TicketModule.Models
 {

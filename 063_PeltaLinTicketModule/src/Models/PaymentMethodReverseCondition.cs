@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Service;
 
 namespace PeltaLin.TicketModule.Models
 {

@@ -6,9 +6,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Properties;
-using PosCheckout.Common.Models.Responses;
-using PosTouch.Common.Utilities;
 
 namespace PeltaLin.TicketModule.Models
 {

@@ -1,10 +1,6 @@
-using PeltaLin.Abstractions;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Impl;
 using PeltaLin.UIKit;
 using PosTouch;
-using PosTouch.Common;
-using PosTouch.M10PrintPatternRegulation;
 using System.Windows;
 
 namespace PeltaLin.TicketModule.Models

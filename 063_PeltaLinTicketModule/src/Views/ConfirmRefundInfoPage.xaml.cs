@@ -1,4 +1,3 @@
-using PeltaLin.Resources;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit.Controls;
 using System.Collections.Generic;

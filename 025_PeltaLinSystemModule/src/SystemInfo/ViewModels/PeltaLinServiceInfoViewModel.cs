@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Configuration;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;

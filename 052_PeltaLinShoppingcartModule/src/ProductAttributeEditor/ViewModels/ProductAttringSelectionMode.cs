@@ -1,10 +1,7 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Base;
-using PeltaLin.Domain.Base.PieceItems;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Persistence.Data.Repositories;
 using System;
 using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using PeltaLin.ShoppingcartModule.Editors;

@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Persistence.Data.Repositories;
 using System;
 
 namespace PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models

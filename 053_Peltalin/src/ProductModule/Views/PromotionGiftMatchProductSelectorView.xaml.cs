@@ -1,4 +1,3 @@
-using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ProductModule.Models;
 using System;

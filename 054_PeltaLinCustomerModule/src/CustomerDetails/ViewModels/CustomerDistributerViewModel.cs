@@ -25,14 +25,14 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string PartnerCategoryName
         {
             get { return _partnerCategoryName; }
-            set { RaiseNotifyPropertyChanged(ref _partnerCategoryName, value, () => this.PartnerCategoryName); }
+            set { RaiseNotifyPropertyChanged(ref _partnerCategoryName, value, nameof(PartnerCategoryName)); }
         }
         private string _partnerCategoryName;
 
         public DateTime? ExpiredDate
         {
             get { return _expiredDate; }
-            set { RaiseNotifyPropertyChanged(ref _expiredDate, value, () => this.ExpiredDate); }
+            set { RaiseNotifyPropertyChanged(ref _expiredDate, value, nameof(ExpiredDate)); }
         }
         private DateTime? _expiredDate;
     }

@@ -47,7 +47,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             get => _fllowupGuidersInfo;
             set
             {
-                RaiseNotifyPropertyChanged(ref _fllowupGuidersInfo, value);
+                RaiseNotifyPropertyChanged(ref _fllowupGuidersInfo, value, nameof(FllowupGuidersInfo));
             }
         }
         
@@ -72,14 +72,14 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string GuiderName
         {
             get => _guiderName;
-            set => RaiseNotifyPropertyChanged(ref _guiderName, value);
+            set => RaiseNotifyPropertyChanged(ref _guiderName, value, nameof(GuiderName));
         }
         private long _guiderJobNumber;
 
         public long GuiderJobNumber
         {
             get => _guiderJobNumber;
-            set => RaiseNotifyPropertyChanged(ref _guiderJobNumber, value);
+            set => RaiseNotifyPropertyChanged(ref _guiderJobNumber, value, nameof(GuiderJobNumber));
         }
     }
 }

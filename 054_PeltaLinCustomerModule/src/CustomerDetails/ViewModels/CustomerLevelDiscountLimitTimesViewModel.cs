@@ -19,13 +19,13 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public int? MaxDiscountTimeInValidPeriod
         {
             get => _maxDiscountTimeInValidPeriod;
-            set => RaiseNotifyPropertyChanged(ref _maxDiscountTimeInValidPeriod, value);
+            set => RaiseNotifyPropertyChanged(ref _maxDiscountTimeInValidPeriod, value, nameof(MaxDiscountTimeInValidPeriod));
         }
 
         public int? MaxDiscountTimeInDay
         {
             get => _maxDiscountTimeInDay;
-            set => RaiseNotifyPropertyChanged(ref _maxDiscountTimeInDay, value);
+            set => RaiseNotifyPropertyChanged(ref _maxDiscountTimeInDay, value, nameof(MaxDiscountTimeInDay));
         }
     }
 }

@@ -18,7 +18,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public int PrivilegeCardCount
         {
             get => _privilegeCardCount;
-            set => RaiseNotifyPropertyChanged(ref _privilegeCardCount, value);
+            set => RaiseNotifyPropertyChanged(ref _privilegeCardCount, value, nameof(PrivilegeCardCount));
         }
     }
 }

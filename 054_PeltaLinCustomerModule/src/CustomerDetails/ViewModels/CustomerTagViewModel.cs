@@ -18,7 +18,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         {
             get { return _content; }
             // Raises change notification so a bound view updates when Init sets the name.
-            set { RaiseNotifyPropertyChanged(ref _content, value); }
+            set { RaiseNotifyPropertyChanged(ref _content, value, nameof(Content)); }
         }
 
         public void Init(CustomerTag tag)

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
-using PeltaLin.MessageCenterModule.Views.PrintHistory;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using PeltaLin.Core.UI;
 using PeltaLin.Core;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Infrastructure;
 using PeltaLin.ProductModule.Models;
-using PeltaLin.ProductModule.Utils;
 using PeltaLin.ProductModule.Views.Controls;
 using PeltaLin.ProductModule.ViewModels;
 using System.Windows.Media.Animation;

@@ -1,6 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.Base;
 using PosTouch;
 using System;
 using System.Windows;

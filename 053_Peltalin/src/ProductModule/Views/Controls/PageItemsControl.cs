@@ -1,5 +1,4 @@
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
