@@ -1,4 +1,5 @@
 using PeltaLin.Core;
+using PeltaLin.Persistence.Model;
 
 namespace PeltaLin.LabelPriceTagModule
 {

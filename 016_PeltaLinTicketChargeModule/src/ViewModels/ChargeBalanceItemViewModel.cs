@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.TicketChargeModule.Models;
 using PeltaLin.TicketChargeModule.Printer;
+using PeltaLin.TicketChargeModule.Resources;
 using PeltaLin.UIKit.Controls;
 using Newtonsoft.Json;
 using System;

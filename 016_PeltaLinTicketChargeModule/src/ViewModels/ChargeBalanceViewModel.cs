@@ -4,6 +4,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketChargeModule.Views;
+using PosTouch.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -5,6 +5,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.TicketChargeModule.Models;
 using PeltaLin.TicketChargeModule.Printer;
+using PeltaLin.TicketChargeModule.Resources;
 using PeltaLin.TicketChargeModule.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;

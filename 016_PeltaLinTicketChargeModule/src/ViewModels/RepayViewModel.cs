@@ -1,6 +1,7 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
+using PeltaLin.Domain.Services.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using System.Windows;
+using PeltaLin.Resources;
 using PeltaLin.TicketChargeModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 

@@ -5,7 +5,9 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.UIKit.CustomControl;
 using PeltaLin.UIKit.Util;
+using PeltaLin.UIKit.WindowsInput;
 using PosTouch;
 
 namespace PeltaLin.LabelPriceTagModule.Views

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;
-using PeltaLin.ReportModule.ViewModels.HandOver;
 
 namespace PeltaLin.ReportModule.Views;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;
-using PeltaLin.ReportModule.ViewModels.HandOver;
 
 namespace PeltaLin.ReportModule.Views;
 

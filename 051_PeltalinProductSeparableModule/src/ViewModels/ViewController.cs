@@ -1,3 +1,4 @@
+using PeltaLin.UIKit.Services;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using PeltaLin.UIKit;

@@ -1,3 +1,4 @@
+using PeltaLin.Domain.Common;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels;
 

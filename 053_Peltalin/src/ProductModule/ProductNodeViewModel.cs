@@ -3,6 +3,8 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services.Implementations;
+using PeltaLin.Domain.Services.Interface;
+using PeltaLin.Domain.Views;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit.Controls;

@@ -10,6 +10,7 @@ using PeltaLin.Infrastructure;
 using System;
 using System.Collections.Generic;
 using PosCheckout;
+using PosTouch.Common;
 using Common.Cache;
 using System.Linq;
 using PeltaLin.Infrastructure.Data.Log;

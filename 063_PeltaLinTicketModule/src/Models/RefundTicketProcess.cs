@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using cn.dalrerio.peltalin.checkout.vo;
+using cn.dalrerio.peltalin.checkout.vo.enums;
 using Newtonsoft.Json;
 using PeltaLin.Core.Json;
 using PeltaLin.Domain.Events;

@@ -177,7 +177,7 @@ namespace PeltaLin.TicketModule.Models
             // there is nothing to load.
             if (data == null || (data.TicketSource == null && data.TicketSourceUid == 0))
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                 return false;
             }
 
@@ -188,7 +188,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketSource = ticketRep.GetByTicketUid(data.TicketSourceUid);
                 if (data.TicketSource == null)
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                     return false;
                 }
             }
@@ -204,7 +204,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketItemsSource = ticketRep.GetTicketItemByTicketId(data.TicketSourceUid);
                 if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据明细信息缺失！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                     return false;
                 }
             }
@@ -215,7 +215,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketPaymentsSource = ticketRep.GetTicketPaymentByTicketId(data.TicketSourceUid);
                 if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据支付信息缺失！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                     return false;
                 }
             }

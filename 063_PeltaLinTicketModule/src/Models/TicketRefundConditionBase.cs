@@ -1,4 +1,6 @@
 using System.Linq;
+using PosCheckout.Common.Utilities.Services;
+using PosCheckout.Common.Utilities.Services.Implementations;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -32,24 +34,24 @@ namespace PeltaLin.TicketModule.Models
             message = string.Empty;
             if (request == null)
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                 return false;
             }
             if (request.TicketSource == null)
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                 return false;
             }
             // An empty item list fails just like a null one, because Any() is false.
             if (request.TicketItemsSource == null || !request.TicketItemsSource.Any())
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据明细信息缺失！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                 return false;
             }
             // A source ticket with no payments is refused, even a zero-amount one.
             if (request.TicketPaymentsSource == null || !request.TicketPaymentsSource.Any())
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据支付信息缺失！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                 return false;
             }
           

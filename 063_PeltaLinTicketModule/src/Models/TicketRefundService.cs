@@ -84,7 +84,7 @@ namespace PeltaLin.TicketModule.Models
 
             if (data == null || (data.TicketSource == null && data.TicketSourceUid == 0))
             {
-                message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                 return false;
             }
 
@@ -96,7 +96,7 @@ namespace PeltaLin.TicketModule.Models
 
                 if (data.TicketSource == null)
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据数据不正常！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据数据不正常！");
                     return false;
                 }
             }
@@ -112,7 +112,7 @@ namespace PeltaLin.TicketModule.Models
 
                 if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据明细信息缺失！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                     return false;
                 }
             }
@@ -125,7 +125,7 @@ namespace PeltaLin.TicketModule.Models
 
                 if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
                 {
-                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", defaultText: "退货源单据支付信息缺失！");
+                    message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                     return false;
                 }
             }

@@ -54,7 +54,7 @@ namespace PeltaLin.TicketModule.Models
 
             if (data == null || (data.TicketSource == null && data.TicketSourceUid == 0))
             {
-                message = "Key_Reverse_Ticket_Source_Error".Localize("Full", defaultText: "源单据数据不正常！");
+                message = "Key_Reverse_Ticket_Source_Error".Localize("Full", "源单据数据不正常！");
                 return false;
             }
 
@@ -64,7 +64,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketSource = ticketRepository.GetByTicketUid(data.TicketSourceUid);
                 if (data.TicketSource == null)
                 {
-                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", defaultText: "源单据数据不正常！");
+                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", "源单据数据不正常！");
                     return false;
                 }
             }
@@ -80,7 +80,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketItemsSource = ticketRepository.GetTicketItemByTicketId(data.TicketSourceUid);
                 if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
                 {
-                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", defaultText: "源单据明细信息缺失！");
+                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", "源单据明细信息缺失！");
                     return false;
                 }
             }
@@ -91,7 +91,7 @@ namespace PeltaLin.TicketModule.Models
                 data.TicketPaymentsSource = ticketRepository.GetTicketPaymentByTicketId(data.TicketSourceUid);
                 if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
                 {
-                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", defaultText: "源单据支付信息缺失！");
+                    message = "Key_Reverse_Ticket_Source_Error".Localize("Full", "源单据支付信息缺失！");
                     return false;
                 }
             }

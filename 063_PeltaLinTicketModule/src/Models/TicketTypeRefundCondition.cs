@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PosCheckout;
+using PosCheckout.Common;
+using PosCheckout.Common.Models.Responses;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
+using PosTouch.Common.Utilities;
+using PeltaLin.TicketModule.Services;
 using System.Windows.Ink;
 using PeltaLin.Domain.Services.Implementations;
 

@@ -1,5 +1,8 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Exceptions;
+using PeltaLin.Domain.Logger;
+using PeltaLin.Domain.Messages;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
@@ -8,6 +11,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
+using PosCheckout.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PosTouch;
 using PosTouch.P;
+using PosTouch.Unitilty;
 using System;
 using System.Collections.Generic;
 using System.Linq;

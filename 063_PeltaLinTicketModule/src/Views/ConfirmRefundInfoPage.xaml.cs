@@ -1,3 +1,4 @@
+using PeltaLin.Resources;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit.Controls;
 using System.Collections.Generic;

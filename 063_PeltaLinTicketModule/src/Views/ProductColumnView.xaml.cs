@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
 using System.Collections.ObjectModel;
 using PeltaLin.Domain.Events;
+using PeltaLin.UIKit.Extensions;
 using PeltaLin.Domain.Services;
 namespace PeltaLin.TicketModule.Views
 {

@@ -5,6 +5,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.ViewModels;
+using cn.dalrerio.peltalin.checkout.domain;
 
 
 namespace PeltaLin.ProductModule.Models

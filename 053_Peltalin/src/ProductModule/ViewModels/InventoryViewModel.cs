@@ -9,6 +9,7 @@ using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.POSExternalDeviceServiceFramework.Attributes;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -22,9 +23,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using PosTouch;
 using PosTouch.DAL;
+using PeltaLin.UIKit.MessageBox;
 using System.Windows.Forms;
+using PeltaLin.Core.Plugin;
 using System.IO;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.UIKit.Extensions;
 using PeltaLin.Infrastructure.Security;
 namespace PeltaLin.ProductModule.ViewModels
 {

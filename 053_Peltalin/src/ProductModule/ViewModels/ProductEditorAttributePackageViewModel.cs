@@ -2,6 +2,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.ProductModule.ViewModels.ProductEditor;
+using PeltaLin.ProductModule.Views.ProductEditor;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ProductModule.Models;
 using System;

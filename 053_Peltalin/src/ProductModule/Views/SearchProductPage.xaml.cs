@@ -10,6 +10,8 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.UIKit.Extensions;
+using PosTouch.Framework;
 using PeltaLin.ProductModule.Models;
 using PeltaLin.ProductModule.Views.Controls;
 using System.Windows.Threading;
@@ -17,7 +19,12 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.ShortcutKey;
+using PeltaLin.Service;
+using PeltaLin.Domain.DataTransfer;
+using PeltaLin.Domain.Filters;
+using PeltaLin.UIKit.ShortcutKey.Model;
 using PosCommon;
+using PeltaLin.UIKit.Localization;
 
 namespace PeltaLin.ProductModule.Views
 {

@@ -17,7 +17,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         /// <summary>
         /// 构造<see cref="GiveShoppingcartItemBarItem"/>
         /// </summary>
-        public GiveShoppingcartItemBarItem() : base(4, "Key_Gift_Shoppingcart_Item".Localize("Full", defaultText: "赠送")) {
+        public GiveShoppingcartItemBarItem() : base(4, "Key_Gift_Shoppingcart_Item".Localize("Full", "赠送")) {
         }
 
         #region IShowcaseFunctionBarItem Members

@@ -5,9 +5,11 @@ using System.Windows;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.UI;
 using PeltaLin.ShoppingcartModule.ProductAttributeEditor.ViewModels;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Services;
+using PeltaLin.Domain.Strings;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using System.Text;
@@ -934,7 +936,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
             var results = GetProductResults();
             if (!results.Any())
             {
-                msg = "Key_Request_PackageProduct".Localize("Full", defaultText: "请选择套餐商品！");
+                msg = "Key_Request_PackageProduct".Localize("Full", "请选择套餐商品！");
                 return false;
             }
 
@@ -1056,7 +1058,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                 var count = group.IsSelectByOption ? group.Products.Count(o => o.IsSelected) : group.Products.Where(o => o.IsSelected).Sum(o => o.Quantity);
                 if (group.OptionQuantity > count)
                 {
-                    msg = string.Format("Key_套餐{F0}还有商品未选".Localize("Full", defaultText: "套餐【{0}】还有商品未选!"), group.PackageGroupName);
+                    msg = string.Format("Key_套餐{F0}还有商品未选".Localize("Full", "套餐【{0}】还有商品未选!"), group.PackageGroupName);
                     return false;
                 }
             }
@@ -1078,7 +1080,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                     {
                         if (!attributeGpVM.Attributes.Any(o => o.IsSelected))
                         {
-                            msg = String.Format("Key_套餐商品F0存在必选F1_F2".Localize("Full", defaultText: "套餐商品【{0}】存在必选{1}【{2}】，请设置！"),
+                            msg = String.Format("Key_套餐商品F0存在必选F1_F2".Localize("Full", "套餐商品【{0}】存在必选{1}【{2}】，请设置！"),
                                 editor.Caption,
                                 ProductAttributeViewModel.GetFunctionName(),
                                 attributeGpVM.GroupName);
@@ -1092,7 +1094,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                     {
                         if (attributeGpVM.Attributes.Where(o => o.IsSelected).Sum(o => o.Number) < attributeGpVM.MinTastes)
                         {
-                            msg = String.Format("Key_套餐商品【F0】F1【F2】中需最少选择F3项".Localize("Full", defaultText: "套餐商品【{0}】{1}【{2}】中需最少选择{3}项，请设置！"),
+                            msg = String.Format("Key_套餐商品【F0】F1【F2】中需最少选择F3项".Localize("Full", "套餐商品【{0}】{1}【{2}】中需最少选择{3}项，请设置！"),
                                 editor.Caption,
                                 ProductAttributeViewModel.GetFunctionName(),
                                 attributeGpVM.GroupName,

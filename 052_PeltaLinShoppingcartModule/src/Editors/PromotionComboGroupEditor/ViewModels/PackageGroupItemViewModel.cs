@@ -4,6 +4,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Models;
 using PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models;
+using PeltaLin.Storage;
 using PosTouch;
 using System;
 using System.Collections.Generic;

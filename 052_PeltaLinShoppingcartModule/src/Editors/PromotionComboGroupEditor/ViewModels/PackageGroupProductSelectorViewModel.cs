@@ -313,7 +313,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
         {
             this.promotionOptionPackage = optionPackage;
             this.OptionQuantity = this.GetOptionQuantityInitValue();
-            this.PackageGroupName = !string.IsNullOrEmpty(optionPackage?.PackageName) ? optionPackage.PackageName : ("Key_套餐分组".Localize("Full", defaultText: "套餐分组"));
+            this.PackageGroupName = !string.IsNullOrEmpty(optionPackage?.PackageName) ? optionPackage.PackageName : ("Key_套餐分组".Localize("Full", "套餐分组"));
             this.ProductCount = products.Count();
         }
 
@@ -437,13 +437,13 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                 throw new ArgumentOutOfRangeException("optionQuantity", string.Format("套餐分组[{1}],选项为负数[{0}]！".Localize(), optionQuantity, this.PackageGroupName));
             else if (optionQuantity == 0)
             {
-                this.SelectionPromptText = ("Key_套餐固定商品".Localize("Full", defaultText: "套餐固定商品"));
+                this.SelectionPromptText = ("Key_套餐固定商品".Localize("Full", "套餐固定商品"));
                 return PackageProductSelectionMode.Required;
             }
             else
             {
                 // Uses ProductCount, so InitializeBasicProperties must run before this.
-                this.SelectionPromptText = string.Format("Key_F0选F1".Localize("Full", defaultText: "{0}选{1}"), this.ProductCount, optionQuantity);
+                this.SelectionPromptText = string.Format("Key_F0选F1".Localize("Full", "{0}选{1}"), this.ProductCount, optionQuantity);
                 if (optionQuantity > 1)
                     return PackageProductSelectionMode.Multiple;
                 else

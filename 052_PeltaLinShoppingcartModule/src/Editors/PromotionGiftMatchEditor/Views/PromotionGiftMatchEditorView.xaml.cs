@@ -1,4 +1,5 @@
 using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor;
+using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor.ViewModels;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System.Windows;

@@ -5,6 +5,8 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.Views.SellOff;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.UIKit.Extensions;
+using PeltaLin.UIKit.Resources.I18n;
 using PosTouch;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using PeltaLin.BusinessWPF.Views.Product;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
