@@ -10,6 +10,7 @@ using System.Data.SQLite;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text.RegularExpressions;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.Persistence
 {
