@@ -24,6 +24,11 @@ namespace PeltaLin
             return res;
         }
 
+        public static string Localize(this string key, string category, string defaultText)
+        {
+            return Localize(key, category, false, defaultText);
+        }
+
         public static string Localize(this LocalizeKey key, string category = "Full", bool defaultEmpty = false)
         {
             // The "G" format yields the member name, so Key_Order_PeopleCount is looked up as the
