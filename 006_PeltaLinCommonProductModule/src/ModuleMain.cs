@@ -16,7 +16,7 @@ namespace PeltaLin.CommonProductModule
         {
             // The handler only runs once the application reaches the 两券两免结束 state, so module setup
             // waits until that point in startup.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.两券两免结束);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.ApplicationInitialized);
             return true;
         }
 

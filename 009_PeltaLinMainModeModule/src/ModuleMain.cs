@@ -24,7 +24,7 @@ namespace PeltaLin.MainModeModule
         {
             // The handler runs only once the application state is Started, so the mode handler
             // below is never attached before the application has started.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.Started);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 

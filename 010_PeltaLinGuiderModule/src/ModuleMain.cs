@@ -18,7 +18,7 @@ namespace PeltaLin.GuiderModule
     {
         public bool Init()
         {
-            (new ApplicationEvent()).AddEventHandler(InitModuleConfig, ThreadOption.Sync, false, eventItem => eventItem.ApplicationState == ApplicationState.App_Before_Init);
+            (new ApplicationEvent()).AddEventHandler(InitModuleConfig, ThreadOption.Sync, false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 

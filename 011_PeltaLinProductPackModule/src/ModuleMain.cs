@@ -24,7 +24,7 @@ namespace PeltaLin.ProductPackModule
             ApplicationEvent applicationEvent = new ApplicationEvent();
             // The filter lets only the SystemInitialized state through; other application states
             // never reach InitModuleConfig.
-            applicationEvent.AddEventHandler(InitModuleConfig, ThreadOption.UIThread, false, eventItem => eventItem.ApplicationState == ApplicationState.SystemInitialized);
+            applicationEvent.AddEventHandler(InitModuleConfig, ThreadOption.UIThread, false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
         private void InitModuleConfig(ApplicationEventArgs obj)
@@ -33,13 +33,13 @@ namespace PeltaLin.ProductPackModule
             // on the UI thread because it opens a window.
             ProductPackModuleEvent.Current.AddEventHandler(NotifyProductPackModuleEvent, ThreadOption.UIThread, false, null);
             //添加menu项
-            var menuRegLinq = MenuRegisterManager.Create(LocalizeExtensions.Localize("组装拆包"), MenuIds.ProductPack, MenuCategory.Product).AddIndustryVersions(new[]
+            var menuRegLinq = MenuRegisterManager.Create(LocalizeExtensions.Localize("组装拆包"), MenuIds.Pack, MenuCategory.ProductManagement).AddIndustryVersions(new[]
             {
                 IndustryVersion.Retail, IndustryVersion.Supermarket, IndustryVersion.SelfService
             }).DisplayInMainMenu().DisplayInShortcut(false)
-            .SetHotKey(HotKeyActionType.ProductPack)
+            .SetHotKey(HotKeyActionType.Pack)
             .SetSort(310, null)
-            .SetDataReport(DataReportKey.ProductPack)
+            .SetDataReport(DataReportKey.RK_PACK_CLIEK_COUNT)
             .SetImage("\ue6f4", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_Pack.png");
             // The menu entry only opens the dialog; the page builds a fresh view model each time,
             // so no search state carries over between openings.

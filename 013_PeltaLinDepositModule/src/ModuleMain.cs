@@ -31,7 +31,7 @@ namespace PeltaLin.DepositModule
                     InitModuleConfig,
                     ThreadOption.PublisherThread,
                     false,
-                    p => p.ApplicationState == ApplicationState.SystemInitialized
+                    p => p.ApplicationState == ApplicationState.ApplicationInitialized
                 );
 
             // Returning true only means the handler was attached; the real setup runs later in
@@ -51,13 +51,13 @@ namespace PeltaLin.DepositModule
             MenuRegisterManager
                     .Create(
                             "订金".Localize(),
-                            MenuIds.DepositModule,
+                            MenuIds.Deposit,
                             MenuCategory.BasicModule
                         )
                     .AddIndustryVersion(IndustryVersion.TC, SecondIndustryVersion.Unassigned)
                     .SetEnable(MenuEnable)
                     .DisplayInMainMenu()
-                    .SetDataReport(DataReportKey.菜单点击_订金)
+                    .SetDataReport(DataReportKey.RK_DEPOSIT_CLIEK_COUNT)
                     .SetImage("", @"pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_Deposit.png")
                     .SetActionCommand(MenuOpen)
                 ;
@@ -74,7 +74,7 @@ namespace PeltaLin.DepositModule
             // The menu is enabled only when the EnableDeposit setting equals "1"; any other value,
             // or no value, disables it.
             return ObjectsContainer.GetObject<ISystemSettingRepository>()
-                .EqualsValue(SystemSettingKey.EnableDeposit, "1");
+                .EqualsValue(SystemSettingKey.ShowDeposit, "1");
         }
 
         private void MenuOpen(object state)
@@ -115,7 +115,7 @@ namespace PeltaLin.DepositModule
                     obj.Customer = viewModel.DoDepositViewModel.Customer;
                     obj.DepositAmount = viewModel.DoDepositViewModel.Money;
                     break;
-                case DepositOperateEnum.RefundToCustomer:
+                case DepositOperateEnum.RefundDeposit:
                     // A refund needs the deposit ticket; with no ticket the event is ignored and
                     // IsSuccessed keeps its previous value.
                     if (obj.DepositPage == null)

@@ -4,16 +4,12 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.PluginManage;
-using PosTouch.Business;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Resources;
 using PeltaLin.TicketChargeModule.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Domain.Resources;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.TicketChargeModule.Models;
-using static PeltaLin.MsgFramework.MsgCenterManager;
 using System.Windows;
 using PeltaLin.Domain.Repositories.Implementations;
 
@@ -38,7 +34,7 @@ namespace PeltaLin.TicketChargeModule
         {
             //监听应用程序状态为ApplicationInitializing的事件，用于初始化模块相关参数
             new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.Default,
-                false, eventItem => eventItem.ApplicationState == ApplicationState.Initializing);
+                false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             //监听应用程序状态为AfterCashierLogin的事件，用于启动推送服务
             new ApplicationEvent().AddEventHandler(OnAfterCashierLogin, ThreadOption.Default,
                 false, eventItem => eventItem.ApplicationState == ApplicationState.AfterCashierLogin);
@@ -90,9 +86,9 @@ namespace PeltaLin.TicketChargeModule
                 MenuRegisterLinq
                 .DisplayInMainMenu(MenuRegisterLinq
                 .AddIndustryVersions(MenuRegisterManager
-                .Create("挂账还款".Localize(), MenuIds.ChargeOrderRepayment, MenuCategory.Constant),
+                .Create("挂账还款".Localize(), MenuIds.CreditOrderRepayment, MenuCategory.Constant),
                 new IndustryVersion[] { IndustryVersion.Bar, IndustryVersion.LightDining, IndustryVersion.FastFood, IndustryVersion.Retail, IndustryVersion.Supermarket })
-                , false)), DataReportKey.RepayClick), "\uE71B", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_CreditOrderRepayment.png"), item =>
+                ), false), DataReportKey.RK_CREDIT_ORDER_REPAYMENT_CLIEK_COUNT), "\uE71B", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_CreditOrderRepayment.png"), item =>
                 {
                     // Bar installs file the entry under the Bar category, and every other listed
                     // industry keeps Constant.

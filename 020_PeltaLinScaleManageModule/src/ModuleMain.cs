@@ -40,7 +40,7 @@ namespace PeltaLin.ScaleManageModule
             new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.AfterGetupMenu);
             // The tare reminder runs on the UI thread because it creates a DispatcherTimer and
             // later shows a dialog.
-            new ApplicationEvent().AddEventHandler(ShowTareDialogAfterLogin, ThreadOption.UIThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.SuccessLogin);
+            new ApplicationEvent().AddEventHandler(ShowTareDialogAfterLogin, ThreadOption.UIThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.AfterCashierLogin);
             return true;
         }
 

@@ -17,15 +17,15 @@ namespace PeltaLin.ExpressServiceManageModule
         {
             // Setup is deferred until a login event; the filter drops every other application
             // state, so the menu entry and service mapping exist only after login.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.CurrentThread, false, eventItem => eventItem.ApplicationState == ApplicationState.Login);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.CurrentThread, false, eventItem => eventItem.ApplicationState == ApplicationState.AfterCashierLogin);
             return true;
         }
 
         private void InitModuleConfig(ApplicationEventArgs args)
         {
-            MenuRegisterManager.Create(LocalizeExtensions.Localize("邮寄管理"), MenuIds.快递服务菜单, MenuCategory.ToolButton)
+            MenuRegisterManager.Create(LocalizeExtensions.Localize("邮寄管理"), MenuIds.ExpressServiceManage, MenuCategory.ToolButton)
 
-                .AddIndustryVersion(IndustryVersion.All, SecondIndustryVersion.None)   //该模块可用版本
+                .AddIndustryVersion(IndustryVersion.All, SecondIndustryVersion.Normal)   //该模块可用版本
                 .DisplayInMainMenu(false)             //是否在主菜单显示(如果不显示则该菜单不是业务菜单，且不会自动保存)
                 .DisplayInShortcut(false)             //是否允许加入快捷功能
                 .SetDataReport(DataReportKey.邮寄管理菜单)

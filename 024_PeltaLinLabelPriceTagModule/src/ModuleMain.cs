@@ -1,5 +1,4 @@
 using System;
-using GalleTor.Language;
 using PeltaLin.PluginManage;
 using PeltaLin.Domain.Objects;
 using PeltaLin.LabelPriceTagModule.Views;
@@ -23,7 +22,7 @@ namespace PeltaLin.LabelPriceTagModule
             // Menus are registered only once the application reaches the Running state, so the
             // menu registry and event bus exist by then; the handler runs on the publisher's
             // thread.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, PeltaLin.Core.ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.Running);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, PeltaLin.Core.ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 
@@ -39,7 +38,7 @@ namespace PeltaLin.LabelPriceTagModule
             LabelPriceTagModuleEvent.Current.AddEventHandler(NotifyLabelPriceTagEvent);
 
             #region 标价签打印设置
-            MenuRegisterManager.Create(LocalizeExtensions.Localize("标价签打印"), MenuIds.LabelPriceTagPrint, MenuCategory.Main)
+            MenuRegisterManager.Create(LocalizeExtensions.Localize("标价签打印"), MenuIds.LabelPriceTagPrint, MenuCategory.ProductManagement)
                 .AddIndustryVersion(IndustryVersion.ShopStandardProExceptFreeA)
                 .DisplayInMainMenu()
                 .DisplayInShortcut()
@@ -50,7 +49,7 @@ namespace PeltaLin.LabelPriceTagModule
             #endregion
 
             #region 折扣码打印设置
-            MenuRegisterManager.Create(LocalizeExtensions.Localize("折扣码打印"), MenuIds.DiscountCodePrint, MenuCategory.Main)
+            MenuRegisterManager.Create(LocalizeExtensions.Localize("折扣码打印"), MenuIds.DiscountCodePrint, MenuCategory.ProductManagement)
                 .AddIndustryVersions(IndustryVersion.ShoppingMall, IndustryVersion.ShoppingMallBeta)
                 .DisplayInMainMenu()
                 .SetSort(204)

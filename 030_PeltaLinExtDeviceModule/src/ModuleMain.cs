@@ -25,7 +25,7 @@ namespace PeltaLin.ExtDeviceModule
         public bool Init()
         {
             // 登入后初始化
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, item => item.ApplicationState == ApplicationState.LoggedOn);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, item => item.ApplicationState == ApplicationState.AfterCashierLogin);
 
             return true;
         }

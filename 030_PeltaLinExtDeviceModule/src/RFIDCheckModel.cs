@@ -1,13 +1,8 @@
 using NPOI.SS.Formula.Functions;
 using PeltaLin.Core;
-using PeltaLin.Core.Command;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Send;
-using PeltaLin.TestData;
-using PosTouch.Common.BLL;
-using PosTouch.Common.Model.BLL;
 using System.Windows.Media;
 
 namespace PeltaLin.ExtDeviceModule

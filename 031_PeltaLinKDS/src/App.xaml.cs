@@ -55,8 +55,8 @@ namespace PeltaLin.KDS
                 // The handler is registered before the state becomes Loading and cashier login is
                 // raised, so the Loaded state cannot be missed. The window is created on the UI
                 // thread.
-                new ApplicationEvent().AddEventHandler(OpenMainWindow, ThreadOption.UIThread, false, o => o.ApplicationState == ApplicationState.Loaded);
-                PosClientContext.ApplicationState = ApplicationState.Loading;
+                new ApplicationEvent().AddEventHandler(OpenMainWindow, ThreadOption.UIThread, false, o => o.ApplicationState == ApplicationState.AfterCashierLogin);
+                PosClientContext.ApplicationState = ApplicationState.ApplicationLoadWithCashierLogin;
                 new RequestCashierLoginEvent().RaiseEvent(new RequestCashierLoginEventArgs());
             }
         }

@@ -59,7 +59,7 @@ namespace PeltaLin.KDS
             kDSServer.Start();
             // Stored as semicolon-separated addresses; only the first becomes the main TV address
             // here.
-            var ips = settingRepository.GetValue(SystemSettingKey.KDS_SERVER_CONNET_IPS, "").Split(';');
+            var ips = settingRepository.GetValue(SystemSettingKey.KitchenTvIpList, "").Split(';');
             kDSServer.IpAddress = ips.FirstOrDefault();
 
             //系统计时器
@@ -98,7 +98,7 @@ namespace PeltaLin.KDS
                 ips = ips + string.Join(";", kDSServer.KDSServerItems?.Select(o => o.IpAddress));
             }
 
-            settingRepository.Set(SystemSettingKey.KDS_SERVER_CONNET_IPS, ips,"TV显示屏IP地址");
+            settingRepository.Set(SystemSettingKey.KitchenTvIpList, ips,"TV显示屏IP地址");
 
             kDSServer?.CloseService();
 
@@ -261,7 +261,7 @@ namespace PeltaLin.KDS
                             }
                         };
 
-                        settingRepository.Set(SystemSettingKey.KDS_SERVER_ORDERNUMBER, numberName, "");
+                        settingRepository.Set(SystemSettingKey.CallNumber, numberName, "");
 
                         kDSServer.VerfyClient(tVModel2);
                     });
@@ -430,7 +430,7 @@ namespace PeltaLin.KDS
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // Reports the tick count elapsed from construction to the window being loaded.
-            DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.PELTALIN_KDS_BUSSINESS_USERTIME, (long)(DataReportServicesFactory.DataReportService.SafeGetTickCount() - beginTime));
+            DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.RK_KDSFORPC_TIME, (long)(DataReportServicesFactory.DataReportService.SafeGetTickCount() - beginTime));
         }
 
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)

@@ -32,11 +32,11 @@ namespace PeltaLin.ProductBatchModule
         {
             // Registers this module's resource manager under ModuleName, so lookups that pass
             // "PeltaLin.ProductBatchModule" resolve strings from this assembly.
-            InstanceFactory.Current.MapDelegate<ResourceManager>(() => Properties.Resources.ResourceManager, ModuleName, true);
+            InstanceFactory.Current.MapDelegate<System.Resources.ResourceManager>(() => Properties.Resources.ResourceManager, ModuleName, true);
 
             // Batch events are subscribed only once the application reaches Running, so no picker
             // window opens during startup.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, predicate: eventItem => eventItem.ApplicationState == ApplicationState.Running);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, filter: eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
 
             return true;
         }
@@ -61,7 +61,7 @@ namespace PeltaLin.ProductBatchModule
             try
             {
                 //选择商品批次
-                if (obj.showViewType == BatchShowViewType.SaleOut)
+                if (obj.showViewType == BatchShowViewType.BatchCost)
                 {
                     // The data is loaded before the branch, because the automatic path needs it as
                     // much as the dialog does.
@@ -94,7 +94,7 @@ namespace PeltaLin.ProductBatchModule
                     }
                 }
                 //录入商品批次
-                else if (obj.showViewType == BatchShowViewType.Arrival)
+                else if (obj.showViewType == BatchShowViewType.ArrivalStockItemBarch)
                 {
                     var model = new ProductBatchArrivalViewModel(obj);
                     INavigationWindowService windowService;

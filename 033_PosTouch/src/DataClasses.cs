@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Persistence.DatabaseAccess;
 using System.Data.SQLite;
 using PeltaLin.Domain.Services;
 using PeltaLin.UIKit;

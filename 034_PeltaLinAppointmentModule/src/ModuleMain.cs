@@ -23,7 +23,7 @@ namespace PeltaLin.AppointmentModule
         {
             // Registration waits until all modules report initialised, so the instance factory and
             // sync configuration exist when InitModuleConfig runs.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.ModuleInitded);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
 
             return true;
         }
@@ -48,7 +48,7 @@ namespace PeltaLin.AppointmentModule
             {
                 switch (obj.AppointmentType)
                 {
-                    case AppointmentType.DeleteAppointment:
+                    case AppointmentType.AppointmentRefund:
                         // The out parameter overwrites this default, so the alert only shows
                         // whatever message DeleteAppointment returns.
                         string DeletingMsg = "删除预约订单失败!".Localize();

@@ -28,7 +28,7 @@ namespace PeltaLin.CashierManagerModule
 
             // Both handlers run on the UI thread and fire only for the matching application state.
             new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.FenreLorThread, false,
-                                        eventItem => eventItem.ApplicationState == ApplicationState.Loaded);
+                                        eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
 
             new ApplicationEvent().AddEventHandler(OnCashierLoggedout, ThreadOption.FenreLorThread, false,
                                         eventItem => eventItem.ApplicationState == ApplicationState.CashierLoggedout);

@@ -15,14 +15,14 @@ namespace PeltaLin.HostExtension
         {
             switch (route)
             {
-                case CouponPendingOrderRoute.Normal:
+                case CouponPendingOrderRoute.NormalOnly:
                     // A normal route modifies the existing pending order if there is one.
                     // Otherwise it creates a new one.
                     return hasPendingOrder ? ActionCodes.ModifyPendingOrder
                         : ActionCodes.AddPendingOrder;
-                case CouponPendingOrderRoute.ThirdCoupon:
+                case CouponPendingOrderRoute.SingleCouponBatchOnly:
                     return ActionCodes.AddPendingOrderByThirdCoupon;
-                case CouponPendingOrderRoute.AddOrderByCouponAndNormal:
+                case CouponPendingOrderRoute.CombinedOrMultipleCouponBatches:
                     return ActionCodes.AddOrderByCouponAndNormal; //券&非券商品组合挂单
                 default:
                     return null;

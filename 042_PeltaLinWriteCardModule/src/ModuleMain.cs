@@ -23,7 +23,7 @@ namespace PeltaLin.WriteCardModule
             var appEvent = new ApplicationEvent();
             // Setup is deferred until the application raises its before-login state, and it runs
             // on the publishing thread.
-            appEvent.AddEventHandler(InitModuleConfig, PeltaLin.Core.ThreadOption.PublisherThread, false, ev => ev.ApplicationState == ApplicationState.BeforeLogin);
+            appEvent.AddEventHandler(InitModuleConfig, PeltaLin.Core.ThreadOption.PublisherThread, false, ev => ev.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 

@@ -22,7 +22,7 @@ namespace PeltaLin.CommonModule
             // Handlers are attached only at AfterStart, so edit and column-setting events raised
             // before that reach no handler from this module.
             new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.UserInterface, false,
-                eventItem => eventItem.ApplicationState == ApplicationState.AfterStart);
+                eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 

@@ -4,7 +4,6 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Query;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.Controls;
 

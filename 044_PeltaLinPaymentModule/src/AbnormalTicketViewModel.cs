@@ -1,13 +1,11 @@
 using PeltaLin;
 using PeltaLin.Core;
-using PeltaLin.Domain.Localization;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Log;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit;
 using System;

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Persistence;
-using PosTouch.Common;
 
 namespace PeltaLin.PaymentModule
 {

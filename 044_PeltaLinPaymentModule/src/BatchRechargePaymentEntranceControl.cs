@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using PosCheckout;
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Dto;
 using PeltaLin.Persistence;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.PluginManage;

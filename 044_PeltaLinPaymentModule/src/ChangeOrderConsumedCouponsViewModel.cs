@@ -11,7 +11,6 @@ using PeltaLin.UIKit.Controls;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure;
-using PeltaLin.Domain.Objects.Employes;
 
 namespace PeltaLin.PaymentModule
 {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using PosCheckout;
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Dto;
 using PeltaLin.Infrastructure;
 using PeltaLin.Persistence;
 using PeltaLin.POSExternalDeviceServiceFramework;

@@ -1,8 +1,6 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Model;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Strategies;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.PaymentModule.Properties;
 using System;

@@ -1,13 +1,9 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Devices;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Log;
 using PeltaLin.Persistence;
 using PeltaLin.UIKit;
 

@@ -1,7 +1,5 @@
-using PeltaLin.Infrastructure.Messages;
 using PeltaLin.PaymentModule.Models;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.WinForms;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,5 +1,3 @@
-using PeltaLin.Infrastructure.Messages;
-using PeltaLin.WinForms;
 using System;
 using System.ComponentModel;
 

@@ -1,17 +1,12 @@
 using PeltaLin.Core;
-using PeltaLin.Core.Storage;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Logging;
 using PeltaLin.POSExternalDeviceServiceFramework;
-using PeltaLin.POSExternalDeviceServiceFramework.Client;
 using PeltaLin.POSExternalDeviceServiceFramework.SignalRProxys.DTO.Param;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.UIKit;
-using PosTouch.Common;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.PaymentModule.Utils;
 using PeltaLin.UIKit;
 using System;
 using System.Collections.Generic;

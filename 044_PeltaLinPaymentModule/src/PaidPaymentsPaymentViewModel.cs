@@ -299,7 +299,7 @@ namespace PeltaLin.PaymentModule
                     // The refund runs in its own throwaway payment page with the PaidRefund
                     // entrance, so the current checkout page state is left alone. It is opened,
                     // executed and closed synchronously.
-                    PaymentPageViewModel refundPageViewModel = new PaymentPageViewModel(PaymentEntrance.PaidRefund, refundContext) {
+                    PaymentPageViewModel refundPageViewModel = new PaymentPageViewModel(PaymentEntrance.Refund, refundContext) {
                         Controller = PaymentViewControllerFactory.Create(this.Controller?.OwnerHandle ?? IntPtr.Zero)
                     };
                     refundPageViewModel.PaymentPageLoaded();

@@ -74,7 +74,7 @@ namespace PeltaLin.PaymentModule
 
         internal override void InitData()
         {
-            Select(isDefaultSelected: false);
+            Select(showDialog: false);
         }
 
         protected override bool OnSelect()

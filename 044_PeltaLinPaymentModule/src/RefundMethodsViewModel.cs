@@ -112,7 +112,7 @@ namespace PeltaLin.PaymentModule
             var payMethodType = payment.PayMethodType;
             // Stored value cards get their own view model type; every other payment type uses the
             // base one.
-            if (payMethodType == PayMethodType.StoreValueCard)
+            if (payMethodType == PayMethodType.StoredValueCard)
             {
                 return new StoredValueCardRefundViewModel(_paymentPageViewModel, _context, payment);
             }

@@ -187,13 +187,13 @@ namespace PeltaLin.PaymentModule
             var msg = "";
             // When the context rejects the payment, it is removed from the context again so no
             // half-added state is left.
-            if (Context.OnRefundPaymentSelected(Payment, ref msg))
+            if (Context.OnRefundPaymentSelected(Payment, out msg))
             {
                 return true;
             }
 
             var removeMsg = "";
-            Context.OnRemoveRefundPayment(Payment, ref removeMsg);
+            Context.OnRemoveRefundPayment(Payment, out removeMsg);
             return false;
         }
 
@@ -215,7 +215,7 @@ namespace PeltaLin.PaymentModule
         protected virtual bool OnUnselect()
         {
             var msg = "";
-            Context.OnRemoveRefundPayment(Payment, ref msg);
+            Context.OnRemoveRefundPayment(Payment, out msg);
             return true;
         }
 
@@ -250,7 +250,7 @@ namespace PeltaLin.PaymentModule
             // marked successful at once.
             if (paymentCallable == null)//无需进行退款操作（例如：储值卡）
             {
-                PayStatus = Domain.Objects.PayStatus.RefundSuccessful;
+                PayStatus = Domain.Objects.PayStatus.Refunded;
                 return true;
             }
 
@@ -317,8 +317,8 @@ namespace PeltaLin.PaymentModule
                     break;
                 default:
                     // Codes without a mapping get the mobile-pay icon only when the config says
-                    // CashierMobilePay; any other code is left without an icon.
-                    if (this.Payment.PaymentConfig?.PayMethodType == PayMethodType.CashierMobilePay)
+                    // ThirdPay; any other code is left without an icon.
+                    if (this.Payment.PaymentConfig?.PayMethodType == PayMethodType.ThirdPay)
                     {
                         Icon = "pack://application:,,,/PeltaLin.Resources;component/Images/Payment/MobilePay.png";
                         break;

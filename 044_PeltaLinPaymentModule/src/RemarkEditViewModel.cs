@@ -99,7 +99,7 @@ namespace PeltaLin.PaymentModule
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
 
             // 设置了结账(普通结账，开单)必须输入单据备注
-            if ((PaymentEntrance == PaymentEntrance.Normal || PaymentEntrance == PaymentEntrance.OnAccount || PaymentEntrance == PaymentEntrance.Opening)
+            if ((PaymentEntrance == PaymentEntrance.Default || PaymentEntrance == PaymentEntrance.OnAccount || PaymentEntrance == PaymentEntrance.Opening)
                 && systemSettingRepository.EqualsValue(SystemSettingKey.IsMustInputOrderRemark, "1"))
             {
                 var isSelecteRemark = false;

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.Domain.Events;
 using System.Windows;
-using PeltaLin.Contracts;
 
 namespace PeltaLin.PaymentModule
 {

@@ -1,6 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.PaymentModule.Events;
-using PeltaLin.PluginManage.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

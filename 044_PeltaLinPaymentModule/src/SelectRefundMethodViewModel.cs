@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PeltaLin.PluginManage.Core;
 using System;
 using System.Collections.Generic;
 
@@ -108,7 +107,7 @@ namespace PeltaLin.PaymentModule
                     // refunds let the method compute its default amount and cap it at the paid
                     // amount by absolute value; for example, a default of 120 against a paid 80
                     // becomes 80.
-                    if (_context.PaymentRefundMode == PaymentRefundMode.All)
+                    if (_context.PaymentRefundMode == PaymentRefundMode.RefundOrder)
                     {
                         //退款方式选定为整单退，设置退款金额
                         if (!refundViewModel.SetRefundAmount(orderPayment.PayAmount, out remark))

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PeltaLin.Core;
-using PeltaLin.Domain.Aggregate;
 using PeltaLin.PaymentModule.Views;
 using PeltaLin.PaymentModule.Views.SimplePayment;
 using PeltaLin.UIKit.Controls;

@@ -192,7 +192,7 @@ namespace PeltaLin.PaymentModule
             msg = "";
 
 
-            if (PaymentEntrance == PaymentEntrance.Normal || 
+            if (PaymentEntrance == PaymentEntrance.Default || 
                 PaymentEntrance == PaymentEntrance.OnAccount|| 
                 PaymentEntrance == PaymentEntrance.Opening)
             {

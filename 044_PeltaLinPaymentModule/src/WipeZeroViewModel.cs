@@ -34,7 +34,7 @@ namespace PeltaLin.PaymentModule
                 // SetWipeZeroMode writes the backing fields directly and raises every IsWipeZero*
                 // notification. Assigning the properties there instead would re-enter these
                 // setters.
-                SetWipeZeroMode(WipeZeroMode.NonWipeZero);
+                SetWipeZeroMode(WipeZeroMode.None);
             }
         }
 
@@ -306,7 +306,7 @@ namespace PeltaLin.PaymentModule
             {
                 switch (wipeZeroMode.Value)
                 {
-                    case WipeZeroMode.NonWipeZero:
+                    case WipeZeroMode.None:
                         _isWipeZeroTenYuan = false;
                         _isWipeZeroYuan = false;
                         _isWipeZeroJiao = false;
@@ -475,7 +475,7 @@ namespace PeltaLin.PaymentModule
 
             var mode = Context.GetWipeZeroMode();
             // Automatic rounding is offered only when the shop's settings give it an actual rule.
-            EnableWipeZeroAuto = mode != WipeZeroMode.NonWipeZero;
+            EnableWipeZeroAuto = mode != WipeZeroMode.None;
             
             IsEffected = !_autoBalanceWipeHalveMode;
         }

@@ -26,7 +26,7 @@ namespace PeltaLin.BeverageDepositModule
         {
             // Module setup is deferred until the application reports the Normal state, and it runs
             // on the UI thread because it registers menus and event handlers.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.UserInterface, false, eventItem => eventItem.ApplicationState == ApplicationState.Normal);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.UserInterface, false, eventItem => eventItem.ApplicationState == ApplicationState.MainWindowLoaded);
             return true;
         }
 

@@ -47,7 +47,7 @@ namespace Peltalin.ProductSeparableModule {
 
             //添加菜单
             MenuRegisterLinq.AddIndustryVersion(MenuRegisterManager.Create("商品分割".Localize(ModuleName), MenuIds.ProductSeparable, MenuCategory.EmployeeRelevant), IndustryVersion.Restaurant, SecondIndustryVersion.Restaurant_RestaurantPad)
-                                .DisplayInMainMenu().SetDataReport(DataReportKey.UIMODULE_PRODUCT_DIVIDED).SetSort(204, null).SetImage("", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_separableProduct.png")
+                                .DisplayInMainMenu().SetDataReport(DataReportKey.RK_PRODUCT_SEPARABLE_CLIEK_COUNT).SetSort(204, null).SetImage("", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_separableProduct.png")
                                 .SetCommand(
                                     new ActionCommand(() => {
 

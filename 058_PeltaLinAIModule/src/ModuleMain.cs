@@ -36,7 +36,7 @@ namespace PeltaLin.AIModule
             new ApplicationEvent().AddEventHandler(this.InitModuleConfig
                 , ThreadOption.BackgroundThread
                 , false
-                , obj => obj.ApplicationState == ApplicationState.ApplicationStarted);
+                , obj => obj.ApplicationState == ApplicationState.ApplicationInitialized);
 
             return true;
         }
@@ -72,7 +72,7 @@ namespace PeltaLin.AIModule
             {
                 // The learning list takes priority; AIStudyV3 is checked only when a different
                 // page is requested, and any other request opens nothing.
-                if (obj.OpenPageEnum == OpenPageEnum.OptimumPageEnum)//学习功能
+                if (obj.OpenPageEnum == OpenPageEnum.LearnListPage)//学习功能
                 {
                     NavigationWindowService.ShowDialogWindow(new Views.LearnViews.LearnListPage(), obj.OwnerHandle);
                 }

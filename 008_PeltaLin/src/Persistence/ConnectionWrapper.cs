@@ -310,6 +310,9 @@ namespace PeltaLin.Persistence
 				// SQLite commands are paired with SQLiteFactory.Instance rather than the factory
 				// looked up by provider name.
 				var sqlitCommand = ((SQLiteConnection)conn).CreateCommand();
+				// System.Data.SQLite 2.0.4 matches parameter names case-sensitively unless NoCase is set;
+				// the SQL here was written for matching that ignores case (e.g. @UsedCoupons / "@usedCoupons").
+				sqlitCommand.Parameters.NoCase = true;
 				cmd = new CommandWrapper(this, transaction, sqlitCommand, SQLiteFactory.Instance);
 			}
 			else

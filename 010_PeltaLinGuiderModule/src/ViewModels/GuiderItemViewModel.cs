@@ -199,7 +199,7 @@ namespace PeltaLin.GuiderModule.ViewModels
         /// </summary>
         void Check()
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.Guider)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 IsSelected = !IsSelected;
                 // Check toggles the selection and reports null on deselect, so the listener can
@@ -215,7 +215,7 @@ namespace PeltaLin.GuiderModule.ViewModels
         {
             // In the guider edition, Select never deselects; a second tap keeps the item selected.
             // Other editions toggle instead.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Guider)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 if (!IsSelected)
                 {
@@ -312,7 +312,7 @@ namespace PeltaLin.GuiderModule.ViewModels
           
             // A cashier permission request is raised for every item built. The result decides
             // whether rates can be edited by hand.
-            ManualBonusRate = this.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.GuiderManual));
+            ManualBonusRate = this.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ManualBonusRate));
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                 // is denied and changes no state.
                 return new ActionCommand<bool>((databool) =>
                 {
-                    if (!this.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.GuiderManual)))
+                    if (!this.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ManualBonusRate)))
                     {
                         MessageBox.OKShow(null, "您没有手动修改提成权限！ \n如需此权限,请登陆后台-员工-收银员资料-编辑,在单据权限下勾选【手动修改提成】权限".Localize(), "提示".Localize());
                     }
@@ -625,7 +625,7 @@ namespace PeltaLin.GuiderModule.ViewModels
             }
             #endregion
             // A saved designation is kept only when labour commission is enabled for this product.
-            DesignateChecked = saleGuider.GuiderType == SaleGuiderType.Designated && EnableLaborBonus;
+            DesignateChecked = saleGuider.GuiderType == SaleGuiderType.DESIGNATED && EnableLaborBonus;
             // Entries are applied in order, so a later entry of the same kind overwrites earlier
             // rates. ViewableEditBonusNumber ends up following the last matching entry.
             if (saleGuider.NewSchemeCommissions != null)
@@ -634,7 +634,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                 {
                     // Labour entries are ignored when labour is disabled. Their rates are then not
                     // loaded, and ViewableEditBonusNumber is not updated from them.
-                    if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.Labor && EnableLaborBonus)
+                    if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.SERVICE_WORK && EnableLaborBonus)
                     {
                         if (bonus.CommissionForManual != null)
                         {
@@ -665,7 +665,7 @@ namespace PeltaLin.GuiderModule.ViewModels
 
 
                     }
-                    else if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.SpecialGuider)
+                    else if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.SERVICE_SELL)
                     {
                         // SpecialGuider and Sale entries load the same sale items. They differ
                         // only in which one BuildToSaleGuider writes back.
@@ -689,7 +689,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                         }
                         SaleBonusChecked = true;
                     }
-                    else if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.Sale)
+                    else if (bonus.CommissionRuleSourceType == CommissionRuleSourceType.PRODUCT_SELL)
                     {
                         if (bonus.CommissionForManual != null)
                         {
@@ -716,7 +716,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                 //清空数据的时候人数组会有个空但是无法需要过滤掉这种没有提成人的时候勾选焦点在手工提成上
                 if (this.LaborBonusChecked && saleGuider.NewSchemeCommissions.Count > 0)
                 {
-                    if (!saleGuider.NewSchemeCommissions.Any(o => o.CommissionRuleSourceType == CommissionRuleSourceType.Labor))
+                    if (!saleGuider.NewSchemeCommissions.Any(o => o.CommissionRuleSourceType == CommissionRuleSourceType.SERVICE_WORK))
                     {
                         //重新判断
                         this.LaborBonusChecked = false;
@@ -741,7 +741,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                 GuiderUid = this.Guider.UId,
                 GuiderName = this.Guider.Name,
                 GuiderJobNumber = this.Guider.JobNumber,
-                GuiderType = this.designateChecked ? SaleGuiderType.Designated : SaleGuiderType.Unspecified,
+                GuiderType = this.designateChecked ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM,
                 NewSchemeCommissions = new List<NewSchemeCommission>()
 
             };
@@ -752,7 +752,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                 //员工工时(数量递变)
                 ticket.NewSchemeCommissions.Add(new NewSchemeCommission()
                 {
-                    CommissionRuleSourceType = CommissionRuleSourceType.Labor,
+                    CommissionRuleSourceType = CommissionRuleSourceType.SERVICE_WORK,
                     CommissionForManual = !ViewableEditBonusNumber ? null : new CommissionForManual()
                     {
                         PerformancePercent = (this.LaborAchievement?.BonusRate).GetValueOrDefault(),
@@ -776,7 +776,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                     //内部服务销售
                     ticket.NewSchemeCommissions.Add(new NewSchemeCommission()
                     {
-                        CommissionRuleSourceType = CommissionRuleSourceType.SpecialGuider,
+                        CommissionRuleSourceType = CommissionRuleSourceType.SERVICE_SELL,
                         CommissionForManual = !ViewableEditBonusNumber ? null : new CommissionForManual()
                         {
                             PerformancePercent = (this.SaleAchievement?.BonusRate).GetValueOrDefault(),
@@ -793,7 +793,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                     //外部服务销售
                     ticket.NewSchemeCommissions.Add(new NewSchemeCommission()
                     {
-                        CommissionRuleSourceType = CommissionRuleSourceType.Sale,
+                        CommissionRuleSourceType = CommissionRuleSourceType.PRODUCT_SELL,
                         CommissionForManual = !ViewableEditBonusNumber ? null : new CommissionForManual()
                         {
                             PerformancePercent = (this.SaleAchievement?.BonusRate).GetValueOrDefault(),

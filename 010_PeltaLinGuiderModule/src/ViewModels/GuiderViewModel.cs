@@ -242,7 +242,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                    
                     foreach (var item in guiderTags)
                     {
-                        if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Reservation || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.美发)
+                        if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Reservation || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.HairDresser)
                         {
                             // When no "角色" groups exist, all tags are kept. Otherwise only tags
                             // belonging to one of them are kept.
@@ -448,7 +448,7 @@ namespace PeltaLin.GuiderModule.ViewModels
             set
             {
                 isLoadGuiderListCache = value;
-                PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.是否启用服务员列表缓存, isLoadGuiderListCache ? "1" : "0");
+                PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.IsLoadGuiderListCacheForLeisure, isLoadGuiderListCache ? "1" : "0");
                 RaiseNotifyPropertyChanged("IsLoadGuiderListCache");
             }
         }

@@ -570,7 +570,7 @@ namespace PeltaLin.ProductPackModule.ViewModels
                                 unPackUid = UIdGenerator.CreateNew()
                             },
                             syncVersion = "USE_SYSTEM_NOTIFYCATION_SYNC"
-                        }, ref msgResult))
+                        }, out msgResult))
                         {
                             ShowMessage(LocalizeExtensions.Localize("拆包成功！"));
                         }
@@ -637,7 +637,7 @@ namespace PeltaLin.ProductPackModule.ViewModels
                             packToCaseProductUid = CurrentCaseItemProductForPack.CurrentCaseProductForPack.CaseProductUid,
                             packUid = UIdGenerator.CreateNew(),
                             syncVersion = "USE_SYSTEM_NOTIFYCATION_SYNC"
-                        }, ref msgResult))
+                        }, out msgResult))
                         {
                             ShowMessage(LocalizeExtensions.Localize("组装成功！"));
                         }

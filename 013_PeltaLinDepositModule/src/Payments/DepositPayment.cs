@@ -81,7 +81,7 @@ namespace PeltaLin.DepositModule.Payments
             return false;
         }
 
-        public override bool SetRequestOrderAmount(decimal amount, out string msg)
+        public override bool SetRequestOrderAmount(decimal? amount, out string msg)
         {
             // Once set, newOrderAmount replaces order.OrderAmount as the payable amount, and
             // nothing here resets it to null. For example, an order of 100 followed by a request

@@ -16,13 +16,13 @@ namespace PeltaLin.DepositModule.Printer
             switch (userOption.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.PaperWidth_58mm;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.PaperWidth_80mm;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.PaperWidth_110mm;
+                    return PrintTemplateSize.Ticket110;
                 default:
-                    return PrintTemplateSize.PaperWidth_80mm;
+                    return PrintTemplateSize.Ticket80;
             }
         }
 

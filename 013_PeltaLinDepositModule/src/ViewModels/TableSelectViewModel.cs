@@ -3,7 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PosTouch.Common.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -310,9 +310,9 @@ namespace PeltaLin.TicketChargeModule.Models
                     };
                     bool success;
                     if (Order.SubSubjectUids != null && Order.SubSubjectUids.Any())
-                        success = chargeOrderService.RefundForSubSubject(request, ref response, ref error);
+                        success = chargeOrderService.RefundForSubSubject(request, out response, out error);
                     else
-                        success = chargeOrderService.RefundForTotal(request, ref response, ref error);
+                        success = chargeOrderService.RefundForTotal(request, out response, out error);
                     // refundUid stays 0 when the response or its result is missing. It is passed
                     // to Complete as it is.
                     refundUid = response?.result?.refundUid ?? 0;
@@ -341,8 +341,8 @@ namespace PeltaLin.TicketChargeModule.Models
                             payDeviceResult = ticketPayment.PayDeviceResult.ToJson(),
                             refundDiscountAmount = this._reductionAmount.GetValueOrDefault()
                         },
-                        ref response,
-                        ref error);
+                        out response,
+                        out error);
                     refundUid = response?.result?.refundUid ?? 0;
                     return success;
                 }, 0))

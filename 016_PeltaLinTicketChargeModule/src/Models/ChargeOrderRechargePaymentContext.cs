@@ -176,7 +176,7 @@ namespace PeltaLin.TicketChargeModule.Models
             msg = string.Empty;
             UpdatePayableAmount();
 
-            return payment == null || payment.Caculate(this, ref msg);
+            return payment == null || payment.Caculate(this, out msg);
         }
 
         private List<TicketPayment> BuildTicketPayments()
@@ -223,7 +223,7 @@ namespace PeltaLin.TicketChargeModule.Models
                     localOrderNo = ticketPayment.localOrderNo,
                     payDeviceResult = ticketPayment.PayDeviceResult.ToJson()
                 };
-                return chargeOrderService.DebtRecharge(model, ref rechargeMsg);
+                return chargeOrderService.DebtRecharge(model, out rechargeMsg);
             }, 0))
             {
                 result = true;

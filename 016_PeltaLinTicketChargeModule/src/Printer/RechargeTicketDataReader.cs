@@ -23,15 +23,15 @@ namespace PeltaLin.TicketChargeModule.Printer
             switch (userOption.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Single;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Double;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Triple;
+                    return PrintTemplateSize.Ticket110;
                 default:
                     // Any unrecognised width falls back to the 80 mm Double layout rather than
                     // failing the print.
-                    return PrintTemplateSize.Double;
+                    return PrintTemplateSize.Ticket80;
             }
         }
 

@@ -64,5 +64,9 @@ namespace PeltaLin.TicketChargeModule.Printer
 
         [TemplateField("门店名称")]
         public string StoreName { get; set; }
+
+        internal override bool ClearTemplate() => true;
+        internal override string GetDriveContext() => string.Empty;
+        internal override string GetCurrentContext() => string.Empty;
     }
 }

@@ -26,19 +26,19 @@ namespace PeltaLin.TicketChargeModule.Printer
             {
                 case 58:
                     {
-                        return PrintTemplateSize.Single;
+                        return PrintTemplateSize.Ticket58;
                     }
                 case 80:
                     {
-                        return PrintTemplateSize.Double;
+                        return PrintTemplateSize.Ticket80;
                     }
                 case 110:
                     {
-                        return PrintTemplateSize.Triple;
+                        return PrintTemplateSize.Ticket110;
                     }
                 default:
                     {
-                        return PrintTemplateSize.Double;
+                        return PrintTemplateSize.Ticket80;
                     }
             }
         }

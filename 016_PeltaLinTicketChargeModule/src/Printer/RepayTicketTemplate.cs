@@ -91,5 +91,9 @@ namespace PeltaLin.TicketChargeModule.Printer
             get { return DateTime.Now; }
         }
         #endregion
+
+        internal override bool ClearTemplate() => true;
+        internal override string GetDriveContext() => string.Empty;
+        internal override string GetCurrentContext() => string.Empty;
     }
 }

@@ -7,7 +7,6 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.TicketChargeModule.Models;
 using PeltaLin.TicketChargeModule.Printer;
-using PeltaLin.TicketChargeModule.Resources;
 using PeltaLin.UIKit.Controls;
 using Newtonsoft.Json;
 using System;
@@ -205,7 +204,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
             if (WaitingWorkerThread.LockForWPF("正在进行挂账充值撤销，请稍等。。。".Localize(), () =>
              {
                  string msg = "";
-                 return chargeOrderService.DebtRechargeRefund(new DebtRechargeRefundRequestModel() { uid = changeLog.relateUid }, ref msg);
+                 return chargeOrderService.DebtRechargeRefund(new DebtRechargeRefundRequestModel() { uid = changeLog.relateUid }, out msg);
              }))
             {
                 MessageBox.Show(Window.GetWindow(ParentModel.ChargeBalanceWindow), "挂账充值撤销成功！".Localize(), "系统消息".Localize(), MessageBoxButton.OK);

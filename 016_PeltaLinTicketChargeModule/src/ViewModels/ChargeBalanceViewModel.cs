@@ -4,7 +4,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketChargeModule.Views;
-using PosTouch.Common;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -87,7 +86,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                 };
                 // The request carries the current date range and paging, so a change to BeginTime
                 // or EndTime only takes effect on the next page load.
-                return chargeOrderServices.QuerySubjectBalanceChangeLog(requestData, ref responseData, ref msg);
+                return chargeOrderServices.QuerySubjectBalanceChangeLog(requestData, out responseData, out msg);
             }) || responseData == null)
             {
                 return recallItems;

@@ -5,7 +5,6 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.TicketChargeModule.Models;
 using PeltaLin.TicketChargeModule.Printer;
-using PeltaLin.TicketChargeModule.Resources;
 using PeltaLin.TicketChargeModule.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
@@ -172,7 +171,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                 });
 
                 BaseWindowOwner owner = new BaseWindowOwner(RepayWindow);
-                StoreOrderRequestPaymentArgs args = new StoreOrderRequestPaymentArgs(paymentContext, PaymentEntrance.OrderCharge, false);
+                StoreOrderRequestPaymentArgs args = new StoreOrderRequestPaymentArgs(paymentContext, PaymentEntrance.CreditOrderRechargePayment, false);
                 var ev = new StoreOrderRequestPaymentEvent();
                 // The owner window is attached before raising the event so that payment dialogs
                 // open over the repay window.

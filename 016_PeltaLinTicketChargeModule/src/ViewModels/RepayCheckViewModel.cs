@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.TicketChargeModule.Models;
 using PeltaLin.TicketChargeModule.Views;
+using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
 using System;
@@ -440,7 +441,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                     }
                     );
                 PeltaLin.UIKit.Controls.BaseWindowOwner requestOwner = new PeltaLin.UIKit.Controls.BaseWindowOwner(this.RepayCheckWindow);
-                StoreOrderRequestPaymentArgs args = new StoreOrderRequestPaymentArgs(chargeOrderPaymentContext, PaymentEntrance.RepayCreditAccountEntrance, false);
+                StoreOrderRequestPaymentArgs args = new StoreOrderRequestPaymentArgs(chargeOrderPaymentContext, PaymentEntrance.CreditOrderRepayment, false);
                 StoreOrderRequestPaymentEvent e = new StoreOrderRequestPaymentEvent();
                 // The owner is attached to the args before the event is raised, so payment windows
                 // open over the check window.

@@ -152,7 +152,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 		/// </summary>
 		public IPayment GetPayMethodType()
 		{
-			return (from T in ObjectsContainer.GetObject<IPaymentServices>().GetPayments(PaymentEntrance.AgainstAccont, false, true)
+			return (from T in ObjectsContainer.GetObject<IPaymentServices>().GetPayments(PaymentEntrance.CreditOrderRepayment, false, true)
 				where T.GetPaymentCode() == debtOrderRefund.refundPayMethodCode
 				select T).FirstOrDefault();
 		}
@@ -355,7 +355,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 		{
 			try
 			{
-				CashierExt cashierExt = CashierService.GetCashierExt(SecurityContext.Cashier.UId);
+				var cashierExt = CashierService.GetCashierExt(SecurityContext.Cashier.UId);
 				// 获取撤销时间限制天数
 				if (cashierExt != null && cashierExt.CancelTicketDaysLimit != null && cashierExt.CancelTicketDaysLimit > 0)
 				{
@@ -484,7 +484,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 					{
 						refundUid = DebtOrderRefundUid
 					};
-					return chargeOrderServices.CancelRefund(request, ref msg1);
+					return chargeOrderServices.CancelRefund(request, out msg1);
 				});
 				msg = msg1;
 				if (isSuccess)

@@ -29,7 +29,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
             InitData();
         }
 
-        public WindowEx RepayHistoryWindow;
+        public PeltaLin.UIKit.Controls.WindowEx RepayHistoryWindow;
         /// <summary>
         /// 挂账人UID
         /// </summary>

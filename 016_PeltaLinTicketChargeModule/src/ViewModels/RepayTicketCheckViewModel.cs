@@ -199,7 +199,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 					refundState = 3,
 					curPage = page.CurrentPageNum,
 					pageSize = page.PageSize
-				}, ref responseData, ref msg);
+				}, out responseData, out msg);
 				// A message is shown even when the call succeeds.
 				if (!string.IsNullOrEmpty(msg))
 				{

@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Events;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,7 +97,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                 {
                     requestData.endExpiredTime = new DateTime(dtNow.Year, dtNow.Month, dtNow.Day, 23, 59, 59);
                 }
-                return chargeOrderServices.GetDebtSubjectForClient(requestData, ref responseData, ref msg);
+                return chargeOrderServices.GetDebtSubjectForClient(requestData, out responseData, out msg);
             });
             if (result && responseData != null)
             {

@@ -1,8 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.TicketChargeModule.ViewModels;
-using PeltaLin.TicketChargeModule.ViewModels.ChildViewModels;
-using PeltaLin.Resources;
-using PeltaLin.Tasks;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Linq;

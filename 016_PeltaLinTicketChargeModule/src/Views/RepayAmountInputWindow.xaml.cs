@@ -3,7 +3,6 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
 using PeltaLin.TicketChargeModule.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using System.Windows;
 using System.Windows.Controls;
 

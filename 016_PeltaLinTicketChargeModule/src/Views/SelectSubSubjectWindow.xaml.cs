@@ -1,5 +1,4 @@
 using System.Windows;
-using PeltaLin.Resources;
 using PeltaLin.TicketChargeModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 

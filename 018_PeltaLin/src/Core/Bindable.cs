@@ -80,7 +80,7 @@ namespace PeltaLin.Core {
         /// <param name="oldData">原始值</param>
         /// <param name="newData">新值</param>
         /// <param name="propertyName">属性名称</param>
-        protected void RaiseNotifyPropertyChanged<TValue>(ref TValue oldData, TValue newData, string propertyName) {
+        protected void RaiseNotifyPropertyChanged<TValue>(ref TValue oldData, TValue newData, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) {
             this.RaiseNotifyPropertyChangedOnUi(ref oldData, newData, propertyName);
         }
 

@@ -19,6 +19,7 @@ namespace PeltaLin.UIKit.Controls
         /// <summary>
         /// Yes is pinned to 6, so No is 7; None through Ignore take 0 to 4, and 5 is unused.
         /// </summary>
-        None, OK, Cancel, Retry, Ignore, Yes = 6, No
+        None, OK, Cancel, Retry, Ignore, Yes = 6, No,
+        Custom1,
     }
 }

@@ -50,7 +50,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
                     }
                 }
             }
-            else if (orderAddress.status != OrderAddressStatus.WaitVerify)
+            else if (orderAddress.status != OrderAddressStatus.Unconfirmed)
             {
                 this.HasAssociationError = true;
                 LoggerFactory.GetLogger().ErrorAsync(string.Format("邮寄商品明细缺失，销售单：{0}，地址UID：{1}，商品UID：{2}，本地明细UID：{3}", orderAddress.ticketSN, orderAddress.uid, orderItemViewModel.ticketItem.ProductUId, orderItemViewModel.ticketItem.UId));
@@ -193,7 +193,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
             var controller = InstanceFactory.Current.GetInstance<IMessageController>(null, false);
             // Only addresses still awaiting confirmation can be deleted; the status checked is the
             // one copied when this view model was built.
-            if (this.Status != OrderAddressStatus.WaitVerify)
+            if (this.Status != OrderAddressStatus.Unconfirmed)
             {
                 controller.Alert(LocalizeExtensions.Localize("非“待确认”状态无法删除！"));
                 return;

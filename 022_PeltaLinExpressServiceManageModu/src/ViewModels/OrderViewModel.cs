@@ -28,12 +28,12 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
             // Cancel stays enabled while any address is in some state other than awaiting
             // confirmation, aborted or sent.
             EnableCancel = orderAddresses.Any(o =>
-            o.status != OrderAddressStatus.WaitVerify &&
+            o.status != OrderAddressStatus.Unconfirmed &&
             (int)o.status != (int)OrderAddressStatus.Abort &&
-            o.status != OrderAddressStatus.Send);
+            o.status != OrderAddressStatus.Shipped);
             // Default quantities may be set only while every address still awaits confirmation; an
             // empty address list also gives true.
-            EnableSetDefaultQuanity = orderAddresses.All(o => o.status == OrderAddressStatus.WaitVerify);
+            EnableSetDefaultQuanity = orderAddresses.All(o => o.status == OrderAddressStatus.Unconfirmed);
             MessageController = InstanceFactory.Current.GetInstance<IMessageController>(null, false);
         }
 
@@ -246,7 +246,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
                 return;
             }
 
-            if (this.orderAddresses.Any(o => o.status == OrderAddressStatus.Confirm))
+            if (this.orderAddresses.Any(o => o.status == OrderAddressStatus.Confirmed))
             {
                 MessageController?.Alert(LocalizeExtensions.Localize("订单已确认无法修改！"));
                 return;
@@ -305,7 +305,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
             {
                 if (item.status != OrderAddressStatus.Abort)
                 {
-                    if (item.status != OrderAddressStatus.WaitVerify)
+                    if (item.status != OrderAddressStatus.Unconfirmed)
                     {
                         error = LocalizeExtensions.Localize("订单已确认无法提交！");
                         this.MessageController?.Alert(error);

@@ -24,11 +24,11 @@ namespace PeltaLin.ExpressServiceManageModule.Views
         public OrderAddressStatusConverter()
         {
             map.Add(OrderAddressStatus.Deleted, LocalizeExtensions.Localize("已删除"));
-            map.Add(OrderAddressStatus.Pending, LocalizeExtensions.Localize("待确认"));
+            map.Add(OrderAddressStatus.Unconfirmed, LocalizeExtensions.Localize("待确认"));
             map.Add(OrderAddressStatus.Confirmed, LocalizeExtensions.Localize("已确认"));
-            map.Add(OrderAddressStatus.Deliveried, LocalizeExtensions.Localize("待发货"));
+            map.Add(OrderAddressStatus.ToBeShipped, LocalizeExtensions.Localize("待发货"));
             map.Add(OrderAddressStatus.Shipped, LocalizeExtensions.Localize("已发货"));
-            map.Add(OrderAddressStatus.ShippedFailure, LocalizeExtensions.Localize("发货失败"));
+            map.Add(OrderAddressStatus.ShippingFailed, LocalizeExtensions.Localize("发货失败"));
         }
 
         public virtual object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

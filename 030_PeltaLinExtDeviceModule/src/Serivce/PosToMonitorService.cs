@@ -50,7 +50,7 @@ namespace PeltaLin.ExtDeviceModule.Serivce
                 }
 
                 var systemSettingRepository = Core.InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
-                ip = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorIP, "");
+                ip = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorIp, "");
                 port = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorPort, "");
 
                 using (TcpClient tc = new TcpClient())
@@ -251,7 +251,7 @@ namespace PeltaLin.ExtDeviceModule.Serivce
             }
 
             var systemSettingRepository = Core.InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
-            var ip = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorIP, "");
+            var ip = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorIp, "");
             var port = systemSettingRepository.GetValue(SystemSettingKey.PosToMonitorPort, "");
 
             try

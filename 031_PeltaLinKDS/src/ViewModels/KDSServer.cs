@@ -53,7 +53,7 @@ namespace PeltaLin.KDS.ViewModels
         public KDSServer()
         {
             // 报表统计:KDS激活次数统计
-            DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.KDSActivationCount);
+            DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.RK_KDSFORPC_COUNT);
         }
         /// <summary>
         /// 开启厨房单数据开启服务
@@ -381,7 +381,7 @@ namespace PeltaLin.KDS.ViewModels
             msg = "";
             //只是通知平台出餐完成
             var dto = new ProductOrderStateChangeRequestModel { orderNo = WebOrderNo };
-            if (productOrderServices.PreparationMealComplete(dto, ref msg))
+            if (productOrderServices.PreparationMealComplete(dto, out msg))
             {
                 msg = "出餐成功！";
                 LoggerFactory.GetLogger().ErrorAsync("外卖平台出餐通知成功");
@@ -401,7 +401,7 @@ namespace PeltaLin.KDS.ViewModels
         {
             msg = "";
             //只是通知 菜品准备好的消息 到公众号
-            if (productOrderServices.MealNotice(order, ref msg))
+            if (productOrderServices.MealNotice(order, out msg))
             {
                 msg = "通知成功！";
                 LoggerFactory.GetLogger().ErrorAsync("发送微信取餐通知成功");

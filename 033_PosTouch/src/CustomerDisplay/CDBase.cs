@@ -45,8 +45,8 @@ namespace PosTouch.CustomerDisplay
         {
             ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
             // The baud rate defaults to 2400. An empty port leaves isCusDisplay false.
-            _baudRate = Convert.ToInt32(systemSettingRepository.GetValue(SystemSettingKey.ComBaudRate, "2400"));
-            _serialPort = systemSettingRepository.GetValue(SystemSettingKey.ComPort, "");
+            _baudRate = Convert.ToInt32(systemSettingRepository.GetValue(SystemSettingKey.CusDisplayBaudRate, "2400"));
+            _serialPort = systemSettingRepository.GetValue(SystemSettingKey.CusDisplaySerialPort, "");
             // A background thread does not keep the process alive at exit.
             _worker = new Thread(ProcessQueue) { IsBackground = true };
             _worker.Start();
@@ -233,7 +233,7 @@ namespace PosTouch.CustomerDisplay
             }
 
             ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            _serialPort = systemSettingRepository.GetValue(SystemSettingKey.ComPort, "");
+            _serialPort = systemSettingRepository.GetValue(SystemSettingKey.CusDisplaySerialPort, "");
             lock (lockSerialPort)
             {
                 try

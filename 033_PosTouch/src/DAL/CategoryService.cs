@@ -6,7 +6,6 @@ using System.Linq;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
-using PeltaLin.Infrastructure.Data.SqlBuilder.Delete;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Update;
 using PeltaLin.Domain.Objects;
@@ -316,11 +315,11 @@ namespace PosTouch.DAL
             }
             if (DBNull.Value != reader["enable"])
             {
-                category.enable = (long)reader["enable"];
+                category.enable = (int)(long)reader["enable"];
             }
             if (DBNull.Value != reader["categoryOrder"])
             {
-                category.categoryOrder = (long)reader["categoryOrder"];
+                category.categoryOrder = (int)(long)reader["categoryOrder"];
             }
             if (DBNull.Value != reader["createdDatetime"])
             {
@@ -381,11 +380,11 @@ namespace PosTouch.DAL
                         }
                         if (DBNull.Value != row["enable"])
                         {
-                            category.enable = (long)row["enable"];
+                            category.enable = (int)(long)row["enable"];
                         }
                         if (DBNull.Value != row["categoryOrder"])
                         {
-                            category.categoryOrder = (long)row["categoryOrder"];
+                            category.categoryOrder = (int)(long)row["categoryOrder"];
                         }
                         if (DBNull.Value != row["createdDatetime"])
                         {
@@ -454,11 +453,11 @@ namespace PosTouch.DAL
                         }
                         if (DBNull.Value != row["enable"])
                         {
-                            category.enable = (long)row["enable"];
+                            category.enable = (int)(long)row["enable"];
                         }
                         if (DBNull.Value != row["categoryOrder"])
                         {
-                            category.categoryOrder = (long)row["categoryOrder"];
+                            category.categoryOrder = (int)(long)row["categoryOrder"];
                         }
                         if (DBNull.Value != row["createdDatetime"])
                         {

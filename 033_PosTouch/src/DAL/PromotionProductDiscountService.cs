@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
+using Log = PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch.DAL
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
+using Log = PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch.DAL
 {

@@ -14,9 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using PeltaLin.UIKit.Component;
-using PeltaLin.UIKit.Component.Popup;
-using FenreLor;
 using System.Windows.Forms;
 
 namespace PosTouch.P
@@ -374,7 +371,7 @@ namespace PosTouch.P
         /// </summary>
         public long? RestaurantAreaUid { set; get; }
 
-        public virtual PrintAction DefaultPrintAction => PrintAction.UnInit;
+        public virtual PrintAction DefaultPrintAction => PrintAction.None;
 
         /// <summary>
         /// 打印任务源-挂单Uid集合(打单完成后从服务器中移除)
@@ -1007,10 +1004,10 @@ namespace PosTouch.P
             switch (orderSource)
             {
                 case "MEITUAN_WAIMAI":
-                    source = OrderSourceTemp.MTOrder;
+                    source = OrderSourceTemp.MEITUAN;
                     break;
                 case "ELEME_WAIMAI":
-                    source = OrderSourceTemp.ElemeOrder;
+                    source = OrderSourceTemp.ELEME;
                     break;
                 case "BAIDU_WAIMAI":
                     source = OrderSourceTemp.Other;
@@ -1022,22 +1019,22 @@ namespace PosTouch.P
                     source = OrderSourceTemp.Other;
                     break;
                 case "OBBEVAN_WAIMAI":
-                    source = OrderSourceTemp.DYOrder;
+                    source = OrderSourceTemp.OBBEVAN;
                     break;
                 case "ALIPAY_MINIAPP":
                     source = OrderSourceTemp.Other;
                     break;
                 case "JDDJ_MIAOSONG":
-                    source = OrderSourceTemp.JdMSOrder;
+                    source = OrderSourceTemp.JDDJ_MIAOSONG;
                     break;
                 case "OBBEVAN_HOUR":
-                    source = OrderSourceTemp.DYHourOrder;
+                    source = OrderSourceTemp.OBBEVAN_HOUR;
                     break;
                 default:
                     // Sources that are empty, or not listed above and containing "ZIYIN" in any
                     // case, count as mini-app orders. Any other unlisted source stays Other.
                     if (string.IsNullOrEmpty(orderSource) || orderSource.ToUpper().Contains("ZIYIN"))
-                        source = OrderSourceTemp.MiniAppOrder;
+                        source = OrderSourceTemp.ZIYING;
                     break;
             }
 

@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Ticket;
+using static PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.P;
 using PeltaLin.Infrastructure;
@@ -1276,7 +1276,7 @@ namespace PosTouch.P
         [TemplateField("整单备注")]
         public string FormatEndNote()
         {
-            return PeltaLin.Infrastructure.Helpers.StringHelper.FilterPrintContent(this.EndNote);
+            return StringHelper.FilterPrintContent(this.EndNote);
         }
 
 

@@ -2,14 +2,12 @@ namespace PosTouch.P
 {
 	using System;
     using System.Linq;
-    using PeltaLin.Infrastructure.Messaging;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
     using PeltaLin.Infrastructure;
     using System.Drawing.Printing;
     using System.Windows.Forms;
     using System.Drawing;
-    using PosTouch.P.Vip;
 
 	internal class DeliveryOrderTemp : BaseTemp
 	{

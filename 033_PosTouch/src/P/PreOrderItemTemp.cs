@@ -84,7 +84,7 @@ namespace PosTouch.P
         /// 格式化商品名称
         /// </summary>
         /// <returns></returns>
-        [TemplateField("品项", "品名", "商品名称")]
+        [TemplateField("品项"), TemplateField("品名"), TemplateField("商品名称")]
         public string FormatProductName()
         {
             // Example: ProductName "Latte" with IsPacked true prints as "【打包】Latte". Otherwise the
@@ -193,7 +193,7 @@ namespace PosTouch.P
         /// <summary>
         /// 商品规格
         /// </summary>
-        [TemplateField("规格", "商品规格")]
+        [TemplateField("规格"), TemplateField("商品规格")]
         public string Attribute6
         {
             get;
@@ -204,7 +204,7 @@ namespace PosTouch.P
         /// 下单序号,只有大于0才打印
         /// </summary>
         /// <returns></returns>
-        [TemplateField("顺序号", "下单序号")]
+        [TemplateField("顺序号"), TemplateField("下单序号")]
         public string FormatIndex()
         {
             var index = string.Empty;
@@ -523,7 +523,7 @@ namespace PosTouch.P
         /// <summary>
         /// 原价小计
         /// </summary>
-        [TemplateField("商品原价小计", "原价小计")]
+        [TemplateField("商品原价小计"), TemplateField("原价小计")]
         public string FormatOriginalPriceAmount()
         {
             // Blank for group and standard package rows, matching FormatAmount.

@@ -1,5 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Ticket;
+using static PeltaLin.Domain.Objects.Ticket;
 using System.Collections.Generic;
 
 namespace PosTouch.P

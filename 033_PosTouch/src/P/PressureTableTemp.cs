@@ -4,7 +4,6 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Persistence;
 using PeltaLin.UIKit;
-using PeltaLin.Domain.Enums;
 
 namespace PosTouch.P
 {

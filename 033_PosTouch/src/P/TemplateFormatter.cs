@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.Utility;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.P

@@ -1,7 +1,4 @@
-using PeltaLin.Controller;
-using PeltaLin.Core.Language;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Component.PocketDevices;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -22,7 +19,7 @@ namespace PosTouch.P
     /// through BinaryFormatter.
     /// </summary>
     [Serializable]
-    [TemplateClass(DefaultFieldFormatterType = typeof(PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.AppInstanceFormatter))]
+    [TemplateClass(DefaultFieldFormatterType = typeof(AppInstanceFormatter))]
     class TicketItemTemp : ProductItemTemp
     {
         public Dictionary<int, string> AttributeXs { get; set; } = new Dictionary<int, string>();

@@ -1,37 +1,17 @@
-using PeltaLin.Common;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.AggregateResult;
-using PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using static PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.Infrastructure.Helpers;
-using PeltaLin.Infrastructure.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
-using PrintHelper = PeltaLin.Common.PrintHelper;
 using System.Linq;
 using PeltaLin.Core;
-using PeltaLin.Domain.Objects.Catering;
-using PeltaLin.Domain.Repositories.Catering;
-using PeltaLin.Domain.Repositories.Checkout;
-using PeltaLin.Domain.Repositories.Checkout.Currency;
-using PeltaLin.Domain.Repositories.Checkout.MemberDayDiscount;
-using PeltaLin.Domain.Repositories.InvoiceRepository;
-using PeltaLin.Domain.Repositories.ShareKitchenAsistant;
-using PeltaLin.Domain.Events.UpperSystem;
-using PeltaLin.Common.UpperSystem;
 using PeltaLin.Core.Platform;
-using PeltaLin.Domain.Repositories.Checkout.VipCard;
-using PeltaLin.Domain.Repositories.ProductsGroup;
-using PeltaLin.Mercury.Common;
-using PeltaLin.Domain.Enums;
-using PeltaLin.Domain.Objects.ParamObj.Mercury;
-using PeltaLin.Domain.Repositories.Vouchers;
-using PeltaLin.Domain.Repositories.RfidBinds;
 using PosTouch.DAL;
 
 namespace PosTouch.P

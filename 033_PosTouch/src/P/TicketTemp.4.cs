@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.TicketAddRequestModel;
 using PeltaLin.HostExtension.Objects;
-using PeltaLin.Domain.Objects.Ticket;
+using static PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -9,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin_Domain_Objects_PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderRefundItem = PeltaLin.Domain.Objects.PendingOrderRefundItem;
 
 namespace PosTouch.P
 {

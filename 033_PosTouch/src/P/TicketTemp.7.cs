@@ -8,24 +8,13 @@ using System;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using System.Windows.Forms;
-using PosBar;
-using FastReflectionLib;
 using PosTouch.DAL;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.Domain.Objects.Ticket;
-using PeltaLin.Domain.DTO.Client;
-using PeltaLin.Domain.Objects.Transaction;
 using PosCheckout;
-using PeltaLin.Domain.Services.BargainingPrice;
-using PeltaLin.Domain.Objects.OldObjects;
-using PeltaLin.Domain.Objects.ConfigCenter;
-using PeltaLin.Domain.Objects.WeighModel;
-using PeltaLin.Domain.Services.WeighLabelFactory;
 using log4net;
+using static PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.HostExtension.Objects;
 using System.Linq;
-using PeltaLin.Common;
-using PeltaLin.Domain.Objects.TicketAddRequestModel;
 using PeltaLin.Infrastructure.Helpers;
 
 namespace PosTouch.P
@@ -454,7 +443,7 @@ namespace PosTouch.P
                 tempRich2.ReplaceText("四舍五入金额", AppConvert.ToString(this.DiscountAmountRounding));
                 tempRich2.ReplaceText("实收", this.Receivable);
                 tempRich2.ReplaceText("找零", this.KeepChange);
-                tempRich2.ReplaceText("备注", PeltaLin.Infrastructure.Helpers.StringHelper.FilterPrintContent(this.EndNote));
+                tempRich2.ReplaceText("备注", StringHelper.FilterPrintContent(this.EndNote));
                 // Return and reverse-settlement receipts, and zero-total receipts, show "-" for
                 // the debt; the checks match the title exactly, by prefix or by suffix, so a
                 // retitled receipt falls to the amount branch.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PosTouch.P;
 using PeltaLin.Infrastructure;
 using PosTouch.DAL;

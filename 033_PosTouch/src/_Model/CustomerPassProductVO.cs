@@ -1,10 +1,6 @@
 using System;
-using STD.Common;
-using STD.Common_Objects;
 using System.Collections.Generic;
-using PosTouch.Service;
 using log4net;
-using SyncDTO;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch._Model

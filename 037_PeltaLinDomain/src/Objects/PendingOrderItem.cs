@@ -447,6 +447,18 @@ namespace PeltaLin.Domain.Objects
         public object UseThirdCoupon { get; set; }
 
         public object PackageUseThirdCoupon { get; set; }
+
+        /// <summary>
+        /// Set when the line's coupon was consumed as part of a scanned coupon batch
+        /// (CouponConsume.StampBatch): the batch uid, the coupon type and the codes of the batch.
+        /// </summary>
+        public bool IsScanCouponItem { get; set; }
+
+        public long CouponBatchUid { get; set; }
+
+        public CouponConsumeType CouponType { get; set; }
+
+        public List<string> CouponCodes { get; set; }
     }
 
     /// <summary>

@@ -22,5 +22,6 @@ namespace PeltaLin.Domain.Objects
         ThirdPartWebOrderPreparationNotice = 1001,
         ThirdPartWebOrderDeliveryTimeUpdate = 1002,
         ThirdPartWebOrderCommentUpdate = 1003,
+        会员充值 = 1004,
     }
 }

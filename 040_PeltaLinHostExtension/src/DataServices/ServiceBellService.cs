@@ -5,7 +5,6 @@ using PeltaLin.HostExtension.Common;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Repository;
 
 namespace PeltaLin.HostExtension.DataServices
 {

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Consts;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 

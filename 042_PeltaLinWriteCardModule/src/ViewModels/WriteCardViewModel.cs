@@ -45,7 +45,7 @@ namespace PeltaLin.WriteCardModule.ViewModels
 
         public WriteCardViewModel()
         {
-            DataReportService.DataReportService.ReportCounter(DataReportKey.LCW002_OpenWriteCardWindowCount);
+            DataReportService.DataReportService.ReportCounter(DataReportKey.RK_CUSTOMER_WRITE_CARD);
         }
 
         public System.Windows.Window windowService { get; set; }
@@ -321,7 +321,7 @@ namespace PeltaLin.WriteCardModule.ViewModels
             {
                 string operateDescription = string.Format(LocalizeExtensions.Localize("会员写卡：收银员[{0}]写卡，卡号为{1}。"), Cashier.Current.Name, cardNumber);
 
-                ObjectsContainer.GetObject<IAppLogRepository>().AddInfo(EventId.CardWriteCardFunction, operateDescription);
+                ObjectsContainer.GetObject<IAppLogRepository>().AddInfo(EventId.AddCustomerWriteCard, operateDescription);
             });
         }
 

@@ -42,7 +42,7 @@ namespace PeltaLin.WriteCardModule.Views
 
             // The tick count is taken before the window loads, so the reported open time includes
             // layout and rendering.
-            beginTime = DataReportService.DataReportService.SafeGetTickCount();
+            beginTime = (long)DataReportService.DataReportService.SafeGetTickCount();
 
             dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
             // While batch writing runs, the reader is polled once a second.
@@ -99,7 +99,7 @@ namespace PeltaLin.WriteCardModule.Views
                 string msg = string.Empty;
                 // Only non-empty results replace the list, so a file with no rows leaves the
                 // previous import and the import state unchanged.
-                IEnumerable<string> resultIEnum = new CardImportService().ReadImportDatas(path, ref msg);
+                IEnumerable<string> resultIEnum = new CardImportService().ReadImportDatas(path, out msg);
                 var result = resultIEnum?.ToList();
                 int count = result?.Count() ?? 0;
 
@@ -195,8 +195,8 @@ namespace PeltaLin.WriteCardModule.Views
         private void WriteCardWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // 界面耗时监控（写卡界面）
-            long spendMs = DataReportService.DataReportService.SafeGetTickCount() - beginTime;
-            DataReportService.DataReportService.ReportValue(DataReportKey.LCW003_OpenWriteCardWindowSpendMs, spendMs);
+            long spendMs = (long)DataReportService.DataReportService.SafeGetTickCount() - beginTime;
+            DataReportService.DataReportService.ReportValue(DataReportKey.RK_CUSTOMER_WRITE_CARD_VIEW_LOAD_TIME, spendMs);
         }
 
         /// <summary>

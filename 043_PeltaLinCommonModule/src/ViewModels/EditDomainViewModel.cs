@@ -3,6 +3,7 @@ using PeltaLin.Domain.Events;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
+using PeltaLin.Infrastructure.Extensions;
 using System;
 using System.Reflection;
 

@@ -19,8 +19,8 @@ namespace PeltaLin.CommonModule.Views
                 var viewModel = item as EditDomainViewModel;
                 switch (viewModel.ValidType)
                 {
-                    case EditDomainValidEnum.Pwd: return element.FindResource("Password") as DataTemplate;
-                    case EditDomainValidEnum.Text:
+                    case EditDomainValidEnum.Password: return element.FindResource("Password") as DataTemplate;
+                    case EditDomainValidEnum.InputText:
                     case EditDomainValidEnum.TextArea:
                         return element.FindResource("Customer") as DataTemplate;
                     default:

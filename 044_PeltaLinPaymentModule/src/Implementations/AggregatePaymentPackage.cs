@@ -285,7 +285,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             // Only when the channel's check passes does the base package check run; with no
             // channel only the base check applies.
             if (ThirdPayPosScanCode != null && !this.ThirdPayPosScanCode.Caculate(context, out msg))

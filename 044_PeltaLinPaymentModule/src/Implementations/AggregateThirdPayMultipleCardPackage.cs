@@ -4,19 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using PosCheckout.ViewModels;
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.ThirdService;
 using PeltaLin.Domain.ThirdService.Entity;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Logging;
-using PeltaLin.Logging;
 using PeltaLin.PaymentModule.Models;
-using PeltaLin.PaymentModule.UIKit;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Models;
 using PeltaLin.PosExternalDeviceService.DeviceInputUloongService;
 using PeltaLin.Service.ThirdPay;
 #endregion
@@ -401,7 +394,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.SUCCESS;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             this.CurrentContext = context;
             // Absolute values are compared, so refund-direction (negative) contexts follow the

@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.PaymentModule.ViewModels;
 using System;
 using System.Linq;
 
@@ -29,7 +28,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 msg = "未选择任何支付方式".Localize("PeltaLin.PaymentModule");
                 return false;
             }
-            var hasPrimaryPayment = paymentSelectionVM.Any(o => o.PayMethodType == PayMethodType.CASH);
+            var hasPrimaryPayment = paymentSelectionVM.Any(o => o.PayMethodType == PayMethodType.Cash);
             if (!hasPrimaryPayment)
             {
                 // Without cash there can be no change, so any stale change amount is cleared.

@@ -6,7 +6,6 @@ using PeltaLin.Infrastructure.Data;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Core;
-using cn.dalrerio.peltalin.checkout.util;
 
 namespace PeltaLin.PaymentModule.Implementations
 {
@@ -40,7 +39,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // amount before its surcharge or discount. Setting PayAmount here also reruns that
             // surcharge or discount.
             this.PayAmount = ticketPayment.BasePayAmount ?? ticketPayment.Amount;
-            this.PaymentDiscountAmount = ticketPayment.PaymentDiscountAmount;
+            this.PaymentDiscountAmount = ticketPayment.PaymentDiscountAmount ?? 0m;
         }
 
         public virtual PayStatus PayStatus

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.DataPersistences;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +14,7 @@ namespace PeltaLin.PaymentModule.Implementations
         public BasePaymentPackage(int packageCode, string name, PaymentPackageType packageType) : base(packageCode)
         {
             this.PaymentName = name;
-            this.PayMethodType = PayMethodType.Package;
+            this.PayMethodType = PayMethodType.PaymentPackage;
             this.PackageType = packageType;
         }
 

@@ -62,7 +62,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
             //需要取绝对值是因为支付实体的金额都是负数

@@ -2,15 +2,9 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.UIKit.ComboList;
 using System;
 using System.Linq;
-using PeltaLin.Infrastructure.ApplicationDatas;
-using PeltaLin.Infrastructure.Json;
-using PeltaLin.PaymentModule.ViewModels;
 using PosTouch.Common.Io;
-using PeltaLin.Infrastructure.Communication;
-using PeltaLin.Persistence.ObjectsExtension;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.PaymentModule.Implementations
@@ -83,7 +77,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = String.Empty;
             this.CurrentContext = context;
 

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ProductRepository;
 using PeltaLin.Infrastructure;
 using System;
 
@@ -32,7 +31,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             this.CurrentContext = context;
             decimal payableAmount = Math.Abs(context.PayableAmount);

@@ -781,7 +781,7 @@ namespace PeltaLin.PaymentModule.Implementations
 		/// <returns></returns>
 		public override bool Caculate(PaymentCaculateContext context, out string msg)
 		{
-			context.ErrorCode = PaymentErrorCode.NoError;
+			context.ErrorCode = PaymentErrorCode.Normal;
 			CurrentContext = context;
 
 			msg = "";

@@ -13,8 +13,6 @@ using PeltaLin.Persistence;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.PaymentModule.Services;
-using PosTouch.Common;
 
 namespace PeltaLin.PaymentModule.Implementations
 {
@@ -947,7 +945,7 @@ namespace PeltaLin.PaymentModule.Implementations
         }
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.Ok;
+            context.ErrorCode = PaymentErrorCode.Normal;
             this.CurrentContext = context;
             msg = "";
             var requestAmount = context.PayableAmount;  // 需要支付的总额

@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ProductRepository;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Security;
 
@@ -83,7 +82,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             CurrentContext = context;
             // Fails when there is no credit, the credit is not positive, or nothing is left of the
             // limit.

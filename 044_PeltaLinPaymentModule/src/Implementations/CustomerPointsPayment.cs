@@ -390,7 +390,7 @@ namespace PeltaLin.PaymentModule.Implementations {
         /// requires it to match exactly.
         /// </summary>
         public override bool Caculate(PaymentCaculateContext context, out string msg) { // 验证时候确认，可以支付
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
 
             msg = string.Empty;
             CurrentContext = context;

@@ -22,7 +22,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
             // Amounts are compared as absolute values so refunds (negative amounts) follow the

@@ -1,13 +1,9 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Requests;
-using PeltaLin.Domain.Responses;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Caching;
 using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.Infrastructure.Net;
-using PeltaLin.Persistence.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -334,7 +330,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.UnCheck;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
 

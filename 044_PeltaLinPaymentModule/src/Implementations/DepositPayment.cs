@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ProductRepository;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
@@ -79,7 +78,7 @@ namespace PeltaLin.PaymentModule.Implementations
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
             msg = string.Empty;
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             CurrentContext = context;
             // With no deposit chosen, a partial calculation resets PayAmount to 0 and the check
             // fails.

@@ -5,11 +5,8 @@ using PeltaLin.Domain.Services;
 using System.IO;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Requests;
-using PeltaLin.Domain.Responses;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Caching;
 using System.Windows;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure.Net.Http;
@@ -43,7 +40,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.UnCheck;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace PeltaLin.PaymentModule.Implementations
+namespace PeltaLin.PaymentModule
 {
     /// <summary>
     /// 可暂停支付

@@ -1,6 +1,5 @@
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.Caching;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Helpers;

@@ -1,10 +1,6 @@
-using PosCheckout.Common;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.Infrastructure;
-using PeltaLin.Persistence.Repositories;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
-using PosTouch.Common;
 using System;
 
 namespace PeltaLin.PaymentModule.Implementations

@@ -434,7 +434,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
             // Absolute values are used so that refund contexts with negative amounts compare the

@@ -4,10 +4,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Logging;
-using PeltaLin.Infrastructure.Services;
 using PeltaLin.PaymentModule.Models;
-using PeltaLin.POSExternalDeviceServiceFramework.Coupon;
 using PeltaLin.POSExternalDeviceServiceFramework.Inputers.BarcodeScanner;
 using System;
 using System.Collections.Generic;
@@ -330,7 +327,7 @@ namespace PeltaLin.PaymentModule.Implementations
         #region Override
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.NoError;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             this.CurrentContext = context;
             // Absolute values let refund-direction amounts, which may be negative, compare the

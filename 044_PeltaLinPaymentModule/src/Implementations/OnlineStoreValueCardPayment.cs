@@ -1,14 +1,10 @@
 using Newtonsoft.Json;
-using PosCheckout.Common;
-using PeltaLin.Domain.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Persistence;
-using PosTouch.Common;
 using System;
 using System.Threading;
 using System.Windows;

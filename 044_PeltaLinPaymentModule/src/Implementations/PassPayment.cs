@@ -28,7 +28,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PeltaLin.Domain.Objects.PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
 

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Enums;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
@@ -8,11 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
-using PeltaLin.Persistence.Repositories;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.Domain.Objects.JavaObj.PromotionCalRule;
-using PeltaLin.Domain.Services.Promotion;
-using PeltaLin.Domain.Base;
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PeltaLin.PaymentModule.Implementations
@@ -341,7 +337,7 @@ namespace PeltaLin.PaymentModule.Implementations
                             .ToList();
                         break;
                     }
-                case PaymentEntrance.DailyCashierSummaries:
+                case PaymentEntrance.DailyCashierSummariesPayment:
                     // The summary keeps only aggregate WeChat and Ali channels, and a payment with
                     // no config is excluded.
                     payments = payments.Where(T => T.PaymentConfig != null && (T.PaymentConfig.PayMethodType == PayMethodType.ThirdPayAggregate && (T.PaymentConfig.ThirdPayChannel == PayChannel.WeChat || T.PaymentConfig.ThirdPayChannel == PayChannel.Ali))).Where(T => T.PayMethodType != PayMethodType.PasswordVerify).ToList();
@@ -409,7 +405,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 return;
             }
 
-            if (entrance == PaymentEntrance.DailyCashierSummaries)
+            if (entrance == PaymentEntrance.DailyCashierSummariesPayment)
             {
                 // In the summary, only the two listed codes remain, whatever passed earlier.
                 payments = payments.Where(o => CateringWelvebexDailyCashierSummariesPaymentCodes.Contains(o.GetPaymentCode())).ToList();
@@ -597,7 +593,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     case PayMethodType.ThirdPayAggregate:
                         pay = CreateThirdPay(config, entrance);
                         break;
-                    case PayMethodType.StoreValueCard:
+                    case PayMethodType.StoredValueCard:
                         pay = new StoreValueCardPayment();
                         break;
                     case PayMethodType.Member:

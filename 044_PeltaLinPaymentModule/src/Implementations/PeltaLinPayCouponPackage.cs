@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ProductRepository;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Logging;
 
 namespace PeltaLin.PaymentModule.Implementations
 {
@@ -106,7 +104,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             CurrentContext = context;
             // Absolute values let the same checks run for both positive and negative amounts.

@@ -95,7 +95,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public virtual void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.None;
+            this.PayStatus = PayStatus.Normal;
         }
     }
 }

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ProductRepository;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Linq;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.PaymentModule.Implementations
@@ -24,7 +23,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override bool Caculate(PaymentCaculateContext context, out string msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             this.CurrentContext = context;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.PaymentModule.Implementations
@@ -86,7 +85,7 @@ namespace PeltaLin.PaymentModule.Implementations
             msg = string.Empty;
             this.CurrentContext = context;
 
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             if (context.Customer == null)
             {
                 msg = LocalizeExtensions.Localize("Key_请设置会员", "PeltaLin.PaymentModule", "请设置会员！");
@@ -160,7 +159,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (this.Customer.GetCardMoney() <=decimal.Zero&&this.Customer.Credit==0)
             {
                 msg = LocalizeExtensions.Localize("Key_会员没有余额", "PeltaLin.PaymentModule", "会员没有余额,是否充值？");
-                context.ErrorCode = PaymentErrorCode.CustomerCreditNotAllow;
+                context.ErrorCode = PaymentErrorCode.CustomerNoBalance;
 
                 return false;
             }
@@ -168,7 +167,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (requestPayAmount > this.Customer.GetCardMoney()&&this.Customer.Credit==0)
             {
                 msg = LocalizeExtensions.Localize("Key_会员余额不足", "PeltaLin.PaymentModule", "会员余额不足,是否充值？");
-                context.ErrorCode = PaymentErrorCode.CardBalanceInsufficient;
+                context.ErrorCode = PaymentErrorCode.CustomerInsufficientBalance;
 
                 return false;
             }
@@ -193,7 +192,7 @@ namespace PeltaLin.PaymentModule.Implementations
                             msg = LocalizeExtensions.Localize("Key_会员余额不足_未限制赊账额度", "PeltaLin.PaymentModule", "会员余额不足，是否赊账？");
                         }
 
-                        context.ErrorCode = PaymentErrorCode.CustomerCreditNotAsk;
+                        context.ErrorCode = PaymentErrorCode.RequestCustomerCreditAmount;
                     }
                     else
                     {
@@ -202,12 +201,12 @@ namespace PeltaLin.PaymentModule.Implementations
                         if (useCreditAmount > decimal.Zero)
                         {
                             msg = LocalizeExtensions.Localize("Key_会员余额不足_有赊账额度但不足", "PeltaLin.PaymentModule", "会员赊账额度不足，是否充值？");
-                            context.ErrorCode = PaymentErrorCode.CardBalanceInsufficient;
+                            context.ErrorCode = PaymentErrorCode.CustomerInsufficientBalance;
                         }
                         else
                         {
                             msg = LocalizeExtensions.Localize("Key_会员余额不足_没有赊账额度", "PeltaLin.PaymentModule", "会员当前没有赊账额度，是否充值？");
-                            context.ErrorCode = PaymentErrorCode.CardBalanceInsufficient;
+                            context.ErrorCode = PaymentErrorCode.CustomerInsufficientBalance;
                         }
 
                       
@@ -233,7 +232,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         context.CustomerCreditLimitAmount = limitAmount;
                         msg = LocalizeExtensions.Localize("Key_会员余额不足_没有赊账额度", "PeltaLin.PaymentModule", "会员余额不足，当前没有赊账额度！");
 
-                        context.ErrorCode = PaymentErrorCode.CardBalanceInsufficient;
+                        context.ErrorCode = PaymentErrorCode.CustomerInsufficientBalance;
                         return false;
                     }
                 }
@@ -335,9 +334,9 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 var customerAuthPayments = new PayMethodType[]
             {
-                PayMethodType.TopUpCard,
-                PayMethodType.StoreValueCard,
-                PayMethodType.MixedCard
+                PayMethodType.PrepaidCard,
+                PayMethodType.StoredValueCard,
+                PayMethodType.ShoppingCard
             };
 
                 var context = this.CurrentContext as PaymentCaculateContext;

@@ -484,7 +484,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override Boolean Caculate(PaymentCaculateContext context, out String msg)
         {
-            context.ErrorCode = PaymentErrorCode.None;
+            context.ErrorCode = PaymentErrorCode.Normal;
             msg = string.Empty;
             this.CurrentContext = context;
             decimal payableAmount = Math.Abs(context.PayableAmount);

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PaymentModule.Implementations;
-using PeltaLin.Resource;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -8,15 +8,12 @@ using System.IO.Ports;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Resource;
-using PeltaLin.Service;
 using PeltaLin.Domain.Services;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Threading.Tasks;
-using PeltaLin.Plugin;
 using POSExternalDeviceServiceFramework.POSExternalDevices;
 
 namespace PeltaLin.PaymentModule.Models

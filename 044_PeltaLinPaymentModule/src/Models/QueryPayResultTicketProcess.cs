@@ -1,10 +1,7 @@
-using PeltaLin.Domain.Implementations;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Plugin;
-using PeltaLin.Resource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -8,7 +8,6 @@ using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Persistence;
 using PosTouch;
 using PosTouch.DAL;
-using PosTouch.Ecms;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using PeltaLin.PaymentModule.ViewModel.ChangeOrder;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

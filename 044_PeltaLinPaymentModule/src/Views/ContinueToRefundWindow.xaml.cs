@@ -1,4 +1,3 @@
-using PeltaLin.Localization;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;

@@ -7,7 +7,6 @@ using PeltaLin.PaymentModule.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Commands;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Utilities;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace PeltaLin.PaymentModule.Views

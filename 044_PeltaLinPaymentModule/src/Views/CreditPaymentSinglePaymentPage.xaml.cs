@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
-using PeltaLin.PaymentModule.Resources;
 
 namespace PeltaLin.PaymentModule.Views
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using PeltaLin.UIKit.NativeMethods;
 
 namespace PeltaLin.PaymentModule.Views
 {

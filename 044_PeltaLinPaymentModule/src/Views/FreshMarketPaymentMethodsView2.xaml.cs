@@ -1,10 +1,7 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Extension;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Events;
-using PeltaLin.PaymentModule.Objects;
-using PeltaLin.UIKit.Events;
 using System;
 using System.Linq;
 using System.Windows;

@@ -13,8 +13,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Commands;
-using PeltaLin.UIKit.Dialog;
-using PeltaLin.PaymentModule.Dialogs;
 using PeltaLin.PaymentModule.Properties;
 
 namespace PeltaLin.PaymentModule.Views

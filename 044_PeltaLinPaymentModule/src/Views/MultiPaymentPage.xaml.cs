@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 
 using PeltaLin.Domain.Services;
-using PeltaLin.PaymentModule.DataModel;
 using PeltaLin.UIKit.Controls;
 
 

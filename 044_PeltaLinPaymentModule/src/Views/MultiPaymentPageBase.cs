@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Threading;
-using PeltaLin.PaymentModule.DataModel;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

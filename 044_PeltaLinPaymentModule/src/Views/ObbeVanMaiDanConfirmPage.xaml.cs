@@ -1,5 +1,4 @@
 using System.Windows;
-using PeltaLin.PaymentModule.ViewModel.ThirdPartyPaymentModule;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.PaymentModule.ViewModel.ThirdPartyPaymentModule;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PosTouch.POSLogger;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
 using POSCheckout;

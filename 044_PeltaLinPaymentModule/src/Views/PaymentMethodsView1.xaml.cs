@@ -16,7 +16,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.Dialog;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.PaymentModule.Properties;
 using PeltaLin.UIKit.ShortcutKey;

@@ -8,11 +8,9 @@ using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Views;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
 using PeltaLin.PaymentModule.Events;
-using PeltaLin.PaymentModule.SyncProcessing;
 using PeltaLin.UIKit.Collections;
 
 namespace PeltaLin.PaymentModule.Views

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.PaymentModule.Implementations;
-using PeltaLin.PaymentModule.Objects;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

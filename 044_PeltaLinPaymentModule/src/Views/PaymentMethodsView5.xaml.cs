@@ -3,8 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Events;
 using PeltaLin.PaymentModule.Implementations;
-using PeltaLin.PaymentModule.Objects;
-using PeltaLin.UIKit.Events;
 using System;
 using System.Linq;
 using System.Windows;

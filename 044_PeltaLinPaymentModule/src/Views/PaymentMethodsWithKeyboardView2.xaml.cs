@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Models;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Events;

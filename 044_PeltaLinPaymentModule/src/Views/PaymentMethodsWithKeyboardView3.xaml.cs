@@ -12,7 +12,6 @@ using PeltaLin.PaymentModule.Events;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Collections;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.PaymentModule.Core;
 
 namespace PeltaLin.PaymentModule.Views
 {

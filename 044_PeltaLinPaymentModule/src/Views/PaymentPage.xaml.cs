@@ -11,12 +11,12 @@ using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services.Implementations;
+using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.PaymentModule.Events;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;
-using PosCheckout.Domain;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.Domain.Services;
 using System.Windows.Threading;
@@ -52,7 +52,7 @@ namespace PeltaLin.PaymentModule.Views
             // The setting must be exactly "1" and the page opened from the normal entrance. If the
             // resource is not found, the current template stays.
             if ((ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(PeltaLin.Domain.Objects.SystemSettingKey.EnableCouponForPayment) == "1") &&
-                this.PaymentPageViewModel.Entrance == PeltaLin.Domain.Objects.PaymentEntrance.Normal)
+                this.PaymentPageViewModel.Entrance == PeltaLin.Domain.Objects.PaymentEntrance.Default)
             {
                 var resource = this.TryFindResource("Internal.PreloadingModule.PaymentDiscountDetailView2") as CacheableContentTemplate;
                 if (resource != null)

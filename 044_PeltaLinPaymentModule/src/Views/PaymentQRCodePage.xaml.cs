@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
 using PeltaLin.Persistence;
-using PeltaLin.PaymentModule.Services;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Converters;
 using PeltaLin.UIKit.Controls;

@@ -1,9 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.DataChange;
 using PeltaLin.Persistence;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.ScanGun;
 using System;
 using System.Windows;
 

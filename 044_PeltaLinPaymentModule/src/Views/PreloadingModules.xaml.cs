@@ -1,10 +1,6 @@
-using PeltaLin.PaymentModule.Ido;
-using PeltaLin.Persistence.Repositories;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Commands;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.Keyboards;
-using PeltaLin.UIKit.DataTemplateSelectors;
 using System.Windows;
 
 namespace PeltaLin.PaymentModule.Views

@@ -1,4 +1,3 @@
-using PeltaLin.PaymentModule.Ido;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure.CloudSync.CloudService;
 using PeltaLin.Persistence;
-using PeltaLin.PaymentModule.ViewModels;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
 namespace PeltaLin.PaymentModule.Views

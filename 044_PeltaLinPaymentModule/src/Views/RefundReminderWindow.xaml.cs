@@ -1,4 +1,3 @@
-using PeltaLin.Localization;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.UIKit.Controls;
 

@@ -1,4 +1,4 @@
-using PeltaLin.UIKit.Extensions;
+using static PeltaLin.UIKit.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

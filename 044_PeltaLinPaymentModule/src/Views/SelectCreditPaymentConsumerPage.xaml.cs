@@ -1,9 +1,7 @@
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.PaymentModule.ViewModels;
 
 namespace PeltaLin.PaymentModule.Views
 {

@@ -3,7 +3,6 @@ using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PeltaLin.PaymentModule.ViewModels;
 using PeltaLin.Core;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 

@@ -1,6 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.PaymentModule.Events;
-using PeltaLin.PaymentModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 namespace PeltaLin.PaymentModule.Views;
 
 using PeltaLin.Core;
-using PeltaLin.Localization;
 using PeltaLin.PaymentModule;
 using PeltaLin.UIKit.Controls;
 using System.Linq;

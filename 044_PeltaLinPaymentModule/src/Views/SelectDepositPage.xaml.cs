@@ -2,7 +2,6 @@ using System;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.PaymentModule.ViewModels;
 
 namespace PeltaLin.PaymentModule.Views
 {

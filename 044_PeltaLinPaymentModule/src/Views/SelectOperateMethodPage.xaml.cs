@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.PaymentModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using PeltaLin.PaymentModule.Resources;
 
 namespace PeltaLin.PaymentModule.Views
 {

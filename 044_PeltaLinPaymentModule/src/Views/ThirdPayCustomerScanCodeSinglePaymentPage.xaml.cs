@@ -1,4 +1,3 @@
-using PeltaLin.Core.Extensions;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;

@@ -1,10 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Impl;
 using PeltaLin.Infrastructure;
-using PeltaLin.PaymentModule.Impl;
 using PeltaLin.PaymentModule.Implementations;
-using PeltaLin.PaymentModule.Ido;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Commands;
 using PeltaLin.UIKit.Controls;
@@ -17,7 +14,6 @@ using System.Windows.Threading;
 using PeltaLin.Domain.Services.Impl.AliPayTouch;
 using PeltaLin.PaymentModule.Properties;
 using Keyboard = System.Windows.Input.Keyboard;
-using PeltaLin.Domain.Services.API;
 using PeltaLin.UIKit;
 
 namespace PeltaLin.PaymentModule.Views

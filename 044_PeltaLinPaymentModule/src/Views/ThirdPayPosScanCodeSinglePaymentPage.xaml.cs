@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.BusinessIdsInputService;
 using PeltaLin.Infrastructure;
 using PeltaLin.PaymentModule.Implementations;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using PeltaLin.PaymentModule.Ido;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Controls;

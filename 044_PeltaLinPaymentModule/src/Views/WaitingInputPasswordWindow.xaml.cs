@@ -1,4 +1,3 @@
-using PeltaLin.PaymentModule.Ido;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Controls;

@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.Infrastructure.PaymentService;
 using PeltaLin.Infrastructure.PaymentService.Request;
 using PeltaLin.PaymentModule.ViewModel;
-using PeltaLin.PaymentModule.ViewModel.OrderOperate.DiscountBusiness;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule.Views

@@ -7,8 +7,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PeltaLin.MsgFramework.Core.Models;
-using PeltaLin.MsgFramework.UI.Notifications.Views;
-using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

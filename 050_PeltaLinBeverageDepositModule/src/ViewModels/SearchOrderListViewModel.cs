@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Core.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using System;

@@ -1,6 +1,5 @@
 using PeltaLin.BeverageDepositModule.Models;
 using PeltaLin.Core;
-using PeltaLin.Core.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using System;

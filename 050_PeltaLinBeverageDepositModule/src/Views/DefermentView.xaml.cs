@@ -4,14 +4,9 @@ using System.Windows.Input;
 using PeltaLin.BeverageDepositModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Core;
-using PeltaLin.Network.Socket;
-using PosTouch.Common.DeviceManager;
-using PosTouch.Common.Types.POSExternalDeviceService;
-using PeltaLin.Infrastructure.EntityDatabase;
 using PeltaLin.Domain.Objects;
 using System;
 using PeltaLin.Domain.Services;
-using PeltaLin.Network.Rest;
 
 namespace PeltaLin.BeverageDepositModule.Views
 {

@@ -12,9 +12,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Framework;
-using PeltaLin.Infrastructure.Model;
-using PeltaLin.POSExternalDeviceServices.Views;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.BeverageDepositModule.Views

@@ -7,7 +7,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.OrderCombos;
 
 namespace PeltaLin.BeverageDepositModule.Views
 {

@@ -1,6 +1,5 @@
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.KeyBoards;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -42,7 +41,7 @@ namespace PeltaLin.BeverageDepositModule.Views
             // Whitespace-only input is rejected, so a confirmed Remark is never empty.
             if (string.IsNullOrWhiteSpace(txtRemark.Text))
             {
-                MessageBox.OKShow(Window.GetWindow(this), "请填写作废原因！".Localize(), "提示".Localize(), "知道了".Localize(), "Theme.MessageBoxWindowPage.OkStyle2");
+                PeltaLin.UIKit.Controls.MessageBox.OKShow(Window.GetWindow(this), "请填写作废原因！".Localize(), "提示".Localize(), "知道了".Localize(), "Theme.MessageBoxWindowPage.OkStyle2");
                 return;
             }
             // Only this path sets DialogResult to true. Cancel leaves it unset.

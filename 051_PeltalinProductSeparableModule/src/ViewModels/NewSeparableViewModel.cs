@@ -34,7 +34,7 @@ namespace Peltalin.ProductSeparableModule.ViewModels
             // Buy prices are shown only if the cashier passes the income-query permission check;
             // the result is read once here and not refreshed.
             this.IsShowBuyPrice = ViewController.Current.CashierAuthentication(false,
-                                                                                new CashierAuthVerify(CashierAuthKey.DeskProductMenuAndQueryProductIncome,
+                                                                                new CashierAuthVerify(CashierAuthKey.ShowBuyPrice,
                                                                                         false,
                                                                                         1));
 
@@ -67,7 +67,7 @@ namespace Peltalin.ProductSeparableModule.ViewModels
             }
         }
 
-        public decimal Stock => product.stock ?? 0;
+        public decimal Stock => product.stock;
 
         public List<NewItemViewModel> NewItemViewModels
         {

@@ -23,7 +23,7 @@ namespace Peltalin.ProductSeparableModule.ViewModels
             this.ProductImageSource = ProductImage.GetProductImageSourceWithIndustryVersion(logsItemViewModel.ImageSourcePath);
 
             this.IsShowBuyPrice = ViewController.Current.CashierAuthentication(false,
-                                                                                new CashierAuthVerify(CashierAuthKey.DeskProductMenuAndQueryProductIncome,
+                                                                                new CashierAuthVerify(CashierAuthKey.ShowBuyPrice,
                                                                                         false,
                                                                                         1));
             this.TotalBuyPrice = logsItemViewModel.TotalBuyPrice;

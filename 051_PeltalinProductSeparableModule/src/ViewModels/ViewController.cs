@@ -1,4 +1,3 @@
-using PeltaLin.UIKit.Services;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using PeltaLin.UIKit;

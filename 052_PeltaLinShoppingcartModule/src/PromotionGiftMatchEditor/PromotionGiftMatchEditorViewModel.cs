@@ -4,12 +4,10 @@ namespace PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor
 	using System.Collections.Specialized;
 	using System.Linq;
 	using PeltaLin.Core;
-	using PeltaLin.Domain.Common;
 	using PeltaLin.Domain.Objects;
 	using PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels;
 	using PeltaLin.UIKit;
 	using PeltaLin.UIKit.Controls;
-	using PosTouch.Common;
 
 	/// <summary>
 	/// Collects gift items for one promotion match and tracks Pieces and Quantity against the

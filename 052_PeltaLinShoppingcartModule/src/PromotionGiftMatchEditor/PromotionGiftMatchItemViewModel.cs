@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Common;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels;
 

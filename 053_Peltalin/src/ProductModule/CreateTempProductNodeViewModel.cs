@@ -23,7 +23,7 @@ namespace PeltaLin.ProductModule
         {
             if (this.ProductHandler != null)
             {
-                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Text, new TempProductSelectedResult() { NodeType = "TempProduct", CurrentCategory = GetCategory() });
+                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ProductEntry, new TempProductSelectedResult() { NodeType = "TempProduct", CurrentCategory = GetCategory() });
             }
         }
 
@@ -31,7 +31,7 @@ namespace PeltaLin.ProductModule
         {
             if (this.ProductHandler != null)
             {
-                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Image, new TempProductSelectedResult() { NodeType = "TempProduct", CurrentCategory = GetCategory() });
+                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ImageEntry, new TempProductSelectedResult() { NodeType = "TempProduct", CurrentCategory = GetCategory() });
             }
         }
 

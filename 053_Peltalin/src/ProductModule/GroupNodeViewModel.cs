@@ -14,7 +14,7 @@ namespace PeltaLin.ProductModule
         /// <summary>
         /// Nodes built with a null or empty name show this localized placeholder.
         /// </summary>
-        private readonly static string DEFAULT_CATEGORY_NAME = Core.LocalizeExtensions.Localize("Key_未知分类节点", "未知分类");
+        private readonly static string DEFAULT_CATEGORY_NAME = LocalizeExtensions.Localize("Key_未知分类节点", "未知分类");
 
         protected GroupNodeViewModel(ProductCategorySelector productCategorySelector)
         {

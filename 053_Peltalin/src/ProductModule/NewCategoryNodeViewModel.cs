@@ -8,7 +8,7 @@ namespace PeltaLin.ProductModule
     /// </summary>
     public class NewCategoryNodeViewModel : GroupNodeViewModel
     {
-        private static readonly string CATEGORY_NAME = Core.LocalizeExtensions.Localize("Key_新增分类", "新增分类");        
+        private static readonly string CATEGORY_NAME = LocalizeExtensions.Localize("Key_新增分类", "新增分类");        
 
         public NewCategoryNodeViewModel(ProductCategorySelector productCategorySelector) : base(CATEGORY_NAME, productCategorySelector)
         {

@@ -44,7 +44,7 @@ namespace PeltaLin.ProductModule
             onPeriodTimeMenuChangedHandler = new EventHandler<PeriodTimeMenuChangedEventArgs>(OnPeriodTimeMenuChanged);
             // The handler is kept in a field so the weak subscription stays alive as long as this
             // selector does.
-            WeakEventManager<PeriodTimeMenu, PeriodTimeMenuChangedEventArgs>.AddHandler(onPeriodTimeMenuChangedHandler);
+            Infrastructure.Event.WeakEventManager<PeriodTimeMenu, PeriodTimeMenuChangedEventArgs>.AddHandler(onPeriodTimeMenuChangedHandler);
         }
 
         private DispatcherTimer _timer;

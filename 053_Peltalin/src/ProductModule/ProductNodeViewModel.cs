@@ -3,8 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.Services.Interface;
-using PeltaLin.Domain.Views;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit.Controls;
@@ -218,7 +216,7 @@ namespace PeltaLin.ProductModule
             this.product = product;
             if (product != null)
             {
-                this.stock = product.stock ?? 0M;
+                this.stock = product.stock;
                 // A minimum amount, when present, replaces the sell price shown on the tile.
                 this.sellPrice = (product.atLeastAmount ?? product.sellPrice);
                 this.productName = product.name;
@@ -289,7 +287,7 @@ namespace PeltaLin.ProductModule
                             Products = new Product[] { this.product }
                         };
                     }
-                    this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Text, nodeSelectedResult);
+                    this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ProductEntry, nodeSelectedResult);
                 }
             }
         }
@@ -309,7 +307,7 @@ namespace PeltaLin.ProductModule
                 }
                 if (this.ProductHandler != null)
                 {
-                    this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Image, new ProductSelectedResult
+                    this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ImageEntry, new ProductSelectedResult
                     {
                         NodeType = "Product",
                         Products = new Product[] { this.product }

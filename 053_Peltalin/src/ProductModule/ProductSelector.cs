@@ -29,7 +29,7 @@ namespace PeltaLin.ProductModule
         public void RefreshItemSize()
         {
             int num;
-            if (!int.TryParse(ObjectsContainer.GetObject<ISystemSettingRepository>(false).GetValue(SystemSettingKey.商品大小, "1"), out num))
+            if (!int.TryParse(ObjectsContainer.GetObject<ISystemSettingRepository>(false).GetValue(SystemSettingKey.ProductSize, "1"), out num))
             {
                 num = 1;
             }

@@ -20,14 +20,14 @@ namespace PeltaLin.ProductModule
         }
 
         public PromotionComboGroupNodeViewModel(PromotionComboGroup group, ProductSelector productSelector)
-            : base(productSelector, ProductType.ComboGroup)
+            : base(productSelector, ProductType.PromotionComboGroup)
         {
             this.Group = group;
-            this.ComboCategoryUid = new long?(group.comboCategoryUid);
+            this.ComboCategoryUid = group.comboCategoryUid;
             this.sellPrice = group.comboPrice;
             this.productName = group.comboName;
             this.productImagePath = group.defaultImagePath;
-            this.ComboCategoryUid = new long?(group.comboCategoryUid);
+            this.ComboCategoryUid = group.comboCategoryUid;
             this.Barcode = group.thirdPartySkuCode;
         }
 
@@ -36,7 +36,7 @@ namespace PeltaLin.ProductModule
             if (this.Group == null) return;
             if (this.ProductHandler != null)
             {
-                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Text, new PromotionComboGroupSelectedResult
+                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ProductEntry, new PromotionComboGroupSelectedResult
                 {
                     NodeType = "PromotionComboGroup",
                     ComboCategoryUid = this.ComboCategoryUid,
@@ -50,7 +50,7 @@ namespace PeltaLin.ProductModule
             if (this.Group == null) return;
             if (this.ProductHandler != null)
             {
-                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.Image, new PromotionComboGroupSelectedResult
+                this.ProductHandler.OnSelected(this.FunctionEntry, ProductSelectorEntry.ImageEntry, new PromotionComboGroupSelectedResult
                 {
                     NodeType = "PromotionComboGroup",
                     ComboCategoryUid = this.ComboCategoryUid,

@@ -4,7 +4,6 @@ using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.Services.Interface;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Infrastructure;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.KVDictionary;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Domain.Entity;
 
 namespace PeltaLin.CustomerModule.CustomerRecharge
 {
@@ -62,11 +60,11 @@ namespace PeltaLin.CustomerModule.CustomerRecharge
         {
             switch (paymentEntrance)
             {
-                case PaymentEntrance.CHARGEPREPAIDCARD:
+                case PaymentEntrance.BuyPassProductPayment:
                     return "购买次卡".Localize();
-                case PaymentEntrance.GIFTBAGRECHARGE:
+                case PaymentEntrance.BuyGiftPackagePayment:
                     return "购买礼品包".Localize();
-                case PaymentEntrance.SHOPPINGCARD:
+                case PaymentEntrance.BuyShoppingcardPayment:
                     return "购买购物卡".Localize();
                 default:
                     return "充值".Localize();
@@ -432,7 +430,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge
         /// </summary>
         public decimal RefundAmount { get; private set; }
 
-        public override PaymentRefundMode PaymentRefundMode => PaymentRefundMode.Ticket;//订单
+        public override PaymentRefundMode PaymentRefundMode => PaymentRefundMode.RefundOrder;//订单
 
         //原单退款模式，银联支付不能退款
         public bool FilterRefundPaymentByOrderRule(IPayment payment)

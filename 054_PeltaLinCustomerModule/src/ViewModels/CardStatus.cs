@@ -1,20 +1,8 @@
 using System.ComponentModel.Composition;
-using PeltaLin.Core.Comm;
-using PeltaLin.Core.Commands;
-using PeltaLin.Core.Model;
-using PeltaLin.Core.Utility;
-using PeltaLin.Core.Events;
 
-using PeltaLin.Domain.Common;
-using PeltaLin.Domain.MemberShip;
-using PeltaLin.Domain.Shop;
-using PeltaLin.Domain.Universal;
-using PeltaLin.Domain.Validation;
 using PeltaLin.PluginManage;
-using PeltaLin.PluginManage.Comm;
 
 using PeltaLin.UIKit;
-using PeltaLin.Utility;
 
 
 namespace PeltaLin.CustomerModule.ViewModels

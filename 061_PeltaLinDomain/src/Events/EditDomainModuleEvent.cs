@@ -50,6 +50,11 @@ namespace PeltaLin.Domain.Events
         /// 输入框文本描述
         /// </summary>
         public string TextMask { get; set; }
+
+        /// <summary>
+        /// Input length limit; 0 means none.
+        /// </summary>
+        public int MaxLength { get; set; }
         /// <summary>
         /// 用户账号
         /// </summary>

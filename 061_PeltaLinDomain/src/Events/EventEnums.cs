@@ -37,6 +37,7 @@ namespace PeltaLin.Domain.Events
         KitchenPrint,
         TemporaryProduct,
         BillPrint,
+        ShoppingcartEditorBarPendingOrderBarItem,
     }
 
     public enum BatchShowViewType
@@ -96,6 +97,11 @@ namespace PeltaLin.Domain.Events
         Remark,
         ScanCode,
         InputText,
+        validatePassword,
+        inputPassword,
+        input,
+        inputAndValidate,
+        TextArea,
     }
 
     public enum EventAction

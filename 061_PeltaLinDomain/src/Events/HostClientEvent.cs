@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
 
@@ -27,6 +28,18 @@ namespace PeltaLin.Domain.Events
         ///     退出 -- 5
         /// </remarks>
         public HostClientEventAtionType AtionType { get; set; }
+
+        /// <summary>
+        /// Coupons of a payment-page refund (PaymentRefundCoupon): those cancelled (third-party and
+        /// promotion coupons), the promotion coupons still used, and whether the cancel succeeded.
+        /// </summary>
+        public IEnumerable<ThirdCouponInfo> CancelThirdCouponInfos { get; set; }
+
+        public IEnumerable<PendingOrderPromotionCouponCost> CancelPromotionCoupons { get; set; }
+
+        public IEnumerable<PendingOrderPromotionCouponCost> PromotionCoupons { get; set; }
+
+        public bool IsCancelCouponSuccessful { get; set; }
 
         /// <summary>
         /// 需要远程打印的数据

@@ -12,7 +12,8 @@ namespace PeltaLin.Domain.Events {
         PendingOrderDataChanged,
         SavePaymentStatus,
         RefundDeposit,
-        UpdateConnMode       
+        UpdateConnMode,
+        PaymentRefundCoupon,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

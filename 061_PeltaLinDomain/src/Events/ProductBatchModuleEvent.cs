@@ -36,13 +36,18 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// Chains to the default constructor so that property initializers still apply.
         /// </summary>
-        public ProductBatchModuleArgs(PeltaLin.Domain.Objects.BatchShowViewType viewType)
+        public ProductBatchModuleArgs(BatchShowViewType viewType)
             : this()
         {
             showViewType = viewType;
         }
         #endregion - Constructor -
         public long ProductUid { get; set; }
+
+        /// <summary>
+        /// Unit the arrival quantities are shown in; null for the base unit.
+        /// </summary>
+        public long? ProductUnitUid { get; set; }
 
         public decimal Quantity { get; set; }
 

@@ -7,6 +7,7 @@ namespace PeltaLin.Domain.Events {
         SetTemporaryTicket,
         SetTemporaryTicketForBar,
         RefreshTemporaryTicketDisplay,
-        SetTemporaryTicketForDisplayPart
+        SetTemporaryTicketForDisplayPart,
+        CanChoice,
     }
 }

@@ -15,6 +15,10 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// 出品单
         /// </summary>
-        KitchenPrint
+        KitchenPrint,
+        PrintOrderForCustomFunction,
+        QueryAllWebOrder,
+        WriteOff,
+        Delete,
     }
 }

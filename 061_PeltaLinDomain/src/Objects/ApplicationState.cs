@@ -17,5 +17,9 @@ namespace PeltaLin.Domain.Objects {
         CashierLogout,
         CashierLoggedout,
         UpdatedApplicationInitialized,
+        BusinessProcessing,
+        TableChoosing,
+        Accounting,
+        Idle,
     }
 }

@@ -24,6 +24,13 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         // UID
         public long uid { get; set; }
+
+        /// <summary>
+        /// The request order (and its auditing cashier) this deposit order was made from.
+        /// </summary>
+        public long requestOrderUid { get; set; }
+
+        public long? auditorCashierUid { get; set; }
         /// <summary>
         /// 存酒单领单人
         /// </summary>

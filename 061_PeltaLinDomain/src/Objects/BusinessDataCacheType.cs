@@ -6,6 +6,7 @@ namespace PeltaLin.Domain.Objects
         /// StockTakingTemplate is 0 and is the default cache type.
         /// </summary>
         StockTakingTemplate,
-        TraditionalTaking
+        TraditionalTaking,
+        StockTaking,
     }
 }

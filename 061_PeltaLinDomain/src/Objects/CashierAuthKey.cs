@@ -359,5 +359,8 @@ namespace PeltaLin.Domain.Objects
         [PeltaLin.Infrastructure.Attributes.EnumDescription("无单退货权限")]
         [PeltaLin.Infrastructure.Attributes.EnumOpenWay("在单据权限下勾选【无单退货】权限")]
         NoTicketForRefund = 1744250207960727621,
+        查看沽清剩余数量 = 1818881192022051102,
+        ChargeManage_Cancel001 = 1818881192022051103,
+        Ticket_ChargeRepay001 = 1818881192022051104,
     }
 }

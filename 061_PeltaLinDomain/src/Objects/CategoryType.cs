@@ -6,6 +6,7 @@ namespace PeltaLin.Domain.Objects {
         Category,//商品分类
         PassProduct,//次卡大分类
         ComboGroup,//套餐组大类
-        AddCategory//加的大类
+        AddCategory,//加的大类
+        餐饮,
     }
 }

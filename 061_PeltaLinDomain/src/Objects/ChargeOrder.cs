@@ -17,6 +17,16 @@ namespace PeltaLin.Domain.Objects
         public long SubjectUid { get; set; }
 
         /// <summary>
+        /// The charge person under the subject, the debt subject's type, and what kind of charge
+        /// order this is (pay, refund, recharge, repayment).
+        /// </summary>
+        public long SubjectPersonUid { get; set; }
+
+        public int Type { get; set; }
+
+        public ChargeOrderType ChargeOrderType { get; set; }
+
+        /// <summary>
         ///  收银员Id
         /// </summary>
         public long CashierUId { get; set; }

@@ -18,6 +18,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 挂账充值
         /// </summary>
-        Recharge
+        Recharge,
+        RepayCharge,
     }
 }

@@ -1407,9 +1407,12 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 用餐完成点击统计
         /// </summary>
-        RK_MEALCOMPLETEBYCODE_CLICK_COUNT = 1511
+        RK_MEALCOMPLETEBYCODE_CLICK_COUNT = 1511,
 
         #endregion
+        邮寄管理菜单 = 10100030,
+        OSLog_SystemErrorMsg = 10100031,
+        ADPromotionImageClicked = 10100032,
     }
 
     public enum ExpressMode
@@ -1421,7 +1424,8 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 自提
         /// </summary>
-        SelfPickup = 1
+        SelfPickup = 1,
+        Fast = 3,
     }
 
     public enum DeviceType

@@ -40,7 +40,28 @@ namespace PeltaLin.Domain.Objects
         [EnumDescription("中餐")]
         ChineseFood = ChinaeseFood,
         Normal = 11,
-        StandardBase = 12
+        StandardBase = 12,
+        KeBiYi = 13,
+        Bar = 14,
+        LightDining = 15,
+        FastFood = 16,
+        Supermarket = 17,
+        Kiosk = 18,
+        TakeOutRetail = 19,
+        TC = 20,
+        SelfService = 21,
+        QuickMeal = 22,
+        HuiYueYin = 23,
+        Coffee = 24,
+        WaterBar = 25,
+        Restaurant = 26,
+        Default = 27,
+        Auto = 28,
+        Golf = 29,
+        Goods = 30,
+        RCK = 31,
+        TCM = 32,
+        Health = 33,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -165,6 +186,12 @@ namespace PeltaLin.Domain.Objects
         CashierManagement = 1,
         ProductManagement = 2,
         Stock = 3,
+        Constant = 4,
+        Bar = 5,
+        POS = 6,
+        BasicModule = 7,
+        EmployeeRelevant = 8,
+        ToolButton = 9,
     }
     /// <summary>
     /// Ids are not assigned in order: 17 and 43 to 50 are unused, the ranges 66 to 75 and 101 to

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// 最新寄存单服务器端模型
     /// </summary>
     /// client/api/api_order.jsp --queryLatestTakeDepositOrder
-    internal class LatestTakeDepositOrderRequestModel : BaseApiModel
+    public class LatestTakeDepositOrderRequestModel : BaseApiModel
     {
         /// <summary>
         /// 需要查询的行数

@@ -34,6 +34,11 @@ namespace PeltaLin.Domain.Objects
     public class OrderAddress
     {
         /// <summary>
+        /// Id of the record; the paging cursor of the address list.
+        /// </summary>
+        public long id { get; set; }
+
+        /// <summary>
         /// 收货地址
         /// </summary>
         public string address { get; set; }

@@ -20,5 +20,11 @@ namespace PeltaLin.Domain.Objects
 
         //发货失败
         ShippingFailed = 4,
+        Abort = 5,
+        DaiTiJiao = 6,
+        DaiZhiFu = 7,
+        DaiQianShou = 8,
+        YiQianShou = 9,
+        YiQuXiao = 10,
     }
 }

@@ -27,5 +27,7 @@ namespace PeltaLin.Domain.Objects
         /// 京东到家秒送
         /// </summary>
         JDDJ_MIAOSONG = 7,
+        WebOrder = 8,
+        Other = 9,
     }
 }

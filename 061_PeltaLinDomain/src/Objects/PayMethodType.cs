@@ -42,6 +42,8 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 会员积分支付
         /// </summary>
-        CustomerPointsPay
+        CustomerPointsPay,
+        POSPay = 13,
+        AccountManageDeposit = 14,
     }
 }

@@ -47,7 +47,23 @@ namespace PeltaLin.Domain.Objects
 
         public abstract bool SetOrderDiscount(decimal discount, out decimal deductionAmount, out string msg);
 
-        public abstract bool SetRequestOrderAmount(decimal amount, out string msg);
+        public abstract bool SetRequestOrderAmount(decimal? amount, out string msg);
+
+        /// <summary>
+        /// Names the kind of payment context; subclasses name themselves, the default is the class name.
+        /// </summary>
+        public virtual string ContextTypeName
+        {
+            get { return GetType().Name; }
+        }
+
+        /// <summary>
+        /// Whether paying more than is due is allowed; null leaves it to the payment method.
+        /// </summary>
+        public virtual bool? AllowOverPay
+        {
+            get { return null; }
+        }
 
         public abstract bool SetUsePoint(ref decimal point, out decimal usePointAmount, out string msg);
 

@@ -13,7 +13,8 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 退单发起退款
         /// </summary>
-        RefundOrder = 1
-        
+        RefundOrder = 1,
+        Auto = 2,
+        Manual = 3,
     }
 }

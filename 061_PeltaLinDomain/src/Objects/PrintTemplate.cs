@@ -82,6 +82,11 @@ namespace PeltaLin.Domain.Objects
         /// 交接班数据
         /// </summary>
         public string  HandOverData { get; set; }
+
+        /// <summary>
+        /// Which orders the template prints (column useType); null when the row has none.
+        /// </summary>
+        public PrintUseType? UseType { get; set; }
     }
 
 

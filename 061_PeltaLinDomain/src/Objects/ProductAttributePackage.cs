@@ -54,6 +54,11 @@ namespace PeltaLin.Domain.Objects
             }
         }
 
+        /// <summary>
+        /// 1 when the package's attributes print with a "[PackageName]-" prefix.
+        /// </summary>
+        public int isOneIngredientMultiDish { get; set; }
+
         public string PackageDisplayName
         {
             get;

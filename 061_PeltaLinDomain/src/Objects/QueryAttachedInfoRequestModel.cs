@@ -346,6 +346,11 @@ namespace PeltaLin.Domain.Objects
         }
 
         public int? ticketUserId { get; set; }
+
+        /// <summary>
+        /// Asks the server to return the uid of each ticket item as well.
+        /// </summary>
+        public bool requireItemUid { get; set; }
         public long? ticketUid { get; set; }
         public string ticketSn { get; set; }
     }

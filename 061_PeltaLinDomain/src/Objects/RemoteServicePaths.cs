@@ -2908,7 +2908,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 工具类，获取激活的Java接口地址用
         /// </summary>
-        internal static string ActivedJavaApiHost
+        public static string ActivedJavaApiHost
         {
             get
             {
@@ -2959,7 +2959,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 工具类，获取激活的Java店长API接口地址用
         /// </summary>
-        internal static string ActivedStoreApiHost
+        public static string ActivedStoreApiHost
         {
             get
             {

@@ -138,5 +138,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("中老年行业", 4)]
         OldPeople = 22,
+        随心搭 = 23,
+        Reservation = 24,
+        GuiderPerformance = 25,
+        Unassigned = 26,
+        Restaurant_RestaurantPad = 27,
     }
 }

@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 唯一标识
         /// </summary>
-        [UniqueField]
+        [cn.dalrerio.peltalin.sync.mapping.UniqueField]
         public long uid { get; set; }
         /// <summary>
         /// 员工Uid

@@ -53,6 +53,11 @@ namespace PeltaLin.Domain.Objects
         public long? promotionRuleUserId { get; set; }
 
         /// <summary>
+        /// True when the payment surcharge is booked as income.
+        /// </summary>
+        public bool isOpenIncome { get; set; }
+
+        /// <summary>
         /// 商品列表，如果是类型PROMOTIONRULE则此项必选，如果是"无条件打折"则此项为空
         /// </summary>
         public IEnumerable<PaymentDiscountProduct> Products { get; set; }

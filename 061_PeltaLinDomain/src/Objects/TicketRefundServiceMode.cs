@@ -6,6 +6,14 @@ namespace PeltaLin.Domain.Objects
     public enum TicketRefundServiceMode
     {
         Refund = 0,
-        RefundOrder = 1
+        RefundOrder = 1,
+        Normal = 2,
+        Void = 3,
+        PartialRefund = 4,
+        Order = 5,
+        All = 6,
+        CancelTicket = 7,
+        ReturnProduct = 8,
+        WholeTicketRefund = 9,
     }
 }

@@ -302,5 +302,16 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     DalreLiaSpecialKeys = 1732, // 0x000006C4
     ComboGroupForOpenTableRemind = 1453, // 0x000005AD
-  }
+        AppProductPackFollowSellConfig = 20003,
+        UsePackProduct = 20004,
+        NoDayCatch = 20005,
+        UseBrandNumber = 20006,
+        WebOrderStatus = 20007,
+        方便新操作设置 = 20008,
+        IS_DISABLE_FOR_COMBO_MENU_ITEM_CANT_BACK = 20009,
+        MEAL_ORDER_ENABLE_BATCH = 20010,
+        FreeOrderReasonMove = 20011,
+        EnableMaxCustomerAutoCalculateAmount = 20012,
+        GiveReasonCheckKey = 20013,
+    }
 }

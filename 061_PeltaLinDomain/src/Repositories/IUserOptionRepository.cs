@@ -74,7 +74,7 @@ namespace PeltaLin.Domain.Repositories
         /// <summary>
         /// Returns every template of the given template type.
         /// </summary>
-        IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType);
+        IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType, PrintUseType? useType = null);
 
     }
 }

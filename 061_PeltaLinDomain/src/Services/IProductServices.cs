@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
 using System.Data.SQLite;
+using PeltaLin.WinClient.Product;
 
 namespace PeltaLin.Domain.Services
 {

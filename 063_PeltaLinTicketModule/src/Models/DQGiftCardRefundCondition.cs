@@ -26,9 +26,9 @@ namespace PeltaLin.TicketModule.Models
             {
                 var productOrderRepository= ObjectsContainer.GetObject<IProductOrderRepository>();
                 // With no item list the special-goods check is skipped and the refund is allowed.
-                if (request.TicketItemsSource!=null)
+                if (request.TicketSourceItems!=null)
                 {
-                    if (ObjectsContainer.GetObject<IProductOrderServices>().CheckIsSpecialOrderForDQ(request.TicketItemsSource.Select(T => T.ProductUId)))
+                    if (ObjectsContainer.GetObject<IProductOrderServices>().CheckIsSpecialOrderForDQ(request.TicketSourceItems.Select(T => T.ProductUId)))
                     {
                         message = "单据包含礼品卡/储值特殊商品，不允许退货！".Localize();
                         return false;

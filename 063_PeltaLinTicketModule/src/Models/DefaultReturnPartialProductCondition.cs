@@ -5,13 +5,10 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PosCheckout.ViewModels.AddTicket;
 using System.Windows;
-using PeltaLin.Domain.Common;
 using cn.dalrerio.peltalin.checkout.vo;
 
 namespace PeltaLin.TicketModule.Models

@@ -22,7 +22,7 @@ namespace PeltaLin.TicketModule.Models
         {
             message = string.Empty;
             // Any single payment of this coupon type blocks the whole refund, whatever its amount.
-            if (request.TicketPaymentsSource.Any(o => o.PayMethodCode == (int)PaymentCode.FenmeRixCoupon))
+            if (request.TicketSourcePayments.Any(o => o.PayMethodCode == (int)PaymentCode.FenmeRixCoupon))
             {
                 message = "该订单使用了三方优惠券，不能退款，不调起退货接口！".Localize();
                 return false;

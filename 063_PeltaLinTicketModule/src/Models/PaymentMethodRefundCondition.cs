@@ -37,7 +37,7 @@ namespace PeltaLin.TicketModule.Models
             {
                 // Matched by name or by code, so a payment whose code is missing is still caught
                 // by its method name.
-                if (request.TicketPaymentsSource.Any(o => o.PayMethod == "预付卡" || o.PayMethodCode == (int)PaymentCode.PrepaidCard))
+                if (request.TicketSourcePayments.Any(o => o.PayMethod == "预付卡" || o.PayMethodCode == (int)PaymentCode.PrepaidCard))
                 {
                     message = "预付卡信息不完整，不允许退货！请使用反结账功能或前往原收银设备操作退货！".Localize();
                     return false;
@@ -45,7 +45,7 @@ namespace PeltaLin.TicketModule.Models
             }
             else if (mode != TicketRefundServiceMode.ReturnProduct)//非退货模式
             {
-                if (request.TicketPaymentsSource.Any(o => o.PayMethod == "预付卡" || o.PayMethodCode == (int)PaymentCode.PrepaidCard))
+                if (request.TicketSourcePayments.Any(o => o.PayMethod == "预付卡" || o.PayMethodCode == (int)PaymentCode.PrepaidCard))
                 {
                     message = "本单据使用预付卡支付方式，暂不支持退货！".Localize();
                     return false;
@@ -55,7 +55,7 @@ namespace PeltaLin.TicketModule.Models
             //次卡提示
             if (request.TicketSource.IsWebApiFrom == 1)
             {
-                if (request.TicketPaymentsSource.Any(o => o.PayMethod == "次卡" || o.PayMethodCode == (int)PaymentCode.TimesCard))
+                if (request.TicketSourcePayments.Any(o => o.PayMethod == "次卡" || o.PayMethodCode == (int)PaymentCode.TimesCard))
                 {
                     message = "次卡信息不完整，不允许退货！请使用反结账功能或前往原收银设备操作退货".Localize();
                     return false;
@@ -71,7 +71,7 @@ namespace PeltaLin.TicketModule.Models
 
                 // Refused when more than one card cost exists, or when a shopping card shares the
                 // ticket with any other payment, such as one card plus cash.
-                if (shoppingCardCosts?.Count > 1 || (request.TicketPaymentsSource.Any(o => o.PayMethodCode == (int)PaymentCode.ShoppingCard || o.PayMethod == "购物卡") && request.TicketPaymentsSource.Count() > 1))
+                if (shoppingCardCosts?.Count > 1 || (request.TicketSourcePayments.Any(o => o.PayMethodCode == (int)PaymentCode.ShoppingCard || o.PayMethod == "购物卡") && request.TicketSourcePayments.Count() > 1))
                 {
                     if (PosClientContext.IndustryVersion == IndustryVersion.Retail)
                     {
@@ -103,13 +103,13 @@ namespace PeltaLin.TicketModule.Models
                 }
             }
 
-            var isContainsCoupons = request.TicketPaymentsSource.Any(o => o.PayMethodCode == (int)PaymentCode.CommonCoupons);
+            var isContainsCoupons = request.TicketSourcePayments.Any(o => o.PayMethodCode == (int)PaymentCode.CommonCoupons);
 
             // Refused when exactly one third-party payment sits beside a common coupon; two or
             // more third-party payments with a coupon pass this check.
             var thirdPayMethods = _paymentRepository.GetThirdPayments(true, true);
             // 单据上只有一个第三方支付方式且使用了券
-            if (request.TicketPaymentsSource
+            if (request.TicketSourcePayments
                 .Where(o => thirdPayMethods.Any(p => IsSamePaymentMethod(o, p)))
                 .ToList().Count == 1 && isContainsCoupons)
             {
@@ -128,7 +128,7 @@ namespace PeltaLin.TicketModule.Models
                 {
                     // Codes are compared as text, so a payment code of 12 matches a switch code
                     // "12" only with no padding or spaces.
-                    if (request.TicketPaymentsSource.Where(o => o.PayMethodCode.HasValue).Any(o => customerPointPaySwitches.Any(target => target.code == o.PayMethodCode.ToString())))
+                    if (request.TicketSourcePayments.Where(o => o.PayMethodCode.HasValue).Any(o => customerPointPaySwitches.Any(target => target.code == o.PayMethodCode.ToString())))
                     {
                         message = "外部会员积分支付不支持部分退！".Localize();
                         return false;
@@ -143,11 +143,11 @@ namespace PeltaLin.TicketModule.Models
 
                 if (couponPaySwitches.Any())
                 {
-                    var isCommonCoupons = request.TicketPaymentsSource?.Any(o1 => couponPaySwitches.Any(o2 => (o2.PaymethodCode) == (o1.PayMethodCode ?? 0))) == true;
+                    var isCommonCoupons = request.TicketSourcePayments?.Any(o1 => couponPaySwitches.Any(o2 => (o2.PaymethodCode) == (o1.PayMethodCode ?? 0))) == true;
                     if (isCommonCoupons)
                     {
                         // 这边是直接支付的券，不支持部分退
-                        var payment = request.TicketPaymentsSource?.Where(o1 => couponPaySwitches.Any(o2 => o2.PaymethodCode == (o1.PayMethodCode ?? 0)) == false)?.Sum(o => o.Amount);
+                        var payment = request.TicketSourcePayments?.Where(o1 => couponPaySwitches.Any(o2 => o2.PaymethodCode == (o1.PayMethodCode ?? 0)) == false)?.Sum(o => o.Amount);
                         // With no items to refund, the total is 0 and this check always passes.
                         var itemTotalAmount = request.TicketItems?.Sum(o => o.RefundTotalAmount) ?? 0;
                         if (itemTotalAmount > (payment ?? 0))
@@ -164,7 +164,7 @@ namespace PeltaLin.TicketModule.Models
 
             // Applies in every mode, so a payment using any of these configured codes refuses the
             // refund outright.
-            if (configs.Any() && request.TicketPaymentsSource.Any(o => configs.Any(c => c.PaymethodCode == o.PayMethodCode)))
+            if (configs.Any() && request.TicketSourcePayments.Any(o => configs.Any(c => c.PaymethodCode == o.PayMethodCode)))
             {
                 message = "本单据不支持退货！".Localize();
                 return false;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using System;
-using PosTouch.Common;
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PeltaLin.TicketModule.Models

@@ -10,8 +10,6 @@ using PeltaLin.Infrastructure;
 using System;
 using System.Collections.Generic;
 using PosCheckout;
-using PosTouch.Common;
-using Common.Cache;
 using System.Linq;
 using PeltaLin.Infrastructure.Data.Log;
 

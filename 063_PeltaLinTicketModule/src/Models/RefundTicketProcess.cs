@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using cn.dalrerio.peltalin.checkout.vo;
-using cn.dalrerio.peltalin.checkout.vo.enums;
 using Newtonsoft.Json;
 using PeltaLin.Core.Json;
 using PeltaLin.Domain.Events;
@@ -107,7 +106,7 @@ namespace PeltaLin.TicketModule.Models
 
                     request.Ticket = ticket;
                     request.TicketItems = ticketItems;
-                    request.TicketPayments = ticketPayments;
+                    request.Payments = ticketPayments;
                     if (!repository.AddTicket(request))
                     {
                         message = string.Format("保存退货单失败：{0}".Localize(), ticket.UId);// "保存退货单失败：{0}"

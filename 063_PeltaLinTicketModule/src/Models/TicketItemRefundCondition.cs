@@ -2,15 +2,11 @@ using System;
 using System.Linq;
 using cn.dalrerio.peltalin.checkout.vo;
 using PosCheckout;
-using PosCheckout.Common;
-using PosCheckout.Common.Models.Responses;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PosTouch.Common.Utilities;
-using PeltaLin.TicketModule.Services;
 
 namespace PeltaLin.TicketModule.Models
 {
@@ -24,11 +20,11 @@ namespace PeltaLin.TicketModule.Models
         {
             message = string.Empty;
             //部分退货
-            if (request.TicketItemsSource != null && request.Mode == TicketRefundServiceMode.PartialRefund)
+            if (request.TicketSourceItems != null && request.Mode == TicketRefundServiceMode.PartialRefund)
             {
                 // Stops at the first offending line, so the message names only the first rule
                 // broken.
-                foreach (var ticketItem in request.TicketItemsSource)
+                foreach (var ticketItem in request.TicketSourceItems)
                 {
                     if (ticketItem.discountDetails != null)
                     {
@@ -53,7 +49,7 @@ namespace PeltaLin.TicketModule.Models
                 // All three must hold: grouped (GroupUId > 0), in a package, and carrying a
                 // pass-card cost; a package line with zero pass cost may still be partially
                 // refunded.
-                if (request.TicketItemsSource.Any(o => o.GroupUId > 0 && !string.IsNullOrEmpty(o.PackageUid) && o.CustomerPassProductCost > 0 ))
+                if (request.TicketSourceItems.Any(o => o.GroupUId > 0 && !string.IsNullOrEmpty(o.PackageUid) && o.CustomerPassProductCost > 0 ))
                 {
                     message = "存在套餐次卡商品，不支持部分退货，请重新选择！".Localize();
                     return false;

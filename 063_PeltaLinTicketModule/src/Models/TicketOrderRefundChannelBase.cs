@@ -55,19 +55,19 @@ namespace PeltaLin.TicketModule.Models
                 throw new ArgumentException();
             }
 
-            if (request.TicketItemsSource == null)
+            if (request.TicketSourceItems == null)
             {
                 throw new ArgumentException();
             }
 
             // A ticket with no payment records throws rather than returning false.
-            if (request.TicketPaymentsSource == null || !request.TicketPaymentsSource.Any())
+            if (request.TicketSourcePayments == null || !request.TicketSourcePayments.Any())
             {
                 throw new ArgumentException();
             }
 
             // Only whole-order mode is accepted. A partial request routed here throws.
-            if (request.Mode != TicketRefundServiceMode.OrderRefund)
+            if (request.Mode != TicketRefundServiceMode.RefundOrder)
             {
                 throw new InvalidOperationException();
             }
@@ -106,7 +106,7 @@ namespace PeltaLin.TicketModule.Models
             }
 
             //  初始化TicketPayments
-            request.TicketPayments = request.TicketPayments ?? new System.Collections.Generic.List<TicketPayment>();
+            request.Payments = request.Payments ?? new System.Collections.Generic.List<TicketPayment>();
 
             #endregion
 

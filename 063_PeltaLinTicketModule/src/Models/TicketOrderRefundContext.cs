@@ -148,7 +148,7 @@ namespace PeltaLin.TicketModule.Models
                             // Matched only by pay method code, so when the ticket holds several
                             // payments with one code, the first one supplies the UId, name and
                             // ticket id.
-                            var ticketPayment = request.TicketPaymentsSource?.FirstOrDefault(o => o.PayMethodCode == refundPayment.payMethodCode);
+                            var ticketPayment = request.TicketSourcePayments?.FirstOrDefault(o => o.PayMethodCode == refundPayment.payMethodCode);
 
                             PayDeviceResult payDeviceResult = ticketPayment?.PayDeviceResult;
                             // The local pay history always wins; when it is blank the device

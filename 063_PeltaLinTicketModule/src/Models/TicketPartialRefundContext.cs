@@ -93,7 +93,7 @@ namespace PeltaLin.TicketModule.Models
         {
             NeedRefundAmount = Request.RefundTotalAmount;
             _pendingRefundPayments.Clear();
-            Request.TicketPayments?.Clear();
+            Request.Payments?.Clear();
         }
 
         private IEnumerable<RefundablePayment> GetRefundablePayments(TicketRefundServiceRequestModel request, ValidateTicketResponseModel validateTicketResponseModel)

@@ -198,22 +198,22 @@ namespace PeltaLin.TicketModule.Models
 
             // Items and payments are only loaded when null; an empty list already supplied passes
             // without a reload, but an empty list loaded from the repository fails.
-            if (data.TicketItemsSource == null)
+            if (data.TicketSourceItems == null)
             {
                 var ticketRep = ObjectsContainer.GetObject<ITicketRepository>();
-                data.TicketItemsSource = ticketRep.GetTicketItemByTicketId(data.TicketSourceUid);
-                if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
+                data.TicketSourceItems = ticketRep.GetTicketItemByTicketId(data.TicketSourceUid);
+                if (data.TicketSourceItems == null || !data.TicketSourceItems.Any())
                 {
                     message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                     return false;
                 }
             }
 
-            if (data.TicketPaymentsSource == null)
+            if (data.TicketSourcePayments == null)
             {
                 var ticketRep = ObjectsContainer.GetObject<ITicketRepository>();
-                data.TicketPaymentsSource = ticketRep.GetTicketPaymentByTicketId(data.TicketSourceUid);
-                if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
+                data.TicketSourcePayments = ticketRep.GetTicketPaymentByTicketId(data.TicketSourceUid);
+                if (data.TicketSourcePayments == null || !data.TicketSourcePayments.Any())
                 {
                     message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                     return false;

@@ -104,7 +104,7 @@ namespace PeltaLin.TicketModule.Models
             message = "";
                 var ticketlist = new List<Ticket>() {ticket};
 
-                if (ObjectsContainer.GetObject<ITicketServices>().SubmitTicket_new(ticketlist, ref message))
+                if (ObjectsContainer.GetObject<ITicketServices>().SubmitTicket_new(ticketlist, out message))
                 {
                     result = ObjectsContainer.GetObject<ITicketRepository>().UpdateTicketSentState(ticket.UId, 0);
                 }

@@ -1,6 +1,4 @@
 using System.Linq;
-using PosCheckout.Common.Utilities.Services;
-using PosCheckout.Common.Utilities.Services.Implementations;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -43,13 +41,13 @@ namespace PeltaLin.TicketModule.Models
                 return false;
             }
             // An empty item list fails just like a null one, because Any() is false.
-            if (request.TicketItemsSource == null || !request.TicketItemsSource.Any())
+            if (request.TicketSourceItems == null || !request.TicketSourceItems.Any())
             {
                 message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                 return false;
             }
             // A source ticket with no payments is refused, even a zero-amount one.
-            if (request.TicketPaymentsSource == null || !request.TicketPaymentsSource.Any())
+            if (request.TicketSourcePayments == null || !request.TicketSourcePayments.Any())
             {
                 message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                 return false;

@@ -104,26 +104,26 @@ namespace PeltaLin.TicketModule.Models
             // key.
             data.TicketSourceUid = data.TicketSource.UId;
 
-            if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
+            if (data.TicketSourceItems == null || !data.TicketSourceItems.Any())
             {
                 var ticketRepository =
                     ObjectsContainer.GetObject<ITicketRepository>();
-                data.TicketItemsSource = ticketRepository.GetTicketItemByTicketId(data.TicketSourceUid);
+                data.TicketSourceItems = ticketRepository.GetTicketItemByTicketId(data.TicketSourceUid);
 
-                if (data.TicketItemsSource == null || !data.TicketItemsSource.Any())
+                if (data.TicketSourceItems == null || !data.TicketSourceItems.Any())
                 {
                     message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据明细信息缺失！");
                     return false;
                 }
             }
 
-            if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
+            if (data.TicketSourcePayments == null || !data.TicketSourcePayments.Any())
             {
                 var ticketRepository =
                     ObjectsContainer.GetObject<ITicketRepository>();
-                data.TicketPaymentsSource = ticketRepository.GetTicketPaymentByTicketId(data.TicketSourceUid);
+                data.TicketSourcePayments = ticketRepository.GetTicketPaymentByTicketId(data.TicketSourceUid);
 
-                if (data.TicketPaymentsSource == null || !data.TicketPaymentsSource.Any())
+                if (data.TicketSourcePayments == null || !data.TicketSourcePayments.Any())
                 {
                     message = "Key_Refund_Ticket_Source_Error".Localize("Full", "退货源单据支付信息缺失！");
                     return false;

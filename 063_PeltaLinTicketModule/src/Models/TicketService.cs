@@ -10,10 +10,8 @@ using PeltaLin.Infrastructure.Net.Http;
 using PeltaLin.Infrastructure.Net.Http.Platform;
 using PeltaLin.Infrastructure.Net.Http.Linq;
 using PeltaLin.Infrastructure.Data.Log;
-using PosTouch.Common;
 using PosTouch;
 using PosTouch.DAL;
-using PosTouch.Common.Utils;
 
 namespace PeltaLin.TicketModule.Models
 {

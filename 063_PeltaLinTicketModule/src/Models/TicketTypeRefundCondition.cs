@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PosCheckout;
-using PosCheckout.Common;
-using PosCheckout.Common.Models.Responses;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PosTouch.Common.Utilities;
-using PeltaLin.TicketModule.Services;
 using System.Windows.Ink;
 using PeltaLin.Domain.Services.Implementations;
 
@@ -79,7 +75,7 @@ namespace PeltaLin.TicketModule.Models
                     var fold = ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.KEY_AllowBusinessDistrictPlatformTicketRefund, "0");
                     if (fold)
                     {
-                        if (request.TicketPaymentsSource.Any(o => o.PayMethodCode == 96))
+                        if (request.TicketSourcePayments.Any(o => o.PayMethodCode == 96))
                         {
                             message = "该商圈平台订单不允许退货！".Localize();
                             return false;

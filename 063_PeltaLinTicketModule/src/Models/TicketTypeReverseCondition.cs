@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using PosCheckout;
-using PosCheckout.Common;
-using PosCheckout.SalesProcess;
-using PosCheckout.Service;
-using PosCore;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

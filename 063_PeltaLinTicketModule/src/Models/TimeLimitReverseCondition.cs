@@ -1,5 +1,4 @@
 using System;
-using PosCore;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

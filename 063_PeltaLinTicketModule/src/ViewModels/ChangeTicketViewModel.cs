@@ -5,7 +5,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
-using PosTouch.Common;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,8 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Exceptions;
-using PeltaLin.Domain.Logger;
-using PeltaLin.Domain.Messages;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
@@ -11,7 +8,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PosCheckout.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

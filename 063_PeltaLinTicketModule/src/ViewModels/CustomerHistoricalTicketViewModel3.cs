@@ -2,7 +2,6 @@ using PeltaLin.TicketModule.Models;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.QueryResult;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure;
 using PosTouch;

@@ -1,7 +1,6 @@
 using PeltaLin.TicketModule.Models;
 using Newtonsoft.Json;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.ExchangeModalEnumervants;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Events;

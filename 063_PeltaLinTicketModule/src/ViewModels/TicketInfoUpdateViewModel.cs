@@ -9,10 +9,8 @@ using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Printer;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.Util;
 
 namespace PeltaLin.TicketModule.ViewModels
 {

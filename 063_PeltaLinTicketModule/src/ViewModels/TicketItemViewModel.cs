@@ -5,7 +5,6 @@ using PeltaLin.Core;
 using System.Windows;
 using PeltaLin.Domain.Objects;
 using static PeltaLin.Domain.Objects.SystemSettingKey;
-using PeltaLin.Domain.Objects.ObjectMapper;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

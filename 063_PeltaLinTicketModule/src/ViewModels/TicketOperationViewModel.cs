@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Core.Json;
-using PeltaLin.Core.Network;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Printer;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.Util;
 using PeltaLin.TicketModule.Models;
 using System.Windows.Input;
 

@@ -1,6 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Logger;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PosTouch;
 using PosTouch.P;
-using PosTouch.Unitilty;
 using System;
 using System.Collections.Generic;
 using System.Linq;

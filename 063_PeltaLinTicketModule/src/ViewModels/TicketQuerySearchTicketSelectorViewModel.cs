@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Localize;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;

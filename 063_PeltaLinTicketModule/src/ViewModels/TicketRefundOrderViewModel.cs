@@ -5,7 +5,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
-using PeltaLin.TicketModule.Modules;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PeltaLin.Core;
-using PeltaLin.Core.CoreAttribute;
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

@@ -8,7 +8,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Util.Messages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

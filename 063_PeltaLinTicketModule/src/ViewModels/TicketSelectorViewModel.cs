@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PeltaLin.TicketModule.Properties;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.Core;

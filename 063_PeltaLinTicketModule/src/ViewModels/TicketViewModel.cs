@@ -4,7 +4,6 @@ using System.Windows;
 using PosCheckout;
 using PeltaLin.Core;
 using PosTouch;
-using PosTouch.Common;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;

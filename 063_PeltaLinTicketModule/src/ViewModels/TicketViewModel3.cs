@@ -15,7 +15,6 @@ using PeltaLin.TicketModule.Models;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using PeltaLin.Domain.Extensions;
 
 namespace PeltaLin.TicketModule.ViewModels
 {

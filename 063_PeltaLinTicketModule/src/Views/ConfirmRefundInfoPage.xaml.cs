@@ -1,4 +1,3 @@
-using PeltaLin.Resources;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit.Controls;
 using System.Collections.Generic;
@@ -23,7 +22,7 @@ namespace PeltaLin.TicketModule.Views
         }
         private void ConfirmClick(object sender, System.Windows.RoutedEventArgs e)
         {
-            DialogResult = MessageBoxResult.YES;
+            DialogResult = MessageBoxResult.Yes;
             CloseWindow();
         }
 
@@ -37,7 +36,7 @@ namespace PeltaLin.TicketModule.Views
             base.OnWindowClosed();
             // Read after close so every way of closing, including the close box, yields false
             // unless confirm set YES.
-            ContinueRefund = DialogResult == MessageBoxResult.YES;
+            ContinueRefund = DialogResult == MessageBoxResult.Yes;
         }
     }
 }

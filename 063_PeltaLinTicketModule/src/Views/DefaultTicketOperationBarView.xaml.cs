@@ -1,17 +1,12 @@
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Resources;
-using PeltaLin.TicketModule.Events;
 using PeltaLin.TicketModule.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.ExtensionMethods;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.UIKit.Utils;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Services;
-using PeltaLin.TicketModule.Enums;
 using PeltaLin.TicketModule.Views;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using PeltaLin.Domain.Base;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
@@ -10,9 +9,6 @@ using PeltaLin.TicketModule.ViewModels;
 using PeltaLin.UIKit.ShortcutKey;
 using PeltaLin.Domain.Objects;
 using System.Windows.Threading;
-using PeltaLin.UIKit.ShortcutKey.Extensions;
-using PeltaLin.Domain.TransactionExceptionOperate.TransactionBusinessHandler.EventArgs;
-using PeltaLin.UIKit.Services;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Services;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PeltaLin.Domain.Base;
 using PeltaLin.TicketModule.Models;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
@@ -8,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.UIKit.ShortcutKey.Extensions;
 using System.Windows.Threading;
 using System.Collections;
 using PeltaLin.Domain.Objects;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
 using System.Collections.ObjectModel;
 using PeltaLin.Domain.Events;
-using PeltaLin.UIKit.Extensions;
 using PeltaLin.Domain.Services;
 namespace PeltaLin.TicketModule.Views
 {

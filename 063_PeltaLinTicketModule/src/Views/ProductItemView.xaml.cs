@@ -4,7 +4,6 @@ using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;
 using PeltaLin.Domain.Objects;
 using System.Collections.ObjectModel;
-using PeltaLin.UIKit.Extensions;
 using PeltaLin.Domain.Services;
 
 namespace PeltaLin.TicketModule.Views

@@ -10,9 +10,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.ViewModels;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Localization;
-using PeltaLin.UIKit.Navigation;
-using PeltaLin.UIKit.View;
 
 namespace PeltaLin.TicketModule.Views
 {

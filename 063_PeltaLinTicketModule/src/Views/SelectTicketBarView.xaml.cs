@@ -1,7 +1,5 @@
-using PeltaLin.Resources;
 using PeltaLin.TicketModule.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.ExtensionMethods;
 using System.Windows;
 using System.Windows.Controls;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;

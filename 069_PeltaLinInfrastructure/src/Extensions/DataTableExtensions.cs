@@ -28,7 +28,7 @@ namespace PeltaLin.Infrastructure.Extensions
             return list;
         }
 
-        public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this DataTable dt, Func<DataRow, TKey> keySelector, Func<DataRow, TValue> creator)
+        public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this DataTable dt, Func<DataRow, TKey> keySelector, Func<DataRow, TValue> creator, bool AutoDisposeDataTable = false)
         {
             var result = new Dictionary<TKey, TValue>();
             foreach (DataRow row in dt.Rows)
@@ -36,6 +36,10 @@ namespace PeltaLin.Infrastructure.Extensions
                 // When two rows give the same key, the later row overwrites the earlier one
                 // instead of throwing.
                 result[keySelector(row)] = creator(row);
+            }
+            if (AutoDisposeDataTable)
+            {
+                dt.Dispose();
             }
             return result;
         }

@@ -12,6 +12,7 @@ using PeltaLin.Comm.Serialize;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Core;
+using PrintObject = PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintObject;
 
 namespace PeltaLin.PrintService
 {
@@ -79,10 +80,15 @@ namespace PeltaLin.PrintService
             return template;
         }
 
+        // The ticket size is fixed by the constructor, so a client printer size is not used.
+        public void SetClientPrinterSize(int? printSize)
+        {
+        }
+
         public TemplateInfo GetTemplateInfo(IEnumerable<IPrintAdapter> printers)
         {
             // Always selects the NewTagTextOptimization processor, whatever printers are passed.
-            return new TemplateInfo() { LabelPrintingTemplateType = TemplateProcessorType.NewTagTextOptimization };
+            return new TemplateInfo() { LabelPrintingTemplateType = TemplateProcessorType.TagTextTemplate };
         }
 
         public string Pretreatment(object model, string tpl, object source = null, IEnumerable sourceCollection = null)
@@ -114,11 +120,11 @@ namespace PeltaLin.PrintService
             {
                 switch (printSize)
                 {
-                    case SimplePrintTicketSize.Small58:
+                    case SimplePrintTicketSize.Ticket58:
                         return 32;
-                    case SimplePrintTicketSize.Middle80:
+                    case SimplePrintTicketSize.Ticket80:
                         return 48;
-                    case SimplePrintTicketSize.Large110:
+                    case SimplePrintTicketSize.Ticket110:
                         return 64;
                     default:
                         return -1;
@@ -135,11 +141,11 @@ namespace PeltaLin.PrintService
             {
                 switch (printSize)
                 {
-                    case SimplePrintTicketSize.Small58:
+                    case SimplePrintTicketSize.Ticket58:
                         return 58;
-                    case SimplePrintTicketSize.Middle80:
+                    case SimplePrintTicketSize.Ticket80:
                         return 80;
-                    case SimplePrintTicketSize.Large110:
+                    case SimplePrintTicketSize.Ticket110:
                         return 110;
                     default:
                         return 0;

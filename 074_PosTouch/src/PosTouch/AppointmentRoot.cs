@@ -1,18 +1,10 @@
 using System;
 using System.Collections.Generic;
-using PosTouch.API;
 using PosTouch.DAL;
-using PosTouch.Script;
-using AppointmentUI;
 using Newtonsoft.Json;
 using System.Data.SQLite;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Extensions;
-using PeltaLin.Domain.Objects.GiftCard;
-using PeltaLin.Domain.Utility;
 using System.Security.Cryptography.X509Certificates;
-using PosTouch.Printing;
-using PosTouch.Properties;
 using PeltaLin.Domain;
 using System.Security.Cryptography;
 

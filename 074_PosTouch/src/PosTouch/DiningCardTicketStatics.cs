@@ -1,25 +1,5 @@
-using PeltaLin.ApplicationServices;
-using PeltaLin.Common;
-using PeltaLin.Common.Extensions;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Base;
-using PeltaLin.Printing;
-using PeltaLin.Resources;
-using PeltaLin.TicketModule;
-using PeltaLin.Tips;
-using PeltaLin.UIEx;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.Base;
-using PeltaLin.UIKit.CefGlueWeb;
-using PeltaLin.UIKit.Imp;
-using PeltaLin.UIKit.TaleoWeb.Request;
-using PeltaLin.UIKit.TaleoWeb.Response;
-using PeltaLin.Web.Facade;
-using PeltaLin.WPFControls;
-using PeltaLin.WPFControls.ModalDialog;
-using PeltaLin.WPFControls.Topbar;
-using PeltaLin.WPFControls.TouchResponse;
-using PeltaLin.WPFControls.Utility;
 using System;
 using System.Windows;
 

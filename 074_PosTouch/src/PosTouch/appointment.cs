@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PeltaLin.Infrastructure.Log;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch

@@ -8,22 +8,54 @@ namespace PeltaLin
     /// <summary>
     /// Hardware identifiers read through WMI, used to build the device id.
     /// </summary>
-    internal static class HardwareInformation
+    public static class HardwareInformation
     {
-        internal class CpuInformation
+        public class CpuInformation
         {
             public string ProcessorID { get; set; }
+
+            public int NumberOfCores { get; set; }
         }
 
-        internal class DiskInformation
+        public class DiskInformation
         {
             public string SerialNumber { get; set; }
         }
 
+        /// <summary>
+        /// Win32_OperatingSystem's visible memory, in kilobytes as WMI gives it.
+        /// </summary>
+        public class OperatingSystemInformation
+        {
+            public ulong TotalVisibleMemorySize { get; set; }
+
+            public ulong GetTotalVisibleMenorySizeMB()
+            {
+                return TotalVisibleMemorySize / 1024;
+            }
+        }
+
         public static List<CpuInformation> GetCpuInformations()
         {
-            return Query("SELECT ProcessorId FROM Win32_Processor", "ProcessorId")
-                .Select(o => new CpuInformation { ProcessorID = o }).ToList();
+            var result = new List<CpuInformation>();
+            using (var searcher = new ManagementObjectSearcher("SELECT ProcessorId, NumberOfCores FROM Win32_Processor"))
+            {
+                foreach (ManagementBaseObject item in searcher.Get())
+                {
+                    result.Add(new CpuInformation
+                    {
+                        ProcessorID = item["ProcessorId"]?.ToString()?.Trim(),
+                        NumberOfCores = System.Convert.ToInt32(item["NumberOfCores"] ?? 0)
+                    });
+                }
+            }
+            return result;
+        }
+
+        public static OperatingSystemInformation GetOperatingSystemInformation()
+        {
+            var value = Query("SELECT TotalVisibleMemorySize FROM Win32_OperatingSystem", "TotalVisibleMemorySize").FirstOrDefault();
+            return new OperatingSystemInformation { TotalVisibleMemorySize = value == null ? 0UL : ulong.Parse(value) };
         }
 
         public static List<DiskInformation> GetDiskInformations()

@@ -29,6 +29,11 @@ namespace PosTouch
 
         public static List<PromotionComboGroup> PromotionComboGroups { get; set; }
 
+        /// <summary>Combo product of each combo group in the sale, by group uid.</summary>
+        public static Dictionary<long, Product> CURRENTCOMBOGROPRODUCT { get; set; } = new Dictionary<long, Product>();
+
+        public static List<Product> CURRENTCOMBOGROPRODUCTLIST { get; set; }
+
         public static long CURRENTTAKEORDERMARKNO { get; set; }
 
         public static List<long> CURRENTTAKEORDERMARKNOS { get; set; }

@@ -3,6 +3,9 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Formatters;
 using PosTouch.Printer.PrintDataReader.RechargeTicket;
+using PeltaLin.Domain.Objects;
+using PosTouch;
+using PosTouch.P;
 using Xunit;
 
 namespace PeltaLin.Tests.PosTouch
@@ -45,6 +48,27 @@ namespace PeltaLin.Tests.PosTouch
             Assert.Equal("会员充值作废", lines[1]);
             Assert.Contains("作废时间：2024-05-02", lines);
             Assert.Contains("本次充值作废金额：100.00", lines);
+        }
+    
+        [Fact]
+        public void Table_slip_lays_out_the_saved_items_in_ticket_columns()
+        {
+            GlobalProperty.TicketPrintSize = 32;
+            var slip = PressureTableTemp.GetTemplate(new Cashier { Name = "Ann", JobNumber = "007" }, null, null, "A12", 3, "Table 5", 25m, 32);
+            slip.AddContent("Tea", 12.5m, 2, "less ice", 32);
+            slip.AddContent("Grilled salmon with lemon", 0m, 1, null, 32); // wider than 14 columns: wraps
+            Assert.Equal("", slip.AddContent("Tea", 1m, 1, null, 19)); // a ticket narrower than 20 columns gets no row
+
+            var lines = slip.GetCurrentContext().Split('\n');
+
+            Assert.Equal("收银员：Ann（007)", lines[0]);
+            Assert.Equal("牌号：A12", lines[1]);
+            Assert.Equal(new string('-', 32), lines[3]);
+            Assert.Equal("Tea" + new string(' ', 13) + "   12.5   2", lines[5]);
+            Assert.Equal("备注：less ice", lines[6]);
+            Assert.Equal("Grilled salmon" + new string(' ', 8) + "0   1", lines[7]);
+            Assert.Equal(" with lemon", lines[8]);
+            Assert.Equal("总件数：3" + new string(' ', 7) + "   总计：25", lines[10]); // a Chinese character takes two columns
         }
     }
 }

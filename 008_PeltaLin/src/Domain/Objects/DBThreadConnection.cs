@@ -42,7 +42,7 @@ namespace PeltaLin.Domain.Objects
             return GetThreadConnection(db, null, timeout);
         }
 
-        public static DBThreadConnection GetThreadConnection(Databases db, string dbFile, int timeout)
+        public static DBThreadConnection GetThreadConnection(Databases db, string dbFile, int timeout = 1000)
         {
             return new DBThreadConnection(ConnectionPool.GetThreadConnection(db, dbFile, timeout));
         }

@@ -77,6 +77,7 @@ namespace PeltaLin.Domain.Objects
         SystemDB = PosDb,
         ThreadData = PosDb,
         UserDb = PosDb,
-        useMaster = PosDb
+        useMaster = PosDb,
+        PosBasicDB = PosDb
     }
 }

@@ -39,6 +39,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 
         int? PrintSize { get; }
 
+        PrintSortType PrintSortType { get; }
+
+        int? IsPrintDifTasteInSameProduct { get; }
+
         /// <summary>
         /// 对于86等微商城打印器，存在串口打印机发生故障时，立马使用并口连接打印机尝试打印的需求；
         /// 该属性起到的作用是：记录作为后备替代打印机的适配器

@@ -47,6 +47,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// The highest value. A range check on real job kinds runs from 1 to 9.
         /// </summary>
         [Infrastructure.Attributes.EnumDescription("发票小票")]
-        InvoiceTicket = 9
+        InvoiceTicket = 9,
+
+        [Infrastructure.Attributes.EnumDescription("开钱箱并打印")]
+        OpenCashBoxAndPrintPaper = 10
     }
 }

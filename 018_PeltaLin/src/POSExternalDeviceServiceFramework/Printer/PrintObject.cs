@@ -190,6 +190,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
     public class UsbPrinterAddress
     {
         public string DevicePath { get; set; }
+        public IEnumerable<long> RestaurantAreaUids { get; set; }
+        public IEnumerable<int> OrderSources { get; set; }
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace PeltaLin.SystemModule.AIScanRang.Views
             var width = Convert.ToDouble(systemSettingService.GetValue(SystemSettingKey.SCAN_AIRANGEWIDTH, "200"));
             var height = Convert.ToDouble(systemSettingService.GetValue(SystemSettingKey.SCAN_AIRANGEHEIGHT, "200"));
             var _message = ObjectsContainer.GetObject<IMessageController>();
-            var resolution = systemSettingService.GetValue(SystemSettingKey.CPMERA_RESOLUTION, "");
+            var resolution = systemSettingService.GetValue(SystemSettingKey.ProductCameraResolution, "");
 
             // Without a saved resolution the bounds check in Save_Click has nothing real to
             // compare against, so the window stops here.

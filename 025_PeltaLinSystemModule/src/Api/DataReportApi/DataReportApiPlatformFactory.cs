@@ -38,5 +38,10 @@ namespace PeltaLin.SystemModule.Api.DataReportApi
         {
             return dataReportApiHttpRequestOptions;
         }
+
+        public IHttpRequestExecutionWrapper GetExecutionWrapper()
+        {
+            return null;
+        }
     }
 }

@@ -4,7 +4,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.PluginManage.NewVersionAvailable.ViewModels;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Infrastructure;
 
@@ -28,7 +27,7 @@ namespace PeltaLin.SystemModule.SystemInfo.Views
         {
             //设置不再显示
             ISystemSettingRepository mSystemSettingRepository = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
-            mSystemSettingRepository.Set(SystemSettingKey.RemoteToolDeclaration, "1");
+            mSystemSettingRepository.Set(SystemSettingKey.IsRemoteToolDeclarationNotice, "1");
             Close();
         }
 

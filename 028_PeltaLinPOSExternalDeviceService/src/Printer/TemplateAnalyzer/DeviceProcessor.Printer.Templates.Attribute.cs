@@ -608,6 +608,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 			return value;
 		}
 
+		public bool TryGetValue(string key, out string value)
+		{
+			return dicValues.TryGetValue(key, out value);
+		}
+
 		/// <summary>
 		/// 检查输出值是否有效
 		/// </summary>

@@ -13,6 +13,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales
     {
         public decimal Weight { get; set; }
         public bool IsNetWeight { get; set; }
+        public decimal? NetWeight { get; set; }
         public bool IsStable { get; set; }
         public bool IsSuccess { get; set; }
         public string Message { get; set; }

@@ -15,7 +15,7 @@ namespace PeltaLin.SystemModule
         {
             new ApplicationEvent()
                 .AddEventHandler(InitModuleConfig, ThreadOption.BackgroundThread,
-                    false, eventItem => eventItem.ApplicationState == ApplicationState.Startup);
+                    false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
             return true;
         }
 
@@ -46,7 +46,7 @@ namespace PeltaLin.SystemModule
                 //查询设置
                 var systemSettingRepository = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
                 //判断是否启用了设备
-                if (!systemSettingRepository.EqualsValue(SystemSettingKey.RFIDBasketSet, "1"))
+                if (!systemSettingRepository.EqualsValue(SystemSettingKey.IsUseRFIDBasket, "1"))
                 {
                     // This message and the one below are assigned but never passed back on
                     // moduleArgs, so the caller learns nothing about why the request was ignored.
@@ -57,7 +57,7 @@ namespace PeltaLin.SystemModule
                     return;
                 }
                 //判断是启用那个设备
-                var SettingRFIDBasketID = systemSettingRepository.GetValue(SystemSettingKey.SettingRFIDBasketID, "0");
+                var SettingRFIDBasketID = systemSettingRepository.GetValue(SystemSettingKey.RFIDBasketType, "0");
                 // "0" is also the fallback when the setting is absent, so a missing reader
                 // selection shuts down both readers just like an explicit "0".
                 if (SettingRFIDBasketID == "0")
@@ -75,25 +75,25 @@ namespace PeltaLin.SystemModule
                 {
                     if (SettingRFIDBasketID == "1")
                     {
-                        switch (moduleArgs.EventAction)
+                        switch (moduleArgs.DeviceEventAction)
                         {
                             // Connect gives no result back to the caller, while Connection reports
                             // success as an empty message string from the reader.
-                            case ExtDeviceEventAction.Connect:
+                            case ExtDeviceEventAction.RFIDBasketConnectWithoutMsg:
                                 //兼容性代码  销毁另一个设备
                                 RFIDSiKe_DRD.Current.Dispose();
                                 // The other reader is disposed first so that only the selected one
                                 // stays connected when the setting has been switched.
                                 RFIDBasket.Current.ConnectWithoutMsg();
                                 break;
-                            case ExtDeviceEventAction.Connection:
+                            case ExtDeviceEventAction.RFIDBasketConnect:
                                 //兼容性代码  销毁另一个设备
                                 RFIDSiKe_DRD.Current.Dispose();
                                 RFIDBasket.Current.ConnectWithoutMsg(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.ReadTag://备用方法
+                            case ExtDeviceEventAction.RFIDBasketReadContinue://备用方法
                                 // Reading is started before the callback is attached, so any tags
                                 // reported in between are not delivered to
                                 // GetRFIDBasketDataAction.
@@ -102,7 +102,7 @@ namespace PeltaLin.SystemModule
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.ReadTagOnce://标准方法
+                            case ExtDeviceEventAction.RFIDBasketRead://标准方法
                                 RFIDBasket.Current.ReadRFIDLabel(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
@@ -124,19 +124,19 @@ namespace PeltaLin.SystemModule
                                 }
                                 moduleArgs.RetValue = sendDataList;//把key 加入结果记录
                                 break;
-                            case ExtDeviceEventAction.ReadTagStop:
+                            case ExtDeviceEventAction.RFIDBasketReadStop:
                                 RFIDBasket.Current.StopReadRFIDLabel(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.WriteTag:
+                            case ExtDeviceEventAction.RFIDBasketWrite:
                                 // A SendValue that is not a List<RFIDUsedlog> reaches the reader
                                 // as null; success here comes from the reader's return value, not
                                 // from the message.
                                 moduleArgs.IsSuccess = RFIDBasket.Current.WriteRFIDLabel(moduleArgs.SendValue as List<RFIDUsedlog>, out messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.Disconnect:
+                            case ExtDeviceEventAction.RFIDBasketDispose:
                                 // Disconnect only disposes the selected reader; the other one is
                                 // only disposed on Connect, Connection, or when the reader is
                                 // turned off or none is selected.
@@ -146,29 +146,29 @@ namespace PeltaLin.SystemModule
                     }
                     else if (SettingRFIDBasketID == "2")
                     {
-                        switch (moduleArgs.EventAction)
+                        switch (moduleArgs.DeviceEventAction)
                         {
                             // The same dispatch as reader "1" with the roles swapped: RFIDBasket
                             // is disposed and RFIDSiKe_DRD carries out every command.
-                            case ExtDeviceEventAction.Connect:
+                            case ExtDeviceEventAction.RFIDBasketConnectWithoutMsg:
                                 //兼容性代码  销毁另一个设备
                                 RFIDBasket.Current.Dispose();
                                 RFIDSiKe_DRD.Current.ConnectWithoutMsg();
                                 break;
-                            case ExtDeviceEventAction.Connection:
+                            case ExtDeviceEventAction.RFIDBasketConnect:
                                 //兼容性代码  销毁另一个设备
                                 RFIDBasket.Current.Dispose();
                                 RFIDSiKe_DRD.Current.ConnectWithoutMsg(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.ReadTag://备用方法
+                            case ExtDeviceEventAction.RFIDBasketReadContinue://备用方法
                                 RFIDSiKe_DRD.Current.ReadRFIDLabelContinue(out messageString);
                                 RFIDSiKe_DRD.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.ReadTagOnce://标准方法
+                            case ExtDeviceEventAction.RFIDBasketRead://标准方法
                                 RFIDSiKe_DRD.Current.ReadRFIDLabel(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
@@ -187,16 +187,16 @@ namespace PeltaLin.SystemModule
                                 }
                                 moduleArgs.RetValue = sendDataList;//把key 加入结果记录
                                 break;
-                            case ExtDeviceEventAction.ReadTagStop:
+                            case ExtDeviceEventAction.RFIDBasketReadStop:
                                 RFIDSiKe_DRD.Current.StopReadRFIDLabel(out messageString);
                                 moduleArgs.IsSuccess = string.IsNullOrEmpty(messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.WriteTag:
+                            case ExtDeviceEventAction.RFIDBasketWrite:
                                 moduleArgs.IsSuccess = RFIDSiKe_DRD.Current.WriteRFIDLabel(moduleArgs.SendValue as List<RFIDUsedlog>, out messageString);
                                 moduleArgs.Message = messageString;
                                 break;
-                            case ExtDeviceEventAction.Disconnect:
+                            case ExtDeviceEventAction.RFIDBasketDispose:
                                 RFIDSiKe_DRD.Current.Dispose();
                                 break;
                         }

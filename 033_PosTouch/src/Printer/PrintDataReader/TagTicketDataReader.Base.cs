@@ -174,13 +174,13 @@ namespace PosTouch.Printer.PrintDataReader
 		{
 			// Only these adapter types can reach GetPrintAdapters; any other type is dropped here.
 			var printAdapters = printers?.Where(
-				T => T.PrintAdapterType == PrintAdapterType.Normal
-				 || T.PrintAdapterType == PrintAdapterType.USB
-				 || T.PrintAdapterType == PrintAdapterType.Xps
-				 || T.PrintAdapterType == PrintAdapterType.NetworkLabel
-				 || T.PrintAdapterType == PrintAdapterType.USBLabel
-				 || T.PrintAdapterType == PrintAdapterType.Vavo
-				 || T.PrintAdapterType == PrintAdapterType.Vayo);
+				T => T.PrintAdapterType == PrintAdapterType.NetTicketPrinter
+				 || T.PrintAdapterType == PrintAdapterType.USBTicketPrinter
+				 || T.PrintAdapterType == PrintAdapterType.XpsPrinter
+				 || T.PrintAdapterType == PrintAdapterType.NetBarcodePrinter
+				 || T.PrintAdapterType == PrintAdapterType.USBBarcodePrinter
+				 || T.PrintAdapterType == PrintAdapterType.GDIPrinter
+				 || T.PrintAdapterType == PrintAdapterType.TicketGDIPrinter);
 
 			IEnumerable<IPrintAdapter> result = null;
 			// Returns null, not an empty list, when nothing matches or printers is null.
@@ -220,9 +220,9 @@ namespace PosTouch.Printer.PrintDataReader
 					}
 					// A model that is not a BaseTemp is treated as a POS order, so only the area
 					// and source checks that apply to POS run.
-					var orderSourceTemp = temp?.GetOrderSource() ?? OrderSourceTemp.Pos;
+					var orderSourceTemp = temp?.GetOrderSource() ?? OrderSourceTemp.POS;
 
-					if (printer.PrintAdapterType == PrintAdapterType.Normal)
+					if (printer.PrintAdapterType == PrintAdapterType.NetTicketPrinter)
 					{
 						// A positive area on the ticket keeps this printer only if some configured
 						// net printer has no area list or lists that area; a null or empty area
@@ -235,31 +235,31 @@ namespace PosTouch.Printer.PrintDataReader
 						// POS orders skip the source check; other sources need a net printer whose
 						// OrderSources is null or contains the source. An empty OrderSources list
 						// rejects every non-POS source.
-						if (orderSourceTemp != OrderSourceTemp.Pos && (printer.Settings?.NetPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
+						if (orderSourceTemp != OrderSourceTemp.POS && (printer.Settings?.NetPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
 						{
 							continue;
 						}
 					}
-					else if (printer.PrintAdapterType == PrintAdapterType.Xps)
+					else if (printer.PrintAdapterType == PrintAdapterType.XpsPrinter)
 					{
 						if (temp?.RestaurantAreaUid > 0 && (printer.Settings?.XpsPrinters?.Any(o => o.RestaurantAreaUids?.Any() != true || o.RestaurantAreaUids.Any(p => p == temp?.RestaurantAreaUid)) != true))
 						{
 							continue;
 						}
 
-						if (orderSourceTemp != OrderSourceTemp.Pos && (printer.Settings?.XpsPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
+						if (orderSourceTemp != OrderSourceTemp.POS && (printer.Settings?.XpsPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
 						{
 							continue;
 						}
 					}
-					else if (printer.PrintAdapterType == PrintAdapterType.USB)
+					else if (printer.PrintAdapterType == PrintAdapterType.USBTicketPrinter)
 					{
 						if (temp?.RestaurantAreaUid > 0 && (printer.Settings?.UsbPrinters?.Any(o => o.RestaurantAreaUids?.Any() != true || o.RestaurantAreaUids.Any(p => p == temp?.RestaurantAreaUid)) != true))
 						{
 							continue;
 						}
 
-						if (orderSourceTemp != OrderSourceTemp.Pos && (printer.Settings?.UsbPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
+						if (orderSourceTemp != OrderSourceTemp.POS && (printer.Settings?.UsbPrinters?.Any(o => o.OrderSources == null || o.OrderSources.Any(p => p == (int)orderSourceTemp)) != true))
 						{
 							continue;
 						}
@@ -270,24 +270,24 @@ namespace PosTouch.Printer.PrintDataReader
 
 				// Total printers of a type are added only when no regular printer of that type
 				// survived filtering, so they act as a fallback per type.
-				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.Normal) != true)
+				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.NetTicketPrinter) != true)
 				{
-					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.Normal && (o.Settings?.IsTotalPrinter ?? false)));
+					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.NetTicketPrinter && (o.Settings?.IsTotalPrinter ?? false)));
 				}
 
-				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.Xps) != true)
+				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.XpsPrinter) != true)
 				{
-					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.Xps && (o.Settings?.IsTotalPrinter ?? false)));
+					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.XpsPrinter && (o.Settings?.IsTotalPrinter ?? false)));
 				}
 
-				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.USB) != true)
+				if (printAdapters?.Any(o => o.PrintAdapterType == PrintAdapterType.USBTicketPrinter) != true)
 				{
-					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.USB && (o.Settings?.IsTotalPrinter ?? false)));
+					printAdapters.AddRange(printers.Where(o => o.PrintAdapterType == PrintAdapterType.USBTicketPrinter && (o.Settings?.IsTotalPrinter ?? false)));
 				}
 
 				// Label, USB label and other types bypass area and source filtering; Contains
 				// stops a printer already kept in the loop from being added twice.
-				printAdapters.AddRange(printers.Where(o => o.PrintAdapterType != PrintAdapterType.Normal && o.PrintAdapterType != PrintAdapterType.Xps && o.PrintAdapterType != PrintAdapterType.USB && !printAdapters.Contains(o)));
+				printAdapters.AddRange(printers.Where(o => o.PrintAdapterType != PrintAdapterType.NetTicketPrinter && o.PrintAdapterType != PrintAdapterType.XpsPrinter && o.PrintAdapterType != PrintAdapterType.USBTicketPrinter && !printAdapters.Contains(o)));
             }
 
 			return printAdapters;
@@ -300,10 +300,10 @@ namespace PosTouch.Printer.PrintDataReader
 		/// <returns></returns>
 		protected virtual TemplateProcessorType OnGetTemplateProcessorType(bool isDriveAdapter)
 		{
-			var tempType = TemplateProcessorType.TgitcPrintKit;
+			var tempType = TemplateProcessorType.TagTextTemplate;
 			if (isDriveAdapter)
 			{
-				tempType = TemplateProcessorType.TgitcDrive;
+				tempType = TemplateProcessorType.TagDriveTemplate;
 			}
 
 			return tempType;
@@ -335,7 +335,7 @@ namespace PosTouch.Printer.PrintDataReader
                     var templateRow = new TemplateRow();
                     // The retry banner is added before the reservation banner, so a ticket that is
                     // both prints the retry banner first.
-                    templateRow.Cells.Add(new TextCell("【补打单】") { Align = CellAlign.Center, FontSizeMode = FontSizeMode.DoubleHeightDoubleWidth });
+                    templateRow.Cells.Add(new TextCell("【补打单】") { Align = CellAlign.Center, FontSizeMode = FontSizeMode.DoubleTallWide });
                     rows.Add(templateRow);
                 }
 
@@ -343,7 +343,7 @@ namespace PosTouch.Printer.PrintDataReader
                 if (temp.IsReservation)
                 {
                     var templateRow = new TemplateRow();
-                    templateRow.Cells.Add(new TextCell("【预约单】") { Align = CellAlign.Center, FontSizeMode = FontSizeMode.DoubleHeightDoubleWidth });
+                    templateRow.Cells.Add(new TextCell("【预约单】") { Align = CellAlign.Center, FontSizeMode = FontSizeMode.DoubleTallWide });
                     rows.Add(templateRow);
                 }
             }

@@ -73,7 +73,7 @@ namespace PosTouch.Printer.PrintDataReader
 
 		void IPrinterInfoProvider.ReportUsed()
 		{
-			DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.CommonPrint, 1);
+			DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.RK_TAG_PRINT_TEMPLATE_USED, 1);
 		}
 		#endregion
 

@@ -49,7 +49,7 @@ namespace PeltaLin.HostExtension.Communication.Common
                     return connMode;
                 }
 
-                connMode = GetUserConfigFromDB(userId, UserConfigKeys.Host_ConnMode);
+                connMode = GetUserConfigFromDB(userId, UserConfigKeys.HostConnMode);
                 return string.IsNullOrEmpty(connMode) ? "0" : connMode;
             }, useCache);
         }

@@ -140,7 +140,7 @@ namespace PeltaLin.HostExtension.Communication.Common
         {
             return GetData<string>(GetHostConnModeCacheKey(userId), () =>
             {
-                string connMode = GetUserConfigFromDB(userId, UserConfigKeys.Host_ConnMode);
+                string connMode = GetUserConfigFromDB(userId, UserConfigKeys.HostConnMode);
                 // An empty or missing setting is treated as mode "0".
                 return string.IsNullOrEmpty(connMode) ? "0" : connMode;
             }, useCache);

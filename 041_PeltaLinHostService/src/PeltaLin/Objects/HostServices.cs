@@ -1,19 +1,11 @@
 using Newtonsoft.Json;
-using PeltaLin.Domain.Cashier.v1;
-using PeltaLin.Domain.Common;
-using PeltaLin.Domain.Common.v1;
-using PeltaLin.Domain.Consts;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.v1;
-using PeltaLin.Domain.Utilities;
 using PeltaLin.HostService.Objects;
+using HostRegisterResponseModel = PeltaLin.HostService.Objects.HostRegisterResponseModel;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Communication.Common;
-using PeltaLin.Infrastructure.Enums;
 using PeltaLin.Infrastructure.Helpers;
-using PeltaLin.Infrastructure.Utilitys;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,7 +41,7 @@ namespace PeltaLin.Objects
             var r = this.DoStoreApiRequest<HostRegisterRequestModel, ApiResult<GetHostResponseModel>>(HostServicePathConsts.GetHost, request, 30 * 1000);
             // On success, msg is empty. On failure, data is null and msg holds the response
             // message.
-            if (r.Status == ResponseStatus.Normal)
+            if (r.Status == ResponseStatus.Success)
             {
                 data = r.Data;
                 msg = string.Empty;
@@ -67,7 +59,7 @@ namespace PeltaLin.Objects
         {
             HostRegisterRequestModel request = new HostRegisterRequestModel();
             var r = this.DoStoreApiRequest<HostRegisterRequestModel, ApiResult<GetHostResponseModels>>(HostServicePathConsts.GetHost2, request, 30 * 1000);
-            if (r.Status == ResponseStatus.Normal)
+            if (r.Status == ResponseStatus.Success)
             {
                 data = r.Data;
                 msg = string.Empty;
@@ -92,7 +84,7 @@ namespace PeltaLin.Objects
                 isReplace = true
             };
             var r = this.DoStoreApiRequest<HostRegisterRequestModel, ApiResult<HostRegisterResponseModel>>(HostServicePathConsts.RegisterHost, request, 30 * 1000);
-            if (r.Status == ResponseStatus.Normal)
+            if (r.Status == ResponseStatus.Success)
             {
                 // keydata is read without a null check, so a Normal response must carry Data. The
                 // keys are stored only when the request succeeds.
@@ -116,7 +108,7 @@ namespace PeltaLin.Objects
                 isReplace = false
             };
             var r = this.DoStoreApiRequest<HostRegisterRequestModel, ApiResult<HostRegisterResponseModel>>(HostServicePathConsts.RegisterHost, request, 30 * 1000);
-            if (r.Status == ResponseStatus.Normal)
+            if (r.Status == ResponseStatus.Success)
             {
                 msg = string.Empty;
                 SetHostRSAKey(r.Data.keydata,r.Data.pubkeydata);

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.Data.Http;
 using PeltaLin.Core.Json;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Text;

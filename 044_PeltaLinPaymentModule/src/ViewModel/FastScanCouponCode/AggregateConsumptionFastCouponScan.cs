@@ -3,7 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Domain.Services;
-using PeltaLin.UIKit.Controls.MineTips;
 using System.Collections.Generic;
 using System.Linq;
 

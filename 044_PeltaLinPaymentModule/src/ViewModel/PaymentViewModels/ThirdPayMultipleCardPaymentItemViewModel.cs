@@ -5,7 +5,6 @@ namespace PeltaLin.PaymentModule.ViewModel.PaymentViewModels
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
-    using PeltaLin.PaymentModule.Services;
 
     /// <summary>
     /// One found stored-value card in the list; keeps its use amount within the card balance and

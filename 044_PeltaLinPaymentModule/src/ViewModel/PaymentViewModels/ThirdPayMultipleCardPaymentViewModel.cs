@@ -7,11 +7,8 @@ namespace PeltaLin.PaymentModule.ViewModel.PaymentViewModels
     using System.Windows;
     using System.Windows.Input;
     using PeltaLin.Core;
-    using PeltaLin.Domain.Base;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
-    using PeltaLin.PaymentModule.Services;
-    using PeltaLin.POSExternalDeviceServiceFramework.CardReader;
     using PosTouch;
 
     /// <summary>

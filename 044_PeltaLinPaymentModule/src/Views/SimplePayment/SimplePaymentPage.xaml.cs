@@ -1,9 +1,9 @@
 using PosCheckout;
 using PeltaLin.Core;
 using PeltaLin.Core.Platform;
-using PeltaLin.Core.Windows;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Services.Implementations;
+using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Controls;
 using System;

@@ -34,7 +34,7 @@ namespace PeltaLin.WebOrderWriteOffModule
             new ApplicationEvent().AddEventHandler(
                 InitModuleConfig, ThreadOption.SameThread, false,
                 eventItem =>
-                { return eventItem.ApplicationState == ApplicationState.Initialized; });
+                { return eventItem.ApplicationState == ApplicationState.ApplicationInitialized; });
 
             return true;
         }

@@ -264,7 +264,7 @@ namespace PeltaLin.WebOrderModule.StoreWebSiteStatus.ViewModels
             }
             // The shop status is sent first and the modes second; the && stops the second call
             // when the first fails, and the local copy is written only when both succeed.
-            if (productOrderServices.SetProductOrderStatus(IsOpenStoreWeb ? 1 : 0, ref msg) && userConfigServices.Save(UserConfigKeys.WebOrderStatus, statusStr, ref msg))
+            if (productOrderServices.SetProductOrderStatus(IsOpenStoreWeb ? 1 : 0, out msg) && userConfigServices.Save(UserConfigKeys.WebOrderStatus, statusStr, out msg))
             {
                 // Keeps the local config in step with the server value that Init reads next time.
                 userConfigRepository.Save(UserConfigKeys.WebOrderStatus, statusStr);

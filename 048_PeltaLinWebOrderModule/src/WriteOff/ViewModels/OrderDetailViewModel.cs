@@ -157,7 +157,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
                 if (State == 4 && KdsState == 0)
                 {
                     string msg = "";
-                    if (!writeOffService.WriteOffOrder(OrderNo, ref msg))
+                    if (!writeOffService.WriteOffOrder(OrderNo, out msg))
                     {
                         if (string.IsNullOrEmpty(msg))
                         {
@@ -203,7 +203,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
             // lambda and read only after LockForWPF returns.
             if (WaitingWorkerThread.LockForWPF("正在核销团购网单，请稍等。。。".Localize(), () =>
             {
-                return this.writeOffService.WriteOffGroupPurchaseOrder(this.OrderUid.ToString(), ref msg);
+                return this.writeOffService.WriteOffGroupPurchaseOrder(this.OrderUid.ToString(), out msg);
             }))
             {
                 msg = "核销成功！".Localize();
@@ -250,7 +250,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
             string msg = "";
             if (WaitingWorkerThread.LockForWPF("正在核销砍价网单，请稍等。。。".Localize(), () =>
             {
-                return this.writeOffService.WriteOffBargainOrder(this.OrderUid.ToString(), ref msg);
+                return this.writeOffService.WriteOffBargainOrder(this.OrderUid.ToString(), out msg);
             }))
             {
                 msg = "砍价核销成功".Localize();

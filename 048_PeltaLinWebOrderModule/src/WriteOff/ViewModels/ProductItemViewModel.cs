@@ -10,7 +10,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
         /// Builds one display row; refundDetailInfo may be null, which leaves RefundInfo unset and
         /// the refund line hidden.
         /// </summary>
-        public ProductItemViewModel(TicketItem ticketItem, RefundInfo refundDetailInfo)
+        public ProductItemViewModel(TicketItem ticketItem, RefundInfo refundDetailInfo = null)
         {
             ProductUid = ticketItem.ProductUId;
             ProductName = ticketItem.Name;

@@ -87,7 +87,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
                 {
                     SocketOrderInfo socketOrderInfo = null;
                     //服务器有订单信息
-                    ObjectsContainer.GetObject<IProductOrderServices>(false).QueryProductOrderInfoForClient(groupPurchaseOrderInfo.productOrderNo, ref socketOrderInfo, ref msg, "");
+                    ObjectsContainer.GetObject<IProductOrderServices>(false).QueryProductOrderInfoForClient(groupPurchaseOrderInfo.productOrderNo, out socketOrderInfo, out msg, "");
 
                     if (socketOrderInfo != null && socketOrderInfo.productOrder != null && socketOrderInfo.productOrderItemList != null)
                     {
@@ -146,7 +146,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
                 {
                     SocketOrderInfo socketOrderInfo = null;
                     //服务器有订单信息
-                    ObjectsContainer.GetObject<IProductOrderServices>(false).QueryProductOrderInfoForClient(bargainOrderInfo.productOrderNo, ref socketOrderInfo, ref msg, "");
+                    ObjectsContainer.GetObject<IProductOrderServices>(false).QueryProductOrderInfoForClient(bargainOrderInfo.productOrderNo, out socketOrderInfo, out msg, "");
 
                     if (socketOrderInfo != null && socketOrderInfo.productOrder != null && socketOrderInfo.productOrderItemList != null)
                     {
@@ -181,7 +181,7 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
                  {
                      // The "hexiao" tag is passed only on this direct web order lookup; the
                      // linked-order lookups pass an empty string.
-                     return productOrderServices.QueryProductOrderInfoForClient(this.Barcode, ref socketOrderInfo, ref msg, "hexiao");
+                     return productOrderServices.QueryProductOrderInfoForClient(this.Barcode, out socketOrderInfo, out msg, "hexiao");
                  }))
             {
                 if (string.IsNullOrEmpty(msg))

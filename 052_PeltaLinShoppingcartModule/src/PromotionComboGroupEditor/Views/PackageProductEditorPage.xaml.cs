@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Model.Catering;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Views;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Core;

@@ -21,7 +21,7 @@ namespace PeltaLin.ShoppingcartModule.Remark.ViewModels
 
         protected override IEnumerable<string> GetCommonRemarks()
         {
-            var userOperationReasons = ObjectsContainer.GetObject<IUserOperationReasonRepository>().GetUserOperationReasonsByType(UserOperationReasonType.FreePresent);
+            var userOperationReasons = ObjectsContainer.GetObject<IUserOperationReasonRepository>().GetUserOperationReasonsByType(UserOperationReasonType.Give);
             return userOperationReasons?.Select(o => o.Detail) ?? new List<string>();
         }
 

@@ -1,7 +1,5 @@
 using PeltaLin.Core;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Proxies.Exceptions;
-using PeltaLin.ShoppingcartModule.Shoppingcart.Commands;
 using PeltaLin.ShoppingcartModule.Remark.ViewModels;
 using System;
 using System.Collections.Generic;

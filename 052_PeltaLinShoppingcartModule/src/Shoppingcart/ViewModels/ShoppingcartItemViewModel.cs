@@ -5,8 +5,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using cn.dalrerio.peltalin.checkout.vo;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Core.Services;
-using PeltaLin.ShoppingcartModule.Shopping.ViewModels;
 
 namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels
 {

@@ -19,7 +19,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.Views
         {
             // The dialog-cancel hotkey closes the page the same way the confirm button does;
             // neither path applies or returns a result.
-            this.AddShortcutKeyPreview(new PeltaLin.Domain.Objects.PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.DIALOG_CANCEL, new Action(() =>
+            this.AddShortcutKeyPreview(new PeltaLin.Domain.Objects.PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.Cancel, new Action(() =>
                 {
                     this.CloseWindow();
                 })));

@@ -21,7 +21,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.Views
         {
             // Alt+Z is only the default for SELECT_GUIDER; the hotkey action type lets a
             // configured key take its place.
-            this.AddShortcutKeyPreview(new PeltaLin.Domain.Objects.PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.SELECT_GUIDER, OnSelectedGuider)
+            this.AddShortcutKeyPreview(new PeltaLin.Domain.Objects.PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.ShoppingcatGuider, OnSelectedGuider)
             {
                 DefaultShortcutKey = new ShortcutKey(Key.Z, ModifierKeys.Alt)
             });

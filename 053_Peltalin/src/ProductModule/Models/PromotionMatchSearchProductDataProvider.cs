@@ -5,7 +5,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.ViewModels;
-using cn.dalrerio.peltalin.checkout.domain;
 
 
 namespace PeltaLin.ProductModule.Models
@@ -57,7 +56,7 @@ namespace PeltaLin.ProductModule.Models
                 OffsetSize = skipSize
             };
             var keyword = searchProductSelector.Keyword;
-            var products = productRepository.GetProductInPromotionProductSelectionRule(promotionProductSelectionRule, keyword, pageInfo, ref recordCount);
+            var products = productRepository.GetProductInPromotionProductSelectionRule(promotionProductSelectionRule, keyword, pageInfo, out recordCount);
             // A null repository result is passed on as null rather than an empty list, so callers
             // must handle null.
             if (products == null)

@@ -70,7 +70,7 @@ namespace PeltaLin.ProductModule.ViewModels
             var total = 0;
             // Asks for page 1 with 10 rows, so at most the first ten matches are shown. total
             // receives the full match count, which is not used here.
-            var result = productRepository.GetProductsWithKeyword(keyword, 1, 10, ref total);
+            var result = productRepository.GetProductsWithKeyword(keyword, 1, 10, out total);
             if (result != null && result.Count() > 0)
             {
                 // The existing collection is cleared and refilled rather than replaced, so

@@ -30,7 +30,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             {
                 // Shown only for the MakeUp industry version. The value is computed on each read
                 // and raises no change notification.
-                return PosClientContext.IndustryVersion == IndustryVersion.MakeUp;
+                return PosClientContext.IndustryVersion == IndustryVersion.Leisure;
             }
         }
 

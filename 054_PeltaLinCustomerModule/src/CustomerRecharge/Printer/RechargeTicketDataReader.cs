@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
-using PosTouch.Common;
 using PosTouch.Printer.PrintDataReader;
 using System.Text;
 
@@ -20,7 +19,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
                 return null;
             }
             var userOptionRepsoitory = ObjectsContainer.GetObject<IUserOptionRepository>();
-            return userOptionRepsoitory.GetNewTemplate(type: PrintTemplateType.会员充值, size: templateSize.Value);
+            return userOptionRepsoitory.GetNewTemplate(printType: null, type: PrintTemplateType.会员充值, size: templateSize.Value);
         }
 
         private static PrintTemplateSize? GetTemplateSize()
@@ -38,14 +37,14 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
                     switch (selectedTicketPrinterSize.Value)
                     {
                         case 58:
-                            return PrintTemplateSize.small;
+                            return PrintTemplateSize.Ticket58;
                         case 80:
-                            return PrintTemplateSize.normal;
+                            return PrintTemplateSize.Ticket80;
                         case 110:
-                            return PrintTemplateSize.big;
+                            return PrintTemplateSize.Ticket110;
                     }
                 }
-                return PrintTemplateSize.normal;
+                return PrintTemplateSize.Ticket80;
             }
         }
 
@@ -64,11 +63,11 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
         /// </summary>
         internal string GetTableCols(PrintTemplateSize? printTemplateSize)
         {
-            if (printTemplateSize == PrintTemplateSize.normal)
+            if (printTemplateSize == PrintTemplateSize.Ticket80)
             {
                 return "#table{18,8,8,14}";
             }
-            if (printTemplateSize == PrintTemplateSize.big)
+            if (printTemplateSize == PrintTemplateSize.Ticket110)
             {
                 return "#table{25,11,11,19}";
             }

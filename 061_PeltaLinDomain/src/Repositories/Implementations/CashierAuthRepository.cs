@@ -1,6 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
-using Log = PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
 using PeltaLin.Infrastructure.Extensions;
 using System;
@@ -44,7 +44,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 // The error is logged and then raised again to the caller, so a failure never
                 // returns false from this method.
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -85,7 +85,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -126,7 +126,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -153,7 +153,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -192,7 +192,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -202,7 +202,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// <summary>
         /// 获取收银员权限表分页显示数据
         /// </summary>
-        public IEnumerable<CashierAuth> GetCashierAuthListPager(out int recordCount, int pageIndex, int pageSize)
+        public IEnumerable<CashierAuth> GetCashierAuthListPager(ref int recordCount, int pageIndex, int pageSize)
         {
             // Rows with a null enable count as enabled, so both queries must keep the same WHERE
             // clause or the record count will not match the page contents.
@@ -266,7 +266,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -302,7 +302,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -342,7 +342,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                 throw ex;
             }
 
@@ -442,7 +442,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync("获取收银员权限时失败：" + ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync("获取收银员权限时失败：" + ex.ToString());
                 throw ex;
             }
             return dic;
@@ -473,7 +473,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync("获取收银员商品分类权限失败：" + ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync("获取收银员商品分类权限失败：" + ex.ToString());
                 throw ex;
             }
             return categoryUids;

@@ -148,7 +148,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 // Uses the thread-bound connection with a 1000 limit instead of opening a new one
                 // per call.
-                using (var conn = DBThreadConnection.GetThreadConnection(threadSameLimitTime: 1000))
+                using (var conn = DBThreadConnection.GetThreadConnection(timeout: 1000))
                 {
                     using (var dt = conn.GetDataTable(sql, new SQLiteParameter("@customerUid", customerUid)))
                     {

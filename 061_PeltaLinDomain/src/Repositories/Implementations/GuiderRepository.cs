@@ -164,7 +164,7 @@ and c.guiderUid = a.uId) WHEN 1 THEN '休' ELSE(CASE(SELECT COUNT(1) FROM hangOr
                 DataTable tagTable;
                 // All three queries run on one thread-bound connection with a long command
                 // timeout. This is unlike the per-call connections used by the other methods.
-                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, sqlCommandTimeout: 1000))
+                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, timeout: 1000))
                 {
                     
                     dt = conn.GetDataTable(cmd, new SQLiteParameter("@productUId", productUId));

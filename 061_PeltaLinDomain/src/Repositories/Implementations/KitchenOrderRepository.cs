@@ -108,7 +108,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                        new SQLiteParameter("@realAmount", order.RealAmount),
                        new SQLiteParameter("@areaUid", order.AreaUid),
                        new SQLiteParameter("@appointmentAutomation", order.AppointmentAutomation),
-                       new SQLiteParameter("@KDSState", (int)OrderState.NotCompleted),
+                       new SQLiteParameter("@KDSState", (int)TVOperateType.Make),
                        new SQLiteParameter("@sendTime",DateTime.Now),
                        new SQLiteParameter("@deliveryType",order.DeliveryType)
                        ) > 0;

@@ -691,7 +691,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// 获取支付设置－合并设置
         /// </summary>
         /// <returns></returns>
-        public PaymethodMergeSetting GetThirdPaymentMergeSetting(int wechatChannel = PayMethodCode.WxpayInStore, int alipayChannel = PayMethodCode.AlipayInStore, int unpayChannel = 86)
+        public PaymethodMergeSetting GetThirdPaymentMergeSetting(int wechatChannel = 13, int alipayChannel = 11, int unpayChannel = 86)
         {
             // Only the earliest-created row is used, since the table is meant to hold a single
             // setting.

@@ -107,7 +107,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 if (!string.IsNullOrEmpty(sqlCondition)) sqlWhereExpression.Append(sqlCondition);
                 // Grouping by barcode collapses the several rows produced by the joins into one
                 // per barcode, and min(p.Series) takes the lowest series found in that group.
-                Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
+                global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
                                                                    + ", c.price timePrice"
                                                                    + ", min(p.Series) minSeries")
                 .From("product p")
@@ -118,7 +118,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 .LeftOuterJoin(new TableClause("PassProductPromotion p2"), "p2.productUid = p.uId")
                 .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
                 .Where(sqlWhereExpression.ToString(), false)
-                .GroupBy(new Select.GroupByClause("p.barcode"), false);
+                .GroupBy(new global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.GroupByClause("p.barcode"), false);
                 var countSql = SqlStatements.Select("count(*)")
                     .From("(" + psql.ToSql() + ")");
                 // countSql is taken before any ORDER BY is added, so the row count is computed on
@@ -190,7 +190,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 }
                 sqlWhereExpression.Append(" AND (IFNULL(p2.uid, 0) == 0 OR (p2.enable = 1 AND p3.enable = 1 AND ifnull(p3.showInRShop, 1) = 1 AND ( (DATETIME('now', 'localtime') < p3.limitEndDateTime) OR (p3.limitEndDateTime IS NULL)))) ");
                 if (!string.IsNullOrEmpty(sqlCondition)) sqlWhereExpression.Append(sqlCondition);
-                Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
+                global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
                                                                    + ", c.price timePrice"
                                                                    + ", min(p.Series) minSeries"
                                                                    + ",p4.atLeastAmount"
@@ -205,7 +205,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
                 .LeftOuterJoin(new TableClause("productcommonattribute p4"), "p.uid = p4.productUid")
                 .Where(sqlWhereExpression.ToString(), false)
-                .GroupBy(new Select.GroupByClause("p.barcode"), false);
+                .GroupBy(new global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.GroupByClause("p.barcode"), false);
                 var countSql = SqlStatements.Select("count(*)")
                     .From("(" + psql.ToSql() + ")");
                 // Sort order is category order first, then the configured product sort type, then
@@ -292,7 +292,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     sqlWhereExpression.Append(" AND  p.uid NOT IN (" + string.Join(",", productSelectorViewSetting.PeriodtimeMenuHideProductUids) + ")");
                 }
                 sqlWhereExpression.Append(" AND (IFNULL(p2.uid, 0) == 0 OR (p2.enable = 1 AND p3.enable = 1 AND ifnull(p3.showInRShop, 1) = 1 AND ( (DATETIME('now', 'localtime') < p3.limitEndDateTime) OR (p3.limitEndDateTime IS NULL)))) ");
-                Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
+                global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
                                                                    + ", c.price timePrice"
                                                                    + ", min(p.Series) minSeries"
                                                                    + ",p4.atLeastAmount"
@@ -307,7 +307,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
                 .LeftOuterJoin(new TableClause("productcommonattribute p4"), "p.uid = p4.productUid")
                 .Where(sqlWhereExpression.ToString(), false)
-                .GroupBy(new Select.GroupByClause("p.barcode"), false);
+                .GroupBy(new global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.GroupByClause("p.barcode"), false);
                 var countSql = SqlStatements.Select("count(*)")
                     .From("(" + psql.ToSql() + ")");
                 psql = psql.OrderBy("ifnull(co.categoryOrder, p.categoryuid)", true);
@@ -349,7 +349,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 sqlWhereExpression.Append(" AND (ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1) ");
                 sqlWhereExpression.Append(" AND ((p.attribute5 IS NULL OR p.attribute5 = '') OR (p.attribute5 IS NOT NULL AND p.attribute7 = 1) OR (p.attribute5 IS NOT NULL AND NOT EXISTS (SELECT uid From product pp WHERE pp.attribute7 = 1 AND p.attribute5 = pp.attribute5))) ");
                 sqlWhereExpression.Append(" AND (IFNULL(p2.uid, 0) == 0 OR (p2.enable = 1 AND p3.enable = 1 AND ifnull(p3.showInRShop, 1) = 1 AND ( (DATETIME('now', 'localtime') < p3.limitEndDateTime) OR (p3.limitEndDateTime IS NULL)))) ");
-                Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
+                global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement psql = SqlStatements.Select("DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath"
                                                                    + ", c.price timePrice"
                                                                    + ", min(p.Series) minSeries"
                                                                    + ",p4.atLeastAmount"
@@ -364,7 +364,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
                 .LeftOuterJoin(new TableClause("productcommonattribute p4"), "p.uid = p4.productUid")
                 .Where(sqlWhereExpression.ToString(), false)
-                .GroupBy(new Select.GroupByClause("p.barcode"), false);
+                .GroupBy(new global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.GroupByClause("p.barcode"), false);
                 var countSql = SqlStatements.Select("count(*)")
                     .From("(" + psql.ToSql() + ")");
                 psql = psql.OrderBy("ifnull(co.categoryOrder, p.categoryuid)", true);

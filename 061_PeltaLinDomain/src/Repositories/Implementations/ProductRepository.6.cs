@@ -27,7 +27,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             // barcode or full barcode -100, a prefix match on pinyin or name -99, a full-barcode
             // prefix -98, and anything else 0. Sorting ascending puts exact hits above prefix hits
             // above plain substring hits.
-            SqlBuilder.Select.SelectStatement sql = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime," +
+            global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement sql = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime," +
                 "ifnull(img.path, 'defaultImage') imgpath, c.price timePrice, (\n" +
                 "    case when p.pinyin =@Condition then -102 \n" +
                 "    when p.name  =@Condition then -101\n" +
@@ -48,7 +48,7 @@ and ((p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or
                 sql.Where(@"IFNULL(p.isCaseProduct, 0) <> 1", false);
             // The count statement is taken before OrderBy is applied, so the count query carries
             // no ordering.
-            SqlBuilder.Select.SelectStatement sqlCount = sql.ToCount();
+            global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement sqlCount = sql.ToCount();
             sql = sql.OrderBy(@"ordernum,p.pinyin,p.name,p.FullBarcode", true);
 
             DataTable dt;
@@ -230,13 +230,13 @@ and ((p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or
         {
             // Grouping by barcode keeps one product per barcode; minSeries is the smallest Series
             // within each group.
-            SqlBuilder.Select.SelectStatement sql = SqlStatements.
+            global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement sql = SqlStatements.
                 Select("b.*, min(b.Series) minSeries")
                 .From(new TableClause("productTagMapping a"))
                 .LeftOuterJoin(new TableClause("product b"), "a.productUid=b.uid")
                 .LeftOuterJoin(new TableClause("productOption c"), "b.uId = c.productUId")
                 .Where("a.productTagUid=@productTagUid and (b.enable IS NULL OR b.enable == 1) AND b.uid IS NOT NULL AND ((b.attribute5 IS NULL OR b.attribute5 = '') OR(b.attribute5 IS NOT NULL AND b.attribute7 = 1))", false)
-                .GroupBy(new SqlBuilder.Select.GroupByClause("b.barcode"), false);
+                .GroupBy(new global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.GroupByClause("b.barcode"), false);
 
             // With isHideFromOrder set, anything hidden from the e-shop is dropped. Otherwise such
             // a product is kept only when it is also flagged hideFromOrder.
@@ -251,7 +251,7 @@ and ((p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or
 
             // The grouped query is wrapped as a subquery so the count is of barcode groups, not
             // mapping rows. It is built before ordering is added.
-            SqlBuilder.Select.SelectStatement sqlCount = SqlStatements.Select("count(*)").From("(" + sql.ToSql() + ")");
+            global::PeltaLin.Infrastructure.Data.SqlBuilder.Select.SelectStatement sqlCount = SqlStatements.Select("count(*)").From("(" + sql.ToSql() + ")");
 
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
             // The user setting picks the sort order. Any value other than 1 to 4 falls back to the

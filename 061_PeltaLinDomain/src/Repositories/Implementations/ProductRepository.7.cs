@@ -13,6 +13,7 @@ using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Persistence;
+using PeltaLin.HostExtension.Common;
 using PeltaLin.Domain.Repositories;
 
 namespace PeltaLin.Domain.Repositories.Implementations

@@ -8,6 +8,7 @@ using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Persistence;
+using PeltaLin.HostExtension.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;

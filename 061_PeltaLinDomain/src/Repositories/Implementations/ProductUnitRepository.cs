@@ -105,7 +105,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             try
             {
                 DataTable dt;
-                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, sqlCommandTimeout: 1000))
+                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, timeout: 1000))
                 {
                     dt = conn.GetDataTable(cmdText, new SQLiteParameter("@productUid", productUId));
                 }
@@ -200,7 +200,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             try
             {
                 DataTable dt;
-                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, sqlCommandTimeout: 1000))
+                using (var conn = DBThreadConnection.GetThreadConnection(Databases.Main, timeout: 1000))
                 {
                     dt = conn.GetDataTable(cmdText);
                 }

@@ -315,7 +315,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return GetNewTemplate(printType, PrintTemplateType.Shopping, size);
         }
 
-        public IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType)
+        public IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType, PrintUseType? useType = null)
         {
             // Returns every enabled template of this type, for any size or printer type.
             var sql = string.Format("SELECT * FROM clientprinttemplate where templateType={0} AND enable=1", (int)printType);
@@ -327,7 +327,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     dataTable = connection.GetDataTable(sql);
                 }
 
-                return dataTable.ToObjects<PrintTemplate>();
+                var templates = dataTable.ToObjects<PrintTemplate>();
+                // With a use type, only templates for all orders or for that use are kept.
+                return useType == null ? templates : templates.Where(t => t.UseType == null || t.UseType == PrintUseType.All || t.UseType == useType).ToList();
             }
             catch (Exception exp)
             {

@@ -6,6 +6,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.WinClient.Product;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

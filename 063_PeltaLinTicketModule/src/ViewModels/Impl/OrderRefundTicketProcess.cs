@@ -1,12 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PosCheckout.Common.Models.Responses;
-using PosCheckout.Common.Services;
-using PosCheckout.Common.Utilities.Services.Implementations;
-using PosCheckout.ViewModels.Base;
-using PosCheckout.ViewModels.Dialog.ViewModels;
-using PosCheckout.ViewModels.Notification;
-using PosCheckout.Views;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
@@ -14,9 +7,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Logging;
 using PeltaLin.TicketModule.Models;
-using PeltaLin.TicketModule.Services;
 
 namespace PeltaLin.TicketModule.ViewModels.Impl
 {

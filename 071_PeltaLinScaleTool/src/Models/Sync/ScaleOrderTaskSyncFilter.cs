@@ -13,7 +13,7 @@ namespace PeltaLin.ScaleTool.Models.Sync
         /// <summary>
         /// Runs only once the sync has reached the Finish state.
         /// </summary>
-        public SyncState FilterInState { get { return SyncState.Finish; } }
+        public SyncState FilterInState { get { return SyncState.SaveToDatabase; } }
 
         public bool Filter(SyncDefinitionItem data)
         {

@@ -25,7 +25,7 @@ namespace PeltaLin.ScaleTool.Models.Sync
                     foreach (SyncDefinitionItem syncDefinitionItem in syncDefinitionItems)
                     {
                         // Entity names that are not in the enum stay Customize and are skipped.
-                        NEWSYNCDSLENUM newSyncDslEnum = NEWSYNCDSLENUM.Customize;
+                        NEWSYNCDSLENUM newSyncDslEnum = NEWSYNCDSLENUM.SyncNone;
                         try
                         {
                             var type = typeof(NEWSYNCDSLENUM);

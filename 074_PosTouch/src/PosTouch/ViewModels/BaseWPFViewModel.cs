@@ -1,9 +1,5 @@
 using PeltaLin.Domain.Log;
 using PeltaLin.Infrastructure.Extensions;
-using PosTouch.Common.Extensions;
-using PosTouch.Common.Helpers;
-using PosTouch.Util.Extensions;
-using PosTouch.Util.Log;
 using PosTouch.Views;
 using System;
 using System.Linq.Expressions;

@@ -11,7 +11,7 @@ namespace PosTouch.ViewModels
             this.SaleGuider = saleGuider;
             this.GuiderName = saleGuider.GuiderName;
             // Every guider type other than Designated gives false.
-            this.IsDesignated = saleGuider.GuiderType == SaleGuiderType.Designated;
+            this.IsDesignated = saleGuider.GuiderType == SaleGuiderType.DESIGNATED;
         }
 
         public GuiderViewModel(SaleGuider saleGuider, string position)

@@ -1,9 +1,6 @@
 using PeltaLin.ApplicationServices;
 using PeltaLin.Domain.Objects;
-using PeltaLin.IUIKit.Attributes;
 using PeltaLin.UIKit;
-using PosTouch.Framework;
-using PosTouch.RetailUI.Helper;
 
 namespace PosTouch.ViewModels
 {

@@ -1,5 +1,4 @@
 using PeltaLin;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;

@@ -1,5 +1,4 @@
 using System;
-using PeltaLin.Common.Extensions;
 using PeltaLin.Core;
 
 namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory

@@ -71,7 +71,7 @@ namespace PeltaLin.SystemModule.PeltaLinAD.Views.Controls
             DependencyProperty.Register("EnableCache", typeof(bool), typeof(ADPresenter), new PropertyMetadata(true));
 
         public static readonly DependencyProperty ADIdProperty =
-            DependencyProperty.Register("ADId", typeof(ADIds), typeof(ADPresenter), new PropertyMetadata(ADIds.Unspecified, OnADIdChanged));
+            DependencyProperty.Register("ADId", typeof(ADIds), typeof(ADPresenter), new PropertyMetadata(ADIds.None, OnADIdChanged));
 
         public static readonly DependencyProperty DefaultImageProperty =
             DependencyProperty.Register("DefaultImage", typeof(ImageSource), typeof(ADPresenter), new PropertyMetadata(null, OnDefaultImageChanged));

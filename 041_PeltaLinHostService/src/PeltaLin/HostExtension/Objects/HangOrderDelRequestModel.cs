@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Cashier.v1;
 using PeltaLin.Domain.Objects;
 using System;
 

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Security;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Models;
 using PeltaLin.ShoppingcartModule.ProductAttributeEditor.ViewModels;

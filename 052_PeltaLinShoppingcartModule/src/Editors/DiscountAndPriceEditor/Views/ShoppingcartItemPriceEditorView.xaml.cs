@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.Models;
 using PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.ViewModels;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;

@@ -19,7 +19,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         }
 
         public override bool IndustryDisplay() {
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
             return true;
         }
 
@@ -31,7 +31,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
             IHangOrderHandler hangOrderHandler = this.ShoppingcartInstance.GetHangOrderHandler();
             if (hangOrderHandler == null) { return; }
             string msg = string.Empty;
-            if (!hangOrderHandler.DoHangOrder(ref msg)) {
+            if (!hangOrderHandler.DoHangOrder(out msg)) {
                 IMessageController messageController = InstanceFactory.Current.GetInstance<IMessageController>();
                 messageController.SetOwner(this.Owner);
                 // On failure the handler's message is shown as it is, even when it is empty.

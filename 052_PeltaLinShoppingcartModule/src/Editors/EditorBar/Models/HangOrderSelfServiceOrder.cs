@@ -37,14 +37,14 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models
             if (!this.Shoppingcart.Items.Any()) { return false; };
 
             // Hidden in the general edition regardless of what the base class decides.
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
 
             return base.IsVisible();
         }
 
         public override bool IndustryDisplay()
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
             return true;
         }
 

@@ -26,7 +26,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         public override bool IsVisible() {
             // Hidden in the general edition and whenever the cart is empty; unlike the other
             // hang-order buttons it does not check ShoppingcartInstance here.
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
             if (this.Shoppingcart == null) { return false; }
             if (!this.Shoppingcart.Items.Any()) { return false; };
 
@@ -34,7 +34,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         }
 
         public override bool IndustryDisplay() {
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
             return true;
         }
 

@@ -18,7 +18,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         }
 
         public override bool IndustryDisplay() {
-            if (PosClientContext.IndustryVersion == IndustryVersion.通用版) { return false; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Normal) { return false; }
 
             return true;
         }

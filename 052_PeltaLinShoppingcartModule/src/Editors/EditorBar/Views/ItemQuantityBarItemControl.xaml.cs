@@ -28,11 +28,11 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Views
         private void ItemQuantityBarItemControl_Loaded(object sender, RoutedEventArgs e)
         {
             //更改商品数量快捷键
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.CHANGE_PRODUCTCOUNT, OnHotKeyChangeProductCount));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangeProductCount, OnHotKeyChangeProductCount));
             //商品减1快捷键
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.PRODUCTMINUSONE, OnProductMinusOne));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductMinusOne, OnProductMinusOne));
             //商品加1快捷键
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.PRODUCTADDONE, OnProductAddOne));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductAddOne, OnProductAddOne));
         }
 
         void OnProductMinusOne()

@@ -4,13 +4,11 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Models;
 using PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models;
-using PeltaLin.Storage;
 using PosTouch;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Umbrella.IO;
 
 namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels;
 using PeltaLin.UIKit.Controls;

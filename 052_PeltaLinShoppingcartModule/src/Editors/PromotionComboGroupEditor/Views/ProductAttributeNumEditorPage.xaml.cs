@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Filter;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

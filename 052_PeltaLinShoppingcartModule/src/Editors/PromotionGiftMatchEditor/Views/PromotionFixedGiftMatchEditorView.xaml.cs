@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.CodeDom.Compiler;
 using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor;
-using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor.ViewModels;
 using PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.ViewModels;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;

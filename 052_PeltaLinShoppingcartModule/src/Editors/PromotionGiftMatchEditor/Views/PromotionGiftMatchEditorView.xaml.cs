@@ -1,5 +1,4 @@
 using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor;
-using PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor.ViewModels;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System.Windows;

@@ -19,7 +19,7 @@ namespace PosTouch.Config.SyncFilters
             get { return new string[] { "SyncAppointment" }; }
         }
 
-        public SyncState FilterInState { get { return SyncState.Add; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
 
         public bool Filter(SyncDefinitionItem item)
         {

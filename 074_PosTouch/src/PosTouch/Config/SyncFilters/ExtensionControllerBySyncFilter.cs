@@ -16,13 +16,13 @@ namespace PosTouch.Config.SyncFilters
             get { return new String[] { "SyncSelfServiceOrder" }; }
         }
 
-        public SyncState FilterInState { get { return SyncState.Add; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
 
         public bool Filter(SyncDefinitionItem data)
         {
             // Rows pass when self-service ordering is on, or for Chinese food when the pay-list
             // dialog setting is anything other than "1".
-            if (settingRepository.GetValue(SystemSettingKey.SelfServiceOrderEnable) == "1" ||
+            if (settingRepository.GetValue(SystemSettingKey.IsReceiveSelfServiceOrder) == "1" ||
                 (PosClientContext.IsChineseFood && settingRepository.GetValue(SystemSettingKey.ShowSelfServiceOrUpdateDialogWhenPayList) != "1"))
             {
                 // The entity name is checked again because this filter's registered name covers

@@ -1,6 +1,5 @@
 using cn.dalrerio.peltalin.sync;
 using cn.dalrerio.peltalin.sync.query;
-using PosTouch.ViewModels;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
@@ -21,7 +20,7 @@ namespace PosTouch.Config.SyncFilters
             get { return new String[] { "LogisticsOrderDistributionInfo" }; }
         }
 
-        public SyncState FilterInState { get { return SyncState.Add; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
 
         public bool Filter(SyncDefinitionItem item)
         {

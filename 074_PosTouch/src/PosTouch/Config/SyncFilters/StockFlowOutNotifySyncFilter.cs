@@ -15,7 +15,7 @@ namespace PosTouch.Config.SyncFilters
             get { return new String[] { "SyncStockFlowOutNotify" }; }
         }
 
-        public SyncState FilterInState { get { return SyncState.Add; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
 
         public bool Filter(SyncDefinitionItem data)
         {

@@ -14,7 +14,7 @@ namespace PosTouch.Config.SyncFilters
             get { return new String[] { "SyncStockFlowOutReturnNotify" }; }
         }
 
-        public SyncState FilterInState { get { return SyncState.Add; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
 
         public bool Filter(SyncDefinitionItem data)
         {

@@ -8,7 +8,7 @@ namespace PosTouch.Config.SyncFilters
     public class SyncAIProductMappingFilter : ISyncFilter
     {
         public IEnumerable<string> FilterSyncEntitieNames => new string[] { "SyncAiStudyResult" };
-        public SyncState FilterInState => SyncState.AfterSyncOperation;
+        public SyncState FilterInState => SyncState.SaveToDatabase;
 
         /// <summary>
         /// Runs after a SyncAiStudyResult sync. On a delete whose first condition parameter is a

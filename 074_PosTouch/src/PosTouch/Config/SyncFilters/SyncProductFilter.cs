@@ -10,7 +10,7 @@ namespace PosTouch.Config.SyncFilters
     {
         public IEnumerable<string> FilterSyncEntitieNames => new string[] { "SyncProduct" };
 
-        public SyncState FilterInState => SyncState.AfterSyncOperation;
+        public SyncState FilterInState => SyncState.SaveToDatabase;
 
         /// <summary>
         /// Runs after a SyncProduct update. When the incoming product has enable == -1, it deletes

@@ -1,6 +1,5 @@
 #region
 
-using PosTouch.ViewModels.Users;
 
 #endregion
 

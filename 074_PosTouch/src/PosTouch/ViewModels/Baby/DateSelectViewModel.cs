@@ -1,4 +1,3 @@
-using PeltaLin.Core.Platform.Log;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

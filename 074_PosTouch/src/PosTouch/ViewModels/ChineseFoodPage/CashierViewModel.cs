@@ -2,22 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PeltaLin.Common.BaiduSpeech;
-using PeltaLin.Common.TimeServices;
 using PeltaLin.Core;
-using PeltaLin.Core.SecurityKey;
-using PeltaLin.Core.SuanniuDevicesCore.WSProtocol.Processor;
-using PeltaLin.Core.WebSocket.Clients;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Caches;
-using PeltaLin.Domain.Factories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.POSExternalDevice;
-using PeltaLin.Domain.Objects.Product;
-using PeltaLin.Domain.Objects.SecurityKey;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Structures;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Objects;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     /// <summary>
     /// Compares group table states with local tickets to find pending orders to fetch or clear.
     /// </summary>
@@ -25,7 +26,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // result.
             return (groupStatuses ?? Enumerable.Empty<TableStatus>())
                 .Where(o => o != null
-                    && o.Status == TableInStatus.Occupied
+                    && o.Status == TableInStatus.Ordered
                     && o.PendingOrderUid.GetValueOrDefault() > 0
                     && !existingPendingOrderUids.Contains(o.PendingOrderUid.GetValueOrDefault()))
                 .Select(o => o.PendingOrderUid.GetValueOrDefault())
@@ -40,7 +41,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             return (groupStatuses ?? Enumerable.Empty<TableStatus>())
                 .Where(o => o != null
-                    && o.Status == TableInStatus.Occupied
+                    && o.Status == TableInStatus.Ordered
                     && o.PendingOrderUid.GetValueOrDefault() > 0)
                 .Select(o => o.PendingOrderUid.GetValueOrDefault())
                 .Distinct()

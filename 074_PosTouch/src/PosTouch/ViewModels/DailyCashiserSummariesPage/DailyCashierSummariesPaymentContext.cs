@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using PeltaLin.CefClient.Presentation;
 using PeltaLin.Infrastructure;
 
 namespace PosTouch.ViewModels.DailyCashiserSummariesPage

@@ -1,4 +1,3 @@
-using PosTouch.Model;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.Keyboards

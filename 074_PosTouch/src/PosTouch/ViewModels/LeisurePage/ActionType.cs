@@ -1,4 +1,3 @@
-using PeltaLin.Persistence.Data;
 using System.Xml.Serialization;
 
 namespace PosTouch.ViewModels.LeisurePage

@@ -1,7 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
-using PosTouch.Controls;
 using PosTouch.Views;
 using System;
 

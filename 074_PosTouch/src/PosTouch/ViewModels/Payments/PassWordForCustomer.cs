@@ -2,23 +2,15 @@ using System.Linq.Expressions;
 using System.Windows;
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure;
-using PeltaLin.CustomerPrivilegeCardModule;
 using PeltaLin.CheckoutManage;
-using PeltaLin.Domain.Utility;
 using PosCheckout;
 using PeltaLin.Core;
 using PeltaLin.Persistence;
 using FenreLor;
-using PeltaLin.UIKit.Utitlity;
-using PosCheckout.Common.Utility;
-using PosTouch.Resources;
 using System.Windows.Controls;
 using Newtonsoft.Json;
 using PeltaLin.ApplicationServices;
-using PeltaLin.ApplicationServices.Interface;
-using PosTouch.Common;
 using PosBar;
-using PosTouch.ViewModels.ShoppingCart;
 namespace PosTouch.ViewModels.Payments
 {
     /// <summary>

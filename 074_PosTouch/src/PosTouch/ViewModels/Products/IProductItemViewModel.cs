@@ -1,5 +1,4 @@
 using PeltaLin.CheckoutManage;
-using PeltaLin.Service;
 using PosTouch.Views;
 using System.Drawing;
 

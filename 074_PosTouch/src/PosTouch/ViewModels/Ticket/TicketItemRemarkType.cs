@@ -1,11 +1,8 @@
 using PosCheckout;
 using PeltaLin;
 using PeltaLin.Domain;
-using PeltaLin.Infrastructure.DAL;
-using PeltaLin.Infrastructure.Messaging;
 using PosTouch.ViewModels.Ticket.ShoppingCart;
 using PeltaLin.Infrastructure;
-using PeltaLin.ApplicationServices.Event;
 
 namespace PosTouch.ViewModels.Ticket
 {

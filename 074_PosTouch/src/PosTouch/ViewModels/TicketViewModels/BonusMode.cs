@@ -1,5 +1,4 @@
 using System;
-using PosTouch.ViewModels.TicketViewModel;
 
 namespace PosTouch.ViewModels.TicketViewModels
 {

@@ -86,6 +86,32 @@ namespace PeltaLin.Domain.Objects
         public string baseUnitName { get; set; }
 
         /// <summary>
+        /// Image path of the product (its cover picture, productImage.path), when the query joins it.
+        /// </summary>
+        public string path { get; set; }
+
+        /// <summary>
+        /// The product's base unit (productUnit of its isBase exchange row), when loaded.
+        /// </summary>
+        public ProductUnit baseUnit { get; set; }
+
+        /// <summary>
+        /// Thumbnail of the image (path with "_60x60" before the extension), when set.
+        /// </summary>
+        public string minPicPath { get; set; }
+
+        /// <summary>
+        /// Lowest amount charged for a timed product (column atLeastAmount); shown instead of the
+        /// sell price when set.
+        /// </summary>
+        public decimal? atLeastAmount { get; set; }
+
+        /// <summary>
+        /// Display name of the product in the RFID shop (from its product attribute row).
+        /// </summary>
+        public string rShopDisplayName { get; set; }
+
+        /// <summary>
         /// An extra barcode of the product that matched a scan (productExtBarcode).
         /// </summary>
         public string ExtBarcode { get; set; }
@@ -148,6 +174,8 @@ namespace PeltaLin.Domain.Objects
                 isCaseProduct = row.GetValue<int>("isCaseProduct"),
                 noStock = row.GetValue<int>("noStock"),
                 baseUnitName = row.GetValue<string>("baseUnitName", null),
+                path = row.GetValue<string>("path", null),
+                atLeastAmount = row.GetNullableValue<decimal>("atLeastAmount"),
                 ExtBarcode = row.GetValue<string>("extBarcode", null),
             };
             if (string.IsNullOrEmpty(product.fullBarcode))

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// product.
     /// </summary>
     [Serializable]
-    public class ProductImage
+    public partial class ProductImage
     {
         public long uId { get; set; }
         public long userId { get; set; }

@@ -19,5 +19,11 @@ namespace PeltaLin.Domain.Objects
         /// What the card may be spent on.
         /// </summary>
         public List<ShoppingCardBasis> Basis { get; set; }
+
+        /// <summary>
+        /// The card's name and its spendable balance.
+        /// </summary>
+        public string Name { get; set; }
+        public decimal BalanceEx { get; set; }
     }
 }

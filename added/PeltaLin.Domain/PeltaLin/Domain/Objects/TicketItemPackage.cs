@@ -14,7 +14,7 @@ namespace PeltaLin.Domain.Objects
         public long PromotionComboGroupUId { get; set; }
         public long GroupBatchUId { get; set; }
         public string Name { get; set; }
-        public decimal Qty { get; set; }
+        public decimal? Qty { get; set; }
         public decimal ExpectQty { get; set; }
         public decimal Price { get; set; }
         public decimal SellPrice { get; set; }

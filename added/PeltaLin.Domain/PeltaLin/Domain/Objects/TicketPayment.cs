@@ -19,6 +19,19 @@ namespace PeltaLin.Domain.Objects
             Collection = 1,
         }
 
+        public TicketPayment()
+        {
+        }
+
+        /// <summary>
+        /// A payment of the given amount by the given method code.
+        /// </summary>
+        public TicketPayment(string payMethod, decimal amount)
+        {
+            PayMethod = payMethod;
+            Amount = amount;
+        }
+
         public long UId { get; set; }
         public long TicketUId { get; set; }
         public string PayMethod { get; set; }
@@ -38,6 +51,18 @@ namespace PeltaLin.Domain.Objects
         public int OperateType { get; set; }
         public List<TicketPaymentDiscount> discountDetails { get; set; }
         public List<TicketAddRequestModel.TicketCashCouponPayItem> ticketCashCouponPayItems { get; set; }
+
+        /// <summary>
+        /// Business amount and received amount of a record payment (columns busiAmount and
+        /// busiReceivedAmount); null when the payment carries none.
+        /// </summary>
+        public decimal? BusiAmount { get; set; }
+        public decimal? BusiReceivedAmount { get; set; }
+
+        /// <summary>
+        /// What the payment device answered for this payment, kept to refund or reverse it.
+        /// </summary>
+        public PeltaLin.POSExternalDeviceServiceFramework.PayDevices.PayDeviceResult PayDeviceResult { get; set; }
 
         public static TicketPayment Create(DataRow row)
         {

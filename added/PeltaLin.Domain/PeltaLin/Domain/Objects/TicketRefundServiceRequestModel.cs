@@ -18,7 +18,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// The refund ticket's payments.
         /// </summary>
-        public IEnumerable<TicketPayment> Payments { get; set; }
+        public List<TicketPayment> Payments { get; set; }
 
         /// <summary>
         /// The refund ticket's items.
@@ -37,5 +37,12 @@ namespace PeltaLin.Domain.Objects
         public IEnumerable<TicketItem> TicketSourceItems { get; set; }
 
         public IEnumerable<TicketPayment> TicketSourcePayments { get; set; }
+
+        /// <summary>
+        /// Total amount refunded by this request, and the kind of refund it is.
+        /// </summary>
+        public decimal RefundTotalAmount { get; set; }
+
+        public TicketRefundServiceMode Mode { get; set; }
     }
 }

@@ -39,7 +39,7 @@ namespace PeltaLin.Domain.Objects
         public int Sort { get; set; }
         public long GroupUId { get; set; }
         public long GroupBatchUId { get; set; }
-        public long BatchAddUid { get; set; }
+        public long? BatchAddUid { get; set; }
         public long OrderBatchUid { get; set; }
         public OrderBatch OrderBatch { get; set; }
         public long BelongHangOrderUId { get; set; }

@@ -43,6 +43,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
 
         public abstract string GetPrintAdapterId();
         public int? PrintSize { get; set; }
+        public PrintSortType PrintSortType { get; set; }
+        public int? IsPrintDifTasteInSameProduct { get; set; }
         public IEnumerable<IPrintAdapter> ReservePrintAdapters { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Enums;
 
 namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
 {

@@ -100,8 +100,8 @@ namespace PosTouch.ViewModels.Products.KitchenPrint
                             ProductUId = item.ProductUId,
                             TableUId = v_Ticket.TableUId,
                             IsKitchenPrint = ((PendingOrderItemAdditionalInfo)item.AdditionalInfo)?.IsKitchenPrint ?? true,  // 优先使用前端传来的值
-                            IsDelayedPrint = (item.DishesStatus == DishesStatus.RecallIn),
-                            IsImmediately = (item.DishesStatus == DishesStatus.Immediately),
+                            IsDelayedPrint = (item.DishesStatus == DishesStatus.DelayedProduction),
+                            IsImmediately = (item.DishesStatus == DishesStatus.UrgentProduction),
                             IsPrintDelayedProductsEnabled = IsPrintDelayedProductsEnabled
                         };
 

@@ -1,6 +1,4 @@
 using PeltaLin;
-using PeltaLin.Infrastructure.DAL;
-using PeltaLin.POSExternalDeviceServiceFramework.ScaleDevice;
 
 namespace PosTouch.ViewModels.Ticket.TicketItemForRetail
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using PosTouch.ViewModels;
-using PosTouch.Common.Forms;
 using PosTouch.ViewModels.DailyCashiserSummariesPage;
 
 namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage

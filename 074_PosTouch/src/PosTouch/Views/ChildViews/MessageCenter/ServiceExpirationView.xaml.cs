@@ -1,4 +1,3 @@
-using PosTouch.ViewModels.Notice.MessageCenter;
 using System;
 using System.Windows;
 using System.Windows.Controls;

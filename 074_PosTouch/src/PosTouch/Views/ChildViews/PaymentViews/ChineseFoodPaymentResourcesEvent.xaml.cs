@@ -1,14 +1,6 @@
-using PeltaLin.Persistence.Data.Account;
-using PeltaLin.Persistence.Logic.Account;
-using PeltaLin.Infrastructure.Common.Functioning;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;
-using PosTouch.ViewModel.ChildViews;
-using PosTouch.ViewModels.ChildViews;
-using PosTouch.ViewModels.Home;
 using PosTouch.ViewModels.Products;
-using PosTouch.Views.ChildViews.Login;
-using PosTouch.Views.ChildViews.NumericKeyboards;
 using System;
 using System.Windows;
 using System.Windows.Controls;

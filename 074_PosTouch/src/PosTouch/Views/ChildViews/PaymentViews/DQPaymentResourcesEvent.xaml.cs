@@ -1,6 +1,5 @@
 using PeltaLin.UIKit;
 using PeltaLin.WPFControls;
-using PosTouch.BLL;
 using PosTouch.ViewModels.Payments;
 using System.Windows;
 using System.Windows.Controls;

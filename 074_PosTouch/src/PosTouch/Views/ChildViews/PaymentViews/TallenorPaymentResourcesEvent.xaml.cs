@@ -1,4 +1,3 @@
-using PosTouch.BLL;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.Payments;
 using System.Windows;

@@ -1,4 +1,3 @@
-using PosTouch.ResourceManagement;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage

@@ -26,6 +26,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private static HashSet<long> weighProductCache;
 
+        /// <summary>
+        /// Whether any customer has a designated product price: null until the first lookup
+        /// after a refresh (RefreshProductCustomerPrice), then true or false.
+        /// </summary>
+        private static bool? HasDesignatedCustomerProductCustomerPrice;
+
         public IEnumerable<PassProductPromotion> GetPassProductPromotionByProductUids(IEnumerable<long> productUids)
         {
             var parameters = UidParameters(productUids, out var inList);

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PosTouch.ViewModels;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Consts;
 
 namespace PosTouch.Views.ChildViews.Appointment.AppointmentForMotherAndBaby
 {

@@ -1,6 +1,5 @@
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Stylers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,3 @@
-using PosBar.Domain.Model.AccountTransaction;
-using PosTouch.Controllers;
-using PosTouch.Controllers.Member;
-using PosTouch.Utility;
-using PosTouch.ViewModels.ChildViewModels.ShoppingcartPage.Adaptor;
-using PosTouch.ViewModels.ChildViewModels.ShoppingcartPage.Leisure;
 using PeltaLin.WPFControls;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using PosTouch.ViewModels.SystemSettings.KitchenPrintSettings;
 using System.Windows;
 using System.Windows.Controls;
 

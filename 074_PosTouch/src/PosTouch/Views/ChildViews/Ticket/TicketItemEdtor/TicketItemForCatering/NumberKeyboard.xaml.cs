@@ -1,7 +1,5 @@
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForCatering
 {
-    using PosTouch.AttachProperties;
-    using PosTouch.ViewModels.Commands;
     using PosTouch.ViewModels.Keyboards;
     using System;
     using System.Collections.Generic;

@@ -1,0 +1,66 @@
+using System;
+using PeltaLin.Core;
+using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Objects;
+
+namespace PeltaLin.PaymentModule
+{
+    /// <summary>
+    /// 【模块入口文件】 The payment module's entry (ModuleManager loads PeltaLin.PaymentModule.dll from the
+    /// module list and calls Init). Held in no part: written from how the rest of the program reaches the
+    /// payment screens. PosTouch and the other modules ask for a payment by raising
+    /// StoreOrderRequestPaymentEvent (PaymentModuleProxy.CreateInstance, the appointment, ticket charge and
+    /// customer recharge screens); this module answers it with the payment page of the order, built
+    /// through PaymentViewControllerFactory, and reports back whether the order was paid.
+    /// </summary>
+    public partial class ModuleMain : PeltaLin.PluginManage.IModule
+    {
+        public bool Init()
+        {
+            new ApplicationEvent().AddEventHandler(
+                InitModuleConfig,
+                ThreadOption.PublisherThread,
+                true,
+                p => p.ApplicationState == ApplicationState.ApplicationInitialized);
+            return true;
+        }
+
+        /// <summary>Nothing is kept between sessions, so there is nothing to reset.</summary>
+        public bool Reset()
+        {
+            return true;
+        }
+
+        private void InitModuleConfig(ApplicationEventArgs obj)
+        {
+            // PaymentViewControllerFactory resolves the controller through the factory.
+            InstanceFactory.Current.MapDelegate<PaymentViewController>(() => new PaymentViewController());
+
+            new StoreOrderRequestPaymentEvent().AddEventHandler(
+                RequestPaymentHandler,
+                ThreadOption.PublisherThread,
+                true);
+        }
+
+        /// <summary>
+        /// Opens the payment (or refund) page of the requested order over the caller's window; the caller
+        /// reads IsSuccessed (paid) afterwards. Without a context there is nothing to pay.
+        /// </summary>
+        internal void RequestPaymentHandler(StoreOrderRequestPaymentArgs args)
+        {
+            if (args == null || (args.Context == null && args.RefundContext == null))
+            {
+                return;
+            }
+            var pageViewModel = args.Context != null
+                ? new PaymentPageViewModel(args.Entrance, args.Context)
+                : new PaymentPageViewModel(args.Entrance, args.RefundContext);
+            args.IsSuccessed = false;
+            ShowPaymentPage(args, pageViewModel);
+            args.IsSuccessed = pageViewModel.IsRefundMode ? pageViewModel.IsRefundSuccessful : pageViewModel.HasPaidSuccessfully;
+        }
+
+        // Shows the page and returns when it is closed (ModuleMain.PaymentPage.cs, built while the page is in the build).
+        partial void ShowPaymentPage(StoreOrderRequestPaymentArgs args, PaymentPageViewModel pageViewModel);
+    }
+}

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PeltaLin.PaymentModule.Views
+{
+    /// <summary>
+    /// Base of the payment method panels (PaymentMethodsView, PaymentMethodsView1..5, the keyboard panels):
+    /// turns the page's payment methods (or, on a refund page, its refund methods) into the buttons the
+    /// panel lays out, and tells the panel when they were rebuilt. The payment-only predecessor is
+    /// PaymentMethodsViewBase; this one serves both payment and refund. Written from its subclasses.
+    /// </summary>
+    public class OperateMethodsViewBase : UserControl
+    {
+        public static readonly DependencyProperty PaymentsProperty = DependencyProperty.Register(
+            nameof(Payments), typeof(IEnumerable<PaymentViewModel>), typeof(OperateMethodsViewBase),
+            new PropertyMetadata(null, MethodsPropertyChangedCallback));
+
+        public static readonly DependencyProperty RefundMethodsProperty = DependencyProperty.Register(
+            nameof(RefundMethods), typeof(IEnumerable<RefundViewModel>), typeof(OperateMethodsViewBase),
+            new PropertyMetadata(null, MethodsPropertyChangedCallback));
+
+        private readonly ObservableCollection<OperateMethodData> _operateMethodDatas = new ObservableCollection<OperateMethodData>();
+
+        public OperateMethodsViewBase()
+        {
+            Loaded += (s, e) => OnLoaded();
+        }
+
+        public IEnumerable<PaymentViewModel> Payments
+        {
+            get { return (IEnumerable<PaymentViewModel>)GetValue(PaymentsProperty); }
+            set { SetValue(PaymentsProperty, value); }
+        }
+
+        public IEnumerable<RefundViewModel> RefundMethods
+        {
+            get { return (IEnumerable<RefundViewModel>)GetValue(RefundMethodsProperty); }
+            set { SetValue(RefundMethodsProperty, value); }
+        }
+
+        /// <summary>One entry per payment method, then one per refund method; null items are skipped.</summary>
+        public ObservableCollection<OperateMethodData> OperateMethodDatas => _operateMethodDatas;
+
+        private static void MethodsPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            (d as OperateMethodsViewBase)?.UpdateOperateMethodDatas();
+        }
+
+        private void UpdateOperateMethodDatas()
+        {
+            _operateMethodDatas.Clear();
+            if (Payments != null)
+            {
+                foreach (var payment in Payments)
+                {
+                    if (payment != null)
+                    {
+                        _operateMethodDatas.Add(OperateMethodDataFactory.CreatePaymentMethodData(payment));
+                    }
+                }
+            }
+            if (RefundMethods != null)
+            {
+                foreach (var refund in RefundMethods)
+                {
+                    if (refund != null)
+                    {
+                        _operateMethodDatas.Add(OperateMethodDataFactory.CreateRefoundMethodData(refund));
+                    }
+                }
+            }
+            OnOperateMethodDatasUpdated(_operateMethodDatas);
+        }
+
+        /// <summary>Panels lay the rebuilt entries out here (pages, placeholders, the "more" button).</summary>
+        protected virtual void OnOperateMethodDatasUpdated(ObservableCollection<OperateMethodData> operateMethodDatas)
+        {
+        }
+
+        protected virtual void OnLoaded()
+        {
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace FenreLor.Controls
+{
+    /// <summary>
+    /// Scrolling panel of PosTouch's Windows Forms views: Windows Forms' own scrolling (AutoScroll), with
+    /// the scroll bars shown as asked, and a border of Border widths in BorderColor. Style names the
+    /// skin style the view gives it.
+    /// </summary>
+    public class MetroScrollablePanel : Panel
+    {
+        public Padding Border { get; set; }
+
+        public Color BorderColor { get; set; } = Color.Gainsboro;
+
+        public string Style { get; set; }
+
+        public string ScrollbarStyle { get; set; }
+
+        public bool UseSelectable { get; set; }
+
+        public bool EnableSelectable { get; set; }
+
+        public bool AutoScrollbar { get; set; }
+
+        public bool HorizontalScrollbar { get; set; }
+
+        public bool HorizontalScrollbarBarColor { get; set; }
+
+        public bool HorizontalScrollbarHighlightOnWheel { get; set; }
+
+        public int HorizontalScrollbarSize { get; set; }
+
+        public bool VerticalScrollbar { get; set; }
+
+        public bool VerticalScrollbarBarColor { get; set; }
+
+        public bool VerticalScrollbarHighlightOnWheel { get; set; }
+
+        public int VerticalScrollbarSize { get; set; }
+
+        public bool ShowHorizontalScrollbar
+        {
+            get { return HorizontalScroll.Visible; }
+            set { HorizontalScroll.Visible = value; }
+        }
+
+        public bool ShowVerticalScrollbar
+        {
+            get { return VerticalScroll.Visible; }
+            set { VerticalScroll.Visible = value; }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            MetroBorder.Draw(e.Graphics, ClientRectangle, Border, BorderColor);
+        }
+    }
+}

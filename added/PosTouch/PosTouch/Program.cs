@@ -1,0 +1,88 @@
+using System;
+using System.Windows.Forms;
+using PeltaLin.Comm.Sqlite;
+using PeltaLin.Core;
+using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.PluginManage;
+
+namespace PosTouch
+{
+    /// <summary>
+    /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
+    /// Modules/PosTouch_Modules.config, asks for the cashier's log-in and opens the main screen. Each step
+    /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
+    /// </summary>
+    internal static class Program
+    {
+        internal const string ModulesConfigName = "PosTouch_Modules.config";
+
+        [STAThread]
+        private static void Main()
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            log4net.Config.XmlConfigurator.Configure();
+
+            InitializeDomain(null);
+            Console.WriteLine("PosTouch: database opened and domain initialised");
+            Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));
+            ApplicationEvent.RaiseEvent(ApplicationState.ApplicationInitialized);
+
+            if (!LoginCashier())
+            {
+                Console.WriteLine("PosTouch: no cashier logged in, exiting");
+                return;
+            }
+
+            var mainForm = new frmMain();
+            mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
+            Application.Run(mainForm);
+        }
+
+        /// <summary>
+        /// Maps the logger, opens (and creates when missing) the till database, PosDB/posDB.db beside the
+        /// program unless dbFile is given, and maps the repositories and services the domain resolves.
+        /// </summary>
+        internal static void InitializeDomain(string dbFile)
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            if (dbFile == null)
+            {
+                SqliteHelper.Initialize();
+            }
+            else
+            {
+                SqliteHelper.Initialize(dbFile);
+            }
+            ObjectInitializer.Initialize();
+        }
+
+        /// <summary>
+        /// Loads the modules listed in Modules/PosTouch_Modules.config; false when the list is missing or
+        /// unreadable.
+        /// </summary>
+        internal static bool LoadModules()
+        {
+            return ModuleManager.Current.LoadModulesByConfig(ModulesConfigName);
+        }
+
+        /// <summary>
+        /// Asks for the cashier's log-in (the cashier manager module shows its log-in page) and reports
+        /// whether a cashier is now signed in.
+        /// </summary>
+        private static bool LoginCashier()
+        {
+            ApplicationEvent.RaiseEvent(ApplicationState.CashierLogin);
+            new RequestCashierLoginEvent().RaiseEvent(new RequestCashierLoginEventArgs());
+            if (string.IsNullOrEmpty(SecurityContext.Cashier.JobNumber))
+            {
+                return false;
+            }
+            ApplicationEvent.RaiseEvent(ApplicationState.AfterCashierLogin);
+            return true;
+        }
+    }
+}

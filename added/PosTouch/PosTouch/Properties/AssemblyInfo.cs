@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests run the start's steps and the screens' view models, which are internal.
+[assembly: InternalsVisibleTo("PeltaLin.Tests")]

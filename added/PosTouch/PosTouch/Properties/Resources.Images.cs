@@ -1,0 +1,24 @@
+using System.Drawing;
+
+namespace PosTouch.Properties
+{
+    /// <summary>
+    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs). Their files are held in
+    /// no part, so each reads as null from the embedded resources unless present there.
+    /// </summary>
+    internal partial class Resources
+    {
+        internal static Bitmap birthday => GetBitmap(nameof(birthday));
+        internal static Bitmap CloseRight => GetBitmap(nameof(CloseRight));
+        internal static Bitmap OpenRight => GetBitmap(nameof(OpenRight));
+        internal static Bitmap member => GetBitmap(nameof(member));
+        internal static Bitmap restauranttable => GetBitmap(nameof(restauranttable));
+        internal static Bitmap selfServiceOrderAlarm => GetBitmap(nameof(selfServiceOrderAlarm));
+        internal static Bitmap servingAlarm => GetBitmap(nameof(servingAlarm));
+
+        private static Bitmap GetBitmap(string name)
+        {
+            return (Bitmap)ResourceManager.GetObject(name, resourceCulture);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PeltaLin.Tests.Domain
+{
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories;
+    using PeltaLin.Domain.Repositories.Implementations;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    /// <summary>The keyed till database (PosDb) through DatabaseContext's own password and paths.</summary>
+    [Collection("Domain database")]
+    public class PosDbStoreTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "domain-posdb-" + Guid.NewGuid().ToString("N"));
+        private readonly string dbFile;
+
+        public PosDbStoreTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            // the repositories look these up as the till maps them
+            PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
+            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
+            PeltaLin.Infrastructure.ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
+            DBConnectionFactory.UseBaseDirectory(dir);
+            dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(dbFile));
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                Assert.True(PosDbSchema.Ensure(connection));
+            }
+        }
+
+        public void Dispose()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void FreshPosDbIsKeyedAndGetsTheSellingTables()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                Assert.Equal(6L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM sqlite_master WHERE type='table' AND name IN ('product','category','ticket','ticketItem','ticketPayment','systemSetting')")));
+            }
+            var head = new byte[15];
+            using (var file = File.OpenRead(dbFile)) file.Read(head, 0, head.Length);
+            Assert.NotEqual("SQLite format 3", System.Text.Encoding.ASCII.GetString(head));
+        }
+
+        [Fact]
+        public void TicketWithItemsAndPaymentsIsSavedAndReadBack()
+        {
+            var repository = new TicketRepository();
+            var ticket = new Ticket { UId = 7001, Sn = "S7001", Datetime = DateTime.Now, TotalAmount = 25m };
+            var items = new List<TicketItem> { new TicketItem { UId = 1, TicketUId = 7001, Name = "tea", Barcode = "6901", SellPrice = 12.5m, Quantity = 2, TotalAmount = 25m, Datetime = DateTime.Now } };
+            var payments = new List<TicketPayment> { new TicketPayment { UId = 2, TicketUId = 7001, PayMethod = "Cash", PayMethodCode = 1, Amount = 25m, PaymentId = 900 } };
+            for (int i = 0; i < 2; i++) // saving again overwrites the ticket instead of duplicating it
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                using (var tran = conn.BeginTransaction())
+                {
+                    Assert.True(repository.AddTicket(tran, ticket, payments, items));
+                    tran.Commit();
+                }
+            }
+
+            Assert.Equal(25m, repository.GetByTicketSn("S7001").TotalAmount);
+            var item = repository.GetTicketItemByTicketId(7001).Single();
+            Assert.Equal(new object[] { "6901", 2m, 12.5m }, new object[] { item.Barcode, item.Quantity, item.SellPrice });
+            var payment = new TicketPaymentRepository().GetTicketPaymentsByTicketUId(7001).Single();
+            Assert.Equal(new object[] { 25m, 900L }, new object[] { payment.Amount, payment.PaymentId });
+            Assert.True(new TicketItemRepository().ExistTicketItem("6901", -1));
+        }
+
+        [Fact]
+        public void ProductIsSavedWithItsSeriesSplitFromTheBarcodeAndReadBack()
+        {
+            var repository = new ProductRepository();
+            Assert.True(repository.AddProductList(new List<Product> { new Product { uId = 501, userId = 1, name = "tea", barcode = "6901-2", sellPrice = 3.5m, stock = 10, enable = 1 } }));
+
+            var product = repository.GetProductByUId(501);
+            Assert.Equal(new object[] { "tea", "6901", "2", 3.5m }, new object[] { product.name, product.barcode, product.series, product.sellPrice });
+        }
+
+        [Fact]
+        public void SyncedCategoryIsReadBackByUidAndName()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO category (uId, userId, parentId, name, enable) VALUES (31, 1, 0, 'Drinks', 1)");
+            }
+            var repository = new CategoryRepository();
+            Assert.Equal("Drinks", repository.GetCategoryByUid(31).name);
+            Assert.Equal(31L, repository.GetCategoryByName("Drinks").uid);
+            Assert.Null(repository.GetCategoryByUid(32));
+        }
+    }
+}

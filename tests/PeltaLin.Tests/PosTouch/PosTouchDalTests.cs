@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PeltaLin.Tests.PosTouch
+{
+    using global::PosTouch;
+    using global::PosTouch.DAL;
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    // The till's data-access services (PosTouch DAL through DBHelper) on a fresh keyed posDB in a
+    // temp folder, laid out by DatabaseContext as on a till.
+    [Collection("Domain database")]
+    public class PosTouchDalTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "postouch-dal-" + Guid.NewGuid().ToString("N"));
+
+        public PosTouchDalTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+            }
+            DBHelper.ExecuteCommand("CREATE TABLE popupMessage(id INTEGER, uid INTEGER, message TEXT, url TEXT, title TEXT, createTime DATETIME, createdDatetime DATETIME, endDatetime DATETIME, clientPrintNotify INTEGER)");
+        }
+
+        public void Dispose()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+        }
+
+        [Fact]
+        public void Category_saved_by_the_DAL_is_found_through_its_products_barcode()
+        {
+            Assert.True(CategoryService.AddCategory(new Category { uid = 31, name = "Drinks", enable = 1, categoryOrder = 4, categoryType = 2 }));
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, categoryUId, enable) VALUES(@uid, @name, @barcode, @cat, 1)",
+                new System.Data.SQLite.SQLiteParameter("@uid", 501L), new System.Data.SQLite.SQLiteParameter("@name", "Tea"),
+                new System.Data.SQLite.SQLiteParameter("@barcode", "6901"), new System.Data.SQLite.SQLiteParameter("@cat", 31L));
+
+            var category = CategoryManager.GetCategoryByBarcode("6901");
+            Assert.Equal("Drinks", category.name);
+            Assert.Equal(4, category.categoryOrder);
+            Assert.Equal(new long[] { 31 }, CategoryManager.GetAllCategories().Select(c => c.uid).ToArray());
+            Assert.Null(CategoryManager.GetCategoryByBarcode("0000").name); // unknown barcode: an empty category
+        }
+
+        [Fact]
+        public void Notices_are_paged_and_expired_ones_are_not_recent()
+        {
+            foreach (var (uid, end) in new[] { (1L, (DateTime?)null), (2L, DateTime.Now.AddDays(-1)), (3L, DateTime.Now.AddDays(1)) })
+            {
+                Assert.True(PopupMessageService.AddPopupMessage(new PopupMessage { id = uid, uid = uid, title = "t" + uid, message = "m" + uid, createdDatetime = DateTime.Now.AddMinutes(uid), endDatetime = end }));
+            }
+
+            int count = 0;
+            var page = PopupMessageService.GetPopupMessageListPager(ref count, 2, 2);
+            Assert.Equal(3, count);
+            Assert.Equal(new long[] { 3 }, page.Select(m => m.uid).ToArray());
+            Assert.Equal(new long[] { 1, 3 }, PopupMessageService.GetRecentlyPopupMessage().Select(m => m.uid).ToArray());
+
+            Assert.True(PopupMessageService.DeletePopupMessageByUid(1));
+            Assert.False(PopupMessageService.DeletePopupMessageByUid(1));
+        }
+    }
+}
