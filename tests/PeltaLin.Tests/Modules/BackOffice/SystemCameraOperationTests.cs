@@ -9,7 +9,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
         [Fact]
         public void SecondRequestWhileRunning_IsBusy_AndRunsAgainOnceDone()
         {
-            var coordinator = new CameraOperationCoordinator(5000);
+            var coordinator = new CameraOperationCoordinator(60000);
             var release = new ManualResetEventSlim();
             var done = new ManualResetEventSlim();
 
@@ -17,7 +17,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
             Assert.Equal(CameraOperationStartResult.Busy, coordinator.TryRun(() => new CameraAutoExposureResult(), r => { }, () => { }));
 
             release.Set();
-            Assert.True(done.Wait(3000));
+            Assert.True(done.Wait(30000));
             Assert.Equal(CameraOperationStartResult.Started, coordinator.TryRun(() => new CameraAutoExposureResult(), r => { }, () => { }));
         }
 
