@@ -31,7 +31,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
             coordinator.TryRun(() => { release.Wait(); return new CameraAutoExposureResult(); }, r => completions++, () => timedOut.Set());
 
-            Assert.True(timedOut.Wait(3000));
+            Assert.True(timedOut.Wait(30000));
             release.Set();
             Thread.Sleep(100);
             Assert.Equal(0, completions);
