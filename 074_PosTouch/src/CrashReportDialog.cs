@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PosTouch.Common;
 
 /// <summary>
 /// Modal crash dialog: reports the exception message, shows version and error details, and raises

@@ -1,16 +1,10 @@
-using PosTouch.Modules.Report.Business;
 using PosCheckout;
-using PeltaLin.Domain.Entities.Objects;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.BuildInTemplate;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintTemplateNamePrintInfo;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.POSExternalDeviceServiceFramework.Taxation.Objects;
 using PosTouch.DAL;
 using PosTouch.Helper;
-using PosTouch.P.Dependency;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -321,11 +315,11 @@ namespace PosTouch.P
             }
             switch (userLocalizationType)
             {
-                case UserLocalizationType.产品名:
-                case UserLocalizationType.规格名:
+                case UserLocalizationType.ProductName:
+                case UserLocalizationType.ProductSpec:
                     args.CheckUserLocalizationCache(datas.Select(T => T.ProductUId));
                     break;
-                case UserLocalizationType.口味名:
+                case UserLocalizationType.ProductAttributeName:
                     // Taste uids are de-duplicated across all rows before the fetch.
                     List<long> tasteUids = new List<long>();
                     foreach (var data in datas)
@@ -352,15 +346,15 @@ namespace PosTouch.P
         [TemplateField("品名-TR")]
         public string FormatProductNameForUserLocalization(TemplateBuildArgs args)
         {
-            CheckUserLocalizationCache(args, UserLocalizationType.产品名);
-            return args.GetUserLocalization(this.ProductUId, UserLocalizationType.产品名);
+            CheckUserLocalizationCache(args, UserLocalizationType.ProductName);
+            return args.GetUserLocalization(this.ProductUId, UserLocalizationType.ProductName);
         }
         [TemplateField("规格-TR")]
         [TemplateField("商品规格-TR")]
         public string FormatProductSpecForUserLocalization(TemplateBuildArgs args)
         {
-            CheckUserLocalizationCache(args, UserLocalizationType.规格名);
-            return args.GetUserLocalization(this.ProductUId, UserLocalizationType.规格名);
+            CheckUserLocalizationCache(args, UserLocalizationType.ProductSpec);
+            return args.GetUserLocalization(this.ProductUId, UserLocalizationType.ProductSpec);
         }
         [TemplateField("口味-TR")]
         public string FormatTagForUserLocalization(TemplateBuildArgs args)
@@ -369,9 +363,9 @@ namespace PosTouch.P
             {
                 return string.Empty;
             }
-            CheckUserLocalizationCache(args, UserLocalizationType.口味名);
+            CheckUserLocalizationCache(args, UserLocalizationType.ProductAttributeName);
             // Translated taste names are joined with "/" in attribute order.
-            return string.Join("/", this.ProductAttributes.Select(T=> args.GetUserLocalization(T.uid, UserLocalizationType.口味名)));
+            return string.Join("/", this.ProductAttributes.Select(T=> args.GetUserLocalization(T.uid, UserLocalizationType.ProductAttributeName)));
         }
         /// <summary>
         /// 火锅分类
@@ -603,7 +597,7 @@ namespace PosTouch.P
         {
             // Size is printed only in the Immediacy and Service versions. Other versions always
             // return an empty string.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Immediacy || PosClientContext.IndustryVersion == IndustryVersion.Service)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Immediacy || PosClientContext.IndustryVersion == IndustryVersion.LifeService)
             {
                 if (this.AttributeXs != null)
                 {

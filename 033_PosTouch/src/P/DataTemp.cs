@@ -1398,7 +1398,7 @@ namespace PosTouch.P
         public string FormatInvoice()
         {
             ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            if (systemSettingRepository.GetValue(SystemSettingKey.是否启用电子发票, "1") != "1")
+            if (systemSettingRepository.GetValue(SystemSettingKey.ElectronicInvoice, "1") != "1")
             {
                 return string.Empty;
             }

@@ -111,7 +111,7 @@ namespace PosTouch.P
             sb.Append("价格:#{价格}\r\n");
             // The food industry default adds date, shelf-life and custom lines. An already written
             // template file is not regenerated when the industry changes.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Food)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
             {
                 sb.Append("当前日期:#{当前日期}\r\n");
                 sb.Append("保质期:#{新保质期}\r\n");
@@ -186,7 +186,7 @@ namespace PosTouch.P
                 {
                     // On a bad margin the default X of 10 is kept. The line is still removed so it
                     // is not printed.
-                    Log.LoggerFactory.GetLogger().ErrorAsync("挂掉标签模板左边距设置错误！");
+                    LoggerFactory.GetLogger().ErrorAsync("挂掉标签模板左边距设置错误！");
                 }
                 var list = new List<string>(lines);
                 list.RemoveAt(0);

@@ -1500,7 +1500,7 @@ namespace PosTouch.P
                                         itemContent += "- - - - - - - - - - - - - - - -\n";
                                     }
                                     groupBatchNo = item.PackageUid;
-                                    itemContent = itemContent + "* " + item.Package.Name + "(套餐价：" + (item.Package?.SellPrice?.ToString("N2") ?? "未设置") + ")×" + (item.Package?.Qty ?? 1) + "\n";
+                                    itemContent = itemContent + "* " + item.Package.Name + "(套餐价：" + (item.Package?.SellPrice.ToString("N2") ?? "未设置") + ")×" + (item.Package?.Qty ?? 1) + "\n";
                                     isAppendSplitLin = true;
                                     isPackageHeader = true;
                                 }
@@ -2207,7 +2207,7 @@ namespace PosTouch.P
         /// </summary>
         private string getDiscountTypeFlag(V_TicketItem item)
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.Restaurant || PosClientContext.IndustryVersion == IndustryVersion.MeiRong)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Restaurant || PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 if (item?.DiscountDetails?.Any(o => o.discountType == "ITEM_MANUAL_GIFT") == true)
                 {

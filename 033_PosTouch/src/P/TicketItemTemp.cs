@@ -418,11 +418,11 @@ namespace PosTouch.P
 
             switch (userLocalizationType)
             {
-                case UserLocalizationType.Product:
+                case UserLocalizationType.ProductName:
                 case UserLocalizationType.ProductSpec:
                     args.CheckUserLocalizationCache(iTicketItems.Select(T => T.ProductUId));
                     break;
-                case UserLocalizationType.ProductAttribute:
+                case UserLocalizationType.ProductAttributeName:
                     var productAttributeUIds = new List<long>();
                     foreach (var ticketItem in iTicketItems)
                     {
@@ -449,9 +449,9 @@ namespace PosTouch.P
         [TemplateField("品名-TR")]
         public string FormatProductNameForUserLocalization(TemplateBuildArgs args)
         {
-            CheckUserLocalizationCache(args, UserLocalizationType.Product);
+            CheckUserLocalizationCache(args, UserLocalizationType.ProductName);
 
-            return args.GetUserLocalization(ProductUId, UserLocalizationType.Product);
+            return args.GetUserLocalization(ProductUId, UserLocalizationType.ProductName);
         }
 
         [TemplateField("规格-TR")]
@@ -471,9 +471,9 @@ namespace PosTouch.P
                 return String.Empty;
             }
 
-            CheckUserLocalizationCache(args, UserLocalizationType.ProductAttribute);
+            CheckUserLocalizationCache(args, UserLocalizationType.ProductAttributeName);
 
-            var tags = ProductAttributes.Select(T => args.GetUserLocalization(T.uid, UserLocalizationType.ProductAttribute));
+            var tags = ProductAttributes.Select(T => args.GetUserLocalization(T.uid, UserLocalizationType.ProductAttributeName));
             return String.Join("/", tags);
         }
 
@@ -594,7 +594,7 @@ namespace PosTouch.P
                     var p = tt.SocketOrderPackageItems.FirstOrDefault(T => T.PackageComboGroupUid == this.GroupUId);
                     if (p != null)
                     {
-                        var price = p.ProductPrice ?? 0;
+                        var price = p.ProductPrice;
                         args.SetCacheValue("packageUId", PackageUid);
                         info += "* " + p.ProductName;
                         if (!fieldArgs.HasValue("hidePrice"))
@@ -765,7 +765,7 @@ namespace PosTouch.P
         public string FormatSize()
         {
             // Size prints only in the clothing and shoe versions.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Clothing
+            if (PosClientContext.IndustryVersion == IndustryVersion.Apparel
                 || PosClientContext.IndustryVersion == IndustryVersion.Shoe)
             {
                 //尺码

@@ -67,8 +67,8 @@ namespace PosTouch.P
             // Used only for the pet-hospital service edition with the diagnosis-order setting
             // turned on. All diagnosis items are folded into one "医疗项目" line.
             if (
-           PosClientContext.IndustryVersion == IndustryVersion.Service
-           && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Service_Hospital_For_Pet
+           PosClientContext.IndustryVersion == IndustryVersion.LifeService
+           && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.PetHospital
            && PeltaLin.Infrastructure.ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.IsPetHospitalDiagnosisOrder, "0") == "1"
                )
             {

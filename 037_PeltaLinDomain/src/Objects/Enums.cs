@@ -1841,6 +1841,18 @@ namespace PeltaLin.Domain.Objects
         CustomTableMakeOrderAsFastFood = 837,
         ShowCallAndKitchenPrintConfigButton = 838,
         ElectronicScaleModel = 839,
+        BARCODE_PRINT_BARCODE_LABEL = 840,
+        PREPACKAGE_LABEL_NW_FORMART = 841,
+        PAYMENT_INVENTORY_LABLE_FORMART = 842,
+        csPrintSpecType = 843,
+        csLabelPrintDirection = 844,
+        DisplayOnlineTicketSearchSampleAmount = 845,
+        ElectronicInvoice = 846,
+        InvoiceModuleEnable = 847,
+        InvoiceOpenApiEnable = 848,
+        IsPetHospitalDiagnosisOrder = 849,
+        TicketDriveContent = 850,
+        单据号不显示后四位 = 851,
     }
 
     /// <summary> 餐桌状态枚举

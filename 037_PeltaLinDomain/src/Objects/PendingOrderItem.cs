@@ -77,6 +77,11 @@ namespace PeltaLin.Domain.Objects
 
         public string StandardPackage { get; set; }
 
+        /// <summary>
+        /// Whether the line is packed (taken away) rather than eaten in.
+        /// </summary>
+        public bool IsPacked { get; set; }
+
         public long CustomerPassProductUid { get; set; }
 
         public decimal PassProductUseTime { get; set; }

@@ -17,11 +17,11 @@ namespace PeltaLin.BeverageDepositModule.Printer
         /// </summary>
         protected override string GetTableCols(PrintTemplateSize? printTemplateSize)
         {
-            if (printTemplateSize == PrintTemplateSize.Normal)
+            if (printTemplateSize == PrintTemplateSize.Ticket80)
             {
                 return "#table{18,8,8,14}";
             }
-            else if (printTemplateSize == PrintTemplateSize.Large)
+            else if (printTemplateSize == PrintTemplateSize.Ticket110)
             {
                 return "#table{25,11,11,19}";
             }

@@ -19,13 +19,13 @@ namespace PeltaLin.BeverageDepositModule.Printer
             switch (globalOption.SelectedTicketPrinterTemplate)
             {
                 case 58:
-                    return PrintTemplateSize.Small;
+                    return PrintTemplateSize.Ticket58;
                 case 80:
-                    return PrintTemplateSize.Normal;
+                    return PrintTemplateSize.Ticket80;
                 case 110:
-                    return PrintTemplateSize.Large;
+                    return PrintTemplateSize.Ticket110;
                 default:
-                    return PrintTemplateSize.Normal;
+                    return PrintTemplateSize.Ticket80;
             }
         }
         /// <summary>
@@ -34,11 +34,11 @@ namespace PeltaLin.BeverageDepositModule.Printer
         /// </summary>
         protected virtual string GetTableCols(PrintTemplateSize? printTemplateSize)
         {
-            if (printTemplateSize == PrintTemplateSize.Normal)
+            if (printTemplateSize == PrintTemplateSize.Ticket80)
             {
                 return "#table{38,10}";
             }
-            else if (printTemplateSize == PrintTemplateSize.Large)
+            else if (printTemplateSize == PrintTemplateSize.Ticket110)
             {
                 return "#table{51,15}";
             }

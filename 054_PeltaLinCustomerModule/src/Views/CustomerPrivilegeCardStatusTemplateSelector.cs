@@ -23,7 +23,7 @@ namespace PeltaLin.CustomerModule.Views
                     return element.FindResource("ShengKa") as DataTemplate;
 
                 // Reached only when Type is none of 1, 2 or 3.
-                if (privilegeCardViewModel.Status == CardStatus.Available)
+                if (privilegeCardViewModel.Status == CardStatus.Default)
                     return element.FindResource("ShiYong") as DataTemplate;
 
                 if (privilegeCardViewModel.Status == CardStatus.Expire)

@@ -152,10 +152,10 @@ namespace PeltaLin.AIModule.AIRetailUtils
             // if it fails.
             cur_ret = AI_Init(config_path, key, max_db, num_threads);
             sw.Stop();
-            Console.WriteLine(Localization.LocalizeExtensions.Localize("\n>>>c#: AI_Init:{0}, 耗时{1}ms", "PeltaLin.AIModule"), cur_ret, sw.ElapsedMilliseconds);
+            Console.WriteLine(LocalizeExtensions.Localize("\n>>>c#: AI_Init:{0}, 耗时{1}ms", "PeltaLin.AIModule"), cur_ret, sw.ElapsedMilliseconds);
             if (cur_ret != SUCCESS)
             {
-                Console.WriteLine(Localization.LocalizeExtensions.Localize("初始化环境错误", "PeltaLin.AIModule"));
+                Console.WriteLine(LocalizeExtensions.Localize("初始化环境错误", "PeltaLin.AIModule"));
                 return 0;
             }
 
@@ -213,7 +213,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
 
                 Console.WriteLine(">>>c#: AI_RegisterID: {0}, identity_id: {1}", cur_ret, identity_id);
             }
-            Console.WriteLine(Localization.LocalizeExtensions.Localize(">>>c#: 一共注册了{0}/{1}个样本, 平均耗时{2} ms", "PeltaLin.AIModule"), nfeats, image_paths.Length, cur_time / nfeats);
+            Console.WriteLine(LocalizeExtensions.Localize(">>>c#: 一共注册了{0}/{1}个样本, 平均耗时{2} ms", "PeltaLin.AIModule"), nfeats, image_paths.Length, cur_time / nfeats);
 
             // The one-by-one entries are removed so the batch call re-registers the same ids.
             // Otherwise the batch call could meet ids that already exist.
@@ -249,7 +249,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
                 // cat_234.
                 int cat = i % cats;
                 string category_id = String.Format("cat_{0}", cat);
-                string identity_id = String.Format(Localization.LocalizeExtensions.Localize("{0}_哈哈{1}", "PeltaLin.AIModule"), category_id, i);
+                string identity_id = String.Format(LocalizeExtensions.Localize("{0}_哈哈{1}", "PeltaLin.AIModule"), category_id, i);
 
                 perf_identity_ids.Add(identity_id);
                 perf_category_ids.Add(category_id);
@@ -273,12 +273,12 @@ namespace PeltaLin.AIModule.AIRetailUtils
             sw.Stop();
             float elapsed3 = sw.ElapsedMilliseconds;
 
-            Console.WriteLine(Localization.LocalizeExtensions.Localize(">>>c#: {0}张图片批量注册耗时: {1} ms, {2} ms, ret: {3}", "PeltaLin.AIModule"), max_db, elapsed2, elapsed3, cur_ret);
+            Console.WriteLine(LocalizeExtensions.Localize(">>>c#: {0}张图片批量注册耗时: {1} ms, {2} ms, ret: {3}", "PeltaLin.AIModule"), max_db, elapsed2, elapsed3, cur_ret);
 
 
             // count IDs
             int theCount = AI_CountIDs("");
-            Console.WriteLine(Localization.LocalizeExtensions.Localize("已注册图片数量: {0}", "PeltaLin.AIModule"), theCount);
+            Console.WriteLine(LocalizeExtensions.Localize("已注册图片数量: {0}", "PeltaLin.AIModule"), theCount);
             Console.WriteLine(">>>c#: AI_CountIDs (all): {0}", AI_CountIDs(""));
             Console.WriteLine(">>>c#: AI_CountIDs (cat:{0}): {1}", category_ids[0], AI_CountIDs(category_ids[0]));
 
@@ -292,7 +292,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
             // registrations made above.
             cur_ret = AI_ApplyChanges();
             sw.Stop();
-            Console.WriteLine(Localization.LocalizeExtensions.Localize("\n>>>c#: ApplyRegisterChanges:{0}, 耗时:{1}ms", "PeltaLin.AIModule"), cur_ret, sw.ElapsedMilliseconds);
+            Console.WriteLine(LocalizeExtensions.Localize("\n>>>c#: ApplyRegisterChanges:{0}, 耗时:{1}ms", "PeltaLin.AIModule"), cur_ret, sw.ElapsedMilliseconds);
 
             // recognize
             int test_N = 3;
@@ -323,7 +323,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
                 bool found = false;
                 for (int j = 0; j < k; ++j)
                 {
-                    Console.WriteLine(Localization.LocalizeExtensions.Localize("top-{0}, 预测类别:{1}, 得分:{2}, 实际类别:{3}", "PeltaLin.AIModule"), j, pred_class[j], scores[j], image_path);
+                    Console.WriteLine(LocalizeExtensions.Localize("top-{0}, 预测类别:{1}, 得分:{2}, 实际类别:{3}", "PeltaLin.AIModule"), j, pred_class[j], scores[j], image_path);
                     if(pred_class[j].Equals(image_path))
                     {
                         // Each image counts at most once, even if its path appears in more than
@@ -335,7 +335,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
                 }
             }
             int nImgs = AI_CountIDs("");
-            Console.WriteLine(Localization.LocalizeExtensions.Localize("识别成功:{0}/{1}, acc: {2}, 注册图片数量:{3}, 识别平均耗时: {4} ms, 字符串分割平均耗时: {5} ms", "PeltaLin.AIModule"), n_found, test_N, n_found*1.0/test_N, nImgs, t1/test_N, t2/test_N);
+            Console.WriteLine(LocalizeExtensions.Localize("识别成功:{0}/{1}, acc: {2}, 注册图片数量:{3}, 识别平均耗时: {4} ms, 字符串分割平均耗时: {5} ms", "PeltaLin.AIModule"), n_found, test_N, n_found*1.0/test_N, nImgs, t1/test_N, t2/test_N);
 
             return 1;
         }

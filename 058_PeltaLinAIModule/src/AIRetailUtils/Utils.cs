@@ -29,7 +29,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
             else if (ec.Equals("default", StringComparison.OrdinalIgnoreCase))
                 txt = System.Text.Encoding.Default.GetString(buffer).Trim();
             else
-                throw new IndexOutOfRangeException(String.Format(Localization.LocalizeExtensions.Localize("给定的字符串编码错误:{0}", "PeltaLin.AIModule"), ec));
+                throw new IndexOutOfRangeException(String.Format(LocalizeExtensions.Localize("给定的字符串编码错误:{0}", "PeltaLin.AIModule"), ec));
             // Whitespace trimming comes first, so NULs that sit after spaces are removed here.
             txt = txt.TrimEnd('\0');
             return txt;
@@ -82,7 +82,7 @@ namespace PeltaLin.AIModule.AIRetailUtils
                 else if (ec.Equals("default", StringComparison.OrdinalIgnoreCase))
                     cur = Encoding.Default.GetBytes(words[i]);
                 else
-                    throw new IndexOutOfRangeException(String.Format(Localization.LocalizeExtensions.Localize("给定的字符串编码错误:{0}", "PeltaLin.AIModule"), ec));
+                    throw new IndexOutOfRangeException(String.Format(LocalizeExtensions.Localize("给定的字符串编码错误:{0}", "PeltaLin.AIModule"), ec));
 
                 // The copy length is the encoded byte count, so it throws if a word encodes to
                 // more than m bytes.

@@ -62,6 +62,20 @@ namespace PeltaLin.Domain.Objects
         RCK = 31,
         TCM = 32,
         Health = 33,
+        Agricultural = 34,
+        CBD = 35,
+        Express = 36,
+        IMEI = 37,
+        Immediacy = 38,
+        KimMyungPin = 39,
+        OnlyRetail = 40,
+        Pharmacy = 41,
+        PizzaHotPot = 42,
+        RestaurantReception = 43,
+        RetailEnterprise = 44,
+        SelfServiceMachine = 45,
+        Shoe = 46,
+        Standard = 47,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -143,5 +143,9 @@ namespace PeltaLin.Domain.Objects
         GuiderPerformance = 25,
         Unassigned = 26,
         Restaurant_RestaurantPad = 27,
+        ENTERPRISE_RETAIL_STANDARD = 28,
+        KoreanCustomer = 29,
+        MobileShop = 30,
+        SydaVo = 31,
     }
 }

@@ -424,6 +424,11 @@ namespace PeltaLin.Domain.Objects
         public int lowIncomeOrder { get; set; }
 
         /// <summary>
+        /// 保单标记，1：保单订单
+        /// </summary>
+        public int guaranteedOrder { get; set; }
+
+        /// <summary>
         /// 订单创建时间
         /// </summary>
         public DateTime createTime { get; set; }
@@ -443,6 +448,7 @@ namespace PeltaLin.Domain.Objects
             {
                 productOrderId = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<Int64>(row, "productOrderId", 0),
                 lowIncomeOrder = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<int>(row, "lowIncomeOrder", 0),
+                guaranteedOrder = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<int>(row, "guaranteedOrder", 0),
                 createTime = PeltaLin.Infrastructure.Extensions.DataTableExtensions.GetValue<DateTime>(row, "createTime", new DateTime())
             };
         }

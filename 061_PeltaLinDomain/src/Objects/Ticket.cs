@@ -470,6 +470,13 @@ namespace PeltaLin.Domain.Objects
             //限时折扣特价商品 分摊总原价,来自api,TotalBasketAmount（原价）-整单金额
             public decimal? activityPartOriginalTotalAmount { get; set; }
 
+            /// <summary>
+            /// Income (收益) discounts print with the payment discounts, not with the item discounts.
+            /// </summary>
+            public bool isOpenIncome { get; set; }
+            public bool isCoupon { get; set; }
+            public decimal? BusiDiscountMoneyOfFinaOffset { get; set; }
+
         }
 
         public TicketFeeOrign ticketFeeOrign { get; set; }

@@ -100,7 +100,7 @@ namespace PeltaLin.TicketModule.Models
 
             // A missing PayMethodCode becomes 0. Every entry is built as a Reverse transaction for
             // the remaining amount.
-            List<PosDeviceRefundService.PosDeviceRefundInfo> posDevicePayments = refundPayments.Select(o => new PosDeviceRefundService.PosDeviceRefundInfo((int)(o.PayMethodCode ?? 0), o.PayDeviceResult, TransactionType.Reverse, o.Amount, o.PayMethod)).ToList();
+            List<PosDeviceRefundService.PosDeviceRefundInfo> posDevicePayments = refundPayments.Select(o => new PosDeviceRefundService.PosDeviceRefundInfo((int)(o.PayMethodCode ?? 0), o.PayDeviceResult, TransactionType.Cancel, o.Amount, o.PayMethod)).ToList();
             var result = this._posDeviceRefundService.Refund(sourceTicket, posDevicePayments, out message);
             LoggerFactory.GetLogger().InfoFormat(
                 "[TicketModule][反结账设备退款] 本地设备退款执行完成，ticketSn={0}, ticketUid={1}, result={2}, message={3}, refundPayments={4}",

@@ -205,7 +205,7 @@ namespace PeltaLin.TicketModule.Models
 
                 // The request always goes to the device as 退货, even when a 撤销 was requested.
                 // GetRefundRequest only validated the requested type.
-                payDeviceRequest.TransactionType = TransactionType.退货;
+                payDeviceRequest.TransactionType = TransactionType.Refund;
                 // Original payment date as 8 digits (year, month, day), taken from the stored
                 // payment result.
                 payDeviceRequest.OldDate = payDeviceResult.CreateDate.ToString("yyyyMMdd");
@@ -268,7 +268,7 @@ namespace PeltaLin.TicketModule.Models
                 }
 
                 // As with GMC, the device is always sent 退货 regardless of the requested type.
-                payDeviceRequest.TransactionType = TransactionType.退货;
+                payDeviceRequest.TransactionType = TransactionType.Refund;
                 payDeviceRequest.OldDate = payDeviceResult.CreateDate.ToString("yyyyMMdd");
                 payDeviceRequest.QRCCode = string.Empty.PadRight(50, ' ');
 
@@ -323,7 +323,7 @@ namespace PeltaLin.TicketModule.Models
                     return false;
                 }
 
-                payDeviceRequest.TransactionType = TransactionType.退货;
+                payDeviceRequest.TransactionType = TransactionType.Refund;
                 payDeviceRequest.OldDate = payDeviceResult.CreateDate.ToString("yyyyMMdd");
                 payDeviceRequest.QRCCode = string.Empty.PadRight(50, ' ');
 
@@ -379,7 +379,7 @@ namespace PeltaLin.TicketModule.Models
                 }
 
                 // No QRCCode padding here, unlike the GMC-family devices.
-                payDeviceRequest.TransactionType = TransactionType.退货;
+                payDeviceRequest.TransactionType = TransactionType.Refund;
                 payDeviceRequest.OldDate = payDeviceResult.CreateDate.ToString("yyyyMMdd");
 
                 PayDeviceResult refundPayResult;
@@ -433,7 +433,7 @@ namespace PeltaLin.TicketModule.Models
                     return false;
                 }
 
-                payDeviceRequest.TransactionType = TransactionType.退货;
+                payDeviceRequest.TransactionType = TransactionType.Refund;
                 // PayCode carries the numeric method code as text, e.g. -1131 becomes "-1131".
                 payDeviceRequest.PayCode = refundInfo.PayMethodCode.ToString() ?? string.Empty;
                 // 14 digits: the 8-digit date followed by the 6-digit 24-hour time of the original
@@ -901,7 +901,7 @@ namespace PeltaLin.TicketModule.Models
                 return null;
             }
 
-            if (transactionType != TransactionType.退货 && transactionType != TransactionType.撤销)
+            if (transactionType != TransactionType.Refund && transactionType != TransactionType.Cancel)
             {
                 return null;
             }
@@ -1026,7 +1026,7 @@ namespace PeltaLin.TicketModule.Models
         {
             public PosDeviceRefundInfo(int payMethodCode, PayDeviceResult payDeviceResult, TransactionType transactionType, decimal amount, string payMethod = "")
             {
-                if (transactionType != TransactionType.撤销 && transactionType != TransactionType.退货)
+                if (transactionType != TransactionType.Cancel && transactionType != TransactionType.Refund)
                 {
                     throw new ArgumentException();
                 }

@@ -107,7 +107,7 @@ namespace PeltaLin.TicketModule.Models
                     request.Ticket = ticket;
                     request.TicketItems = ticketItems;
                     request.Payments = ticketPayments;
-                    if (!repository.AddTicket(request))
+                    if (!repository.AddTicket(request, out _))
                     {
                         message = string.Format("保存退货单失败：{0}".Localize(), ticket.UId);// "保存退货单失败：{0}"
                         WriteInfoLog($"保存退货单失败：{ticket.UId}");

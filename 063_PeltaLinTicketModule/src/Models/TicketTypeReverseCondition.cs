@@ -45,7 +45,7 @@ namespace PeltaLin.TicketModule.Models
             IUserConfigRepository userConfigRepo = ObjectsContainer.GetObject<IUserConfigRepository>(false);
             // Web order tickets are blocked only in retail and only when the config flag is
             // exactly 0.
-            if (PosClientContext.IndustryVersion == IndustryVersion.RetailingIndustry
+            if (PosClientContext.IndustryVersion == IndustryVersion.Retail
                 && userConfigRepo.GetValue(UserConfigKeys.POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG) == "0"
                 && !string.IsNullOrEmpty(resultDto.WebOrderNO))
             {

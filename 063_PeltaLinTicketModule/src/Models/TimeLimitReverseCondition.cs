@@ -16,7 +16,7 @@ namespace PeltaLin.TicketModule.Models
         {
             message = string.Empty;
             var curDt = DateTime.Now;
-            if (PosClientContext.IndustryVersion == IndustryVersion.RetailingIndustry)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Retail)
             {
                 var cashierExtBll = ObjectsContainer.GetObject<ICashierRepository>(false);
 
@@ -35,7 +35,7 @@ namespace PeltaLin.TicketModule.Models
                 }
             }
 
-            if (PosClientContext.IndustryVersion == IndustryVersion.RetailingIndustry
+            if (PosClientContext.IndustryVersion == IndustryVersion.Retail
                 || PosClientContext.IndustryVersion == IndustryVersion.DiningIndustry)
             {
                 // With the flag at 0, tickets before midnight on the 1st of the current month are

@@ -11,17 +11,17 @@ namespace PeltaLin.HostExtension.Communication.Common
     /// </summary>
     public class ClientConnModeTool: ConnModeTool
     {
-        protected SystemSettingRepository systemSettingRepository;
+        protected ISystemSettingRepository systemSettingRepository;
         protected IUserConfigRepository userConfigRepository;
         public ClientConnModeTool() 
         {
-            systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false) as SystemSettingRepository;
+            systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
             userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
         }
 
         protected override string GetSystemSettingFromDB(int userId, SystemSettingKey key)
         {
-            return systemSettingRepository.GetFromDB(key, "1");
+            return systemSettingRepository.GetValue(key, "1");
         }
 
         protected override string GetUserConfigFromDB(int userId, UserConfigKeys configType)
@@ -43,7 +43,7 @@ namespace PeltaLin.HostExtension.Communication.Common
             {
                 // A non-empty system setting is used first. Otherwise the user config is used, and
                 // "0" is the final fallback.
-                string connMode = systemSettingRepository.GetFromDB(SystemSettingKey.Host_ConnMode, "");
+                string connMode = systemSettingRepository.GetValue(SystemSettingKey.Host_ConnMode, "");
                 if (!string.IsNullOrEmpty(connMode))
                 {
                     return connMode;

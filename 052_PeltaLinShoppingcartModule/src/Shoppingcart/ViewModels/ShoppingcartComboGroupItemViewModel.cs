@@ -100,7 +100,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 				};
 
 				string errorMessage;
-				if (!shoppingcart.DecreaseQuantityPromotionComboGroup(model, System.Decimal.One, ShoppingcartCheckoutMode.Default, out errorMessage) && !string.IsNullOrEmpty(errorMessage))
+				if (!shoppingcart.DecreaseQuantityPromotionComboGroup(model, System.Decimal.One, ShoppingcartCheckoutMode.AsyncCheckout, out errorMessage) && !string.IsNullOrEmpty(errorMessage))
 				{
 					InstanceFactory.Current.GetInstance<IMessageController>(null, false, null).Alert(errorMessage, null, null, null);
 				}
@@ -127,7 +127,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 						};
 
 						string errorMessage;
-						if (!shoppingcart.IncreaseQuantityPromotionComboGroup(model, System.Decimal.One, ShoppingcartCheckoutMode.Default, out errorMessage) && !string.IsNullOrEmpty(errorMessage))
+						if (!shoppingcart.IncreaseQuantityPromotionComboGroup(model, System.Decimal.One, ShoppingcartCheckoutMode.AsyncCheckout, out errorMessage) && !string.IsNullOrEmpty(errorMessage))
 						{
 							InstanceFactory.Current.GetInstance<IMessageController>(null, false, null).Alert(errorMessage, null, null, null);
 						}

@@ -27,11 +27,11 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 			_shoppingcartDiscountDetailViewModel = discountDetailViewModel;
 			Name = DiscountDisplayItem.DisplayName ?? string.Empty;
 			DiscountAmount = -DiscountDisplayItem.DiscountMoney;
-			DisableDiscountCommand = new ActionCommand(delegate {
+			DisableDiscountCommand = new ActionCommand(delegate () {
 				_shoppingcartDiscountDetailViewModel.DisableDiscount(DiscountDisplayItem);
 			});
 			// Empty command that does nothing when invoked.
-			ShowEditDialogCommand = new ActionCommand(delegate {
+			ShowEditDialogCommand = new ActionCommand(delegate () {
 			});
 			// Staff can switch this discount off only when the checkout marks it as operable.
 			IsSupportDisableDiscount = DiscountDisplayItem.Operable;

@@ -103,7 +103,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 				bool? flag2;
 				try
 				{
-					shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+					shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
 					IMessageController messageController2 = InstanceFactory.Current.GetInstance<IMessageController>(null, false, null);
 					messageController2.SetOwner(owner);
 					// The loading window blocks for at most 30 seconds on the checkout response.

@@ -171,7 +171,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models
             var hangEventArgs = new TemporaryTicketEventArgs()
             {
                 OwnerHandle = Owner,
-                OperateEnum = TemporaryTicketOperateEnum.TakeSingle,
+                OperateEnum = TemporaryTicketOperateEnum.GetTemporaryTicket,
                 TemporaryTicketUid = temporaryTicketUid
             };
 

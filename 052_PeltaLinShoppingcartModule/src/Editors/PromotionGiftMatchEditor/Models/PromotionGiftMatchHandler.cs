@@ -65,17 +65,17 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Models
                                 bool? dialogResult = dialog.ShowDialog();
                                 if (dialogResult.HasValue && dialogResult.Value)
                                 {
-                                    viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                                    viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
                                 }
                                 else
                                 {
                                     viewModel.CancelItems();
-                                    viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                                    viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
                                 }
                             }
                             // This runs for every type 1 path, so after a dialog the cart is
                             // recalculated a second time.
-                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
                         }
                     }
                     break;
@@ -103,12 +103,12 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Models
                         bool? dialogResult = dialog.ShowDialog();
                         if (dialogResult.HasValue && dialogResult.Value)
                         {
-                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
                         }
                         else
                         {
                             viewModel.CancelItems();
-                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                            viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
                         }
                         msg = string.Empty;
                     }

@@ -51,12 +51,12 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Models
             // added.
             if (dialogResult.HasValue && dialogResult.Value)
             {
-                viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
             }
             else
             {
                 viewModel.CancelItems();
-                viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.Default);
+                viewModel.Shoppingcart.Checkout(ShoppingcartCheckoutMode.AsyncCheckout);
             }
             msg = string.Empty;
         }

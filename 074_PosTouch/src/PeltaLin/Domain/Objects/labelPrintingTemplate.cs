@@ -107,5 +107,10 @@ namespace PeltaLin.Domain.Objects
         this._specTypeValue = value;
       }
     }
+
+    /// <summary>
+    /// The label layout as JSON (the form the label designer saves); empty for a text template.
+    /// </summary>
+    public virtual string templateJson { get; set; }
   }
 }

@@ -1,11 +1,8 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Converters;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
-using PosTouch.WPF;
-using PosTouch.WPF.MessageBoxStyle;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;

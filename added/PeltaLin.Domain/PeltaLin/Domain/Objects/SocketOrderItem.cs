@@ -44,6 +44,7 @@ namespace PeltaLin.Domain.Objects
         public decimal? TotalAmount { get; set; }
         public decimal TakeAwayNum { get; set; }
         public string CartId { get; set; }
+        public string CartName { get; set; }
         public List<ProductAttribute> OrderItemAttributes { get; set; }
         public List<SocketOrderItemTakeAwaySubitem> orderItemTakeawaySubItems { get; set; }
 

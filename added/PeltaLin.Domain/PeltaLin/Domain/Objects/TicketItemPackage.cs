@@ -24,5 +24,10 @@ namespace PeltaLin.Domain.Objects
         /// The third-party coupon the package was redeemed with; null when none.
         /// </summary>
         public ThirdCouponInfo ThirdCouponInfo { get; set; }
+
+        /// <summary>
+        /// The package's extra data (history quantity, attribute surcharges); null when none.
+        /// </summary>
+        public TicketItemPackageExtend TicketItemPackageExtend { get; set; }
     }
 }

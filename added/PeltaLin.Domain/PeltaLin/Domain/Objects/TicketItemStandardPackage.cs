@@ -15,5 +15,6 @@ namespace PeltaLin.Domain.Objects
         public decimal Price { get; set; }
         public decimal SellPrice { get; set; }
         public decimal OriginalAmount { get; set; }
+        public string Name { get; set; }
     }
 }
