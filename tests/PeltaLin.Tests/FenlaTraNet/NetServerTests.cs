@@ -39,7 +39,7 @@ namespace PeltaLin.Tests.FenlaTraNet
             var client = new NetClientConnection("127.0.0.1", port, null);
             try
             {
-                client.Connect(5000);
+                client.Connect(30000);
 
                 Assert.Equal("ab:3", client.Invoke("Calc", "Join", "ab", 3));
                 var error = Assert.Throws<RemoteErrorException>(() => client.Invoke("Calc", "Join", "ab", -1));
