@@ -5,26 +5,16 @@ using cn.dalrerio.peltalin.checkout.discount;
 using cn.dalrerio.peltalin.checkout.domain;
 using cn.dalrerio.peltalin.checkout.util;
 using cn.dalrerio.peltalin.checkout.vo;
-using cn.dalrerio.peltalin.db.sync.service;
 using PeltaLin.Core;
-using PeltaLin.CheckoutManage.DataProviders;
-using PeltaLin.CheckoutManage.DomainExtended;
-using PeltaLin.CheckoutManage.MiaodaSheetCustomManage;
-using PeltaLin.Domain.EntityHelper;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Caching;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Services;
-using PeltaLin.Infrastructure.WebServices.RemoteClients;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Services;
 using PosTouch;
-using PosTouch.DialogManage.ViewModels;
-using PosTouch.VectorShoppingCart;
+using PosCheckout.cn.dalrerio.peltalin.checkout.vo;
 using DiscountType = cn.dalrerio.peltalin.checkout.vo.DiscountType;
 using Customer = PeltaLin.Domain.Objects.Customer;
 using CustomerPrivilegeCard = PeltaLin.Domain.Objects.CustomerPrivilegeCard;
@@ -37,17 +27,7 @@ using ShoppingCardProductSelectionRuleItem = PeltaLin.Domain.Objects.ShoppingCar
 using ShoppingcartExternalInfo = PosTouch.ShoppingcartExternalInfo;
 using Product = PeltaLin.Domain.Objects.Product;
 using PromotionLimit = cn.dalrerio.peltalin.checkout.vo.PromotionLimit;
-using PeltaLin.Domain.Objects.BarcodeExchange;
-using PeltaLin.Infrastructure.DBSync;
-using PeltaLin.CheckoutManage.Consume;
-using PeltaLin.CheckoutManage.OrderBoard;
-using PeltaLin.CheckoutManage.SalesGalvoNiaage.Controllers;
-using PeltaLin.CheckoutManage.Transit;
-using PeltaLin.Infrastructure.BusinessHelpers;
-using PeltaLin.CheckoutManage.MiaodaSheetCustomManage.Enumerators;
-using PeltaLin.CheckoutManage.MiaodaSheetCustomManage.Models;
-using PosTouch.Service;
-using cn.dalrerio.peltalin.checkout.constants;
+using PromotionCoupon = PeltaLin.Domain.Objects.PromotionCoupon;
 
 namespace PeltaLin.CheckoutManage
 {
@@ -204,7 +184,7 @@ namespace PeltaLin.CheckoutManage
                 context.PassProductCalMethod = 1;
             }
 
-            context.SalesType = RefundMode ? SalesType.REFUND : SalesType.NORMAL;
+            context.SalesType = RefundMode ? SalesType.REFUND : SalesType.SALE;
             context.DiscountDate = CheckoutTime ?? GetDefaultDiscountDate();
 
             context.DiscountCredential.ApplyShoppingCard = true;
@@ -249,8 +229,8 @@ namespace PeltaLin.CheckoutManage
             bool isMergeProduct = ObjectsContainer.GetObject<ISystemSettingRepository>().EqualsValue(SystemSettingKey.MERGE_PRODUCT, "0", "");
 
             context.MergeOrSplitType = isMergeProduct
-                                                   ? BasketItemDiscountMergeType.MergeDisabled
-                                                   : BasketItemDiscountMergeType.MergeEnabled;
+                                                   ? BasketItemDiscountMergeType.SPLIT
+                                                   : BasketItemDiscountMergeType.MERGE;
 
             return context;
         }
@@ -457,7 +437,7 @@ namespace PeltaLin.CheckoutManage
             // Bundle and fixed-price package bind items are cleared before they are rebuilt from
             // the cart. The cleared bundle items are kept so that missing ones can be restored
             // afterwards.
-            var bindItemDict = expectRule.clearExpectBindItem(DiscountModelType.bundle);
+            var bindItemDict = expectRule.clearExpectBindItem(DiscountModelType.PROMOTION_COMBO);
             expectRule.clearExpectBindItem(DiscountModelType.packageFixedPrice);
 
             //组合商品数量统一化，用于一一对应
@@ -653,7 +633,7 @@ namespace PeltaLin.CheckoutManage
                 basketItem.ProductBrandUid = brandUIds.FirstOrDefault(o => o.Key == item.ProductUId)?.FirstOrDefault() ?? 0;
             }
 
-            basketItem.SellPriceContainsTaxFee = configRepository.EqualsValue(UserConfigKeys.InputProductTaxFeeRateWhenSales, "1");
+            basketItem.SellPriceContainsTaxFee = configRepository.EqualsValue(UserConfigKeys.SELLPRICECONTAINSTAXFEE, "1");
 
             ProductCommonAttribute productCommonAttribute = productRepository.GetProductCommonAttributeByProductUId(item.ProductUId);
             basketItem.RewardPoint = productCommonAttribute.GetRewardPoint();
@@ -734,7 +714,7 @@ namespace PeltaLin.CheckoutManage
             if (item.CustomerPassProductUid != null && item.CustomerPassProductUid > 0)
             {
                 //次卡商品按次卡购买价格平均到每次计算售价
-                if (PosClientContext.IndustryVersion == IndustryVersion.Beauty)
+                if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                 {
                     CustomerPassProduct cpp = CustomerPassProductService.GetCustomerPassProductByUId(item.CustomerPassProductUid.Value, true, true);
                     if (cpp != null)
@@ -838,7 +818,7 @@ namespace PeltaLin.CheckoutManage
         {
             // The flag is true when merging is enabled. In that case batch-specific data goes into
             // the match data, which keeps different scan batches and combo groups from merging.
-            var disableMerge = discountContext.MergeOrSplitType == BasketItemDiscountMergeType.MergeEnabled;
+            var disableMerge = discountContext.MergeOrSplitType == BasketItemDiscountMergeType.MERGE;
             SetPropertyMergeAndSplit(disableMerge, basketItem.PropertyBag, item);
         }
 
@@ -848,11 +828,11 @@ namespace PeltaLin.CheckoutManage
 
             var disableMerge = 
                                                    isMergeProduct
-                                                   ? BasketItemDiscountMergeType.MergeDisabled
-               : BasketItemDiscountMergeType.MergeEnabled;
+                                                   ? BasketItemDiscountMergeType.SPLIT
+               : BasketItemDiscountMergeType.MERGE;
 
             PropertyBag propertyBag = new PropertyBag();
-            SetPropertyMergeAndSplit(disableMerge == BasketItemDiscountMergeType.MergeEnabled, propertyBag, item);
+            SetPropertyMergeAndSplit(disableMerge == BasketItemDiscountMergeType.MERGE, propertyBag, item);
             return propertyBag;
         }
 
@@ -1344,7 +1324,7 @@ namespace PeltaLin.CheckoutManage
                 List<long> ruleUids =
                     selectedCards.Select(o => o.cardRuleUid).ToList();
 
-                List<CustomerPrivilegeCardRuleItem> cardRuleItems = CustomerPrivilegeCardRuleProvider.GetRuleItems(ruleUids);
+                List<PrivilegeCardRuleItem> cardRuleItems = CustomerPrivilegeCardRuleProvider.GetRuleItems(ruleUids);
                 List<CustomerPrivilegeCardRule> rules = CustomerPrivilegeCardRuleProvider.GetRules(ruleUids);
 
                 List<CustomerPrivilegeLimit> customerPrivilegeLimits = new List<CustomerPrivilegeLimit>();
@@ -1601,7 +1581,7 @@ namespace PeltaLin.CheckoutManage
 
             var itemGroupBatchUId = package.OldGroupBatchUId ?? package.GroupBatchUId;
 
-            ExpectedMatchingRuleItem expectedMatchingRuleItem = expectedMatchingRule.addIfNotMatch(DiscountModelType.bundle, package.GetPromotionRuleUid());
+            ExpectedMatchingRuleItem expectedMatchingRuleItem = expectedMatchingRule.addIfNotMatch(DiscountModelType.PROMOTION_COMBO, package.GetPromotionRuleUid());
 
             //只找类似的组合批次UID
             ExpectedMatchingBindItem matchBindItem = null;

@@ -7,13 +7,14 @@ using cn.dalrerio.peltalin.checkout.util;
 using cn.dalrerio.peltalin.checkout.vo;
 using PosCheckout.cn.dalrerio.peltalin.checkout.vo;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Ticket;
+using static PeltaLin.Domain.Objects.Ticket;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PosTouch;
 using PromotionCoupon = PeltaLin.Domain.Objects.PromotionCoupon;
+using PromotionComboGroup = cn.dalrerio.peltalin.checkout.domain.PromotionComboGroup;
 
 namespace PeltaLin.CheckoutManage
 {
@@ -599,11 +600,11 @@ namespace PeltaLin.CheckoutManage
         private TicketItemPackage InitPackageInfo(DiscountCompositeGroup compositeGroup)
         {
             TicketItemPackage ticketItemPackage = null;
-            if (compositeGroup != null && compositeGroup.DiscountModel.DiscountModelType == DiscountModelType.捆绑促销
+            if (compositeGroup != null && compositeGroup.DiscountModel.DiscountModelType == DiscountModelType.PROMOTION_COMBO
                                        && !ticketItemPackageDict.TryGetValue(compositeGroup, out ticketItemPackage))
             {
                 var expectedMatchedRuleItem = compositeGroup.ExpectedRuleItems.FirstOrDefault(o =>
-                    o.ExpectedRuleItem.DiscountType == DiscountModelType.捆绑促销);
+                    o.ExpectedRuleItem.DiscountType == DiscountModelType.PROMOTION_COMBO);
                 ticketItemPackage = new TicketItemPackage();
                 var promotionComboGroup = (PromotionComboGroup)compositeGroup.DiscountModel.PromotionRuleConfiguration;
                 ticketItemPackage.PromotionRuleUid = compositeGroup.DiscountModel.PromotionRuleConfiguration
@@ -691,7 +692,7 @@ namespace PeltaLin.CheckoutManage
         {
             TicketItemStandardPackage ticketItemStandardPackage = null;
             if (compositeGroup != null && compositeGroup.DiscountModel.DiscountModelType ==
-                DiscountModelType.海鲜促销 && !ticketItemStandardPackageDict.TryGetValue(compositeGroup,
+                DiscountModelType.packageFixedPrice && !ticketItemStandardPackageDict.TryGetValue(compositeGroup,
                     out ticketItemStandardPackage))
             {
                 ticketItemStandardPackage = new TicketItemStandardPackage();
@@ -707,7 +708,7 @@ namespace PeltaLin.CheckoutManage
                 ticketItemStandardPackage.Name = "宴会套餐";
                 var expectedMatchedRuleItem = compositeGroup.ExpectedRuleItems?.FirstOrDefault(t =>
                     t.ExpectedRuleItem != null && t.ExpectedRuleItem.DiscountType == 
-                                                             DiscountModelType.海鲜促销);
+                                                             DiscountModelType.packageFixedPrice);
                 if (expectedMatchedRuleItem != null)
                 {
                     var expectedMatchingBindItem = expectedMatchedRuleItem.

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using PeltaLin.Infrastructure.Data.Log;
 using cn.dalrerio.peltalin.checkout.vo;
 using cn.dalrerio.peltalin.checkout.discount;
-using DataProviders;
 
 namespace PeltaLin.CheckoutManage
 {
@@ -29,8 +28,8 @@ namespace PeltaLin.CheckoutManage
                             // not reported.
                             counter.disableReport = true;
                         }
-                        counter.Start(new DataReportKey[] { DataReportKey.CALCULATE_PROMOTIONS, DataReportKey.TRADE_REQUEST });
-                        counter.ToLocal(new DataReportKey[] { DataReportKey.CALCULATE_PROMOTIONS, DataReportKey.TRADE_REQUEST });
+                        counter.Start(new DataReportKey[] { DataReportKey.RK_CALC_DISCOUNT_COST, DataReportKey.TRADE_REQUEST });
+                        counter.ToLocal(new DataReportKey[] { DataReportKey.RK_CALC_DISCOUNT_COST, DataReportKey.TRADE_REQUEST });
                         try
                         {
 
@@ -53,7 +52,7 @@ namespace PeltaLin.CheckoutManage
 
                                 // Promotion timing stops before the response is built, so it
                                 // excludes construction of the response model.
-                                counter.Stop(new DataReportKey[] { DataReportKey.CALCULATE_PROMOTIONS });
+                                counter.Stop(new DataReportKey[] { DataReportKey.RK_CALC_DISCOUNT_COST });
                                 responseModel = new CheckoutResponseModel(requestModel, rs);
 
                                 counter.Stop(new DataReportKey[] { DataReportKey.TRADE_REQUEST });

@@ -38,11 +38,11 @@ namespace PeltaLin.LabelPriceTagModule
             LabelPriceTagModuleEvent.Current.AddEventHandler(NotifyLabelPriceTagEvent);
 
             #region 标价签打印设置
-            MenuRegisterManager.Create(LocalizeExtensions.Localize("标价签打印"), MenuIds.LabelPriceTagPrint, MenuCategory.ProductManagement)
+            MenuRegisterManager.Create(LocalizeExtensions.Localize("标价签打印"), MenuIds.LabelPriceTag, MenuCategory.ProductManagement)
                 .AddIndustryVersion(IndustryVersion.ShopStandardProExceptFreeA)
                 .DisplayInMainMenu()
                 .DisplayInShortcut()
-                .SetDataReport(DataReportKey.ClickMenuLabelPriceTagPrint)
+                .SetDataReport(DataReportKey.RK_LABEL_PRICE_TAG_CLIEK_COUNT)
                 .SetHotKey(HotKeyActionType.LabelPriceTag)
                 .SetImage("\uE6E7", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_LabelPriceTag.png")
                 .SetActionCommand(OnOpenNotifyLabelPriceTag);
@@ -60,7 +60,7 @@ namespace PeltaLin.LabelPriceTagModule
 
         void OnOpenNotifyLabelPriceTag(object obj)
         {
-            IDataReportService dataReportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
+            IDataReportServices dataReportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
             dataReportService.ReportCounter(DataReportKey.LabelPriceTag_Menu, 1);
 
             // A null argument means the window opens with no product rows preselected.

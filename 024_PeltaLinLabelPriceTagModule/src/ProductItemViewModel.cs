@@ -101,7 +101,7 @@ namespace PeltaLin.LabelPriceTagModule
                     if (!string.IsNullOrEmpty(Product.attribute6)) unitName = Product.attribute6;
 
                     //第二辅单位没有单位名称，不能用第二辅单位名
-                    if (PosClientContext.IndustryVersion == IndustryVersion.ShoppingMall || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Supermarket)
+                    if (PosClientContext.IndustryVersion == IndustryVersion.ShoppingMall || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Market)
                     {
                         // For shopping-mall or supermarket shops the base unit is joined after
                         // attribute6, e.g. "box/pcs"; when attribute6 is empty only the base unit

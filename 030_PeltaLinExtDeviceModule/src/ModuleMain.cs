@@ -41,7 +41,7 @@ namespace PeltaLin.ExtDeviceModule
 		public void InitModuleConfig(ApplicationEventArgs applicationEvent)
         {
             //注册模块
-            MenuRegisterLinq.SetCommand(MenuRegisterLinq.SetImage(MenuRegisterLinq.SetDataReport(MenuRegisterLinq.DisplayInShortcut(MenuRegisterLinq.DisplayInMainMenu(MenuRegisterLinq.AddIndustryVersion(MenuRegisterManager.Create("传秤".Localize(), MenuIds.傳秤, MenuCategory.Operate), IndustryVersion.TransScale, SecondIndustryVersion.无)), false), DataReportKey.传秤), "\uE702", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_FastTransScale.png"), new ActionCommand(OpenFastTransScale));
+            MenuRegisterLinq.SetCommand(MenuRegisterLinq.SetImage(MenuRegisterLinq.SetDataReport(MenuRegisterLinq.DisplayInShortcut(MenuRegisterLinq.DisplayInMainMenu(MenuRegisterLinq.AddIndustryVersion(MenuRegisterManager.Create("传秤".Localize(), MenuIds.FastTransScale, MenuCategory.POS), IndustryVersion.Fresh, SecondIndustryVersion.Normal)), false), DataReportKey.RK_FAST_TRANS_SCALE_CLIEK_COUNT), "\uE702", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_FastTransScale.png"), new ActionCommand(OpenFastTransScale));
 
             // Every external-device request from the rest of the client arrives through this
             // handler, and it runs on the publisher's thread, so the caller waits for the device
@@ -69,15 +69,15 @@ namespace PeltaLin.ExtDeviceModule
 
                 switch (moduleArgs.DeviceEvent)
                 {
-                    case ExtDeviceEvent.RFID:
+                    case ExtDeviceEvent.NotifyRFIDDevice:
                         NotifyRFIDDevice(moduleArgs);
                         break;
-                    case ExtDeviceEvent.杂货设备:
+                    case ExtDeviceEvent.ShowRFIDWriteOff:
                         #region 扩展杂货设备
                         // Stops RFID reading through the normal device path before the modal
                         // write-off dialog opens, so the reader is not left reporting tags to the
                         // screen underneath. The model is disposed when the dialog closes.
-                        NotifySystemEvent(new ExtDeviceModuleArgs(ExtDeviceEventAction.关闭RFID识别));
+                        NotifySystemEvent(new ExtDeviceModuleArgs(ExtDeviceEventAction.RFIDBasketReadStop));
                         using (var model = new RFIDWriteOffModel())
                         {
                             var view = new Views.RFIDWriteOffWindow(model);
@@ -86,7 +86,7 @@ namespace PeltaLin.ExtDeviceModule
                         }
                         #endregion
                         break;
-                    case ExtDeviceEvent.传秤:
+                    case ExtDeviceEvent.ShowScaleTransfer:
                         OpenFastTransScale();
                         break;
                 }
@@ -119,7 +119,7 @@ namespace PeltaLin.ExtDeviceModule
             {
                 // When basket identification is off or no device is chosen, both basket readers
                 // are released, so a reader connected earlier does not stay open.
-                if (!systemSettingRep.EqualsValue(SystemSettingKey.IdentifyBasket, "1"))
+                if (!systemSettingRep.EqualsValue(SystemSettingKey.IsUseRFIDBasket, "1"))
                 {
                     message = "未启用识别篮子，请确认！".Localize();
                     RFIDBasket.Current.Dispose();
@@ -127,7 +127,7 @@ namespace PeltaLin.ExtDeviceModule
                     return;
                 }
 
-                rfidDevice = systemSettingRep.GetValue(SystemSettingKey.RFIDBasketDevice, "0");
+                rfidDevice = systemSettingRep.GetValue(SystemSettingKey.RFIDBasketType, "0");
                 if (rfidDevice == "0")
                 {
                     message = "未选择任何识别篮子设备，请确认！".Localize();
@@ -146,17 +146,17 @@ namespace PeltaLin.ExtDeviceModule
             {
                 switch (moduleArgs.DeviceEventAction)
                 {
-                    case ExtDeviceEventAction.RFID设备连接://连接
+                    case ExtDeviceEventAction.RFIDBasketConnectWithoutMsg://连接
                         RFIDSiKe_DRD.Current.Dispose();
                         RFIDBasket.Current.ConnectWithoutMsg();
                         break;
-                    case ExtDeviceEventAction.RFID设备连接有返回://连接
+                    case ExtDeviceEventAction.RFIDBasketConnect://连接
                         RFIDSiKe_DRD.Current.Dispose();
                         RFIDBasket.Current.ConnectWithoutMsg(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID识别://启动RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContinue://启动RFID识别
                         // The first flag selects continuous reading; the second is true only for
                         // the "no return" variant. The data callback is attached after reading
                         // starts.
@@ -165,19 +165,19 @@ namespace PeltaLin.ExtDeviceModule
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID连续识别://开启RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContNotInvert://开启RFID识别
                         RFIDBasket.Current.ReadRFIDLabelContinue(true, false, out message);
                         RFIDBasket.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID连续识别无返回://开启RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContOnlyRead://开启RFID识别
                         RFIDBasket.Current.ReadRFIDLabelContinue(true, true, out message);
                         RFIDBasket.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.更新RFID数据://更新RFID数据
+                    case ExtDeviceEventAction.RFIDBasketRead://更新RFID数据
                         RFIDBasket.Current.ReadRFIDLabel(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
@@ -189,18 +189,18 @@ namespace PeltaLin.ExtDeviceModule
                             moduleArgs.RetValue = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>(RFIDBasket.Current.RFIDDic);
                         }
                         break;
-                    case ExtDeviceEventAction.关闭RFID识别://关闭RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadStop://关闭RFID识别
                         RFIDBasket.Current.StopReadRFIDLabel(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.RFID设备写入://写入RFID号
+                    case ExtDeviceEventAction.RFIDBasketWrite://写入RFID号
                         // SendValue must be a List of RFIDUsedlog. Any other type arrives as null
                         // through the "as" cast.
                         moduleArgs.IsSuccess = RFIDBasket.Current.WriteRFIDLabel(moduleArgs.SendValue as System.Collections.Generic.List<PeltaLin.Domain.Objects.RFIDUsedlog>, out message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.RFID设备断开://断开
+                    case ExtDeviceEventAction.RFIDBasketDispose://断开
                         RFIDBasket.Current.Dispose();
                         break;
                     default:
@@ -211,35 +211,35 @@ namespace PeltaLin.ExtDeviceModule
             {
                 switch (moduleArgs.DeviceEventAction)
                 {
-                    case ExtDeviceEventAction.RFID设备连接://连接
+                    case ExtDeviceEventAction.RFIDBasketConnectWithoutMsg://连接
                         RFIDBasket.Current.Dispose();
                         RFIDSiKe_DRD.Current.ConnectWithoutMsg();
                         break;
-                    case ExtDeviceEventAction.RFID设备连接有返回://连接
+                    case ExtDeviceEventAction.RFIDBasketConnect://连接
                         RFIDBasket.Current.Dispose();
                         RFIDSiKe_DRD.Current.ConnectWithoutMsg(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID识别://启动RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContinue://启动RFID识别
                         RFIDSiKe_DRD.Current.ReadRFIDLabelContinue(false, false, out message);
                         RFIDSiKe_DRD.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID连续识别://开启RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContNotInvert://开启RFID识别
                         RFIDSiKe_DRD.Current.ReadRFIDLabelContinue(true, false, out message);
                         RFIDSiKe_DRD.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID连续识别无返回://开启RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadContOnlyRead://开启RFID识别
                         RFIDSiKe_DRD.Current.ReadRFIDLabelContinue(true, true, out message);
                         RFIDSiKe_DRD.Current.RFIDBasketDataAction = moduleArgs.GetRFIDBasketDataAction;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.更新RFID数据://更新RFID数据
+                    case ExtDeviceEventAction.RFIDBasketRead://更新RFID数据
                         RFIDSiKe_DRD.Current.ReadRFIDLabel(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
@@ -248,16 +248,16 @@ namespace PeltaLin.ExtDeviceModule
                             moduleArgs.RetValue = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>(RFIDSiKe_DRD.Current.RFIDDic);
                         }
                         break;
-                    case ExtDeviceEventAction.关闭RFID识别://关闭RFID识别
+                    case ExtDeviceEventAction.RFIDBasketReadStop://关闭RFID识别
                         RFIDSiKe_DRD.Current.StopReadRFIDLabel(out message);
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.RFID设备写入://写入RFID号
+                    case ExtDeviceEventAction.RFIDBasketWrite://写入RFID号
                         moduleArgs.IsSuccess = RFIDSiKe_DRD.Current.WriteRFIDLabel(moduleArgs.SendValue as System.Collections.Generic.List<PeltaLin.Domain.Objects.RFIDUsedlog>, out message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.RFID设备断开://断开
+                    case ExtDeviceEventAction.RFIDBasketDispose://断开
                         RFIDSiKe_DRD.Current.Dispose();
                         break;
                     default:
@@ -272,7 +272,7 @@ namespace PeltaLin.ExtDeviceModule
 
                 switch (moduleArgs.DeviceEventAction)
                 {
-                    case ExtDeviceEventAction.更新RFID数据://开始识别
+                    case ExtDeviceEventAction.RFIDBasketRead://开始识别
                         // A refresh replaces the data callback outright. The fast-food entry below
                         // only sets it when none is registered yet.
                         RFID_YCD.Current.RFIDDataCallBackAction = moduleArgs.RFIDDataCallBackAction;
@@ -287,7 +287,7 @@ namespace PeltaLin.ExtDeviceModule
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.RFID设备连接有返回://连接
+                    case ExtDeviceEventAction.RFIDBasketConnect://连接
                         RFID_YCD.Current.ConnectMsg(out message);
 
                         #region 挂起计时器
@@ -297,7 +297,7 @@ namespace PeltaLin.ExtDeviceModule
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         moduleArgs.Message = message;
                         break;
-                    case ExtDeviceEventAction.启动RFID识别://快餐入口
+                    case ExtDeviceEventAction.RFIDBasketReadContinue://快餐入口
                         #region 开启计时器
                         RFID_YCD.Current.EnabledTimer();
                         #endregion
@@ -321,7 +321,7 @@ namespace PeltaLin.ExtDeviceModule
                         break;
                     // This only pauses and unhooks the scanner. The object itself is released only
                     // on the disconnect action.
-                    case ExtDeviceEventAction.关闭RFID识别://界面关闭;此时不销毁对象，只挂起计时器并清除回调
+                    case ExtDeviceEventAction.RFIDBasketReadStop://界面关闭;此时不销毁对象，只挂起计时器并清除回调
                         #region 挂起计时器
                         RFID_YCD.Current.DisableTimer();
                         #endregion
@@ -330,7 +330,7 @@ namespace PeltaLin.ExtDeviceModule
                         RFID_YCD.Current.SettingRFIDDataCallBackAction = null;
                         moduleArgs.IsSuccess = string.IsNullOrEmpty(message);
                         break;
-                    case ExtDeviceEventAction.RFID设备断开://退出
+                    case ExtDeviceEventAction.RFIDBasketDispose://退出
                         RFID_YCD.Current.Dispose();
                         break;
                     default:

@@ -337,7 +337,7 @@ namespace PosTouch
 			// Each flag asks for one kind of linked data only where the matching feature exists.
 			// Pass products are also requested when the member already holds some, even if the
 			// store no longer sells any.
-			QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customerUid, ShoppingCardRuleManager.IsExistsRule, PassProductManager.IsExistsPassProduct || CustomerPassProductManager.GetPassProductTatalQtyOfCustomer(customer.UId) > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
+			QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customerUid, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(customer.UId).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
 			string msg = string.Empty;
 			if (!QueryAttachedInfo(queryAttachedInfoRequestModel, out attachedInfo, out msg))
 			{
@@ -351,7 +351,7 @@ namespace PosTouch
 			// AttachedInfoResult must be set before RefreshAttachedInfo, because the refresh reads
 			// it from the member.
 			ObjectsContainer.GetObject<ICustomerServices>().RefreshAttachedInfo(customer);
-			CustomerPassProductManager.ReloadCustomerPassProduct(customer.UId, attachedInfo.customerPassProducts);
+			ObjectsContainer.GetObject<ICustomerPassProductRepository>().ReloadCustomerPassProduct(customer.UId, attachedInfo.customerPassProducts);
 			return customer;
 		}
 
@@ -378,7 +378,7 @@ namespace PosTouch
 					code = code,
 					paymethodCode = paymethodCode
 				}, 1000, ref callback, 5120, 2, false);
-				if (apiResult.Status == ResponseStatus.Ok)
+				if (apiResult.Status == ResponseStatus.Success)
 				{
 					GuestDTO data = apiResult.Data;
 					if (data == null)
@@ -396,7 +396,7 @@ namespace PosTouch
                             // its out value.
                             QueryCustomerByUid(SecurityContext.Account, customer.UId, out customer);
                             CustomerAttachedInfo attachedInfo = null;
-                            QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customer.UId, ShoppingCardRuleManager.IsExistsRule, PassProductManager.IsExistsPassProduct || CustomerPassProductManager.GetPassProductTatalQtyOfCustomer(customer.UId) > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
+                            QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customer.UId, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(customer.UId).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
                             string msg = string.Empty;
                             QueryAttachedInfo(queryAttachedInfoRequestModel, out attachedInfo, out msg);
                             if (attachedInfo == null)
@@ -414,7 +414,7 @@ namespace PosTouch
                             }
                             customer.AttachedInfoResult = attachedInfo;
                             ObjectsContainer.GetObject<ICustomerServices>().RefreshAttachedInfo(customer);
-                            CustomerPassProductManager.ReloadCustomerPassProduct(customer.UId, attachedInfo.customerPassProducts);
+                            ObjectsContainer.GetObject<ICustomerPassProductRepository>().ReloadCustomerPassProduct(customer.UId, attachedInfo.customerPassProducts);
                             return new GuestInfo
                             {
                                 BuyerId = data.buyerId,
@@ -540,7 +540,7 @@ namespace PosTouch
 					code = code,
 					paymethodCode = paymethodCode
 				}, 1000, ref callback, 5120, 2, false);
-				if (apiResult.Status == ResponseStatus.Ok)
+				if (apiResult.Status == ResponseStatus.Success)
 				{
 					Customer data = apiResult.Data;
 					if (data != null && data.Enable == 1L)
@@ -549,7 +549,7 @@ namespace PosTouch
 						CustomerAttachedInfo attachedInfo = null;
 						// Same attached-info request as the multi-code path except for the
 						// thirteenth flag, which is false here and true there.
-						QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(data.UId, ShoppingCardRuleManager.IsExistsRule, PassProductManager.IsExistsPassProduct || CustomerPassProductManager.GetPassProductTatalQtyOfCustomer(data.UId) > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, false, false);
+						QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(data.UId, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(data.UId).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, false, false);
 						string msg = string.Empty;
 						QueryAttachedInfo(queryAttachedInfoRequestModel, out attachedInfo, out msg);
 						if (attachedInfo == null)
@@ -558,7 +558,7 @@ namespace PosTouch
 						}
 						data.AttachedInfoResult = attachedInfo;
 						ObjectsContainer.GetObject<ICustomerServices>().RefreshAttachedInfo(data);
-						CustomerPassProductManager.ReloadCustomerPassProduct(data.UId, attachedInfo.customerPassProducts);
+						ObjectsContainer.GetObject<ICustomerPassProductRepository>().ReloadCustomerPassProduct(data.UId, attachedInfo.customerPassProducts);
 						return data;
 					}
 				}
@@ -576,7 +576,7 @@ namespace PosTouch
         /// </summary>
         public static bool QueryAttachedInfo(long customerUid, out CustomerAttachedInfo result, out string msg)
 		{
-			QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customerUid, ShoppingCardRuleManager.IsExistsRule, PassProductManager.IsExistsPassProduct || CustomerPassProductManager.GetPassProductTatalQtyOfCustomer(customerUid) > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, ObjectsContainer.GetObject<ICashCouponRepository>().IsExistCashCouponRule(), false, null, null, false, false, false);
+			QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customerUid, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(customerUid).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, ObjectsContainer.GetObject<ICashCouponRepository>().IsExistCashCouponRule(), false, null, null, false, false, false);
 			return QueryAttachedInfo(queryAttachedInfoRequestModel, out result, out msg);
 		}
 
@@ -649,7 +649,7 @@ namespace PosTouch
 						decimal? levelPrice = null;
 						// With level pricing on, a member without a category gets no member price,
 						// so the result is null.
-						if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.EnableCustomerPriceByLevel, "1"))
+						if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.MULCUSTOMERPRICE, "1"))
 						{
 							if (customer.CustomerCategoryUId > 0)
 							{
@@ -741,7 +741,7 @@ namespace PosTouch
 					else
 					{
 						decimal? levelPrice = null;
-						if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.EnableCustomerPriceByLevel, "1"))
+						if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.MULCUSTOMERPRICE, "1"))
 						{
 							// With level pricing on, a member without a category keeps 100.
 							if (customer.CustomerCategoryUId > 0)
@@ -803,7 +803,7 @@ namespace PosTouch
 				else
 				{
 					decimal? levelPrice = null;
-					if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.EnableCustomerPriceByLevel, "1") && customer.CustomerCategoryUId > 0)
+					if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.MULCUSTOMERPRICE, "1") && customer.CustomerCategoryUId > 0)
 					{
 						levelPrice = ObjectsContainer.GetObject<IProductRepository>().GetProductCustomerPriceNumber(product.uId, customer.CustomerCategoryUId, customer.UId);
 						// Only a positive level price replaces the starting price; 0 or a missing

@@ -3,7 +3,7 @@ using System;
 namespace PosTouch 
 {
     [Serializable]
-    class JsonResult
+    partial class JsonResult
     {
         public Status Status { get; set; }
 

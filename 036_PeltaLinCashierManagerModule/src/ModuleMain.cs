@@ -130,7 +130,7 @@ namespace PeltaLin.CashierManagerModule
             // back-office login check.
             if (args.IsAuthBackend)
             {
-                args.CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.BackofficeLogin);
+                args.CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.AuthBackend);
             }
             var viewModel = new CashierAuthorityViewModel(args.CashierAuthVerify);
             viewModel.ParentOwner = args;

@@ -7,6 +7,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.PaymentModule.Implementations;
+using DepositPayment = PeltaLin.PaymentModule.Implementations.DepositPayment;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.PaymentModule

@@ -97,13 +97,13 @@ namespace PeltaLin.PaymentModule
             IsRefunding = false;//关闭进度条
             IsRefundTimeout = false;
 
-            if (RefundViewModel.PayStatus == Domain.Objects.PayStatus.RefundSuccessful)
+            if (RefundViewModel.PayStatus == Domain.Objects.PayStatus.Refunded)
             {
                 IsRefundSuccessful = true;
                 RefundCompleted?.Invoke(this, new RefundCompletedEventArgs(true));
                 return true;//退款成功
             }
-            if (RefundViewModel.PayStatus == Domain.Objects.PayStatus.RefundTimeout)
+            if (RefundViewModel.PayStatus == Domain.Objects.PayStatus.Timeout)
             {
                 // Timeout is reported as a failure, with IsRefundTimeout also set so the UI can
                 // tell it apart.

@@ -35,11 +35,11 @@ namespace PeltaLin.PaymentModule
         public ThirdPayCustomerScanCodePaymentViewModel(PaymentPageViewModel pageViewModel, PaymentCaculateContext context, IPayment payment)
             : base(pageViewModel, context, payment)
         {
-            if (PaymentCode == (int)PaymentType.Wechat)
+            if (PaymentCode == (int)PaymentCodes.ThirdPayCustomerScanCode_WeChat)
             {
                 Icon = "pack://application:,,,/PeltaLin.Resources;component/Images/Payment/Wechat.png";
             }
-            else if (PaymentCode == (int)PaymentType.Alipay)
+            else if (PaymentCode == (int)PaymentCodes.ThirdPayCustomerScanCode_Alipay)
             {
                 Icon = "pack://application:,,,/PeltaLin.Resources;component/Images/Payment/Alipay.png";
             }
@@ -205,7 +205,7 @@ namespace PeltaLin.PaymentModule
                         else
                         {
                             //调用支付插件失败.支付失败
-                            if (scanCodeCustommerPayment.PayStatus == PayStatus.Failed)
+                            if (scanCodeCustommerPayment.PayStatus == PayStatus.Error)
                             {
                                 continuouConsecutiveTimeout++;
                                 if (continuouConsecutiveTimeout >= 2)// 支付超时 而且是首次超时,两次 再返回数据轮询失败
@@ -250,9 +250,9 @@ namespace PeltaLin.PaymentModule
                     result = scanCodeCustommerPayment.Wait(new Action<ProgressStep>(ShowProgressStep));
                     PayStatus = scanCodeCustommerPayment.PayStatus;
 
-                    // The metric is keyed on PayStatus.WaitSucceed and not on the Wait return
+                    // The metric is keyed on PayStatus.Paid and not on the Wait return
                     // value.
-                    if (PayStatus == PayStatus.WaitSucceed)
+                    if (PayStatus == PayStatus.Paid)
                     {
                         var doPayEndTick = DataReportServicesFactory.DataReportService.SafeGetTickCount();
                         var totalTime = doPayEndTick - ulBeginMills;

@@ -58,17 +58,17 @@ namespace PeltaLin.PaymentModule
             var payment = (IPaymentCallable)Payment;
 
             PayStatus = payment.PayStatus;
-            if (PayStatus != PayStatus.DoPayFailed || PayStatus != PayStatus.DoPaySucceed)
+            if (PayStatus != PayStatus.Error || PayStatus != PayStatus.Paid)
             {
                 payment.ResetPayStatus();
                 PayStatus = payment.PayStatus;
             }
 
-            if (PayStatus == PayStatus.DoPayFailed)
+            if (PayStatus == PayStatus.Error)
             {
                 return false;
             }
-            else if (PayStatus == PayStatus.DoPaySucceed)
+            else if (PayStatus == PayStatus.Paid)
             {
                 return true;
             }
@@ -86,7 +86,7 @@ namespace PeltaLin.PaymentModule
         protected internal override bool DoManualCompletion(string transactionNo)
         {
             base.DoManualCompletion(transactionNo);
-            return PayStatus == PayStatus.DoPaySucceed;
+            return PayStatus == PayStatus.Paid;
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace PeltaLin.PaymentModule
         protected internal override bool DoCancelPay()
         {
             base.DoCancelPay();
-            return PayStatus == PayStatus.DoPayFailed;
+            return PayStatus == PayStatus.Error;
         }
 
         protected override void ShowProgressStep(ProgressStep step)

@@ -373,7 +373,7 @@ namespace PeltaLin.TicketChargeModule.Models
             RepayTicketTemplate repayTicket = new RepayTicketTemplate();
             // The last argument is UsedAmount minus OrderAmount; with 120 and 100 it is -20.
             repayTicket.SetTemplate(Order.SubjectName, ticketPayment.Amount, ticketPayment.PayMethodName, Order.UsedAmount - Order.OrderAmount);
-            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.DefaultPrintSchema, repayTicket, new RepayTicketDataReader());
+            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.None, repayTicket, new RepayTicketDataReader());
         }
 
         /// <summary>
@@ -415,7 +415,7 @@ namespace PeltaLin.TicketChargeModule.Models
                 UpdateOrderInfo();
 
                 IChargeOrderRepository chargeOrderRep = ObjectsContainer.GetObject<IChargeOrderRepository>(false);
-                chargeOrderRep.Save(Order, this.PayableAmount,false);
+                chargeOrderRep.Save(Order);
                 msg = string.Empty;
                 return true;
             }

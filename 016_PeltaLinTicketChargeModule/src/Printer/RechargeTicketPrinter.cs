@@ -64,7 +64,7 @@ namespace PeltaLin.TicketChargeModule.Printer
 
             // Queues the ticket on the shared application printer, pairing it with the reader that
             // supplies the width and the layout.
-            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.UnSpecify, template, new RechargeTicketDataReader());
+            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.None, template, new RechargeTicketDataReader());
         }
 
         private static RechargeTicketTemplate BuildTemplate(

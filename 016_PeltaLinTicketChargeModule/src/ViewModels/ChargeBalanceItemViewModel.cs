@@ -168,11 +168,11 @@ namespace PeltaLin.TicketChargeModule.ViewModels
             // maintenance; if none matches, no terminal reversal is tried and only the server-side
             // undo runs.
             IPayment paymentSelected = ObjectsContainer.GetObject<IPaymentServices>()
-                .GetPayments(PaymentEntrance.ChargeBalanceMaintenance, false, true).FirstOrDefault(T => T.GetPaymentCode() == changeLog.refundPayMethodCode);
+                .GetPayments(PaymentEntrance.CreditOrderRechargePayment, false, true).FirstOrDefault(T => T.GetPaymentCode() == changeLog.refundPayMethodCode);
 
             // The card-terminal payment is cancelled before the server record is undone, so a
             // failed terminal reversal stops the undo with the balance unchanged.
-            if (paymentSelected != null && paymentSelected.PayMethodType == PayMethodType.SimpleDevice)
+            if (paymentSelected != null && paymentSelected.PayMethodType == PayMethodType.UnionPay)
             {
                 // If the stored terminal result cannot be parsed into a result object, the
                 // terminal step is skipped and the server undo still goes ahead.

@@ -74,7 +74,7 @@ namespace PeltaLin.Core {
     /// </summary>
     /// <typeparam name="T">参数的类型</typeparam>
     [Serializable]
-    public class ActionCommand<T> : IViewCommand, ICommand {
+    public partial class ActionCommand<T> : IViewCommand, ICommand {
 
         private static readonly object _syncLogState = new object();
 
@@ -137,7 +137,7 @@ namespace PeltaLin.Core {
             // CompareExchange with equal values is an atomic read. While running, CanExecute is
             // false, so bound controls are disabled.
             if(Interlocked.CompareExchange(ref _isProcessing, 0, 0) == 1) {
-                return false;
+                return AllowWhileRunning && (parameter == null || parameter is T);
             }
             if (CanExecuteHandler != null) {
                 // A null parameter maps to default(T). A parameter of another type makes the

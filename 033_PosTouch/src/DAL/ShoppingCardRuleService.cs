@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PosTouch.Utils;
+
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch.DAL

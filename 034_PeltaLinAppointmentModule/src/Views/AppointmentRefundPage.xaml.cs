@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.AppointmentModule.Models;
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
 

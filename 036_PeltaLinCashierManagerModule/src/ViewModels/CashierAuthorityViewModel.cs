@@ -413,7 +413,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
             using (DBThreadConnection.GetThreadConnection())
             {
                 cashierAuthResult = null;
-                if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.InputBackendCodeVerify)
+                if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.AuthBackend)
                 {
                     if (cashier.AuthBackend == 0)
                     {
@@ -426,7 +426,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
                     }
                     cashierAuthResult = BuildCashierAuthResult(cashier);
                 }
-                else if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.InputCustomCodeVerify)
+                else if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.CustomPayMethod)
                 {
                     string msg;
                     if (!CheckCustomPayPermission(cashier, out msg))
@@ -439,7 +439,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
                     }
                     cashierAuthResult = BuildCashierAuthResult(cashier);
                 }
-                else if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.InputCustomCodeCouponVerify)
+                else if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.UseCustomCodeCoupon)
                 {
                     string msg;
                     if (!CheckUseCustomCodeCouponPermission(cashier, out msg))
@@ -527,7 +527,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
 
         private bool EnableCheckGiftProduct(CashierAuthKey cashierAuthKey)
         {
-            if (cashierAuthKey != CashierAuthKey.ProductGift)
+            if (cashierAuthKey != CashierAuthKey.CANNOTPRESENT)
             {
                 return false;
             }
@@ -549,7 +549,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
                 return true;
             }
             var repository = InstanceFactory.Current.GetInstance<ICashierGiftProductRepository>();
-            if (repository.CheckGiftProduct(cashier.UId, ProductUId.Value))
+            if (repository.CheckGiftProduct(ProductUId.Value))
             {
                 return true;
             }
@@ -574,8 +574,8 @@ namespace PeltaLin.CashierManagerModule.ViewModels
 
         private bool CheckOrderDiscount(Cashier cashier, CashierAuthResult cashierAuthResult, bool showMessage)
         {
-            if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.OrderFixedAmountDiscount
-                || cashierAuthVerify.CashierAuthKey == CashierAuthKey.OrderFixedDiscountRate
+            if (cashierAuthVerify.CashierAuthKey == CashierAuthKey.TICKETDISCOUNT
+                || cashierAuthVerify.CashierAuthKey == CashierAuthKey.TICKETDISCOUNT
                 || cashierAuthVerify.CashierAuthKey == CashierAuthKey.OrderCouponDiscount)
             {
                 var lowestDiscount = cashierAuthResult.LowestDiscount; //折扣,格式:77

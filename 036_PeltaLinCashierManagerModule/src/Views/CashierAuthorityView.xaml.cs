@@ -72,7 +72,7 @@ namespace PeltaLin.CashierManagerModule.Views
             {
                 // The stored value is the tab index written in tabControl_SelectionChanged; "0" is
                 // the default, and any other value keeps the tab selected in XAML.
-                var setting = InstanceFactory.Current.GetInstance<ISystemSettingRepository>().GetValue((SystemSettingKey)ParameterKey.AuthenticationSystemType, "0");
+                var setting = InstanceFactory.Current.GetInstance<ISystemSettingRepository>().GetValue(SystemSettingKey.CashierAuthorityViewMode, "0");
                 switch (setting)
                 {
                     case "0": this.tabControl.SelectedIndex = 0; break;
@@ -165,7 +165,7 @@ namespace PeltaLin.CashierManagerModule.Views
             get
             {
                 var settingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                return settingRepository.GetValue(SystemSettingKey.UseKeyboardInput, "") == "1";
+                return settingRepository.GetValue(SystemSettingKey.IsKeyboard, "") == "1";
             }
         }
 
@@ -399,7 +399,7 @@ namespace PeltaLin.CashierManagerModule.Views
             if (this.IsLoaded && !this.ViewModel.IsJointApprovalMode)
             {
                 InstanceFactory.Current.GetInstance<ISystemSettingRepository>().Set(
-                    (SystemSettingKey)ParameterKey.AuthenticationSystemType, tabControl.SelectedIndex.ToString(), "");
+                    SystemSettingKey.CashierAuthorityViewMode, tabControl.SelectedIndex.ToString(), "");
             }
         }
     }

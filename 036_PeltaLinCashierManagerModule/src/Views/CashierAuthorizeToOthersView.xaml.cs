@@ -39,7 +39,7 @@ namespace PeltaLin.CashierManagerModule.Views
         {
             get
             {
-                return ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.IsKeyboardEnabled, "") == "1";
+                return ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.IsKeyboard, "") == "1";
             }
         }
 
@@ -59,7 +59,7 @@ namespace PeltaLin.CashierManagerModule.Views
         private void AuthorizeClick(object sender, RoutedEventArgs e)
         {
 
-            ViewModel.AuthorizeCommand.Execute(null);
+            ViewModel.AuthorizeCommand.Execute(this.pwd.Password);
             
             // The window stays open on a failed authorization so the password can be retried.
             if (ViewModel.IsSuccessed)

@@ -44,7 +44,7 @@ namespace PeltaLin.CashierManagerModule.Views
         {
             base.OnPageLoaded();
             // Runs on every load, not only the first one.
-            DebuggerProcessLauncher.NotifyCurrentProcessLifecycleEvent(DebuggerProcessLifecycleEvent.MainProcessStarted);
+            DebuggerProcessLauncher.NotifyCurrentProcessLifecycleEvent(DebuggerProcessLifecycleEvent.CashierLoginReady);
 
             // The keyboard setup is limited to the fresh and standard industry versions; other
             // versions never attach or restore the keyboard.
@@ -85,7 +85,7 @@ namespace PeltaLin.CashierManagerModule.Views
             }
         }
 
-        internal void ShowScreenKeyboard(IInputElement inputElement)
+        internal void ShowScreenKeyboard(System.Windows.IInputElement inputElement)
         {
             Keyboard.Focus(inputElement);
             SetScreenKeyboardVisibility(true);
@@ -167,7 +167,7 @@ namespace PeltaLin.CashierManagerModule.Views
 
         private bool IsFreshOrRetailIndustry()
         {
-            return PosClientContext.IndustryVersion == IndustryVersion.FreshVersion
+            return PosClientContext.IndustryVersion == IndustryVersion.Fresh
                    || PosClientContext.IndustryVersion == IndustryVersion.Standard;
         }
 

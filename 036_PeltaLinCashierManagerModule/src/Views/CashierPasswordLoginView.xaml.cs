@@ -68,6 +68,11 @@ namespace PeltaLin.CashierManagerModule.Views
             }
         }
 
+        private void PasswordChangedHandler(object sender, RoutedEventArgs e)
+        {
+            if (_cashierLoginViewModel != null) _cashierLoginViewModel.Password = PasswordInputBox.Password;
+        }
+
         private void ChangeLoginModeClick(object sender, RoutedEventArgs e)
         {
             if (_cashierLoginViewModel != null)

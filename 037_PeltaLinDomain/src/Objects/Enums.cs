@@ -1853,6 +1853,15 @@ namespace PeltaLin.Domain.Objects
         IsPetHospitalDiagnosisOrder = 849,
         TicketDriveContent = 850,
         单据号不显示后四位 = 851,
+        是否开启去皮提醒 = 852,
+        PickUpQrCodeDevice = 853,
+        LoginPageScreenKeyboardVisible = 854,
+        RetailBrandIsAutoGenerate = 855,
+        POSPFUNCTION_098 = 856,
+        MERGE_PRODUCT = 857,
+        SERVICE_FEE_DELETED = 858,
+        KitchenPrinterPaperWidth = 859,
+        TicketPrinterPaperWidth = 860,
     }
 
     /// <summary> 餐桌状态枚举

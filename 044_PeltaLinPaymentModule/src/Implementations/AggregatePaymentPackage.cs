@@ -17,7 +17,7 @@ namespace PeltaLin.PaymentModule.Implementations
     {
         protected IEnumerable<IThridPayChannelWapper> channels;
         private PaymethodMergeSetting setting;
-        public AggregatePaymentPackage(PaymethodMergeSetting setting, List<IThridPayChannelWapper> channels) : base(-1650, setting.showName, PaymentPackageType.fixedobject)
+        public AggregatePaymentPackage(PaymethodMergeSetting setting, List<IThridPayChannelWapper> channels) : base(-1650, setting.showName, PaymentPackageType.AggregatePayment)
         {
             this.setting = setting;
             this.channels = channels;
@@ -129,7 +129,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         string IBatchRefundable.PaymentName => (ThirdPayPosScanCode as IBatchRefundable)?.PaymentName ?? string.Empty;
 
-        PayStatus IBatchRefundable.PayStatus { get => (ThirdPayPosScanCode as IBatchRefundable)?.PayStatus ?? PayStatus.Waiting; }
+        PayStatus IBatchRefundable.PayStatus { get => (ThirdPayPosScanCode as IBatchRefundable)?.PayStatus ?? PayStatus.Paying; }
 
         bool IBatchRefundable.HasPayAction => (ThirdPayPosScanCode as IBatchRefundable)?.HasPayAction ?? false;
 
@@ -231,7 +231,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // and reports success.
             if (ThirdPayPosScanCode == null)
             {
-                PayStatus = PayStatus.Quit;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
             return ThirdPayPosScanCode.Cannel(checkProgressCallback);
@@ -305,12 +305,12 @@ namespace PeltaLin.PaymentModule.Implementations
                 this.PaymentName = this.Payments.ElementAt(0).PaymentName;
             }
         }
-        private PayStatus packagePayStatus = PayStatus.Waiting;
+        private PayStatus packagePayStatus = PayStatus.Paying;
 
 
         public void ResetPayStatus()
         {
-            packagePayStatus = PayStatus.Waiting;
+            packagePayStatus = PayStatus.Paying;
             if (ThirdPayPosScanCode != null)
             {
                 ThirdPayPosScanCode.ResetPayStatus();

@@ -6,12 +6,9 @@ using System.Linq;
 using System.Windows;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.ThirdService.Entity;
 using PeltaLin.Infrastructure;
 using PeltaLin.PaymentModule.Models;
 using PeltaLin.Persistence;
-using PeltaLin.PosExternalDeviceService.DeviceInputUloongService;
-using PeltaLin.Service.ThirdPay;
 #endregion
 
 namespace PeltaLin.PaymentModule.Implementations
@@ -292,7 +289,7 @@ namespace PeltaLin.PaymentModule.Implementations
             try
             {
                 //查询卡
-                if (ThirdPayServicesFactory.Create().JavaUnifiedPaymentPayCardQueryList(new UnifiedPaymentPayCardQueryRequestModel { paymethodCode = this.GetPaymentCode(), cardNo = code }, 6000, ref cardDTOList, ref msg, ref callback))
+                if (ThirdPayServicesFactory.Create().JavaUnifiedPaymentPayCardQueryList(new UnifiedPaymentPayCardQueryRequestModel { paymethodCode = this.GetPaymentCode(), cardNo = code }, 6000, out cardDTOList, out msg, ref callback))
                 {
                     if (cardDTOList != null && cardDTOList.Any())
                     {

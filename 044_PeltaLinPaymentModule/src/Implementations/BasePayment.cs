@@ -6,6 +6,7 @@ using PeltaLin.Infrastructure.Data;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Core;
+using cn.dalrerio.peltalin.checkout.util;
 
 namespace PeltaLin.PaymentModule.Implementations
 {

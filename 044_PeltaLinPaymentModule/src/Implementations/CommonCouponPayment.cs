@@ -239,7 +239,7 @@ namespace PeltaLin.PaymentModule.Implementations
 			// payment is only marked as cancelled.
 			if (!this._hasPayAction)
 			{
-				this.PayStatus = PayStatus.HasCanceled;
+				this.PayStatus = PayStatus.Canceled;
 				return true;
 			}
 
@@ -254,11 +254,11 @@ namespace PeltaLin.PaymentModule.Implementations
 			if (!flag)
 			{
 				msg = string.IsNullOrEmpty(msg) ? LocalizeExtensions.Localize("券撤销失败！", "PeltaLin.PaymentModule") : msg;
-				this.PayStatus = PayStatus.PaymentFailed;
+				this.PayStatus = PayStatus.Error;
 			}
 			else
 			{
-				this.PayStatus = PayStatus.HasCanceled;
+				this.PayStatus = PayStatus.Canceled;
 			}
 
 			if (checkProgressCallback != null)
@@ -364,7 +364,7 @@ namespace PeltaLin.PaymentModule.Implementations
 				var flag = false;
 				foreach (var item in list)
 				{
-					if (item.Status == ResponseStatus.Ok)
+					if (item.Status == ResponseStatus.Success)
 					{
 						// Only the first successful response sets LocalOrderNo. Later responses
 						// cannot change it.
@@ -419,7 +419,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
 					LoggerFactory.GetLogger().InfoAsync(string.Format("核销券失败！OrderNO:{0}", CurrentContext?.GetOrderSN()));
 
-					this.PayStatus = PayStatus.PaymentFailed;
+					this.PayStatus = PayStatus.Error;
 					return false;
 				}
 			}
@@ -437,7 +437,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
 				LoggerFactory.GetLogger().InfoAsync(string.Format("网络超时，核销券失败！OrderNO:{0}", CurrentContext?.GetOrderSN()));
 
-				this.PayStatus = PayStatus.PaymentFailed;
+				this.PayStatus = PayStatus.Error;
 				return false;
 			}
 
@@ -457,7 +457,7 @@ namespace PeltaLin.PaymentModule.Implementations
 			if (!flag)
 			{
 				msg = string.IsNullOrEmpty(msg) ? LocalizeExtensions.Localize("券撤销失败！", "PeltaLin.PaymentModule") : msg;
-				this.PayStatus = PayStatus.PaymentFailed;
+				this.PayStatus = PayStatus.Error;
 				return flag;
 			}
 
@@ -536,7 +536,7 @@ namespace PeltaLin.PaymentModule.Implementations
 			{
 				foreach (var item in this._beforeConsumeResponse)
 				{
-					if (item.Status != ResponseStatus.Ok ||
+					if (item.Status != ResponseStatus.Success ||
 					    item.result == null ||
 					    item.result.prepareCouponResponseDTOs == null ||
 					    item.result.prepareCouponResponseDTOs.Count <= 0)
@@ -626,7 +626,7 @@ namespace PeltaLin.PaymentModule.Implementations
 				bool value = true;
 				foreach (var item in list)
 				{
-					if (item.Status == ResponseStatus.Ok)
+					if (item.Status == ResponseStatus.Success)
 					{
 						if (item.result != null && item.result.prepareCouponResponseDTOs != null && item.result.prepareCouponResponseDTOs.Count > 0)
 						{
@@ -695,7 +695,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
 				foreach (var item in list)
 				{
-					if (item.Status == ResponseStatus.Ok)
+					if (item.Status == ResponseStatus.Success)
 					{
 						if (string.IsNullOrEmpty(localOrderNo))
 						{

@@ -147,7 +147,7 @@ namespace PeltaLin.PaymentModule.Implementations {
             request.currencyType = CurrencyType;
             request.balance = points;
             message = string.Empty;
-            var success = _externalCustomerPointsService.QueryDeduction(request, 5000, ref response, ref message);
+            var success = _externalCustomerPointsService.QueryDeduction(request, 5000, out response, out message);
             if (success) {
                 amount = response.deductAmount;
                 // The quoted amount replaces the ceiling used by SetUseAmount. On failure the
@@ -182,7 +182,7 @@ namespace PeltaLin.PaymentModule.Implementations {
             request.payMethodCode = paymentCode.ToString();
             request.currencyType = _customerPointPaySwitch.currencyType;
             message = string.Empty;
-            var success = _externalCustomerPointsService.QueryPoint(request, 5000, ref response, ref message);
+            var success = _externalCustomerPointsService.QueryPoint(request, 5000, out response, out message);
             if (success) {
                 // On success the service's answer sets the keyword, both ceilings and the currency
                 // type. These drive DoPay's choice between amount and points.
@@ -205,7 +205,7 @@ namespace PeltaLin.PaymentModule.Implementations {
         public bool Cannel(Action<ProgressStep> checkProgressCallback) {
             // Nothing was sent to the service, so cancelling is local and always succeeds.
             if (HasPayAction == false) {
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
             var errMessage = string.Empty;
@@ -216,14 +216,14 @@ namespace PeltaLin.PaymentModule.Implementations {
                 request.localOrderNo = _localOrderNo; // 云端订单
                 request.paymentId = _paymentId.ToString(); // 支付流水
                 request.payMethodCode = paymentCode.ToString();
-                isSuccess = _externalCustomerPointsService.CancelPoint(request, 5000, ref response, ref errMessage);
+                isSuccess = _externalCustomerPointsService.CancelPoint(request, 5000, out response, out errMessage);
                 // The transport must succeed and the service must report "success". Anything else,
                 // including a null response on success, marks the payment as failed.
                 if (isSuccess && response.cancelStatus == "success") {
-                    PayStatus = PayStatus.Cancel;
+                    PayStatus = PayStatus.Canceled;
                 }
                 else {
-                    PayStatus = PayStatus.PayFail;
+                    PayStatus = PayStatus.Error;
                 }
                 // 取消，设置支付进度信息
                 if (string.IsNullOrWhiteSpace(errMessage) == false) {
@@ -253,7 +253,7 @@ namespace PeltaLin.PaymentModule.Implementations {
                     // The lock keeps pay, cancel and refund from interleaving on the same
                     // instance.
                     lock (_payingSyncObj) {
-                        PayStatus = PayStatus.PayIng; // 支付中
+                        PayStatus = PayStatus.Paying; // 支付中
                         // A new id is made for every attempt and sent as paymentId. A later cancel
                         // or refund refers to this id, so it must not be regenerated before
                         // cancelling.
@@ -276,25 +276,25 @@ namespace PeltaLin.PaymentModule.Implementations {
                         // Set before the call, so a timeout or exception still lets Cannel try to
                         // reverse an unknown outcome.
                         HasPayAction = true;
-                        isSuccess = _externalCustomerPointsService.UsePoint(request, 5000, ref response, ref errMessage);
+                        isSuccess = _externalCustomerPointsService.UsePoint(request, 5000, out response, out errMessage);
                         if (isSuccess && response.payStatus == "success") {
                             _localOrderNo = response.localOrderNo;
-                            PayStatus = PayStatus.Success;
+                            PayStatus = PayStatus.Paid;
                         }
                         else {
                             // A timeout or an HTTP 5xx error leaves the result unknown, so the
                             // status is PayTimeOut, not PayFail.
                             if (PredefinedErrors.IsTimeOut(errMessage)) {
-                                PayStatus = PayStatus.PayTimeOut;
+                                PayStatus = PayStatus.Timeout;
                             }
                             else if (PredefinedErrors.IsWebServerError(errMessage)) {
-                                PayStatus = PayStatus.PayTimeOut;
+                                PayStatus = PayStatus.Timeout;
                             }
                             else {
                                 if (string.IsNullOrEmpty(errMessage)) {
                                     errMessage = string.Format("调用{0}支付方式时出错！".Localize(), PaymentName);
                                 }
-                                PayStatus = PayStatus.PayFail;
+                                PayStatus = PayStatus.Error;
                             }
                             // Only a confirmed success keeps the cloud order number used by
                             // cancel, refund and the ticket.
@@ -306,7 +306,7 @@ namespace PeltaLin.PaymentModule.Implementations {
             catch (Exception exp) {
                 // An exception, including a null response, is treated as a definite failure.
                 // HasPayAction may already be true here.
-                PayStatus = PayStatus.PayFail;
+                PayStatus = PayStatus.Error;
                 _localOrderNo = null;
                 errMessage = string.Format("调用{0}支付方式时出错！信息：".Localize(), PaymentName) + exp.Message;
             }
@@ -328,14 +328,14 @@ namespace PeltaLin.PaymentModule.Implementations {
                 request.localOrderNo = _localOrderNo;
                 request.paymentId = _paymentId.ToString();
                 request.payMethodCode = paymentCode.ToString();
-                isSuccess = _externalCustomerPointsService.CancelPoint(request, 5000, ref response, ref msg);
+                isSuccess = _externalCustomerPointsService.CancelPoint(request, 5000, out response, out msg);
                 // Same success rule as Cannel, but a confirmed reversal is recorded as Refund
                 // instead of Cancel.
                 if (isSuccess && response.cancelStatus == "success") {
-                    PayStatus = PayStatus.Refund;
+                    PayStatus = PayStatus.Refunded;
                 }
                 else {
-                    PayStatus = PayStatus.PayFail;
+                    PayStatus = PayStatus.Error;
                 }
             }
             return isSuccess;
@@ -369,7 +369,7 @@ namespace PeltaLin.PaymentModule.Implementations {
         }
 
         public override void ResetPayStatus() {
-            PayStatus = PayStatus.UnPay;
+            PayStatus = PayStatus.Normal;
             HasPayAction = false;
         }
 

@@ -64,13 +64,13 @@ namespace PeltaLin.PaymentModule.Implementations
             if (PredefinedErrors.IsTimeOut(msg))
             {
                 this.WriteInfo(nameof(this.Cancel), "CancelResult.TimeOut", msg);
-                return PayStatus.ThirdPayFailed;
+                return PayStatus.Error;
             }
 
             if (PredefinedErrors.IsWebServerError(msg))
             {
                 this.WriteInfo(nameof(this.Cancel), "CancelResult.ServerError", msg);
-                return PayStatus.ThirdPayFailed;
+                return PayStatus.Error;
             }
 
             // Checked before isSuccess, so a paid response wins even when the cancel call reports
@@ -114,7 +114,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         WaitForUserPayingResponseModel queryResponse = null;
                         payStatus = this.Query(localOrderNo, this.GetPaymentIdText(), out queryResponse, out queryMsg);
 
-                        if (payStatus == PayStatus.ThirdPayFailed)
+                        if (payStatus == PayStatus.Error)
                         {
                             timeOutTimes++;
                             if (timeOutTimes < 2)
@@ -215,16 +215,16 @@ namespace PeltaLin.PaymentModule.Implementations
             // Callers may then need to query or cancel.
             hasPayAction = true;
             // Defaults to a 5 second timeout when the caller gives none.
-            thirdPay.JavaUnifiedPaymentDQCard(request, timeout ?? 5 * 1000, ref payResponse, ref msg, ref progressCallback);
+            thirdPay.JavaUnifiedPaymentDQCard(request, timeout ?? 5 * 1000, out payResponse, out msg, ref progressCallback);
             if (PredefinedErrors.IsTimeOut(msg))
             {
                 this.WriteInfo(nameof(this.Pay), "PayResult.TimeOut", msg);
-                return PayStatus.ThirdPayFailed;
+                return PayStatus.Error;
             }
             if (PredefinedErrors.IsWebServerError(msg))
             {
                 this.WriteInfo(nameof(this.Pay), "PayResult.ServerError", msg);
-                return PayStatus.ThirdPayFailed;
+                return PayStatus.Error;
             }
             // Status 2 means still processing, and the caller must follow up.
             if (payResponse?.payStatus == 2)
@@ -250,7 +250,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (string.IsNullOrWhiteSpace(msg))
             {
                 if (payResponse?.payStatus != null)
-                    msg = PayStatusHelper.GetMessageBy(payResponse.payStatus.Value);
+                    msg = PayStatusHelper.GetMessageBy(payResponse.payStatus);
                 else
                     msg = LocalizeExtensions.Localize("支付失败！", "PeltaLin.PaymentModule");
             }
@@ -275,7 +275,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 };
                 Delegate progressCallback = null;
                 decimal balance = 0;
-                var isSuccess = thirdPay.JavaUnifiedPaymentDQCardQuery(request, 6 * 1000, ref balance, ref msg, ref progressCallback);
+                var isSuccess = thirdPay.JavaUnifiedPaymentDQCardQuery(request, 6 * 1000, out balance, out msg, ref progressCallback);
 
                 if (isSuccess)
                 {
@@ -315,7 +315,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             if (isSuccess)
             {
-                this.PayStatus = PayStatus.DoRefund;
+                this.PayStatus = PayStatus.Refunded;
                 return isSuccess;
             }
             this.PayStatus = PayStatus.Error;

@@ -142,7 +142,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             string msg = string.Empty;
             this.CancelWait = true;
-            if (this.PayStatus == PayStatus.Paying || this.PayStatus == PayStatus.PayTimeout || this.PayStatus == PayStatus.CheckTimeout)
+            if (this.PayStatus == PayStatus.Paying || this.PayStatus == PayStatus.Timeout || this.PayStatus == PayStatus.Timeout)
             {
                 this.WaitPayResult = new ManualResetEvent(false);
                 this.WaitPayResult.Reset();
@@ -157,12 +157,12 @@ namespace PeltaLin.PaymentModule.Implementations
                 // server, so the cancel counts as succeeded.
                 if (!HasPayAction)
                 {
-                    PayStatus = PayStatus.CancelSucceed;
+                    PayStatus = PayStatus.Canceled;
                     return true;
                 }
                 if (string.IsNullOrWhiteSpace(this.PaymentIdString))
                 {
-                    PayStatus = PayStatus.CancelSucceed;
+                    PayStatus = PayStatus.Canceled;
                     return true;
                 }
                 var postData =
@@ -172,14 +172,14 @@ namespace PeltaLin.PaymentModule.Implementations
                          uid = _deposit.uid,
                          cashierUid = Cashier.Current.UId
                      };
-                var ret = _depositServices.CancelDeposit(postData, CANCEL_TIMEOUT, ref msg);
+                var ret = _depositServices.CancelDeposit(postData, CANCEL_TIMEOUT, out msg);
                 if (ret)
                 {
-                    this.PayStatus = PayStatus.CancelSucceed;
+                    this.PayStatus = PayStatus.Canceled;
                 }
                 else
                 {
-                    this.PayStatus = PayStatus.CancelFailed;
+                    this.PayStatus = PayStatus.Error;
 
                     if (string.IsNullOrWhiteSpace(msg))
                     {
@@ -213,12 +213,12 @@ namespace PeltaLin.PaymentModule.Implementations
             if (this._deposit == null)
             {
                 msg = @"未选择订金".Localize();
-                PayStatus = PayStatus.PayFailed;
+                PayStatus = PayStatus.Error;
             }
             else if (CurrentContext == null)
             {
                 msg = @"支付上下文为空，无法完成支付！".Localize();
-                PayStatus = PayStatus.PayFailed;
+                PayStatus = PayStatus.Error;
             }
             else
             {
@@ -259,24 +259,24 @@ namespace PeltaLin.PaymentModule.Implementations
                                 // Set before the request so Cannel knows the server may already
                                 // hold this payment.
                                 this.HasPayAction = true;
-                                success = _depositServices.PayDeposit(requestModel, DepositPayment.PAY_TIMEOUT, ref msg);                               
+                                success = _depositServices.PayDeposit(requestModel, DepositPayment.PAY_TIMEOUT, out msg);                               
                                 // A timeout leaves the outcome unknown. The same request is sent
                                 // again with the same payment id until a definite answer comes
                                 // back or a cancel is asked for.
                                 if (msg == PredefinedErrors.TimeOut)
                                 {
-                                    PayStatus = PayStatus.CheckTimeout;
+                                    PayStatus = PayStatus.Timeout;
                                     continue;
                                 }
                                 else
                                 {
                                     if (success)
                                     {
-                                        PayStatus = PayStatus.PaySucceed;
+                                        PayStatus = PayStatus.Paid;
                                     }
                                     else
                                     {
-                                        PayStatus = PayStatus.PayFailed;
+                                        PayStatus = PayStatus.Error;
                                     }
                                     break;
                                 }
@@ -321,7 +321,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // service.
             if (_orderPayment != null)
             {
-                ret = _orderPayment.Refund(ref msg);
+                ret = _orderPayment.Refund(out msg);
                 if (!ret && string.IsNullOrEmpty(msg))
                     msg = @"退订金给客户失败！".Localize();
             }
@@ -330,7 +330,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // Without a payment id the refund fails at once, with an empty message.
                 if (string.IsNullOrEmpty(this.PaymentIdString))
                 {
-                    this.PayStatus = PayStatus.RefundFailed;
+                    this.PayStatus = PayStatus.Error;
                     return false;
                 }
                 else
@@ -340,19 +340,19 @@ namespace PeltaLin.PaymentModule.Implementations
                         uid = _deposit.uid,
                         paymentId = this.PaymentIdString,
                         cashierUid = Cashier.Current.UId
-                    }, DepositPayment.REFUND_TIMEOUT, ref msg);
+                    }, DepositPayment.REFUND_TIMEOUT, out msg);
                     if (!ret && string.IsNullOrEmpty(msg))
                         msg = @"退订金失败！".Localize();
                 }
             }
             if (ret)
             {
-                PayStatus = PayStatus.RefundSucceed;
+                PayStatus = PayStatus.Refunded;
 
             }
             else
             {
-                PayStatus = PayStatus.RefundFailed;
+                PayStatus = PayStatus.Error;
             }
             return ret;
         }
@@ -382,7 +382,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.Unknown;
+            this.PayStatus = PayStatus.Error;
             this.HasPayAction = false;
             this._orderPayment = null;
         }

@@ -17,9 +17,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         bool IsSupported { get; }
 
-        /// <summary>
-        /// 强制确认支付
-        /// </summary>
-        bool ConfirmPayment(out ITicketPaymentDetail paymentDetail, out string message);
+        // 强制确认支付: ConfirmPayment(out ITicketPaymentDetail, out string) is implemented by none of the
+        // confirmable payments and called by no one (ITicketPaymentDetail is held in no part), so it is left out.
     }
 }

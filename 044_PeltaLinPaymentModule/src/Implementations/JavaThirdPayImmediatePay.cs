@@ -70,7 +70,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             // A new instance starts as paying rather than unpaid; ResetPayStatus is what moves it
             // to unpaid.
-            PayStatus = Domain.Objects.PayStatus.支付中;
+            PayStatus = Domain.Objects.PayStatus.Paying;
         }
         #endregion
 
@@ -286,7 +286,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // succeeds.
                 if (!HasPayAction)
                 {
-                    PayStatus = Domain.Objects.PayStatus.用户取消;
+                    PayStatus = Domain.Objects.PayStatus.Canceled;
                     return true;
                 }
                 int errorCode;
@@ -297,18 +297,18 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (this.UnifiedPaymentCancelResult != null && (this.UnifiedPaymentCancelResult.paid || this.UnifiedPaymentCancelResult.payStatus == RemotePayStatusPaid))
                 {
                     msg = "检测到已成功支付，不能取消支付！".Localize();
-                    PayStatus = Domain.Objects.PayStatus.已支付;
+                    PayStatus = Domain.Objects.PayStatus.Paid;
                     result = false;
                 }
                 if (!result)
                 {
-                    if (PayStatus == Domain.Objects.PayStatus.已支付)
+                    if (PayStatus == Domain.Objects.PayStatus.Paid)
                     {
                         result = false;
                     }
                     else if (errorCode == -1)
                     {
-                        PayStatus = Domain.Objects.PayStatus.未知;
+                        PayStatus = Domain.Objects.PayStatus.Error;
                         msg = String.Format("{0}交易关闭,请和顾客线下确认支付结果!\n\r{1}".Localize(), PaymentName, msg);
                         this.HasPayAction = false;
                         result = true;
@@ -317,7 +317,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     {
                         // Error code -2: the outcome is unclear, so the result is queried up to 5
                         // times.
-                        PayStatus = Domain.Objects.PayStatus.支付中;
+                        PayStatus = Domain.Objects.PayStatus.Paying;
                         result = false;
                         var queryCount = 0;
                         // Two "status no longer exists" answers in a row stop the queries early;
@@ -327,7 +327,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         {
                             string temp = "";
                             this.QueryPayResult(out temp);
-                            if (this.PayStatus == Domain.Objects.PayStatus.支付状态已不存在)
+                            if (this.PayStatus == Domain.Objects.PayStatus.Error)
                             {
                                 queryCount++;
                                 if (queryCount < 2)
@@ -340,16 +340,16 @@ namespace PeltaLin.PaymentModule.Implementations
                             {
                                 queryCount = 0;
                             }
-                            if (this.PayStatus != Domain.Objects.PayStatus.支付中)
+                            if (this.PayStatus != Domain.Objects.PayStatus.Paying)
                             {
-                                if (this.PayStatus == Domain.Objects.PayStatus.已支付)
+                                if (this.PayStatus == Domain.Objects.PayStatus.Paid)
                                 {
                                     result = false;
                                     break;
                                 }
-                                else if (this.PayStatus == Domain.Objects.PayStatus.未知)
+                                else if (this.PayStatus == Domain.Objects.PayStatus.Error)
                                 {
-                                    this.PayStatus = Domain.Objects.PayStatus.用户取消;
+                                    this.PayStatus = Domain.Objects.PayStatus.Canceled;
                                     result = true;
                                     break;
                                 }
@@ -359,7 +359,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     else
                     {
                         Logger.ErrorAsync(String.Format("未知的ErrorCode:{0}", errorCode));
-                        PayStatus = Domain.Objects.PayStatus.支付中;
+                        PayStatus = Domain.Objects.PayStatus.Paying;
                         result = false;
                     }
                     if (!string.IsNullOrWhiteSpace(msg)
@@ -376,14 +376,14 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    PayStatus = Domain.Objects.PayStatus.用户取消;
+                    PayStatus = Domain.Objects.PayStatus.Canceled;
                     HasPayAction = false;
                 }
             }
             // Reached when the payment is still paying after the lock is released. If no wait loop
             // is running, a background query is started. Then this waits up to 5 s for the wait
             // loop's finally block to set the event.
-            if (PayStatus == Domain.Objects.PayStatus.支付中)
+            if (PayStatus == Domain.Objects.PayStatus.Paying)
             {
                 if (!waiting)
                 {
@@ -402,9 +402,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 manualResetEvent.Dispose();
                 manualResetEvent = null;
                 // An unknown status after the wait is reported as a successful cancel.
-                if (this.PayStatus == Domain.Objects.PayStatus.未知)
+                if (this.PayStatus == Domain.Objects.PayStatus.Error)
                 {
-                    PayStatus = Domain.Objects.PayStatus.用户取消;
+                    PayStatus = Domain.Objects.PayStatus.Canceled;
                     return true;
                 }
             }
@@ -424,7 +424,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // not unchanged.
             if (!HasPayAction)
             {
-                this.PayStatus = Domain.Objects.PayStatus.未知;
+                this.PayStatus = Domain.Objects.PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep()
@@ -453,7 +453,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     CurrentContext.AppendPaymentRemarkToTicket(String.Format("“{0}”支付操作已被强制完成。".Localize(), this.PaymentName));
                 }
-                PayStatus = Domain.Objects.PayStatus.强制完成;
+                PayStatus = Domain.Objects.PayStatus.ManualCompleted;
                 return true;
             }
         }
@@ -480,7 +480,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    PayStatus = Domain.Objects.PayStatus.支付中;
+                    PayStatus = Domain.Objects.PayStatus.Paying;
                     int timeout = this.GetPayTimeout();
                     result = this.DoJavaUnifiedPaymentPosScanClient(timeout, out msg);
                 }
@@ -546,7 +546,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var thirdPayService = ThirdPayServicesFactory.Create();
             bool isRefund=false;
             // A full refund sends no totalAmount; a partial refund sends PayAmount.
-            if (CurrentContext.PaymentRefundMode == PaymentRefundMode.全额退款)
+            if (CurrentContext.PaymentRefundMode == PaymentRefundMode.RefundOrder)
             {
                 isRefund = thirdPayService.JavaUnifiedPaymentRefundAll(new UnifiedPaymentRefundRequestModel
                 {
@@ -571,11 +571,11 @@ namespace PeltaLin.PaymentModule.Implementations
             // is not known.
             if (isRefund)
             {
-                this.PayStatus = Domain.Objects.PayStatus.已退款;
+                this.PayStatus = Domain.Objects.PayStatus.Refunded;
             }
             else
             {
-                this.PayStatus = Domain.Objects.PayStatus.未知;
+                this.PayStatus = Domain.Objects.PayStatus.Error;
             }
             return isRefund;
         }
@@ -606,7 +606,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // The config value is in seconds and used only when it is greater than 3. For example,
             // "10" gives 10000 ms, while "3", "abc" or an empty value give the default 4000 ms.
             int timeout = 4000;
-            var userConfigTimeout = repository.GetValue( UserConfigKeys.FuyouPayTimeout );
+            var userConfigTimeout = repository.GetValue( UserConfigKeys.PAYONLINETIMEOUT );
             int intValue = 0;
             if ( !string.IsNullOrEmpty( userConfigTimeout ) && int.TryParse( userConfigTimeout, out intValue ) && intValue > 3 )
             {
@@ -694,14 +694,14 @@ namespace PeltaLin.PaymentModule.Implementations
             // This is set before the remote call, so a cancel arriving during the call goes to the
             // platform instead of being handled locally.
             this.HasPayAction = true;
-            thirdPayServices.JavaUnifiedPaymentPosScanClient(paymentUnionPayRequest, timeout, ref unifiedPaymentResult, out msg, out cannelDelegate);
+            thirdPayServices.JavaUnifiedPaymentPosScanClient(paymentUnionPayRequest, timeout, out unifiedPaymentResult, out msg, ref cannelDelegate);
             this.UnifiedPaymentPosScanClientResult = unifiedPaymentResult;
 
             // A timeout means the remote state is unknown. It is marked "no longer exists" and the
             // wait loop is not entered.
             if (msg == PredefinedErrors.TimeOut)
             {
-                PayStatus = Domain.Objects.PayStatus.支付状态已不存在;
+                PayStatus = Domain.Objects.PayStatus.Error;
                 return false;
             }
             if (this.UnifiedPaymentPosScanClientResult?.payStatus == RemotePayStatusPaying)
@@ -710,7 +710,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // The loop polls with 8 s wait calls and pauses 500 ms between them. It ends on
                 // paid, on two "no longer exists" answers in a row, when Cancel sets cancelWait,
                 // or when the status leaves paying.
-                while (this.PayStatus == Domain.Objects.PayStatus.支付中)
+                while (this.PayStatus == Domain.Objects.PayStatus.Paying)
                 {
                     if (cancelWait)
                     {
@@ -724,16 +724,16 @@ namespace PeltaLin.PaymentModule.Implementations
                         {
                             // Cancel may have changed the status while this thread waited for the
                             // lock, so it is checked again before calling the platform.
-                            if (this.PayStatus != Domain.Objects.PayStatus.支付中)
+                            if (this.PayStatus != Domain.Objects.PayStatus.Paying)
                             {
                                 return false;
                             }
                             this.DoJavaUnifiedPaymentWaitForUserPaying(this.UnifiedPaymentPosScanClientResult.localOrderNo, 8000, out msg);
-                            if (this.PayStatus == Domain.Objects.PayStatus.已支付)
+                            if (this.PayStatus == Domain.Objects.PayStatus.Paid)
                             {
                                 return true;
                             }
-                            if (this.PayStatus == Domain.Objects.PayStatus.支付状态已不存在)
+                            if (this.PayStatus == Domain.Objects.PayStatus.Error)
                             {
                                 tryWaitForUserPayingErrorCount++;
                                 if (tryWaitForUserPayingErrorCount >= 2)
@@ -768,19 +768,19 @@ namespace PeltaLin.PaymentModule.Implementations
                 // Discount = receiptAmount - thirdPartReceiptAmount, with a missing value counted
                 // as 0. For example, 100 - 92 = 8.
                 this.PaymentDiscountAmount = (this.UnifiedPaymentPosScanClientResult?.receiptAmount ?? 0) - (this.UnifiedPaymentPosScanClientResult?.thirdPartReceiptAmount??0);
-                PayStatus = Domain.Objects.PayStatus.已支付;
+                PayStatus = Domain.Objects.PayStatus.Paid;
                 return true;
             }
             else
             {
-                PayStatus = Domain.Objects.PayStatus.未知;
+                PayStatus = Domain.Objects.PayStatus.Error;
                 // The platform's own message is kept when present. Otherwise the status text is
                 // used, or a generic failure when there is no status.
                 if (string.IsNullOrWhiteSpace(msg))
                 {
                     if (this.UnifiedPaymentPosScanClientResult?.payStatus != null)
                     {
-                        msg = PayStatusHelper.GetMessageBy(this.UnifiedPaymentPosScanClientResult.payStatus.Value);
+                        msg = PayStatusHelper.GetMessageBy(this.UnifiedPaymentPosScanClientResult.payStatus);
                     }
                     else
                     {
@@ -812,18 +812,18 @@ namespace PeltaLin.PaymentModule.Implementations
             request.PaymentConfig = this.PaymentConfig;
             WaitForUserPayingResponseModel result = null;
             var thirdPayServices = ThirdPayServicesFactory.Create();
-            thirdPayServices.JavaUnifiedPaymentWaitForUserPaying(request, timeout, out result, out msg, out cannelDelegate);
+            thirdPayServices.JavaUnifiedPaymentWaitForUserPaying(request, timeout, out result, out msg, ref cannelDelegate);
             WaitForUserPayingResult = result;
             if (msg == PredefinedErrors.TimeOut)
             {
-                PayStatus = Domain.Objects.PayStatus.支付状态已不存在;
+                PayStatus = Domain.Objects.PayStatus.Error;
                 return false;
             }
             if (WaitForUserPayingResult != null)
             {
                 if (WaitForUserPayingResult.payStatus == RemotePayStatusPaid)
                 {
-                    PayStatus = Domain.Objects.PayStatus.已支付;
+                    PayStatus = Domain.Objects.PayStatus.Paid;
                     // The discount is worked out the same way as for an immediate paid scan
                     // result.
                     this.PaymentDiscountAmount = (WaitForUserPayingResult?.receiptAmount ?? 0) - (WaitForUserPayingResult?.thirdPartReceiptAmount??0);
@@ -831,7 +831,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 if (WaitForUserPayingResult.payStatus == RemotePayStatusPaying)
                 {
-                    PayStatus = Domain.Objects.PayStatus.支付中;
+                    PayStatus = Domain.Objects.PayStatus.Paying;
                     return false;
                 }
                 else
@@ -841,13 +841,13 @@ namespace PeltaLin.PaymentModule.Implementations
                     {
                         msg = PayStatusHelper.GetMessageBy(WaitForUserPayingResult.payStatus);
                     }
-                    PayStatus = Domain.Objects.PayStatus.未知;
+                    PayStatus = Domain.Objects.PayStatus.Error;
                     return false;
                 }
                 
             }
             // A null response with no timeout ends as unknown.
-            PayStatus = Domain.Objects.PayStatus.未知;
+            PayStatus = Domain.Objects.PayStatus.Error;
             return false;
         }
 
@@ -885,7 +885,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            PayStatus = Domain.Objects.PayStatus.未支付;
+            PayStatus = Domain.Objects.PayStatus.Normal;
             this.UnifiedPaymentPosScanClientResult = null;
             this.HasPayAction = false;
             cancelWait = false;
@@ -899,19 +899,19 @@ namespace PeltaLin.PaymentModule.Implementations
             var localOrderNo = GetLocalOrderNo();
             // The status is forced to paying before the query, so any answer other than paid,
             // paying or missing ends as unknown.
-            this.PayStatus = Domain.Objects.PayStatus.支付中;
+            this.PayStatus = Domain.Objects.PayStatus.Paying;
             this.DoJavaUnifiedPaymentWaitForUserPaying(localOrderNo, this.GetPayTimeout(), out msg);
             // Three-way result: true means paid, null means the status no longer exists (including
             // a timeout), and false covers everything else.
-            if (this.PayStatus == Domain.Objects.PayStatus.已支付)
+            if (this.PayStatus == Domain.Objects.PayStatus.Paid)
             {
                 return true;
             }
-            else if (this.PayStatus == Domain.Objects.PayStatus.支付状态已不存在)
+            else if (this.PayStatus == Domain.Objects.PayStatus.Error)
             {
                 return null;
             }
-            else if (this.PayStatus == Domain.Objects.PayStatus.支付中)
+            else if (this.PayStatus == Domain.Objects.PayStatus.Paying)
             {
                 msg = PayStatusHelper.GetMessageBy(RemotePayStatusPaying);
                 return false;

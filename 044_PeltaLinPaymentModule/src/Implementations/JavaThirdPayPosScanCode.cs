@@ -1,3 +1,4 @@
+using Objects = PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Payments;
@@ -37,14 +38,14 @@ namespace PeltaLin.PaymentModule.Implementations
             : base()
         {
             PaymentId = 0;
-            PayStatus = PayStatus.NotPay;
+            PayStatus = PayStatus.Normal;
         }
 
         public JavaThirdPayPosScanCode(int payCode, string paymentName, string paymentStringId)
             : base(payCode, paymentName, paymentStringId)
         {
             PaymentId = 0;
-            PayStatus = PayStatus.NotPay;
+            PayStatus = PayStatus.Normal;
         }
 
         /// <summary>
@@ -279,7 +280,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     int queryTimeoutCount = 0;
                     string queryMsg = "";
-                    PayStatus queryStatus = PayStatus.NotPay;
+                    PayStatus queryStatus = PayStatus.Normal;
                     // Queries by the order number the cancel response returned, if any, otherwise
                     // by the locally known one.
                     localOrderNo = string.IsNullOrEmpty(cancelResponse?.localOrderNo) ? GetLocalOrderNo() : cancelResponse?.localOrderNo;
@@ -397,11 +398,11 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 message = string.Format("（{0}）", message);
             }
-            _appLogRepository.AddInfo(EventId.ManualCancel_Payment,
-                EventId.ManualCancel_Payment.ToString(),
+            _appLogRepository.AddInfo(EventId.CancelPay,
+                EventId.CancelPay.ToString(),
                 string.Format(LocalizeExtensions.Localize("收银员[{0}]前台手动取消{1}支付，金额{2}元，未生成销售单据。{3}{4}", "PeltaLin.PaymentModule"),
                         new object[] { Cashier.Current.Name, PaymentName, PayAmount, paymentId, msg, message }),
-                LogLevel.Info);
+                LogLevel.Normal);
 
         }
 
@@ -551,7 +552,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // as possibly sent, even if the call times out.
             hasPayAction = true;
             Delegate payValidateCallback = null;
-            service.JavaUnifiedPaymentPosScanClient(posScanClientRequest, timeout ?? PAY_TIMEOUT, ref payResponse, ref msg, ref payValidateCallback, 1); // 1-使用android悬浮窗
+            service.JavaUnifiedPaymentPosScanClient(posScanClientRequest, timeout ?? PAY_TIMEOUT, out payResponse, out msg, ref payValidateCallback, 1); // 1-使用android悬浮窗
 
             if (PredefinedErrors.IsTimeOut(msg))
             {
@@ -643,7 +644,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var service = ThirdPayServicesFactory.Create();
             WriteInfo("Query", "Call", string.Format("[{0}]", string.IsNullOrEmpty(localOrderNo) ? paymentId : localOrderNo));
             // 5000 matches QUERY_TIMEOUT.
-            service.JavaUnifiedPaymentWaitForUserPaying(queryRequest, timeout ?? 5000, ref queryResponse, ref msg, ref payValidateCallback);
+            service.JavaUnifiedPaymentWaitForUserPaying(queryRequest, timeout ?? 5000, out queryResponse, out msg, ref payValidateCallback);
 
             if (PredefinedErrors.IsTimeOut(msg))
             {
@@ -722,7 +723,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // The refund mode comes from the current sale, or from the refund context when there
             // is no sale. Receipt mode refunds everything. The other mode refunds the absolute
             // PayAmount and sends the fixed refundUid.
-            if ((CurrentContext?.PaymentRefundMode ?? RefundContext.PaymentRefundMode) == PaymentRefundMode.RefundReceipt)
+            if ((CurrentContext?.PaymentRefundMode ?? RefundContext.PaymentRefundMode) == PaymentRefundMode.RefundOrder)
             {
                 WriteInfo("Refund", "Call", string.Empty);
                 success = service.JavaUnifiedPaymentRefundAll(new UnifiedPaymentRefundRequestModel
@@ -788,7 +789,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
             int payTimeout = 4000;
-            string value = userConfigRepository.GetValue(UserConfigKeys.PAY_TIMEOUT);
+            string value = userConfigRepository.GetValue(UserConfigKeys.PAYONLINETIMEOUT);
             int payTimeoutInSeconds = 0;
             // A configured value is used only when it is above 3 seconds. For example, "10" gives
             // 10000 ms, while "3" or non-numeric text keeps 4000.
@@ -809,7 +810,7 @@ namespace PeltaLin.PaymentModule.Implementations
         }
         public override void ResetPayStatus()
         {
-            this.PayStatus = Objects.PayStatus.NotPay;
+            this.PayStatus = Objects.PayStatus.Normal;
             this.PayResult = null;
             this.QueryResult = null;
             this.CancelResult = null;

@@ -28,9 +28,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 "/peltalin-pay/v2/member/memberPay",
                 request, 
                 timeout, 
-                notifyConnectionErrorDelegate: ref onNotifyConnectionError);
+                cancel: ref onNotifyConnectionError);
 
-            if (result != null && result.Status == ResponseStatus.Ok)
+            if (result != null && result.Status == ResponseStatus.Success)
             {
                 payResult = result?.Result;
                 success = true;
@@ -69,10 +69,10 @@ namespace PeltaLin.PaymentModule.Implementations
                 "/peltalin-pay/v2/member/memberPayCancel",
                 request,
                 timeout,
-                notifyConnectionErrorDelegate: ref onNotifyConnectionError,
-                retryCount: 2);
+                cancel: ref onNotifyConnectionError,
+                setRetryTimes: 2);
 
-            if (result != null && result.Status == ResponseStatus.Ok)
+            if (result != null && result.Status == ResponseStatus.Success)
             {
                 cancelResult = result?.Result;
                 success = true;
@@ -97,13 +97,13 @@ namespace PeltaLin.PaymentModule.Implementations
                 "/peltalin-pay/v2/member/memberPayQuery",
                 request,
                 timeout,
-                notifyConnectionErrorDelegate: ref onNotifyConnectionError,
-                 retryCount: 2);
+                cancel: ref onNotifyConnectionError,
+                 setRetryTimes: 2);
 
 
             // Connection-level failures below are all reported as a timeout, since the server
             // state is unknown; other failures pass on the server message.
-            if (result != null && result.Status == ResponseStatus.Ok)
+            if (result != null && result.Status == ResponseStatus.Success)
             {
                 queryResult = result?.Result;
                 success = true;
@@ -143,10 +143,10 @@ namespace PeltaLin.PaymentModule.Implementations
                 "/peltalin-pay/v2/member/memberPayRefund",
                 request,
                 timeout,
-                notifyConnectionErrorDelegate: ref onNotifyConnectionError,
-                retryCount: 2);
+                cancel: ref onNotifyConnectionError,
+                setRetryTimes: 2);
 
-            if (result != null && result.Status == ResponseStatus.Ok)
+            if (result != null && result.Status == ResponseStatus.Success)
             {
                 success = true;
             }

@@ -35,7 +35,7 @@ namespace PeltaLin.PaymentModule.Implementations
             string brandNum = string.Empty, outTableNo = string.Empty;
             // On success the server's number is returned as is; the table number it also fills is
             // not used.
-            if (webApi.GenerateOrderTableNumber(ticketSn, ref brandNum, ref outTableNo))
+            if (webApi.GenerateOrderTableNumber(ticketSn, out brandNum, out outTableNo))
             {
                 return brandNum;
             }

@@ -41,7 +41,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // success.
                 if (!HasPayAction)
                 {
-                    PayStatus = PayStatus.PreCancel;
+                    PayStatus = PayStatus.Canceled;
                     return true;
                 }
 
@@ -62,18 +62,18 @@ namespace PeltaLin.PaymentModule.Implementations
 
                     if (isSuccess)
                     {
-                        PayStatus = PayStatus.PreCancel;
+                        PayStatus = PayStatus.Canceled;
                     }
                     else
                     {
-                        PayStatus = PayStatus.Faild;
+                        PayStatus = PayStatus.Error;
                         isSuccess = false;
                     }
                 }
                 catch (Exception ex)
                 {
                     errorInfo = string.Format("调用{0}支付方式时出错！信息：".Localize(), PaymentName) + ex.Message;
-                    PayStatus = PayStatus.Faild;
+                    PayStatus = PayStatus.Error;
                     isSuccess = false;
                 }
 
@@ -81,7 +81,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // branch above.
                 HasPayAction = false;
 
-                if ((int)PayStatus != (int)PayStatus.PreCancel && String.IsNullOrEmpty(errorInfo))
+                if ((int)PayStatus != (int)PayStatus.Canceled && String.IsNullOrEmpty(errorInfo))
                 {
                     errorInfo = "取消失败！".Localize();
                 }
@@ -117,7 +117,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             try
             {
-                PayStatus = PayStatus.WaitingClientPay;
+                PayStatus = PayStatus.Paying;
 
                 int timeout = this.GetPayTimeout();
 
@@ -151,7 +151,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         var payStatus = this.PayStatus;
                         // Polls every 500 ms with no overall limit; the loop ends only on cancel,
                         // success, a non-waiting result, or two timeouts in a row.
-                        while (payStatus == PayStatus.WaitingClientPay)
+                        while (payStatus == PayStatus.Paying)
                         {
                             //如果取消的话，就取消循环
                             if (_cancelWait)
@@ -165,7 +165,7 @@ namespace PeltaLin.PaymentModule.Implementations
                                 // PayStatus since the last pass.
                                 payStatus = this.PayStatus;
                                 //查询过程中被取消了。
-                                if (payStatus != PayStatus.WaitingClientPay)
+                                if (payStatus != PayStatus.Paying)
                                 {
                                     break;
                                 }
@@ -173,7 +173,7 @@ namespace PeltaLin.PaymentModule.Implementations
                                 payStatus = QueryPayResult(PaymentId);
                                 //查询到成功，退出循环
 
-                                if (payStatus == PayStatus.Success)
+                                if (payStatus == PayStatus.Paid)
                                 {
                                     this.PayStatus = payStatus;
                                     break;
@@ -183,19 +183,19 @@ namespace PeltaLin.PaymentModule.Implementations
                                 // Two timed-out queries in a row fail the payment; any other
                                 // result resets the count, so timeout, waiting, timeout keeps
                                 // polling.
-                                if (payStatus == PayStatus.CheckingTimeout)
+                                if (payStatus == PayStatus.Timeout)
                                 {
                                     queryFailedTimes++;
                                     //如果检查超时，连续2次，直接退出支付。
                                     if (queryFailedTimes >= 2)
                                     {
-                                        this.PayStatus = PayStatus.Faild;
+                                        this.PayStatus = PayStatus.Error;
                                         break;
                                     }
                                 }
 
                                 //如果出现了不是检查超时，需要重新计数.
-                                if (payStatus != PayStatus.CheckingTimeout)
+                                if (payStatus != PayStatus.Timeout)
                                 {
                                     queryFailedTimes = 0;
                                 }
@@ -208,28 +208,28 @@ namespace PeltaLin.PaymentModule.Implementations
                     {
                         _localOrderNo = output.localOrderNo;
 
-                        PayStatus = PayStatus.Success;
+                        PayStatus = PayStatus.Paid;
                     }
                     else
                     {
-                        PayStatus = PayStatus.Faild;
+                        PayStatus = PayStatus.Error;
                     }
 
                 }
                 else
                 {
-                    PayStatus = PayStatus.Faild;
+                    PayStatus = PayStatus.Error;
                 }
 
             }
             catch (Exception ex)
             {
                 errorInfo = string.Format("调用{0}支付方式时出错！信息：".Localize(), PaymentName) + ex.Message;
-                PayStatus = PayStatus.Faild;
+                PayStatus = PayStatus.Error;
             }
 
 
-            if (PayStatus != PayStatus.Success && String.IsNullOrEmpty(errorInfo))
+            if (PayStatus != PayStatus.Paid && String.IsNullOrEmpty(errorInfo))
             {
                 errorInfo = "支付失败！".Localize();
             }
@@ -238,7 +238,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 checkProgressCallback(new ProgressStep() { IsSuccess = isSuccess, Message = errorInfo, MessageSource = "DoPayMessage", Sender = this });
             }
 
-            return (int)PayStatus == (int)PayStatus.Success;
+            return (int)PayStatus == (int)PayStatus.Paid;
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         private PayStatus QueryPayResult(long paymentId)
         {
-            PayStatus resultStatus = PayStatus.NotHandle;
+            PayStatus resultStatus = PayStatus.Normal;
 
             string errorInfo = string.Empty;
 
@@ -261,17 +261,17 @@ namespace PeltaLin.PaymentModule.Implementations
             // A timeout is reported separately so DoPay can retry once before giving up.
             if (errorInfo == PredefinedErrors.TimeOut)
             {
-                resultStatus = PayStatus.CheckingTimeout;
+                resultStatus = PayStatus.Timeout;
             }
             else if (queryIsSuccess && output != null)
             {
                 switch (output.payStatus)
                 {
                     case 0:
-                        resultStatus = PayStatus.WaitingClientPay;
+                        resultStatus = PayStatus.Paying;
                         break;
                     case 3:
-                        resultStatus = PayStatus.Success;
+                        resultStatus = PayStatus.Paid;
                         // Kept here because a payment that succeeds after polling gets its order
                         // number only from the query.
                         _localOrderNo = output.localOrderNo;
@@ -280,16 +280,16 @@ namespace PeltaLin.PaymentModule.Implementations
                         resultStatus = PayStatus.Refunded;
                         break;
                     case 7:
-                        resultStatus = PayStatus.Faild;
+                        resultStatus = PayStatus.Error;
                         break;
                     default:
-                        resultStatus = PayStatus.Faild;
+                        resultStatus = PayStatus.Error;
                         break;
                 }
             }
             else
             {
-                resultStatus = PayStatus.Faild;
+                resultStatus = PayStatus.Error;
             }
 
             return resultStatus;
@@ -323,12 +323,12 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    PayStatus = PayStatus.Faild;
+                    PayStatus = PayStatus.Error;
                 }
             }
             catch (Exception ex)
             {
-                PayStatus = PayStatus.Faild;
+                PayStatus = PayStatus.Error;
                 msg = string.Format("调用{0}支付方式时出错！信息：".Localize(), PaymentName) + ex.Message;
             }
 
@@ -355,7 +355,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            PayStatus = PayStatus.NotHandle;
+            PayStatus = PayStatus.Normal;
             HasPayAction = false;
             _cancelWait = false;
         }
@@ -379,7 +379,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             IUserConfigRepository repository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
             int timeout = 4000;
-            var timeoutString = repository.GetValue(UserConfigKeys.OnlineStoreValueCardPaymentTimeout);
+            var timeoutString = repository.GetValue(UserConfigKeys.PAYONLINETIMEOUT);
             int timeoutTemp = 0;
             // Dereferences the repository without a null check, so the config repository must be
             // registered.

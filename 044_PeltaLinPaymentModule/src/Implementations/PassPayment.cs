@@ -15,13 +15,13 @@ namespace PeltaLin.PaymentModule.Implementations
         public PassPayment()
             : base(PAYCODE, LocalizeExtensions.Localize("次卡", "PeltaLin.PaymentModule"), "次卡")
         {
-            PayMethodType = PayMethodType.Denomination;
+            PayMethodType = PayMethodType.PassProduct;
         }
 
         public PassPayment(int payCode, string paymentName, string paymentStringId)
             : base(payCode, paymentName, paymentStringId)
         {
-            PayMethodType = PayMethodType.Denomination;
+            PayMethodType = PayMethodType.PassProduct;
             PaymentName = paymentName;
             PaymentStringId = paymentStringId;
         }

@@ -20,7 +20,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         private Dictionary<BasePayment, decimal?> _couponPayments = new Dictionary<BasePayment, decimal?>();
         public PeltaLinPayCouponPackage()
-            : base(-1656, @"支付券".Localize(), PaymentPackageType.Coupon)
+            : base(-1656, @"支付券".Localize(), PaymentPackageType.PeltaLinPayCoupon)
         {
             PackagePaymentCode = -1291; //hard code here
         }
@@ -177,25 +177,25 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public virtual bool DoPay(Action<ProgressStep> checkProgressCallback)
         {
-            PayStatus = PayStatus.PaySucceed;
+            PayStatus = PayStatus.Paid;
             return true;
         }
 
         public virtual bool DoRefund(Action<ProgressStep> checkProgressCallback)
         {
-            PayStatus = PayStatus.RefundSucceed;
+            PayStatus = PayStatus.Refunded;
             return true;
         }
 
         public virtual bool Cancel(Action<ProgressStep> checkProgressCallback)
         {
-            PayStatus = PayStatus.CancelSucceed;
+            PayStatus = PayStatus.Canceled;
             return true;
         }
 
         public virtual void ResetPayStatus()
         {
-            PayStatus = PayStatus.Unknown;
+            PayStatus = PayStatus.Error;
         }
     }
 }

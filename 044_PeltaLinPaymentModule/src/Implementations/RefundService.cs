@@ -1,6 +1,7 @@
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using System;
@@ -105,7 +106,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     var response = multiResponse.FirstOrDefault(o => o.payMethodCode == abnormalTicketPayment.PayMethodCode);
                     if (response != null)
                     {
-                        if (response.Status == ResponseStatus.OK)
+                        if (response.Status == ResponseStatus.Success)
                         {
                             abnormalTicketPayment.Remark = "[退款] 后台退款成功。".Localize("PeltaLin.PaymentModule");
                         }
@@ -203,13 +204,13 @@ namespace PeltaLin.PaymentModule.Implementations
                     });
                     if (payment != null)
                     {
-                        if (item.Status == ResponseStatus.OK)
+                        if (item.Status == ResponseStatus.Success)
                         {
                             payment.SetPayStatus(PayStatus.Refunded);
                         }
                         else
                         {
-                            payment.SetPayStatus(PayStatus.RefundFaild);
+                            payment.SetPayStatus(PayStatus.Error);
 
                             failMessage.AppendLine($"{(payment as IPayment)?.PaymentName ?? string.Empty}({item.payMethodCode})：{item.GetMessage()}");
                         }
@@ -232,14 +233,14 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     // Every payment is marked, including those already set to Refunded locally
                     // above.
-                    batchRefundablePayments.ForEach(o => o.SetPayStatus(PayStatus.RefundTimeOut));
+                    batchRefundablePayments.ForEach(o => o.SetPayStatus(PayStatus.Timeout));
                     return false;
                 }
                 else
                 {
                     // Also overwrites the local Refunded status set above for payments with no pay
                     // action.
-                    batchRefundablePayments.ForEach(o => o.SetPayStatus(PayStatus.RefundFaild));
+                    batchRefundablePayments.ForEach(o => o.SetPayStatus(PayStatus.Error));
 
                     message = string.IsNullOrWhiteSpace(message) ? "批量退款失败！".Localize("PeltaLin.PaymentModule") : message;
                     return true;

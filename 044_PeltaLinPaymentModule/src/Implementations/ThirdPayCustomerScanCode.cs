@@ -21,7 +21,7 @@ namespace PeltaLin.PaymentModule.Implementations
         public ThirdPayCustomerScanCode(int payCode,string paymentName,string paymentStringId)
             : base(payCode,paymentName,paymentStringId)
         {
-            PayStatus = PayStatus.WaitingForPay;
+            PayStatus = PayStatus.Paying;
         }
 
 
@@ -101,10 +101,10 @@ namespace PeltaLin.PaymentModule.Implementations
             if (UnifiedPaymentCancelResult != null && UnifiedPaymentCancelResult.paid)
             {
                 msg = LocalizeExtensions.Localize("检测到已成功支付，不能取消支付！", "PeltaLin.PaymentModule");
-                PayStatus = PayStatus.Success;
+                PayStatus = PayStatus.Paid;
                 WaitForUserPayingResult = UnifiedPaymentCancelResult.payResult;
                 result = false;
-                // Releases the blocked Wait so it sees PayStatus.Success instead of waiting for
+                // Releases the blocked Wait so it sees PayStatus.Paid instead of waiting for
                 // its own timeout.
                 cannelDelegate?.DynamicInvoke();
             }
@@ -114,9 +114,9 @@ namespace PeltaLin.PaymentModule.Implementations
 
                 // A failed cancel puts the payment back to waiting so the cashier can keep waiting
                 // or retry, except when payment was already detected.
-                if (PayStatus != PayStatus.Success)
+                if (PayStatus != PayStatus.Paid)
                 {
-                    PayStatus = PayStatus.WaitingForPay;
+                    PayStatus = PayStatus.Paying;
                 }
                 return false;
             }
@@ -125,7 +125,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // Interrupt the wait before marking Cancel; Wait leaves Cancel untouched, so it
                 // ends without overwriting this status.
                 cannelDelegate?.DynamicInvoke();
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
             }
             return result;
         }
@@ -165,7 +165,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     // Reset to waiting on each attempt, so a retry after Error starts from a clean
                     // state.
-                    PayStatus = PayStatus.WaitingForPay;
+                    PayStatus = PayStatus.Paying;
                     var timeout = GetPayTimeout();
                     result = UnifiedPaymentClientScanPos(timeout, out msg, checkProgressCallback);
                 }
@@ -181,7 +181,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             // Cancel is kept because a cancel may have happened while the request was in flight;
             // every other failure becomes Error.
-            if (!result && PayStatus != PayStatus.Cancel)
+            if (!result && PayStatus != PayStatus.Canceled)
             {
                 PayStatus = PayStatus.Error;
             }
@@ -228,7 +228,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }, timeout, out msg);
             if (result)
             {
-                PayStatus = PayStatus.Refund;
+                PayStatus = PayStatus.Refunded;
                 return result;
             }
             PayStatus = PayStatus.Error;
@@ -294,7 +294,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // Default 8000 ms. The configured value is in seconds and only values above 3 are
             // used, e.g. "5" gives 5000 ms while "3", "0" or text keep 8000.
             int timeout = 8000;
-            var timeoutValue = userConfigRepository.GetValue(UserConfigKeys.MobilePayTimeout);
+            var timeoutValue = userConfigRepository.GetValue(UserConfigKeys.PAYONLINETIMEOUT);
             int timeoutValueInteger = 0;
             if (!string.IsNullOrEmpty(timeoutValue) && int.TryParse(timeoutValue, out timeoutValueInteger))
             {
@@ -365,10 +365,10 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 if (WaitForUserPayingResult != null)
                 {
-                    PayStatus = PayStatus.Success;
+                    PayStatus = PayStatus.Paid;
                     return true;
                 }
-                else if (PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Success && PayStatus != PayStatus.Cancel)
+                else if (PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Paid && PayStatus != PayStatus.Canceled)
                 {
                     PayStatus = PayStatus.Error;
                 }
@@ -377,7 +377,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             checkProgressCallback?.Invoke(new ProgressStep { IsSuccess = false, Sender = this, Message = msg, MessageSource = "WaitMessage" });
-            if (PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Success && PayStatus != PayStatus.Cancel)
+            if (PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Paid && PayStatus != PayStatus.Canceled)
             {
                 PayStatus = PayStatus.Error;
             }
@@ -388,7 +388,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override void ResetPayStatus()
         {
-            PayStatus = PayStatus.None;
+            PayStatus = PayStatus.Normal;
             HasPayAction = false;
         }
     }

@@ -958,7 +958,7 @@ namespace PeltaLin.PaymentModule.Implementations
             List<PayCardDTO> payCardList;
             try
             {
-                var result = ThirdPayServicesFactory.Create().JavaUnifiedPaymentPayCardQueryList(model, 6000, out payCardList, out msg, out cannelDelegate);
+                var result = ThirdPayServicesFactory.Create().JavaUnifiedPaymentPayCardQueryList(model, 6000, out payCardList, out msg, ref cannelDelegate);
                 if (result && payCardList != null && payCardList.Any())
                 {
                     //过滤只剩正常状态的卡项

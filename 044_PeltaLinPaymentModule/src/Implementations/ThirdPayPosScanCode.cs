@@ -16,7 +16,7 @@ namespace PeltaLin.PaymentModule.Implementations
     { 
         public ThirdPayPosScanCode(int payCode, string paymentName, string paymentStringId) : base(payCode, paymentName, paymentStringId)
         {
-            PayStatus = PayStatus.WaitingForPay;
+            PayStatus = PayStatus.Paying;
         }
 
         public string ScanCode { get; set; }
@@ -59,7 +59,7 @@ namespace PeltaLin.PaymentModule.Implementations
             msg = string.Empty;
             ScanCode = code;
             // A new scan re-arms the payment for another DoPay.
-            PayStatus = PayStatus.WaitingForPay;
+            PayStatus = PayStatus.Paying;
             return true;
         }
         protected override TicketPayment BuildTicketPayment()
@@ -132,7 +132,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (UnifiedPaymentCancelResult.paid || UnifiedPaymentCancelResult.payStatus == 3)
                 {
                     msg = LocalizeExtensions.Localize("检测到已成功支付，不能取消支付！", "PeltaLin.PaymentModule");
-                    PayStatus = PayStatus.Success;
+                    PayStatus = PayStatus.Paid;
                     result = false;
                 }
             }
@@ -144,12 +144,12 @@ namespace PeltaLin.PaymentModule.Implementations
             // keeps Cancel instead of writing Error.
             if (result)
             {
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 cannelDelegate?.DynamicInvoke();
             }
-            else if (PayStatus != PayStatus.Success)
+            else if (PayStatus != PayStatus.Paid)
             {
-                PayStatus = PayStatus.WaitingForPay;
+                PayStatus = PayStatus.Paying;
             }
 
             return result;
@@ -195,7 +195,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     // Set before routing, since the request may reach the platform even if it
                     // later fails.
                     HasPayAction = true;
-                    PayStatus = PayStatus.WaitingForPay;
+                    PayStatus = PayStatus.Paying;
                     var timeout = GetPayTimeout();
                     if (ForRecharging)
                     {
@@ -211,9 +211,9 @@ namespace PeltaLin.PaymentModule.Implementations
                     }
                     if (result)
                     {
-                        PayStatus = PayStatus.Success;
+                        PayStatus = PayStatus.Paid;
                     }
-                    else if (PayStatus != PayStatus.Cancel && PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Success)
+                    else if (PayStatus != PayStatus.Canceled && PayStatus != PayStatus.ManualCompleted && PayStatus != PayStatus.Paid)
                     {
                         PayStatus = PayStatus.Error;
                     }
@@ -306,7 +306,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
             if (result)
             {
-                PayStatus = PayStatus.Refund;
+                PayStatus = PayStatus.Refunded;
             }
             else
             {
@@ -329,7 +329,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
             int timeout = 8000;
-            var timeoutValue = userConfigRepository.GetValue(UserConfigKeys.MobilePayTimeout);
+            var timeoutValue = userConfigRepository.GetValue(UserConfigKeys.PAYONLINETIMEOUT);
             int timeoutValueInteger = 0;
             if (!string.IsNullOrEmpty(timeoutValue) && int.TryParse(timeoutValue, out timeoutValueInteger))
             {
@@ -444,7 +444,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override void ResetPayStatus()
         {
-            PayStatus = PayStatus.None;
+            PayStatus = PayStatus.Normal;
             HasPayAction = false;
         }
 

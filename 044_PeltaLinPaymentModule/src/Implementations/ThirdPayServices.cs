@@ -260,7 +260,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             var doRequestResult = this.DoNewJavaPaymentRequest<JavaUnifiedPaymentFaceInitRequestModel,
-                ApiResult<JavaUnifiedPaymentFaceInitResponseModel>>(url, faceInitRequestModel, timeout, ref cancel, retryTimes: 2);
+                ApiResult<JavaUnifiedPaymentFaceInitResponseModel>>(url, faceInitRequestModel, timeout, ref cancel, setRetryTimes: 2);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 faceInitResponseModel = doRequestResult.Result;
@@ -303,7 +303,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             // Retries default to 4 when the caller passes none. The two-argument overload always
             // passes null, so it also gets 4.
-            doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientRequestModel, ApiResult<UnifiedPaymentPosScanClientResponseModel>>(url, posScanClient, timeout, ref cancel, retryTimes: retryTimes ?? 4);
+            doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientRequestModel, ApiResult<UnifiedPaymentPosScanClientResponseModel>>(url, posScanClient, timeout, ref cancel, setRetryTimes: retryTimes ?? 4);
 
             if (doRequestResult.Status == ResponseStatus.Success)
             {
@@ -345,7 +345,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             // Refund and full refund allow 4 retries, while the DQ and card refunds allow only 2.
-            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>(url, requestModel, timeout, ref cancel, retryTimes: 4);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>(url, requestModel, timeout, ref cancel, setRetryTimes: 4);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 result = true;
@@ -373,7 +373,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 url = "/officialpay/payment/refundAll";
             }
 
-            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>(url, requestModel, timeout, ref cancel, retryTimes: 4);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>(url, requestModel, timeout, ref cancel, setRetryTimes: 4);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 result = true;
@@ -441,7 +441,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var result = false;
             message = "";
             Delegate cancel = null;
-            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>("/peltalin-pay/payment/dq/refund", requestModel, timeout, ref cancel, retryTimes: 2);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>("/peltalin-pay/payment/dq/refund", requestModel, timeout, ref cancel, setRetryTimes: 2);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 result = true;
@@ -476,7 +476,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentWaitForUserPayingRequestModel,
-                ApiResult<WaitForUserPayingResponseModel>>(url, waitForUserPayingRequestModel, timeout, ref cancel, retryTimes: 1);
+                ApiResult<WaitForUserPayingResponseModel>>(url, waitForUserPayingRequestModel, timeout, ref cancel, setRetryTimes: 1);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 waitForUserPayingResult = doRequestResult.Result;
@@ -516,7 +516,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentCancelRequestModel,
-                ApiResult<UnifiedPaymentCancelResponseModel>>(url, request, timeout, ref cancel, retryTimes: 2);
+                ApiResult<UnifiedPaymentCancelResponseModel>>(url, request, timeout, ref cancel, setRetryTimes: 2);
             // These outputs are set before the status check, so the caller gets the error code and
             // any result body even on failure. A missing error code becomes 0.
             paymentCancelResult = doRequestResult.Result;
@@ -551,7 +551,7 @@ namespace PeltaLin.PaymentModule.Implementations
             Delegate cancel = null;
 
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentCancelRequestModel,
-                ApiResult<UnifiedPaymentCancelResponseModel>>("/peltalin-pay/payment/dq/cancel", request, timeout, ref cancel, retryTimes: 2);
+                ApiResult<UnifiedPaymentCancelResponseModel>>("/peltalin-pay/payment/dq/cancel", request, timeout, ref cancel, setRetryTimes: 2);
             paymentCancelResult = doRequestResult.Result;
             errorCode = doRequestResult.ErrorCode ?? 0;
             if (doRequestResult.Status == ResponseStatus.Success)
@@ -581,7 +581,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
 
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentClientScanPosRequestModel,
-                ApiResult<UnifiedPaymentClientScanPosResponseModel>>(url, clientScanPosRequestModel, timeout, ref cancel, retryTimes: 1);
+                ApiResult<UnifiedPaymentClientScanPosResponseModel>>(url, clientScanPosRequestModel, timeout, ref cancel, setRetryTimes: 1);
             // Here the timeout check comes before the status check. A timed-out request returns
             // false with the timeout message even if Status reads as success.
             if (doRequestResult != null)
@@ -663,8 +663,8 @@ namespace PeltaLin.PaymentModule.Implementations
             out string msg, out UnifiedPaymentPosScanClientResponseModel posScanClientResponseModel)
         {
             Delegate cancel = null;
-            var doRequestResult = DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientConfirmRequestModel,
-                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/confirm/pay", requestModel, 3000, ref cancel, retryTimes: 4);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientConfirmRequestModel,
+                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/confirm/pay", requestModel, 3000, ref cancel, setRetryTimes: 4);
 
             //本地判断是否为超时
             if (doRequestResult != null && doRequestResult.ErrorCode == -1 && doRequestResult != null)
@@ -691,8 +691,8 @@ namespace PeltaLin.PaymentModule.Implementations
          out string msg, out UnifiedPaymentPosScanClientResponseModel posScanClientResponseModel)
         {
             Delegate cancel = null;
-            var doRequestResult = DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientConfirmRequestModel,
-                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/card/confirm/pay", requestModel, 3000, ref cancel, retryTimes: 4);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientConfirmRequestModel,
+                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/card/confirm/pay", requestModel, 3000, ref cancel, setRetryTimes: 4);
 
             //本地判断是否为超时
             if (doRequestResult != null && doRequestResult.ErrorCode == -1 && doRequestResult != null)
@@ -805,20 +805,20 @@ namespace PeltaLin.PaymentModule.Implementations
             // returns null, so callers must check for null.
             switch (config.ThirdPayChannel)
             {
-                case PayChannel.WeChatMicroPay:
+                case PayChannel.Wxpay:
                     return new ThridPayChannelByScanCode("微信".Localize("PeltaLin.PaymentModule"),
                         config.Code, "^1[0,1,2,3,4,5][0-9]{16}$");
-                case PayChannel.ZhiFuBaoMicroPay:
+                case PayChannel.Alipay:
                     // This pattern has no end anchor. A code that starts with 25 to 30 and then
                     // has 16 to 24 digits matches even if more characters follow.
                     return new ThridPayChannelByScanCode("支付宝".Localize("PeltaLin.PaymentModule"),
                    config.Code, "^((2[5-9])|(3[0]))[0-9]{16,24}");
 
-                case PayChannel.UnionPayMicroPay:
+                case PayChannel.Unpay:
                     return new ThridPayChannelByScanCode("银联".Localize("PeltaLin.PaymentModule"),
                    config.Code, "^62[0-9]{17}$");
 
-                case PayChannel.ERMBMicroPay:
+                case PayChannel.eRMB:
                     return new ThridPayChannelByScanCode("数字人民币".Localize("PeltaLin.PaymentModule"),
                    config.Code, @"^01\d{17}$");
                 default:
@@ -882,7 +882,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             msg = string.Empty;
             cards = null;
-            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPayCardQueryRequestModel, ApiResult<List<PayCardDTO>>>("/peltalin-pay/payment/card/queryCardBalanceNotOnly", payCardQueryRequestModel, timeout, ref cancel, retryTimes: 4);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPayCardQueryRequestModel, ApiResult<List<PayCardDTO>>>("/peltalin-pay/payment/card/queryCardBalanceNotOnly", payCardQueryRequestModel, timeout, ref cancel, setRetryTimes: 4);
             // A success with a null list counts as failure. cards stays null, and msg comes from
             // GetMessage.
             if (doRequestResult.Status == ResponseStatus.Success && doRequestResult.Result != null)
@@ -917,7 +917,7 @@ namespace PeltaLin.PaymentModule.Implementations
             posScanClientResult = null;
             bool result = false;
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentPosScanClientRequestModel,
-                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/card/pay", posScanClient, timeout, ref cancel, retryTimes: 4);
+                ApiResult<UnifiedPaymentPosScanClientResponseModel>>("/peltalin-pay/payment/card/pay", posScanClient, timeout, ref cancel, setRetryTimes: 4);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 posScanClientResult = doRequestResult.Result;
@@ -936,7 +936,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var result = false;
             message = "";
             Delegate cancel = null;
-            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>("/peltalin-pay/payment/card/refund", requestModel, timeout, ref cancel, retryTimes: 2);
+            var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentRefundRequestModel, ApiResult>("/peltalin-pay/payment/card/refund", requestModel, timeout, ref cancel, setRetryTimes: 2);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 result = true;
@@ -959,7 +959,7 @@ namespace PeltaLin.PaymentModule.Implementations
             Delegate cancel = null;
 
             var doRequestResult = this.DoNewJavaPaymentRequest<UnifiedPaymentCancelRequestModel,
-                ApiResult<UnifiedPaymentCancelResponseModel>>("/peltalin-pay/payment/card/cancel", request, timeout, ref cancel, retryTimes: 2);
+                ApiResult<UnifiedPaymentCancelResponseModel>>("/peltalin-pay/payment/card/cancel", request, timeout, ref cancel, setRetryTimes: 2);
             paymentCancelResult = doRequestResult.Result;
             errorCode = doRequestResult.ErrorCode ?? 0;
             if (doRequestResult.Status == ResponseStatus.Success)
@@ -981,7 +981,7 @@ namespace PeltaLin.PaymentModule.Implementations
             refundAsPossibleResponseModels = null;
             // Only one retry is made. A partial refund must not be repeated by automatic retries
             // beyond this.
-            var doRequestResult = this.DoNewJavaPaymentRequest<RefundAsPossibleRequestModel, ApiResult<List<RefundAsPossibleResponseModel>>>("/peltalin-pay/payment/refundAsPossible", refundAsPossibleRequestModel, timeout, ref cancel, retryTimes: 1);
+            var doRequestResult = this.DoNewJavaPaymentRequest<RefundAsPossibleRequestModel, ApiResult<List<RefundAsPossibleResponseModel>>>("/peltalin-pay/payment/refundAsPossible", refundAsPossibleRequestModel, timeout, ref cancel, setRetryTimes: 1);
             if (doRequestResult.Status == ResponseStatus.Success)
             {
                 refundAsPossibleResponseModels = doRequestResult.Result;

@@ -175,7 +175,7 @@ namespace PeltaLin.PaymentModule.Views
                 return;
             }
 
-            if (CurrentPayment.PaymentViewModel.Payment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Success)
+            if (CurrentPayment.PaymentViewModel.Payment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Paid)
             {
                 _hasReceivedPayResut = true;
             }
@@ -204,7 +204,7 @@ namespace PeltaLin.PaymentModule.Views
         /// <param name="e">事件数据</param>
         private void RetryClick(object sender, RoutedEventArgs e)
         {
-            if (CurrentPayment != null && CurrentPayment.PayStatus == PayStatus.Cancelled)
+            if (CurrentPayment != null && CurrentPayment.PayStatus == PayStatus.Canceled)
             {
                 CurrentPayment.PayAsync();
             }

@@ -8,7 +8,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PeltaLin.MsgFramework.Core.Models;
 using PeltaLin.WebOrderModule.Objects;
-using WebOrder.Common;
 using Message = PeltaLin.MsgFramework.Core.Models.Message;
 
 namespace PeltaLin.WebOrderModule.Common
@@ -131,7 +130,7 @@ namespace PeltaLin.WebOrderModule.Common
                 var request = new WebOrderPublishMessageRequest
                 {
                     Title = "接单提醒",
-                    SubType = MessageNoticeSubType.Order_NewOrder,
+                    SubType = MessageNoticeSubType.NetworkOrder,
                     Body = message,
                     TtsText = ttsMessage,
                     Priority = 10,
@@ -145,7 +144,7 @@ namespace PeltaLin.WebOrderModule.Common
         public static void NotifyOrderCancelled(string orderNo, string notifyMessage)
         {
             // Defaults the handle action to Auto.
-            NotifyOrderCancelled(orderNo, notifyMessage, WebOrderNotificationHandleAction.Auto);
+            NotifyOrderCancelled(orderNo, notifyMessage, WebOrderNotificationHandleAction.Default);
         }
         public static void NotifyOrderCancelled(string orderNo, string notifyMessage, WebOrderNotificationHandleAction handleAction)
         {
@@ -160,7 +159,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "取消订单提醒",
-                SubType = MessageNoticeSubType.Order_CancelOrder,
+                SubType = MessageNoticeSubType.CancelNetworkOrder,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -177,7 +176,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -194,7 +193,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -211,7 +210,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -229,7 +228,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -245,7 +244,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -262,7 +261,7 @@ namespace PeltaLin.WebOrderModule.Common
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "配送提醒",
-                SubType = MessageNoticeSubType.Delivery_CancelDelivery,
+                SubType = MessageNoticeSubType.NetworkOrderCancelDelivery,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -278,20 +277,20 @@ namespace PeltaLin.WebOrderModule.Common
             var message = "";
             switch (appintmentAction)
             {
-                case WebOrderAppointmentAction.LimitArrived:
+                case WebOrderAppointmentAction.Approaching:
                     message = "您有一笔预订单已接近预约时间，请确认！".Localize();
                     break;
-                case WebOrderAppointmentAction.OvertimeArrived:
+                case WebOrderAppointmentAction.OutOfDate:
                     message = "您有一笔预订单已超时，请确认！".Localize();
                     break;
-                case WebOrderAppointmentAction.First:
+                case WebOrderAppointmentAction.Notice:
                     message = "您有新的外卖预订单，请及时处理！".Localize();
                     break;
             }
             var request = new WebOrderPublishMessageRequest
             {
                 Title = "预订单提醒",
-                SubType = MessageNoticeSubType.Miscellaneous_AppointEnd,
+                SubType = MessageNoticeSubType.ProductOrderAppointmentNotice,
                 Body = message,
                 TtsText = message,
                 Priority = 10,
@@ -299,7 +298,7 @@ namespace PeltaLin.WebOrderModule.Common
             };
             // Only the first alert of a pre-booked order is repeated. Reminders near or past the
             // booking time are spoken with the default count.
-            if (appintmentAction == WebOrderAppointmentAction.First)
+            if (appintmentAction == WebOrderAppointmentAction.Notice)
             {
                 request.TtsPlayTimes = appointmentVoicePlayNum;
             }
@@ -318,7 +317,7 @@ namespace PeltaLin.WebOrderModule.Common
 
             // A missing setting reads as 1. A value that does not parse as an integer also falls
             // back to 1. Zero and negative values are kept as given.
-            var numValue = systemSettingRepository.GetValue(SystemSettingKey.WebOrder_WarnFromAppointmentVoicePlayNum, "1");
+            var numValue = systemSettingRepository.GetValue(SystemSettingKey.AppointmentVoicePlayNum, "1");
 
             var numValueInt = 1;
             if (int.TryParse(numValue, out numValueInt))
@@ -351,42 +350,42 @@ namespace PeltaLin.WebOrderModule.Common
                 {
                     switch (notificationRequest.NoticeType)
                     {
-                        case MessageNoticeSubType.Order_NewOrder:
+                        case MessageNoticeSubType.NetworkOrder:
                             NotifyOrderReceived(new[] { order });
                             break;
-                        case MessageNoticeSubType.Order_CancelOrder:
+                        case MessageNoticeSubType.CancelNetworkOrder:
                             NotifyOrderCancelled(order.OrderNO, notificationRequest.Message, notificationRequest.HandleAction);
                             break;
-                        case MessageNoticeSubType.Delivery_CancelDelivery:
+                        case MessageNoticeSubType.NetworkOrderCancelDelivery:
                             // When no delivery action is given, nothing is published.
                             if (notificationRequest.DeliveryAction.HasValue)
                             {
                                 switch (notificationRequest.DeliveryAction.Value)
                                 {
-                                    case WebOrderDeliveryAction.DistributionCancel:
+                                    case WebOrderDeliveryAction.Cancelled:
                                         NotifyDeliveryCancelled(order.OrderNO);
                                         break;
-                                    case WebOrderDeliveryAction.DistributioncancelNtoRider:
+                                    case WebOrderDeliveryAction.RiderCancelled:
                                         NotifyDeliveryRiderCancelled(order.OrderNO);
                                         break;
-                                    case WebOrderDeliveryAction.DistributionOutsideTheRange:
+                                    case WebOrderDeliveryAction.BeyondScope:
                                         NotifyBeyondDistributionScope(order.OrderNO);
                                         break;
-                                    case WebOrderDeliveryAction.DistributionPlatformRejection:
+                                    case WebOrderDeliveryAction.Rejected:
                                         // No platform is passed here, so the generic rejection
                                         // text is always used.
                                         NotifyDeliveryRejected(order.OrderNO);
                                         break;
-                                    case WebOrderDeliveryAction.DistributionOvertimeNotOrders:
+                                    case WebOrderDeliveryAction.TimeOut:
                                         NotifyDeliveryTimeOut(order.OrderNO);
                                         break;
-                                    case WebOrderDeliveryAction.DistributionDowngrade:
+                                    case WebOrderDeliveryAction.OrderDeliveryDowngrade:
                                         NotifyOrderDeliveryDowngrade(order.OrderNO);
                                         break;
                                 }
                             }
                             break;
-                        case MessageNoticeSubType.Miscellaneous_AppointEnd:
+                        case MessageNoticeSubType.ProductOrderAppointmentNotice:
                             // A missing appointment action becomes the enum's default value.
                             NotifyAppointment(order.OrderNO, notificationRequest.AppointmentAction.GetValueOrDefault());
                             break;

@@ -14,7 +14,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         {
             FrameworkElement element = container as FrameworkElement;
 
-            if (PosClientContext.IndustryVersion == IndustryVersion.LD)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                 return element.FindResource("HistoryTicketsForLeisureTemplate") as DataTemplate;
 
             return element.FindResource("HistoryTicketsTemplate") as DataTemplate;

@@ -248,7 +248,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
             }
             
             //drug处方药添加医保编码字段和处方药数量
-            if (PosClientContext.IndustryVersion == IndustryVersion.DRUGSTORE || PosClientContext.IndustryVersion == IndustryVersion.SNACK_CATERING)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Pharmacy || PosClientContext.IndustryVersion == IndustryVersion.SNACK_CATERING)
             {
                 // attribute1 values "y" and "n" are not shown. Any other non-empty text becomes a
                 // remark.
@@ -308,9 +308,9 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         {
             ISystemSettingRepository repo = ObjectsContainer.GetObject<ISystemSettingRepository>();
             IsProductForBarcode = repo.EqualsValue(
-                SystemSettingKey.POSTOUCH_PRODUCT_DISPLAY_BARCODE, "1", "1");
+                SystemSettingKey.ProductForBarcode, "1", "1");
             IsProductForTotalAmount = repo.EqualsValue(
-                SystemSettingKey.POSTOUCH_PRODUCT_DISPLAY_TOTAL_AMOUNT, "1", "1");
+                SystemSettingKey.ProductForTotalAmount, "1", "1");
         }
 
         #endregion
@@ -349,7 +349,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         {
             get
             {
-                    return ((PosClientContext.IndustryVersion == IndustryVersion.DRUGSTORE) ? true : false);
+                    return ((PosClientContext.IndustryVersion == IndustryVersion.Pharmacy) ? true : false);
             }
         }
 

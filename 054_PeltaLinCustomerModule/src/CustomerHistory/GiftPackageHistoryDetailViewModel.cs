@@ -72,7 +72,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
             {
                 RequestCashierManagerEventArgs authRequestArgs = new RequestCashierManagerEventArgs
                 {
-                    CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.CommonRefundSell) { VerifySelf = false },
+                    CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.RefundGiftPackage) { VerifySelf = false },
                     EnableUseCashierManagerAuth = false,
                 };
                 new RequestCashierManagerEvent().RaiseEvent(authRequestArgs);

@@ -14,5 +14,12 @@ namespace PeltaLin.Domain.Events
 	/// </summary>
 	public class RequestCashierLoginEventArgs : BaseWindowOwner
 	{
+		/// <summary>
+		/// Options of the log-in window; null leaves the window's default.
+		/// </summary>
+		public bool? EnableSwitchIndustry { get; set; }
+		public bool? EnableOpenSystemLog { get; set; }
+		public bool? EnableOpenHangOverRecord { get; set; }
+		public bool? EnableAddBackOfficeShortcut { get; set; }
 	}
 }

@@ -15,6 +15,11 @@ namespace PeltaLin.Domain.Events
         public string AuthenticationMessage { get; set; }
 
         /// <summary>
+        /// 授权涉及的商品（赠送商品授权时校验）
+        /// </summary>
+        public long? ProductUId { get; set; }
+
+        /// <summary>
         /// 展示鉴权信息
         /// </summary>
         public bool ShowMessage

@@ -99,7 +99,7 @@ namespace PeltaLin.Domain.Events
         public RequestPartialRefundEventArgs(PeltaLin.Domain.Objects.PaymentCaculateContext context)
         {
             this.Context = context;
-            this.Entrance = PaymentEntrance.PartialPayMode;
+            this.Entrance = PaymentEntrance.PartialPay;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// For notices not tied to any order; WebOrders stays null.
         /// </summary>
-        public WebOrderNotificationRequest(MessageNoticeSubType noticeType) : this(null, noticeType)
+        public WebOrderNotificationRequest(MessageNoticeSubType noticeType) : this((IEnumerable<SocketOrder>)null, noticeType)
         {
         }
 
@@ -41,6 +41,11 @@ namespace PeltaLin.Domain.Events
         /// 消息类型
         /// </summary>
         public MessageNoticeSubType NoticeType { get; set; }
+
+        /// <summary>
+        /// What the notice offers for a cancelled order (e.g. opening the after-sale); Default = nothing more.
+        /// </summary>
+        public WebOrderNotificationHandleAction HandleAction { get; set; } = WebOrderNotificationHandleAction.Default;
 
         /// <summary>
         /// 消息

@@ -278,6 +278,11 @@ namespace PeltaLin.Domain.Objects
         }
 
         /// <summary>
+        /// 套餐必选商品修改后的数量
+        /// </summary>
+        public PackageRequiredItemModifyQuantity PackageRequiredItemModifyQuantity { get; set; }
+
+        /// <summary>
         /// 加入促销组附加信息
         /// </summary>
         /// <remarks>仅用于验证差量数据</remarks>

@@ -7,7 +7,7 @@ using System.Data;
 namespace PeltaLin.Domain.Objects
 {
     [Serializable]
-    public class Cashier : UserBase
+    public partial class Cashier : UserBase
     {
         private string jobNumber;
         public string JobNumber

@@ -33,6 +33,14 @@ namespace PeltaLin.Domain.Objects
         /// 失效日期
         /// </summary>
         public DateTime ExpiryDate { get; set; }
+        /// <summary>
+        /// 授权涉及的商品（赠送商品授权时）
+        /// </summary>
+        public long? ProductUId { get; set; }
+        /// <summary>
+        /// 联合审批的收银员工号
+        /// </summary>
+        public string[] JointApprovalCashierJobNumbers { get; set; }
 
         /// <summary>
         /// 是否直接授权

@@ -362,5 +362,7 @@ namespace PeltaLin.Domain.Objects
         查看沽清剩余数量 = 1818881192022051102,
         ChargeManage_Cancel001 = 1818881192022051103,
         Ticket_ChargeRepay001 = 1818881192022051104,
+        OrderCouponDiscount = 1818881192022051105,
+        SupplyChainBuyPrice = 1818881192022051106,
     }
 }

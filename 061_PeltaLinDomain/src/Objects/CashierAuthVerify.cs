@@ -48,6 +48,10 @@ namespace PeltaLin.Domain.Objects
         /// 启用的值，为(1)才启用
         /// </summary> 
         public long EnableValue { get; set; }
+        /// <summary>
+        /// 是否接受当前收银员自身的权限；false 时须由其他收银员授权
+        /// </summary>
+        public bool VerifySelf { get; set; } = true;
         /// <summary> 
         /// 获取权限描述
         /// </summary> 

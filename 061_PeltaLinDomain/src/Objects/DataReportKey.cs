@@ -1413,6 +1413,13 @@ namespace PeltaLin.Domain.Objects
         邮寄管理菜单 = 10100030,
         OSLog_SystemErrorMsg = 10100031,
         ADPromotionImageClicked = 10100032,
+        Kpi_TechnologyIndex20 = 10100033,
+        Kpi_TechnologyIndex21 = 10100034,
+        Kpi_TechnologyIndex22 = 10100035,
+        LabelPriceTag_Menu = 10100036,
+        TRADE_REQUEST = 10100037,
+        CheckOutConnAPIReqErrorQueryCustomer = 10100038,
+        CheckOutConnAPIReqTimeQueryCustomer = 10100039,
     }
 
     public enum ExpressMode
@@ -1549,7 +1556,13 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 盘点
         /// </summary>
-        StockTaking = 4
+        StockTaking = 4,
+        Stock = 5,
+        StockAdd = 6,
+        Order = 7,
+        Stockin = 8,
+        Inventoryloss = 9,
+        EditQuantity = 10,
     }
 
     public struct Face

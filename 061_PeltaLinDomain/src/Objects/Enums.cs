@@ -76,6 +76,21 @@ namespace PeltaLin.Domain.Objects
         SelfServiceMachine = 45,
         Shoe = 46,
         Standard = 47,
+        ShoppingMall = 48,
+        ShoppingMallBeta = 49,
+        ShopStandardProExceptFreeA = 50,
+        Restaurant3 = 51,
+        KTV = 52,
+        SPA = 53,
+        Medical3 = 54,
+        PNM = 55,
+        HuiQinLeisure = 56,
+        EldeTo = 57,
+        ShowPos = 58,
+        SNACK_CATERING = 59,
+        XieKe = 60,
+        PeltaLin = 61,
+        电竞 = 62,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -300,6 +315,7 @@ namespace PeltaLin.Domain.Objects
         ClientSystemSettingPlan = 113,
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
+        DiscountCodePrint = 116,
     }
     public enum MenuMode
     {
@@ -487,7 +503,9 @@ namespace PeltaLin.Domain.Objects
         /// 主机消息
         /// </summary>
         [EnumDescription("主机消息提醒", 17)]
-        HostSyncMessage = 17001
+        HostSyncMessage = 17001,
         #endregion
+        Miscellaneous_Common = 18001,
+        Miscellaneous_Error = 18002,
     }
 }

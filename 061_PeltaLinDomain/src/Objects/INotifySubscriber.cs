@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FenlaTra.Entity;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -45,5 +45,9 @@ namespace PeltaLin.Domain.Objects
         CustomerPointsPay,
         POSPay = 13,
         AccountManageDeposit = 14,
+        AlreadyPaid = 15,
+        customerSubsidy = 16,
+        //代金券
+        Voucher = 17,
     }
 }

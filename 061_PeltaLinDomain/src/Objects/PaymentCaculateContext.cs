@@ -65,6 +65,16 @@ namespace PeltaLin.Domain.Objects
             get { return null; }
         }
 
+        /// <summary>
+        /// What was already paid or refunded on the order before this payment (split payment); null when nothing was.
+        /// </summary>
+        public PartialPaidInfo PartialPaidInfo { get; set; }
+
+        /// <summary>
+        /// The member's subsidy statistics (ISubsidyruleServices.GetSubsidyAmountStatistics); null when there is no subsidy.
+        /// </summary>
+        public Subsidyamountstatitis Subsidyamountstatitis { get; set; }
+
         public abstract bool SetUsePoint(ref decimal point, out decimal usePointAmount, out string msg);
 
         public abstract decimal GetExchangeMoneyByCustomerPoint(ref decimal usedPoint);

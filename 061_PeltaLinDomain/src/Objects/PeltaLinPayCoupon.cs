@@ -14,5 +14,10 @@ namespace PeltaLin.Domain.Objects
         /// 支付金额
         /// </summary>
         public decimal PayAmount { get; set; }
+
+        /// <summary>
+        /// 券的业务金额（复制到对应支付的 BusiPayAmount）
+        /// </summary>
+        public decimal BusiPayAmount { get; set; }
     }
 }

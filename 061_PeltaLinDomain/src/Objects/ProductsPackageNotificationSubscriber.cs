@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
+using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 

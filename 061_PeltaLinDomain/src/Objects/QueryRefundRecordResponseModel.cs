@@ -68,6 +68,16 @@ namespace PeltaLin.Domain.Objects
 		public decimal refundAmount { get; set; }
 
 		/// <summary>
+		/// 还款中从挂账账户余额扣除的部分
+		/// </summary>
+		public decimal refundBalance { get; set; }
+
+		/// <summary>
+		/// 还款中实付的部分
+		/// </summary>
+		public decimal balance { get; set; }
+
+		/// <summary>
 		/// 退款后本次欠款余额
 		/// </summary>
 		public decimal afterAmountInArrear { get; set; }

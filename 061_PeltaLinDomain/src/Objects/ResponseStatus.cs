@@ -12,6 +12,7 @@ namespace PeltaLin.Domain.Objects
         Fail = 1,
         Success = 2,
         Waiting = 3,
+        NoDataAuth = 4,
     }
 
 }

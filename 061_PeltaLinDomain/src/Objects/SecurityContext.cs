@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
@@ -19,6 +20,11 @@ namespace PeltaLin.Domain.Objects
         }
 
         public static Owner Account { get; internal set; }
+
+        /// <summary>
+        /// VIP types bound to this till at cashier log-in, released again at log-out.
+        /// </summary>
+        public static List<int> CasherSignBindDeviceVipTypes { get; set; }
 
         /// <summary>
         /// Points straight at Cashier.Current, so it is never null unless null is assigned to

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
+using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

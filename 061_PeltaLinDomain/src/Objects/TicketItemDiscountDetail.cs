@@ -19,6 +19,15 @@ namespace PeltaLin.Domain.Objects
         public string discountType { get; set; }
 
         /// <summary>
+        /// Set by the checkout from the discount composite: the surcharge is booked as income, the
+        /// discount is a coupon's, it comes from a third-party rule (with that rule in thirdDiscount).
+        /// </summary>
+        public bool isOpenIncome { get; set; }
+        public bool isCoupon { get; set; }
+        public bool isThirdRuleDiscount { get; set; }
+        public cn.dalrerio.peltalin.checkout.vo.ThirdDiscount thirdDiscount { get; set; }
+
+        /// <summary>
         /// 本次优惠的名称
         /// </summary>
         public string discountName { get; set; }

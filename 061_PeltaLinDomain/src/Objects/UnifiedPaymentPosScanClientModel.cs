@@ -208,6 +208,11 @@ namespace PeltaLin.Domain.Objects
         public decimal bookAmount { get; set; }
 
         /// <summary>
+        /// The coupon's business amount (its discount plus its book amount).
+        /// </summary>
+        public decimal couponBusiAmount { get; set; }
+
+        /// <summary>
         /// Parses discountInfo once and caches the result. A null result is not cached, so it is
         /// parsed again on the next call.
         /// </summary>

@@ -34,6 +34,11 @@ namespace PeltaLin.Domain.Objects
         public PaymentTradeType tradeType { get; set; }
 
         /// <summary>
+        /// 退款单号：调用方保留，重试的退款仍是同一笔退款
+        /// </summary>
+        public string refundUid { get; set; }
+
+        /// <summary>
         /// Prefers the local order number and falls back to webOrderNo when it is null or empty.
         /// </summary>
         public string GetOrderNo()

@@ -330,5 +330,11 @@ namespace PeltaLin.Domain.Objects
         km707ZeroPrintValue = 20028,
         客户名称和手机号都作脱敏处理 = 20029,
         脱敏处理会员编号 = 20030,
+        ShowShiftPageWhenLogin = 20031,
+        StockActionMode = 20032,
+        WeighProductOperateConfig = 20033,
+        ConfigSettingViewItems = 20034,
+        Is_ScaleProduct_Manual_BarcodeIsNot = 20035,
+        EnableUsingCouponTypeComboWithFreeProducts上传批次uid = 20036,
     }
 }

@@ -11,9 +11,9 @@ namespace PeltaLin.Domain.Objects
 	/// <summary>
 	/// Helpers for store API calls and file downloads.
 	/// </summary>
-	class WebHelper
+	public class WebHelper
 	{
-		internal static string RequestUrl(string url, string query, int timeout = 3000, IApiSignature apiSignature = null )
+		public static string RequestUrl(string url, string query, int timeout = 3000, IApiSignature apiSignature = null )
 		{
 			var storeApiServices = ObjectsContainer.GetObject<IStoreApiServices>(false);
 			// RequestUrl fixes retries at 2 and passes an optional signature. StoreRequest lets

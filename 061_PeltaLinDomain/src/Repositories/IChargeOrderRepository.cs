@@ -18,6 +18,11 @@ namespace PeltaLin.Domain.Repositories
         bool Save(ChargeOrder order);
 
         /// <summary>
+        /// 保存已上传的挂账充值记录（本地报表用）
+        /// </summary>
+        bool SaveRechargeForReport(ChargeOrder order);
+
+        /// <summary>
         /// 更新充值订单
         /// </summary>
         /// <param name="order"></param>

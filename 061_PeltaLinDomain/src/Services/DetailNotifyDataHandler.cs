@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FenlaTra.Entity;
 
 using System.Threading;
 using PeltaLin.Core;

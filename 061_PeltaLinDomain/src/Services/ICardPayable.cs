@@ -19,6 +19,6 @@ namespace PeltaLin.Domain.Services
         /// </summary>
         bool SetUsePayCards(IEnumerable<IPayCard> payCards, out string msg);
 
-        bool QueryCard(string code, out IPayCard payCard, out string msg);
+        bool QueryCard(string code, out IEnumerable<IPayCard> payCards, out string msg);
     }
 }

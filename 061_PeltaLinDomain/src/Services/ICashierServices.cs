@@ -14,6 +14,10 @@ namespace PeltaLin.Domain.Services
         /// </summary>
         bool CashierSignIn(CashierResult cashierResult, out string msg, bool updateCashierResultState = true);
         void CashierSignIn(CashierResult cashierResult, bool updateCashierResultState = true);
+        /// <summary>
+        /// As above, also handing back the server's sign-in result.
+        /// </summary>
+        bool CashierSignIn(CashierResult cashierResult, out string msg, out CashierSignInApiResult result, bool updateCashierResultState);
 
         /// <summary>
         /// faileds lists the keys the cashier lacks.

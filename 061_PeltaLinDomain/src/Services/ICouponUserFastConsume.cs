@@ -22,7 +22,7 @@ namespace PeltaLin.Domain.Services
         /// <param name="qty"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        bool FastConsume(PaymentEntrance entrance, PaymentCaculateContext context, string code, int qty, out string msg);
+        bool FastConsume(PaymentEntrance entrance, PaymentCaculateContext context, string code, int qty, ref ThirdCouponInfo thirdCouponInfo, out string msg);
 
         /// <summary>
         /// 获取数据，快捷消费功能要用
@@ -32,7 +32,7 @@ namespace PeltaLin.Domain.Services
         /// <param name="qty"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        bool FastPrepare(PaymentCaculateContext context, string code, int qty, out string msg);
+        bool FastPrepare(PaymentCaculateContext context, string code, int qty, ref ThirdCouponInfo thirdCouponInfo, out string msg);
 
         /// <summary>
         /// 使用优惠券支付完之后初始化优惠券的剩余数量

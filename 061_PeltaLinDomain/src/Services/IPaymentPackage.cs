@@ -9,6 +9,14 @@ namespace PeltaLin.Domain.Services
     public interface IPaymentPackage :  IPayment
     {
         /// <summary>
+        /// 组内已支付成功的Payment
+        /// </summary>
+        IEnumerable<IPayment> SuccessPayments
+        {
+            get;
+        }
+
+        /// <summary>
         /// 组内Payment的Code支持
         /// </summary>
         int[] PaymentCodes

@@ -260,8 +260,8 @@ namespace PeltaLin.Domain.Services
         /// <summary>
         /// card is valid only when the call returns true.
         /// </summary>
-        bool JavaUnifiedPaymentPayCardQuery(UnifiedPaymentPayCardQueryRequestModel payCardQueryRequestModel,
-            int timeout, out PayCardDTO card, out string msg, ref Delegate cancel);
+        bool JavaUnifiedPaymentPayCardQueryList(UnifiedPaymentPayCardQueryRequestModel payCardQueryRequestModel,
+            int timeout, out List<PayCardDTO> cards, out string msg, ref Delegate cancel);
 
         /// <summary>
         /// errorCode is returned along with the message so callers can react to specific cancel

@@ -35,6 +35,11 @@ namespace PeltaLin.Domain.Services
         UserVipTypeTerminalDeviceBinding BindVipTypeTerminalDevice(BindVipTypeTerminalDeviceRequestModel owner, out string msg);
 
         /// <summary>
+        /// 解绑sip终端 (the VIP type bound at cashier log-in); error holds the reason on failure.
+        /// </summary>
+        bool UnbindVipTypeTerminalDevice(int vipType, ref string error);
+
+        /// <summary>
         /// 查询本地Sip绑定
         /// </summary>
         /// <param name="clientDeviceNO"></param>

@@ -1,3 +1,4 @@
+using FenlaTra.Entity;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;

@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Core;
+using FenlaTra.Entity;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Services

@@ -3,6 +3,7 @@ namespace PeltaLin.Domain.Services
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Infrastructure.Data.Log;
+    using FenlaTra.Entity;
     using System;
     using System.Collections.Generic;
     using System.Linq;

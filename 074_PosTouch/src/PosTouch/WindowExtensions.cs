@@ -22,7 +22,7 @@ namespace PosTouch
             
             object _top = dialogList.Peek();
             if (_top == null)
-                MessageBox.Show("不存在模态窗体！");
+                System.Windows.MessageBox.Show("不存在模态窗体！");
             else
                 frmObjectView.ShowView(_top);
         }

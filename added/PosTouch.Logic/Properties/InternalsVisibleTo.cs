@@ -21,3 +21,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.CustomerModule")]
 [assembly: InternalsVisibleTo("PeltaLin.CashierManagerModule")]
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
+[assembly: InternalsVisibleTo("PeltaLin.ReportModule")]

@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using System.Windows.Threading;
 using PeltaLin.Comm.Sqlite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
@@ -28,6 +31,8 @@ namespace PosTouch
 
             InitializeDomain(null);
             Console.WriteLine("PosTouch: database opened and domain initialised");
+            // Modules subscribe UI-thread handlers while they load: they are posted to this thread.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));
             ApplicationEvent.RaiseEvent(ApplicationState.ApplicationInitialized);
 
@@ -70,13 +75,28 @@ namespace PosTouch
         }
 
         /// <summary>
-        /// Asks for the cashier's log-in (the cashier manager module shows its log-in page) and reports
-        /// whether a cashier is now signed in.
+        /// Asks for the cashier's log-in (the cashier manager module shows its log-in page, a WPF window,
+        /// without waiting), waits until the log-in windows close and reports whether a cashier is now
+        /// signed in.
         /// </summary>
         private static bool LoginCashier()
         {
+            if (System.Windows.Application.Current == null)
+            {
+                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            }
             ApplicationEvent.RaiseEvent(ApplicationState.CashierLogin);
             new RequestCashierLoginEvent().RaiseEvent(new RequestCashierLoginEventArgs());
+            Application.DoEvents();
+            foreach (System.Windows.Window window in System.Windows.Application.Current.Windows.Cast<System.Windows.Window>().ToList())
+            {
+                var frame = new DispatcherFrame();
+                window.Closed += (sender, e) => frame.Continue = false;
+                if (window.IsVisible)
+                {
+                    Dispatcher.PushFrame(frame);
+                }
+            }
             if (string.IsNullOrEmpty(SecurityContext.Cashier.JobNumber))
             {
                 return false;

@@ -19,7 +19,7 @@ namespace PeltaLin.PaymentModule.IllegalDetection.Models
             try
             {
                 var result = this.DoRequest<ClientCheckCheatingProgramRequestModel, ApiResult>(RemoteServicePaths.ActiveNewUpgradeHost, "clientCheckEnv/upload", data);
-                if (result.Status != ResponseStatus.OK)
+                if (result.Status != ResponseStatus.Success)
                 {
                     var msg = result.GetMessage();
                     InstanceFactory.Current.GetInstance<ILogger>().ErrorAsync("上传检测结果失败！" + msg);
@@ -38,7 +38,7 @@ namespace PeltaLin.PaymentModule.IllegalDetection.Models
             try
             {
                 var result = this.DoRequest<ClientCheatingProgramTipsRequestModel, ApiResult<ClientCheatingProgramTips>>(RemoteServicePaths.ActiveNewUpgradeHost, "/clientCheckEnv/isUpgrade", new ClientCheatingProgramTipsRequestModel());
-                if (result.Status != ResponseStatus.OK)
+                if (result.Status != ResponseStatus.Success)
                 {
                     tips = null;
                     var msg = result.GetMessage();
@@ -72,7 +72,7 @@ namespace PeltaLin.PaymentModule.IllegalDetection.Models
                     phone = tel
                 };
                 var result = this.DoRequest<ClientCheatingProgramUploadBackTelRequstModel, ApiResult>(RemoteServicePaths.ActiveNewUpgradeHost, "/clientCheckEnv/uploadPhone", requstModel);
-                if (result.Status != ResponseStatus.OK)
+                if (result.Status != ResponseStatus.Success)
                 {
                     var msg = result.GetMessage();
                     InstanceFactory.Current.GetInstance<ILogger>().ErrorAsync("上传提示确认结果失败！" + msg);

@@ -22,7 +22,7 @@ namespace PeltaLin.PaymentModule.Models.Payments
                       requestModel);
             responseModel = result.Data;
             msg = result.GetMessage();
-            return result.Status == ResponseStatus.Fine;
+            return result.Status == ResponseStatus.Success;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace PeltaLin.PaymentModule.Models.Payments
                   requestModel);
             responseModel = result.Data;
             msg = result.GetMessage();
-            return result.Status == ResponseStatus.Fine;
+            return result.Status == ResponseStatus.Success;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace PeltaLin.PaymentModule.Models.Payments
                         requestModel);
             responseModel = result.Data;
             msg = result.GetMessage();
-            return result.Status == ResponseStatus.Fine;
+            return result.Status == ResponseStatus.Success;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace PeltaLin.PaymentModule.Models.Payments
             responseModel = result.Data;
             // An OK status alone is not enough; each coupon's cancel state in the list decides the
             // result.
-            if (result.Status == ResponseStatus.Fine)
+            if (result.Status == ResponseStatus.Success)
             {
                 //对于每一个NC单号查询是否都成功了
                 if (responseModel?.CancelCouponInfoList != null)
@@ -127,7 +127,7 @@ namespace PeltaLin.PaymentModule.Models.Payments
                       "thirdPartyCouponV2/queryPayMethodSupport",
                       requestModel);
             msg = result.GetMessage();
-            if (result.Status == ResponseStatus.Fine)
+            if (result.Status == ResponseStatus.Success)
             {
                 return result.Data;
             }

@@ -1,6 +1,5 @@
 using PeltaLin.ReportModule.ViewModels.DailySummary;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -45,12 +44,12 @@ namespace PeltaLin.ReportModule.Views.DailySummary
             // come from the search button.
             this.Loaded -= this.DailySummaryHistoryWindow_Loaded;
             this.WindowState = WindowState.Normal;
-            viewModel.Load(loadFromDatabase: true);
+            viewModel.Load(resetPage: true);
         }
 
         private void SearchButton_Click(object sender, RoutedEventArgs e)
         {
-            viewModel.Load(loadFromDatabase: true);
+            viewModel.Load(resetPage: true);
         }
 
         private void PrintSummaryButton_Click(object sender, RoutedEventArgs e)

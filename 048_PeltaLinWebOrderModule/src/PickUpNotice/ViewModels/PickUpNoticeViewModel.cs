@@ -163,7 +163,7 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.ViewModels
                 // is cleared and AllCount is set to the count reported by the query.
                 if (WaitingWorkerThread.LockForWPF(LocalizeExtensions.Localize("查询网单信息，请稍等。。。"), () =>
                {
-                   socketOrders = repository.GetNeedPickUpNoticeOrders(this.InputKey, this.BeginTime, this.EndTime, this.CurrentPageNum, PageSize, ref totalCount);
+                   socketOrders = repository.GetNeedPickUpNoticeOrders(this.InputKey, this.BeginTime, this.EndTime, this.CurrentPageNum, PageSize, out totalCount);
                    return socketOrders != null && socketOrders.Count() > 0;
                }))
                 {
@@ -346,7 +346,7 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.ViewModels
               {
 
                   // Only order ids are sent. On failure, the service may fill msg with a reason.
-                  return productOrderServices.NotifyPickUp(SelectedOrders.Select(T => T.OrderId).ToList(), ref msg);
+                  return productOrderServices.NotifyPickUp(SelectedOrders.Select(T => T.OrderId).ToList(), out msg);
               }))
             {
                 MessageBox.Show(System.Windows.Window.GetWindow(PickUpNoticeWindow), LocalizeExtensions.Localize("取货通知成功！"), LocalizeExtensions.Localize("系统消息"), MessageBoxButton.OK);

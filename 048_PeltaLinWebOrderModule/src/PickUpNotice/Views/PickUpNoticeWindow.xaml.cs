@@ -58,7 +58,7 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.Views
             var systemSettingRepository = ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>();
             // The virtual keyboard is enabled only when the stored setting is exactly "1". Any
             // other value, including a missing one, leaves it off.
-            this.IsKeyboardEnabled = systemSettingRepository.GetValue(Domain.Objects.SystemSettingKey.UseVirtualKeyboard) == "1";
+            this.IsKeyboardEnabled = systemSettingRepository.GetValue(Domain.Objects.SystemSettingKey.KeyboardEnable) == "1";
         }
 
         private void btnSetting_Click(object sender, System.Windows.RoutedEventArgs e)

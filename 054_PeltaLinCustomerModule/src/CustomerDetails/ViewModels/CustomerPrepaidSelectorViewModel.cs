@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
 {
+    using CustomerPrepaidCard = PeltaLin.Domain.Objects.CustomerPrepaidCard;
     /// <summary>
     /// Backs the stored-value card panel with a card count, a total balance and one row per card.
     /// </summary>

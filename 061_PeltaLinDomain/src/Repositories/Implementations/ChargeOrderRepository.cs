@@ -151,6 +151,20 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// <returns></returns>
         public bool Save(ChargeOrder order)
         {
+            return Save(order, false);
+        }
+
+        /// <summary>
+        /// Stores a debt top-up the server has already accepted, for the local report: saved as sent, so
+        /// GetChargeOrders (the report) lists it and GetUnSentData does not upload it again.
+        /// </summary>
+        public bool SaveRechargeForReport(ChargeOrder order)
+        {
+            return Save(order, true);
+        }
+
+        private bool Save(ChargeOrder order, bool isSent)
+        {
             // A null order counts as success, so callers get true even though nothing was written.
             if (order == null) return true;
 
@@ -184,7 +198,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                             new SQLiteParameter("@paymemts", JsonHelper.ToJson(order.Paymemts)),
                             new SQLiteParameter("@createTime", DateTime.Now),
                             new SQLiteParameter("@remark", order.Remark),
-                            new SQLiteParameter("@isSent", false),
+                            new SQLiteParameter("@isSent", isSent),
                             new SQLiteParameter("@state", order.State),
                             new SQLiteParameter("@subSubjectUids", JsonHelper.ToJson(order.SubSubjectUids))
                         }) > 0;

@@ -1,6 +1,7 @@
 namespace PeltaLin.Domain.Repositories.Implementations
 {
     using PeltaLin.Domain.Objects;
+    using PeltaLin.Infrastructure;
     using PeltaLin.Infrastructure.Data;
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.Infrastructure.Data.SqlBuilder;
@@ -312,7 +313,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                         break;
                 }
             }
-            return GetNewTemplate(printType, PrintTemplateType.Shopping, size);
+            return GetNewTemplate(printType, PrintTemplateType.Ticket, size);
         }
 
         public IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType, PrintUseType? useType = null)

@@ -12,7 +12,7 @@ namespace PeltaLin.Domain.Services.Payments
     /// <summary>
     /// A third-party pay channel recognised from a scanned code; OrderNum orders the channels.
     /// </summary>
-    public interface IThridPayChannelByScanCode
+    public interface IThridPayChannelByScanCode : IChannelByScanCode
     {
         string ChannelName();
 

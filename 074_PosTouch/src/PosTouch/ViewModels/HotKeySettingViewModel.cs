@@ -1,4 +1,5 @@
 using PeltaLin.Infrastructure.Extensions;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Linq.Expressions;
 using System.Windows.Forms;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels

@@ -1,6 +1,7 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Collections.ObjectModel;
 using System.Linq;

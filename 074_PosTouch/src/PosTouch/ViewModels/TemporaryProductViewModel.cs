@@ -10,6 +10,7 @@ using PeltaLin.UIKit.Controls;
 using PeltaLinPinyin;
 using PosTouch.ViewModels.Checkout;
 using PosTouch.ViewModels.Products.ProductEditor;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 using System.Collections.Generic;

@@ -16,16 +16,7 @@ namespace PosTouch.DAL
     {
         public static DBThreadDataReader GetReader(string sql, params SQLiteParameter[] parameters)
         {
-            var conn = DBThreadConnection.GetThreadConnection();
-            try
-            {
-                return new DBThreadDataReader(conn, conn.SetCommand(sql, parameters), true);
-            }
-            catch
-            {
-                conn.Dispose();
-                throw;
-            }
+            return DataProviders.DBHelper.GetReader(sql, parameters);
         }
 
         public static int ExecuteCommand(string sql, params SQLiteParameter[] parameters)

@@ -1,4 +1,5 @@
 using PeltaLin.CustomerModule.CustomerRecharge;
+using System.Linq;
 using PeltaLin.Domain.Objects;
 using Xunit;
 
@@ -30,6 +31,23 @@ namespace PeltaLin.Tests.Modules.Members
 
             Assert.False(payment.SetOrderDiscount(90m, out _, out var msg));
             Assert.StartsWith("购买礼品包", msg);
+        }
+
+        [Fact]
+        public void PrepaidCards_ShareTheRechargeInListOrder()
+        {
+            var payment = new RechargePayment(new RechargeOrder { OrderAmount = 100m }, PaymentEntrance.Recharge);
+            payment.InitOrderInfo(out _);
+            var cards = new[]
+            {
+                new PrepaidCardDto { UId = 1, Balance = 50m },
+                new PrepaidCardDto { UId = 2, Balance = 80m, UseAmount = 30m },
+                new PrepaidCardDto { UId = 3, Balance = 50m },
+                new PrepaidCardDto { UId = 4, Balance = 10m }
+            };
+
+            Assert.True(payment.GetCanUsePrepaidCard(null, cards, out var costs, out _));
+            Assert.Equal(new[] { 50m, 30m, 20m, 0m }, costs.Select(o => o.amount));
         }
     }
 }

@@ -64,8 +64,8 @@ namespace PeltaLin.Tests.Modules.Selling
         [Fact]
         public void Credit_recharge_ticket_prints_the_balances_of_the_top_up()
         {
-            var template = new RechargeTicketTemplate();
-            template.SetTemplate("Acme Ltd", 20m, 100.5m, 120.5m, new DateTime(2024, 5, 1, 9, 30, 0), "Ann", "007", "Cafe");
+            // the top-up's entry point works out the balance after it
+            var template = RechargeTicketPrinter.BuildFromRecharge("Acme Ltd", 20m, 100.5m, new DateTime(2024, 5, 1, 9, 30, 0), "Ann", "007");
 
             var lines = Print(template, new RechargeTicketDataReader());
 

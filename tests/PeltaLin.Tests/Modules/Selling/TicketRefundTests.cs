@@ -103,5 +103,21 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.Throws<ArgumentException>(() => new TicketPartialRefundContext(new TicketRefundServiceRequestModel(),
                 new[] { new ReturnProductInfo(new TicketItem(), 1, 1m, 10m, false) }, validation));
         }
+
+        [Fact]
+        public void A_partial_return_refuses_point_paid_lines_and_a_seat_fee_alone()
+        {
+            var dish = new TicketItem { ProductUId = 1 };
+            var seatFee = new TicketItem { ProductUId = 88881238886947888L };
+            var pointPaid = new TicketItem { ProductUId = 2, DiscountTypes = "[\"NORMAL\",\"POINT_TO_DEDUCTION\"]" };
+            var all = new[] { dish, seatFee, pointPaid };
+            var rule = new DefaultReturnPartialProductCondition();
+            ReturnProductInfo Return(TicketItem item, decimal quantity) => new ReturnProductInfo(item, 1, quantity, 10m, false);
+
+            Assert.False(rule.Check(all, new[] { Return(pointPaid, 1m) }, out string msg));
+            Assert.NotEmpty(msg);
+            Assert.False(rule.Check(all, new[] { Return(seatFee, 1m), Return(dish, 0m) }, out msg));
+            Assert.True(rule.Check(all, new[] { Return(seatFee, 1m), Return(dish, 1m) }, out msg));
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         /// cannot give an item the button would refuse.
         /// </summary>
         public override PeltaLinShortcutKeyInfo[] GetShortcutKeyInfos() {
-            return new PeltaLinShortcutKeyInfo[] { new PeltaLinShortcutKeyInfo(HotKeyActionType.ShoppingcartEditorBarGiveShoppingcartItemBarItem, OnHotkey) };
+            return new PeltaLinShortcutKeyInfo[] { new PeltaLinShortcutKeyInfo(HotKeyActionType.Given, OnHotkey) };
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Models {
         /// </summary>
         private bool CheckReason(out string giveReason) {
             giveReason = string.Empty;
-            if (InstanceFactory.Current.GetInstance<IUserConfigRepository>().EqualsValue(UserConfigKeys.WindowBackConfig_GiveProductNeedInputReason, "1")) {
+            if (InstanceFactory.Current.GetInstance<IUserConfigRepository>().EqualsValue(UserConfigKeys.GiveReasonCheckKey, "1")) {
                 GiveReasonViewModel reasonViewModel = new GiveReasonViewModel(string.Empty);
                 List<Remark.ViewModels.RemarkViewModel> viewModels = new List<Remark.ViewModels.RemarkViewModel>();
                 viewModels.Add(reasonViewModel);

@@ -143,7 +143,7 @@ using System.Windows.Threading;
                 }
             } else if (increaseValue < decimal.Zero) {
                 //如果是减少数量的，需要执行店长验证。
-                if (!this.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.DecreaseQuantity, true, 1))) {
+                if (!this.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.IsEnableDeleteProductRequest, true, 1))) {
                     msg = string.Empty;
                     return false;
                 }
@@ -169,7 +169,7 @@ using System.Windows.Threading;
                     return false;
                 }
             } else if (increaseValue < decimal.Zero) {
-                if (!this.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.DecreaseQuantity, true, 1))) {
+                if (!this.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.IsEnableDeleteProductRequest, true, 1))) {
                     msg = string.Empty;
                     return false;
                 }

@@ -103,7 +103,7 @@ namespace PeltaLin.ProductModule.Views.ProductionProduct
 
                 RequestProductSelectorEventArgs args = new RequestProductSelectorEventArgs
                 {
-                    ProductSelectorDialogStyle = ProductSelectorDialogStyle.F5Style,
+                    ProductSelectorDialogStyle = ProductSelectorDialogStyle.SearchProductF5View,
                     SearchProductF5Param = param,
                     OwnerWindow = Window.GetWindow(this)
                 };

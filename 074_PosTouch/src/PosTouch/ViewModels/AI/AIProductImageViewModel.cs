@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PeltaLin;
 using PeltaLin.Domain.Services;

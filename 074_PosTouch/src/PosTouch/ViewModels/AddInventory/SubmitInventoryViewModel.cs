@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.UIKit;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;

@@ -158,12 +158,12 @@ namespace PosTouch.ViewModels.Baby
         /// <summary>
         /// 日期选择关闭命令
         /// </summary>
-        public Views.IViewCommand CloseCommand
+        public PeltaLin.Core.IViewCommand CloseCommand
         {
             get
             {
                 // Each read builds a new command object.
-                return new Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // The result is set before Back so that the page's caller sees Cancel.
                     this.CurrentPage.PageDialogResult = DialogResult.Cancel;
@@ -175,11 +175,11 @@ namespace PosTouch.ViewModels.Baby
         /// <summary>
         /// 日期选择确认命令
         /// </summary>
-        public Views.IViewCommand SureCommand
+        public PeltaLin.Core.IViewCommand SureCommand
         {
             get
             {
-                return new Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // Confirming only sets OK and leaves the page. The chosen date is whatever
                     // CurrentDateTime holds at that moment.
@@ -335,11 +335,11 @@ namespace PosTouch.ViewModels.Baby
         /// <summary>
         /// 年份选中命令
         /// </summary>
-        public Views.IViewCommand SelectCommand
+        public PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
-                return new Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // Only one year stays selected, and the day grid is then rebuilt for it. The
                     // rebuild selects the 1st of the month.
@@ -403,11 +403,11 @@ namespace PosTouch.ViewModels.Baby
         /// <summary>
         /// 月份选中命令
         /// </summary>
-        public Views.IViewCommand SelectCommand
+        public PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
-                return new Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // Only one month stays selected, and the grid is then rebuilt, which moves the
                     // selection to the 1st.
@@ -482,11 +482,11 @@ namespace PosTouch.ViewModels.Baby
         /// <summary>
         /// 天数选中命令
         /// </summary>
-        public Views.IViewCommand SelectCommand
+        public PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
-                return new Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // Any cell can be picked, including days outside the shown month. Picking one
                     // moves CurrentDateTime into that other month, while the year and month

@@ -1,6 +1,7 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
 using System.Collections.ObjectModel;

@@ -94,13 +94,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
         }
 
-        public PosTouch.Views.IViewCommand OpenTableCommand
+        public PeltaLin.Core.IViewCommand OpenTableCommand
         {
             get
             {
                 // A new command object is built on each read; it does nothing when there is no
                 // result.
-                return new PosTouch.Views.ActionCommand(obj =>
+                return new PeltaLin.Core.ActionCommand(obj =>
                 {
                     if (result != null)
                     {

@@ -1,5 +1,6 @@
 using System;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.ChineseFoodPage

@@ -4,6 +4,7 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.Auth;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.ChildViews.ChineseFoodPage;
 using PosTouch.Views.ChildViews.ChineseFoodPage.LorroDor;

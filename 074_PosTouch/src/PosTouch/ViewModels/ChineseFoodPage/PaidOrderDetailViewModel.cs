@@ -9,6 +9,7 @@ using System.Linq;
 using PeltaLin.LocalizeResource;
 using PeltaLin.HostExtension.Common;
 using Newtonsoft.Json;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.ChineseFoodPage

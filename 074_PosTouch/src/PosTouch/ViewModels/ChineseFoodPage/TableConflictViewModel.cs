@@ -1,4 +1,5 @@
 using PeltaLin;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.WPF;
 using PosTouch.WPF.MessageBoxStyle;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.ChildViews.ChineseFoodPage;
 using System;

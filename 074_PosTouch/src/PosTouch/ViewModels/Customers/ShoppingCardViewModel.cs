@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PeltaLin;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
@@ -55,7 +56,7 @@ namespace PosTouch.ViewModels.Customers
         {
             get
             {
-                return new PosTouch.Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                 });
             }
@@ -86,7 +87,7 @@ namespace PosTouch.ViewModels.Customers
         {
             get
             {
-                return new PosTouch.Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // UId 0 means no member is selected. In that case the toggle is not applied.
                     if (GlobalProperty.CURRENTCUSTOMER.UId == 0)
@@ -260,7 +261,7 @@ namespace PosTouch.ViewModels.Customers
         {
             get
             {
-                return new PosTouch.Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     // Picking up a stored item needs a selected member, and UId 0 means there is
                     // none.

@@ -2,6 +2,7 @@ using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PosTouch.P;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.ViewModels.Auth;
 using AppCore = PosTouch.Core.AppCore;

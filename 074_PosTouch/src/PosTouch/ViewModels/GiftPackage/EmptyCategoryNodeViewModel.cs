@@ -1,12 +1,7 @@
 using System.Windows;
 
-using AppInfrastructure.Common;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Persistence.Data;
-using PosTouch.Helpers;
-using AppInfrastructure.Service;
-using PeltaLin.Domain.Objects.Dapper.ClientLocalDatabase;
 using PeltaLin.Infrastructure;
 
 namespace PosTouch.ViewModels.GiftPackage
@@ -28,11 +23,11 @@ namespace PosTouch.ViewModels.GiftPackage
         /// <summary>
         /// The empty command keeps a tap on this entry from acting.
         /// </summary>
-        public override PosTouch.Views.IViewCommand SelectCommand
+        public override PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
-                return PosTouch.Views.ActionCommand.Empty;
+                return PeltaLin.Core.ActionCommand.Empty;
             }
         }
     }

@@ -1,13 +1,8 @@
 using System.Windows;
 
 using PeltaLin;
-using AppInfrastructure.Common;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Persistence.Data;
-using PosTouch.Helpers;
-using AppInfrastructure.Service;
-using PeltaLin.Domain.Objects.Dapper.ClientLocalDatabase;
 using PeltaLin.Infrastructure;
 using System.Windows.Forms;
 using System.Diagnostics;
@@ -76,12 +71,12 @@ namespace PosTouch.ViewModels.GiftPackage
             }
         }
 
-        public override PosTouch.Views.IViewCommand SelectCommand
+        public override PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
                 // A new command is built on each read.
-                return new PosTouch.Views.ActionCommand((obj) =>
+                return new PeltaLin.Core.ActionCommand((obj) =>
                 {
                     AddCategory(); ;
                 });

@@ -28,6 +28,7 @@ using PosTouch.ViewModels.MessageBox;
 using PosTouch.ViewModels.Notice;
 using PosTouch.ViewModels.Payments;
 using PosTouch.ViewModels.WeiXinShare;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
 using PosTouch.Views.Pages.PaymentPages;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 using PeltaLin.Domain.Objects;

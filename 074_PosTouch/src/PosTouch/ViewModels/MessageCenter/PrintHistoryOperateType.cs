@@ -1,10 +1,6 @@
-using PeltaLin.Domain.DTOs;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.MVVM;
-using PosTouch.ViewModels.Base;
 using PosTouch.ViewModels.Menus;
-using System.Web.Script.Serialization;
 using System.Windows;
 
 namespace PosTouch.ViewModels.MessageCenter

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.Payments

@@ -1,6 +1,7 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 

@@ -7,6 +7,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure.Extensions;
 using PosTouch.ViewModels.Keyboards;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
 using PeltaLin_CN;

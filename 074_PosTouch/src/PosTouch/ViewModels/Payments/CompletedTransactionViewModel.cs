@@ -11,6 +11,7 @@ using PeltaLin.Infrastructure;
 using PosTouch.Common;
 using PeltaLin.Domain.Services;
 using System.Windows.Forms;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels.Customers.CustomerPwd;

@@ -7,6 +7,7 @@ using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.Payments

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Domain.Services.SyncService;
 using PeltaLin.Infrastructure;
 using PosTouch.SCPayment.ViewModels;
+using PeltaLin.Core;
 using PosTouch.Views;
 using ResourceManager = PeltaLin.Domain.Objects.ResourceManager;
 

@@ -12,11 +12,11 @@ namespace PosTouch.ViewModels.Payments
         }
         public OrderNoteQuickPhrases Data { get; set; }
         private Action<string> selectAction { get; set; }
-        public PosTouch.Views.IViewCommand SelectCommand
+        public PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
-                return new PosTouch.Views.ActionCommand(obj =>
+                return new PeltaLin.Core.ActionCommand(obj =>
                 {
                     // The command is rebuilt on every get, and it reads Data.Content at invoke
                     // time, so replacing Data later changes the phrase that gets sent.

@@ -9,6 +9,7 @@ namespace PosTouch.ViewModels.Payments
     using PeltaLin.Printer;
     using PeltaLin.PrintManage;
     using PosTouch.Pages.Payments;
+    using PeltaLin.Core;
     using PosTouch.Views;
     using System;
     using System.Collections.Generic;

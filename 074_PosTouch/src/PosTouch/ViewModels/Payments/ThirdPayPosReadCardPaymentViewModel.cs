@@ -4,6 +4,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Threading;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.ChildViews.PaymentViews;
 using System;

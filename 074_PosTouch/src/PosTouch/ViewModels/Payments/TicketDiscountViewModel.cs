@@ -5,6 +5,7 @@ using System.Linq;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Auth;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.Payments

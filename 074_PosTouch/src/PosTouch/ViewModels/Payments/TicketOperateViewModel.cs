@@ -85,17 +85,17 @@ namespace PosTouch.ViewModels.Payments
             return true;
         }
 
-        public virtual Views.IViewCommand SelectCommand
+        public virtual PeltaLin.Core.IViewCommand SelectCommand
         {
             get
             {
                 // Selecting swaps the page's operate area to this view model; Back swaps it back
                 // to the page view model.
-                return new Views.ActionCommand(obj => pageViewModel.PaymentOpratePageData = this);
+                return new PeltaLin.Core.ActionCommand(obj => pageViewModel.PaymentOpratePageData = this);
             }
         }
 
-        public virtual Views.IViewCommand ConfirmCommand
+        public virtual PeltaLin.Core.IViewCommand ConfirmCommand
         {
             get
             {
@@ -103,7 +103,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public virtual Views.IViewCommand KeyboardConfirmCommand
+        public virtual PeltaLin.Core.IViewCommand KeyboardConfirmCommand
         {
             get
             {
@@ -111,7 +111,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public virtual Views.IViewCommand KeyboardCancelCommand
+        public virtual PeltaLin.Core.IViewCommand KeyboardCancelCommand
         {
             get
             {
@@ -119,11 +119,11 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public virtual Views.IViewCommand BackCommand
+        public virtual PeltaLin.Core.IViewCommand BackCommand
         {
             get
             {
-                return new Views.ActionCommand(obj =>
+                return new PeltaLin.Core.ActionCommand(obj =>
                 {
                     // Unhooks the keyboard before returning to the main payment page.
                     WindowsWindowsHookHelper.UnRegisterKeyBoardHookToDisableNextCall();
@@ -132,11 +132,11 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public virtual Views.IViewCommand RemoveCommand
+        public virtual PeltaLin.Core.IViewCommand RemoveCommand
         {
             get
             {
-                return new Views.ActionCommand(obj =>
+                return new PeltaLin.Core.ActionCommand(obj =>
                 {
                     // Discounts may still be null if nothing was ever added, so it is created here
                     // before Remove is called on it.

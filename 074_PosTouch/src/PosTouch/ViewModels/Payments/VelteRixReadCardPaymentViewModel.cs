@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PeltaLin;
 using PeltaLin.Domain.Services;

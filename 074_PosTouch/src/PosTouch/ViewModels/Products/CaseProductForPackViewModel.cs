@@ -1,5 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 

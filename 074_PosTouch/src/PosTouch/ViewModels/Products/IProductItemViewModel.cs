@@ -1,4 +1,5 @@
 using PeltaLin.CheckoutManage;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Drawing;
 

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.Auth;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
 using System.Windows.Forms;

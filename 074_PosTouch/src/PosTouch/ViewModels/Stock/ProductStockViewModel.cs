@@ -4,6 +4,7 @@ using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.Auth;
 using System.Linq.Expressions;
 using System.Windows;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Basis;
 using PeltaLin.Domain.Repositories;

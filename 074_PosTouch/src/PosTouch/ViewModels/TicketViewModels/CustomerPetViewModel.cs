@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Base;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Collections.Generic;
 using System.Linq;

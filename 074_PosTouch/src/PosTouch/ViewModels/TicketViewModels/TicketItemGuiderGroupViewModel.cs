@@ -1,15 +1,10 @@
 using System;
 using PeltaLin.Domain.Objects;
 using System.Collections.ObjectModel;
+using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.Views.TicketWindow;
 using System.Windows;
 using System.Media;
-using PeltaLin.Domain.CoreInterface;
-using PeltaLin.Domain.Base;
-using PeltaLin.Domain.Base.Utils;
-using PosTouch.Views.VisualControl;
-using PosTouch.Common;
 
 namespace PosTouch.ViewModels.TicketViewModels
 {

@@ -4,6 +4,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PosTouch.Common;
 using PosTouch.ViewModels;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Customers.CustomerPwd;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CutomerPwd;
 
 namespace PosTouch.Views.Pages

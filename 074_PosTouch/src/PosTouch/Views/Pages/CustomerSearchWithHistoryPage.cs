@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Customers.CustomerSearch;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CustomerSearch;
 
 namespace PosTouch.Views.Pages

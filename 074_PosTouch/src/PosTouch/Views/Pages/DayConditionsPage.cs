@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.DailyCashiserSummariesPage.DayConditions;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.DailyCashiserSummariesPage.DayConditions;
 
 namespace PosTouch.Views.Pages

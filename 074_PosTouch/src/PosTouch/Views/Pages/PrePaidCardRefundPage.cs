@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.PrePaidCard.PrePaidCardRefund;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.PrePaidCard.PrePaidCardRefund;
 
 namespace PosTouch.Views.Pages

@@ -28,6 +28,12 @@ namespace PeltaLin.Domain.Objects
         public decimal discountAmount { get; set; }
         public string discountType { get; set; }
         public string DiscountInfo { get; set; }
+        public string discountCode { get; set; }
+
+        /// <summary>
+        /// The goods the coupon discounts.
+        /// </summary>
+        public IEnumerable<PaymentDiscountProduct> DiscountInfoList { get; set; }
         public int minConsume { get; set; }
         public int maxConsume { get; set; }
         public List<CouponDetail> couponDetailList { get; set; }

@@ -8,5 +8,8 @@ namespace PeltaLin.Domain.Objects
     [Serializable]
     public class CouponCode
     {
+        public string code { get; set; }
+        public long promotionCouponUid { get; set; }
+        public int sourceType { get; set; }
     }
 }

@@ -8,6 +8,9 @@ namespace PeltaLin.Domain.Objects
     [Serializable]
     public class PassProduct
     {
+        public long Uid { get; set; }
+        /// <summary>Uses the pass gives (Int32.MaxValue = unlimited).</summary>
+        public int Times { get; set; }
         public string Description { get; set; }
         public decimal Price { get; set; }
     }

@@ -55,6 +55,11 @@ namespace PeltaLin.Domain.Objects
 
         public static string DeviceName { get; set; }
 
+        /// <summary>
+        /// File name of the running program (e.g. PosTouch.exe).
+        /// </summary>
+        public static string ApplicationExeFileName { get; set; } = Path.GetFileName(Assembly.GetEntryAssembly()?.Location ?? string.Empty);
+
         public static string DeviceSN { get; set; }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace PeltaLin.Domain.Objects
         public string attribute8 { get; set; }
         public string attribute9 { get; set; }
         public string attribute10 { get; set; }
-        public int isPoint { get; set; }
+        public int? isPoint { get; set; }
         public int isCustomerDiscount { get; set; }
         public int enable { get; set; }
         public string description { get; set; }

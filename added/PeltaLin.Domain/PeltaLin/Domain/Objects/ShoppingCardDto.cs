@@ -24,6 +24,11 @@ namespace PeltaLin.Domain.Objects
         /// The card's name and its spendable balance.
         /// </summary>
         public string Name { get; set; }
+        public long UId { get; set; }
+        public long ShoppingCardRuleUid { get; set; }
+        public decimal Balance { get; set; }
+        /// <summary>Amount chosen to use from the card; 0 uses the balance.</summary>
+        public decimal UseAmount { get; set; }
         public decimal BalanceEx { get; set; }
     }
 }

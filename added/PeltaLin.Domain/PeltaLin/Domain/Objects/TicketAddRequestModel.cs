@@ -44,8 +44,40 @@ namespace PeltaLin.Domain.Objects
             public string payToken { get; set; }
         }
 
+        /// <summary>
+        /// One sold line of an uploaded ticket. discount is a percentage of sellPrice (100 = no
+        /// discount); batchNo is the single batch, batchCosts the batches with their costs.
+        /// </summary>
         [Serializable]
         public class TicketItem
+        {
+            public long productUid { get; set; }
+            public string name { get; set; }
+            public decimal sellPrice { get; set; }
+            public decimal discount { get; set; }
+            public decimal quantity { get; set; }
+            public decimal totalAmount { get; set; }
+            public TicketItemRemark remark { get; set; }
+            public string batchNo { get; set; }
+            public List<ProductBatchCost> batchCosts { get; set; }
+            public List<SaleGuider> saleGuiderList { get; set; }
+            public List<TicketItemAttribute> ticketItemAttributes { get; set; }
+        }
+
+        /// <summary>
+        /// The remark object of a ticket line (its text in remark).
+        /// </summary>
+        [Serializable]
+        public class TicketItemRemark
+        {
+            public string remark { get; set; }
+        }
+
+        /// <summary>
+        /// A product attribute chosen on a ticket line (callers read it as a ProductAttribute).
+        /// </summary>
+        [Serializable]
+        public class TicketItemAttribute : ProductAttribute
         {
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Objects
 {
@@ -15,10 +16,22 @@ namespace PeltaLin.Domain.Objects
         public long GroupBatchUId { get; set; }
         public string Name { get; set; }
         public decimal? Qty { get; set; }
-        public decimal ExpectQty { get; set; }
+        public decimal? ExpectQty { get; set; }
         public decimal Price { get; set; }
-        public decimal SellPrice { get; set; }
+        public decimal? SellPrice { get; set; }
         public long? AppliedCustomerPassProductUid { get; set; }
+        public long? PromotionRuleUid { get; set; }
+        public long? OldGroupBatchUId { get; set; }
+        public bool IsProductPacked { get; set; }
+        public decimal? OriSellPrice { get; set; }
+        public string ThirdPartySkuCode { get; set; }
+        public List<IShoppingcartGroupItemAdditionalInfo> GroupItemAdditionalInfos { get; set; } = new List<IShoppingcartGroupItemAdditionalInfo>();
+
+        /// <summary>The promotion rule of the combo this package is.</summary>
+        public long GetPromotionRuleUid()
+        {
+            return PromotionRuleUid ?? 0;
+        }
 
         /// <summary>
         /// The third-party coupon the package was redeemed with; null when none.

@@ -16,5 +16,7 @@ namespace PeltaLin.Domain.Objects
         public decimal SellPrice { get; set; }
         public decimal OriginalAmount { get; set; }
         public string Name { get; set; }
+        public long PromotionRuleUid { get; set; }
+        public long PromotionComboGroupUId { get; set; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace PeltaLin.Domain.Objects
 {
@@ -45,7 +47,7 @@ namespace PeltaLin.Domain.Objects
         public long BelongHangOrderUId { get; set; }
         public long BelongHangOrderItemUId { get; set; }
         public long AppliedCustomerPassProductUid { get; set; }
-        public decimal BuyPassProductAvailableTimes { get; set; }
+        public decimal? BuyPassProductAvailableTimes { get; set; }
         public long? CashierUid { get; set; }
         public DishesStatus DishesStatus { get; set; }
         public List<ProductAttribute> Tags { get; set; }
@@ -59,6 +61,66 @@ namespace PeltaLin.Domain.Objects
         public PendingOrderItemAdditionalInfoExt AdditionalInfo { get; set; }
         public TicketItemPackage Package { get; set; }
         public ThirdCouponInfo UseThirdCoupon { get; set; }
+
+        // Members the checkout (021 CheckoutRequestModel/CheckoutResponseModel) reads and writes.
+        public string SN { get; set; }
+        public Guid ScanBatch { get; set; }
+        public string GiftBatchId { get; set; }
+        public string FollowGiftBatchId { get; set; }
+        public long AppointmentItemUid { get; set; }
+        public bool FixedChargePack { get; set; }
+        public List<IShoppingcartItemAdditionalInfo> AdditionalInfos { get; set; }
+        public bool IsProductPacked { get; set; }
+        public bool IsPaid { get; set; }
+        public decimal? PaidAmount { get; set; }
+        public long? CustomerPassProductUid { get; set; }
+        public decimal? SplitedCustomerPrice { get; set; }
+        public PassProduct PassProduct { get; set; }
+        public Pocket PocketDetail { get; set; }
+        /// <summary>The joined tables (连台) the line is ordered for; one portion per table.</summary>
+        public List<LorroDorTableInfo> LorroDorTableInfos { get; set; }
+        public long PromotionRuleUId { get; set; }
+        public List<MatchSceneMarketingRule> MatchSceneMarketingRules { get; set; }
+        public decimal NonCouponDiscountMoney { get; set; }
+        public decimal TotalOriginalPriceWithTax { get; set; }
+        public decimal TotalOriginalPriceWithoutTax { get; set; }
+        public decimal TotalTaxPrice { get; set; }
+        public decimal TotalOriginalMoney { get; set; }
+        public decimal TotalBusiDiscountMoney { get; set; }
+        public decimal TotalBusiDiscountPrice { get; set; }
+        public decimal TotalBusiMoney { get; set; }
+        public decimal TotalBusiPrice { get; set; }
+        public decimal TotalUnpaidAmount { get; set; }
+
+        /// <summary>
+        /// Copies the source line the basket item was merged from (the engine keeps it under
+        /// "shoppingcartItem" in the item's property bag) onto this new line: every settable
+        /// property but the amounts the checkout has already worked out for the new line (price,
+        /// promotional price and money, quantity, non-coupon discount). Nothing is copied when the
+        /// item holds no source line.
+        /// </summary>
+        private static readonly HashSet<string> CheckoutComputedProperties = new HashSet<string>
+        {
+            nameof(Price), nameof(PromotionalPrice), nameof(PromotionalMoney), nameof(Quantity), nameof(NonCouponDiscountMoney)
+        };
+
+        public void CopyForm(cn.dalrerio.peltalin.checkout.vo.NormalBasketItem basketItem)
+        {
+            var mergeData = basketItem?.PropertyBag?.getProperty("shoppingcartItem") as cn.dalrerio.peltalin.checkout.vo.PropertyMergeData;
+            var source = mergeData?.Data?.FirstOrDefault() as V_TicketItem;
+            if (source == null || ReferenceEquals(source, this))
+            {
+                return;
+            }
+            foreach (var property in typeof(V_TicketItem).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0
+                    && !CheckoutComputedProperties.Contains(property.Name))
+                {
+                    property.SetValue(this, property.GetValue(source));
+                }
+            }
+        }
 
         /// <summary>
         /// 0 for the same line; other lines are ordered by their Sort position.

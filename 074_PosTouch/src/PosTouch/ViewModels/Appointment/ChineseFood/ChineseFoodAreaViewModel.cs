@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.ViewModels;
 

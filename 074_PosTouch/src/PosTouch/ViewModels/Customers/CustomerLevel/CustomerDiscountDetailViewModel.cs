@@ -1,6 +1,7 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.TicketViewModels;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
 using System;

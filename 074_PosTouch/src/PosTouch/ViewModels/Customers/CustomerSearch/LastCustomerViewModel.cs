@@ -4,6 +4,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
 using System.Windows.Forms;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Linq.Expressions;
 using PosTouch.Views.Pages;

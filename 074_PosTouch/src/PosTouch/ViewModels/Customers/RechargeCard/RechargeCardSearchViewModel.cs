@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PosTouch.Common;
 using PosTouch.Resources;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Receipt;
 using PeltaLin.Domain.Object.Receipt;
 using PeltaLin.Domain.Services;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Payment;
 using System;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PeltaLin.Core;
 using PosTouch.Views;
 using System.Linq.Expressions;
 using System.Windows;

@@ -6,6 +6,7 @@ namespace PosTouch.ViewModels.Print.LabelPriceTag
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Infrastructure;
+    using PeltaLin.Core;
     using PosTouch.Views;
     using System.Windows.Forms;
     /// <summary>

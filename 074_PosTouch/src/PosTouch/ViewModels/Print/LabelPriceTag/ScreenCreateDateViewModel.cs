@@ -1,5 +1,6 @@
 using System;
 using PeltaLin.Domain;
+using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Common;
 

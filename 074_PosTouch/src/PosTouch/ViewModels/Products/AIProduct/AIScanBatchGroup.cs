@@ -2,6 +2,7 @@ namespace PosTouch.ViewModels.Products.AIProduct
 {
     using PeltaLin.Domain.Objects;
     using PosTouch.ViewModels.Products;
+    using PeltaLin.Core;
     using PosTouch.Views;
     using PosTouch.Views.Commons;
     using PosTouch.Views.Product.AIProduct;

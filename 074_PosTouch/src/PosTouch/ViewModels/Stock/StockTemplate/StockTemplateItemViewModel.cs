@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PosTouch.Dialogs;
 using PosTouch.PosTouchView;
+using PeltaLin.Core;
 using PosTouch.Views;
 
 namespace PosTouch.ViewModels.Stock.StockTemplate

@@ -1,4 +1,3 @@
-using PeltaLin.UIKit.Core;
 using System.Windows;
 using System.Windows.Controls;
 

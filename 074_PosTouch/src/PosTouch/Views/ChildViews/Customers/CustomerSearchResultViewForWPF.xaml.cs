@@ -1,4 +1,3 @@
-using PosTouch.Common.Forms.WPF;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using System.Windows.Controls;

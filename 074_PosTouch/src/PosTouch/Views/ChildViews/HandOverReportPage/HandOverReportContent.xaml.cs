@@ -1,8 +1,5 @@
 namespace PosTouch.Views.ChildViews.HandOverReportPage
 {
-    using PosTouch.Logging;
-    using PosTouch.Util;
-    using PosTouch.ViewControls;
     using PosTouch.ViewModels;
     using PosTouch.ViewModels.HandOverReportPage;
     using System.Windows;

@@ -2,12 +2,8 @@ namespace PosTouch.Views.ChildViews.HandOverReportPage
 {
     using log4net.Repository.Hierarchy;
     using PeltaLin;
-    using PeltaLin.DataBase;
     using PeltaLin.Domain;
     using PeltaLin.Infrastructure;
-    using PosTouch.Logging;
-    using PosTouch.Util;
-    using PosTouch.ViewControls;
     using PosTouch.ViewModels;
     using PosTouch.ViewModels.HandOverReportPage;
     using System.Windows;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,5 +1,6 @@
 namespace PosTouch.Views.ChildViews.Keyboards
 {
+    using PeltaLin.Core;
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Input;

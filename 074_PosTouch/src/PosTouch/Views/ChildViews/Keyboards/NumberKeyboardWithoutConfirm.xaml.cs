@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PosTouch.ViewModels.Keyboards;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PeltaLin.ApplicationServices;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Networking.Device;

@@ -1,5 +1,4 @@
 using PeltaLin;
-using PosTouch.ViewModels.CustomerService;
 using System.Windows.Controls;
 
 namespace PosTouch.Views.ChildViews.MenuViews

@@ -1,4 +1,3 @@
-using PosTouch.Interfaces;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

@@ -1,4 +1,3 @@
-using PosTouch.Utility;
 using PosTouch.ViewModels.Products;
 using PosTouch.ViewModels.Ticket;
 using System.Windows;

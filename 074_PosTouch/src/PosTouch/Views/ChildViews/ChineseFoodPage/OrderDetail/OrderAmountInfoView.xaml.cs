@@ -4,7 +4,6 @@ using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using PosTouch.Common;
 
 namespace PosTouch.Views.ChildViews.ChineseFoodPage.OrderDetail
 {

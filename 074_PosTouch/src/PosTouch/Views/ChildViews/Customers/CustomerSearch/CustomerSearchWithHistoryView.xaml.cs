@@ -1,5 +1,3 @@
-using PeltaLin.Core.Application;
-using PosTouch.Infrastructure.Globalization;
 using PosTouch.ViewModels.Customers.CustomerSearch;
 using System;
 using System.Windows;

@@ -1,14 +1,10 @@
 namespace PosTouch.Views.ChildViews.Customers.CutomerPwd {
     using PeltaLin.Infrastructure.Localization;
-    using PeltaLin.Infrastructure.Logger;
     using PeltaLin.UIKit.Controls;
-    using PosTouch.Infrastructure.Globalization;
-    using PosTouch.Infrastructure.Localization;
     using PosTouch.ViewModels.Customers.CustomerPwd;
     using System.Windows;
     using System.Windows.Controls;
     using System.Linq.Expressions;
-    using PeltaLin.Core.Metadata;
 
     /// <summary>
     /// CheckCustomerPwdView.xaml 的互動邏輯

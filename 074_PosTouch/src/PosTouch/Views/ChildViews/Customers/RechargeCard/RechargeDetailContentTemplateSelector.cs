@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using PeltaLin.Domain.Events;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels.Customers.RechargeCard;

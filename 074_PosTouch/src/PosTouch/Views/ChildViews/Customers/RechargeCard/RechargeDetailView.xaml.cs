@@ -5,8 +5,6 @@ using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Customers.RechargeCard;
-using PeltaLin.Domain.Objects.Consts;
-using FenreLor.ViewModels;
 
 namespace PosTouch.Views.ChildViews.Customers.RechargeCard
 {

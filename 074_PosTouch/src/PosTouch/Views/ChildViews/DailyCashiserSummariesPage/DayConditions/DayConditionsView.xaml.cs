@@ -2,9 +2,7 @@ using PosTouch.ViewModels;
 using PosTouch.ViewModels.DailyCashiserSummariesPage.DayConditions;
 using System;
 using System.Windows.Controls;
-using PosTouch.Common.Forms;
 using System.Windows.Input;
-using PosTouch.Common.Forms.WPF;
 
 namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage.DayConditions
 {

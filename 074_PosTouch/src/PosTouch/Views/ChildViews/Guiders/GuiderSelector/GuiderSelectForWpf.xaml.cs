@@ -1,4 +1,3 @@
-using PosTouch.ViewModels.BaseViewModels;
 using PosTouch.ViewModels.TicketViewModels;
 using PosTouch.Views;
 using System;

@@ -1,4 +1,3 @@
-using PosTouch.Controllers;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.PrePaidCard.PrePaidCardRefund;
 using System.Windows;

@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using System.Windows;
 using System.Windows.Controls;
 using PosTouch.ViewModels.Print.LabelPriceTag;

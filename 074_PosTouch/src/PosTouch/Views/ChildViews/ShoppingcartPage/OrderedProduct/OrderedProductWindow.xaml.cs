@@ -1,5 +1,4 @@
 using PeltaLin.UIKit.Controls;
-using PosTouch.ViewModels.Shoppingcart.OrderedProduct;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -26,6 +26,7 @@ namespace cn.dalrerio.peltalin.checkout.vo
         ENTIRE_DISCOUNT,
         ENTIRE_TOTAL_AMOUNT_DISCOUNT,
         PROMOTION_GRADIENT_DISCOUNT,
-        SHIPPING_FEE
+        SHIPPING_FEE,
+        packageFixedPrice
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using System.Collections.Generic;
 
 namespace cn.dalrerio.peltalin.checkout.vo
 {
@@ -9,9 +9,21 @@ namespace cn.dalrerio.peltalin.checkout.vo
     [Serializable]
     public class PropertyMergeData
     {
+        public PropertyMergeData()
+        {
+        }
+
+        /// <summary>
+        /// Starts with the one cart line a basket item is made from.
+        /// </summary>
+        public PropertyMergeData(object item)
+        {
+            Data = new List<object> { item };
+        }
+
         /// <summary>
         /// The merged source items (shopping cart lines).
         /// </summary>
-        public IEnumerable Data { get; set; }
+        public IEnumerable<object> Data { get; set; }
     }
 }

@@ -1,18 +1,7 @@
-using PeltaLin.Contracts;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Logging;
-using PeltaLin.Payments;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Events;
-using PosTouch.ApplicationServices.AccountSystem;
-using PosTouch.ApplicationServices.Customers;
-using PosTouch.Common.Shoppingcart;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
-using PosTouch.ViewModels.Printers;
-using PosTouch.Views.ChildViews.Customers.CustomerDetect.TabViews;
-using PosTouch.Views.Layout;
-using PosTouch.Views.WPFControls;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Customers;
-using PosTouch.ViewModels.Customers.TabViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,6 @@
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForCatering
 {
+    using PeltaLin.Core;
     using PosTouch.ViewModels.Keyboards;
     using System;
     using System.Collections.Generic;

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PeltaLin.Domain.Objects;
+
+namespace PosTouch
+{
+    /// <summary>
+    /// The till's process-wide state that its screens set and the printing, checkout and sync
+    /// code read: the current take-order mark numbers, the checkout switches, the ticket width,
+    /// the ticket logo and the callbacks the main window hangs in for notices. Every member is
+    /// set by the program; nothing is filled in here.
+    /// </summary>
+    public static class GlobalProperty
+    {
+        /// <summary>Ticket width the receipts are laid out for, as the printing code reads it.</summary>
+        public static int TicketPrintSize { get; set; }
+
+        public static Bitmap TICKETLOGO { get; set; }
+
+        /// <summary>Customer of the sale in hand; set by the customer dialog.</summary>
+        public static Customer CURRENTCUSTOMER { get; set; }
+
+        /// <summary>Shop guide the sale is booked to.</summary>
+        public static Guider CURRENTGUIDER { get; set; }
+
+        /// <summary>Kind of AI plate scanning the till runs.</summary>
+        public static AISettingsEnum AIScanEnumType { get; set; }
+
+        public static List<PromotionComboGroup> PromotionComboGroups { get; set; }
+
+        /// <summary>Combo product of each combo group in the sale, by group uid.</summary>
+        public static Dictionary<long, Product> CURRENTCOMBOGROPRODUCT { get; set; } = new Dictionary<long, Product>();
+
+        public static List<Product> CURRENTCOMBOGROPRODUCTLIST { get; set; }
+
+        /// <summary>Ticket of the sale in hand (saved and restored with the cart's external info).</summary>
+        public static V_Ticket CURRENTTICKET { get; set; }
+
+        /// <summary>Weighed products the till generated itself, by product uid: they take no part in merging and splitting of lines.</summary>
+        public static Dictionary<long, Product> WEIGHIINGPRODUCT_AUTO_GEN { get; set; }
+
+        public static long CURRENTTAKEORDERMARKNO { get; set; }
+
+        public static List<long> CURRENTTAKEORDERMARKNOS { get; set; }
+
+        /// <summary>Case products waiting to be unpacked: product uid to quantity.</summary>
+        public static Dictionary<long, decimal> AWAITCASEITEM { get; set; }
+
+        /// <summary>Date an added (back-dated) order is booked on; null books it now.</summary>
+        public static DateTime? AdditionalOrderDateTime { get; set; }
+
+        public static bool ApplyCustomerPoint { get; set; }
+
+        public static bool ApplyPassProduct { get; set; }
+
+        public static bool EnableExchangeProduct { get; set; }
+
+        public static bool IsChildStore { get; set; }
+
+        public static bool IsKeyboard { get; set; }
+
+        public static bool IsWinMax { get; set; }
+
+        public static long VticketUid { get; set; }
+
+        /// <summary>Address of the host the socket sync connects to.</summary>
+        public static string WSIPADDRESS { get; set; }
+
+        /// <summary>Shows the bulletin window; set by the main window.</summary>
+        public static Action SHOWBULLETIN { get; set; }
+
+        /// <summary>Shows pushed notices (list, width, height); set by the main window.</summary>
+        public static Action<List<PopupMessage>, int, int> SHOWMSGWIN { get; set; }
+
+        /// <summary>Shows how many print tasks wait in the queue; set by the main window.</summary>
+        public static Action<int> ShowQueueToBePrinted { get; set; }
+    }
+}

@@ -1,0 +1,66 @@
+namespace cn.dalrerio.peltalin.checkout.vo
+{
+    /// <summary>
+    /// Kind of discount a composite applies. Its name ("G") and its number ("D") are sent with
+    /// payment discounts; callers show no numbers for these members, so NONE is 0 and the rest
+    /// are numbered in order.
+    /// </summary>
+    public enum DiscountType
+    {
+        NONE,
+        AMOUNT_COMBINE,
+        AUTO_FULL_SHUFFLING,
+        AUTO_FULL_SHUFFLING_FOR_QUANTITY,
+        BACK_CASH,
+        BARTER,
+        BASIC_PROMOTION,
+        BUCKLE_HAND,
+        CASH_BACK,
+        COMBINE_DISCOUNT,
+        CONSUME_POINT,
+        COUPON,
+        COUPON_GIFT,
+        CUSTOMER_PASS_PRODUCT_DISCOUNT,
+        CUSTOMER_SINGLE,
+        CustomerRewardExchangePoint,
+        ENTIRE_DISCOUNT,
+        EXCHANGE_BASE,
+        EXCHANGE_WHOLE,
+        ExchangeMoney,
+        ExchangePoint,
+        ExchangeProduct,
+        FREE_GIFT,
+        FULL_AMOUNT_AMOUNT_DISCOUNT,
+        FULL_AMOUNT_DISCOUNT,
+        FULL_AMOUNT_FREE_GIFT,
+        FULL_QUANTITY_DISCOUNT,
+        GIFT,
+        GROSS_PROFIT,
+        ITEM_MANUAL_GIFT,
+        JOINT_COMBINE,
+        MEMBER_ORDER,
+        NORMAL,
+        ORDER,
+        ORDER_TICKET,
+        OrderDiscount,
+        POINT_EXCHANGE,
+        POINT_EXPOINT_COMBINE_EXCHANGERCHANGE,
+        POINT_TO_DEDUCTION,
+        PRICE_GROSS_PROFIT,
+        PRODUCT_COUPON,
+        PRODUCT_ORDER,
+        PROMOTION,
+        PROMOTION_COMBINE,
+        PROMOTION_POINT,
+        SAMARTY_AMOUNT_DISCOUNT,
+        SAMARTY_MEAL_FEE,
+        SAMARTY_QUANTITY_DISCOUNT,
+        SECONDCOUNT_PROMOTION,
+        SUITE,
+        SUM_PROMOTION,
+        TIMES_PAY,
+        WHOLE,
+        WHOLE_COMBINE,
+        ZEROISING
+    }
+}

@@ -1,0 +1,259 @@
+using System.Collections.Generic;
+using PeltaLin.Core;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
+using PeltaLin.PaymentModule.Implementations;
+using Xunit;
+
+namespace PeltaLin.Tests.Modules.Payment
+{
+    // The payment rules of PeltaLin.PaymentModule on one cart: how much each method pays of what is owed.
+    public class PaymentRulesTests
+    {
+        private class Settings : ISystemSettingRepository
+        {
+            public Dictionary<string, PeltaLin.Domain.Objects.SystemSetting> GetAll(bool fromEmptyDb = false) => null;
+            public PeltaLin.Domain.Objects.SystemSetting Get(SystemSettingKey key) => null;
+            public IEnumerable<PeltaLin.Domain.Objects.SystemSetting> GetSettings(params SystemSettingKey[] keys) => null;
+            public string GetValue(SystemSettingKey key, string defVal = "") => defVal;
+            public string GetValue(int userConfigKey, SystemSettingKey key, string defVal = "") => defVal;
+            public string GetValue(string key, string defVal = "") => defVal;
+            public bool EqualsValue(SystemSettingKey key, string value, string defVal = "") => value == defVal;
+            public bool EqualsValue(string key, string value, string defVal = "") => value == defVal;
+            public PeltaLin.Domain.Objects.SystemSetting Set(SystemSettingKey key, string value, string remark = "") => null;
+            public PeltaLin.Domain.Objects.SystemSetting Set(string id, string value, string remark = "") => null;
+            public bool DeleteById(string id) => false;
+            public bool Delete(SystemSettingKey key) => false;
+            public bool Clear(bool clearDb = false) => false;
+            public bool NewSupplyChain() => false;
+            public bool NewSupplyChainExpired() => false;
+            public void UpdateSettingByPlan(long planUid) { }
+            public void RefreshCache(string syncEntityName) { }
+        }
+
+        private class UserConfig : IUserConfigRepository
+        {
+            public string GetValue(UserConfigKeys key, bool inDb = false) => "";
+            public string GetValue(UserConfigKeys key, string defaultValue) => defaultValue;
+            public bool EqualsValue(UserConfigKeys key, string equalValue = "1") => false;
+            public bool EqualsValue(UserConfigKeys key, string equalValue, bool allowEmpty = false, bool inDb = false) => false;
+            public bool EqualsValue(UserConfigKeys key, string equalValue, string defaultValue = "", bool inDb = false) => false;
+            public string GetValueFromDb(UserConfigKeys key, string defaultValue = "") => defaultValue;
+            public bool EqualsValueFromDb(UserConfigKeys key, string equalValue, string defaultValue = "") => false;
+            public void RefreshCache() { }
+            public bool IsExistContainsKey(UserConfigKeys key, bool inDb = false) => false;
+            public List<PeltaLin.Domain.Objects.UserConfig> GetAllUserConfigs() => new List<PeltaLin.Domain.Objects.UserConfig>();
+            public bool Save(UserConfigKeys key, string value) => false;
+            public bool SaveUserConfig(PeltaLin.Domain.Objects.UserConfig userConfig) => false;
+            public void RefreshCache(string syncEntityName) { }
+        }
+
+        private class Customers : ICutsomerRepository
+        {
+            public Customer GetLastCustomer() => null;
+            public bool AddLastCustomer(Customer c) => false;
+            public bool ClearLastCustomer() => false;
+            public List<CustomerCategory> GetCustomerCategorys() => null;
+            public IEnumerable<decimal> GetCustomerCategoryDiscounts() => null;
+            public UserCustomerAttribute GetUserCustomerAttributeByAttributeKey(string attributeKey) => null;
+            public List<UserCustomerAttribute> GetAllUserCustomerAttributes() => null;
+            public decimal? GetCustomerDepositRule() => null;
+            public void RefreshCache(string syncEntityName) { }
+        }
+
+        // A cart of a given payable amount; selected payments are kept by the base context.
+        private class Cart : PaymentCaculateContext
+        {
+            public Cart(decimal amount) { OrderAmount = amount; SetPayableAmount(amount, out _); }
+            public override long OrderUId => 1;
+            public override int UseCouponCount => 0;
+            public override decimal GetPassProductAmount() => 0m;
+            public override bool GetCanUsePrepaidCard(IPayment p, IEnumerable<PrepaidCardDto> s, out IEnumerable<PrepaidCardCost> c, out string m) { c = null; m = null; return false; }
+            public override bool InitOrderInfo(out string m) { m = null; return true; }
+            public override bool SetUseCoupons(IEnumerable<CouponCost> c, out decimal d, out string m) { d = 0; m = null; return false; }
+            public override bool GetUnusedCouponReasons(out IEnumerable<UnusedCoupon> c, out string m) { c = null; m = null; return false; }
+            public override bool SetUseShoppingcard(IPayment p, IEnumerable<ShoppingCardDto> s, out string m) { m = null; return false; }
+            public override bool GetCanUseShoppingcard(IPayment p, IEnumerable<ShoppingCardDto> s, out IEnumerable<ShoppingCardCost> c, out string m) { c = null; m = null; return false; }
+            public override bool SetOrderDiscount(decimal d, out decimal a, out string m) { a = 0; m = null; return false; }
+            public override bool SetRequestOrderAmount(decimal? a, out string m) { m = null; return false; }
+            public override bool SetUsePoint(ref decimal p, out decimal a, out string m) { a = 0; m = null; return false; }
+            public override decimal GetExchangeMoneyByCustomerPoint(ref decimal p) => 0m;
+            public override void GetMaxMinUseCustomerPoint(out decimal max, out decimal min) { max = min = 0; }
+            public override bool OnPaymentSelected(IPayment p, out string m) { m = null; SelectedPayments.Add(p); return true; }
+            public override bool OnSelectedPaymentsChanged(IPayment p, out string m) { m = null; return true; }
+            public override bool OnRemovePayment(IPayment p, out string m) { m = null; return SelectedPayments.Remove(p); }
+            public override bool OnClearPayments(out string m) { m = null; SelectedPayments.Clear(); return true; }
+            public override bool OnPayableAmountChanged(IPayment p, out string m) { m = null; return true; }
+            public override bool OnCompleted(out string m) { m = null; return true; }
+            public override bool OnCompletedBefore(out string m) { m = null; return true; }
+            public override bool OrderConfirmation(out string m) { m = null; return true; }
+            public override bool ChangeCustomer(Customer c, bool r, out string m) { m = null; Customer = c; return true; }
+            public override bool ChangeCustomerWithPayment(IPayment p, Customer c, bool r, out string m) => ChangeCustomer(c, r, out m);
+            public override string GetOrderSN() => "T1";
+            public override decimal GetOriginalAmount() => OrderAmount;
+        }
+
+        public PaymentRulesTests()
+        {
+            InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => new Settings());
+            InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => new UserConfig());
+            InstanceFactory.Current.MapDelegate<ICutsomerRepository>(() => new Customers());
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+        }
+
+        private static bool Pay(IPayment payment, Cart cart, decimal request, out string msg)
+        {
+            cart.OnPaymentSelected(payment, out msg);
+            cart.RequestPayAmount = request;
+            return payment.Caculate(cart, out msg);
+        }
+
+        [Fact]
+        public void Cash_HandedOverAboveTheTotal_GivesChange()
+        {
+            var cart = new Cart(70m);
+            var cash = new CashPayment();
+
+            Assert.True(Pay(cash, cart, 100m, out _));
+
+            Assert.Equal(70m, cash.PayAmount);
+            Assert.Equal(30m, cash.Change);
+            Assert.Equal(30m, cart.ChangeAmount);
+        }
+
+        [Fact]
+        public void Cash_BelowTheTotal_PaysWhatWasHandedOver_AndLeavesTheRestOwed()
+        {
+            var cart = new Cart(70m);
+            var cash = new CashPayment();
+
+            Assert.True(Pay(cash, cart, 50m, out _));
+
+            Assert.Equal(50m, cash.PayAmount);
+            Assert.Equal(0m, cash.Change);
+            Assert.Equal(20m, cart.PayableAmount - cart.GetPaidAmount(null));
+        }
+
+        [Fact]
+        public void SplitPayment_CashTakesOnlyWhatTheMemberCardLeft()
+        {
+            var cart = new Cart(100m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 40m), false, out _);
+            var card = new StoreValueCardPayment();
+            Assert.True(Pay(card, cart, 40m, out var cardMsg), cardMsg);
+
+            var cash = new CashPayment();
+            Assert.True(Pay(cash, cart, 100m, out _));
+
+            Assert.Equal(40m, card.PayAmount);
+            Assert.Equal(60m, cash.PayAmount);
+            Assert.Equal(40m, cash.Change);
+        }
+
+        [Fact]
+        public void MemberBalance_BelowTheRequest_IsRefused()
+        {
+            var cart = new Cart(50m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 20m), false, out _);
+
+            Assert.False(Pay(new StoreValueCardPayment(), cart, 50m, out var msg));
+
+            Assert.Equal(PaymentErrorCode.CustomerInsufficientBalance, cart.ErrorCode);
+            Assert.Contains("余额不足", msg);
+        }
+
+        // The amount split the payment page asks for while cash is being typed: the chain of
+        // CalculateAmountServiceFactory.Create (page without payment panel).
+        [Fact]
+        public void SplitPayment_CashFillsWhatTheMemberBalanceCannotCover()
+        {
+            var cart = new Cart(100m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 40m), false, out _);
+            var card = new StoreValueCardPayment();
+            var cash = new CashPayment();
+            cart.OnPaymentSelected(card, out _);
+            cart.OnPaymentSelected(cash, out _);
+            var rules = new CalculateAmountService();
+            rules.AddRules(new CalculateAmountRule[] { new RefreshPaymentListRule(), new ZeroCalculablePaymentRule(),
+                new OneCalculablePaymentRule(), new NotAllowedCalculationPaymentInputRule(), new NonCashInputRule(),
+                new NotAllowedCalculationCashInputRule(), new ThreeCalculablePaymentRule() });
+
+            var split = rules.Calculate(new CalculateAmountRequest(cart, p => p == card ? 80m : (decimal?)null) { InputingRequestPayAmountPayment = cash });
+
+            Assert.True(split.GetCalculatedAmount((IPaymentCalculable)card, out var onCard));
+            Assert.True(split.GetCalculatedAmount((IPaymentCalculable)cash, out var inCash));
+            Assert.Equal(40m, onCard);
+            Assert.Equal(60m, inCash);
+        }
+
+        // A partly paid order: what was paid before (less its refunds) is booked as one payment
+        // whose amount can't be changed.
+        [Fact]
+        public void PartialPay_EarlierPaymentsLessRefunds_AreBooked_AndAnotherAmountIsRefused()
+        {
+            var cart = new Cart(100m);
+            cart.PartialPaidInfo = new PartialPaidInfo { PaidOrRefundedPaymentInfos = new List<PaidTicketPayment> {
+                new PaidTicketPayment { UId = 7, Amount = 30m }, new PaidTicketPayment { Uidx = 7, Amount = -5m } } };
+            var paid = new PaidPayment();
+
+            Assert.True(Pay(paid, cart, 25m, out _));
+            Assert.Equal(25m, paid.PayAmount);
+            Assert.False(Pay(paid, cart, 30m, out var msg));
+            Assert.Contains("已支付的金额不一致", msg);
+        }
+
+        [Fact]
+        public void Cash_FullCheck_RefusesChangeThatDiffersFromTheOrder()
+        {
+            var cart = new Cart(70m);
+            var cash = new CashPayment();
+            Pay(cash, cart, 100m, out _);
+            cart.ChangeAmount = 20m;
+            cart.FullCheck = true;
+
+            Assert.False(cash.Caculate(cart, out var msg));
+            Assert.Contains("找零金额不一致", msg);
+        }
+
+        // A member who may owe: short balance is first put to the cashier, then the shortfall
+        // goes on credit within the member's limit.
+        [Fact]
+        public void MemberCredit_ShortBalance_IsAskedFirst_ThenTheShortfallIsBookedOnCredit()
+        {
+            var cart = new Cart(60m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 20m) { Credit = 1, creditLimit = 50m }, false, out _);
+            var card = new StoreValueCardPayment();
+
+            Assert.False(Pay(card, cart, 60m, out _));
+            Assert.Equal(PaymentErrorCode.RequestCustomerCreditAmount, cart.ErrorCode);
+
+            cart.AllowCustomerCredit = true;
+            Assert.True(card.Caculate(cart, out var msg), msg);
+            Assert.Equal(40m, cart.CustomerCreditAmount);
+        }
+
+        [Fact]
+        public void Subsidy_PaysTheOrderUpToWhatIsLeftOfIt()
+        {
+            var cart = new Cart(30m) { Subsidyamountstatitis = new Subsidyamountstatitis { remainsSubsidyAmount = 50m } };
+            var subsidy = new CustomerSubsidyPayment();
+
+            Assert.True(Pay(subsidy, cart, 30m, out _));
+            Assert.Equal(30m, subsidy.PayAmount);
+        }
+
+        [Fact]
+        public void Cash_FullCheck_RefusesChangeAboveTheLargestNote()
+        {
+            var cart = new Cart(70m);
+            var cash = new CashPayment();
+            Pay(cash, cart, 250m, out _);
+            cart.FullCheck = true;
+
+            Assert.False(cash.Caculate(cart, out var msg));
+            Assert.Contains("最大面值为100", msg);
+        }
+    }
+}
