@@ -1,0 +1,265 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Infrastructure.Data.SqlBuilder;
+using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
+
+namespace PosTouch.DAL
+{
+    /// <summary>
+    /// 商品数据库操作服务 (held in no part; only what ProductPackViewModel calls). The search is
+    /// 024 LabelPriceTagModule's ModuleRepository.GetProductMatching, query text as it stands.
+    /// Its branches for editions and settings held in no enum here (MedicalBeauty, Hardware, the
+    /// GlassFrame serial numbers, QueryProductUIDataLogicLocalOnOffOrOther) are left out; 服装, 餐饮,
+    /// 生鲜 and 母婴 are the Domain's Apparel, Catering, Fresh and MotherAndBaby.
+    /// </summary>
+    public static class ProductService
+    {
+        /// <summary>
+        /// 查询商品: an exact pass (name, pinyin, barcode, extended barcode) and, when it finds
+        /// nothing, a fuzzy pass. Disabled products are never returned.
+        /// </summary>
+        /// <param name="isHide">only products in the sale range (as ProductRepository's isHide)</param>
+        public static List<Product> GetProductMatching(string conditions, long? categoryUId, bool hasChild, bool isOrder, bool isHide, bool isAppointment = false, string sqlWhere = "", bool canPrecision = true, int maxQueryCount = -1, bool isCategoryHideFromClient = false, bool isSnQuery = false, bool fuzzyMatching = false)
+        {
+            List<Product> products = new List<Product>();
+            try
+            {
+                //可以精确匹配的字段
+                List<string> precisionSqlFields = new List<string>();
+                //条形码模糊查询
+                List<string> fuzzyMatchingSql = new List<string>();
+
+                precisionSqlFields.Add("p1.name = @Condition Or p1.pinyin = @Condition");
+                //模糊条码匹配(秤接口返回的是前源码)
+                if (fuzzyMatching)
+                {
+                    precisionSqlFields.Add("FullBarcode like @Condition||'%'");
+                }
+                else
+                {
+                    precisionSqlFields.Add("p1.FullBarcode = @Condition Or p1.barcode = @Condition");
+                }
+
+                SelectStatement selectStatement = SqlStatements.Select("p1.*,c.price timePrice,ifnull(img.path,'defaultImage') imgpath")
+                        .From("product p1")
+                        .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime ")
+                        .LeftOuterJoin("productimage img", "p1.uId=img.productUId and isCover = 1 ")
+                        .Where("(p1.enable Is NULL Or p1.enable=1)")
+                        .GroupBy("p1.uId");
+
+                SelectStatement fuzzySelectStatement = SqlStatements.Select("p1.*,c.price timePrice,ifnull(img.path,'defaultImage') imgpath")
+                        .From("product p1")
+                        .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime ")
+                        .LeftOuterJoin("productimage img", "p1.uId=img.productUId and isCover = 1 ")
+                        .Where("(p1.enable Is NULL Or p1.enable=1)")
+                        .GroupBy("p1.uId");
+
+                fuzzyMatchingSql.Add("p1.barcode like '%'||@Condition||'%' or p1.name like '%'||@Condition||'%' or p1.FullBarcode like '%'||@Condition||'%' or p1.series like '%'||@Condition||'%' or p1.pinyin like '%'||@Condition||'%' or p1.uId = @Condition");
+
+                List<ISetQuery> precisionExtSqls = new List<ISetQuery>();//额外数据的精确查询，只有精确的时候才起作用
+                //扩展条码
+                precisionExtSqls.Add(SqlStatements.Select("productUid")
+                    .From("productextbarcodes").Where("extBarcode =@Condition"));
+
+                List<ISetQuery> extSqlToUids = new List<ISetQuery>();//额外数据拼接，不是精确的时候起作用
+                //扩展条码
+                extSqlToUids.Add(SqlStatements.Select("productUid").From("productextbarcodes").Where("extBarcode like '%' || @Condition || '%'"));
+
+                //是否可预约
+                if (isAppointment)
+                {
+                    selectStatement = (SelectStatement)selectStatement.LeftOuterJoin("productCommonAttribute pca1", "pca1.productUid=p1.uId").Where("pca1.canAppointed=1");
+                    fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.LeftOuterJoin("productCommonAttribute pca1", "pca1.productUid=p1.uId").Where("pca1.canAppointed=1");
+                }
+
+                //是否排序
+                if (isOrder)
+                {
+                    fuzzySelectStatement = fuzzySelectStatement.OrderBy("p1.barcode, p1.attribute1, p1.attribute2, p1.stock", true);
+                }
+
+                switch (PosClientContext.IndustryVersion)
+                {
+                    case IndustryVersion.Apparel:
+                        precisionSqlFields.Add("p1.attribute4 = @Condition");
+                        fuzzyMatchingSql.Add("p1.attribute4 like '%'||@Condition||'%'");
+                        break;
+                    case IndustryVersion.Catering:
+                    case IndustryVersion.Fresh:
+                        precisionSqlFields.Add("p1.attribute4 = @Condition");
+                        fuzzyMatchingSql.Add("p1.attribute4 like '%'||@Condition||'%'");
+                        break;
+                    case IndustryVersion.MotherAndBaby:
+                        //母婴添加过期提示
+                        selectStatement = (SelectStatement)selectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                        fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                        break;
+                }
+                if (isCategoryHideFromClient)
+                {
+                    selectStatement = (SelectStatement)selectStatement.LeftOuterJoin("categoryOption co", "p1.categoryUId = co.categoryId").Where("ifnull(co.hideFromClient,0)=0");
+                    fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.LeftOuterJoin("categoryOption co", "p1.categoryUId = co.categoryId").Where("ifnull(co.hideFromClient,0)=0");
+                }
+                //只查可售范围内的商品
+                if (isHide)
+                {
+                    selectStatement = selectStatement.LeftOuterJoin("productOption o", "p1.uId = o.productUId").Where("(ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1)");
+                    fuzzySelectStatement = fuzzySelectStatement.LeftOuterJoin("productOption o", "p1.uId = o.productUId").Where("(ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1)");
+                }
+
+                if (categoryUId != null && categoryUId > 0)
+                {
+                    string[] categoryUIds = null;
+                    if (hasChild)
+                    {
+                        categoryUIds = CategoryService.GetAllCategoryUidsByParentId(categoryUId.Value);
+                    }
+                    if (categoryUIds == null || categoryUIds.Length == 0)
+                    {
+                        selectStatement = (SelectStatement)selectStatement.Where("p1.categoryuid=" + categoryUId);
+                        fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Where("p1.categoryuid=" + categoryUId);
+                    }
+                    else
+                    {
+                        var uids = categoryUId.ToString() + "," + string.Join(",", categoryUIds);
+                        selectStatement = (SelectStatement)selectStatement.Where("p1.categoryuid in (" + uids + ")");
+                        fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Where("p1.categoryuid in (" + uids + ")");
+                    }
+                }
+                //额外的查询条件
+                if (!string.IsNullOrEmpty(sqlWhere))
+                {
+                    selectStatement = (SelectStatement)selectStatement.Where(sqlWhere);
+                    fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Where(sqlWhere);
+                }
+
+                bool isPrecision = false;
+                if (canPrecision)
+                {
+                    SelectStatement preciSql = SqlStatements.Select("uid productUid")
+                        .From("product p1").Where("(" + string.Join(" Or ", precisionSqlFields) + ")");
+                    precisionExtSqls.Add(preciSql);
+
+                    string extSql = GetExtSqlToProductUid(conditions, precisionExtSqls);
+                    if (!string.IsNullOrEmpty(extSql))
+                    {
+                        selectStatement.Where(extSql);
+                        DataTable dataTable = DBHelper.GetDataSet(selectStatement.ToSql(), new SQLiteParameter("@Condition", conditions));
+                        foreach (DataRow row in dataTable.Rows)
+                        {
+                            isPrecision = true;
+                            products.Add(Product.CreateProduct(row));
+                        }
+                    }
+                }
+                if (!isPrecision && !isSnQuery)
+                {
+                    string extSqlByUid = GetExtSqlToProductUid(conditions, extSqlToUids);
+                    if (!string.IsNullOrEmpty(extSqlByUid))
+                    {
+                        fuzzyMatchingSql.Add(extSqlByUid);
+                    }
+                    fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Where("(" + string.Join(" Or ", fuzzyMatchingSql) + ")");
+                    if (maxQueryCount > 0)
+                    {
+                        fuzzySelectStatement = fuzzySelectStatement.Limit(maxQueryCount);
+                    }
+                    using (var reader = DBHelper.GetReader(fuzzySelectStatement.ToSql(), new SQLiteParameter("@Condition", conditions)))
+                    {
+                        while (reader.Read())
+                        {
+                            products.Add(ReadProduct(reader));
+                        }
+                    }
+                }
+            }
+            catch (SQLiteException ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("查询商品失败：" + ex.ToString());
+            }
+            //设置商品的估清状态
+            ObjectsContainer.GetObject<IProductRepository>()?.SetEstimateStock(products);
+            return products;
+        }
+
+        /// <summary>
+        /// 获取所有商品 (disabled ones too, so rules that name them still find them)
+        /// </summary>
+        public static List<Product> GetAllProducts()
+        {
+            List<Product> products = new List<Product>();
+            try
+            {
+                using (var reader = DBHelper.GetReader("SELECT * FROM product"))
+                {
+                    while (reader.Read())
+                    {
+                        products.Add(Product.CreateProductForReader(reader));
+                    }
+                }
+            }
+            catch (SQLiteException ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("获取所有商品失败：" + ex.ToString());
+            }
+            return products;
+        }
+
+        /// <summary>
+        /// A fuzzy-pass row: the product columns, then the current preset price (timePrice) over
+        /// sellPrice and the cover image path, as 024's dbReader reads them.
+        /// </summary>
+        private static Product ReadProduct(DBThreadDataReader reader)
+        {
+            Product product = Product.CreateProductForReader(reader);
+            if (DBNull.Value != reader["timePrice"])
+            {
+                product.sellPrice = Convert.ToDecimal(reader["timePrice"]);
+            }
+            if (DBNull.Value != reader["imgpath"])
+            {
+                product.path = (string)reader["imgpath"];
+            }
+            return product;
+        }
+
+        /// <summary>
+        /// 使用条码查询商品可以涉及到额外的表信息: the union of the uid sources as "p1.uId In(...)",
+        /// or "" when none matches.
+        /// </summary>
+        private static string GetExtSqlToProductUid(string conditions, List<ISetQuery> precisionExtSqls)
+        {
+            if (precisionExtSqls == null || precisionExtSqls.Count == 0)
+            {
+                return "";
+            }
+            ISetQuery query = null;
+            foreach (var sql in precisionExtSqls)
+            {
+                query = query == null ? sql : query.Union(sql);
+            }
+            DataTable dataTable = DBHelper.GetDataSet(query.ToSql(), new SQLiteParameter("@Condition", conditions));
+            int rowCount = dataTable.Rows.Count;
+            if (rowCount > 200)
+            {
+                return string.Format("p1.uId In({0})", query.ToSql());
+            }
+            else if (rowCount > 0)
+            {
+                List<long> uids = new List<long>();
+                foreach (DataRow row in dataTable.Rows)
+                {
+                    uids.Add(Convert.ToInt64(row["productUid"]));
+                }
+                return string.Format("p1.uId In({0})", string.Join(",", uids));
+            }
+            return "";
+        }
+    }
+}
