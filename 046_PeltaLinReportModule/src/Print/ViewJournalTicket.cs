@@ -192,21 +192,6 @@ namespace PeltaLin.ReportModule.Print
             return Items ?? new List<DailySummaryHistoryTicketItem>();
         }
 
-        internal override bool ClearTemplate()
-        {
-            return true;
-        }
-
-        internal override string GetCurrentContext()
-        {
-            return null;
-        }
-
-        internal override string GetDriveContext()
-        {
-            return null;
-        }
-
         private static string CreateCashierInfo(IEnumerable<DailySummaryHistoryItemViewModel> items)
         {
             // Blank names are ignored and duplicates collapse, so two records by the same cashier

@@ -19,13 +19,15 @@ namespace PeltaLin.Tests.Devices
     // the template analyzer to rows and the protocol classes to bytes, without the document.
     public class TemplatePrintTests
     {
-        static List<TemplateRow> Rows(string template, params string[] nameValues)
+        static List<TemplateRow> Rows(string template, params string[] nameValues) => Rows(new Size(58, 0), template, nameValues);
+
+        internal static List<TemplateRow> Rows(Size page, string template, params string[] nameValues)
         {
             var props = new List<PrintProperty>();
             for (int i = 0; i < nameValues.Length; i += 2)
                 props.Add(new PrintProperty<string> { Name = nameValues[i], Value = nameValues[i + 1] });
             var model = new PrintObject { Properties = props };
-            return new TemplateTagProcessor().ParseRows(null, template, model, new Provider(template)).ToList();
+            return new TemplateTagProcessor().ParseRows(null, template, model, new Provider(template, page)).ToList();
         }
 
         [Fact]
@@ -69,8 +71,9 @@ namespace PeltaLin.Tests.Devices
         class Provider : ITextTemplatePrintDataProvider, IPrinterInfoProvider
         {
             readonly string template;
-            public Provider(string template) { this.template = template; }
-            public Size PageSize => new Size(58, 0);
+            readonly Size page;
+            public Provider(string template, Size page) { this.template = template; this.page = page; }
+            public Size PageSize => page;
             public Padding Margin => new Padding(0);
             public PaddingWithGraphicsUnit MarginWithGraphicsUnit => null;
             public CommonProperty GetCommonProperty(object model) => new CommonProperty();
@@ -85,7 +88,7 @@ namespace PeltaLin.Tests.Devices
             public TemplateInfo GetTemplateInfo(IEnumerable<IPrintAdapter> printAdapters) => null;
             public string GetPrinterImagePath(string imageName) => null;
             public int LineCharCount => 32;
-            public int PrinterSize => 58;
+            public int PrinterSize => page.Width;
             public int LastEmptyLine => 0;
             public void SetClientPrinterSize(int? printSize) { }
             public string GetTypeName(Type type) => type.FullName;

@@ -252,11 +252,6 @@ namespace cn.dalrerio.peltalin.checkout.vo
             return getTotalPrice();
         }
 
-        public decimal getTotalDiscountMoney()
-        {
-            return discountComposites.Sum(o => o.DiscountMoney ?? 0M);
-        }
-
         /// <summary>
         /// Discount money of everything but coupons.
         /// </summary>
