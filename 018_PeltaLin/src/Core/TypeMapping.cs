@@ -34,11 +34,30 @@ namespace PeltaLin.Core
         public static void Initialize()
         {
             ObjectsContainer.Map<ISystemSettingRepository, SystemSettingRepository>();
+            ObjectsContainer.Map<IStoreApiServices, StoreApiServices>();
             ObjectsContainer.Map<IPeltaLinImageDownloadService, PeltaLinImageDownloadService>();
             ObjectsContainer.Map<IUSBPrintServices, USBPrintServices>();
             ObjectsContainer.Map<IPrinterSettingRepository, PrinterSettingRepository>();
             ObjectsContainer.Map<IPrintTaskRepository, PrintHistoryRepository>();
             ObjectsContainer.Map<IPrintHistoryRepository, PrintHistoryRepository>();
+            ObjectsContainer.Map<IReportRepository, ReportRepository>();
+            ObjectsContainer.Map<IReportServices, ReportServices>();
+            ObjectsContainer.Map<IPaymentRepository, PaymentRepository>();
+            ObjectsContainer.Map<ICashierRepository, CashierRepository>();
+            ObjectsContainer.Map<ICashierAuthRepository, CashierAuthRepository>();
+            ObjectsContainer.Map<ICashierResultRepository, CashierResultRepository>();
+            ObjectsContainer.Map<ICashierServices, CashierServices>();
+            ObjectsContainer.Map<IProductRepository, ProductRepository>();
+            ObjectsContainer.Map<ICateRepository, CateRepository>();
+            ObjectsContainer.Map<IFreshIdentificationCodeService, FreshIdentificationCodeService>();
+            ObjectsContainer.Map<IProductUnitExchangeRepository, ProductUnitExchangeRepository>();
+            ObjectsContainer.Map<IProductArrivalRepository, ProductArrivalRepository>();
+            ObjectsContainer.Map<IProductPackService, ProductPackService>();
+            ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
+            ObjectsContainer.Map<IProductAttributeRepository, ProductAttributeRepository>();
+            ObjectsContainer.Map<IProductPriceRepository, ProductPriceRepository>();
+            ObjectsContainer.Map<IProductTagMappingRepository, ProductTagMappingRepository>();
+            ObjectsContainer.Map<IStoreProductEditableRangeSettingRepository, StoreProductEditableRangeSettingRepository>();
         }
     }
 }

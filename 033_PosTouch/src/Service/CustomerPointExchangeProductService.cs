@@ -4,7 +4,7 @@
 using System;
 using PosTouch._Model;
 using log4net;
-using STD.Common;
+using PosTouch.DAL;
 using System.Data.SQLite;
 using System.Collections.Generic;
 using System.Data;

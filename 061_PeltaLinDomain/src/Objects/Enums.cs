@@ -91,6 +91,7 @@ namespace PeltaLin.Domain.Objects
         XieKe = 60,
         PeltaLin = 61,
         电竞 = 62,
+        超市旧 = 63,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -33,7 +33,7 @@ namespace PeltaLin.Domain.Objects
                 // must be set before this is read, or it throws.
                 if (this.PromotionProductScope.Promotion is PromotionComboGroup combogroup)
                 {
-                    return combogroup.Uid;
+                    return combogroup.uid;
                 }
                 return 0;
             }

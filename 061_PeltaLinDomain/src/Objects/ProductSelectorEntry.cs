@@ -11,5 +11,6 @@ namespace PeltaLin.Domain.Objects
         SearchKeyEntry = 3,
 
         AIProductEntry = 4,
+        MixAndMatch = 5,
     }
 }

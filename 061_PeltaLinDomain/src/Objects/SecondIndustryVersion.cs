@@ -147,5 +147,6 @@ namespace PeltaLin.Domain.Objects
         KoreanCustomer = 29,
         MobileShop = 30,
         SydaVo = 31,
+        fashion = 32,
     }
 }

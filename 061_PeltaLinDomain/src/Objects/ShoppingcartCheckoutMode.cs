@@ -7,9 +7,11 @@ namespace PeltaLin.Domain.Objects
     {
         //禁用购物车结算
         DisableCheckout = -1,
+        None = DisableCheckout,
 
         //异步结算
         AsyncCheckout = 0,
+        OpenReceipt = AsyncCheckout,
 
         //同步结算
         SyncCheckout = 1,

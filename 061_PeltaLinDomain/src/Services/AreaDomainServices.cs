@@ -3,6 +3,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Helpers;
+using PeltaLin.WinClient.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

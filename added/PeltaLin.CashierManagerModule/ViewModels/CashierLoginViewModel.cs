@@ -1,9 +1,8 @@
 using System;
-using System.Collections.Generic;
+using PeltaLin.CashierManagerModule.Models;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
@@ -17,7 +16,8 @@ namespace PeltaLin.CashierManagerModule.ViewModels
     /// the cashier number and password (or the code sent to the cashier's phone) against the local
     /// cashier list, signs the cashier in, binds the account's VIP types (the paid terminal
     /// licences) to this till and then closes the hosting MainPage. Auto log-in uses the number and
-    /// password kept in the system settings.
+    /// password kept in the system settings. The rules themselves are CashierLoginService's; this
+    /// view model holds the page's state and shows their messages.
     /// </summary>
     public class CashierLoginViewModel : Bindable
     {
@@ -25,6 +25,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
 
         private readonly IMessageController messageController = InstanceFactory.Current.GetInstance<IMessageController>();
         private readonly Action closeAction;
+        private readonly CashierLoginService loginService = new CashierLoginService();
         private string cashierNumber;
         private string password;
         private string phoneVerificationCode;
@@ -152,12 +153,12 @@ namespace PeltaLin.CashierManagerModule.ViewModels
         {
             string msg;
             var cashier = FindCashier(out msg);
-            if (cashier == null || !CheckCredential(cashier, out msg) || !CheckCashier(cashier, out msg))
+            if (cashier == null || !CheckCredential(cashier, out msg))
             {
                 ShowMessage(msg);
                 return false;
             }
-            if (!SignIn(cashier, out msg))
+            if (!loginService.SignIn(cashier, out msg))
             {
                 ShowMessage(msg);
                 return false;
@@ -170,18 +171,7 @@ namespace PeltaLin.CashierManagerModule.ViewModels
 
         private Cashier FindCashier(out string msg)
         {
-            msg = null;
-            if (string.IsNullOrWhiteSpace(CashierNumber))
-            {
-                msg = "Key_请输入工号".Localize(Category, "请输入工号!");
-                return null;
-            }
-            var cashier = ObjectsContainer.GetObject<ICashierRepository>().GetCashier(CashierNumber.Trim());
-            if (cashier == null)
-            {
-                msg = string.Format("Key_Cashier_Not_Found".Localize(Category, "抱歉，您输入的工号{0}不存在！"), CashierNumber);
-            }
-            return cashier;
+            return loginService.FindCashier(CashierNumber, out msg);
         }
 
         private bool CheckCredential(Cashier cashier, out string msg)
@@ -202,86 +192,11 @@ namespace PeltaLin.CashierManagerModule.ViewModels
                 }
                 return CashierPhoneVerificationService.Current.VerifyCode(cashier.Tel, PhoneVerificationCode, out msg);
             }
-            if (string.IsNullOrEmpty(Password))
-            {
-                msg = "Key_请输入工号密码".Localize(Category, "请输入工号密码!");
-                return false;
-            }
-            if (cashier.Password != Password)
+            if (!loginService.CheckPassword(cashier, Password, out msg))
             {
                 Password = string.Empty;
-                msg = string.Format("Key_Cashier_Password_Error".Localize(Category, "您输入的收银员{0}，密码错误！"), CashierNumber);
                 return false;
             }
-            return true;
-        }
-
-        /// <summary>
-        /// A disabled cashier, or one without front-end (till) rights, may not log in.
-        /// </summary>
-        private static bool CheckCashier(Cashier cashier, out string msg)
-        {
-            msg = null;
-            if (cashier.Enable == 0)
-            {
-                msg = string.Format("Key_Cashier_Disabled".Localize(Category, "收银员{0}已被停用！"), cashier.JobNumber);
-                return false;
-            }
-            if (cashier.AuthFrontend == 0)
-            {
-                msg = string.Format("Key_Cashier_No_Frontend_Auth".Localize(Category, "收银员{0}没有前台登录权限！"), cashier.JobNumber);
-                return false;
-            }
-            return true;
-        }
-
-        /// <summary>
-        /// Records the sign-in (a new cashier result) and binds to this till each VIP type the
-        /// server says still needs a binding; a type that cannot be bound, or whose binding has
-        /// expired, refuses the log-in. The bound types are released again at log-out (ModuleMain).
-        /// </summary>
-        private static bool SignIn(Cashier cashier, out string msg)
-        {
-            var cashierResult = new CashierResult
-            {
-                Id = UIdGenerator.CreateNew(),
-                CashierUId = cashier.UId,
-                LoginTime = DateTime.Now,
-            };
-            CashierSignInApiResult signInResult;
-            var cashierServices = InstanceFactory.Current.GetInstance<ICashierServices>();
-            if (!cashierServices.CashierSignIn(cashierResult, out msg, out signInResult, true))
-            {
-                return false;
-            }
-
-            var boundVipTypes = new List<int>();
-            if (signInResult?.NeedBindVipTypes != null && signInResult.NeedBindVipTypes.Length > 0)
-            {
-                var vipUserServices = InstanceFactory.Current.GetInstance<IVipUserServices>();
-                foreach (var vipType in signInResult.NeedBindVipTypes)
-                {
-                    var binding = vipUserServices.BindVipTypeTerminalDevice(new BindVipTypeTerminalDeviceRequestModel
-                    {
-                        account = SecurityContext.Account?.Account,
-                        password = SecurityContext.Account?.Password,
-                        vipType = vipType.ToString()
-                    }, out msg);
-                    if (binding == null || binding.expiredDateTime <= DateTime.Now)
-                    {
-                        if (string.IsNullOrEmpty(msg))
-                        {
-                            msg = "Key_VipType_Bind_Failed".Localize(Category, "当前账号的授权已用完或已过期，本设备无法登录！");
-                        }
-                        return false;
-                    }
-                    boundVipTypes.Add(vipType);
-                }
-            }
-            cashier.LastLoginTime = cashierResult.LoginTime;
-            Cashier.Current = cashier;
-            SecurityContext.CasherSignBindDeviceVipTypes = boundVipTypes;
-            msg = null;
             return true;
         }
 

@@ -52,6 +52,12 @@ namespace PosTouch
 
         public static bool ApplyCustomerPoint { get; set; }
 
+        /// <summary>Point rule of the store (points needed to exchange a product ...).</summary>
+        public static CustomerPointRule CUSTOMERPOINTRULE { get; set; }
+
+        /// <summary>Component items of each case product, by case product uid.</summary>
+        public static Dictionary<long, List<CaseProductItem>> CURRENTCASEPRODUCTITEM { get; set; }
+
         public static bool ApplyPassProduct { get; set; }
 
         public static bool EnableExchangeProduct { get; set; }

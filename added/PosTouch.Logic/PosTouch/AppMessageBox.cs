@@ -43,5 +43,15 @@ namespace PosTouch
             var caption = string.IsNullOrEmpty(okText) ? title : string.Format("{0} ({1} / {2})", title, okText, cancelText);
             return MessageBox.Show(message, caption, MessageBoxButtons.OKCancel) == DialogResult.OK ? DialogResult.OK : DialogResult.Cancel;
         }
+
+        /// <summary>
+        /// Asks whether the member exchanges the product with points: OK uses the points, Cancel
+        /// sells it as usual.
+        /// </summary>
+        public static DialogResult ShowUsePointCard(decimal point, string productName)
+        {
+            var message = string.Format("会员当前积分{0:0.##}，商品[{1}]可使用积分兑换，是否使用积分兑换？".Localize(), point, productName);
+            return Show(message, DefaultTitle, "积分兑换".Localize(), "正常销售".Localize());
+        }
     }
 }

@@ -228,8 +228,8 @@ SELECT 83 OrderType,state OrderState,0 OrderSourceUid,payMethod PayMethod,payMet
                                 OrderState = ReportOrderState.Normal,
                                 OrderSourceUid = item.OrderUid,
                                 PayAmount = payment.Amount,
-                                PaymentDiscountAmount = payment.PaymentDiscountAmount,
-                                AdditionalRateDiscountAmount = payment.AdditionalRateDiscountAmount,
+                                PaymentDiscountAmount = payment.PaymentDiscountAmount ?? 0,
+                                AdditionalRateDiscountAmount = payment.AdditionalRateDiscountAmount ?? 0,
                                 PayMethod = payment.PayMethod,
                                 PayMethodCode = payment.PayMethodCode ?? 0,
                             });

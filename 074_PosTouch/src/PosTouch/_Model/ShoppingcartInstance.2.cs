@@ -5,12 +5,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using PeltaLin;
-using PeltaLin.CheckoutManage.Exceptions;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Commands;
-using PeltaLin.Domain.Constants;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
@@ -210,11 +206,11 @@ namespace PosTouch._Model
             msg = string.Empty;
             // Both supermarket industry versions use the batch-aware check that also covers case
             // product materials; every other version continues below.
-            if (PosClientContext.IndustryVersion == IndustryVersion.超市1 || PosClientContext.IndustryVersion == IndustryVersion.超市旧) return CheckInventoryForPlaceOrderNew(out msg); //进销存和超市
+            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket || PosClientContext.IndustryVersion == IndustryVersion.超市旧) return CheckInventoryForPlaceOrderNew(out msg); //进销存和超市
 
             // Without the market export setting at "1" and the negative-stock ban, orders are
             // never blocked here.
-            if (!userConfigRepository.EqualsValue(UserConfigKeys.ENABLE_USE_MARKET_EXPORT_ORDER, "1"))
+            if (!userConfigRepository.EqualsValue(UserConfigKeys.IsUseInventoryLock, "1"))
                 return true;
             var userOption = userOptionRepository.Get();
             var disableSaleWithStockBelowZero = userOption.DisableSaleWithStockBelowZero();
@@ -272,8 +268,8 @@ namespace PosTouch._Model
         {
             msg = string.Empty;
             // Each flag alone is enough to enforce the check; with both off every order passes.
-            bool shouldAllowOnlySaleStockProduct = userConfigRepository.EqualsValue(UserConfigKeys.ENABLE_USE_MARKET_EXPORT_ORDER, "1");  //1136
-            bool isOnlySaleStockProduct = userConfigRepository.EqualsValue(UserConfigKeys.ONLY_SALE_STOCK_PRODUCT, "1"); //2003
+            bool shouldAllowOnlySaleStockProduct = userConfigRepository.EqualsValue(UserConfigKeys.IsUseInventoryLock, "1");  //1136
+            bool isOnlySaleStockProduct = userConfigRepository.EqualsValue(UserConfigKeys.CheckoutCheckOnlineInventory, "1"); //2003
 
             if (!shouldAllowOnlySaleStockProduct && !isOnlySaleStockProduct)
                 return true;
@@ -286,7 +282,7 @@ namespace PosTouch._Model
                 var productUid = item.ProductUId;
                 // For a case product the stock query covers its component products, while the
                 // quantity map below keeps the case product's own uid.
-                if (item.IsCaseProduct == 1) //检测包装商品资源
+                if (item.BelongProduct?.isCaseProduct == 1) //检测包装商品资源
                 {
                     if (PosTouch.GlobalProperty.CURRENTCASEPRODUCTITEM.ContainsKey(productUid))
                         productUids.AddRange(PosTouch.GlobalProperty.CURRENTCASEPRODUCTITEM[productUid].Select(T => T.caseItemProductUid));
@@ -304,7 +300,7 @@ namespace PosTouch._Model
             }
 
             var productService = ObjectsContainer.GetObject<IProductServices>();
-            var stocks = productService.QueryStockByProductUids(productUids, ref msg);
+            var stocks = productService.QueryStockByProductUids(productUids, out msg);
             // A failed stock query blocks the order with the returned message rather than letting
             // the order through.
             if (!string.IsNullOrEmpty(msg)) return false; //获取异常，要提示
@@ -352,7 +348,7 @@ namespace PosTouch._Model
         {
             msg = string.Empty;
             // Traceability codes are only enforced when the prompt-trace setting is "1".
-            if (settingRepository.EqualsValue(SystemSettingKey.PROMPT_TRACE_KEY, "1"))
+            if (settingRepository.EqualsValue(SystemSettingKey.IsMustTraceCode, "1"))
             {
                 var productCommonAttributeRepository = ObjectsContainer.GetObject<IProductCommonAttributeRepository>();
                 var userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
@@ -622,7 +618,7 @@ namespace PosTouch._Model
         {
             // Clearing by the user requires cashier authorisation for ClearAllItems; if it fails
             // the cart is left unchanged.
-            if (!CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.ClearAllItems, true, 1)))
+            if (!CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.UpdateShoppingcart, true, 1)))
                 return;
             string msg = LocalizeExtensions.Localize("用户正在清理购物车！");
             this.Clear(true, msg);

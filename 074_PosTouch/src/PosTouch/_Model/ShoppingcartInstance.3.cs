@@ -11,14 +11,11 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Repositories.SQLite;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit.Controls;
-using PosTouch._Message;
-using PosTouch.Command;
 
 namespace PosTouch._Model
 {
@@ -193,7 +190,7 @@ namespace PosTouch._Model
             // customer and the subtotal after the change.
             InfoLog infoLog = objectClass.ConvertOperateDetailLogToInfoLog(new List<V_TicketItem>()
           {shoppingcartItem},
- EventId.OPERATE_DELETE, new long?(((UserBase)GlobalProperty.CURRENTCUSTOMER).UId), new Decimal?(shoppingcartItem.Subtotal), msg, (HangOrder)null, new Decimal?(changedQuantity), new long?());
+ EventId.MINUSPRODUCTNUM, new long?(((UserBase)GlobalProperty.CURRENTCUSTOMER).UId), new Decimal?(shoppingcartItem.Subtotal), msg, (HangOrder)null, new Decimal?(changedQuantity), new long?());
             objectClass.UploadOperateLogs(infoLog);
 
 
@@ -367,11 +364,11 @@ namespace PosTouch._Model
         {
             // Any mode other than Async or Sync, such as None, skips the promotion refresh; batch
             // callers use this to refresh only once.
-            if (checkoutMode == ShoppingcartCheckoutMode.Async)
+            if (checkoutMode == ShoppingcartCheckoutMode.AsyncCheckout)
             {
                 RefreshCheckoutAsync();
             }
-            else if (checkoutMode == ShoppingcartCheckoutMode.Sync)
+            else if (checkoutMode == ShoppingcartCheckoutMode.SyncCheckout)
             {
                 RefreshCheckout();
             }
@@ -411,7 +408,7 @@ namespace PosTouch._Model
 
                 shoppingcart.UsedCoupons = response.GetUsedCoupons();
                 shoppingcart.ShoppingCardCostList = response.GetUsedshoppingCards();
-                shoppingcart.TicketDiscountDetails = response.GetTicketDiscountDetails();
+                shoppingcart.TicketDiscountDetails = response.TicketDiscountDetails;
                 V_CalculateDiscountResult.SetResult(response.GetCalculateDiscountResult());
             }
 
@@ -511,7 +508,7 @@ namespace PosTouch._Model
                 if (promotionCoupon != null)
                 {
                     shoppingcart.Coupons.Remove(promotionCoupon);
-                    Checkout(ShoppingcartCheckoutMode.Sync);
+                    Checkout(ShoppingcartCheckoutMode.SyncCheckout);
                 }
 
             }
@@ -546,7 +543,7 @@ namespace PosTouch._Model
         }
         #endregion
         #region 组合套餐
-        public virtual bool AddPromotionComboGroup(AddPromotionComboGroupModel addItem, ShoppingcartCheckoutMode checkoutMode = ShoppingcartCheckoutMode.Async)
+        public virtual bool AddPromotionComboGroup(AddPromotionComboGroupModel addItem, ShoppingcartCheckoutMode checkoutMode = ShoppingcartCheckoutMode.AsyncCheckout)
         {
             string msg;
             if (!AddPromotionComboGroup(addItem, checkoutMode, out msg))

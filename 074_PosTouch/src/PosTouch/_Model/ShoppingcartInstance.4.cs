@@ -1,18 +1,11 @@
 using System.Linq.Expressions;
 using System.Windows;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Commands;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Specs;
-using PeltaLin.Domain.Utils;
-using PeltaLin.Domain.Utils.Conditions;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Event;
-using PosTouch.Dao;
-using PosTouch.Dao.Plugins;
-using System.Web.Script.Serialization;
 using System.Web;
 
 namespace PosTouch._Model

@@ -1,38 +1,18 @@
 using log4net;
 using Newtonsoft.Json;
-using PosBar;
 using PosCheckout;
 using PeltaLin;
-using PeltaLin.ApplicationServices.Requests;
-using PeltaLin.CefClient.WindowsForms;
 using PeltaLin.CheckoutManage;
-using PeltaLin.CheckoutManage.PayMethod;
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.HostExtension;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Log;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Utilities;
-using FenreLor;
-using FenreLor.ProductManage.Popup;
-using FenreLor.Tickets;
-using FenreLor.Tickets.Dlg;
-using PosTouch.Controls;
-using PosTouch.Controls.ProductManage;
-using PosTouch.Controls.ProductManage.Person;
-using PosTouch.Controls.ProductManage.Popup;
-using PosTouch.Controls.ProductManage.Popup.Weight;
-using PosTouch.Controls.ProductManage.Popup.Wine;
-using PosTouch.Controls.ProductManage.products;
-using PosTouch.Controls.Tickets;
-using PosTouch.Controls.Tickets.Dlg;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -117,9 +97,9 @@ namespace PosTouch._Model
         {
             switch (industry)
             {
-                case IndustryVersion.coffee: return string.Format("ShoppingcartInstance_{0}", industry);
-                case IndustryVersion.maintenance: return string.Format("ShoppingcartInstance_{0}", industry);
-                case IndustryVersion.retail:
+                case IndustryVersion.Coffee: return string.Format("ShoppingcartInstance_{0}", industry);
+                case IndustryVersion.Pet: return string.Format("ShoppingcartInstance_{0}", industry);
+                case IndustryVersion.Retail:
                     if (secondIndustry == SecondIndustryVersion.fashion)
                         return string.Format("ShoppingcartInstance_{0}_{1}", industry, secondIndustry);
 
@@ -395,7 +375,7 @@ namespace PosTouch._Model
                 if (price != null)
                 {
                     var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
-                    var b= userConfigRepository.EqualsValue(UserConfigKeys.ModifyPriceLimit, "1");
+                    var b= userConfigRepository.EqualsValue(UserConfigKeys.LIMITMAXSELLPRICE, "1");
                     if (p.sellPrice < price && b)
                     {
                         AppMessageBox.Show("改价限制只能改低不能改高！");
@@ -467,7 +447,7 @@ namespace PosTouch._Model
         /// </summary>
         public void SetCustomerNextConsumptionReminder(V_TicketItem shoppingcartItem)
         {
-            if (shoppingcartItem != null && PosClientContext.IndustryVersion == IndustryVersion.maintenance && shoppingcartItem.ticketItemNextConsumptionReminder == null)
+            if (shoppingcartItem != null && PosClientContext.IndustryVersion == IndustryVersion.Pet && shoppingcartItem.ticketItemNextConsumptionReminder == null)
             {
                 var productReminderRepository = ObjectsContainer.GetObject<IProductReminderRepository>();
                 var productReminderTool = productReminderRepository.GetProductReminder(shoppingcartItem.ProductUId);
@@ -730,7 +710,7 @@ namespace PosTouch._Model
         {
             this.OnShoppingcartChanged(args);
 
-            if (checkoutMode != ShoppingcartCheckoutMode.NoCheckout)
+            if (checkoutMode != ShoppingcartCheckoutMode.DisableCheckout)
             {
                 this.OnceShoppingcartChanged?.Invoke(this, args);
             }

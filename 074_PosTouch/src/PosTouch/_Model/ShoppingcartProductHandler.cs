@@ -1,4 +1,3 @@
-using Common.UIKit;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
 
@@ -7,7 +6,7 @@ namespace PosTouch._Model
     /// <summary>
     /// Adds the products picked in the product selector to the shopping cart instance it wraps.
     /// </summary>
-    internal class ShoppingcartProductHandler : IProductHandler
+    internal partial class ShoppingcartProductHandler : IProductHandler
     {
         ShoppingcartInstance _shoppingcartInstance;
         public ShoppingcartProductHandler(ShoppingcartInstance shoppingcartInstance)

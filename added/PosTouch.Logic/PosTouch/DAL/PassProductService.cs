@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Linq;
 
 using PeltaLin.Infrastructure.Data.Log;
 
@@ -30,6 +33,33 @@ namespace PosTouch.DAL
                 LoggerFactory.GetLogger().ErrorAsync("获取是否存在次卡时失败（Exception）：" + ex.ToString());
             }
             return retValue;
+        }
+
+        /// <summary>
+        /// The products (of the given ones) sold as a pass product the store has disabled
+        /// (enable = 0): their pass product promotion links them to the pass product.
+        /// </summary>
+        internal static List<long> GetDisableSalePassProductUids(IEnumerable<long> productUids)
+        {
+            var result = new List<long>();
+            var uids = productUids.ToList();
+            if (!uids.Any()) return result;
+            var parameters = uids.Select((uid, i) => new SQLiteParameter("@p" + i, uid)).ToArray();
+            var sql = "SELECT DISTINCT ppp.productUid FROM PassProductPromotion ppp JOIN passProduct pp ON pp.uid = ppp.passproductUid WHERE pp.enable = 0 AND ppp.productUid IN ("
+                + string.Join(",", parameters.Select(o => o.ParameterName)) + ")";
+            try
+            {
+                var table = DBHelper.GetDataSet(sql, parameters);
+                foreach (System.Data.DataRow row in table.Rows)
+                {
+                    result.Add(Convert.ToInt64(row[0]));
+                }
+            }
+            catch (System.Data.SQLite.SQLiteException exSqlite)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("获取停售次卡商品时失败：" + exSqlite.ToString());
+            }
+            return result;
         }
     }
 }

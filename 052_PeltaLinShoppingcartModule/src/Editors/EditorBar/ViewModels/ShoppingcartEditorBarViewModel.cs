@@ -78,7 +78,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.ViewModels
 
             var barItems = InstanceFactory.Current.GetInstances<IShoppingcartEditorBarItem>();
             _items.Clear();
-            var rep = InstanceFactory.Current.GetInstance<IShoppingcartBarItemConfigRepositoy>();
+            var rep = InstanceFactory.Current.GetInstance<PeltaLin.Domain.Repositories.IShoppingcartBarItemConfigRepositoy>();
             var configs = rep.GetAll();
             foreach (var item in barItems.OrderBy(o => { return LoadSortNumber(o, configs.FirstOrDefault(p => p.Key == o.Id.ToString())); }).ToList())
             {

@@ -85,7 +85,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Views
             var container = new ContentPresenter();
             // The container is collapsed together with the item, so an invisible item takes no
             // space.
-            container.SetBinding(Control.VisibilityProperty, new Binding("IsVisible") { Converter = new False2CollapsedConverter() });
+            container.SetBinding(Control.VisibilityProperty, new Binding("IsVisible") { Converter = new BooleanToVisibilityConverter() });
             container.SetBinding(Control.IsEnabledProperty, new Binding("IsEnabled"));
             return container;
         }

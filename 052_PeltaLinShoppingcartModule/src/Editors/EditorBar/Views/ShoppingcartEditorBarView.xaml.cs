@@ -90,7 +90,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.EditorBar.Views
                         {
                             // Entries whose HotKeyId is Unknown have no hotkey, so they get no
                             // shortcut preview.
-                            if (i.HotKeyId != HotKeyActionType.Unknown)
+                            if (i.HotKeyId != HotKeyActionType.None)
                                 this.AddShortcutKeyPreview(i);
                         }
                     }

@@ -60,6 +60,7 @@ namespace PeltaLin.Domain.Objects
         public TicketNextConsumptionReminder ticketItemNextConsumptionReminder { get; set; }
         public PendingOrderItemAdditionalInfoExt AdditionalInfo { get; set; }
         public TicketItemPackage Package { get; set; }
+        public List<string> traceabilityCodes { get; set; }
         public ThirdCouponInfo UseThirdCoupon { get; set; }
 
         // Members the checkout (021 CheckoutRequestModel/CheckoutResponseModel) reads and writes.

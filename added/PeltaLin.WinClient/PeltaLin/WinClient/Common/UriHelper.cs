@@ -2,7 +2,10 @@ using System;
 
 namespace PeltaLin.WinClient.Common
 {
-    internal static class UriHelper
+    /// <summary>
+    /// Builds a host address from an area-domain config row (WinClient's and Domain's AreaDomainServices call it; public for Domain).
+    /// </summary>
+    public static class UriHelper
     {
         /// <summary>
         /// scheme://domain[:port]/; without a port the scheme's default port is used.

@@ -1,0 +1,201 @@
+using PeltaLin.Domain.Objects;
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// The web (product) order services as the KDS maps them (new ProductOrderServices()); held in
+    /// no part. Written are the two calls the KDS makes when a called number is scanned: the
+    /// meal-ready notice to the customer's official account and the meal-complete notice to a
+    /// delivery platform. Both go to the store server through IBaseServices' request helpers and
+    /// are true only on a Success reply; msg carries the server's message. The other members are
+    /// not called by the KDS and are not written.
+    /// </summary>
+    public class ProductOrderServices : IProductOrderServices
+    {
+        public bool MealNotice(MealNoticeRequestModel mealNoticeRequest, out string msg)
+        {
+            var result = this.DoStoreApiRequest<MealNoticeRequestModel, ApiResult>(RemoteServicePaths.Mealnotice, mealNoticeRequest, 30 * 1000);
+            msg = result.GetMessage();
+            return result.Status == ResponseStatus.Success;
+        }
+
+        public bool PreparationMealComplete(ProductOrderStateChangeRequestModel requestModel, out string msg)
+        {
+            var result = this.DoJavaApiRequest<ProductOrderStateChangeRequestModel, ApiResult>(RemoteServicePaths.PreparationMealComplete, requestModel, 30 * 1000);
+            msg = result.GetMessage();
+            return result.Status == ResponseStatus.Success;
+        }
+
+        public Storewebsite QueryStorewebsite()
+        {
+            throw new NotSupportedException("QueryStorewebsite: not written (the KDS does not call it)");
+        }
+
+        public bool SetProductOrderStatus(int status, out string msg)
+        {
+            throw new NotSupportedException("SetProductOrderStatus: not written (the KDS does not call it)");
+        }
+
+        public bool StockFlowReturn(StockFlowReturnRequest request, out string msg)
+        {
+            throw new NotSupportedException("StockFlowReturn: not written (the KDS does not call it)");
+        }
+
+        public QueryPreSaleOrderResponseDTO QueryPreSaleOrder(string orderNo,out string msg)
+        {
+            throw new NotSupportedException("QueryPreSaleOrder: not written (the KDS does not call it)");
+        }
+
+        public string GetAddressInfo(SocketOrder order)
+        {
+            throw new NotSupportedException("GetAddressInfo: not written (the KDS does not call it)");
+        }
+
+        public bool QueryProductOrderInfoForClient(string orderNo, out SocketOrderInfo socketOrderInfo, out string msg, string actionType = "")
+        {
+            throw new NotSupportedException("QueryProductOrderInfoForClient: not written (the KDS does not call it)");
+        }
+
+        public bool NotifyPickUp(List<long> orderIds, out string msg)
+        {
+            throw new NotSupportedException("NotifyPickUp: not written (the KDS does not call it)");
+        }
+
+        public SocketOrderAdditionalInfo GetSocketOrderAdditionalInfo(string orderNo, out string msg)
+        {
+            throw new NotSupportedException("GetSocketOrderAdditionalInfo: not written (the KDS does not call it)");
+        }
+
+        public string GetWaiMaiCode(SocketOrder socketOrder)
+        {
+            throw new NotSupportedException("GetWaiMaiCode: not written (the KDS does not call it)");
+        }
+
+        public bool OrderReceived(string orderNo, out string state, out string msg)
+        {
+            throw new NotSupportedException("OrderReceived: not written (the KDS does not call it)");
+        }
+
+        public bool PrepareOrder(string orderNo, out string msg)
+        {
+            throw new NotSupportedException("PrepareOrder: not written (the KDS does not call it)");
+        }
+
+        public bool OrderCancel(string orderNo, out string msg)
+        {
+            throw new NotSupportedException("OrderCancel: not written (the KDS does not call it)");
+        }
+
+        public bool OrderReverse(string orderNo, out string msg)
+        {
+            throw new NotSupportedException("OrderReverse: not written (the KDS does not call it)");
+        }
+
+        public bool OrderComplete(string orderNo, out string msg)
+        {
+            throw new NotSupportedException("OrderComplete: not written (the KDS does not call it)");
+        }
+
+        public bool KitchenCompleteNnotice(MealNoticeRequestModel orderKitchenCompleteNnoticeRequestModel, out string msg)
+        {
+            throw new NotSupportedException("KitchenCompleteNnotice: not written (the KDS does not call it)");
+        }
+
+        public bool StatusLog(StatusLogRequestModel statusLogRequestModel, out IEnumerable<string> orderNos, out string msg)
+        {
+            throw new NotSupportedException("StatusLog: not written (the KDS does not call it)");
+        }
+
+        public bool GetOrderRefundingQuantity(out int quantity, out string msg)
+        {
+            throw new NotSupportedException("GetOrderRefundingQuantity: not written (the KDS does not call it)");
+        }
+
+        public bool MealCompleteByCode(string code, out MealCompleteByCodeResDTO mealCompleteByCodeResDTO, out string msg)
+        {
+            throw new NotSupportedException("MealCompleteByCode: not written (the KDS does not call it)");
+        }
+
+        public bool CheckAutoWork(SocketOrder order, string workType)
+        {
+            throw new NotSupportedException("CheckAutoWork: not written (the KDS does not call it)");
+        }
+
+        public bool CheckNoticeTime(SocketOrder order)
+        {
+            throw new NotSupportedException("CheckNoticeTime: not written (the KDS does not call it)");
+        }
+
+        public bool IsAutoDelivery(SocketOrder order)
+        {
+            throw new NotSupportedException("IsAutoDelivery: not written (the KDS does not call it)");
+        }
+
+        public bool IsDelivery(SocketOrder order)
+        {
+            throw new NotSupportedException("IsDelivery: not written (the KDS does not call it)");
+        }
+
+        public bool LogisticsOrder_QueryOrderDetail(QueryLogisticsOrderDistributionInfoRequestModel requestModel, out LogisticsOrderDto logisticsOrderDto, out string msg)
+        {
+            throw new NotSupportedException("LogisticsOrder_QueryOrderDetail: not written (the KDS does not call it)");
+        }
+
+        public bool CheckIsSpecialOrderForDQ(IEnumerable<long> productUids)
+        {
+            throw new NotSupportedException("CheckIsSpecialOrderForDQ: not written (the KDS does not call it)");
+        }
+
+        public void Log(long orderId, string msg, string orderNo="")
+        {
+            throw new NotSupportedException("Log: not written (the KDS does not call it)");
+        }
+
+        public void Debug(long orderId, string msg, string orderNo = "")
+        {
+            throw new NotSupportedException("Debug: not written (the KDS does not call it)");
+        }
+
+        public void CheckPackingItems(SocketOrder sOrder, List<TicketItem> ticketItems, long ticketUId, DateTime dt)
+        {
+            throw new NotSupportedException("CheckPackingItems: not written (the KDS does not call it)");
+        }
+
+        public string GetOrderPlatform(SocketOrder socketOrder)
+        {
+            throw new NotSupportedException("GetOrderPlatform: not written (the KDS does not call it)");
+        }
+
+        public string GetOrderPlatform(string orderSource)
+        {
+            throw new NotSupportedException("GetOrderPlatform: not written (the KDS does not call it)");
+        }
+
+        public bool IsPlatformOrder(SocketOrder socketOrder)
+        {
+            throw new NotSupportedException("IsPlatformOrder: not written (the KDS does not call it)");
+        }
+
+        public void SetWebOrderPOIRecevie(Ticket ticket, SocketOrder socketOrder)
+        {
+            throw new NotSupportedException("SetWebOrderPOIRecevie: not written (the KDS does not call it)");
+        }
+
+        public PlatformDisplaySetting GetPlatformDisplaySetting()
+        {
+            throw new NotSupportedException("GetPlatformDisplaySetting: not written (the KDS does not call it)");
+        }
+
+        public string GetPaymenthod(SocketOrder so)
+        {
+            throw new NotSupportedException("GetPaymenthod: not written (the KDS does not call it)");
+        }
+
+        public bool OrderDeliveryDowngradeAudit(OrderDeliveryDowngradeRequestModel requestModel, out string msg)
+        {
+            throw new NotSupportedException("OrderDeliveryDowngradeAudit: not written (the KDS does not call it)");
+        }
+    }
+}

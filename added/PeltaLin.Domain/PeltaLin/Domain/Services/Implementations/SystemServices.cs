@@ -1,0 +1,283 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Objects.AI.RequestModels;
+using PeltaLin.Domain.Objects.AI.ResponseModels;
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// The client's system services as the KDS maps them (new SystemServices()); held in no part.
+    /// Written is what the repositories and the security context under the KDS call: making sure
+    /// a database file exists, copied from its template when missing (DatabaseContext). The other
+    /// members are not called by the KDS and are not written; GetDeviceId is virtual because the
+    /// scale tool's ToolSystemServices overrides it.
+    /// </summary>
+    public class SystemServices : ISystemServices
+    {
+        public bool IfNotExitCreateDB(Databases db)
+        {
+            return DatabaseContext.IfNotExitCreateDB(db);
+        }
+
+        public void InitLanguage()
+        {
+            throw new NotSupportedException("InitLanguage: not written (the KDS does not call it)");
+        }
+
+        public bool DownloadCefPlugin(string cefPluginPath, string fileName, string cefPath, string zipHash, Action<ProgressStep> checkProgressCallback)
+        {
+            throw new NotSupportedException("DownloadCefPlugin: not written (the KDS does not call it)");
+        }
+
+        public bool DownloadSplashScreen()
+        {
+            throw new NotSupportedException("DownloadSplashScreen: not written (the KDS does not call it)");
+        }
+
+        public void InitializeSystemWithParameters(string[] args)
+        {
+            throw new NotSupportedException("InitializeSystemWithParameters: not written (the KDS does not call it)");
+        }
+
+        public bool ApplictionStartCheck(Action<ProgressStep> checkProgressCallback, out bool needFirstLogin, out bool updating)
+        {
+            throw new NotSupportedException("ApplictionStartCheck: not written (the KDS does not call it)");
+        }
+
+        public bool ApplictionStartCheckNewUpgradeServices(Action<ProgressStep> checkProgressCallback, Action<ProgressStep> closeProcessCallback, out bool needFirstLogin, out bool updating, UpgradeServicesOption updateStatus, IUpdateServices updateServices)
+        {
+            throw new NotSupportedException("ApplictionStartCheckNewUpgradeServices: not written (the KDS does not call it)");
+        }
+
+        public void TryUpdateOldCardReaderConfigUpdate()
+        {
+            throw new NotSupportedException("TryUpdateOldCardReaderConfigUpdate: not written (the KDS does not call it)");
+        }
+
+        public void ExecuteTasks(ApplicationState state)
+        {
+            throw new NotSupportedException("ExecuteTasks: not written (the KDS does not call it)");
+        }
+
+        public bool UpdateDB(Databases db, bool enableDataMigration = true)
+        {
+            throw new NotSupportedException("UpdateDB: not written (the KDS does not call it)");
+        }
+
+        public bool UpdateDB(string OldAppPath, string NewAppPath, Databases db, Dictionary<string, string> tableErrors = null)
+        {
+            throw new NotSupportedException("UpdateDB: not written (the KDS does not call it)");
+        }
+
+        public bool UpgradeSyncData(string OldAppPath, Owner owner, Action<ProgressStep> action)
+        {
+            throw new NotSupportedException("UpgradeSyncData: not written (the KDS does not call it)");
+        }
+
+        public bool UpgradeSyncDataWithTables(Owner owner, IEnumerable<string> tables, Action<ProgressStep> action, out string errorMessage)
+        {
+            throw new NotSupportedException("UpgradeSyncDataWithTables: not written (the KDS does not call it)");
+        }
+
+        public bool UpgradeHostSyncData(string OldAppPath, Owner owner, Action<ProgressStep> action)
+        {
+            throw new NotSupportedException("UpgradeHostSyncData: not written (the KDS does not call it)");
+        }
+
+        public bool RecreateDB(Databases db)
+        {
+            throw new NotSupportedException("RecreateDB: not written (the KDS does not call it)");
+        }
+
+        public bool ResetDB(Databases db)
+        {
+            throw new NotSupportedException("ResetDB: not written (the KDS does not call it)");
+        }
+
+        public bool ResetSystemSettings()
+        {
+            throw new NotSupportedException("ResetSystemSettings: not written (the KDS does not call it)");
+        }
+
+        public bool CreateManageSiteShortcut(out string msg)
+        {
+            throw new NotSupportedException("CreateManageSiteShortcut: not written (the KDS does not call it)");
+        }
+
+        public bool DownloadImageForImageServer(SyncImage image)
+        {
+            throw new NotSupportedException("DownloadImageForImageServer: not written (the KDS does not call it)");
+        }
+
+        public virtual string GetDeviceId(bool rebuild = false)
+        {
+            throw new NotSupportedException("GetDeviceId: not written (the KDS does not call it)");
+        }
+
+        public bool GotoManageSite(out string msg, string returnUrl = "Home")
+        {
+            throw new NotSupportedException("GotoManageSite: not written (the KDS does not call it)");
+        }
+
+        public bool GotoManagerSiteWithoutLogin(out string msg, string returnUrl)
+        {
+            throw new NotSupportedException("GotoManagerSiteWithoutLogin: not written (the KDS does not call it)");
+        }
+
+        public bool GotoManageSiteWithoutOpenBrowser(out string msg, out string address, string returnUrl = "Home")
+        {
+            throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
+        }
+
+        public bool GotoManageSiteWithoutOpenBrowser(bool auth, out string msg, out string address, string returnUrl = "Home")
+        {
+            throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
+        }
+
+        public bool GotoManageSiteWithoutOpenBrowser(string gotoUrl, out string msg, out string address)
+        {
+            throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
+        }
+
+        public bool GetAddressWithOauthToken(string areaDomainContextPath, string queryPath, string returnUrl, out string msg, out string address)
+        {
+            throw new NotSupportedException("GetAddressWithOauthToken: not written (the KDS does not call it)");
+        }
+
+        public bool GetHostToken(out string msg, out ApiResult<string> token)
+        {
+            throw new NotSupportedException("GetHostToken: not written (the KDS does not call it)");
+        }
+
+        public bool GetWebSitePathWithToken(out string msg, out string address)
+        {
+            throw new NotSupportedException("GetWebSitePathWithToken: not written (the KDS does not call it)");
+        }
+
+        public QueryLatestUserUpdateVersion GetUpdateNews(bool inculdeBeta = true)
+        {
+            throw new NotSupportedException("GetUpdateNews: not written (the KDS does not call it)");
+        }
+
+        public PosVipType GetPosVipType()
+        {
+            throw new NotSupportedException("GetPosVipType: not written (the KDS does not call it)");
+        }
+
+        public bool BindDeviceUid(string account, string password)
+        {
+            throw new NotSupportedException("BindDeviceUid: not written (the KDS does not call it)");
+        }
+
+        public string SaveDeviceSnAndName()
+        {
+            throw new NotSupportedException("SaveDeviceSnAndName: not written (the KDS does not call it)");
+        }
+
+        public bool UpdateNewGradeServices(Action<ProgressStep> closeProcessCallback, string setupFilePath, bool isSilent)
+        {
+            throw new NotSupportedException("UpdateNewGradeServices: not written (the KDS does not call it)");
+        }
+
+        public void ChannelStartUpload()
+        {
+            throw new NotSupportedException("ChannelStartUpload: not written (the KDS does not call it)");
+        }
+
+        public void SetRegUserInfo()
+        {
+            throw new NotSupportedException("SetRegUserInfo: not written (the KDS does not call it)");
+        }
+
+        public void WriteUserInfo()
+        {
+            throw new NotSupportedException("WriteUserInfo: not written (the KDS does not call it)");
+        }
+
+        public void LoginChannelCustomerUpload()
+        {
+            throw new NotSupportedException("LoginChannelCustomerUpload: not written (the KDS does not call it)");
+        }
+
+        public void CheckComPluginUpload()
+        {
+            throw new NotSupportedException("CheckComPluginUpload: not written (the KDS does not call it)");
+        }
+
+        public bool UploadAIFreshOperateLog(AIToolSaveAiOperationLog requestModel, out string msg)
+        {
+            throw new NotSupportedException("UploadAIFreshOperateLog: not written (the KDS does not call it)");
+        }
+
+        public ADInfo GetADInfo(int id)
+        {
+            throw new NotSupportedException("GetADInfo: not written (the KDS does not call it)");
+        }
+
+        public bool ADOpen(long advertisingUid)
+        {
+            throw new NotSupportedException("ADOpen: not written (the KDS does not call it)");
+        }
+
+        public bool ADHide(long advertisingUid)
+        {
+            throw new NotSupportedException("ADHide: not written (the KDS does not call it)");
+        }
+
+        public bool QueryVipUser(VipTypeNumber vipTypeNumber, out VipUserStatus vipUserStatus , out string msg)
+        {
+            throw new NotSupportedException("QueryVipUser: not written (the KDS does not call it)");
+        }
+
+        public bool CheckVipTypeNumber(VipTypeNumber vipTypeNumber, bool isConnectNetwork, out string resultMsg)
+        {
+            throw new NotSupportedException("CheckVipTypeNumber: not written (the KDS does not call it)");
+        }
+
+        public void KillProcess(string processName)
+        {
+            throw new NotSupportedException("KillProcess: not written (the KDS does not call it)");
+        }
+
+        public bool UpdateDeviceName(DeviceInfoRequestModel requestModel)
+        {
+            throw new NotSupportedException("UpdateDeviceName: not written (the KDS does not call it)");
+        }
+
+        public DeviceInfoResponseModel GetDeviceInfo(DeviceInfoRequestModel requestModel)
+        {
+            throw new NotSupportedException("GetDeviceInfo: not written (the KDS does not call it)");
+        }
+
+        public List<GetDeviceListResponseModel> GetDeviceList(string account)
+        {
+            throw new NotSupportedException("GetDeviceList: not written (the KDS does not call it)");
+        }
+
+        public ClientCheckVersionResponseModel CheckClientLatestVersion()
+        {
+            throw new NotSupportedException("CheckClientLatestVersion: not written (the KDS does not call it)");
+        }
+
+        public QueryMaxVersionResponseModel QueryMaxVersion()
+        {
+            throw new NotSupportedException("QueryMaxVersion: not written (the KDS does not call it)");
+        }
+
+        public void CloseClientAndUpdate(string setupFilePath)
+        {
+            throw new NotSupportedException("CloseClientAndUpdate: not written (the KDS does not call it)");
+        }
+
+        public string GetOldDeviceId()
+        {
+            throw new NotSupportedException("GetOldDeviceId: not written (the KDS does not call it)");
+        }
+
+        public bool SendMessageByIM(string title, string offlineMsg, string noticeType, object extInfo, string appType, out string msg)
+        {
+            throw new NotSupportedException("SendMessageByIM: not written (the KDS does not call it)");
+        }
+    }
+}

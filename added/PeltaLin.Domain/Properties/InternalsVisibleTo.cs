@@ -1,0 +1,5 @@
+// The till's cart (PosTouch._Model.ShoppingcartInstance, built in PosTouch.Logic) fills the event
+// args whose setters are internal to the domain (ShoppingcartItemSelectedEventArgs).
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("PosTouch.Logic")]

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Linq;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
+
+namespace PosTouch
+{
+    /// <summary>
+    /// Stock of the products the cart sells, read from the till's database.
+    /// </summary>
+    internal static class ProductManager
+    {
+        /// <summary>
+        /// The stock left of the product once the given quantity is taken. A case product
+        /// (isCaseProduct 1) with component items has as much as its scarcest component allows,
+        /// and name is then that component's name; otherwise name stays null.
+        /// </summary>
+        internal static decimal GetProductStock(Product product, decimal quantity, out string name)
+        {
+            name = null;
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>();
+            var stockProduct = productRepository.GetProductByUId(product.uId) ?? product;
+            decimal stock = stockProduct.stock;
+
+            var caseItems = GlobalProperty.CURRENTCASEPRODUCTITEM;
+            if (product.isCaseProduct == 1 && caseItems != null && caseItems.ContainsKey(product.uId))
+            {
+                decimal? caseStock = null;
+                foreach (var caseItem in caseItems[product.uId].Where(o => o.caseItemProductQuantity > decimal.Zero))
+                {
+                    var itemProduct = productRepository.GetProductByUId(caseItem.caseItemProductUid);
+                    if (itemProduct == null) continue;
+                    var itemStock = itemProduct.stock / caseItem.caseItemProductQuantity;
+                    if (caseStock == null || itemStock < caseStock)
+                    {
+                        caseStock = itemStock;
+                        name = itemProduct.name;
+                    }
+                }
+                if (caseStock.HasValue) stock = caseStock.Value;
+            }
+
+            return stock - quantity;
+        }
+
+        /// <summary>
+        /// Whether the product's stock, after the quantity already held (existQuantity), covers
+        /// the quantity; result carries the stock and what is left.
+        /// </summary>
+        internal static bool CheckInvertory(Product product, decimal quantity, decimal existQuantity, out InventoryResultEx result)
+        {
+            string name;
+            var currentStock = GetProductStock(product, existQuantity, out name);
+            result = new InventoryResultEx
+            {
+                Stock = currentStock + existQuantity,
+                CurrentStock = currentStock
+            };
+            if (currentStock < quantity)
+            {
+                result.Message = string.IsNullOrEmpty(name) ? product.name : name;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Gives back case items the cart held for the product (GlobalProperty.AWAITCASEITEM);
+        /// nothing is held below zero.
+        /// </summary>
+        internal static void ReturnAwaitCaseItem(long productUId, decimal quantity)
+        {
+            var awaitCaseItems = GlobalProperty.AWAITCASEITEM;
+            if (awaitCaseItems == null || !awaitCaseItems.ContainsKey(productUId)) return;
+            var left = awaitCaseItems[productUId] - quantity;
+            if (left > decimal.Zero)
+                awaitCaseItems[productUId] = left;
+            else
+                awaitCaseItems.Remove(productUId);
+        }
+    }
+}

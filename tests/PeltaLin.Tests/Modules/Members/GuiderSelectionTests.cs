@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PeltaLin.Tests.Modules.Members
+{
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories.Implementations;
+    using PeltaLin.Domain.Services.Implementations;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    /// <summary>The guiders the guider page offers for a sold product (GuiderRepository as GuiderViewModel asks it), over a till db.</summary>
+    [Collection("Domain database")]
+    public class GuiderSelectionTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "members-guider-" + Guid.NewGuid().ToString("N"));
+
+        public GuiderSelectionTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("CREATE TABLE guider (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, tel TEXT, enable INTEGER, showInClient INTEGER, limitGuideProduct INTEGER, photoPath TEXT, remarks TEXT, createdDatetime DATETIME, updatedDatetime DATETIME)");
+                conn.ExecuteNonQuery("CREATE TABLE guiderproductselectionruleitem (guiderUid INTEGER, entityType TEXT, entityKey INTEGER, includeType INTEGER)");
+                conn.ExecuteNonQuery("CREATE TABLE hangOrderItem (uId INTEGER, saleGuiderList TEXT)");
+                conn.ExecuteNonQuery("INSERT INTO guider (uId, jobNumber, name, enable, showInClient, limitGuideProduct) VALUES (21, '003', 'Any', 1, 1, 0), (22, '001', 'Tea', 1, NULL, 1), (23, '002', 'Wine', 1, 1, 1), (24, '004', 'Off', 0, 1, 0), (25, '005', 'Hidden', 1, 0, 0)");
+                conn.ExecuteNonQuery("INSERT INTO guiderproductselectionruleitem VALUES (22, 'product', 500, 1), (23, 'product', 600, 1)");
+                conn.ExecuteNonQuery("INSERT INTO hangOrderItem VALUES (1, '[{\"guiderUid\":21}]')");
+            }
+        }
+
+        public void Dispose()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ProductGuiders_AreTheShownEnabledOnesAllowedForIt_InJobNumberOrder_WithTheirServiceState()
+        {
+            var repository = new GuiderRepository();
+
+            Assert.Equal(new[] { "001", "002", "003" }, repository.GetGuiders().Select(o => o.JobNumber));
+            var forTea = repository.GetGuiders(500, true).ToList();
+            Assert.Equal(new[] { "Tea", "Any" }, forTea.Select(o => o.Name));
+            Assert.Equal(new[] { "空闲", "服务中" }, forTea.Select(o => o.GuiderStatus));
+
+            var picked = new GuiderServices().ConverGuiderToSaleGuider(new Guider { UId = 22, JobNumber = "001", Name = "Tea", IsDesignated = true });
+            Assert.Equal(SaleGuiderType.DESIGNATED, picked.GuiderType);
+            Assert.Equal("Tea/001", picked.ToString());
+            Assert.Equal(0, new GuiderServices().ConverGuiderToSaleGuider(null).GuiderUid);
+        }
+    }
+}
