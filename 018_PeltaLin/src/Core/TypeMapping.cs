@@ -49,6 +49,14 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<ICashierServices, CashierServices>();
             ObjectsContainer.Map<IProductRepository, ProductRepository>();
             ObjectsContainer.Map<ICateRepository, CateRepository>();
+            ObjectsContainer.Map<IProductServices, ProductServices>();
+            ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
+            ObjectsContainer.Map<IProductUnitRepository, ProductUnitRepository>();
+            ObjectsContainer.Map<IProductBatchRepository, ProductBatchRepository>();
+            ObjectsContainer.Map<IProductExtendedPropertyRepository, ProductExtendedPropertyRepository>();
+            ObjectsContainer.Map<IProductTagRepository, ProductTagRepository>();
+            ObjectsContainer.Map<IProductBrandRepository, ProductBrandRepository>();
+            ObjectsContainer.Map<IUserOptionRepository, UserOptionRepository>();
             ObjectsContainer.Map<IFreshIdentificationCodeService, FreshIdentificationCodeService>();
             ObjectsContainer.Map<IProductUnitExchangeRepository, ProductUnitExchangeRepository>();
             ObjectsContainer.Map<IProductArrivalRepository, ProductArrivalRepository>();

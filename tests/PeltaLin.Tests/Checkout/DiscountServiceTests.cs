@@ -61,6 +61,62 @@ namespace PeltaLin.Tests.Checkout
             Assert.Equal(30M, result.TotalAmountWithoutPassDiscount);
         }
 
+        private static NormalBasketItem WithAddOns(long productUid)
+        {
+            // 10 x 2, an add-on that takes discounts (2.00) and one that does not (2.00)
+            var item = Item(productUid, 10M, 2);
+            item.addAdditionalPriceItems("1", 0, 1M, true, 2, false);
+            item.addAdditionalPriceItems("2", 0, 1M, false, 2, false);
+            return item;
+        }
+
+        [Fact]
+        public void ManualRateAmountAndPriceEachChangeTheirOwnPartOfTheLine()
+        {
+            var rate = WithAddOns(1);
+            rate.ManualDiscount = 50;     // (20 + 2) x 50% + 2
+            var price = WithAddOns(2);
+            price.ManualPrice = 8;        // 8 x 2, add-ons as they are
+            price.ManualDiscount = 100;
+            var amount = WithAddOns(3);
+            amount.ManualAmount = 15;     // the whole line, the rate beside it is only derived
+            amount.ManualDiscount = 45.45M;
+            var unset = WithAddOns(4);    // a cart line holds 0 until a rate is set
+            unset.ManualDiscount = 0;
+
+            DiscountResult result = DiscountService.Instance.calculateDiscount(Context(100M, rate, price, amount, unset));
+
+            Assert.Equal(13M, rate.getTotalMoney());
+            Assert.Equal(20M, price.getTotalMoney());
+            Assert.Equal(15M, amount.getTotalMoney());
+            Assert.Empty(unset.DiscountComposites);
+            Assert.Equal(DiscountType.ITEM_MANUAL_DISCOUNT, rate.DiscountComposites.Single().DiscountType);
+            Assert.Equal(72M, result.TotalAmountWithoutPassDiscount);
+            Assert.Equal(24M, DiscountDisplayor.Instance.getDisplays(result.DiscountContext, result).Single().DiscountMoney);
+        }
+
+        [Fact]
+        public void WholeOrderDiscountTakesItsShareFromWhatTheManualChangeLeaves()
+        {
+            var rated = Item(1, 10M, 1);
+            rated.ManualDiscount = 80;
+            var gift = Item(2, 10M, 1);
+            gift.ManualGift = true;       // the gift button leaves an earlier amount on the line
+            gift.ManualAmount = 7;
+            var restored = Item(3, 10M, 1);
+            restored.ManualRecoveryPrice = true;
+            restored.ManualDiscount = 80;
+
+            DiscountResult result = DiscountService.Instance.calculateDiscount(Context(50M, rated, gift, restored));
+
+            Assert.Equal(new[] { DiscountType.ITEM_MANUAL_DISCOUNT, DiscountType.ENTIRE_DISCOUNT }, rated.DiscountComposites.Select(o => o.DiscountType).ToArray());
+            Assert.Equal(4M, rated.getTotalMoney());
+            Assert.Equal(DiscountType.ITEM_MANUAL_GIFT, gift.DiscountComposites.Single().DiscountType);
+            Assert.Equal(0M, gift.getTotalMoney());
+            Assert.Empty(restored.DiscountComposites);
+            Assert.Equal(14M, result.TotalAmountWithoutPassDiscount);
+        }
+
         [Fact]
         public void FullPriceOrEmptyBasketGivesNoDiscountGroup()
         {

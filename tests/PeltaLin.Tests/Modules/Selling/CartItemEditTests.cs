@@ -39,13 +39,6 @@ namespace PeltaLin.Tests.Modules.Selling
             public IEnumerable<PrintTemplate> GetNewTicketTemplates(PrintTemplateType printType, PrintUseType? useType = null) => new PrintTemplate[0];
         }
 
-        // stands for a service the till maps but the tested paths never call
-        class Unused : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            public Unused(Type type) : base(type) { }
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg) => throw new NotSupportedException();
-        }
-
         private readonly string dir = Path.Combine(Path.GetTempPath(), "cart-" + Guid.NewGuid().ToString("N"));
         private readonly UserOptions userOptions = new UserOptions();
         private readonly ShoppingcartInstance cart;
@@ -61,19 +54,7 @@ namespace PeltaLin.Tests.Modules.Selling
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductRepository, ProductRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductExtendedPropertyRepository, ProductExtendedPropertyRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductTagRepository, ProductTagRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductBrandRepository, ProductBrandRepository>();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => userOptions);
-            // as the host maps them (041 ObjectsContainerConfig); its ProductServices is held in no part
-            // and the item edits do not use it
-            InstanceFactory.Current.MapDelegateIfExitReplace<IProductUnitRepository>(() => new ProductUnitRepository());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IProductBatchRepository>(() => new ProductBatchRepository());
-            InstanceFactory.Current.MapDelegateIfExitReplace<PeltaLin.Domain.Services.IProductServices>(() => (PeltaLin.Domain.Services.IProductServices)new Unused(typeof(PeltaLin.Domain.Services.IProductServices)).GetTransparentProxy());
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());
 
             Product(701, "Tea", 12.50M, 10);
@@ -133,7 +114,7 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.Equal(37.50M, cart.GetTotalAmount());
 
             // the price editor's rate mode and the remark editor set the line, then the cart checks
-            // out; the line comes back from the checkout with both
+            // out; the line comes back at 80% with both, and the cart total follows
             var line = Line(701);
             line.ManualPrice = null;
             line.ManualDiscount = 80;
@@ -145,6 +126,10 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.Equal(80M, Line(701).ManualDiscount);
             Assert.Equal("less ice", Line(701).Remark);
             Assert.Equal(3M, Line(701).Quantity);
+            Assert.Equal(10.00M, Line(701).PromotionalPrice);
+            Assert.Equal(30.00M, Line(701).PromotionalMoney);
+            Assert.Equal("ITEM_MANUAL_DISCOUNT", Line(701).DiscountDetails.Single().discountType);
+            Assert.Equal(30.00M, cart.GetTotalAmount());
         }
 
         [Fact]

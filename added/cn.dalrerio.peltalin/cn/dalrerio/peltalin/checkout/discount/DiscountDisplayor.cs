@@ -43,6 +43,10 @@ namespace cn.dalrerio.peltalin.checkout.discount
             {
                 return ruleName;
             }
+            if (model.DiscountModelType == DiscountModelType.MANUAL_DISCOUNT)
+            {
+                return "单品折扣";
+            }
             return model.DiscountModelType == DiscountModelType.ENTIRE_DISCOUNT ? "整单折扣" : model.DiscountModelType.ToString();
         }
 

@@ -8,8 +8,9 @@ namespace cn.dalrerio.peltalin.checkout.discount
 {
     /// <summary>
     /// Runs the discount rules over a context's basket and works out the order totals. The rules
-    /// held are the whole-order discount (EntireDiscountRule); other promotion kinds are held in
-    /// no part, so none is run.
+    /// held are the cashier's line changes (ManualDiscountRule) and, on the money they leave, the
+    /// whole-order discount (EntireDiscountRule); other promotion kinds are held in no part, so
+    /// none is run.
     /// </summary>
     public class DiscountService
     {
@@ -17,6 +18,7 @@ namespace cn.dalrerio.peltalin.checkout.discount
 
         private readonly IList<DiscountRule> rules = new List<DiscountRule>
         {
+            new ManualDiscountRule(),
             new EntireDiscountRule()
         };
 

@@ -36,6 +36,7 @@ namespace cn.dalrerio.peltalin.checkout.vo
         FULL_QUANTITY_DISCOUNT,
         GIFT,
         GROSS_PROFIT,
+        ITEM_MANUAL_DISCOUNT,
         ITEM_MANUAL_GIFT,
         JOINT_COMBINE,
         MEMBER_ORDER,

@@ -1,0 +1,160 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.WinClient.Product;
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// 商品服务：线上库存查询（写回本地库存）、SN码校验与按Uid查询商品经 JavaApi（RemoteServicePaths 中的路径），
+    /// 本地库存更新经 IProductRepository。
+    /// Written from its callers (the cart's online stock check before placing an order, the serial number
+    /// editor, AppointmentServices, UpdateProductsNotificationSubscriber; mapped by ObjectInitializer and
+    /// HostService's ObjectsContainerConfig). HostExtension's two ProductServices are the host's own stock
+    /// services with other members, not this interface. Members no built caller uses throw NotSupportedException.
+    /// </summary>
+    public class ProductServices : IProductServices, IBaseServices
+    {
+        /// <summary>
+        /// 查询商品线上库存；成功时写回本地商品库存（购物车随后按本地商品校验库存），失败时 msg 说明原因并返回 null。
+        /// </summary>
+        public List<ProductUidWithStock> QueryStockByProductUids(List<long> productUids, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryStockByProductUidsRequestModel, ApiResult<List<ProductUidWithStock>>>(RemoteServicePaths.QueryStockByProductUids, new QueryStockByProductUidsRequestModel() { productUids = productUids });
+                if (result.Status != ResponseStatus.Success)
+                {
+                    msg = result.GetMessage();
+                    if (string.IsNullOrEmpty(msg)) msg = "获取商品库存失败".Localize();
+                    LoggerFactory.GetLogger().ErrorAsync("QueryStockByProductUids:" + msg);
+                    return null;
+                }
+                var stocks = result.Data ?? new List<ProductUidWithStock>();
+                ModifyStockByProductIds(stocks);
+                return stocks;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("QueryStockByProductUids:获取商品库存出错", ex);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 校验SN码：返回已被其他商品线上使用（或无效）的SN码；查询失败时返回 null。
+        /// </summary>
+        public List<ProductSnErrorInfo> QueryProductSnVOs(List<string> snList)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryProductSnVOsRequest, ApiResult<List<ProductSnErrorInfo>>>(RemoteServicePaths.QueryProductSnVOs, new QueryProductSnVOsRequest() { productSns = snList });
+                if (result.Status == ResponseStatus.Success) return result.Data;
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductSnVOs:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductSnVOs:查询SN码出错", ex);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 查询商品(根据Uids查询)：服务器上的最新商品数据；失败时返回 null。
+        /// </summary>
+        public IEnumerable<Product> QueryProductByUids(List<long> uids)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryStockByProductUidsRequestModel, ApiResult<List<Product>>>(RemoteServicePaths.QueryByUids, new QueryStockByProductUidsRequestModel() { productUids = uids });
+                if (result.Status == ResponseStatus.Success) return result.Data;
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductByUids:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductByUids:查询商品出错", ex);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 更新本地库存
+        /// </summary>
+        public bool ModifyStockByProductIds(List<ProductUidWithStock> productUidWithStocks)
+        {
+            var dictPS = new Dictionary<long, decimal>();
+            foreach (var item in productUidWithStocks)
+            {
+                dictPS[item.productUid] = item.stock;
+            }
+            return ObjectsContainer.GetObject<IProductRepository>().ModifyStockByProductId(dictPS);
+        }
+
+        public void ResetBarcodeRule() { throw new NotSupportedException("ResetBarcodeRule"); }
+
+        public string BuildEAN13(string storeCode = "") { throw new NotSupportedException("BuildEAN13"); }
+
+        public string BuildEAN8(string storeCode = "") { throw new NotSupportedException("BuildEAN8"); }
+
+        public string BuildWeightProductCode(string storeCode) { throw new NotSupportedException("BuildWeightProductCode"); }
+
+        public Product QueryProductByUid(long uid) { throw new NotSupportedException("QueryProductByUid"); }
+
+        public bool ModifyStockByProductId(Dictionary<long, decimal> dictPS) { throw new NotSupportedException("ModifyStockByProductId"); }
+
+        public List<ProductUidWithStock> QueryStockByProductUids(List<long> productUids) { throw new NotSupportedException("QueryStockByProductUids"); }
+
+        public Product QueryProductAndModifyStockByUid(long uid) { throw new NotSupportedException("QueryProductAndModifyStockByUid"); }
+
+        public bool UpdateProductPresetPricesFromRemote() { throw new NotSupportedException("UpdateProductPresetPricesFromRemote"); }
+
+        public ProductColorSizeBase QueryProductColorSizeBaseByName(ProductColorSizeBase model) { throw new NotSupportedException("QueryProductColorSizeBaseByName"); }
+
+        public ProductColorSizeBase AddProductColorSizeBaseByName(ProductColorSizeBase model) { throw new NotSupportedException("AddProductColorSizeBaseByName"); }
+
+        public bool AddProduct(List<Product> products, int? coverUnits, out string msg) { throw new NotSupportedException("AddProduct"); }
+
+        public bool UpdateProductPrice(List<UpdateSellPriceItem> list) { throw new NotSupportedException("UpdateProductPrice"); }
+
+        public bool EstimateProductStock(EstimateProductStockRequestModel estimateProductStockRequestModel, out string msg) { throw new NotSupportedException("EstimateProductStock"); }
+
+        public bool UpdateCateHaveStock(UpdateCateHaveStock updateCateHaveStocks, out string msg) { throw new NotSupportedException("UpdateCateHaveStock"); }
+
+        public bool UpdateCateSellStateToNormalAndUpdateStock(UpdateCateSellStateToNormalAndUpdateStock updateCateSellStateToNormalAndUpdateStock, out string msg) { throw new NotSupportedException("UpdateCateSellStateToNormalAndUpdateStock"); }
+
+        public bool UpdateProductBacths() { throw new NotSupportedException("UpdateProductBacths"); }
+
+        public SdkProductGuess GuessProduct(string barCode) { throw new NotSupportedException("GuessProduct"); }
+
+        public bool AdjustProductPrice(AdjustProductPriceRequestModel adjustProductPriceRequestModel, out string msg) { throw new NotSupportedException("AdjustProductPrice"); }
+
+        public bool IsPackageItemAllNotStock(long promotionComboGroupUId) { throw new NotSupportedException("IsPackageItemAllNotStock"); }
+
+        public bool CheckPriceSchedulePrice(long productUid, decimal newPrice, out string msg) { throw new NotSupportedException("CheckPriceSchedulePrice"); }
+
+        public IEnumerable<QueryProductCollectReponseDetail> QueryProductCollect(QueryProductCollectRequest request) { throw new NotSupportedException("QueryProductCollect"); }
+
+        public bool UpdateProductCollect(UpdateProductCollectRequest request) { throw new NotSupportedException("UpdateProductCollect"); }
+
+        public string GetMixedUnitQuantity(decimal baseUnitQuantity, List<ProductUnitExchange> unitExchangeList, bool withUnit = true) { throw new NotSupportedException("GetMixedUnitQuantity"); }
+
+        public bool CheckProductIsStopSelling(List<Product> products, out string msg) { throw new NotSupportedException("CheckProductIsStopSelling"); }
+
+        public string GetProductAttributePackage(List<ProductAttributePackage> productAttributePackages, long packUid) { throw new NotSupportedException("GetProductAttributePackage"); }
+
+        public string GetProductAttributePackage(ProductAttributePackage productAttributePackages) { throw new NotSupportedException("GetProductAttributePackage"); }
+
+        public void GetFlavorProductStock(List<TicketItem> ticketItems, Dictionary<long, decimal> pStocks, bool isRefund, Dictionary<string, decimal> productUnitExchange) { throw new NotSupportedException("GetFlavorProductStock"); }
+
+        public bool UpdateProductTablesData() { throw new NotSupportedException("UpdateProductTablesData"); }
+
+        public bool IsProductSellOffForDisplay(Product product) { throw new NotSupportedException("IsProductSellOffForDisplay"); }
+
+        public bool QueryByBarcodeOrExtCodes(string code, out string msg) { throw new NotSupportedException("QueryByBarcodeOrExtCodes"); }
+    }
+}
