@@ -26,7 +26,6 @@ namespace PeltaLin.ExpressServiceManageModule
             MenuRegisterManager.Create(LocalizeExtensions.Localize("邮寄管理"), MenuIds.ExpressServiceManage, MenuCategory.ToolButton)
 
                 .AddIndustryVersion(IndustryVersion.All, SecondIndustryVersion.Normal)   //该模块可用版本
-                .DisplayInMainMenu(false)             //是否在主菜单显示(如果不显示则该菜单不是业务菜单，且不会自动保存)
                 .DisplayInShortcut(false)             //是否允许加入快捷功能
                 .SetDataReport(DataReportKey.邮寄管理菜单)
                 .SetImage("\xE71D", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_ExpressServiceManage.png")

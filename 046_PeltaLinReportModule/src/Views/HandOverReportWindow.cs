@@ -48,11 +48,11 @@ public partial class HandOverReportWindow : WindowEx
             {
                 // The close hotkey follows the same path as the title bar's back button, giving a
                 // Cancel result.
-                closeKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.Close, delegate
+                closeKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.Cancel, delegate
                 {
                     Btn_Close(null, null);
                 });
-                showSaleProductKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.ShowSaleProduct, handOverReportPageViewModel.ShowSaleProductCommand);
+                showSaleProductKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.SaleProductReport, handOverReportPageViewModel.ShowSaleProductCommand);
                 if (closeKeyInfo != null)
                 {
                     this.AddShortcutKeyPreview(closeKeyInfo);

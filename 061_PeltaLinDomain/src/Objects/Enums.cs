@@ -273,6 +273,7 @@ namespace PeltaLin.Domain.Objects
         DailySummary = 40,
         Distributer = 41,
         BeverageDeposit = 42,
+        WebOrderMsg = 43,
         ProductOrderEntry = 51,
         FastTransScale = 52,
         LabelPriceTag = 53,
@@ -447,6 +448,10 @@ namespace PeltaLin.Domain.Objects
          /// </summary>
          [EnumDescription("饿了么拒绝配送", 3)]
          OrderDeliveryDowngrade = 3013,
+         [EnumDescription("接单通知", 3)] OrderNotice = 3014,
+         [EnumDescription("配送通知", 3)] DispatchingNotice = 3015,
+         [EnumDescription("网单消息提醒", 3)] NetOrderMgsNotice = 3016,
+         [EnumDescription("网单异常提醒", 3)] NetOrderOrderExceptionNotice = 3017,
 
         #endregion
 
@@ -508,5 +513,6 @@ namespace PeltaLin.Domain.Objects
         #endregion
         Miscellaneous_Common = 18001,
         Miscellaneous_Error = 18002,
+        [EnumDescription("顾客取酒通知", 18)] RequestForBev = 18003,
     }
 }

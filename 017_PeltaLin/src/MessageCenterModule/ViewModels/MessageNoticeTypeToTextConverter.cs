@@ -52,39 +52,39 @@ namespace PeltaLin.MessageCenterModule.ViewModels
 
             switch (messageNoticeType)
             {
-                case MessageNoticeType.StockAlert:
+                case MessageNoticeType.InventoryWarning:
                     return "库存预警".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.BillFlow:
+                case MessageNoticeType.ProductTransfer:
                     return "货流通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.OnlineOrder:
+                case MessageNoticeType.WebOrder:
                     return "网络订单".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.SelfOrder:
+                case MessageNoticeType.SelfServiceOrder:
                     return "自助订单".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.PriceAdjustment:
+                case MessageNoticeType.ProductPriceSchedule:
                     return "调价单".Localize("PeltaLin.MessageCenterModule"); ;
-                case MessageNoticeType.Reservation:
+                case MessageNoticeType.Appointment:
                     return "预约".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.Telegram:
+                case MessageNoticeType.Phonicubox:
                     return "来电通".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.CakeArtistHouse:
+                case MessageNoticeType.CrossStorePrint:
                     return "裱花间通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.Credit:
+                case MessageNoticeType.ChargeOrder:
                     return "挂账".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.Peltalin:
+                case MessageNoticeType.PeltaLinNotice:
                     return "银豹通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.OrderingReminder:
+                case MessageNoticeType.ProductRequest:
                     return "订货提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.PrintingMsg:
+                case MessageNoticeType.PrintMessage:
                     return "打印消息".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.DetailedPlate:
+                case MessageNoticeType.MingDangCanPan:
                     return "明档餐盘".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.ServiceCall:
+                case MessageNoticeType.ServiceBell:
                     return "服务呼叫".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeType.SemiFinishedProduct:
                     return "生产制作".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.ReceiptMsg:
+                case MessageNoticeType.Host:
                     return "主机通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeType.BeverageDepositMessage:
+                case MessageNoticeType.TakeOutRemind:
                     return "酒水寄存".Localize("PeltaLin.MessageCenterModule");
                 // Unmapped types return the original input, not the parsed enum, so the display
                 // matches what was bound.
@@ -146,35 +146,35 @@ namespace PeltaLin.MessageCenterModule.ViewModels
 
             switch (messageNoticeSubType)
             {
-                case MessageNoticeSubType.RequisitionOrder:
+                case MessageNoticeSubType.TransferOrder:
                     return "调货单".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.GoodsPurchaseOrder:
-                    return "进货单".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeSubType.PurchaseOrder:
+                    return "进货单".Localize("PeltaLin.MessageCenterModule");
+                case MessageNoticeSubType.RequestOrder:
                     return "订货单".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.AllocationRefundOrder:
+                case MessageNoticeSubType.StockFlowOutReturnNotify:
                     return "调拨退货出库单".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.RefuseAllocationRefundNotice:
+                case MessageNoticeSubType.RefuseStockFlowOutReturnNotify:
                     return "拒绝调拨退货通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.PrintingStatus:
+                case MessageNoticeSubType.PrintFailedMessage:
                     return "打印失败提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.SemiFinishedProductTipAdvanceNotice:
+                case MessageNoticeSubType.SemiFinishedRemind:
                     return "半成品提前提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.SemiFinishedProductTipOnTimeNotice:
+                case MessageNoticeSubType.SemiFinishedOverdueRemind:
                     return "半成品到时提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.ReceiptMsgClientNotice:
+                case MessageNoticeSubType.HostSyncMessage:
                     return "主机消息提醒".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeSubType.RequestForBev:
                     return "顾客取酒通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.Normal:
+                case MessageNoticeSubType.Default:
                     return "默认".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeSubType.OrderNotice:
                     return "接单通知".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeSubType.DispatchingNotice:
                     return "配送通知".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.NetOrderOrderRemindNotice:
+                case MessageNoticeSubType.ProductOrderAppointmentNotice:
                     return "预约网单时间提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageNoticeSubType.NetOrderCancelOrderNotice:
+                case MessageNoticeSubType.CancelNetworkOrder:
                     return "网单取消订单通知".Localize("PeltaLin.MessageCenterModule");
                 case MessageNoticeSubType.NetOrderMgsNotice:
                     return "网单消息提醒".Localize("PeltaLin.MessageCenterModule");

@@ -24,13 +24,13 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             {
                 case MessageState.All:
                     return "全部".Localize("PeltaLin.MessageCenterModule");
-                case MessageState.WaitToProcess:
+                case MessageState.Todo:
                     return "待处理".Localize("PeltaLin.MessageCenterModule");
-                case MessageState.WaitToRemind:
+                case MessageState.Pending:
                     return "待提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageState.Delayed:
+                case MessageState.Scheduled:
                     return "延迟提醒".Localize("PeltaLin.MessageCenterModule");
-                case MessageState.Remind:
+                case MessageState.Notified:
                     return "已提醒未处理".Localize("PeltaLin.MessageCenterModule");
                 case MessageState.Processed:
                     return "已处理".Localize("PeltaLin.MessageCenterModule");
@@ -54,10 +54,10 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             text = text.Trim();
 
             if (text == "全部".Localize("PeltaLin.MessageCenterModule")) return MessageState.All;
-            else if (text == "待处理".Localize("PeltaLin.MessageCenterModule")) return MessageState.WaitToProcess;
-            else if (text == "待提醒".Localize("PeltaLin.MessageCenterModule")) return MessageState.WaitToRemind;
-            else if (text == "延迟提醒".Localize("PeltaLin.MessageCenterModule")) return MessageState.Delayed;
-            else if (text == "已提醒未处理".Localize("PeltaLin.MessageCenterModule")) return MessageState.Remind;
+            else if (text == "待处理".Localize("PeltaLin.MessageCenterModule")) return MessageState.Todo;
+            else if (text == "待提醒".Localize("PeltaLin.MessageCenterModule")) return MessageState.Pending;
+            else if (text == "延迟提醒".Localize("PeltaLin.MessageCenterModule")) return MessageState.Scheduled;
+            else if (text == "已提醒未处理".Localize("PeltaLin.MessageCenterModule")) return MessageState.Notified;
             else if (text == "已处理".Localize("PeltaLin.MessageCenterModule")) return MessageState.Processed;
             else if (text == "已忽略".Localize("PeltaLin.MessageCenterModule")) return MessageState.Ignored;
             else return null;

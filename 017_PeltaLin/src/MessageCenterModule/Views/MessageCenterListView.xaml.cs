@@ -29,7 +29,7 @@ namespace PeltaLin.MessageCenterModule.Views
         /// </summary>
         private void btnArrival_Click(object sender, RoutedEventArgs e)
         {
-            MenuRegisterManager.GetMenuCommand(MenuIds.ArrivalManagement)?.Command?.Execute(null);
+            MenuRegisterManager.GetMenuCommand(MenuIds.Arrival)?.Command?.Execute(null);
         }
 
     }

@@ -14,9 +14,9 @@ namespace PeltaLin.Tests.Modules.BackOffice
     using ApiResult = PeltaLin.Domain.Objects.ApiResult;
     using IApiSignature = PeltaLin.Domain.Services.IApiSignature;
 
-    // WriteOffServices as the write-off module maps and the WriteOff view models call it. The Domain
-    // store-API client (IStoreApiServices) is held in no part, so the test maps a double at that
-    // seam: it records the path and the JSON body and answers with the reply JSON given.
+    // WriteOffServices as the write-off module maps and the WriteOff view models call it. The store
+    // back end is not here, so the test maps a double at the store-API client (IStoreApiServices):
+    // it records the path and the JSON body and answers with the reply JSON given.
     public class WebOrderWriteOffTests : IDisposable
     {
         private readonly StoreApi api = new StoreApi();
@@ -70,7 +70,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
             Assert.Null(service.QueryBargainOrderDetail(13));
         }
 
-        private class StoreApi : IStoreApiServices
+        // also used by ExpressServiceAddressListTests (order API)
+        internal class StoreApi : IStoreApiServices
         {
             public string Reply;
             public readonly List<string> Paths = new List<string>();
@@ -90,7 +91,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
             public string DoJavaApiRequestForH5(string apiPath, string content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) { throw new NotSupportedException(); }
             public string DoStoreApiRequestForH5(string apiPath, string content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) { throw new NotSupportedException(); }
             public TResult DoStoreApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { throw new NotSupportedException(); }
-            public TResult DoOrderApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { throw new NotSupportedException(); }
+            public TResult DoOrderApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { return DoJavaApiRequest<TApiModel, TResult>(apiPath, content, timeout, ref cancel); }
             public TResult DoCouponServiceApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { throw new NotSupportedException(); }
             public TResult DoPCCServiceApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { throw new NotSupportedException(); }
             public TResult DoKDSServiceApiRequest<TApiModel, TResult>(string apiPath, TApiModel content, int timeout, ref Delegate cancel, int gzipLimitSize = 5120, int setRetryTimes = 2, bool disableDispatchAreaDomains = false) where TApiModel : BaseApiModel where TResult : ApiResult, new() { throw new NotSupportedException(); }

@@ -41,7 +41,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
         {
             var printHistoryRepository = ObjectsContainer.GetObject<IPrintHistoryRepository>();
             var isExistPrintError = printHistoryRepository.IsExistFailedPrintHistory();
-            MenuRegisterManager.SetMenuProperty(MenuIds.KitchenViewOrderQuery, "PrintError", isExistPrintError);
+            MenuRegisterManager.SetMenuProperty(MenuIds.MessageCenter, "PrintError", isExistPrintError);
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
 
             // The flag is set before the message is built, so the menu shows the error even if
             // building or publishing the message throws.
-            MenuRegisterManager.SetMenuProperty(MenuIds.KitchenViewOrderQuery, "PrintError", true);
+            MenuRegisterManager.SetMenuProperty(MenuIds.MessageCenter, "PrintError", true);
             var bodyStringBuild = new StringBuilder();
             //添加客户端
             bodyStringBuild.AppendLine(String.Format(LocalizeExtensions.Localize("客户端版本： {0}"), PosClientContext.ApplicationVersion));
@@ -117,7 +117,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
             var notificationService = InstanceFactory.Current.GetInstance<INotificationService>();
             if (notificationService == null) return;
 
-            MenuRegisterManager.SetMenuProperty(MenuIds.KitchenViewOrderQuery, "PrintError", true);
+            MenuRegisterManager.SetMenuProperty(MenuIds.MessageCenter, "PrintError", true);
             var bodyStringBuild = new StringBuilder();
             //添加客户端
             bodyStringBuild.AppendLine(String.Format(LocalizeExtensions.Localize("客户端版本： {0}"), PosClientContext.ApplicationVersion));

@@ -16,6 +16,7 @@ namespace PeltaLin.Domain.Objects
         public class Ticket
         {
             public TicketSourceOrderInfo sourceOrderInfo { get; set; }
+            public long customerUid { get; set; }
         }
 
         /// <summary>
