@@ -50,6 +50,10 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IProductRepository, ProductRepository>();
             ObjectsContainer.Map<ICateRepository, CateRepository>();
             ObjectsContainer.Map<IProductServices, ProductServices>();
+            ObjectsContainer.Map<ICustomerServices, CustomerServices>();
+            ObjectsContainer.Map<ICutsomerRepository, CutsomerRepository>();
+            ObjectsContainer.Map<ICustomerPassProductRepository, CustomerPassProductRepository>();
+            ObjectsContainer.Map<ICashCouponRepository, CashCouponRepository>();
             ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
             ObjectsContainer.Map<IProductUnitRepository, ProductUnitRepository>();
             ObjectsContainer.Map<IProductBatchRepository, ProductBatchRepository>();
@@ -66,6 +70,9 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IProductPriceRepository, ProductPriceRepository>();
             ObjectsContainer.Map<IProductTagMappingRepository, ProductTagMappingRepository>();
             ObjectsContainer.Map<IStoreProductEditableRangeSettingRepository, StoreProductEditableRangeSettingRepository>();
+            ObjectsContainer.Map<IPromotionRuleRepository, PromotionRuleRepository>();
+            ObjectsContainer.Map<ICouponServices, CouponServices>();
+            ObjectsContainer.Map<ITicketServices, TicketServices>();
         }
     }
 }

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.Linq;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Infrastructure.Data.Sqlite;
+using PeltaLin.Infrastructure.Extensions;
+
+namespace PeltaLin.Domain.Repositories.Implementations
+{
+    /// <summary>
+    /// The synced promotion rules (table promotionRule), read by uid with the columns the promotion
+    /// providers read (name, type, useType, forCustomer, dates, cron, paymethods, modes). Written
+    /// from its callers: the cart's combo groups and the payment surcharge ask for one rule, the
+    /// receipt's discount detail for the names of several. A lookup by uid takes the rule as stored
+    /// (a disabled or ended rule still names the discounts already made under it). The remaining
+    /// interface members are called by no built file.
+    /// </summary>
+    public class PromotionRuleRepository : IPromotionRuleRepository
+    {
+        private const int BatchSize = 500;
+
+        public PromotionRule GetPromotionRuleByUId(long uId)
+        {
+            return GetPromotionRuleByIds(new List<long> { uId }).FirstOrDefault();
+        }
+
+        public IEnumerable<PromotionRule> GetPromotionRuleByIds(List<long> uIds)
+        {
+            var result = new List<PromotionRule>();
+            if (uIds == null || uIds.Count == 0)
+            {
+                return result;
+            }
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    var uids = uIds.Distinct().ToList();
+                    for (int start = 0; start < uids.Count; start += BatchSize)
+                    {
+                        var parameters = uids.Skip(start).Take(BatchSize).Select((uid, i) => new SQLiteParameter("@uId" + i, uid)).ToArray();
+                        string sql = "SELECT * FROM promotionRule WHERE uId IN (" + string.Join(",", parameters.Select(p => p.ParameterName)) + ")";
+                        result.AddRange(conn.GetDataTable(sql, parameters).ToObjects(Create));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync($"根据编号获取促销规则失败：{ex}");
+            }
+            return result;
+        }
+
+        private static PromotionRule Create(DataRow row)
+        {
+            var modes = row.GetValue<string>("modes");
+            return new PromotionRule
+            {
+                UId = row.GetValue<long>("uId"),
+                Name = row.GetValue<string>("name"),
+                Type = row.GetValue<string>("type"),
+                RealType = row.GetValue<string>("type"),
+                UseType = row.GetValue<int>("useType"),
+                ForCustomer = row.GetValue<int>("forCustomer"),
+                CronExpression = row.GetValue<string>("cronExpression"),
+                StartDateTime = row.GetValue<DateTime>("startDatetime"),
+                EndDateTime = row.GetValue<DateTime>("endDatetime"),
+                ExcludeDateTime = row.GetValue<string>("excludeDateTime"),
+                EnjoyCustomerDiscount = row.GetValue<int>("enjoyCustomerDiscount") == 1,
+                Paymethods = row.GetValue<string>("paymethods"),
+                Modes = string.IsNullOrEmpty(modes) ? null : modes.Split(',').ToList()
+            };
+        }
+
+        public bool AddPromotionRule(PromotionRule promotionRule, ISqliteUnitOfWork unitOfWork = null)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool AddPromotionRuleList(List<PromotionRule> promotionRuleList)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool ModifyPromotionRule(PromotionRule pRule)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public decimal? GetPromotionProductDiscountByUId(long productUid)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public IEnumerable<PromotionRule> GetPromotionRuleByPromotionCouponUIds(List<long> uIds)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public IEnumerable<PromotionRule> GetPromotionRuleForScale()
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public IEnumerable<PromotionRule> GetAllPromotionRule()
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public void RefreshCache(string syncEntityName)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+    }
+}

@@ -1,0 +1,233 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Data.Log;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// 会员服务：会员附加信息、按Uid/支付宝UserId查询会员、线上单据详情经 JavaApi（RemoteServicePaths 中的路径），
+    /// 会员次卡可用性经 ValidateCustomerPassProductServices，会员生日为本地计算。
+    /// Written from its callers (PosTouch's CustomerManagerEx and the cart: attached info and its refresh onto the
+    /// member, which the checkout reads as ValidateCustomerPassProducts; PaymentModule: member birthday, Alipay NFC
+    /// member; ExpressServiceManage: online sale and its member). Mapped by ObjectInitializer and HostService's
+    /// ObjectsContainerConfig. Members no built caller uses throw NotSupportedException.
+    /// </summary>
+    public class CustomerServices : ICustomerServices, IBaseServices
+    {
+        /// <summary>
+        /// 按uid查询会员信息；请求失败时返回服务器的结果（data 为空），出错时返回 null。
+        /// </summary>
+        public CustomerFullInfoResult QueryCustomerByUid(long customrUid, int needFullInfo)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<CustomerFullInfoRequest, CustomerFullInfoResult>(RemoteServicePaths.QueryCustomerByUid, new CustomerFullInfoRequest() { customrUid = customrUid, needFullInfo = needFullInfo }, 8000);
+                if (result.Status != ResponseStatus.Success)
+                {
+                    LoggerFactory.GetLogger().ErrorAsync("QueryCustomerByUid:" + result.GetMessage());
+                }
+                return result;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryCustomerByUid:查询会员出错", ex);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 查询会员附加信息（次卡、购物卡、优惠券等，按请求的 need* 标记）；失败时 msg 为服务器的原因，result 为 null。
+        /// </summary>
+        public bool QueryAttachedInfo(QueryAttachedInfoRequestModel queryAttachedInfoRequestModel, out CustomerAttachedInfo result, out string msg)
+        {
+            result = null;
+            try
+            {
+                var response = this.DoJavaApiRequest<QueryAttachedInfoRequestModel, QueryAttachedInfoResponseModel>(RemoteServicePaths.QueryAttachedInfo, queryAttachedInfoRequestModel, 8000);
+                if (response.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    result = response.data;
+                    return true;
+                }
+                msg = response.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "查询会员附加信息失败";
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+            }
+            LoggerFactory.GetLogger().ErrorAsync("QueryAttachedInfo:" + msg);
+            return false;
+        }
+
+        /// <summary>
+        /// 按会员的附加信息（AttachedInfoResult）刷新会员：次卡可用性（结账读取 ValidateCustomerPassProducts）。
+        /// </summary>
+        public void RefreshAttachedInfo(Customer customer)
+        {
+            if (customer?.AttachedInfoResult == null) return;
+            RefreshValidateCustomerPassProducts(customer);
+        }
+
+        /// <summary>
+        /// 线上校验会员附加信息中的次卡，结果放到 customer.ValidateCustomerPassProducts；没有次卡时为空列表，校验失败时为 null。
+        /// </summary>
+        public void RefreshValidateCustomerPassProducts(Customer customer)
+        {
+            var uids = (customer.AttachedInfoResult?.customerPassProducts ?? new List<CustomerPassProduct>()).Select(o => o.Uid).Distinct().ToList();
+            if (uids.Count == 0)
+            {
+                customer.ValidateCustomerPassProducts = new List<ValidateCustomerPassProduct>();
+                return;
+            }
+            customer.ValidateCustomerPassProducts = new ValidateCustomerPassProductServices().ValidateCustomerPassProduct(new ValidateCustomerPassProductRequest() { customerUid = customer.UId, customerPassProductUids = uids });
+        }
+
+        /// <summary>
+        /// 查询线上单据详情（可要求返回明细Uid）；失败时 msg 为服务器的原因并返回 null。
+        /// </summary>
+        public TicketAddRequestModel.Ticket GetTicketItemHistory(QueryTicketDetailRequestModel requestModel, out string msg)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryTicketDetailRequestModel, ApiResult<TicketAddRequestModel.Ticket>>(RemoteServicePaths.QueryTicketDetails, requestModel);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    return result.Data;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "查询单据详情失败";
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+            }
+            LoggerFactory.GetLogger().ErrorAsync("GetTicketItemHistory:" + msg);
+            return null;
+        }
+
+        /// <summary>
+        /// 支付宝刷脸/NFC：按支付宝UserId与会员模板查询会员；失败时 msg 为服务器的原因（收银员会看到），customer 为 null。
+        /// </summary>
+        public bool QueryCustomerByAliUserId(string alipayUId, string templateId, out Customer customer, out string msg)
+        {
+            customer = null;
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryCustomerByAliUserIdRequestModel, CustomerFullInfoResult>(RemoteServicePaths.QueryCustomerByAliUserId, new QueryCustomerByAliUserIdRequestModel() { aliUserId = alipayUId, templateId = templateId }, 8000);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    customer = result.data;
+                    return true;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "查询支付宝会员失败";
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+            }
+            LoggerFactory.GetLogger().ErrorAsync("QueryCustomerByAliUserId:" + msg);
+            return false;
+        }
+
+        /// <summary>
+        /// 本地计算会员今天是否生日：公历生日的月日，或农历生日的农历月日（闰月按所闰之月）与今天相同。
+        /// </summary>
+        public bool IsMemberBirthday(Customer customer)
+        {
+            if (customer == null) return false;
+            var today = DateTime.Today;
+            if (customer.Birthday.HasValue && customer.Birthday.Value.Month == today.Month && customer.Birthday.Value.Day == today.Day)
+            {
+                return true;
+            }
+            var lunarBirthday = customer.LunarBirthday;
+            if (!lunarBirthday.HasValue) return false;
+            var calendar = new ChineseLunisolarCalendar();
+            int month = calendar.GetMonth(today);
+            int leapMonth = calendar.GetLeapMonth(calendar.GetYear(today));
+            if (leapMonth > 0 && month >= leapMonth) month--;
+            return lunarBirthday.Value.Month == month && lunarBirthday.Value.Day == calendar.GetDayOfMonth(today);
+        }
+
+        public CustomerFaceManageResult CustomerFaceManage(byte[] bmpBytes, CustomerFaceLogin customer, bool isAdd = true, bool isDetect = false) { throw new NotSupportedException(); }
+        public bool QueryCustomerByUid(long customrUid, int needFullInfo, out Customer customer, out string msg) { throw new NotSupportedException(); }
+        public IEnumerable<NeedRemindCycleProductItem> QueryPeriodicConsumptionRemind(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
+        public bool AddServiceProject(AddServiceProjectRequestModel data, out string msg) { throw new NotSupportedException(); }
+        public IEnumerable<QueryAddServiceProject> QueryCustomerServiceProjects(long customerUId, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
+        public IEnumerable<CustomerCategory> GetCustomerCategories() { throw new NotSupportedException(); }
+        public CustomerCategory GetCustomerCategory(CustomerCategoryRequestModel requestModel) { throw new NotSupportedException(); }
+        public IEnumerable<Customer> QueryBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
+        public IEnumerable<Customer> QueryLunarBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
+        public IEnumerable<CustomerBabyDto> QueryBabyBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
+        public IEnumerable<CustomerPetDto> QueryPetBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
+        public List<CustomerTag> RefreshCustomerTag(Customer customer) { throw new NotSupportedException(); }
+        public List<CouponDto> RefreshCustomerCoupons(Customer customer) { throw new NotSupportedException(); }
+        public List<CouponDto> RefreshCustomerCoupons(Customer customer, List<CouponCode> couponCodes) { throw new NotSupportedException(); }
+        public List<CashCouponDto> RefreshCustomerCashCoupons(Customer customer) { throw new NotSupportedException(); }
+        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer) { throw new NotSupportedException(); }
+        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer, List<ShoppingCard> shoppingCards) { throw new NotSupportedException(); }
+        public bool RefundCustomerPassProduct(RefundCustomerPassProductRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public SuggestionRefundBalanceResponseData GetSuggestionRefundBalanceResponseData(QueryCustomerByUidRequestModel model) { throw new NotSupportedException(); }
+        public bool CustomerPayUpgradeCategory(PayUpGradeCategory payUpGradeCategory) { throw new NotSupportedException(); }
+        public IEnumerable<QueryNeedRemindServiceProjectItem> QueryNeedRemindServiceProjects(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
+        public bool BuyGiftPackage(BuyGiftPackageRequestModel buyGiftPackageRequestModel, out string msg) { throw new NotSupportedException(); }
+        public IEnumerable<QueryCardUsagePageResponseModel> QueryCardUsagePage(QueryCardUsagePageRequestModel model, out int count) { throw new NotSupportedException(); }
+        public bool CustomerCameraCoverSave(CustomerCameraRequest customerCamera) { throw new NotSupportedException(); }
+        public CustomerCameraDto QueryCustomerCameras(QueryCustomerCameraRequest queryCustomerCameraRequest) { throw new NotSupportedException(); }
+        public bool UpdateCustomerNumber(long customerUid, string customerNumber, out string msg) { throw new NotSupportedException(); }
+        public ApiResult AddCustomer(AddCustomerRequest addCustomerRequest) { throw new NotSupportedException(); }
+        public IEnumerable<QueryCustomerNeedRemindTicketResponseModel> QueryVaccineProjects(long customerUId, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
+        public bool ExtendExpireDate(ExtendExpireDateRequestModel extendExpireDateRequestModel, out string msg) { throw new NotSupportedException(); }
+        public bool AddOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
+        public bool RefundOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
+        public IEnumerable<QueryCustomerDisctountTicket> QueryCustomerDisctountTickets(QueryCustomerDisctountTicketsRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool CheckCustomer(Customer customer, out string msg) { throw new NotSupportedException(); }
+        public void RefreshCustomerPromotionLimits(Customer customer) { throw new NotSupportedException(); }
+        public QueryCustomerHistoryTicketResponseModel GetCustomerTicketHistory(QueryCustomerHistoryTicketRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public QueryCustomerHistoryTicketSimpleDetailsResponeModel GetCustomerTicketSimpleDetailsHistory(QueryCustomerHistoryTicketSimpleDetailsRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
+        public List<RechargeDetails> QueryCustomerRechargeLogDetails(long customerUId, out string msg) { throw new NotSupportedException(); }
+        public bool RechargeRefundValidate(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg) { throw new NotSupportedException(); }
+        public bool RechargeRefund(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg) { throw new NotSupportedException(); }
+        public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
+        public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
+        public Customer SyncCustomerInfo(string customerNumber, out string msg) { throw new NotSupportedException(); }
+        public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message) { throw new NotSupportedException(); }
+        public bool BuyPrivilegeCard(BuyPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool ActivatePrivilegeCard(ActivatePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool ExtendPrivilegeCard(ExtendPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool RefundPrivilegeCard(RefundPrPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool UpgradePrivilegeCard(UpgradePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool SendConsumeSmsValidateCode(long customerUId, long uid, out string msg) { throw new NotSupportedException(); }
+        public bool CheckConsumeSmsValidateCode(long customerUId, long uid, string validateCode, out string msg) { throw new NotSupportedException(); }
+        public bool CardToCardTransferCoupon(CardToCardTransferCouponRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool ReportTheLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool CancelTheReportOfLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public List<CustomerPrivilegeCard> QueryCustomerPrivilegeCard(long cusotmerId, out string msg) { throw new NotSupportedException(); }
+        public bool DelCustomerKinShip(DelCustomerKinShipRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool AddOrUpdateCustomerKinShip(CustomerKinShipRequestModel model, bool isNew, out string msg) { throw new NotSupportedException(); }
+        public CustomerPassProduct QueryCustomerPassProductDetailByUid(QueryCustomerPassProductDetailByUidRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public List<ExpireDateChangeLog> QueryExpireDateChangeLogsByCustomerUid(QueryExpireDateChangeLogsByCustomerUid requestModel, out string msg) { throw new NotSupportedException(); }
+        public List<PayUpgradeCategoryLog> QueryPayUpgradeCategoryLogs(QueryPayUpgradeCategoryLogRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public CustomerPayUpgradeDetail QueryCustomerPayUpgradeDetail(QueryCustomerPayUpgradeDetailRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool RefundPayUpgradeValidate(RefundPayUpgradeValidateRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool RefundPayUpgrade(RefundPayUpgradeValidateRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool TransferCardBalanceToCustomer(TransferCardBalanceToCustomerRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool CardToCardRecharge(CardToCardRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
+        public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
+        public bool BuyPrivilegeCardValidate(BuyPrivilegeCardValidateRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
+        public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
+        public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
+    }
+}

@@ -1,0 +1,164 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Objects.Tickets;
+using PeltaLin.Infrastructure.Data.Log;
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// 订单服务：牌号（桌位号）经取号服务（RemoteServicePaths.GenerateOrderTableNumber）生成。
+    /// Written from its callers: the online brand number of OnlineBrandService (Domain and
+    /// PaymentModule) for a ticket and for a web order; mapped by ObjectInitializer and HostService's
+    /// ObjectsContainerConfig. ConvertRequestToTicket (ExpressServiceManage's OrderViewModel) is not
+    /// written: the built TicketAddRequestModel.Ticket holds only sourceOrderInfo and customerUid,
+    /// none of the ticket's own fields, items or payments it would convert. Members no built caller
+    /// uses throw NotSupportedException.
+    /// </summary>
+    public class TicketServices : ITicketServices
+    {
+        /// <summary>
+        /// 按小票号生成牌号；失败时 msg 说明原因并返回 false（调用方按本地规则取号）。
+        /// </summary>
+        public bool GenerateOrderTableNumber(string ticketSn, out string brandNumber, out string msg)
+        {
+            return GenerateOrderTableNumber(new GenerateOrderTableNumberRequestModel() { sn = ticketSn }, out brandNumber, out msg);
+        }
+
+        /// <summary>
+        /// 按网单号与订单来源（外卖平台）生成牌号；失败时 msg 说明原因并返回 false。
+        /// </summary>
+        public bool GenerateOrderTableNumber(string orderNo, string orderSource, out string brandNumber, out string msg)
+        {
+            return GenerateOrderTableNumber(new GenerateOrderTableNumberRequestModel() { webNo = orderNo, deliveryPlatform = orderSource }, out brandNumber, out msg);
+        }
+
+        private bool GenerateOrderTableNumber(GenerateOrderTableNumberRequestModel request, out string brandNumber, out string msg)
+        {
+            brandNumber = string.Empty;
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoOrderNumberApiRequest<GenerateOrderTableNumberRequestModel, ApiResult<string>>(RemoteServicePaths.GenerateOrderTableNumber, request);
+                if (result.Status == ResponseStatus.Success && !string.IsNullOrEmpty(result.Data))
+                {
+                    brandNumber = result.Data;
+                    return true;
+                }
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("GenerateOrderTableNumber:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("GenerateOrderTableNumber:获取牌号出错", ex);
+            }
+            return false;
+        }
+
+        public Ticket ConvertRequestToTicket(TicketAddRequestModel.Ticket ticketModel, out List<TicketItem> ticketItems, out List<TicketPayment> ticketPayments)
+        {
+            throw new NotSupportedException("TicketAddRequestModel.Ticket holds no ticket fields, items or payments to convert");
+        }
+
+        public bool ReverseValidateTicket(Ticket ticket, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool PartRefundValidateTicket(long ticketUid, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool RefundValidateTicket(long ticketUid, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public TicketAddRequestModel ConvertTicketsToRequest(List<Ticket> tickets, bool isUsingCustomerPoint)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool SubmitTicket_new(List<Ticket> tickets, bool needUploadTicket, out string msg, bool isUsingCustomerPoint = false)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool SubmitTicket_new(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint = false)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool SubmitAbnormalTicket(Ticket ticket, IEnumerable<TicketPayment> ticketPayments, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public IEnumerable<NeedRemindTicketSimpleInfo> QueryNeedRemindTickets(DateTime startDate, int days, int pageNum, int pageSize, out int count)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public string GetLineUp(string markNo, TicketType ticketType, string orderSource, string orderNo = "")
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public string GetLineUp(SocketOrder socketOrder)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool DoRefund(TicketRefundServiceMode mode, TicketRefundServiceRequestModel data, Action<ProgressStep> callBack)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool PrecheckRefund(TicketRefundServiceMode mode, TicketRefundServiceRequestModel data, Action<ProgressStep> callBack)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public int GetTicketOrderIndex(string ticketSn, string weborderNo, int range = 100)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public string GetConsumePromotionCoupon(List<PromotionCoupon> usedCoupons)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public string GetUnUsedCouponInfo(List<CouponDto> allCoupons, List<PromotionCoupon> usedCoupons)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public IEnumerable<TicketPageModel> QueryTicketPages(QueryTicketPagesRequestModel requestModel, out PostBackParameter postBackParameter)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public string GetDiscountTypeFlag(TicketItem item)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool QueryInoviceAmount(string sn, out decimal inoviceAmount, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool UpdateTicketInfo(Ticket ticket, List<UpdateTicketPayment> updateTicketPayments, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+
+        public bool QueryServerPrint(string openid, long customerUid, string sn, out string msg)
+        {
+            throw new NotSupportedException("called by no built file");
+        }
+    }
+}
