@@ -34,6 +34,9 @@ namespace PeltaLin.Core
         public static void Initialize()
         {
             ObjectsContainer.Map<ISystemSettingRepository, SystemSettingRepository>();
+            ObjectsContainer.Map<IClientSystemSettingPlanRepository, ClientSystemSettingPlanRepository>();
+            ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds.IKdsHistoryRepository, KdsHistoryRepository>();
+            ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.IPrintSettingsConfiguration, PrintDataProvider>();
             ObjectsContainer.Map<IStoreApiServices, StoreApiServices>();
             ObjectsContainer.Map<IPeltaLinImageDownloadService, PeltaLinImageDownloadService>();
             ObjectsContainer.Map<IUSBPrintServices, USBPrintServices>();
@@ -73,6 +76,13 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IPromotionRuleRepository, PromotionRuleRepository>();
             ObjectsContainer.Map<ICouponServices, CouponServices>();
             ObjectsContainer.Map<ITicketServices, TicketServices>();
+            ObjectsContainer.Map<IShoppingCardRuleRepository, ShoppingCardRuleRepository>();
+            ObjectsContainer.Map<IProductCommonAttributeRepository, ProductCommonAttributeRepository>();
+            ObjectsContainer.Map<IProductReminderRepository, ProductReminderRepository>();
+            ObjectsContainer.Map<IRestaurantTableRepository, RestaurantTableRepository>();
+            ObjectsContainer.Map<IRestaurantAreaRepsoitory, RestaurantAreaRepsoitory>();
+            ObjectsContainer.Map<IPassProductRepository, PassProductRepository>();
+            ObjectsContainer.Map<ICouponRepository, CouponRepository>();
         }
     }
 }

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace PeltaLin.Domain.Repositories
 {
-    public class ProductCommonAttributeRepository : IProductCommonAttributeRepository
+    public partial class ProductCommonAttributeRepository : IProductCommonAttributeRepository
     {
         /// <summary>
         /// 查询是否打包商品（批量）

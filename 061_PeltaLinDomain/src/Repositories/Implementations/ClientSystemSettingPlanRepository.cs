@@ -8,6 +8,8 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
+using PeltaLin.Infrastructure.Data.SqlBuilder;
+using SqlBuilder = PeltaLin.Infrastructure.Data.SqlBuilder;
 
 namespace PeltaLin.Domain.Repositories.Implementations
 {

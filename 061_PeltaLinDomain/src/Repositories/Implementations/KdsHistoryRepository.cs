@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// Times are stored as text in "yyyy-MM-dd HH:mm:ss", so 2:05:09 pm is written as "… 14:05:09".
     /// Fractional seconds are dropped.
     /// </summary>
-    public class KdsHistoryRepository:IKdsHistoryRepository
+    public class KdsHistoryRepository:PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds.IKdsHistoryRepository
     {
         /// <summary>
         /// 保存KDS历史数据

@@ -90,7 +90,7 @@ namespace PeltaLin.Domain.Objects
             Table("ProductPresetPrice",
                 "productUid INTEGER", "price NUMERIC", "enable INTEGER", "beginDateTime DATETIME", "endDateTime DATETIME"),
             Table("productCommonAttribute",
-                "productUid INTEGER", "pluCode TEXT", "canAppointed INTEGER"),
+                "productUid INTEGER", "pluCode TEXT", "canAppointed INTEGER", "isPacking INTEGER", "enableTraceabilityCode INTEGER"),
             Table("PassProductPromotion",
                 "uid INTEGER PK", "productUid INTEGER", "passproductUid INTEGER", "enable INTEGER"),
             Table("Passproduct",

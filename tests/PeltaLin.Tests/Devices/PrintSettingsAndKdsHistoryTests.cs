@@ -1,0 +1,105 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PeltaLin.Tests.Devices
+{
+    using PeltaLin.Comm.Sqlite;
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories;
+    using PeltaLin.Infrastructure;
+    using PeltaLin.Infrastructure.Data.Log;
+    using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+    using PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds;
+    using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
+    using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
+
+    /// <summary>The device framework's printing and KDS history over the till's settings and db, with the
+    /// printer settings and history repository ObjectInitializer maps.</summary>
+    [Collection("Domain database")]
+    public class PrintSettingsAndKdsHistoryTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "devices-" + Guid.NewGuid().ToString("N"));
+        private readonly ISystemSettingRepository settings;
+
+        public PrintSettingsAndKdsHistoryTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            ObjectInitializer.Initialize();
+            SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var conn = DBConnectionFactory.Create())
+            {
+                conn.ExecuteNonQuery("CREATE TABLE kdshistory (id TEXT PRIMARY KEY, orderSn TEXT, description TEXT, deviceId INTEGER, deviceName TEXT, deviceAddress TEXT, tableInfo TEXT, productInfo TEXT, cashierInfo TEXT, content TEXT, status INTEGER, tryCounter INTEGER, errorMessage TEXT, createTime TEXT, updateTime TEXT)");
+            }
+            settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
+            settings.Set(SystemSettingKey.AutoDeterminePrinterPortName, "0");
+        }
+
+        public void Dispose()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ReceiptAndKitchenJobsGoToTheirConfiguredNetworkPrinters()
+        {
+            settings.Set(SystemSettingKey.CashierNetPrintAddress, "192.168.1.50");
+            settings.Set(SystemSettingKey.KitchenPrintAddress, "192.168.1.60");
+            var service = new PrintService();
+
+            var receipt = (NetPrinter)service.PrecheckPrinterAdapter(PrintAction.Ticket).Single();
+            Assert.Equal("192.168.1.50:9100", receipt.Address + ":" + receipt.Port);
+            Assert.True(receipt.Settings.IsTotalPrinter);
+            Assert.Equal("192.168.1.60", ((NetPrinter)service.PrecheckPrinterAdapter(PrintAction.KitchenTicket).Single()).Address);
+            Assert.Empty(service.PrecheckPrinterAdapter(PrintAction.Label));  // no label printer set
+        }
+
+        [Fact]
+        public void OpenCloudPrintingReplacesTheCashierAddressAndASerialPortDefaultsTo9600Baud()
+        {
+            settings.Set(SystemSettingKey.CashierNetPrintAddress, "192.168.1.50");
+            settings.Set(SystemSettingKey.TicketCloudPrintIsOpen, "1");
+            settings.Set(SystemSettingKey.TicketCloudPrint, CloudPrint.NAME_Feie);
+            settings.Set(SystemSettingKey.FeiECloudPrintSn, "SN-9");
+            settings.Set(SystemSettingKey.SerialPortName, "COM3");
+
+            var printers = new PrintService().PrecheckPrinterAdapter(PrintAction.Ticket);
+
+            Assert.Equal("SN-9", printers.OfType<FeieCloudPrinter>().Single().SN);
+            Assert.Empty(printers.OfType<NetPrinter>());
+            var serial = printers.OfType<SerialPrinter>().Single();
+            Assert.Equal("COM3@9600", serial.DeviceId + "@" + serial.BaudRate);
+        }
+
+        [Fact]
+        public void KdsTaskRecordsItsHistoryOnceAndUpdatesItsStatus()
+        {
+            var task = new KdsTask(new CommonProperty { OrderSN = "T-1", DeviceName = "Hot line", DeviceId = 4 }, "192.168.1.70", "{\"dish\":\"noodles\"}");
+            task.CheckInitHistory();
+            task.CheckInitHistory();
+            task.History.Status = KdsSendState.Fail;
+            task.History.TryCounter = 2;
+            task.History.AddMessage("timeout");
+            task.UpdateHistoryStatus();
+
+            using (var conn = DBConnectionFactory.Create())
+            {
+                var row = conn.GetDataTable("SELECT * FROM kdshistory").Rows.Cast<System.Data.DataRow>().Single();
+                Assert.Equal(task.History.Id, row["id"]);
+                Assert.Equal("T-1|192.168.1.70|3|2|timeout", string.Join("|", row["orderSn"], row["deviceAddress"], row["status"], row["tryCounter"], row["errorMessage"]));
+            }
+
+            // A task rebuilt from its record for a resend keeps that record.
+            var resend = new KdsTask(task.History);
+            resend.CheckInitHistory();
+            Assert.Same(task.History, resend.History);
+        }
+    }
+}
