@@ -38,6 +38,10 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds.IKdsHistoryRepository, KdsHistoryRepository>();
             ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.IPrintSettingsConfiguration, PrintDataProvider>();
             ObjectsContainer.Map<IStoreApiServices, StoreApiServices>();
+            ObjectsContainer.Map<IProductBestBeforeForBatchRepository, ProductBestBeforeForBatchRepository>();
+            ObjectsContainer.Map<IOwnerServices, OwnerServices>();
+            ObjectsContainer.Map<ILogServices, LogServices>();
+            ObjectsContainer.Map<IDownloadServices, DownloadServices>();
             ObjectsContainer.Map<IPeltaLinImageDownloadService, PeltaLinImageDownloadService>();
             ObjectsContainer.Map<IUSBPrintServices, USBPrintServices>();
             ObjectsContainer.Map<IPrinterSettingRepository, PrinterSettingRepository>();
@@ -77,6 +81,8 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<ICouponServices, CouponServices>();
             ObjectsContainer.Map<ITicketServices, TicketServices>();
             ObjectsContainer.Map<IShoppingCardRuleRepository, ShoppingCardRuleRepository>();
+            ObjectsContainer.Map<IShoppingCardServices, PeltaLin.PaymentModule.Implementations.ShoppingCardServices>();
+            ObjectsContainer.Map<IShoppingCardRepository, ShoppingCardRepository>();
             ObjectsContainer.Map<IProductCommonAttributeRepository, ProductCommonAttributeRepository>();
             ObjectsContainer.Map<IProductReminderRepository, ProductReminderRepository>();
             ObjectsContainer.Map<IRestaurantTableRepository, RestaurantTableRepository>();

@@ -209,7 +209,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 foreach (DataRow row in dt.Rows)
                 {
                     var product = Product.CreateProduct(row);
-                    product.BatchStock = row.GetNullableValue<decimal>("currentStock");
+                    product.BatchStock = row.GetNullableValue<decimal>("currentStock") ?? 0;
                     // The requested type is stamped on every product, even when no date filter was
                     // applied.
                     product.BatchStockState = type;

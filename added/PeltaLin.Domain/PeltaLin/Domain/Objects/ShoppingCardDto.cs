@@ -26,6 +26,9 @@ namespace PeltaLin.Domain.Objects
         public string Name { get; set; }
         public long UId { get; set; }
         public long ShoppingCardRuleUid { get; set; }
+        public long ShoppingCardRuleUserUid { get; set; }
+        public DateTime PurchaseDateTime { get; set; }
+        public string createUserCompany { get; set; }
         public decimal Balance { get; set; }
         /// <summary>Amount chosen to use from the card; 0 uses the balance.</summary>
         public decimal UseAmount { get; set; }

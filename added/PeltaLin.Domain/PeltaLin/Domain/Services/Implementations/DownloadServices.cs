@@ -1,0 +1,98 @@
+using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Data.Log;
+using System;
+using System.IO;
+using System.Net;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// Downloads files over HTTP to the URL the caller gives; held in no part. savePath is the full
+    /// path of the file (callers test File.Exists(savePath)); the body is written to a temp file named
+    /// after fileName beside it and moved into place only when complete. Progress reports the
+    /// response length as Maximum and the bytes read as Value. DownloadFileNewGrade keeps the
+    /// behaviour of ModuleUpgrade's DownLoadHelp: saveDir + fileName, skipped when already there.
+    /// </summary>
+    public class DownloadServices : IDownloadServices
+    {
+        public bool DownloadFile(string downloadUrl, string fileName, string savePath, Action<ProgressStep> checkProgressCallback)
+        {
+            string dir = Path.GetDirectoryName(Path.GetFullPath(savePath));
+            string tempPath = Path.Combine(dir, fileName + ".downloadTemp");
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(downloadUrl);
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (Stream input = response.GetResponseStream())
+                using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
+                {
+                    ProgressStep step = new ProgressStep { Maximum = (int)Math.Max(0, response.ContentLength) };
+                    byte[] buffer = new byte[81920];
+                    int read;
+                    while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        output.Write(buffer, 0, read);
+                        step.Value += read;
+                        checkProgressCallback?.Invoke(step);
+                    }
+                }
+                if (File.Exists(savePath))
+                {
+                    File.Delete(savePath);
+                }
+                File.Move(tempPath, savePath);
+                checkProgressCallback?.Invoke(new ProgressStep { Maximum = (int)new FileInfo(savePath).Length, Value = (int)new FileInfo(savePath).Length, IsSuccess = true });
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().Info($"下载文件时出错，下载url为：{downloadUrl}, 原因：{ex}");
+                if (File.Exists(tempPath))
+                {
+                    File.Delete(tempPath);
+                }
+                return false;
+            }
+        }
+
+        public bool DownloadFile(string downloadPath, string fileName, string savePath)
+        {
+            return DownloadFile(downloadPath, fileName, savePath, null);
+        }
+
+        public bool DownloadFileNewGrade(string downloadUrl, string fileName, string savePath, Action<ProgressStep> checkProgressCallback)
+        {
+            string path = Path.Combine(savePath, fileName);
+            if (File.Exists(path))
+            {
+                return true;
+            }
+            return DownloadFile(downloadUrl, fileName, path, checkProgressCallback);
+        }
+
+        public bool DownloadZipFileWithDecompress(string downloadPath, string fileName, string decompressPath, string fileHash, Action<ProgressStep> checkProgressCallback)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool DownloadGZipFileWithDecompress(string downloadPath, string fileName, string decompressPath, Action<ProgressStep> checkProgressCallback)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool DownloadZipFile(string downloadPath, string fileName, string decompressPath, Action<ProgressStep> checkProgressCallback, FileInfo oldFileInfo, out string msg)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool DownloadFile(string downloadUrl, string fileName, string savePath, Action<ProgressStep> checkProgressCallback, out DownloadResponseModel responseModel)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool GetText(string url, out string content)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
