@@ -14,12 +14,8 @@ namespace PeltaLin.Domain.Objects
 
         public decimal Quantity { get; set; }
 
-        public decimal TicketUnitQuantity { get; set; }
-
         public V_TicketItem SourceItem { get; set; }
 
         public Product ReplaceProduct { get; set; }
-
-        public long ReplaceProductUid { get; set; }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using PeltaLin.Domain.Objects;
+using PeltaLin.HostExtension.Common;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
@@ -21,8 +23,6 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// </summary>
     public class CateRepository : ICateRepository
     {
-        private const int BatchSize = 500;
-
         public Cate GetCateByProductUId(long productUid)
         {
             return GetCateByProductUIds(productUid)?.FirstOrDefault();
@@ -39,15 +39,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 using (var conn = DBConnectionFactory.Create(Databases.PosDb))
                 {
-                    // The uids go as parameters, at most BatchSize to a query (a product list
-                    // can hold more uids than SQLite takes parameters).
-                    var uids = productUids.Distinct().ToList();
-                    for (int start = 0; start < uids.Count; start += BatchSize)
-                    {
-                        var parameters = uids.Skip(start).Take(BatchSize).Select((uid, i) => new SQLiteParameter("@ProductUid" + i, uid)).ToArray();
-                        string sql = "SELECT * FROM cate WHERE productUid IN (" + string.Join(",", parameters.Select(p => p.ParameterName)) + ")";
-                        result.AddRange(conn.GetDataTable(sql, parameters).ToObjects(Cate.Create));
-                    }
+                    var parameters = productUids.Distinct().Select((uid, i) => (DbParameter)new SQLiteParameter("@ProductUid" + i, uid));
+                    result.AddRange(conn.GetDataTable("SELECT * FROM cate WHERE productUid IN (@uids)", new ArrayDbParameter("@uids", parameters)).ToObjects(Cate.Create));
                 }
             }
             catch (Exception ex)

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
 using System.Data.SQLite;
 using System.Linq;
 using PeltaLin.Domain.Objects;
+using PeltaLin.HostExtension.Common;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Data.Sqlite;
@@ -21,8 +23,6 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// </summary>
     public class PromotionRuleRepository : IPromotionRuleRepository
     {
-        private const int BatchSize = 500;
-
         public PromotionRule GetPromotionRuleByUId(long uId)
         {
             return GetPromotionRuleByIds(new List<long> { uId }).FirstOrDefault();
@@ -39,13 +39,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 using (var conn = DBConnectionFactory.Create(Databases.PosDb))
                 {
-                    var uids = uIds.Distinct().ToList();
-                    for (int start = 0; start < uids.Count; start += BatchSize)
-                    {
-                        var parameters = uids.Skip(start).Take(BatchSize).Select((uid, i) => new SQLiteParameter("@uId" + i, uid)).ToArray();
-                        string sql = "SELECT * FROM promotionRule WHERE uId IN (" + string.Join(",", parameters.Select(p => p.ParameterName)) + ")";
-                        result.AddRange(conn.GetDataTable(sql, parameters).ToObjects(Create));
-                    }
+                    var parameters = uIds.Distinct().Select((uid, i) => (DbParameter)new SQLiteParameter("@uId" + i, uid));
+                    result.AddRange(conn.GetDataTable("SELECT * FROM promotionRule WHERE uId IN (@uids)", new ArrayDbParameter("@uids", parameters)).ToObjects(Create));
                 }
             }
             catch (Exception ex)
