@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.Domain.Services;
 
 namespace PeltaLin.Domain.Objects
 {

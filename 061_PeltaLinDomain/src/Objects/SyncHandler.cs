@@ -1,3 +1,4 @@
+using FenlaTra.Entity;
 using PeltaLin.Core;
 using System.Linq;
 

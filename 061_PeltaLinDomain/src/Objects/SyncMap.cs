@@ -2,6 +2,7 @@ using cn.dalrerio.peltalin.sync;
 using System.Linq.Expressions;
 using cn.dalrerio.peltalin.sync.entity;
 using cn.dalrerio.peltalin.sync.query;
+using PeltaLin.Domain.Services;
 
 namespace PeltaLin.Domain.Objects
 {

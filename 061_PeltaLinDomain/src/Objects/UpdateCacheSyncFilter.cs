@@ -9,7 +9,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// Refreshes a cache at once when a synced entity in FilterSyncEntitieNames is saved.
     /// </summary>
-    public class UpdateCacheSyncFilter : ISyncFilter, cn.dalrerio.peltalin.sync.IFirstSyncFilter
+    public class UpdateCacheSyncFilter : ISyncFilter, IFirstSyncFilter
     {
         private ICacheable obj;
 
@@ -36,7 +36,7 @@ namespace PeltaLin.Domain.Objects
         public IEnumerable<string> FilterSyncEntitieNames { get; set; }
         #endregion
 
-        public cn.dalrerio.peltalin.sync.SyncEntry SyncEntry { get; set; }
+        public SyncEntry SyncEntry { get; set; }
 
         public SyncState FilterInState
         {
@@ -102,7 +102,7 @@ namespace PeltaLin.Domain.Objects
     /// Batches refreshes: matching entities are queued and refreshed together 5000 ms after the
     /// last match.
     /// </summary>
-    public class UpdateCacheLazySyncFilter : ISyncFilter, cn.dalrerio.peltalin.sync.IFirstSyncFilter
+    public class UpdateCacheLazySyncFilter : ISyncFilter, IFirstSyncFilter
     {
         private System.Threading.Timer refresher;
         private ICacheable obj;
@@ -136,7 +136,7 @@ namespace PeltaLin.Domain.Objects
         public IEnumerable<string> FilterSyncEntitieNames { get; set; }
         #endregion
 
-        public cn.dalrerio.peltalin.sync.SyncEntry SyncEntry { get; set; }
+        public SyncEntry SyncEntry { get; set; }
 
         public SyncState FilterInState
         {

@@ -1,4 +1,5 @@
 using cn.dalrerio.peltalin.sync;
+using PeltaLin.Domain.Objects;
 using cn.dalrerio.peltalin.sync.query;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

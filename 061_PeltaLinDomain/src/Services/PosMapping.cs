@@ -1,6 +1,8 @@
 namespace PeltaLin.Domain.Services
 {
+    using cn.dalrerio.peltalin.sync;
     using cn.dalrerio.peltalin.sync.entity;
+    using PeltaLin.Domain.Objects;
 
     /// <summary>
     /// handle sync data how to persistent

@@ -1,6 +1,7 @@
 namespace PeltaLin.Domain.Services
 {
     using cn.dalrerio.peltalin.sync;
+    using PeltaLin.Domain.Objects;
     using cn.dalrerio.peltalin.sync.query;
     using PeltaLin.Domain.Events;
     using System;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using cn.dalrerio.peltalin.sync;
+using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.Domain.Synchronize.Filters
 {

@@ -20,5 +20,29 @@ namespace PeltaLin.Domain.Objects
         public int IsShow { get; set; }
         public IndustryVersion? IndustryVersion { get; set; }
         public SecondIndustryVersion? SecondIndustryVersion { get; set; }
+
+        /// <summary>
+        /// The virtual-key code of a key name as the server writes it ("f", "F5", "Enter", "1"): a
+        /// letter or digit is its upper-case character code, other names are read as Windows Forms key
+        /// names without regard to case; 0 for a name that is no key.
+        /// </summary>
+        public static int GetKeyId(string keyName)
+        {
+            if (string.IsNullOrWhiteSpace(keyName))
+            {
+                return 0;
+            }
+            string name = keyName.Trim();
+            if (name.Length == 1 && char.IsLetterOrDigit(name[0]) && name[0] < 128)
+            {
+                return char.ToUpperInvariant(name[0]);
+            }
+            System.Windows.Forms.Keys key;
+            if (!char.IsDigit(name[0]) && Enum.TryParse(name, true, out key))
+            {
+                return (int)(key & System.Windows.Forms.Keys.KeyCode);
+            }
+            return 0;
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace cn.dalrerio.peltalin.sync.subscription
     /// <summary>
     /// executeSQL runs a statement without returning rows; query returns the rows it reads.
     /// </summary>
-    public interface SQLExecutor
+    public partial interface SQLExecutor
     {
         void executeSQL(string sql, IList<SQLParameter> sqlParameters);
 

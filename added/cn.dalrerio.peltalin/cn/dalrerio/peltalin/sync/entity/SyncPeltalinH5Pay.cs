@@ -1,0 +1,10 @@
+namespace cn.dalrerio.peltalin.sync.entity
+{
+    /// <summary>
+    /// Sync entity of 付款码单据 (table peltalinH5Pay): its rows arrive with the fields the server sends and are stored under
+    /// those names.
+    /// </summary>
+    public class SyncPeltalinH5Pay : Entity
+    {
+    }
+}

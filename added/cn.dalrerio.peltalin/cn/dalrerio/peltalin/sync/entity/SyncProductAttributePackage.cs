@@ -1,0 +1,10 @@
+namespace cn.dalrerio.peltalin.sync.entity
+{
+    /// <summary>
+    /// Sync entity of 商品属性组 (table productAttributePackage): its rows arrive with the fields the server sends and are stored under
+    /// those names.
+    /// </summary>
+    public class SyncProductAttributePackage : Entity
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace cn.dalrerio.peltalin.sync.entity
+{
+    /// <summary>
+    /// Sync entity of 套餐分类 (table promotionComboCategory): its rows arrive with the fields the server sends and are stored under
+    /// those names.
+    /// </summary>
+    public class SyncPromotionComboCategory : Entity
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace cn.dalrerio.peltalin.sync.entity
+{
+    /// <summary>
+    /// Sync entity of 自定义共享规则 (table promotionShareRule): its rows arrive with the fields the server sends and are stored under
+    /// those names.
+    /// </summary>
+    public class SyncPromotionShareRule : Entity
+    {
+    }
+}

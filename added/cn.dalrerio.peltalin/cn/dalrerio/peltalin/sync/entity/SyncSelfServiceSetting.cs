@@ -1,0 +1,10 @@
+namespace cn.dalrerio.peltalin.sync.entity
+{
+    /// <summary>
+    /// Sync entity of 排队自主订单配置 (table selfServiceSetting): its rows arrive with the fields the server sends and are stored under
+    /// those names.
+    /// </summary>
+    public class SyncSelfServiceSetting : Entity
+    {
+    }
+}
