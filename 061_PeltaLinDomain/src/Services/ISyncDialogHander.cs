@@ -1,3 +1,4 @@
+using FenlaTra.Entity;
 
 namespace PeltaLin.Domain.Services
 {

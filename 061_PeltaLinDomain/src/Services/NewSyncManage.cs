@@ -5,6 +5,8 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Helpers;
 using FenlaTra;
+using FenlaTra.Constant;
+using FenlaTra.Entity;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -8,6 +8,10 @@ using System.Text;
 using Newtonsoft.Json;
 using PeltaLin.Core;
 using System.Threading;
+using FenlaTra.Constant;
+using FenlaTra.Entity;
+using FenlaTra.Tcp;
+using FenlaTra.Util;
 
 namespace PeltaLin.Domain.Services
 {

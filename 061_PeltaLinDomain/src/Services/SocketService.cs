@@ -1,3 +1,4 @@
+using FenlaTra.Constant;
 
 namespace PeltaLin.Domain.Services
 {

@@ -2,6 +2,7 @@ namespace PeltaLin.Domain.Services
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
+    using NotifyMessageDetail = PeltaLin.Domain.Objects.Notification.NotifyMessageDetail;
     using PeltaLin.Infrastructure.Data.Log;
     using FenlaTra.Entity;
     using System;

@@ -5,11 +5,16 @@ using System.Runtime.InteropServices;
 namespace FenlaTra.Tcp
 {
     /// <summary>
-    /// Packs and unpacks the length-prefixed packets of the host link.
+    /// Packs and unpacks the length-prefixed packets of the host link and of the push link.
     /// </summary>
     public static class TcpPack
     {
         public static readonly int HeaderLength = Marshal.SizeOf(typeof(TcpHeader));
+
+        public static byte[] PackHeader(FenlaTra.Constant.TcpCommand command, int sequence, byte[] body)
+        {
+            return PackHeader((int)command, sequence, body);
+        }
 
         public static byte[] PackHeader(int command, int sequence, byte[] body)
         {

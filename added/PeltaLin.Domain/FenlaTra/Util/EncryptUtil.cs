@@ -126,5 +126,25 @@ namespace FenlaTra.Util
                 return null;
             }
         }
+
+        /// <summary>
+        /// A version "a.b.c.d" as one number, 16 bits a part from the highest ("3.2.1" is
+        /// 3&lt;&lt;48 | 2&lt;&lt;32 | 1&lt;&lt;16); parts that are missing or not numbers count 0.
+        /// </summary>
+        public static ulong ConvertVersion(string version)
+        {
+            ulong value = 0;
+            string[] parts = (version ?? "").Split('.');
+            for (int i = 0; i < 4; i++)
+            {
+                ushort part = 0;
+                if (i < parts.Length)
+                {
+                    ushort.TryParse(parts[i].Trim(), out part);
+                }
+                value = (value << 16) | part;
+            }
+            return value;
+        }
     }
 }
