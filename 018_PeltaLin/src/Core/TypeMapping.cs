@@ -89,6 +89,10 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IRestaurantAreaRepsoitory, RestaurantAreaRepsoitory>();
             ObjectsContainer.Map<IPassProductRepository, PassProductRepository>();
             ObjectsContainer.Map<ICouponRepository, CouponRepository>();
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.SyncConfiguration>(() => new PeltaLin.Domain.Objects.SyncConfiguration(), null, true);
+            ObjectsContainer.Map<ISyncServices, SyncServices>();
+            ObjectsContainer.Map<IFirstSyncProcessor, FirstSyncToDatabaseProcessor>();
+            ObjectsContainer.Map<ISyncPackageRepository, SyncPackageRepository>();
         }
     }
 }

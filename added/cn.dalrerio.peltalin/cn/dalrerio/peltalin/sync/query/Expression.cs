@@ -25,6 +25,7 @@ namespace cn.dalrerio.peltalin.sync.query
         /// type through the configured ParameterConverter (text such as "12" for a Long becomes 12);
         /// any other value is given as it stands.
         /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
         public virtual object finalParameter
         {
             get
