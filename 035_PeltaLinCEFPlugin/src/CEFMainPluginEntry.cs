@@ -13,6 +13,8 @@ using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using System.Text;
 using PeltaLin.Domain.Events;
+using IPlugin = PeltaLin.PluginManage.IPlugin;
+using PluginViewConfig = PeltaLin.PluginManage.PluginViewConfig;
 
 namespace PeltaLin.CEFPlugin
 {

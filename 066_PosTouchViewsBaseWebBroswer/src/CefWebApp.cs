@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Xilium.CefGlue;
+using Xilium.CefGlue.PeltaLin;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Base.WebBroswer

@@ -57,6 +57,13 @@ namespace Xilium.CefGlue
         public string CachePath { get; set; }
         public string LocalesDirPath { get; set; }
         public bool ExternalMessagePump { get; set; }
+        public bool SingleProcess { get; set; }
+        public CefContextSafetyImplementation ContextSafetyImplementation { get; set; }
+    }
+
+    public enum CefContextSafetyImplementation
+    {
+        SafeDefault,
     }
 
     public sealed class CefCommandLine

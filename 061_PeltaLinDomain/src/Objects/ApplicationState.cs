@@ -21,5 +21,6 @@ namespace PeltaLin.Domain.Objects {
         TableChoosing,
         Accounting,
         Idle,
+        Started,//应用启动完毕
     }
 }

@@ -1420,6 +1420,7 @@ namespace PeltaLin.Domain.Objects
         TRADE_REQUEST = 10100037,
         CheckOutConnAPIReqErrorQueryCustomer = 10100038,
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
+        InitCEFCostTime,//启动CEF内核耗时
     }
 
     public enum ExpressMode
