@@ -6,6 +6,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
+using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;

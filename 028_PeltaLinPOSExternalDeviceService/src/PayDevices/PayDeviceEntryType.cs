@@ -17,6 +17,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         BCCard = 3,
         BCUnionPayQRCode = 4,
         BCDigitalRMB = 5,
-        BCO2O = 6
+        BCO2O = 6,
+
+        /// <summary>
+        /// 收银员在设备上手工操作
+        /// </summary>
+        Manual = 7
     }
 }

@@ -67,6 +67,24 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         IOOPOSDevice = 14,
         YingRongDevice = 15,
 
+        // Device types the payment module's methods name (PaymentServices, LocalDevicePay ...).
+        OK_CASHIER = 16,
+        JiaLiScanCodePay = 17,
+        JiaLiUnionCodePay = 18,
+        ITEk838PayDevice = 19,
+        LandiAxposA8S = 20,
+        LandiSiSiDaSwipeCardPay = 21,
+        LiZeKeJiCampusCardPay = 22,
+        LianDiA8POS = 23,
+        Remote2 = 24,
+        ScanCode = 25,
+        UnionPay = 26,
+        UnionPayIndustryIntegralClub = 27,
+        UnionPayIndustryMemberCard = 28,
+        UnionPayYL3110 = 29,
+        UnionpayPOSTotalFrecardPOS_Card = 30,
+        YiLianPay = 31,
+
 
     }
 }

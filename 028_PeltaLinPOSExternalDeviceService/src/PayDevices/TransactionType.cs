@@ -22,6 +22,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
 
         Settlement = 6,
 
-        RePrintStatements = 7
+        RePrintStatements = 7,
+
+        /// <summary>
+        /// 撤销（当日交易作废）
+        /// </summary>
+        Void = 8
     }
 }

@@ -1862,6 +1862,11 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+
+        // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
+        社区能效中心PAD设备ID = 1001,
+        社区能效中心员工 = 1002,
+        POSA8SLocalIp = 1003,
     }
 
     /// <summary> 餐桌状态枚举

@@ -12,7 +12,7 @@ namespace PeltaLin.PaymentModule.Implementations
     /// Card payment through a local pay device; this class sends only the amount and order id,
     /// without the references of the original trade.
     /// </summary>
-    public class LocalDevicePay : RecordPayment, IPaymentCallable
+    public partial class LocalDevicePay : RecordPayment, IPaymentCallable
     {
         protected IPayDevice payDevice;
 
@@ -28,7 +28,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             payDevice = ObjectsContainer.GetObject<IPayDevice>("PayDevice" + deviceType, false);
             payDeviceType = deviceType;
-            PayStatus = PayStatus.Pending;
+            PayStatus = PayStatus.Paying;
         }
 
         public bool HasPayAction { get; private set; }
@@ -50,7 +50,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     return false;
                 }
 
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
 
@@ -87,12 +87,12 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     running = true;
 
-                    this.PayStatus = PayStatus.Pending;
+                    this.PayStatus = PayStatus.Paying;
                     HasPayAction = true;
                     PayDeviceResult payResult;
                     // No catch: device exceptions go to the caller, while the finally still clears
                     // running.
-                    var flag = payDevice.CallDevice(CreateRequest(TransactionType.Consume), out payResult);
+                    var flag = payDevice.CallDevice(CreateRequest(TransactionType.Consumption), out payResult);
                     if (!string.IsNullOrEmpty(payResult?.Message) && flag == false && checkProgressCallback != null)
                     {
                         checkProgressCallback(new ProgressStep { Message = payResult.Message, IsSuccess = flag, MessageSource = "DoPayMessage", Sender = this });
@@ -115,11 +115,11 @@ namespace PeltaLin.PaymentModule.Implementations
 
                     if (!flag)
                     {
-                        this.PayStatus = PayStatus.Failed;
+                        this.PayStatus = PayStatus.Error;
                     }
                     else
                     {
-                        this.PayStatus = PayStatus.Success;
+                        this.PayStatus = PayStatus.Paid;
                     }
 
                     return flag;
@@ -185,7 +185,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     return flag;
                 }
 
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 return flag;
             }
 
@@ -207,7 +207,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.None;
+            this.PayStatus = PayStatus.Normal;
             HasPayAction = false;
         }
 

@@ -36,7 +36,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // DoRefund each check for null and Enable before calling it.
             payDevice = ObjectsContainer.GetObject<IPayDevice>("PayDevice" + deviceType, false);
             _isPollingSupported = isPollingSupported;
-            this.PayStatus = PayStatus.None;
+            this.PayStatus = PayStatus.Normal;
         }
 
         public string ScanCode { get { return _scanCode; } }
@@ -73,7 +73,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             if (payDevice == null || !payDevice.Enable)
             {
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep { IsSuccess = false, Message = this.Localize("Key_当前设备或者支付接口不可用", "当前支付设备或者接口不可用，请检查！"), MessageSource = "DoPayMessage", Sender = this });
@@ -83,7 +83,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             if (string.IsNullOrWhiteSpace(_scanCode))
             {
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep { IsSuccess = false, Message = this.Localize("请先扫描付款码"), MessageSource = "DoPayMessage", Sender = this });
@@ -99,12 +99,12 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 PaymentId = UIdGenerator.CreateNew();
             }
-            PayStatus = PayStatus.Pending;
+            PayStatus = PayStatus.Paying;
 
             try
             {
                 PayDeviceResult payResult;
-                var success = payDevice.CallDevice(CreateRequest(TransactionType.Consume), out payResult);
+                var success = payDevice.CallDevice(CreateRequest(TransactionType.Consumption), out payResult);
                 // The result is kept and stored before success is checked, so failed attempts are
                 // saved too and later void or refund requests can copy its reference fields.
                 DevicePayResult = payResult;
@@ -112,11 +112,11 @@ namespace PeltaLin.PaymentModule.Implementations
 
                 if (success)
                 {
-                    PayStatus = PayStatus.Success;
+                    PayStatus = PayStatus.Paid;
                     return true;
                 }
 
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep { IsSuccess = false, Message = GetPayResultMessage(payResult, this.Localize("支付失败")), MessageSource = "DoPayMessage", Sender = this });
@@ -125,7 +125,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
             catch (Exception ex)
             {
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep { IsSuccess = false, Message = string.Format("{0}：{1}", this.Localize("调用本地支付设备异常"), ex.Message), MessageSource = "DoPayMessage", Sender = this });
@@ -148,11 +148,11 @@ namespace PeltaLin.PaymentModule.Implementations
             // Nothing was sent to the device yet, so cancelling is only a local status change.
             if (!HasPayAction)
             {
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
 
-            if (PayStatus == PayStatus.Success)
+            if (PayStatus == PayStatus.Paid)
             {
                 if (checkProgressCallback != null)
                 {
@@ -165,18 +165,18 @@ namespace PeltaLin.PaymentModule.Implementations
             // a void goes to the device only while DoPay is still running.
             if (!_running)
             {
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
 
             PayDeviceResult payResult;
             if (payDevice.CallDevice(CreateRequest(TransactionType.Void), out payResult))
             {
-                PayStatus = PayStatus.Cancel;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
 
-            PayStatus = PayStatus.Failed;
+            PayStatus = PayStatus.Error;
             if (checkProgressCallback != null)
             {
                 checkProgressCallback(new ProgressStep { IsSuccess = false, Message = GetPayResultMessage(payResult, this.Localize("取消失败")), MessageSource = "CannelMessage", Sender = this });
@@ -212,7 +212,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 return true;
             }
 
-            PayStatus = PayStatus.Failed;
+            PayStatus = PayStatus.Error;
             msg = GetPayResultMessage(payResult, this.Localize("退款失败"));
             return false;
         }
@@ -225,7 +225,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             if (!HasPayAction)
             {
-                PayStatus = PayStatus.Failed;
+                PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep { IsSuccess = false, Message = this.Localize("支付尚未发起，无法强制完成"), MessageSource = "DoManualCompletionMessage", Sender = this });
@@ -265,7 +265,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            PayStatus = PayStatus.None;
+            PayStatus = PayStatus.Normal;
             HasPayAction = false;
             DevicePayResult = null;
             _running = false;
@@ -288,11 +288,11 @@ namespace PeltaLin.PaymentModule.Implementations
             // failure, not an unknown.
             if (string.Equals((payResult.RetCode ?? string.Empty).Trim(), "00", StringComparison.OrdinalIgnoreCase))
             {
-                PayStatus = PayStatus.Success;
+                PayStatus = PayStatus.Paid;
                 return true;
             }
 
-            PayStatus = PayStatus.Failed;
+            PayStatus = PayStatus.Error;
             msg = GetPayResultMessage(payResult, this.Localize("支付失败"));
             return false;
         }
@@ -317,7 +317,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 Entry = PayDeviceEntryType.Manual,
                 TicketUId = (CurrentContext?.OrderUId ?? ((IOrderInfo)RefundContext)?.OrderUId ?? 0).ToString(),
                 TransactionType = transactionType,
-                QRCCode = transactionType == TransactionType.Consume ? _scanCode : string.Empty,
+                QRCCode = transactionType == TransactionType.Consumption ? _scanCode : string.Empty,
                 PayCode = GetLocalPayCode(transactionType),
                 MerchantTradeNumber = GetMerchantTradeNumber(),
                 Currency = DevicePayResult?.Currency,

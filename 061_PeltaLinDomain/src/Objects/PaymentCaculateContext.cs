@@ -417,6 +417,11 @@ namespace PeltaLin.Domain.Objects
         public decimal ChangeAmount { get; set; }
 
         /// <summary>
+        /// 扫码设备支付返回的凭证信息（打印小票时使用）
+        /// </summary>
+        public OKPayInfo OKPayInfo { get; set; }
+
+        /// <summary>
         /// 余额变化值
         /// </summary>
         public decimal CustomerBalanceChangeAmount { get; set; }
