@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.Core;
 
 namespace PeltaLin.Domain.Objects
 {

@@ -356,7 +356,7 @@ namespace PeltaLin.PaymentModule
             return ok;
         }
 
-        internal bool Pay(out string msg)
+        internal bool Pay(out string msg, Action<PaymentViewModel> onPaying = null)
         {
             msg = string.Empty;
             if (Context == null || HasPaidSuccessfully)
@@ -399,6 +399,7 @@ namespace PeltaLin.PaymentModule
                 {
                     continue;
                 }
+                onPaying?.Invoke(item);
                 item.StartDoPayDataReport();
                 var paid = item.DoPay();
                 item.EndDoPayDataReport();
