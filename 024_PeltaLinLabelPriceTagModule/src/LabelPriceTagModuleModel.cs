@@ -8,8 +8,6 @@ using System.Windows.Documents;
 
 
 using PeltaLin.Core;
-using PeltaLin.Core.Services;
-using PeltaLin.Core.Storage;
 using PeltaLin.LabelPriceTagModule.ViewModels;
 using PeltaLin.LabelPriceTagModule.Views;
 
@@ -19,25 +17,13 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure;
-using PeltaLin.Printing.Setting;
 
 using PeltaLin.Infrastructure.Media;
 using System.Windows.Threading;
 using PeltaLin.UIKit;
 using System.Media;
-using TfsData;
-using PeltaLin.POSExternalDeviceServiceFramework.ServiceAgents.PrinterService;
 using PosTouch;
-using PeltaLin.Domain.SmartPod;
-using PeltaLin.Domain.Objects.Inventory;
-using PeltaLin.Domain.Services.Inventory;
-using PeltaLin.LabelPriceTagModule.Views.DropDown;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Domain.Cashdesk;
-using PeltaLin.Domain.Services.Cashdesk;
-using PeltaLin.Domain.Objects.PagedData;
-using PeltaLin.LabelPriceTagModule.UserControls;
-using static PeltaLin.Domain.Objects.ProductPrintTemplateDetail;
 using DataColumn = System.Data.DataColumn;
 
 namespace PeltaLin.LabelPriceTagModule

@@ -7,8 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 
 using PeltaLin.Core;
-using PeltaLin.Core.Services;
-using PeltaLin.Core.Storage;
 using PeltaLin.LabelPriceTagModule.ViewModels;
 
 using PeltaLin.Domain.Objects;
@@ -22,13 +20,9 @@ using PeltaLin.Infrastructure.Media;
 using System.Windows.Threading;
 using PeltaLin.UIKit;
 using System.Media;
-using TfsData;
 using PosTouch;
-using PeltaLin.Domain.SmartPod;
 using System.Windows.Input;
 using System.Collections;
-using PeltaLin.Domain.Objects.PagedData;
-using PeltaLin.Domain.Objects.Inventory;
 
 namespace PeltaLin.LabelPriceTagModule
 {

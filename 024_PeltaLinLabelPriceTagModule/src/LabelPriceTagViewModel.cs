@@ -1,11 +1,7 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Base;
-using PeltaLin.Domain.Infrastructure;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Base;
 using PeltaLin.Persistence;
 using PeltaLin.POSExternalDeviceServiceFramework;
-using PosTouch.Common;
 using PosTouch.DAL;
 using System;
 using System.Collections.Generic;

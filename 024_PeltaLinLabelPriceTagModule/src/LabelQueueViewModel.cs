@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using PeltaLin.Core;
-using PeltaLin.Domain.Blu;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.TraceLog.Models;
@@ -15,7 +14,6 @@ using PeltaLin.Infrastructure.TraceLog.Services;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.UIKit;
-using PosTouch.Common.Util.Utils;
 
 namespace PeltaLin.LabelPriceTagModule
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Persistence.Model;
 
 namespace PeltaLin.LabelPriceTagModule
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
-using PeltaLin.UIKit.Controls.AutoSelectTextBox;
 
 namespace PeltaLin.LabelPriceTagModule.Views
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Core;
-using PresentationControls;
 using PeltaLin.UIKit.Controls;
 using System.Windows.Interop;
 

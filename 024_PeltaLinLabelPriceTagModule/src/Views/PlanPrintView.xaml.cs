@@ -5,9 +5,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.CustomControl;
 using PeltaLin.UIKit.Util;
-using PeltaLin.UIKit.WindowsInput;
 using PosTouch;
 
 namespace PeltaLin.LabelPriceTagModule.Views

@@ -129,7 +129,7 @@ namespace PosTouch.P
             string result = "";
             if (!String.IsNullOrEmpty(value))
             {
-                var printerPaperSize = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false).GetValue(SystemSettingKey.LabelPrintPaperSize, "");
+                var printerPaperSize = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false).GetValue(SystemSettingKey.LablePagerSize, "");
                 if (!string.IsNullOrEmpty(printerPaperSize))
                 {
                     try

@@ -41,7 +41,7 @@ namespace PosTouch.P
                 return OldPrint(logWrite);
             }
             // If no USB printer interface is found, the print fails at once.
-            if (SetupAPINativeMethods.GetDevicePath(Guid.Empty, BasePrinters.Usb_TPLPrinterHelper.UsbDeviceInterfaceClassGuid, null) == null)
+            if (SetupAPINativeMethods.GetDevicePath(Guid.Empty, PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.Usb_TPLPrinterHelper.UsbDeviceInterfaceClassGuid, null) == null)
             {
                 return false;
             }
@@ -61,7 +61,7 @@ namespace PosTouch.P
             foreach (var key in keys)
             {
                 // The label counts as printed if any one device accepts the job.
-                if (UsbPrintWorkManager.CheckAddWork(false, key, DeviceFullPath, callback, data, initCommand))
+                if (UsbPrintWorkManager.CheckAddWork(false, key, callback, data))
                 {
                     result = true;
                 }
@@ -80,7 +80,7 @@ namespace PosTouch.P
                 {
                     initCommand.Add(deviceCmd.Replace("#{28d78fad-5a12-11d1-ae5b-0000f803a8c2}", ""));
                 }
-                result = UsbPrintWorkManager.CheckAddWork(false, DeviceName, DeviceFullPath, callback, System.Text.Encoding.Default.GetBytes(Content), initCommand);
+                result = UsbPrintWorkManager.CheckAddWork(false, DeviceName, callback, System.Text.Encoding.Default.GetBytes(Content));
             }
             return result;
         }

@@ -1862,6 +1862,22 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        DefaultLabelPrintingTempUid = 31001,
+        DefaultLargeLabelsTempUid = 31002,
+        DefaultAvcPanelTempUid = 31003,
+        DefaultYBBabyTempalteUid = 31004,
+        DefaultPriceSettingTempUid = 31005,
+        GdiPrinterPrintRange = 31006,
+        ProductLabelAllUnitPrint = 31007,
+        MainLabelPrinterControl = 31008,
+        MasterLabelPrinter = 31009,
+        IsPrintWithCategoryCount = 31010,
+        IsUseGramAsPriceTagUnit = 31011,
+        RFIDSDKType = 31012,
+        CashRegisterUSBDeviceName = 31013,
+        CashRegisterConnectType = 31014,
+        CashRegisterPort = 31015,
+        CashRegisterUSBDeviceCmd = 31016,
     }
 
     /// <summary> 餐桌状态枚举

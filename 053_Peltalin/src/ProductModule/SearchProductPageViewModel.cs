@@ -9,36 +9,19 @@ namespace PeltaLin.ProductModule
     using System.Windows;
     using System.Windows.Threading;
     using PeltaLin.Core;
-    using PeltaLin.Core.Utilities;
     using PeltaLin.Domain;
-    using PeltaLin.Domain.AppType;
     using PeltaLin.Domain.Events;
-    using PeltaLin.Domain.Facades;
-    using PeltaLin.Domain.Factories;
-    using PeltaLin.Domain.General;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Services;
-    using PeltaLin.Foundation;
-    using PeltaLin.Hardware.Printing.Utils;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Extension;
-    using PeltaLin.NetworkPackage;
     using PeltaLin.PluginManage;
-    using PeltaLin.ProductModule.ViewModel;
     using PeltaLin.ProductModule.Models;
     using PeltaLin.ProductModule.Views;
-    using PeltaLin.Statistics.Extensions;
     using PeltaLin.UIKit;
     using PeltaLin.UIKit.Controls;
-    using PeltaLin.UIKit.Utilities;
     using PosTouch;
     using PosTouch.DAL;
-    using PosTouch.Data;
-    using PosTouch.Data.Utils;
-    using PosTouch.Extension;
-    using PosTouch.UI.Extensions;
-    using PosTouch.UI.Net40.Extensions;
     using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 
     /// <summary>

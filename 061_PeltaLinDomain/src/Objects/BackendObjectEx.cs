@@ -102,6 +102,10 @@ namespace PeltaLin.Domain.Objects
         public string STC { get; set; }
         public string PerformStandard { get; set; }
         public string OriginalPlace { get; set; }
+        /// <summary>
+        /// 产地名称 (the price-tag field prefers it over OriginalPlace)
+        /// </summary>
+        public string NameOfProducePlace { get; set; }
         public decimal? TagPrice { get; set; }
 
         /// <summary>

@@ -7,6 +7,12 @@ namespace PeltaLin.Domain.Objects
     public enum PrintTypeEnum
     {
         Drive = 0,//非POS方式指令打印
-        Instruction = 1//POS方式指令打印
+        Instruction = 1, //POS方式指令打印
+        PRINT = 2,
+        PREVIEW = 3,
+        LABEL_LABEL_PITN = 4,
+        ONLY_SAVE_2_BMPFILE = 5,
+        Inventory = 6,
+        RMLabel = 7,
     }
 }

@@ -92,6 +92,11 @@ namespace PeltaLin.Domain.Objects
 
         public string businessComment { get; set; }
 
+        /// <summary>
+        /// 寄语 (the buyer's greeting printed on the order's labels)
+        /// </summary>
+        public string greetings { get; set; }
+
         public decimal Discount
         {
             get { return discount; }

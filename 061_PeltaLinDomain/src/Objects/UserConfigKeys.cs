@@ -336,5 +336,8 @@ namespace PeltaLin.Domain.Objects
         ConfigSettingViewItems = 20034,
         Is_ScaleProduct_Manual_BarcodeIsNot = 20035,
         EnableUsingCouponTypeComboWithFreeProducts上传批次uid = 20036,
+    IsUseFixGradeForPrint = 31001,
+    RFIDAccountVersion = 31002,
+    RFIDAccountLength = 31003,
     }
 }

@@ -1,5 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using PosTouch.P;
 using PosTouch.Printer.PrintDataReader;
+using PrintAction = PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction;
 
 namespace PosTouch
 {
@@ -10,6 +23,10 @@ namespace PosTouch
     public class AppPrinter
     {
         private static readonly AppPrinter current = new AppPrinter();
+
+        /// <summary>Label jobs go out one after another, in the order they were handed over.</summary>
+        private readonly object tagSync = new object();
+        private Task tagQueue = Task.FromResult(0);
 
         private AppPrinter()
         {
@@ -29,6 +46,114 @@ namespace PosTouch
         public void AddTagTicketItem(PrintAction action, object template, TagTicketDataReader reader)
         {
             PrintServiceFactory.Create().AddPrintTask(action, template, reader);
+        }
+
+        /// <summary>
+        /// Queues labels for the label printers: each of <paramref name="tagContents"/> is one
+        /// label's printer commands (TSPL), sent as it is to the tag printer of the settings
+        /// (network, serial or USB, see <see cref="TagPrinter"/>); with driver label printing on
+        /// (IsLabelDrivePrint), each of <paramref name="labelDriveContents"/> is drawn on the
+        /// driver printer LabelDriveName, a line that names an image of the same label's
+        /// <paramref name="images"/> drawn as that image. "#{page}" in a label becomes its place in
+        /// the job ("2/3"). The job runs in the background, after the jobs queued before it.
+        /// </summary>
+        /// <param name="lineUp">the order's queue number, written to the log with the job</param>
+        public Task AddTagItem(List<string> tagContents, List<string> labelDriveContents, string lineUp, List<Dictionary<string, Image>> images)
+        {
+            var tags = (tagContents ?? new List<string>()).ToList();
+            var drives = (labelDriveContents ?? new List<string>()).ToList();
+            var imageList = (images ?? new List<Dictionary<string, Image>>()).ToList();
+            lock (tagSync)
+            {
+                tagQueue = tagQueue.ContinueWith(t => PrintTags(tags, drives, lineUp, imageList), TaskScheduler.Default);
+                return tagQueue;
+            }
+        }
+
+        private static void PrintTags(List<string> tags, List<string> drives, string lineUp, List<Dictionary<string, Image>> images)
+        {
+            try
+            {
+                var settingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+                if (tags.Count > 0)
+                {
+                    LoggerFactory.GetLogger().InfoAsync("标签打印：" + tags.Count + "张" + (string.IsNullOrEmpty(lineUp) ? "" : "，牌号" + lineUp));
+                }
+                for (int i = 0; i < tags.Count; i++)
+                {
+                    var printer = new TagPrinter
+                    {
+                        IpAddress = settingRepository.GetValue(SystemSettingKey.LabelPrinterIP, ""),
+                        DeviceName = settingRepository.GetValue(SystemSettingKey.LabelPrinterUSB, ""),
+                        DeviceRegistryKey = settingRepository.GetValue(SystemSettingKey.LabelPrinterRegistryKey, ""),
+                        DeviceFullPath = settingRepository.GetValue(SystemSettingKey.LabelPrinterDeviceFullPath, ""),
+                        SerialDevicePort = settingRepository.GetValue(SystemSettingKey.LabelPrinterSerialPort, ""),
+                        Content = PageNumber(tags[i], i, tags.Count)
+                    };
+                    printer.DoPrint();
+                }
+
+                string driveName = settingRepository.GetValue(SystemSettingKey.LabelDriveName, "");
+                if (drives.Count > 0 && settingRepository.EqualsValue(SystemSettingKey.IsLabelDrivePrint, "1") && !string.IsNullOrEmpty(driveName))
+                {
+                    for (int i = 0; i < drives.Count; i++)
+                    {
+                        DrivePrint(driveName, PageNumber(drives[i], i, drives.Count), i < images.Count ? images[i] : null, settingRepository);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("标签打印失败：" + ex);
+            }
+        }
+
+        private static string PageNumber(string content, int index, int count)
+        {
+            return (content ?? string.Empty).Replace("#{page}", (index + 1) + "/" + count);
+        }
+
+        /// <summary>
+        /// Draws one label's lines top-down on the driver printer, on a page of the label paper
+        /// size (LablePagerSize, default 40*30 mm).
+        /// </summary>
+        private static void DrivePrint(string printerName, string content, Dictionary<string, Image> images, ISystemSettingRepository settingRepository)
+        {
+            int width = 40, height = 30;
+            var numbers = Regex.Matches(settingRepository.GetValue(SystemSettingKey.LablePagerSize, ""), @"\d+");
+            if (numbers.Count >= 2)
+            {
+                width = Convert.ToInt32(numbers[0].Value);
+                height = Convert.ToInt32(numbers[1].Value);
+            }
+            var lines = content.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+            using (var document = new PrintDocument())
+            using (var font = new Font("SimSun", 9f))
+            {
+                document.PrinterSettings.PrinterName = printerName;
+                // PaperSize is in hundredths of an inch.
+                document.DefaultPageSettings.PaperSize = new PaperSize("Label", (int)(width / 0.254), (int)(height / 0.254));
+                document.DefaultPageSettings.Margins = new Margins(5, 5, 5, 5);
+                document.PrintPage += (sender, e) =>
+                {
+                    float y = e.MarginBounds.Top;
+                    foreach (var line in lines)
+                    {
+                        Image image;
+                        if (images != null && images.TryGetValue(line, out image) && image != null)
+                        {
+                            e.Graphics.DrawImage(image, e.MarginBounds.Left, y);
+                            y += image.Height;
+                        }
+                        else
+                        {
+                            e.Graphics.DrawString(line, font, Brushes.Black, e.MarginBounds.Left, y);
+                            y += font.GetHeight(e.Graphics);
+                        }
+                    }
+                };
+                document.Print();
+            }
         }
     }
 }

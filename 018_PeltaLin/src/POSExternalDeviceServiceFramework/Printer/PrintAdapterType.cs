@@ -24,6 +24,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         CloudPrinter = 11,
         SerialTicketPrinter = 12,
         ParallelTicketPrinter = 13,
-        AutoSerialParallelTicketPrinter = 14
+        AutoSerialParallelTicketPrinter = 14,
+        IDPrinter = 15,
+        Win32Printer = 16,
     }
 }

@@ -23,6 +23,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         UROVOPrinter_203dpi = 201,
 
         [Infrastructure.Attributes.EnumDescription("优博讯打印机(300dpi)")]
-        UROVOPrinter_300dpi = 202
+        UROVOPrinter_300dpi = 202,
+        RFID_OZe6 = 301,
+        RFID_GoodCome = 401,
+        RFID_PrintParty = 501,
+        PowerwayRFIDPrinter = 601,
+        ITDAORFIDPrinter = 701,
+        JunAlienRFIDPrinter = 801,
     }
 }

@@ -4,7 +4,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.UIKit.Helper;
 using PeltaLin.UIKit;
 
 namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode

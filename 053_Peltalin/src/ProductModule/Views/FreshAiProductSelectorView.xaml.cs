@@ -1,12 +1,10 @@
 using PeltaLin;
 using PeltaLin.CameraControl;
 using PeltaLin.Core;
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.User;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.ProductModule.Models;

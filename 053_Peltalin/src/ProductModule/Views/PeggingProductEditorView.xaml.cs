@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.ProductModule.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Services.Intefaces;
 
 namespace PeltaLin.ProductModule.Views
 {

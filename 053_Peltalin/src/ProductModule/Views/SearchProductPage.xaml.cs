@@ -11,7 +11,6 @@ using System.Windows.Input;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Extensions;
-using PosTouch.Framework;
 using PeltaLin.ProductModule.Models;
 using PeltaLin.ProductModule.Views.Controls;
 using System.Windows.Threading;
@@ -19,12 +18,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.Service;
-using PeltaLin.Domain.DataTransfer;
-using PeltaLin.Domain.Filters;
-using PeltaLin.UIKit.ShortcutKey.Model;
-using PosCommon;
-using PeltaLin.UIKit.Localization;
 
 namespace PeltaLin.ProductModule.Views
 {

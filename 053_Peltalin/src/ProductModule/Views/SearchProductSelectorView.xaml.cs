@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using PeltaLin.Domain.Enums;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Infrastructure.Localization;
 using PeltaLin.Infrastructure;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
+using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
@@ -209,6 +210,24 @@ namespace PosTouch.DAL
                 LoggerFactory.GetLogger().ErrorAsync("获取所有商品失败：" + ex.ToString());
             }
             return products;
+        }
+
+        /// <summary>
+        /// 按uid取商品 (the product repository's read; null when there is none)
+        /// </summary>
+        public static Product GetProductByUId(long uId)
+        {
+            return ObjectsContainer.GetObject<IProductRepository>().GetProductByUId(uId);
+        }
+
+        /// <summary>
+        /// Names of the product's tags in the tag group named <paramref name="groupName"/> (the
+        /// label fields #{年份}, #{材质} ... name a tag group); empty when it has none.
+        /// </summary>
+        public static List<string> GetTagNameByProductUId(long productUid, string groupName)
+        {
+            var tags = ObjectsContainer.GetObject<IProductTagMappingRepository>().GetProductTagsByProductUidAndGroupName(productUid, groupName);
+            return tags == null ? new List<string>() : tags.Select(t => t.name).ToList();
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using PeltaLin.ProductModule.Models;
 using System.Windows.Threading;
-using PeltaLin.Core.UI;
 using PeltaLin.Core;
 using System.Collections.Generic;
 

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PosTouch.Printer.Template.StockFlow;
 using System.Text;
 using PeltaLin.Core;
-using PeltaLin.ProductModule.ViewModels.Base;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLinUC.Common;
 using PosTouch.P;
 
 namespace PeltaLin.ProductModule.ViewModels.AddInventory

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using PeltaLin.Network.Socket.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

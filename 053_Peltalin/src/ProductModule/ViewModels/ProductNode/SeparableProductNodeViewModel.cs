@@ -3,10 +3,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
-using PosTouch.Common;
-using PosTouch.Common.Services;
-using PosTouch.Common.Socket;
-using PosTouch.Popup;
 
 namespace PeltaLin.ProductModule.ViewModels.ProductNode
 {

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Mementos.Facilities;
 using PeltaLin.ProductModule.Models;
 using PosTouch;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.Views.SellOff;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Extensions;
-using PeltaLin.UIKit.Resources.I18n;
 using PosTouch;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ProductModule.Views.SellOff;
 using PeltaLin.UIKit.Extensions;
-using PeltaLin.UIKit.Resources.I18n;
 using System.Collections.Generic;
 using System.Linq;
 

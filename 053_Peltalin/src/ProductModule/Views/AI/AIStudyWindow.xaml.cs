@@ -1,10 +1,7 @@
-using PeltaLin.Data;
-using PeltaLin.Data.SqliteAdapters;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.ServicesHost.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Helpers;

@@ -11,7 +11,6 @@ using System.IO;
 using PeltaLin.ProductModule.Models;
 using PeltaLin.Infrastructure.Helpers;
 using System.Threading;
-using PeltaLin.ProductModule.ViewModel;
 
 namespace PeltaLin.ProductModule.Views.Controls
 {

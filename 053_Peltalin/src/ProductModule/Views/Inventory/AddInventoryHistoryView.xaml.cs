@@ -1,17 +1,12 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using PeltaLin.Common;
 using PeltaLin.Core;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Services;
 using PeltaLin.ProductModule.ViewModels.AddInventory;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System.Windows.Controls;
-using PeltaLin.ProductModule.Services;
-using PeltaLin.ProductModule.Resources;
-using PeltaLin.ProductModule.Views.PurchaseReceive;
 
 namespace PeltaLin.ProductModule.Views.Inventory
 {

@@ -1,8 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.ProductModule.Objects;
-using PeltaLin.ProductModule.Services;
 using PeltaLin.ProductModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit;
@@ -12,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System;
 using PeltaLin.ProductModule.Models;
-using PeltaLin.Domain.Models;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
 namespace PeltaLin.ProductModule.Views.Inventory

@@ -17,7 +17,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.Domain.ClientApis;
 
 namespace PeltaLin.ProductModule.Views.Inventory
 {

@@ -12,7 +12,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.UIKit;
 using PosTouch;
-using PosTouch.Secure.Service;
 
 namespace PeltaLin.ProductModule.Views.Inventory
 {

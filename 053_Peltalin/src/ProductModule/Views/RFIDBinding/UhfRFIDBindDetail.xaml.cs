@@ -6,8 +6,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.ProductModule.Views.Controls;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Core;
-using PeltaLin.UIKit.ViewBase;
 using PosTouch;
 using System;
 using System.Collections.Generic;

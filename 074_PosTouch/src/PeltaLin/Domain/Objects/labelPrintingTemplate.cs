@@ -112,5 +112,10 @@ namespace PeltaLin.Domain.Objects
     /// The label layout as JSON (the form the label designer saves); empty for a text template.
     /// </summary>
     public virtual string templateJson { get; set; }
+
+    /// <summary>
+    /// The template's print settings (margins, label rows and columns) as JSON.
+    /// </summary>
+    public virtual string printSettingJson { get; set; }
   }
 }

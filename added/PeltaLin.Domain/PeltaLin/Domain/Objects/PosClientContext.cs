@@ -110,6 +110,13 @@ namespace PeltaLin.Domain.Objects
         public static bool IsUseInventoryLock { get; set; }
         public static bool NewSellOff { get; set; }
 
+        /// <summary>
+        /// The label spec types (template specType number and its size text, e.g. "40*30") the
+        /// label screens and readers look sizes up in. The table itself is held in no part, so it
+        /// starts empty and whoever loads the shop's spec types sets it.
+        /// </summary>
+        public static PeltaLin.Domain.Objects.Print.LabelTemplateSpec[] SpecTypeArr { get; set; } = new PeltaLin.Domain.Objects.Print.LabelTemplateSpec[0];
+
         public static bool IsHostService { get; private set; }
         public static bool IsHostSetting { get; private set; }
 

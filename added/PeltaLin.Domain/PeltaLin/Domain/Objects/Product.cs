@@ -81,6 +81,12 @@ namespace PeltaLin.Domain.Objects
         public int isGift { get; set; }
         public long categoryUId { get; set; }
         public long? supplierUId { get; set; }
+
+        /// <summary>
+        /// 合作方uid (the label's supplier field falls back to the partner's name); not a column the
+        /// product rows are read with here.
+        /// </summary>
+        public long partnerUid { get; set; }
         public int isCaseProduct { get; set; }
         public int noStock { get; set; }
         public string baseUnitName { get; set; }

@@ -21,7 +21,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.Barcod
             // Sets up the shared RFIDPrintProtocols.Current instance, so every RFID adapter built
             // here shares the last SDK type and version set.
             RFIDPrintProtocols.Current.SetInitSDK(sdkType, rfidVersion);
+            SdkType = sdkType;
         }
+
+        /// <summary>
+        /// RFID打印SDK类型 (the one this adapter was built with)
+        /// </summary>
+        public RFIDPrintSDKType SdkType { get; private set; }
 
         /// <summary>
         /// 执行打印

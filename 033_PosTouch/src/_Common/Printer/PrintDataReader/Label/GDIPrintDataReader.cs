@@ -226,12 +226,12 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
             {
                 if (isUseRFIDPrinter)
                 {
-                    printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.RFIDBarcodePrinter);
+                    printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.RFIDPrinter);
                 }
                 else
                 {
                     //只获取GDI打印机
-                    if (action == PrintAction.LabelPrint) //标记类的打印
+                    if (action == PrintAction.Label) //标记类的打印
                     {
                         ISystemSettingRepository settingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
                         // Per-item routing applies only when ProductLabelAllUnitPrint is "1".
@@ -269,8 +269,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             {
                                 //获取分类指定的打印机
                                 List<string> categoryPrinterIpList = ObjectsContainer.GetObject<IUserLabelPrinterRepository>()
-                                    .GetLabelPrinterIPsByPrinterUids(labelPrinterUids, PrintModeEnum.GDI,
-                                        LabelPrintOrderTypeHelper.GetPrintOrderType(model));
+                                    .GetLabelPrinterIPsByPrinterUids(labelPrinterUids, PrintModeEnum.DrivePrint);
                                 ipList.AddRange(categoryPrinterIpList);
                             }
 
@@ -284,7 +283,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                                 //GDI打印机
                                 for (int i = printersTemp.Count - 1; i >= 0; i--)
                                 {
-                                    if (printersTemp[i].PrintAdapterType == PrintAdapterType.GDIBarcodePrinter
+                                    if (printersTemp[i].PrintAdapterType == PrintAdapterType.GDIPrinter
                                         && printersTemp[i] is GDIBarcodePrinter)
                                     {
                                         GDIBarcodePrinter printerTemp = printersTemp[i] as GDIBarcodePrinter;
@@ -320,11 +319,11 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             printers = printersTemp;
                         }
 
-                        printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDIBarcodePrinter);
+                        printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDIPrinter);
                     }
                     else
                     {
-                        printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDIBarcodePrinter
+                        printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDIPrinter
                                                        || T.PrintAdapterType == PrintAdapterType.IDPrinter
                                                        || T.PrintAdapterType == PrintAdapterType.Win32Printer);
                     }
@@ -686,9 +685,9 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
             var rfid = currentPrintAdapter as RfidBarcodePrinter;
             if (rfid is not null)
             {
-                return (int)rfid.SdkType == (int)RFIDSdkType.PowerwayRFIDPrinter;
+                return (int)rfid.SdkType == (int)RFIDPrintSDKType.PowerwayRFIDPrinter;
             }
-            return settingRepository.EqualsValue(SystemSettingKey.RFIDSDKType, ((int)RFIDSdkType.PowerwayRFIDPrinter).ToString());
+            return settingRepository.EqualsValue(SystemSettingKey.RFIDSDKType, ((int)RFIDPrintSDKType.PowerwayRFIDPrinter).ToString());
         }
 
         /// <summary>
@@ -722,7 +721,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
         {
             return new TemplateInfo()
             {
-                LabelPrintingTemplateType = TemplateProcessorType.GDI
+                LabelPrintingTemplateType = TemplateProcessorType.TagDriveTemplate
             };
         }
         /// <summary>
@@ -1281,7 +1280,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                 case "#{特价}":
                 case "#{新特价}":
                     {
-                        decimal? discountPrice = PeltaLin.Domain.Services.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.ProductUid);
+                        decimal? discountPrice = PosTouch.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.ProductUid);
                         strResult = AppConvert.ToMoney(discountPrice.HasValue ? discountPrice.Value : tempModel.SellPrice);
                         break;
                     }
@@ -1519,7 +1518,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             if (tempModel.P?.supplierUId > 0)
                             {
                                 var product = PosTouch.DAL.ProductService.GetProductByUId(tempModel.P.uId);
-                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId);
+                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId ?? 0);
                                 var partner = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPartnerRepository>()
                                     .GetPartnerByUId(product.partnerUid);
                                 strResult = supplier?.name ?? partner?.name;
@@ -1675,7 +1674,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             }
                             else
                             {
-                                if (!settingRepository.EqualsValue<string>(SystemSettingKey.IsPrintWithCategoryCount, "1"))
+                                if (!settingRepository.EqualsValue(SystemSettingKey.IsPrintWithCategoryCount, "1", ""))
                                 {
                                     PageIndex++;
                                 }
@@ -1707,7 +1706,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                     case "#{扩展条码}":
                     case "#{扩展条形码}":
                         {
-                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcode;
+                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcodes?.FirstOrDefault();
                             break;
                         }
                     case "#{多级会员价(含小计)}":
@@ -1857,7 +1856,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             if (tempModel.P?.supplierUId > 0)
                             {
                                 var product = PosTouch.DAL.ProductService.GetProductByUId(tempModel.P.uId);
-                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId);
+                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId ?? 0);
                                 var partner = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPartnerRepository>()
                                     .GetPartnerByUId(product.partnerUid);
                                 strResult = supplier?.name ?? partner?.name;
@@ -1999,7 +1998,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             }
                             else
                             {
-                                if (!settingRepository.EqualsValue<string>(SystemSettingKey.IsPrintWithCategoryCount, "1"))
+                                if (!settingRepository.EqualsValue(SystemSettingKey.IsPrintWithCategoryCount, "1", ""))
                                 {
                                     PageIndex++;
                                 }
@@ -2016,7 +2015,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                     case "#{扩展条码}":
                     case "#{扩展条形码}":
                         {
-                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcode;
+                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcodes?.FirstOrDefault();
                             break;
                         }
                     case "#{多级会员价(含小计)}":
@@ -2172,7 +2171,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             // A promotion price passed in on the model takes precedence over the
                             // looked-up promotion, and the sell price is the last fallback. The
                             // chosen value is then unit-converted.
-                            decimal? discountPrice = tempModel.PromotionPrice ?? PeltaLin.Domain.Services.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.P?.uId ?? 0);
+                            decimal? discountPrice = tempModel.PromotionPrice ?? PosTouch.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.P?.uId ?? 0);
                             discountPrice = discountPrice ?? tempModel.P.sellPrice;
                             decimal newPrice = GetNewPriceAfterUnitConversion(tempModel.P, discountPrice);
                             strResult = newPrice.ToString("#0.00");
@@ -2180,7 +2179,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                         }
                     case "#{库存}":
                         {
-                            strResult = AppConvert.ToString(tempModel.P.stock ?? 0);
+                            strResult = AppConvert.ToString(tempModel.P.stock);
                             break;
                         }
                     case "#{批发价}":
@@ -2242,7 +2241,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             if (tempModel.P?.supplierUId > 0)
                             {
                                 var product = PosTouch.DAL.ProductService.GetProductByUId(tempModel.P.uId);
-                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId);
+                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId ?? 0);
                                 var partner = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPartnerRepository>().GetPartnerByUId(product.partnerUid);
                                 strResult = supplier?.name ?? partner?.name;
                             }
@@ -2356,7 +2355,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                     case "#{扩展条码}":
                     case "#{扩展条形码}":
                         {
-                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcode;
+                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcodes?.FirstOrDefault();
                             break;
                         }
                     case "#{促销时间}":
@@ -2369,8 +2368,8 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             {
                                 break;
                             }
-                            strResult = promotionRule.StartDatetime.ToString("yyyy.MM.dd") + "-" +
-                                        promotionRule.EndDatetime.ToString("yyyy.MM.dd");
+                            strResult = promotionRule.StartDateTime.ToString("yyyy.MM.dd") + "-" +
+                                        promotionRule.EndDateTime.ToString("yyyy.MM.dd");
                             break;
                         }
                     case "#{库位}":
@@ -2500,7 +2499,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                     case "#{特价}":
                     case "#{新特价}":
                         {
-                            decimal? discountPrice = tempModel.PromotionPrice ?? PeltaLin.Domain.Services.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.P?.uId ?? 0);
+                            decimal? discountPrice = tempModel.PromotionPrice ?? PosTouch.ProductSettingManager.GetPromotionProductDiscountPrice(tempModel.P?.uId ?? 0);
                             string strDiscountPrice = "无";
                             // When no promotion price exists, this field prints "无" directly
                             // instead of falling back to the sell price as the other label types
@@ -2573,7 +2572,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             if (tempModel.P?.supplierUId > 0)
                             {
                                 var product = PosTouch.DAL.ProductService.GetProductByUId(tempModel.P.uId);
-                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId);
+                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId ?? 0);
                                 var partner = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPartnerRepository>().GetPartnerByUId(product.partnerUid);
                                 strResult = supplier?.name ?? partner?.name;
                             }
@@ -2823,7 +2822,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             }
                             else
                             {
-                                if (!settingRepository.EqualsValue<string>(SystemSettingKey.IsPrintWithCategoryCount, "1"))
+                                if (!settingRepository.EqualsValue(SystemSettingKey.IsPrintWithCategoryCount, "1", ""))
                                 {
                                     PageIndex++;
                                 }
@@ -2870,7 +2869,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                     case "#{扩展条码}":
                     case "#{扩展条形码}":
                         {
-                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcode;
+                            strResult = ObjectsContainer.GetObject<IProductExtBarcodesRepository>().GetProductExtBarcodeByProductUId(tempModel.P?.uId ?? 0)?.ExtBarcodes?.FirstOrDefault();
                             break;
                         }
                     case "#{制作时间}":
@@ -2918,7 +2917,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                             if (tempModel.P?.supplierUId > 0)
                             {
                                 var product = PosTouch.DAL.ProductService.GetProductByUId(tempModel.P.uId);
-                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId);
+                                var supplier = PosTouch.DAL.SupplierService.GetSupplierByUId(tempModel.P.supplierUId ?? 0);
                                 var partner = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPartnerRepository>().GetPartnerByUId(product.partnerUid);
                                 // The supplier number is preferred. The partner uid is the
                                 // fallback when there is no supplier. A product missing from the
@@ -2989,9 +2988,9 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
                                         tempModel.RfidStart++;
                                         if (
                                                 settingRepository.EqualsValue(SystemSettingKey.RFIDSDKType,
-                                                    ((int)RFIDSdkType.ITDAORFIDPrinter).ToString())
+                                                    ((int)RFIDPrintSDKType.ITDAORFIDPrinter).ToString())
                                                 || settingRepository.EqualsValue(SystemSettingKey.RFIDSDKType,
-                                                    ((int)RFIDSdkType.JunAlienRFIDPrinter).ToString())
+                                                    ((int)RFIDPrintSDKType.JunAlienRFIDPrinter).ToString())
                                                 )
                                         {
                                             // Only the ITDAO and JunAlien SDK types pad the EPC on

@@ -1,4 +1,3 @@
-using PeltaLin.BusinessWPF.Views.Product;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

@@ -8,6 +8,16 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
     {
         Procut,
         Cashier,
-        PrePackage
+        PrePackage,
+        ProductLabel,
+        LargeLabel,
+        AVC,
+        YBBaby,
+        PriceSettingLable,
+        Product,
+        PriceTag,
+        Inventory,
+        DISCOUNT_CODE,
+        国内通用标签
     }
 }

@@ -1,0 +1,13 @@
+using PeltaLin.Domain.Objects;
+
+namespace PeltaLin.Domain.Repositories
+{
+    /// <summary>
+    /// 合作方 reads (held in no part; only what the label readers call). No part holds the table
+    /// or an implementation, so nothing is mapped for it.
+    /// </summary>
+    public interface IPartnerRepository
+    {
+        Partner GetPartnerByUId(long uid);
+    }
+}
