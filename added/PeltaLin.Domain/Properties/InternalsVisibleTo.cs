@@ -3,3 +3,5 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PosTouch.Logic")]
+// The user module's account sign-in sets SecurityContext.Account (its setter is internal).
+[assembly: InternalsVisibleTo("PeltaLin.UserModule")]

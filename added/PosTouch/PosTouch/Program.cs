@@ -6,6 +6,7 @@ using System.Windows.Threading;
 using PeltaLin.Comm.Sqlite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Events.User;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
@@ -15,7 +16,7 @@ namespace PosTouch
 {
     /// <summary>
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
-    /// Modules/PosTouch_Modules.config, asks for the cashier's log-in and opens the main screen. Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the main screen. Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -35,6 +36,14 @@ namespace PosTouch
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));
             ApplicationEvent.RaiseEvent(ApplicationState.ApplicationInitialized);
+
+            // The account's sign-in page (the user module) is a WPF window.
+            CreateWpfApplication();
+            if (!SignInAccount())
+            {
+                Console.WriteLine("PosTouch: no account signed in, exiting");
+                return;
+            }
 
             if (!LoginCashier())
             {
@@ -75,16 +84,32 @@ namespace PosTouch
         }
 
         /// <summary>
+        /// Asks for the store account's sign-in (the user module signs the saved account in by itself,
+        /// else shows its sign-in page) and reports whether an account is now signed in; the cashier
+        /// log-in reads that account.
+        /// </summary>
+        internal static bool SignInAccount()
+        {
+            new RequestUserLoginEvent().RaiseEvent(new RequestUserLoginEventArgs() { HasUserLogin = true });
+            return SecurityContext.Account != null;
+        }
+
+        private static void CreateWpfApplication()
+        {
+            if (System.Windows.Application.Current == null)
+            {
+                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            }
+        }
+
+        /// <summary>
         /// Asks for the cashier's log-in (the cashier manager module shows its log-in page, a WPF window,
         /// without waiting), waits until the log-in windows close and reports whether a cashier is now
         /// signed in.
         /// </summary>
         private static bool LoginCashier()
         {
-            if (System.Windows.Application.Current == null)
-            {
-                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
-            }
+            CreateWpfApplication();
             ApplicationEvent.RaiseEvent(ApplicationState.CashierLogin);
             new RequestCashierLoginEvent().RaiseEvent(new RequestCashierLoginEventArgs());
             Application.DoEvents();
