@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PeltaLin.Domain.Objects;
 
 namespace PosTouch
 {

@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin;
 using PeltaLin.Domain.Repositories;
 using PosTouch.DAL;
+using Log = PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch
 {
@@ -489,7 +490,7 @@ namespace PosTouch
                             Product bomProdcuct = pRepostory.GetProductByUId(flavorProduct.productUid);
                             if (bomProdcuct != null)
                             {
-                                stockCost.Add(flavorProduct.productUid, (bomProdcuct.stock ?? decimal.Zero) + qty);
+                                stockCost.Add(flavorProduct.productUid, bomProdcuct.stock + qty);
                             }
                         }
                     }
@@ -509,7 +510,7 @@ namespace PosTouch
                     }
                     else
                     {
-                        stockCost.Add(tI.ProductUId, (product.stock ?? decimal.Zero) + qty);
+                        stockCost.Add(tI.ProductUId, product.stock + qty);
                     }
                 }
                 #endregion
@@ -563,11 +564,11 @@ namespace PosTouch
                                         {
                                             // A material with no stock value ends at 0, because
                                             // subtracting from null gives null.
-                                            stockCost[caseProductItem.uId] = (caseProductItem.stock - qty) ?? decimal.Zero;
+                                            stockCost[caseProductItem.uId] = caseProductItem.stock - qty;
                                         }
                                         else
                                         {
-                                            stockCost.Add(caseProductItem.uId, (caseProductItem.stock - qty) ?? decimal.Zero);
+                                            stockCost.Add(caseProductItem.uId, caseProductItem.stock - qty);
                                         }
                                     }
                                 }

@@ -1,6 +1,8 @@
-// Stand-in for the PosBar Windows Forms control library (PanelX, Repeater, RepeaterItem, PushButton),
-// which PosTouch's forms (frmMain.Designer.cs) use and which is held in no part. Plain controls with only
-// the members the designer code sets; no drawing of their own.
+// Stand-in for the PosBar Windows Forms control library (panels, repeaters, push, toggle, round and
+// go-back buttons, the watermark text box, the search bar ...), which PosTouch's forms and the payment
+// and printing code below them use and which is held in no part. Plain Windows Forms controls with
+// only the members the callers set and read; no drawing of their own.
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -9,24 +11,126 @@ namespace PosBar
     public enum GradualMethod
     {
         vertical,
-        horizontal
+        horizontal,
+        Vertical,
+        Horizontal,
+        LeftToRight,
+        TopToBottom,
+        UpToDown,
+        ByDiagonal,
+        Hollow,
+        ForeColor
     }
 
-    public class PanelX : Panel
+    public enum TextDirections
     {
-        public Color BaseColor { get; set; }
+        None,
+        Up,
+        Top,
+        Left,
+        Bottom,
+        Vertical,
+        TopToBottom,
+        NorthEast
+    }
+
+    public enum ShowTextWiths
+    {
+        None
+    }
+
+    public enum ShowBase
+    {
+        B1,
+        Always,
+        Black,
+        Color,
+        Radio,
+        Radius
+    }
+
+    public enum PaintPosition
+    {
+        Right
+    }
+
+    /// <summary>The control library's helpers the screens call.</summary>
+    public static class Common
+    {
+        /// <summary>Runs the loading work off the UI thread.</summary>
+        public static void AsynchronousLoadControl(Action action)
+        {
+            System.Threading.Tasks.Task.Factory.StartNew(action);
+        }
+
+        /// <summary>Hands data to an action on the control's UI thread.</summary>
+        public static void SyncInvoke<T>(Control control, T data, Action<T> action)
+        {
+            if (control.InvokeRequired)
+            {
+                control.Invoke(action, data);
+            }
+            else
+            {
+                action(data);
+            }
+        }
+
+        /// <summary>The colour with each channel shifted by the given amounts (kept within 0..255).</summary>
+        public static Color GetColorIncreased(Color color, int r, int g, int b)
+        {
+            Func<int, int> clamp = v => Math.Max(0, Math.Min(255, v));
+            return Color.FromArgb(color.A, clamp(color.R + r), clamp(color.G + g), clamp(color.B + b));
+        }
+    }
+
+    public class BaseControl : Control
+    {
+        public float BorderBottom { get; set; }
         public Color BorderColor { get; set; }
         public Color BorderColor2 { get; set; }
-        public float BorderBottom { get; set; }
         public float BorderLeft { get; set; }
         public float BorderRight { get; set; }
         public float BorderTop { get; set; }
         public Image Image { get; set; }
         public bool IsInnerBorder { get; set; }
         public Point MaxImageSize { get; set; }
+        public ShowTextWiths ShowTextWith { get; set; }
+    }
+
+    public class PanelX : Panel
+    {
+        public bool AutoBorderColor { get; set; }
+        public Color BaseColor { get; set; }
+        public Color BorderColor { get; set; }
+        public Color BorderColor2 { get; set; }
+        public Color SecondBorderColor { get; set; }
+        public float BorderBottom { get; set; }
+        public float BorderLeft { get; set; }
+        public float BorderRight { get; set; }
+        public float BorderTop { get; set; }
+        public Image Image { get; set; }
+        public ContentAlignment ImageAlign { get; set; }
+        public bool IsInnerBorder { get; set; }
+        public Point MaxImageSize { get; set; }
+        public int Opacity { get; set; }
         public int Radius { get; set; }
-        public int ShowTextWith { get; set; }
+        public ShowTextWiths ShowTextWith { get; set; }
         public ContentAlignment TextAlign { get; set; }
+
+        public override string Text
+        {
+            get { return base.Text; }
+            set { base.Text = value; }
+        }
+    }
+
+    public class Container : PanelX
+    {
+        public long Flag { get; set; }
+        public Color? HalfFaceColor { get; set; }
+        public int HalfFaceWidth { get; set; }
+        public int ImageOffset { get; set; }
     }
 
     public class Repeater : PanelX
@@ -34,6 +138,8 @@ namespace PosBar
         public object BaseItem { get; set; }
         public object DataSource { get; set; }
         public bool IsMouseChangeFace { get; set; }
+        public int PageSize { get; set; }
+        public int RowCount { get; set; }
     }
 
     public class RepeaterItem : PanelX
@@ -42,23 +148,171 @@ namespace PosBar
         public int ImageOffset { get; set; }
         public int Lx { get; set; }
         public int Ly { get; set; }
+        public bool Round { get; set; }
     }
 
     public class PushButton : Control
     {
         public Color BorderColor { get; set; }
+        public bool Bordered { get; set; }
         public string CheckText { get; set; }
         public Color FirstGradualColor { get; set; }
         public Color SecondGradualColor { get; set; }
+        public Color GeneralColor { get; set; }
         public long Flag { get; set; }
         public GradualMethod GradualAlign { get; set; }
+        public bool Gradualed { get; set; }
         public int HalfFaceWidth { get; set; }
+        public Color HeadLineColor { get; set; }
         public bool HeadLined { get; set; }
         public Image Image { get; set; }
+        public ContentAlignment ImageAlign { get; set; }
+        public int ImageOffset { get; set; }
         public bool IsEnableColor { get; set; }
+        public Color KeepForeColor { get; set; }
         public string KeepMessage { get; set; }
         public Point MaxImageSize { get; set; }
         public Color? OverColor { get; set; }
         public int Radius { get; set; }
+        public ContentAlignment TextAlign { get; set; }
+        public TextDirections TextDirection { get; set; }
+    }
+
+    public class RoundButton : Control
+    {
+        public bool Checked { get; set; }
+        public Color CheckedColor { get; set; }
+        public Color CheckedForeColor { get; set; }
+        public long Flag { get; set; }
+        public Image Image { get; set; }
+
+        public event EventHandler CheckedChanged;
+
+        protected virtual void OnCheckedChanged(EventArgs e)
+        {
+            CheckedChanged?.Invoke(this, e);
+        }
+    }
+
+    public class ToggleButton : Control
+    {
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked != value)
+                {
+                    isChecked = value;
+                    CheckedChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        public Color OffBaseColor { get; set; }
+        public Image OffImage { get; set; }
+        public string OffText { get; set; }
+        public Color OnBaseColor { get; set; }
+        public Image OnImage { get; set; }
+        public string OnText { get; set; }
+        public int Radius { get; set; }
+        public Color TextBaseColor { get; set; }
+
+        public event EventHandler CheckedChanged;
+
+        protected override void OnClick(EventArgs e)
+        {
+            Checked = !Checked;
+            base.OnClick(e);
+        }
+    }
+
+    public class GoBackButton : Control
+    {
+        public Color ColorBase { get; set; }
+        public Color ColorBaseStroke { get; set; }
+        public Color ColorOn { get; set; }
+        public Color ColorOnStroke { get; set; }
+        public Color ColorPress { get; set; }
+        public Color ColorPressStroke { get; set; }
+        public int FadingSpeed { get; set; }
+        public long Flag { get; set; }
+        public Image Image { get; set; }
+        public Point MaxImageSize { get; set; }
+        public Point MenuPos { get; set; }
+        public ShowBase ShowBase { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class SearchBar : Control
+    {
+        public int BorderWidth { get; set; }
+        public int HandleHorzWidth { get; set; }
+    }
+
+    public class Triangle : Control
+    {
+        public Color BaseColor { get; set; }
+        public Color? HoverBackgroundColor { get; set; }
+        public bool IsFill { get; set; }
+        public int PenWidth { get; set; }
+        public PaintPosition VertexPos { get; set; }
+    }
+
+    /// <summary>A text box showing a grey hint (WaterText) while it is empty.</summary>
+    public class WatermakTextBox : TextBox
+    {
+        public bool DisablePaste { get; set; }
+        public long Flag { get; set; }
+        public Color WaterColor { get; set; }
+        public string WaterText { get; set; }
+    }
+
+    /// <summary>
+    /// A rich text box the ticket templates fill: RichText is the template as RTF; a field #{name} stands
+    /// in it with the name's non-ASCII characters as RTF hex escapes of the Chinese code page (HexParam),
+    /// and ReplaceText puts a value in place of every such field.
+    /// </summary>
+    public class RichTextBoxExtended : UserControl
+    {
+        public string RichText { get; set; }
+
+        /// <summary>The field #{name} as it stands in the RTF text.</summary>
+        public string HexParam(string name)
+        {
+            return "#{" + ToRtf(name) + "}";
+        }
+
+        /// <summary>Replaces the field #{name} with the value in RichText.</summary>
+        public void ReplaceText(string name, string value)
+        {
+            if (RichText != null)
+            {
+                RichText = RichText.Replace(HexParam(name), ToRtf(value ?? string.Empty));
+            }
+        }
+
+        private static string ToRtf(string text)
+        {
+            var result = new System.Text.StringBuilder();
+            var encoding = System.Text.Encoding.GetEncoding(936);
+            foreach (char c in text)
+            {
+                if (c < 0x80)
+                {
+                    result.Append(c);
+                }
+                else
+                {
+                    foreach (byte b in encoding.GetBytes(c.ToString()))
+                    {
+                        result.Append("\\'").Append(b.ToString("x2"));
+                    }
+                }
+            }
+            return result.ToString();
+        }
     }
 }

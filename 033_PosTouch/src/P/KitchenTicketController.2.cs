@@ -12,7 +12,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Domain.Services;
 using Newtonsoft.Json;
-using PeltaLin.Domain.ApplicationService.Printer;
 
 namespace PosTouch.P
 {

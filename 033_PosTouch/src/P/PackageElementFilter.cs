@@ -21,7 +21,7 @@ namespace PosTouch.P
         {
             RowElement row = new RowElement();
             PlaceholderElement placeholder = new PlaceholderElement(PlaceholderType.Any);
-            FieldElement field = new FieldElement(fieldName);
+            FieldElement field = new FieldElement(fieldName, null);
 
             placeholder.AddItem(field);
             row.AddItem(placeholder);

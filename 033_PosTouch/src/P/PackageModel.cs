@@ -144,7 +144,7 @@ namespace PosTouch.P
             {
                 RowElement weigthInfo = new RowElement();
                 TextElement title = new TextElement(PosClientContext.IndustryVersion == IndustryVersion.RetailEnterprise ? "    " : "    去包装重量:");
-                FieldElement weight = new FieldElement("去包装重量");
+                FieldElement weight = new FieldElement("去包装重量", null);
 
                 PlaceholderElement placeholder = new PlaceholderElement(PlaceholderType.Any);
 

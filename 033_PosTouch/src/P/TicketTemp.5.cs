@@ -303,7 +303,7 @@ namespace PosTouch.P
 
             content = content.Replace("#{存零}", formatValue(formatDict, "存零", AppConvert.ToString(TransferDeposit)));
 
-            content = content.Replace("#{备注}", formatValue(formatDict, "备注", PeltaLin.Infrastructure.Helpers.StringHelper.FilterPrintContent(EndNote)));
+            content = content.Replace("#{备注}", formatValue(formatDict, "备注", StringHelper.FilterPrintContent(EndNote)));
             // Tax and service fee print only when they are present and positive. Otherwise the
             // placeholder becomes empty.
             content = content.Replace("#{税费}", (TaxFee != null && TaxFee > 0) ? formatValue(formatDict, "税费", AppConvert.ToString(TaxFee.Value)) : "");
@@ -672,7 +672,7 @@ namespace PosTouch.P
                     sb.Append("* 本单订单优惠明细：");
                     string discountName;
                     string singleDiscountRemark;
-                    foreach (TicketDiscountDetail item in this.DiscountDetails)
+                    foreach (Ticket.TicketDiscountDetail item in this.DiscountDetails)
                     {
                         sb.AppendLine();
                         discountName = string.Format("【{0}】×{1}", item.activityName, item.discountTimes ?? 0);

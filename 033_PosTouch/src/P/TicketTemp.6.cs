@@ -2,7 +2,6 @@ using Newtonsoft.Json.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Security;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PosTouch.DAL;

@@ -1,5 +1,4 @@
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.Utility;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.P

@@ -12,5 +12,10 @@ namespace PeltaLin.Domain.Objects
         String AreaName { get; }
         String TableName { get; }
         Int64? OpenTableCashierUid { get; }
+        Int64? TicketUid { get; }
+        Decimal? TotalBusiMoney { get; }
+        Decimal? BusiSaveAmount { get; }
+        Decimal? BusiDiscountAmountWithRounding { get; }
+        Decimal? BusiDiscountAmountNoWithRounding { get; }
     }
 }

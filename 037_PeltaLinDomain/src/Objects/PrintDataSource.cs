@@ -13,5 +13,10 @@ namespace PeltaLin.Domain.Objects
         public String AreaName { get; set; }
         public String TableName { get; set; }
         public Int64? OpenTableCashierUid { get; set; }
+        public Int64? TicketUid { get; set; }
+        public Decimal? TotalBusiMoney { get; set; }
+        public Decimal? BusiSaveAmount { get; set; }
+        public Decimal? BusiDiscountAmountWithRounding { get; set; }
+        public Decimal? BusiDiscountAmountNoWithRounding { get; set; }
     }
 }

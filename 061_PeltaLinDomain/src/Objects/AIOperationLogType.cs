@@ -25,6 +25,8 @@ namespace PeltaLin.Domain.Objects
         ScanPictureId = 19, // 台头扫码
         ResultJson = 20, // 识别json
         MarkJson = 21, // 标候选框json
+        SubmitTicketTime = 22,
+        TotalProductNumberInTicket = 23,
 
     }
 }

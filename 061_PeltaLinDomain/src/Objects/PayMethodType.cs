@@ -49,5 +49,6 @@ namespace PeltaLin.Domain.Objects
         customerSubsidy = 16,
         //代金券
         Voucher = 17,
+        WxPayChannel,
     }
 }

@@ -15,7 +15,7 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     [Serializable]
     [PrintTempBuilder("PosTouch.Printer.TempBuilder.SocketOrderTempBuilder")]
-    public class SocketOrder : IPrintDataAdapter
+    public partial class SocketOrder : IPrintDataAdapter
     {
         public SocketOrder() { }
 

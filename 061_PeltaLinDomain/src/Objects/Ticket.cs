@@ -356,7 +356,7 @@ namespace PeltaLin.Domain.Objects
             public decimal cashCouponTotalAmount;
             public decimal cashCouponUseTotalAmount;
             public decimal cashCouponUnUseTotalAmount;
-            public List<TicketCashCouponPayItem> cashCouponPayItems { get; set; }
+            public List<TicketAddRequestModel.TicketCashCouponPayItem> cashCouponPayItems { get; set; }
         }
 
         public List<SaleGuider> saleGuiderList { get; set; }
@@ -637,6 +637,8 @@ namespace PeltaLin.Domain.Objects
             // Always passed on, whichever table branch ran, so printing can route by the cashier
             // who opened the table.
             source.OpenTableCashierUid = openTableCahsierUid;
+            source.TicketUid = UId;
+            source.TotalBusiMoney = TotalAmount;
             return source;
         }
     }

@@ -8,26 +8,13 @@ using System.Windows.Forms;
 using System.Windows;
 using PosTouch.Properties;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Json;
-using PosTouch.Printers;
-using PosTouch.Utility;
 using log4net;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.CommonLanguageEntities;
-using PeltaLin.Security;
 using PeltaLin.Infrastructure;
 using PeltaLin.Persistence;
 using PeltaLin.Domain.Services;
-using PosTouch.Common;
-using PosCheckout.Helper;
-using PeltaLin.Domain.Types;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Processors;
 using PeltaLin.Core;
-using PeltaLin.Domain.Sync;
-using PeltaLin.Domain.Cache;
-using PosCheckout.Controls;
-using PosTouch.ControlsEx;
 
 namespace PosTouch
 {

@@ -3,13 +3,8 @@ namespace PosTouch
     using PosBar;
     using PosCheckout;
     using PeltaLin;
-    using PeltaLin.Components;
     using PeltaLin.Domain;
-    using PeltaLin.Domain.Model;
-    using PeltaLin.Events;
     using PeltaLin.Persistence;
-    using PeltaLin.ProductModule;
-    using ObneTo;
     using System;
     using System.Collections.Concurrent;
     using System.Drawing;

@@ -87,7 +87,7 @@ namespace PosTouch
         /// Puts <paramref name="insert"/> after every <paramref name="length"/> columns of the text,
         /// at most <paramref name="times"/> times (all when negative).
         /// </summary>
-        public static string Insert(string text, int length, string insert, bool wide, int times = -1)
+        public static string Insert(string text, int length, string insert, bool wide = false, int times = -1)
         {
             text = text ?? "";
             if (length <= 0) return text;
@@ -142,7 +142,7 @@ namespace PosTouch
         }
 
         /// <summary>Drops what a receipt printer cannot print: emoji (surrogate pairs) and control characters but line breaks.</summary>
-        public static string FilterPrintContent(string text)
+        public static string FilterPrintContent(this string text)
         {
             if (string.IsNullOrEmpty(text)) return text;
             var sb = new StringBuilder();

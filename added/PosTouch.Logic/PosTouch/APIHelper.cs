@@ -12,5 +12,14 @@ namespace PosTouch
         {
             return RemoteServicePaths.ActivedJavaApiHost.TrimEnd('/') + "/" + path.TrimStart('/');
         }
+
+        /// <summary>
+        /// The electronic invoice service the receipt's invoice QR code points at (the folder of
+        /// APIMethor.METHOR_SAVEINVOICECONTENT); the code adds the account and the ticket serial.
+        /// </summary>
+        internal static string GetInvoiceApiUrl()
+        {
+            return GetApiUrl("peltalin-api2/pos/v1/invoice");
+        }
     }
 }

@@ -50,6 +50,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         InvoiceTicket = 9,
 
         [Infrastructure.Attributes.EnumDescription("开钱箱并打印")]
-        OpenCashBoxAndPrintPaper = 10
+        OpenCashBoxAndPrintPaper = 10,
+        AfterNotifyOrderSucceed = 11,
+        Fire = 12,
     }
 }

@@ -8,6 +8,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         Block,
         CheckVisible,
         DoubleHeight,
-        DoubleSize
+        DoubleSize,
+        Any,
     }
 }

@@ -6,25 +6,14 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Bootstrap;
 using PeltaLin.Infrastructure.Media;
 using PeltaLin.Infrastructure.Utilities;
-using PeltaLin.UI;
-using PeltaLin.UI.Service;
-using PeltaLin.UI.Utility;
-using PeltaLin.UI.ViewModel;
-using PeltaLin.Utilities;
-using PeltaLin.WpfControls;
-using PeltaLin.WpfControls.Command;
-using ObneTo;
 using PosTouch.ViewModels.Auth;
-using PosTouch.Views.Dialogs;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Xaml;
 using System.Windows.Threading;
 using PosTouch.Views.Pages;
-using PosTouch.Barcode;
 using System.Windows.Controls;
 
 namespace PosTouch.ViewModels

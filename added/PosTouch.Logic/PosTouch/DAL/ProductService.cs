@@ -261,5 +261,67 @@ namespace PosTouch.DAL
             }
             return "";
         }
+
+        /// <summary>
+        /// 混售商品的组成商品库存: each component (combproductitem) of the combo with its stock, for
+        /// the components in stock and enabled (as ProductRepository reads a combo's stock).
+        /// </summary>
+        public static Dictionary<long, decimal> GetCombProductSubStock(long combProductUid)
+        {
+            var result = new Dictionary<long, decimal>();
+            ReadComponents("SELECT b.combItemProductUid, a.stock FROM combproductitem b LEFT JOIN product a ON b.combItemProductUid = a.uid " +
+                "WHERE b.combProductUid = @uid AND a.stock > 0 AND (a.enable IS NULL OR a.enable == 1)", combProductUid,
+                reader => result[Convert.ToInt64(reader["combItemProductUid"])] = Convert.ToDecimal(reader["stock"]));
+            return result;
+        }
+
+        /// <summary>
+        /// 按份销售商品的组成商品: each component with {its stock, the part of it one item uses
+        /// (combItemCostStock, 1 when unset)}.
+        /// </summary>
+        public static Dictionary<long, decimal[]> GetCombProductSubStockSellPart(long combProductUid)
+        {
+            var result = new Dictionary<long, decimal[]>();
+            ReadComponents("SELECT b.combItemProductUid, a.stock, IFNULL(b.combItemCostStock, 1) combItemCostStock FROM combproductitem b " +
+                "LEFT JOIN product a ON b.combItemProductUid = a.uid WHERE b.combProductUid = @uid AND (a.enable IS NULL OR a.enable == 1)", combProductUid,
+                reader => result[Convert.ToInt64(reader["combItemProductUid"])] = new[] { ToDecimal(reader["stock"]), ToDecimal(reader["combItemCostStock"]) });
+            return result;
+        }
+
+        /// <summary>
+        /// 组装商品的组成商品 (caseProductItemForRetail): each item product with {its stock, the
+        /// quantity of it one case holds (1 when unset)}.
+        /// </summary>
+        public static Dictionary<long, decimal[]> GetCaseProductSubStock(long caseProductUid)
+        {
+            var result = new Dictionary<long, decimal[]>();
+            ReadComponents("SELECT c.caseItemProductUid, p.stock, IFNULL(c.caseItemProductQuantity, 1) caseItemProductQuantity FROM caseProductItemForRetail c " +
+                "LEFT JOIN product p ON c.caseItemProductUid = p.uid WHERE c.caseProductUid = @uid AND (p.enable IS NULL OR p.enable == 1)", caseProductUid,
+                reader => result[Convert.ToInt64(reader["caseItemProductUid"])] = new[] { ToDecimal(reader["stock"]), ToDecimal(reader["caseItemProductQuantity"]) });
+            return result;
+        }
+
+        private static decimal ToDecimal(object value)
+        {
+            return value == null || value == DBNull.Value ? decimal.Zero : Convert.ToDecimal(value);
+        }
+
+        private static void ReadComponents(string sql, long productUid, Action<DBThreadDataReader> read)
+        {
+            try
+            {
+                using (var reader = DBHelper.GetReader(sql, new SQLiteParameter("@uid", productUid)))
+                {
+                    while (reader.Read())
+                    {
+                        read(reader);
+                    }
+                }
+            }
+            catch (SQLiteException ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("获取组成商品失败：" + ex.ToString());
+            }
+        }
     }
 }

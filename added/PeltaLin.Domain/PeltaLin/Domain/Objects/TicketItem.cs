@@ -10,7 +10,7 @@ namespace PeltaLin.Domain.Objects
     /// stored as JSON text columns.
     /// </summary>
     [Serializable]
-    public class TicketItem
+    public partial class TicketItem
     {
         public long UId { get; set; }
         public long UserId { get; set; }

@@ -1,16 +1,10 @@
 using PeltaLin;
-using PeltaLin.Core.Posbill;
-using PeltaLin.Domain.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PeltaLin.Print;
-using PosTouch.Common;
-using PosTouch.Impls._POS.ViewModels.OrderCourse;
 using PosTouch.P;
-using PosTouch.Packages;
 using System;
 using System.Collections.Generic;
 using System.Linq;
