@@ -4,19 +4,17 @@ using PeltaLin.Infrastructure;
 
 namespace PosTouch.DAL
 {
-    /// <summary>
-    /// Online-order reads the printing code asks for (held in no part; only what callers use).
-    /// </summary>
+    /// <summary>The online orders (socket orders) the till holds, looked up for printing.</summary>
     public static class SocketOrderServiceBase
     {
-        /// <summary>
-        /// The stored online order with this order number, or null.
-        /// </summary>
+        /// <summary>The online order of the order number, or null when the till does not hold it.</summary>
         public static SocketOrder GetSocketOrderByOrderNo(string orderNo)
         {
             if (string.IsNullOrEmpty(orderNo))
+            {
                 return null;
-            return ObjectsContainer.GetObject<IProductOrderRepository>().GetSocketOrderByWebOrderNo(orderNo);
+            }
+            return ObjectsContainer.GetObject<IProductOrderRepository>(false)?.GetSocketOrderByWebOrderNo(orderNo);
         }
     }
 }
