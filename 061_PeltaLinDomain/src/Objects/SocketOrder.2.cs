@@ -15,7 +15,7 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     [Serializable]
     [PrintTempBuilder("PosTouch.Printer.TempBuilder.SocketOrderTempBuilder")]
-    public class SocketOrder : IPrintDataAdapter
+    public partial class SocketOrder : IPrintDataAdapter
     {
         public SocketOrder() { }
 
@@ -91,6 +91,11 @@ namespace PeltaLin.Domain.Objects
         }
 
         public string businessComment { get; set; }
+
+        /// <summary>
+        /// 寄语 (the buyer's greeting printed on the order's labels)
+        /// </summary>
+        public string greetings { get; set; }
 
         public decimal Discount
         {
