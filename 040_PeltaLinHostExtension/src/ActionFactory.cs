@@ -8,7 +8,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 简单工厂模式
     /// </summary>
-    internal class ActionFactory
+    internal partial class ActionFactory
     {
         /// <summary>
         /// 待创建的操作集

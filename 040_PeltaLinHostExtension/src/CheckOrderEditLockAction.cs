@@ -18,8 +18,9 @@ namespace PeltaLin.HostExtension
         /// Runs when the order edit page reloads: checks each table status against the stored locks
         /// and reports the first conflict.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             TableLockRequestModel requestModel = actionItem.GetActionData<TableLockRequestModel>();
 
             if (requestModel == null)

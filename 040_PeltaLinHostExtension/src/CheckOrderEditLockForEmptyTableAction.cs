@@ -3,6 +3,7 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostExtension.Services;
 using System;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostExtension
 {
@@ -19,7 +20,7 @@ namespace PeltaLin.HostExtension
         /// <param name="callBack">回调函数</param>
         /// <param name="isClient">是否是客户端调用的</param>
         /// <returns></returns>
-        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null, bool isClient = false)
+        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null)
         {
             OrderEditLockRequestModel model = actionItem.GetActionData<OrderEditLockRequestModel>();
             if (model == null)
@@ -59,7 +60,7 @@ namespace PeltaLin.HostExtension
             if (callBack != null)
                 callBack(model);
 
-            return ActionResponse.Success(json: JsonHelper.ToJson(orderEditLockResponseModel));
+            return ActionResponse.Success(msg: JsonHelper.ToJson(orderEditLockResponseModel));
         }
     }
 }

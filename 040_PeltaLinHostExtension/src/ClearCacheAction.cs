@@ -17,8 +17,9 @@ namespace PeltaLin.HostExtension
 		private readonly object lockKey = new object();
 		private long maxSyncId;
 		private int optTimes;
-		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+		public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
 		{
+			AsyncUserToken token = actionItem?.Token;
 			if (actionItem.SyncId == 0L)
 			{
 				return ActionResponse.Fail("请求参数\"actionItem.SyncId\"无效！");
@@ -50,7 +51,7 @@ namespace PeltaLin.HostExtension
 		}
 		private void ExecuteClearCache(AsyncUserToken token, ActionItem actionItem, long curSyncId)
 		{
-			new Thread(delegate
+			new Thread(delegate ()
 			{
 				try
 				{

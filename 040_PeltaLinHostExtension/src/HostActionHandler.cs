@@ -12,7 +12,7 @@ namespace PeltaLin.HostExtension
     /// Handles requests arriving at the main till from companion devices. A request is rejected
     /// unless the socket carries an AsyncUserToken.
     /// </summary>
-    public class HostActionHandler : IHostEventCallback
+    public partial class HostActionHandler : IHostEventCallback
     {
         public HostActionHandler()
         {
@@ -36,7 +36,7 @@ namespace PeltaLin.HostExtension
                     return ActionResponse.Fail("无效请求！");
                 }
 
-                var action = ActionFactory.Create(actionItem.ActionType);
+                var action = ActionFactory.Create(actionItem.ActionType) ?? ActionFactory.CreateHostAction(actionItem.ActionType);
                 if (action == null)
                 {
                     return ActionResponse.Fail("无效请求！");
@@ -44,6 +44,7 @@ namespace PeltaLin.HostExtension
 
                 // The action runs under the userId taken from the connection token, never one
                 // supplied in the request.
+                actionItem.Token = token;
                 return action.Execute(token.UserId, actionItem);
             }
             catch (Exception ex)

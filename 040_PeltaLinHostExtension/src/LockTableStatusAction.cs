@@ -4,7 +4,6 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Base;
 using System.Collections.Generic;
 
 namespace PeltaLin.HostExtension
@@ -15,8 +14,9 @@ namespace PeltaLin.HostExtension
     /// </summary>
     class LockTableStatusAction : IAction
     {
-        public ActionResponse Execute(Communication.AsyncUserToken token, int userId, Communication.Common.ActionItem actionItem)
+        public ActionResponse Execute(int userId, Communication.Common.ActionItem actionItem, System.Action<object> callBack = null)
         {
+            Communication.AsyncUserToken token = actionItem?.Token;
             if (actionItem == null) return ActionResponse.Fail("请求参数无效！");
 
             var actionData = actionItem.GetActionData<LockTableStatusRequestModel>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
-using PeltaLin.HostExtension.Action;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -23,8 +22,9 @@ namespace PeltaLin.HostExtension
         /// Locks the given tables for editing and records an edit lock with LockType 1 in
         /// HostMetadata. No version limit check is made here, unlike the pay lock.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             TableLockRequestModel requestModel = actionItem.GetActionData<TableLockRequestModel>();
 
             if (requestModel == null)

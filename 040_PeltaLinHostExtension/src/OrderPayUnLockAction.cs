@@ -17,8 +17,9 @@ namespace PeltaLin.HostExtension
         /// Removes pay lock records (LockType 0) from HostMetadata; IsForceUnlock is passed on to
         /// decide how holders are matched.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             TableLockRequestModel requestModel = actionItem.GetActionData<TableLockRequestModel>();
 
             if (requestModel == null)

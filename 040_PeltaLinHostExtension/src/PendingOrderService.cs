@@ -8,7 +8,7 @@ using System.Data.SqlClient;
 using System.Linq;
 namespace PeltaLin.HostExtension
 {
-    class PendingOrderService : BaseDataService
+    partial class PendingOrderService : BaseDataService
     {
         private DbParameter[] CreateParametersForOrder(PendingOrder order)
         {

@@ -17,8 +17,9 @@ namespace PeltaLin.HostExtension
     /// </summary>
     public class PrintReceiptAction : IAction
     {
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             var actionData = actionItem.GetActionData<PrintReceiptRequestModel>();
 
             if (actionData == null)

@@ -10,8 +10,9 @@ namespace PeltaLin.HostExtension
     /// </summary>
     public class PrintReceiptCommonAction : IAction
     {
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             // Fails when there is no payload or no print items.
             var actionData = actionItem.GetActionData<PrintReceiptCommonRequestModel>();
             if (actionData == null)

@@ -4,6 +4,7 @@ using System.Data.Common;
 using PeltaLin.Persistence;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostExtension.Common;
+using QueryStockOccupationResponseModel = PeltaLin.Domain.Objects.QueryStockOccupationResponseModel;
 
 namespace PeltaLin.HostExtension
 {

@@ -2,6 +2,7 @@ using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using System;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostExtension
 {
@@ -18,7 +19,7 @@ namespace PeltaLin.HostExtension
         /// <param name="callBack">回调函数</param>
         /// <param name="isClient">是否是客户端调用的</param>
         /// <returns></returns>
-        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null, bool isClient = false)
+        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null)
         {
             // actionItem is checked for null here before its data is read.
             if (actionItem == null)
@@ -29,7 +30,7 @@ namespace PeltaLin.HostExtension
             if (callBack != null)
                 callBack(model);
 
-            return ActionResponse.Success(json: JsonHelper.ToJson(model));
+            return ActionResponse.Success(msg: JsonHelper.ToJson(model));
         }
     }
 }

@@ -17,8 +17,9 @@ namespace PeltaLin.HostExtension
         /// Reports whether someone else holds the edit lock on the table or table status given in
         /// the first LockData entry.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             TableLockRequestModel requestModel = actionItem.GetActionData<TableLockRequestModel>();
 
             if (requestModel == null)

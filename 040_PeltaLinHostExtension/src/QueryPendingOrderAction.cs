@@ -2,6 +2,7 @@ using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using System;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostExtension
 {
@@ -18,7 +19,7 @@ namespace PeltaLin.HostExtension
         /// <param name="callBack">回调函数</param>
         /// <param name="isClient">是否是客户端调用的</param>
         /// <returns></returns>
-        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null, bool isClient = false)
+        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null)
         {
             QueryPendingOrderRequestModel model = actionItem.GetActionData<QueryPendingOrderRequestModel>();
             if (model == null)
@@ -31,7 +32,7 @@ namespace PeltaLin.HostExtension
             var temp = pending.GetOrderExtendByTableStatusUid(userId, model.TableStatusUid);
             if (callBack != null)
                 callBack(model);
-            return ActionResponse.Success(json: JsonHelper.ToJson(temp));
+            return ActionResponse.Success(msg: JsonHelper.ToJson(temp));
         }
     }
 }

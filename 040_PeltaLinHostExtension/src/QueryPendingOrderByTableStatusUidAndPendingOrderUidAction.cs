@@ -5,6 +5,9 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using System.Collections.Generic;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 
 namespace PeltaLin.HostExtension
 {
@@ -14,8 +17,9 @@ namespace PeltaLin.HostExtension
 	/// </summary>
 	internal class QueryPendingOrderByTableStatusUidAndPendingOrderUidAction : IAction
 	{
-		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+		public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
 		{
+			AsyncUserToken token = actionItem?.Token;
 			var actionData = actionItem.GetActionData<QueryPendingOrderRequestModel>();
 			if (actionData == null)
 			{

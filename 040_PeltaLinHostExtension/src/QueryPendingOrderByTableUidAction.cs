@@ -13,8 +13,9 @@ namespace PeltaLin.HostExtension
         /// A read-only query with no lock. Orders and table status are read separately, so they can
         /// reflect different moments.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             var actionData = actionItem.GetActionData<SyncHostDataRequestModel>();
             if (actionData == null)
             {

@@ -10,8 +10,9 @@ namespace PeltaLin.HostExtension
     /// </summary>
     class QueryPrintLogAction : IAction
     {
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             // actionItem is not null-checked here, unlike the other actions.
             var actionData = actionItem.GetActionData<QueryPrintLogRequestModel>();
             if (actionData == null)

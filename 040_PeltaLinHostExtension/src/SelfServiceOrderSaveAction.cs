@@ -15,8 +15,9 @@ namespace PeltaLin.HostExtension
         /// One action serves both codes. OpenSelfServiceOrder opens it, and any other action type
         /// closes it.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             if (actionItem == null)
             {
                 return ActionResponse.Fail("请求参数无效！");

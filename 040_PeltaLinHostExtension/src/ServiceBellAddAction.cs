@@ -5,7 +5,6 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Base;
 using System;
 using System.Linq;
 
@@ -21,8 +20,9 @@ namespace PeltaLin.HostExtension
         /// reused.
         /// </summary>
         private readonly object lockKey = new object();
-        public ActionResponse Execute(Communication.AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            Communication.AsyncUserToken token = actionItem?.Token;
             if (actionItem == null) return ActionResponse.Fail("请求参数无效！");
 
             var actionData = actionItem.GetActionData<ServiceBellAddRequestModel>();

@@ -3,6 +3,7 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostExtension.Objects.RequestDatas;
 using System;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostExtension
 {
@@ -19,7 +20,7 @@ namespace PeltaLin.HostExtension
         /// <param name="callBack">回调函数</param>
         /// <param name="isClient">是否是客户端调用的</param>
         /// <returns></returns>
-        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null, bool isClient = false)
+        public ActionResponse Execute(int userId, ActionItem actionItem, Action<object> callBack = null)
         {
             // Parameters are checked in order and the first invalid one decides the failure
             // message, so a request missing several fields reports only the first.
@@ -43,7 +44,7 @@ namespace PeltaLin.HostExtension
             // lookups have finished.
             if (callBack != null)
                 callBack(model);
-            return ActionResponse.Success(json: JsonHelper.ToJson(result));
+            return ActionResponse.Success(msg: JsonHelper.ToJson(result));
         }
     }
 }

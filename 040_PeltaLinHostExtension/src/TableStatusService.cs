@@ -12,7 +12,7 @@ namespace PeltaLin.HostExtension
     /// Stores table status rows per userId; every write removes rows by uid before inserting, so
     /// saving the same record twice replaces it.
     /// </summary>
-    public class TableStatusService : BaseDataService
+    public partial class TableStatusService : BaseDataService
     {
         #region 扩展方法
 

@@ -18,8 +18,9 @@ namespace PeltaLin.HostExtension
         /// UnlockTableStatus removes the lock and reports its uid. Other codes routed here, such as
         /// the grant code, only log and return no data.
         /// </summary>
-        public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
+        public ActionResponse Execute(int userId, ActionItem actionItem, System.Action<object> callBack = null)
         {
+            AsyncUserToken token = actionItem?.Token;
             if (actionItem == null)
             {
                 return ActionResponse.Fail("请求参数无效！");

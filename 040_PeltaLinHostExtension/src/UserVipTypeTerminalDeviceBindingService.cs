@@ -1,4 +1,3 @@
-using PeltaLin.DataEntity;
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using System;

@@ -3,14 +3,9 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using System.IO;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Domain.Releases;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.Services.Interfaces;
-using PeltaLin.HostService.Services.Implementations;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Common;
-using PeltaLin.HostService.Extension.FrontTipService.Manager;
-using PeltaLin.HostExtension.Common.Proxy;
 namespace PeltaLin.HostService
 {
     public class HostClientContext : ClientContext

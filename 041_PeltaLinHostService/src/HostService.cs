@@ -11,7 +11,6 @@ using PeltaLin.HostExtension.Communication.Extension;
 using PeltaLin.HostExtension.Communication.Host;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
-using PeltaLin.HostExtension.Printing.Objects;
 using PeltaLin.HostExtension.Services;
 using PeltaLin.HostService.Services;
 using PeltaLin.HostService.Services.Print;
@@ -31,6 +30,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SystemSetting = PeltaLin.Domain.Objects.SystemSetting;
 using SystemSettingKey = PeltaLin.Domain.Objects.SystemSettingKey;
+using GetHostResponseModel = PeltaLin.Domain.Objects.GetHostResponseModel;
 
 namespace PeltaLin.HostService {
     /// <summary>

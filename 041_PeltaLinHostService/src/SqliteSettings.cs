@@ -6,18 +6,7 @@ using System.IO;
 using System.Reflection;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Persistence;
-using PeltaLin.SqliteClient;
-using PeltaLinClient1.DataModel;
-using PeltaLin.BLL;
 using PeltaLin.HostExtension.Common;
-using Platform.Common;
-using PeltaLin.Persistence.PendingPaymentPersistence;
-using PeltaLin.PublicModule.MainService;
-using PeltaLin.BLL.Entity;
-using Common;
-using PeltaLin.Persistence.Converters;
-using HostVersion = PeltaLin.Persistence.DataModel.HostVersion;
-using PeltaLin.HostService.Properties;
 
 namespace PeltaLin.HostService
 {

@@ -1,9 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PeltaLin.HostExtension.Helpers;
 using PeltaLin.HostService.ViewModels;
-using PeltaLin.UIKit.Dialogs;
-using PeltaLin.UserModule.AppCommand;
 using PosTouch;
 using System.Net.NetworkInformation;
 using System.Windows;

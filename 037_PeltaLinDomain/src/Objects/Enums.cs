@@ -23,7 +23,17 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 扫描点餐
         /// </summary>
-        ScanCodeOrder = 0
+        ScanCodeOrder = 0,
+
+        /// <summary>
+        /// 扫码下单只能下单点单
+        /// </summary>
+        limit_client_scan_code_order = 1,
+
+        /// <summary>
+        /// 多种付款方式并存
+        /// </summary>
+        limit_client_multi_payment = 2
     } 
 
     /// <summary>
@@ -1862,6 +1872,10 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        /// <summary>
+        /// 本机是否接收协助点单（"1" 是）
+        /// </summary>
+        helpOrderReceiver = 41001,
     }
 
     /// <summary> 餐桌状态枚举

@@ -207,6 +207,16 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public long OptCashierUid { get; set; }
 
+        /// <summary>
+        /// 营业日的创建时间
+        /// </summary>
+        public DateTime? BusiCreateDateTime { get; set; }
+
+        /// <summary>
+        /// 小费
+        /// </summary>
+        public decimal TipFee { get; set; }
+
         public decimal? CustomerRewardPoint { get; set; }
 
         public bool? IsHotpotBase { get; set; }

@@ -82,6 +82,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public bool IsPacked { get; set; }
 
+        /// <summary>
+        /// 是否打包盒
+        /// </summary>
+        public bool IsPackBox { get; set; }
+
         public long CustomerPassProductUid { get; set; }
 
         public decimal PassProductUseTime { get; set; }

@@ -17,6 +17,14 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public long PendingOrderUid { get; set; }
         /// <summary>
+        /// 支付记录序号
+        /// </summary>
+        public long Uidx { get; set; }
+        /// <summary>
+        /// 关联桌台状态UID
+        /// </summary>
+        public long TableStatusUid { get; set; }
+        /// <summary>
         /// 支付方式码
         /// </summary>
         public int PayMethodCode { get; set; }

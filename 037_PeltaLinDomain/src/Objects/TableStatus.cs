@@ -49,6 +49,11 @@ namespace PeltaLin.Domain.Objects
         /// change.
         /// </summary>
         public Int64 RowVersion { get; set; }
+
+        /// <summary>
+        /// 营业日的开台时间
+        /// </summary>
+        public DateTime? BusiCreateDateTime { get; set; }
         public Int64 CustomerCategoryUid { get; set; }
 
 

@@ -7,7 +7,7 @@ namespace PeltaLin.HostExtension.Communication
     /// <summary>
     /// 异步回调中作为用户身份标记的附加数据
     /// </summary>
-    public class AsyncUserToken
+    public partial class AsyncUserToken
     {
         /// <summary>
         /// 客户端Socket

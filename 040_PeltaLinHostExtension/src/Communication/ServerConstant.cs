@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Communication
     /// <summary>
     /// Limits and defaults for the listening server and its sessions.
     /// </summary>
-    public class ServerConstant
+    public partial class ServerConstant
     {
         /// <summary>
         /// 无效的登录用户ID

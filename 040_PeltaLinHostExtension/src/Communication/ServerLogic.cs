@@ -12,7 +12,7 @@ using PeltaLin.HostExtension.Objects;
 
 namespace PeltaLin.HostExtension.Communication
 {
-    public class ServerLogic : ISocketHandler
+    public partial class ServerLogic : ISocketHandler
     {
         private Dictionary<int, SyncCacheList> m_MultiSyncData = new Dictionary<int, SyncCacheList>();
         private IHostEventCallback m_IHostEventCallback;
@@ -78,7 +78,7 @@ namespace PeltaLin.HostExtension.Communication
                 m_UserSyncLock.ExitReadLock();
             }
         }
-        protected virtual int GetSingleUserId()
+        public virtual int GetSingleUserId()
         {
             return 1; 
         }

@@ -6,6 +6,8 @@ using PeltaLin.Persistence;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PeltaLin.HostExtension.DataServices
 {

@@ -13,7 +13,7 @@ namespace PeltaLin.HostExtension.DataServices
     /// <summary>
     /// 主机元数据
     /// </summary>
-    class HostMetadataService : BaseDataService
+    partial class HostMetadataService : BaseDataService
     {
         /// <summary>
         /// Parameter names match the column placeholders used by Add and UpdateLock; both rely on

@@ -6,8 +6,6 @@ using System.Linq;
 using PeltaLin.Persistence;
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
-using PeltaLin.HostExtension.Utils;
-using PeltaLin.HostExtension.DataPreview;
 namespace PeltaLin.HostExtension.DataServices
 {
     /// <summary>

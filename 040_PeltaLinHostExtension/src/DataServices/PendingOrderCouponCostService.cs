@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
-using PeltaLin.HostExtension.Common.PosExternalDeviceService;
 using PeltaLin.Persistence;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Base.Util;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
@@ -18,9 +17,12 @@ using PeltaLin.HostExtension.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Persistence;
-using PeltaLin.Services;
-using JsonHelper = PeltaLin.Core.JsonHelper;
-using LoggerFactory = PeltaLin.HostExtension.Common.LoggerFactory;
+using JsonHelper = PeltaLin.Core.Json.JsonHelper;
+using LoggerFactory = PeltaLin.HostExtension.LoggerFactory;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PeltaLin.HostExtension.DataServices
 {

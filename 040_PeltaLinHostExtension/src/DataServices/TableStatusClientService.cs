@@ -13,7 +13,7 @@ namespace PeltaLin.HostExtension.DataServices
     /// Data access for the tablestatus table; every public method either opens its own host
     /// connection or runs on a caller's executor or transaction.
     /// </summary>
-    class TableStatusClientService : BaseDataService
+    partial class TableStatusClientService : BaseDataService
     {
         public bool RemoveByUid(int userId, long tableStatusUid, string markNo)
         {
@@ -290,7 +290,7 @@ namespace PeltaLin.HostExtension.DataServices
         {
             // The enum value is concatenated as a number, not bound as a parameter; it is a fixed
             // value, not input.
-            string SQL = "SELECT uid FROM tableStatus WHERE status=" + (short)TableInStatus.PaidUnload;
+            string SQL = "SELECT uid FROM tableStatus WHERE status=" + (short)TableInStatus.PaidUnUpload;
             DataTable dt = conn.GetDataTable(SQL);
             var ls = dt.ToObjects(row => row.GetValue<long>("uid"));
             // Never returns null, so callers can call Contains without checking.

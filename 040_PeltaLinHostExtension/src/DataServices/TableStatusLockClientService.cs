@@ -1,10 +1,8 @@
 using PeltaLin.HostExtension.Common;
-using PeltaLin.HostExtension.Common.PosExternalDeviceService;
 using PeltaLin.Persistence;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using PeltaLin.POSExternalDeviceServiceFramework.Constants;
 using PeltaLin.Domain.Objects;
 using System.Data.Common;
 

@@ -25,7 +25,7 @@ namespace PeltaLin.HostExtension.Objects
         /// Reads never give null: an unset status comes back as NotSet, while the field itself can
         /// still hold null.
         /// </summary>
-        public TableInStatus? Status { get => status != null ? status : (TableInStatus?)TableInStatus.NotSet; set => status = value; }
+        public TableInStatus? Status { get => status != null ? status : (TableInStatus?)TableInStatus.Unchanged; set => status = value; }
         public long? PendingOrderUid { get => pendingOrderUid; set => pendingOrderUid = value; }
         public long? CustomerUid { get => customerUid; set => customerUid = value; }
         public int? PeopleCount { get => peopleCount; set => peopleCount = value; }
@@ -39,7 +39,7 @@ namespace PeltaLin.HostExtension.Objects
             get
             {
                 if (null == status) return null;
-                if (status == TableInStatus.NotSet) return null;
+                if (status == TableInStatus.Unchanged) return null;
                 return (int)Status;
             }
         }

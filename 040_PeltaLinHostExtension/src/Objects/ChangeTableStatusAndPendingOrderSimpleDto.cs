@@ -10,14 +10,14 @@ namespace PeltaLin.HostExtension.Objects
     public class ChangeTableStatusAndPendingOrderSimpleDto
     {
         public IEnumerable<long> TableUids { get; set; }
-        public IEnumerable<TableStatus> TableStatuses { get; set; }
-        public IEnumerable<PendingOrderExtend> OrderExtends { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.TableStatus> TableStatuses { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrderExtend> OrderExtends { get; set; }
         public IEnumerable<LorroDorConfig> LorroDorConfigs { get; set; }
         public IEnumerable<ServiceBell> ServiceBells { get; set; }
         public IEnumerable<OrderThirdCouponInfo> ThirdCouponInfos { get; set; }
         public IEnumerable<PendingOrderCouponCost> CouponCosts { get; set; }
         public IEnumerable<TableStatusLock> TableStatusLocks { get; set; }
-        public IEnumerable<PendingOrderPayment> StatusPayments { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrderPayment> StatusPayments { get; set; }
         public IEnumerable<HostSetting> HostSettings { get; set; }
 
 

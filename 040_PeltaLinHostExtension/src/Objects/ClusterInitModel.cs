@@ -11,9 +11,9 @@ namespace PeltaLin.HostExtension.Objects
     public class ClusterInitModel
     {
         public DateTime RequestDateTime { get; set; }
-        public IEnumerable<TableStatus> TableStatuses { get; set; }
-        public IEnumerable<PendingOrderExtend> OrderExtends { get; set; }
-        public IEnumerable<SelfServiceOrderHistory> SelfOrderHistorys { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.TableStatus> TableStatuses { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrderExtend> OrderExtends { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.SelfServiceOrderHistory> SelfOrderHistorys { get; set; }
         public IEnumerable<LorroDorConfig> LorroDorConfigs { get; set; }
         public IEnumerable<ServiceBell> ServiceBells { get; set; }
         public IEnumerable<OrderThirdCouponInfo> ThirdCouponInfos { get; set; }

@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Carries the whole order, not only its Uid.
     /// </summary>
-    public class DeletePendingOrderRequestModel
+    public partial class DeletePendingOrderRequestModel
     {
         public PendingOrder Order { get; set; }
     }

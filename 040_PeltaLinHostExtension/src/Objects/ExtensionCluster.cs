@@ -3,6 +3,8 @@ using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Communication.Extension;
+using PeltaLin.HostExtension.Communication.Host;
+using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Services;
 using PeltaLin.Infrastructure;
@@ -18,7 +20,7 @@ namespace PeltaLin.HostExtension.Objects
     /// actions upward, passes replies back to the device that asked, and drives incremental cluster
     /// sync.
     /// </summary>
-    public class ExtensionCluster : NotifyHandler
+    public class ExtensionCluster
     {
         private int userId;
         public string deviceId;
@@ -46,10 +48,10 @@ namespace PeltaLin.HostExtension.Objects
             Client.AddServerList(serverInfos);
             // Registering this instance as NotifyHandler is what routes every incoming
             // notification to Handle below.
-            Client.NotifyHandler = this;
+            Client.NotifyHandler += (notifyType, code, data, callbackParam) => Handle(notifyType, code, data, callbackParam);
             Client.m_isHost = true;
             Client.m_isCluster = isCluster;
-            Client.StatusUpdateHandler = new ExtensionStatusUpdateHandler();
+            Client.StatusUpdateHandler += new ExtensionStatusUpdateHandler().Handle;
             connModeTool = ObjectsContainer.GetObject<ConnModeTool>(false);
 
             // Only cluster mode loads the persisted sync time. Otherwise clusterSyncTime stays at
@@ -106,7 +108,7 @@ namespace PeltaLin.HostExtension.Objects
             return Client.Connected;
         }
 
-        public override void initScene(InitSceneRequest req)
+        public void initScene(InitSceneRequest req)
         {
             // The cluster payload is attached to the init request only when online agent sync is
             // enabled for this user. Otherwise the request goes out without it.
@@ -128,7 +130,7 @@ namespace PeltaLin.HostExtension.Objects
             }
         }
 
-        public override void Handle(int notifyType, int code, object data, object callbackParam, int reqType = 0)
+        public void Handle(int notifyType, int code, object data, object callbackParam, int reqType = 0)
         {
             // Notifications carrying code -999 are dropped before any dispatch.
             if (code == -999)
@@ -476,7 +478,7 @@ namespace PeltaLin.HostExtension.Objects
             LoggerFactory.GetLogger().Info($"【主分机】ForHost.请求内容:{JsonHelper.ToJson(req)},响应内容:{JsonHelper.ToJson(res)},发送结果:{success},接收时间:{begin},处理耗时:{seconds}");
         }
 
-        private class ExtensionStatusUpdateHandler : StatusUpdateHandler
+        private class ExtensionStatusUpdateHandler
         {
             public ExtensionStatusUpdateHandler()
             {
@@ -487,7 +489,7 @@ namespace PeltaLin.HostExtension.Objects
             /// Status 30 is a login failure, 10 records the host as connected, and 15 and 60 record
             /// it as disconnected.
             /// </summary>
-            public override void Handle(int status, object data)
+            public void Handle(int status, object data)
             {
                 switch (status)
                 {
@@ -520,13 +522,13 @@ namespace PeltaLin.HostExtension.Objects
                         }
                         break;
                     case 10:
-                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnect, "1");
+                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnectStatus, "1");
                         break;
                     case 15:
-                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnect, "0");
+                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnectStatus, "0");
                         break;
                     case 60:
-                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnect, "0");
+                        ObjectsContainer.GetObject<Domain.Repositories.ISystemSettingRepository>().Set(SystemSettingKey.HostConnectStatus, "0");
                         break;
                     default:
                         break;

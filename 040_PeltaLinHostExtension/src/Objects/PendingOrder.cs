@@ -8,7 +8,7 @@ namespace PeltaLin.HostExtension.Objects
     /// One held order as stored in a database row; Create rebuilds it column by column, and
     /// PendingOrderExtend pairs it with its items and payments.
     /// </summary>
-    public class PendingOrder
+    public partial class PendingOrder
     {
         public Int64 Id { get; set; }
         public Int64 Uid { get; set; }

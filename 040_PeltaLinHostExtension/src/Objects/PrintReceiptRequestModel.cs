@@ -21,13 +21,13 @@ namespace PeltaLin.HostExtension.Objects
 
         public IEnumerable<long> PendingOrderUids { get; set; }
 
-        public IEnumerable<TableStatus> TableStatuses { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.TableStatus> TableStatuses { get; set; }
 
-        public IEnumerable<PendingOrder> PendingOrders { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrder> PendingOrders { get; set; }
 
         public PrintReceiptModel Model { get; set; }
 
-        public IEnumerable<PendingOrderExtend> PendingOrderExtends { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrderExtend> PendingOrderExtends { get; set; }
 
         public ClientPrintData ClientPrintData { get; set; }
 

@@ -158,9 +158,9 @@ namespace PeltaLin.HostExtension.Objects
     /// </summary>
     public class VersionModel
     {
-        public TableStatus TableStatus { get; set; }
-        public PendingOrder PendingOrder { get; set; }
-        public IEnumerable<PendingOrderItem> PendingOrderItems { get; set; }
+        public PeltaLin.Domain.Objects.TableStatus TableStatus { get; set; }
+        public PeltaLin.Domain.Objects.PendingOrder PendingOrder { get; set; }
+        public IEnumerable<PeltaLin.Domain.Objects.PendingOrderItem> PendingOrderItems { get; set; }
 
     }
 }

@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// 桌台状态
     /// </summary>
-    public class TableStatus
+    public partial class TableStatus
     {
         /// <summary>
         /// 配置uid

@@ -9,6 +9,12 @@ namespace PeltaLin.HostExtension.Services
         Defualt = 0,
         Add,
         Remove,
-        PartRemove
+        PartRemove,
+
+        AddPendingOrder = ActionCodes.AddPendingOrder,
+        OrderPlaced = ActionCodes.KaiTaiAndAddPendingOrder,
+        CompletedPendingOrder = ActionCodes.UnlockPendingOrderState,
+        PendingOrder_PayReceipt = ActionCodes.ShouKuan,
+        UnLockTable = ActionCodes.UnlockTableStatus
     }
 }

@@ -3,7 +3,6 @@ using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostExtension.Communication;
-using PeltaLin.HostExtension.Communication.ResponseModel;
 using PeltaLin.Infrastructure;
 using PeltaLin.HostExtension.Communication.Entity;
 

@@ -4,8 +4,6 @@ using PeltaLin.Persistence;
 using System.Collections.Concurrent;
 using PeltaLin.HostExtension.Communication.Entity;
 
-using PeltaLin.HostExtension.Domain;
-using PeltaLin.HostExtension.DTO;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Common;
 using System.Data.Common;

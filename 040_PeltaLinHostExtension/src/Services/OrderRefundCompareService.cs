@@ -8,6 +8,9 @@ using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderRefundItem = PeltaLin.Domain.Objects.PendingOrderRefundItem;
 
 namespace PeltaLin.HostExtension.Services
 {

@@ -6,7 +6,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.HostExtension;
 using PeltaLin.Infrastructure;
 using PosTouch;
-using PosTouch.Configuration;
 
 namespace PeltaLin.HostService.Services
 {

@@ -1,5 +1,3 @@
-using PeltaLin.Domain.Collections;
-using PeltaLin.Domain.Consts;
 using PeltaLin.HostService.ViewModels;
 using PeltaLin.HostService.ViewModels.Setting;
 using System.Windows;

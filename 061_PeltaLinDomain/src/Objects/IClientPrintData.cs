@@ -96,6 +96,8 @@ namespace PeltaLin.Domain.Objects
 
         public ClientPrintData_CashierLabelPrint CashierLabelData { get; set; }
 
+        public ClientPrintData_RefundForWebOrderTicketPrint RefundForWebOrderTicketData { get; set; }
+
         /// <summary>
         /// Builds a comma-joined list of labels for every print section that is set, in a fixed
         /// order: kitchen, ticket, bill, pre-order, invoice, cashier label. When nothing is set it

@@ -57,6 +57,8 @@ namespace PeltaLin.Domain.Objects
 
         public DateTime UpdateTime { get; set; }
 
+        public string UpdateBy { get; set; }
+
         public bool Del { get; set; }
 
         /// <summary>

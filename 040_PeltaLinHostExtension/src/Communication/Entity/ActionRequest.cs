@@ -2,7 +2,7 @@ using PeltaLin.HostExtension.Communication.Common;
 
 namespace PeltaLin.HostExtension.Communication.Entity
 {
-    public class ActionRequest
+    public partial class ActionRequest
     {
         public ActionItem Action { get; set; }
     }

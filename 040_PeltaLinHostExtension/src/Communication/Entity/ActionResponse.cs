@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Communication.Entity
     /// <summary>
     /// Reply to an action; Code 0 success, 300 fail, 500 error, -1000 cancel.
     /// </summary>
-    public class ActionResponse:BaseResponse
+    public partial class ActionResponse:BaseResponse
     {
         public bool NotifyClient;
 

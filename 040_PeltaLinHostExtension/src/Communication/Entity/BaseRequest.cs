@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Communication.Entity
     /// <summary>
     /// Envelope for every message; Data holds the gzipped payload.
     /// </summary>
-    public class BaseRequest
+    public partial class BaseRequest
     {
         //设备ID
         public string DeviceId;

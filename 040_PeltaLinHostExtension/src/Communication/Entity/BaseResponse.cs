@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Communication.Entity
     /// <summary>
     /// Code 0 means success.
     /// </summary>
-    public class BaseResponse
+    public partial class BaseResponse
     {
         public int Code;
         public string Message;

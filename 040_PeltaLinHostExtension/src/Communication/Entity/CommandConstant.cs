@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Communication.Entity
     /// <summary>
     /// Command ids in the packet header; 6 (heartbeat) gets no request record.
     /// </summary>
-    public class CommandConstant
+    public partial class CommandConstant
     {
         public const int HEART_BEAT = 6;
         //上下班

@@ -19,7 +19,7 @@ namespace PeltaLin.HostExtension.Communication.Extension
     /// logs in with a fresh AES session key sent under RSA, heartbeats every 30 s and pulls sync
     /// data.
     /// </summary>
-    public class HostClient: IDisposable
+    public partial class HostClient: IDisposable
     {
         /// <summary>
         /// Shared instance is created with auto-reconnect on; instances made directly choose their
@@ -940,7 +940,7 @@ namespace PeltaLin.HostExtension.Communication.Extension
         /// Creates a random 16-byte AES-128 session key; the login itself is RSA-encrypted with the
         /// host public key.
         /// </summary>
-        private bool SendManualAuth()
+        public bool SendManualAuth()
         {   
             byte[] bytes = new byte[16];
             using (RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider())

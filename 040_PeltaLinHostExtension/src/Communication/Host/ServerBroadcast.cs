@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostExtension.Communication.Host
 {

@@ -492,10 +492,10 @@ namespace PeltaLin.HostExtension.DataServices.Client
             }
             // The table becomes Empty by default. A group's leading status, whose Uid equals its
             // GroupUid, stays Pending while any order is still recorded under that group.
-            TableInStatus? newInStatus = TableInStatus.Empty;
+            TableInStatus? newInStatus = TableInStatus.Normal;
             if (tableStatus.Uid == tableStatus.GroupUid && tableStatusService.hasOrderUnderOrgStatus(conn, userId, tableStatus.GroupUid))
             {
-                newInStatus = TableInStatus.Pending;
+                newInStatus = TableInStatus.Ordered;
             }
             // newInStatus is always assigned above, so reading Value cannot fail here.
             return tableStatusService.UpdateWithDelPendingOrderUid(conn, userId, tableStatus.Uid, newInStatus.Value, tableStatus.AdditionalInfo);
@@ -1273,7 +1273,7 @@ namespace PeltaLin.HostExtension.DataServices.Client
         {
             // The state value is concatenated into the SQL text as an integer constant from the
             // enum, so no parameter is needed.
-            var sql = "SELECT uid FROM pendingOrder WHERE state=" + (int)PendingState.PaidUnload;
+            var sql = "SELECT uid FROM pendingOrder WHERE state=" + (int)PendingOrderState.PaidUnUpload;
             var table = conn.GetDataTable(sql);
             // Falls back to an empty list when nothing matches, so Contains checks in the delta
             // sync never see null.

@@ -9,9 +9,7 @@ using PosTouch.P;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
-using PosTouch.Configuration;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.Object;
 
 using ActionResponse = PeltaLin.HostExtension.Communication.Entity.ActionResponse;
 using PrintReceiptRequestModel = PeltaLin.HostExtension.Objects.PrintReceiptRequestModel;

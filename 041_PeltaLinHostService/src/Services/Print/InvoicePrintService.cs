@@ -1,8 +1,6 @@
 using PeltaLin.Infrastructure;
-using PeltaLin.POSExternalDeviceServiceFramework.Device;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PosTouch;
-using PosTouch.Configuration;
 using PosTouch.Printer;
 using PosTouch.Printer.PrintDataReader;
 using System;
@@ -10,7 +8,6 @@ using ActionResponse = PeltaLin.HostExtension.Communication.Entity.ActionRespons
 
 using PeltaLin.HostService.ViewModels;
 
-using PeltaLin.Infrastructure.Object;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Domain.Objects;

@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
-using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProperty;
 using PosTouch;
 using System;
 

@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.DataReport;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Services.DataReportServicesFactory;
+using static PeltaLin.Domain.Services.DataReportServicesFactory;
 using PeltaLin.HostExtension;
 using Newtonsoft.Json;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -23,11 +23,6 @@ using PosTouch.P;
 using PosTouch.Printer;
 using PosTouch.Printer.PrintDataReader;
 using PosTouch.Printer.PrintDataReader.KitchenTicket;
-using PosTouch.Printer.PrintDataReader.TicketDataReader.Normal;
-using PosTouch.Printer.TemplateConverter;
-using PosTouch.Resource.Resources;
-using PosTouch.Shipping;
-using PosTouch.ViewModels.MainWindow;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -41,8 +36,6 @@ using System.Threading;
 using PosTouch._Common.Printer.PrintDataReader.KitchenTicket;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using PeltaLin.Network.Socket;
-using PeltaLin.Network.Socket.SocketEvent;
 
 namespace PeltaLin.HostService.Services.Print
 {

@@ -9,7 +9,6 @@ using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.UIKit.LifetimeService;
 using PosTouch;
 
 namespace PeltaLin.HostService.Services.Print

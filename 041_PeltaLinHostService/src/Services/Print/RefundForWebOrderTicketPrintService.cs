@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication.Entity;
-using PeltaLin.HostExtension.Configuration;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostService.ViewModels;
 using PeltaLin.Infrastructure.Data;

@@ -13,7 +13,6 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.HostExtension.Communication.Sockets;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
 
 namespace PeltaLin.HostService.ViewModels.Setting

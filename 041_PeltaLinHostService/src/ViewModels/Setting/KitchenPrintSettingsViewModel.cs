@@ -3,7 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.HostService.ViewModels.Setting.ConstantParameters;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;

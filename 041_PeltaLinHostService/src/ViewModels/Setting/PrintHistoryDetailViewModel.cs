@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Sync;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
@@ -12,19 +11,11 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Format
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Rows;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
-using PosTouch._Common.Extensions;
 using PosTouch._Common.Printer;
 using PosTouch._Common.Printer.PrintDataReader.KitchenTicket;
-using PosTouch.Cashier;
-using PosTouch.Common;
 using PosTouch.Printer;
 using PosTouch.Printer.PrintDataReader;
 using PosTouch.Printer.PrintDataReader.KitchenTicket;
-using PosTouch.Printer.PrintDataReader.TagTicket;
-using PosTouch.Printer.PrintDataReader.TicketConfig;
-using PosTouch.Printer.PrintDataReader.TicketPrintModel;
-using PosTouch.Printer.PrintReader;
-using PosTouch.ShiftCheck;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,10 +24,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
-using PosTouch.Printer.PrintDataReader.Bills;
-using PosTouch.Printer.PrintDataReader.RefundTicket;
-using PosTouch.Printer.PrintDataReader.LogisticsOrder;
-using PosTouch.Printer.PrintDataReader.StockOutSheetBoard;
 using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 

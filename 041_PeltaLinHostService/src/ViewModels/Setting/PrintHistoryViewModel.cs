@@ -1,11 +1,9 @@
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Releases;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Service;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.UIKit.Controls;
 using PosTouch.Printer;

@@ -17,6 +17,14 @@ namespace PeltaLin.HostExtension
             return DataTableExtensions.GetValue(row, columnName, defaultValue);
         }
 
+        /// <summary>
+        /// null for a missing column or DBNull.
+        /// </summary>
+        public static T? GetNullableValue<T>(this DataRow row, string columnName) where T : struct
+        {
+            return DataTableExtensions.GetValue<T?>(row, columnName, null);
+        }
+
         public static T GetJsonValue<T>(this DataRow row, string columnName, T defaultValue = default(T))
         {
             return DataTableExtensions.GetJsonValue(row, columnName, defaultValue);
@@ -30,12 +38,20 @@ namespace PeltaLin.HostExtension
         /// <summary>
         /// Maps columns to the properties of T by name.
         /// </summary>
-        public static IEnumerable<T> ToObjects<T>(this DataTable dt, bool isIgnoreCase) where T : new()
+        public static IEnumerable<T> ToObjects<T>(this DataTable dt, bool isIgnoreCase = true) where T : new()
         {
             return DataTableExtensions.ToObjects<T>(dt, isIgnoreCase);
         }
 
         public static T FirstOrDefault<T>(this DataTable dt, Func<DataRow, T> creator, bool autoDisposeDataTable = true)
+        {
+            return DataTableExtensions.FirstOrDefault(dt, creator, autoDisposeDataTable);
+        }
+
+        /// <summary>
+        /// The first row's object; default(T) (null) when the table is empty.
+        /// </summary>
+        public static T FirstOrDefault<T>(this DataTable dt, Func<DataRow, T> creator, bool returnNullIfEmpty, bool autoDisposeDataTable = true)
         {
             return DataTableExtensions.FirstOrDefault(dt, creator, autoDisposeDataTable);
         }

@@ -1,5 +1,4 @@
 using log4net;
-using PeltaLin.Infrastructure.SQLite;
 using System.Data.SQLite;
 
 namespace PeltaLin.Domain.Objects

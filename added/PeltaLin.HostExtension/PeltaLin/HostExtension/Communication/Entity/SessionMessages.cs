@@ -44,5 +44,10 @@ namespace PeltaLin.HostExtension.Communication.Entity
         public InitSceneResponseModel SceneData;
         public long SyncId;
         public DateTime SceneTime;
+
+        /// <summary>
+        /// In cluster mode, the other hosts' changes since the time this host sent.
+        /// </summary>
+        public ClusterInitModel Cluster;
     }
 }

@@ -279,6 +279,57 @@ namespace PeltaLin.HostExtension.Communication.Host
         }
 
         /// <summary>
+        /// Like SendBaseData, telling the terminal which device the data came from and the kind of
+        /// request it answers (BaseRequest.ReqType).
+        /// </summary>
+        public bool SendBaseData(AsyncUserToken token, int command, int sequence, object data, string fromDeviceId, int reqType)
+        {
+            if (token == null || token.SocketHandle == null)
+            {
+                return false;
+            }
+            byte[] body = null;
+            if (data != null)
+            {
+                var request = new BaseRequest
+                {
+                    DeviceId = fromDeviceId,
+                    ReqType = reqType,
+                    IsEnc = false,
+                    TimestampUtc = DateTime.UtcNow,
+                    Data = EncryptUtil.GZipCompress(Encoding.UTF8.GetBytes(JsonHelper.ToJson(data)))
+                };
+                body = EncryptUtil.AesEncrypt(EncryptUtil.GZipCompress(Encoding.UTF8.GetBytes(JsonHelper.ToJson(request))), token.SessionKey);
+                if (body == null)
+                {
+                    return false;
+                }
+            }
+            return Send(token, command, sequence, body);
+        }
+
+        /// <summary>
+        /// A command without data (the new-notify push) to every connection of a user.
+        /// </summary>
+        public bool SendBaseData(int userId, int command, int sequence)
+        {
+            return SendBaseData(userId, command, sequence, null);
+        }
+
+        /// <summary>
+        /// To every connection of a user, naming the device the change came from.
+        /// </summary>
+        public bool SendBaseData(int userId, int command, int sequence, object data, string fromDeviceId)
+        {
+            bool all = true;
+            foreach (var token in FindClientByUserId(userId))
+            {
+                all &= SendBaseData(token, command, sequence, data, fromDeviceId, 0);
+            }
+            return all;
+        }
+
+        /// <summary>
         /// Sends data to every logged-in connection of a user.
         /// </summary>
         public bool SendBaseData(int userId, int command, int sequence, object data)

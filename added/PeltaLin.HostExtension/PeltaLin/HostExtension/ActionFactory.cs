@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+
+namespace PeltaLin.HostExtension
+{
+    /// <summary>
+    /// Actions only the host runs (locks, printing, queries, service bell, self-service settings):
+    /// a terminal that replays a synced action finds none of them in Create, so it does not run
+    /// them again.
+    /// </summary>
+    internal partial class ActionFactory
+    {
+        /// <summary>
+        /// null for a code that has no host action.
+        /// </summary>
+        internal IAction CreateHostAction(int actionTypeCode)
+        {
+            Func<IAction> create;
+            if (!HostActions.Actions.TryGetValue(actionTypeCode, out create) || create == null)
+            {
+                return null;
+            }
+            return create();
+        }
+
+        private static class HostActions
+        {
+            internal static readonly IDictionary<int, Func<IAction>> Actions = Configure();
+
+            private static IDictionary<int, Func<IAction>> Configure()
+            {
+                var actions = new Dictionary<int, Func<IAction>>();
+
+                // 服务铃
+                ConfigAction<ServiceBellAddAction>(ActionCodes.AddServiceBell, actions);
+                ConfigAction<ServiceBellDelAction>(ActionCodes.DelServiceBell, actions);
+
+                // 桌台锁（解锁与授权解锁）
+                ConfigAction<LockTableStatusAction>(ActionCodes.LockTableStatus, actions);
+                ConfigAction<UnlockTableStatusAction>(ActionCodes.UnlockTableStatus, actions);
+                ConfigAction<UnlockTableStatusAction>(ActionCodes.GrantUnlockTableStatus, actions);
+
+                // 查询挂单
+                ConfigAction<QueryPendingOrderByTableStatusUidAndPendingOrderUidAction>(ActionCodes.QueryPendingOrderByTableStatusUidAndPendingOrderUid, actions);
+                ConfigAction<QueryPendingOrderByTableUidAction>(ActionCodes.QueryPendingOrderByTableUidAction, actions);
+
+                // 打印
+                ConfigAction<PrintReceiptAction>(ActionCodes.PrintReceipt, actions);
+                ConfigAction<QueryPrintLogAction>(ActionCodes.QueryPrintLog, actions);
+                ConfigAction<PrintReceiptCommonAction>(ActionCodes.PrintReceiptCommon, actions);
+
+                // 手机自助点单开关
+                ConfigAction<SelfServiceOrderSaveAction>(ActionCodes.OpenSelfServiceOrder, actions);
+                ConfigAction<SelfServiceOrderSaveAction>(ActionCodes.CloseSelfServiceOrder, actions);
+
+                // 订单编辑锁、结账锁
+                ConfigAction<OrderEditLockAction>(ActionCodes.OrderEditLock, actions);
+                ConfigAction<OrderEditUnLockAction>(ActionCodes.OrderEditUnLock, actions);
+                ConfigAction<CheckOrderEditLockAction>(ActionCodes.CheckOrderEditLock, actions);
+                ConfigAction<CheckOrderEditLockForEmptyTableAction>(ActionCodes.CheckOrderEditLockOnEmptyTable, actions);
+                ConfigAction<OrderPayLockAction>(ActionCodes.OrderPayLock, actions);
+                ConfigAction<OrderPayUnLockAction>(ActionCodes.OrderPayUnLock, actions);
+                ConfigAction<QueryOrderEditLockAction>(ActionCodes.QueryLockByPayOnline, actions);
+
+                // 清理后台业务缓存
+                ConfigAction<ClearCacheAction>(ActionCodes.ClearCache, actions);
+
+                return actions;
+            }
+        }
+    }
+}
