@@ -8,7 +8,7 @@ using System.Data.SqlClient;
 using System.Linq;
 namespace PeltaLin.HostExtension
 {
-    partial class PendingOrderService : BaseDataService
+    public partial class PendingOrderService : BaseDataService
     {
         private DbParameter[] CreateParametersForOrder(PendingOrder order)
         {

@@ -6,6 +6,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Common;
+using PeltaLin.Infrastructure.Extensions;
 namespace PeltaLin.HostService
 {
     public class HostClientContext : ClientContext

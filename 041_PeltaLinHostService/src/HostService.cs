@@ -31,6 +31,8 @@ using System.Threading.Tasks;
 using SystemSetting = PeltaLin.Domain.Objects.SystemSetting;
 using SystemSettingKey = PeltaLin.Domain.Objects.SystemSettingKey;
 using GetHostResponseModel = PeltaLin.Domain.Objects.GetHostResponseModel;
+using ProductServices = PeltaLin.HostExtension.ProductServices;
+using ExtensionRegisterResponseModel = PeltaLin.HostExtension.Communication.Host.ExtensionRegisterResponseModel;
 
 namespace PeltaLin.HostService {
     /// <summary>
@@ -238,15 +240,15 @@ namespace PeltaLin.HostService {
                 }
 
                 LoggerFactory.GetLogger().Info("StartServer 注入打印相关实现");
-                PrintReceiptService.AddInstance(PrintServiceType.Order, new OfflinePrintReceiptService());
+                PrintReceiptService.AddInstance(PrintServiceType.Default, new OfflinePrintReceiptService());
                 PrintReceiptCommonService.Init(new OfflinePrintReceiptCommonService());
                 PrintReceiptService.AddInstance(PrintServiceType.Ticket, new TicketPrintService());
-                PrintReceiptService.AddInstance(PrintServiceType.Kitchen, new KitchenTicketPrintService());
+                PrintReceiptService.AddInstance(PrintServiceType.KitchenPrint, new KitchenTicketPrintService());
                 PrintReceiptService.AddInstance(PrintServiceType.Bill, new BillTicketPrintService());
                 PrintReceiptService.AddInstance(PrintServiceType.PreOrder, new PreOrderTicketPrintService());
                 PrintReceiptService.AddInstance(PrintServiceType.Invoice, new InvoicePrintService());
-                PrintReceiptService.AddInstance(PrintServiceType.Label, new LabelPrintService());
-                PrintReceiptService.AddInstance(PrintServiceType.RefundForWebOrderTicket, new RefundForWebOrderTicketPrintService());
+                PrintReceiptService.AddInstance(PrintServiceType.CashierLabel, new LabelPrintService());
+                PrintReceiptService.AddInstance(PrintServiceType.RefundForWebOrderTicketPrint, new RefundForWebOrderTicketPrintService());
                 ForHostServices.Init(new OfflineForHostService());
 
                 // connModeTool and userId must be set before the host loops below, which read both
@@ -407,11 +409,11 @@ namespace PeltaLin.HostService {
         private void InitExtension(GetHostResponseModel onlineHost, bool isCluster) {
             OwnerRepository ownerRepository = new OwnerRepository();
             Owner owner = ownerRepository.Get(false);
-            var tempToken = systemSettingRepository.Get(SystemSettingKey.Token);
+            var tempToken = systemSettingRepository.Get(SystemSettingKey.AccessToken);
             string tokenTemp = null;
             if (tempToken == null || tempToken.Value == null || tempToken.Value.Length == 0) {
                 LoggerFactory.GetLogger().Error("【主机】获取缓存TOKEN失败.尝试通过数据库查询获取.");
-                tokenTemp = systemSettingRepository.GetValue(SystemSettingKey.Token);
+                tokenTemp = systemSettingRepository.GetValue(SystemSettingKey.AccessToken);
             } else {
                 tokenTemp = tempToken.Value;
             }
@@ -419,7 +421,7 @@ namespace PeltaLin.HostService {
             if (tokenTemp == null || tokenTemp.Length == 0) {
                 var api = ObjectsContainer.GetObject<IStoreApiServices>();
                 string accessToken = null;
-                if (api.RefreshAccessToken(SecurityContext.Account.Account, tokenTemp, ref accessToken)) {
+                if (api.RefreshAccessToken(SecurityContext.Account.Account, tokenTemp, out accessToken)) {
                     tokenTemp = accessToken;
                     LoggerFactory.GetLogger().Error("【主机】获取本地存储TOKEN失败." + "已主动刷新TOKEN.");
                 } else {
@@ -772,7 +774,7 @@ namespace PeltaLin.HostService {
 
         private bool IsHostServer() {
             // "1" is the fallback value, so a device with no stored setting starts as host.
-            string openHostDevice = systemSettingRepository.GetFromDB(SystemSettingKey.IsHostServer, "1");
+            string openHostDevice = systemSettingRepository.GetValue(SystemSettingKey.IsHostServer, "1");
             return "1" == openHostDevice;
         }
 
@@ -829,7 +831,7 @@ namespace PeltaLin.HostService {
 
             var api = ObjectsContainer.GetObject<IStoreApiServices>();
             string token = null;
-            if (api.RefreshAccessToken(account, oldToken, ref token)) {
+            if (api.RefreshAccessToken(account, oldToken, out token)) {
                 newToken = token;
                 return true;
             } else {

@@ -14,7 +14,7 @@ namespace PeltaLin.HostService
     /// Owns the location, template and password of the local database and rebuilds it when the
     /// assembly version changes.
     /// </summary>
-    internal class SqliteSettings : SqliteTool
+    internal partial class SqliteSettings : SqliteTool
     {
         private Assembly thisAssem = typeof(SqliteSettings).Assembly;
 
@@ -177,7 +177,7 @@ namespace PeltaLin.HostService
                 newDbFile = dbFile.ToLower().Replace(".db", "new.db");
 
                 var stream = GetDbResourceStream();
-                SqliteTool.CreateDb(newDbFile, stream, encryption: false);
+                SqliteTool.CreateDb(newDbFile, stream);
                 // Without migration or an old file, the template replaces the database with no
                 // data carried over.
                 if (enableDataMigration && File.Exists(dbFile))
@@ -243,9 +243,9 @@ namespace PeltaLin.HostService
             {
                 // WAL is off for both files so no -wal or -shm side files remain beside files that
                 // are deleted or renamed next.
-                using (var oldConn = SqliteConnectionFactory.Create(oldDBFile, this.dbp_w_d, useWal: false ))
+                using (var oldConn = SqliteConnectionFactory.Create(oldDBFile, this.dbp_w_d, isWal: false ))
                 {
-                    using (var newConn = SqliteConnectionFactory.Create(newDbFile, this.dbp_w_d, useWal: false))
+                    using (var newConn = SqliteConnectionFactory.Create(newDbFile, this.dbp_w_d, isWal: false))
                     {
                         // All tables copy in one transaction; any failure rolls back and leaves
                         // the new file with template contents only.

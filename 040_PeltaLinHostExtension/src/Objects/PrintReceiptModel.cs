@@ -324,7 +324,7 @@ namespace PeltaLin.HostExtension.Objects
     /// </summary>
     public class PrintReceiptItemModel
     {
-        public PrintReceiptItemModel(PendingOrderItem pendingOrderItem, Product product, Category category, Cate cate)
+        public PrintReceiptItemModel(PeltaLin.Domain.Objects.PendingOrderItem pendingOrderItem, Product product, Category category, Cate cate)
         {
             this.Product = product;
             this.ProductName = this.GetProductName(product);
@@ -388,7 +388,7 @@ namespace PeltaLin.HostExtension.Objects
         /// is appended last. For example, two copies of an attribute named A valued "2" give
         /// "A¥2x2/" followed by the remark.
         /// </summary>
-        private string GetTagAndRemark(IEnumerable<ProductAttribute> pAttrs, string remark)
+        private string GetTagAndRemark(IEnumerable<PeltaLin.Domain.Objects.ProductAttribute> pAttrs, string remark)
         {
             string returnStr = "";
             if (pAttrs != null && pAttrs.Any())
@@ -397,7 +397,7 @@ namespace PeltaLin.HostExtension.Objects
                 {
                     string formatedStr = string.Empty;
                     List<long> count = new List<long>();
-                    foreach (ProductAttribute T in pAttrs)
+                    foreach (PeltaLin.Domain.Objects.ProductAttribute T in pAttrs)
                     {
                         if (count.Contains(T.uid))
                         {

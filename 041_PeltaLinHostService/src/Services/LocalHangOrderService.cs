@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostService.Services
 {

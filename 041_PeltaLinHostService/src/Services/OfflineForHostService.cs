@@ -7,6 +7,8 @@ using PeltaLin.HostExtension.Services;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
+using PeltaLin.HostExtension.Common;
+using PeltaLin.HostExtension.Communication.Host;
 
 namespace PeltaLin.HostService.Services
 {
@@ -115,7 +117,7 @@ namespace PeltaLin.HostService.Services
             var model = JsonHelper.ToObject<QueryPrintLogRequestModel>(dto.request);
             // History is always read from the Queue print service, whichever service handled the
             // print.
-            return PrintReceiptService.GetInstance(PrintServiceType.Queue).GetPrintHistorys(model);
+            return PrintReceiptService.GetInstance(PrintServiceType.Default).GetPrintHistorys(model);
         }
     }
 }

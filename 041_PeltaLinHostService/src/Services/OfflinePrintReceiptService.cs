@@ -16,6 +16,7 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Extension;
+using PeltaLin.HostExtension.Communication.Host;
 
 namespace PeltaLin.HostService.Services
 {
@@ -143,7 +144,7 @@ namespace PeltaLin.HostService.Services
         {
             // FullRecord returns one page of tasks plus the total count. Unlike the
             // TaskAndFailCount branch, it leaves out DataModel.
-            if (req.RequestType == QueryPrintLogRequestType.FullRecord)
+            if (req.RequestType == QueryPrintLogRequestType.QueryList)
             {
                 var repository = ObjectsContainer.GetObject<IPrintHistoryRepository>();
 
@@ -178,7 +179,7 @@ namespace PeltaLin.HostService.Services
                 return ActionResponse.SuccessWithoutNotifyClient(pageInfo);
 
             }
-            else if (req.RequestType == QueryPrintLogRequestType.TaskAndFailCount)
+            else if (req.RequestType == QueryPrintLogRequestType.QueryTaskAndFailCount)
             {
                 if (req.QueryTaskAndFailCountData == null)
                     return ActionResponse.Create(ActionResponse.ERROR_CODE_ARGUMENT_ERROR, "缺少查询条件", false, ActionType.PRINT_HISTRYE);

@@ -14,6 +14,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using TableInStatusUtil = PeltaLin.Domain.Objects.TableInStatusUtil;
+using ICacheable = PeltaLin.Domain.Repositories.ICacheable;
 
 namespace PeltaLin.HostService.ViewModels
 {
@@ -174,7 +177,7 @@ namespace PeltaLin.HostService.ViewModels
             {
                 TableOptLogService tableOptLogService = new TableOptLogService();
                 ApiResult res = this.DoJavaApiRequest<TableOptLogRequestModel, ApiResult>("/peltalin-api2/pos/v1/hangOrderLog/batchUpload", sendData, 30000);
-                isSucc = res.Status == ResponseStatus.Completed;
+                isSucc = res.Status == ResponseStatus.Success;
                 if (isSucc)
                 {
                     LoggerFactory.GetLogger().Info(string.Format(LocalizeExtensions.Localize("批量上传桌台操作记录成功，本次上传数据：{0}"), JsonHelper.ToJson(sendData, null)));
@@ -328,7 +331,7 @@ namespace PeltaLin.HostService.ViewModels
                         {
                             peopleCount = 0,
                             tableNo = tableStatus.TableUid.ToString(),
-                            tableState = TableInStatusUtil.GetTableState(TableInStatus.Vacant),
+                            tableState = TableInStatusUtil.GetTableState(TableInStatus.Normal),
                             totalAmount = decimal.Zero
                         };
                     }

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostService.ViewModels.Setting
 {

@@ -191,5 +191,69 @@ namespace PeltaLin.HostExtension
                 CreateHostDbParameter("@userId", userId), CreateHostDbParameter("@dayStart", createDateTime.Date), CreateHostDbParameter("@dayEnd", createDateTime.Date.AddDays(1)));
             return count == null || count is System.DBNull ? 0 : System.Convert.ToInt32(count);
         }
+    
+        /// <summary>
+        /// Removes orders (with their items and payments) that were finished or never confirmed
+        /// and were last changed before the date: state Finish, or a soft-deleted row.
+        /// </summary>
+        public bool DeleteDirtyData(ISQLExecutor conn, System.DateTime updatedBefore)
+        {
+            const string orders = "select uid from pendingOrder where updatedDateTime < @updatedBefore and (state = @finish or del = 1)";
+            var before = CreateHostDbParameter("@updatedBefore", updatedBefore);
+            var finish = CreateHostDbParameter("@finish", (short)PendingOrderState.Finish);
+            conn.ExecuteNonQuery("delete from pendingOrderItem where pendingOrderUid in (" + orders + ")", before, finish);
+            conn.ExecuteNonQuery("delete from pendingOrderPayment where pendingOrderUid in (" + orders + ")", before, finish);
+            return conn.ExecuteNonQuery("delete from pendingOrder where updatedDateTime < @updatedBefore and (state = @finish or del = 1)", before, finish) >= 0;
+        }
+
+        /// <summary>
+        /// Removes the soft-deleted orders (with their items and payments) last changed before the
+        /// date.
+        /// </summary>
+        public bool DeletePendingOrderByDel(ISQLExecutor conn, System.DateTime updatedBefore)
+        {
+            const string orders = "select uid from pendingOrder where del = 1 and updatedDateTime < @updatedBefore";
+            var before = CreateHostDbParameter("@updatedBefore", updatedBefore);
+            conn.ExecuteNonQuery("delete from pendingOrderItem where pendingOrderUid in (" + orders + ")", before);
+            conn.ExecuteNonQuery("delete from pendingOrderPayment where pendingOrderUid in (" + orders + ")", before);
+            return conn.ExecuteNonQuery("delete from pendingOrder where del = 1 and updatedDateTime < @updatedBefore", before) >= 0;
+        }
+
+        /// <summary>
+        /// Removes refund records last synced (updated) before the date.
+        /// </summary>
+        public bool DeletePendingOrderRefundItemsBySyncDateTime(ISQLExecutor conn, System.DateTime syncedBefore)
+        {
+            return conn.ExecuteNonQuery("delete from pendingOrderRefundItem where updatedDateTime < @syncedBefore", CreateHostDbParameter("@syncedBefore", syncedBefore)) >= 0;
+        }
+    
+        /// <summary>
+        /// The open amount of each table session: the total of its live orders not yet finished
+        /// (those changed since updatedSince when it is given), keyed by the session's uid.
+        /// </summary>
+        public Dictionary<long, decimal> GetTotalAmountByUserId(int userId, System.DateTime? updatedSince)
+        {
+            var parameters = new List<System.Data.Common.DbParameter>
+            {
+                CreateHostDbParameter("@userId", userId),
+                CreateHostDbParameter("@finish", (short)PendingOrderState.Finish)
+            };
+            string sql = "select tableStatusUid, sum(totalAmount) as totalAmount from pendingOrder where userId = @userId and state <> @finish and del = 0 and tableStatusUid > 0";
+            if (updatedSince.HasValue)
+            {
+                sql += " and updatedDateTime >= @updatedSince";
+                parameters.Add(CreateHostDbParameter("@updatedSince", updatedSince.Value));
+            }
+            sql += " group by tableStatusUid";
+            using (var conn = CreateHostConn(userId))
+            {
+                var result = new Dictionary<long, decimal>();
+                foreach (System.Data.DataRow row in conn.GetDataTable(sql, parameters.ToArray()).Rows)
+                {
+                    result[row.GetValue<long>("tableStatusUid")] = row.GetValue<decimal>("totalAmount");
+                }
+                return result;
+            }
+        }
     }
 }

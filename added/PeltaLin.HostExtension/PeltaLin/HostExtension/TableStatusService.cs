@@ -156,5 +156,13 @@ namespace PeltaLin.HostExtension
                 CreateHostDbParameter("@userId", userId), CreateHostDbParameter("@uid", tableStatusUid));
             return System.Convert.ToInt64(count ?? 0) > 0;
         }
+    
+        /// <summary>
+        /// Removes the soft-deleted table sessions last changed before the date.
+        /// </summary>
+        public bool DeleteByDel(ISQLExecutor conn, DateTime updatedBefore)
+        {
+            return conn.ExecuteNonQuery("delete from tableStatus where del = 1 and updatedDateTime < @updatedBefore", CreateHostDbParameter("@updatedBefore", updatedBefore)) >= 0;
+        }
     }
 }

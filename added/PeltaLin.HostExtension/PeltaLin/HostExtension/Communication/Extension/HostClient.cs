@@ -31,6 +31,12 @@ namespace PeltaLin.HostExtension.Communication.Extension
         private string m_DeviceName;
 
         /// <summary>
+        /// The server logic of the host this client runs in, for the requests the cloud host
+        /// passes to it.
+        /// </summary>
+        public FenlaTra.Tcp.ISocketHandler SocketHandler { get; set; }
+
+        /// <summary>
         /// Asked for a new token when the host refuses the saved one.
         /// </summary>
         public IRefreshToken RefreshHandler { get; set; }
@@ -183,6 +189,14 @@ namespace PeltaLin.HostExtension.Communication.Extension
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Sends a request to the host without a reply callback.
+        /// </summary>
+        public bool SendBaseRequest(int command, object data)
+        {
+            return SendBaseRequest(command, data, null, null, 0, false);
         }
 
         /// <summary>
