@@ -3,7 +3,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.HostService.ViewModels.Setting.ConstantParameters;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
@@ -19,6 +18,7 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using PeltaLin.HostExtension.Common;
 
 namespace PeltaLin.HostService.ViewModels.Setting
 {
