@@ -82,7 +82,7 @@ namespace PeltaLin.AppointmentModule
         internal bool GotoCashierDeposit(AppointmentModel appointment,Customer customer)
         {
             AppointmentDepositPaymentCaculateContext context = new AppointmentDepositPaymentCaculateContext(appointment, customer);
-            StoreOrderRequestPaymentArgs args1 = new StoreOrderRequestPaymentArgs(context, PaymentEntrance.Appointment);
+            StoreOrderRequestPaymentArgs args1 = new StoreOrderRequestPaymentArgs(context, PaymentEntrance.AppointmentDeposit);
             args1.OwnerWindow = this.AppointmentWindowService.CurrentWindow;
             StoreOrderRequestPaymentEvent paymentEvent = new StoreOrderRequestPaymentEvent();
             paymentEvent.RaiseEvent(args1);

@@ -161,7 +161,7 @@ namespace PeltaLin.AppointmentModule.ViewModels
             // place.
             if (WaitingWorkerThread.Lock("获取预约信息".Localize(),"正在获取预约信息，请稍后...".Localize(), () =>
              {
-                 var result = ObjectsContainer.GetObject<IAppointmentServices>().QueryAppointment(dtBeginDate, dtEndDate, SearchKey, ref msg);
+                 var result = ObjectsContainer.GetObject<IAppointmentServices>().QueryAppointment(dtBeginDate, dtEndDate, SearchKey, out msg);
 
                  if (PosClientContext.IndustryVersion == IndustryVersion.OrnamentalGardener)
                  {
@@ -798,7 +798,7 @@ namespace PeltaLin.AppointmentModule.ViewModels
                     condition.orderByType = 0;
                     stat.condition = condition;
 
-                    var result = InstanceFactory.Current.GetInstance<IAppointmentServices>().QueryAppointmentByPage(stat, ref totalSize, ref msg);
+                    var result = InstanceFactory.Current.GetInstance<IAppointmentServices>().QueryAppointmentByPage(stat, out totalSize, out msg);
                     datas = result;
                     return true;
 

@@ -9,8 +9,6 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.AppointmentModule.ViewModels;
 using PeltaLin.UIKit.Controls;
-using Posi18n = PeltaLin.Domain.Resources.Languages;
-using PeltaLin.UIKit.Utilities;
 
 namespace PeltaLin.AppointmentModule.Views
 {

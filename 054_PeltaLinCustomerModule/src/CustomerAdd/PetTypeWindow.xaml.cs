@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.Domain.Util;
 using PeltaLin.UIKit;
 
 namespace PeltaLin.CustomerModule.CustomerAdd

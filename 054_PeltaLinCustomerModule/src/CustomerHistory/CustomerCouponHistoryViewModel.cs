@@ -5,10 +5,8 @@ using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
 using CustomerModule;
-using PeltaLin.Domain.Entities;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Domain.Services.PromotionCoupon;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Events;
 

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Utils;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
 using System;

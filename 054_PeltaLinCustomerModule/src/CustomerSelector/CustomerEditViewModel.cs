@@ -14,16 +14,11 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Events;
 using PosTouch;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Enums;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Helpers;
 using System.Windows.Media;
 using System.Windows.Threading;
-using PosTouch.Services;
-using PeltaLin.Domain.POS.Services;
-using PeltaLin.Core.CommonService;
-using PeltaLin.Domain.Models;
 using PeltaLin.Infrastructure.Data;
 
 namespace PeltaLin.CustomerModule.CustomerSelector

@@ -6,7 +6,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using System.Windows;
 using Newtonsoft.Json;
-using PeltaLin.Domain.Core;
 using PeltaLin.Domain.Services;
 using PosTouch;
 using PeltaLin.UIKit.Controls;

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.CustomerModule.Properties;
 using PeltaLin.CustomerModule.ViewModels;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;

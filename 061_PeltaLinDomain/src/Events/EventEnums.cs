@@ -81,6 +81,7 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+        AppointmentSelect,
     }
 
     public enum DepositOperateEnum

@@ -92,6 +92,10 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+        AppointmentV2 = 64,
+        Brazilbarbershop = 65,
+        CounterBusiness = 66,
+        OrnamentalGardener = 67,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -22,3 +22,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.CashierManagerModule")]
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
 [assembly: InternalsVisibleTo("PeltaLin.ReportModule")]
+[assembly: InternalsVisibleTo("PeltaLin.AppointmentModule")]

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Util;
 using PeltaLin.Infrastructure;
 
 namespace PeltaLin.CustomerModule.CustomerAdd.Views

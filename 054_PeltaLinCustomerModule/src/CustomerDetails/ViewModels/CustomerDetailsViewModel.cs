@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Configuration;
 using PeltaLin.Infrastructure.Helpers;
-using PeltaLin.Domain.Repositories.Impl;
 using System.ComponentModel;
 
 namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels

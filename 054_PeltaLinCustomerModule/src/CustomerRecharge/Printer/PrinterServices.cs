@@ -7,12 +7,10 @@ using PosTouch;
 using PosTouch.DAL;
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
-using cm = PeltaLin.Domain.Objects.DataCaching.CacheManager;
 using PeltaLin.Infrastructure.Data.Log;
 using PosTouch.P;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
-using PosCheckout.Domain.Operations;
 
 namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
 {

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
-using PosTouch.Common;
 using PosTouch.P;
 using System;
 using System.Collections.Generic;

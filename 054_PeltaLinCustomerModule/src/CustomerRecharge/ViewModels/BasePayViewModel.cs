@@ -4,7 +4,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Impl;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;

@@ -11,7 +11,6 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
   using PeltaLin.UIKit.Controls;
   using UIKit.Util;
   using Domain.Objects;
-  using PeltaLin.Domain.Objects.Enums;
 
   /// <summary>
   /// SelectCustomerPage2.xaml 的交互逻辑

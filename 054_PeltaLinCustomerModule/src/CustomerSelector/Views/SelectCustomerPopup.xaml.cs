@@ -1,6 +1,5 @@
 using PeltaLin.CustomerModule.CustomerDetails.ViewModels.CustomerDetailPanel;
 using PeltaLin.Core;
-using PeltaLin.Domain.EventRegistration;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;

@@ -6,7 +6,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using System;
 using System.Web.Script.Serialization;
-using PeltaLin.UIKit.Logger;
 
 namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
 {
