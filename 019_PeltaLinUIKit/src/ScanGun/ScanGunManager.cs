@@ -1,5 +1,3 @@
-using PeltaLin.UIKit.ScanGun.WinNative.Interop;
-using PeltaLin.UIKit.Utils;
 using System;
 using System.Windows;
 using System.Windows.Controls;

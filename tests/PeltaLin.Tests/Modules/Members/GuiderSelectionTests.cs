@@ -31,6 +31,45 @@ namespace PeltaLin.Tests.Modules.Members
                 conn.ExecuteNonQuery("INSERT INTO guiderproductselectionruleitem VALUES (22, 'product', 500, 1), (23, 'product', 600, 1)");
                 conn.ExecuteNonQuery("INSERT INTO hangOrderItem VALUES (1, '[{\"guiderUid\":21}]')");
             }
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+            }
+        }
+
+        [Fact]
+        public void SaleGuidersCommission_StaysWithTheSoldItem_AndOldItemsNameTheirGuidersByUid()
+        {
+            ObjectInitializer.Initialize();
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Repositories.IGuiderRepository>(() => new GuiderRepository());
+            // the guider page's choice for a 200.00 sale: Tea, designated, 5% commission (10.00) on the whole sale
+            var tea = new GuiderServices().ConverGuiderToSaleGuider(new Guider { UId = 22, JobNumber = "001", Name = "Tea", IsDesignated = true });
+            tea.NewSchemeCommissions = new System.Collections.Generic.List<NewSchemeCommission>
+            {
+                new NewSchemeCommission
+                {
+                    CommissionRuleSourceType = CommissionRuleSourceType.PRODUCT_SELL,
+                    GuiderType = tea.GuiderType,
+                    CommissionForManual = new CommissionForManual { PerformancePercent = 100m, PerformanceAmount = 200m, CommionPercent = 5m, CommionAmount = 10m }
+                }
+            };
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO ticketItem (uId, ticketUId, productUId, name, quantity, sellPrice, totalAmount, saleGuiderList) VALUES (1, 900, 500, 'Tea set', 1, 200, 200, @guiders)",
+                    new System.Data.SQLite.SQLiteParameter("@guiders", PeltaLin.Infrastructure.Data.JsonHelper.ToJson(new[] { tea })));
+                conn.ExecuteNonQuery("INSERT INTO ticketItem (uId, ticketUId, productUId, name, quantity, sellPrice, totalAmount, guiderUidList) VALUES (2, 901, 600, 'Wine', 1, 80, 80, '[23,21,23]')");
+            }
+
+            var sold = new TicketRepository().GetTicketItemByTicketId(900).Single().saleGuiderList.Single();
+            Assert.Equal(SaleGuiderType.DESIGNATED, sold.GuiderType);
+            var commission = sold.NewSchemeCommissions.Single();
+            Assert.Equal(CommissionRuleSourceType.PRODUCT_SELL, commission.CommissionRuleSourceType);
+            Assert.Equal(10m, commission.CommissionForManual.CommionAmount);
+            Assert.Equal(5m, commission.CommissionForManual.CommionPercent);
+
+            var old = new TicketRepository().GetTicketItemByTicketId(901).Single().saleGuiderList;
+            Assert.Equal(new[] { "Wine/002", "Any/003" }, old.Select(o => o.GuiderName + "/" + o.GuiderJobNumber));
+            Assert.All(old, o => Assert.Equal(SaleGuiderType.RANDOM, o.GuiderType));
         }
 
         public void Dispose()
