@@ -60,7 +60,7 @@ namespace PeltaLin.PaymentModule
                 // The property is set before the context accepts it, so it keeps the reason even
                 // when the context rejects it.
                 FreeOrderReason = reason;
-                if (!Context.SetFreeOrderReason(FreeOrderReason, ref msg))
+                if (!Context.SetFreeOrderReason(FreeOrderReason, out msg))
                 {
                     Controller?.ShowMessage(msg);
                     return;
@@ -146,7 +146,7 @@ namespace PeltaLin.PaymentModule
             bool userFifleCountEnabled = _systemSettingRepository.GetValue(SystemSettingKey.FreeDisableEntireDiscount, "0") == "1";
 
             // The waiver is removed first; the reason is cleared only after the discount is gone.
-            if (Context.SetFreeDiscount(false, userFifleCountEnabled, ref message))
+            if (Context.SetFreeDiscount(false, userFifleCountEnabled, out message))
             {
                 RaiseNotifyPropertyChanged("IsFreeOrderEffective");
             }
@@ -161,7 +161,7 @@ namespace PeltaLin.PaymentModule
             //取消时，清除选中的理由
             FreeOrderReason = string.Empty;
             //直接更改备注
-            if (!Context.SetFreeOrderReason(FreeOrderReason, ref message))
+            if (!Context.SetFreeOrderReason(FreeOrderReason, out message))
             {
                 Controller?.ShowMessage(message);
                 return false;
@@ -183,7 +183,7 @@ namespace PeltaLin.PaymentModule
                     return false;
                 }
                 //直接更改备注
-                if (!Context.SetFreeOrderReason(FreeOrderReason, ref message))
+                if (!Context.SetFreeOrderReason(FreeOrderReason, out message))
                 {
                     Controller?.ShowMessage(message);
                     return false;
@@ -192,7 +192,7 @@ namespace PeltaLin.PaymentModule
 
             // Read again at confirm time, so a setting changed after OnSelect still takes effect.
             var userFifleCountEnabled = _systemSettingRepository.GetValue(SystemSettingKey.FreeDisableEntireDiscount, "0") == "1";
-            if (Context.SetFreeDiscount(true, userFifleCountEnabled, ref message))
+            if (Context.SetFreeDiscount(true, userFifleCountEnabled, out message))
             {
                 RaiseNotifyPropertyChanged("IsFreeOrderEffective");
             }

@@ -216,7 +216,7 @@ namespace PeltaLin.PaymentModule
             {
                 return new ActionCommand((object obj) =>
                 {
-                    PaymentModuleArgs args = new PaymentModuleArgs(PaymentModuleEventAction.DiscountRecommend);
+                    PaymentModuleArgs args = new PaymentModuleArgs(PaymentModuleEventAction.DiscountRecommended);
                     PaymentModuleEvent paymentModuleEvent = new PaymentModuleEvent();
                     paymentModuleEvent.RaiseEvent(args);
                 });

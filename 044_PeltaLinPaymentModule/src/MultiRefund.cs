@@ -118,7 +118,7 @@ namespace PeltaLin.PaymentModule
 
             // Perfected methods are added first and never become current, so completions chain
             // only through the rest.
-            var cash = allRefundMethods.Where(item => item.PayStatus == PayStatus.Perfected).ToList();
+            var cash = allRefundMethods.Where(item => item.PayStatus == Domain.Objects.PayStatus.Refunded).ToList();
             if (cash.Any())
             {
                 var cashRefunds = cash.Select(item => new SingleRefund(item));

@@ -153,7 +153,7 @@ namespace PeltaLin.PaymentModule
                 expectedFetchTime = TakeFoodTime,
                 receiverName = CustomerName,
                 receiverPhone = CustomerPhoneNumber
-            }, ref message))
+            }, out message))
             {
                 MessageController.Alert(message);
                 return false;
@@ -164,7 +164,7 @@ namespace PeltaLin.PaymentModule
         public bool DeleteGroupMealInfo()
         {
             string message = string.Empty;
-            if (!_context.DeleteGroupMealInfo(ref message))
+            if (!_context.DeleteGroupMealInfo(out message))
             {
                 MessageController.Alert(message);
                 return false;
@@ -568,7 +568,7 @@ namespace PeltaLin.PaymentModule
                 _paymentPageViewModel.RefreshPromotion();
             }
             //通知后台
-            new PeltaLin.Domain.Events.HostClientEvent().RaiseEvent<HostClientEventArgs>(new HostClientEventArgs()
+            new PeltaLin.Domain.Events.HostClientEvent().RaiseEvent(new HostClientEventArgs()
             {
                 AtionType = Domain.Events.HostClientEventAtionType.PaymentRefundCoupon,
                 CancelThirdCouponInfos = arg.CancelThirdCouponInfos,

@@ -1867,6 +1867,31 @@ namespace PeltaLin.Domain.Objects
         社区能效中心PAD设备ID = 1001,
         社区能效中心员工 = 1002,
         POSA8SLocalIp = 1003,
+
+        // Settings the payment module reads (payment page, settings, device payments).
+        DisplayFeedbackQrCodeOnTicket=1004,
+        IDeliveryVisible=1005,
+        IDineVisible=1006,
+        ITakeOutVisible=1007,
+        IsCaculateServiceFeeWhenPayingEnabled=1008,
+        IsDiscountInOrderDiscountRate=1009,
+        IsOptionOfNoPointsForTicketEnabled=1010,
+        MagneticCardReadMode=1011,
+        NormalGuiderChecker=1012,
+        POSA8SLocalPort=1013,
+        PayPointScanCustomerDynamicCodeLoginOnly=1014,
+        PaymentCouponRemind=1015,
+        PosToMonitorReminder=1016,
+        PrintTicketMode=1017,
+        ReadTextOnFrontSaleFinished=1018,
+        ReservationVisible=1019,
+        StartUseTicket=1020,
+        SyncSubmitCustomerOrderEnable=1021,
+        UsePeltaLinCardConsumeNumberType=1022,
+        X20180313=1023,
+        iNumOfDinersEditEnable=1024,
+        iQrScanPayableAmountEnable=1025,
+        iQuickReceivableAmountEnable=1026,
     }
 
     /// <summary> 餐桌状态枚举

@@ -62,9 +62,9 @@ namespace PeltaLin.PaymentModule.Implementations
 
                 var currPrintModeValue = _settingRepository.GetValue(SystemSettingKey.PrintTicketMode);
                 // A blank value, a value that isn't an integer, or a failed cast all give
-                // PrintTicketMode.Off.
+                // PrintTicketMode.NoPrint.
                 if (string.IsNullOrWhiteSpace(currPrintModeValue))
-                    settings.CurrentPrintTicketMode = PrintTicketMode.Off;
+                    settings.CurrentPrintTicketMode = PrintTicketMode.NoPrint;
                 else
                 {
                     int currPrintModeIntValue = 0;
@@ -78,11 +78,11 @@ namespace PeltaLin.PaymentModule.Implementations
                         }
                         catch
                         {
-                            settings.CurrentPrintTicketMode = PrintTicketMode.Off;
+                            settings.CurrentPrintTicketMode = PrintTicketMode.NoPrint;
                         }
                     }
                     else
-                        settings.CurrentPrintTicketMode = PrintTicketMode.Off;
+                        settings.CurrentPrintTicketMode = PrintTicketMode.NoPrint;
                 }
                 settings.IsDisplayFeedbackQRCodeOnTicketEnabled = _settingRepository.GetValue(SystemSettingKey.DisplayFeedbackQrCodeOnTicket) == "1";
                 // Unlike most flags here, this one counts as on when no value is stored.
@@ -208,7 +208,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
             // The error text from the brand service is not checked, and the return value is still
             // true.
-            _brandService.SaveBrandSettings(brandSettings, ref errorMessage);
+            _brandService.SaveBrandSettings(brandSettings, out errorMessage);
 
             _settingRepository.Set(SystemSettingKey.IDineVisible, settings.ShowDine ? "1" : "0");
             _settingRepository.Set(SystemSettingKey.ITakeOutVisible, settings.ShowTakeOut ? "1" : "0");
@@ -316,7 +316,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
             }
 
-            if (!_brandService.CheckBrandSettings(brandSettings, ref errorMessage))
+            if (!_brandService.CheckBrandSettings(brandSettings, out errorMessage))
             {
                 return false;
             }

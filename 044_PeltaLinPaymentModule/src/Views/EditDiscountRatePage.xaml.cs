@@ -7,7 +7,7 @@ using PeltaLin.Core;
 
 namespace PeltaLin.PaymentModule.Views
 {
-    public partial class EditDiscountRatePage : WindowPage
+    public partial class EditDiscountRatePage : UIControls.WindowPage
     {
         public EditDiscountRatePage()
         {

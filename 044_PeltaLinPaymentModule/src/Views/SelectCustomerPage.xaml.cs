@@ -8,7 +8,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Services;
-using PeltaLin.Datas.Dtos;
 
 namespace PeltaLin.PaymentModule.Views
 {

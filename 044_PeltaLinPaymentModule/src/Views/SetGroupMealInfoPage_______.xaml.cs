@@ -40,7 +40,7 @@ namespace PeltaLin.PaymentModule.Views
             // Years run from the current year Y through Y+2. Every month, hour and minute is
             // allowed.
             var selectDatetime = SelectDateTimeService.SelectDayTime(dateTimeNow,
-            DateTimeRange.Year.Create(dateTimeNow.Year, dateTimeNow.Year + 2),
+            DateTimeRange.Year.Create(dateTimeNow.Year, dateTimeNow.Year + 2, null),
             DateTimeRange.Month.All,
             null,
             DateTimeRange.Hour.All,

@@ -120,6 +120,10 @@ namespace PeltaLin.Domain.Events
         Customer,
         Payment_QRCode,
         TicketItem_InfoChange,
+
+        // Operations the payment pages raise.
+        ScanPay,
+        ShowAdText,
     }
 
     public enum ExtDeviceEvent

@@ -36,5 +36,15 @@ namespace PeltaLin.Domain.Events
         /// Native handle of the owner window.
         /// </summary>
         public IntPtr Owner { get; set; }
+
+        /// <summary>
+        /// 取消（退回）优惠券前的检查：返回是否允许及不允许的原因
+        /// </summary>
+        public Func<PendingOrderPromotionCouponCost, Tuple<bool, string>> CheckPromotionCouponsOnCanceling { get; set; }
+
+        /// <summary>
+        /// 取消（退回）第三方券前的检查：返回是否允许及不允许的原因
+        /// </summary>
+        public Func<ThirdCouponInfo, Tuple<bool, string>> CheckThirdCouponInfosOnCanceling { get; set; }
     }
 }

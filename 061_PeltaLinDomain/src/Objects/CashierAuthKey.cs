@@ -364,5 +364,12 @@ namespace PeltaLin.Domain.Objects
         Ticket_ChargeRepay001 = 1818881192022051104,
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
+
+        // Permissions the payment module checks.
+        AddAddDiscountOrder=1818881192029000001,
+        AuthDisplayKeyboard=1818881192029000002,
+        Discount=1818881192029000003,
+        PAYMENT_RECHARGE=1818881192029000004,
+        StarterManuallyConfirmPayment=1818881192029000005,
     }
 }

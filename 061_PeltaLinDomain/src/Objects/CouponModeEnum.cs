@@ -7,6 +7,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         PeltaLin = 0,
         Meituan = 1,
-        Obbevan = 2
+        Obbevan = 2,
+
+        // Coupon origins the fast coupon scan names.
+        POSP=10,
+        EXTERN_POSP=11,
+        THIRD_PARTY=12,
     }
 }

@@ -92,6 +92,23 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Versions the payment module names.
+        Clothing=Apparel,
+        Cafe=Coffee,
+        Retails=Retail,
+        AdvancedRestaurant=101,
+        CateringCMS=102,
+        FlowerShop=103,
+        FoodForTakeOutOrders=104,
+        FoodWholesale=105,
+        Intelligent=106,
+        NightClub=107,
+        PettyCash=108,
+        StoreRetail=109,
+        StoredValue=110,
+        SERVERETAIL=111,
+        通用鲁大师版=112,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -422,6 +422,22 @@ namespace PeltaLin.Domain.Objects
         public OKPayInfo OKPayInfo { get; set; }
 
         /// <summary>
+        /// 是否允许在支付界面退回已使用的券（默认不允许；支持的订单上下文重写）
+        /// </summary>
+        public virtual bool CheckRefundCouponEnable()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// 某一挂单上使用的券是否允许退回（默认不允许；支持的订单上下文重写）
+        /// </summary>
+        public virtual bool CheckRefundCouponItemEnable(long pendingOrderUid)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// 余额变化值
         /// </summary>
         public decimal CustomerBalanceChangeAmount { get; set; }

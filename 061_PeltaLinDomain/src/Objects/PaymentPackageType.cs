@@ -18,6 +18,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 代金券
         /// </summary>
-        PeltaLinPayCoupon = 4
+        PeltaLinPayCoupon = 4,
+
+        // Packages the payment module's methods name.
+        FaceNo = 5,
+        Aggregate = 6,
     }
 }

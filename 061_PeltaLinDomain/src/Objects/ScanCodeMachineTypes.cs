@@ -12,6 +12,9 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 台式扫码器
         /// </summary>
-        SittingScanCodeMachine = 1
+        SittingScanCodeMachine = 1,
+
+        // Both a scan gun (keyboard input) and a code reader.
+        BothKeyboardAndRecognition=2,
     }
 }

@@ -336,5 +336,15 @@ namespace PeltaLin.Domain.Objects
         ConfigSettingViewItems = 20034,
         Is_ScaleProduct_Manual_BarcodeIsNot = 20035,
         EnableUsingCouponTypeComboWithFreeProducts上传批次uid = 20036,
+
+    // Keys the payment module reads.
+    CustomerCouponUsePlatformV2=29001,
+    EnableJavaPayment=29002,
+    ExchargeRequiredSelectGuider=29003,
+    IndustryStoredPettyCashSingleGuiderEnabled=29004,
+    SYS_DISPLAY_PROMOTIONAL_ITEM_SUBTOTAL_AMOUNT=29005,
+    SaveChangeMethod=29006,
+    ShowManuallyConfirmPaymentDelaySeconds=29007,
+    WechatScanPayuseOriginalMemberinfomatchpre=29008,
     }
 }

@@ -19,6 +19,10 @@ namespace PeltaLin.UIKit
         Bimaidayin,
         UIIoKeyboard,
         UIIoKeyboard2,
-        I____
+        I____,
+
+        // Icons of the payment page's more-operations panel.
+        CardDetail,
+        CardPoints,
     }
 }

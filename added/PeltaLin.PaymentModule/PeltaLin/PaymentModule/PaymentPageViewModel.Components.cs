@@ -1,0 +1,49 @@
+using System.Collections.ObjectModel;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
+
+namespace PeltaLin.PaymentModule
+{
+    /// <summary>
+    /// The page's screen components (discounts, member, settings, the payment process), each created
+    /// when first asked for. Written from their callers in this module.
+    /// </summary>
+    public partial class PaymentPageViewModel
+    {
+        private EntranceControl _entranceControl;
+        private readonly ObservableCollection<OrderDiscountOperateViewModel> _discounts = new ObservableCollection<OrderDiscountOperateViewModel>();
+        private CustomerEditViewModel _customerEditViewModel;
+        private PaymentSettingsViewModel _paymentSettingsViewModel;
+        private StoreOrderPaymentProcess _storeOrderPaymentProcess;
+        private PartialPayPaymentProcess _partialPayPaymentProcess;
+        private PartialPayCompletePaymentProcess _partialPayCompletePaymentProcess;
+        private PaymentsProcessViewModel _paymentsProcessViewModel;
+        private PrivilegeCardViewModel _privilegeCardViewModel;
+
+        /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
+        public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
+
+        /// <summary>The discounts in effect on the order (coupons, wipe-zero, manual and automatic discounts).</summary>
+        public ObservableCollection<OrderDiscountOperateViewModel> Discounts => _discounts;
+
+        public CustomerEditViewModel CustomerEditViewModel => _customerEditViewModel ?? (_customerEditViewModel = new CustomerEditViewModel(this, Context));
+
+        public PaymentSettingsViewModel PaymentSettingsViewModel => _paymentSettingsViewModel ?? (_paymentSettingsViewModel = new PaymentSettingsViewModel(this));
+
+        /// <summary>Paying the order with the selected methods.</summary>
+        public StoreOrderPaymentProcess StoreOrderPaymentProcess => _storeOrderPaymentProcess ?? (_storeOrderPaymentProcess = new StoreOrderPaymentProcess(this, Context));
+
+        /// <summary>Taking part of the amount only (the order stays open).</summary>
+        internal PartialPayPaymentProcess PartialPayPaymentProcess => _partialPayPaymentProcess ?? (_partialPayPaymentProcess = new PartialPayPaymentProcess(this, Context));
+
+        /// <summary>Paying the rest of a partly paid order and completing it.</summary>
+        internal PartialPayCompletePaymentProcess PartialPayCompletePaymentProcess => _partialPayCompletePaymentProcess ?? (_partialPayCompletePaymentProcess = new PartialPayCompletePaymentProcess(this, Context));
+
+        /// <summary>The process the page pays with (the partial pay processes are started by their own commands).</summary>
+        public IPaymentProcess CurrentPaymentProcess => StoreOrderPaymentProcess;
+
+        /// <summary>The member's privilege cards used on the order.</summary>
+        public PrivilegeCardViewModel PrivilegeCardViewModel => _privilegeCardViewModel ?? (_privilegeCardViewModel = new PrivilegeCardViewModel(this, Context));
+
+        public PaymentsProcessViewModel PaymentsProcessViewModel => _paymentsProcessViewModel ?? (_paymentsProcessViewModel = new PaymentsProcessViewModel(this));
+    }
+}
