@@ -96,6 +96,23 @@ namespace PeltaLin.Domain.Objects
         Brazilbarbershop = 65,
         CounterBusiness = 66,
         OrnamentalGardener = 67,
+
+        // Versions the payment module names.
+        Clothing=Apparel,
+        Cafe=Coffee,
+        Retails=Retail,
+        AdvancedRestaurant=101,
+        CateringCMS=102,
+        FlowerShop=103,
+        FoodForTakeOutOrders=104,
+        FoodWholesale=105,
+        Intelligent=106,
+        NightClub=107,
+        PettyCash=108,
+        StoreRetail=109,
+        StoredValue=110,
+        SERVERETAIL=111,
+        通用鲁大师版=112,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

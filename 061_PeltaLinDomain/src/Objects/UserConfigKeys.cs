@@ -339,5 +339,15 @@ namespace PeltaLin.Domain.Objects
     IsUseFixGradeForPrint = 31001,
     RFIDAccountVersion = 31002,
     RFIDAccountLength = 31003,
+
+    // Keys the payment module reads.
+    CustomerCouponUsePlatformV2=29001,
+    EnableJavaPayment=29002,
+    ExchargeRequiredSelectGuider=29003,
+    IndustryStoredPettyCashSingleGuiderEnabled=29004,
+    SYS_DISPLAY_PROMOTIONAL_ITEM_SUBTOTAL_AMOUNT=29005,
+    SaveChangeMethod=29006,
+    ShowManuallyConfirmPaymentDelaySeconds=29007,
+    WechatScanPayuseOriginalMemberinfomatchpre=29008,
     }
 }
