@@ -23,7 +23,7 @@ namespace PeltaLin.LabelPriceTagModule
         {
             get
             {
-                return PosClientContext.IndustryVersion == IndustryVersion.MotherAndBabyProducts
+                return PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby
                 || PosClientContext.IndustryVersion == IndustryVersion.Apparel;
             }
         }

@@ -24,6 +24,7 @@ using PosTouch.P;
 using PosTouch._Common.Printer.PrintDataReader.Label;
 using PosTouch._Common.Printer.Template;
 using System.Drawing;
+using LabelType = PosTouch._Common.Printer.PrintDataReader.Label.LabelType;
 
 
 namespace PeltaLin.LabelPriceTagModule
@@ -114,7 +115,7 @@ namespace PeltaLin.LabelPriceTagModule
                     // Queue batch size is columns × rows of the template sheet. For example, a 2x4
                     // sheet gives 8, and a missing layout gives 1.
                     viewModel.PrintQueueNumber = (gDIPrintDataReader.MarginWithGraphicsUnit?.columnNum ?? 1) * (gDIPrintDataReader.MarginWithGraphicsUnit?.rowNum ?? 1);
-                        viewModel.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.PrintPriceTag,
+                        viewModel.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.Label,
                             printModels, gDIPrintDataReader);
 
                         // A null executor means no printer could take the task. The queue window
@@ -226,7 +227,7 @@ namespace PeltaLin.LabelPriceTagModule
                     };
                     var product = p.Product;
 
-                    var productCustomerPriceList = ObjectsContainer.GetObject<IProductRepository>(false).GetProductCustomerPrices(product.uId, true);
+                    var productCustomerPriceList = ObjectsContainer.GetObject<IProductRepository>(false).GetProductCustomerPrices(product.uId);
                     if (productCustomerPriceList != null && productCustomerPriceList.Count() > 0)
                     {
                         List<PrePackageMemberLevel> prePackageMemberLevelList = new List<PrePackageMemberLevel>();
@@ -267,7 +268,7 @@ namespace PeltaLin.LabelPriceTagModule
                         var printService = PrintServiceFactory.Create();
                         var gDIPrintDataReader = new GDIPrintDataReader(LabelType.PriceTag, appointPriceTagUid);
                         viewModel.PrintQueueNumber = (gDIPrintDataReader.MarginWithGraphicsUnit?.columnNum ?? 1) * (gDIPrintDataReader.MarginWithGraphicsUnit?.rowNum ?? 1);
-                        viewModel.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.PrintPriceTag,
+                        viewModel.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.Label,
                         printModels, gDIPrintDataReader);
                         if (viewModel.PrintExecutor == null)
                         {
@@ -405,7 +406,7 @@ namespace PeltaLin.LabelPriceTagModule
             }
             string strDllPath = "";
             //如果dll文件夹不存在则为没有安装打印驱动 则返回false
-            if (!RFIDPrintProtocols.IsExistSDKDllPath(rfidPrintSDKType, ref strDllPath))
+            if (!RFIDPrintProtocols.IsExistSDKDllPath(rfidPrintSDKType, out strDllPath))
             {
                 if (rfidPrintSDKType == RFIDPrintSDKType.RFID_PrintParty)
                 {
@@ -535,7 +536,7 @@ namespace PeltaLin.LabelPriceTagModule
                     // Times out after 6000 and retries twice. Any non-success status or null
                     // result blocks printing through ret = false.
                     var result = storeApiServices.DoRequest<LabelRfidRequestModel,ApiResult<List<LabelRfidItemResponseModel>>>(RemoteServicePaths.ActivedJavaPaymentApi,
-                           "/zdwlapi/rfid/getRfid", model1, 6000, ref temp, retryTime: 2);
+                           "/zdwlapi/rfid/getRfid", model1, 6000, ref temp, setRetryTimes: 2);
                     if(result.Status == ResponseStatus.Success && result.Result!=null)
                     {
                         result.Result.ForEach(o =>

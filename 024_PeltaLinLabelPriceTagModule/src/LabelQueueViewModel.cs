@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.TraceLog.Models;
 using PeltaLin.Infrastructure.TraceLog.Services;

@@ -217,7 +217,7 @@ namespace PeltaLin.LabelPriceTagModule
                 string[] categoryUIds = null;
                 if (hasChild)
                 {
-                    categoryUIds = GalleTor.DAL.CategoryService.GetAllCategoryUidsByParentId(categoryUId.Value);
+                    categoryUIds = PosTouch.DAL.CategoryService.GetAllCategoryUidsByParentId(categoryUId.Value);
                 }
 
                 // Without child categories, or when none are found, only the given category is
@@ -300,7 +300,7 @@ namespace PeltaLin.LabelPriceTagModule
                     fuzzySelectStatement = fuzzySelectStatement.Limit(maxQueryCount);
                 }
 
-                using (var reader = GalleTor.DBHelper.GetReader(fuzzySelectStatement.ToSql(), new SQLiteParameter("@Condition", conditions)))
+                using (var reader = PosTouch.DAL.DBHelper.GetReader(fuzzySelectStatement.ToSql(), new SQLiteParameter("@Condition", conditions)))
                 {
                     while (reader.Read())
                     {
@@ -409,7 +409,7 @@ namespace PeltaLin.LabelPriceTagModule
             catch { }
             if (DBNull.Value != reader["shelfLife"])
             {
-                product.shelfLife = (long)reader["shelfLife"];
+                product.shelfLife = (int)(long)reader["shelfLife"];
             }
             if (DBNull.Value != reader["attribute1"])
             {
@@ -466,7 +466,7 @@ namespace PeltaLin.LabelPriceTagModule
             }
             if (DBNull.Value != reader["enable"])
             {
-                product.enable = (long)reader["enable"];
+                product.enable = (int)(long)reader["enable"];
             }
             if (DBNull.Value != reader["description"])
             {
@@ -482,7 +482,7 @@ namespace PeltaLin.LabelPriceTagModule
             }
             if (DBNull.Value != reader["isGift"])
             {
-                product.isGift = (long)reader["isGift"];
+                product.isGift = (int)(long)reader["isGift"];
             }
             if (DBNull.Value != reader["categoryUId"])
             {
@@ -498,7 +498,7 @@ namespace PeltaLin.LabelPriceTagModule
             }
             if (DBNull.Value != reader["noStock"])
             {
-                product.noStock = (long)reader["noStock"];
+                product.noStock = (int)(long)reader["noStock"];
             }
             // imgpath is read only when the caller asks for it, because not every statement
             // selects that alias.

@@ -18,6 +18,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Windows;
+using LabelType = PosTouch._Common.Printer.PrintDataReader.Label.LabelType;
 
 namespace PeltaLin.LabelPriceTagModule
 {
@@ -257,7 +258,7 @@ namespace PeltaLin.LabelPriceTagModule
                             return;
                         }
                         string strDllPath = string.Empty;
-                        if (!RFIDPrintProtocols.IsExistSDKDllPath(rfidSdkType, ref strDllPath))
+                        if (!RFIDPrintProtocols.IsExistSDKDllPath(rfidSdkType, out strDllPath))
                         {
                             //宝威服务型无需DLL文件，需特殊处理提示
                             if (rfidSdkType == RFIDPrintSDKType.BaoWeiService)
@@ -305,7 +306,7 @@ namespace PeltaLin.LabelPriceTagModule
                             // msg starts as the user's label message and is passed by ref, so the
                             // service may replace it with an error text; whatever it holds
                             // afterwards becomes the Remark on every label.
-                            rfidEpcList = svc.GeneratorRFIDCardEpc(request, ref msg)?.ToList();
+                            rfidEpcList = svc.GeneratorRFIDCardEpc(request, out msg)?.ToList();
                             // Returning true signals failure to the wait helper; the message box
                             // below shows only when the helper reports failure and the service
                             // also filled msg, otherwise an empty list still falls through to the
@@ -374,7 +375,7 @@ namespace PeltaLin.LabelPriceTagModule
                         // margin layout, defaulting to 1 each when no layout is set; with 2
                         // columns and 3 rows each success event advances progress by 6.
                         PrintQueueNumber = (dataReader.MarginWithGraphicsUnit?.columnNum ?? 1) * (dataReader.MarginWithGraphicsUnit?.rowNum ?? 1);
-                        this.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.打印, productList, dataReader);
+                        this.PrintExecutor = printService.AddPrintTaskForQueue(PrintAction.Label, productList, dataReader);
 
                         // isStartPrint stays false when no printer is available, so the dialog is
                         // not left in a busy state.
@@ -440,7 +441,7 @@ namespace PeltaLin.LabelPriceTagModule
                                 request.planItemUid,
                                 request.planItemId,
                                 request.rfidCardEpc);
-                            InstanceFactory.Current.GetInstance<IUhfRFIDBindingRepository>().AddBindingForERPPlan(request);
+                            InstanceFactory.Current.GetInstance<IUhfRFIDBindingRepository>().AddBindingForERPPlan(request, true);
                         });
                     }
 

@@ -61,6 +61,7 @@ namespace PeltaLin.LabelPriceTagModule
         /// </summary>
         LabelPriceTag = 0,
         PauseOnError = 1,
+        ForceAbortOnStockLocalHardwareError = 2,
     }
 
     public enum PrintQueueState

@@ -83,7 +83,7 @@ namespace PeltaLin.LabelPriceTagModule.Views
             // CurrProduct passes a null path through to the loader.
             if (sender is Image image && image.DataContext is SinglePItemViewModel viewModel)
             {
-                imageLoader.CheckProductImagePath(image, ProductType.Product, viewModel.CurrProduct?.path);
+                imageLoader.CheckProductImagePath(image, Controls.ProductType.Product, viewModel.CurrProduct?.path);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace PeltaLin.LabelPriceTagModule.Views
             var datePickerTextBox = sender as DateTimePickerTextBox;
             // Allows dates from two years back to three years ahead of the current year.
             DateTime? dt = SelectDateTimeService.SelectDay(datePickerTextBox.DateTime
-                , DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3)
+                , DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3, null)
                 , DateTimeRange.Month.All
                 , null
                 , System.Windows.Window.GetWindow(datePickerTextBox)

@@ -1878,6 +1878,19 @@ namespace PeltaLin.Domain.Objects
         CashRegisterConnectType = 31014,
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
+        RFID_ModelEnable = 31020,
+        PriceScheduleInputSell = 31021,
+        LabelPriceTagModuleHeaderColumnVisible = 31022,
+        DiscountCodeShowNumericKeyboard = 31023,
+        DiscountCodeQuickDiscountRate = 31024,
+        DiscountCodePrintTemplate = 31025,
+        SCALTYPE = 31026,
+        RFID_PRINT_DEVICE_SDKMODEL = 31027,
+        ProductTag = 31028,
+        Label_widthOrLength = 31029,
+        FixedProductTag = 31030,
+        DiscountCodeSelectedTemplateUid = 31031,
+        DEFAULT_TEMPLATE_ID = 31032,
     }
 
     /// <summary> 餐桌状态枚举

@@ -92,6 +92,14 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+        MedicalBeauty = 31001,
+        FreshGoodsPlan = 31002,
+        Community = 31003,
+        V2_Retail_asstandard = 31004,
+        Rice = 31005,
+        Hardware = 31006,
+        BabyProduct = 31007,
+        ApparelAccessories = 31008,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

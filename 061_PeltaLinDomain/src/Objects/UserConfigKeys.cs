@@ -339,5 +339,7 @@ namespace PeltaLin.Domain.Objects
     IsUseFixGradeForPrint = 31001,
     RFIDAccountVersion = 31002,
     RFIDAccountLength = 31003,
+    RFIDMaxBarCodeLength = 31010,
+    QueryProductUIDataLogicLocalOnOffOrOther = 31011,
     }
 }

@@ -48,6 +48,7 @@ namespace PeltaLin.Domain.Objects
         OrderDb = PosDb,
         PELTALIN = PosDb,
         POS = PosDb,
+        POSAppDatabase = PosDb,
         POSDB = PosDb,
         POSTerminal = PosDb,
         PPos = PosDb,

@@ -27,5 +27,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         AutoSerialParallelTicketPrinter = 14,
         IDPrinter = 15,
         Win32Printer = 16,
+        RfidPrinterSdk = 17,
+        SDKRFIDPrinter = 18,
+        Buffalo = 19,
     }
 }

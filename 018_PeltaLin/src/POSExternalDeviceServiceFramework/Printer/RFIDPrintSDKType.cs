@@ -30,5 +30,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         PowerwayRFIDPrinter = 601,
         ITDAORFIDPrinter = 701,
         JunAlienRFIDPrinter = 801,
+        BaoWeiService = 901,
+        YYZ200 = 902,
+        DQF = 903,
     }
 }

@@ -186,7 +186,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
                         pageSize = 100
                     };
 
-                    pageResult = service.QueryTaskPage(requestModel, ref msg);
+                    pageResult = service.QueryTaskPage(requestModel, out msg);
                     return pageResult != null;
                 },
                 0);
@@ -223,7 +223,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
                             pageSize = 100
                         };
                         var service = ObjectsContainer.GetObject<IDiscountCodeTaskServices>(false);
-                        var queryResult = service.QueryTaskProductPage(requestModel, ref msg);
+                        var queryResult = service.QueryTaskProductPage(requestModel, out msg);
                         if (queryResult == null)
                         {
                             return false;

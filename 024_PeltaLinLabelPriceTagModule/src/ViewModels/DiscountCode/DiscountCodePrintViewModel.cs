@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using LabelType = PosTouch._Common.Printer.PrintDataReader.Label.LabelType;
 
 namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
 {
@@ -407,7 +408,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
 
                     // Scan shares the search path but, unlike SearchCommand on its own, warns when
                     // the input is empty.
-                    LabelPricePrintHelper.RunCommand(SearchCommand);
+                    LabelPricePrintHelper.RunCommand(SearchCommand, null);
                 });
             }
         }
@@ -721,7 +722,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
 
             // For weigh products only a weight-code barcode gives a weight. Any other barcode mode
             // falls through to a scale read.
-            if (isWeighProduct && barcodeInfo.BarcodeMode != BarcodeMode.WeightCode)
+            if (isWeighProduct && barcodeInfo.BarcodeMode != BarcodeMode.WeightProductBarcode)
             {
                 return null;
             }

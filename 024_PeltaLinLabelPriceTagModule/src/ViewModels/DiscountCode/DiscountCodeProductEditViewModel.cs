@@ -151,17 +151,17 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
         {
             if (ProductQuantity <= decimal.Zero)
             {
-                LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("商品数量必须大于0，请确认！"));
+                LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("商品数量必须大于0，请确认！"));
                 return false;
             }
             if (SpecialPrice <= decimal.Zero)
             {
-                LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("特价必须大于0，请确认！"));
+                LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("特价必须大于0，请确认！"));
                 return false;
             }
             if (PrintNumber <= 0)
             {
-                LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("打印数量不能为0，请确认！"));
+                LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("打印数量不能为0，请确认！"));
                 return false;
             }
             return true;

@@ -67,7 +67,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
                 {
                     // An empty list is rejected so the print screen always has at least one quick
                     // rate.
-                    if (QuickDiscountRates.Count == 0) { LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("至少保留一个快捷折扣率。")); return; }
+                    if (QuickDiscountRates.Count == 0) { LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("至少保留一个快捷折扣率。")); return; }
                     // The saved list keeps the on-screen order, which the user sets with the move
                     // commands.
                     if (saveAction != null) { saveAction(new DiscountCodeSettingsSaveModel { QuickDiscountRates = QuickDiscountRates.Select(o => o.Rate).ToList(), ShowNumericKeyboard = ShowNumericKeyboard }); }
@@ -95,12 +95,12 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
                     // text is rejected with a message.
                     if (!int.TryParse(NewQuickDiscountRate, out rate) || rate <= 0 || rate >= 100)
                     {
-                        LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("请输入1-99之间的折扣率。"));
+                        LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("请输入1-99之间的折扣率。"));
                         return;
                     }
                     if (QuickDiscountRates.Any(o => o.Rate == rate))
                     {
-                        LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("该折扣率已存在，请勿重复添加。"));
+                        LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("该折扣率已存在，请勿重复添加。"));
                         return;
                     }
                     QuickDiscountRates.Add(new DiscountCodeSettingsRateItemViewModel(this, rate));
@@ -116,7 +116,7 @@ namespace PeltaLin.LabelPriceTagModule.ViewModels.DiscountCode
             // Removal stops at one remaining rate, matching the check in SaveCommand.
             if (QuickDiscountRates.Count <= 1)
             {
-                LabelPricePrinting.Helper.LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("至少保留一个快捷折扣率。"));
+                LabelPricePrintHelper.AppMessageBox_Show(LocalizeExtensions.Localize("至少保留一个快捷折扣率。"));
                 return;
             }
             QuickDiscountRates.Remove(item);

@@ -213,6 +213,27 @@ namespace PosTouch.DAL
         }
 
         /// <summary>
+        /// Number of enabled products created between the two times (inclusive), the label
+        /// page's create-date filter counts before it loads them.
+        /// </summary>
+        public static int GetProductCountByCreateDatetime(DateTime start, DateTime end)
+        {
+            try
+            {
+                using (var reader = DBHelper.GetReader("SELECT COUNT(1) FROM product WHERE (enable Is NULL Or enable=1) AND createdDatetime >= @start AND createdDatetime <= @end",
+                    new SQLiteParameter("@start", start.ToString("yyyy-MM-dd HH:mm:ss")), new SQLiteParameter("@end", end.ToString("yyyy-MM-dd HH:mm:ss"))))
+                {
+                    return reader.Read() ? Convert.ToInt32(reader[0]) : 0;
+                }
+            }
+            catch (SQLiteException ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("按创建时间统计商品失败：" + ex.ToString());
+                return 0;
+            }
+        }
+
+        /// <summary>
         /// 按uid取商品 (the product repository's read; null when there is none)
         /// </summary>
         public static Product GetProductByUId(long uId)

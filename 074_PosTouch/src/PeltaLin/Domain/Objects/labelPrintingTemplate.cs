@@ -117,5 +117,10 @@ namespace PeltaLin.Domain.Objects
     /// The template's print settings (margins, label rows and columns) as JSON.
     /// </summary>
     public virtual string printSettingJson { get; set; }
+
+    /// <summary>
+    /// 1 for a system-recommended standard template.
+    /// </summary>
+    public virtual int isDefault { get; set; }
   }
 }

@@ -87,6 +87,21 @@ namespace PeltaLin.Domain.Objects
         /// product rows are read with here.
         /// </summary>
         public long partnerUid { get; set; }
+
+        /// <summary>Row id of the product table (the label search reads it).</summary>
+        public long id { get; set; }
+
+        /// <summary>次卡商品uid of a pass product.</summary>
+        public long passProductUid { get; set; }
+
+        /// <summary>Serial number matched by a serial-number search.</summary>
+        public string SN { get; set; }
+
+        /// <summary>1 when the product is sold by serial number.</summary>
+        public decimal enableSN { get; set; }
+
+        /// <summary>State of the matched serial number.</summary>
+        public decimal snState { get; set; }
         public int isCaseProduct { get; set; }
         public int noStock { get; set; }
         public string baseUnitName { get; set; }

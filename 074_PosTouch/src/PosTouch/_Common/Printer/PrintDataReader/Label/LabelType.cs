@@ -18,6 +18,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
         PriceTag,
         Inventory,
         DISCOUNT_CODE,
-        国内通用标签
+        国内通用标签,
+        新装修Trolley标签,
     }
 }
