@@ -1922,6 +1922,19 @@ namespace PeltaLin.Domain.Objects
         iNumOfDinersEditEnable=1024,
         iQrScanPayableAmountEnable=1025,
         iQuickReceivableAmountEnable=1026,
+        RFID_ModelEnable = 31020,
+        PriceScheduleInputSell = 31021,
+        LabelPriceTagModuleHeaderColumnVisible = 31022,
+        DiscountCodeShowNumericKeyboard = 31023,
+        DiscountCodeQuickDiscountRate = 31024,
+        DiscountCodePrintTemplate = 31025,
+        SCALTYPE = 31026,
+        RFID_PRINT_DEVICE_SDKMODEL = 31027,
+        ProductTag = 31028,
+        Label_widthOrLength = 31029,
+        FixedProductTag = 31030,
+        DiscountCodeSelectedTemplateUid = 31031,
+        DEFAULT_TEMPLATE_ID = 31032,
     }
 
     /// <summary> 餐桌状态枚举

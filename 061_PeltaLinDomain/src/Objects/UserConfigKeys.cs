@@ -349,5 +349,7 @@ namespace PeltaLin.Domain.Objects
     SaveChangeMethod=29006,
     ShowManuallyConfirmPaymentDelaySeconds=29007,
     WechatScanPayuseOriginalMemberinfomatchpre=29008,
+    RFIDMaxBarCodeLength = 31010,
+    QueryProductUIDataLogicLocalOnOffOrOther = 31011,
     }
 }
