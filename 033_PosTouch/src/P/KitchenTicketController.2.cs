@@ -65,7 +65,7 @@ namespace PosTouch.P
                 printModel.ReservationOrDeliveryTimeEnd = socketOrder.ReservationOrDeliveryTimeEnd;
                 if (areaId == 0 && !string.IsNullOrEmpty(socketOrder.RestaurantAreaName) && !string.IsNullOrEmpty(socketOrder.RestaurantTableName))
                 {
-                    areaId = RestaurantTableService.GetRestaurantTable(socketOrder.RestaurantAreaName, socketOrder.RestaurantTableName)?.RestaurantAreaUId ?? 0;
+                    areaId = RestaurantTableService.GetRestaurantTable(socketOrder.RestaurantAreaName, socketOrder.RestaurantTableName, 0)?.RestaurantAreaUId ?? 0;
                 }
                 // For an online order the line-up number always comes from the order and overrides
                 // any lineUp argument passed in.
@@ -251,7 +251,7 @@ namespace PosTouch.P
                     iModel.PrintDeviceName = printModel.Name;
                     // KDS id prefers the order item id so kitchen display entries match the online
                     // order line.
-                    iModel.KDSUid = item.OrderItemId ?? item.UId;
+                    iModel.KDSUid = item.OrderItemId != 0 ? item.OrderItemId : item.UId;
                     iModel.AuxiliaryUnitQuantity = item.auxiliaryUnitQuantity;
                     iModel.DiscountDetails = item.discountDetails;
 
@@ -275,7 +275,7 @@ namespace PosTouch.P
                         if (socketOrderPackageItem != null)
                         {
                             iModel.PackageUid = socketOrderPackageItem.Id.ToString();
-                            iModel.TakeawayPackage = new TakeawayPackage { Uid = socketOrderPackageItem.Id, Name = socketOrderPackageItem.ProductName, Qty = (decimal)(socketOrderPackageItem.ProductQuantity ?? 1), Price = socketOrderPackageItem.ProductPrice ?? decimal.Zero };
+                            iModel.TakeawayPackage = new TakeawayPackage { Uid = socketOrderPackageItem.Id, Name = socketOrderPackageItem.ProductName, Qty = (decimal)(socketOrderPackageItem.ProductQuantity ?? 1), Price = socketOrderPackageItem.ProductPrice };
                         }
                     }
 

@@ -342,7 +342,7 @@ namespace PosTouch.P
                         newItem.CategoryOrder = 99999;
                         newItem.Quantity = item.PackageDetail.Qty ?? 1M;
                         newItem.Price = item.PackageDetail.SellPrice ?? 0M;
-                        newItem.Subtotal = item.PackageDetail.Price ?? 0M;
+                        newItem.Subtotal = item.PackageDetail.Price;
                     }
                     else if (item.StandardPackage != null)
                     {

@@ -28,6 +28,9 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 重印
         /// </summary>
-        RePrint = 5
+        RePrint = 5,
+        已下单挂起,
+        已取消,
+        未下单,
     }
 }

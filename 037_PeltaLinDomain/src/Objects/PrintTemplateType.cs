@@ -23,5 +23,7 @@ namespace PeltaLin.Domain.Objects
         ThirdPartWebOrderDeliveryTimeUpdate = 1002,
         ThirdPartWebOrderCommentUpdate = 1003,
         会员充值 = 1004,
+        KitchenTicket,
+        CookingCall,
     }
 }

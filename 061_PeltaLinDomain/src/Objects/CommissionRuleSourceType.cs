@@ -27,6 +27,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 会员充值时
         /// </summary>
-        CUSTOMER_RECHARGE
+        CUSTOMER_RECHARGE,
+        None = 0,
     }
 }

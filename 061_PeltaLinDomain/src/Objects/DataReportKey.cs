@@ -1420,6 +1420,12 @@ namespace PeltaLin.Domain.Objects
         TRADE_REQUEST = 10100037,
         CheckOutConnAPIReqErrorQueryCustomer = 10100038,
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
+        AMR_KitchenTicket_PrintItem_OpenTable,
+        AMR_KitchenTicket_PrintItem_UnOpenTable,
+        KitchenPrintTaskCount,
+        PrintDetailFailed,
+        PrintDetailSuccess,
+        TagPrintCountPerDevice,
     }
 
     public enum ExpressMode

@@ -92,6 +92,16 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -14,6 +14,8 @@ namespace PeltaLin.Domain.Objects
         Yizhifu = 4,
         Unpay = 5,
         Anypay = 6,
-        eRMB = 7
+        eRMB = 7,
+        MicropayV2,
+        ChinaUmsMicropay,
     }
 }

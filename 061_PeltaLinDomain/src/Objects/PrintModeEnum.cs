@@ -20,5 +20,12 @@ namespace PeltaLin.Domain.Objects
         /// USB打印
         /// </summary>
         USBPrint = 3,
+        Cloud,
+        NetWorkPrint,
+        PhysicalAddressPrint,
+        Receipt,
+        百分百驱动打印,
+        FeieCloudPrint,
+        LocalNetWork,
     }
 }

@@ -6,6 +6,12 @@ namespace PeltaLin.Domain.Objects
     public enum PrintPrinterType
     {
         Command = 0,//使用命令控制打印机
-        Drive = 1//采用信纸打印技术控制打印机（ESC和本地打印机驱动）
+        Drive = 1,//采用信纸打印技术控制打印机（ESC和本地打印机驱动）
+        DIRECT,
+        Driver,
+        Normal,
+        Pos,
+        REMOTE,
+        TFP1,
     }
 }

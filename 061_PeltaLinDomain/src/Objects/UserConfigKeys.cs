@@ -336,5 +336,14 @@ namespace PeltaLin.Domain.Objects
         ConfigSettingViewItems = 20034,
         Is_ScaleProduct_Manual_BarcodeIsNot = 20035,
         EnableUsingCouponTypeComboWithFreeProducts上传批次uid = 20036,
+        ForReceiptVnew,
+        HideZiYinOrderTable,
+        IsPrintKitchenSortByCategory,
+        IsPrintPackageName,
+        VKPrintPaper_new,
+        OutputTicketLog,
+        EnableCheckCreateByCustomer,
+        CashierDebugLog,
+        BarCodeCheckAccounts,
     }
 }

@@ -16,5 +16,7 @@ namespace PeltaLin.Domain.Objects
     ProductCategoryName = 101001, // 0x000189E1
     ProductAttributeName = 102001, // 0x00018CA1
     ProductUnitName = 103001, // 0x00018F61
+    ProductAttribute,
+    ProductSpecification,
   }
 }

@@ -53,5 +53,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         OpenCashBoxAndPrintPaper = 10,
         AfterNotifyOrderSucceed = 11,
         Fire = 12,
+        KictTicket,
+        Print,
+        PrintTag,
+        TicketPrint,
     }
 }

@@ -24,6 +24,22 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         CloudPrinter = 11,
         SerialTicketPrinter = 12,
         ParallelTicketPrinter = 13,
-        AutoSerialParallelTicketPrinter = 14
+        AutoSerialParallelTicketPrinter = 14,
+        FeieCloudPrinter,
+        NetPrinter,
+        RawPrinter,
+        StarCloudPrinter,
+        UsbPrinter,
+        XprinterCloudPrinter,
+        WinPrinter,
+        TcpIpESCPort9100,
+        QJMotherBoard,
+        TcpIpRawPort9100,
+        TcpIpESCPort9101,
+        QJWiFiLong,
+        QJWiFi,
+        QJMotherBoardAndTPrint,
+        Labeler,
+        KitchenLabeler,
     }
 }

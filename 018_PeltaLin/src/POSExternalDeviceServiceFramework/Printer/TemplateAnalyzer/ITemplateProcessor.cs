@@ -10,7 +10,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         LineTextTemplate = 0,
         CellJsonTemplate = 1,
         TagTextTemplate = 2,
-        TagDriveTemplate = 3
+        TagDriveTemplate = 3,
+        FontBitmap,
+        StringReplace,
     }
 
     /// <summary>

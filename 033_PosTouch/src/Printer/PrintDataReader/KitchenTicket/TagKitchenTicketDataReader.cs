@@ -109,7 +109,7 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
         private static PrintTemplate GetNewTemplate(PrintPrinterType printPrinterType, PrintTemplateSize size)
         {
             IUserOptionRepository repository = ObjectsContainer.GetObject<IUserOptionRepository>();
-            return repository.GetNewTemplate(null, PrintTemplateType.KitchenTicket, size, null);
+            return repository.GetNewTemplate(null, PrintTemplateType.KitchenTicket, size);
         }
 
         ///<summary>

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// One line of a hung order (hangOrderItem table); the property names are its column names.
     /// Tags, Package, BatchCosts and DiscountTypes hold JSON text.
     /// </summary>
-    public class HangOrderItem
+    public partial class HangOrderItem
     {
         public long UId { get; set; }
         public long HangOrderUId { get; set; }

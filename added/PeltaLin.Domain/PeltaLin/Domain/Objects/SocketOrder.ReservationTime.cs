@@ -29,16 +29,20 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public string FormatReservationOrDeliveryTime(string format)
         {
-            var start = GetReservationOrDeliveryTime();
+            return FormatReservationOrDeliveryTime(GetReservationOrDeliveryTime(), ReservationOrDeliveryTimeEnd, format);
+        }
+
+        /// <summary>The same for a given start and window end.</summary>
+        public static string FormatReservationOrDeliveryTime(DateTime? start, DateTime? end, string format)
+        {
             if (!start.HasValue)
             {
                 return string.Empty;
             }
             var text = start.Value.ToString(format);
-            if (IsReservationOrDeliveryTimeEndValid(start, ReservationOrDeliveryTimeEnd))
+            if (IsReservationOrDeliveryTimeEndValid(start, end))
             {
-                var end = ReservationOrDeliveryTimeEnd.Value;
-                text += "-" + (end.Date == start.Value.Date ? end.ToString("HH:mm") : end.ToString(format));
+                text += "-" + (end.Value.Date == start.Value.Date ? end.Value.ToString("HH:mm") : end.Value.ToString(format));
             }
             return text;
         }

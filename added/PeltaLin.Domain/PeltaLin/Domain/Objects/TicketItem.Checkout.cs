@@ -19,6 +19,9 @@ namespace PeltaLin.Domain.Objects
 
         public decimal? TotalOriginalPriceWithTax { get; set; }
 
+        /// <summary>The pocket (cart) the line is packed in, printed on the kitchen ticket.</summary>
+        public string CartName { get; set; }
+
         /// <summary>A member-wise copy of the line (refunds print a negated copy).</summary>
         public object Clone()
         {

@@ -10,7 +10,7 @@ namespace PeltaLin.Domain.Objects
     /// the package, guider and batch data the line carries into the ticket.
     /// </summary>
     [Serializable]
-    public class V_TicketItem : IComparable<V_TicketItem>
+    public partial class V_TicketItem : IComparable<V_TicketItem>
     {
         public long ProductUId { get; set; }
         public Product BelongProduct { get; set; }

@@ -5,7 +5,7 @@ using PeltaLin.Domain.Objects;
 
 namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
 {
-    public class KictchenTicketPrintItemModel
+    public partial class KictchenTicketPrintItemModel
     {
         /// <summary>
         /// 退货商品名称前缀常量

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using Newtonsoft.Json;
-using PeltaLin.Domain.KDS;
-using PeltaLin.Domain.Utility;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
@@ -14,8 +12,6 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Domain.Services;
 using System.Text.RegularExpressions;
-using PeltaLin.Domain.Database.Entities;
-using PeltaLin.Infrastructure.Database.Services;
 using PosTouch.P;
 
 namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
@@ -24,7 +20,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
     /// 厨打打印模型
     /// </summary>
     [Serializable]
-    public class KictchenTicketPrintModel : BaseTemp, IPrintTaskSource
+    public partial class KictchenTicketPrintModel : BaseTemp, IPrintTaskSource
     {
         public KictchenTicketPrintModel()
         {

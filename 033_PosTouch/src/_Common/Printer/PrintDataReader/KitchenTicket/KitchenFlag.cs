@@ -38,6 +38,17 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
         /// the numbers.
         /// </summary>
         [EnumDescription("【即上】")]
-        Immediately = 14
+        Immediately = 14,
+        Additional,
+        Amend,
+        DishesShip,
+        EatInRightNow,
+        PendCancle,
+        PendReturn,
+        RecallOrder,
+        Replace,
+        Return,
+        Supplemental,
+        Urge,
     }
 }

@@ -12,7 +12,6 @@ using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PosTouch._Common.Printer.PrintDataReader.Unity;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
 

@@ -121,11 +121,11 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
               switch(printerTemplate)
               {
                   case 58:
-                      return PrintTemplateSize.Size_58_mm;
+                      return PrintTemplateSize.Ticket58;
                   case 80:
-                      return PrintTemplateSize.Size_80_mm;
+                      return PrintTemplateSize.Ticket80;
                   case 110:
-                      return PrintTemplateSize.Size_110_mm;
+                      return PrintTemplateSize.Ticket110;
               }
               return null;
         }

@@ -1,0 +1,22 @@
+using PeltaLin.Domain.Objects;
+
+namespace PosTouch
+{
+    /// <summary>The online orders of the store (socket orders): which come from a delivery platform.</summary>
+    internal static class SocketGalvoNiaagerBase
+    {
+        private static readonly string[] platformSources =
+        {
+            "MEITUAN_WAIMAI", "ELEME_WAIMAI", "BAIDU_WAIMAI", "ELEBE_WAIMAI", "OBBEVAN_WAIMAI", "JDDJ_MIAOSONG", "OBBEVAN_HOUR", "AOXIANG"
+        };
+
+        /// <summary>
+        /// The order comes from a delivery platform (its source is one of the platform sources the
+        /// kitchen ticket names, TicketManagerBase.ConvertKitchenOrderTypeForNormalTicket), not the store's own.
+        /// </summary>
+        public static bool IsPlatformOrder(SocketOrder socketOrder)
+        {
+            return socketOrder != null && System.Array.IndexOf(platformSources, socketOrder.OrderSource) >= 0;
+        }
+    }
+}

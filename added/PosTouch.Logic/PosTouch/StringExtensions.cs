@@ -1,0 +1,16 @@
+namespace PosTouch
+{
+    /// <summary>Text helpers of the print templates.</summary>
+    internal static class StringExtensions
+    {
+        /// <summary>The number without trailing zeros of its decimals ("12.50" gives "12.5", "3.00" gives "3").</summary>
+        internal static string TrimZero(this string text)
+        {
+            if (string.IsNullOrEmpty(text) || text.IndexOf('.') < 0)
+            {
+                return text;
+            }
+            return text.TrimEnd('0').TrimEnd('.');
+        }
+    }
+}
