@@ -1454,6 +1454,12 @@ namespace PeltaLin.Domain.Objects
         ThirdPayScanCodeTotalAmount=29029,
         UseCombinePayment=29030,
         WholeTicketDiscountCount=29031,
+        AMR_KitchenTicket_PrintItem_OpenTable,
+        AMR_KitchenTicket_PrintItem_UnOpenTable,
+        KitchenPrintTaskCount,
+        PrintDetailFailed,
+        PrintDetailSuccess,
+        TagPrintCountPerDevice,
     }
 
     public enum ExpressMode

@@ -121,6 +121,16 @@ namespace PeltaLin.Domain.Objects
         Hardware = 31006,
         BabyProduct = 31007,
         ApparelAccessories = 31008,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

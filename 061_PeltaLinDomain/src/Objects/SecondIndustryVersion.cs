@@ -149,5 +149,6 @@ namespace PeltaLin.Domain.Objects
         SydaVo = 31,
         fashion = 32,
         GlassFrame = 31001,
+        Cafe,
     }
 }

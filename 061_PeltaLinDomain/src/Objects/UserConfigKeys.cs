@@ -351,5 +351,14 @@ namespace PeltaLin.Domain.Objects
     WechatScanPayuseOriginalMemberinfomatchpre=29008,
     RFIDMaxBarCodeLength = 31010,
     QueryProductUIDataLogicLocalOnOffOrOther = 31011,
+        ForReceiptVnew,
+        HideZiYinOrderTable,
+        IsPrintKitchenSortByCategory,
+        IsPrintPackageName,
+        VKPrintPaper_new,
+        OutputTicketLog,
+        EnableCheckCreateByCustomer,
+        CashierDebugLog,
+        BarCodeCheckAccounts,
     }
 }
