@@ -1862,6 +1862,7 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        IsProductForTotalAmount = 861,
     }
 
     /// <summary> 餐桌状态枚举

@@ -3,7 +3,7 @@ using System.Drawing;
 namespace PosTouch.Properties
 {
     /// <summary>
-    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs). Their files are held in
+    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, the member views). Their files are held in
     /// no part, so each reads as null from the embedded resources unless present there.
     /// </summary>
     internal partial class Resources
@@ -15,6 +15,8 @@ namespace PosTouch.Properties
         internal static Bitmap restauranttable => GetBitmap(nameof(restauranttable));
         internal static Bitmap selfServiceOrderAlarm => GetBitmap(nameof(selfServiceOrderAlarm));
         internal static Bitmap servingAlarm => GetBitmap(nameof(servingAlarm));
+        internal static Bitmap customerPhoto => GetBitmap(nameof(customerPhoto));
+        internal static Bitmap MemberPhotoMin => GetBitmap(nameof(MemberPhotoMin));
 
         private static Bitmap GetBitmap(string name)
         {

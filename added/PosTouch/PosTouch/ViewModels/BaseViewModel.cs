@@ -91,5 +91,13 @@ namespace PosTouch.ViewModels
         {
             return propertySeletor.GetPropertyNameByExpression();
         }
+
+        /// <summary>
+        /// The same for a selector written with the view model type given (GetPropertyName&lt;T&gt;(o =&gt; o.X)).
+        /// </summary>
+        public string GetPropertyName<T>(System.Linq.Expressions.Expression<Func<T, object>> propertySeletor)
+        {
+            return propertySeletor.GetPropertyNameByExpression();
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace PosTouch
     /// view goes (AutoDisposable, DisposeBindings, DisposeView), and rendering a child view into a layout's
     /// area (DoRenderView). Named as its callers spell it (IViewExtentions.DoRenderView(...)).
     /// </summary>
-    public static class IViewExtentions
+    public static partial class IViewExtentions
     {
         private class Registrations
         {

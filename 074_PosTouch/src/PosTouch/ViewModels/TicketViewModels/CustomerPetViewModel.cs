@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Base;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Core;

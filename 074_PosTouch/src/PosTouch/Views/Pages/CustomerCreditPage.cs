@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Customers;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CustomerCredit;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Customers.CustomerLevel;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CustomerLevel;
 
 namespace PosTouch.Views.Pages

@@ -1,4 +1,3 @@
-using PosTouch.Common;
 using PosTouch.ViewModels.Customers.CustomerRecharge;
 using PosTouch.Views.ChildViews.Customers.CustomerRecharge;
 using System.Drawing;

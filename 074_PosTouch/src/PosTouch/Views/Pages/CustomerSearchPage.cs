@@ -1,14 +1,9 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.Customers.CustomerSearch;
 using PeltaLin;
 using PosTouch.Views.ChildViews.Customers.CustomerSearch;
 using System.Windows.Forms.Integration;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,7 +1,6 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers.CustomerSearch;
 using PosTouch.Views.ChildViews.Customers.CustomerSearch;
-using PosTouch.Views.Pages.BaseClass;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Customers;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CustomerPassProduct;
 
 namespace PosTouch.Views.Pages

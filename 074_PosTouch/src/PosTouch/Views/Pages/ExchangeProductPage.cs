@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Customers.CustomerPoints;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Customers.CustomerPoints;
 
 namespace PosTouch.Views.Pages

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.TicketViewModels;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Ticket.SalesTicket.HistoryTicketsForPet;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Pet;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Pet;
 
 namespace PosTouch.Views.Pages

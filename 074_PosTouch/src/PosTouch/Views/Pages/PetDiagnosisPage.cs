@@ -1,14 +1,8 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using System.Windows.Forms.Integration;
 using PosTouch.ViewModels.Pet;
 using PosTouch.Views.ChildViews.Pet.PetHospital;
-using PosTouch.Views.Extensions;
-using PosTouch.ViewModels.Extensions;
 
 namespace PosTouch.Views.Pages
 {

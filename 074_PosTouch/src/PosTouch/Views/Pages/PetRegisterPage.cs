@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Pet;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Pet.PetHospital;
 
 namespace PosTouch.Views.Pages

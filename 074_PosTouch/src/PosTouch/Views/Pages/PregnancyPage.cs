@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Baby;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Baby;
 
 namespace PosTouch.Views.Pages

@@ -7,7 +7,7 @@ namespace PosTouch.Views.Pages
     using System.Drawing;
     using System.Windows.Forms;
 
-    class RechargeShoppingCardPayPage : BaseWinFormPage<ChildViews.ElementHostView>
+    class RechargeShoppingCardPayPage : BaseWinFormPage<ElementHostView>
     {
         public RechargeShoppingCardPayPage(RechargeCardPayViewModel model)
             : base(true)
@@ -21,9 +21,9 @@ namespace PosTouch.Views.Pages
         /// <summary>
         /// Each call returns a new shopping-card pay view hosted in this page.
         /// </summary>
-        public override ChildViews.ElementHostView RenderPageView()
+        public override ElementHostView RenderPageView()
         {
-            return new ChildViews.ElementHostView(new RechargeShoppingCardPay());
+            return new ElementHostView(new RechargeShoppingCardPay());
         }
     }
 }

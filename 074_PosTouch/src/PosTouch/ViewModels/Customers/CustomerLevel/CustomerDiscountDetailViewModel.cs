@@ -107,12 +107,12 @@ namespace PosTouch.ViewModels.Customers.CustomerLevel
                     {
                         // The ticket is queried under the current account and the user id from the
                         // row, not the signed-in user.
-                        var item = new QueryTicketDetailRequestModel(SecurityContext.Account, UserId, string.Empty);
+                        var item = new PeltaLin.Domain.Objects.QueryTicketDetailRequestModel(UserId, string.Empty);
                         item.ticketUid = TicketUid;
                         // The worker always returns true, so a failed lookup still opens the page
                         // with whatever came back, possibly null; msg only shows if Lock itself
                         // reports failure.
-                        historyTicketsViewModel.CurrentTicket = CustomerManager.GetTicketItemHistory(item, out msg);
+                        historyTicketsViewModel.CurrentTicket = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Services.ICustomerServices>().GetTicketItemHistory(item, out msg);
                         return true;
                     });
                     if (isLock)

@@ -75,7 +75,7 @@ namespace PosTouch.ViewModels.Customers.CustomerLevel
                 // Page 1 is fetched here, so the next page to ask for is reset to 2. This makes a
                 // new search restart paging even when dates change.
                 CurrentPageNum = 2;
-                var tickets = customerServices.QueryCustomerDisctountTickets(model, ref msg);
+                var tickets = customerServices.QueryCustomerDisctountTickets(model, out msg);
                 if (tickets != null && tickets.Any())
                 {
                     // Categories are read once per response, and each ticket's level name is
@@ -137,7 +137,7 @@ namespace PosTouch.ViewModels.Customers.CustomerLevel
 
             WaitingWorkerThread.LockForWPF("搜索中...".Localize(), () =>
             {
-                var tickets = customerServices.QueryCustomerDisctountTickets(model, ref msg);
+                var tickets = customerServices.QueryCustomerDisctountTickets(model, out msg);
                 if (tickets != null && tickets.Any())
                 {
                     var categories = customerServices.GetCustomerCategories().ToList();

@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.Common;
-using PosTouch.Resources;
 using PeltaLin.Core;
 using PosTouch.Views;
 using System;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure.Data;
 
 namespace PosTouch.ViewModels.Customers.RechargeCard
 {
@@ -38,9 +39,9 @@ namespace PosTouch.ViewModels.Customers.RechargeCard
         {
             switch (paymentEntrance)
             {
-                case PaymentEntrance.BuyTimesCard:
+                case PaymentEntrance.BuyPassProductPayment:
                     return "购买次卡";
-                case PaymentEntrance.BuyGift:
+                case PaymentEntrance.BuyGiftPackagePayment:
                     return "购买礼品包";
             }
             return "充值";
@@ -154,7 +155,7 @@ namespace PosTouch.ViewModels.Customers.RechargeCard
             return false;
         }
 
-        public override bool SetRequestOrderAmount(decimal amount, out string msg)
+        public override bool SetRequestOrderAmount(decimal? amount, out string msg)
         {
             RequestOrderAmount = amount;
             newOrderAmount = amount;
@@ -363,7 +364,7 @@ namespace PosTouch.ViewModels.Customers.RechargeCard
 
         public override PaymentRefundMode PaymentRefundMode
         {
-            get { return PaymentRefundMode.ReturnFixedAmount; }
+            get { return PaymentRefundMode.Refund; }
         }
 
         public bool FilterRefundPaymentByOrderRule(IPayment payment)
@@ -459,7 +460,7 @@ namespace PosTouch.ViewModels.Customers.RechargeCard
             msg = "";
             UpdatePayableAmount();
             if (payment != null)
-                return payment.CaculateForRefund(this, null, ref msg);
+                return payment.CaculateForRefund(this, null, out msg);
             return true;
         }
 

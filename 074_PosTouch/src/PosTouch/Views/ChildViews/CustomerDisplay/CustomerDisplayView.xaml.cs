@@ -1,4 +1,3 @@
-using PeltaLin.Domain.DomainServices;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;

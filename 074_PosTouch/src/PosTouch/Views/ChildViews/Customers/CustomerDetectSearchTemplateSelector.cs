@@ -1,5 +1,3 @@
-using PosTouch.Common.Forms;
-using PosTouch.Common.Forms.WPF;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Enums;
 using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels;
 using System.Net;

@@ -1,5 +1,4 @@
 using PosTouch.AppControl;
-using PosTouch.Common.Forms;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using System;
@@ -7,8 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Enums;
-using PosTouch.Common.Forms.WPF;
 
 namespace PosTouch.Views.ChildViews.Customers
 {

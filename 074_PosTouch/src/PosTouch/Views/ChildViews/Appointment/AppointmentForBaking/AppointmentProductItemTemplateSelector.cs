@@ -1,6 +1,5 @@
 using PosTouch.ViewModels.Appointment.AppointmentForBaking;
 using System.Collections.Generic;
-using PeltaLin.UIKit.Interfaces;
 
 namespace PosTouch.Views.ChildViews.Appointment.AppointmentForBaking
 {

@@ -5,7 +5,6 @@ using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment;
 using System;
 using PosTouch.ViewModels.Appointment.AppointmentForMotherAndBaby;
-using PeltaLin.Core.Common;
 
 namespace PosTouch.Views.ChildViews.Appointment.AppointmentForMotherAndBaby
 {

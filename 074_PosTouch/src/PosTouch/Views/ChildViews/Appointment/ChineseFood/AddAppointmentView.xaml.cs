@@ -3,7 +3,6 @@ using PeltaLin.Domain;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Converters;
-using PosTouch.ServerDBService.HttpDbService;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment.ChineseFood;
 using PosTouch.ViewModels.ChineseFoodPage;

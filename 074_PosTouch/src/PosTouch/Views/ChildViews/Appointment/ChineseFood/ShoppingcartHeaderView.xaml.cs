@@ -3,7 +3,6 @@ using PeltaLin.Domain;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment;
-using PosTouch.ViewModels.TableManager.TableModel;
 using PosTouch.Views.ChildViews.ShoppingcartPage;
 using PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using PosTouch.ViewModels.ReservationPage;
 using PeltaLin;
 using System.Windows;
 using System.Windows.Controls;
-using PosTouch.Controls.Columns;
 using System.Windows.Input;
 
 namespace PosTouch.Views.ChildViews.Appointment.ChineseFood

@@ -1,10 +1,7 @@
 using PosTouch.ViewModels.Customers;
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.Utils.Helper;
 using PeltaLin.Domain;
-using PeltaLin.Abstract.UIKit;
-using PeltaLin.Domain.Base;
 using System.Windows.Media.Animation;
 using PosTouch.ViewModels;
 

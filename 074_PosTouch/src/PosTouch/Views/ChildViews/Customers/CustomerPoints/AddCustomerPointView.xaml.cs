@@ -1,17 +1,4 @@
-using PeltaLin.ApplicationServices.POS.Customers;
-using PeltaLin.ApplicationServices.POS.Customers.DataTransferObjects;
-using PeltaLin.Core.Application;
-using PeltaLin.Core.Data;
-using PeltaLin.Core.Logger;
-using PeltaLin.Core.Metadata;
-using PeltaLin.Domain.POS.Customers.Puring;
-using PeltaLin.Domain.POS.Data;
-using PeltaLin.Domain.POS.Menu.Data;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.Customers;
-using PosTouch.Infrastructure;
-using PosTouch.Infrastructure.Globalization;
-using PosTouch.Infrastructure.Localization;
 using PosTouch.ViewModels.Customers.CustomerPoints;
 using System;
 using System.Windows;

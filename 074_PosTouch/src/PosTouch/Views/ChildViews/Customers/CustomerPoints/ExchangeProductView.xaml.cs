@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PeltaLin.Utils.Helper;
 using PeltaLin.ProductModule.Views.Controls;
 using PeltaLin.Domain.Objects;
 

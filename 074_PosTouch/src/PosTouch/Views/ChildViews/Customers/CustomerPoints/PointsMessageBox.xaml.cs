@@ -1,5 +1,3 @@
-using PeltaLin.Messages;
-using PeltaLin.Messages.Bases;
 using PosTouch.ViewModels.Customers.CustomerPoints;
 using System.Diagnostics;
 using System.Windows;

@@ -1,6 +1,5 @@
 using PosTouch.ViewModels.Customers.CustomerRecharge;
 using PosTouch.ViewModels.Products;
-using PosTouch.Views.Dialogs;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using FenreLor.Controls;
-using PosTouch.ViewModels.Base;
 using PosTouch.ViewModels.Customers;
 using System;
 using System.Collections.Generic;

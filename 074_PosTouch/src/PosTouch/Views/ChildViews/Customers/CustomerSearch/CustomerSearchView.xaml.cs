@@ -1,6 +1,5 @@
 using PeltaLin.UIKit.Commands;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Infrastructure.Logger;
 using PosTouch.ViewModels.Customers.CustomerSearch;
 using System;
 using System.Windows;

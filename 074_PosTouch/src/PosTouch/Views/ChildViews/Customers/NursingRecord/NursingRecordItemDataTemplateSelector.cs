@@ -1,4 +1,3 @@
-using FenreLor.Model;
 using PosTouch.ViewModels.Customers;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,12 +1,8 @@
 using System.ComponentModel;
 using PeltaLin.Domain.Objects;
 using FenreLor.Controls;
-using Prompt = PeltaLin.Domain.Objects.Prompt;
 using System.Windows.Forms;
 using System.Drawing;
-using PeltaLin.Domain.Objects.Imaging;
-using PeltaLin.Domain.Information.Customers;
-using PosTouch.Views.Event_Handlers;
 using PosTouch.ViewModels.Customers;
 using PeltaLin;
 

@@ -1,15 +1,9 @@
 using System.Windows;
-using PosTouch.ToolClasses.HelpClasses;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels.Customers.RechargeCard;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Consts;
-using PeltaLin.Domain.Objects.Forms;
-using FenreLor.ViewControllers.Forms.Model;
-using FenreLor.ViewModels;
-using PosTouch.ViewModels.Utils;
 
 namespace PosTouch.Views.ChildViews.Customers.RechargeCard
 {

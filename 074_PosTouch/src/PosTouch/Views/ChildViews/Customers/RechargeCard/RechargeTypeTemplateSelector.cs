@@ -4,8 +4,7 @@ using System.Windows.Controls;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels.Customers.RechargeCard;
-using PeltaLin.Domain.Objects.Consts;
-using PeltaLin.CustomerPrivilegeCardModule.ViewModels;
+using PeltaLin.Domain.Events;
 
 namespace PosTouch.Views.ChildViews.Customers.RechargeCard
 {

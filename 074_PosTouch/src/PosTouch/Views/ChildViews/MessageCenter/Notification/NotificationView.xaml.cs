@@ -1,4 +1,3 @@
-using PosTouch.Interfaces;
 using PosTouch.ViewModels.MessageCenter;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,9 +1,6 @@
 using System.Windows.Controls;
-using PosTouch.Plugin.Layout;
 using PosTouch.Views.Base;
-using PosTouch.Plugin.Layout.IOCContainer;
 using PosTouch.ViewModels.MessageCenter;
-using PosTouch.Plugin.Layout.Layouts;
 
 namespace PosTouch.Views.ChildViews.MessageCenter.QualityGuaranteePeriodRemind
 {

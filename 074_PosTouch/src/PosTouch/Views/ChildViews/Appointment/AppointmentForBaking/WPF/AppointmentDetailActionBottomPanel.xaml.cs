@@ -1,4 +1,3 @@
-using PosTouch.CommonControls.ControlV2;
 using PosTouch.ViewModels.Appointment.AppointmentForBaking;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
-using PosTouch.CommonControls.WpfControl;
 using PosTouch.ViewModels.Auth;
 using System.Windows;
 using System.Windows.Controls;

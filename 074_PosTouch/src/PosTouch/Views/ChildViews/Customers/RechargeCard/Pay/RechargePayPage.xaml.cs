@@ -1,17 +1,11 @@
 using PeltaLin.CameraControl;
-using PeltaLin.Core.Interfaces.Services.System;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.WPFControls;
-using FenreLor.Helper;
-using PosTouch.Manager.ShoppingServices;
-using PosTouch.Manager.ViewServices;
-using PosTouch.Utils;
 using PosTouch.ViewModels.Auth;
 using PosTouch.ViewModels.Customers.RechargeCard;
-using PosTouch.ViewModels.Sys;
 using System;
 using System.Globalization;
 using System.Windows.Controls;
@@ -74,7 +68,7 @@ namespace PosTouch.Views.ChildViews.Customers.RechargeCard.Pay
             // gift box is accepted for the life of this page, with no second prompt.
             if (this.EnableRechargeGiftAmuntEdit == false)
             {
-                if (!Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.CanEditRechargeDiscountAmount, true, 1L)))
+                if (!Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.EnableRechargeGiftAmuntEdit, true, 1L)))
                 {
                     // Marking the key handled swallows it, so a refused cashier cannot change the
                     // gift amount from the keyboard.
@@ -97,7 +91,7 @@ namespace PosTouch.Views.ChildViews.Customers.RechargeCard.Pay
             var _remarkEditEvent = new EditDomainModuleArgs();
             _remarkEditEvent.ConfirmText = "确认";
             _remarkEditEvent.Title = "备注";
-            _remarkEditEvent.ValidType = EditDomainValidEnum.New;
+            _remarkEditEvent.ValidType = EditDomainValidEnum.Remark;
             _remarkEditEvent.GetText = tempViewModel.Remark;
             EditDomainModuleEvent.Current.RaiseEvent(_remarkEditEvent);
             if (_remarkEditEvent.DialogResult == true)

@@ -36,7 +36,7 @@ namespace PosTouch.Views.ChildViews.Ticket.SalesTicket.HistoryTicketsForPet
                 // A new hotkey manager is created on every binding, so binding the view again
                 // registers the back key again.
                 AppHotKeyManager appHotKeyManager = new AppHotKeyManager(this, (int)(AppHotKeyRegisterTimeType.PageLoading));
-                appHotKeyManager.RegisterHotKey(PeltaLin.Domain.Objects.HotKeyActionType.BackButton, this._viewModel.BackCommand);
+                appHotKeyManager.RegisterHotKey(PeltaLin.Domain.Objects.HotKeyActionType.GoBack, this._viewModel.BackCommand);
             }
         }
 

@@ -1,0 +1,28 @@
+using System.Windows.Controls;
+using PosTouch.ViewModels.Customers.RechargeCard;
+
+namespace PosTouch.Views.ChildViews.Customers.RechargeCard.Pay
+{
+    /// <summary>
+    /// The payment view of RechargeCardPayPage (held in no part): shows its RechargeCardPayViewModel as the DataContext.
+    /// </summary>
+    public partial class RechargeCardPay : UserControl, IWPFView
+    {
+        public RechargeCardPay()
+        {
+            InitializeComponent();
+        }
+
+        public IPage CurrentPage { get; set; }
+
+        public IViewLocator ViewLocator { get; set; }
+
+        public void ViewBinding(object viewModel)
+        {
+            if (viewModel is RechargeCardPayViewModel)
+            {
+                DataContext = viewModel;
+            }
+        }
+    }
+}
