@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
+using PeltaLin;
 
 namespace PosTouch
 {

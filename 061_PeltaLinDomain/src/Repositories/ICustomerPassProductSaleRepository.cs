@@ -14,12 +14,12 @@ namespace PeltaLin.Domain.Repositories
         /// </summary>
         /// <param name="model"></param>
         /// <returns></returns>
-        bool AddCustomerPassProductSale(PeltaLin.Domain.CustomerPassProductSale model);
+        bool AddCustomerPassProductSale(CustomerPassProductSale model);
 
         /// <summary>
         /// Filters by cashier, by time range and by payment method string.
         /// </summary>
-        List<PeltaLin.Domain.CustomerPassProductSale> GetCustomerPassProductSaleList(long cashierUId, DateTime begingDateTime, DateTime endDateTime,string payMethod);
+        List<CustomerPassProductSale> GetCustomerPassProductSaleList(long cashierUId, DateTime begingDateTime, DateTime endDateTime,string payMethod);
 
     }
 }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using PeltaLin.SelfHelpModeUtils;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data.Log;
 namespace PosTouch.SelfHelpMode.FaceImageCollect
 {
