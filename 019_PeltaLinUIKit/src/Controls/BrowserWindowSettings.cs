@@ -3,7 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Xilium.CefGlue;
-using Xilium.CefGlue.Wpf;
 
 namespace PeltaLin.UIKit.Controls
 {

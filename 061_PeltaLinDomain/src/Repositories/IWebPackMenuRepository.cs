@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Repositories
     /// <summary>
     /// Menus for web packs, selected by industry version, second industry version and menu id.
     /// </summary>
-    public interface IWebPackMenuRepository
+    public partial interface IWebPackMenuRepository
     {
         /// <summary>
         /// All three keys are needed to identify one menu.

@@ -12,7 +12,7 @@ using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.Domain.Repositories.Implementations
 {
-    public class WebPackMenuRepository : IWebPackMenuRepository
+    public partial class WebPackMenuRepository : IWebPackMenuRepository
     {
 
         public WebPackMenu GetMenu(IndustryVersion industryVersion, SecondIndustryVersion secondIndustryVersion, MenuIds menuId)

@@ -3,7 +3,8 @@ using System;
 namespace PeltaLin.UIKit.Controls
 {
     /// <summary>
-    /// Address and content size of a page opened in a WebViewWindow.
+    /// Address and content size of a page opened in a WebViewWindow, or its address with the window
+    /// settings (size, place, title) to open it with.
     /// </summary>
     public class WebPageInfo
     {
@@ -18,6 +19,19 @@ namespace PeltaLin.UIKit.Controls
             ContentHeight = contentHeight;
         }
 
+        public WebPageInfo(string requestURL, BrowserWindowSettings browserWindowSettings)
+        {
+            if (string.IsNullOrEmpty(requestURL))
+            {
+                throw new ArgumentException();
+            }
+            RequestURL = requestURL;
+            BrowserWindowSettings = browserWindowSettings;
+            ContentWidth = browserWindowSettings?.ContentWidth ?? 0;
+            ContentHeight = browserWindowSettings?.ContentHeight ?? 0;
+        }
+
+        public BrowserWindowSettings BrowserWindowSettings { get; }
         public string RequestURL { get; }
         public double ContentWidth { get; }
         public double ContentHeight { get; }
