@@ -14,6 +14,10 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using System.Windows;
 using PeltaLin.Infrastructure.Helpers;
+using PeltaLin.PaymentModule;
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
+using MessageBoxButton = PeltaLin.UIKit.Controls.MessageBoxButton;
+using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
 namespace PeltaLin.AddCustomerModule.ViewModels
 {
@@ -197,7 +201,7 @@ namespace PeltaLin.AddCustomerModule.ViewModels
                 {
                     // Members that fail CheckCustomer are silently dropped, and their message is
                     // not shown.
-                    if (!customerServices.CheckCustomer(customer, ref msg))
+                    if (!customerServices.CheckCustomer(customer, out msg))
                         continue;
                     var customerVM = CreateCustomerItemViewModel(customer);
                     // The earlier selection stays marked when that member shows up again in the

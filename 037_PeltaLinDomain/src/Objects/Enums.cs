@@ -1883,6 +1883,10 @@ namespace PeltaLin.Domain.Objects
         CashRegisterConnectType = 31014,
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
+        CashierHasCardIdSearch = 31017,
+        CanCheckMemberCodeOnlyByCard = 31018,
+        CardServerLoopReading = 31019,
+        当小票打印为空时不打印会员卡号 = 31020,
     }
 
     /// <summary> 餐桌状态枚举

@@ -400,7 +400,7 @@ namespace PeltaLin.CustomerModule.CustomerAdd
 
                 // The flag means "add" when no record was passed in. On failure the service's text
                 // comes back through msgForWrite.
-                var result = ObjectsContainer.GetObject<ICustomerServices>().AddOrUpdateCustomerKinShip(tmpCardInfo, currentCustomerKinShip == null, ref msgForWrite);
+                var result = ObjectsContainer.GetObject<ICustomerServices>().AddOrUpdateCustomerKinShip(tmpCardInfo, currentCustomerKinShip == null, out msgForWrite);
                 if (result)
                 {
                     ShowMessage($"{LocalizeExtensions.Localize("会员亲属信息", "PeltaLin.CustomerModule")}{(currentCustomerKinShip == null ? LocalizeExtensions.Localize("新增", "PeltaLin.CustomerModule") : LocalizeExtensions.Localize("编辑", "PeltaLin.CustomerModule"))}{LocalizeExtensions.Localize("成功!", "PeltaLin.CustomerModule")}");
@@ -442,7 +442,7 @@ namespace PeltaLin.CustomerModule.CustomerAdd
                 
                 string msgForWrite = string.Empty;
 
-                var result = ObjectsContainer.GetObject<ICustomerServices>().DelCustomerKinShip(tmpCardInfo,ref msgForWrite);
+                var result = ObjectsContainer.GetObject<ICustomerServices>().DelCustomerKinShip(tmpCardInfo,out msgForWrite);
                 if (result)
                 {
                     ShowMessage(LocalizeExtensions.Localize("会员亲属信息删除成功!", "PeltaLin.CustomerModule"));

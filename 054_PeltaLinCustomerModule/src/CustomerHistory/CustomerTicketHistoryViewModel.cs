@@ -25,6 +25,7 @@ using System.Windows.Controls;
 using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
+using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
 namespace PeltaLin.CustomerModule.CustomerHistory
 {
     /// <summary>

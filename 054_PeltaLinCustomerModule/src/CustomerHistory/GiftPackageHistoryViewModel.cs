@@ -117,7 +117,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     var services = InstanceFactory.Current.GetInstance<PeltaLin.Domain.Services.ICustomerServices>();
                     // The service updates currentPage and totalSize by ref. Those values drive the
                     // stop check on the next call.
-                    var data = services.QuerySellInfoPage(query, ref currentPage, ref totalSize, out msg);
+                    var data = services.QuerySellInfoPage(query, out currentPage, out totalSize, out msg);
                     sellInfoPages = data?.ToList();
                     // Any non-empty msg counts as failure, even when data was returned.
                     if (!string.IsNullOrEmpty(msg))

@@ -151,7 +151,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 {
                     // When checking is on, customers that fail the service check are dropped
                     // without notice, and normalMsg is overwritten and not shown.
-                    if (IsCheckCustomer && !customerService.CheckCustomer(customer, ref normalMsg))
+                    if (IsCheckCustomer && !customerService.CheckCustomer(customer, out normalMsg))
                     {
                         continue;
                     }

@@ -466,7 +466,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 remark = "Key_会员卡解除挂失".Localize()
             };
 
-            var result = ObjectsContainer.GetObject<ICustomerServices>().CancelTheReportOfLoss(remittanceApplication, ref msg);
+            var result = ObjectsContainer.GetObject<ICustomerServices>().CancelTheReportOfLoss(remittanceApplication, out msg);
             if (!result)
             {
                 messageController?.Alert(msg);
@@ -494,7 +494,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 remark = "Key_会员卡挂失".Localize()
             };
 
-            var result = ObjectsContainer.GetObject<ICustomerServices>().ReportTheLoss(remittanceApplication, ref msg);
+            var result = ObjectsContainer.GetObject<ICustomerServices>().ReportTheLoss(remittanceApplication, out msg);
             if (!result)
             {
                 messageController?.Alert(msg);

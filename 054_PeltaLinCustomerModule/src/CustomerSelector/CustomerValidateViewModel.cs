@@ -14,7 +14,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector {
         public int IntervalTime { get; } = 120;
         Customer _customer = null;
         int ValidateType = 0;
-        private ICustomerServices _customerServices = ObjectsContainer.GetObject<ICustomerServices>(isPrototype: false);
+        private ICustomerServices _customerServices = ObjectsContainer.GetObject<ICustomerServices>();
         internal CustomerValidateViewModel(Customer c, int validateType) {
             _password = c.Password;
             _customer = c;
@@ -164,7 +164,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector {
                 msg = "请先发送验证码";
                 return false;
             }
-            if (!this._customerServices.CheckConsumeSmsValidateCode(this._customer.UId, this._consumeSmsUid, inputSMSVerificationCode, ref msg)) {
+            if (!this._customerServices.CheckConsumeSmsValidateCode(this._customer.UId, this._consumeSmsUid, inputSMSVerificationCode, out msg)) {
                 return false;
             }
             return true;
@@ -218,7 +218,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector {
                 return false;
             }
             this._consumeSmsUid = UIdGenerator.CreateNew();
-            if (!this._customerServices.SendConsumeSmsValidateCode(this._customer.UId, this._consumeSmsUid, ref msg)) {
+            if (!this._customerServices.SendConsumeSmsValidateCode(this._customer.UId, this._consumeSmsUid, out msg)) {
                 return false;
             }
             return true;

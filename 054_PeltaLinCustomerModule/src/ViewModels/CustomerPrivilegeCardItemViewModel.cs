@@ -232,7 +232,7 @@ namespace PeltaLin.CustomerModule.ViewModels
                 requestModel.privilegeCardUid = this._customerPirvilegeCard.uid;
                 requestModel.cashierUid = Cashier.Current.UId;
                 // On failure the service fills message, and it is shown unchanged.
-                if (!customerServices.ActivatePrivilegeCard(requestModel,ref message))
+                if (!customerServices.ActivatePrivilegeCard(requestModel,out message))
                 {
                     MessageBox.Show(CustomerPrivilegeCardViewModel.Current?.navigationWindowService?.CurrentWindow, message, LocalizeExtensions.Localize("提醒", "PeltaLin.CustomerModule"));
                     return;

@@ -364,5 +364,6 @@ namespace PeltaLin.Domain.Objects
         Ticket_ChargeRepay001 = 1818881192022051104,
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
+        SalesForceSearchCheckMemberByCard = 1818881192022051107,
     }
 }

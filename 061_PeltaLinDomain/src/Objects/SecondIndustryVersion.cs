@@ -148,5 +148,6 @@ namespace PeltaLin.Domain.Objects
         MobileShop = 30,
         SydaVo = 31,
         fashion = 32,
+        Portuguese = 33,
     }
 }

@@ -339,5 +339,13 @@ namespace PeltaLin.Domain.Objects
     IsUseFixGradeForPrint = 31001,
     RFIDAccountVersion = 31002,
     RFIDAccountLength = 31003,
+    NoMatchStaticMemberQRCode = 31004,
+    IsShowMemberCardBarCode = 31005,
+    IsShowMemberCardMobilePhoneNumber = 31006,
+    StockMatchTelOrCardAuth = 31007,
+    SalesQueryByOneDimensionalCode = 31008,
+    打印会员卡号 = 31009,
+    DisableShowTrackingCode = 31010,
+    DisableShowBaseCustomerInfo = 31011,
     }
 }
