@@ -1959,6 +1959,10 @@ namespace PeltaLin.Domain.Objects
         OpenPrintCustomDataDisplay,
         IsCloudPrintTicketSwitch,
         BackHomeCloudPrintTickPrintDevice,
+        CashierHasCardIdSearch = 33017,
+        CanCheckMemberCodeOnlyByCard = 33018,
+        CardServerLoopReading = 33019,
+        当小票打印为空时不打印会员卡号 = 33020,
     }
 
     /// <summary> 餐桌状态枚举

@@ -372,5 +372,6 @@ namespace PeltaLin.Domain.Objects
         PAYMENT_RECHARGE=1818881192029000004,
         StarterManuallyConfirmPayment=1818881192029000005,
         GlobalAllowNoHostBarcodeProduct,
+        SalesForceSearchCheckMemberByCard = 1818881192022051107,
     }
 }

@@ -150,5 +150,6 @@ namespace PeltaLin.Domain.Objects
         fashion = 32,
         GlassFrame = 31001,
         Cafe,
+        Portuguese = 33,
     }
 }

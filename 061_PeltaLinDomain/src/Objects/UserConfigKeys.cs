@@ -360,5 +360,13 @@ namespace PeltaLin.Domain.Objects
         EnableCheckCreateByCustomer,
         CashierDebugLog,
         BarCodeCheckAccounts,
+    NoMatchStaticMemberQRCode = 33004,
+    IsShowMemberCardBarCode = 33005,
+    IsShowMemberCardMobilePhoneNumber = 33006,
+    StockMatchTelOrCardAuth = 33007,
+    SalesQueryByOneDimensionalCode = 33008,
+    打印会员卡号 = 33009,
+    DisableShowTrackingCode = 33010,
+    DisableShowBaseCustomerInfo = 33011,
     }
 }
