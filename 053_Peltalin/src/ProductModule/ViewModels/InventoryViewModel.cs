@@ -25,7 +25,7 @@ using PosTouch.DAL;
 using System.Windows.Forms;
 using System.IO;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
+using static PeltaLin.UIKit.Extensions;
 using PeltaLin.Infrastructure.Security;
 namespace PeltaLin.ProductModule.ViewModels
 {

@@ -10,7 +10,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
+using static PeltaLin.UIKit.Extensions;
 using PeltaLin.ProductModule.Models;
 using PeltaLin.ProductModule.Views.Controls;
 using System.Windows.Threading;

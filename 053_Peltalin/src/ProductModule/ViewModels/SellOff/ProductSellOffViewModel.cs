@@ -5,7 +5,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.Views.SellOff;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
+using static PeltaLin.UIKit.Extensions;
 using PosTouch;
 using System;
 using System.Collections.Generic;

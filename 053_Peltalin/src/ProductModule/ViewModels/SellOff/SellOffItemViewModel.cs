@@ -1,7 +1,7 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ProductModule.Views.SellOff;
-using PeltaLin.UIKit.Extensions;
+using static PeltaLin.UIKit.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Common.Extensions;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
