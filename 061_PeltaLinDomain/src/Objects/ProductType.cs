@@ -20,6 +20,12 @@ namespace PeltaLin.Domain.Objects
         CreateProduct = 3,
 
         //温度商品标识用
-        TempProduct = 4
+        TempProduct = 4,
+        Group = 5,
+        Normal = 6,
+        Combo = 7,
+        PackageTicket = 8,
+        None = 9,
+        PromotionProduct = 10,
     }
 }
