@@ -54,6 +54,8 @@ namespace PosTouch
 		JLPay = -1131,
 		JLPayYL = -1139,
 		LD_E520POS = -1141,
-		口碑外卖 = -193
+		口碑外卖 = -193,
+		Other,
+		Meal,
 	}
 }

@@ -1885,6 +1885,8 @@ namespace PeltaLin.Domain.Objects
         OpenPrintCustomDataDisplay,
         IsCloudPrintTicketSwitch,
         BackHomeCloudPrintTickPrintDevice,
+        MScan,
+        AddProductAndPop,
     }
 
     /// <summary> 餐桌状态枚举

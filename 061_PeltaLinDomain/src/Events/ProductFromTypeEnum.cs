@@ -32,5 +32,6 @@ namespace PeltaLin.Domain.Events {
         /// 购物车
         /// </summary>
         ShoppingCart,
+        Use_Ticket,
     }
 }

@@ -365,5 +365,6 @@ namespace PeltaLin.Domain.Objects
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
         GlobalAllowNoHostBarcodeProduct,
+        IpadAddProduct,
     }
 }

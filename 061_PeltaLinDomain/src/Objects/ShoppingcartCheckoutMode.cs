@@ -16,5 +16,6 @@ namespace PeltaLin.Domain.Objects
         //同步结算
         SyncCheckout = 1,
         KeepItemSelection = 2,
+        Unknow,
     }
 }

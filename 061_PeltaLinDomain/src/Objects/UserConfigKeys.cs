@@ -345,5 +345,7 @@ namespace PeltaLin.Domain.Objects
         EnableCheckCreateByCustomer,
         CashierDebugLog,
         BarCodeCheckAccounts,
+        CashAddProductIsCategoryHide,
+        CashAllowAddProduct,
     }
 }

@@ -8,6 +8,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Domain.Services.Implementations;
 
@@ -211,15 +212,15 @@ namespace PosTouch
                 // sent with the current cashier as source.
                 string message = sbGiven.ToString();
                 IAppLogRepository appLogRepository = ObjectsContainer.GetObject<IAppLogRepository>();
-                appLogRepository.AddInfo(PeltaLin.Domain.Objects.EventId.GiveProduct, message, PeltaLin.Domain.Objects.LogLevel.Info);
+                appLogRepository.AddInfo(PeltaLin.Domain.Objects.EventId.CASHIER_GIVEPRODUCTREASON, message, PeltaLin.Domain.Objects.LogLevel.Normal);
 
                 PeltaLin.Domain.Objects.Source source = new PeltaLin.Domain.Objects.Source() { CashierUId = PeltaLin.Domain.Objects.Cashier.Current.UId };
                 PeltaLin.Domain.Objects.InfoLog infoLog = new PeltaLin.Domain.Objects.InfoLog()
                 {
                     Source = source.ToString(),
-                    Level = PeltaLin.Domain.Objects.LogLevel.Info,
+                    Level = PeltaLin.Domain.Objects.LogLevel.Normal,
                     Message = message,
-                    EventId = (long)PeltaLin.Domain.Objects.EventId.GiveProduct,
+                    EventId = (long)PeltaLin.Domain.Objects.EventId.CASHIER_GIVEPRODUCTREASON,
                     CreateTime = DateTime.Now
                 };
                 UserManager.UploadCashierOperateLog(infoLog, "收银员赠送商品原因".Localize());

@@ -42,7 +42,7 @@ namespace PosTouch
 
                             if (repository.EqualsValue(UserConfigKeys.BarCodeCheckAccounts, "1"))
                             {
-                                ghm.ghr.tempCustomer = CustomerManager.QueryCustomerByPayCode(code, ghm.ghr.currCodePayment);
+                                ghm.ghr.tempCustomer = CustomerManagerEx.QueryCustomerByPayCode(code, ghm.ghr.currCodePayment);
                                 if (ghm.ghr.tempCustomer != null)
                                 {
                                     ghm.ghr.ghd.CurrentCustomer = ghm.ghr.tempCustomer;
@@ -195,7 +195,7 @@ namespace PosTouch
                             // failed or hanging call still leaves the request in the history.
                             orderOperateHistoryModel.extData = JsonHelper.ToJson(paymentRequestModel);
                             IOrderOperateHistoryServices orderOperateHistoryServices = ObjectsContainer.GetObject<IOrderOperateHistoryServices>();
-                            orderOperateHistoryServices.addOrderOperateHistories(orderOperateHistoryModel);
+                            orderOperateHistoryServices.addOrderOperateHistories(orderOperateHistoryModel, true);
 
                             // PayOnline may assign cancel through the ref argument. The PayCannel
                             // lambda reads that captured variable when the cashier presses cancel,
@@ -206,7 +206,7 @@ namespace PosTouch
                                 ghm.ghr.pDiscountAmount = totalAmount - rechargeDiscount;
 
                                 orderOperateHistoryModel.operateContent += " ;支付完成".Localize();
-                                orderOperateHistoryServices.addOrderOperateHistories(orderOperateHistoryModel);
+                                orderOperateHistoryServices.addOrderOperateHistories(orderOperateHistoryModel, true);
                                 return true;
                             }
                             else
@@ -276,7 +276,7 @@ namespace PosTouch
                             {
                                 string content = string.Format(" ;[本单支付收银是强制完成，交易号：{0}]".Localize(), frmLP.Note);
                                 orderOperateHistoryModel.operateContent += content;
-                                ObjectsContainer.GetObject<IOrderOperateHistoryServices>().addOrderOperateHistories(orderOperateHistoryModel);
+                                ObjectsContainer.GetObject<IOrderOperateHistoryServices>().addOrderOperateHistories(orderOperateHistoryModel, true);
                                 ghm.ghr.ghd._currTicket.Remark += content;
                             }
                             else if (model != null)
@@ -328,7 +328,7 @@ namespace PosTouch
                         else
                         {
                             orderOperateHistoryModel.operateContent += " ;取消支付".Localize();
-                            ObjectsContainer.GetObject<IOrderOperateHistoryServices>().addOrderOperateHistories(orderOperateHistoryModel);
+                            ObjectsContainer.GetObject<IOrderOperateHistoryServices>().addOrderOperateHistories(orderOperateHistoryModel, true);
                             // Retry gives the ticket a new uid, so the next attempt does not reuse
                             // the uid that was just sent.
                             if (result == DialogResult.Retry)
@@ -526,7 +526,7 @@ namespace PosTouch
 
             internal bool gjf()
             {
-                return CustomerManager.RechargeToChange(customer.UId, giveChange, true);
+                return CustomerManagerEx.RechargeToChange(customer.UId, giveChange, true);
             }
         }
     }

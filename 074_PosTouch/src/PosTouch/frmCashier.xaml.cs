@@ -64,7 +64,7 @@ namespace PosTouch
 			// Hung orders keep the line-up number they already have, so no new one is drawn here.
 			if (ticket.IsHangOrder != 1L)
 			{
-				LineUp = @object2.GetLineUp(LineUp, string.IsNullOrEmpty(ticket.WebOrderNO) ? TicketType.Sell : TicketType.WebSell, ticket.orderSource, ticket.WebOrderNO);
+				LineUp = @object2.GetLineUp(LineUp, string.IsNullOrEmpty(ticket.WebOrderNO) ? TicketType.StoreTicket : TicketType.WebOrder, ticket.orderSource, ticket.WebOrderNO);
 			}
 			ticket.TabletNO = LineUp;
 			ticket.Peoples = peopleQty;
@@ -95,7 +95,7 @@ namespace PosTouch
 			{
 				item = new NewSchemeCommission
 				{
-					GuiderType = ((!GlobalProperty.CURRENTGUIDER.IsDesignated) ? SaleGuiderType.Guider : SaleGuiderType.DesignatedGuider),
+					GuiderType = ((!GlobalProperty.CURRENTGUIDER.IsDesignated) ? SaleGuiderType.RANDOM : SaleGuiderType.DESIGNATED),
 					CommissionRuleSourceType = CommissionRuleSourceType.None
 				};
 				commissionList2.Add(item);
@@ -109,7 +109,7 @@ namespace PosTouch
 				}
 				// flag3 becomes true only in the beauty version, when at least one line used a
 				// customer pass product.
-				if (PosClientContext.IndustryVersion == IndustryVersion.Beauty && _VticketItems != null && _VticketItems.Any())
+				if (PosClientContext.IndustryVersion == IndustryVersion.Leisure && _VticketItems != null && _VticketItems.Any())
 				{
 					foreach (V_TicketItem vticketItem in _VticketItems)
 					{
@@ -130,7 +130,7 @@ namespace PosTouch
 							GuiderUid = guider.UId,
 							GuiderJobNumber = guider.JobNumber,
 							GuiderName = guider.Name,
-							GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.Guider : SaleGuiderType.DesignatedGuider),
+							GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.RANDOM : SaleGuiderType.DESIGNATED),
 							NewSchemeCommissions = commissionList2
 						});
 					}
@@ -141,7 +141,7 @@ namespace PosTouch
 							GuiderUid = guider.UId,
 							GuiderJobNumber = guider.JobNumber,
 							GuiderName = guider.Name,
-							GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.Guider : SaleGuiderType.DesignatedGuider)
+							GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.RANDOM : SaleGuiderType.DESIGNATED)
 						});
 					}
 				}
@@ -228,7 +228,7 @@ namespace PosTouch
 					// Under GroupNumber "1", or for weighed products in the apothecary or cafe
 					// versions, a line advances the position by one. Otherwise it advances by its
 					// quantity.
-					num5 += (object4.EqualsValue(SystemSettingKey.GroupNumber, "1") | ((PosClientContext.IndustryVersion == IndustryVersion.Apothecary || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Cafe) && object5.IsWeighProduct(ticketItem.ProductUId))) ? decimal.One : ticketItem.Quantity;
+					num5 += (object4.EqualsValue(SystemSettingKey.GroupNumber, "1") | ((PosClientContext.IndustryVersion == IndustryVersion.Pharmacy || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Cafe) && object5.IsWeighProduct(ticketItem.ProductUId))) ? decimal.One : ticketItem.Quantity;
 				}
 				if (itemImages != null && itemImages.Count > 0)
 				{
@@ -489,7 +489,7 @@ namespace PosTouch
 				int num22 = (Refund ? (-1) : 1);
 				// Balance is charged only through the CreditCard payment. A refund (num22 = -1)
 				// puts the amount back, and a zero amount writes no credit log.
-				TicketPayment ticketPayment = payments.Find((TicketPayment T) => T.PayMethod == PayMethod.CreditCard.ToString());
+				TicketPayment ticketPayment = payments.Find((TicketPayment T) => T.PayMethod == PayMethod.CustomerBalance.ToString());
 				if (ticketPayment == null)
 				{
 					// Without a balance payment, point and money are cleared, except on web
@@ -586,7 +586,7 @@ namespace PosTouch
 						GuiderUid = guider.UId,
 						GuiderJobNumber = guider.JobNumber,
 						GuiderName = guider.Name,
-						GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.Guider : SaleGuiderType.DesignatedGuider),
+						GuiderType = ((!guider.IsDesignated) ? SaleGuiderType.RANDOM : SaleGuiderType.DESIGNATED),
 						NewSchemeCommissions = commissionList2
 					});
 				}
@@ -618,7 +618,7 @@ namespace PosTouch
 					{
 						using (KitchenDisplayController kitchenDisplayController = new KitchenDisplayController())
 						{
-							kitchenDisplayController.AddToKitchenPrint(ticket, ticketItems, Refund ? KitchenOrderState.Cancelled : KitchenOrderState.Normal);
+							kitchenDisplayController.AddToKitchenPrint(ticket, ticketItems, Refund ? KitchenOrderState.Delete : KitchenOrderState.Normal);
 						}
 						if (object7.EqualsValue(UserConfigKeys.OutputTicketLog, "1"))
 						{

@@ -52,6 +52,15 @@ namespace PosTouch
 
         public static bool ApplyCustomerPoint { get; set; }
 
+        /// <summary>Set when the store's custom pay methods changed: the checkout screen is built anew once.</summary>
+        public static bool NEWCUSTOMPAYMETHOD { get; set; }
+
+        /// <summary>A new serial number for a store order.</summary>
+        public static string NewSN
+        {
+            get { return PeltaLin.Domain.Services.Implementations.TicketSNBuilder.GetStoreOrderSn(); }
+        }
+
         /// <summary>Point rule of the store (points needed to exchange a product ...).</summary>
         public static CustomerPointRule CUSTOMERPOINTRULE { get; set; }
 

@@ -3,3 +3,5 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PosTouch.Logic")]
+// The checkout screen (frmCashier, in the PosTouch exe) marks the ticket's coupons used (V_Ticket.UsedCoupon).
+[assembly: InternalsVisibleTo("PosTouch")]

@@ -79,5 +79,40 @@ namespace PosTouch
             else
                 awaitCaseItems.Remove(productUId);
         }
+
+        /// <summary>The product of the uid, read from the till's database (null when there is none).</summary>
+        internal static Product GetProductByUId(long productUId)
+        {
+            return ObjectsContainer.GetObject<IProductRepository>().GetProductByUId(productUId);
+        }
+
+        /// <summary>The products of the uids (as text) the till holds.</summary>
+        internal static List<Product> GetProductByUIds(List<string> productUIds)
+        {
+            var repository = ObjectsContainer.GetObject<IProductRepository>();
+            var products = new List<Product>();
+            foreach (var uid in productUIds ?? new List<string>())
+            {
+                long productUId;
+                if (long.TryParse(uid, out productUId))
+                {
+                    var product = repository.GetProductByUId(productUId);
+                    if (product != null) products.Add(product);
+                }
+            }
+            return products;
+        }
+
+        /// <summary>A mixed-sale combo's components and their stock.</summary>
+        internal static Dictionary<long, decimal> GetCombProductSubStock(long productUId)
+        {
+            return DAL.ProductService.GetCombProductSubStock(productUId);
+        }
+
+        /// <summary>A portion-sale combo's components: {stock, part of it one item uses}.</summary>
+        internal static Dictionary<long, decimal[]> GetCombProductSubStockSellPart(long productUId)
+        {
+            return DAL.ProductService.GetCombProductSubStockSellPart(productUId);
+        }
     }
 }

@@ -1,3 +1,8 @@
+using System.Linq;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
+using PeltaLin;
 using PosTouch.DAL;
 
 namespace PosTouch
@@ -28,6 +33,29 @@ namespace PosTouch
             {
                 isExistsPromotionCoupon = null;
             }
+        }
+
+        /// <summary>
+        /// Checks a scanned coupon code with the coupon service: the coupon when it can be used, else
+        /// null with the service's reason in msg.
+        /// </summary>
+        public static PromotionCoupon ValidateCoupon(Owner account, string code, out string msg)
+        {
+            System.Collections.Generic.IEnumerable<PromotionCouponBatchValidateResult> results = null;
+            msg = null;
+            var services = ObjectsContainer.GetObject<ICouponServices>(false);
+            if (services == null || !services.BatchValidate(new[] { code }, out results, out msg))
+            {
+                msg = msg ?? "优惠券验证失败".Localize();
+                return null;
+            }
+            var result = results?.FirstOrDefault(o => o.code == code) ?? results?.FirstOrDefault();
+            if (result == null || result.canUse != 1)
+            {
+                msg = result?.validateErrorMsg ?? "优惠券不可用".Localize();
+                return null;
+            }
+            return result.sdkPromotionCoupon;
         }
     }
 }

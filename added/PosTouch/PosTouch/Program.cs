@@ -15,7 +15,8 @@ namespace PosTouch
 {
     /// <summary>
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
-    /// Modules/PosTouch_Modules.config, asks for the cashier's log-in and opens the main screen. Each step
+    /// Modules/PosTouch_Modules.config, asks for the cashier's log-in and opens the selling page (its main
+    /// screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -42,9 +43,18 @@ namespace PosTouch
                 return;
             }
 
-            var mainForm = new frmMain();
+            var mainForm = OpenSellingScreen();
             mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
             Application.Run(mainForm);
+        }
+
+        /// <summary>
+        /// Opens the selling page (ShoppingcartPage): its form is the main screen, whose cart and cart
+        /// context follow the till's industry (PosClientContext).
+        /// </summary>
+        internal static frmMain OpenSellingScreen()
+        {
+            return (frmMain)Views.ViewLocatorFactory.GetViewLocator().GoWithForm(new Views.Pages.ShoppingcartPage());
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Media;
 using PeltaLin.Infrastructure.Utilities;
 using System.Collections.Generic;
@@ -91,9 +92,9 @@ namespace PosTouch.ViewModels
             {
                 // With an empty ticket, a payment code is searched as a product like any other
                 // barcode.
-                if (Global.CURRENTTICKET?.Items?.Count > 0)
+                if (GlobalProperty.CURRENTTICKET?.Items?.Count > 0)
                 {
-                    var paymentAmount = Global.CURRENTTICKET.TotalAmount;
+                    var paymentAmount = GlobalProperty.CURRENTTICKET.TotalAmount;
                     var thirdPayOutTradeNo = string.Empty;
                     PaymentPayOnlineResponseModel payOnlineResponseModel;
                     var quickCashier = new QuickCashier { Code = barcode };
@@ -126,13 +127,13 @@ namespace PosTouch.ViewModels
                     }
 
                     //销售单
-                    var ticket = frmC.getTicket(Global.CURRENTCUSTOMER, V_CalculateDiscountResult.Current.Rounding ?? 0M);
-                    ticket.TotalAmount = Global.CURRENTTICKET?.TotalAmount ?? 0M - Global.CURRENTTICKET?.FreePayment?.PointToMoney ??
-                                         0M - Global.CURRENTTICKET?.FreePayment?.RefundMoney ?? 0M;
+                    var ticket = frmC.getTicket(GlobalProperty.CURRENTCUSTOMER, V_CalculateDiscountResult.Current.Rounding ?? 0M);
+                    ticket.TotalAmount = GlobalProperty.CURRENTTICKET?.TotalAmount ?? 0M - GlobalProperty.CURRENTTICKET?.FreePayment?.PointToMoney ??
+                                         0M - GlobalProperty.CURRENTTICKET?.FreePayment?.RefundMoney ?? 0M;
                     frmC._currTotalAmount = ticket.TotalAmount;
                     // The new serial and uid are taken before the payment row is built, because
                     // the payment is keyed to ticket.UId.
-                    ticket.Sn = Global.NewSN;
+                    ticket.Sn = GlobalProperty.NewSN;
                     ticket.UId = UIdGenerator.GenerateUid(ticket.Sn);
                     //支付方式
                     var ticketPayments = new List<TicketPayment>();
@@ -141,19 +142,19 @@ namespace PosTouch.ViewModels
                         payMethodSwitch.PayMethodCode, ticket.TotalAmount, 1));
 
                     frmC._currTicket = ticket;
-                    if (Global.CURRENTTAKEORDERMARKNO > 0)
+                    if (GlobalProperty.CURRENTTAKEORDERMARKNO > 0)
                     {
                         frmC.checkAndGetTakeOrder();
                     }
-                    frmC._currTicketItem = frmC.getTicketItem(ticket, CurrTicket.GetDiscountAfterResult(Global.CURRENTCUSTOMER), Global.CURRENTCUSTOMER);
+                    frmC._currTicketItem = frmC.getTicketItem(ticket, CurrTicket.GetDiscountAfterResult(GlobalProperty.CURRENTCUSTOMER), GlobalProperty.CURRENTCUSTOMER);
                     // The cashier form state (ticket, items, payments) is filled before paying,
                     // and the payment calls rely on it.
                     frmC.AddQuickPayment();
                     frmC._payments = ticketPayments;
-                    var applyPoints = Global.ApplyCustomerPoint;
+                    var applyPoints = GlobalProperty.ApplyCustomerPoint;
                     var isMemberPayment = !string.IsNullOrEmpty(ticket.CustomerNumber) && systemSettingRepository.GetValue(SystemSettingKey.Scan_Member_Popup_info, "") == "1";
                     var payResult = false;
-                    var ct = Global.CURRENTCUSTOMER;
+                    var ct = GlobalProperty.CURRENTCUSTOMER;
                     // Method codes 11 and 13 go through the in-store pay call with the scanned
                     // code. Any other channel goes through the generic third-party call.
                     if (payMethodSwitch.PayMethodCode == 11 || payMethodSwitch.PayMethodCode == 13)
@@ -175,7 +176,7 @@ namespace PosTouch.ViewModels
                         // cleared list contains 11.
                         var isHandleKitchen = clearHangOrders.Count == 0 ||
                                               clearHangOrders.Exists(o => o == 11L);
-                        if (frmC.confirmTicket(Global.CURRENTCUSTOMER, ticket, frmC._currTicketItem, Global.CURRENTTICKET, Global.CURRENTGUIDER,
+                        if (frmC.confirmTicket(GlobalProperty.CURRENTCUSTOMER, ticket, frmC._currTicketItem, GlobalProperty.CURRENTTICKET, GlobalProperty.CURRENTGUIDER,
                             ticket.TotalAmount, ticketPayments, ticket.TotalAmount, 0, 0, isHandleKitchen,
                             clearHangOrders, isMemberPayment, applyPoints))
                         {
@@ -230,9 +231,9 @@ namespace PosTouch.ViewModels
                 {
                     _frmC = new frmCashier();
                 }
-                else if (Global.NEWCUSTOMPAYMETHOD)
+                else if (GlobalProperty.NEWCUSTOMPAYMETHOD)
                 {
-                    Global.NEWCUSTOMPAYMETHOD = false;
+                    GlobalProperty.NEWCUSTOMPAYMETHOD = false;
                     _frmC.Dispose();
                     _frmC = new frmCashier();
                 }

@@ -3,7 +3,7 @@ using System.Drawing;
 namespace PosTouch.Properties
 {
     /// <summary>
-    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs). Their files are held in
+    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs). Their files are held in
     /// no part, so each reads as null from the embedded resources unless present there.
     /// </summary>
     internal partial class Resources
@@ -15,6 +15,11 @@ namespace PosTouch.Properties
         internal static Bitmap restauranttable => GetBitmap(nameof(restauranttable));
         internal static Bitmap selfServiceOrderAlarm => GetBitmap(nameof(selfServiceOrderAlarm));
         internal static Bitmap servingAlarm => GetBitmap(nameof(servingAlarm));
+        internal static Bitmap tunchecked => GetBitmap(nameof(tunchecked));
+        internal static Bitmap pen => GetBitmap(nameof(pen));
+        internal static Bitmap info => GetBitmap(nameof(info));
+        internal static Bitmap goback => GetBitmap(nameof(goback));
+        internal static Bitmap bksp => GetBitmap(nameof(bksp));
 
         private static Bitmap GetBitmap(string name)
         {

@@ -9,7 +9,7 @@ namespace PeltaLin.Domain.Objects
     /// is read from the computed column of that name when a query selects it.
     /// </summary>
     [Serializable]
-    public class Category
+    public partial class Category
     {
         public long uid { get; set; }
         public long userId { get; set; }

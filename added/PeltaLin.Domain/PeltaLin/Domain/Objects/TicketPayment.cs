@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
     /// and cash coupon lists are kept as JSON.
     /// </summary>
     [Serializable]
-    public class TicketPayment
+    public partial class TicketPayment
     {
         public enum OperateTypes
         {

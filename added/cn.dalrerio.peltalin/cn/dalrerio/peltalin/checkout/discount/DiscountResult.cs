@@ -84,6 +84,12 @@ namespace cn.dalrerio.peltalin.checkout.discount
             get { return DiscountBasketItems.Sum(o => o.getTotalOriginalMoney()); }
         }
 
+        /// <summary>Money of the order with the tax not held in the prices (the receipt's total with tax).</summary>
+        public decimal getTotalMoneyWithTax()
+        {
+            return TotalAmountWithoutPassDiscount;
+        }
+
         internal void addDiscountCompositeGroup(DiscountCompositeGroup group)
         {
             discountCompositeGroups.Add(group);
