@@ -1963,6 +1963,8 @@ namespace PeltaLin.Domain.Objects
         CanCheckMemberCodeOnlyByCard = 33018,
         CardServerLoopReading = 33019,
         当小票打印为空时不打印会员卡号 = 33020,
+        MScan,
+        AddProductAndPop,
     }
 
     /// <summary> 餐桌状态枚举

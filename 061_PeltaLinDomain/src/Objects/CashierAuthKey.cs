@@ -373,5 +373,6 @@ namespace PeltaLin.Domain.Objects
         StarterManuallyConfirmPayment=1818881192029000005,
         GlobalAllowNoHostBarcodeProduct,
         SalesForceSearchCheckMemberByCard = 1818881192022051107,
+        IpadAddProduct,
     }
 }

@@ -368,5 +368,7 @@ namespace PeltaLin.Domain.Objects
     打印会员卡号 = 33009,
     DisableShowTrackingCode = 33010,
     DisableShowBaseCustomerInfo = 33011,
+        CashAddProductIsCategoryHide,
+        CashAllowAddProduct,
     }
 }
