@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
-        RetailGift = 65,
+        RetailGift = 68,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -93,6 +93,10 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+        AppointmentV2 = 64,
+        Brazilbarbershop = 65,
+        CounterBusiness = 66,
+        OrnamentalGardener = 67,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
+using PeltaLin.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,9 +1,14 @@
+using System.Collections.ObjectModel;
+
 namespace PosTouch.ViewModels.TicketViewModels
 {
     /// <summary>
-    /// The reminder and pet panels of a pet-shop ticket item (TicketItemReminderView, TicketItemPetSelectView); the views bind it, no member of it is read by the built screens.
+    /// The reminder and pet panels of a pet-shop ticket item (TicketItemReminderView, TicketItemPetSelectView); the
+    /// views bind it. CustomerPetItems are the member's pets to choose from, one selected at a time
+    /// (CustomerPetViewModel).
     /// </summary>
     public class TicketItemReminderViewModel : BaseWinFormViewModel<TicketItemReminderViewModel>
     {
+        public ObservableCollection<CustomerPetViewModel> CustomerPetItems { get; } = new ObservableCollection<CustomerPetViewModel>();
     }
 }

@@ -17,7 +17,7 @@ namespace PosTouch.Views.ChildViews.CustomerDisplay
             InitializeComponent();
         }
 
-        public PeltaLin.Domain.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
         public IViewLocator ViewLocator { get; set; }
 
         /// <summary>

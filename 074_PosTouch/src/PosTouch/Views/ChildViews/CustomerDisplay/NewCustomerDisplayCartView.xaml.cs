@@ -15,7 +15,7 @@ namespace PosTouch.Views.ChildViews.CustomerDisplay
             InitializeComponent();
         }
 
-        public PeltaLin.Domain.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
         public IViewLocator ViewLocator { get; set; }
 
         private CustomerDisplayViewModel tempViewModel;

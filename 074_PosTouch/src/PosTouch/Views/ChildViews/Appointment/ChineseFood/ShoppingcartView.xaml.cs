@@ -1,6 +1,5 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment;
-using PosTouch.ViewModels.ReservationPage;
 using PeltaLin;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using PosTouch.Views.Base;
 using PosTouch.ViewModels.MessageCenter;
 
 namespace PosTouch.Views.ChildViews.MessageCenter.QualityGuaranteePeriodRemind
