@@ -22,6 +22,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         /// <summary>
         /// 收银员在设备上手工操作
         /// </summary>
-        Manual = 7
+        Manual = 7,
+        // Members the ticket module (063) names.
+        None = 27001,
+        挥卡 = 27002,
     }
 }

@@ -27,6 +27,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         /// <summary>
         /// 撤销（当日交易作废）
         /// </summary>
-        Void = 8
+        Void = 8,
+
+        // Member the ticket module (063) names.
+        PreAuthorizationCancel = 27001,
     }
 }

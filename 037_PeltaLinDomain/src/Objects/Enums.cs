@@ -1883,6 +1883,28 @@ namespace PeltaLin.Domain.Objects
         CashRegisterConnectType = 31014,
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
+
+        // Members the ticket module (063) names.
+        AlertWhenTheKitchenTicketIsEdited = 27001,
+        BookingCenterFirUsed = 27002,
+        DisableBackSearchSellBill = 27003,
+        EmbedKeyboardStatus = 27004,
+        EnableMagneticReader = 27005,
+        EnablePastCloudDataAutoSearch = 27006,
+        IsRefundPrintKitchenReceipt = 27007,
+        POSCardReaderType = 27008,
+        RetrieveXHRecord = 27009,
+        ShowQueryCompanyCompletedTicket = 27010,
+        UnionPayOperIdSetting = 27011,
+        UnionPayPosIdSetting = 27012,
+        triggerSteps = 27013,
+        操作员编号 = 27014,
+        是否为零售系统 = 27015,
+        禁止查询日期 = 27016,
+        终端编号 = 27017,
+        默认退货厨打 = 27018,
+        Enhanceroductlist = 27019,
+        Enhanceroductlistorpricecolumn = 27020,
     }
 
     /// <summary> 餐桌状态枚举

@@ -14,7 +14,7 @@ namespace PeltaLin.Domain.Events
     /// <summary>
     /// 主客机连接状态发生改变事件参数
     /// </summary>
-    public class HostClientEventArgs : BaseWindowOwner
+    public partial class HostClientEventArgs : BaseWindowOwner
     {
         /// <summary>
         /// 操作类型

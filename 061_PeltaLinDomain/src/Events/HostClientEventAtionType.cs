@@ -14,6 +14,10 @@ namespace PeltaLin.Domain.Events {
         RefundDeposit,
         UpdateConnMode,
         PaymentRefundCoupon,
+
+        // Members the ticket module (063) names.
+        PlaceOrder,
+        手动复台锁台,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

@@ -11,5 +11,8 @@ namespace PeltaLin.Domain.Events {
         /// 搜索商品F5界面
         /// </summary>
         SearchProductF5View,
+
+        // Member the ticket module (063) names.
+        MessageBox,
     }
 }

@@ -23,6 +23,11 @@ namespace PeltaLin.Domain.Events {
         /// <summary>
         /// 饮品押金
         /// </summary>
-        BeverageDeposit
+        BeverageDeposit,
+
+        // Members the ticket module (063) names.
+        Recode,
+        RestaurantTable,
+        FastMealTicketQuerySelector,
     }
 }

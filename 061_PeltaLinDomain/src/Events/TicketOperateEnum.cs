@@ -15,7 +15,12 @@ namespace PeltaLin.Domain.Events {
         /// <summary>
         /// 选择后给订单添加TicketItem
         /// </summary>
-        SelectForTicketItem       
+        SelectForTicketItem,
+
+        // Members the ticket module (063) names.
+        Default,
+        SelectTicket,
+        ReturnAndReplaceProduct,
     }
     /// <summary>
     /// The single member is 0, which is also the default value.

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// 异常退货单信息
     /// </summary>
-    public class AbnormalReturnTicketInfo
+    public partial class AbnormalReturnTicketInfo
     {
         /// <summary>
         /// 被退货的原单Uid

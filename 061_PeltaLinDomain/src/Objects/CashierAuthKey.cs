@@ -364,5 +364,14 @@ namespace PeltaLin.Domain.Objects
         Ticket_ChargeRepay001 = 1818881192022051104,
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
+
+        // Members the ticket module (063) names.
+        BlindDelivery = 2700000000000000001,
+        OrderPartialRefund = 2700000000000000002,
+        QRCodeAuth = 2700000000000000003,
+        整单退 = 2700000000000000004,
+
+        // Member the ticket module (063) names (its SystemUser).
+        PETICKETQUERYSEARCHTICKET = 2700000000000000005,
     }
 }

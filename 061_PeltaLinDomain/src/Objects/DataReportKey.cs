@@ -1420,7 +1420,14 @@ namespace PeltaLin.Domain.Objects
         TRADE_REQUEST = 10100037,
         CheckOutConnAPIReqErrorQueryCustomer = 10100038,
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
-        InitCEFCostTime,//启动CEF内核耗时
+        InitCEFCostTime,//启动CEF内核耗时,
+
+        // Members the ticket module (063) names.
+        小票菜单_退货 = 27001,
+        反结账 = 27002,
+        HistoricalTicket = 27003,
+        ChangeInventory = 27004,
+        部分退 = 27005,
     }
 
     public enum ExpressMode

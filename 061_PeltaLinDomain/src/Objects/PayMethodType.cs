@@ -50,5 +50,9 @@ namespace PeltaLin.Domain.Objects
         //代金券
         Voucher = 17,
         WxPayChannel,
+
+        // Members the ticket module (063) names.
+        Exchange = 27001,
+        UnionDevice = 27002,
     }
 }

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// 预付卡充值规则
     /// </summary>
     [Serializable]
-    public class PrepaidCardRule
+    public partial class PrepaidCardRule
     {
         public long uid
         {

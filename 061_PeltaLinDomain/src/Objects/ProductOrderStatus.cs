@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// Order and dispatch status snapshot; the constructor fills both lookup dictionaries.
     /// </summary>
     [Serializable]
-    public class ProductOrderStatus
+    public partial class ProductOrderStatus
     {
 
         /// <summary>

@@ -339,13 +339,13 @@ namespace PeltaLin.Domain.Objects
         /// Only the ticket user id and serial number are set here. ticketUid stays null unless it
         /// is assigned afterwards.
         /// </summary>
-        public QueryTicketDetailRequestModel(int? ticketUserId, string sn)
+        public QueryTicketDetailRequestModel(long? ticketUserId, string sn)
         {
             ticketSn = sn;
             this.ticketUserId = ticketUserId;
         }
 
-        public int? ticketUserId { get; set; }
+        public long? ticketUserId { get; set; }
 
         /// <summary>
         /// Asks the server to return the uid of each ticket item as well.

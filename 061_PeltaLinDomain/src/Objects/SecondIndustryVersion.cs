@@ -148,5 +148,10 @@ namespace PeltaLin.Domain.Objects
         MobileShop = 30,
         SydaVo = 31,
         fashion = 32,
+
+        // Members the ticket module (063) names.
+        Beauty = 27001,
+        Export_Avon = 27002,
+        Export_HuaZhuang = 27003,
     }
 }

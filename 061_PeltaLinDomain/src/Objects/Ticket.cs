@@ -17,7 +17,7 @@ namespace PeltaLin.Domain.Objects
     /// serializable breaks cloning.
     /// </summary>
     [Serializable]
-    public class Ticket : ICloneable, IPrintDataAdapter
+    public partial class Ticket : ICloneable, IPrintDataAdapter
     {
         private long uId;
         private long userId;

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
 {
     // 主台查询小票 - POS发送给客户端的请求模型
     [Serializable]
-    public class TicketQuerySearchRequestModel : BaseApiModel
+    public partial class TicketQuerySearchRequestModel : BaseApiModel
     {
         /// <summary>
         /// Property names are fixed by the JsonProperty attributes; renaming a C# property is safe,
@@ -524,7 +524,7 @@ namespace PeltaLin.Domain.Objects
     }
 
     [Serializable]
-    public class TicketQuerySearchTicketItemPackageModel
+    public partial class TicketQuerySearchTicketItemPackageModel
     {
         /// <summary>
         /// One sold line together with its product, serial logs, remark, attributes and guides.
@@ -549,7 +549,7 @@ namespace PeltaLin.Domain.Objects
     }
 
     [Serializable]
-    public class TicketQuerySearchTicketItemModel
+    public partial class TicketQuerySearchTicketItemModel
     {
         [JsonProperty("id")]
         public Int64? Id { get; set; }

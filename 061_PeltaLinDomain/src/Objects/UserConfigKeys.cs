@@ -339,5 +339,16 @@ namespace PeltaLin.Domain.Objects
     IsUseFixGradeForPrint = 31001,
     RFIDAccountVersion = 31002,
     RFIDAccountLength = 31003,
+
+        // Members the ticket module (063) names.
+        BusinessManagerRefundMode = 27001,
+        EnableChangeTicket = 27002,
+        FoodFlavorStatus = 27003,
+        KEY_AllowBusinessDistrictPlatformTicketRefund = 27004,
+        NEW_ONLINETICKET_WASHOUT_RemarkorReason = 27005,
+        POS_SYSPRM_ALLOW_OPERATION_BEFORE_MONTH_TICKET_FLAG = 27006,
+        POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
+        产品是否开启直营退货模式 = 27008,
+        CashierQueryRangeLimit = 27009,
     }
 }

@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Repositories
     /// changes. The AddTicket overload taking a request model reports errors through its out
     /// message.
     /// </summary>
-    public interface ITicketRepository
+    public partial interface ITicketRepository
     {
         /// <summary>
         /// 通过TicketUid获得销售小票Uid

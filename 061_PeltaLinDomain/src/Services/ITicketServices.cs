@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// Ticket validation, submission, refunds and queries.
     /// </summary>
-    public interface ITicketServices : IBaseServices
+    public partial interface ITicketServices : IBaseServices
     {
         /// <summary>
         /// 通过服务器检查订单是否可以冲正

@@ -1,4 +1,5 @@
 using System.Linq;
+using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.TicketModule.Models
 {
@@ -14,7 +15,7 @@ namespace PeltaLin.TicketModule.Models
 
             // Applies only if a coupon payment with refundable amount left must be refunded
             // through the server.
-            return refunds.Any(o => o.RefundByServer && o.RefundableAmount > 0m && o.PayMethodType == (int)PayMethodType.Coupon);
+            return refunds.Any(o => o.RefundByServer && o.RefundableAmount > 0m && o.PayMethodType == (int)PayMethodType.CommonCoupon);
         }
 
         protected override void GeneratePendingRefundPaymentCore(TicketPartialRefundContext context)
@@ -28,7 +29,7 @@ namespace PeltaLin.TicketModule.Models
             // Every item has the same PayMethodType, so the ordering keeps the original payment
             // order.
             var paymentPendings = (context.RefundablePayments ?? new System.Collections.Generic.List<PeltaLin.Domain.Objects.RefundablePayment>())
-                .Where(o => o.RefundByServer && o.RefundableAmount > 0m && o.PayMethodType == (int)PayMethodType.Coupon)
+                .Where(o => o.RefundByServer && o.RefundableAmount > 0m && o.PayMethodType == (int)PayMethodType.CommonCoupon)
                 .OrderBy(o => o.PayMethodType)
                 .ToList();
 

@@ -34,7 +34,7 @@ namespace PeltaLin.TicketModule.Models
             var paymentPendings = (context.RefundablePayments ?? new System.Collections.Generic.List<RefundablePayment>())
                 .Where(o=> !_ignorePayments.Contains(o.PaymentCode))
                 .Where(o => o.RefundByServer)
-                .Where(o => o.PayMethodType != (int)PayMethodType.Coupon)
+                .Where(o => o.PayMethodType != (int)PayMethodType.CommonCoupon)
                 .OrderBy(o => o.PayMethodType)
                 .ToList();
 

@@ -5,6 +5,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices;
+using PeltaLin.PaymentModule.Implementations;
 
 namespace PeltaLin.TicketModule.Models
 {
@@ -183,7 +184,7 @@ namespace PeltaLin.TicketModule.Models
                     return this.JLPayDeviceRefund(ticket, refundInfo, out message);
                 }
 
-                if (!GmcDevice.IsExist)
+                if (!new GmcDevice().Enable)
                 {
                     message = "未找到GMC的退款设备！".Localize();
                     return false;
@@ -247,7 +248,7 @@ namespace PeltaLin.TicketModule.Models
             // Matched either by the GmcTK name or by code 34.
             if (refundInfo.PayMethod == PayMethod.GmcTK.ToString() || refundInfo.PayMethodCode == 34)
             {
-                if (!GmcTKDevice.IsExist)
+                if (!new GmcTKDevice().Enable)
                 {
                     message = "未找到GMCTK的退款设备！".Localize();
                     return false;
@@ -303,7 +304,7 @@ namespace PeltaLin.TicketModule.Models
             // GMCDeviceRefund.
             if (refundInfo.PayMethod == PayMethod.JLK.ToString() || refundInfo.PayMethodCode == 35 || refundInfo.PayMethod == PayMethod.JLK_JF.ToString() || refundInfo.PayMethodCode == 36)
             {
-                if (!GmcJLKDevice.IsExist)
+                if (!new GmcJLKDevice().Enable)
                 {
                     message = "未找到GMCJLK的退款设备！".Localize();
                     return false;

@@ -127,7 +127,7 @@ namespace PeltaLin.TicketModule.Models
             TicketAddRequestModel.Ticket tmpTicket = null;
             bool tmpOnlineRefund = false;
             if (customerService.GetTicketItemHistory(new QueryTicketDetailRequestModel(Cashier.Current.UserId, ticketSn)
-                ,out tmpTicket,ref tmpOnlineRefund, out message)
+                ,out tmpTicket,out tmpOnlineRefund, out message)
                 )
             {
                 _abnormalReturnTicketInfo.ErrorMessage = string.Empty;
@@ -151,7 +151,7 @@ namespace PeltaLin.TicketModule.Models
 
                     if(tmpTicket.customerUid!=0 && tmpClientTicket != null)
                     {
-                        var customer = ObjectsContainer.GetObject<ICustomerServices>().QueryCustomerByUid(tmpTicket.customerUid)?.data;
+                        var customer = ObjectsContainer.GetObject<ICustomerServices>().QueryCustomerByUid(tmpTicket.customerUid, 0)?.data;
                         if (customer != null && customer.UId != 0)
                         {
                             tmpClientTicket.Customer = JsonHelper.ToJson(customer);

@@ -11,6 +11,7 @@ using PeltaLin.Infrastructure.Net.Http.Platform;
 using PeltaLin.Infrastructure.Net.Http.Linq;
 using PeltaLin.Infrastructure.Data.Log;
 using PosTouch;
+using QueryTicketDetailRequestModel = PosTouch.QueryTicketDetailRequestModel;
 using PosTouch.DAL;
 
 namespace PeltaLin.TicketModule.Models
@@ -47,7 +48,7 @@ namespace PeltaLin.TicketModule.Models
             // uid.
             if (needUpdateCustomerInfoOfTicket && cloudTicket.customerUid != 0 && objTicket!=null)
             {
-                var customer = ObjectsContainer.GetObject<ICustomerServices>(false).QueryCustomerByUid(cloudTicket.customerUid)?.data;
+                var customer = ObjectsContainer.GetObject<ICustomerServices>(false).QueryCustomerByUid(cloudTicket.customerUid, 0)?.data;
                 // A returned customer with uid 0 is treated as not found.
                 if (customer != null && customer.UId != 0)
                 {
@@ -141,7 +142,7 @@ namespace PeltaLin.TicketModule.Models
                 // A 30-second timeout; a null response becomes empty text before parsing.
                 string resultMsg = WebHelper.RequestUrl(url, parms, 30000) ?? string.Empty;
                 var result = JsonHelper.ToObject<QueryRefunTicketsBySellTicketResult>(resultMsg);
-                if (result != null && result.Status == Status.Success)
+                if (result != null && result.Status == Status.success)
                 {
                     // Missing data or refund list in a success response yields an empty list.
                     list = result?.data?.refundTickets ?? new List<TicketAddRequestModel.Ticket>();

@@ -5,6 +5,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
+using cn.dalrerio.peltalin.checkout.vo;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -202,8 +203,8 @@ namespace PeltaLin.TicketModule.ViewModels
             if (payMethod.PayMethodType == PayMethodType.UnionPay)
             {
                 var thirdPayMode = payMethod.GetThirdPayMode();
-                return thirdPayMode == ThirdPayMode.Scan ||
-                       thirdPayMode == ThirdPayMode.Scanned;
+                return thirdPayMode == ThirdPayMode.PosScanCode ||
+                       thirdPayMode == ThirdPayMode.CustomerScanCode;
             }
 
             return false;

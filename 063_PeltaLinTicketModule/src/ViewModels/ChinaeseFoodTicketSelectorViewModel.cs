@@ -5,6 +5,7 @@ using PeltaLin.TicketModule.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PeltaLin.Core;
 
 namespace PeltaLin.TicketModule.ViewModels
 {

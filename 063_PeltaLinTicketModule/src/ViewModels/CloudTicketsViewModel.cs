@@ -104,7 +104,7 @@ namespace PeltaLin.TicketModule.ViewModels
             };
             // The service moves the cursor forward through the ref argument, and that new value is
             // written back to the caller's field.
-            var ticketPages = ticketService.QueryTicketPages(queryTicketPagesRequestModel, ref postBackParameter);
+            var ticketPages = ticketService.QueryTicketPages(queryTicketPagesRequestModel, out postBackParameter);
             if (ticketPages != null && ticketPages.Any())
             {
                 var tickets = new List<Domain.Objects.Ticket>();

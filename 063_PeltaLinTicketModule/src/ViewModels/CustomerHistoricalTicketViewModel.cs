@@ -6,6 +6,9 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PosTouch;
+using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
+using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
+using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
 
 namespace PeltaLin.TicketModule.ViewModels
 {
@@ -218,7 +221,7 @@ namespace PeltaLin.TicketModule.ViewModels
                 // saved and further lookups are blocked until the next day.
                 for (int i = 0; i < 3; i++)
                 {
-                    response = _customerService.GetCustomerTicketSimpleDetailsHistory(request, ref msg);
+                    response = _customerService.GetCustomerTicketSimpleDetailsHistory(request, out msg);
                     if (response?.Status == ResponseStatus.Success)
                         break;
                     if(i==2)
@@ -259,7 +262,7 @@ namespace PeltaLin.TicketModule.ViewModels
             {
                 var _customerService = ObjectsContainer.GetObject<ICustomerServices>();
 
-                response = _customerService.GetCustomerTicketHistory(request, ref msg);
+                response = _customerService.GetCustomerTicketHistory(request, out msg);
                 return string.IsNullOrEmpty(msg);
             }))
             {

@@ -5,6 +5,9 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure;
 using PosTouch;
+using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
+using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
+using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -277,7 +280,7 @@ namespace PeltaLin.TicketModule.ViewModels
                 var service = ObjectsContainer.GetObject<ICustomerServices>();
                 for (int i = 0; i < 3; i++)
                 {
-                    response = service.GetCustomerTicketSimpleDetailsHistory(request, ref msg);
+                    response = service.GetCustomerTicketSimpleDetailsHistory(request, out msg);
                     if (response != null && response.Status == ResponseStatus.Success)
                     {
                         break;
@@ -312,7 +315,7 @@ namespace PeltaLin.TicketModule.ViewModels
                 {
                     // ticketItems and ticketPayments are passed by ref and reassigned on each item
                     // before it is wrapped.
-                    var ticket = _ticketServices.ConvertRequestToTicket(item, ref ticketItems, ref ticketPayments);
+                    var ticket = _ticketServices.ConvertRequestToTicket(item, out ticketItems, out ticketPayments);
                     result.Add(new TicketViewModel3(ticket, ticketItems, ticketPayments));
                 }
 
@@ -332,7 +335,7 @@ namespace PeltaLin.TicketModule.ViewModels
             if (!WaitingWorkerThread.LockForWPF("正在查询历史单据，请稍后...", () =>
             {
                 var service = ObjectsContainer.GetObject<ICustomerServices>();
-                response = service.GetCustomerTicketHistory(request, ref msg);
+                response = service.GetCustomerTicketHistory(request, out msg);
                 return string.IsNullOrEmpty(msg);
             }))
             {
@@ -354,7 +357,7 @@ namespace PeltaLin.TicketModule.ViewModels
             {
                 foreach (var item in response.result)
                 {
-                    var ticket = _ticketServices.ConvertRequestToTicket(item, ref ticketItems, ref ticketPayments);
+                    var ticket = _ticketServices.ConvertRequestToTicket(item, out ticketItems, out ticketPayments);
                     result.Add(new TicketViewModel3(ticket, ticketItems, ticketPayments));
                 }
             }

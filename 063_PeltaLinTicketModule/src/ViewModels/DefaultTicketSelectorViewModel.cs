@@ -103,7 +103,7 @@ namespace PeltaLin.TicketModule.ViewModels
             request.ticketUserId = ticketUserId;
             request.requireItemUid = true;
 
-            var ticketResult = ObjectsContainer.GetObject<ICustomerServices>().GetTicketItemHistory(request, ref message);
+            var ticketResult = ObjectsContainer.GetObject<ICustomerServices>().GetTicketItemHistory(request, out message);
             if (ticketResult != null && ticketResult.uid != 0)
             {
                 if (ticketResult.reversed == 1)

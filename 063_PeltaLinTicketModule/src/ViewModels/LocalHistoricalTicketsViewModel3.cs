@@ -100,7 +100,7 @@ namespace PeltaLin.TicketModule.ViewModels
 
         protected internal override IEnumerable<TicketViewModel3> Search(ref string keyword, long? ticketUserId, DateTime startDateTime, DateTime endDateTime, SearchKeywordType searchKeywordType, SearchTicketDateMode dateMode)
         {
-            TicketSearchType ticketSearchType = TicketSearchType.Default;
+            TicketSearchType ticketSearchType = TicketSearchType.None;
 
             // 搜索指定时间范围内的满足搜索关键字的订单
             switch (searchKeywordType?.Index)
@@ -191,7 +191,7 @@ namespace PeltaLin.TicketModule.ViewModels
             {
                 string msg = string.Empty;
                 var service = ObjectsContainer.GetObject<ILocalDeviceServices>();
-                cardNumber = service.ReadCardNumber(ref msg);
+                cardNumber = service.ReadCardNumber(out msg);
                 return !string.IsNullOrEmpty(cardNumber);
             }
             return false;

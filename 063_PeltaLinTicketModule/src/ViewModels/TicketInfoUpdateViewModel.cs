@@ -262,7 +262,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     {
                         TicketPaymentUid = item.TicketPaymentUid,
                         newPaymentCode = item.SelectedCustomPaymethod.Code,
-                        newPayMethod = item.SelectedCustomPaymethod.PaymethodName,
+                        newPayMethod = item.SelectedCustomPaymethod.Name,
                         oldPayAmount = item.PayAmount,
                         oldPaymentCode = item.PayMethodCode,
                     };
@@ -274,7 +274,7 @@ namespace PeltaLin.TicketModule.ViewModels
             var service = ObjectsContainer.GetObject<ITicketServices>();
             // The server is updated first and the local store only after it succeeds; if the local
             // write fails the server already holds the change, and the message says so.
-            if (service.UpdateTicketInfo(ticket, updateTicketPayments, ref message))
+            if (service.UpdateTicketInfo(ticket, updateTicketPayments, out message))
             {
                 var ticketRepository = ObjectsContainer.GetObject<ITicketRepository>();
                 if (ticketRepository.UpdateTicketInfo(ticket, updateTicketPayments))

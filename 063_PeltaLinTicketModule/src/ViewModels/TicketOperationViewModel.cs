@@ -304,7 +304,7 @@ namespace PeltaLin.TicketModule.ViewModels
                             {
                                 string message = string.Empty;
                                 var customerSvr = ObjectsContainer.GetObject<ICustomerServices>();
-                                ticket.SdkCustomer = customerSvr.SyncCustomerInfo(ticket.CustomerNumber, ref message);
+                                ticket.SdkCustomer = customerSvr.SyncCustomerInfo(ticket.CustomerNumber, out message);
                             }
                         }
                         this.TicketViewModel.Ticket = ticket;

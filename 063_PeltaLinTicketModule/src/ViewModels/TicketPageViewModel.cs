@@ -9,6 +9,9 @@ using PeltaLin.Domain.Services;
 using PeltaLin.UIKit.Controls;
 using System.Windows;
 using PosTouch;
+using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
+using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
+using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PosTouch.P;
@@ -58,7 +61,7 @@ namespace PeltaLin.TicketModule.ViewModels
             StartDateTime = DateTime.Today.AddDays(-6);
             EndDateTime = DateTime.Now;
             // The pet edition asks the server to include next-visit reminder data.
-            if (PosClientContext.IndustryVersion == IndustryVersion.宠物) { IsNextconsumptionreminder = true; }
+            if (PosClientContext.IndustryVersion == IndustryVersion.Pet) { IsNextconsumptionreminder = true; }
             StoresDic = new Dictionary<long, string>();
             // Key 0 means all stores. A StoreId of 0 applies no store filter in either query path.
             StoresDic.Add(0, "全部门店".Localize());
@@ -72,7 +75,7 @@ namespace PeltaLin.TicketModule.ViewModels
             }
             StoreId = 0;
 
-            if (PosClientContext.IndustryVersion == IndustryVersion.休闲)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 StartDateTime = DateTime.Today.AddMonths(-6);
                 EndDateTime = DateTime.Now;
@@ -87,7 +90,7 @@ namespace PeltaLin.TicketModule.ViewModels
         {
             get
             {
-                return PosClientContext.IndustryVersion == IndustryVersion.宠物;
+                return PosClientContext.IndustryVersion == IndustryVersion.Pet;
             }
         }
 
@@ -542,7 +545,7 @@ namespace PeltaLin.TicketModule.ViewModels
                             var product = allProducts.FirstOrDefault(o => o.uId == item.productUid);
                             // Product attributes are copied onto the item only in the supermarket
                             // and clothing editions. The item object itself is changed.
-                            if (PosClientContext.IndustryVersion == IndustryVersion.超市 || PosClientContext.IndustryVersion == IndustryVersion.服装)
+                            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket || PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                             {
                                 item.productAttribute1 = product?.attribute1;
                                 item.productAttribute2 = product?.attribute2;
@@ -583,7 +586,7 @@ namespace PeltaLin.TicketModule.ViewModels
                             count++;
 
                             var product = allProducts.FirstOrDefault(o => o.uId == item.productUid);
-                            if (PosClientContext.IndustryVersion == IndustryVersion.超市 || PosClientContext.IndustryVersion == IndustryVersion.服装)
+                            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket || PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                             {
                                 item.productAttribute1 = product?.attribute1;
                                 item.productAttribute2 = product?.attribute2;
@@ -704,7 +707,7 @@ namespace PeltaLin.TicketModule.ViewModels
         {
             get
             {
-                return PosClientContext.IndustryVersion == IndustryVersion.宠物 && !string.IsNullOrEmpty(PetName);
+                return PosClientContext.IndustryVersion == IndustryVersion.Pet && !string.IsNullOrEmpty(PetName);
             }
         }
 
@@ -902,7 +905,7 @@ namespace PeltaLin.TicketModule.ViewModels
                         MessageBox.Show(Window.GetWindow(window), "起始日期大于结束日期,请重新选择！".Localize(), "提醒".Localize());
                         return;
                     }
-                    if (PosClientContext.IndustryVersion != IndustryVersion.休闲)
+                    if (PosClientContext.IndustryVersion != IndustryVersion.Leisure)
                     {
                         requestTicketDataHistory();
                     }
@@ -997,7 +1000,7 @@ namespace PeltaLin.TicketModule.ViewModels
                                     OriginalPriceAmount = AppConvert.ToString(item.sellPrice * item.quantity + originalPrice)
                                 };
                                 string guider = "";
-                                if (PosClientContext.IndustryVersion == IndustryVersion.休闲)
+                                if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                                 {
                                     if (item.saleGuiderList != null && item.saleGuiderList.Count > 0)
                                     {

@@ -34,7 +34,7 @@ namespace PeltaLin.TicketModule.ViewModels
             // of the cashier.
             var cashierManageEvent = new RequestCashierManagerEventArgs
             {
-                CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.PrintTicket, false, 1),
+                CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.RePrint, false, 1),
                 EnableUseCashierManagerAuth = true,
             };
             new RequestCashierManagerEvent().RaiseEvent(cashierManageEvent);

@@ -1174,7 +1174,7 @@ namespace PeltaLin.TicketModule.ViewModels
 
             string seed = string.Empty;
             var localDeviceServices = ObjectsContainer.GetObject<ILocalDeviceServices>();
-            cardNumber = localDeviceServices.ReadCardNumber(ref seed);
+            cardNumber = localDeviceServices.ReadCardNumber(out seed);
             return !string.IsNullOrEmpty(cardNumber);
         }
 

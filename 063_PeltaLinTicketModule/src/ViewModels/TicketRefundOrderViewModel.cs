@@ -5,6 +5,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule.Models;
+using PeltaLin.TicketModule.ViewModels.Impl;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

@@ -97,7 +97,7 @@ namespace PeltaLin.TicketModule.ViewModels
             // First authorisation covers reversal as a whole; the List industry version asks again
             // below for the chosen mode.
             var eventArgs = new RequestCashierManagerEventArgs();
-            eventArgs.CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.ReverseTicket);
+            eventArgs.CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.Reversed);
             eventArgs.EnableUseCashierManagerAuth = true;
 
             new RequestCashierManagerEvent().RaiseEvent(eventArgs);
@@ -194,7 +194,7 @@ namespace PeltaLin.TicketModule.ViewModels
                             if (tableStatus != null)
                             {
                                 //正在餐台操作中，但尚未清台
-                                if (tableStatus.Status == TableInStatus.SetupTable)//5
+                                if (tableStatus.Status == TableInStatus.ToBeCleared)//5
                                 {
                                     MessageController.Alert(LocalizeExtensions.Localize("该单据对应桌台待清台，请先操作清台！"));
                                     return false;

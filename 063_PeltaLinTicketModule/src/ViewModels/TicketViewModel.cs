@@ -324,7 +324,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     ICustomerServices customerServices=ObjectsContainer.GetObject<ICustomerServices>(false);
                     // A missing TicketUserId is sent as 0. Any error text is written to msg but
                     // not shown here, and Check may receive null if the query yields nothing.
-                    TicketAddRequestModel.Ticket ticketAddRequestModelTicket=customerServices.GetTicketItemHistory(new QueryTicketDetailRequestModel(TicketUserId ?? 0, Sn), ref msg);
+                    TicketAddRequestModel.Ticket ticketAddRequestModelTicket=customerServices.GetTicketItemHistory(new PeltaLin.Domain.Objects.QueryTicketDetailRequestModel(TicketUserId ?? 0, Sn), out msg);
                     Check?.Invoke(ticketAddRequestModelTicket);
                 }
                 // The server branch always returns true, even when the result passed to Check is

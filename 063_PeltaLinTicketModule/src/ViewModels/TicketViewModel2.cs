@@ -42,7 +42,7 @@ namespace PeltaLin.TicketModule.ViewModels
         private int no;
         private IEnumerable<SaleGuider> guider;
         private Cashier cashier;
-        private ObservableCollection<TicketItemViewModel2> _ticketItems = new ObservableCollection<TicketItemViewModel2>();
+        private ObservableCollection<TicketItemViewModel> _ticketItems = new ObservableCollection<TicketItemViewModel>();
         private string remark;
         private DateTime paymentTime;
         private Customer customer;
@@ -55,7 +55,7 @@ namespace PeltaLin.TicketModule.ViewModels
 
         public TicketViewModel2(TicketAddRequestModel.Ticket ticket)
         {
-            TicketItems = new ReadOnlyObservableCollection<TicketItemViewModel2>(_ticketItems);
+            TicketItems = new ReadOnlyObservableCollection<TicketItemViewModel>(_ticketItems);
 
             Ticket = ticket;
             Sn = ticket.sn;
@@ -272,7 +272,7 @@ namespace PeltaLin.TicketModule.ViewModels
             {
                 var custommerServuces = ObjectsContainer.GetObject<ICustomerServices>();
                 // A ticket without a user id is queried with 0.
-                ticket = custommerServuces.GetTicketItemHistory(new QueryTicketDetailRequestModel(TicketUserId ?? 0, Sn), ref sapbody);
+                ticket = custommerServuces.GetTicketItemHistory(new QueryTicketDetailRequestModel(TicketUserId ?? 0, Sn), out sapbody);
             }
             return ticket;
         }
@@ -373,7 +373,7 @@ namespace PeltaLin.TicketModule.ViewModels
 
             if (items.Any())
             {
-                List<TicketItemViewModel2> ticketItemViewModel2List = new List<TicketItemViewModel2>();
+                List<TicketItemViewModel> ticketItemViewModel2List = new List<TicketItemViewModel>();
                 
                 var lComboUtil = ObjectsContainer.GetObject<IPromotionComboRepository>();
                 var productUtil = ObjectsContainer.GetObject<IProductRepository>();
@@ -394,8 +394,8 @@ namespace PeltaLin.TicketModule.ViewModels
                     TicketItemDiscountDetail discountDetail = item?.discountDetails?.FirstOrDefault(o => o.discountType == "PROMOTION_COMBO");
                     if (discountDetail != null)
                     {
-                        // 获取List<TicketItemViewModel2>中的组合
-                        TicketItemViewModel2 ticketItemViewModel2 = ticketItemViewModel2List?.FirstOrDefault(o => o.discountRuleUid == discountDetail.discountRuleUid);
+                        // 获取List<TicketItemViewModel>中的组合
+                        TicketItemViewModel ticketItemViewModel2 = ticketItemViewModel2List?.FirstOrDefault(o => o.discountRuleUid == discountDetail.discountRuleUid);
 
                         // 获取商品信息
                         Product itemProduct = listProduct.FirstOrDefault(o => o.uId == item.productUid);
@@ -423,18 +423,18 @@ namespace PeltaLin.TicketModule.ViewModels
                             // 组合分组价格为空组合售价为0，否则赋值组合售价
                             newItem.sellPrice = promotionComboGroup?.comboPrice ?? 0;
                             newItem.totalAmount = newItem.sellPrice * newItem.quantity;
-                            TicketItemViewModel2 viewModel2 = new TicketItemViewModel2(newItem);
+                            TicketItemViewModel viewModel2 = new TicketItemViewModel(newItem);
                             viewModel2.Id = index;
                             viewModel2.discountRuleUid = discountDetail.discountRuleUid;
-                            TicketItemViewModel2 itemViewModel2 = new TicketItemViewModel2(item);
+                            TicketItemViewModel itemViewModel2 = new TicketItemViewModel(item);
                             itemViewModel2.Product = itemProduct;
-                            viewModel2.TicketItemsSub = new List<TicketItemViewModel2>() { itemViewModel2 };
+                            viewModel2.TicketItemsSub = new List<TicketItemViewModel>() { itemViewModel2 };
                             ticketItemViewModel2List.Add(viewModel2);
                         }
                         else
                         {
                             // +++商品信息
-                            TicketItemViewModel2 itemViewModel2 = new TicketItemViewModel2(item);
+                            TicketItemViewModel itemViewModel2 = new TicketItemViewModel(item);
                             itemViewModel2.Product = itemProduct;
                             ticketItemViewModel2.TicketItemsSub.Add(itemViewModel2);
                         }
@@ -453,7 +453,7 @@ namespace PeltaLin.TicketModule.ViewModels
                             item.productAttribute2 = itemProduct?.attribute2;
                         }
 
-                        TicketItemViewModel2 itemViewModel2 = new TicketItemViewModel2(item);
+                        TicketItemViewModel itemViewModel2 = new TicketItemViewModel(item);
                         itemViewModel2.Id = index;
                         itemViewModel2.Product = itemProduct;
                         ticketItemViewModel2List.Add(itemViewModel2);
@@ -638,7 +638,7 @@ namespace PeltaLin.TicketModule.ViewModels
             }
         }
 
-        public ReadOnlyObservableCollection<TicketItemViewModel2> TicketItems { get; private set; }
+        public ReadOnlyObservableCollection<TicketItemViewModel> TicketItems { get; private set; }
 
         public string PetName
         {

@@ -892,18 +892,18 @@ namespace PeltaLin.TicketModule.ViewModels
 				{
 					// Member data is refreshed from the server each load whenever the ticket
 					// carries a customer number.
-					ticket.SdkCustomer = customerServices.SyncCustomerInfo(ticket.CustomerNumber, ref requestErrMsg);
+					ticket.SdkCustomer = customerServices.SyncCustomerInfo(ticket.CustomerNumber, out requestErrMsg);
 				}
 				return true;
 			}
 
 			TicketAddRequestModel.Ticket oriTicket = null;
 			oriTicket = ObjectsContainer.GetObject<ICustomerServices>(false)
-				.GetTicketItemHistory(new QueryTicketDetailRequestModel(0, Sn), ref requestErrMsg);
+				.GetTicketItemHistory(new QueryTicketDetailRequestModel(0, Sn), out requestErrMsg);
 			//根据单据号查询详情
 			if (oriTicket != null)
 			{
-				ticket = ticketServices.ConvertRequestToTicket(oriTicket, ref ticketItems, ref ticketPayments);
+				ticket = ticketServices.ConvertRequestToTicket(oriTicket, out ticketItems, out ticketPayments);
 				if (ticket != null)
 				{
 					// isLocalTicket is false, so only the in-memory ticket gets the context. It is
@@ -913,7 +913,7 @@ namespace PeltaLin.TicketModule.ViewModels
 				if (oriTicket.customerUid != 0 && ticket != null)
 				{
 					var userRepository = ObjectsContainer.GetObject<ICustomerServices>(false);
-					var userInfo = userRepository.QueryCustomerByUid(oriTicket.customerUid)?.data;
+					var userInfo = userRepository.QueryCustomerByUid(oriTicket.customerUid, 0)?.data;
 					if (userInfo != null && userInfo.UId != 0)
 					{
 						//会员信息
@@ -924,7 +924,7 @@ namespace PeltaLin.TicketModule.ViewModels
 				//更新客户信息
 				if (ticket != null && !string.IsNullOrEmpty(ticket.CustomerNumber))
 				{
-					ticket.SdkCustomer = customerServices.SyncCustomerInfo(ticket.CustomerNumber, ref requestErrMsg);
+					ticket.SdkCustomer = customerServices.SyncCustomerInfo(ticket.CustomerNumber, out requestErrMsg);
 				}
 
 				//防止空数据，保证后续方法调用的兼容性

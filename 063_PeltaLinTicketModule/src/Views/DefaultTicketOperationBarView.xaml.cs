@@ -79,7 +79,7 @@ namespace PeltaLin.TicketModule.Views
         {
             // Closing without confirming drops the selected ticket, so cancel or the window close
             // box leaves no selection behind.
-            if (DialogResult != MessageBoxResult.YES && TicketPageViewModel?.CurrentTicketSelector != null)
+            if (DialogResult != MessageBoxResult.Yes && TicketPageViewModel?.CurrentTicketSelector != null)
             {
                 TicketPageViewModel.CurrentTicketSelector.CurrentTicket = null;
             }
@@ -87,7 +87,7 @@ namespace PeltaLin.TicketModule.Views
 
         private void ConfirmClick(object sender, RoutedEventArgs e)
         {
-            DialogResult = MessageBoxResult.YES;
+            DialogResult = MessageBoxResult.Yes;
             CloseWindow();
         }
 

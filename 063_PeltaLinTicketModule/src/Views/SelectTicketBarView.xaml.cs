@@ -46,7 +46,7 @@ namespace PeltaLin.TicketModule.Views
         {
             // Any close other than confirm clears the current ticket selection, so cancelling
             // leaves no ticket chosen.
-            if (DialogResult != MessageBoxResult.YES && TicketPageViewModel?.CurrentTicketSelector != null)
+            if (DialogResult != MessageBoxResult.Yes && TicketPageViewModel?.CurrentTicketSelector != null)
             {
                 TicketPageViewModel.CurrentTicketSelector.CurrentTicket = null;
             }
@@ -56,7 +56,7 @@ namespace PeltaLin.TicketModule.Views
         {
             // Must be set before closing so the closing handler sees the confirmation and keeps
             // the selected ticket.
-            DialogResult = MessageBoxResult.YES;
+            DialogResult = MessageBoxResult.Yes;
             CloseWindow();
         }
 

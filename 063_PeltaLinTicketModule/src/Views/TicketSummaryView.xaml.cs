@@ -50,7 +50,7 @@ namespace PeltaLin.TicketModule.Views
 				// loading.
 				if (this.IsLoaded)
 				{
-					_loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...", loadingStyleKey: "Theme.LoadingControl.Style1");
+					_loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...", loadingControlStyleKey: "Theme.LoadingControl.Style1");
 				}
 				// Subscribed only for tickets not yet initialized; initialized tickets never show
 				// the loading view here.
@@ -78,7 +78,7 @@ namespace PeltaLin.TicketModule.Views
 				}
 				if (vm.IsLoadingDetail && _loadingViewToken == null)
 				{
-					_loadingViewToken = LoadingView.Show(LocalizeExtensions.Localize("系统正在查询订单详情，请稍后..."), loadingStyleKey: "Theme.LoadingControl.Style1");
+					_loadingViewToken = LoadingView.Show(LocalizeExtensions.Localize("系统正在查询订单详情，请稍后..."), loadingControlStyleKey: "Theme.LoadingControl.Style1");
 				}
 				if (!vm.IsLoadingDetail && _loadingViewToken != null)
 				{
@@ -96,7 +96,7 @@ namespace PeltaLin.TicketModule.Views
 			base.OnLoaded();
 			if (_loadingViewToken == null && TicketViewModel != null && TicketViewModel.IsLoadingDetail && !TicketViewModel.Initialized)
 			{
-				_loadingViewToken = LoadingView.Show(LocalizeExtensions.Localize("系统正在查询订单详情，请稍后..."), loadingStyleKey: "Theme.LoadingControl.Style1");
+				_loadingViewToken = LoadingView.Show(LocalizeExtensions.Localize("系统正在查询订单详情，请稍后..."), loadingControlStyleKey: "Theme.LoadingControl.Style1");
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace PeltaLin.Domain.Objects
     /// so CreateProduct maps a "select p.*" row onto them by name.
     /// </summary>
     [Serializable]
-    public class Product
+    public partial class Product
     {
         /// <summary>
         /// Name shown for a product sold without a barcode (uid 9998).

@@ -17,6 +17,32 @@ namespace PeltaLin.Domain.Objects
         {
             public TicketSourceOrderInfo sourceOrderInfo { get; set; }
             public long customerUid { get; set; }
+
+            // The ticket's own fields, as the ticket module (063) reads the tickets the server
+            // returns (member history, local tickets converted for display).
+            public long uid { get; set; }
+            public int? userId { get; set; }
+            public string userCompany { get; set; }
+            public string sn { get; set; }
+            public DateTime datetime { get; set; }
+            public long cashierUid { get; set; }
+            public decimal totalAmount { get; set; }
+            public decimal discount { get; set; }
+            public decimal? taxFee { get; set; }
+            public decimal? serviceFee { get; set; }
+            public decimal customerPoint { get; set; }
+            public string remark { get; set; }
+            public string webOrderNo { get; set; }
+            public string petName { get; set; }
+            public int refund { get; set; }
+            public int reversed { get; set; }
+            public int? ticketDeliveryTypeId { get; set; }
+            public List<SaleGuider> saleGuiderList { get; set; }
+            public List<PeltaLin.Domain.Objects.Ticket.TicketDiscountDetail> discountDetails { get; set; }
+            public List<TicketItem> ticketItems { get; set; }
+            public List<TicketItem> ticketPackageItems { get; set; }
+            public List<TicketPayment> ticketpayments { get; set; }
+            public TicketOnTable ticketOnTable { get; set; }
         }
 
         /// <summary>
@@ -63,6 +89,35 @@ namespace PeltaLin.Domain.Objects
             public List<ProductBatchCost> batchCosts { get; set; }
             public List<SaleGuider> saleGuiderList { get; set; }
             public List<TicketItemAttribute> ticketItemAttributes { get; set; }
+
+            // Fields of a line the ticket module (063) reads.
+            public long ID { get; set; }
+            public string productAttribute1 { get; set; }
+            public string productAttribute2 { get; set; }
+            public string PackageUid { get; set; }
+            public decimal? SellPriceWithoutTax { get; set; }
+            public decimal? TaxFee { get; set; }
+            public List<TicketItemDiscountDetail> discountDetails { get; set; }
+            public List<string> tagWeighLogSns { get; set; }
+            public TicketNextConsumptionReminder ticketItemNextConsumptionReminder { get; set; }
+
+            /// <summary>
+            /// What the line's chosen attributes add to it before discounts: each attribute's
+            /// price (attributeValue) times the quantity given.
+            /// </summary>
+            public decimal GetProductAttributeOriginalPrice(decimal quantity)
+            {
+                decimal total = 0m;
+                foreach (var attribute in ticketItemAttributes ?? new List<TicketItemAttribute>())
+                {
+                    decimal price;
+                    if (attribute != null && decimal.TryParse(attribute.attributeValue, out price))
+                    {
+                        total += price * quantity;
+                    }
+                }
+                return total;
+            }
         }
 
         /// <summary>
@@ -85,11 +140,19 @@ namespace PeltaLin.Domain.Objects
         [Serializable]
         public class TicketPayment
         {
+            public int payMethodCode { get; set; }
+            public string payMethod { get; set; }
+            public decimal amount { get; set; }
         }
 
         [Serializable]
         public class TicketOnTable
         {
+            public long? tableUid { get; set; }
+            public long? tableAreaUid { get; set; }
+            public string tableName { get; set; }
+            public string tableNumber { get; set; }
+            public string tableCardNo { get; set; }
         }
 
         [Serializable]
@@ -100,6 +163,9 @@ namespace PeltaLin.Domain.Objects
         [Serializable]
         public class TicketMealFee
         {
+            public decimal mealfee { get; set; }
+            public decimal quantity { get; set; }
+            public decimal totalMealFee { get; set; }
         }
     }
 }

@@ -9,5 +9,7 @@ namespace PeltaLin.Domain.Objects
         public string petName { get; set; }
         public long petUid { get; set; }
         public int remindType { get; set; }
+        public string remark { get; set; }
+        public string productBarcode { get; set; }
     }
 }

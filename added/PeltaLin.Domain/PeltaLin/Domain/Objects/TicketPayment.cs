@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
     /// and cash coupon lists are kept as JSON.
     /// </summary>
     [Serializable]
-    public class TicketPayment
+    public partial class TicketPayment
     {
         public enum OperateTypes
         {
@@ -39,7 +39,7 @@ namespace PeltaLin.Domain.Objects
         public string PayMethodName { get; set; }
         public decimal Amount { get; set; }
         public decimal? BasePayAmount { get; set; }
-        public decimal ReceivedAmount { get; set; }
+        public decimal? ReceivedAmount { get; set; }
         public decimal Change { get; set; }
         public decimal? PaymentDiscountAmount { get; set; }
         public decimal? AdditionalRateDiscountAmount { get; set; }

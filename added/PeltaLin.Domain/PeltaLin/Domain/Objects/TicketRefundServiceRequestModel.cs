@@ -23,7 +23,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// The refund ticket's items.
         /// </summary>
-        public IEnumerable<TicketItem> TicketItems { get; set; }
+        public List<TicketItem> TicketItems { get; set; }
 
         public Customer Customer { get; set; }
 
@@ -37,6 +37,28 @@ namespace PeltaLin.Domain.Objects
         public IEnumerable<TicketItem> TicketSourceItems { get; set; }
 
         public IEnumerable<TicketPayment> TicketSourcePayments { get; set; }
+
+        /// <summary>
+        /// The names the ticket module (063) gives the refund ticket's payments and the sold
+        /// ticket's items and payments.
+        /// </summary>
+        public List<TicketPayment> TicketPayments
+        {
+            get { return Payments; }
+            set { Payments = value; }
+        }
+
+        public IEnumerable<TicketItem> TicketItemsSource
+        {
+            get { return TicketSourceItems; }
+            set { TicketSourceItems = value; }
+        }
+
+        public IEnumerable<TicketPayment> TicketPaymentsSource
+        {
+            get { return TicketSourcePayments; }
+            set { TicketSourcePayments = value; }
+        }
 
         /// <summary>
         /// Total amount refunded by this request, and the kind of refund it is.

@@ -35,6 +35,18 @@ namespace PeltaLin.UIKit.Controls
             set { SetValue(SwallowTabKeyProperty, value); }
         }
 
+        public static readonly DependencyProperty HintProperty =
+            DependencyProperty.Register("Hint", typeof(string), typeof(TextBoxEx), new PropertyMetadata(string.Empty));
+
+        /// <summary>
+        /// Text the template shows while the box is empty.
+        /// </summary>
+        public string Hint
+        {
+            get { return (string)GetValue(HintProperty); }
+            set { SetValue(HintProperty, value); }
+        }
+
         public static readonly DependencyProperty PrefixContentProperty =
             DependencyProperty.Register("PrefixContent", typeof(object), typeof(TextBoxEx), new PropertyMetadata(null));
 

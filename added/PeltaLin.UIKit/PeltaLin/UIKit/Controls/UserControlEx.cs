@@ -26,6 +26,11 @@ namespace PeltaLin.UIKit.Controls
         /// </summary>
         public LoadingView LoadingView => _loadingView;
 
+        /// <summary>
+        /// Toast shown over the control's content.
+        /// </summary>
+        public Toast Toast => _toast;
+
         public void ShowToast(string text)
         {
             _toast.Show(text);

@@ -19,5 +19,10 @@ namespace PeltaLin.UIKit.ShortcutKey
         public ModifierKeys Modifiers { get; }
 
         public bool IsGlobalKey { get; }
+
+        /// <summary>
+        /// The key as shown to the cashier (e.g. "Ctrl+R").
+        /// </summary>
+        public string DisplayString { get; set; }
     }
 }

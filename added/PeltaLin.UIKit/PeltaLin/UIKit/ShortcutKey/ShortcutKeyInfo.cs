@@ -13,11 +13,31 @@ namespace PeltaLin.UIKit.ShortcutKey
         private readonly KeyGesture _keyGesture;
         private readonly Action _action;
         private readonly ICommand _command;
+        private readonly ShortcutKey _shortcutKey;
+        private readonly Func<bool> _canExecute;
         private Tuple<InputBinding, CommandBinding> _bindings;
 
         public ShortcutKeyInfo(KeyGesture keyGesture, Action action)
         {
             _keyGesture = keyGesture ?? throw new ArgumentNullException(nameof(keyGesture));
+            _action = action;
+        }
+
+        /// <summary>
+        /// A shortcut key and the action it runs (the gesture is made when the key is bound).
+        /// </summary>
+        public ShortcutKeyInfo(ShortcutKey shortcutKey, Action action)
+            : this(shortcutKey, null, action)
+        {
+        }
+
+        /// <summary>
+        /// A shortcut key and the action it runs while canExecute allows it.
+        /// </summary>
+        public ShortcutKeyInfo(ShortcutKey shortcutKey, Func<bool> canExecute, Action action)
+        {
+            _shortcutKey = shortcutKey ?? throw new ArgumentNullException(nameof(shortcutKey));
+            _canExecute = canExecute;
             _action = action;
         }
 
@@ -55,11 +75,15 @@ namespace PeltaLin.UIKit.ShortcutKey
         /// </summary>
         protected virtual ShortcutKey GetShortcutKey()
         {
-            return null;
+            return _shortcutKey;
         }
 
         protected virtual void Execute()
         {
+            if (_canExecute != null && !_canExecute())
+            {
+                return;
+            }
             if (_action != null)
             {
                 _action();

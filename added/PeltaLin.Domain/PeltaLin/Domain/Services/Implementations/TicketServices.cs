@@ -15,7 +15,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// none of the ticket's own fields, items or payments it would convert. Members no built caller
     /// uses throw NotSupportedException.
     /// </summary>
-    public class TicketServices : ITicketServices
+    public partial class TicketServices : ITicketServices
     {
         /// <summary>
         /// 按小票号生成牌号；失败时 msg 说明原因并返回 false（调用方按本地规则取号）。
