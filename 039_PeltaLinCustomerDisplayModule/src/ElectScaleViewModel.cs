@@ -4,11 +4,7 @@ using System.Threading.Tasks;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure.Data.Log;
-using MonitoringCommon.Contract;
-using PeltaLin.Messages;
-using PeltaLin.ViewModels;
 using PeltaLin.Infrastructure;
-using PeltaLin.Shell;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using System.Windows;
@@ -215,7 +211,7 @@ namespace PeltaLin.CustomerDisplayModule
                 return;
             }
             //不显示菜品图片
-            var no_item_pic = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue((SystemSettingKey)118, PosClientContext.IndustryVersion == IndustryVersion.餐饮版 ? "1" : "0");
+            var no_item_pic = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue((SystemSettingKey)118, PosClientContext.IndustryVersion == IndustryVersion.Catering ? "1" : "0");
             if (no_item_pic == "1")
             {
                 // Passing null still starts a new request, so a download already under way for an

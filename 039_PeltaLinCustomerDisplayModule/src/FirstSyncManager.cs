@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using PosTouch;
-using PosTouch.Model;
 using System.IO;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Enums;
 using PeltaLin.Infrastructure.Helpers;
-using PeltaLin.Domain.AppActions;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
-using PosTouch.Model.Msg;
 
 namespace PeltaLin.CustomerDisplayModule
 {

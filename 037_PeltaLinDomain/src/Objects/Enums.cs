@@ -1905,6 +1905,9 @@ namespace PeltaLin.Domain.Objects
         默认退货厨打 = 27018,
         Enhanceroductlist = 27019,
         Enhanceroductlistorpricecolumn = 27020,
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        Sys_CustomDisplay_DisplayWeight = 27021,
     }
 
     /// <summary> 餐桌状态枚举

@@ -1,7 +1,6 @@
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Theme.Resources;
 using PeltaLin.UIKit.Threading;
 using PeltaLin.UIKit.Threading.ResourceLoaderThread;
 using System;

@@ -12,6 +12,7 @@ using PeltaLin.Infrastructure.Net.Http.Linq;
 using PeltaLin.Infrastructure.Data.Log;
 using PosTouch;
 using QueryTicketDetailRequestModel = PosTouch.QueryTicketDetailRequestModel;
+using WebHelper = PosTouch.WebHelper;
 using PosTouch.DAL;
 
 namespace PeltaLin.TicketModule.Models

@@ -8,6 +8,12 @@ namespace PosTouch
     /// </summary>
     internal static class APIHelper
     {
+        /// <summary>
+        /// The image server the product pictures are downloaded from (relative picture paths are
+        /// appended).
+        /// </summary>
+        internal const string API_IMG_URL = RemoteServicePaths.ImageServerHost;
+
         internal static string GetApiUrl(string path)
         {
             return RemoteServicePaths.ActivedJavaApiHost.TrimEnd('/') + "/" + path.TrimStart('/');
