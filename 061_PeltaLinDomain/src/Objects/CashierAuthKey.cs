@@ -374,5 +374,13 @@ namespace PeltaLin.Domain.Objects
         GlobalAllowNoHostBarcodeProduct,
         SalesForceSearchCheckMemberByCard = 1818881192022051107,
         IpadAddProduct,
+        // Members the ticket module (063) names.
+        BlindDelivery = 2700000000000000001,
+        OrderPartialRefund = 2700000000000000002,
+        QRCodeAuth = 2700000000000000003,
+        整单退 = 2700000000000000004,
+
+        // Member the ticket module (063) names (its SystemUser).
+        PETICKETQUERYSEARCHTICKET = 2700000000000000005,
     }
 }

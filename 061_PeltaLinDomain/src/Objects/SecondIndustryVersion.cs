@@ -151,5 +151,10 @@ namespace PeltaLin.Domain.Objects
         GlassFrame = 31001,
         Cafe,
         Portuguese = 33,
+
+        // Members the ticket module (063) names.
+        Beauty = 27001,
+        Export_Avon = 27002,
+        Export_HuaZhuang = 27003,
     }
 }
