@@ -58,6 +58,7 @@ namespace PeltaLin.Domain.Events
         TakeDeposit,
         AddDeposit,
         Repayment,
+        ShoppingCardSelector,
     }
 
     /// <summary>

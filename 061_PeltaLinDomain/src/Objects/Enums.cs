@@ -96,6 +96,7 @@ namespace PeltaLin.Domain.Objects
         Brazilbarbershop = 65,
         CounterBusiness = 66,
         OrnamentalGardener = 67,
+        VersionDiscount = 68,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

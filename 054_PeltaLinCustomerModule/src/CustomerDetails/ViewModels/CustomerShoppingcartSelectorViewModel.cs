@@ -1,6 +1,5 @@
 namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
 {
-    using LocalizationToolKit;
     using PeltaLin.Core;
     using PeltaLin.Domain.Events;
     using PeltaLin.Domain.Objects;
