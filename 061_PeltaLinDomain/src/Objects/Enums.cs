@@ -149,6 +149,7 @@ namespace PeltaLin.Domain.Objects
         GeneralFreshIndustryVersion = 27013,
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
+        VersionDiscount = 68,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
