@@ -1460,7 +1460,6 @@ namespace PeltaLin.Domain.Objects
         PrintDetailFailed,
         PrintDetailSuccess,
         TagPrintCountPerDevice,
-        InitCEFCostTime,//启动CEF内核耗时,
 
         // Members the ticket module (063) names.
         小票菜单_退货 = 27001,

@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
-        RetailGift = 68,
+        RetailGift = 113,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -140,7 +140,6 @@ namespace PeltaLin.Domain.Objects
         Export = 27004,
         KBBeauty = 27005,
         Food = 27006,
-        Cafe = 27007,
         DiningIndustry = 27008,
         Swimming = 27009,
         WellnessCenter = 27010,
@@ -149,7 +148,7 @@ namespace PeltaLin.Domain.Objects
         GeneralFreshIndustryVersion = 27013,
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
-        VersionDiscount = 68,
+        VersionDiscount = 114,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -4,28 +4,6 @@ using System.Collections.Generic;
 namespace PeltaLin.Domain.Objects
 {
     /// <summary>
-    /// A product a member left in the store (a deposit line as the deposit queries return it): the
-    /// product, the quantity still held, the account it was charged to and the store holding it.
-    /// </summary>
-    [Serializable]
-    public class CustomerProductDepositItem
-    {
-        public long uId { get; set; }
-
-        public long productUid { get; set; }
-
-        public decimal quantity { get; set; }
-
-        public int chargeUserId { get; set; }
-
-        public int customerUserId { get; set; }
-
-        public string depositStoreName { get; set; }
-
-        public string remark { get; set; }
-    }
-
-    /// <summary>
     /// One deposit or take-out of a member, with its product lines.
     /// </summary>
     [Serializable]
