@@ -102,7 +102,7 @@ namespace PeltaLin.PaymentModule
                 {
                     return;
                 }
-                SetWipeZeroMode(WipeZeroMode.TenYuan);
+                SetWipeZeroMode(WipeZeroMode.WipeZeroTenYuan);
             }
         }
         
@@ -143,7 +143,7 @@ namespace PeltaLin.PaymentModule
                 {
                     return;
                 }
-                SetWipeZeroMode(WipeZeroMode.Yuan);
+                SetWipeZeroMode(WipeZeroMode.WipeZeroYuan);
             }
         }
 
@@ -177,7 +177,7 @@ namespace PeltaLin.PaymentModule
                 {
                     return;
                 }
-                SetWipeZeroMode(WipeZeroMode.Jiao);
+                SetWipeZeroMode(WipeZeroMode.WipeZeroJiao);
             }
         }
 
@@ -211,7 +211,7 @@ namespace PeltaLin.PaymentModule
                 {
                     return;
                 }
-                SetWipeZeroMode(WipeZeroMode.Fen);
+                SetWipeZeroMode(WipeZeroMode.WipeZeroFen);
             }
         }
 
@@ -317,25 +317,25 @@ namespace PeltaLin.PaymentModule
                         DeductionAmount = 0;
                         EnableWipeZero = false;
                         break;
-                    case WipeZeroMode.Fen:
+                    case WipeZeroMode.WipeZeroFen:
                         _isWipeZeroTenYuan = _isWipeZeroYuan = _isWipeZeroJiao = _isWipeZeroAuto = _isWipeZeroNone = false;
                         _isWipeZeroFen = true;
                         DeductionAmount = WipeZeroFen;
                         EnableWipeZero = true;
                         break;
-                    case WipeZeroMode.Jiao:
+                    case WipeZeroMode.WipeZeroJiao:
                         _isWipeZeroTenYuan = _isWipeZeroYuan = _isWipeZeroFen = _isWipeZeroAuto = _isWipeZeroNone = false;
                         _isWipeZeroJiao = true;
                         DeductionAmount = WipeZeroJiao;
                         EnableWipeZero = true;
                         break;
-                    case WipeZeroMode.Yuan:
+                    case WipeZeroMode.WipeZeroYuan:
                         _isWipeZeroTenYuan = _isWipeZeroJiao = _isWipeZeroFen = _isWipeZeroAuto = _isWipeZeroNone = false;
                         _isWipeZeroYuan = true;
                         DeductionAmount = WipeZeroYuan;
                         EnableWipeZero = true;
                         break;
-                    case WipeZeroMode.TenYuan:
+                    case WipeZeroMode.WipeZeroTenYuan:
                         _isWipeZeroYuan = _isWipeZeroJiao = _isWipeZeroFen = _isWipeZeroAuto = _isWipeZeroNone = false;
                         _isWipeZeroTenYuan = true;
                         DeductionAmount = WipeZeroTenYuan;
@@ -490,25 +490,25 @@ namespace PeltaLin.PaymentModule
             int numCount = 0;
             if (EnableWipeZeroFen)
             {
-                mode = WipeZeroMode.Fen;
+                mode = WipeZeroMode.WipeZeroFen;
                 numCount++;
             }
 
             if (EnableWipeZeroJiao)
             {
-                mode = WipeZeroMode.Jiao;
+                mode = WipeZeroMode.WipeZeroJiao;
                 numCount++;
             }
 
             if (EnableWipeZeroYuan)
             {
-                mode = WipeZeroMode.Yuan;
+                mode = WipeZeroMode.WipeZeroYuan;
                 numCount++;
             }
 
             if (EnableWipeZeroTenYuan)
             {
-                mode = WipeZeroMode.TenYuan;
+                mode = WipeZeroMode.WipeZeroTenYuan;
                 numCount++;
             }
 

@@ -13,7 +13,7 @@ namespace PeltaLin.PaymentModule.Implementations
     /// </summary>
     public class LDE520PosPayment : LocalDevicePay
     {
-        public LDE520PosPayment() : base(PayDeviceType.LDE520PosPayDevice, -1141, LocalizeExtensions.Localize("三方支付", "PeltaLin.PaymentModule"), "三方支付")
+        public LDE520PosPayment() : base(PayDeviceType.LD_E520POS, -1141, LocalizeExtensions.Localize("三方支付", "PeltaLin.PaymentModule"), "三方支付")
         {
         }
     }

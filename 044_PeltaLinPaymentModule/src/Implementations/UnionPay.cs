@@ -27,7 +27,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (device.Enable)//优先使用POS端的银联刷卡器
             {
                 payDevice = device;
-                PayStatus = PayStatus.WaitingForPay;
+                PayStatus = PayStatus.Paying;
             }
             else
             {
@@ -36,7 +36,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (device.Enable)
                 {
                     payDevice = device;
-                    PayStatus = PayStatus.WaitingForPay;
+                    PayStatus = PayStatus.Paying;
                 }
                 else
                 {

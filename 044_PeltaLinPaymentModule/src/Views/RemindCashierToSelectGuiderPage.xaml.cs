@@ -64,7 +64,7 @@ namespace PeltaLin.PaymentModule.Views
                 // leaves the page open.
                 if (_guiderEditViewModel.Confirm())
                 {
-                    DialogResult = MessageBoxResult.OK;
+                    DialogResult = PeltaLin.UIKit.Controls.MessageBoxResult.OK;
                     CloseWindow();
                 }
             }
@@ -76,7 +76,7 @@ namespace PeltaLin.PaymentModule.Views
 
         private void CancelClick(object sender, RoutedEventArgs e)
         {
-            DialogResult = MessageBoxResult.OK;
+            DialogResult = PeltaLin.UIKit.Controls.MessageBoxResult.OK;
             CloseWindow();
         }
     }

@@ -109,6 +109,9 @@ namespace PeltaLin.Domain.Events
         Default,
         Update,
         Clear,
+
+        // Actions the payment pages raise.
+        Hide,
     }
 
     public enum EventOperateType

@@ -22,5 +22,10 @@ namespace PeltaLin.Domain.Events
         /// 优惠券  UseFastConsume true SearchConsumeCanUseCouponLimit false ShowConsumeDirectFailureView
         /// </summary>
         public bool? UseFastConsume { get; set; }
+
+        /// <summary>
+        /// 扫描到的券码
+        /// </summary>
+        public string ScanCode { get; set; }
     }
 }

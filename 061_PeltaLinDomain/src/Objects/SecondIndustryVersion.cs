@@ -148,5 +148,8 @@ namespace PeltaLin.Domain.Objects
         MobileShop = 30,
         SydaVo = 31,
         fashion = 32,
+
+        // Versions the payment page names.
+        BubbleTea = 33,
     }
 }

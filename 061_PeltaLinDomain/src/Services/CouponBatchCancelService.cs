@@ -8,6 +8,9 @@ namespace PeltaLin.Domain.Services
 		Success,
 		DefiniteFailure,
 		Unknown,
+
+		// Some of the batch was cancelled (the payment module's batch cancel policy).
+		PartialSuccess,
 	}
 
 	public interface ICouponBatchCancelService

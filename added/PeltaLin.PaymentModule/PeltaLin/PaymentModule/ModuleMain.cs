@@ -2,6 +2,7 @@ using System;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
 
 namespace PeltaLin.PaymentModule
 {
@@ -52,15 +53,24 @@ namespace PeltaLin.PaymentModule
             {
                 return;
             }
-            var pageViewModel = args.Context != null
-                ? new PaymentPageViewModel(args.Entrance, args.Context)
-                : new PaymentPageViewModel(args.Entrance, args.RefundContext);
             args.IsSuccessed = false;
-            ShowPaymentPage(args, pageViewModel);
-            args.IsSuccessed = pageViewModel.IsRefundMode ? pageViewModel.IsRefundSuccessful : pageViewModel.HasPaidSuccessfully;
+            args.IsSuccessed = AnswerPaymentRequest(args.Entrance, args.Context, args.RefundContext, args.GetHandle());
         }
 
-        // Shows the page and returns when it is closed (ModuleMain.PaymentPage.cs, built while the page is in the build).
-        partial void ShowPaymentPage(StoreOrderRequestPaymentArgs args, PaymentPageViewModel pageViewModel);
+        /// <summary>
+        /// The answer to a payment request: the page of the order (or of its refund) is shown over
+        /// <paramref name="owner"/>; true when the order was paid (or refunded) there.
+        /// </summary>
+        internal bool AnswerPaymentRequest(PaymentEntrance entrance, PaymentCaculateContext context, IPaymentRefundCaculateContext refundContext, IntPtr owner)
+        {
+            var pageViewModel = context != null
+                ? new PaymentPageViewModel(entrance, context)
+                : new PaymentPageViewModel(entrance, refundContext);
+            ShowPaymentPage(owner, pageViewModel);
+            return pageViewModel.IsRefundMode ? pageViewModel.IsRefundSuccessful : pageViewModel.HasPaidSuccessfully;
+        }
+
+        // Shows the page and returns when it is closed (ModuleMain.PaymentPage.cs).
+        partial void ShowPaymentPage(IntPtr owner, PaymentPageViewModel pageViewModel);
     }
 }

@@ -8,36 +8,23 @@ namespace PeltaLin.PaymentModule
     /// </summary>
     public partial class PaymentViewController
     {
-        private SetGroupMealInfoPage _setGroupMealInfoPage;
-        private WindowPageHolder _paidPaymentsRefundDialog = new WindowPageHolder();
+        // Kept as object (see PaymentViewController.FreeOrder.cs).
+        private object _paidPaymentsRefundPage;
 
         /// <summary>Opens the group meal details (pick-up method and time, name, phone) of the order.</summary>
         public bool? OpenSetGroupMealInfoDialog(GroupMealViewModel groupMealViewModel)
         {
-            _setGroupMealInfoPage = new SetGroupMealInfoPage();
-            _setGroupMealInfoPage.SetPageData(groupMealViewModel);
-            var result = ShowDialog(_setGroupMealInfoPage);
-            _setGroupMealInfoPage = null;
-            return result;
+            var page = new SetGroupMealInfoPage();
+            page.SetPageData(groupMealViewModel);
+            return ShowDialog(page);
         }
 
         /// <summary>Closes the refund dialog of the paid payments when it is open.</summary>
         public void ClosePaidPaymentsRefundDialog()
         {
-            _paidPaymentsRefundDialog.Close();
-        }
-
-        /// <summary>The page of a dialog that is open, to close it from elsewhere.</summary>
-        private class WindowPageHolder
-        {
-            public UIKit.Controls.WindowPage Page { get; set; }
-
-            public void Close()
-            {
-                var page = Page;
-                Page = null;
-                page?.CloseWindow();
-            }
+            var page = _paidPaymentsRefundPage as UIKit.Controls.WindowPage;
+            _paidPaymentsRefundPage = null;
+            page?.CloseWindow();
         }
     }
 }

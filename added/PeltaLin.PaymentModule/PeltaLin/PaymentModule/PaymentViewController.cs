@@ -53,7 +53,7 @@ namespace PeltaLin.PaymentModule
         }
 
         /// <summary>Shows the message over the payment window; an empty message shows nothing.</summary>
-        public void ShowMessage(string msg)
+        public virtual void ShowMessage(string msg)
         {
             if (string.IsNullOrEmpty(msg))
             {
@@ -62,7 +62,7 @@ namespace PeltaLin.PaymentModule
             _messageController.Alert(msg);
         }
 
-        public void ShowErrorToast(string msg)
+        public virtual void ShowErrorToast(string msg)
         {
             if (string.IsNullOrEmpty(msg))
             {

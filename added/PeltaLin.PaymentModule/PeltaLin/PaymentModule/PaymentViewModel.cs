@@ -124,6 +124,15 @@ namespace PeltaLin.PaymentModule
             protected set { _payStatus = value; RaiseNotifyPropertyChanged(nameof(PayStatus)); }
         }
 
+        /// <summary>What the page shows of the payment's state while it runs ("支付中，请稍后..." ...).</summary>
+        public string PayStatusDescription
+        {
+            get { return _payStatusDescription; }
+            protected set { _payStatusDescription = value; RaiseNotifyPropertyChanged(nameof(PayStatusDescription)); }
+        }
+
+        private string _payStatusDescription;
+
         public string ProgressMessage
         {
             get { return _progressMessage; }

@@ -64,7 +64,7 @@ namespace PeltaLin.Tests.Modules.Payment
         }
 
         // A cart of a given payable amount; selected payments are kept by the base context.
-        private class Cart : PaymentCaculateContext
+        internal class Cart : PaymentCaculateContext
         {
             public Cart(decimal amount) { OrderAmount = amount; SetPayableAmount(amount, out _); }
             public override long OrderUId => 1;
