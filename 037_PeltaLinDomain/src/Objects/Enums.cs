@@ -23,7 +23,17 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 扫描点餐
         /// </summary>
-        ScanCodeOrder = 0
+        ScanCodeOrder = 0,
+
+        /// <summary>
+        /// 扫码下单只能下单点单
+        /// </summary>
+        limit_client_scan_code_order = 1,
+
+        /// <summary>
+        /// 多种付款方式并存
+        /// </summary>
+        limit_client_multi_payment = 2
     } 
 
     /// <summary>
@@ -1862,11 +1872,32 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        IsProductForTotalAmount = 861,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
         社区能效中心员工 = 1002,
         POSA8SLocalIp = 1003,
+        DefaultLabelPrintingTempUid = 31001,
+        DefaultLargeLabelsTempUid = 31002,
+        DefaultAvcPanelTempUid = 31003,
+        DefaultYBBabyTempalteUid = 31004,
+        DefaultPriceSettingTempUid = 31005,
+        GdiPrinterPrintRange = 31006,
+        ProductLabelAllUnitPrint = 31007,
+        MainLabelPrinterControl = 31008,
+        MasterLabelPrinter = 31009,
+        IsPrintWithCategoryCount = 31010,
+        IsUseGramAsPriceTagUnit = 31011,
+        RFIDSDKType = 31012,
+        CashRegisterUSBDeviceName = 31013,
+        CashRegisterConnectType = 31014,
+        CashRegisterPort = 31015,
+        CashRegisterUSBDeviceCmd = 31016,
+        /// <summary>
+        /// 本机是否接收协助点单（"1" 是）
+        /// </summary>
+        helpOrderReceiver = 41001,
 
         // Settings the payment module reads (payment page, settings, device payments).
         DisplayFeedbackQrCodeOnTicket=1004,
@@ -1892,6 +1923,42 @@ namespace PeltaLin.Domain.Objects
         iNumOfDinersEditEnable=1024,
         iQrScanPayableAmountEnable=1025,
         iQuickReceivableAmountEnable=1026,
+        RFID_ModelEnable = 31020,
+        PriceScheduleInputSell = 31021,
+        LabelPriceTagModuleHeaderColumnVisible = 31022,
+        DiscountCodeShowNumericKeyboard = 31023,
+        DiscountCodeQuickDiscountRate = 31024,
+        DiscountCodePrintTemplate = 31025,
+        SCALTYPE = 31026,
+        RFID_PRINT_DEVICE_SDKMODEL = 31027,
+        ProductTag = 31028,
+        Label_widthOrLength = 31029,
+        FixedProductTag = 31030,
+        DiscountCodeSelectedTemplateUid = 31031,
+        DEFAULT_TEMPLATE_ID = 31032,
+        CS_ChangeTabelPrintDetail,
+        CancelDishPrintKitchenDetail,
+        ChangeTablePrintKitchenDetail,
+        DisableUsbPrintUseTicketPrintDev,
+        DrivePrintName,
+        KitchenPrintToTicketPrintDev,
+        PrintKitTicketFilePath,
+        PrintModeEnum,
+        RushDishPrintKitchenDetail,
+        SelectCloutPrintJson,
+        DefaultWechat,
+        DefaultAlipay,
+        Scan_Member_Popup_info,
+        LimitedEnableStopForPaying,
+        CloudPayment,
+        BarcodeScanPayment,
+        AlipayAndWechatSoundPopup,
+        GroupNumber,
+        PrintTemplateStyleSetting,
+        IsGeadPrint,
+        OpenPrintCustomDataDisplay,
+        IsCloudPrintTicketSwitch,
+        BackHomeCloudPrintTickPrintDevice,
     }
 
     /// <summary> 餐桌状态枚举

@@ -371,5 +371,6 @@ namespace PeltaLin.Domain.Objects
         Discount=1818881192029000003,
         PAYMENT_RECHARGE=1818881192029000004,
         StarterManuallyConfirmPayment=1818881192029000005,
+        GlobalAllowNoHostBarcodeProduct,
     }
 }

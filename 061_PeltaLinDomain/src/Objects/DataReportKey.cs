@@ -1420,6 +1420,7 @@ namespace PeltaLin.Domain.Objects
         TRADE_REQUEST = 10100037,
         CheckOutConnAPIReqErrorQueryCustomer = 10100038,
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
+        InitCEFCostTime,//启动CEF内核耗时
 
         // Reports the payment module's screens send.
         ADPromotionManual=29001,
@@ -1453,6 +1454,12 @@ namespace PeltaLin.Domain.Objects
         ThirdPayScanCodeTotalAmount=29029,
         UseCombinePayment=29030,
         WholeTicketDiscountCount=29031,
+        AMR_KitchenTicket_PrintItem_OpenTable,
+        AMR_KitchenTicket_PrintItem_UnOpenTable,
+        KitchenPrintTaskCount,
+        PrintDetailFailed,
+        PrintDetailSuccess,
+        TagPrintCountPerDevice,
     }
 
     public enum ExpressMode

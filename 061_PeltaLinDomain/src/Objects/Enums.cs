@@ -11,6 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
+        RetailGift = 65,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -92,6 +93,10 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+        AppointmentV2 = 64,
+        Brazilbarbershop = 65,
+        CounterBusiness = 66,
+        OrnamentalGardener = 67,
 
         // Versions the payment module names.
         Clothing=Apparel,
@@ -109,6 +114,24 @@ namespace PeltaLin.Domain.Objects
         StoredValue=110,
         SERVERETAIL=111,
         通用鲁大师版=112,
+        MedicalBeauty = 31001,
+        FreshGoodsPlan = 31002,
+        Community = 31003,
+        V2_Retail_asstandard = 31004,
+        Rice = 31005,
+        Hardware = 31006,
+        BabyProduct = 31007,
+        ApparelAccessories = 31008,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

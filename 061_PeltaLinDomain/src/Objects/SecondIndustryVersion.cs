@@ -148,8 +148,10 @@ namespace PeltaLin.Domain.Objects
         MobileShop = 30,
         SydaVo = 31,
         fashion = 32,
+        GlassFrame = 31001,
+        Cafe,
 
         // Versions the payment page names.
-        BubbleTea = 33,
+        BubbleTea = 31101,
     }
 }

@@ -336,6 +336,9 @@ namespace PeltaLin.Domain.Objects
         ConfigSettingViewItems = 20034,
         Is_ScaleProduct_Manual_BarcodeIsNot = 20035,
         EnableUsingCouponTypeComboWithFreeProducts上传批次uid = 20036,
+    IsUseFixGradeForPrint = 31001,
+    RFIDAccountVersion = 31002,
+    RFIDAccountLength = 31003,
 
     // Keys the payment module reads.
     CustomerCouponUsePlatformV2=29001,
@@ -346,5 +349,16 @@ namespace PeltaLin.Domain.Objects
     SaveChangeMethod=29006,
     ShowManuallyConfirmPaymentDelaySeconds=29007,
     WechatScanPayuseOriginalMemberinfomatchpre=29008,
+    RFIDMaxBarCodeLength = 31010,
+    QueryProductUIDataLogicLocalOnOffOrOther = 31011,
+        ForReceiptVnew,
+        HideZiYinOrderTable,
+        IsPrintKitchenSortByCategory,
+        IsPrintPackageName,
+        VKPrintPaper_new,
+        OutputTicketLog,
+        EnableCheckCreateByCustomer,
+        CashierDebugLog,
+        BarCodeCheckAccounts,
     }
 }
