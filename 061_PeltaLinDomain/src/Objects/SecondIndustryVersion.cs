@@ -156,5 +156,8 @@ namespace PeltaLin.Domain.Objects
         Beauty = 27001,
         Export_Avon = 27002,
         Export_HuaZhuang = 27003,
+
+        // Versions the payment page names.
+        BubbleTea = 31101,
     }
 }
