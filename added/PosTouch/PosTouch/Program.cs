@@ -7,6 +7,7 @@ using PeltaLin.Comm.Sqlite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
@@ -73,6 +74,27 @@ namespace PosTouch
                 SqliteHelper.Initialize(dbFile);
             }
             ObjectInitializer.Initialize();
+            InitializeBarcodeRules();
+            // The till's cart: industries without their own cart instance (key "") use the base one.
+            InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
+        }
+
+        /// <summary>
+        /// The rules scans are read by (ProductBarcodeBuilder): the weighing and unique-code rules set in the
+        /// store's settings first, then the plain product barcode, the device serial number and the
+        /// combo barcode, each matching the input whole.
+        /// </summary>
+        internal static void InitializeBarcodeRules()
+        {
+            var rules = new[]
+            {
+                ProductBarcodeBuilder.LoadSystemSettingWeightBarcodeRule(),
+                ProductBarcodeBuilder.LoadSystemSettingUniqueBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductSNBarcodeRule(),
+                ProductBarcodeBuilder.LoadPromotionComboGroup(),
+            };
+            ProductBarcodeBuilder.InitBarcodeRule(rules.Where(o => o != null).ToArray());
         }
 
         /// <summary>

@@ -59,8 +59,11 @@ namespace PosTouch
         private System.Windows.Forms.Label lblDumpMoney;
         private System.Windows.Forms.Label lblKeepChange;
         private PosBar.PanelX pnlKeyboard;
-        private System.Windows.Forms.Integration.ElementHost elementHost1;
-        private ADPromotionView adPromotionView1;
+        // The WPF advertisement view and its Windows Forms host (InitializeComponent creates them) are held
+        // as dynamic: the screen's type, and with it the checkout, then loads where WPF and its interop
+        // assembly are missing (Mono), though the layout itself still needs them.
+        private dynamic elementHost1;
+        private dynamic adPromotionView1;
         private PosBar.PanelX pnlKeys;
         private PosBar.PushButton pbtnSure;
         private PosBar.PushButton pbtnComplete;

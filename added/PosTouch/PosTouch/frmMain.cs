@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using PeltaLin;
+using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -69,7 +70,10 @@ namespace PosTouch
 
         private void InitShoppingcart()
         {
-            ShoppingcartInstance = ShoppingcartInstance.GetShoppingcartInstance(PosClientContext.IndustryVersion, PosClientContext.SecondIndustryVersion)
+            // The industry's own cart where the start mapped one (coffee, pet, fashion), else the base cart.
+            string key = ShoppingcartInstance.GetShoppingcartInstanceKey(PosClientContext.IndustryVersion, PosClientContext.SecondIndustryVersion);
+            ShoppingcartInstance = InstanceFactory.GetObject<ShoppingcartInstance>(key, true)
+                ?? InstanceFactory.GetObject<ShoppingcartInstance>(null, true)
                 ?? new ShoppingcartInstance();
             GlobalProperty.CURRENTTICKET = new V_Ticket();
             ShoppingcartInstance.Init(GlobalProperty.CURRENTTICKET, null);

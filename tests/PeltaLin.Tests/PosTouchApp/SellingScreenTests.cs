@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using PeltaLin.CashierManagerModule.Models;
+using PeltaLin.Core;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
+using PosTouch._Model;
+using PosTouch;
+using PosTouch.DAL;
+using Xunit;
+
+namespace PeltaLin.Tests.PosTouchApp
+{
+    /// <summary>
+    /// PosTouch's selling screen as its start opens it (Program: the till database, the domain mapping,
+    /// the selling page with frmMain over the till's cart), a cashier signed in through the log-in
+    /// page's own checks: barcodes searched through frmMain, a line taken out, the sale paid in cash
+    /// through frmCashier's checkout and the ticket found in posDB. Windows Forms runs on an X display
+    /// (Xvfb started here when the run has none).
+    /// </summary>
+    [Collection("Domain database")]
+    public class SellingScreenTests : IDisposable
+    {
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "selling-screen-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
+        private readonly StoreServer server = new StoreServer();
+        private readonly Cashier cashierBefore = Cashier.Current;
+        private readonly XDisplay display = XDisplay.Ensure();
+
+        public SellingScreenTests()
+        {
+            // the till's databases beside the program (the repositories' posDB lies under DatabaseContext's
+            // Windows folder name, as in the cart tests)
+            var dir = Path.GetDirectoryName(Path.GetDirectoryName(dbFile));
+            PeltaLin.Domain.Objects.DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var connection = PeltaLin.Domain.Objects.DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+                PeltaLin.DataKit.Sqlite.SchemaEnsurer.Ensure(connection, TillTables());
+            }
+            Program.InitializeDomain(dbFile);
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
+            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashier (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, password TEXT, tel TEXT, enable INTEGER, authFrontend INTEGER, authBackend INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME, limitProductAuth INTEGER)");
+            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierAuth (uId INTEGER, userId INTEGER, cashierUId INTEGER, authUId INTEGER, enable INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME)");
+            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierResult (id INTEGER, cashierUId INTEGER, loginTime DATETIME, logoutTime DATETIME, revolvingAmount NUMERIC, cashierInputAmount NUMERIC, receivableAmount NUMERIC, sent INTEGER, startSent INTEGER, hashangover INTEGER, cashierHandOverReportUid INTEGER)");
+            DBHelper.ExecuteCommand("INSERT INTO cashier (uId, jobNumber, name, password, enable, authFrontend, authBackend) VALUES (11, '1001', 'Ann', 'pw', 1, 1, 0)");
+            Product(701, "Tea", "6901", 12.50M, 10);
+            Product(702, "Cake", "6902", 5.00M, 4);
+        }
+
+        public void Dispose()
+        {
+            Cashier.Current = cashierBefore;
+            GlobalProperty.CURRENTTICKET = null;
+            InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
+            PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            display.Dispose();
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true);
+        }
+
+        /// <summary>
+        /// The till's tables (and columns) the search and the checkout read beyond the selling schema: extra
+        /// barcodes, serial numbers, mnemonic codes.
+        /// </summary>
+        private static List<PeltaLin.DataKit.Sqlite.TableDefinition> TillTables()
+        {
+            return new[]
+            {
+                new[] { "productextbarcodes", "uId INTEGER", "productUid INTEGER", "extBarcode TEXT" },
+                new[] { "productsn", "uId INTEGER", "productUId INTEGER", "SN TEXT", "state INTEGER" },
+                new[] { "productCommonAttribute", "mnemonicCode TEXT" },
+            }.Select(t => new PeltaLin.DataKit.Sqlite.TableDefinition
+            {
+                Name = t[0],
+                Columns = t.Skip(1).Select(c => new PeltaLin.DataKit.Sqlite.ColumnDefinition { Name = c.Split(' ')[0], Type = c.Split(' ')[1] }).ToList(),
+                Indexes = new List<PeltaLin.DataKit.Sqlite.IndexDefinition>(),
+            }).ToList();
+        }
+
+        private static void Product(long uid, string name, string barcode, decimal price, decimal stock)
+        {
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, FullBarcode, sellPrice, buyPrice, stock, enable) VALUES(@uid, @name, @barcode, @barcode, @price, @price, @stock, 1)",
+                new SQLiteParameter("@uid", uid), new SQLiteParameter("@name", name), new SQLiteParameter("@barcode", barcode),
+                new SQLiteParameter("@price", price), new SQLiteParameter("@stock", stock));
+        }
+
+        [Fact]
+        public void Two_scanned_products_are_sold_one_is_taken_out_and_the_rest_paid_in_cash_is_saved_with_its_change()
+        {
+            var login = new CashierLoginService();
+Console.Error.WriteLine("STEP 1"); Console.Error.Flush();
+            var cashier = login.FindCashier("1001", out _);
+Console.Error.WriteLine("STEP 2"); Console.Error.Flush();
+            Assert.True(login.CheckPassword(cashier, "pw", out _));
+Console.Error.WriteLine("STEP 3"); Console.Error.Flush();
+            Assert.True(login.SignIn(cashier, out var loginMsg), loginMsg);
+Console.Error.WriteLine("STEP 4"); Console.Error.Flush();
+
+            // The start opens the selling page through the view locator (Program.OpenSellingScreen,
+            // ViewLocator.GoWithForm), a type that also opens WPF windows and does not load under Mono; the
+            // page is opened here as GoWithForm opens it.
+            var page = new global::PosTouch.Views.Pages.ShoppingcartPage();
+Console.Error.WriteLine("STEP 5"); Console.Error.Flush();
+            Assert.True(page.GoPage(null, new Stack<global::PosTouch.Views.IPage>()));
+Console.Error.WriteLine("STEP 6"); Console.Error.Flush();
+            Assert.Same(page, global::PosTouch.Views.Pages.ShoppingcartPage.Current);
+Console.Error.WriteLine("STEP 7"); Console.Error.Flush();
+            using (var screen = global::PosTouch.Views.Pages.ShoppingcartPage.frm)
+            {
+                Assert.Same(page.CurrentForm, screen);
+Console.Error.WriteLine("STEP 8"); Console.Error.Flush();
+                var cart = screen.ShoppingcartInstance;
+Console.Error.WriteLine("STEP 9"); Console.Error.Flush();
+                screen.doSearch("6901");
+Console.Error.WriteLine("STEP 10"); Console.Error.Flush();
+                screen.doSearch("6902");
+Console.Error.WriteLine("STEP 11"); Console.Error.Flush();
+                screen.doSearch("6902");
+Console.Error.WriteLine("STEP 12"); Console.Error.Flush();
+
+                Assert.Equal(new[] { 701L, 702L }, cart.Shoppingcart.Items.Select(o => o.ProductUId).ToArray());
+Console.Error.WriteLine("STEP 13"); Console.Error.Flush();
+                Assert.Equal(22.50M, cart.GetTotalAmount());
+Console.Error.WriteLine("STEP 14"); Console.Error.Flush();
+                Assert.Equal(2, ucShopCart(screen).Items.Count);
+Console.Error.WriteLine("STEP 15"); Console.Error.Flush();
+                Assert.Equal("¥ 22.50", Label(screen, "lblTotalAmount").Text);
+Console.Error.WriteLine("STEP 16"); Console.Error.Flush();
+                Assert.Equal("3", Label(screen, "lblTicketItemQty").Text);
+Console.Error.WriteLine("STEP 17"); Console.Error.Flush();
+
+                // an unknown code: the product search finds nothing, and the search goes on to ask through
+                // the message box (IMessageController, UIKit's WPF MessageController) whether to add the
+                // product ("没有找到匹配的商品，是否新增该商品"). Under Mono no message box can be made (the
+                // interface names System.Windows.Window), so the search stops where it asks for it; no line
+                // is added.
+                Assert.False(new TextSearchProductHandler(cart).IsProductCode("0000", out var unknown));
+                Assert.Empty(unknown?.Products ?? Enumerable.Empty<Product>());
+                var noMessageBox = Assert.Throws<ArgumentOutOfRangeException>(() => screen.doSearch("0000"));
+                Assert.Contains("未找到指定的对象映射", noMessageBox.Message);
+                Assert.Equal(2, cart.Shoppingcart.Items.Count);
+Console.Error.WriteLine("STEP 20"); Console.Error.Flush();
+
+                // the cake line is taken out of the cart from its list
+                ucShopCart(screen).SelectedItem = cart.Shoppingcart.Items.Single(o => o.ProductUId == 702);
+Console.Error.WriteLine("STEP 21"); Console.Error.Flush();
+                Assert.True(ucShopCart(screen).RemoveSelectedItem());
+Console.Error.WriteLine("STEP 22"); Console.Error.Flush();
+                Assert.Equal(new[] { 701L }, cart.Shoppingcart.Items.Select(o => o.ProductUId).ToArray());
+Console.Error.WriteLine("STEP 23"); Console.Error.Flush();
+                Assert.Equal("¥ 12.50", Label(screen, "lblTotalAmount").Text);
+Console.Error.WriteLine("STEP 24"); Console.Error.Flush();
+
+                // checkout: 20 in cash for 12.50, 7.50 back
+                GlobalProperty.CURRENTTICKET = cart.Shoppingcart;
+Console.Error.WriteLine("STEP 25"); Console.Error.Flush();
+                var checkout = frmCashierOf(screen);
+Console.Error.WriteLine("STEP 26"); Console.Error.Flush();
+                checkout.InitTicket(new Customer());
+Console.Error.WriteLine("STEP 27"); Console.Error.Flush();
+                Assert.True(checkout.doCheckout(20M, 0M, out var msg), msg);
+Console.Error.WriteLine("STEP 28"); Console.Error.Flush();
+
+                var ticketUid = checkout._currTicket.UId;
+Console.Error.WriteLine("STEP 29"); Console.Error.Flush();
+                using (var reader = DBHelper.GetReader("SELECT totalAmount, takeMoney, changeMoney, cashierId FROM ticket WHERE uId = @uid", new SQLiteParameter("@uid", ticketUid)))
+                {
+                    Assert.True(reader.Read());
+Console.Error.WriteLine("STEP 30"); Console.Error.Flush();
+                    Assert.Equal(12.50M, Convert.ToDecimal(reader["totalAmount"]));
+Console.Error.WriteLine("STEP 31"); Console.Error.Flush();
+                    Assert.Equal(20M, Convert.ToDecimal(reader["takeMoney"]));
+Console.Error.WriteLine("STEP 32"); Console.Error.Flush();
+                    Assert.Equal(7.50M, Convert.ToDecimal(reader["changeMoney"]));
+Console.Error.WriteLine("STEP 33"); Console.Error.Flush();
+                    Assert.Equal(11L, Convert.ToInt64(reader["cashierId"]));
+Console.Error.WriteLine("STEP 34"); Console.Error.Flush();
+                }
+                Assert.Equal("Cash 12.50", DBHelper.GetDataSet("SELECT payMethod, amount FROM ticketPayment WHERE ticketUId = @uid", new SQLiteParameter("@uid", ticketUid))
+                    .Rows.Cast<System.Data.DataRow>().Select(r => r["payMethod"] + " " + Convert.ToDecimal(r["amount"]).ToString("0.00")).Single());
+Console.Error.WriteLine("STEP 35"); Console.Error.Flush();
+                Assert.Equal("701 1", DBHelper.GetDataSet("SELECT productUId, quantity FROM ticketItem WHERE ticketUId = @uid", new SQLiteParameter("@uid", ticketUid))
+                    .Rows.Cast<System.Data.DataRow>().Select(r => r["productUId"] + " " + Convert.ToDecimal(r["quantity"]).ToString("0.###")).Single());
+Console.Error.WriteLine("STEP 36"); Console.Error.Flush();
+                Assert.Equal(9M, Convert.ToDecimal(DBHelper.GetDataSet("SELECT stock FROM product WHERE uId = 701").Rows[0]["stock"]));
+Console.Error.WriteLine("STEP 37"); Console.Error.Flush();
+            }
+        }
+
+        private static global::PosTouch.ucShopCart ucShopCart(frmMain screen)
+        {
+            return (global::PosTouch.ucShopCart)Field(screen, "ucShopCart");
+        }
+
+        private static System.Windows.Forms.Label Label(frmMain screen, string name)
+        {
+            return (System.Windows.Forms.Label)Field(screen, name);
+        }
+
+        private static object Field(object form, string name)
+        {
+            return form.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(form);
+        }
+
+        /// <summary>
+        /// The checkout screen frmMain opens for the cart (frmMain.CheckoutCart). Its layout hosts a WPF
+        /// view (ADPromotionView in an ElementHost), which Mono cannot create: the screen is taken without
+        /// its layout, and its checkout runs on the fields its own initializeField sets.
+        /// </summary>
+        private static frmCashier frmCashierOf(frmMain screen)
+        {
+            var checkout = (frmCashier)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(frmCashier));
+            checkout.initializeField();
+            return checkout;
+        }
+
+        /// <summary>
+        /// The store back end at the store-API seam: the cashier's sign-in is accepted, asking for no
+        /// licence binding.
+        /// </summary>
+        private class StoreServer : RealProxy
+        {
+            public StoreServer() : base(typeof(IStoreApiServices)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object reply = null;
+                if (call.MethodName == "DoJavaApiRequest" && (string)call.Args[0] == "peltalin-api/api/auth/pad/cashier/signin/")
+                {
+                    reply = new CashierSignInApiResult { Status = PeltaLin.Domain.Objects.ResponseStatus.Success, NeedBindVipTypes = new int[0] };
+                }
+                return new ReturnMessage(reply, call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
