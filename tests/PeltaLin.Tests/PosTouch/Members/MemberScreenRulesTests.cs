@@ -15,6 +15,7 @@ namespace PeltaLin.Tests.PosTouch.Members
     using global::PosTouch.ViewModels.Customers;
     using global::PosTouch.ViewModels.Customers.RechargeCard;
     using global::PosTouch.ViewModels.CustomerDisplay;
+    using global::PosTouch.ViewModels.ShoppingCard;
 
     /// <summary>
     /// The rules PosTouch's member screens add, through their own code: the booking list's date range and edition
@@ -202,6 +203,58 @@ namespace PeltaLin.Tests.PosTouch.Members
             Assert.Equal("0", bare.ShowConsumeTimes);
             Assert.Equal("", bare.LastVisit);
             Assert.Empty(bare.FllowupGuiders);
+        }
+
+        [Fact]
+        public void GiftCouponSale_AddsEachCodeOnce_AndABatchTakesTheTypeOfItsBeginCode()
+        {
+            var batchQueries = new List<object[]>();
+            var coupons = new Recorder<ICouponServices>((name, args) =>
+            {
+                if (name == "GetShoppingCardCouponDto")
+                {
+                    var code = (string)args[0];
+                    args[1] = code.StartsWith("G") ? "" : "券号不存在";
+                    return code.StartsWith("G") ? new PromotionCouponDto { uid = 70, name = "Gift 50", promotionCouponCode = code, sellingPrice = 45m } : null;
+                }
+                batchQueries.Add(args);
+                args[4] = "";
+                return Enumerable.Range(1, 8).Select(i => new PromotionCouponDto { uid = 70, promotionCouponCode = "G" + i, sellingPrice = 45m }).ToList();
+            });
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (ICouponServices)coupons.GetTransparentProxy());
+            try
+            {
+                var sale = new PromotionCouponViewModel();
+                foreach (var code in new[] { "G1", " G2 ", "G1", "X9" })
+                {
+                    sale.Code = code;
+                    sale.SearchCommand.Execute(null);
+                }
+                Assert.Equal(new[] { "G1", "G2" }, sale.SinglePromotionCouponitems.Select(o => o.Code));
+                Assert.Equal("券号不存在", sale.Message);
+                Assert.Equal(90m, sale.TotalAmount);
+
+                sale.BatchCommand.Execute(null);
+                sale.CouponBegin = "G1";
+                sale.CouponEnd = "G8";
+                Assert.True(sale.SearchBatch());
+                Assert.Equal("Gift 50", sale.CouponText);
+                Assert.Equal(70L, batchQueries[0][0]);
+                Assert.Equal(0, batchQueries[0][3]);                  // only codes not sold yet
+                Assert.Equal(6, sale.Items.Count());                    // a page of six
+                Assert.True(sale.BatchHasNextPage);
+                sale.BatchNextPageCommand.Execute(null);
+                Assert.Equal(new[] { "G7", "G8" }, sale.Items.Select(o => o.Code));
+                Assert.Equal(360m, sale.TotalAmount);                 // the batch is what is sold now
+
+                sale.ShowShoppingCardListCommand.Execute(null);        // change the coupon type
+                Assert.Empty(sale.Items);
+                Assert.Equal("", sale.CouponText);
+            }
+            finally
+            {
+                InstanceFactory.Current.RemoveMap<ICouponServices>(null);
+            }
         }
 
         /// <summary>Answers every call of TService with answer(method name, arguments).</summary>
