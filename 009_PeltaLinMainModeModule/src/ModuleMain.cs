@@ -5,13 +5,10 @@ using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.PluginManage;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.SettingManage.CustomerDisplay;
 using PeltaLin.MainModeModule.Views;
 using PeltaLin.UIKit.Common;
-using PeltaLin.UIKit.Tools;
 using PeltaLin.UIKit;
 using PeltaLin.Core;
-using PeltaLin.Core.IOC;
 using PeltaLin.Domain;
 
 namespace PeltaLin.MainModeModule

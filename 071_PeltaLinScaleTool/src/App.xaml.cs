@@ -11,10 +11,6 @@ namespace PeltaLin.ScaleTool
     using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Domain.Services;
     using PeltaLin.Domain.Services.Implementations;
-    using PeltaLin.Domain.Services.ObneTo;
-    using PeltaLin.Domain.Services.ObneTo.Sync;
-    using PeltaLin.Domain.Services.ObneTo.Sync.Filters;
-    using PeltaLin.Domain.Services.ObneTo.Sync.Processors;
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
     using PeltaLin.PluginManage;
@@ -210,14 +206,14 @@ namespace PeltaLin.ScaleTool
             InstanceFactory.Current.MapSingleton<IScaleToolService>(new ScaleToolService());
 
             // 条码秤
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new AclasBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.金鹏良田));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new DahuaBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.大华));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new MTScaleBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.梅特勒托利多));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new OnePlusOneBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers._1_plus_1));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new RongTaBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.荣拓));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new BLSBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.BLS));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new TaiHangBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.台衡));
-            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new SiGangBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.思岗));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new AclasBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.Aclas));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new DahuaBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.DaHua));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new MTScaleBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.MTScale));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new OnePlusOneBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.OnePlusOne));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new RongTaBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.RongTa));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new BLSBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.MUABLS));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new TaiHangBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.TaiHang));
+            InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => { return new SiGangBarcodeScaleDevice(); }, this.GetBarcodeScaleDeviceKey(BarcodeScaleDeviceManufacturers.SiGang));
 
 
         }

@@ -149,6 +149,9 @@ namespace PeltaLin.Domain.Objects
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
         VersionDiscount = 114,
+        // Versions the scale tool (071) names.
+        Scale = 115,
+        餐百便利 = 116,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -159,5 +159,8 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
+
+        // Versions the scale tool (071) names.
+        社区生鲜 = 36005,
     }
 }

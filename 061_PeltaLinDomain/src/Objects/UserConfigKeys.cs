@@ -380,5 +380,8 @@ namespace PeltaLin.Domain.Objects
         POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
         产品是否开启直营退货模式 = 27008,
         CashierQueryRangeLimit = 27009,
+        // Members the scale tool (071) names.
+        ScaleTool_HasToGenerateBarcode = 36003,
+        ScaleTool_BarcodeType = 36004,
     }
 }

@@ -122,7 +122,7 @@ namespace PeltaLin.ScaleTool.Models
             // The feature applies only to these industry versions and only when the service
             // reports it enabled. The code itself is fetched either way, so prefixing in
             // GetBarcode depends only on the code being non-empty.
-            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.生鲜 || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
+            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.Fresh || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
             var identificationCode = identificationCodeService.GetIdentificationCode();
             // Five-character barcodes are accepted only when the identification code feature is
             // on. GetBarcode turns them into full barcodes by adding the code in front.
@@ -290,7 +290,7 @@ namespace PeltaLin.ScaleTool.Models
             selectStatement = selectStatement.LeftOuterJoin(new TableClause("product p"), "p.uId = s.productUid");
 
             var identificationCodeService = InstanceFactory.GetObject<IFreshIdentificationCodeService>();
-            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.生鲜 || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
+            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.Fresh || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
             var identificationCode = identificationCodeService.GetIdentificationCode();
 
             selectStatement = selectStatement.LeftOuterJoin(new TableClause("category c"), "c.uId = p.categoryUId");
@@ -414,7 +414,7 @@ namespace PeltaLin.ScaleTool.Models
             // The brand name must equal an enum description exactly. An unmatched or null brand
             // yields the default pair, which is mapped to UNKNOWN.
             var manufacturers = EnumExtensions.GetDescriptions<BarcodeScaleDeviceManufacturers>().FirstOrDefault(T => T.Value == row.GetValue<string>("brandName"));
-            BarcodeScaleDeviceManufacturers manufacturer = BarcodeScaleDeviceManufacturers.UNKNOWN;
+            BarcodeScaleDeviceManufacturers manufacturer = BarcodeScaleDeviceManufacturers.None;
             if (!manufacturers.Equals(default(KeyValuePair<BarcodeScaleDeviceManufacturers,string>)))
             {
                 manufacturer = manufacturers.Key;
@@ -442,7 +442,7 @@ namespace PeltaLin.ScaleTool.Models
         public List<ProductForBarcodeScaleDto> GetProductForBarcodeScaleDevice(long taskUid, bool isTSDiscountPrice = false)
         {
             var identificationCodeService = InstanceFactory.GetObject<IFreshIdentificationCodeService>();
-            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.生鲜 || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
+            bool isOpenIdentificationCode = (PosClientContext.IndustryVersion == IndustryVersion.Fresh || PosClientContext.IndustryVersion == IndustryVersion.餐百便利 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.社区生鲜) && identificationCodeService.IsOpenIdentificationCode();
             var identificationCode = identificationCodeService.GetIdentificationCode();
             var productForBarcodeScale = new List<ProductForBarcodeScaleDto>();
 

@@ -8,12 +8,12 @@ using PeltaLin.POSExternalDeviceServiceFramework.Scales;
 using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
 using PeltaLin.ScaleTool.ViewModels;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.Base;
 using PeltaLin.UIKit.ShortcutKey;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 
 namespace PeltaLin.ScaleTool.Views
 {

@@ -79,6 +79,10 @@ namespace PeltaLin.Domain.Objects
         ThreadData = PosDb,
         UserDb = PosDb,
         useMaster = PosDb,
-        PosBasicDB = PosDb
+        PosBasicDB = PosDb,
+        SyncDB = SyncDb,
+        LogDB = AppLog,
+        UpDownOrderDB = PosDb,
+        CheckoutSystem = PosDb
     }
 }

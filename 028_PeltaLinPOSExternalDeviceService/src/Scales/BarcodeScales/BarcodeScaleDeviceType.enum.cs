@@ -75,6 +75,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
         SiGsm110n = 9002,
         [EnumDescription("SM120", (int)BarcodeScaleDeviceManufacturers.SiGang)]
         SiGsm120 = 9003, 
+
+        // Members the scale tool (071) names.
+        UNKNOWN = 36000,
+        CqsMaidalA02S_01 = 36001,
+        CqsMaidalA02S_02 = 36002,
     }
 
 

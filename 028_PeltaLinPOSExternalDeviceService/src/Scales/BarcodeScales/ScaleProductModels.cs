@@ -14,6 +14,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
         public DateTime? productionDate { get; set; }
         public long shelfLife { get; set; }
         public int? isCounting { get; set; }
+        // Fields the scale tool (071) fills.
+        public decimal customerPrice { get; set; }
+        public string description { get; set; }
+        public string identificationCode { get; set; }
     }
 
     [Serializable]

@@ -9,7 +9,9 @@ namespace PeltaLin.ScaleTool.Models.Sync
     {
         public IEnumerable<string> FilterSyncEntitieNames { get { return new string[] { "SyncScaleSyncOrderTask" }; }}
 
-        public SyncState FilterInState { get { return SyncState.Warehouse; } }
+        public SyncState FilterInState { get { return SyncState.Received; } }
+
+        public SyncEntry SyncEntry { get; set; }
 
         /// <summary>
         /// Runs on the first sync, before rows are stored. Any task scheduled before today gets

@@ -20,12 +20,12 @@ namespace PeltaLin.ScaleTool.Models.Sync
                 var ret = new List<SyncMap>();
                 // All maps share one column schema read from the default database.
                 var columns = DBConnectionFactory.GetDatabaseSchema(Databases.Default, "Columns");
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncUser>("用户", columns, SyncGroupType.成员));
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncUserConfig>("用户全局配置", columns, SyncGroupType.成员));
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashier>("收银员", columns, SyncGroupType.成员));
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashierAuth>("收银员权限", columns, SyncGroupType.成员));
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashierExt>("收银扩展信息", columns, SyncGroupType.成员));
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncBarcodeDataFormat>("条码秤格式信息", columns, SyncGroupType.成员));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncUser>("用户", columns, SyncGroupType.Store_User_AccountSetting));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncUserConfig>("用户全局配置", columns, SyncGroupType.Store_User_AccountSetting));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashier>("收银员", columns, SyncGroupType.Store_User_AccountSetting));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashierAuth>("收银员权限", columns, SyncGroupType.Store_User_AccountSetting));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCashierExt>("收银扩展信息", columns, SyncGroupType.Store_User_AccountSetting));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncBarcodeDataFormat>("条码秤格式信息", columns, SyncGroupType.Store_User_AccountSetting));
 
                 ret.Add(SyncMap.Map<SyncProduct>("商品", columns));
                 // Maps the cloud field parentUid to the local column parentId.
@@ -36,14 +36,14 @@ namespace PeltaLin.ScaleTool.Models.Sync
                 ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncCate>("商品相关关联配置", columns));
                 ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncProductPresetPrice>("商品时价关联配置", columns));
 
-                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncPromotionProductDiscount>("打折与特价促销", columns, SyncGroupType.售价));
+                ret.Add(SyncMap.Map<cn.dalrerio.peltalin.sync.entity.SyncPromotionProductDiscount>("打折与特价促销", columns, SyncGroupType.Promotion));
 
                 // The scale rule, rule item, task and task item entities all go into the barcode
                 // scale group.
-                ret.Add(SyncMap.Map<SyncScaleRule>("条码秤设置", columns, SyncGroupType.条码秤));
-                ret.Add(SyncMap.Map<SyncScaleRuleItem>("条码秤设置关联商品分类标签", columns, SyncGroupType.条码秤));
-                ret.Add(SyncMap.Map<SyncScaleSyncOrderTask>("传秤任务单", columns, SyncGroupType.条码秤));
-                ret.Add(SyncMap.Map<SyncScaleSyncOrderTaskItem>("传秤任务单明细", columns, SyncGroupType.条码秤));
+                ret.Add(SyncMap.Map<SyncScaleRule>("条码秤设置", columns, SyncGroupType.ScaleToolInfo));
+                ret.Add(SyncMap.Map<SyncScaleRuleItem>("条码秤设置关联商品分类标签", columns, SyncGroupType.ScaleToolInfo));
+                ret.Add(SyncMap.Map<SyncScaleSyncOrderTask>("传秤任务单", columns, SyncGroupType.ScaleToolInfo));
+                ret.Add(SyncMap.Map<SyncScaleSyncOrderTaskItem>("传秤任务单明细", columns, SyncGroupType.ScaleToolInfo));
 
                 syncMaps = ret;
             }
