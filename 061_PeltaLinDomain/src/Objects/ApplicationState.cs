@@ -6,6 +6,7 @@ namespace PeltaLin.Domain.Objects {
         /// </summary>
         ApplicationInitialize = -1,//应用未初始化
         ApplicationInitialized = 0,//应用初始化完成
+        Initialized = ApplicationInitialized,
         ApplicationLoadWithCashierLogin = 1,//如果未登陆账户：设置应用启动状态为【启动时直接登陆收银员】，且没有登录收银员员账户
         CashierLogin, // 收银员正在登陆
         AfterCashierLogin,//成功登陆收银员账户

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using FenlaTra.Entity;
-using PeltaLin.Domain.Objects.Notification;
 using System;
 using System.Collections.Generic;
 

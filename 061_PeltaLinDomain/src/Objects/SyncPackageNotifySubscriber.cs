@@ -7,7 +7,6 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using FenlaTra.Entity;
-using PeltaLin.Domain.Objects.Notification;
 using System;
 using System.Collections.Generic;
 using System.Linq;

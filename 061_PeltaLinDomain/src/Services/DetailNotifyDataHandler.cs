@@ -8,7 +8,6 @@ using PeltaLin.Core;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Notification;
 using PeltaLin.Infrastructure.Data;
 
 namespace PeltaLin.Domain.Services

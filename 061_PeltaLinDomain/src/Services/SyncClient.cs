@@ -2,7 +2,6 @@ namespace PeltaLin.Domain.Services
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using NotifyMessageDetail = PeltaLin.Domain.Objects.Notification.NotifyMessageDetail;
     using PeltaLin.Infrastructure.Data.Log;
     using FenlaTra.Entity;
     using System;
