@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.SelfService;
+using SelfServiceOrder = PeltaLin.Domain.Objects.SelfService.SelfServiceOrder;
 
 namespace PeltaLin.Domain.Repositories
 {

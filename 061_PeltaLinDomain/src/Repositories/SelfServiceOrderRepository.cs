@@ -11,6 +11,10 @@ using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.SelfService;
+using SelfServiceOrder = PeltaLin.Domain.Objects.SelfService.SelfServiceOrder;
+using SelfServiceOrderItem = PeltaLin.Domain.Objects.SelfService.SelfServiceOrderItem;
+using SelfServiceOrderItemAttribute = PeltaLin.Domain.Objects.SelfService.SelfServiceOrderItemAttribute;
+using SelfServiceOrderPayInfo = PeltaLin.Domain.Objects.SelfService.SelfServiceOrderPayInfo;
 
 namespace PeltaLin.Domain.Repositories
 {

@@ -1,5 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.SelfService;
+using SelfServiceOrder = PeltaLin.Domain.Objects.SelfService.SelfServiceOrder;
 using System.Collections.Generic;
 
 namespace PeltaLin.Domain.Services
