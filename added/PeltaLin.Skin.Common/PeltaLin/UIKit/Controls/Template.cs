@@ -4,7 +4,8 @@ namespace PeltaLin.UIKit.Controls
 {
     /// <summary>
     /// Anchor type of UIKit's ComponentResourceKeys (DefaultStyle, DefaultMessageBoxStyles) and the
-    /// key of the title-bar-less WindowEx style.
+    /// key of the title-bar-less WindowEx style. It sits in PeltaLin.Skin.Common, so WPF looks the keys
+    /// up in this assembly's theme dictionary (Themes/Generic.xaml and the Styles it merges).
     /// </summary>
     public static class Template
     {
