@@ -48,6 +48,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// </summary>
         Ticket58 = 0,
         Ticket80 = 1,
-        Ticket110 = 2
+        Ticket110 = 2,
+        D58 = Ticket58,
+        D80 = Ticket80,
+        Z110 = Ticket110,
+        /// <summary>
+        /// The normal paper width, 80 mm.
+        /// </summary>
+        PrintSizeNormal = Ticket80
     }
 }

@@ -200,7 +200,7 @@ namespace PosTouch.P
                 context += "* " + Package.Name;
                 if(!fieldArgs.HasValue("hidePrice"))
                 {
-                    context += "(套餐价：" + (Package?.SellPrice.ToString("N2") ?? "未设置") + ")";
+                    context += "(套餐价：" + (Package?.SellPrice?.ToString("N2") ?? "未设置") + ")";
                 }
                 // A missing Qty prints as ×1.
                 context += "×" + (Package?.Qty ?? 1);

@@ -255,7 +255,7 @@ namespace PosTouch.P
                     args.SetCacheValue("packageUId", PackageUid);
                     val += "* " + Package.Name;
                     if (!fieldArgs.HasValue("hidePrice"))
-                        val += "(套餐价：" + (Package?.SellPrice.ToString("N2") ?? "未设置") + ")";
+                        val += "(套餐价：" + (Package?.SellPrice?.ToString("N2") ?? "未设置") + ")";
                     val += "×" + (Package?.Qty ?? 1);
                     args.SetCacheValue("isg", true);
                 }

@@ -12,6 +12,8 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using static PeltaLin.Domain.Objects.Ticket;
 using PendingOrderRefundItem = PeltaLin.Domain.Objects.PendingOrderRefundItem;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using ProductAttribute = PeltaLin.Domain.Objects.ProductAttribute;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Helpers;
 using PeltaLin.HostExtension.Objects;
@@ -62,7 +64,7 @@ namespace PosTouch.P
 
         public override PrintAction DefaultPrintAction
         {
-            get { return PrintAction.PreOrder; }
+            get { return PrintAction.PreOrderTicket; }
         }
 
         public override string PrintTaskWebOrderNo
@@ -1500,7 +1502,7 @@ namespace PosTouch.P
                                         itemContent += "- - - - - - - - - - - - - - - -\n";
                                     }
                                     groupBatchNo = item.PackageUid;
-                                    itemContent = itemContent + "* " + item.Package.Name + "(套餐价：" + (item.Package?.SellPrice.ToString("N2") ?? "未设置") + ")×" + (item.Package?.Qty ?? 1) + "\n";
+                                    itemContent = itemContent + "* " + item.Package.Name + "(套餐价：" + (item.Package?.SellPrice?.ToString("N2") ?? "未设置") + ")×" + (item.Package?.Qty ?? 1) + "\n";
                                     isAppendSplitLin = true;
                                     isPackageHeader = true;
                                 }

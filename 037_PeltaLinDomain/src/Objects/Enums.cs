@@ -1895,6 +1895,38 @@ namespace PeltaLin.Domain.Objects
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
         /// <summary>
+        /// 主机服务运行状态（"1" 运行中）
+        /// </summary>
+        HostServiceStatus = 41002,
+        /// <summary>
+        /// 主机本地状态
+        /// </summary>
+        HostLocalStatus = 41003,
+        /// <summary>
+        /// 小票打印机纸宽
+        /// </summary>
+        TicketsPrinterSize = 41004,
+        /// <summary>
+        /// 点单页打印标签
+        /// </summary>
+        LabelPrintInOrderPage = 41005,
+        /// <summary>
+        /// 挂单页打印标签
+        /// </summary>
+        LabelPrintInPendingOrderPage = 41006,
+        /// <summary>
+        /// 退菜打印压桌单（"1" 打印）
+        /// </summary>
+        MinusQtyItemPrintStatus = 41007,
+        /// <summary>
+        /// 开启剪切板识别
+        /// </summary>
+        开启剪切板识别 = 41008,
+        /// <summary>
+        /// 厨打总控打印机地址
+        /// </summary>
+        KitchenSummaryPrinter = 41009,
+        /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>
         helpOrderReceiver = 41001,

@@ -483,5 +483,15 @@ namespace PeltaLin.Domain.Objects
         /// 招财设置的总价
         /// </summary>
         public decimal? RequestOrderAmount { get; set; }
+
+        /// <summary>
+        /// 厨打只打印分类
+        /// </summary>
+        public bool IsPrintOnlyCategory { get; set; }
+
+        /// <summary>
+        /// 待下厨、已下厨分类打（分类名与菜品状态）
+        /// </summary>
+        public string CategoryNamesWithDishesStatus { get; set; }
     }
 }

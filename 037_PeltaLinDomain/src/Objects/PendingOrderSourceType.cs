@@ -22,7 +22,15 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 网络订单
         /// </summary>
-        WebOrder = 4
+        WebOrder = 4,
+        /// <summary>
+        /// 冰湾网络订单
+        /// </summary>
+        BingWanWebOrder = 5,
+        /// <summary>
+        /// 联盟订单（来源单号为网店订单号）
+        /// </summary>
+        Alliance = 6
     }
 
 }

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.HostExtension;
 using PeltaLin.Infrastructure;
 using PosTouch;
+using ProductStock = PeltaLin.Domain.Objects.ProductStock;
 
 namespace PeltaLin.HostService.Services
 {

@@ -60,6 +60,11 @@ namespace PeltaLin.Domain.Objects
         public decimal SavingPrice { get; set; }
 
         /// <summary>
+        /// 单据标题（空时为“预结单”）
+        /// </summary>
+        public string Title { get; set; }
+
+        /// <summary>
         /// 支付方式
         /// </summary>
         public string Paymenthod { get; set; }

@@ -73,6 +73,16 @@ namespace PeltaLin.Domain.Objects
         /// 打印次数
         /// </summary>
         public int PrintNum { get; set; }
+
+        /// <summary>
+        /// 是否打印电子发票二维码（空时按云端设置）
+        /// </summary>
+        public bool? IsInvoicePrinter { get; set; }
+
+        /// <summary>
+        /// 外卖单是否打印电子发票二维码（空时按云端设置）
+        /// </summary>
+        public bool? IsInvoicePrinterWaiMai { get; set; }
     }
 
     /// <summary>

@@ -14,6 +14,36 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     public enum DataReportKey
     {
+        // Reports of the host service (PeltaLin.HostService).
+        /// <summary>
+        /// 主机服务启动
+        /// </summary>
+        PosHostService = 10141001,
+        /// <summary>
+        /// 主机服务运行时长
+        /// </summary>
+        Host_RunTimes = 10141002,
+        /// <summary>
+        /// 主机服务未处理异常
+        /// </summary>
+        APP_EXCEPTION = 10141003,
+        /// <summary>
+        /// 主机更新打印机设置
+        /// </summary>
+        UpdatePrinter = 10141004,
+        /// <summary>
+        /// 主机设备设置
+        /// </summary>
+        DeviceSetting = 10141005,
+        /// <summary>
+        /// 主机打印任务失败
+        /// </summary>
+        PrintTaskFailed = 10141006,
+        /// <summary>
+        /// 主机打印任务成功
+        /// </summary>
+        PrintTaskSuccessed = 10141007,
+
         #region Windows Platform Predefined Report Key
 
         /// <summary>

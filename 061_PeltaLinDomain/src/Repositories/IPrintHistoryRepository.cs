@@ -43,6 +43,11 @@ namespace PeltaLin.Domain.Repositories
 
         bool IgnoreAllFailedPrintHistory();
 
+        /// <summary>
+        /// The number of failed print tasks queued between the two times.
+        /// </summary>
+        int GetFailedTaskCount(DateTime beginDate, DateTime endDate);
+
         PrintHistory GetHistory(string id);
 
         List<PrintHistory> QueryList(int? state, DateTime? startTime, DateTime? endTime, int pageNo, int pageSize);

@@ -25,7 +25,7 @@ namespace PeltaLin.Domain.Services
         /// <param name="customrUid"></param>
         /// <param name="needFullInfo">0 需要基础信息、1 需要完整信息、-1 仅需要ui展示的基础信息无价格相关</param>
         /// <returns></returns>
-        CustomerFullInfoResult QueryCustomerByUid(long customrUid, int needFullInfo);
+        CustomerFullInfoResult QueryCustomerByUid(long customrUid, int needFullInfo = 0);
 
         /// <summary>
         /// 按uid查询会员信息

@@ -21,7 +21,7 @@ namespace PosTouch
     /// The till's print hub: one shared instance the screens and services hand their tickets to.
     /// Only the members callers use are here.
     /// </summary>
-    public class AppPrinter
+    public partial class AppPrinter
     {
         private static readonly AppPrinter current = new AppPrinter();
 

@@ -9,7 +9,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
     /// One print job, with its content, retry counters and result messages. It is created per
     /// adapter and reused across retries.
     /// </summary>
-    public class PrintTask
+    public partial class PrintTask
     {
         /// <summary>
         /// 每次重新请求状态的间隔

@@ -648,7 +648,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         }
     }
 
-    public static class PrinterRetryUtils
+    public static partial class PrinterRetryUtils
     {
         /// <summary>
         /// The result has the form "FullName,AssemblyName", followed by ";info" when the reader

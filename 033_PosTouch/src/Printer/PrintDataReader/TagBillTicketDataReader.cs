@@ -37,9 +37,9 @@ namespace PosTouch.Printer.PrintDataReader
             {
                 // A connected client printer decides by its own template; otherwise a locally
                 // stored bill template must exist.
-                if (IsHasClientPrint(PrintTemplateType.BillTemplate))
+                if (IsHasClientPrint(PrintTemplateType.Bill))
                 {
-                    return IsClientPrintHasNewTemplate(PrintTemplateType.BillTemplate, null);
+                    return IsClientPrintHasNewTemplate(PrintTemplateType.Bill, null);
                 }
                 return GetNewTemplate() != null;
             }
@@ -50,7 +50,7 @@ namespace PosTouch.Printer.PrintDataReader
             PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Ticket80;
             if (printTemplateSize != null)
             {
-                return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.BillTemplate, printTemplateSize.Value, null);
+                return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.Bill, printTemplateSize.Value);
             }
             return null;
         }
@@ -101,7 +101,7 @@ namespace PosTouch.Printer.PrintDataReader
 
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.BillTemplate;
+            return PrintTemplateType.Bill;
         }
 
         protected override void OnCheckTemplate(object model, ref string template)

@@ -160,7 +160,7 @@ namespace PeltaLin.HostService.Services.Print
                 {
                     if (item.ProductUid == SeatFeeUid)
                     {
-                        product = Product.BuildSeatFee(item.SystemPrice);
+                        product = Product.BuildSeatFee(item.SystemPrice, 0);
                         if (!string.IsNullOrEmpty(item.ProductName))
                             product.name = item.ProductName;
                     }
@@ -179,7 +179,7 @@ namespace PeltaLin.HostService.Services.Print
                         product.buyPrice = item.SellPrice;
                         product.sellPrice = item.SellPrice;
                         product.customerPrice = item.SellPrice;
-                        product.isPoint = (long)userOption.GetNotBarcodeProductPoint();
+                        product.isPoint = (int?)userOption.GetNotBarcodeProductPoint();
                     }
                 }
                 // Gross amount before discounts, e.g. 2 x 15.00 plus 3.00 of attribute prices

@@ -75,7 +75,7 @@ namespace PeltaLin.HostService.Services.Print
             // Web order number is optional; it stays null when the request has no ticket data.
             invoiceTemplate.WebOrderNo = model.ClientPrintData.TicketData?.Ticket?.WebOrderNO;
 
-            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.CashierInvoice, invoiceTemplate, new InvoiceDataReader());
+            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.InvoiceTicket, invoiceTemplate, new InvoiceDataReader());
         }
     }
 }

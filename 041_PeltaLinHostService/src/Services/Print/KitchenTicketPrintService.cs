@@ -32,6 +32,11 @@ using System.Text;
 using Ticket = PeltaLin.Domain.Objects.Ticket;
 using KitchenTicketController = PosTouch.P.KitchenTicketController;
 using UserOption = PeltaLin.Domain.Objects.UserOption;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using NetPrinter = PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.NetPrinter;
+using DataReportKey = PeltaLin.Domain.Objects.DataReportKey;
+using NormalTemplateConverter = PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.TemplateConverter.NormalTemplateConverter;
 using System.Threading;
 using PosTouch._Common.Printer.PrintDataReader.KitchenTicket;
 using System.Net.Security;
@@ -197,7 +202,7 @@ namespace PeltaLin.HostService.Services.Print
             {
                 // For tag tickets, when the adapter id no longer matches, the printer is found
                 // again by the network address of the user printer stored on the document.
-                if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.TagTicket)
+                if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTag)
                 {
                     if(task.PrintDocument != null && task.PrintDocument.CommonProperty != null && task.PrintDocument.CommonProperty.DeviceId != null)
                     {
@@ -234,10 +239,10 @@ namespace PeltaLin.HostService.Services.Print
 
                     // Local-mode documents are added through the data-reader path and return at
                     // once, so the row check and state reset below never apply to them.
-                    if (sourceData.PrintMode == PrintModeEnum.ByLocal)
+                    if (sourceData.PrintMode == PrintModeEnum.DrivePrint)
                     {
                         var t = new TemplateDriveProcessor();
-                        if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.TagTicket)
+                        if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTag)
                         {
                             // Tag tickets use drive printing and must use the print size saved in
                             // the model; other actions use the reader as it is.
@@ -279,7 +284,7 @@ namespace PeltaLin.HostService.Services.Print
 
             // The retry counter and the main-data flag are reset so that the queue treats the task
             // as a fresh send instead of a spent retry.
-            task.State = PrintState.RePrint;
+            task.State = PrintState.Retry;
             task.RetryTimes = 0;
             task.IsMainDataSent = false;
             // The task is pinned to the single resolved adapter rather than being routed again
@@ -347,7 +352,7 @@ namespace PeltaLin.HostService.Services.Print
                     using (var displayController = new KitchenDisplayController())
                     {
                         displayController.AddToKitchenPrint(ticketPrintData.Ticket, ticketPrintData.Items,
-                            ticketPrintData.Flag == (int)KitchenPrintFlag.Delete ? KitchenOrderState.CleanupOrder : KitchenOrderState.Confrim, ticketPrintData.SocketOrder);
+                            ticketPrintData.Flag == (int)KitchenPrintFlag.Delete ? KitchenOrderState.Delete : KitchenOrderState.Normal, ticketPrintData.SocketOrder);
                     }
                 }
                 HostKitchenPrintLogger.Info(LocalizeExtensions.Localize("使用分机上传单据数据打印结束"));
@@ -470,13 +475,13 @@ namespace PeltaLin.HostService.Services.Print
                     {
                         //1、更换
                         if (changeTableInfo.isCleanPreOrder)
-                            DoKitchenDisplay(changeTableInfo.OldPendingOrderExtend, KitchenOrderState.CleanupOrder, "",
+                            DoKitchenDisplay(changeTableInfo.OldPendingOrderExtend, KitchenOrderState.Delete, "",
                                              (changeTableInfo.OldPendingOrderExtend.Items == null || changeTableInfo.OldPendingOrderExtend.Items.Count() == 0) ? printData.ProductItems : null);
                         else
-                            DoKitchenDisplay(changeTableInfo.OldPendingOrderExtend, KitchenOrderState.UpdateTable, "",
+                            DoKitchenDisplay(changeTableInfo.OldPendingOrderExtend, KitchenOrderState.ChangeTable, "",
                                              changeTableInfo.ModifyItems);
                         //2、修改目标台
-                        DoKitchenDisplay(changeTableInfo.NewPendingOrderExtend, KitchenOrderState.Confrim, "",
+                        DoKitchenDisplay(changeTableInfo.NewPendingOrderExtend, KitchenOrderState.Normal, "",
                                          printData.ProductItems);
                     }
                     else
@@ -518,7 +523,7 @@ namespace PeltaLin.HostService.Services.Print
                 if (isNeedUpdateDelayedState)
                 {
                     //延后制作是KDS单独发送处理
-                    var delayItems = pendingItems.Where(T => T.DishesStatus == DishesStatus.Delay);
+                    var delayItems = pendingItems.Where(T => T.DishesStatus == DishesStatus.DelayedProduction);
                     if (delayItems != null && delayItems.Count() > 0)
                     {
                         kController.AddToKitchenPrint(pendingOrderExtend.Order, delayItems.ToList(), KitchenOrderState.DelayedProduction, tableInfo);
@@ -678,7 +683,7 @@ namespace PeltaLin.HostService.Services.Print
             var userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
             // A saved template for the network printer's size takes priority; the template stored
             // in the user options is used otherwise.
-            var printTemplateConvert = userOptionRepository.GetNewTemplate(PrintPrinterType.Network, PrintTemplateType.KitchenTicket, GetTemplateSize(model.UserPrinter.GetPrintSize()));
+            var printTemplateConvert = userOptionRepository.GetNewTemplate(PrintPrinterType.Command, PrintTemplateType.KitchenTicket, GetTemplateSize(model.UserPrinter.GetPrintSize()));
             if (printTemplateConvert != null)
             {
                 template = NormalTemplateConverter.ConvertTemplate(printTemplateConvert.JsonData);
@@ -707,13 +712,13 @@ namespace PeltaLin.HostService.Services.Print
             switch (printerSize)
             {
                 case 0:
-                    return PrintTemplateSize.Big58;
+                    return PrintTemplateSize.Ticket58;
                 case 1:
-                    return PrintTemplateSize.Normal;
+                    return PrintTemplateSize.Ticket80;
                 case 2:
-                    return PrintTemplateSize.Z110;
+                    return PrintTemplateSize.Ticket110;
                 default:
-                    return PrintTemplateSize.Normal;
+                    return PrintTemplateSize.Ticket80;
             }
         }
 
@@ -758,7 +763,7 @@ namespace PeltaLin.HostService.Services.Print
                         if (!printType.HasValue)
                             printType = userPrint.PrintType;
                         // Detail printers print each item on its own ticket.
-                        if (printType == (int)PrintType.HostKitchenDetail)
+                        if (printType == (int)WaiMaiPreCheckoutPrintType.OneItemOneTicket)
                         {
                             foreach (var item in printItems)
                             {
@@ -822,7 +827,7 @@ namespace PeltaLin.HostService.Services.Print
             var result = new UserPrinter();
             result.Name = "厨打总控";
             result.Address = ipAddress;
-            result.PrintType = (int)PrintType.HostKitchen;
+            result.PrintType = (int)ObjectsEnums.PrintType.PrintMethodAllType;
             result.PrintSize = GetSummaryPrinterSize();
             return result;
         }
@@ -831,7 +836,7 @@ namespace PeltaLin.HostService.Services.Print
         private int GetSummaryPrinterSize()
         {
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
-            var result = userConfigRepository.GetValue(UserConfigKeys.SummaryPrintTemplate, "1");
+            var result = userConfigRepository.GetValue(UserConfigKeys.VKPrintPaper_new, "1");
             // The default "1" selects the normal template size in GetTemplateSize.
             return int.Parse(result);
         }

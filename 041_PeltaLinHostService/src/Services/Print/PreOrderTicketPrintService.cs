@@ -5,6 +5,9 @@ using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostService.ViewModels;
+using JsonHelper = PeltaLin.Infrastructure.Data.JsonHelper;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
@@ -231,7 +234,7 @@ namespace PeltaLin.HostService.Services.Print
             // The newer tag template and the older ticket path take different print calls on the
             // shared app printer.
             if (TagPreOrderTicketDataReader.HasNewTemplate) //新版面单
-                AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.PrintPreOrder, preOrderTemp,
+                AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.PreOrderTicket, preOrderTemp,
                                                         new TagPreOrderTicketDataReader());
             else
                 AppPrinter.getAppPrinter().AddTicketItem(string.Empty, preOrderTemp);

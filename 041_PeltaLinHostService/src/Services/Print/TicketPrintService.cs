@@ -17,6 +17,7 @@ using PeltaLin.Infrastructure.Data.Log;
 using log4net;
 using PeltaLin.Infrastructure;
 using System.Threading;
+using JsonHelper = PeltaLin.Infrastructure.Data.JsonHelper;
 
 namespace PeltaLin.HostService.Services.Print
 {

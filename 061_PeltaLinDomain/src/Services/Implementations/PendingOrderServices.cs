@@ -205,13 +205,13 @@ namespace PeltaLin.Domain.Services.Implementations
             return posItem;
         }
 
-        private List<Objects.ProductAttribute> GetAttributes(List<HostExtension.Objects.ProductAttribute> attributes)
+        private List<Objects.ProductAttribute> GetAttributes(List<Objects.ProductAttribute> attributes)
         {
             // Returns null, not an empty list, when there are no attributes.
             if (attributes == null || attributes.Count == 0) return null;
 
             List<Objects.ProductAttribute> attributesExtend = new List<Objects.ProductAttribute>();
-            foreach (HostExtension.Objects.ProductAttribute attribute in attributes)
+            foreach (Objects.ProductAttribute attribute in attributes)
             {
                 attributesExtend.Add(new Objects.ProductAttribute
                 {

@@ -102,6 +102,30 @@ namespace PeltaLin.Domain.Objects
         }
         private static string applicationFullVersion;
 
+        /// <summary>
+        /// The entry program's version packed in one number, as ClientContext packs it (major,
+        /// minor in the top byte, build, revision) unless set.
+        /// </summary>
+        public static int ApplicationIntVersion
+        {
+            get
+            {
+                if (applicationIntVersion.HasValue)
+                {
+                    return applicationIntVersion.Value;
+                }
+                var version = EntryVersion();
+                return version == null ? 0 : version.Major | version.Minor << 24 | version.Build << 16 | version.Revision << 8;
+            }
+            set { applicationIntVersion = value; }
+        }
+        private static int? applicationIntVersion;
+
+        /// <summary>
+        /// Number format of money amounts on printed slips.
+        /// </summary>
+        public static string MoneyFormatString { get; set; } = "0.00";
+
         public static bool UseTestMode { get; set; }
         public static bool UseOemMode { get; set; }
         public static bool UseFreeTrialMode { get; set; }
