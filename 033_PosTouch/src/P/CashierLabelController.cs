@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using PeltaLin.Domain;
-using PeltaLin.Domain.CloudStorageEngine;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -40,7 +38,7 @@ namespace PosTouch.P
             // barcode printer setting is "1" and smart device printing is off.
             var labelDriveLabels = new List<string>();
             var systemSettingRepository =
-                    ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
+                    ObjectsContainer.GetObject<ISystemSettingRepository>(false);
 
             // The caller's table text wins. Otherwise the label shows the area name, a space and
             // the table name. If no area is found, the result starts with a space.
@@ -51,7 +49,7 @@ namespace PosTouch.P
             }
             else
             {
-                tableName = ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>(throwExceptionIfNotExists: false).GetByUid(table.RestaurantAreaUId)?.Name + " " +
+                tableName = ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>(false).GetByUid(table.RestaurantAreaUId)?.Name + " " +
                       table.Name;
             }
             // With smart device printing on, this method always takes the first branch. The driver
@@ -135,11 +133,11 @@ namespace PosTouch.P
                 }
             }
 
-            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
+            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
             // Read as a raw string and compared to "1" later. A missing setting defaults to "" and
             // turns the driver path off.
             var labelDrivePrinter = systemSettingRepository.GetValue(SystemSettingKey.IsBarcodePrinterSet, "");
-            var ticketPaymentList = ObjectsContainer.GetObject<ITicketPaymentRepository>(throwExceptionIfNotExists: false).GetTicketPaymentsByTicketUId(ticket.UId);
+            var ticketPaymentList = ObjectsContainer.GetObject<ITicketPaymentRepository>(false).GetTicketPaymentsByTicketUId(ticket.UId);
             // Every payment method of the ticket, joined with commas. Two payments give text such
             // as "A,B". With no payments the result is empty.
             var payMethod = string.Join(",", ticketPaymentList.Select(t => t.PayMethod).ToArray());
@@ -252,15 +250,15 @@ namespace PosTouch.P
             // The number of labels to print for this line. The loop below counts it down.
             decimal qty = item.Quantity; //数量
             var time = DateTime.Now; //时间
-            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
-            var productRepository = ObjectsContainer.GetObject<IProductRepository>(throwExceptionIfNotExists: false);
-            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(throwExceptionIfNotExists: false);
+            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>(false);
+            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(false);
             //标签打印模板
             var templateTypeVal = systemSettingRepository.GetValue(SystemSettingKey.BarcodePrintTemplate, "0");
             var labelTemplate = labelTemplateRepository.GetLablePrintingTemplate(Convert.ToInt64(templateTypeVal));
             // Weighed products count only in the agricultural industry or the medicine-health
             // secondary industry. Elsewhere they are labelled per unit like any other product.
-            var isWeighProduct = (PosClientContext.IndustryVersion == IndustryVersion.IndustryForAgricuturalProducts
+            var isWeighProduct = (PosClientContext.IndustryVersion == IndustryVersion.Agricultural
                 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.SecondIndustryForMedicineHealth)
                                  && productRepository.IsWeighProduct(item.ProductUId);
             // Starts at -1 so the first loop pass makes it 0. The first label then carries the
@@ -445,8 +443,8 @@ namespace PosTouch.P
             String attribute1 = "";
             long guId = 0;
             var _productRepository =
-                ObjectsContainer.GetObject<IProductRepository>(throwExceptionIfNotExists: false);
-            var isWeighProduct = (PosClientContext.IndustryVersion == IndustryVersion.IndustryForAgricuturalProducts
+                ObjectsContainer.GetObject<IProductRepository>(false);
+            var isWeighProduct = (PosClientContext.IndustryVersion == IndustryVersion.Agricultural
                 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.SecondIndustryForMedicineHealth)
                                  && _productRepository.IsWeighProduct(item.ProductUId);
 
@@ -468,8 +466,8 @@ namespace PosTouch.P
             decimal discount = (item.Price == 0 ? 100 : AppConvert.ToDecimal((item.PromotionalPrice / item.Price) * 100));
             decimal attrPrice = item.AdditionalPrice ?? 0;
             var category = CategoryManager.GetCategoryByBarcode(item.BelongProduct?.barcode);
-            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
-            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(throwExceptionIfNotExists: false);
+            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(false);
             //标签打印模板
             var templateTypeVal = systemSettingRepository.GetValue(SystemSettingKey.BarcodePrintTemplate, "0");
             var labelTemplate = labelTemplateRepository.GetLablePrintingTemplate(Convert.ToInt64(templateTypeVal));
@@ -486,7 +484,7 @@ namespace PosTouch.P
                         Attribute3 = item.BelongProduct.attribute3,
                         Attribute6 = item.BelongProduct.attribute6,
                         Attribute4 = item.BelongProduct.attribute4,
-                        SellPrice2 = item.BelongProduct.sellPrice2,
+                        SellPrice2 = item.BelongProduct.sellPrice2 ?? 0,
                         ProductDescription = item.BelongProduct?.description,
                         ProductFlavor =
                             item.Tags?.Count > 0
@@ -571,7 +569,7 @@ namespace PosTouch.P
                         Attribute2 = item.BelongProduct.attribute2,
                         Attribute3 = item.BelongProduct.attribute3,
                         Attribute6 = item.BelongProduct.attribute6,
-                        SellPrice2 = item.BelongProduct.sellPrice2,
+                        SellPrice2 = item.BelongProduct.sellPrice2 ?? 0,
                         ProductFlavor =
                             item.Tags?.Count > 0
                                 ? string.Join(",",
@@ -648,7 +646,7 @@ namespace PosTouch.P
                             Attribute3 = item.BelongProduct.attribute3,
                             Attribute6 = item.BelongProduct.attribute6,
                             Attribute4 = item.BelongProduct.attribute4,
-                            SellPrice2 = item.BelongProduct.sellPrice2,
+                            SellPrice2 = item.BelongProduct.sellPrice2 ?? 0,
                             ProductDescription = item.BelongProduct?.description,
                             ProductFlavor =
                                 item.Tags?.Count > 0
@@ -729,7 +727,7 @@ namespace PosTouch.P
                             Attribute2 = item.BelongProduct.attribute2,
                             Attribute3 = item.BelongProduct.attribute3,
                             Attribute6 = item.BelongProduct.attribute6,
-                            SellPrice2 = item.BelongProduct.sellPrice2,
+                            SellPrice2 = item.BelongProduct.sellPrice2 ?? 0,
                             ProductFlavor =
                                 item.Tags?.Count > 0
                                     ? string.Join(",", item.Tags.Select(t => t.attributeName + (t.quantity > 1 ? "x" + t.quantity : "")))
@@ -837,9 +835,9 @@ namespace PosTouch.P
             {
                 guId =item.UId;
             }
-            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
-            var productRepository = ObjectsContainer.GetObject<IProductRepository>(throwExceptionIfNotExists: false);
-            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(throwExceptionIfNotExists: false);
+            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>(false);
+            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(false);
             //标签打印模板
             var templateTypeVal = systemSettingRepository.GetValue(SystemSettingKey.BarcodePrintTemplate, "0");
             var labelTemplate = labelTemplateRepository.GetLablePrintingTemplate(Convert.ToInt64(templateTypeVal));
@@ -1061,9 +1059,9 @@ namespace PosTouch.P
             {
                 PrintType = default(PrintTypeEnum), FileName = "cashierLabel.dpt"
             };
-            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(throwExceptionIfNotExists: false);
-            var productRepository = ObjectsContainer.GetObject<IProductRepository>(throwExceptionIfNotExists: false);
-            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(throwExceptionIfNotExists: false);
+            var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>(false);
+            var labelTemplateRepository = ObjectsContainer.GetObject<ILabelPrintingTemplateRepository>(false);
             //标签打印模板
             var templateTypeVal = systemSettingRepository.GetValue(SystemSettingKey.BarcodePrintTemplate, "0");
             var labelTemplate = labelTemplateRepository.GetLablePrintingTemplate(Convert.ToInt64(templateTypeVal));

@@ -1927,6 +1927,30 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         KitchenSummaryPrinter = 41009,
         /// <summary>
+        /// 收银标签模板（标签模板Uid）
+        /// </summary>
+        BarcodePrintTemplate = 41010,
+        /// <summary>
+        /// 收银标签合并打印（"1" 同一商品只打一张）
+        /// </summary>
+        IsBarcodeMergePrint = 41011,
+        /// <summary>
+        /// 收银标签由智能设备打印（"1" 是）
+        /// </summary>
+        IsApplySmartDevicePrint = 41012,
+        /// <summary>
+        /// 收银标签驱动打印（"1" 是）
+        /// </summary>
+        IsBarcodePrinterSet = 41013,
+        /// <summary>
+        /// 收银标签GDI打印（"1" 是）
+        /// </summary>
+        IsCashierPrintV2 = 41014,
+        /// <summary>
+        /// 外卖单（openApi）打印开票链接（"1" 打印）
+        /// </summary>
+        __胖哒 = 41015,
+        /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>
         helpOrderReceiver = 41001,

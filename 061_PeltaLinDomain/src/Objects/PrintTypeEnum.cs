@@ -7,6 +7,7 @@ namespace PeltaLin.Domain.Objects
     public enum PrintTypeEnum
     {
         Drive = 0,//非POS方式指令打印
+        Temporary = 8,//临时指令模板（收银标签）
         Instruction = 1, //POS方式指令打印
         PRINT = 2,
         PREVIEW = 3,

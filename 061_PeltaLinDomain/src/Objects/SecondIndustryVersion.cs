@@ -8,6 +8,10 @@ namespace PeltaLin.Domain.Objects
     public enum SecondIndustryVersion
     {
         /// <summary>
+        /// 医药健康（称重商品按重量打印标签）
+        /// </summary>
+        SecondIndustryForMedicineHealth = 41001,
+        /// <summary>
         /// 默认,全部
         /// </summary>
         All = -1,

@@ -7,6 +7,10 @@ namespace PeltaLin.Domain.Objects
   public enum UserConfigKeys
   {
     /// <summary>
+    /// 收银标签只打印绑定的商品（"1" 是）
+    /// </summary>
+    OnlyPrintBondedProduct = 41001,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>

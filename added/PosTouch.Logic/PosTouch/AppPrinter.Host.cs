@@ -36,6 +36,26 @@ namespace PosTouch
         public bool IsTagPrintStarted => tagPrintStarted && !exited;
 
         /// <summary>
+        /// Whether a label printer is set in the settings (its network address, USB device, device
+        /// path or serial port), as the tag printer reaches it.
+        /// </summary>
+        public static bool IsLabelPrinter
+        {
+            get
+            {
+                var settings = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
+                if (settings == null)
+                {
+                    return false;
+                }
+                return !string.IsNullOrEmpty(settings.GetValue(SystemSettingKey.LabelPrinterIP, ""))
+                    || !string.IsNullOrEmpty(settings.GetValue(SystemSettingKey.LabelPrinterUSB, ""))
+                    || !string.IsNullOrEmpty(settings.GetValue(SystemSettingKey.LabelPrinterDeviceFullPath, ""))
+                    || !string.IsNullOrEmpty(settings.GetValue(SystemSettingKey.LabelPrinterSerialPort, ""));
+            }
+        }
+
+        /// <summary>
         /// Starts ticket printing: the ticket printers of the settings are looked up; with
         /// <paramref name="needRemind"/> a missing ticket printer is shown to the user, else logged.
         /// </summary>

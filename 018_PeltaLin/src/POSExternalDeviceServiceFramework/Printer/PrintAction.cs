@@ -57,5 +57,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         Print,
         PrintTag,
         TicketPrint,
+        /// <summary>
+        /// 文本标签打印（收银标签）
+        /// </summary>
+        PrintText,
     }
 }

@@ -62,5 +62,6 @@ namespace PosTouch.P
         public IEnumerable<ProductAttribute> ProductAttributes { get; set; }
         public long? OrderItemId { get; set; }
         public string OrderRemark { get; set; }
+        public string Category { get; set; }
     }
 }
