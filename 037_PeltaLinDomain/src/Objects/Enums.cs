@@ -2015,6 +2015,37 @@ namespace PeltaLin.Domain.Objects
         OpenPrintCustomDataDisplay,
         IsCloudPrintTicketSwitch,
         BackHomeCloudPrintTickPrintDevice,
+        CashierHasCardIdSearch = 33017,
+        CanCheckMemberCodeOnlyByCard = 33018,
+        CardServerLoopReading = 33019,
+        当小票打印为空时不打印会员卡号 = 33020,
+        MScan,
+        AddProductAndPop,
+
+        // Members the ticket module (063) names.
+        AlertWhenTheKitchenTicketIsEdited = 27001,
+        BookingCenterFirUsed = 27002,
+        DisableBackSearchSellBill = 27003,
+        EmbedKeyboardStatus = 27004,
+        EnableMagneticReader = 27005,
+        EnablePastCloudDataAutoSearch = 27006,
+        IsRefundPrintKitchenReceipt = 27007,
+        POSCardReaderType = 27008,
+        RetrieveXHRecord = 27009,
+        ShowQueryCompanyCompletedTicket = 27010,
+        UnionPayOperIdSetting = 27011,
+        UnionPayPosIdSetting = 27012,
+        triggerSteps = 27013,
+        操作员编号 = 27014,
+        是否为零售系统 = 27015,
+        禁止查询日期 = 27016,
+        终端编号 = 27017,
+        默认退货厨打 = 27018,
+        Enhanceroductlist = 27019,
+        Enhanceroductlistorpricecolumn = 27020,
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        Sys_CustomDisplay_DisplayWeight = 27021,
     }
 
     /// <summary> 餐桌状态枚举

@@ -58,6 +58,7 @@ namespace PeltaLin.Domain.Events
         TakeDeposit,
         AddDeposit,
         Repayment,
+        ShoppingCardSelector,
     }
 
     /// <summary>
@@ -110,6 +111,9 @@ namespace PeltaLin.Domain.Events
         Default,
         Update,
         Clear,
+
+        // Actions the payment pages raise.
+        Hide,
     }
 
     public enum EventOperateType

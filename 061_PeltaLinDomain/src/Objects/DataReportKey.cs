@@ -1490,6 +1490,13 @@ namespace PeltaLin.Domain.Objects
         PrintDetailFailed,
         PrintDetailSuccess,
         TagPrintCountPerDevice,
+
+        // Members the ticket module (063) names.
+        小票菜单_退货 = 27001,
+        反结账 = 27002,
+        HistoricalTicket = 27003,
+        ChangeInventory = 27004,
+        部分退 = 27005,
     }
 
     public enum ExpressMode

@@ -154,5 +154,14 @@ namespace PeltaLin.Domain.Objects
         fashion = 32,
         GlassFrame = 31001,
         Cafe,
+        Portuguese = 33,
+
+        // Members the ticket module (063) names.
+        Beauty = 27001,
+        Export_Avon = 27002,
+        Export_HuaZhuang = 27003,
+
+        // Versions the payment page names.
+        BubbleTea = 31101,
     }
 }

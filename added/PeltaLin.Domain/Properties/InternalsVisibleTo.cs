@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PosTouch.Logic")]
 // The user module's account sign-in sets SecurityContext.Account (its setter is internal).
 [assembly: InternalsVisibleTo("PeltaLin.UserModule")]
+// The checkout screen (frmCashier, in the PosTouch exe) marks the ticket's coupons used (V_Ticket.UsedCoupon).
+[assembly: InternalsVisibleTo("PosTouch")]
