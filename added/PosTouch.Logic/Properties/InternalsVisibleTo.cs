@@ -24,4 +24,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
 [assembly: InternalsVisibleTo("PeltaLin.ReportModule")]
 [assembly: InternalsVisibleTo("PeltaLin.AppointmentModule")]
+[assembly: InternalsVisibleTo("PeltaLin.HostService")]
 [assembly: InternalsVisibleTo("PeltaLin.AddCustomerModule")]
