@@ -148,7 +148,7 @@ namespace PeltaLin.PaymentModule
             if (payment == null) return false;
 
             PayStatus = payment.PayStatus;
-            if (PayStatus == PayStatus.UserCanceled)
+            if (PayStatus == PayStatus.Canceled)
             {
                 //用户取消
                 return false;
@@ -156,7 +156,7 @@ namespace PeltaLin.PaymentModule
 
             // An already successful payment is not sent again, so repeated polling does not pay
             // twice.
-            if (PayStatus == PayStatus.Success)
+            if (PayStatus == PayStatus.Paid)
             {
                 return true;
             }
@@ -172,13 +172,13 @@ namespace PeltaLin.PaymentModule
 
             // Waiting and error states keep the result of DoPay; the caller is expected to poll
             // again.
-            if (PayStatus == PayStatus.RequesterWaiting)
+            if (PayStatus == PayStatus.Paying)
             {
                 //对方还在处理
                 PayStatusDescription = "支付中，请稍后...".Localize();
                 return result;
             }
-            if (PayStatus == PayStatus.RequesterError)
+            if (PayStatus == PayStatus.Error)
             {
                 PayStatusDescription = "网络不稳定，请耐心等待...".Localize();
                 return result;
@@ -190,7 +190,7 @@ namespace PeltaLin.PaymentModule
         protected internal override bool DoManualCompletion(string transactionNo)
         {
             base.DoManualCompletion(transactionNo);
-            return PayStatus == PayStatus.Success;
+            return PayStatus == PayStatus.Paid;
         }
 
         protected internal override bool DoCancelPay()
@@ -199,7 +199,7 @@ namespace PeltaLin.PaymentModule
             // a matched guest on the order.
             this.Context.GuestInfo = null;
             base.DoCancelPay();
-            return PayStatus == PayStatus.UserCanceled;
+            return PayStatus == PayStatus.Canceled;
         }
         #endregion
 

@@ -377,13 +377,13 @@ namespace PeltaLin.PaymentModule
             if (payment == null) return false;
 
             PayStatus = payment.PayStatus;
-            if (PayStatus == PayStatus.UserCanceled)
+            if (PayStatus == PayStatus.Canceled)
             {
                 //用户取消
                 return false;
             }
 
-            if (PayStatus == PayStatus.Success)
+            if (PayStatus == PayStatus.Paid)
             {
                 return true;
             }
@@ -397,13 +397,13 @@ namespace PeltaLin.PaymentModule
 
             PayStatus = payment.PayStatus;
 
-            if (PayStatus == PayStatus.RequesterWaiting)
+            if (PayStatus == PayStatus.Paying)
             {
                 //对方还在处理
                 PayStatusDescription = "支付中，请稍后...".Localize();
                 return result;
             }
-            if (PayStatus == PayStatus.RequesterError)
+            if (PayStatus == PayStatus.Error)
             {
                 PayStatusDescription = "网络不稳定，请耐心等待...".Localize();
                 return result;
@@ -415,14 +415,14 @@ namespace PeltaLin.PaymentModule
         protected internal override bool DoManualCompletion(string transactionNo)
         {
             base.DoManualCompletion(transactionNo);
-            return PayStatus == PayStatus.Success;
+            return PayStatus == PayStatus.Paid;
         }
 
         protected internal override bool DoCancelPay()
         {
             this.Context.GuestInfo = null;
             base.DoCancelPay();
-            return PayStatus == PayStatus.UserCanceled;
+            return PayStatus == PayStatus.Canceled;
         }
         #endregion
 

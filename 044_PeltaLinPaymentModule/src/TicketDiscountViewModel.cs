@@ -1,17 +1,12 @@
 using cn.dalrerio.peltalin.checkout.vo;
-using Common.Base;
-using Common.Context;
-using Common.Logging;
 using PosTouch;
 using PosTouch.DAL;
-using PeltaLin.Controls.PopupTip;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using System.Linq;
 using System.Windows.Input;
-using Platform.Popups;
 using static PeltaLin.UIKit.Controls.MessageBox;
 
 namespace PeltaLin.PaymentModule

@@ -23,3 +23,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
 [assembly: InternalsVisibleTo("PeltaLin.ReportModule")]
 [assembly: InternalsVisibleTo("PeltaLin.AppointmentModule")]
+[assembly: InternalsVisibleTo("PeltaLin.PaymentModule")]

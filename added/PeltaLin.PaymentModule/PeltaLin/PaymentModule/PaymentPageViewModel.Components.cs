@@ -18,6 +18,7 @@ namespace PeltaLin.PaymentModule
         private PartialPayCompletePaymentProcess _partialPayCompletePaymentProcess;
         private PaymentsProcessViewModel _paymentsProcessViewModel;
         private PrivilegeCardViewModel _privilegeCardViewModel;
+        private CouponSelectViewModel _couponSelectViewModel;
 
         /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
@@ -40,6 +41,9 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>The process the page pays with (the partial pay processes are started by their own commands).</summary>
         public IPaymentProcess CurrentPaymentProcess => StoreOrderPaymentProcess;
+
+        /// <summary>The member's coupons used on the order.</summary>
+        public CouponSelectViewModel CouponSelectViewModel => _couponSelectViewModel ?? (_couponSelectViewModel = new CouponSelectViewModel(this, Context));
 
         /// <summary>The member's privilege cards used on the order.</summary>
         public PrivilegeCardViewModel PrivilegeCardViewModel => _privilegeCardViewModel ?? (_privilegeCardViewModel = new PrivilegeCardViewModel(this, Context));

@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using PeltaLin.Core;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
+using PeltaLin.UIKit;
+
+namespace PeltaLin.PaymentModule
+{
+    /// <summary>
+    /// The member's coupons on the payment page: the coupons the member holds, choosing some (by tapping
+    /// or by scanning a coupon code), and using them on the order, which takes their discount off.
+    /// Held in no part: written from its callers (CouponItemViewModel, the member, scan-code and
+    /// subtotal view models, the coupon list views and the entrance controls).
+    /// </summary>
+    public class CouponSelectViewModel : OrderDiscountOperateViewModel
+    {
+        private readonly ObservableCollection<CouponItemViewModel> _customerCouponItems = new ObservableCollection<CouponItemViewModel>();
+        private readonly List<CouponItemViewModel> _customCodeCoupons = new List<CouponItemViewModel>();
+        private int _selectedCouponCount;
+
+        public CouponSelectViewModel(PaymentPageViewModel paymentPageViewModel, PaymentCaculateContext context)
+            : base(paymentPageViewModel, context)
+        {
+            CustomerCouponItems = new ReadOnlyObservableCollection<CouponItemViewModel>(_customerCouponItems);
+        }
+
+        private PaymentCaculateContext OrderContext => PaymentPageViewModel.Context;
+
+        /// <summary>The coupons of the order's member.</summary>
+        public ReadOnlyObservableCollection<CouponItemViewModel> CustomerCouponItems { get; }
+
+        /// <summary>How many coupons are chosen now.</summary>
+        public int SelectedCouponCount
+        {
+            get { return _selectedCouponCount; }
+            private set { _selectedCouponCount = value; RaiseNotifyPropertyChanged(nameof(SelectedCouponCount)); }
+        }
+
+        /// <summary>Loads the member's coupons (in the background); without a member the list is empty.</summary>
+        public Task LoadCustomerCouponAsync()
+        {
+            var customer = OrderContext?.Customer;
+            return Task.Factory.StartNew(() =>
+            {
+                if (customer == null || customer.UId <= 0)
+                {
+                    return new List<CouponDto>();
+                }
+                return ObjectsContainer.GetObject<ICustomerServices>().RefreshCustomerCoupons(customer) ?? new List<CouponDto>();
+            }).ContinueWith(t =>
+            {
+                var coupons = t.Status == TaskStatus.RanToCompletion ? t.Result : new List<CouponDto>();
+                PeltalinApplication.Invoke(() => SetCustomerCoupons(coupons));
+            });
+        }
+
+        internal void SetCustomerCoupons(IEnumerable<CouponDto> coupons)
+        {
+            _customerCouponItems.Clear();
+            _customCodeCoupons.Clear();
+            foreach (var coupon in coupons ?? Enumerable.Empty<CouponDto>())
+            {
+                _customerCouponItems.Add(new CouponItemViewModel(coupon, this) { EnableUseInOrder = true });
+            }
+            RefreshCouponItemsEnableNow();
+            RefreshSelectedCouponCountInfo();
+        }
+
+        /// <summary>
+        /// Finds the coupon of the code among the member's coupons and attaches its promotion coupon
+        /// (the coupon rule) so it can be used; false when the code is not the member's or its rule is
+        /// unknown on this till.
+        /// </summary>
+        internal bool SearchCoupon(string code, bool isBatchSelect)
+        {
+            if (string.IsNullOrWhiteSpace(code))
+            {
+                return false;
+            }
+            var item = _customerCouponItems.FirstOrDefault(o => o.Code == code);
+            var couponCode = item?.Coupon?.CouponCode;
+            if (couponCode == null)
+            {
+                if (!isBatchSelect)
+                {
+                    Controller?.ShowMessage(string.Format("未找到券码{0}！".Localize(), code));
+                }
+                return false;
+            }
+            var promotionCoupon = ObjectsContainer.GetObject<ICouponRepository>().GetPromotionCouponByUid(couponCode.promotionCouponUid);
+            if (promotionCoupon == null)
+            {
+                if (!isBatchSelect)
+                {
+                    Controller?.ShowMessage(string.Format("券码{0}对应的优惠券不存在！".Localize(), code));
+                }
+                return false;
+            }
+            item.PromotionCoupon = promotionCoupon;
+            return item.PromotionCoupon != null;
+        }
+
+        /// <summary>A coupon chosen by its custom code is no longer chosen.</summary>
+        internal void RemoveCustomCodeCoupon(CouponItemViewModel item)
+        {
+            _customCodeCoupons.Remove(item);
+        }
+
+        internal void RefreshSelectedCouponCountInfo()
+        {
+            SelectedCouponCount = _customerCouponItems.Count(o => o.IsSelected) + _customCodeCoupons.Count(o => o.IsSelected);
+        }
+
+        /// <summary>A coupon can be chosen now when the order takes coupons at all.</summary>
+        internal void RefreshCouponItemsEnableNow()
+        {
+            foreach (var item in _customerCouponItems)
+            {
+                item.EnableUseNow = item.EnableUseInOrder;
+            }
+        }
+
+        /// <summary>Uses the chosen coupons on the order; their discount is what the order takes off.</summary>
+        protected override bool OnConfirmOperate()
+        {
+            if (OrderContext == null)
+            {
+                return false;
+            }
+            var costs = _customerCouponItems.Concat(_customCodeCoupons).Where(o => o.IsSelected).SelectMany(o => o.GetCouponCosts()).ToList();
+            decimal discount;
+            string msg;
+            if (!OrderContext.SetUseCoupons(costs, out discount, out msg))
+            {
+                Controller?.ShowMessage(msg);
+                return false;
+            }
+            DeductionAmount = discount;
+            return true;
+        }
+
+        /// <summary>Takes all coupons off the order.</summary>
+        protected override bool OnUnselectOperate()
+        {
+            foreach (var item in _customerCouponItems.Where(o => o.IsSelected).ToList())
+            {
+                item.IsSelected = false;
+            }
+            decimal discount;
+            string msg;
+            return OrderContext == null || OrderContext.SetUseCoupons(Enumerable.Empty<CouponCost>(), out discount, out msg);
+        }
+
+        /// <summary>Takes the coupon of a discount line off the order and uses the others again.</summary>
+        internal void DisableDiscount(cn.dalrerio.peltalin.checkout.vo.DiscountDisplayItem discountDisplayItem)
+        {
+            var item = _customerCouponItems.Concat(_customCodeCoupons).FirstOrDefault(o => o.IsSelected && o.Code == discountDisplayItem?.CouponCode);
+            if (item == null)
+            {
+                return;
+            }
+            item.IsSelected = false;
+            Confirm();
+        }
+    }
+}
