@@ -26,3 +26,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.AppointmentModule")]
 [assembly: InternalsVisibleTo("PeltaLin.HostService")]
 [assembly: InternalsVisibleTo("PeltaLin.AddCustomerModule")]
+[assembly: InternalsVisibleTo("PeltaLin.PaymentModule")]
