@@ -46,8 +46,7 @@ namespace PeltaLin.ProductModule
             long tagUid = productTagCategoryNode.productTag.uid;
 
             // Here the page number goes to the repository unchanged, not as an offset.
-            return productRepository.GetProductByTagUids(tagUid, pageNum, pageSize, out recordCount
-                , searchInactive: false, searchExtras: false, searchMinor: true).Select(o => 
+            return productRepository.GetProductByTagUids(tagUid, pageNum, pageSize, out recordCount).Select(o => 
                     new ProductNodeViewModel(o, productCategorySelector)
                 ).ToList();
         }

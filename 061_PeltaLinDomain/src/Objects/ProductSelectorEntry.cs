@@ -12,5 +12,7 @@ namespace PeltaLin.Domain.Objects
 
         AIProductEntry = 4,
         MixAndMatch = 5,
+        ProductInfo = 31001,
+        Image = 31002,
     }
 }

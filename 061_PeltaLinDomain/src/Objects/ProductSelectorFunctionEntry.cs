@@ -13,5 +13,6 @@ namespace PeltaLin.Domain.Objects
         MainForm = 1,
 
         Study = 2,
+        AddProduct = 31001,
     }
 }

@@ -90,13 +90,13 @@ namespace PeltaLin.ProductModule.ViewModels
                     }
                     else
                     {
-                        return ProductImage.GetProductImageSourceWithIndustryVersion(filePath, false,true);
+                        return ProductImage.GetProductImageSourceWithIndustryVersion(filePath, false,true) as BitmapImage;
                     }
                 }
                 else
                 {
                     // An empty path gets the default picture instead of a download.
-                    return ProductImage.GetDefaultImageSourceWithIndustryVersion(false);
+                    return ProductImage.GetDefaultImageSourceWithIndustryVersion(false) as BitmapImage;
                 }
             }
             catch

@@ -17,7 +17,7 @@ namespace PeltaLin.ProductModule.Views
         /// 此处需要在GotKeyboardFocus事件中，将焦点记录为OldFocus，
         /// 以便下拉框关闭时，将焦点恢复OldFocus，恢复原来位置。
         /// </summary>
-        private IInputElement _lastFocusElement = null;
+        private System.Windows.IInputElement _lastFocusElement = null;
 
         public TimeSpanCategory()
         {
