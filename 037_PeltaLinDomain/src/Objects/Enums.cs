@@ -1891,6 +1891,11 @@ namespace PeltaLin.Domain.Objects
         FixedProductTag = 31030,
         DiscountCodeSelectedTemplateUid = 31031,
         DEFAULT_TEMPLATE_ID = 31032,
+        UseAttachmentCardAccessControl = 31040,
+        ProductProductionIsGetWeight = 31041,
+        ProductProductionIsPrintPriceTag = 31042,
+        RecipeMakeEnableVirtualKeyboard = 31043,
+        ProductLabelIsPrintPreview = 31044,
     }
 
     /// <summary> 餐桌状态枚举

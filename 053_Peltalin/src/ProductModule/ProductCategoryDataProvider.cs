@@ -108,7 +108,7 @@ namespace PeltaLin.ProductModule
                         nextPage--;
                 }
 
-                var categories = categoryRepository.GetCategoriesWithPage(this.EnableShowMultistageCategory, nextPage, pageSize1, EnableCategoryHideFromClient, ref recordCount,_setting.LimitProductAuth);
+                var categories = categoryRepository.GetCategoriesWithPage(this.EnableShowMultistageCategory, nextPage, pageSize1, EnableCategoryHideFromClient, out recordCount,_setting.LimitProductAuth);
                 foreach (var category in categories)
                 {
                     var categoryNode = new CategoryNodeViewModel(category, productCategorySelector);
@@ -187,7 +187,7 @@ namespace PeltaLin.ProductModule
                 // pageSize.
                 var nextPage = pageSize * (pageNum - 1);
 
-                var categories = categoryRepository.GetCategoriesWithPage(category.Category.uid, nextPage, pageSize, EnableCategoryHideFromClient, ref recordCount,_setting.LimitProductAuth);
+                var categories = categoryRepository.GetCategoriesWithPage(category.Category.uid, nextPage, pageSize, EnableCategoryHideFromClient, out recordCount,_setting.LimitProductAuth);
                 foreach (var item in categories)
                 {
                     var productCategoryNode = new CategoryNodeViewModel(item, productCategorySelector);
@@ -220,7 +220,7 @@ namespace PeltaLin.ProductModule
                     HideFromClientEnable = this.EnableCategoryHideFromClient,
                     PeriodTimeCategoryUids = periodTimeCategoryUids,
                 }, nextPage, pageSize1,
-                ref recordCount);
+                out recordCount);
                 foreach (var category in categories)
                 {
                     var categoryNode = new CategoryNodeViewModel(category, productCategorySelector);
@@ -284,7 +284,7 @@ namespace PeltaLin.ProductModule
                 if (promotionComboCategoryNodeViewModel == null)
                     return Enumerable.Empty<NodeViewModel>();
 
-                var promotionComboGroups = promotionComboRepository.GetPromotionComboGroup(promotionComboCategoryNodeViewModel.Category?.Uid, pageNum, pageSize, ref recordCount, true);
+                var promotionComboGroups = promotionComboRepository.GetPromotionComboGroup(promotionComboCategoryNodeViewModel.Category?.Uid, pageNum, pageSize, out recordCount, true);
                 var retGroupNodes = new List<NodeViewModel>();
                 if (promotionComboGroups != null)
                 {
@@ -310,7 +310,7 @@ namespace PeltaLin.ProductModule
 
                 // Like the combo branch, pass products are paged with pageNum directly, and a null
                 // category uid is passed through.
-                var products = productRepository.GetPassProduct(passProductCategoryNodeViewModel.Category?.uid, pageNum, pageSize, ref recordCount);
+                var products = productRepository.GetPassProduct(passProductCategoryNodeViewModel.Category?.uid, pageNum, pageSize, out recordCount);
                 var retGroupNodes = new List<NodeViewModel>();
                 if (products != null)
                 {
@@ -359,7 +359,7 @@ namespace PeltaLin.ProductModule
                     _setting.PeriodtimeMenuHideProductUids = periodTimeMenuRepository.GetPeriodtimeMenuHideProductUids(productCategorySelector.PeriodTimeMenuUid);
                 }
                 var products = productRepository.GetProductsWithCategoryForSale(originalCategory.uid,
-                    _setting, pageNum, pageSize, ref recordCount);
+                    _setting, pageNum, pageSize, out recordCount);
                 if (products != null)
                 {
                     foreach (var item in products)

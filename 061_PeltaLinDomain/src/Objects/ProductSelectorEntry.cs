@@ -14,5 +14,6 @@ namespace PeltaLin.Domain.Objects
         MixAndMatch = 5,
         ProductInfo = 31001,
         Image = 31002,
+        None = 31003,
     }
 }

@@ -8,6 +8,12 @@ using PeltaLin.Infrastructure.Extensions;
 /// </summary>
 public class ProductSelectorViewSetting
 {
+    /// <summary>
+    /// Only the products the cashier is allowed to sell are listed (the category pages pass it to
+    /// the category query).
+    /// </summary>
+    public bool LimitProductAuth { get; set; }
+
     public ProductSelectorMode StartMode
     {
         get; set;

@@ -151,7 +151,7 @@ namespace PeltaLin.ProductModule.Models
                 var groups = new List<GroupNodeViewModel>();
                 recordCount = 0;
                 var skipSize = pageSize * (pageNum - 1);
-                var levelOneCategories = categoryRepository.GetCategoriesWithPage(categoryViewModel.Category.uid, skipSize, pageSize, false, ref recordCount);
+                var levelOneCategories = categoryRepository.GetCategoriesWithPage(categoryViewModel.Category.uid, skipSize, pageSize, false, out recordCount);
                 foreach (var category in levelOneCategories)
                 {
                     var categoryGroupViewModel = new CategoryNodeViewModel(category, productCategorySelector);

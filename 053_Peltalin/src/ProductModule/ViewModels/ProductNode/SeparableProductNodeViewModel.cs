@@ -1,6 +1,7 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
 

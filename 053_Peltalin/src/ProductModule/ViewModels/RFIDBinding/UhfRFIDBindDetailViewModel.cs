@@ -162,7 +162,7 @@ namespace PeltaLin.ProductModule.ViewModels.RFIDBinding
                             return false;
                         }
 
-                        saveResult = uhfRFIDBindingRepository.AddBinding(bindList, 1);
+                        saveResult = uhfRFIDBindingRepository.AddBinding(bindList, 1, false);
                         if (!saveResult)
                         {
                             message = "绑定失败：本地存储异常！".Localize();
@@ -174,7 +174,7 @@ namespace PeltaLin.ProductModule.ViewModels.RFIDBinding
                         if (!string.IsNullOrEmpty(Core.InstanceFactory.Current.GetInstance<ISystemSettingRepository>().GetValue(SystemSettingKey.UseAttachmentCardAccessControl)))
                         {
                             var rfidUsedlogService = ObjectsContainer.GetObject<Domain.Services.IRFIDUsedlogService>();
-                            saveResult = rfidUsedlogService.Rebind(this.RFIDBindList, ref msg);
+                            saveResult = rfidUsedlogService.Rebind(this.RFIDBindList, out msg);
                             if (!saveResult)
                             {
                                 message = string.Format("通知门禁失败：{0}！".Localize(), string.IsNullOrEmpty(msg) ? "网络异常".Localize() : msg);
