@@ -2046,6 +2046,11 @@ namespace PeltaLin.Domain.Objects
 
         // Member the customer display (039) names (the system settings screen 025 sets it).
         Sys_CustomDisplay_DisplayWeight = 27021,
+        UseAttachmentCardAccessControl = 31040,
+        ProductProductionIsGetWeight = 31041,
+        ProductProductionIsPrintPriceTag = 31042,
+        RecipeMakeEnableVirtualKeyboard = 31043,
+        ProductLabelIsPrintPreview = 31044,
     }
 
     /// <summary> 餐桌状态枚举
