@@ -81,6 +81,7 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+        AppointmentSelect,
     }
 
     public enum DepositOperateEnum
@@ -120,6 +121,10 @@ namespace PeltaLin.Domain.Events
         Customer,
         Payment_QRCode,
         TicketItem_InfoChange,
+
+        // Operations the payment pages raise.
+        ScanPay,
+        ShowAdText,
     }
 
     public enum ExtDeviceEvent

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
+using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
@@ -209,6 +210,45 @@ namespace PosTouch.DAL
                 LoggerFactory.GetLogger().ErrorAsync("获取所有商品失败：" + ex.ToString());
             }
             return products;
+        }
+
+        /// <summary>
+        /// Number of enabled products created between the two times (inclusive), the label
+        /// page's create-date filter counts before it loads them.
+        /// </summary>
+        public static int GetProductCountByCreateDatetime(DateTime start, DateTime end)
+        {
+            try
+            {
+                using (var reader = DBHelper.GetReader("SELECT COUNT(1) FROM product WHERE (enable Is NULL Or enable=1) AND createdDatetime >= @start AND createdDatetime <= @end",
+                    new SQLiteParameter("@start", start.ToString("yyyy-MM-dd HH:mm:ss")), new SQLiteParameter("@end", end.ToString("yyyy-MM-dd HH:mm:ss"))))
+                {
+                    return reader.Read() ? Convert.ToInt32(reader[0]) : 0;
+                }
+            }
+            catch (SQLiteException ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("按创建时间统计商品失败：" + ex.ToString());
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// 按uid取商品 (the product repository's read; null when there is none)
+        /// </summary>
+        public static Product GetProductByUId(long uId)
+        {
+            return ObjectsContainer.GetObject<IProductRepository>().GetProductByUId(uId);
+        }
+
+        /// <summary>
+        /// Names of the product's tags in the tag group named <paramref name="groupName"/> (the
+        /// label fields #{年份}, #{材质} ... name a tag group); empty when it has none.
+        /// </summary>
+        public static List<string> GetTagNameByProductUId(long productUid, string groupName)
+        {
+            var tags = ObjectsContainer.GetObject<IProductTagMappingRepository>().GetProductTagsByProductUidAndGroupName(productUid, groupName);
+            return tags == null ? new List<string>() : tags.Select(t => t.name).ToList();
         }
 
         /// <summary>

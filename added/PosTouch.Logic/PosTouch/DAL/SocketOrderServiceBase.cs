@@ -5,7 +5,7 @@ using PeltaLin.Infrastructure;
 namespace PosTouch.DAL
 {
     /// <summary>The online orders (socket orders) the till holds, looked up for printing.</summary>
-    internal static class SocketOrderServiceBase
+    public static class SocketOrderServiceBase
     {
         /// <summary>The online order of the order number, or null when the till does not hold it.</summary>
         public static SocketOrder GetSocketOrderByOrderNo(string orderNo)
