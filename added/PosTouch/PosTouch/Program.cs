@@ -19,6 +19,8 @@ namespace PosTouch
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
     /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
     /// (its main screen with the till's cart). Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the
+    /// selling page (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
