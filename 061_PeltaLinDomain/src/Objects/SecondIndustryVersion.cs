@@ -11,6 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// 默认,全部
         /// </summary>
         All = -1,
+        VersionEdition2018090701 = 2018090701,
         /// <summary>
         /// 不做区分
         /// </summary>

@@ -158,7 +158,7 @@ namespace PosTouch.ViewModels.Customers
                                     // this coupon on it.
                                     coupons.Add(coupon);
                                     string failureMsg = "";
-                                    if (!service.CheckCouponUsageLimitTimes(coupons, ref failureMsg))
+                                    if (!service.CheckCouponUsageLimitTimes(coupons, out failureMsg))
                                     {
                                         AppMessageBox.Show(failureMsg, FormStartPosition.CenterScreen);
                                         return true;
@@ -183,13 +183,13 @@ namespace PosTouch.ViewModels.Customers
                                 GlobalProperty.CURRENTTICKET.Coupons.Add(coupon);
                                 // The panel can be hosted by either main form type, and each one
                                 // has its own refresh signature.
-                                if (PosTouch.CurrentPage.CurrentForm is frmMain)
+                                if (PosTouch.Views.Pages.ShoppingcartPage.Current.CurrentForm is frmMain)
                                 {
                                     PosTouch.Views.Pages.ShoppingcartPage.frm?.refreshCustomer(true, false, true);
                                 }
-                                else if (PosTouch.CurrentPage?.CurrentForm is PosTouch.RV.frmMain)
+                                else if (PosTouch.Views.Pages.ShoppingcartPage.Current?.CurrentForm is frmMain)
                                 {
-                                    (PosTouch.CurrentPage.CurrentForm as PosTouch.RV.frmMain).refreshCustomer(true, true);
+                                    (PosTouch.Views.Pages.ShoppingcartPage.Current.CurrentForm as frmMain).refreshCustomer(true, true);
                                 }
                             }
                         }
@@ -201,13 +201,13 @@ namespace PosTouch.ViewModels.Customers
                             if (coupon != null)
                             {
                                 GlobalProperty.CURRENTTICKET.Coupons.Remove(coupon);
-                                if (PosTouch.CurrentPage.CurrentForm is frmMain)
+                                if (PosTouch.Views.Pages.ShoppingcartPage.Current.CurrentForm is frmMain)
                                 {
                                     PosTouch.Views.Pages.ShoppingcartPage.frm?.refreshCustomer(true, false, true);
                                 }
-                                else if (PosTouch.CurrentPage?.CurrentForm is PosTouch.RV.frmMain)
+                                else if (PosTouch.Views.Pages.ShoppingcartPage.Current?.CurrentForm is frmMain)
                                 {
-                                    (PosTouch.CurrentPage.CurrentForm as PosTouch.RV.frmMain).refreshCustomer(true, true);
+                                    (PosTouch.Views.Pages.ShoppingcartPage.Current.CurrentForm as frmMain).refreshCustomer(true, true);
                                 }
                             }
                         }
@@ -275,7 +275,7 @@ namespace PosTouch.ViewModels.Customers
                     // back through args.IsSuccess after RaiseEvent returns.
                     RequestCustomerArgs args = new RequestCustomerArgs();
                     args.Customer = this.Customer;
-                    args.SelectorStyle = CustomerOperationType.CustomerProductDeposit;
+                    args.SelectorStyle = CustomerOperationType.TakeDeposit;
                     args.CustomerProductDepositItem = this.CustomerProductDepositItem;
                     new RequestCustomerEvent().RaiseEvent(args);
 

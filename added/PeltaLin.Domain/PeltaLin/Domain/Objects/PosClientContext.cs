@@ -35,6 +35,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public static bool IsChineseFood { get; set; }
 
+        /// <summary>
+        /// The leisure (table service) screens run in their newer layout (the member panel shows its small header).
+        /// </summary>
+        public static bool IsUseNewLeisure { get; set; }
+
         public static ApplicationState ApplicationState { get; set; }
 
         public static string DeviceId { get; set; }

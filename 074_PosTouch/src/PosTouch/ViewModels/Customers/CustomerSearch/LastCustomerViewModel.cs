@@ -18,7 +18,7 @@ namespace PosTouch.ViewModels.Customers.CustomerSearch
         public LastCustomerViewModel()
         {
             ITicketRepository _ticketRepository = ObjectsContainer.GetObject<ITicketRepository>(false);
-            Ticket ticket = _ticketRepository.GetLastestTicket();
+            PeltaLin.Domain.Objects.Ticket ticket = _ticketRepository.GetLastestTicket();
             // CustomerNumber, not a name, is what is shown and later searched; a null latest
             // ticket leaves it null.
             LastCustomerName = ticket?.CustomerNumber;
@@ -73,7 +73,7 @@ namespace PosTouch.ViewModels.Customers.CustomerSearch
             List<Customer> customers = null;
             if (WaitingWorkerThread.Lock("正在查询会员".Localize(), "系统正在查询会员信息，请稍后！".Localize(), () =>
              {
-                 var result = CustomerManager.QueryCustomer(SecurityContext.Account, customerNumber, out message, false);
+                 var result = CustomerManagerEx.QueryCustomer(SecurityContext.Account, customerNumber, out message, false);
                  // Success needs both the response and its result list; a non-null but empty list
                  // still counts as found.
                  if (result != null && result.result != null)

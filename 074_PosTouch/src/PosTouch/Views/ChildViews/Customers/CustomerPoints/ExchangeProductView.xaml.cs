@@ -64,7 +64,7 @@ namespace PosTouch.Views.ChildViews.Customers.CustomerPoints
             if (productItem != null)
             {
                 // Images are always resolved as goods, using the product's stored path.
-                imageLoader.CheckProductImagePath(image, ProductType.Goods, productItem.CurrentProduct.path);
+                imageLoader.CheckProductImagePath(image, ProductType.Normal, productItem.CurrentProduct.path);
             }
         }
     }
