@@ -132,6 +132,15 @@ namespace PosTouch
             }
         }
 
+        /// <summary>
+        /// CreateEventBinding for a view that names itself as well (view.CreateEventBinding(view, control, ...)): the
+        /// handler goes with the view's bindings.
+        /// </summary>
+        public static void CreateEventBinding(this object owner, object view, object control, PeltaLin.ControlEventSource eventSource, System.Windows.Input.ICommand command, object parameter = null)
+        {
+            (view ?? owner).CreateEventBinding(control, eventSource, command, parameter);
+        }
+
         private static void RunOnControl(Control control, Action action)
         {
             if (control.IsHandleCreated && control.InvokeRequired)

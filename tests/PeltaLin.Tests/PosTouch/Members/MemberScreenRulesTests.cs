@@ -16,6 +16,8 @@ namespace PeltaLin.Tests.PosTouch.Members
     using global::PosTouch.ViewModels.Customers.RechargeCard;
     using global::PosTouch.ViewModels.CustomerDisplay;
     using global::PosTouch.ViewModels.ShoppingCard;
+    using global::PosTouch.ViewModels.CardDevices;
+    using PeltaLin.POSExternalDeviceServiceFramework.CardDevices;
 
     /// <summary>
     /// The rules PosTouch's member screens add, through their own code: the booking list's date range and edition
@@ -254,6 +256,46 @@ namespace PeltaLin.Tests.PosTouch.Members
             finally
             {
                 InstanceFactory.Current.RemoveMap<ICouponServices>(null);
+            }
+        }
+
+        [Fact]
+        public void CardWriting_RefusesEmptyAndOverlongNumbers_AndWritesOnTheTillsCardDevice()
+        {
+            var written = new List<string>();
+            var setting = new CardDeviceSetting { DeviceType = "Desk", Port = "COM3" };
+            var devices = new Recorder<ILocalDeviceServices>((name, args) => setting);
+            var device = new Recorder<ICardDevice>((name, args) =>
+            {
+                written.Add((string)args[2]);
+                args[0] = (string)args[2] == "8800" ? "卡片已锁定" : "";
+                return (string)args[2] != "8800";
+            });
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (ILocalDeviceServices)devices.GetTransparentProxy());
+            InstanceFactory.Current.MapDelegate(() => (ICardDevice)device.GetTransparentProxy(), "CardDeviceDesk");
+            try
+            {
+                var writing = new WriteNumberViewModel();
+                Assert.False(writing.WriteCard("  "));
+                Assert.Equal("请确认要写入的卡面号！", writing.Message);
+                Assert.False(writing.WriteCard("12345678901234567"));       // 17 characters
+                Assert.Equal("卡面号长度不能超过16位！", writing.Message);
+                Assert.Empty(written);                                       // refused before the device
+
+                writing.Confirmed(" 1234567890123456 ");                     // Enter in the number box
+                Assert.Equal(new[] { "1234567890123456" }, written);
+                Assert.Equal("写卡成功", writing.Message);
+                Assert.Equal("", writing.CardNumber);                        // ready for the next card
+
+                writing.CardNumber = "8800";
+                writing.OperateCommand.Execute(null);
+                Assert.Equal("卡片已锁定", writing.Message);                  // the device's refusal
+                Assert.Equal("8800", writing.CardNumber);
+            }
+            finally
+            {
+                InstanceFactory.Current.RemoveMap<ILocalDeviceServices>(null);
+                InstanceFactory.Current.RemoveMap<ICardDevice>("CardDeviceDesk");
             }
         }
 

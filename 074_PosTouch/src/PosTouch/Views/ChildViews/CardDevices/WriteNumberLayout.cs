@@ -6,7 +6,6 @@ using FenreLor.Controls;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.CardDevices;
-using PosTouch.ViewModels.KeyBoards;
 
 namespace PosTouch.Views.ChildViews.CardDevices
 {
