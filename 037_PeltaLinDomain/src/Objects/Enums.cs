@@ -23,7 +23,17 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 扫描点餐
         /// </summary>
-        ScanCodeOrder = 0
+        ScanCodeOrder = 0,
+
+        /// <summary>
+        /// 扫码下单只能下单点单
+        /// </summary>
+        limit_client_scan_code_order = 1,
+
+        /// <summary>
+        /// 多种付款方式并存
+        /// </summary>
+        limit_client_multi_payment = 2
     } 
 
     /// <summary>
@@ -1862,6 +1872,7 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        IsProductForTotalAmount = 861,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1908,6 +1919,71 @@ namespace PeltaLin.Domain.Objects
 
         // Member the customer display (039) names (the system settings screen 025 sets it).
         Sys_CustomDisplay_DisplayWeight = 27021,
+        /// <summary>
+        /// 本机是否接收协助点单（"1" 是）
+        /// </summary>
+        helpOrderReceiver = 41001,
+
+        // Settings the payment module reads (payment page, settings, device payments).
+        DisplayFeedbackQrCodeOnTicket=1004,
+        IDeliveryVisible=1005,
+        IDineVisible=1006,
+        ITakeOutVisible=1007,
+        IsCaculateServiceFeeWhenPayingEnabled=1008,
+        IsDiscountInOrderDiscountRate=1009,
+        IsOptionOfNoPointsForTicketEnabled=1010,
+        MagneticCardReadMode=1011,
+        NormalGuiderChecker=1012,
+        POSA8SLocalPort=1013,
+        PayPointScanCustomerDynamicCodeLoginOnly=1014,
+        PaymentCouponRemind=1015,
+        PosToMonitorReminder=1016,
+        PrintTicketMode=1017,
+        ReadTextOnFrontSaleFinished=1018,
+        ReservationVisible=1019,
+        StartUseTicket=1020,
+        SyncSubmitCustomerOrderEnable=1021,
+        UsePeltaLinCardConsumeNumberType=1022,
+        X20180313=1023,
+        iNumOfDinersEditEnable=1024,
+        iQrScanPayableAmountEnable=1025,
+        iQuickReceivableAmountEnable=1026,
+        RFID_ModelEnable = 31020,
+        PriceScheduleInputSell = 31021,
+        LabelPriceTagModuleHeaderColumnVisible = 31022,
+        DiscountCodeShowNumericKeyboard = 31023,
+        DiscountCodeQuickDiscountRate = 31024,
+        DiscountCodePrintTemplate = 31025,
+        SCALTYPE = 31026,
+        RFID_PRINT_DEVICE_SDKMODEL = 31027,
+        ProductTag = 31028,
+        Label_widthOrLength = 31029,
+        FixedProductTag = 31030,
+        DiscountCodeSelectedTemplateUid = 31031,
+        DEFAULT_TEMPLATE_ID = 31032,
+        CS_ChangeTabelPrintDetail,
+        CancelDishPrintKitchenDetail,
+        ChangeTablePrintKitchenDetail,
+        DisableUsbPrintUseTicketPrintDev,
+        DrivePrintName,
+        KitchenPrintToTicketPrintDev,
+        PrintKitTicketFilePath,
+        PrintModeEnum,
+        RushDishPrintKitchenDetail,
+        SelectCloutPrintJson,
+        DefaultWechat,
+        DefaultAlipay,
+        Scan_Member_Popup_info,
+        LimitedEnableStopForPaying,
+        CloudPayment,
+        BarcodeScanPayment,
+        AlipayAndWechatSoundPopup,
+        GroupNumber,
+        PrintTemplateStyleSetting,
+        IsGeadPrint,
+        OpenPrintCustomDataDisplay,
+        IsCloudPrintTicketSwitch,
+        BackHomeCloudPrintTickPrintDevice,
     }
 
     /// <summary> 餐桌状态枚举

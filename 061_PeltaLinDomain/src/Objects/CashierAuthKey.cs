@@ -373,5 +373,12 @@ namespace PeltaLin.Domain.Objects
 
         // Member the ticket module (063) names (its SystemUser).
         PETICKETQUERYSEARCHTICKET = 2700000000000000005,
+        // Permissions the payment module checks.
+        AddAddDiscountOrder=1818881192029000001,
+        AuthDisplayKeyboard=1818881192029000002,
+        Discount=1818881192029000003,
+        PAYMENT_RECHARGE=1818881192029000004,
+        StarterManuallyConfirmPayment=1818881192029000005,
+        GlobalAllowNoHostBarcodeProduct,
     }
 }

@@ -11,6 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
+        RetailGift = 65,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -100,7 +101,6 @@ namespace PeltaLin.Domain.Objects
         Export = 27004,
         KBBeauty = 27005,
         Food = 27006,
-        Cafe = 27007,
         DiningIndustry = 27008,
         Swimming = 27009,
         WellnessCenter = 27010,
@@ -109,6 +109,45 @@ namespace PeltaLin.Domain.Objects
         GeneralFreshIndustryVersion = 27013,
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
+        AppointmentV2 = 64,
+        Brazilbarbershop = 65,
+        CounterBusiness = 66,
+        OrnamentalGardener = 67,
+
+        // Versions the payment module names.
+        Clothing=Apparel,
+        Cafe=Coffee,
+        Retails=Retail,
+        AdvancedRestaurant=101,
+        CateringCMS=102,
+        FlowerShop=103,
+        FoodForTakeOutOrders=104,
+        FoodWholesale=105,
+        Intelligent=106,
+        NightClub=107,
+        PettyCash=108,
+        StoreRetail=109,
+        StoredValue=110,
+        SERVERETAIL=111,
+        通用鲁大师版=112,
+        MedicalBeauty = 31001,
+        FreshGoodsPlan = 31002,
+        Community = 31003,
+        V2_Retail_asstandard = 31004,
+        Rice = 31005,
+        Hardware = 31006,
+        BabyProduct = 31007,
+        ApparelAccessories = 31008,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

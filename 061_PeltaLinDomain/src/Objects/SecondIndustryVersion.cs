@@ -153,5 +153,7 @@ namespace PeltaLin.Domain.Objects
         Beauty = 27001,
         Export_Avon = 27002,
         Export_HuaZhuang = 27003,
+        GlassFrame = 31001,
+        Cafe,
     }
 }
