@@ -1,4 +1,5 @@
 using cn.dalrerio.peltalin.sync;
+using FenlaTra.Entity;
 using cn.dalrerio.peltalin.sync.query;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;

@@ -78,5 +78,9 @@ namespace PeltaLin.BeverageDepositModule.Printer
             [TemplateField("过期时间", Format = "yyyy-MM-dd")]
             public DateTime? ExpiredDateTime { get; set; }
         }
+
+        internal override bool ClearTemplate() => true;
+        internal override string GetDriveContext() => string.Empty;
+        internal override string GetCurrentContext() => string.Empty;
     }
 }

@@ -68,5 +68,9 @@ namespace PeltaLin.BeverageDepositModule.Printer
             [TemplateField("取出瓶数")]
             public decimal TakeoutQuantity { get; set; }
         }
+
+        internal override bool ClearTemplate() => true;
+        internal override string GetDriveContext() => string.Empty;
+        internal override string GetCurrentContext() => string.Empty;
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using OperateType = PeltaLin.BeverageDepositModule.ViewModels.BeverageDepositLogOperateType;
 
 namespace PeltaLin.BeverageDepositModule.ViewModels;
 

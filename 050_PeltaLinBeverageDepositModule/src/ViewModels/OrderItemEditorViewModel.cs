@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace PeltaLin.BeverageDepositModule.ViewModels
 {
-    public class OrderItemEditorViewModel : Bindable, IProductHandler
+    public partial class OrderItemEditorViewModel : Bindable, IProductHandler
     {
         private OrderEditorViewModel orderViewModel;
         public Product product;

@@ -8,6 +8,8 @@ using PeltaLin.Domain.Objects;
 using System;
 using PeltaLin.Domain.Services;
 
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
+
 namespace PeltaLin.BeverageDepositModule.Views
 {
     /// <summary>

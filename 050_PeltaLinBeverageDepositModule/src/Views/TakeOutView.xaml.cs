@@ -14,6 +14,8 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
 
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
+
 namespace PeltaLin.BeverageDepositModule.Views
 {
     /// <summary>

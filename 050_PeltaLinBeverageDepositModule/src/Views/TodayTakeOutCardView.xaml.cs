@@ -36,7 +36,7 @@ namespace PeltaLin.BeverageDepositModule.Views
                 panel.DataContext = model = new TodayTakeOutListViewModel(ViewController);
             }
             loading.Visibility = Visibility.Visible;
-            loading.Content = "正在获取今日最新的取酒单...".Localize();
+            loading.Description = "正在获取今日最新的取酒单...".Localize();
             // The continuation hides the overlay whether Reload succeeds or faults. It may run off
             // the UI thread, hence the dispatcher.
             model.Reload().ContinueWith(t =>
@@ -62,7 +62,7 @@ namespace PeltaLin.BeverageDepositModule.Views
                 return;
             }
             loading.Visibility = Visibility.Visible;
-            loading.Content = "正在获取酒水寄存单...".Localize();
+            loading.Description = "正在获取酒水寄存单...".Localize();
             // The query runs on a background thread. UI objects are touched only through the
             // dispatcher.
             System.Threading.Tasks.Task.Factory.StartNew(() =>

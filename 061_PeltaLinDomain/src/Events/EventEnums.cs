@@ -81,6 +81,9 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+
+        // Member the beverage deposit module (050) names (a member's check before a take-out).
+        Verify = 27101,
         AppointmentSelect,
     }
 

@@ -4,7 +4,7 @@ namespace PeltaLin.Domain.Objects
     /// Builds the cashier permission checks for beverage deposit orders. Create and Edit pass true
     /// as the second argument, while the two request actions pass false.
     /// </summary>
-    public static class BeverageDepositAuthPolicy
+    public static partial class BeverageDepositAuthPolicy
     {
         public static CashierAuthVerify CreateOrderVerify()
         {

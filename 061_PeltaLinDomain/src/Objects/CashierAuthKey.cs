@@ -373,6 +373,15 @@ namespace PeltaLin.Domain.Objects
 
         // Member the ticket module (063) names (its SystemUser).
         PETICKETQUERYSEARCHTICKET = 2700000000000000005,
+
+        // Members the beverage deposit module (050) names (its BeverageDepositAuthPolicy and helper).
+        CreateBeverageDepositOrder = 2700000000000000101,
+        EditBeverageDepositOrder = 2700000000000000102,
+        ApplyBeverageDepositRequestOrder = 2700000000000000103,
+        ConfirmBeverageDepositRequestOrder = 2700000000000000104,
+        TakeOutBeverageDepositOrder = 2700000000000000105,
+        BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
+        BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
         // Permissions the payment module checks.
         AddAddDiscountOrder=1818881192029000001,
         AuthDisplayKeyboard=1818881192029000002,

@@ -1429,6 +1429,14 @@ namespace PeltaLin.Domain.Objects
         ChangeInventory = 27004,
         部分退 = 27005,
 
+        // Members the beverage deposit module (050) names: the beverage deposit reports above.
+        BeverageDepositMenu = RK_BEVERAGEDEPOSIT_OPEN_COUNT,
+        BeverageOpenItemLoadTime = RK_BEVERAGEDEPOSIT_TIME,
+        BeverageDepositTackOuting = RK_BEVERAGEDEPOSIT_TAKEOUT_CLICK_COUNT,
+        RestBeverageDepositUpdateExpiredDatetime = RK_BEVERAGEDEPOSIT_DEFERMENT_CLICK_COUNT,
+        BeverageOrderReturnCount = RK_BEVERAGEDEPOSIT_BACK_TO_INVENTORY_CLICK_COUNT,
+        BatchCallWarehouseBeverageConfirm = RK_BEVERAGEDEPOSIT_BATCH_BACK_TO_INVENTORY_CLICK_COUNT,
+
         // Reports the payment module's screens send.
         ADPromotionManual=29001,
         AdInPaymentView=29002,

@@ -374,6 +374,9 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
     }
     public enum MenuMode
     {

@@ -350,6 +350,11 @@ namespace PeltaLin.Domain.Objects
         POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
         产品是否开启直营退货模式 = 27008,
         CashierQueryRangeLimit = 27009,
+
+        // Members the beverage deposit module (050) names.
+        BeverageDeposit_ExpiredDateCalculateModel = 27101,
+        BeverageDeposit_TakeOut_IsDefaultTakeOut = 27102,
+        CustomerValidateType = CustomerValidateForBeverageDeposit, // the take-out reads verifyPhoneCode/verifyCustomerCode, the fields of CustomerValidateForBeverageDeposit
     // Keys the payment module reads.
     CustomerCouponUsePlatformV2=29001,
     EnableJavaPayment=29002,

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// Queries are paged by pageNum and pageSize; writes return false with msg set.
     /// </summary>
-    public interface IBeverageDepositOrderService
+    public partial interface IBeverageDepositOrderService
     {
         bool QueryLatestTakeDepositOrder(int pageSize, out IEnumerable<LatestTakeDepositOrderResponseItem> latestTakes, out string msg);
         /// <summary>

@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.TicketModule")]
 [assembly: InternalsVisibleTo("PeltaLin.ShoppingcartModule")]
 [assembly: InternalsVisibleTo("PeltaLin.CustomerDisplayModule")]
+[assembly: InternalsVisibleTo("PeltaLin.BeverageDepositModule")]
 [assembly: InternalsVisibleTo("PeltaLin.DepositModule")]
 [assembly: InternalsVisibleTo("PeltaLin.BeverageDepositModule")]
 [assembly: InternalsVisibleTo("PeltaLin.WriteCardModule")]
