@@ -164,5 +164,7 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
+        GlassFrame = 31001,
+        Cafe,
     }
 }
