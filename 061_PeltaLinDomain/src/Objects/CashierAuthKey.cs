@@ -392,11 +392,5 @@ namespace PeltaLin.Domain.Objects
         BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
         BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
         // Permissions the payment module checks.
-        AddAddDiscountOrder=1818881192029000001,
-        AuthDisplayKeyboard=1818881192029000002,
-        Discount=1818881192029000003,
-        PAYMENT_RECHARGE=1818881192029000004,
-        StarterManuallyConfirmPayment=1818881192029000005,
-        GlobalAllowNoHostBarcodeProduct,
     }
 }

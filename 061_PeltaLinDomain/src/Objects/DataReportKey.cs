@@ -1507,11 +1507,6 @@ namespace PeltaLin.Domain.Objects
         TagPrintCountPerDevice,
 
         // Members the ticket module (063) names.
-        小票菜单_退货 = 27001,
-        反结账 = 27002,
-        HistoricalTicket = 27003,
-        ChangeInventory = 27004,
-        部分退 = 27005,
     }
 
     public enum ExpressMode

@@ -150,20 +150,6 @@ namespace PeltaLin.Domain.Objects
         CatteringPay,
 
         // Members the ticket module (063) names.
-        BH = 27001,
-        CYWW = 27002,
-        Massage = 27003,
-        Export = 27004,
-        KBBeauty = 27005,
-        Food = 27006,
-        DiningIndustry = 27008,
-        Swimming = 27009,
-        WellnessCenter = 27010,
-        RestaurantBill = 27011,
-        List = 27012,
-        GeneralFreshIndustryVersion = 27013,
-        CommerceComputerProductsIndustryVersion = 27014,
-        VenusElectronicPosIndustryVersion = 27015,
         VersionDiscount = 114,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);

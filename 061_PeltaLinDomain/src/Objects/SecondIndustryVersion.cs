@@ -164,7 +164,5 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
-        GlassFrame = 31001,
-        Cafe,
     }
 }

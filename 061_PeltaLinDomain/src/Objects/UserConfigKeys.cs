@@ -390,14 +390,5 @@ namespace PeltaLin.Domain.Objects
         CashAddProductIsCategoryHide,
         CashAllowAddProduct,
         // Members the ticket module (063) names.
-        BusinessManagerRefundMode = 27001,
-        EnableChangeTicket = 27002,
-        FoodFlavorStatus = 27003,
-        KEY_AllowBusinessDistrictPlatformTicketRefund = 27004,
-        NEW_ONLINETICKET_WASHOUT_RemarkorReason = 27005,
-        POS_SYSPRM_ALLOW_OPERATION_BEFORE_MONTH_TICKET_FLAG = 27006,
-        POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
-        产品是否开启直营退货模式 = 27008,
-        CashierQueryRangeLimit = 27009,
     }
 }

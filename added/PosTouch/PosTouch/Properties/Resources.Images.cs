@@ -3,8 +3,6 @@ using System.Drawing;
 namespace PosTouch.Properties
 {
     /// <summary>
-    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, the member views). Their files are held in
-    /// no part, so each reads as null from the embedded resources unless present there.
     /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, the member views). Their
     /// files are held in no part, so each reads as null from the embedded resources unless present there.
     /// </summary>
@@ -24,8 +22,6 @@ namespace PosTouch.Properties
         internal static Bitmap info => GetBitmap(nameof(info));
         internal static Bitmap goback => GetBitmap(nameof(goback));
         internal static Bitmap bksp => GetBitmap(nameof(bksp));
-        internal static Bitmap customerPhoto => GetBitmap(nameof(customerPhoto));
-        internal static Bitmap MemberPhotoMin => GetBitmap(nameof(MemberPhotoMin));
 
         private static Bitmap GetBitmap(string name)
         {
