@@ -93,6 +93,22 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Members the ticket module (063) names.
+        BH = 27001,
+        CYWW = 27002,
+        Massage = 27003,
+        Export = 27004,
+        KBBeauty = 27005,
+        Food = 27006,
+        DiningIndustry = 27008,
+        Swimming = 27009,
+        WellnessCenter = 27010,
+        RestaurantBill = 27011,
+        List = 27012,
+        GeneralFreshIndustryVersion = 27013,
+        CommerceComputerProductsIndustryVersion = 27014,
+        VenusElectronicPosIndustryVersion = 27015,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
@@ -134,20 +150,6 @@ namespace PeltaLin.Domain.Objects
         CatteringPay,
 
         // Members the ticket module (063) names.
-        BH = 27001,
-        CYWW = 27002,
-        Massage = 27003,
-        Export = 27004,
-        KBBeauty = 27005,
-        Food = 27006,
-        DiningIndustry = 27008,
-        Swimming = 27009,
-        WellnessCenter = 27010,
-        RestaurantBill = 27011,
-        List = 27012,
-        GeneralFreshIndustryVersion = 27013,
-        CommerceComputerProductsIndustryVersion = 27014,
-        VenusElectronicPosIndustryVersion = 27015,
         VersionDiscount = 114,
         // Versions the scale tool (071) names.
         Scale = 115,
@@ -183,7 +185,11 @@ namespace PeltaLin.Domain.Objects
         Quick = 2,
         ChangeTable = 4,
         Prepare = 5,
-        Serve = 6
+        Serve = 6,
+        /// <summary>
+        /// 延后制作（单独发给KDS）
+        /// </summary>
+        DelayedProduction = 7
     }
     /// <summary>
     /// 标签类型
@@ -378,6 +384,9 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
     }
     public enum MenuMode
     {

@@ -15,5 +15,14 @@ namespace PosTouch.P
         {
             Lines.Add(line);
         }
+
+        /// <summary>
+        /// The sale's cashier labels for the label printer: one label's printer commands each
+        /// (AppPrinter.AddTagItem's tag contents).
+        /// </summary>
+        public List<string> AttrPrint_01 { get; } = new List<string>();
+
+        /// <summary>The same labels as text for the driver label printer (AddTagItem's drive contents).</summary>
+        public List<string> LabelDrivePrints { get; } = new List<string>();
     }
 }
