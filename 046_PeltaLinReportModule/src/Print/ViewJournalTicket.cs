@@ -12,7 +12,7 @@ namespace PeltaLin.ReportModule.Print
     /// <summary>
     /// 历史日结历史销售小票打印模板。
     /// </summary>
-    public class DailySummaryHistoryTicketTemplate : BaseTemp
+    public partial class DailySummaryHistoryTicketTemplate : BaseTemp
     {
         /// <summary>
         /// 初始化打印模板。

@@ -3,7 +3,6 @@ using PeltaLin.ReportModule.ViewModels.DailySummary;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.ShortcutKey;
-using PosTouch.Common;
 using System.Windows;
 using System;
 using System.Windows.Controls;
@@ -24,7 +23,7 @@ namespace PeltaLin.ReportModule.Views.DailySummary
         {
             InitializeComponent();
             // The history button appears only in the retail version.
-            this.DailySummaryHistoryButton.Visibility = PosClientContext.IndustryVersion == IndustryVersion.RetailVersion
+            this.DailySummaryHistoryButton.Visibility = PosClientContext.IndustryVersion == IndustryVersion.Retail
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             tempViewModel = viewModel;
@@ -45,7 +44,7 @@ namespace PeltaLin.ReportModule.Views.DailySummary
                 // The cancel hotkey goes through the same path as the close button so it also sets
                 // the Cancel result; it is registered on load and removed on unload so it never
                 // stays attached to a closed window.
-                this.closeKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.KeyBoardCancel, () => { this.Btn_Close(null, null); });
+                this.closeKeyInfo = new PeltaLinShortcutKeyInfo(HotKeyActionType.Cancel, () => { this.Btn_Close(null, null); });
                 if (this.closeKeyInfo != null)
                 {
                     this.AddShortcutKeyPreview(closeKeyInfo);

@@ -35,5 +35,19 @@ namespace PeltaLin.UIKit.Controls
         public string RequestURL { get; }
         public double ContentWidth { get; }
         public double ContentHeight { get; }
+
+        /// <summary>
+        /// Raised when the page calls the program (the browser bridge).
+        /// </summary>
+        public event Action<WebRequestReceivedArgs> RequestReceived;
+
+        /// <summary>
+        /// Hands a call of the page to the subscribers; returns whether one of them took it.
+        /// </summary>
+        public bool RaiseRequestReceived(WebRequestReceivedArgs args)
+        {
+            RequestReceived?.Invoke(args);
+            return args.Handled;
+        }
     }
 }

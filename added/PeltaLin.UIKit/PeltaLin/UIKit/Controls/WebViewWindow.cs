@@ -23,10 +23,66 @@ namespace PeltaLin.UIKit.Controls
             ShowInTaskbar = false;
             Topmost = true;
             Content = _browser;
+            // The page calls the program through window.external.Request(functionName, argumentsJson).
+            _browser.ObjectForScripting = new ScriptBridge(webPageInfo);
             _browser.Navigate(new Uri(webPageInfo.RequestURL, UriKind.RelativeOrAbsolute));
         }
 
         public WebPageInfo WebPageInfo { get; }
+
+        /// <summary>
+        /// Opens the page in a window owned by the given window handle, placed as asked.
+        /// </summary>
+        public static WebViewWindow OpenBrowser(WebPageInfo webPageInfo, IntPtr ownerHandle, PeltaLinWindowStartupLocation startupLocation)
+        {
+            var window = new WebViewWindow(webPageInfo);
+            if (ownerHandle != IntPtr.Zero)
+            {
+                new System.Windows.Interop.WindowInteropHelper(window).Owner = ownerHandle;
+                window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            }
+            else
+            {
+                window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            }
+            var settings = webPageInfo.BrowserWindowSettings;
+            if (settings != null)
+            {
+                if (!string.IsNullOrEmpty(settings.Title))
+                {
+                    window.Title = settings.Title;
+                }
+                if (settings.WindowState.HasValue)
+                {
+                    window.WindowState = settings.WindowState.Value;
+                }
+            }
+            window.Show();
+            return window;
+        }
+
+        /// <summary>
+        /// The object the page sees as window.external: a call names a function and passes its
+        /// arguments as a JSON array of strings; the answer is what the handler gave back.
+        /// </summary>
+        [System.Runtime.InteropServices.ComVisible(true)]
+        public class ScriptBridge
+        {
+            private readonly WebPageInfo webPageInfo;
+
+            public ScriptBridge(WebPageInfo webPageInfo)
+            {
+                this.webPageInfo = webPageInfo;
+            }
+
+            public string Request(string functionName, string argumentsJson)
+            {
+                string[] arguments = string.IsNullOrEmpty(argumentsJson) ? new string[0] : Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(argumentsJson);
+                var args = new WebRequestReceivedArgs(functionName, arguments, null);
+                webPageInfo.RaiseRequestReceived(args);
+                return args.Result;
+            }
+        }
 
         /// <summary>
         /// Opens the page in a window that no other window owns; positions other than the corners
