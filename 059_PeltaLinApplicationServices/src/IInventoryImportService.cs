@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.ApplicationServices.Objects;
-using PeltaLin.Domain.Enums;
 
 namespace PeltaLin.ApplicationServices
 {
