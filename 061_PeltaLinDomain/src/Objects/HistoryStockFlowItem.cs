@@ -1,4 +1,5 @@
 using System;
+using PosTouch;
 
 namespace PeltaLin.Domain.Objects
 {
