@@ -6,18 +6,7 @@ using System.IO;
 using System.Reflection;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Persistence;
-using PeltaLin.SqliteClient;
-using PeltaLinClient1.DataModel;
-using PeltaLin.BLL;
 using PeltaLin.HostExtension.Common;
-using Platform.Common;
-using PeltaLin.Persistence.PendingPaymentPersistence;
-using PeltaLin.PublicModule.MainService;
-using PeltaLin.BLL.Entity;
-using Common;
-using PeltaLin.Persistence.Converters;
-using HostVersion = PeltaLin.Persistence.DataModel.HostVersion;
-using PeltaLin.HostService.Properties;
 
 namespace PeltaLin.HostService
 {
@@ -25,7 +14,7 @@ namespace PeltaLin.HostService
     /// Owns the location, template and password of the local database and rebuilds it when the
     /// assembly version changes.
     /// </summary>
-    internal class SqliteSettings : SqliteTool
+    internal partial class SqliteSettings : SqliteTool
     {
         private Assembly thisAssem = typeof(SqliteSettings).Assembly;
 
@@ -188,7 +177,7 @@ namespace PeltaLin.HostService
                 newDbFile = dbFile.ToLower().Replace(".db", "new.db");
 
                 var stream = GetDbResourceStream();
-                SqliteTool.CreateDb(newDbFile, stream, encryption: false);
+                SqliteTool.CreateDb(newDbFile, stream);
                 // Without migration or an old file, the template replaces the database with no
                 // data carried over.
                 if (enableDataMigration && File.Exists(dbFile))
@@ -254,9 +243,9 @@ namespace PeltaLin.HostService
             {
                 // WAL is off for both files so no -wal or -shm side files remain beside files that
                 // are deleted or renamed next.
-                using (var oldConn = SqliteConnectionFactory.Create(oldDBFile, this.dbp_w_d, useWal: false ))
+                using (var oldConn = SqliteConnectionFactory.Create(oldDBFile, this.dbp_w_d, isWal: false ))
                 {
-                    using (var newConn = SqliteConnectionFactory.Create(newDbFile, this.dbp_w_d, useWal: false))
+                    using (var newConn = SqliteConnectionFactory.Create(newDbFile, this.dbp_w_d, isWal: false))
                     {
                         // All tables copy in one transaction; any failure rolls back and leaves
                         // the new file with template contents only.

@@ -1,25 +1,14 @@
 using Newtonsoft.Json;
 using PeltaLin.ApplicationServices;
 using PeltaLin.Core;
-using PeltaLin.CustomerModule.CustomerTicket;
-using PeltaLin.CustomerModule.CustomerTicketToken;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Base.Objects;
-using PeltaLin.Domain.Base.Repositories;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Criterias;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Device;
-using PeltaLin.Infrastructure.Device.CPP;
-using PeltaLin.Infrastructure.Device.QCGui;
-using PeltaLin.Infrastructure.Device.ScanGun;
-using PeltaLin.Infrastructure.Device.Service.Print;
-using PeltaLin.Infrastructure.ExceptionHandle;
-using PeltaLin.Infrastructure.Report.Html;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Converters;
 using PosTouch;
@@ -36,6 +25,7 @@ using System.Windows.Controls;
 using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
+using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
 namespace PeltaLin.CustomerModule.CustomerHistory
 {
     /// <summary>

@@ -14,16 +14,11 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Events;
 using PosTouch;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Enums;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Helpers;
 using System.Windows.Media;
 using System.Windows.Threading;
-using PosTouch.Services;
-using PeltaLin.Domain.POS.Services;
-using PeltaLin.Core.CommonService;
-using PeltaLin.Domain.Models;
 using PeltaLin.Infrastructure.Data;
 
 namespace PeltaLin.CustomerModule.CustomerSelector
@@ -471,7 +466,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 remark = "Key_会员卡解除挂失".Localize()
             };
 
-            var result = ObjectsContainer.GetObject<ICustomerServices>().CancelTheReportOfLoss(remittanceApplication, ref msg);
+            var result = ObjectsContainer.GetObject<ICustomerServices>().CancelTheReportOfLoss(remittanceApplication, out msg);
             if (!result)
             {
                 messageController?.Alert(msg);
@@ -499,7 +494,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 remark = "Key_会员卡挂失".Localize()
             };
 
-            var result = ObjectsContainer.GetObject<ICustomerServices>().ReportTheLoss(remittanceApplication, ref msg);
+            var result = ObjectsContainer.GetObject<ICustomerServices>().ReportTheLoss(remittanceApplication, out msg);
             if (!result)
             {
                 messageController?.Alert(msg);

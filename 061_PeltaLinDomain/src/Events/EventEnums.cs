@@ -58,6 +58,7 @@ namespace PeltaLin.Domain.Events
         TakeDeposit,
         AddDeposit,
         Repayment,
+        ShoppingCardSelector,
     }
 
     /// <summary>
@@ -81,6 +82,10 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+
+        // Member the beverage deposit module (050) names (a member's check before a take-out).
+        Verify = 27101,
+        AppointmentSelect,
     }
 
     public enum DepositOperateEnum
@@ -109,6 +114,9 @@ namespace PeltaLin.Domain.Events
         Default,
         Update,
         Clear,
+
+        // Actions the payment pages raise.
+        Hide,
     }
 
     public enum EventOperateType
@@ -120,6 +128,10 @@ namespace PeltaLin.Domain.Events
         Customer,
         Payment_QRCode,
         TicketItem_InfoChange,
+
+        // Operations the payment pages raise.
+        ScanPay,
+        ShowAdText,
     }
 
     public enum ExtDeviceEvent

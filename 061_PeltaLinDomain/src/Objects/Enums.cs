@@ -11,6 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
+        RetailGift = 113,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -92,6 +93,64 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Members the ticket module (063) names.
+        BH = 27001,
+        CYWW = 27002,
+        Massage = 27003,
+        Export = 27004,
+        KBBeauty = 27005,
+        Food = 27006,
+        DiningIndustry = 27008,
+        Swimming = 27009,
+        WellnessCenter = 27010,
+        RestaurantBill = 27011,
+        List = 27012,
+        GeneralFreshIndustryVersion = 27013,
+        CommerceComputerProductsIndustryVersion = 27014,
+        VenusElectronicPosIndustryVersion = 27015,
+        AppointmentV2 = 64,
+        Brazilbarbershop = 65,
+        CounterBusiness = 66,
+        OrnamentalGardener = 67,
+
+        // Versions the payment module names.
+        Clothing=Apparel,
+        Cafe=Coffee,
+        Retails=Retail,
+        AdvancedRestaurant=101,
+        CateringCMS=102,
+        FlowerShop=103,
+        FoodForTakeOutOrders=104,
+        FoodWholesale=105,
+        Intelligent=106,
+        NightClub=107,
+        PettyCash=108,
+        StoreRetail=109,
+        StoredValue=110,
+        SERVERETAIL=111,
+        通用鲁大师版=112,
+        MedicalBeauty = 31001,
+        FreshGoodsPlan = 31002,
+        Community = 31003,
+        V2_Retail_asstandard = 31004,
+        Rice = 31005,
+        Hardware = 31006,
+        BabyProduct = 31007,
+        ApparelAccessories = 31008,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
+
+        // Members the ticket module (063) names.
+        VersionDiscount = 114,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -123,7 +182,11 @@ namespace PeltaLin.Domain.Objects
         Quick = 2,
         ChangeTable = 4,
         Prepare = 5,
-        Serve = 6
+        Serve = 6,
+        /// <summary>
+        /// 延后制作（单独发给KDS）
+        /// </summary>
+        DelayedProduction = 7
     }
     /// <summary>
     /// 标签类型
@@ -318,6 +381,9 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
     }
     public enum MenuMode
     {

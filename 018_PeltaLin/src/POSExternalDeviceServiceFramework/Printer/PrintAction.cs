@@ -53,5 +53,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         OpenCashBoxAndPrintPaper = 10,
         AfterNotifyOrderSucceed = 11,
         Fire = 12,
+        KictTicket,
+        Print,
+        PrintTag,
+        TicketPrint,
+        /// <summary>
+        /// 文本标签打印（收银标签）
+        /// </summary>
+        PrintText,
     }
 }
