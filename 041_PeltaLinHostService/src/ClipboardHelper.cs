@@ -5,6 +5,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
+using PosTouch;
 
 namespace PeltaLin.HostService
 {

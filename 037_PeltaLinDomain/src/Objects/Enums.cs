@@ -1923,10 +1923,6 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         开启剪切板识别 = 41008,
         /// <summary>
-        /// 厨打总控打印机地址
-        /// </summary>
-        KitchenSummaryPrinter = 41009,
-        /// <summary>
         /// 收银标签模板（标签模板Uid）
         /// </summary>
         BarcodePrintTemplate = 41010,
@@ -1950,6 +1946,22 @@ namespace PeltaLin.Domain.Objects
         /// 外卖单（openApi）打印开票链接（"1" 打印）
         /// </summary>
         __胖哒 = 41015,
+        /// <summary>
+        /// 本机作为主机（"1" 是）
+        /// </summary>
+        HostFlag = 41016,
+        /// <summary>
+        /// 主机服务同步模式
+        /// </summary>
+        StartHostFlag = 41017,
+        /// <summary>
+        /// 主机当前联网状态
+        /// </summary>
+        CurrentConnectedState = 41018,
+        /// <summary>
+        /// 门店使用跨店KDS（"1" 是）
+        /// </summary>
+        StoreUseCrossStoreKds = 41019,
         /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>

@@ -46,5 +46,21 @@ namespace PeltaLin.Domain.Events {
         /// RFID购物篮相关设置
         /// </summary>
         RefreshRFIDBasketMain,
+        /// <summary>
+        /// 一键设置打印机
+        /// </summary>
+        OneStepSetPrinter,
+        /// <summary>
+        /// 打印机检测
+        /// </summary>
+        PrintDetect,
+        /// <summary>
+        /// 打印机测试打印
+        /// </summary>
+        PrinterTestPrint,
+        /// <summary>
+        /// 打开用户打印设置
+        /// </summary>
+        OpenUserPrintSettings,
     }
 }

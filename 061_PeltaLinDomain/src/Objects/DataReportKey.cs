@@ -1551,7 +1551,22 @@ namespace PeltaLin.Domain.Objects
 
         KDS = 401,
 
-        ADS = 402
+        ADS = 402,
+
+        /// <summary>
+        /// 服务员平板
+        /// </summary>
+        StaffPanel = 403,
+
+        /// <summary>
+        /// 叫号屏
+        /// </summary>
+        OverHeadShow = 404,
+
+        /// <summary>
+        /// 其他设备
+        /// </summary>
+        Others = 900
     }
 
     public enum EditPageTypeEx

@@ -6,6 +6,10 @@ namespace PeltaLin.Domain.Objects
     public enum IndustryVersion
     {
         /// <summary>
+        /// 珠宝（跨店KDS）
+        /// </summary>
+        Jewellery = 41001,
+        /// <summary>
         /// All and Initializing are negative so they never clash with a real edition; only values
         /// from 0 up carry a display description.
         /// </summary>

@@ -8,6 +8,18 @@ namespace PeltaLin.Domain.Objects
     public enum SyncGroupType
     {
         /// <summary>
+        /// 硬件设置（不参与数据同步）
+        /// </summary>
+        Hardware = 41001,
+        /// <summary>
+        /// 硬件模型
+        /// </summary>
+        HardwareModel = 41002,
+        /// <summary>
+        /// 数据库转换升级（不参与数据同步）
+        /// </summary>
+        DatabaseConversionUpdate = 41003,
+        /// <summary>
         /// 未分组，不提供界面选择
         /// </summary>
         None = 0,

@@ -11,6 +11,10 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     OnlyPrintBondedProduct = 41001,
     /// <summary>
+    /// 离线连接模式
+    /// </summary>
+    OfflineConnMode = 41002,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>

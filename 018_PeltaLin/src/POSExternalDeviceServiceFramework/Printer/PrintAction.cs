@@ -61,5 +61,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// 文本标签打印（收银标签）
         /// </summary>
         PrintText,
+        /// <summary>
+        /// 外卖退单小票
+        /// </summary>
+        WebOrder_RefundTicket,
     }
 }

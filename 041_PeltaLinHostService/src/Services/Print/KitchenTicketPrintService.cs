@@ -239,7 +239,7 @@ namespace PeltaLin.HostService.Services.Print
 
                     // Local-mode documents are added through the data-reader path and return at
                     // once, so the row check and state reset below never apply to them.
-                    if (sourceData.PrintMode == PrintModeEnum.DrivePrint)
+                    if (sourceData.PrintMode == PrintModeEnum.百分百驱动打印)
                     {
                         var t = new TemplateDriveProcessor();
                         if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTag)
@@ -737,7 +737,7 @@ namespace PeltaLin.HostService.Services.Print
             var userPrinters = userPrinterRepository.GetAll(true);
 
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            var summaryPrintIpAddress = systemSettingRepository.GetValue(SystemSettingKey.KitchenSummaryPrinter, "");
+            var summaryPrintIpAddress = systemSettingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterIP, "");
             // With neither a summary printer nor user printers, null is returned instead of an
             // empty list.
             if (string.IsNullOrEmpty(summaryPrintIpAddress) && userPrinters == null)

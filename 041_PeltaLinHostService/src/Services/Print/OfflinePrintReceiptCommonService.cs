@@ -97,7 +97,7 @@ namespace PeltaLin.HostService.Services.Print
                 UserPrinter kitchenPrinter = null;
                 // Only kitchen prints carry a printer here. Other actions pass null and leave
                 // printer choice to the print service.
-                if (item.Action == PrintAction.Kitchen)
+                if (item.Action == PrintAction.KitchenTicket)
                 {
                     if (item.PrinterUId > 0L)
                     {
@@ -154,10 +154,10 @@ namespace PeltaLin.HostService.Services.Print
             return new UserPrinter()
             {
                 Name = "总控打印机",
-                Address = systemSettingRepository.GetValue(SystemSettingKey.TotalPrinterAdd, ""),
-                CloudPrint = systemSettingRepository.GetValue(SystemSettingKey.CloudPrint, "").ToObject<CloudPrint>(),
+                Address = systemSettingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterIP, ""),
+                CloudPrint = systemSettingRepository.GetValue(SystemSettingKey.KitchenTotalCloudPrinter, "").ToObject<CloudPrint>(),
                 DrivePrintName = systemSettingRepository.GetValue(SystemSettingKey.DrivePrintName, ""),
-                PrintMode = this.GetPrintMode(systemSettingRepository.GetValue(SystemSettingKey.PrintMode, "0")),
+                PrintMode = this.GetPrintMode(systemSettingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterMode, "0")),
                 PrintType = 0,
                 IsKitchenTotalPrinter = true
             };
@@ -179,7 +179,7 @@ namespace PeltaLin.HostService.Services.Print
         private void ClearPrintSettingCache()
         {
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            systemSettingRepository.RefreshCache();
+            systemSettingRepository.RefreshCache("");
             PosTouch.ProductPrinterManager.ClearProductPrinterCache();
         }
 

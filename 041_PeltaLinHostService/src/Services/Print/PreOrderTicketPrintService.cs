@@ -183,7 +183,7 @@ namespace PeltaLin.HostService.Services.Print
                                     string.Empty, string.Empty,
                                     order.Remark, totalAmountTemp, order.Discount,
                                     productCount, savingPrice, order.TaxAmount, serviceCharge,
-                                    order.CreatedDateTime, guidersQt: null);
+                                    order.CreatedDateTime, saleGuiders: null);
 
             preOrderTemp.SetDataAdapter(order);
             preOrderTemp.OpenTableCashierUid = model.TableStatuses?.FirstOrDefault()?.OpenTableCashierUid;

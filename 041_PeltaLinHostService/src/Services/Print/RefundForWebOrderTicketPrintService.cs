@@ -11,6 +11,7 @@ using PosTouch.Printer.PrintDataReader;
 using PosTouch.Printer.PrintDataReader.WebOrder.Refund;
 using System;
 using System.Windows;
+using JsonHelper = PeltaLin.Infrastructure.Data.JsonHelper;
 
 namespace PeltaLin.HostService.Services.Print
 {

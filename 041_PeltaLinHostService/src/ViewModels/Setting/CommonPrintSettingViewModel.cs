@@ -12,6 +12,7 @@ using PeltaLin.UIKit.Controls;
 using PosTouch;
 using PeltaLin.HostService.Views;
 using PeltaLin.UserModule;
+using PeltaLin.CEFPlugin;
 
 namespace PeltaLin.HostService.ViewModels.Setting
 {
@@ -96,26 +97,26 @@ namespace PeltaLin.HostService.ViewModels.Setting
 
             // A null result from the repository is treated as no templates, so every size then
             // reports as not configured.
-            IEnumerable<PrintTemplate> templates = repository.GetNewTicketTemplates(PrintTemplateType.KCPrint) ?? new List<PrintTemplate>();
+            IEnumerable<PrintTemplate> templates = repository.GetNewTicketTemplates(PrintTemplateType.KitchenTicket) ?? new List<PrintTemplate>();
 
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             sb.AppendLine("厨打模板信息".Localize());
             sb.AppendLine();
             // Only the first template of each size is shown; any further template of the same size
             // is left out of the summary.
-            var template = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.FiftyEighIMM);
+            var template = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.Ticket58);
             if (template != null)
                 sb.AppendLine(string.Format("58mm规格： {0}（{1}）".Localize(), template.Name, template.PrintType == PrintPrinterType.Driver ? "驱动".Localize() : "指令".Localize()));
             else
                 sb.AppendLine("58mm规格： 未配置新版高级模板".Localize());
 
-            var template1 = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.EightIMM);
+            var template1 = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.Ticket80);
             if (template1 != null)
                 sb.AppendLine(string.Format("80mm规格： {0}（{1}）".Localize(), template1.Name, template1.PrintType == PrintPrinterType.Driver ? "驱动".Localize() : "指令".Localize()));
             else
                 sb.AppendLine("80mm规格： 未配置新版高级模板".Localize());
 
-            var template2 = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.OneHundredAndTenIMM);
+            var template2 = templates.FirstOrDefault(T => T.TemplateSize == PrintTemplateSize.Ticket110);
             if (template2 != null)
                 sb.AppendLine(string.Format("110mm规格： {0}（{1}）".Localize(), template2.Name, template2.PrintType == PrintPrinterType.Driver ? "驱动".Localize() : "指令".Localize()));
             else
@@ -145,7 +146,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                 // Enum.GetNames gives one name per member, so each Remove drops exactly one entry.
                 // A member that is later renamed would stay in the list without any error.
                 groupNames.Remove(SyncGroupType.Hardware.ToString("G"));
-                groupNames.Remove(SyncGroupType.ManualCommandManagement.ToString("G"));
+                groupNames.Remove(SyncGroupType.Manual.ToString("G"));
                 groupNames.Remove(SyncGroupType.DatabaseConversionUpdate.ToString("G"));
 
                 var groups = groupNames.Select(o => (SyncGroupType)Enum.Parse(groupType, o)).ToList();
@@ -157,7 +158,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                     // The progress callback belongs to the ProgressStepViewModel created just
                     // above. That property raises no change notification, so bindings do not see
                     // the new instance.
-                    return synServices.DoUpgradeSyncWithSyncGroupTypes(SecurityContext.Account, groups, ProgressStepViewModel.ShowProgressStep, ref msg, true);
+                    return synServices.DoUpgradeSyncWithSyncGroupTypes(SecurityContext.Account, groups, ProgressStepViewModel.ShowProgressStep, out msg, true);
                 }, 0))
                 {
                     MessageBox.OKShow(MainWindowViewModel.Current.Window, "数据同步成功！".Localize(), "提示".Localize(), "确认".Localize());
@@ -217,12 +218,12 @@ namespace PeltaLin.HostService.ViewModels.Setting
 
                 List<string> groupNames = new List<string>();
                 groupNames.Add(SyncGroupType.HardwareModel.ToString("G"));//硬件模型
-                groupNames.Add(SyncGroupType.PrintTemplates.ToString("G"));//打印模板数据
+                groupNames.Add(SyncGroupType.Print.ToString("G"));//打印模板数据
 
                 var groups = groupNames.Select(o => (SyncGroupType)Enum.Parse(groupType, o)).ToList();
                 var synServices = ObjectsContainer.GetObject<Domain.Services.ISyncServices>();
 
-                if (synServices.DoUpgradeSyncWithSyncGroupTypes(SecurityContext.Account, groups, ProgressStepViewModel.ShowProgressStep, ref msg, true))
+                if (synServices.DoUpgradeSyncWithSyncGroupTypes(SecurityContext.Account, groups, ProgressStepViewModel.ShowProgressStep, out msg, true))
                 {
                     MessageBox.OKShow(MainWindowViewModel.Current.Window, "数据同步成功！".Localize(), "提示".Localize(), "确认".Localize());
                 }

@@ -14,6 +14,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
+using PosTouch;
 
 namespace PeltaLin.HostService.ViewModels.Setting
 {
@@ -85,7 +86,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                 // the stored uid does not overwrite the stored name, user or company from the
                 // settings list.
                 IsUpdateCrossStoreKdsSetting = true;
-                if (up.PrintMode == PrintModeEnum.Network)
+                if (up.PrintMode == PrintModeEnum.NetworkPrint)
                 {
                     if (!up.IsKitchenPrintUseTicketPrintDevice)
                     {
@@ -133,7 +134,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                         }
                     }
                 }
-                else if (up.PrintMode == PrintModeEnum.Driver)
+                else if (up.PrintMode == PrintModeEnum.DrivePrint)
                 {
                     if (!string.IsNullOrEmpty(up.DrivePrintName))
                     {
@@ -281,7 +282,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             set
             {
                 deviceType = value;
-                IsShowKdsSetting = deviceType == 1 && (PosClientContext.IndustryVersion == IndustryVersion.FoodAndBeverage || PosClientContext.IsChineseFood);//快餐增加跨店打印，中餐定制版保留跨店打印
+                IsShowKdsSetting = deviceType == 1 && (PosClientContext.IndustryVersion == IndustryVersion.Catering || PosClientContext.IsChineseFood);//快餐增加跨店打印，中餐定制版保留跨店打印
                 IsShowReserveAddress = deviceType == 0;
                 if (IsEnableTestPrint && IsTryTestState)
                 {
@@ -517,7 +518,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                         UserPrint = args.UserPrinter;
                         NameInfo = string.Empty;
                         string name = string.Empty;
-                        if (args.UserPrinter.PrintMode == PrintModeEnum.Network)
+                        if (args.UserPrinter.PrintMode == PrintModeEnum.NetworkPrint)
                         {
                             // DeviceType is set before the addresses, unlike the constructor, so
                             // its re-probe uses the old address flags. The address setters then
@@ -574,7 +575,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                 }
                             }
                         }
-                        else if (args.UserPrinter.PrintMode == PrintModeEnum.Driver)
+                        else if (args.UserPrinter.PrintMode == PrintModeEnum.DrivePrint)
                         {
                             if (!string.IsNullOrEmpty(args.UserPrinter.DrivePrintName))
                             {
@@ -768,7 +769,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 AutoOpenCashBox = false, //前面提到过因为开钱箱数据处理要分开，这里不再处理(网络口开钱箱后小票机忙碌状态下，可能会误判打印异常)
                 NetPrinters = new List<NetPrinterAddress>(),
-                PrinterType = PrinterType.TicketPrinter,
+                PrinterType = PrinterType.NetPrinter,
                 Beep = true //是否蜂鸣
             };
             var deviceType = POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters.TicketPrinterDevice.PrintService;

@@ -432,7 +432,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 // Registration writes HostFlag as "1", and a missing value also counts as host.
                 // Any other value shows the "no longer host" suffix.
-                string hostStr = this.systemSettingRepository.GetFromDB(SystemSettingKey.HostFlag, "1");
+                string hostStr = this.systemSettingRepository.GetValue(SystemSettingKey.HostFlag, "1");
 
                 if (scService?.Status == ServiceControllerStatus.Running)
                 {
@@ -446,14 +446,14 @@ namespace PeltaLin.HostService.ViewModels.Setting
                     // 若主机对外提供数据同步服务，显示主机同步状态。
                     if (frontMode == "0" || frontMode == "2" || frontMode == "3")
                     {
-                        string syncMode = this.systemSettingRepository.GetFromDB(SystemSettingKey.StartHostFlag, "0");
+                        string syncMode = this.systemSettingRepository.GetValue(SystemSettingKey.StartHostFlag, "0");
                         statusStr += (syncMode == "1") ? "，已运行主机同步".Localize() : "，未运行主机同步".Localize();
                     }
 
                     // 若主机对外提供HTTP服务，显示主机通信状态。
                     if (frontMode == "1" || frontMode == "2" || frontMode == "3")
                     {
-                        string netMode = this.systemSettingRepository.GetFromDB(SystemSettingKey.CurrentConnectedState, "0");
+                        string netMode = this.systemSettingRepository.GetValue(SystemSettingKey.CurrentConnectedState, "0");
                         // The first character is the connected flag. Text after a separator is a
                         // reason, e.g. "0,timeout" shows "(timeout)". An empty stored value makes
                         // Remove throw.

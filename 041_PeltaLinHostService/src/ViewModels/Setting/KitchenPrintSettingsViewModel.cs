@@ -19,6 +19,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using PeltaLin.HostExtension.Common;
+using JsonHelper = PeltaLin.Infrastructure.Data.JsonHelper;
 
 namespace PeltaLin.HostService.ViewModels.Setting
 {
@@ -45,7 +46,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
             // A stored value of "1" means enabled. A missing value or any other value means
             // disabled.
-            IsKitchenPrintUseTicketPrintDevice = systemSettingRepository.GetValue(SystemSettingKey.KitchenPrintUseTicketPrintDevice, "") == "1";
+            IsKitchenPrintUseTicketPrintDevice = systemSettingRepository.GetValue(SystemSettingKey.IsKitchenPrintUseTicketPrintDevice, "") == "1";
         }
 
         public void InitData()
@@ -59,23 +60,23 @@ namespace PeltaLin.HostService.ViewModels.Setting
                 GetCanUseCrossStoreKdsSettings();
 
             ISystemSettingRepository repository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            KitchenTotalPrinterIP = repository.GetValue(SystemSettingKey.KitchenTotalPrinterIp, "");
+            KitchenTotalPrinterIP = repository.GetValue(SystemSettingKey.KitchenTotalPrinterIP, "");
 
-            string driveName = repository.GetValue(SystemSettingKey.KitchenTotalPrintDriveName, "");
+            string driveName = repository.GetValue(SystemSettingKey.KitchenTotalDrivePrintName, "");
             // A missing mode setting falls back to 0 before it is converted to PrintModeEnum.
-            PrintModeEnum printMode = Convert.ToInt32(repository.GetValue(SystemSettingKey.KitchenTotalPrintMode, "0")).Prase<PrintModeEnum>();
-            if (printMode == PrintModeEnum.Line)
+            PrintModeEnum printMode = Convert.ToInt32(repository.GetValue(SystemSettingKey.KitchenTotalPrinterMode, "0")).Prase<PrintModeEnum>();
+            if (printMode == PrintModeEnum.NetworkPrint)
             {
                 KitchenTotalNameInfo = KitchenTotalPrinterIP;
             }
             else if (printMode == PrintModeEnum.Cloud)
             {
-                var cloudPrint = JsonHelper.ToObject<CloudPrint>(repository.GetValue(SystemSettingKey.KitchenTotalCloudPrint, ""));
+                var cloudPrint = JsonHelper.ToObject<CloudPrint>(repository.GetValue(SystemSettingKey.KitchenTotalCloudPrinter, ""));
                 // If no cloud printer is stored, both parts come out null and the label shows just
                 // "/".
                 KitchenTotalNameInfo = $"{cloudPrint?.SN}/{cloudPrint?.Name}";
             }
-            else if (printMode == PrintModeEnum.Drive)
+            else if (printMode == PrintModeEnum.DrivePrint)
             {
                 if (!string.IsNullOrWhiteSpace(driveName))
                 {
@@ -288,8 +289,8 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 kitchenTotalPrinterIP = value;
 
-                var printMode = Convert.ToInt32(settingRepository.GetValue(SystemSettingKey.KitchenTotalPrintMode, "0")).Prase<PrintModeEnum>();
-                if (printMode == PrintModeEnum.Line)
+                var printMode = Convert.ToInt32(settingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterMode, "0")).Prase<PrintModeEnum>();
+                if (printMode == PrintModeEnum.NetworkPrint)
                 {
                     // Test print is enabled only for a non-empty, well-formed IP address. An
                     // invalid address also clears the connection flag at once, without a probe.
@@ -333,10 +334,10 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 UserPrinter printer = new UserPrinter();
                 printer.Name = "厨房总控IP".Localize();
-                printer.Address = settingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterIp, "");
-                printer.CloudPrint = JsonHelper.ToObject<CloudPrint>(settingRepository.GetValue(SystemSettingKey.KitchenTotalCloudPrint, ""));
-                printer.PrintMode = Convert.ToInt32(settingRepository.GetValue(SystemSettingKey.KitchenTotalPrintMode, "0")).Prase<PrintModeEnum>();
-                printer.DrivePrintName = settingRepository.GetValue(SystemSettingKey.KitchenTotalPrintDriveName, "");
+                printer.Address = settingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterIP, "");
+                printer.CloudPrint = JsonHelper.ToObject<CloudPrint>(settingRepository.GetValue(SystemSettingKey.KitchenTotalCloudPrinter, ""));
+                printer.PrintMode = Convert.ToInt32(settingRepository.GetValue(SystemSettingKey.KitchenTotalPrinterMode, "0")).Prase<PrintModeEnum>();
+                printer.DrivePrintName = settingRepository.GetValue(SystemSettingKey.KitchenTotalDrivePrintName, "");
                 printer.IsKitchenTotalPrinter = true;
                 return printer;
             }
@@ -370,8 +371,8 @@ namespace PeltaLin.HostService.ViewModels.Setting
                         // IP setter reads the mode back from the repository to decide whether to
                         // probe the address, so reversing these steps would check the new address
                         // against the previous mode.
-                        settingRepository.Set(SystemSettingKey.KitchenTotalPrintMode, ((int)up.PrintMode).ToString());
-                        if (up.PrintMode == PrintModeEnum.Line)
+                        settingRepository.Set(SystemSettingKey.KitchenTotalPrinterMode, ((int)up.PrintMode).ToString());
+                        if (up.PrintMode == PrintModeEnum.NetworkPrint)
                         {                        
                             printText = $"{"网口打印机/".Localize()}{up.Address}";
                             KitchenTotalPrinterIP = up.Address;
@@ -386,7 +387,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                     KitchenTotalNameInfo += "通用票据打印机";
                                     break;
                             }
-                            settingRepository.Set(SystemSettingKey.KitchenTotalPrinterIp, up.Address);
+                            settingRepository.Set(SystemSettingKey.KitchenTotalPrinterIP, up.Address);
                         }
                         else if (up.PrintMode == PrintModeEnum.Cloud)
                         {
@@ -411,17 +412,17 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                     var isWork = IsTotalPrinterConnect = IsEnableTestPrint = result.Data == 1;
                                 }
                                 // The cloud printer is saved only when it has a serial number.
-                                settingRepository.Set(SystemSettingKey.KitchenTotalCloudPrint, JsonHelper.ToJson<CloudPrint>(up.CloudPrint));
+                                settingRepository.Set(SystemSettingKey.KitchenTotalCloudPrinter, JsonHelper.ToJson<CloudPrint>(up.CloudPrint));
                             }
                         }
-                        else if (up.PrintMode == PrintModeEnum.Drive)
+                        else if (up.PrintMode == PrintModeEnum.DrivePrint)
                         {
                             if (!string.IsNullOrEmpty(up.DrivePrintName))
                             {
                                 printText = $"{"驱动打印机/".Localize()}{up.DrivePrintName}";
                                 KitchenTotalNameInfo = $"{up.DrivePrintName}{"/驱动".Localize()}";
 
-                                settingRepository.Set(SystemSettingKey.KitchenTotalPrintDriveName, up.DrivePrintName);
+                                settingRepository.Set(SystemSettingKey.KitchenTotalDrivePrintName, up.DrivePrintName);
 
                                 // A driver printer cannot be probed over the network, so it is
                                 // treated as connected as soon as a driver name is set.
@@ -529,7 +530,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                 // is thrown in this block.
                 if (StringHelper.IsIPAddress(KitchenTotalPrinterIP))
                 {
-                    repository.Set(SystemSettingKey.KitchenTotalPrinterIp, KitchenTotalPrinterIP);
+                    repository.Set(SystemSettingKey.KitchenTotalPrinterIP, KitchenTotalPrinterIP);
                 }
                 else
                 {
@@ -579,7 +580,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             #endregion
 
             // Written on every save, whatever happened with the IP address.
-            repository.Set(SystemSettingKey.KitchenPrintUseTicketPrintDevice, IsKitchenPrintUseTicketPrintDevice ? "1" : "0");
+            repository.Set(SystemSettingKey.IsKitchenPrintUseTicketPrintDevice, IsKitchenPrintUseTicketPrintDevice ? "1" : "0");
 
             return saved;
         }

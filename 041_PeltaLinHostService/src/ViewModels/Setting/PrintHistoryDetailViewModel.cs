@@ -137,7 +137,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                     if (provider == null)
                     {
                         //若是厨房小票打印类型的，则获取打印设备的id
-                        if (task.PrintAction == PrintAction.PrintKitchenTicket && task.PrintDocument != null && task.PrintDocument.CommonProperty != null && task.PrintDocument.CommonProperty.DeviceId.HasValue)
+                        if (task.PrintAction == PrintAction.Fire && task.PrintDocument != null && task.PrintDocument.CommonProperty != null && task.PrintDocument.CommonProperty.DeviceId.HasValue)
                         {
                             //获取打印设备
                             IUserPrinterRepository userPrinterRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserPrinterRepository>(false);
@@ -163,7 +163,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                             if (printProvider != null)
                             {
                                 ITextTemplatePrintDataProvider TextTemplateProvider = (ITextTemplatePrintDataProvider)Activator.CreateInstance(printProvider);
-                                if (task.PrintAction == PrintAction.PrintKitchenTicket)
+                                if (task.PrintAction == PrintAction.Fire)
                                 {
                                     // If the model does not deserialize as a kitchen model,
                                     // nothing is rebuilt. The existing rows are then checked for
@@ -176,7 +176,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                         // parsing so that rows are laid out for the ticket's size.
                                         tagKitchenTicketDataReader.SetPrintSize(kitchenModel.PrintSize);
                                         //重试内容重新解析
-                                        if (kitchenModel.PrintMode == PrintModeEnum.PptTicket)//驱动重试
+                                        if (kitchenModel.PrintMode == PrintModeEnum.百分百驱动打印)//驱动重试
                                         {
                                             TemplateDriveProcessor templateDriveProcessor = new TemplateDriveProcessor();
                                             tagKitchenTicketDataReader.UseDrivePrint = true;
@@ -200,7 +200,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                 {
                                     // Driver and app printers cannot retry non-kitchen tag
                                     // tickets. Only kitchen tickets have the driver path above.
-                                    if (provider.PrintAdapterType == PrintAdapterType.PrintDriver || provider.PrintAdapterType == PrintAdapterType.PrintApp)
+                                    if (provider.PrintAdapterType == PrintAdapterType.XpsPrinter || provider.PrintAdapterType == PrintAdapterType.Win32Printer)
                                     {
                                         MessageBox.OKShow(PrintHistoryDetailWindow, "暂不支持驱动打印重试！".Localize(), "提示".Localize(), "确认".Localize());
                                         return;
@@ -231,7 +231,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                             return;
                         }
                         //更新状态并重新打印
-                        task.State = PrintState.WaitPrint;
+                        task.State = PrintState.UnStarted;
                         task.RetryTimes = 0;
                         task.IsMainDataSent = false;
                         printService.AddPrintTask(task, new List<IPrintAdapter>() { provider });
@@ -267,7 +267,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                          }
                          // The state is set before the save. If the update fails, the in-memory
                          // task still says Ignored, even though the failure message is shown.
-                         task.State = PrintState.Ignored;
+                         task.State = PrintState.Ignore;
                          var printRepository = ObjectsContainer.GetObject<IPrintHistoryRepository>(false);
                          if (printRepository.UpdatePrintTask(task))
                          {

@@ -45,9 +45,9 @@ namespace PeltaLin.HostService.ViewModels.Setting
             PrintDateTime = task.AddQueueTime.ToString("yyyy/MM/dd") + Environment.NewLine + task.AddQueueTime.ToString("HH:mm:ss");
             // None has its own localized "waiting" label. Every other state shows its enum
             // description.
-            PrintStatus = task.State == PrintState.None ? "待打印".Localize() : task.State.GetDescription();
+            PrintStatus = task.State == PrintState.UnStarted ? "待打印".Localize() : task.State.GetDescription();
             PrintType = task.PrintAction.GetDescription();
-            PrintResultMsg = task.Message;
+            PrintResultMsg = task.PrintResultMsg;
             if (task.PrintDocument != null)
                 PrintContent = task.PrintDocument.CurrentTemplate;
             RetryTimes = task.RetryTimes;
@@ -164,7 +164,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 // The count shows only for failed jobs that were retried at least once. The value
                 // is a snapshot taken when the row was built.
-                return task.State == PrintState.Failed && RetryTimes > 0;
+                return task.State == PrintState.Fail && RetryTimes > 0;
             }
         }
     }

@@ -95,7 +95,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             PrintType = 0;
             // The list opens on failed jobs only. Waiting and printing states are never offered as
             // filters, as shown below.
-            PrintStatus = (int)PrintState.Failed;
+            PrintStatus = (int)PrintState.Fail;
             var now = DateTime.Now;
             // The default range runs from midnight three days ago to 23:59:59 today. For example,
             // on the 10th it covers the 7th 00:00:00 to the 10th 23:59:59, which is four calendar
@@ -109,7 +109,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             foreach (var ef in descriptions)
             {
                 //待打印、打印中的任务不用添加
-                if (ef.Key != PrintState.Printing && ef.Key != PrintState.WaitPrint)
+                if (ef.Key != PrintState.Printing && ef.Key != PrintState.UnStarted)
                 {
                     PrintStatusDic.Add((int)ef.Key, ef.Value);
                 }
@@ -167,7 +167,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             var tasks = printRepository.GetTasks(bTime, eTime, PrintStatus, currentPageNum, pagesize, out totalCount);
             // This counts failed jobs on the current page only, not across all pages. A null
             // result counts as zero.
-            MessageCount = tasks?.Where(o => o.State == PrintState.Failed)?.Count() ?? 0;
+            MessageCount = tasks?.Where(o => o.State == PrintState.Fail)?.Count() ?? 0;
             if (tasks != null && tasks.Count() > 0)
             {
                 // The total comes from the repository's out parameter, not from the page size. An

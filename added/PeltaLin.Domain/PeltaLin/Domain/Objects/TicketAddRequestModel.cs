@@ -43,6 +43,7 @@ namespace PeltaLin.Domain.Objects
             public List<TicketItem> ticketPackageItems { get; set; }
             public List<TicketPayment> ticketpayments { get; set; }
             public TicketOnTable ticketOnTable { get; set; }
+            public List<PrepaidCardCost> prepaidCardCostList { get; set; }
         }
 
         /// <summary>

@@ -7,6 +7,18 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.Ticket
     {
         General = 0,
         HPRT = 1,
-        XPrinter = 2
+        XPrinter = 2,
+        /// <summary>
+        /// 打印服务（主机转发）
+        /// </summary>
+        PrintService = 3,
+        /// <summary>
+        /// 电脑USB打印机
+        /// </summary>
+        USB_PC = 4,
+        /// <summary>
+        /// 移动设备USB打印机
+        /// </summary>
+        UsbMobile = 5
     }
 }
