@@ -7,7 +7,6 @@ using PeltaLin.Persistence;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit;
-using PosTouch.Common.UI.UserDialogs;
 using System.Windows;
 using System.Windows.Controls;
 

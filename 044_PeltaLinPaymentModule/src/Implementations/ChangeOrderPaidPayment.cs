@@ -4,7 +4,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using System;
 using System.Linq;
-using PosTouch.Common.Io;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.PaymentModule.Implementations

@@ -22,11 +22,38 @@ namespace PeltaLin.PaymentModule
         private readonly ObservableCollection<CouponItemViewModel> _customerCouponItems = new ObservableCollection<CouponItemViewModel>();
         private readonly List<CouponItemViewModel> _customCodeCoupons = new List<CouponItemViewModel>();
         private int _selectedCouponCount;
+        private string _searchCodeCouponKeyword;
+        private IEnumerable<CouponItemViewModel> _searchedCouponItems = Enumerable.Empty<CouponItemViewModel>();
 
         public CouponSelectViewModel(PaymentPageViewModel paymentPageViewModel, PaymentCaculateContext context)
             : base(paymentPageViewModel, context)
         {
             CustomerCouponItems = new ReadOnlyObservableCollection<CouponItemViewModel>(_customerCouponItems);
+            SearchCodeCouponCommand = new ActionCommand(() => SearchCodeCoupon());
+        }
+
+        /// <summary>What the cashier types in the coupon code list's search box.</summary>
+        public string SearchCodeCouponKeyword
+        {
+            get { return _searchCodeCouponKeyword; }
+            set { _searchCodeCouponKeyword = value; RaiseNotifyPropertyChanged(nameof(SearchCodeCouponKeyword)); }
+        }
+
+        /// <summary>The member's coupons whose code or name holds the keyword (all of them without one).</summary>
+        public IEnumerable<CouponItemViewModel> SearchedCouponItems
+        {
+            get { return _searchedCouponItems; }
+            private set { _searchedCouponItems = value; RaiseNotifyPropertyChanged(nameof(SearchedCouponItems)); }
+        }
+
+        public System.Windows.Input.ICommand SearchCodeCouponCommand { get; }
+
+        private void SearchCodeCoupon()
+        {
+            var keyword = (SearchCodeCouponKeyword ?? string.Empty).Trim();
+            SearchedCouponItems = string.IsNullOrEmpty(keyword)
+                ? _customerCouponItems.ToList()
+                : _customerCouponItems.Where(o => (o.Code ?? string.Empty).Contains(keyword) || (o.Name ?? string.Empty).Contains(keyword)).ToList();
         }
 
         private PaymentCaculateContext OrderContext => PaymentPageViewModel.Context;
@@ -69,6 +96,7 @@ namespace PeltaLin.PaymentModule
             }
             RefreshCouponItemsEnableNow();
             RefreshSelectedCouponCountInfo();
+            SearchCodeCoupon();
         }
 
         /// <summary>
@@ -103,6 +131,49 @@ namespace PeltaLin.PaymentModule
             }
             item.PromotionCoupon = promotionCoupon;
             return item.PromotionCoupon != null;
+        }
+
+        private ReadOnlyObservableCollection<CustomCodeCouponCategoryViewModel> _customCodeCouponCategories;
+
+        /// <summary>The store's custom-code coupons by category (loaded when first asked for).</summary>
+        public ReadOnlyObservableCollection<CustomCodeCouponCategoryViewModel> CustomCodeCouponCategories
+        {
+            get
+            {
+                if (_customCodeCouponCategories == null)
+                {
+                    var repository = ObjectsContainer.GetObject<ICouponRepository>();
+                    var categories = new ObservableCollection<CustomCodeCouponCategoryViewModel>();
+                    foreach (var category in repository.GetPromotionCouponCustomCodeCategories() ?? new List<PromotionCouponCustomCodeCategory>())
+                    {
+                        var item = new CustomCodeCouponCategoryViewModel(category, this);
+                        var coupons = repository.GetCouponsByCustomCodeCategoryUid(category.Uid) ?? new List<PromotionCoupon>();
+                        item.SetCustomCodeCoupons(new ObservableCollection<CustomCodeCouponViewModel>(coupons.Select(o => new CustomCodeCouponViewModel(o, this))));
+                        categories.Add(item);
+                    }
+                    _customCodeCouponCategories = new ReadOnlyObservableCollection<CustomCodeCouponCategoryViewModel>(categories);
+                }
+                return _customCodeCouponCategories;
+            }
+        }
+
+        /// <summary>Shows the coupons of one category (the category of <paramref name="uid"/> becomes the selected one).</summary>
+        internal void SelectCustomCodeCouponCategory(long uid)
+        {
+            foreach (var category in CustomCodeCouponCategories)
+            {
+                category.IsSelected = category.Uid == uid;
+            }
+        }
+
+        /// <summary>A coupon chosen by its custom code is used with the member's coupons.</summary>
+        internal void AddCustomCodeCoupon(CouponItemViewModel item)
+        {
+            if (!_customCodeCoupons.Contains(item))
+            {
+                _customCodeCoupons.Add(item);
+            }
+            RefreshSelectedCouponCountInfo();
         }
 
         /// <summary>A coupon chosen by its custom code is no longer chosen.</summary>
