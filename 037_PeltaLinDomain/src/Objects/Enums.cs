@@ -1895,6 +1895,87 @@ namespace PeltaLin.Domain.Objects
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
         /// <summary>
+        /// 主机服务运行状态（"1" 运行中）
+        /// </summary>
+        HostServiceStatus = 41002,
+        /// <summary>
+        /// 主机本地状态
+        /// </summary>
+        HostLocalStatus = 41003,
+        /// <summary>
+        /// 小票打印机纸宽
+        /// </summary>
+        TicketsPrinterSize = 41004,
+        /// <summary>
+        /// 点单页打印标签
+        /// </summary>
+        LabelPrintInOrderPage = 41005,
+        /// <summary>
+        /// 挂单页打印标签
+        /// </summary>
+        LabelPrintInPendingOrderPage = 41006,
+        /// <summary>
+        /// 退菜打印压桌单（"1" 打印）
+        /// </summary>
+        MinusQtyItemPrintStatus = 41007,
+        /// <summary>
+        /// 开启剪切板识别
+        /// </summary>
+        开启剪切板识别 = 41008,
+        /// <summary>
+        /// 厨打总控打印机地址
+        /// </summary>
+        KitchenSummaryPrinter = 41009,
+        /// <summary>
+        /// 收银标签模板（标签模板Uid）
+        /// </summary>
+        BarcodePrintTemplate = 41010,
+        /// <summary>
+        /// 收银标签合并打印（"1" 同一商品只打一张）
+        /// </summary>
+        IsBarcodeMergePrint = 41011,
+        /// <summary>
+        /// 收银标签由智能设备打印（"1" 是）
+        /// </summary>
+        IsApplySmartDevicePrint = 41012,
+        /// <summary>
+        /// 收银标签驱动打印（"1" 是）
+        /// </summary>
+        IsBarcodePrinterSet = 41013,
+        /// <summary>
+        /// 收银标签GDI打印（"1" 是）
+        /// </summary>
+        IsCashierPrintV2 = 41014,
+        /// <summary>
+        /// 外卖单（openApi）打印开票链接（"1" 打印）
+        /// </summary>
+        __胖哒 = 41015,
+
+        // Members the ticket module (063) names.
+        AlertWhenTheKitchenTicketIsEdited = 27001,
+        BookingCenterFirUsed = 27002,
+        DisableBackSearchSellBill = 27003,
+        EmbedKeyboardStatus = 27004,
+        EnableMagneticReader = 27005,
+        EnablePastCloudDataAutoSearch = 27006,
+        IsRefundPrintKitchenReceipt = 27007,
+        POSCardReaderType = 27008,
+        RetrieveXHRecord = 27009,
+        ShowQueryCompanyCompletedTicket = 27010,
+        UnionPayOperIdSetting = 27011,
+        UnionPayPosIdSetting = 27012,
+        triggerSteps = 27013,
+        操作员编号 = 27014,
+        是否为零售系统 = 27015,
+        禁止查询日期 = 27016,
+        终端编号 = 27017,
+        默认退货厨打 = 27018,
+        Enhanceroductlist = 27019,
+        Enhanceroductlistorpricecolumn = 27020,
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        Sys_CustomDisplay_DisplayWeight = 27021,
+        /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>
         helpOrderReceiver = 41001,
@@ -1936,7 +2017,7 @@ namespace PeltaLin.Domain.Objects
         FixedProductTag = 31030,
         DiscountCodeSelectedTemplateUid = 31031,
         DEFAULT_TEMPLATE_ID = 31032,
-        CS_ChangeTabelPrintDetail,
+        CS_ChangeTabelPrintDetail = 34001,
         CancelDishPrintKitchenDetail,
         ChangeTablePrintKitchenDetail,
         DisableUsbPrintUseTicketPrintDev,
@@ -1959,6 +2040,21 @@ namespace PeltaLin.Domain.Objects
         OpenPrintCustomDataDisplay,
         IsCloudPrintTicketSwitch,
         BackHomeCloudPrintTickPrintDevice,
+        CashierHasCardIdSearch = 33017,
+        CanCheckMemberCodeOnlyByCard = 33018,
+        CardServerLoopReading = 33019,
+        当小票打印为空时不打印会员卡号 = 33020,
+        MScan,
+        AddProductAndPop,
+
+        // Members the ticket module (063) names.
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        UseAttachmentCardAccessControl = 31040,
+        ProductProductionIsGetWeight = 31041,
+        ProductProductionIsPrintPriceTag = 31042,
+        RecipeMakeEnableVirtualKeyboard = 31043,
+        ProductLabelIsPrintPreview = 31044,
     }
 
     /// <summary> 餐桌状态枚举

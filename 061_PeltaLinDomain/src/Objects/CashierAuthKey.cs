@@ -372,5 +372,25 @@ namespace PeltaLin.Domain.Objects
         PAYMENT_RECHARGE=1818881192029000004,
         StarterManuallyConfirmPayment=1818881192029000005,
         GlobalAllowNoHostBarcodeProduct,
+        SalesForceSearchCheckMemberByCard = 1818881192022051107,
+        IpadAddProduct,
+        // Members the ticket module (063) names.
+        BlindDelivery = 2700000000000000001,
+        OrderPartialRefund = 2700000000000000002,
+        QRCodeAuth = 2700000000000000003,
+        整单退 = 2700000000000000004,
+
+        // Member the ticket module (063) names (its SystemUser).
+        PETICKETQUERYSEARCHTICKET = 2700000000000000005,
+
+        // Members the beverage deposit module (050) names (its BeverageDepositAuthPolicy and helper).
+        CreateBeverageDepositOrder = 2700000000000000101,
+        EditBeverageDepositOrder = 2700000000000000102,
+        ApplyBeverageDepositRequestOrder = 2700000000000000103,
+        ConfirmBeverageDepositRequestOrder = 2700000000000000104,
+        TakeOutBeverageDepositOrder = 2700000000000000105,
+        BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
+        BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
+        // Permissions the payment module checks.
     }
 }

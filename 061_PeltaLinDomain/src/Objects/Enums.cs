@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
-        RetailGift = 65,
+        RetailGift = 113,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -93,6 +93,22 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Members the ticket module (063) names.
+        BH = 27001,
+        CYWW = 27002,
+        Massage = 27003,
+        Export = 27004,
+        KBBeauty = 27005,
+        Food = 27006,
+        DiningIndustry = 27008,
+        Swimming = 27009,
+        WellnessCenter = 27010,
+        RestaurantBill = 27011,
+        List = 27012,
+        GeneralFreshIndustryVersion = 27013,
+        CommerceComputerProductsIndustryVersion = 27014,
+        VenusElectronicPosIndustryVersion = 27015,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
@@ -132,6 +148,9 @@ namespace PeltaLin.Domain.Objects
         Common,
         CatteringPay2,
         CatteringPay,
+
+        // Members the ticket module (063) names.
+        VersionDiscount = 114,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -163,7 +182,11 @@ namespace PeltaLin.Domain.Objects
         Quick = 2,
         ChangeTable = 4,
         Prepare = 5,
-        Serve = 6
+        Serve = 6,
+        /// <summary>
+        /// 延后制作（单独发给KDS）
+        /// </summary>
+        DelayedProduction = 7
     }
     /// <summary>
     /// 标签类型
@@ -358,6 +381,9 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
     }
     public enum MenuMode
     {

@@ -8,6 +8,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Events.User;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
@@ -16,7 +17,10 @@ namespace PosTouch
 {
     /// <summary>
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
-    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the main screen. Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
+    /// (its main screen with the till's cart). Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the
+    /// selling page (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -51,9 +55,18 @@ namespace PosTouch
                 return;
             }
 
-            var mainForm = new frmMain();
+            var mainForm = OpenSellingScreen();
             mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
             Application.Run(mainForm);
+        }
+
+        /// <summary>
+        /// Opens the selling page (ShoppingcartPage): its form is the main screen, whose cart and cart
+        /// context follow the till's industry (PosClientContext).
+        /// </summary>
+        internal static frmMain OpenSellingScreen()
+        {
+            return (frmMain)Views.ViewLocatorFactory.GetViewLocator().GoWithForm(new Views.Pages.ShoppingcartPage());
         }
 
         /// <summary>
@@ -72,6 +85,27 @@ namespace PosTouch
                 SqliteHelper.Initialize(dbFile);
             }
             ObjectInitializer.Initialize();
+            InitializeBarcodeRules();
+            // The till's cart: industries without their own cart instance (key "") use the base one.
+            InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
+        }
+
+        /// <summary>
+        /// The rules scans are read by (ProductBarcodeBuilder): the weighing and unique-code rules set in the
+        /// store's settings first, then the plain product barcode, the device serial number and the
+        /// combo barcode, each matching the input whole.
+        /// </summary>
+        internal static void InitializeBarcodeRules()
+        {
+            var rules = new[]
+            {
+                ProductBarcodeBuilder.LoadSystemSettingWeightBarcodeRule(),
+                ProductBarcodeBuilder.LoadSystemSettingUniqueBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductSNBarcodeRule(),
+                ProductBarcodeBuilder.LoadPromotionComboGroup(),
+            };
+            ProductBarcodeBuilder.InitBarcodeRule(rules.Where(o => o != null).ToArray());
         }
 
         /// <summary>
