@@ -123,6 +123,21 @@ namespace PeltaLin.Tests.Modules.Products
             Assert.Equal("6902|", barcode + "|" + color);
         }
 
+        [Fact]
+        public void Create_date_filter_counts_the_enabled_products_created_in_the_range()
+        {
+            DBHelper.ExecuteCommand("UPDATE product SET createdDatetime = '2026-03-02 09:30:00' WHERE uId IN (901, 902)");
+            DBHelper.ExecuteCommand("UPDATE product SET createdDatetime = '2026-03-05 10:00:00' WHERE uId = 903");
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, enable, createdDatetime) VALUES (904, 'Old', 0, '2026-03-02 11:00:00')");
+
+            // the count the create-date filter checks before it loads the products
+            Assert.Equal(2, ProductService.GetProductCountByCreateDatetime(new DateTime(2026, 3, 2), new DateTime(2026, 3, 3).AddSeconds(-1)));
+            Assert.Equal(3, ProductService.GetProductCountByCreateDatetime(new DateTime(2026, 3, 1), new DateTime(2026, 3, 31)));
+            // and the batch page's query for the same range lists the same three
+            var created = new ModuleRepository().GetProductForLabelPriceTagPrint(new[] { new DateTime(2026, 3, 1), new DateTime(2026, 3, 31) }, null, null, null, null);
+            Assert.Equal(new long[] { 903, 901, 902 }.OrderBy(u => u), created.Select(p => p.uId).OrderBy(u => u));
+        }
+
         /// <summary>Reads the given number of connections, one label each, as the printer gets them.</summary>
         private static Task<List<string>> ReceiveLabels(TcpListener listener, int count)
         {
