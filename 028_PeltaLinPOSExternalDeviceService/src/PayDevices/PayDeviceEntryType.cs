@@ -17,6 +17,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         BCCard = 3,
         BCUnionPayQRCode = 4,
         BCDigitalRMB = 5,
-        BCO2O = 6
+        BCO2O = 6,
+
+        /// <summary>
+        /// 收银员在设备上手工操作
+        /// </summary>
+        Manual = 7,
+        // Members the ticket module (063) names.
+        None = 27001,
+        挥卡 = 27002,
     }
 }

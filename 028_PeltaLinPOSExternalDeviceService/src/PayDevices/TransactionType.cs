@@ -22,6 +22,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
 
         Settlement = 6,
 
-        RePrintStatements = 7
+        RePrintStatements = 7,
+
+        /// <summary>
+        /// 撤销（当日交易作废）
+        /// </summary>
+        Void = 8,
+
+        // Member the ticket module (063) names.
+        PreAuthorizationCancel = 27001,
     }
 }

@@ -23,7 +23,17 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 扫描点餐
         /// </summary>
-        ScanCodeOrder = 0
+        ScanCodeOrder = 0,
+
+        /// <summary>
+        /// 扫码下单只能下单点单
+        /// </summary>
+        limit_client_scan_code_order = 1,
+
+        /// <summary>
+        /// 多种付款方式并存
+        /// </summary>
+        limit_client_multi_payment = 2
     } 
 
     /// <summary>
@@ -1862,6 +1872,12 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
+        IsProductForTotalAmount = 861,
+
+        // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
+        社区能效中心PAD设备ID = 1001,
+        社区能效中心员工 = 1002,
+        POSA8SLocalIp = 1003,
         DefaultLabelPrintingTempUid = 31001,
         DefaultLargeLabelsTempUid = 31002,
         DefaultAvcPanelTempUid = 31003,
@@ -1878,6 +1894,116 @@ namespace PeltaLin.Domain.Objects
         CashRegisterConnectType = 31014,
         CashRegisterPort = 31015,
         CashRegisterUSBDeviceCmd = 31016,
+        /// <summary>
+        /// 主机服务运行状态（"1" 运行中）
+        /// </summary>
+        HostServiceStatus = 41002,
+        /// <summary>
+        /// 主机本地状态
+        /// </summary>
+        HostLocalStatus = 41003,
+        /// <summary>
+        /// 小票打印机纸宽
+        /// </summary>
+        TicketsPrinterSize = 41004,
+        /// <summary>
+        /// 点单页打印标签
+        /// </summary>
+        LabelPrintInOrderPage = 41005,
+        /// <summary>
+        /// 挂单页打印标签
+        /// </summary>
+        LabelPrintInPendingOrderPage = 41006,
+        /// <summary>
+        /// 退菜打印压桌单（"1" 打印）
+        /// </summary>
+        MinusQtyItemPrintStatus = 41007,
+        /// <summary>
+        /// 开启剪切板识别
+        /// </summary>
+        开启剪切板识别 = 41008,
+        /// <summary>
+        /// 厨打总控打印机地址
+        /// </summary>
+        KitchenSummaryPrinter = 41009,
+        /// <summary>
+        /// 收银标签模板（标签模板Uid）
+        /// </summary>
+        BarcodePrintTemplate = 41010,
+        /// <summary>
+        /// 收银标签合并打印（"1" 同一商品只打一张）
+        /// </summary>
+        IsBarcodeMergePrint = 41011,
+        /// <summary>
+        /// 收银标签由智能设备打印（"1" 是）
+        /// </summary>
+        IsApplySmartDevicePrint = 41012,
+        /// <summary>
+        /// 收银标签驱动打印（"1" 是）
+        /// </summary>
+        IsBarcodePrinterSet = 41013,
+        /// <summary>
+        /// 收银标签GDI打印（"1" 是）
+        /// </summary>
+        IsCashierPrintV2 = 41014,
+        /// <summary>
+        /// 外卖单（openApi）打印开票链接（"1" 打印）
+        /// </summary>
+        __胖哒 = 41015,
+
+        // Members the ticket module (063) names.
+        AlertWhenTheKitchenTicketIsEdited = 27001,
+        BookingCenterFirUsed = 27002,
+        DisableBackSearchSellBill = 27003,
+        EmbedKeyboardStatus = 27004,
+        EnableMagneticReader = 27005,
+        EnablePastCloudDataAutoSearch = 27006,
+        IsRefundPrintKitchenReceipt = 27007,
+        POSCardReaderType = 27008,
+        RetrieveXHRecord = 27009,
+        ShowQueryCompanyCompletedTicket = 27010,
+        UnionPayOperIdSetting = 27011,
+        UnionPayPosIdSetting = 27012,
+        triggerSteps = 27013,
+        操作员编号 = 27014,
+        是否为零售系统 = 27015,
+        禁止查询日期 = 27016,
+        终端编号 = 27017,
+        默认退货厨打 = 27018,
+        Enhanceroductlist = 27019,
+        Enhanceroductlistorpricecolumn = 27020,
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        Sys_CustomDisplay_DisplayWeight = 27021,
+        /// <summary>
+        /// 本机是否接收协助点单（"1" 是）
+        /// </summary>
+        helpOrderReceiver = 41001,
+
+        // Settings the payment module reads (payment page, settings, device payments).
+        DisplayFeedbackQrCodeOnTicket=1004,
+        IDeliveryVisible=1005,
+        IDineVisible=1006,
+        ITakeOutVisible=1007,
+        IsCaculateServiceFeeWhenPayingEnabled=1008,
+        IsDiscountInOrderDiscountRate=1009,
+        IsOptionOfNoPointsForTicketEnabled=1010,
+        MagneticCardReadMode=1011,
+        NormalGuiderChecker=1012,
+        POSA8SLocalPort=1013,
+        PayPointScanCustomerDynamicCodeLoginOnly=1014,
+        PaymentCouponRemind=1015,
+        PosToMonitorReminder=1016,
+        PrintTicketMode=1017,
+        ReadTextOnFrontSaleFinished=1018,
+        ReservationVisible=1019,
+        StartUseTicket=1020,
+        SyncSubmitCustomerOrderEnable=1021,
+        UsePeltaLinCardConsumeNumberType=1022,
+        X20180313=1023,
+        iNumOfDinersEditEnable=1024,
+        iQrScanPayableAmountEnable=1025,
+        iQuickReceivableAmountEnable=1026,
         RFID_ModelEnable = 31020,
         PriceScheduleInputSell = 31021,
         LabelPriceTagModuleHeaderColumnVisible = 31022,
@@ -1891,6 +2017,39 @@ namespace PeltaLin.Domain.Objects
         FixedProductTag = 31030,
         DiscountCodeSelectedTemplateUid = 31031,
         DEFAULT_TEMPLATE_ID = 31032,
+        CS_ChangeTabelPrintDetail = 34001,
+        CancelDishPrintKitchenDetail,
+        ChangeTablePrintKitchenDetail,
+        DisableUsbPrintUseTicketPrintDev,
+        DrivePrintName,
+        KitchenPrintToTicketPrintDev,
+        PrintKitTicketFilePath,
+        PrintModeEnum,
+        RushDishPrintKitchenDetail,
+        SelectCloutPrintJson,
+        DefaultWechat,
+        DefaultAlipay,
+        Scan_Member_Popup_info,
+        LimitedEnableStopForPaying,
+        CloudPayment,
+        BarcodeScanPayment,
+        AlipayAndWechatSoundPopup,
+        GroupNumber,
+        PrintTemplateStyleSetting,
+        IsGeadPrint,
+        OpenPrintCustomDataDisplay,
+        IsCloudPrintTicketSwitch,
+        BackHomeCloudPrintTickPrintDevice,
+        CashierHasCardIdSearch = 33017,
+        CanCheckMemberCodeOnlyByCard = 33018,
+        CardServerLoopReading = 33019,
+        当小票打印为空时不打印会员卡号 = 33020,
+        MScan,
+        AddProductAndPop,
+
+        // Members the ticket module (063) names.
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
         UseAttachmentCardAccessControl = 31040,
         ProductProductionIsGetWeight = 31041,
         ProductProductionIsPrintPriceTag = 31042,

@@ -364,5 +364,33 @@ namespace PeltaLin.Domain.Objects
         Ticket_ChargeRepay001 = 1818881192022051104,
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
+
+        // Permissions the payment module checks.
+        AddAddDiscountOrder=1818881192029000001,
+        AuthDisplayKeyboard=1818881192029000002,
+        Discount=1818881192029000003,
+        PAYMENT_RECHARGE=1818881192029000004,
+        StarterManuallyConfirmPayment=1818881192029000005,
+        GlobalAllowNoHostBarcodeProduct,
+        SalesForceSearchCheckMemberByCard = 1818881192022051107,
+        IpadAddProduct,
+        // Members the ticket module (063) names.
+        BlindDelivery = 2700000000000000001,
+        OrderPartialRefund = 2700000000000000002,
+        QRCodeAuth = 2700000000000000003,
+        整单退 = 2700000000000000004,
+
+        // Member the ticket module (063) names (its SystemUser).
+        PETICKETQUERYSEARCHTICKET = 2700000000000000005,
+
+        // Members the beverage deposit module (050) names (its BeverageDepositAuthPolicy and helper).
+        CreateBeverageDepositOrder = 2700000000000000101,
+        EditBeverageDepositOrder = 2700000000000000102,
+        ApplyBeverageDepositRequestOrder = 2700000000000000103,
+        ConfirmBeverageDepositRequestOrder = 2700000000000000104,
+        TakeOutBeverageDepositOrder = 2700000000000000105,
+        BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
+        BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
+        // Permissions the payment module checks.
     }
 }

@@ -14,6 +14,36 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     public enum DataReportKey
     {
+        // Reports of the host service (PeltaLin.HostService).
+        /// <summary>
+        /// 主机服务启动
+        /// </summary>
+        PosHostService = 10141001,
+        /// <summary>
+        /// 主机服务运行时长
+        /// </summary>
+        Host_RunTimes = 10141002,
+        /// <summary>
+        /// 主机服务未处理异常
+        /// </summary>
+        APP_EXCEPTION = 10141003,
+        /// <summary>
+        /// 主机更新打印机设置
+        /// </summary>
+        UpdatePrinter = 10141004,
+        /// <summary>
+        /// 主机设备设置
+        /// </summary>
+        DeviceSetting = 10141005,
+        /// <summary>
+        /// 主机打印任务失败
+        /// </summary>
+        PrintTaskFailed = 10141006,
+        /// <summary>
+        /// 主机打印任务成功
+        /// </summary>
+        PrintTaskSuccessed = 10141007,
+
         #region Windows Platform Predefined Report Key
 
         /// <summary>
@@ -1420,6 +1450,63 @@ namespace PeltaLin.Domain.Objects
         TRADE_REQUEST = 10100037,
         CheckOutConnAPIReqErrorQueryCustomer = 10100038,
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
+        InitCEFCostTime,//启动CEF内核耗时
+
+        // Members the ticket module (063) names.
+        小票菜单_退货 = 27001,
+        反结账 = 27002,
+        HistoricalTicket = 27003,
+        ChangeInventory = 27004,
+        部分退 = 27005,
+
+        // Members the beverage deposit module (050) names: the beverage deposit reports above.
+        BeverageDepositMenu = RK_BEVERAGEDEPOSIT_OPEN_COUNT,
+        BeverageOpenItemLoadTime = RK_BEVERAGEDEPOSIT_TIME,
+        BeverageDepositTackOuting = RK_BEVERAGEDEPOSIT_TAKEOUT_CLICK_COUNT,
+        RestBeverageDepositUpdateExpiredDatetime = RK_BEVERAGEDEPOSIT_DEFERMENT_CLICK_COUNT,
+        BeverageOrderReturnCount = RK_BEVERAGEDEPOSIT_BACK_TO_INVENTORY_CLICK_COUNT,
+        BatchCallWarehouseBeverageConfirm = RK_BEVERAGEDEPOSIT_BATCH_BACK_TO_INVENTORY_CLICK_COUNT,
+
+        // Reports the payment module's screens send.
+        ADPromotionManual=29001,
+        AdInPaymentView=29002,
+        BusinessCombinePaymentUsage=29003,
+        BusinessPrepaidCardUsage=29004,
+        BusinessShoppingCardUsage=29005,
+        ChosenPrepaidCardRelevance=29006,
+        ChosenShoppingCardRelevance=29007,
+        ClickOrderDiscountBtn=29008,
+        CountOfPrescanCode=29009,
+        DATA_REPORT_CONSUMER_PAYMENT_COUNT_B2C=29010,
+        DATA_REPORT_CONSUMER_PAYMENT_COUNT_C2B=29011,
+        EVENT_PREPAIDCARDPAYMENT_REPEAT_CLICK=29012,
+        EVENT_SHOPPINGCARDPAYMENT_REPEAT_CLICK=29013,
+        EVENT_SWITCHTOMULTIMEPAYMENT_CLICK=29014,
+        InputScanCount=29015,
+        IntUnionPayTransactionDoPayTime=29016,
+        IntUnionPayTransactionDuration=29017,
+        PaySpendDuration=29018,
+        PaySuccess2=29019,
+        PaymentModeSwitch=29020,
+        PaymentSortGroupPayment=29021,
+        PaymentUseGiftCard=29022,
+        PaymentUsePrepaidCard=29023,
+        ScanQRCodeCount=29024,
+        StringUnionPayClickLogs=29025,
+        ThirdPayCustomerScanCodeBackButtonClick=29026,
+        ThirdPayMultipleCardPaymentViewModel_DoPay=29027,
+        ThirdPayPosScanCodeCloseButtonClick=29028,
+        ThirdPayScanCodeTotalAmount=29029,
+        UseCombinePayment=29030,
+        WholeTicketDiscountCount=29031,
+        AMR_KitchenTicket_PrintItem_OpenTable,
+        AMR_KitchenTicket_PrintItem_UnOpenTable,
+        KitchenPrintTaskCount,
+        PrintDetailFailed,
+        PrintDetailSuccess,
+        TagPrintCountPerDevice,
+
+        // Members the ticket module (063) names.
     }
 
     public enum ExpressMode

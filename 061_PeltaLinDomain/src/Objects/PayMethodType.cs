@@ -49,5 +49,10 @@ namespace PeltaLin.Domain.Objects
         customerSubsidy = 16,
         //代金券
         Voucher = 17,
+        WxPayChannel,
+
+        // Members the ticket module (063) names.
+        Exchange = 27001,
+        UnionDevice = 27002,
     }
 }

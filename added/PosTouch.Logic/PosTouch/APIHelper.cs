@@ -8,9 +8,24 @@ namespace PosTouch
     /// </summary>
     internal static class APIHelper
     {
+        /// <summary>
+        /// The image server the product pictures are downloaded from (relative picture paths are
+        /// appended).
+        /// </summary>
+        internal const string API_IMG_URL = RemoteServicePaths.ImageServerHost;
+
         internal static string GetApiUrl(string path)
         {
             return RemoteServicePaths.ActivedJavaApiHost.TrimEnd('/') + "/" + path.TrimStart('/');
+        }
+
+        /// <summary>
+        /// The electronic invoice service the receipt's invoice QR code points at (the folder of
+        /// APIMethor.METHOR_SAVEINVOICECONTENT); the code adds the account and the ticket serial.
+        /// </summary>
+        internal static string GetInvoiceApiUrl()
+        {
+            return GetApiUrl("peltalin-api2/pos/v1/invoice");
         }
     }
 }

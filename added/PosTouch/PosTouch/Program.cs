@@ -6,7 +6,9 @@ using System.Windows.Threading;
 using PeltaLin.Comm.Sqlite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
+using PeltaLin.Domain.Events.User;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
@@ -15,7 +17,10 @@ namespace PosTouch
 {
     /// <summary>
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
-    /// Modules/PosTouch_Modules.config, asks for the cashier's log-in and opens the main screen. Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
+    /// (its main screen with the till's cart). Each step
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the
+    /// selling page (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -36,15 +41,32 @@ namespace PosTouch
             Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));
             ApplicationEvent.RaiseEvent(ApplicationState.ApplicationInitialized);
 
+            // The account's sign-in page (the user module) is a WPF window.
+            CreateWpfApplication();
+            if (!SignInAccount())
+            {
+                Console.WriteLine("PosTouch: no account signed in, exiting");
+                return;
+            }
+
             if (!LoginCashier())
             {
                 Console.WriteLine("PosTouch: no cashier logged in, exiting");
                 return;
             }
 
-            var mainForm = new frmMain();
+            var mainForm = OpenSellingScreen();
             mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
             Application.Run(mainForm);
+        }
+
+        /// <summary>
+        /// Opens the selling page (ShoppingcartPage): its form is the main screen, whose cart and cart
+        /// context follow the till's industry (PosClientContext).
+        /// </summary>
+        internal static frmMain OpenSellingScreen()
+        {
+            return (frmMain)Views.ViewLocatorFactory.GetViewLocator().GoWithForm(new Views.Pages.ShoppingcartPage());
         }
 
         /// <summary>
@@ -63,6 +85,27 @@ namespace PosTouch
                 SqliteHelper.Initialize(dbFile);
             }
             ObjectInitializer.Initialize();
+            InitializeBarcodeRules();
+            // The till's cart: industries without their own cart instance (key "") use the base one.
+            InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
+        }
+
+        /// <summary>
+        /// The rules scans are read by (ProductBarcodeBuilder): the weighing and unique-code rules set in the
+        /// store's settings first, then the plain product barcode, the device serial number and the
+        /// combo barcode, each matching the input whole.
+        /// </summary>
+        internal static void InitializeBarcodeRules()
+        {
+            var rules = new[]
+            {
+                ProductBarcodeBuilder.LoadSystemSettingWeightBarcodeRule(),
+                ProductBarcodeBuilder.LoadSystemSettingUniqueBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductBarcodeRule(),
+                ProductBarcodeBuilder.LoadProductSNBarcodeRule(),
+                ProductBarcodeBuilder.LoadPromotionComboGroup(),
+            };
+            ProductBarcodeBuilder.InitBarcodeRule(rules.Where(o => o != null).ToArray());
         }
 
         /// <summary>
@@ -75,16 +118,32 @@ namespace PosTouch
         }
 
         /// <summary>
+        /// Asks for the store account's sign-in (the user module signs the saved account in by itself,
+        /// else shows its sign-in page) and reports whether an account is now signed in; the cashier
+        /// log-in reads that account.
+        /// </summary>
+        internal static bool SignInAccount()
+        {
+            new RequestUserLoginEvent().RaiseEvent(new RequestUserLoginEventArgs() { HasUserLogin = true });
+            return SecurityContext.Account != null;
+        }
+
+        private static void CreateWpfApplication()
+        {
+            if (System.Windows.Application.Current == null)
+            {
+                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            }
+        }
+
+        /// <summary>
         /// Asks for the cashier's log-in (the cashier manager module shows its log-in page, a WPF window,
         /// without waiting), waits until the log-in windows close and reports whether a cashier is now
         /// signed in.
         /// </summary>
         private static bool LoginCashier()
         {
-            if (System.Windows.Application.Current == null)
-            {
-                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
-            }
+            CreateWpfApplication();
             ApplicationEvent.RaiseEvent(ApplicationState.CashierLogin);
             new RequestCashierLoginEvent().RaiseEvent(new RequestCashierLoginEventArgs());
             Application.DoEvents();

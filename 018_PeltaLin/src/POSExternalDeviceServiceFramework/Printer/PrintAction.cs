@@ -50,6 +50,16 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         InvoiceTicket = 9,
 
         [Infrastructure.Attributes.EnumDescription("开钱箱并打印")]
-        OpenCashBoxAndPrintPaper = 10
+        OpenCashBoxAndPrintPaper = 10,
+        AfterNotifyOrderSucceed = 11,
+        Fire = 12,
+        KictTicket,
+        Print,
+        PrintTag,
+        TicketPrint,
+        /// <summary>
+        /// 文本标签打印（收银标签）
+        /// </summary>
+        PrintText,
     }
 }

@@ -1,8 +1,6 @@
 using PeltaLin.Infrastructure;
-using PeltaLin.POSExternalDeviceServiceFramework.Device;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PosTouch;
-using PosTouch.Configuration;
 using PosTouch.Printer;
 using PosTouch.Printer.PrintDataReader;
 using System;
@@ -10,7 +8,6 @@ using ActionResponse = PeltaLin.HostExtension.Communication.Entity.ActionRespons
 
 using PeltaLin.HostService.ViewModels;
 
-using PeltaLin.Infrastructure.Object;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Domain.Objects;
@@ -78,7 +75,7 @@ namespace PeltaLin.HostService.Services.Print
             // Web order number is optional; it stays null when the request has no ticket data.
             invoiceTemplate.WebOrderNo = model.ClientPrintData.TicketData?.Ticket?.WebOrderNO;
 
-            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.CashierInvoice, invoiceTemplate, new InvoiceDataReader());
+            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.InvoiceTicket, invoiceTemplate, new InvoiceDataReader());
         }
     }
 }

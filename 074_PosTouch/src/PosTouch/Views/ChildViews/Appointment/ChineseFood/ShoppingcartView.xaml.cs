@@ -1,10 +1,8 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment;
-using PosTouch.ViewModels.ReservationPage;
 using PeltaLin;
 using System.Windows;
 using System.Windows.Controls;
-using PosTouch.Controls.Columns;
 using System.Windows.Input;
 
 namespace PosTouch.Views.ChildViews.Appointment.ChineseFood

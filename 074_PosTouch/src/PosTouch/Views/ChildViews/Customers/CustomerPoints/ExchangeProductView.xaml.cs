@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PeltaLin.Utils.Helper;
 using PeltaLin.ProductModule.Views.Controls;
 using PeltaLin.Domain.Objects;
 
@@ -65,7 +64,7 @@ namespace PosTouch.Views.ChildViews.Customers.CustomerPoints
             if (productItem != null)
             {
                 // Images are always resolved as goods, using the product's stored path.
-                imageLoader.CheckProductImagePath(image, ProductType.Goods, productItem.CurrentProduct.path);
+                imageLoader.CheckProductImagePath(image, ProductType.Normal, productItem.CurrentProduct.path);
             }
         }
     }
