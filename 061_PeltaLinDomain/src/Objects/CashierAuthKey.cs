@@ -371,7 +371,7 @@ namespace PeltaLin.Domain.Objects
         Discount=1818881192029000003,
         PAYMENT_RECHARGE=1818881192029000004,
         StarterManuallyConfirmPayment=1818881192029000005,
-        GlobalAllowNoHostBarcodeProduct,
-        IpadAddProduct,
+        GlobalAllowNoHostBarcodeProduct = 34001,
+        IpadAddProduct = 34002,
     }
 }

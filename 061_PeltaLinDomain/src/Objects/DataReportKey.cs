@@ -1454,12 +1454,12 @@ namespace PeltaLin.Domain.Objects
         ThirdPayScanCodeTotalAmount=29029,
         UseCombinePayment=29030,
         WholeTicketDiscountCount=29031,
-        AMR_KitchenTicket_PrintItem_OpenTable,
-        AMR_KitchenTicket_PrintItem_UnOpenTable,
-        KitchenPrintTaskCount,
-        PrintDetailFailed,
-        PrintDetailSuccess,
-        TagPrintCountPerDevice,
+        AMR_KitchenTicket_PrintItem_OpenTable = 34001,
+        AMR_KitchenTicket_PrintItem_UnOpenTable = 34002,
+        KitchenPrintTaskCount = 34003,
+        PrintDetailFailed = 34004,
+        PrintDetailSuccess = 34005,
+        TagPrintCountPerDevice = 34006,
     }
 
     public enum ExpressMode

@@ -21,7 +21,7 @@ namespace PosTouch
 
         private static IUserPrinterRepository Repository
         {
-            get { return ObjectsContainer.GetObject<IUserPrinterRepository>(false); }
+            get { return ObjectsContainer.GetObject<IUserPrinterRepository>(true); }
         }
 
         private static List<UserPrinter> UserPrinters

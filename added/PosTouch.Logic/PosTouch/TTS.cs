@@ -8,7 +8,7 @@ namespace PosTouch
     {
         internal static void Play(string message)
         {
-            ObjectsContainer.GetObject<IVoiceServices>(false)?.GetVoice(message);
+            ObjectsContainer.GetObject<IVoiceServices>(true)?.GetVoice(message);
         }
     }
 }

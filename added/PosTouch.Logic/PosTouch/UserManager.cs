@@ -12,7 +12,7 @@ namespace PosTouch
         internal static void UploadCashierOperateLog(InfoLog infoLog, string title)
         {
             LoggerFactory.GetLogger().InfoAsync(title + "：" + infoLog?.Message);
-            ObjectsContainer.GetObject<ILogServices>(false)?.UploadOperateLogs(infoLog);
+            ObjectsContainer.GetObject<ILogServices>(true)?.UploadOperateLogs(infoLog);
         }
     }
 }

@@ -8,6 +8,8 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Events.User;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Repositories.Implementations;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
@@ -83,9 +85,35 @@ namespace PosTouch
                 SqliteHelper.Initialize(dbFile);
             }
             ObjectInitializer.Initialize();
+            MapSellingObjects();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
+        }
+
+        /// <summary>
+        /// The repositories the selling screen and its checkout resolve beyond the domain's mapping
+        /// (ObjectInitializer): extra barcodes and combos for the scan, tickets, their lines and payments for
+        /// the checkout. An earlier mapping is kept.
+        /// </summary>
+        private static void MapSellingObjects()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<IProductExtBarcodesRepository>(() => new ProductExtBarcodesRepository());
+            factory.MapDelegateIfNotExit<IPromotionComboRepository>(() => new PromotionComboRepository());
+            factory.MapDelegateIfNotExit<ICategoryRepository>(() => new CategoryRepository());
+            factory.MapDelegateIfNotExit<ITicketRepository>(() => new TicketRepository());
+            factory.MapDelegateIfNotExit<ITicketItemRepository>(() => new TicketItemRepository());
+            factory.MapDelegateIfNotExit<ITicketPaymentRepository>(() => new TicketPaymentRepository());
+            factory.MapDelegateIfNotExit<ITicketExtRepository>(() => new TicketExtRepository());
+            factory.MapDelegateIfNotExit<IStockRepository>(() => new StockRepository());
+            factory.MapDelegateIfNotExit<IHangOrderRepository>(() => new HangOrderRepository());
+            factory.MapDelegateIfNotExit<IKitchenOrderRepository>(() => new KitchenOrderRepository());
+            factory.MapDelegateIfNotExit<IProductOrderRepository>(() => new ProductOrderRepository());
+            factory.MapDelegateIfNotExit<IOrderOperateHistoryRepository>(() => new OrderOperateHistoryRepository());
+            factory.MapDelegateIfNotExit<IAIOperationLogRepository>(() => new AIOperationLogRepository());
+            factory.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
+            factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
         }
 
         /// <summary>

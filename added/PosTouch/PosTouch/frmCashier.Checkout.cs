@@ -252,7 +252,7 @@ namespace PosTouch
             {
                 return;
             }
-            var hangOrder = ObjectsContainer.GetObject<IHangOrderRepository>(false)?.GetHangOrderByMarkNO(markNO);
+            var hangOrder = ObjectsContainer.GetObject<IHangOrderRepository>(true)?.GetHangOrderByMarkNO(markNO);
             _currTicket.IsHangOrder = 1;
             if (hangOrder != null && string.IsNullOrEmpty(LineUp))
             {

@@ -149,7 +149,7 @@ namespace PosTouch
                     AppMessageBox.Show("无码商品输入的价格不合法！".Localize());
                     return;
                 }
-                var userOption = ObjectsContainer.GetObject<IUserOptionRepository>(false)?.Get();
+                var userOption = ObjectsContainer.GetObject<IUserOptionRepository>(true)?.Get();
                 var product = new Product
                 {
                     uId = 9998L,

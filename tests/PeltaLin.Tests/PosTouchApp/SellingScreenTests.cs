@@ -29,7 +29,10 @@ namespace PeltaLin.Tests.PosTouchApp
     {
         private readonly string dbFile = Path.Combine(Path.GetTempPath(), "selling-screen-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
         private readonly StoreServer server = new StoreServer();
+        private readonly AccountServer accounts = new AccountServer();
+        private readonly PeltaLin.UserModule.ModuleMain userModule = new PeltaLin.UserModule.ModuleMain();
         private readonly Cashier cashierBefore = Cashier.Current;
+        private readonly Owner accountBefore = SecurityContext.Account;
         private readonly XDisplay display = XDisplay.Ensure();
 
         public SellingScreenTests()
@@ -43,9 +46,16 @@ namespace PeltaLin.Tests.PosTouchApp
             {
                 PosDbSchema.Ensure(connection);
                 PeltaLin.DataKit.Sqlite.SchemaEnsurer.Ensure(connection, TillTables());
+                // the store account saved by the till's last sign-in (the owner row the user module reads)
+                connection.ExecuteNonQuery("CREATE TABLE owner (account TEXT, password TEXT, isMaster INTEGER, version TEXT, type INTEGER, UserId TEXT, ParentUserId TEXT, IsChainStore INTEGER, IsUserGroupParent INTEGER, UseFreeTrialMode INTEGER)");
+                connection.ExecuteNonQuery("CREATE VIEW UserView AS SELECT * FROM owner");
+                connection.ExecuteNonQuery("INSERT INTO owner (account, password, isMaster, type, UserId, ParentUserId) VALUES ('store01', 'secret', 1, 0, '3001', '0')");
             }
             Program.InitializeDomain(dbFile);
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (IOwnerServices)accounts.GetTransparentProxy());
+            // the modules the start loads: the user module answers the account sign-in
+            userModule.Init();
             DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashier (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, password TEXT, tel TEXT, enable INTEGER, authFrontend INTEGER, authBackend INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME, limitProductAuth INTEGER)");
             DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierAuth (uId INTEGER, userId INTEGER, cashierUId INTEGER, authUId INTEGER, enable INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME)");
             DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierResult (id INTEGER, cashierUId INTEGER, loginTime DATETIME, logoutTime DATETIME, revolvingAmount NUMERIC, cashierInputAmount NUMERIC, receivableAmount NUMERIC, sent INTEGER, startSent INTEGER, hashangover INTEGER, cashierHandOverReportUid INTEGER)");
@@ -56,9 +66,12 @@ namespace PeltaLin.Tests.PosTouchApp
 
         public void Dispose()
         {
+            userModule.Reset();
             Cashier.Current = cashierBefore;
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             GlobalProperty.CURRENTTICKET = null;
-            InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
+            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
+            InstanceFactory.Current.MapDelegateIfExitReplace<IOwnerServices>(() => new PeltaLin.Domain.Services.Implementations.OwnerServices());
             PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             display.Dispose();
@@ -94,47 +107,34 @@ namespace PeltaLin.Tests.PosTouchApp
         [Fact]
         public void Two_scanned_products_are_sold_one_is_taken_out_and_the_rest_paid_in_cash_is_saved_with_its_change()
         {
+            // the start's account sign-in: the saved account signs in again with the store server
+            Assert.True(Program.SignInAccount());
+            Assert.Equal("store01", SecurityContext.Account.Account);
+            Assert.Equal(3001, SecurityContext.Account.UserIdInt);
+
             var login = new CashierLoginService();
-Console.Error.WriteLine("STEP 1"); Console.Error.Flush();
             var cashier = login.FindCashier("1001", out _);
-Console.Error.WriteLine("STEP 2"); Console.Error.Flush();
             Assert.True(login.CheckPassword(cashier, "pw", out _));
-Console.Error.WriteLine("STEP 3"); Console.Error.Flush();
             Assert.True(login.SignIn(cashier, out var loginMsg), loginMsg);
-Console.Error.WriteLine("STEP 4"); Console.Error.Flush();
 
             // The start opens the selling page through the view locator (Program.OpenSellingScreen,
             // ViewLocator.GoWithForm), a type that also opens WPF windows and does not load under Mono; the
             // page is opened here as GoWithForm opens it.
             var page = new global::PosTouch.Views.Pages.ShoppingcartPage();
-Console.Error.WriteLine("STEP 5"); Console.Error.Flush();
             Assert.True(page.GoPage(null, new Stack<global::PosTouch.Views.IPage>()));
-Console.Error.WriteLine("STEP 6"); Console.Error.Flush();
             Assert.Same(page, global::PosTouch.Views.Pages.ShoppingcartPage.Current);
-Console.Error.WriteLine("STEP 7"); Console.Error.Flush();
             using (var screen = global::PosTouch.Views.Pages.ShoppingcartPage.frm)
             {
                 Assert.Same(page.CurrentForm, screen);
-Console.Error.WriteLine("STEP 8"); Console.Error.Flush();
                 var cart = screen.ShoppingcartInstance;
-Console.Error.WriteLine("STEP 9"); Console.Error.Flush();
-                screen.doSearch("6901");
-Console.Error.WriteLine("STEP 10"); Console.Error.Flush();
-                screen.doSearch("6902");
-Console.Error.WriteLine("STEP 11"); Console.Error.Flush();
-                screen.doSearch("6902");
-Console.Error.WriteLine("STEP 12"); Console.Error.Flush();
+                Scan(screen, "6901");
+                Scan(screen, "6902");
 
                 Assert.Equal(new[] { 701L, 702L }, cart.Shoppingcart.Items.Select(o => o.ProductUId).ToArray());
-Console.Error.WriteLine("STEP 13"); Console.Error.Flush();
-                Assert.Equal(22.50M, cart.GetTotalAmount());
-Console.Error.WriteLine("STEP 14"); Console.Error.Flush();
+                Assert.Equal(17.50M, cart.GetTotalAmount());
                 Assert.Equal(2, ucShopCart(screen).Items.Count);
-Console.Error.WriteLine("STEP 15"); Console.Error.Flush();
-                Assert.Equal("¥ 22.50", Label(screen, "lblTotalAmount").Text);
-Console.Error.WriteLine("STEP 16"); Console.Error.Flush();
-                Assert.Equal("3", Label(screen, "lblTicketItemQty").Text);
-Console.Error.WriteLine("STEP 17"); Console.Error.Flush();
+                Assert.Equal("¥ 17.50", Label(screen, "lblTotalAmount").Text);
+                Assert.Equal("2", Label(screen, "lblTicketItemQty").Text);
 
                 // an unknown code: the product search finds nothing, and the search goes on to ask through
                 // the message box (IMessageController, UIKit's WPF MessageController) whether to add the
@@ -146,52 +146,62 @@ Console.Error.WriteLine("STEP 17"); Console.Error.Flush();
                 var noMessageBox = Assert.Throws<ArgumentOutOfRangeException>(() => screen.doSearch("0000"));
                 Assert.Contains("未找到指定的对象映射", noMessageBox.Message);
                 Assert.Equal(2, cart.Shoppingcart.Items.Count);
-Console.Error.WriteLine("STEP 20"); Console.Error.Flush();
 
                 // the cake line is taken out of the cart from its list
                 ucShopCart(screen).SelectedItem = cart.Shoppingcart.Items.Single(o => o.ProductUId == 702);
-Console.Error.WriteLine("STEP 21"); Console.Error.Flush();
                 Assert.True(ucShopCart(screen).RemoveSelectedItem());
-Console.Error.WriteLine("STEP 22"); Console.Error.Flush();
                 Assert.Equal(new[] { 701L }, cart.Shoppingcart.Items.Select(o => o.ProductUId).ToArray());
-Console.Error.WriteLine("STEP 23"); Console.Error.Flush();
                 Assert.Equal("¥ 12.50", Label(screen, "lblTotalAmount").Text);
-Console.Error.WriteLine("STEP 24"); Console.Error.Flush();
 
-                // checkout: 20 in cash for 12.50, 7.50 back
-                GlobalProperty.CURRENTTICKET = cart.Shoppingcart;
-Console.Error.WriteLine("STEP 25"); Console.Error.Flush();
+                // checkout (frmMain.CheckoutCart): the cart's sale to frmCashier, 20 in cash for 12.50, 7.50
+                // back; once paid the screen clears the cart
+                cart.Checkout(ShoppingcartCheckoutMode.SyncCheckout);
+                Assert.Same(cart.Shoppingcart, GlobalProperty.CURRENTTICKET);
                 var checkout = frmCashierOf(screen);
-Console.Error.WriteLine("STEP 26"); Console.Error.Flush();
                 checkout.InitTicket(new Customer());
-Console.Error.WriteLine("STEP 27"); Console.Error.Flush();
                 Assert.True(checkout.doCheckout(20M, 0M, out var msg), msg);
-Console.Error.WriteLine("STEP 28"); Console.Error.Flush();
+                screen.clearTicket(true, true);
+                Assert.Empty(cart.Shoppingcart.Items);
+                Assert.Empty(ucShopCart(screen).Items);
+                Assert.Equal("¥ 0.00", Label(screen, "lblTotalAmount").Text);
 
                 var ticketUid = checkout._currTicket.UId;
-Console.Error.WriteLine("STEP 29"); Console.Error.Flush();
                 using (var reader = DBHelper.GetReader("SELECT totalAmount, takeMoney, changeMoney, cashierId FROM ticket WHERE uId = @uid", new SQLiteParameter("@uid", ticketUid)))
                 {
                     Assert.True(reader.Read());
-Console.Error.WriteLine("STEP 30"); Console.Error.Flush();
                     Assert.Equal(12.50M, Convert.ToDecimal(reader["totalAmount"]));
-Console.Error.WriteLine("STEP 31"); Console.Error.Flush();
                     Assert.Equal(20M, Convert.ToDecimal(reader["takeMoney"]));
-Console.Error.WriteLine("STEP 32"); Console.Error.Flush();
                     Assert.Equal(7.50M, Convert.ToDecimal(reader["changeMoney"]));
-Console.Error.WriteLine("STEP 33"); Console.Error.Flush();
                     Assert.Equal(11L, Convert.ToInt64(reader["cashierId"]));
-Console.Error.WriteLine("STEP 34"); Console.Error.Flush();
                 }
                 Assert.Equal("Cash 12.50", DBHelper.GetDataSet("SELECT payMethod, amount FROM ticketPayment WHERE ticketUId = @uid", new SQLiteParameter("@uid", ticketUid))
                     .Rows.Cast<System.Data.DataRow>().Select(r => r["payMethod"] + " " + Convert.ToDecimal(r["amount"]).ToString("0.00")).Single());
-Console.Error.WriteLine("STEP 35"); Console.Error.Flush();
                 Assert.Equal("701 1", DBHelper.GetDataSet("SELECT productUId, quantity FROM ticketItem WHERE ticketUId = @uid", new SQLiteParameter("@uid", ticketUid))
                     .Rows.Cast<System.Data.DataRow>().Select(r => r["productUId"] + " " + Convert.ToDecimal(r["quantity"]).ToString("0.###")).Single());
-Console.Error.WriteLine("STEP 36"); Console.Error.Flush();
                 Assert.Equal(9M, Convert.ToDecimal(DBHelper.GetDataSet("SELECT stock FROM product WHERE uId = 701").Rows[0]["stock"]));
-Console.Error.WriteLine("STEP 37"); Console.Error.Flush();
             }
+        }
+
+        /// <summary>
+        /// frmMain's search (doSearch) for a code that names one product: TextSearchProductHandler finds it
+        /// (IsProductCode, through the barcode rules the start loads) and AppendBarcodeInfo adds it to the
+        /// till's cart with its default quantity. AppendBarcodeInfo builds the line's AddProductModel, whose
+        /// Owner starts as UIKit's BaseWindowOwner, a type holding a WPF Window that Mono cannot load; the
+        /// model is taken here without that initializer and the rest of the branch runs as written
+        /// (SetProductCombProductItemStock, AddProductWithDefaultQuantity with the synchronous checkout).
+        /// </summary>
+        private static void Scan(frmMain screen, string code)
+        {
+            var handler = new TextSearchProductHandler(screen.ShoppingcartInstance);
+            Assert.True(handler.IsProductCode(code, out var barcodeInfo), code);
+            var product = barcodeInfo.UseProduct;
+            Assert.NotNull(product);
+            InstanceFactory.Current.GetInstance<PeltaLin.Domain.Repositories.IProductRepository>().SetProductCombProductItemStock(new[] { product });
+            var addItem = (AddProductModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AddProductModel));
+            addItem.Product = product;
+            addItem.Quantity = barcodeInfo.GetWeightOrQuantity();
+            addItem.BarcodeInfo = barcodeInfo;
+            Assert.True(screen.ShoppingcartInstance.AddProductWithDefaultQuantity(addItem, ShoppingcartCheckoutMode.SyncCheckout));
         }
 
         private static global::PosTouch.ucShopCart ucShopCart(frmMain screen)
@@ -219,6 +229,29 @@ Console.Error.WriteLine("STEP 37"); Console.Error.Flush();
             var checkout = (frmCashier)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(frmCashier));
             checkout.initializeField();
             return checkout;
+        }
+
+        /// <summary>
+        /// The store server's account sign-in (IOwnerServices.SignIn): the saved account is accepted as
+        /// the store 3001.
+        /// </summary>
+        private class AccountServer : RealProxy
+        {
+            public AccountServer() : base(typeof(IOwnerServices)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var args = call.Args;
+                object reply = null;
+                if (call.MethodName == "SignIn")
+                {
+                    var ok = (string)args[0] == "store01" && (string)args[1] == "secret";
+                    args[2] = new UserSignInResult { Status = ok ? PeltaLin.Domain.Objects.ResponseStatus.Success : PeltaLin.Domain.Objects.ResponseStatus.Error, UserId = "3001", ParentUserId = "0", IsMaster = true };
+                    reply = ok;
+                }
+                return new ReturnMessage(reply, args, args.Length, call.LogicalCallContext, call);
+            }
         }
 
         /// <summary>

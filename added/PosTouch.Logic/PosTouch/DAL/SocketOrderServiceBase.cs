@@ -14,7 +14,7 @@ namespace PosTouch.DAL
             {
                 return null;
             }
-            return ObjectsContainer.GetObject<IProductOrderRepository>(false)?.GetSocketOrderByWebOrderNo(orderNo);
+            return ObjectsContainer.GetObject<IProductOrderRepository>(true)?.GetSocketOrderByWebOrderNo(orderNo);
         }
     }
 }

@@ -1,5 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
@@ -101,9 +103,67 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// 牌号: the line-up number a ticket is called by (frmCashier's checkout, the ticket conversion). A
+        /// number already given (the table's label, a number keyed in) is kept. A web order takes the
+        /// number service's number for its order when brand numbers are used (UseBrandNumber). A store
+        /// ticket, with line-up numbers on (IsLineUp), takes the number after the day's last one, from
+        /// LineupMin to LineupMax and round again, behind LineupPrefix. Otherwise it has none.
+        /// </summary>
         public string GetLineUp(string markNo, TicketType ticketType, string orderSource, string orderNo = "")
         {
-            throw new NotSupportedException("called by no built file");
+            if (!string.IsNullOrWhiteSpace(markNo))
+            {
+                return markNo;
+            }
+            if (ticketType == TicketType.WebOrder || !string.IsNullOrEmpty(orderNo))
+            {
+                var userConfig = ObjectsContainer.GetObject<IUserConfigRepository>(true);
+                string brandNumber;
+                string msg;
+                if (!string.IsNullOrEmpty(orderNo) && userConfig != null && userConfig.EqualsValue(UserConfigKeys.UseBrandNumber, "1")
+                    && GenerateOrderTableNumber(orderNo, orderSource, out brandNumber, out msg))
+                {
+                    return brandNumber;
+                }
+                return string.Empty;
+            }
+            var settings = ObjectsContainer.GetObject<ISystemSettingRepository>(true);
+            if (settings == null || settings.GetValue(SystemSettingKey.IsLineUp, "0") != "1")
+            {
+                return string.Empty;
+            }
+            var prefix = settings.GetValue(SystemSettingKey.LineupPrefix, "");
+            int min, max;
+            if (!int.TryParse(settings.GetValue(SystemSettingKey.LineupMin, "1"), out min) || min < 0) min = 1;
+            if (!int.TryParse(settings.GetValue(SystemSettingKey.LineupMax, "999"), out max) || max < min) max = Math.Max(min, 999);
+            int next = min;
+            var last = LastLineUpOfToday();
+            int lastNumber;
+            if (last != null && last.StartsWith(prefix) && int.TryParse(last.Substring(prefix.Length), out lastNumber) && lastNumber >= min && lastNumber < max)
+            {
+                next = lastNumber + 1;
+            }
+            return prefix + next;
+        }
+
+        /// <summary>The line-up number of the day's last ticket, or null.</summary>
+        private static string LastLineUpOfToday()
+        {
+            try
+            {
+                using (var connection = DBConnectionFactory.Create(Databases.MAIN))
+                {
+                    var value = connection.ExecuteScalar("SELECT tabletNO FROM ticket WHERE datetime >= @today AND IFNULL(tabletNO, '') <> '' ORDER BY datetime DESC, uId DESC LIMIT 1",
+                        new[] { new System.Data.SQLite.SQLiteParameter("@today", DateTime.Today.ToString("yyyy-MM-dd")) });
+                    return value == null || value == DBNull.Value ? null : Convert.ToString(value);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("GetLineUp:读取今日牌号出错", ex);
+                return null;
+            }
         }
 
         public string GetLineUp(SocketOrder socketOrder)
