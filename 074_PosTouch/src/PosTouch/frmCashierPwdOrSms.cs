@@ -3,6 +3,7 @@ using System;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using PosBar;
@@ -222,7 +223,7 @@ namespace PosTouch
             if (_pwdKeyboardDeivce != null)
             {
                 string message = string.Empty;
-                _pwdKeyboardDeivce.Cannel(ref message);
+                _pwdKeyboardDeivce.Cannel(out message);
             }
 
             this.DialogResult = dialogResult;
@@ -356,7 +357,7 @@ namespace PosTouch
                 else
                 {
                     string message = String.Empty;
-                    if (_customerServices.CheckConsumeSmsValidateCode(this._currentCustomer.UId, this._consumeSmsUid, this.txtCustomerPwd.Text, ref message) == false)
+                    if (_customerServices.CheckConsumeSmsValidateCode(this._currentCustomer.UId, this._consumeSmsUid, this.txtCustomerPwd.Text, out message) == false)
                     {
                         AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                         this.txtCustomerPwd.Text = "";
@@ -413,7 +414,7 @@ namespace PosTouch
 
             #region [初始化键盘设备]
             //获取插件管理配置属性
-            Dictionary<PluginViewConfig, IPlugin> dic = PluginManager.Current.GetPluginConfigs(PluginViewMode.PasswordKeyboard);
+            Dictionary<PeltaLin.PluginManage.PluginViewConfig, PeltaLin.PluginManage.IPlugin> dic = PeltaLin.PluginManage.PluginManager.Current.GetPluginConfigs(PeltaLin.PluginManage.PluginViewMode.PassWordKeyBoardDevice);
             if (dic.Count > 0)
             {
                 //按插件顺序获取
@@ -423,7 +424,7 @@ namespace PosTouch
                 {
                     //初始化时清空
                     string errorMessage = string.Empty;
-                    _pwdKeyboardDeivce.Cannel(ref errorMessage);
+                    _pwdKeyboardDeivce.Cannel(out errorMessage);
                     //关闭密码
                     if (_pwdKeyboardDeivceThread != null)
                     {
@@ -439,10 +440,10 @@ namespace PosTouch
                             Thread.Sleep(500);
                             string message = string.Empty;
                             //是否初始化成功
-                            if (_pwdKeyboardDeivce.Init(ref message))
+                            if (_pwdKeyboardDeivce.Init(out message))
                             {
                                 this.txtCustomerPwd.Text = _pwdKeyboardDeivce.GetPassword();
-                                _pwdKeyboardDeivce.Cannel(ref message);
+                                _pwdKeyboardDeivce.Cannel(out message);
                             }
                         }
 
@@ -839,10 +840,10 @@ namespace PosTouch
                 Thread.Sleep(500);
                 string message = string.Empty;
                 //是否初始化成功
-                if (_pwdKeyboardDeivce.Init(ref message))
+                if (_pwdKeyboardDeivce.Init(out message))
                 {
                     this.txtCustomerPwd.Text = _pwdKeyboardDeivce.GetPassword();
-                    _pwdKeyboardDeivce.Cannel(ref message);
+                    _pwdKeyboardDeivce.Cannel(out message);
                 }
             }
         }

@@ -1,22 +1,15 @@
-using PosTouch.com.brarilin.util;
 using PeltaLin.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using PosTouch.com.brarilin.controls;
 using PeltaLin.UIKit;
 using PeltaLin.Domain.Objects;
-using PosTouch.Util;
-using PeltaLin.Application.DataTransferObjects.Foods;
 using PeltaLin.Persistence;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
-using MotionHelper;
 using System.Threading;
 using PeltaLin;
-using PeltaLin.Application.BusinessFacades;
-using PeltaLin.Properties;
 using PeltaLin.Domain;
 using System.Collections.Concurrent;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 namespace PosTouch.Properties
 {
     /// <summary>
-    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, the member views). Their
+    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, frmCashierPwdOrSms.cs, the member views). Their
     /// files are held in no part, so each reads as null from the embedded resources unless present there.
     /// </summary>
     internal partial class Resources
@@ -22,6 +22,8 @@ namespace PosTouch.Properties
         internal static Bitmap bksp => GetBitmap(nameof(bksp));
         internal static Bitmap customerPhoto => GetBitmap(nameof(customerPhoto));
         internal static Bitmap MemberPhotoMin => GetBitmap(nameof(MemberPhotoMin));
+        internal static Bitmap close1 => GetBitmap(nameof(close1));
+        internal static Bitmap keyboardgray => GetBitmap(nameof(keyboardgray));
 
         private static Bitmap GetBitmap(string name)
         {

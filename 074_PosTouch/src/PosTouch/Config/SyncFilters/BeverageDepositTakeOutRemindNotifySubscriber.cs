@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using PosTouch.Common.SyncFilters;
 using PosTouch.ViewModels;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Services.PosMainFormServices;
-using PeltaLin.Infrastructure.MVVM;
 
 namespace PosTouch.Config.SyncFilters
 {

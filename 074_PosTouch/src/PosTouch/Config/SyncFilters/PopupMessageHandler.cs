@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Terminal.Common;
 using System.Collections.Generic;
 
 namespace PosTouch.Config.SyncFilters

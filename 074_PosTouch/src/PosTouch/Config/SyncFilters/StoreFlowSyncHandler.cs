@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.SyncSocket.Objects;
 using System;
 using System.Collections.Generic;
 

@@ -8,11 +8,8 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.MsgFramework.Core.Interfaces;
-using PeltaLin.MsgFramework.Core.Messages;
-using PosTouch.SelfOrderApi.Models;
 using PosTouch.ViewModels.ChineseFoodPage;
 using PosTouch.ViewModels.ChineseFoodPage.SelfOrder;
-using PosTouch.ViewModels.Components.SweetWarning;
 
 namespace PosTouch.Config.SyncFilters
 {
