@@ -68,7 +68,10 @@ namespace PeltaLin.Core.Hosting
 
         X86 = 1,
 
-        X64 = 2
+        X64 = 2,
+
+        // Member the write card module (042) names: the card reader/writer host of the POS.
+        OnlyPOS = 3
     }
 
     public interface IHostCommand

@@ -79,6 +79,25 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices
         /// </summary>
         [Obsolete]
         MWIC_32CardMTDevice = 98,
+
+        // Members the card number command (061 ReadNumberCommand) and the write card module (042)
+        // name: the reader models of the device setting (CardDeviceSetting.DeviceType).
+        None = 0,
+        MWIC32 = 27101,
+        MWIC64 = 27102,
+        MWICSmalllau = 27103,
+        MWIC32MT = 27104,
+        MWRF64 = 27105,
+        MWRF32 = 27106,
+        DCT6_IC = 27107,
+        _14443A_SmallLau = 27108,
+        _14443A_Normal = 27109,
+        SmallLauCard = 27110,
+        MTSmallLauCard = 27111,
+        RFSmallLauCard = 27112,
+        RFNormalCard = 27113,
+        ZiXiQRCode = 27114,
+        SM = 27115,
     }
 
 }
