@@ -7,7 +7,7 @@ namespace PeltaLin.UIKit.Util
     /// 命令执行器
     /// </summary>
     [Serializable]
-    public class CommandExecutor
+    public partial class CommandExecutor
     {
         /// <summary>
         /// 执行命令

@@ -1919,6 +1919,11 @@ namespace PeltaLin.Domain.Objects
 
         // Member the customer display (039) names (the system settings screen 025 sets it).
         Sys_CustomDisplay_DisplayWeight = 27021,
+
+        // Members the shoppingcart module (052) names.
+        CustomCouponValueCalculationSystemSetting = 27201,
+        OffOptionPlaceOrder = 27202,
+        POS_KEYBOARD_ENABLE = 27203,
         /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>

@@ -104,7 +104,7 @@ namespace PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor
 					if (entry == Domain.Objects.ProductSelectorEntry.NoPreview || this.Shoppingcart.RequestTicketItemEditor(addProductModel))
 					{
 						shoppingcartItem = this.Shoppingcart.BuildShoppingcartItem(product, decimal.One);
-						if (!this.Shoppingcart.OpenItemEditor(shoppingcartItem, ShoppingcartCheckoutMode.DEFAULT, ref shoppingcartItem))
+						if (!this.Shoppingcart.OpenItemEditor(shoppingcartItem, ShoppingcartCheckoutMode.DEFAULT, out shoppingcartItem))
 						{
 							return;
 						}

@@ -18,6 +18,9 @@ namespace PeltaLin.Domain.Events {
         // Members the ticket module (063) names.
         PlaceOrder,
         手动复台锁台,
+
+        // Member the shoppingcart module (052) names (the coupon scan of a restaurant cart).
+        ScanCoupon,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

@@ -382,6 +382,10 @@ namespace PeltaLin.Domain.Objects
         TakeOutBeverageDepositOrder = 2700000000000000105,
         BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
         BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
+
+        // Members the shoppingcart module (052) names (the combo editor).
+        ChangePromotionComboGroupProductPermission = 2700000000000000201,
+        GroupItemReplace = 2700000000000000202,
         // Permissions the payment module checks.
         AddAddDiscountOrder=1818881192029000001,
         AuthDisplayKeyboard=1818881192029000002,

@@ -109,6 +109,12 @@ namespace PeltaLin.Domain.Objects
         GeneralFreshIndustryVersion = 27013,
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
+
+        // Members the shoppingcart module (052) names.
+        Hotel = 27016,
+        Outlet = 27017,
+        Package = 27018,
+        EntirelyRetailIndustry = 27019,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
@@ -377,6 +383,11 @@ namespace PeltaLin.Domain.Objects
 
         // Member the beverage deposit module (050) names.
         MainMenu_BeverageDeposit = 27101,
+
+        // Members the shoppingcart module (052) names (the cart's order actions).
+        OpenShoppingCartItemTakeOrderDialog = 27201,
+        OpenShoppingCartItemSelfServiceOrderDialog = 27202,
+        OpenShoppingCartItemServiceCallDialog = 27203,
     }
     public enum MenuMode
     {

@@ -12,5 +12,8 @@ namespace PeltaLin.Domain.Objects
 
         AIProductEntry = 4,
         MixAndMatch = 5,
+
+        // Member the shoppingcart module (052) names: a product chosen without the preview.
+        NoPreview = 27201,
     }
 }

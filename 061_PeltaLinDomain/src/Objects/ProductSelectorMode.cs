@@ -24,5 +24,8 @@ namespace PeltaLin.Domain.Objects
         /// AI扫描匹配相近商品指引列表
         /// </summary>
         AIScanSearchProductSelector = 3,
+
+        // Member the shoppingcart module (052) names: the plain category selector.
+        Standard = ProductCategroySelector,
     }
 }

@@ -20,6 +20,10 @@ namespace PeltaLin.Domain.Objects
         CreateProduct = 3,
 
         //温度商品标识用
-        TempProduct = 4
+        TempProduct = 4,
+
+        // Names the shoppingcart module (052) gives a cart line: a plain product, a combo group line.
+        COMMON = Product,
+        GROUPON = PromotionComboGroup,
     }
 }

@@ -9,7 +9,7 @@ namespace PeltaLin.Domain.Objects
     /// promotion rule.
     /// </summary>
     [Serializable]
-    public class PromotionCombo
+    public partial class PromotionCombo
     {
         private long uId;
         private long userId;

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// One row of a joined query, split into its combo line, product and option package.
     /// </summary>
-    public class PromotionComboProduct
+    public partial class PromotionComboProduct
     {
         public PromotionCombo PromotionCombo { get; set; }
         public Product Product { get; set; }

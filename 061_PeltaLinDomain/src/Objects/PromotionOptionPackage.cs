@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// Option package within a combo: a named set of choices with an optional quantity and order.
     /// </summary>
-    public class PromotionOptionPackage
+    public partial class PromotionOptionPackage
     {
         public long Uid { get; set; }
         public decimal? OptionQuantity { get; set; }

@@ -153,6 +153,11 @@ namespace PeltaLin.Domain.Objects
         Beauty = 27001,
         Export_Avon = 27002,
         Export_HuaZhuang = 27003,
+
+        // Members the shoppingcart module (052) names.
+        HotelBeautySalon = 27004,
+        PrinterPackage = 27005,
+        Clinic = 27006,
         GlassFrame = 31001,
         Cafe,
     }

@@ -16,5 +16,12 @@ namespace PeltaLin.Domain.Objects
         //同步结算
         SyncCheckout = 1,
         KeepItemSelection = 2,
+
+        // Names the shoppingcart module (052) uses for the asynchronous checkout.
+        DEFAULT = AsyncCheckout,
+        NORMAL = AsyncCheckout,
+        UNKNOWN = AsyncCheckout,
+        CheckoutResult = AsyncCheckout,
+        CheckoutDisplayOnly = AsyncCheckout,
     }
 }

@@ -354,6 +354,9 @@ namespace PeltaLin.Domain.Objects
         // Members the beverage deposit module (050) names.
         BeverageDeposit_ExpiredDateCalculateModel = 27101,
         BeverageDeposit_TakeOut_IsDefaultTakeOut = 27102,
+
+        // Member the shoppingcart module (052) names (the price editor).
+        NotAllowUpAmountAuth = 27201,
         CustomerValidateType = CustomerValidateForBeverageDeposit, // the take-out reads verifyPhoneCode/verifyCustomerCode, the fields of CustomerValidateForBeverageDeposit
     // Keys the payment module reads.
     CustomerCouponUsePlatformV2=29001,

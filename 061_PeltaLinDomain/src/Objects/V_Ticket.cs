@@ -18,7 +18,7 @@ namespace PeltaLin.Domain.Objects
     /// 一张销售单
     /// </summary>
     [Serializable]
-    public class V_Ticket : IPrintDataAdapter
+    public partial class V_Ticket : IPrintDataAdapter
     {
         /// <summary>
         /// Process-wide ticket shared through Current; it is created eagerly, so Current is never

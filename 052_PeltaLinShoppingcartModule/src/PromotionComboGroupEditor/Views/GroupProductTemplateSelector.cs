@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 
+using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels;
+
 namespace PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Views
 {
     public class GroupProductTemplateSelector : DataTemplateSelector

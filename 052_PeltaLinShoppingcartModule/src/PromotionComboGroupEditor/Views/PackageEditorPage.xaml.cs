@@ -8,6 +8,8 @@ using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Core;
 
+using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels;
+
 namespace PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Views
 {
     /// <summary>

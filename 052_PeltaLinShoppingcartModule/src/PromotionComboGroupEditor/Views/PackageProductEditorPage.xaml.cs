@@ -8,6 +8,8 @@ using PeltaLin.Core;
 using System.Windows.Input;
 using PeltaLin.UIKit.Controls;
 
+using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels;
+
 namespace PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Views
 {
     /// <summary>

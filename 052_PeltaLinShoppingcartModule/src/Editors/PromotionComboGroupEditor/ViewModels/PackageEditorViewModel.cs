@@ -12,6 +12,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using System.Text;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Models;
+using PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models;
 
 #pragma warning disable 1591
 namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewModels
@@ -303,7 +304,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
 
         internal bool IsDecimalRequiredProductQuantity(PackageGroupItemViewModel item)
         {
-            if (item == null || item.SelectionMode != PromotionOptionPackage.SelectionModeEnum.Required)
+            if (item == null || item.SelectionMode != PackageProductSelectionMode.Required)
             {
                 return false;
             }
@@ -1009,7 +1010,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
         {
             foreach (var group in Groups)
             {
-                if (group.SelectionMode == PromotionOptionPackage.SelectionModeEnum.Required)
+                if (group.SelectionMode == PackageProductSelectionMode.Required)
                 {
                     foreach (var grp in group.Products.GroupBy(o =>
                     {

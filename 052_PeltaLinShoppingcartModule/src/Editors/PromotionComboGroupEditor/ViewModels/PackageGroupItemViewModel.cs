@@ -5,6 +5,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Models;
 using PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models;
 using PosTouch;
+using ProductUnitExchange = PeltaLin.Domain.Objects.ProductUnitExchange;
 using System;
 using System.Collections.Generic;
 using System.Linq;

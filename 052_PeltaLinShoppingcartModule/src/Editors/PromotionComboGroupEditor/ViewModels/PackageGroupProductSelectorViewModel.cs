@@ -86,7 +86,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
             var replaceQuantitySum = replaceItems.Sum(o => o.Quantity);
             var recoveredQuantity = sourceItem.Quantity + replaceQuantitySum;
 
-            sourceItem.SetQuantity(recoveredQuantity, increaseToFirstItem: true);
+            sourceItem.SetQuantity(recoveredQuantity, raiseChanged: true);
             // The source item goes back where the earliest removed replacement stood, or near the
             // end when none of them is in the list.
             int sourceItemIndex = _replaceProducts.Count - 1;
@@ -189,7 +189,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
 
             if (similarItem != null)
             {
-                similarItem.SetQuantity(similarItem.Quantity + replacementItem.Quantity, increaseToFirstItem: true);
+                similarItem.SetQuantity(similarItem.Quantity + replacementItem.Quantity, raiseChanged: true);
             }
             else
             {

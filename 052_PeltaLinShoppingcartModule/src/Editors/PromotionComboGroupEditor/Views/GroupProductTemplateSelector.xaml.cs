@@ -3,6 +3,8 @@ using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;
 
+using PeltaLin.ShoppingcartModule.PromotionComboGroupEditor.Models;
+
 namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Views
 {
     public class GroupProductTemplateSelector : DataTemplateSelector
@@ -18,7 +20,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Views
             var pkgItem = item as PackageGroupItemViewModel;
             if (pkgItem != null)
             {
-                if (pkgItem.SelectionMode == Domain.Objects.ProfileSelectionMode.RequiredItem && pkgItem.IsCanModifyRequiredItemQuantity == false || pkgItem.IsSelectByOption)
+                if (pkgItem.SelectionMode == PackageProductSelectionMode.Required && pkgItem.IsCanModifyRequiredItemQuantity == false || pkgItem.IsSelectByOption)
                 {
                     return element.FindResource("PackageProductRequiredItem") as DataTemplate;
                 }

@@ -114,7 +114,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Models
 
             var addproduct = new AddProductModel(product, quantity.Value)
             {
-                Owner = OwnerHwnd,
+                Owner = (BaseWindowOwner)OwnerHwnd,
                 SkipRequestTicketItemEditor = true
             };
 

@@ -95,7 +95,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.ViewModel
 
             var addproduct = new AddProductModel(product, keyValueItem.Value)
             {
-                Owner = this.WindowHandle,
+                Owner = (PeltaLin.UIKit.Controls.BaseWindowOwner)this.WindowHandle,
                 SkipRequestTicketItemEditor = true
             };
 

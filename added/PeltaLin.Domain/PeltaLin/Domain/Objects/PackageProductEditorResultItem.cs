@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// cart line it came from. A replacement product, when chosen, is sold in place of the combo
     /// product.
     /// </summary>
-    public class PackageProductEditorResultItem
+    public partial class PackageProductEditorResultItem
     {
         public long ProductUid { get; set; }
 

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// A pass (times card) product: its description and sale price.
     /// </summary>
     [Serializable]
-    public class PassProduct
+    public partial class PassProduct
     {
         public long Uid { get; set; }
         /// <summary>Uses the pass gives (Int32.MaxValue = unlimited).</summary>

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// ProductUnitRepository.GetProductUnitExchanges also reads the joined unit name.
     /// </summary>
     [Serializable]
-    public class ProductUnitExchange
+    public partial class ProductUnitExchange
     {
         public long Id { get; set; }
 

@@ -43,9 +43,43 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return null;
         }
 
+        /// <summary>
+        /// The pass products whose promotion of one of the given products is switched off (the
+        /// promotion or the pass product disabled), each with the product it promotes. Called by
+        /// the shoppingcart module's combo editor.
+        /// </summary>
         public List<PassProduct> GetDisablePassProductListByProductUId(IEnumerable<long> productUId)
         {
-            throw new NotSupportedException();
+            var result = new List<PassProduct>();
+            var uids = productUId?.Distinct().ToList();
+            if (uids == null || uids.Count == 0)
+            {
+                return result;
+            }
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    var names = uids.Select((o, i) => "@p" + i).ToList();
+                    var parameters = uids.Select((o, i) => new SQLiteParameter("@p" + i, o)).ToArray();
+                    var sql = "SELECT p2.productUid, p3.* FROM PassProductPromotion p2 INNER JOIN passproduct p3 ON p3.uid = p2.passproductUid"
+                        + " WHERE p2.productUid IN (" + string.Join(",", names) + ") AND (ifnull(p2.enable, 1) = 0 OR ifnull(p3.enable, 1) = 0)";
+                    return conn.GetDataTable(sql, parameters)
+                        .ToObjects(row => new PassProduct
+                        {
+                            Uid = row.GetValue<long>("uid", 0L),
+                            Productuid = row.GetValue<long>("productUid", 0L),
+                            Times = row.GetValue<int>("times", 0),
+                            Description = row.GetValue<string>("description", null),
+                            Price = row.GetValue<decimal>("price", 0M)
+                        }).ToList();
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("获取停用的通票失败：" + ex.ToString());
+            }
+            return result;
         }
 
         public PassProduct GetPassProductByProductUId(long productUId)

@@ -8,7 +8,7 @@ namespace cn.dalrerio.peltalin.checkout.vo
     /// it and whether it is listed for the cashier.
     /// </summary>
     [Serializable]
-    public class PromotionMatch
+    public partial class PromotionMatch
     {
         public PromotionRule PromotionRule { get; set; }
 
