@@ -15,5 +15,8 @@ namespace PeltaLin.Domain.Objects
         ProductInfo = 31001,
         Image = 31002,
         None = 31003,
+
+        // Member the shoppingcart module (052) names: a product chosen without the preview.
+        NoPreview = 27201,
     }
 }

@@ -167,5 +167,11 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the scale tool (071) names.
         社区生鲜 = 36005,
+        // Members the shoppingcart module (052) names.
+        HotelBeautySalon = 27004,
+        PrinterPackage = 27005,
+        Clinic = 27006,
+        GlassFrame = 31001,
+        Cafe,
     }
 }
