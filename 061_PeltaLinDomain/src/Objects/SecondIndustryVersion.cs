@@ -171,7 +171,5 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
-        GlassFrame = 31001,
-        Cafe,
     }
 }

@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
