@@ -42,7 +42,7 @@ namespace PosTouch
             {
                 return;
             }
-            if (checkQty <= (product.stock ?? 0m))
+            if (checkQty <= product.stock)
             {
                 return;
             }

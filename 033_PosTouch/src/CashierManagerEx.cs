@@ -1,8 +1,5 @@
-using ExternalDeviceServiceFramework.Entity;
-using ExternalDeviceServiceFramework.Supermarket;
 using Newtonsoft.Json;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.ObjectValues;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework;

@@ -72,7 +72,7 @@ namespace PosTouch
             {
                 return;
             }
-            if (checkQty <= (product.stock ?? 0m))
+            if (checkQty <= product.stock)
             {
                 return;
             }

@@ -1,5 +1,4 @@
 using PeltaLin;
-using PeltaLin.API.Account;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;

@@ -8,15 +8,12 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
 
 using cn.dalrerio.peltalin.checkout.discount;
-using PeltaLin.Domain.Objects.Marketing;
-using PeltaLin.Domain.Objects.Transaction;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using PosTouch._BLL.Checkout;
-using PosTouch.Document;
 
 namespace PosTouch
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
-using PeltaLin.DataGenies;
 using PeltaLin.Infrastructure;
 using System.IO;
 using PeltaLin.Domain.Services;

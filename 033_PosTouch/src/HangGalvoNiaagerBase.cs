@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.AcceptOrder;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data;

@@ -1,9 +1,7 @@
 using DataProviders;
-using PeltaLin.Domain.Dao;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Persistence.Dao;
 using PosTouch;
 
 namespace PosTouch

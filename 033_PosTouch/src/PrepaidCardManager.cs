@@ -6,6 +6,7 @@ using PeltaLin.Domain.Objects;
 using PosTouch.DAL;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure;
+using SecurityContext = PeltaLin.Domain.Objects.SecurityContext;
 
 namespace PosTouch
 {

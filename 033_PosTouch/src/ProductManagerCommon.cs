@@ -5,7 +5,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Sync;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -186,7 +186,7 @@ namespace PosTouch
 
                     // A null stock counts as zero, so any positive demand on a product without a
                     // stock value marks it low.
-                    if (demand > (product.stock ?? 0))
+                    if (demand > product.stock)
                     {
                         context.AddLowStockProductsByDemand(product.uId);
                     }

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Base;
 using PeltaLin.Domain.Objects;
 using PosTouch.DAL;
 namespace PosTouch

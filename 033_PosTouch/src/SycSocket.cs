@@ -10,8 +10,6 @@ using PeltaLin.Infrastructure.Data;
 using System.Threading;
 using PeltaLin.Domain.Repositories;
 
-using PeltaLin.Domain.Objects.Settings;
-using PeltaLin.Infrastructure.Events;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Helpers;

@@ -6,15 +6,14 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.Utility;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Persistence.Repositories;
 using PosTouch.DAL;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using Customer = PeltaLin.Domain.Objects.Customer;
 
 namespace PosTouch
 {

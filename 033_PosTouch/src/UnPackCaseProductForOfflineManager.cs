@@ -1,7 +1,4 @@
-using PosTouch.BLL;
 using PeltaLin.Infrastructure.Data.Log;
-using PosTouch.Interface;
-using PosTouch.Model;
 using System.Collections.Generic;
 using PosTouch.DAL;
 

@@ -110,7 +110,7 @@ namespace PosTouch
 
                 // Virtual stock is the real stock divided by the rate, with no rounding. Example:
                 // 20 / 6 gives 3.333…; a null stock counts as 0.
-                var virtualStock = (caseItemProduct.stock ?? 0) / baseRate;
+                var virtualStock = caseItemProduct.stock / baseRate;
                 demandProduct.stock = virtualStock;
             }
             catch (Exception ex)

@@ -1,5 +1,4 @@
 using cn.dalrerio.peltalin.checkout.domain;
-using PeltaLin.Global;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

@@ -10,7 +10,7 @@ namespace PosTouch.P
     /// Slip printed when a member buys service passes; it shows the purchase lines and, for a
     /// member, the passes now held.
     /// </summary>
-    internal class BuyPassProductTemp : BaseTemp
+    internal partial class BuyPassProductTemp : BaseTemp
     {
         /// <summary>
         /// 优惠导购

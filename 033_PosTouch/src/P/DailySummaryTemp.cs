@@ -5,8 +5,6 @@ using System.Linq;
 using System.Drawing.Printing;
 using PeltaLin.Domain.Objects;
 using System.Data.Common;
-using PeltaLin.Domain.Objects.Events;
-using PosTouch.P.Print;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 
 namespace PosTouch.P
@@ -15,7 +13,7 @@ namespace PosTouch.P
     /// Supplies the fields and lists for the end-of-day receipt template; each list method maps one
     /// template list name to one statistics section.
     /// </summary>
-    internal class DailySummaryTemp:BaseTemp
+    internal partial class DailySummaryTemp:BaseTemp
     {
         [TemplateField("开始时间", Format = "yyyy-MM-dd HH:mm:ss")]
         public DateTime StartDateTime { get; set; }

@@ -21,8 +21,8 @@ namespace PosTouch.P
             {
                 RowElement row = new RowElement();
                 TextElement text = new TextElement("    去包装重量:");
-                FieldElement field = new FieldElement("去包装重量");
-                PlaceholderElement placeHolder = new PlaceholderElement();
+                FieldElement field = new FieldElement("去包装重量", null);
+                PlaceholderElement placeHolder = new PlaceholderElement(PlaceholderType.Any);
 
                 placeHolder.AddItem(text);
                 placeHolder.AddItem(field);

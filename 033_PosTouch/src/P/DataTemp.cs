@@ -1324,7 +1324,7 @@ namespace PosTouch.P
                 while (enumerator.MoveNext())
                 {
                     DataItemTemp dataItemTemp = enumerator.Current;
-                    ProductNutrient[] productNutrients = ProductNutrientManager.GetProductNutrients(dataItemTemp.ProductUId);
+                    ProductNutrient[] productNutrients = ProductNutrientManager.GetProductNutrients(dataItemTemp.ProductUId).ToArray();
                     for (int i = 0; i < productNutrients.Length; i++)
                     {
                         ProductNutrient productNutrient = productNutrients[i];

@@ -9,7 +9,7 @@ using PeltaLin.Infrastructure;
 
 namespace PosTouch.P
 {
-    class HandOverTemp : BaseTemp
+    partial class HandOverTemp : BaseTemp
     {
         private Dictionary<int, bool> showSumSettings;
         private Dictionary<int, decimal> sumAmountSettings;

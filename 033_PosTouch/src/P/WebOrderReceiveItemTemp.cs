@@ -7,11 +7,8 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Services;
 using PeltaLin.UIKit;
-using PeltaLin.Domain.RequestObjects;
-using PeltaLin.Domain.Objects.Enums;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Services.GlobalService;
 
 namespace PosTouch.P
 {

@@ -162,7 +162,7 @@ namespace PosTouch.Printer
                         // reprint follows the original driver or template path rather than the
                         // printer type.
                         kitchenProvider.SetPrintSize(kitchenModel.PrintSize);
-                        if (kitchenModel.PrintMode == PrintModeEnum.Drive)
+                        if (kitchenModel.PrintMode == PrintModeEnum.DrivePrint)
                         {
                             kitchenProvider.UseDrivePrint = true;
                             task.PrintDocument = new TemplateDriveProcessor().GetPeltalinPrintDocument(

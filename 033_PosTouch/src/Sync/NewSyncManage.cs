@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using FenlaTra.Callback;
 using FenlaTra.Constant;
 using FenlaTra.Entity;
-using FenlaTra.log;
-using FenlaTra.Serialize;
 using FenlaTra.Tcp;
 
 

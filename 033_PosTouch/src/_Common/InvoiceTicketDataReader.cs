@@ -6,17 +6,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using PeltaLin.Core.Utility;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.POSExternalDevices.POSPrinter;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.Core;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
-using PosTouch.Domain.Objects.Print;
-using PosTouch.Infrastructure;
 using PosTouch.ViewModels.Print.Invoice.VSDC;
 
 namespace PosTouch._Common

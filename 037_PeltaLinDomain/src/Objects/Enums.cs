@@ -1961,6 +1961,9 @@ namespace PeltaLin.Domain.Objects
         BackHomeCloudPrintTickPrintDevice = 34023,
         MScan = 34024,
         AddProductAndPop = 34025,
+        LklOnlineRegisterLoginLastDateTime = 34026,
+        EnableSupplierArriveTime = 34027,
+        __胖哒 = 34028,
     }
 
     /// <summary> 餐桌状态枚举

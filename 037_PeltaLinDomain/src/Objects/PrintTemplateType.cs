@@ -25,5 +25,6 @@ namespace PeltaLin.Domain.Objects
         会员充值 = 1004,
         KitchenTicket,
         CookingCall,
+        WeiDian_DeliveryStatusChange = 34001,
     }
 }

@@ -132,6 +132,8 @@ namespace PeltaLin.Domain.Objects
         Common = 34008,
         CatteringPay2 = 34009,
         CatteringPay = 34010,
+        General = 34011,
+        Version1 = 34012,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -149,6 +149,8 @@ namespace PeltaLin.Domain.Objects
         SydaVo = 31,
         fashion = 32,
         GlassFrame = 31001,
-        Cafe,
+        Cafe = 34001,
+        Logistics = 34002,
+        i7 = 34003,
     }
 }

@@ -362,5 +362,9 @@ namespace PeltaLin.Domain.Objects
         BarCodeCheckAccounts = 34009,
         CashAddProductIsCategoryHide = 34010,
         CashAllowAddProduct = 34011,
+        BlockTransferWithNoStock = 34012,
+        DisassemblyPackage = 34013,
+        ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
+        IsAllowBuyShoppingCard = 34015,
     }
 }

@@ -57,5 +57,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         Print,
         PrintTag,
         TicketPrint,
+        TemplatePrint = 34001,
     }
 }

@@ -40,6 +40,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// Has no EnumDescription, unlike the other members, so code that shows descriptions gets
         /// nothing for it. It is absent from KdsSendState.
         /// </summary>
-        FailAndIgnoreShow = 7
+        FailAndIgnoreShow = 7,
+        WaitingToPrint = 34001,
     }
 }

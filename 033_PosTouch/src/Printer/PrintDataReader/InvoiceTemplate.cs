@@ -7,13 +7,13 @@ using System;
 
 namespace PosTouch.Printer.PrintDataReader
 {
-    class InvoiceTemplate : P.BaseTemp
+    partial class InvoiceTemplate : P.BaseTemp
     {
         public override PrintAction DefaultPrintAction
         {
             get
             {
-                return PrintAction.Invoice;
+                return PrintAction.InvoiceTicket;
             }
         }
         /// <summary>

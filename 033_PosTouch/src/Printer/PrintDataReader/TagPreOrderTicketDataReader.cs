@@ -43,9 +43,9 @@ namespace PosTouch.Printer.PrintDataReader
             {
                 // When a client printer is connected its own template check decides; otherwise a
                 // locally stored template must exist.
-                if (IsHasClientPrint(PrintTemplateType.PreOrderTemplate))
+                if (IsHasClientPrint(PrintTemplateType.PreOrder))
                 {
-                    return IsClientPrintHasNewTemplate(PrintTemplateType.PreOrderTemplate, null);
+                    return IsClientPrintHasNewTemplate(PrintTemplateType.PreOrder, null);
                 }
                 return GetNewTemplate() != null;
             }
@@ -57,7 +57,7 @@ namespace PosTouch.Printer.PrintDataReader
             PrintTemplateSize? printTemplateSize = GetTemplateSize() ?? PrintTemplateSize.Ticket80;
             if (printTemplateSize != null)
             {
-                return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.PreOrderTemplate, printTemplateSize.Value, null);
+                return ObjectsContainer.GetObject<IUserOptionRepository>().GetNewTemplate(null, PrintTemplateType.PreOrder, printTemplateSize.Value);
             }
             return null;
         }
@@ -110,7 +110,7 @@ namespace PosTouch.Printer.PrintDataReader
 
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.PreOrderTemplate;
+            return PrintTemplateType.PreOrder;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace PosTouch.Printer.Template
     /// Fields of the discount recommendation slip, bound to template placeholders through the
     /// attribute names.
     /// </summary>
-    internal class DiscountRecommendedTemplate : PosTouch.P.BaseTemp
+    internal partial class DiscountRecommendedTemplate : PosTouch.P.BaseTemp
     {
         [Printer.TemplateAnalyzer.TemplateField("订单原价")]
         public decimal OriginalTotalAmount { get; set; }

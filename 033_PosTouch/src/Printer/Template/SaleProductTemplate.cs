@@ -6,7 +6,7 @@ namespace PosTouch.Printer.Template
 {
     using Printer = PeltaLin.POSExternalDeviceServiceFramework.Printer;
 
-    internal class SaleProductTemplate : PosTouch.P.BaseTemp
+    internal partial class SaleProductTemplate : PosTouch.P.BaseTemp
     {
         /// <summary>
         /// The caller supplies both totals. totalAmount is expected to include the attribute amount

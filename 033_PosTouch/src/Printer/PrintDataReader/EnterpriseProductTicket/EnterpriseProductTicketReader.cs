@@ -35,7 +35,7 @@ namespace PosTouch.Printer.PrintDataReader.EnterpriseProductTicket
         {
             IUserOptionRepository resposistory = ObjectsContainer.GetObject<IUserOptionRepository>();
             PrintTemplateSize templatesize = EnterpriseProductTicketReader.GlobalGetPrinterSize();
-            return resposistory.GetNewTemplate(null, templateType, templatesize, null);
+            return resposistory.GetNewTemplate(null, templateType, templatesize);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace PosTouch.Printer.PrintDataReader.EnterpriseProductTicket
         /// </summary>
         protected virtual PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.LargeCustomerOrderBill;
+            return PrintTemplateType.EnterpriseTicket;
         }
 
         protected override PrintTemplateSize? OnGetPrinterSize()
@@ -75,7 +75,7 @@ namespace PosTouch.Printer.PrintDataReader.EnterpriseProductTicket
     {
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.LargeCustomerOrderBillRefund;
+            return PrintTemplateType.EnterpriseRefundTicket;
         }
     }
 }

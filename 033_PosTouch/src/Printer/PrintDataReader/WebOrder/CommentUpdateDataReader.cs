@@ -14,7 +14,7 @@ namespace PosTouch.Printer.PrintDataReader.WebOrder
         IUserOptionRepository userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.WeiDian_UpdateMark;
+            return PrintTemplateType.ThirdPartWebOrderCommentUpdate;
         }
 
         /// <summary>

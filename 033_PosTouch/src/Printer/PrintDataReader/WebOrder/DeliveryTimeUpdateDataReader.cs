@@ -15,7 +15,7 @@ namespace PosTouch.Printer.PrintDataReader.WebOrder
         IUserOptionRepository userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.WeiDian_DeliveryTime;
+            return PrintTemplateType.ThirdPartWebOrderDeliveryTimeUpdate;
         }
 
         /// <summary>

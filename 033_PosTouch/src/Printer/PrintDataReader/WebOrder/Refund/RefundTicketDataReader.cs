@@ -14,7 +14,7 @@ namespace PosTouch.Printer.PrintDataReader.WebOrder.Refund
         private IUserOptionRepository userOptionRepository = ObjectsContainer.GetObject<IUserOptionRepository>();
         protected override PrintTemplateType GetTemplateType()
         {
-            return PrintTemplateType.WeiDianRefundRefound;
+            return PrintTemplateType.RefundForWebOrder;
         }
 
         protected override PrintTemplateSize? OnGetPrinterSize()
@@ -41,7 +41,7 @@ namespace PosTouch.Printer.PrintDataReader.WebOrder.Refund
             var size = OnGetPrinterSize();
             if (size == null) return null;
             var res = userOptionRepository.GetNewTemplate(null,
-                PrintTemplateType.WeiDianRefundRefound, size.Value, null);
+                PrintTemplateType.RefundForWebOrder, size.Value);
             return res?.JsonData ?? string.Empty;
         }
 
