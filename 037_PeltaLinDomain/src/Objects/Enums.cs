@@ -2072,6 +2072,8 @@ namespace PeltaLin.Domain.Objects
         ProductProductionIsPrintPriceTag = 31042,
         RecipeMakeEnableVirtualKeyboard = 31043,
         ProductLabelIsPrintPreview = 31044,
+        LklOnlineRegisterLoginLastDateTime = 34026,
+        EnableSupplierArriveTime = 34027,
     }
 
     /// <summary> 餐桌状态枚举

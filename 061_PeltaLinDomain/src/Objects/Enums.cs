@@ -164,6 +164,8 @@ namespace PeltaLin.Domain.Objects
         // Versions the scale tool (071) names.
         Scale = 115,
         餐百便利 = 116,
+        General = 34011,
+        Version1 = 34012,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

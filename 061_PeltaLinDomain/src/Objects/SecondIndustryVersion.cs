@@ -171,5 +171,7 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
+        Logistics = 34002,
+        i7 = 34003,
     }
 }

@@ -400,5 +400,9 @@ namespace PeltaLin.Domain.Objects
         // Members the scale tool (071) names.
         ScaleTool_HasToGenerateBarcode = 36003,
         ScaleTool_BarcodeType = 36004,
+        BlockTransferWithNoStock = 34012,
+        DisassemblyPackage = 34013,
+        ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
+        IsAllowBuyShoppingCard = 34015,
     }
 }

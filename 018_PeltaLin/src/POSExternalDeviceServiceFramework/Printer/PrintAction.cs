@@ -65,5 +65,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// 外卖退单小票
         /// </summary>
         WebOrder_RefundTicket,
+        TemplatePrint = 34001,
     }
 }

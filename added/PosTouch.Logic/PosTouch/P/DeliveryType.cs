@@ -1,12 +1,13 @@
 namespace PosTouch.P
 {
     /// <summary>
-    /// How a labelled order reaches its customer (a cashier label's DeliverType, as the label
-    /// readers test it: 0 delivered, 1 and 2 collected, 3 reserved). A till sale is collected in
-    /// the store.
+    /// How the order of a label reaches its customer (the labels' DeliverType, as the web order receipt
+    /// numbers it: 0 delivered, 1 eaten in the store, 2 picked up).
     /// </summary>
     public enum DeliveryType
     {
-        ComingModel = 1
+        Delivery = 0,
+        ComingModel = 1,
+        SelfPickup = 2,
     }
 }
