@@ -14,5 +14,8 @@ namespace PeltaLin.Domain.Events {
 
         // Member the ticket module (063) names.
         MessageBox,
+
+        // Member the deposit exchange (074 Member/frmTakeDeposit.cs) names: the product is picked with the chooser.
+        UseChooserToSelect,
     }
 }

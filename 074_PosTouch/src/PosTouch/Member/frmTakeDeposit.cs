@@ -5,6 +5,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit.Controls;
 using PosTouch.AppControl;
 using PosTouch.ThemeForm;
@@ -174,7 +175,7 @@ namespace PosTouch.Member
                     // Returning here skips SyncInvoke, so an empty deposit list leaves the current
                     // rows unchanged rather than clearing them.
                     if (ids == null || ids.Count == 0) return;
-                    var allProducts = ProductManager.GetProductByUIds(ids, "");
+                    var allProducts = ProductManager.GetProductByUIds(ids);
 
                     List<CustomerProductDepositItem> queryItems = new List<CustomerProductDepositItem>();
                     // The search box is read from the background thread; the keyword is trimmed,
@@ -289,7 +290,7 @@ namespace PosTouch.Member
                 return;
             }
 
-            var dics = new Dictionary<long, ProductDeposit>();
+            var dics = new Dictionary<long, PeltaLin.Domain.Objects.ProductDeposit>();
             int chargeUserId = 0;
             int customerUserId = 0;
             long productUid = 0;
@@ -331,7 +332,7 @@ namespace PosTouch.Member
                 }
                 else
                 {
-                    var deposit = new ProductDeposit()
+                    var deposit = new PeltaLin.Domain.Objects.ProductDeposit()
                     {
                         uid = UIdGenerator.CreateNew(),
                         customerUid = currentCustomer.UId,
@@ -355,7 +356,7 @@ namespace PosTouch.Member
             }
 
             var takeDeposit = new TakeDepositRequest();
-            takeDeposit.deposits = new List<ProductDeposit>();
+            takeDeposit.deposits = new List<PeltaLin.Domain.Objects.ProductDeposit>();
             takeDeposit.deposits.AddRange(dics.Values);
 
             // Empty when every selected row failed to parse; nothing is sent and no message is
@@ -617,7 +618,7 @@ namespace PosTouch.Member
                                     "正在进行换件操作，请稍后...".Localize(),
                                     () => {
                                         var productDepositService = ObjectsContainer.GetObject<IProductDepositServices>(false);
-                                        return productDepositService.ExchangeDeposit(item, ref msg);
+                                        return productDepositService.ExchangeDeposit(item, out msg);
                                     });
 
                                 if (r)

@@ -22,6 +22,7 @@ namespace PosTouch.Properties
         internal static Bitmap info => GetBitmap(nameof(info));
         internal static Bitmap goback => GetBitmap(nameof(goback));
         internal static Bitmap bksp => GetBitmap(nameof(bksp));
+        internal static Bitmap close1 => GetBitmap(nameof(close1));
 
         private static Bitmap GetBitmap(string name)
         {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Common;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Common;
 
 namespace PosTouch.Views.Pages

@@ -29,6 +29,8 @@ namespace PeltaLin.Domain.Objects
         public decimal depositQuantity { get; set; }
         public long productUnitUid { get; set; }
         public string remark { get; set; }
+        /// <summary>The quantity left on deposit after this take-out (074 Member/frmTakeDeposit.cs sends it).</summary>
+        public decimal surplusQty { get; set; }
     }
 
     [Serializable]

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Objects;
 using FenreLor.Controls;
 using PosTouch.ViewModels.Common;
 using PeltaLin;
-using PosTouch.Helpers;
 
 namespace PosTouch.Views.ChildViews.Common
 {

@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using PosTouch.Member;
 using System.Linq;
 using PeltaLin.Core;
-using PeltaLin.Localization;
 using System.ComponentModel;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -45,7 +44,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage
         public void OnCustomerChanged(Customer previousCustomer, Customer currentCustomer)
         {
             Customer.Current = currentCustomer;
-            this.shoppingcartInstance.SetCustomer(currentCustomer, ShoppingcartCheckoutMode.OpenDrawer);
+            this.shoppingcartInstance.SetCustomer(currentCustomer, ShoppingcartCheckoutMode.SyncCheckout);
             (Pages.ShoppingcartPage.Current.CurrentForm as frmMain).refreshCustomer(true, false);
         }
 
@@ -74,7 +73,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage
         public bool UnSelectCustomer(out string msg)
         {
              Customer.Current = Customer.Empty;
-            this.shoppingcartInstance.SetCustomer(Customer.Empty, ShoppingcartCheckoutMode.OpenDrawer);
+            this.shoppingcartInstance.SetCustomer(Customer.Empty, ShoppingcartCheckoutMode.SyncCheckout);
             msg = string.Empty;
             (Pages.ShoppingcartPage.Current.CurrentForm as frmMain).refreshCustomer(true, false);
             return true;
