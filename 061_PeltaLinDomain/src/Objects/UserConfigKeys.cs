@@ -7,6 +7,10 @@ namespace PeltaLin.Domain.Objects
   public enum UserConfigKeys
   {
     /// <summary>
+    /// 收银标签只打印绑定的商品（"1" 是）
+    /// </summary>
+    OnlyPrintBondedProduct = 41001,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>
@@ -340,6 +344,21 @@ namespace PeltaLin.Domain.Objects
     RFIDAccountVersion = 31002,
     RFIDAccountLength = 31003,
 
+        // Members the ticket module (063) names.
+        BusinessManagerRefundMode = 27001,
+        EnableChangeTicket = 27002,
+        FoodFlavorStatus = 27003,
+        KEY_AllowBusinessDistrictPlatformTicketRefund = 27004,
+        NEW_ONLINETICKET_WASHOUT_RemarkorReason = 27005,
+        POS_SYSPRM_ALLOW_OPERATION_BEFORE_MONTH_TICKET_FLAG = 27006,
+        POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
+        产品是否开启直营退货模式 = 27008,
+        CashierQueryRangeLimit = 27009,
+
+        // Members the beverage deposit module (050) names.
+        BeverageDeposit_ExpiredDateCalculateModel = 27101,
+        BeverageDeposit_TakeOut_IsDefaultTakeOut = 27102,
+        CustomerValidateType = CustomerValidateForBeverageDeposit, // the take-out reads verifyPhoneCode/verifyCustomerCode, the fields of CustomerValidateForBeverageDeposit
     // Keys the payment module reads.
     CustomerCouponUsePlatformV2=29001,
     EnableJavaPayment=29002,
@@ -371,14 +390,5 @@ namespace PeltaLin.Domain.Objects
         CashAddProductIsCategoryHide,
         CashAllowAddProduct,
         // Members the ticket module (063) names.
-        BusinessManagerRefundMode = 27001,
-        EnableChangeTicket = 27002,
-        FoodFlavorStatus = 27003,
-        KEY_AllowBusinessDistrictPlatformTicketRefund = 27004,
-        NEW_ONLINETICKET_WASHOUT_RemarkorReason = 27005,
-        POS_SYSPRM_ALLOW_OPERATION_BEFORE_MONTH_TICKET_FLAG = 27006,
-        POS_SYSPRM_ALLOW_OPERATION_WEBORDER_REVERSE_TICKET_FLAG = 27007,
-        产品是否开启直营退货模式 = 27008,
-        CashierQueryRangeLimit = 27009,
     }
 }

@@ -3,8 +3,8 @@ using System.Drawing;
 namespace PosTouch.Properties
 {
     /// <summary>
-    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, the member views). Their files are held in
-    /// no part, so each reads as null from the embedded resources unless present there.
+    /// The images PosTouch's forms take from its resources (frmMain.Designer.cs, frmCashier.cs, the member views). Their
+    /// files are held in no part, so each reads as null from the embedded resources unless present there.
     /// </summary>
     internal partial class Resources
     {
