@@ -2,6 +2,7 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule
 {

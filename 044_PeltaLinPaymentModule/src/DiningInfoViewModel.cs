@@ -41,7 +41,7 @@ namespace PeltaLin.PaymentModule
         /// </summary>
         public static bool CanUseSetNumberOfDiners(PaymentEntrance paymentEntrance)
         {
-            if (PosClientContext.IndustryVersion != IndustryVersion.FoodForTakeOutOrders && PosClientContext.IndustryVersion != IndustryVersion.Cafe && 
+            if (PosClientContext.IndustryVersion != IndustryVersion.FoodForTakeOutOrders && PosClientContext.IndustryVersion != IndustryVersion.Coffee && 
                 !(PosClientContext.IndustryVersion == IndustryVersion.StoreRetail && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.BubbleTea) && 
                 !PosClientContext.IsChineseFood)
             {

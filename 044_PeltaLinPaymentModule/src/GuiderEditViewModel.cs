@@ -88,7 +88,7 @@ namespace PeltaLin.PaymentModule
                     || PaymentEntrance == PaymentEntrance.PartPay 
                     || PaymentEntrance == PaymentEntrance.Refund)
                 {
-                    var defaultGuiderChecker = PosClientContext.IndustryVersion == IndustryVersion.Clothing ? "1" : "0";
+                    var defaultGuiderChecker = PosClientContext.IndustryVersion == IndustryVersion.Apparel ? "1" : "0";
                     if (systemSettingRepository.GetValue(SystemSettingKey.NormalGuiderChecker, defaultGuiderChecker) == "1")
                     {
                         // Prompts only when no guider is on the sale, the cashier has not visited

@@ -109,7 +109,7 @@ namespace PeltaLin.PaymentModule
             var caption = LocalizeExtensions.Localize("重置");
             var buttonItem = _items.FirstOrDefault(o => o is MoreButtonItemViewModel && o.Caption == caption);
 
-            if (PosClientContext.IndustryVersion == IndustryVersion.Retails ||
+            if (PosClientContext.IndustryVersion == IndustryVersion.Retail ||
                 PosClientContext.IndustryVersion == IndustryVersion.Restaurant ||
                 PosClientContext.IndustryVersion == IndustryVersion.Intelligent)
             {

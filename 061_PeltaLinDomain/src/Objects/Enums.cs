@@ -115,9 +115,6 @@ namespace PeltaLin.Domain.Objects
         OrnamentalGardener = 67,
 
         // Versions the payment module names.
-        Clothing=Apparel,
-        Cafe=Coffee,
-        Retails=Retail,
         AdvancedRestaurant=101,
         CateringCMS=102,
         FlowerShop=103,

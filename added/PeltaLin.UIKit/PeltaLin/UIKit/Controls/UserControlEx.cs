@@ -50,6 +50,15 @@ namespace PeltaLin.UIKit.Controls
             OnUnloaded();
         }
 
+        /// <summary>
+        /// Closes the window the control is shown in (the payment module's password and SMS-code
+        /// views close their dialog this way).
+        /// </summary>
+        public void CloseWindow()
+        {
+            Window.GetWindow(this)?.Close();
+        }
+
         protected virtual void OnLoaded()
         {
         }
