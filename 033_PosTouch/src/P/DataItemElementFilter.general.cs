@@ -22,7 +22,7 @@ namespace PosTouch.P
                 RowElement row = new RowElement();
                 TextElement text = new TextElement("    去包装重量:");
                 FieldElement field = new FieldElement("去包装重量", null);
-                PlaceholderElement placeHolder = new PlaceholderElement(PlaceholderType.Any);
+                PlaceholderElement placeHolder = new PlaceholderElement(PlaceholderType.Block);
 
                 placeHolder.AddItem(text);
                 placeHolder.AddItem(field);

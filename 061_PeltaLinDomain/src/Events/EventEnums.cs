@@ -58,6 +58,7 @@ namespace PeltaLin.Domain.Events
         TakeDeposit,
         AddDeposit,
         Repayment,
+        ShoppingCardSelector,
     }
 
     /// <summary>
@@ -81,6 +82,9 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+
+        // Member the beverage deposit module (050) names (a member's check before a take-out).
+        Verify = 27101,
         AppointmentSelect,
     }
 
@@ -110,6 +114,9 @@ namespace PeltaLin.Domain.Events
         Default,
         Update,
         Clear,
+
+        // Actions the payment pages raise.
+        Hide,
     }
 
     public enum EventOperateType

@@ -14,6 +14,36 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     public enum DataReportKey
     {
+        // Reports of the host service (PeltaLin.HostService).
+        /// <summary>
+        /// 主机服务启动
+        /// </summary>
+        PosHostService = 10141001,
+        /// <summary>
+        /// 主机服务运行时长
+        /// </summary>
+        Host_RunTimes = 10141002,
+        /// <summary>
+        /// 主机服务未处理异常
+        /// </summary>
+        APP_EXCEPTION = 10141003,
+        /// <summary>
+        /// 主机更新打印机设置
+        /// </summary>
+        UpdatePrinter = 10141004,
+        /// <summary>
+        /// 主机设备设置
+        /// </summary>
+        DeviceSetting = 10141005,
+        /// <summary>
+        /// 主机打印任务失败
+        /// </summary>
+        PrintTaskFailed = 10141006,
+        /// <summary>
+        /// 主机打印任务成功
+        /// </summary>
+        PrintTaskSuccessed = 10141007,
+
         #region Windows Platform Predefined Report Key
 
         /// <summary>
@@ -1422,6 +1452,21 @@ namespace PeltaLin.Domain.Objects
         CheckOutConnAPIReqTimeQueryCustomer = 10100039,
         InitCEFCostTime,//启动CEF内核耗时
 
+        // Members the ticket module (063) names.
+        小票菜单_退货 = 27001,
+        反结账 = 27002,
+        HistoricalTicket = 27003,
+        ChangeInventory = 27004,
+        部分退 = 27005,
+
+        // Members the beverage deposit module (050) names: the beverage deposit reports above.
+        BeverageDepositMenu = RK_BEVERAGEDEPOSIT_OPEN_COUNT,
+        BeverageOpenItemLoadTime = RK_BEVERAGEDEPOSIT_TIME,
+        BeverageDepositTackOuting = RK_BEVERAGEDEPOSIT_TAKEOUT_CLICK_COUNT,
+        RestBeverageDepositUpdateExpiredDatetime = RK_BEVERAGEDEPOSIT_DEFERMENT_CLICK_COUNT,
+        BeverageOrderReturnCount = RK_BEVERAGEDEPOSIT_BACK_TO_INVENTORY_CLICK_COUNT,
+        BatchCallWarehouseBeverageConfirm = RK_BEVERAGEDEPOSIT_BATCH_BACK_TO_INVENTORY_CLICK_COUNT,
+
         // Reports the payment module's screens send.
         ADPromotionManual=29001,
         AdInPaymentView=29002,
@@ -1454,12 +1499,14 @@ namespace PeltaLin.Domain.Objects
         ThirdPayScanCodeTotalAmount=29029,
         UseCombinePayment=29030,
         WholeTicketDiscountCount=29031,
-        AMR_KitchenTicket_PrintItem_OpenTable = 34001,
-        AMR_KitchenTicket_PrintItem_UnOpenTable = 34002,
-        KitchenPrintTaskCount = 34003,
-        PrintDetailFailed = 34004,
-        PrintDetailSuccess = 34005,
-        TagPrintCountPerDevice = 34006,
+        AMR_KitchenTicket_PrintItem_OpenTable,
+        AMR_KitchenTicket_PrintItem_UnOpenTable,
+        KitchenPrintTaskCount,
+        PrintDetailFailed,
+        PrintDetailSuccess,
+        TagPrintCountPerDevice,
+
+        // Members the ticket module (063) names.
     }
 
     public enum ExpressMode
@@ -1514,7 +1561,22 @@ namespace PeltaLin.Domain.Objects
 
         KDS = 401,
 
-        ADS = 402
+        ADS = 402,
+
+        /// <summary>
+        /// 服务员平板
+        /// </summary>
+        StaffPanel = 403,
+
+        /// <summary>
+        /// 叫号屏
+        /// </summary>
+        OverHeadShow = 404,
+
+        /// <summary>
+        /// 其他设备
+        /// </summary>
+        Others = 900
     }
 
     public enum EditPageTypeEx

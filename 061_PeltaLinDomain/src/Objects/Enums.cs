@@ -6,12 +6,16 @@ namespace PeltaLin.Domain.Objects
     public enum IndustryVersion
     {
         /// <summary>
+        /// 珠宝（跨店KDS）
+        /// </summary>
+        Jewellery = 41001,
+        /// <summary>
         /// All and Initializing are negative so they never clash with a real edition; only values
         /// from 0 up carry a display description.
         /// </summary>
         All = -2,
         Initializing = -1,
-        RetailGift = 65,
+        RetailGift = 113,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -93,6 +97,28 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Members the ticket module (063) names.
+        BH = 27001,
+        CYWW = 27002,
+        Massage = 27003,
+        Export = 27004,
+        KBBeauty = 27005,
+        Food = 27006,
+        DiningIndustry = 27008,
+        Swimming = 27009,
+        WellnessCenter = 27010,
+        RestaurantBill = 27011,
+        List = 27012,
+        GeneralFreshIndustryVersion = 27013,
+        CommerceComputerProductsIndustryVersion = 27014,
+        VenusElectronicPosIndustryVersion = 27015,
+
+        // Members the shoppingcart module (052) names.
+        Hotel = 27016,
+        Outlet = 27017,
+        Package = 27018,
+        EntirelyRetailIndustry = 27019,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
@@ -134,6 +160,12 @@ namespace PeltaLin.Domain.Objects
         CatteringPay = 34010,
         General = 34011,
         Version1 = 34012,
+
+        // Members the ticket module (063) names.
+        VersionDiscount = 114,
+        // Versions the scale tool (071) names.
+        Scale = 115,
+        餐百便利 = 116,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -165,7 +197,11 @@ namespace PeltaLin.Domain.Objects
         Quick = 2,
         ChangeTable = 4,
         Prepare = 5,
-        Serve = 6
+        Serve = 6,
+        /// <summary>
+        /// 延后制作（单独发给KDS）
+        /// </summary>
+        DelayedProduction = 7
     }
     /// <summary>
     /// 标签类型
@@ -360,6 +396,14 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
+
+        // Members the shoppingcart module (052) names (the cart's order actions).
+        OpenShoppingCartItemTakeOrderDialog = 27201,
+        OpenShoppingCartItemSelfServiceOrderDialog = 27202,
+        OpenShoppingCartItemServiceCallDialog = 27203,
     }
     public enum MenuMode
     {

@@ -8,9 +8,14 @@ namespace PeltaLin.Domain.Objects
     public enum SecondIndustryVersion
     {
         /// <summary>
+        /// 医药健康（称重商品按重量打印标签）
+        /// </summary>
+        SecondIndustryForMedicineHealth = 41001,
+        /// <summary>
         /// 默认,全部
         /// </summary>
         All = -1,
+        VersionEdition2018090701 = 2018090701,
         /// <summary>
         /// 不做区分
         /// </summary>
@@ -152,5 +157,21 @@ namespace PeltaLin.Domain.Objects
         Cafe = 34001,
         Logistics = 34002,
         i7 = 34003,
+        Portuguese = 33,
+
+        // Members the ticket module (063) names.
+        Beauty = 27001,
+        Export_Avon = 27002,
+        Export_HuaZhuang = 27003,
+
+        // Versions the payment page names.
+        BubbleTea = 31101,
+
+        // Versions the scale tool (071) names.
+        社区生鲜 = 36005,
+        // Members the shoppingcart module (052) names.
+        HotelBeautySalon = 27004,
+        PrinterPackage = 27005,
+        Clinic = 27006,
     }
 }

@@ -57,6 +57,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         Print,
         PrintTag,
         TicketPrint,
+        /// <summary>
+        /// 文本标签打印（收银标签）
+        /// </summary>
+        PrintText,
+        /// <summary>
+        /// 外卖退单小票
+        /// </summary>
+        WebOrder_RefundTicket,
         TemplatePrint = 34001,
     }
 }

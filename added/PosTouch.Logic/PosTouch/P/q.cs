@@ -1,20 +1,19 @@
 namespace PosTouch.P
 {
     /// <summary>
-    /// A nutrient's total over the ticket's lines (DataTemp's nutrient table groups the lines' nutrients
-    /// into one pair per nutrient): the nutrient uid and the summed quantity. Held in no part: written
-    /// from DataTemp, which names the pair q.
+    /// A key and its summed quantity: the receipt's nutrient table (DataTemp) groups the lines'
+    /// nutrients by nutrient uid (pId) with their total quantity (qty).
     /// </summary>
-    internal sealed class q<TId, TQty>
+    internal class q<TKey, TValue>
     {
-        public q(TId pId, TQty qty)
+        public q(TKey pId, TValue qty)
         {
             this.pId = pId;
             this.qty = qty;
         }
 
-        public TId pId { get; }
+        public TKey pId { get; }
 
-        public TQty qty { get; }
+        public TValue qty { get; }
     }
 }

@@ -15,13 +15,13 @@ namespace PosTouch.Properties
         internal static Bitmap restauranttable => GetBitmap(nameof(restauranttable));
         internal static Bitmap selfServiceOrderAlarm => GetBitmap(nameof(selfServiceOrderAlarm));
         internal static Bitmap servingAlarm => GetBitmap(nameof(servingAlarm));
+        internal static Bitmap customerPhoto => GetBitmap(nameof(customerPhoto));
+        internal static Bitmap MemberPhotoMin => GetBitmap(nameof(MemberPhotoMin));
         internal static Bitmap tunchecked => GetBitmap(nameof(tunchecked));
         internal static Bitmap pen => GetBitmap(nameof(pen));
         internal static Bitmap info => GetBitmap(nameof(info));
         internal static Bitmap goback => GetBitmap(nameof(goback));
         internal static Bitmap bksp => GetBitmap(nameof(bksp));
-        internal static Bitmap customerPhoto => GetBitmap(nameof(customerPhoto));
-        internal static Bitmap MemberPhotoMin => GetBitmap(nameof(MemberPhotoMin));
         internal static Bitmap close1 => GetBitmap(nameof(close1));
         internal static Bitmap keyboardgray => GetBitmap(nameof(keyboardgray));
 

@@ -39,7 +39,7 @@ namespace PeltaLin.Domain.Objects
         public string PayMethodName { get; set; }
         public decimal Amount { get; set; }
         public decimal? BasePayAmount { get; set; }
-        public decimal ReceivedAmount { get; set; }
+        public decimal? ReceivedAmount { get; set; }
         public decimal Change { get; set; }
         public decimal? PaymentDiscountAmount { get; set; }
         public decimal? AdditionalRateDiscountAmount { get; set; }

@@ -3,7 +3,8 @@ using System;
 namespace PeltaLin.UIKit.Controls
 {
     /// <summary>
-    /// Address and content size of a page opened in a WebViewWindow.
+    /// Address and content size of a page opened in a WebViewWindow, or its address with the window
+    /// settings (size, place, title) to open it with.
     /// </summary>
     public class WebPageInfo
     {
@@ -18,8 +19,35 @@ namespace PeltaLin.UIKit.Controls
             ContentHeight = contentHeight;
         }
 
+        public WebPageInfo(string requestURL, BrowserWindowSettings browserWindowSettings)
+        {
+            if (string.IsNullOrEmpty(requestURL))
+            {
+                throw new ArgumentException();
+            }
+            RequestURL = requestURL;
+            BrowserWindowSettings = browserWindowSettings;
+            ContentWidth = browserWindowSettings?.ContentWidth ?? 0;
+            ContentHeight = browserWindowSettings?.ContentHeight ?? 0;
+        }
+
+        public BrowserWindowSettings BrowserWindowSettings { get; }
         public string RequestURL { get; }
         public double ContentWidth { get; }
         public double ContentHeight { get; }
+
+        /// <summary>
+        /// Raised when the page calls the program (the browser bridge).
+        /// </summary>
+        public event Action<WebRequestReceivedArgs> RequestReceived;
+
+        /// <summary>
+        /// Hands a call of the page to the subscribers; returns whether one of them took it.
+        /// </summary>
+        public bool RaiseRequestReceived(WebRequestReceivedArgs args)
+        {
+            RequestReceived?.Invoke(args);
+            return args.Handled;
+        }
     }
 }
