@@ -2074,6 +2074,8 @@ namespace PeltaLin.Domain.Objects
         ProductLabelIsPrintPreview = 31044,
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
+
+
     }
 
     /// <summary> 餐桌状态枚举

@@ -155,6 +155,8 @@ namespace PeltaLin.Domain.Objects
         fashion = 32,
         GlassFrame = 31001,
         Cafe,
+        Logistics = 34002,
+        i7 = 34003,
         Portuguese = 33,
 
         // Members the ticket module (063) names.
@@ -171,7 +173,5 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
-        Logistics = 34002,
-        i7 = 34003,
     }
 }

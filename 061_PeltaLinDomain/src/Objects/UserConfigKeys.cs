@@ -404,5 +404,7 @@ namespace PeltaLin.Domain.Objects
         DisassemblyPackage = 34013,
         ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
         IsAllowBuyShoppingCard = 34015,
+        // Members the ticket module (063) names.
+        // Members the scale tool (071) names.
     }
 }
