@@ -58,6 +58,7 @@ namespace PeltaLin.Domain.Events
         TakeDeposit,
         AddDeposit,
         Repayment,
+        ShoppingCardSelector,
     }
 
     /// <summary>
@@ -113,6 +114,9 @@ namespace PeltaLin.Domain.Events
         Default,
         Update,
         Clear,
+
+        // Actions the payment pages raise.
+        Hide,
     }
 
     public enum EventOperateType

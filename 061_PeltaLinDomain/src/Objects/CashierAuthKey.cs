@@ -365,6 +365,15 @@ namespace PeltaLin.Domain.Objects
         OrderCouponDiscount = 1818881192022051105,
         SupplyChainBuyPrice = 1818881192022051106,
 
+        // Permissions the payment module checks.
+        AddAddDiscountOrder=1818881192029000001,
+        AuthDisplayKeyboard=1818881192029000002,
+        Discount=1818881192029000003,
+        PAYMENT_RECHARGE=1818881192029000004,
+        StarterManuallyConfirmPayment=1818881192029000005,
+        GlobalAllowNoHostBarcodeProduct,
+        SalesForceSearchCheckMemberByCard = 1818881192022051107,
+        IpadAddProduct,
         // Members the ticket module (063) names.
         BlindDelivery = 2700000000000000001,
         OrderPartialRefund = 2700000000000000002,
@@ -387,11 +396,5 @@ namespace PeltaLin.Domain.Objects
         ChangePromotionComboGroupProductPermission = 2700000000000000201,
         GroupItemReplace = 2700000000000000202,
         // Permissions the payment module checks.
-        AddAddDiscountOrder=1818881192029000001,
-        AuthDisplayKeyboard=1818881192029000002,
-        Discount=1818881192029000003,
-        PAYMENT_RECHARGE=1818881192029000004,
-        StarterManuallyConfirmPayment=1818881192029000005,
-        GlobalAllowNoHostBarcodeProduct,
     }
 }

@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         All = -2,
         Initializing = -1,
-        RetailGift = 65,
+        RetailGift = 113,
         /// <summary>
         /// Each real edition has an EnumDescription holding the name shown to the user, so a new
         /// edition needs one as well.
@@ -154,6 +154,9 @@ namespace PeltaLin.Domain.Objects
         Common,
         CatteringPay2,
         CatteringPay,
+
+        // Members the ticket module (063) names.
+        VersionDiscount = 114,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -185,7 +188,11 @@ namespace PeltaLin.Domain.Objects
         Quick = 2,
         ChangeTable = 4,
         Prepare = 5,
-        Serve = 6
+        Serve = 6,
+        /// <summary>
+        /// 延后制作（单独发给KDS）
+        /// </summary>
+        DelayedProduction = 7
     }
     /// <summary>
     /// 标签类型

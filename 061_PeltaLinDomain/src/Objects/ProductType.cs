@@ -21,6 +21,12 @@ namespace PeltaLin.Domain.Objects
 
         //温度商品标识用
         TempProduct = 4,
+        Group = 5,
+        Normal = 6,
+        Combo = 7,
+        PackageTicket = 8,
+        None = 9,
+        PromotionProduct = 10,
 
         // Names the shoppingcart module (052) gives a cart line: a plain product, a combo group line.
         COMMON = Product,

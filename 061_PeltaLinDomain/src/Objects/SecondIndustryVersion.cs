@@ -8,9 +8,14 @@ namespace PeltaLin.Domain.Objects
     public enum SecondIndustryVersion
     {
         /// <summary>
+        /// 医药健康（称重商品按重量打印标签）
+        /// </summary>
+        SecondIndustryForMedicineHealth = 41001,
+        /// <summary>
         /// 默认,全部
         /// </summary>
         All = -1,
+        VersionEdition2018090701 = 2018090701,
         /// <summary>
         /// 不做区分
         /// </summary>
@@ -148,6 +153,9 @@ namespace PeltaLin.Domain.Objects
         MobileShop = 30,
         SydaVo = 31,
         fashion = 32,
+        GlassFrame = 31001,
+        Cafe,
+        Portuguese = 33,
 
         // Members the ticket module (063) names.
         Beauty = 27001,
@@ -158,7 +166,8 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
-        GlassFrame = 31001,
-        Cafe,
+
+        // Versions the payment page names.
+        BubbleTea = 31101,
     }
 }

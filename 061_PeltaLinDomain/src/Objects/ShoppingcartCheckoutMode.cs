@@ -16,11 +16,12 @@ namespace PeltaLin.Domain.Objects
         //同步结算
         SyncCheckout = 1,
         KeepItemSelection = 2,
+        Unknow,
 
-        // Names the shoppingcart module (052) uses for the asynchronous checkout.
+        // Names the shoppingcart module (052) uses: the asynchronous checkout (UNKNOWN: Unknow).
         DEFAULT = AsyncCheckout,
         NORMAL = AsyncCheckout,
-        UNKNOWN = AsyncCheckout,
+        UNKNOWN = Unknow,
         CheckoutResult = AsyncCheckout,
         CheckoutDisplayOnly = AsyncCheckout,
     }

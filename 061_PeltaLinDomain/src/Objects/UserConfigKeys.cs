@@ -7,6 +7,10 @@ namespace PeltaLin.Domain.Objects
   public enum UserConfigKeys
   {
     /// <summary>
+    /// 收银标签只打印绑定的商品（"1" 是）
+    /// </summary>
+    OnlyPrintBondedProduct = 41001,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>
@@ -378,5 +382,16 @@ namespace PeltaLin.Domain.Objects
         EnableCheckCreateByCustomer,
         CashierDebugLog,
         BarCodeCheckAccounts,
+    NoMatchStaticMemberQRCode = 33004,
+    IsShowMemberCardBarCode = 33005,
+    IsShowMemberCardMobilePhoneNumber = 33006,
+    StockMatchTelOrCardAuth = 33007,
+    SalesQueryByOneDimensionalCode = 33008,
+    打印会员卡号 = 33009,
+    DisableShowTrackingCode = 33010,
+    DisableShowBaseCustomerInfo = 33011,
+        CashAddProductIsCategoryHide,
+        CashAllowAddProduct,
+        // Members the ticket module (063) names.
     }
 }

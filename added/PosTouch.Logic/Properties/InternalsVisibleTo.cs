@@ -25,3 +25,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
 [assembly: InternalsVisibleTo("PeltaLin.ReportModule")]
 [assembly: InternalsVisibleTo("PeltaLin.AppointmentModule")]
+[assembly: InternalsVisibleTo("PeltaLin.HostService")]
+[assembly: InternalsVisibleTo("PeltaLin.AddCustomerModule")]
+[assembly: InternalsVisibleTo("PeltaLin.PaymentModule")]
