@@ -173,5 +173,8 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
+
+        // Versions the payment page names.
+        BubbleTea = 31101,
     }
 }
