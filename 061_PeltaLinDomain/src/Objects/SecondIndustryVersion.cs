@@ -175,6 +175,5 @@ namespace PeltaLin.Domain.Objects
         Clinic = 27006,
 
         // Versions the payment page names.
-        BubbleTea = 31101,
     }
 }

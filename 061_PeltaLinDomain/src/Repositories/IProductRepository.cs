@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
 using PeltaLin.Domain.Objects;
-using cn.dalrerio.peltalin.checkout.domain;
 
 namespace PeltaLin.Domain.Repositories
 {

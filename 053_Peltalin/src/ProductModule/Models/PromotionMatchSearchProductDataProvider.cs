@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.ProductModule.ViewModels;

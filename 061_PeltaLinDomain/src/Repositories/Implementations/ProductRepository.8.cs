@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using cn.dalrerio.peltalin.checkout.domain;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
