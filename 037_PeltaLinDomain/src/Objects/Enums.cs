@@ -1872,7 +1872,7 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
-        IsProductForTotalAmount = 861,
+        IsProductForTotalAmount = 35000,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1923,10 +1923,6 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         开启剪切板识别 = 41008,
         /// <summary>
-        /// 厨打总控打印机地址
-        /// </summary>
-        KitchenSummaryPrinter = 41009,
-        /// <summary>
         /// 收银标签模板（标签模板Uid）
         /// </summary>
         BarcodePrintTemplate = 41010,
@@ -1975,6 +1971,27 @@ namespace PeltaLin.Domain.Objects
 
         // Member the customer display (039) names (the system settings screen 025 sets it).
         Sys_CustomDisplay_DisplayWeight = 27021,
+
+        // Members the shoppingcart module (052) names.
+        CustomCouponValueCalculationSystemSetting = 27201,
+        OffOptionPlaceOrder = 27202,
+        POS_KEYBOARD_ENABLE = 27203,
+        /// <summary>
+        /// 本机作为主机（"1" 是）
+        /// </summary>
+        HostFlag = 41016,
+        /// <summary>
+        /// 主机服务同步模式
+        /// </summary>
+        StartHostFlag = 41017,
+        /// <summary>
+        /// 主机当前联网状态
+        /// </summary>
+        CurrentConnectedState = 41018,
+        /// <summary>
+        /// 门店使用跨店KDS（"1" 是）
+        /// </summary>
+        StoreUseCrossStoreKds = 41019,
         /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>

@@ -6,6 +6,10 @@ namespace PeltaLin.Domain.Objects
     public enum IndustryVersion
     {
         /// <summary>
+        /// 珠宝（跨店KDS）
+        /// </summary>
+        Jewellery = 41001,
+        /// <summary>
         /// All and Initializing are negative so they never clash with a real edition; only values
         /// from 0 up carry a display description.
         /// </summary>
@@ -109,6 +113,12 @@ namespace PeltaLin.Domain.Objects
         GeneralFreshIndustryVersion = 27013,
         CommerceComputerProductsIndustryVersion = 27014,
         VenusElectronicPosIndustryVersion = 27015,
+
+        // Members the shoppingcart module (052) names.
+        Hotel = 27016,
+        Outlet = 27017,
+        Package = 27018,
+        EntirelyRetailIndustry = 27019,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
@@ -148,6 +158,9 @@ namespace PeltaLin.Domain.Objects
 
         // Members the ticket module (063) names.
         VersionDiscount = 114,
+        // Versions the scale tool (071) names.
+        Scale = 115,
+        餐百便利 = 116,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -381,6 +394,11 @@ namespace PeltaLin.Domain.Objects
 
         // Member the beverage deposit module (050) names.
         MainMenu_BeverageDeposit = 27101,
+
+        // Members the shoppingcart module (052) names (the cart's order actions).
+        OpenShoppingCartItemTakeOrderDialog = 27201,
+        OpenShoppingCartItemSelfServiceOrderDialog = 27202,
+        OpenShoppingCartItemServiceCallDialog = 27203,
     }
     public enum MenuMode
     {

@@ -164,5 +164,12 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
+
+        // Versions the scale tool (071) names.
+        社区生鲜 = 36005,
+        // Members the shoppingcart module (052) names.
+        HotelBeautySalon = 27004,
+        PrinterPackage = 27005,
+        Clinic = 27006,
     }
 }

@@ -17,5 +17,12 @@ namespace PeltaLin.Domain.Objects
         SyncCheckout = 1,
         KeepItemSelection = 2,
         Unknow,
+
+        // Names the shoppingcart module (052) uses for the asynchronous checkout.
+        DEFAULT = AsyncCheckout,
+        NORMAL = AsyncCheckout,
+        UNKNOWN = AsyncCheckout,
+        CheckoutResult = AsyncCheckout,
+        CheckoutDisplayOnly = AsyncCheckout,
     }
 }

@@ -11,6 +11,10 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     OnlyPrintBondedProduct = 41001,
     /// <summary>
+    /// 离线连接模式
+    /// </summary>
+    OfflineConnMode = 41002,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>
@@ -358,6 +362,9 @@ namespace PeltaLin.Domain.Objects
         // Members the beverage deposit module (050) names.
         BeverageDeposit_ExpiredDateCalculateModel = 27101,
         BeverageDeposit_TakeOut_IsDefaultTakeOut = 27102,
+
+        // Member the shoppingcart module (052) names (the price editor).
+        NotAllowUpAmountAuth = 27201,
         CustomerValidateType = CustomerValidateForBeverageDeposit, // the take-out reads verifyPhoneCode/verifyCustomerCode, the fields of CustomerValidateForBeverageDeposit
     // Keys the payment module reads.
     CustomerCouponUsePlatformV2=29001,
@@ -390,5 +397,8 @@ namespace PeltaLin.Domain.Objects
         CashAddProductIsCategoryHide,
         CashAllowAddProduct,
         // Members the ticket module (063) names.
+        // Members the scale tool (071) names.
+        ScaleTool_HasToGenerateBarcode = 36003,
+        ScaleTool_BarcodeType = 36004,
     }
 }
