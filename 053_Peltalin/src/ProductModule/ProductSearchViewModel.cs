@@ -150,7 +150,7 @@ namespace PeltaLin.ProductModule
             var snState = 1;
             // Checked once per conversion, not per product, so every item in one result list shows
             // stock or hides it in the same way.
-            var isCashier = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.SHOW_GOODS_STOCK, false, 1L));
+            var isCashier = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.SHOWSTOCKED, false, 1L));
 
             List<ProductSearchItemViewModel> items = new List<ProductSearchItemViewModel>();
             if (products != null)

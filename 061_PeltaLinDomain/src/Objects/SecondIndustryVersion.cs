@@ -164,5 +164,6 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
+        AUTO_PARTS = 31002,
     }
 }

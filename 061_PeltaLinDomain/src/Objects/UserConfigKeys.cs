@@ -390,5 +390,6 @@ namespace PeltaLin.Domain.Objects
         CashAddProductIsCategoryHide,
         CashAllowAddProduct,
         // Members the ticket module (063) names.
+    IsUseFuzzyMatch = 31012,
     }
 }

@@ -190,6 +190,16 @@ namespace PosTouch.DAL
         }
 
         /// <summary>
+        /// 查询商品 with the search options in one query object (the product search window's call).
+        /// </summary>
+        public static List<Product> GetProductMatching(string conditions, ProductMatchingQuery query)
+        {
+            query = query ?? new ProductMatchingQuery();
+            return GetProductMatching(conditions, query.CategoryUId, query.HasChild, query.IsOrder, query.IsHide, query.IsAppointment,
+                query.SqlWhere ?? "", query.CanPrecision, query.MaxQueryCount, query.IsCategoryHideFromClient, query.IsSnQuery, query.FuzzyMatching);
+        }
+
+        /// <summary>
         /// 获取所有商品 (disabled ones too, so rules that name them still find them)
         /// </summary>
         public static List<Product> GetAllProducts()
