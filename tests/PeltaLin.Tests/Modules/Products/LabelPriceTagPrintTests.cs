@@ -48,9 +48,7 @@ namespace PeltaLin.Tests.Modules.Products
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Company = "Corner Shop" });
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, FullBarcode, sellPrice, customerPrice, stock, enable, attribute1) VALUES" +
                 "(901, 'Cola', '6901', '6901', 3.5, 3, 10, 1, 'Red'), (902, 'Soda', '6902', '6902', 2.8, 2.5, 10, 1, 'y'), (903, 'Tea', '6903', '6903', 5, 5, 10, 1, NULL)");
-            var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            settings.Set(SystemSettingKey.LabelPrinterIP, "127.0.0.1", "");
-            settings.Set(SystemSettingKey.LablePagerSize, "40*30", "");
+            ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.LablePagerSize, "40*30", "");
         }
 
         public void Dispose()
@@ -63,6 +61,9 @@ namespace PeltaLin.Tests.Modules.Products
         [Fact]
         public void Two_chosen_products_go_to_the_label_printer_as_TSPL_labels()
         {
+            // label jobs other tests queued go out before the label printer is pointed here
+            Assert.True(AppPrinter.getAppPrinter().AddTagItem(new List<string>(), null, "", null).Wait(10000));
+            ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.LabelPrinterIP, "127.0.0.1", "");
             var listener = new TcpListener(IPAddress.Loopback, 9100);
             listener.Start();
             try
