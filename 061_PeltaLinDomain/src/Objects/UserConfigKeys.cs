@@ -406,5 +406,6 @@ namespace PeltaLin.Domain.Objects
         IsAllowBuyShoppingCard = 34015,
         // Members the ticket module (063) names.
         // Members the scale tool (071) names.
+    IsUseFuzzyMatch = 31012,
     }
 }
