@@ -34,6 +34,11 @@ namespace PosTouch
             return MessageBox.Show(message, title, MessageBoxButtons.OK);
         }
 
+        public static DialogResult Show(string message, string title, MessageBoxButtons buttons)
+        {
+            return MessageBox.Show(message, title, buttons);
+        }
+
         /// <summary>
         /// Asks OK/cancel; the title shows "okText / cancelText" so the cashier sees what each
         /// answer does. Closing the box answers Cancel.
