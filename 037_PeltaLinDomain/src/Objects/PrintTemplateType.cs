@@ -26,5 +26,6 @@ namespace PeltaLin.Domain.Objects
         KitchenTicket,
         CookingCall,
         WeiDian_DeliveryStatusChange = 34001,
+        InventoryTemplate = 34002,
     }
 }

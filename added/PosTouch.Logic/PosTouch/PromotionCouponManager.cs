@@ -35,6 +35,12 @@ namespace PosTouch
             }
         }
 
+        /// <summary>The till's promotion coupon (rule) of the uid, or null.</summary>
+        public static PromotionCoupon GetPromotionCouponByUid(long uid)
+        {
+            return ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ICouponRepository>(false).GetPromotionCouponByUid(uid);
+        }
+
         /// <summary>
         /// Checks a scanned coupon code with the coupon service: the coupon when it can be used, else
         /// null with the service's reason in msg.

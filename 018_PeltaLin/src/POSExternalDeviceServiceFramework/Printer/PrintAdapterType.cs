@@ -46,5 +46,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         QJMotherBoardAndTPrint,
         Labeler,
         KitchenLabeler,
+        Printer = 34001,
+        SharedPrinter = 34002,
+        PosOpen = 34003,
     }
 }

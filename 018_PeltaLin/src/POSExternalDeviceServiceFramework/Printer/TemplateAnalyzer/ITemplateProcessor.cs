@@ -13,6 +13,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         TagDriveTemplate = 3,
         FontBitmap,
         StringReplace,
+        Preview = 34001,
     }
 
     /// <summary>
