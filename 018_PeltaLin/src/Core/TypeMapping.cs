@@ -58,6 +58,8 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<ICateRepository, CateRepository>();
             ObjectsContainer.Map<IProductServices, ProductServices>();
             ObjectsContainer.Map<ICustomerServices, CustomerServices>();
+            ObjectsContainer.Map<IProductDepositServices, ProductDepositServices>();
+            ObjectsContainer.Map<IPrepaidCardServices, PrepaidCardServices>();
             ObjectsContainer.Map<ICutsomerRepository, CutsomerRepository>();
             ObjectsContainer.Map<ICustomerPassProductRepository, CustomerPassProductRepository>();
             ObjectsContainer.Map<ICashCouponRepository, CashCouponRepository>();

@@ -1873,6 +1873,8 @@ namespace PeltaLin.Domain.Objects
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
         IsProductForTotalAmount = 35000,
+        // Whether the till reads prepaid cards with an IC card reader (074 PrePaidCardBuyViewModel).
+        UseIcCard = 35001,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,

@@ -392,5 +392,9 @@ namespace PeltaLin.Domain.Objects
         BeverageDepositApplyRequest = ApplyBeverageDepositRequestOrder,
         BeverageDepositConfirmRequest = ConfirmBeverageDepositRequestOrder,
         // Permissions the payment module checks.
+
+        // Permissions the prepaid card sale (074 PrePaidCardBuyViewModel) checks: editing the face value of the cards sold, keying card numbers in.
+        EditPrepaidCardBalance = 3500000000000000001,
+        PrepaidCardBuyInput = 3500000000000000002,
     }
 }

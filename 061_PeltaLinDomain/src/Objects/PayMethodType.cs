@@ -54,5 +54,8 @@ namespace PeltaLin.Domain.Objects
         // Members the ticket module (063) names.
         Exchange = 27001,
         UnionDevice = 27002,
+
+        // Member the prepaid card sale (074 PrePaidCardBuyViewModel) names: a payment after which only the invoice is saved.
+        GreenPoints = 35001,
     }
 }

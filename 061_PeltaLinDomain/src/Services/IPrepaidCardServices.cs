@@ -40,5 +40,11 @@ namespace PeltaLin.Domain.Services
         /// <returns></returns>
         bool BatchUnActivateCard(BatchActivateCardRequestModel model, out string msg);
 
+        /// <summary>
+        /// Sets the balance of several cards at once (074 PrePaidCardBuyViewModel's batch face value change); msg the
+        /// reason of a failure.
+        /// </summary>
+        bool BatchChangeCardBalance(BatchChangePrepaidCardBalanceRequestModel model, ref string msg);
+
     }
 }

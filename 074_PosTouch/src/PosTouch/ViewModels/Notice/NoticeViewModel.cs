@@ -22,7 +22,7 @@ namespace PosTouch.ViewModels.Notice
 
             Content = message.Message;
 
-            NoticeIconType = message.NoticeIconType;
+            NoticeIconType = (NoticeIconType)message.NoticeIconType;
         }
 
         public Action NoticeClose { get; set; }

@@ -95,8 +95,8 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
                 if (paymentModuleProxy == null)
                 {
                     paymentModuleProxy = Window == null
-                        ? PaymentModuleProxy.CreateInstance(Context, PaymentEntrance.BuyPrepaidCard, IntPtr.Zero)
-                        : PaymentModuleProxy.CreateInstance(Context, PaymentEntrance.BuyPrepaidCard, Window);
+                        ? PaymentModuleProxy.CreateInstance(Context, PaymentEntrance.BuyPrepaidcardPayment, IntPtr.Zero)
+                        : PaymentModuleProxy.CreateInstance(Context, PaymentEntrance.BuyPrepaidcardPayment, Window);
                 }
 
                 return paymentModuleProxy;
@@ -222,14 +222,14 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
         public bool IsLoopICReaderInPrepaidCardBuy
         {
             // The setting is stored as "1" or "0". Any other stored value reads as false.
-            get { return settingRepository.GetValue(SystemSettingKey.LoopICReaderInPrepaidCardBuy) == "1"; }
+            get { return settingRepository.GetValue(SystemSettingKey.IsLoopICReaderInPrepaidCardBuy) == "1"; }
             set
             {
                 // When the value is unchanged, the method returns before the reader is stopped and
                 // restarted. Otherwise the reader is always stopped first and restarted only when
                 // looping is switched on.
                 if (IsLoopICReaderInPrepaidCardBuy == value) return;
-                settingRepository.Set(SystemSettingKey.LoopICReaderInPrepaidCardBuy, value ? "1" : "0");
+                settingRepository.Set(SystemSettingKey.IsLoopICReaderInPrepaidCardBuy, value ? "1" : "0");
                 StopAutoReadCardNumber();
                 if (value) ResetICReader();
                 RaiseNotifyPropertyChanged("IsLoopICReaderInPrepaidCardBuy");
@@ -238,11 +238,11 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
 
         public bool IsPrintQrCodeInPrepaidCardBuy
         {
-            get { return settingRepository.GetValue(SystemSettingKey.IsPrintQrCodeInPrepaidCardBuy) == "1"; }
+            get { return settingRepository.GetValue(SystemSettingKey.PrintQrCodeInPrepaidCardBuy) == "1"; }
             set
             {
                 if (IsPrintQrCodeInPrepaidCardBuy == value) return;
-                settingRepository.Set(SystemSettingKey.IsPrintQrCodeInPrepaidCardBuy, value ? "1" : "0");
+                settingRepository.Set(SystemSettingKey.PrintQrCodeInPrepaidCardBuy, value ? "1" : "0");
                 RaiseNotifyPropertyChanged("IsPrintQrCodeInPrepaidCardBuy");
             }
         }
@@ -467,7 +467,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
                     {
                         ConfirmText = "确认".Localize(),
                         Title = "备注".Localize(),
-                        ValidType = EditDomainValidEnum.CanBeEmpty,
+                        ValidType = PeltaLin.Domain.Events.EditDomainValidEnum.Remark,
                         GetText = Remark,
                         MaxLength = 50
                     };
@@ -979,7 +979,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             // The field is used here, not the property, so that a summary refresh never creates
             // the payment module. Until it exists, only the context holds the new amount.
             if (paymentModuleProxy == null || paymentModuleProxy.PaymentMethodsPanel == null) return;
-            if (!paymentModuleProxy.ChageOrderAmount(TotalAmount, ref msg) && !string.IsNullOrEmpty(msg))
+            if (!paymentModuleProxy.ChageOrderAmount(TotalAmount, out msg) && !string.IsNullOrEmpty(msg))
                 LoggerFactory.GetLogger().ErrorAsync("购买预付卡同步支付金额失败：" + msg);
         }
 
@@ -1029,7 +1029,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             // When no guider is picked and the setting asks for one, the guider dialog is shown.
             // The setting defaults to on for the Saloon industry version. Cancelling that dialog
             // stops the sale.
-            if (SelectedGuider == null && settingRepo.GetValue(SystemSettingKey.ShowGuiderInCheckout, PosClientContext.IndustryVersion == IndustryVersion.Saloon ? "1" : "0") == "1")
+            if (SelectedGuider == null && settingRepo.GetValue(SystemSettingKey.RemindToSelectGuider, PosClientContext.IndustryVersion == IndustryVersion.LifeService ? "1" : "0") == "1")
             {
                 SelectedGuider = frmGuider.SelectGuider(false);
                 if (SelectedGuider == null) return false;
@@ -1174,7 +1174,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             {
                 // The amount is pushed once more right before paying, so the charge matches
                 // TotalAmount even if an earlier sync was skipped or failed.
-                bool change = PaymentModuleProxy.ChageOrderAmount(buyPrice, ref msg);
+                bool change = PaymentModuleProxy.ChageOrderAmount(buyPrice, out msg);
                 if (!change)
                 {
                     AppMessageBox.Show(msg, FormStartPosition.CenterScreen);
@@ -1182,7 +1182,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
                 }
                 // The application state marks that a payment result is pending. The finally block
                 // puts it back to SellingPosGoods on success, failure or exception alike.
-                PosClientContext.ApplicationState = ApplicationState.WaittingForPayResult;
+                PosClientContext.ApplicationState = ApplicationState.Paying;
                 change = PaymentModuleProxy.StartPay();
                 // A false result from StartPay ends the sale without a message here. Any message
                 // is left to the payment module.
@@ -1201,7 +1201,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             }
             finally
             {
-                PosClientContext.ApplicationState = ApplicationState.SellingPosGoods;
+                PosClientContext.ApplicationState = ApplicationState.InShoppingcart;
             }
         }
 
@@ -1301,7 +1301,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             sb.AppendLine();
             //根据参数决定是否打印开票二维码
             var storeSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            if (storeSettingRepository.GetValue(SystemSettingKey.IsPrintQrCodeInPrepaidCardBuy) == "1")
+            if (storeSettingRepository.GetValue(SystemSettingKey.PrintQrCodeInPrepaidCardBuy) == "1")
             {
                 sb.AppendFormat("如需开票请扫描下方二维码".Localize());
                 sb.AppendLine();
@@ -1349,7 +1349,7 @@ namespace PosTouch.ViewModels.PrePaidCard.PrePaidCardBuy
             // Looped reading runs only when both the IC card feature and the loop setting are on.
             if (!IsICReader) return;
             var storeSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            if (storeSettingRepository.GetValue(SystemSettingKey.LoopICReaderInPrepaidCardBuy) == "1")
+            if (storeSettingRepository.GetValue(SystemSettingKey.IsLoopICReaderInPrepaidCardBuy) == "1")
                 LoopCardReaders();
         }
 
