@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PeltaLin;
 using PeltaLin.Core.Json;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PosTouch.P;
@@ -16,6 +17,8 @@ namespace PosTouch
     /// </summary>
     internal static class ProductDepositManager
     {
+        private const int Timeout = 30000;
+
         /// <summary>
         /// The deposits and take-outs of the member (newest first as the back end gives them), one page of 100 from
         /// pageStart. False with the back end's message when the request fails.
@@ -29,11 +32,13 @@ namespace PosTouch
                 customerUid = customer == null ? 0 : customer.UId,
                 pageStart = pageStart
             };
-            string url = APIHelper.GetApiUrl(APIMethor.METHOR_QUERYDEPOSITHISTORY);
             DepositHistoryResult result;
             try
             {
-                result = JsonHelper.ToObject<DepositHistoryResult>(WebHelper.RequestUrl(url, JsonHelper.ToJson(model)));
+                // The store API client sends it to the store back end of the till's area (its area-domain settings).
+                var services = ObjectsContainer.GetObject<IStoreApiServices>();
+                Delegate cancel = null;
+                result = JsonHelper.ToObject<DepositHistoryResult>(services.DoStoreApiRequestForH5(APIMethor.METHOR_QUERYDEPOSITHISTORY, JsonHelper.ToJson(model), Timeout, ref cancel));
             }
             catch (Exception ex)
             {

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace PeltaLin.Tests.PosTouch.Members
+{
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories;
+    using PeltaLin.Domain.Services;
+    using PeltaLin.Domain.Services.Implementations;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    /// <summary>
+    /// The store back end of the till's area as the program finds it: the domain's start (ObjectInitializer), a posDB
+    /// whose area-domain settings name a listener on 127.0.0.1, and the signed-in store account. Requests (path and
+    /// body) are recorded; each is answered with Reply.
+    /// </summary>
+    internal sealed class StoreBackEndListener : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ptm-store-" + Guid.NewGuid().ToString("N"));
+        private readonly HttpListener listener = new HttpListener();
+        private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private readonly Owner accountBefore = SecurityContext.Account;
+
+        public StoreBackEndListener()
+        {
+            Requests = new List<string>();
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            ObjectInitializer.Initialize();
+            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
+            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
+            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
+            PosClientContext.ApplicationEdition = "PC_POS";
+            PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+                connection.ExecuteNonQuery("CREATE TABLE areaDomainConfig (id INTEGER, areaid INTEGER, contextPath TEXT, forApiUrl TEXT, domain TEXT, port INTEGER, scheme TEXT)");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
+            }
+            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
+            new AreaDomainServices().ClearAreaDomainCache();
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Account = "store01", Password = "pw", UserId = "42", Company = "Store One", IndustryVersion = IndustryVersion.Normal });
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        public List<string> Requests { get; private set; }
+
+        public string Reply { get; set; }
+
+        public void Dispose()
+        {
+            stop.Cancel();
+            listener.Close();
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
+            PosClientContext.ApplicationEdition = null;
+            PosClientContext.ApplicationVersion = null;
+            new AreaDomainServices().ClearAreaDomainCache();
+            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        private void Serve()
+        {
+            while (!stop.IsCancellationRequested)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); } catch { return; }
+                string body;
+                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                {
+                    body = reader.ReadToEnd();
+                }
+                lock (Requests)
+                {
+                    Requests.Add(ctx.Request.Url.AbsolutePath + " " + body);
+                }
+                var bytes = Encoding.UTF8.GetBytes(Reply ?? "{}");
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+        }
+    }
+}
