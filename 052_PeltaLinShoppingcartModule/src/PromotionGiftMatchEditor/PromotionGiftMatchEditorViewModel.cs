@@ -52,8 +52,8 @@ namespace PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor
 			return true;
 		}
 
-		private cn.dalrerio.peltalin.checkout.domain.PromotionProductSelectionRule giftSelectionRule;
-		public cn.dalrerio.peltalin.checkout.domain.PromotionProductSelectionRule GiftSelectionRule
+		private PeltaLin.Domain.Objects.PromotionProductSelectionRule giftSelectionRule;
+		public PeltaLin.Domain.Objects.PromotionProductSelectionRule GiftSelectionRule
 		{
 			get
 			{
@@ -104,7 +104,7 @@ namespace PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor
 					if (entry == Domain.Objects.ProductSelectorEntry.NoPreview || this.Shoppingcart.RequestTicketItemEditor(addProductModel))
 					{
 						shoppingcartItem = this.Shoppingcart.BuildShoppingcartItem(product, decimal.One);
-						if (!this.Shoppingcart.OpenItemEditor(shoppingcartItem, ShoppingcartCheckoutMode.DEFAULT, ref shoppingcartItem))
+						if (!this.Shoppingcart.OpenItemEditor(shoppingcartItem, ShoppingcartCheckoutMode.DEFAULT, out shoppingcartItem))
 						{
 							return;
 						}

@@ -17,5 +17,12 @@ namespace PeltaLin.Domain.Objects
         SyncCheckout = 1,
         KeepItemSelection = 2,
         Unknow,
+
+        // Names the shoppingcart module (052) uses: the asynchronous checkout (UNKNOWN: Unknow).
+        DEFAULT = AsyncCheckout,
+        NORMAL = AsyncCheckout,
+        UNKNOWN = Unknow,
+        CheckoutResult = AsyncCheckout,
+        CheckoutDisplayOnly = AsyncCheckout,
     }
 }
