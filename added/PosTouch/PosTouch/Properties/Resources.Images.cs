@@ -23,6 +23,22 @@ namespace PosTouch.Properties
         internal static Bitmap goback => GetBitmap(nameof(goback));
         internal static Bitmap bksp => GetBitmap(nameof(bksp));
         internal static Bitmap close1 => GetBitmap(nameof(close1));
+        internal static Bitmap addPet => GetBitmap(nameof(addPet));
+        internal static Bitmap baby_body => GetBitmap(nameof(baby_body));
+        internal static Bitmap baby_girl => GetBitmap(nameof(baby_girl));
+        internal static Bitmap beiyun => GetBitmap(nameof(beiyun));
+        internal static Bitmap cat => GetBitmap(nameof(cat));
+        internal static Bitmap catLight => GetBitmap(nameof(catLight));
+        internal static Bitmap children => GetBitmap(nameof(children));
+        internal static Bitmap dog => GetBitmap(nameof(dog));
+        internal static Bitmap dogLight => GetBitmap(nameof(dogLight));
+        internal static Bitmap elder => GetBitmap(nameof(elder));
+        internal static Bitmap family => GetBitmap(nameof(family));
+        internal static Bitmap huaiyun => GetBitmap(nameof(huaiyun));
+        internal static Bitmap male => GetBitmap(nameof(male));
+        internal static Bitmap other => GetBitmap(nameof(other));
+        internal static Bitmap otherLight => GetBitmap(nameof(otherLight));
+        internal static Bitmap spouse => GetBitmap(nameof(spouse));
         internal static Bitmap keyboardgray => GetBitmap(nameof(keyboardgray));
 
         private static Bitmap GetBitmap(string name)
