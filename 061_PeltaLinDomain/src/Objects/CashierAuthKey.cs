@@ -396,5 +396,9 @@ namespace PeltaLin.Domain.Objects
         ChangePromotionComboGroupProductPermission = 2700000000000000201,
         GroupItemReplace = 2700000000000000202,
         // Permissions the payment module checks.
+
+        // Permissions the prepaid card sale (074 PrePaidCardBuyViewModel) checks: editing the face value of the cards sold, keying card numbers in.
+        EditPrepaidCardBalance = 3500000000000000001,
+        PrepaidCardBuyInput = 3500000000000000002,
     }
 }
