@@ -85,6 +85,18 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices
         UnionpayPOSTotalFrecardPOS_Card = 30,
         YiLianPay = 31,
 
+        // Names the bank terminal router (033 UnionPay/CallGmc) uses: the same devices under its
+        // names, and the devices only it routes.
+        GMCTK = GMC_TK,
+        ABCSoftPos = GMC_ABCSoftPos,
+        MisPos = GMC_MISPOS,
+        LD_E520 = LD_E520POS,
+        LklPay = LKLPay,
+        CCBPos = 27101,
+        YFCCBPos = 27102,
+        JLPayFore = 27103,
+        LD_A8 = 27104,
+
 
     }
 }

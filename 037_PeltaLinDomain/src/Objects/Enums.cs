@@ -1980,6 +1980,10 @@ namespace PeltaLin.Domain.Objects
         CustomCouponValueCalculationSystemSetting = 27201,
         OffOptionPlaceOrder = 27202,
         POS_KEYBOARD_ENABLE = 27203,
+
+        // Members the bank terminal router (033 UnionPay/CallGmc) names, used by the ticket module's device refunds.
+        UnionPayOperIDCode = 27024,
+        UnionPaySerialCode = 27025,
         /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>

@@ -192,7 +192,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 延后制作（单独发给KDS）
         /// </summary>
-        DelayedProduction = 7
+        DelayedProduction = 7,
+
+        // Member the ticket module's urge meal (063) names: the table number of the order was updated.
+        UpdatedTableNumber = 27001,
     }
     /// <summary>
     /// 标签类型

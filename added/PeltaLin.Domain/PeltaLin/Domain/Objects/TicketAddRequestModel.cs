@@ -13,8 +13,23 @@ namespace PeltaLin.Domain.Objects
         public List<Ticket> tickets { get; set; }
 
         [Serializable]
-        public class Ticket
+        public class Ticket : IPrintDataAdapter
         {
+            /// <summary>
+            /// What a reprint of the ticket prints from (the ticket module reprints a history
+            /// ticket): the ticket, its table and its amount.
+            /// </summary>
+            IPrintDataSource IPrintDataAdapter.GetPrintSource()
+            {
+                return new PrintDataSource
+                {
+                    TicketUid = uid,
+                    TableUid = ticketOnTable?.tableUid,
+                    TableName = ticketOnTable?.tableName,
+                    TotalBusiMoney = totalAmount
+                };
+            }
+
             public TicketSourceOrderInfo sourceOrderInfo { get; set; }
             public long customerUid { get; set; }
 
