@@ -78,6 +78,7 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IProductTagMappingRepository, ProductTagMappingRepository>();
             ObjectsContainer.Map<IStoreProductEditableRangeSettingRepository, StoreProductEditableRangeSettingRepository>();
             ObjectsContainer.Map<IPromotionRuleRepository, PromotionRuleRepository>();
+            ObjectsContainer.Map<IPromotionComboRepository, PromotionComboRepository>();
             ObjectsContainer.Map<ICouponServices, CouponServices>();
             ObjectsContainer.Map<ITicketServices, TicketServices>();
             ObjectsContainer.Map<IShoppingCardRuleRepository, ShoppingCardRuleRepository>();

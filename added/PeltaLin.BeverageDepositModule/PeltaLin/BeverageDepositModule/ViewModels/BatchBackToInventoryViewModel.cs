@@ -152,7 +152,6 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
             return lines.GroupBy(o => o.beveragedepositorderUid).Select(g => new TakeBeverageDepositToBackDto
             {
                 uid = g.Key,
-                orderUid = g.Key,
                 remark = remark,
                 cashierUid = cashierUid,
                 toBackItems = g.Select(o => new TakeOutBeverageDepositToBackItem

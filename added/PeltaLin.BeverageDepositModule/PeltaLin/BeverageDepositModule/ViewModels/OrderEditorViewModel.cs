@@ -268,7 +268,7 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
         {
             var dto = new TakeOutBeverageDepositOrderDto
             {
-                orderUid = orderUid,
+                uid = orderUid,
                 remark = Remark,
                 tableNo = TableNo,
                 tableCardNo = tableCardNo,
@@ -299,7 +299,7 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
         {
             var dto = new TakeBeverageDepositToBackDto
             {
-                orderUid = orderUid,
+                uid = orderUid,
                 remark = Remark,
                 cashierUid = Cashier.Current?.UId ?? 0,
                 toBackItems = Items.Where(o => o.OperateToStockQuantity > 0).Select(o => o.BuildTakeToBackItem()).ToList()
@@ -328,7 +328,7 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
         {
             var dto = new ChangeBeverageDepositExpiredDateDto
             {
-                orderUid = orderUid,
+                uid = orderUid,
                 remark = Remark,
                 tableNo = TableNo,
                 tableCardNo = tableCardNo,
@@ -370,7 +370,6 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
             return new BeverageDepositOrderDto
             {
                 uid = order?.uid ?? 0,
-                orderUid = orderUid,
                 orderNo = OrderNo,
                 customerName = ConsumerName,
                 customerTel = ConsumerTel,
