@@ -163,7 +163,7 @@ namespace PeltaLin.Domain.Objects
         餐百便利 = 116,
         General = 34011,
         Version1 = 34012,
-
+        Cafe = 117,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
