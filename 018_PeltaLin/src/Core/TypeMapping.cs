@@ -47,6 +47,9 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IPrinterSettingRepository, PrinterSettingRepository>();
             ObjectsContainer.Map<IPrintTaskRepository, PrintHistoryRepository>();
             ObjectsContainer.Map<IPrintHistoryRepository, PrintHistoryRepository>();
+            ObjectsContainer.Map<IUserPrinterRepository, UserPrinterRepository>();
+            ObjectsContainer.Map<IPendingOrderServices, PendingOrderServices>();
+            ObjectsContainer.Map<ICategoryRepository, CategoryRepository>();
             ObjectsContainer.Map<IReportRepository, ReportRepository>();
             ObjectsContainer.Map<IReportServices, ReportServices>();
             ObjectsContainer.Map<IPaymentRepository, PaymentRepository>();

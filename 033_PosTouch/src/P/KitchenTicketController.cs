@@ -26,7 +26,7 @@ namespace PosTouch.P
                 // With the setting off the ticket is fired to the kitchen instead of printed.
                 if (!IsKitchenPrintUseTicketPrintDevice)
                 {
-                    return PrintAction.Fire;
+                    return PrintAction.KitchenTicket;
                 }
                 return PrintAction.Print;
             }

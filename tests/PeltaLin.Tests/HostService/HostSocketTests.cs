@@ -23,6 +23,7 @@ namespace PeltaLin.Tests.HostService
     /// The host's socket server on 127.0.0.1 with its action handler and a temporary SQLite
     /// database, driven by the terminal-side HostClient.
     /// </summary>
+    [Collection("Domain database")]
     public class HostSocketTests : IClassFixture<HostSocketTests.Host>
     {
         public class Host : IDisposable

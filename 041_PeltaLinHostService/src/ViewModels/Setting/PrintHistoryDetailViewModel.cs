@@ -137,7 +137,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                     if (provider == null)
                     {
                         //若是厨房小票打印类型的，则获取打印设备的id
-                        if (task.PrintAction == PrintAction.Fire && task.PrintDocument != null && task.PrintDocument.CommonProperty != null && task.PrintDocument.CommonProperty.DeviceId.HasValue)
+                        if (task.PrintAction == PrintAction.KitchenTicket && task.PrintDocument != null && task.PrintDocument.CommonProperty != null && task.PrintDocument.CommonProperty.DeviceId.HasValue)
                         {
                             //获取打印设备
                             IUserPrinterRepository userPrinterRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserPrinterRepository>(false);
@@ -163,7 +163,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                             if (printProvider != null)
                             {
                                 ITextTemplatePrintDataProvider TextTemplateProvider = (ITextTemplatePrintDataProvider)Activator.CreateInstance(printProvider);
-                                if (task.PrintAction == PrintAction.Fire)
+                                if (task.PrintAction == PrintAction.KitchenTicket)
                                 {
                                     // If the model does not deserialize as a kitchen model,
                                     // nothing is rebuilt. The existing rows are then checked for

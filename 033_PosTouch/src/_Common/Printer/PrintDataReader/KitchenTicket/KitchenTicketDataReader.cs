@@ -80,7 +80,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                     // This enumeration is evaluated again on Count() and on foreach, so the Where
                     // runs twice. The printers argument must not be null here, unlike on the
                     // branch above.
-                    printers = printers.Where(t => t.PrintAdapterType == PrintAdapterType.WinPrinter || t.PrintAdapterType == PrintAdapterType.Labeler || t.PrintAdapterType == PrintAdapterType.KitchenLabeler);
+                    printers = printers.Where(t => t.PrintAdapterType == PrintAdapterType.NetTicketPrinter || t.PrintAdapterType == PrintAdapterType.CloudPrinter || t.PrintAdapterType == PrintAdapterType.XpsPrinter);
                     if (printers.Count() > 0)
                     {
                         foreach (IPrintAdapter print in printers)

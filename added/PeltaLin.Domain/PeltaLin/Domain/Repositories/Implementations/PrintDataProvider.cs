@@ -218,6 +218,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 if (!string.IsNullOrEmpty(address))
                     settings.NetPrinters.Add(new NetPrinterAddress { Address = address, Port = 9100 });
             }
+            // The store's network kitchen printers (userPrinter) besides the kitchen printer of the
+            // settings; each prints what its products send it.
+            var userPrinters = ObjectsContainer.GetObject<IUserPrinterRepository>(false)?.GetAll(true) ?? new List<UserPrinter>();
+            foreach (var printer in userPrinters.Where(o => o.PrintMode != PrintModeEnum.CloudPrint && o.DeviceType != (int)DeviceType.KDS))
+            {
+                if (!settings.NetPrinters.Any(o => o.Address == printer.Address))
+                    settings.NetPrinters.Add(new NetPrinterAddress { Address = printer.Address, Port = 9100 });
+            }
             return settings;
         }
 
