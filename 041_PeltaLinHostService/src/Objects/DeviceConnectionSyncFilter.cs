@@ -39,12 +39,12 @@ namespace PeltaLin.HostService.Objects
         {
             get
             {
-                return SyncState.SyncSuccess;
+                return SyncState.SaveToDatabase;
             }
         }
         public bool Filter(SyncDefinitionItem data)
         {
-            SyncDeviceConnection syncDeviceConnection = PeltaLin.Domain.Objects.SyncToSyncEntity.ToSyncEntity<SyncDeviceConnection>(data);
+            SyncDeviceConnection syncDeviceConnection = SyncEntityConverter.ToSyncEntity<SyncDeviceConnection>(data);
             if (syncDeviceConnection != null)
             {
                 DateTime now = DateTime.Now;
@@ -82,7 +82,7 @@ namespace PeltaLin.HostService.Objects
 
         public SyncEntry SyncEntry { get; set; }
 
-        public SyncState FilterInState => SyncState.SyncSuccess;
+        public SyncState FilterInState => SyncState.SaveToDatabase;
 
         /// <summary>
         /// Always returns false, even after applying a setting. It only reads the key and value

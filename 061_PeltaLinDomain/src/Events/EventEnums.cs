@@ -23,6 +23,10 @@ namespace PeltaLin.Domain.Events
         LocalHostDevice,
         ChineseFoodDevice,
         CateringDevice,
+        /// <summary>
+        /// 主设备在线心跳
+        /// </summary>
+        MainAlive,
     }
 
     public enum AppointmentType
