@@ -1507,6 +1507,15 @@ namespace PeltaLin.Domain.Objects
         TagPrintCountPerDevice,
 
         // Members the ticket module (063) names.
+
+        // More reports of the payment page (shortcut and local scan-pay clicks).
+        优惠券捷径_点击次数=29101,
+        会员捷径_点击次数=29102,
+        备注捷径_点击次数=29103,
+        导购捷径_点击次数=29104,
+        支付页面_本地支付_扫码=29105,
+        标签捷径_点击次数=29106,
+        积分按钮_点击次数=29107,
     }
 
     public enum ExpressMode
