@@ -396,5 +396,9 @@ namespace PeltaLin.Domain.Objects
         ChangePromotionComboGroupProductPermission = 2700000000000000201,
         GroupItemReplace = 2700000000000000202,
         // Permissions the payment module checks.
+        /// <summary>
+        /// 品牌管理员授权 (authorizes an order below the table's minimum fee)
+        /// </summary>
+        BrandAdminDiscount = 3700000000000000001,
     }
 }

@@ -163,6 +163,10 @@ namespace PeltaLin.Domain.Objects
         餐百便利 = 116,
         General = 34011,
         Version1 = 34012,
+        /// <summary>
+        /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
+        /// </summary>
+        CyBang = 37001,
 
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);

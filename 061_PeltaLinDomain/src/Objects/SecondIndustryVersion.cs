@@ -175,5 +175,6 @@ namespace PeltaLin.Domain.Objects
         Clinic = 27006,
 
         // Versions the payment page names.
+        PorkStall = 37001,
     }
 }

@@ -406,5 +406,9 @@ namespace PeltaLin.Domain.Objects
         IsAllowBuyShoppingCard = 34015,
         // Members the ticket module (063) names.
         // Members the scale tool (071) names.
+        /// <summary>
+        /// 允许授权后低于餐台低消下单 (1: an order below the table's minimum fee may go on with a brand admin's authorization)
+        /// </summary>
+        ChineseFoodOrderWithoutMinimumFeeLimit = 37001,
     }
 }

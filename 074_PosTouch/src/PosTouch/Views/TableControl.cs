@@ -1,7 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Tools;
 using PeltaLin.WPFControls;
-using PosTouch.Common;
 using PosTouch.ViewModels.ChineseFoodPage;
 using System;
 using System.Linq;

@@ -10,8 +10,6 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PosTouch.Common.Resources;
-using PosTouch.ViewModels.ChineseFoodPage.BackDoor;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -1,6 +1,5 @@
 using PosTouch.ViewModels.SystemSettings;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.POSExternalDeviceServiceFramework.Helpers;
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
     public class ChineseFoodSettingViewModel : BaseWinFormViewModel<ChineseFoodSettingViewModel>

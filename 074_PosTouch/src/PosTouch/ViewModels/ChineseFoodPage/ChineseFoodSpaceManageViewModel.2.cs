@@ -10,26 +10,20 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using log4net;
 using Newtonsoft.Json;
-using PeltaLin.Core.MsgFramework.Interfaces;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Resources;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Dispatcher;
 using PeltaLin.Infrastructure.Threading;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PosTouch.ViewModels.ChineseFoodPage.SelfOrder;
-using PeltaLin.Domain.Objects.SelfOrder;
 using PeltaLin.HostExtension;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.Dialog;
-using PosTouch.Views.ChineseFoodPages.SelfOrder;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

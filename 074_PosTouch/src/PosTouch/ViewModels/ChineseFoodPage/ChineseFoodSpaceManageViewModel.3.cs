@@ -1,33 +1,19 @@
 using PeltaLin;
-using PeltaLin.Domain.Args;
-using PeltaLin.Domain.BusinessLogic;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.ViewModels;
-using PeltaLin.Extends.AlipayHelper.DeviceImeiHelper;
-using PeltaLin.FrameworkHost.Helper;
 using PeltaLin.HostExtension;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
-using PeltaLin.HostExtension.Helper;
 using PeltaLin.HostExtension.Objects;
-using PeltaLin.HostExtension.Service;
 using PeltaLin.Infrastructure;
-using PeltaLin.KitchenDisplayViewModule;
 using PeltaLin.MsgFramework.Core.Interfaces;
-using PeltaLin.MsgFramework.Repositories;
-using PeltaLin.MsgFramework.ViewModels;
 using PeltaLin.WPFControls;
-using FenreLor.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PeltaLin.ServiceFramwork;
-using PeltaLin.UIKit.Extensions;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -1,6 +1,5 @@
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PosTouch.Converters;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -17,7 +16,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             // This check must stay ahead of Paid. A paid but unuploaded order has to be
             // resubmitted instead of being sent back to payment.
-            if (status == TableInStatus.PaidUnUploadedOrder)
+            if (status == TableInStatus.PaidUnUpload)
             {
                 return ChineseFoodTableNormalAction.RetrySubmitPaidUnUploadOrder;
             }
@@ -25,12 +24,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 return ChineseFoodTableNormalAction.QuickCashier;
             }
-            if (status == TableInStatus.Paying)
+            if (status == TableInStatus.ToBeCleared)
             {
                 // Tapping a table that is in the middle of payment clears it.
                 return ChineseFoodTableNormalAction.ClearTable;
             }
-            if (status == TableInStatus.Vacant)
+            if (status == TableInStatus.Normal)
             {
                 return ChineseFoodTableNormalAction.OpenTable;
             }

@@ -1,6 +1,5 @@
 using PeltaLin;
 using PeltaLin.Core;
-using PeltaLin.CrossPlatform;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
@@ -10,8 +9,6 @@ using PeltaLin.UIKit.Controls;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Settings;
-using PosTouch.Utility.Util;
 using PosTouch.ViewModels.ChineseFoodPage.AreaManager;
 using System;
 using System.Collections.Generic;

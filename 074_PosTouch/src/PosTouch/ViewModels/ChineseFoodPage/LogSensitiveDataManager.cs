@@ -1,4 +1,3 @@
-using AlipayProjectCode;
 using Newtonsoft.Json;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
@@ -6,10 +5,8 @@ using PeltaLin.Domain.Objects.JoinOccupiedTable;
 using PeltaLin.Domain.Services;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Common;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.LocalizeResource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Objects.Promotion;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
@@ -8,8 +7,6 @@ using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.ChildViews.ChineseFoodPage;
 using PosTouch.Views.ChildViews.ChineseFoodPage.LorroDor;
-using PosTouch.Views.ChildViews.PagePromotionExt.ChildviewsExt;
-using PosTouch.Views.ExtraControls.EvmOrder;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

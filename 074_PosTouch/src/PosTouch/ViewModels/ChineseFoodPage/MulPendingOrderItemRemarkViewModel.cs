@@ -4,7 +4,6 @@ using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PosTouch.Common.Extensions;
 using PeltaLin.Core;
 using PosTouch.Views;
 using Constants = PosTouch.Common.Constants;

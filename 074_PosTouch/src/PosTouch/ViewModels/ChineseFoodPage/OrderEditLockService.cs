@@ -7,8 +7,6 @@ using PeltaLin.HostExtension.Actions;
 using System.Windows;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Platform;
-using PosTouch.Events;
 using PeltaLin;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Threading;

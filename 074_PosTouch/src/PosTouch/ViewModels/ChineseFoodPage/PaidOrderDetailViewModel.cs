@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PeltaLin.LocalizeResource;
 using PeltaLin.HostExtension.Common;
 using Newtonsoft.Json;
 using PeltaLin.Core;

@@ -1,16 +1,12 @@
 using System.Collections.ObjectModel;
 using System.Windows;
 using PeltaLin;
-using PeltaLin.Cache;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Persistence.IRepositories;
-using PeltaLin.PrintModule;
-using PosTouch.Common;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -1,5 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Ticket;
 using System.Collections.Generic;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
@@ -20,7 +19,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         public bool IsCheckout { get; set; } = true;
         public bool IsPaid { get; set; }
         public string Paymenthod { get; set; }
-        public List<TicketDiscountDetail> DiscountDetails { get; set; }
+        public List<PeltaLin.Domain.Objects.Ticket.TicketDiscountDetail> DiscountDetails { get; set; }
         public decimal TotalDicount { get; set; }
         public decimal BalancePayment { get; set; }
         public string LorroDorTableInfo { get; set; }

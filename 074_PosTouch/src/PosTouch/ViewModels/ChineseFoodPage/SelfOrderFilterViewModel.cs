@@ -1,7 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.Controls;
-using PosTouch.NewSpace;
-using PosTouch.PosViews.ChineseFoodPage;
 using PeltaLin.Core;
 using PosTouch.Views;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using PeltaLin;
 using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.WPF;
-using PosTouch.WPF.MessageBoxStyle;
 using System.Windows.Forms;
 
 namespace PosTouch.ViewModels.ChineseFoodPage

@@ -2,7 +2,6 @@ using PosTouch.Views.ChildViews.ChineseFoodPage;
 using PeltaLin.UIKit.Controls;
 using PosTouch.ViewModels.ChineseFoodPage;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.Areas.Central.Turnover;
 using PeltaLin.WPFControls;
 
 namespace PosTouch.Views.Pages

@@ -1,10 +1,8 @@
 using PosCheckout;
-using PeltaLin.Application;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.WPFControls;
-using PeltaLin.WPFControls.MarkdownPart;
 using PosTouch.Views.ChildViews.ChineseFoodPage;
 using PosTouch.Views.ChildViews.ShoppingcartPage.ChineseFood;
 using System.Windows.Forms;

@@ -1,10 +1,5 @@
 using PosTouch.Views.ChildViews.ChineseFoodPage;
-using PosTouch.WPF;
-using PosTouch.WinForm.Drawing;
-using PosTouch.Drawing;
-using PosTouch.ViewModels.ChildViewModels.ChineseFoodPage;
 using PosTouch.ViewModels.ChineseFoodPage;
-using PosTouch.WPF.MVVM;
 using System.Windows;
 
 namespace PosTouch.Views.Pages

@@ -1,5 +1,3 @@
-using PosTouch.ViewModels.Store;
-using PosTouch.Views.ChildViews.Store;
 
 namespace PosTouch.Views.Pages
 {

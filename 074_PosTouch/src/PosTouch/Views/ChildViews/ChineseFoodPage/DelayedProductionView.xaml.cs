@@ -1,4 +1,3 @@
-using PeltaLin.UIKit.Core;
 using PosTouch.ViewModels.ChineseFoodPage;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,5 @@
-using PeltaLin.Domain.Enums;
-using PeltaLin.Domain.Resources;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.ChineseFoodPage;
-using PosTouch.WPF;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

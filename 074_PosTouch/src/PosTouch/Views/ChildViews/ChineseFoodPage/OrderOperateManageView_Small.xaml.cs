@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace PosTouch.Views.ChildViews.ChineseFoodPage
 {
-    public partial class OrderOperateManageView_Small : UserControl, PeltaLin.UIKit.Core.IWPFView
+    public partial class OrderOperateManageView_Small : UserControl, IWPFView
     {
 
         ChineseFoodOrderViewModel tempViewModel;
@@ -19,11 +19,11 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
         /// <summary>
         /// Set from outside through the IWPFView contract; this class never reads it.
         /// </summary>
-        public PeltaLin.UIKit.Core.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
 
 
 
-        public PeltaLin.UIKit.Core.IViewLocator ViewLocator { get; set; }
+        public IViewLocator ViewLocator { get; set; }
 
         public void ViewBinding(object viewModel)
         {

@@ -5,7 +5,6 @@ using WpfButton = System.Windows.Controls.Button;
 using WpfKeyEvement = System.Windows.Input.KeyEventArgs;
 using WpfRoutedEvent = System.Windows.RoutedEventArgs;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Controls.WPFControls;
 using PosTouch.ViewModels.ChineseFoodPage;
 
 namespace PosTouch.Views.ChildViews.ChineseFoodPage

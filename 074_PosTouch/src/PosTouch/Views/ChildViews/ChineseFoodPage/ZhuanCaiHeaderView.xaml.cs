@@ -3,7 +3,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.ChineseFoodPage;
 using PosTouch.ViewModels.TicketViewModels;
-using PosTouch.WPF;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

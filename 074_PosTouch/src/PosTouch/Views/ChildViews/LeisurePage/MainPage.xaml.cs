@@ -1,7 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.ApplicationServices;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Networking.Device;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.LeisurePage;
 using System.Collections.Generic;
@@ -9,15 +8,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using PeltaLin.Utilities;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.Menus;
 using PosTouch.ViewModels.Customers.CustomerSearch;
 using System.Windows.Threading;
 using System.Security.Cryptography;
-using PeltaLin.Networking;
-using PeltaLin.CommonClass;
 namespace PosTouch.Views.ChildViews.LeisurePage
 {
     /// <summary>

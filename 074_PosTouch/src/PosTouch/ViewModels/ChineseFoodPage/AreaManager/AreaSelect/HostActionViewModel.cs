@@ -3,7 +3,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.DataReportServicesFactory;
 using PeltaLin.HostExtension.Objects.RequestDatas;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;

@@ -1,4 +1,3 @@
-using PeltaLin.Domain.Utils;
 using PeltaLin.Infrastructure.Threading;
 using PeltaLin.UIKit.Controls;
 using PosTouch.ViewModels.ChineseFoodPage;

@@ -3,7 +3,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Threading;
 using PeltaLin.UIKit.Controls;
-using PosTouch.ViewModels.ChineseFoodPage.LorroDor;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,4 +1,3 @@
-using PosTouch.ViewModels.ChineseFoodPage.LorroDor;
 using System.Windows;
 using System.Windows.Controls;
 

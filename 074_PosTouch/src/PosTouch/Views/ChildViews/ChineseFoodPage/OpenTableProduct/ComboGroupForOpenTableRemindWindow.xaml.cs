@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using log4net;
-using PeltaLin.Core.Log;
 using PosTouch.ViewModels.ChineseFoodPage;
 using PosTouch.ViewModels.ChineseFoodPage.OpenTableProduct;
 

@@ -1,7 +1,6 @@
 using PeltaLin;
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

@@ -1,6 +1,5 @@
 using PeltaLin;
 using PeltaLin.Core;
-using PosTouch.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.Controls;
-using PosTouch.Common;
 using PosTouch.ViewModels.ChineseFoodPage;
 using System.Windows;
 using System.Windows.Controls;

@@ -20,7 +20,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage.PendingOrderItemQuantityEdit
 
         #region IWPFView 成员
 
-        public PeltaLin.UIKit.Controls.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
 
         public IViewLocator ViewLocator { get; set; }
 

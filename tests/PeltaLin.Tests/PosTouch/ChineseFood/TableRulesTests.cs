@@ -1,0 +1,94 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using Xunit;
+
+namespace PeltaLin.Tests.PosTouch.ChineseFood
+{
+    using global::PosTouch.ViewModels.ChineseFoodPage;
+    using global::PosTouch.ViewModels.ChineseFoodPage.SelfOrder;
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Infrastructure;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    /// <summary>
+    /// Rules of the restaurant table screens that run without WPF: what a tap on a table does, the
+    /// table's minimum fee (read from the till's restaurantTable through the mapped repository) and
+    /// the self-service order rules of the host actions' responses.
+    /// </summary>
+    [Collection("Domain database")]
+    public class TableRulesTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "cf-table-" + Guid.NewGuid().ToString("N"));
+        private readonly IndustryVersion industry = PosClientContext.IndustryVersion;
+
+        public TableRulesTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            ObjectInitializer.Initialize();
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER, seatingMinFeeLimit NUMERIC)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType, seatingMinFeeLimit) VALUES(21, 1, 'VIP1', 1, 0, 300), (22, 1, 'A1', 1, 0, NULL)");
+            }
+        }
+
+        public void Dispose()
+        {
+            PosClientContext.IndustryVersion = industry;
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void A_tapped_table_is_opened_when_empty_and_a_paid_unuploaded_order_is_resubmitted()
+        {
+            Assert.Equal(ChineseFoodTableNormalAction.OpenTable, ChineseFoodTableActionDecision.GetNormalAction(TableInStatus.Normal));
+            Assert.Equal(ChineseFoodTableNormalAction.RetrySubmitPaidUnUploadOrder, ChineseFoodTableActionDecision.GetNormalAction(TableInStatus.PaidUnUpload));
+            Assert.Equal(ChineseFoodTableNormalAction.QuickCashier, ChineseFoodTableActionDecision.GetNormalAction(TableInStatus.Paid));
+            Assert.Equal(ChineseFoodTableNormalAction.ClearTable, ChineseFoodTableActionDecision.GetNormalAction(TableInStatus.ToBeCleared));
+            Assert.Equal(ChineseFoodTableNormalAction.OpenOrderDetails, ChineseFoodTableActionDecision.GetNormalAction(TableInStatus.Ordered));
+        }
+
+        [Fact]
+        public void The_minimum_fee_comes_from_the_table_unless_the_caller_gives_one_and_only_binds_catering()
+        {
+            Assert.Equal(300m, ChineseFoodMinimumFeeOrderHelper.GetMinimumFee(new TableStatus { TableUid = 21 }));
+            Assert.Null(ChineseFoodMinimumFeeOrderHelper.GetMinimumFee(new TableStatus { TableUid = 22 }));
+            Assert.Null(ChineseFoodMinimumFeeOrderHelper.GetMinimumFee(new TableStatus { TableUid = 0 }));
+            Assert.Equal(0m, ChineseFoodMinimumFeeOrderHelper.GetMinimumFee(new TableStatus { TableUid = 21 }, 0m));
+
+            // passes without a prompt: the amount meets the minimum, or the industry has no minimum fee
+            PosClientContext.IndustryVersion = IndustryVersion.Catering;
+            Assert.True(ChineseFoodMinimumFeeOrderHelper.TryValidate(300m, 300m, "下单", "继续下单"));
+            Assert.True(ChineseFoodMinimumFeeOrderHelper.TryValidate(null, 10m, "下单", "继续下单"));
+            PosClientContext.IndustryVersion = IndustryVersion.Retail;
+            Assert.True(ChineseFoodMinimumFeeOrderHelper.TryValidate(300m, 10m, "下单", "继续下单"));
+        }
+
+        [Fact]
+        public void A_repeated_self_service_order_is_cleaned_up_locally_and_only_manual_actions_show_failures()
+        {
+            var orders = new System.Collections.Generic.HashSet<string> { "S1" };
+            int cleaned = 0;
+            Assert.Equal(SelfServiceOrderActionResponseState.Failure,
+                SelfServiceOrderRepeatCleanupPolicy.Resolve(false, false, "S1", orders.Contains, orders.Remove));
+            Assert.Contains("S1", orders); // not a repeat: nothing removed
+            Assert.Equal(SelfServiceOrderActionResponseState.RepeatCleaned,
+                SelfServiceOrderRepeatCleanupPolicy.Resolve(true, true, "S1", orders.Contains, orders.Remove, () => cleaned++));
+            Assert.DoesNotContain("S1", orders);
+            Assert.Equal(1, cleaned);
+            Assert.Equal(SelfServiceOrderActionResponseState.RepeatCleanupFailed,
+                SelfServiceOrderRepeatCleanupPolicy.Resolve(true, true, "S2", o => true, o => false)); // still there after removal
+
+            Assert.True(SelfServiceOrderInteractionPolicy.ShouldShowFailure(SelfServiceOrderEntry.Client));
+            Assert.False(SelfServiceOrderInteractionPolicy.ShouldShowFailure(SelfServiceOrderEntry.Auto));
+            Assert.Equal("自动重试", SelfServiceOrderInteractionPolicy.GetEntryName(SelfServiceOrderEntry.Auto));
+        }
+    }
+}
