@@ -164,6 +164,11 @@ namespace PeltaLin.Domain.Objects
         General = 34011,
         Version1 = 34012,
         Cafe = 117,
+        /// <summary>
+        /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
+        /// </summary>
+        CyBang = 37001,
+
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -176,5 +176,6 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         AUTO_PARTS = 31002,
+        PorkStall = 37001,
     }
 }
