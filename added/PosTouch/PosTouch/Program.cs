@@ -116,6 +116,7 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IAIOperationLogRepository>(() => new AIOperationLogRepository());
             factory.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
+            factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
         }
 
         /// <summary>
