@@ -48,7 +48,7 @@ namespace PosTouch.ViewModels.AddInventory
         {
             // Permission is read once here, so ShowBuyPrice does not follow a later cashier
             // change.
-            bool isShowCost = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ViewBuyPrice, false, 1L));
+            bool isShowCost = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false, 1L));
             var actQty = AppConvert.ToDecimal(stockFlowItem?.actualQuantity ?? 0M);
             var actGiftQty = AppConvert.ToDecimal(stockFlowItem?.actualGiftQuantity ?? 0M); 
 

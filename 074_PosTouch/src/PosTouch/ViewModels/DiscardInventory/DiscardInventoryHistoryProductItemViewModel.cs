@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace PosTouch.ViewModels.DiscardInventory
 {
+    using DiscardInventoryItem = PeltaLin.Domain.Objects.DiscardInventoryItem;
     /// <summary>
     /// One written-off line, with price and subtotal masked when the cashier may not view them.
     /// </summary>
@@ -18,7 +19,7 @@ namespace PosTouch.ViewModels.DiscardInventory
             {
                 // The cashier check runs once per line, so a record with many lines repeats it for
                 // each.
-                var CanShowSellPrice = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ViewBuyPrice, false, 1L));//权限判断
+                var CanShowSellPrice = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false, 1L));//权限判断
                 this.DiscardInventoryItem = discardInventoryItem;
                 Index = index;
                 ProductName = product?.name;

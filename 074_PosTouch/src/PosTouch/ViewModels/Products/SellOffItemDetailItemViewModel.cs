@@ -18,7 +18,7 @@ namespace PosTouch.ViewModels.Products
             this.Spec = string.IsNullOrEmpty(product.attribute6) ? product.name : product.attribute6;
             this.ProductNameWithSpec = product.name + (string.IsNullOrEmpty(product.attribute6) ? "" : "-" + product.attribute6);
             // A missing stock value counts as 0.
-            this.Stock = product.stock ?? 0;
+            this.Stock = product.stock;
             // Passing a quantity marks the row as selected, and passing none leaves the selection
             // unchanged at 0.
             if (updateQuantity != null)

@@ -9,10 +9,10 @@ namespace PeltaLin.Domain.Objects
     {
         /// <summary>
         /// The picture file at path, loaded whole (the file is not kept open); null when path is
-        /// empty, the file is missing or it can't be decoded. isBig and cache are accepted as the
+        /// empty, the file is missing or it can't be decoded. isBig, cache and forCashRegister are accepted as the
         /// callers pass them; the picture is the same file either way.
         /// </summary>
-        public static ImageSource GetProductImageSourceWithIndustryVersion(string path, bool isBig = false, bool cache = false)
+        public static ImageSource GetProductImageSourceWithIndustryVersion(string path, bool isBig = false, bool cache = false, bool forCashRegister = false)
         {
             if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
             try
