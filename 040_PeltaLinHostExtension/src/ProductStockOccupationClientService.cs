@@ -6,8 +6,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.Persistence;
 using System.Data.Common;
-using PeltaLin.Domain.Constants;
-using PeltaLin.Domain.Common;
 using System.Data;
 
 //之所以不直接继续POS端原来的Service是考虑到该service在未来可能需要支持什么不一样的业务功能，保留POS端至少还可以通过继续原来的Service，

@@ -6,8 +6,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.Persistence;
 using System.Data.Common;
-using PeltaLin.Domain.Constants;
-using PeltaLin.Domain.Common;
 using System.Data;
 
 namespace PeltaLin.HostExtension
@@ -102,13 +100,13 @@ namespace PeltaLin.HostExtension
                         string valuesTempSql = string.Empty;//先保存一条的数据
                         var param = method(pso, j.ToString());
                         //values 部分将参数添加到可执行体      
-                        foreach (var p in param)
+                        foreach (var parameter in param)
                         {
                             if (valuesTempSql.Any())
                             {
                                 valuesTempSql += ",";
                             }
-                            valuesTempSql += p.ParameterName;
+                            valuesTempSql += parameter.ParameterName;
                         }
 
                         allParam.AddRange(param);
@@ -126,13 +124,13 @@ namespace PeltaLin.HostExtension
                     // Column names come from unsuffixed parameter names with the leading @
                     // removed. The parameter names must therefore match the table columns and
                     // follow the same order as the values.
-                    foreach (var p in method(productStockListTemp[0], ""))
+                    foreach (var parameter in method(productStockListTemp[0], ""))
                     {
                         if (columnsSql.Any())
                         {
                             columnsSql += ",";
                         }
-                        columnsSql += p.ParameterName.Replace("@", "");
+                        columnsSql += parameter.ParameterName.Replace("@", "");
                     }
 
                     //可执行主体

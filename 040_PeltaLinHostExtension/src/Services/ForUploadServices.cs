@@ -1,3 +1,4 @@
+using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostService.Services;

@@ -21,5 +21,18 @@ namespace PeltaLin.HostExtension.Communication
         /// The session is another host (the cloud host) rather than a terminal.
         /// </summary>
         public bool IsHost = false;
+
+        /// <summary>The terminal's address ("ip:port"), empty when its socket is gone.</summary>
+        public string GetRemoteEndPoint()
+        {
+            try
+            {
+                return SocketHandle?.RemoteEndPoint?.ToString() ?? string.Empty;
+            }
+            catch (System.ObjectDisposedException)
+            {
+                return string.Empty;
+            }
+        }
     }
 }
