@@ -1872,7 +1872,7 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
-        IsProductForTotalAmount = 861,
+        IsProductForTotalAmount = 35000,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1946,6 +1946,36 @@ namespace PeltaLin.Domain.Objects
         /// 外卖单（openApi）打印开票链接（"1" 打印）
         /// </summary>
         __胖哒 = 41015,
+
+        // Members the ticket module (063) names.
+        AlertWhenTheKitchenTicketIsEdited = 27001,
+        BookingCenterFirUsed = 27002,
+        DisableBackSearchSellBill = 27003,
+        EmbedKeyboardStatus = 27004,
+        EnableMagneticReader = 27005,
+        EnablePastCloudDataAutoSearch = 27006,
+        IsRefundPrintKitchenReceipt = 27007,
+        POSCardReaderType = 27008,
+        RetrieveXHRecord = 27009,
+        ShowQueryCompanyCompletedTicket = 27010,
+        UnionPayOperIdSetting = 27011,
+        UnionPayPosIdSetting = 27012,
+        triggerSteps = 27013,
+        操作员编号 = 27014,
+        是否为零售系统 = 27015,
+        禁止查询日期 = 27016,
+        终端编号 = 27017,
+        默认退货厨打 = 27018,
+        Enhanceroductlist = 27019,
+        Enhanceroductlistorpricecolumn = 27020,
+
+        // Member the customer display (039) names (the system settings screen 025 sets it).
+        Sys_CustomDisplay_DisplayWeight = 27021,
+
+        // Members the shoppingcart module (052) names.
+        CustomCouponValueCalculationSystemSetting = 27201,
+        OffOptionPlaceOrder = 27202,
+        POS_KEYBOARD_ENABLE = 27203,
         /// <summary>
         /// 本机作为主机（"1" 是）
         /// </summary>
@@ -2004,7 +2034,7 @@ namespace PeltaLin.Domain.Objects
         FixedProductTag = 31030,
         DiscountCodeSelectedTemplateUid = 31031,
         DEFAULT_TEMPLATE_ID = 31032,
-        CS_ChangeTabelPrintDetail,
+        CS_ChangeTabelPrintDetail = 34001,
         CancelDishPrintKitchenDetail,
         ChangeTablePrintKitchenDetail,
         DisableUsbPrintUseTicketPrintDev,
@@ -2035,29 +2065,17 @@ namespace PeltaLin.Domain.Objects
         AddProductAndPop,
 
         // Members the ticket module (063) names.
-        AlertWhenTheKitchenTicketIsEdited = 27001,
-        BookingCenterFirUsed = 27002,
-        DisableBackSearchSellBill = 27003,
-        EmbedKeyboardStatus = 27004,
-        EnableMagneticReader = 27005,
-        EnablePastCloudDataAutoSearch = 27006,
-        IsRefundPrintKitchenReceipt = 27007,
-        POSCardReaderType = 27008,
-        RetrieveXHRecord = 27009,
-        ShowQueryCompanyCompletedTicket = 27010,
-        UnionPayOperIdSetting = 27011,
-        UnionPayPosIdSetting = 27012,
-        triggerSteps = 27013,
-        操作员编号 = 27014,
-        是否为零售系统 = 27015,
-        禁止查询日期 = 27016,
-        终端编号 = 27017,
-        默认退货厨打 = 27018,
-        Enhanceroductlist = 27019,
-        Enhanceroductlistorpricecolumn = 27020,
 
         // Member the customer display (039) names (the system settings screen 025 sets it).
-        Sys_CustomDisplay_DisplayWeight = 27021,
+        UseAttachmentCardAccessControl = 31040,
+        ProductProductionIsGetWeight = 31041,
+        ProductProductionIsPrintPriceTag = 31042,
+        RecipeMakeEnableVirtualKeyboard = 31043,
+        ProductLabelIsPrintPreview = 31044,
+        LklOnlineRegisterLoginLastDateTime = 34026,
+        EnableSupplierArriveTime = 34027,
+
+
     }
 
     /// <summary> 餐桌状态枚举

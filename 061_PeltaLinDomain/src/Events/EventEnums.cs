@@ -86,6 +86,9 @@ namespace PeltaLin.Domain.Events
         PassProductHistory,
         CustomerBalanceDetails,
         CustomerDetails,
+
+        // Member the beverage deposit module (050) names (a member's check before a take-out).
+        Verify = 27101,
         AppointmentSelect,
     }
 

@@ -97,15 +97,34 @@ namespace PeltaLin.Domain.Objects
         PeltaLin = 61,
         电竞 = 62,
         超市旧 = 63,
+
+        // Members the ticket module (063) names.
+        BH = 27001,
+        CYWW = 27002,
+        Massage = 27003,
+        Export = 27004,
+        KBBeauty = 27005,
+        Food = 27006,
+        DiningIndustry = 27008,
+        Swimming = 27009,
+        WellnessCenter = 27010,
+        RestaurantBill = 27011,
+        List = 27012,
+        GeneralFreshIndustryVersion = 27013,
+        CommerceComputerProductsIndustryVersion = 27014,
+        VenusElectronicPosIndustryVersion = 27015,
+
+        // Members the shoppingcart module (052) names.
+        Hotel = 27016,
+        Outlet = 27017,
+        Package = 27018,
+        EntirelyRetailIndustry = 27019,
         AppointmentV2 = 64,
         Brazilbarbershop = 65,
         CounterBusiness = 66,
         OrnamentalGardener = 67,
 
         // Versions the payment module names.
-        Clothing=Apparel,
-        Cafe=Coffee,
-        Retails=Retail,
         AdvancedRestaurant=101,
         CateringCMS=102,
         FlowerShop=103,
@@ -138,21 +157,13 @@ namespace PeltaLin.Domain.Objects
         CatteringPay,
 
         // Members the ticket module (063) names.
-        BH = 27001,
-        CYWW = 27002,
-        Massage = 27003,
-        Export = 27004,
-        KBBeauty = 27005,
-        Food = 27006,
-        DiningIndustry = 27008,
-        Swimming = 27009,
-        WellnessCenter = 27010,
-        RestaurantBill = 27011,
-        List = 27012,
-        GeneralFreshIndustryVersion = 27013,
-        CommerceComputerProductsIndustryVersion = 27014,
-        VenusElectronicPosIndustryVersion = 27015,
         VersionDiscount = 114,
+        // Versions the scale tool (071) names.
+        Scale = 115,
+        餐百便利 = 116,
+        General = 34011,
+        Version1 = 34012,
+
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -383,6 +394,14 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 114,
         MealCompleteByCode = 115,
         DiscountCodePrint = 116,
+
+        // Member the beverage deposit module (050) names.
+        MainMenu_BeverageDeposit = 27101,
+
+        // Members the shoppingcart module (052) names (the cart's order actions).
+        OpenShoppingCartItemTakeOrderDialog = 27201,
+        OpenShoppingCartItemSelfServiceOrderDialog = 27202,
+        OpenShoppingCartItemServiceCallDialog = 27203,
     }
     public enum MenuMode
     {

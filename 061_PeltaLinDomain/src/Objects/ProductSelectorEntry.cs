@@ -12,5 +12,11 @@ namespace PeltaLin.Domain.Objects
 
         AIProductEntry = 4,
         MixAndMatch = 5,
+        ProductInfo = 31001,
+        Image = 31002,
+        None = 31003,
+
+        // Member the shoppingcart module (052) names: a product chosen without the preview.
+        NoPreview = 27201,
     }
 }

@@ -27,5 +27,9 @@ namespace PeltaLin.Domain.Objects
         PackageTicket = 8,
         None = 9,
         PromotionProduct = 10,
+
+        // Names the shoppingcart module (052) gives a cart line: a plain product, a combo group line.
+        COMMON = Product,
+        GROUPON = PromotionComboGroup,
     }
 }

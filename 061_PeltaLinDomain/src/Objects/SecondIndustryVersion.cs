@@ -15,6 +15,7 @@ namespace PeltaLin.Domain.Objects
         /// 默认,全部
         /// </summary>
         All = -1,
+        VersionEdition2018090701 = 2018090701,
         /// <summary>
         /// 不做区分
         /// </summary>
@@ -154,6 +155,8 @@ namespace PeltaLin.Domain.Objects
         fashion = 32,
         GlassFrame = 31001,
         Cafe,
+        Logistics = 34002,
+        i7 = 34003,
         Portuguese = 33,
 
         // Members the ticket module (063) names.
@@ -163,5 +166,14 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         BubbleTea = 31101,
+
+        // Versions the scale tool (071) names.
+        社区生鲜 = 36005,
+        // Members the shoppingcart module (052) names.
+        HotelBeautySalon = 27004,
+        PrinterPackage = 27005,
+        Clinic = 27006,
+
+        // Versions the payment page names.
     }
 }

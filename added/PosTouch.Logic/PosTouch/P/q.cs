@@ -1,19 +1,20 @@
 namespace PosTouch.P
 {
     /// <summary>
-    /// A key and its summed quantity: the receipt's nutrient table (DataTemp) groups the lines'
-    /// nutrients by nutrient uid (pId) with their total quantity (qty).
+    /// A nutrient's total over the ticket's lines (DataTemp's nutrient table groups the lines' nutrients
+    /// into one pair per nutrient): the nutrient uid and the summed quantity. Held in no part: written
+    /// from DataTemp, which names the pair q.
     /// </summary>
-    internal class q<TKey, TValue>
+    internal sealed class q<TId, TQty>
     {
-        public q(TKey pId, TValue qty)
+        public q(TId pId, TQty qty)
         {
             this.pId = pId;
             this.qty = qty;
         }
 
-        public TKey pId { get; }
+        public TId pId { get; }
 
-        public TValue qty { get; }
+        public TQty qty { get; }
     }
 }

@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Objects
     /// excluded by uid. IsHistory marks a rule kept only for old orders.
     /// </summary>
     [Serializable]
-    public class PromotionProductSelectionRule
+    public partial class PromotionProductSelectionRule
     {
         public bool IsHistory { get; set; }
         public List<long> IncludeProductUids { get; set; }
