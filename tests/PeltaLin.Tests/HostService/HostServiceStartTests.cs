@@ -49,6 +49,8 @@ namespace PeltaLin.Tests.HostService
         private readonly string dir = Path.Combine(Path.GetTempPath(), "host-start-" + Guid.NewGuid().ToString("N"));
         private readonly string publicKey;
         private readonly global::PeltaLin.HostService.HostService service;
+        // the start turns the till into a Chinese-food (table) till; other tests expect it as it was
+        private readonly bool chineseFoodBefore = PosClientContext.IsChineseFood;
 
         public HostServiceStartTests()
         {
@@ -91,6 +93,7 @@ namespace PeltaLin.Tests.HostService
         public void Dispose()
         {
             HostServer.GetInstance().Dispose();
+            PosClientContext.IsChineseFood = chineseFoodBefore;
             ConnBuilder.Instance = new ConnBuilder();
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.CloseConnections(Databases.AppData);
