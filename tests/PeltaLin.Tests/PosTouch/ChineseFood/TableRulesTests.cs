@@ -6,7 +6,9 @@ using Xunit;
 namespace PeltaLin.Tests.PosTouch.ChineseFood
 {
     using global::PosTouch.ViewModels.ChineseFoodPage;
+    using global::PosTouch.ViewModels.ChineseFoodPage.AreaManager;
     using global::PosTouch.ViewModels.ChineseFoodPage.SelfOrder;
+    using PeltaLin.Domain.Repositories;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Infrastructure;
@@ -35,6 +37,8 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
                 connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER, seatingMinFeeLimit NUMERIC)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType, seatingMinFeeLimit) VALUES(21, 1, 'VIP1', 1, 0, 300), (22, 1, 'A1', 1, 0, NULL)");
             }
+            // the system settings are kept in the same posDB, through the Sqlite helper
+            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()
@@ -89,6 +93,39 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
             Assert.True(SelfServiceOrderInteractionPolicy.ShouldShowFailure(SelfServiceOrderEntry.Client));
             Assert.False(SelfServiceOrderInteractionPolicy.ShouldShowFailure(SelfServiceOrderEntry.Auto));
             Assert.Equal("自动重试", SelfServiceOrderInteractionPolicy.GetEntryName(SelfServiceOrderEntry.Auto));
+        }
+
+        [Fact]
+        public void A_table_opens_at_once_only_when_the_till_does_not_ask_for_the_station()
+        {
+            // the till's system settings, as AreaTableManager reads them when a table is opened
+            var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
+            settings.Set(SystemSettingKey.CustomTableMakeOrderAsFastFood, "0");
+            settings.Set(SystemSettingKey.IsMustChooseStation, "0");
+            settings.Set(SystemSettingKey.OpenTableWithoutChooseStation, "0");
+            Assert.False(AreaTableManager.CheckOpenTableWithoutChooseStation()); // the open-table form is shown
+            settings.Set(SystemSettingKey.OpenTableWithoutChooseStation, "1");
+            Assert.True(AreaTableManager.CheckOpenTableWithoutChooseStation());
+            settings.Set(SystemSettingKey.IsMustChooseStation, "1");
+            Assert.False(AreaTableManager.CheckOpenTableWithoutChooseStation());
+            settings.Set(SystemSettingKey.CustomTableMakeOrderAsFastFood, "1"); // fast-food ordering wins
+            Assert.True(AreaTableManager.CheckOpenTableWithoutChooseStation());
+        }
+
+        [Fact]
+        public void Dish_options_sent_to_the_host_and_back_keep_their_quantity_and_fixed_price()
+        {
+            var options = new System.Collections.Generic.List<ProductAttribute>
+            {
+                new ProductAttribute { uid = 7, attributeGroup = "Spice", attributeName = "Hot", attributeValue = "2", quantity = 2m, fixedPrice = 1, minSellQuantity = 1 }
+            };
+            var host = ChineseFoodOrderDataTransferBase.GetAttributes(options);
+            Assert.Equal(2m, host[0].quantity);
+            var back = ChineseFoodOrderDataTransferBase.GetAttributes(host);
+            Assert.Equal("Hot", back[0].attributeName);
+            Assert.Equal(1, back[0].fixedPrice);
+            Assert.Equal(1, back[0].minSellQuantity);
+            Assert.Null(ChineseFoodOrderDataTransferBase.GetAttributes(new System.Collections.Generic.List<ProductAttribute>()));
         }
     }
 }

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data;
+using PendingOrderItem = PeltaLin.HostExtension.Objects.PendingOrderItem;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -195,7 +196,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     GuiderJobNumber = guider.JobNumber,
                     GuiderUid = guider.UId,
                     GuiderName = guider.Name,
-                    GuiderType = guider.IsDesignated ? SaleGuiderType.Designated : SaleGuiderType.Auto
+                    GuiderType = guider.IsDesignated ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM
                 };
                 saleGuiders.Add(saleGuider);
             }

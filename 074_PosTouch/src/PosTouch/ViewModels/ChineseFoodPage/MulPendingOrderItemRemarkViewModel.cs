@@ -6,7 +6,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Core;
 using PosTouch.Views;
-using Constants = PosTouch.Common.Constants;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

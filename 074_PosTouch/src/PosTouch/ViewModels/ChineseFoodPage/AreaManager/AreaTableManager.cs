@@ -18,11 +18,11 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
             {
                 return true;
             }
-            else if (systemSettingRepository.EqualsValue(SystemSettingKey.Get_PopupSeatTableMgrUiyn, "0", "0"))
+            else if (systemSettingRepository.EqualsValue(SystemSettingKey.OpenTableWithoutChooseStation, "0", "0"))
             {
                 return false;
             }
-            else if(systemSettingRepository.EqualsValue(SystemSettingKey.Get_PopupSeatTableMgrUiyn_KaiSuo, "1", "0"))
+            else if(systemSettingRepository.EqualsValue(SystemSettingKey.IsMustChooseStation, "1", "0"))
             {
                 return false;
             }

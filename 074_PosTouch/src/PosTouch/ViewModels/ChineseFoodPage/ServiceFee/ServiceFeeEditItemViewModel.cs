@@ -10,7 +10,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.ServiceFee
         /// </summary>
         private decimal _amount;
         #region 构造函数
-        public ServiceFeeEditItemViewModel(ServiceFeeEditViewModel editViewModel, ServiceFeeInfo serviceFeeInfo)
+        public ServiceFeeEditItemViewModel(ServiceFeeEditViewModel editViewModel, PeltaLin.Domain.Objects.ServiceFeeInfo serviceFeeInfo)
         {
             // Must be assigned before the Amount setter runs, since the setter calls back into the
             // parent.

@@ -22,12 +22,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage.ServiceFee
         /// <summary>
         /// 构造函数
         /// </summary>
-        public ServiceFeeEditViewModel(IEnumerable<ServiceFeeInfo> serviceFeeInfos)
+        public ServiceFeeEditViewModel(IEnumerable<PeltaLin.Domain.Objects.ServiceFeeInfo> serviceFeeInfos)
         {
             List<ServiceFeeEditItemViewModel> list = new List<ServiceFeeEditItemViewModel>();
             // Uid 9999 marks the total row; a real fee with that uid would be treated as the
             // total.
-            var uiTotalItem = new ServiceFeeEditItemViewModel(this, new ServiceFeeInfo()
+            var uiTotalItem = new ServiceFeeEditItemViewModel(this, new PeltaLin.Domain.Objects.ServiceFeeInfo()
             {
                 ServiceFeeUid = 9999,
                 ServiceFeeName = PeltaLin.LocalizeExtensions.Localize("总服务费"),
@@ -130,7 +130,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.ServiceFee
             }
         }
 
-        public List<ServiceFeeInfo> Result { get; set; }
+        public List<PeltaLin.Domain.Objects.ServiceFeeInfo> Result { get; set; }
 
         /// <summary>
         /// Leaves Result null when there are no items; otherwise it holds every fee except the
@@ -142,13 +142,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage.ServiceFee
             {
                 return;
             }
-            Result = new List<ServiceFeeInfo>();
+            Result = new List<PeltaLin.Domain.Objects.ServiceFeeInfo>();
 
             foreach (var item in Items)
             {
                 if (item.Uid != 9999)
                 {
-                    ServiceFeeInfo sfInfo = new ServiceFeeInfo();
+                    PeltaLin.Domain.Objects.ServiceFeeInfo sfInfo = new PeltaLin.Domain.Objects.ServiceFeeInfo();
                     sfInfo.ServiceFeeUid = item.Uid;
                     sfInfo.ServiceFeeName = item.Name;
                     sfInfo.ServiceFee = item.Amount;

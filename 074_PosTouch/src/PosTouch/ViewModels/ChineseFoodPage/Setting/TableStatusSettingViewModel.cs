@@ -251,23 +251,23 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Setting
             switch (statusType)
             {
                 case TableStatusType.All:
-                    return PeltaLin.Domain.Objects.TableInStatus.All;
+                    return PeltaLin.Domain.Objects.TableInStatus.AllStatus;
                 case TableStatusType.Idle:
-                    return PeltaLin.Domain.Objects.TableInStatus.Idle;
+                    return PeltaLin.Domain.Objects.TableInStatus.Normal;
                 case TableStatusType.Opened:
-                    return PeltaLin.Domain.Objects.TableInStatus.Opened;
+                    return PeltaLin.Domain.Objects.TableInStatus.Ordered;
                 case TableStatusType.Ordered:
                     return PeltaLin.Domain.Objects.TableInStatus.Ordered;
                 case TableStatusType.PreSettled:
-                    return PeltaLin.Domain.Objects.TableInStatus.PreSettled;
+                    return PeltaLin.Domain.Objects.TableInStatus.PreOrderTicketPrinted;
                 case TableStatusType.ToBePaid:
-                    return PeltaLin.Domain.Objects.TableInStatus.ToBePaid;
+                    return PeltaLin.Domain.Objects.TableInStatus.Ordered;
                 case TableStatusType.ToBeCleared:
                     return PeltaLin.Domain.Objects.TableInStatus.ToBeCleared;
                 case TableStatusType.SelfService:
-                    return PeltaLin.Domain.Objects.TableInStatus.SelfService;
+                    return PeltaLin.Domain.Objects.TableInStatus.SelfOrder;
                 default:
-                    return PeltaLin.Domain.Objects.TableInStatus.All;
+                    return PeltaLin.Domain.Objects.TableInStatus.AllStatus;
             }
         }
 

@@ -3,7 +3,6 @@ using PeltaLin.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using PosTouch.ViewModels.ChineseFoodPage.OrderDetail;
 
 namespace PosTouch.Views.ChildViews.ChineseFoodPage.OrderDetail
 {

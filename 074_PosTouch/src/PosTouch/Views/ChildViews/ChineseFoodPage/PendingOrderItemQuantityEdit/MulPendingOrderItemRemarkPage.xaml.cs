@@ -22,7 +22,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage.PendingOrderItemQuantityEdit
             this.DataContext = tempViewModel;
             // The print checkbox is shown only for return-food reasons and is collapsed for every
             // other reason type.
-            if (tempViewModel.UserOperationReasonType == UserOperationReasonType.ReturnFood)
+            if (tempViewModel.UserOperationReasonType == UserOperationReasonType.Refund)
             {
                 cbPrint.Visibility = Visibility.Visible;
             }
@@ -47,7 +47,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage.PendingOrderItemQuantityEdit
             if (dc != null)
             {
                 IUserConfigRepository irp = ObjectsContainer.GetObject<IUserConfigRepository>();
-                bool isMustInput = irp.EqualsValue(UserConfigKeys.退菜原因是否必填, "1");
+                bool isMustInput = irp.EqualsValue(UserConfigKeys.ReturnBackItemReasonRequired, "1");
                 // string.IsNullOrEmpty counts a remark made only of spaces as filled.
                 if (isMustInput && string.IsNullOrEmpty(dc.Remark))
                 {
