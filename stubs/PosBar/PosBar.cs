@@ -19,7 +19,9 @@ namespace PosBar
         UpToDown,
         ByDiagonal,
         Hollow,
-        ForeColor
+        ForeColor,
+        CrossingOne,
+        CrossingTwo,
     }
 
     public enum TextDirections
@@ -31,7 +33,30 @@ namespace PosBar
         Bottom,
         Vertical,
         TopToBottom,
-        NorthEast
+        NorthEast,
+        VerticalReversal,
+        SingleLine,
+    }
+
+    /// <summary>The internal state bits of a control that virtual controls set directly.</summary>
+    public enum ControlState
+    {
+        Visible = 2,
+    }
+
+    /// <summary>The mouse's action on a button being drawn.</summary>
+    public enum MouseAction
+    {
+        None,
+        Down,
+        Up,
+        Push,
+    }
+
+    /// <summary>The library's settings: the scale images are drawn at (empty: their own size).</summary>
+    public static class BarConfig
+    {
+        public static SizeF Scale { get; set; } = SizeF.Empty;
     }
 
     public enum ShowTextWiths
@@ -95,7 +120,7 @@ namespace PosBar
         public Image Image { get; set; }
         public bool IsInnerBorder { get; set; }
         public Point MaxImageSize { get; set; }
-        public ShowTextWiths ShowTextWith { get; set; }
+        public int ShowTextWith { get; set; }
     }
 
     public class PanelX : Panel
@@ -115,7 +140,7 @@ namespace PosBar
         public Point MaxImageSize { get; set; }
         public int Opacity { get; set; }
         public int Radius { get; set; }
-        public ShowTextWiths ShowTextWith { get; set; }
+        public int ShowTextWith { get; set; }
         public ContentAlignment TextAlign { get; set; }
 
         public override string Text
@@ -135,6 +160,13 @@ namespace PosBar
 
     public class Repeater : PanelX
     {
+        /// <summary>Sets one of the control's internal state bits (such as Visible) without its side effects.</summary>
+        protected void SetControlState(ControlState state, bool value)
+        {
+            typeof(Control).GetMethod("SetState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(this, new object[] { (int)state, value });
+        }
+
         public object BaseItem { get; set; }
         public object DataSource { get; set; }
         public bool IsMouseChangeFace { get; set; }
@@ -144,6 +176,7 @@ namespace PosBar
 
     public class RepeaterItem : PanelX
     {
+        public bool GradientBorder { get; set; }
         public long Flag { get; set; }
         public int ImageOffset { get; set; }
         public int Lx { get; set; }
@@ -163,6 +196,10 @@ namespace PosBar
         public GradualMethod GradualAlign { get; set; }
         public bool Gradualed { get; set; }
         public int HalfFaceWidth { get; set; }
+        public bool HalfFace { get; set; }
+        public Color HalfFaceColor { get; set; }
+        public bool KeepClick { get; set; }
+        public bool AutoTelescopic { get; set; }
         public Color HeadLineColor { get; set; }
         public bool HeadLined { get; set; }
         public Image Image { get; set; }

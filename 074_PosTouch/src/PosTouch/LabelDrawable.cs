@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using PosTouch.Controls;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Text;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using PosTouch.Controls;
 using PosBar;
 using System.Reflection;
 using System.Drawing.Imaging;
