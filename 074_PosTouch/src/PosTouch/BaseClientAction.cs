@@ -1,11 +1,9 @@
 using System;
 using PeltaLin;
-using PeltaLin.Domain.Objects.Interface;
 using PeltaLin.HostExtension.DataServices.Client;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Synchronize;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Services;
@@ -17,8 +15,6 @@ using PeltaLin.Core.Platform;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Entity;
-using PeltaLin.Domain.Objects.Enum;
 using PeltaLin.Infrastructure.TraceLog.Models;
 using PeltaLin.Infrastructure.TraceLog.Services;
 

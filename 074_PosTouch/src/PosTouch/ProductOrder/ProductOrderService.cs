@@ -2,7 +2,6 @@ using log4net;
 using Newtonsoft.Json;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PosTouch.PaymentManage;
 using PosTouch.ProductOrder;
 using PosTouch.Properties;
 using System;

@@ -4,18 +4,12 @@ using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Domain.Objects.Requests;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Persistence.Repositories;
-using PeltaLin.Persistence.Services;
-using peltaLin.Infrastructure.Objects;
-using PeltaLin.Domain.Objects.Requests.pos.v1;
 using log4net.Repository.Hierarchy;
 using log4net;
-using PeltaLin.Domain.Objects.CustomerManageSysObjects;
 
 namespace PosTouch._BLL
 {
