@@ -38,7 +38,7 @@ namespace PosTouch
             {
                 // A null result is read as failure; the offline row is only deleted when the
                 // unpack returns a DTO, so failed rows stay for the next upload.
-                CaseItemProductDto batchNoCaseItemProductDto = CaseProductItemForRetailManager.UnPackByNeedStock(
+                var batchNoCaseItemProductDto = CaseProductItemForRetailManager.UnPackByNeedStock(
                         offline.CaseProductItemRuleUId,
                         offline.CaseItemProductUid,
                         offline.AtLeastNeedCaseItemProductStock, 

@@ -363,5 +363,68 @@ namespace PosTouch.DAL
                 LoggerFactory.GetLogger().ErrorAsync("获取组成商品失败：" + ex.ToString());
             }
         }
+
+        /// <summary>The product's stock in the till (0 when it has none).</summary>
+        public static decimal GetProductStock(long productUid)
+        {
+            using (var reader = DBHelper.GetReader("SELECT stock FROM product WHERE uId = @uid", new SQLiteParameter("@uid", productUid)))
+            {
+                return reader.Read() && reader[0] != DBNull.Value ? Convert.ToDecimal(reader[0]) : decimal.Zero;
+            }
+        }
+
+        /// <summary>Sets the stock of each product given (the case product unpacking's new stocks).</summary>
+        public static bool ModifyStockByProductId(Dictionary<long, decimal> stocks)
+        {
+            if (stocks == null)
+            {
+                return false;
+            }
+            foreach (var stock in stocks)
+            {
+                DBHelper.ExecuteCommand("UPDATE product SET stock = @stock WHERE uId = @uid",
+                    new SQLiteParameter("@stock", stock.Value), new SQLiteParameter("@uid", stock.Key));
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the stock (and the buy price, when the server gave one) of each product the store server
+        /// returned after unpacking a case product.
+        /// </summary>
+        internal static bool ModifyStockByProductId(List<ProductStock> stocks)
+        {
+            if (stocks == null)
+            {
+                return false;
+            }
+            foreach (var stock in stocks)
+            {
+                if (stock.buyPrice.HasValue)
+                {
+                    DBHelper.ExecuteCommand("UPDATE product SET stock = @stock, buyPrice = @buyPrice WHERE uId = @uid",
+                        new SQLiteParameter("@stock", stock.stock), new SQLiteParameter("@buyPrice", stock.buyPrice.Value), new SQLiteParameter("@uid", stock.productUid));
+                }
+                else
+                {
+                    DBHelper.ExecuteCommand("UPDATE product SET stock = @stock WHERE uId = @uid",
+                        new SQLiteParameter("@stock", stock.stock), new SQLiteParameter("@uid", stock.productUid));
+                }
+            }
+            return true;
+        }
+
+        /// <summary>Removes the product from the till (the store deleted it).</summary>
+        public static bool DeleteProductByUId(long productUid)
+        {
+            return DBHelper.ExecuteCommand("DELETE FROM product WHERE uId = @uid", new SQLiteParameter("@uid", productUid)) > 0;
+        }
+
+        /// <summary>Enables (1) or disables (0) the product in the till.</summary>
+        public static bool ModifyEnableByProductUId(long productUid, int enable)
+        {
+            return DBHelper.ExecuteCommand("UPDATE product SET enable = @enable WHERE uId = @uid",
+                new SQLiteParameter("@enable", enable), new SQLiteParameter("@uid", productUid)) > 0;
+        }
     }
 }
