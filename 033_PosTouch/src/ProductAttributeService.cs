@@ -4,6 +4,7 @@ using System.Linq;
 using System.Data.SQLite;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
+using PosTouch.DAL;
 
 namespace PosTouch
 {
