@@ -35,7 +35,7 @@ namespace PeltaLin.Domain.Objects
     /// One discard record with its items.
     /// </summary>
     [Serializable]
-    public class DiscardInventoryVo
+    public partial class DiscardInventoryVo
     {
         /// <summary>
         /// Record id.

@@ -8,7 +8,7 @@ namespace PosTouch.Views
     /// </summary>
     public interface IViewLocator
     {
-        IPage CurrentPage { get; }
+        IPage CurrentPage { get; set; }
 
         Form GoWithForm(IWinFormPage page);
 

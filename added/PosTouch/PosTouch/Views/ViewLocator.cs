@@ -12,9 +12,20 @@ namespace PosTouch.Views
     {
         private readonly Stack<IPage> pages = new Stack<IPage>();
 
+        /// <summary>
+        /// The page a going page named as current while it went (StockTemplatePage: its window
+        /// opens beside the pages and leaves the page before it current).
+        /// </summary>
+        private IPage keptCurrentPage;
+
+        /// <summary>
+        /// The top page. Set while a page goes (in its GoPage), it keeps the page given current:
+        /// the going page's window opens but the page is not put on top of the others.
+        /// </summary>
         public IPage CurrentPage
         {
             get { return pages.Count == 0 ? null : pages.Peek(); }
+            set { keptCurrentPage = value; }
         }
 
         public Form GoWithForm(IWinFormPage page)
@@ -31,10 +42,12 @@ namespace PosTouch.Views
 
         private void Go(IPage page)
         {
-            if (page.GoPage(this, pages))
+            keptCurrentPage = null;
+            if (page.GoPage(this, pages) && (keptCurrentPage == null || keptCurrentPage == page))
             {
                 pages.Push(page);
             }
+            keptCurrentPage = null;
         }
 
         public void Back()

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Domain.Response;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
@@ -52,7 +51,7 @@ namespace PosTouch.ViewModels.Stock
                 // Only receive sheets in state "0" count as open.
                 if (chainStoreRepo.GetChainStoreReceiveSheetCountForState("0") > 0)
                 {
-                    result.Add(StocktakingPendingDocumentType.ChainStoreAcceptance);
+                    result.Add(StocktakingPendingDocumentType.Acceptance);
                 }
             }
             catch (Exception ex)

@@ -54,7 +54,7 @@ namespace PosTouch.Views.Pages
         /// Restores the locator's current page after base navigation, so opening this window leaves
         /// the page that was current before it as the current page.
         /// </summary>
-        public override bool GoPage(IViewLocator viewLocator, Stack<PeltaLin.Domain.IPage> pages)
+        public override bool GoPage(IViewLocator viewLocator, Stack<IPage> pages)
         {
             IPage page = viewLocator.CurrentPage;
             bool result = base.GoPage(viewLocator, pages);

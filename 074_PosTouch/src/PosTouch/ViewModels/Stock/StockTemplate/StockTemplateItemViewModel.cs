@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.Dialogs;
-using PosTouch.PosTouchView;
 using PeltaLin.Core;
 using PosTouch.Views;
 

@@ -6,10 +6,8 @@ using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.Domain;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.Framework;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
-using PeltaLin.UIKit.TaskTimeout;
+using static PeltaLin.UIKit.Extensions;
 using PosTouch.ViewModels;
 
 namespace PosTouch.Views.ChildViews.Stocktaking
