@@ -32,7 +32,7 @@ namespace PosTouch
     }
 
     [Serializable()]
-    class DiscardInventoryItem
+    partial class DiscardInventoryItem
     {
         public System.Int64 productUid { get; set; }
 

@@ -1,3 +1,4 @@
+using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
 using System;
 using System.Collections.Generic;

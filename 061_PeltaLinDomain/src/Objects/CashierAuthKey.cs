@@ -396,5 +396,11 @@ namespace PeltaLin.Domain.Objects
         ChangePromotionComboGroupProductPermission = 2700000000000000201,
         GroupItemReplace = 2700000000000000202,
         // Permissions the payment module checks.
+
+        // Members the PosTouch product screens name (the discard history print, the brother-store stock).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("结账权限")]
+        CloseAccount = 3800000000000000001,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
+        QueryStockInBrotherStore = 3800000000000000002,
     }
 }

@@ -31,7 +31,7 @@ namespace PosTouch.ViewModels.DiscardInventory
                 var categories = CategoryManager.GetAllCategories();
                 var productUnits = ObjectsContainer.GetObject<IProductUnitRepository>().GetAllProductUnits()?.ToList();
                 // 到这里只是为了用ProductName，不要返回多余的东西进来。
-                var allProducts = ProductManager.GetProductByUIds(discardInventoryVo.items.Select(T => T.productUid.ToString())?.ToList(), "");
+                var allProducts = ProductManager.GetProductByUIds(discardInventoryVo.items.Select(T => T.productUid.ToString())?.ToList());
                 List<DiscardInventoryHistoryProductItemViewModel> temp = new List<DiscardInventoryHistoryProductItemViewModel>();
                 int count = 1;
                 TotalQuantity = 0;

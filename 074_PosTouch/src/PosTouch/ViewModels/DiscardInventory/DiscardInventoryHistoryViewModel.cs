@@ -14,7 +14,6 @@ using PosTouch.P;
 using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.ViewModels.Auth;
-using AppCore = PosTouch.Core.AppCore;
 
 namespace PosTouch.ViewModels.DiscardInventory
 {
@@ -81,7 +80,7 @@ namespace PosTouch.ViewModels.DiscardInventory
                     }
 
                     //增加打印报损记录；
-                    var printContext = StringHelper.PushCenter(string.Format("{0}", SecurityContext.Account.Company + Localize("商品报损")), GlobalProperty.TicketPrintSize);
+                    var printContext = StringHelper.PushCenter(string.Format("{0}", SecurityContext.Account.Company + LocalizeExtensions.Localize("商品报损")), GlobalProperty.TicketPrintSize);
 
                     var reportTemp = DiscardTemp.Current;
                     // The template is cleared before new values are set, so rows from an earlier
@@ -94,7 +93,7 @@ namespace PosTouch.ViewModels.DiscardInventory
                         Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.CloseAccount, false)));
                     AppPrinter.getAppPrinter().AddTicketItem(printContext, reportTemp);
 
-                    AppMessageBox.Show(Localize("打印成功！"));
+                    AppMessageBox.Show(LocalizeExtensions.Localize("打印成功！"));
 
                 });
             }
@@ -108,7 +107,7 @@ namespace PosTouch.ViewModels.DiscardInventory
                 // Starts as an empty response, so InitData gets a non-null object; null or empty
                 // data shows no rows.
                 QueryDiscardInventoriesResponseModel historyModel = new QueryDiscardInventoriesResponseModel();
-                WaitingWorkerThread.Lock(Localize("报损记录查询"), Localize("正在查询报损记录，请稍后..."), () =>
+                WaitingWorkerThread.Lock(LocalizeExtensions.Localize("报损记录查询"), LocalizeExtensions.Localize("正在查询报损记录，请稍后..."), () =>
                 {
                     var discardInventoryServices = ObjectsContainer.GetObject<IDiscardInventoryServices>(false);
                     // Covers the 90 days up to now, for example from 1 March back to 1 December.
@@ -127,7 +126,7 @@ namespace PosTouch.ViewModels.DiscardInventory
         {
             using (DBThreadConnection.GetThreadConnection())
             {
-                var discardReason = DiscardInventoryManager.GetDiscardReason();
+                var discardReason = DAL.DiscardInventoryService.GetDiscardReason();
                 List<DiscardReason> discardReasonCache = new List<DiscardReason>();
 
                 // A null reason list makes this test false, the same as an empty one.
@@ -158,7 +157,7 @@ namespace PosTouch.ViewModels.DiscardInventory
                     List<DiscardInventoryHistoryItemViewModel> discardInventoryHistoryItemViewModels =
                         new List<DiscardInventoryHistoryItemViewModel>();
                     var commonAttributeForDiscardPriceType =
-                        ProductCommonAttributeManager.GetCommonAttributeForDiscardPriceType();
+                        DAL.ProductCommonAttributeService.GetCommonAttributeForDiscardPriceType();
                     foreach (var discardInventory in historyModel.data)
                     {
                         discardInventoryHistoryItemViewModels.Add(
@@ -193,10 +192,10 @@ namespace PosTouch.ViewModels.DiscardInventory
         /// Maps one product row to a print line. BelongProduct and DiscardInventoryItem must not be
         /// null.
         /// </summary>
-        internal CurrentAppCache.V_DiscardInventoryItem GetDiscardInventoryItem(
+        internal V_DiscardInventoryItem GetDiscardInventoryItem(
             DiscardInventoryHistoryProductItemViewModel item)
         {
-            CurrentAppCache.V_DiscardInventoryItem productItem = new CurrentAppCache.V_DiscardInventoryItem()
+            V_DiscardInventoryItem productItem = new V_DiscardInventoryItem()
             {
                 Barcode = item.BelongProduct.barcode,
                 Name = item.ProductName,

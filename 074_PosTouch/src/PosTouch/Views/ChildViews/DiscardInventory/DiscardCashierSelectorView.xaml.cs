@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using PosTouch.ViewModels.DiscardInventory;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit;
+using PeltaLin.UIKit.Util;
 
 namespace PosTouch.Views.ChildViews.DiscardInventory
 {
