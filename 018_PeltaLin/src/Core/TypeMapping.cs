@@ -81,6 +81,8 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IPromotionComboRepository, PromotionComboRepository>();
             ObjectsContainer.Map<ICouponServices, CouponServices>();
             ObjectsContainer.Map<ITicketServices, TicketServices>();
+            ObjectsContainer.Map<ITicketRepository, TicketRepository>();
+            ObjectsContainer.Map<ITicketPaymentRepository, TicketPaymentRepository>();
             ObjectsContainer.Map<IShoppingCardRuleRepository, ShoppingCardRuleRepository>();
             ObjectsContainer.Map<IShoppingCardServices, PeltaLin.PaymentModule.Implementations.ShoppingCardServices>();
             ObjectsContainer.Map<IShoppingCardRepository, ShoppingCardRepository>();

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PeltaLin.Domain.Services.Implementations
 {
@@ -56,9 +57,71 @@ namespace PeltaLin.Domain.Services.Implementations
             return false;
         }
 
+        /// <summary>
+        /// A ticket the server returns (the ticket module pulls a return ticket after a refund) as
+        /// the till's ticket with its lines and payments, the counterpart of ConvertTicketToRequest;
+        /// it is uploaded already (sent state 0) and complete. Lines the server gives no id get a
+        /// new one.
+        /// </summary>
         public Ticket ConvertRequestToTicket(TicketAddRequestModel.Ticket ticketModel, out List<TicketItem> ticketItems, out List<TicketPayment> ticketPayments)
         {
-            throw new NotSupportedException("TicketAddRequestModel.Ticket holds no ticket fields, items or payments to convert");
+            ticketItems = null;
+            ticketPayments = null;
+            if (ticketModel == null)
+            {
+                return null;
+            }
+            var ticketUid = ticketModel.uid;
+            ticketItems = (ticketModel.ticketItems ?? new List<TicketAddRequestModel.TicketItem>()).Select(o => new TicketItem
+            {
+                UId = o.ID != 0 ? o.ID : PeltaLin.Infrastructure.Data.UIdGenerator.CreateNew(),
+                TicketUId = ticketUid,
+                ProductUId = o.productUid,
+                Name = o.name,
+                SellPrice = o.sellPrice,
+                Discount = o.discount,
+                Quantity = o.quantity,
+                TotalAmount = o.totalAmount,
+                Remark = o.remark?.remark,
+                batchNO = o.batchNo,
+                batchCosts = o.batchCosts,
+                saleGuiderList = o.saleGuiderList,
+                PackageUid = o.PackageUid,
+                SellPriceWithoutTax = o.SellPriceWithoutTax,
+                TaxFee = o.TaxFee,
+                discountDetails = o.discountDetails,
+                tagWeighLogSns = o.tagWeighLogSns,
+                ticketItemNextConsumptionReminder = o.ticketItemNextConsumptionReminder,
+            }).ToList();
+            ticketPayments = (ticketModel.ticketpayments ?? new List<TicketAddRequestModel.TicketPayment>()).Select(o => new TicketPayment
+            {
+                UId = PeltaLin.Infrastructure.Data.UIdGenerator.CreateNew(),
+                TicketUId = ticketUid,
+                PayMethodCode = o.payMethodCode,
+                PayMethod = o.payMethod,
+                Amount = o.amount,
+            }).ToList();
+            return new Ticket
+            {
+                UId = ticketUid,
+                UserId = ticketModel.userId ?? 0,
+                Sn = ticketModel.sn,
+                Datetime = ticketModel.datetime,
+                CashierId = ticketModel.cashierUid,
+                TotalAmount = ticketModel.totalAmount,
+                Discount = ticketModel.discount,
+                TaxFee = ticketModel.taxFee,
+                ServiceFee = ticketModel.serviceFee,
+                CustomerPoint = ticketModel.customerPoint,
+                Remark = ticketModel.remark,
+                WebOrderNO = ticketModel.webOrderNo,
+                Refund = ticketModel.refund,
+                Reversed = ticketModel.reversed,
+                saleGuiderList = ticketModel.saleGuiderList,
+                discountDetails = ticketModel.discountDetails,
+                IsComplete = 1,
+                SentState = 0,
+            };
         }
 
         public bool ReverseValidateTicket(Ticket ticket, out string msg)
