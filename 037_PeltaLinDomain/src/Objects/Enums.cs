@@ -1872,7 +1872,7 @@ namespace PeltaLin.Domain.Objects
         SERVICE_FEE_DELETED = 858,
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
-        IsProductForTotalAmount = 861,
+        IsProductForTotalAmount = 35000,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1922,10 +1922,6 @@ namespace PeltaLin.Domain.Objects
         /// 开启剪切板识别
         /// </summary>
         开启剪切板识别 = 41008,
-        /// <summary>
-        /// 厨打总控打印机地址
-        /// </summary>
-        KitchenSummaryPrinter = 41009,
         /// <summary>
         /// 收银标签模板（标签模板Uid）
         /// </summary>
@@ -1984,6 +1980,22 @@ namespace PeltaLin.Domain.Objects
         // Members the bank terminal router (033 UnionPay/CallGmc) names, used by the ticket module's device refunds.
         UnionPayOperIDCode = 27024,
         UnionPaySerialCode = 27025,
+        /// <summary>
+        /// 本机作为主机（"1" 是）
+        /// </summary>
+        HostFlag = 41016,
+        /// <summary>
+        /// 主机服务同步模式
+        /// </summary>
+        StartHostFlag = 41017,
+        /// <summary>
+        /// 主机当前联网状态
+        /// </summary>
+        CurrentConnectedState = 41018,
+        /// <summary>
+        /// 门店使用跨店KDS（"1" 是）
+        /// </summary>
+        StoreUseCrossStoreKds = 41019,
         /// <summary>
         /// 本机是否接收协助点单（"1" 是）
         /// </summary>
@@ -2064,6 +2076,10 @@ namespace PeltaLin.Domain.Objects
         ProductProductionIsPrintPriceTag = 31042,
         RecipeMakeEnableVirtualKeyboard = 31043,
         ProductLabelIsPrintPreview = 31044,
+        LklOnlineRegisterLoginLastDateTime = 34026,
+        EnableSupplierArriveTime = 34027,
+
+
     }
 
     /// <summary> 餐桌状态枚举

@@ -6,6 +6,10 @@ namespace PeltaLin.Domain.Objects
     public enum IndustryVersion
     {
         /// <summary>
+        /// 珠宝（跨店KDS）
+        /// </summary>
+        Jewellery = 41001,
+        /// <summary>
         /// All and Initializing are negative so they never clash with a real edition; only values
         /// from 0 up carry a display description.
         /// </summary>
@@ -121,9 +125,6 @@ namespace PeltaLin.Domain.Objects
         OrnamentalGardener = 67,
 
         // Versions the payment module names.
-        Clothing=Apparel,
-        Cafe=Coffee,
-        Retails=Retail,
         AdvancedRestaurant=101,
         CateringCMS=102,
         FlowerShop=103,
@@ -157,6 +158,12 @@ namespace PeltaLin.Domain.Objects
 
         // Members the ticket module (063) names.
         VersionDiscount = 114,
+        // Versions the scale tool (071) names.
+        Scale = 115,
+        餐百便利 = 116,
+        General = 34011,
+        Version1 = 34012,
+
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

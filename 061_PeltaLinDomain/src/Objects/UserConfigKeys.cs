@@ -11,6 +11,10 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     OnlyPrintBondedProduct = 41001,
     /// <summary>
+    /// 离线连接模式
+    /// </summary>
+    OfflineConnMode = 41002,
+    /// <summary>
     /// Values are not in numeric order and run from the low hundreds up past 20000, so a new
     /// member's number must be checked against every existing one by hand.
     /// </summary>
@@ -393,5 +397,14 @@ namespace PeltaLin.Domain.Objects
         CashAddProductIsCategoryHide,
         CashAllowAddProduct,
         // Members the ticket module (063) names.
+        // Members the scale tool (071) names.
+        ScaleTool_HasToGenerateBarcode = 36003,
+        ScaleTool_BarcodeType = 36004,
+        BlockTransferWithNoStock = 34012,
+        DisassemblyPackage = 34013,
+        ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
+        IsAllowBuyShoppingCard = 34015,
+        // Members the ticket module (063) names.
+        // Members the scale tool (071) names.
     }
 }
