@@ -62,5 +62,6 @@ namespace PeltaLin.Domain.Events {
         /// 打开用户打印设置
         /// </summary>
         OpenUserPrintSettings,
+        工控变更 = 34001,
     }
 }

@@ -57,6 +57,8 @@ namespace PosTouch
                 return;
             }
 
+            // the industrial PC's basket reader: its change refreshes the selling screen's RFID basket
+            Config.RegiterIndustryProxy.Map();
             var mainForm = OpenSellingScreen();
             mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
             Application.Run(mainForm);

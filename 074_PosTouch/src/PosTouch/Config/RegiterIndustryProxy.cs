@@ -1,11 +1,7 @@
-using PeltaLin.Domain.Entities;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Print;
-using PeltaLin.Domain.Objects.QRPay;
 using PeltaLin.Infrastructure;
-using PeltaLin.Logger;
-using PosTouch.ViewModels.Set;
 using System.Transactions;
 using System.Windows;
 using System.Windows.Controls;
