@@ -1873,6 +1873,8 @@ namespace PeltaLin.Domain.Objects
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
         IsProductForTotalAmount = 35000,
+        // Whether the till reads prepaid cards with an IC card reader (074 PrePaidCardBuyViewModel).
+        UseIcCard = 35001,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1976,6 +1978,10 @@ namespace PeltaLin.Domain.Objects
         CustomCouponValueCalculationSystemSetting = 27201,
         OffOptionPlaceOrder = 27202,
         POS_KEYBOARD_ENABLE = 27203,
+
+        // Members the bank terminal router (033 UnionPay/CallGmc) names, used by the ticket module's device refunds.
+        UnionPayOperIDCode = 27024,
+        UnionPaySerialCode = 27025,
         /// <summary>
         /// 本机作为主机（"1" 是）
         /// </summary>
@@ -2035,36 +2041,34 @@ namespace PeltaLin.Domain.Objects
         DiscountCodeSelectedTemplateUid = 31031,
         DEFAULT_TEMPLATE_ID = 31032,
         CS_ChangeTabelPrintDetail = 34001,
-        CancelDishPrintKitchenDetail = 34002,
-        ChangeTablePrintKitchenDetail = 34003,
-        DisableUsbPrintUseTicketPrintDev = 34004,
-        DrivePrintName = 34005,
-        KitchenPrintToTicketPrintDev = 34006,
-        PrintKitTicketFilePath = 34007,
-        PrintModeEnum = 34008,
-        RushDishPrintKitchenDetail = 34009,
-        SelectCloutPrintJson = 34010,
-        DefaultWechat = 34011,
-        DefaultAlipay = 34012,
-        Scan_Member_Popup_info = 34013,
-        LimitedEnableStopForPaying = 34014,
-        CloudPayment = 34015,
-        BarcodeScanPayment = 34016,
-        AlipayAndWechatSoundPopup = 34017,
-        GroupNumber = 34018,
-        PrintTemplateStyleSetting = 34019,
-        IsGeadPrint = 34020,
-        OpenPrintCustomDataDisplay = 34021,
-        IsCloudPrintTicketSwitch = 34022,
-        BackHomeCloudPrintTickPrintDevice = 34023,
-        MScan = 34024,
-        AddProductAndPop = 34025,
-        LklOnlineRegisterLoginLastDateTime = 34026,
-        EnableSupplierArriveTime = 34027,
+        CancelDishPrintKitchenDetail,
+        ChangeTablePrintKitchenDetail,
+        DisableUsbPrintUseTicketPrintDev,
+        DrivePrintName,
+        KitchenPrintToTicketPrintDev,
+        PrintKitTicketFilePath,
+        PrintModeEnum,
+        RushDishPrintKitchenDetail,
+        SelectCloutPrintJson,
+        DefaultWechat,
+        DefaultAlipay,
+        Scan_Member_Popup_info,
+        LimitedEnableStopForPaying,
+        CloudPayment,
+        BarcodeScanPayment,
+        AlipayAndWechatSoundPopup,
+        GroupNumber,
+        PrintTemplateStyleSetting,
+        IsGeadPrint,
+        OpenPrintCustomDataDisplay,
+        IsCloudPrintTicketSwitch,
+        BackHomeCloudPrintTickPrintDevice,
         CashierHasCardIdSearch = 33017,
         CanCheckMemberCodeOnlyByCard = 33018,
         CardServerLoopReading = 33019,
         当小票打印为空时不打印会员卡号 = 33020,
+        MScan,
+        AddProductAndPop,
 
         // Members the ticket module (063) names.
 
@@ -2074,6 +2078,10 @@ namespace PeltaLin.Domain.Objects
         ProductProductionIsPrintPriceTag = 31042,
         RecipeMakeEnableVirtualKeyboard = 31043,
         ProductLabelIsPrintPreview = 31044,
+        LklOnlineRegisterLoginLastDateTime = 34026,
+        EnableSupplierArriveTime = 34027,
+
+
     }
 
     /// <summary> 餐桌状态枚举

@@ -52,8 +52,8 @@ namespace PeltaLin.ShoppingcartModule.PromotionGiftMatchEditor
 			return true;
 		}
 
-		private cn.dalrerio.peltalin.checkout.domain.PromotionProductSelectionRule giftSelectionRule;
-		public cn.dalrerio.peltalin.checkout.domain.PromotionProductSelectionRule GiftSelectionRule
+		private PeltaLin.Domain.Objects.PromotionProductSelectionRule giftSelectionRule;
+		public PeltaLin.Domain.Objects.PromotionProductSelectionRule GiftSelectionRule
 		{
 			get
 			{

@@ -125,9 +125,6 @@ namespace PeltaLin.Domain.Objects
         OrnamentalGardener = 67,
 
         // Versions the payment module names.
-        Clothing=Apparel,
-        Cafe=Coffee,
-        Retails=Retail,
         AdvancedRestaurant=101,
         CateringCMS=102,
         FlowerShop=103,
@@ -148,24 +145,30 @@ namespace PeltaLin.Domain.Objects
         Hardware = 31006,
         BabyProduct = 31007,
         ApparelAccessories = 31008,
-        CHINESE_WESTERN = 34001,
-        HealthHotpot = 34002,
-        QuickLunch = 34003,
-        Rapids = 34004,
-        Takeaway = 34005,
-        批发 = 34006,
-        Full = 34007,
-        Common = 34008,
-        CatteringPay2 = 34009,
-        CatteringPay = 34010,
-        General = 34011,
-        Version1 = 34012,
+        CHINESE_WESTERN,
+        HealthHotpot,
+        QuickLunch,
+        Rapids,
+        Takeaway,
+        批发,
+        Full,
+        Common,
+        CatteringPay2,
+        CatteringPay,
 
         // Members the ticket module (063) names.
         VersionDiscount = 114,
         // Versions the scale tool (071) names.
         Scale = 115,
         餐百便利 = 116,
+        General = 34011,
+        Version1 = 34012,
+        Cafe = 117,
+        /// <summary>
+        /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
+        /// </summary>
+        CyBang = 37001,
+
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -201,7 +204,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 延后制作（单独发给KDS）
         /// </summary>
-        DelayedProduction = 7
+        DelayedProduction = 7,
+
+        // Member the ticket module's urge meal (063) names: the table number of the order was updated.
+        UpdatedTableNumber = 27001,
     }
     /// <summary>
     /// 标签类型

@@ -154,7 +154,7 @@ namespace PeltaLin.Domain.Objects
         SydaVo = 31,
         fashion = 32,
         GlassFrame = 31001,
-        Cafe = 34001,
+        Cafe,
         Logistics = 34002,
         i7 = 34003,
         Portuguese = 33,
@@ -173,5 +173,9 @@ namespace PeltaLin.Domain.Objects
         HotelBeautySalon = 27004,
         PrinterPackage = 27005,
         Clinic = 27006,
+
+        // Versions the payment page names.
+        AUTO_PARTS = 31002,
+        PorkStall = 37001,
     }
 }

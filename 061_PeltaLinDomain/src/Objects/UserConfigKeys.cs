@@ -377,21 +377,15 @@ namespace PeltaLin.Domain.Objects
     WechatScanPayuseOriginalMemberinfomatchpre=29008,
     RFIDMaxBarCodeLength = 31010,
     QueryProductUIDataLogicLocalOnOffOrOther = 31011,
-        ForReceiptVnew = 34001,
-        HideZiYinOrderTable = 34002,
-        IsPrintKitchenSortByCategory = 34003,
-        IsPrintPackageName = 34004,
-        VKPrintPaper_new = 34005,
-        OutputTicketLog = 34006,
-        EnableCheckCreateByCustomer = 34007,
-        CashierDebugLog = 34008,
-        BarCodeCheckAccounts = 34009,
-        CashAddProductIsCategoryHide = 34010,
-        CashAllowAddProduct = 34011,
-        BlockTransferWithNoStock = 34012,
-        DisassemblyPackage = 34013,
-        ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
-        IsAllowBuyShoppingCard = 34015,
+        ForReceiptVnew,
+        HideZiYinOrderTable,
+        IsPrintKitchenSortByCategory,
+        IsPrintPackageName,
+        VKPrintPaper_new,
+        OutputTicketLog,
+        EnableCheckCreateByCustomer,
+        CashierDebugLog,
+        BarCodeCheckAccounts,
     NoMatchStaticMemberQRCode = 33004,
     IsShowMemberCardBarCode = 33005,
     IsShowMemberCardMobilePhoneNumber = 33006,
@@ -400,9 +394,22 @@ namespace PeltaLin.Domain.Objects
     打印会员卡号 = 33009,
     DisableShowTrackingCode = 33010,
     DisableShowBaseCustomerInfo = 33011,
+        CashAddProductIsCategoryHide,
+        CashAllowAddProduct,
         // Members the ticket module (063) names.
         // Members the scale tool (071) names.
         ScaleTool_HasToGenerateBarcode = 36003,
         ScaleTool_BarcodeType = 36004,
+        BlockTransferWithNoStock = 34012,
+        DisassemblyPackage = 34013,
+        ProductBizScenario_IsTransferQueryStockFromMultiSite = 34014,
+        IsAllowBuyShoppingCard = 34015,
+        // Members the ticket module (063) names.
+        // Members the scale tool (071) names.
+    IsUseFuzzyMatch = 31012,
+        /// <summary>
+        /// 允许授权后低于餐台低消下单 (1: an order below the table's minimum fee may go on with a brand admin's authorization)
+        /// </summary>
+        ChineseFoodOrderWithoutMinimumFeeLimit = 37001,
     }
 }

@@ -17,6 +17,10 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.TraceLog.Models;
 using PeltaLin.Infrastructure.TraceLog.Services;
+using TableStatus = PeltaLin.HostExtension.Objects.TableStatus;
+using PendingOrder = PeltaLin.HostExtension.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.HostExtension.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.HostExtension.Objects.PendingOrderExtend;
 
 namespace PosTouch
 {

@@ -89,4 +89,13 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public long Productuid { get; set; }
     }
+
+    public partial class PromotionProductSelectionRule
+    {
+        /// <summary>
+        /// Every product may be chosen (the shoppingcart module's redemption editor adds a product
+        /// by itself only when the rule names exactly one).
+        /// </summary>
+        public bool IncludeAll { get; set; }
+    }
 }
