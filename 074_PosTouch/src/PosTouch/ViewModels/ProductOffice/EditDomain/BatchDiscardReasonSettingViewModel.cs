@@ -68,7 +68,7 @@ namespace PosTouch.ViewModels.ProductOffice.EditDomain
         {
             // Overwrite is chosen only when explicitly set. Every other state, including both
             // false, maps to FillBlank.
-            get { return IsOverwriteSameType ? BatchDiscardReasonFillMode.Overwrite : BatchDiscardReasonFillMode.FillBlank; }
+            get { return IsOverwriteSameType ? BatchDiscardReasonFillMode.OverwriteSameType : BatchDiscardReasonFillMode.FillBlankOnly; }
         }
 
         #endregion

@@ -1,5 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.ViewModels.Sales.Item;
+using PeltaLin.ProductModule.ViewModels;
 using System;
 using System.Collections.Generic;
 

@@ -113,7 +113,7 @@ namespace PosTouch.Views.ChildViews.Products.PriceSchedule
             set;
         }
 
-        public POS.Core.MVVM.IViewLocator ViewLocator
+        public IViewLocator ViewLocator
         {
             get;
             set;

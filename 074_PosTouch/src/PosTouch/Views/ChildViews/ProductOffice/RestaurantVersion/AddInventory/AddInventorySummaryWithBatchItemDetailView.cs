@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using FenreLor.Controls;
-using FenreLor.Controls.ExtendedWinForm;
-using FenreLor.Core;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
 using PeltaLin;
 

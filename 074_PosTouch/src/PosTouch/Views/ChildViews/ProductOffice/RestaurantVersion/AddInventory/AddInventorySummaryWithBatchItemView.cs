@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Layout;
 using FenreLor.Controls;
-using FenreLor.Controls.ExtendedWinForm;
-using FenreLor.Core;
-using FenreLor.Layouts;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
 using PeltaLin;
 

@@ -2,7 +2,6 @@ using PeltaLin;
 using PeltaLin.Domain;
 using FenreLor.Controls;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
-using PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.Items;
 using System;
 using System.Windows;
 using System.Windows.Forms;

@@ -1,17 +1,9 @@
 using System.ComponentModel;
 using System.Drawing;
-using PosTouch.Services.OfficeService;
-using PosTouch.ViewModels.ChildViewModels.Keyboards;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
 using PosTouch.Views.ChildViews.Keyboards;
-using PeltaLin.Entity;
-using ImageSet = PeltaLin.ImageSet;
-using PeltaLin.Service;
 using FenreLor.Controls;
 using PosTouch.Service;
-using PosTouch.ViewModels.ProductOffice.EditProduct;
-using PeltaLin.Domain.DomainEntity;
-using PeltaLin.Service.Backup;
 using PosTouch.ViewModels;
 using NPOI.SS.Formula.Functions;
 
@@ -83,7 +75,7 @@ namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.AddInventory
             set;
         }
 
-        public FenreLor.BaseForm.IWinFormPage CurrentPage
+        public IWinFormPage CurrentPage
         {
             get;
             set;
@@ -98,7 +90,7 @@ namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.AddInventory
 
 
 
-        public void RenderView(LayoutAreaName areaName, FenreLor.BaseForm.IView view, FenreLor.BaseForm.IViewModel viewModel)
+        public void RenderView(LayoutAreaName areaName, IView view, IViewModel viewModel)
         {
             switch (areaName)
             {

@@ -1,8 +1,6 @@
 using PeltaLin;
 using FenreLor.Controls;
-using PosTouch.Controllers;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
-using PosTouch.ViewModels.Wrapper;
 using PosTouch.Views.ChildViews.Keyboards;
 using System.ComponentModel;
 using System.Drawing;
@@ -73,7 +71,7 @@ namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.AddInventory
             });
         }
 
-        public void RenderView(LayoutAreaName areaName, IView view, PeltaLin.IViewModel viewModel)
+        public void RenderView(LayoutAreaName areaName, IView view, IViewModel viewModel)
         {
             switch (areaName)
             {

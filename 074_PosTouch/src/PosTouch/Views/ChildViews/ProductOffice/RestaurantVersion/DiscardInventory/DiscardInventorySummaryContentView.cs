@@ -1,5 +1,4 @@
 using PeltaLin;
-using PeltaLin.Common;
 
 using FenreLor.Controls;
 
@@ -42,8 +41,8 @@ namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.DiscardInven
         }
 
         #region ViewBase 实现
-        public POSTouch.ViewModel.Contract.IViewLocator ViewLocator { get; set; }
-        public POSTouch.ViewModel.Contract.Winform.IWinFormPage CurrentPage { get; set; }
+        public IViewLocator ViewLocator { get; set; }
+        public IWinFormPage CurrentPage { get; set; }
         public void ViewBinding(object viewModel)
         {
             // Any other view model type is ignored and leaves the list empty.

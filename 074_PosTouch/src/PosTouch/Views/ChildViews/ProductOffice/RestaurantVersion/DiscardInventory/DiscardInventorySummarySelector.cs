@@ -1,8 +1,5 @@
 using PeltaLin;
-using PosTouch.Commands;
-using PosTouch.ViewModels.ProductOffice.BuyItem;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
-using PosTouch.ViewModels.ProductOffice.RestaurantVersion.DiscardInventory;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;

@@ -1,6 +1,4 @@
 using PeltaLin;
-using PeltaLin.Core.Extentions;
-using FenreLor.UIKit.Controller;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
 using PosTouch.Views.ChildViews.Keyboards;
 using System.ComponentModel;

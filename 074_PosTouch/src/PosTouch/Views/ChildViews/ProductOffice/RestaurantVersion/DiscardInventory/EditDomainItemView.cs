@@ -1,6 +1,7 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
+using PeltaLin.ProductModule.ViewModels;
 using FenreLor;
 using System;
 using System.Collections.Generic;

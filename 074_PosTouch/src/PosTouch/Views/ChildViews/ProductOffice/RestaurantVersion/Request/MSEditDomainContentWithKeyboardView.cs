@@ -1,7 +1,5 @@
 using PeltaLin;
 using FenreLor.Controls;
-using PosTouch.Elements;
-using PosTouch.Resources.Layouts;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
 using PosTouch.Views.ChildViews.Keyboards;
 

@@ -1,12 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using FenreLor.Controls;
-using posTouch;
-using PosTouch.Business.Manager;
-using PosTouch.Business.SQLite.Service;
-using PosTouch.Logic.Context;
-using PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.StockAdd;
-using PosTouch.ViewModels.ProductOffice.StockAddDomain;
 
 namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.Stock
 {

@@ -1,11 +1,7 @@
 using PeltaLin;
 using FenreLor.Controls;
-using PosTouch.Common.Library.Util;
-using PosTouch.UiHelper.Util;
 using PosTouch.ViewModels.ProductOffice.StockEidtDomain;
 using PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.Stock;
-using PosTouch.Views.ChildViews.StockCheack;
-using PosTouch.Views.MessageBoxes;
 using System;
 using PeltaLin.Domain.Objects;
 
