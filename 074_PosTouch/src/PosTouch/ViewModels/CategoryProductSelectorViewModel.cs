@@ -2,7 +2,6 @@ using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PosTouch.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Repositories;

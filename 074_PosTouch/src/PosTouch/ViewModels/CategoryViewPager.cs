@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 namespace PosTouch.ViewModels
 {
     /// <summary>

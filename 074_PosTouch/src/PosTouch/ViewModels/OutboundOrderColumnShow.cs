@@ -1,14 +1,12 @@
-using PosTouch.Domain.Model.outboundOrder;
-using PosTouch.Resource.Languages;
-using PosTouch.RetailUI.Helper;
 using System.Linq.Expressions;
+using PosTouch.ViewModels.RetaileHome;
 
 namespace PosTouch.ViewModels
 {
     /// <summary>
     /// 出库单列显示配置
     /// </summary>
-    public class OutboundOrderColumnShow : PosTouch.Framework.BaseWinFormViewModel<OutboundOrderColumnShow>
+    public class OutboundOrderColumnShow : BaseWinFormViewModel<OutboundOrderColumnShow>
     {
 
         /// <summary>

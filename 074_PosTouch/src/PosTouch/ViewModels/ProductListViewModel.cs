@@ -5,7 +5,6 @@ using PeltaLin.UIKit.Controls;
 using System.Data.SqlTypes;
 using System.Windows;
 using System.Windows.Forms;
-using PeltaLin.Utility;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 

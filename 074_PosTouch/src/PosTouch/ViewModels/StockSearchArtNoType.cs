@@ -1,5 +1,4 @@
 using PeltaLin;
-using PeltaLin.Domain.Entities;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;

@@ -1,14 +1,10 @@
 using PeltaLin;
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Print.Printer;
 using PeltaLin.UIKit.Controls;
-using PeltaLinPinyin;
-using PosTouch.ViewModels.Checkout;
 using PosTouch.ViewModels.Products.ProductEditor;
 using PeltaLin.Core;
 using PosTouch.Views;

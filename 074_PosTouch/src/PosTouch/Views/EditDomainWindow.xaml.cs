@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PeltaLin.UIKit;
-using PosTouch.View.ChildViews;
 using PosTouch.Views;
 
 namespace PosTouch.Views

@@ -1,10 +1,8 @@
 using System;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
-using PosTouch.Common;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Auth;
-using PosTouch.ViewModels.TransactionListing;
 
 namespace PosTouch.ViewModels.AddInventory
 {

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.ObjectCreate;
 using PosTouch.ViewModels.SystemSettings;
 using PosTouch.ViewModels.SystemSettings.SettingProjects;
 using PosTouch.Views.Pages;

@@ -1,4 +1,3 @@
-using PeltaLin.Service;
 
 namespace PosTouch.ViewModels.GiftPackage
 {

@@ -2,13 +2,8 @@ using System.Collections.Generic;
 using System.Windows;
 
 using PeltaLin;
-using AppInfrastructure.Common;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Persistence.Data;
-using PosTouch.Helpers;
-using AppInfrastructure.Service;
-using PeltaLin.Domain.Objects.Dapper.ClientLocalDatabase;
 using PeltaLin.Infrastructure;
 using PeltaLin.ApplicationServices;
 

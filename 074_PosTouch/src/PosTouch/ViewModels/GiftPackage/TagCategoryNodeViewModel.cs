@@ -2,13 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-using AppInfrastructure.Common;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Persistence.Data;
-using PosTouch.Helpers;
-using AppInfrastructure.Service;
-using PeltaLin.Domain.Objects.Dapper.ClientLocalDatabase;
 using PeltaLin.Infrastructure;
 
 namespace PosTouch.ViewModels.GiftPackage

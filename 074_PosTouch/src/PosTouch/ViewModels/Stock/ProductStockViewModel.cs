@@ -6,9 +6,7 @@ using System.Linq.Expressions;
 using System.Windows;
 using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.Basis;
 using PeltaLin.Domain.Repositories;
-using PosTouch.ViewModels.Login;
 
 namespace PosTouch.ViewModels.Stock
 {

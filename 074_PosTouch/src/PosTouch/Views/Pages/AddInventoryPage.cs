@@ -1,6 +1,4 @@
 using PosTouch.ViewModels;
-using PosTouch.Views.ChildViews.AddInventory;
-using PosTouch.Views.Pages.BaseClass;
 
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.MessageCenter;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.MessageCenter.QualityGuaranteePeriodRemind;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,4 @@
 using PosTouch.ViewModels.AddInventory;
-using PosTouch.Views.ChildViews.AddInventory;
-using PosTouch.Views.Pages.BaseClass;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

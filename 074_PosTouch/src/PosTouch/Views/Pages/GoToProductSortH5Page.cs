@@ -1,11 +1,8 @@
 using System.Drawing;
 using PeltaLin.Domain.Services;
-using PosTouch.ViewModels.WebView;
-using PosTouch.ViewModels.Weighting;
 using PosTouch.Views.ChildViews;
 using PosTouch.Views.ChildViews.WebView;
 using System.Windows.Forms;
-using PeltaLin.Domain.Models.Setting;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Threading;
 using System.Windows.Threading;

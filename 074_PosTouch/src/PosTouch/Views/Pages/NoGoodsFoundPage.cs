@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using PosTouch.Common;
-using PosTouch.Views.ChildViews.AddInventory;
 using PosTouch.ViewModels;
 using System.Windows.Forms;
 using System.Drawing;

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using PosTouch.ViewModels.PrePackage;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.PrePackage;
 
 namespace PosTouch.Views.Pages

@@ -1,5 +1,3 @@
-using PosTouch.Views.ChildViews.Print.Label;
-using PosTouch.ViewModels.Print.Label;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,5 +1,4 @@
 using System.Windows;
-using Rs.PosTouch.Core;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,12 +1,7 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.Products.ProductPackageViewModel;
 using PosTouch.Views.ChildViews.Products.ProductPackage;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

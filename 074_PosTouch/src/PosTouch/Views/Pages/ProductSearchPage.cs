@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Products.ProductSearch;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Products.ProductSearch;
 
 namespace PosTouch.Views.Pages

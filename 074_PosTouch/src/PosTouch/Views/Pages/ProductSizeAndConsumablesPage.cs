@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.TicketViewModels;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForLeisure;
 
 namespace PosTouch.Views.Pages

@@ -1,7 +1,6 @@
 using PosTouch.ViewModels.Stock;
 using PeltaLin.UIKit.Controls;
 using PosTouch.Views.ChildViews.Stock;
-using PosTouch.Resources;
 using System.Management;
 using System.Windows.Forms;
 using System.Drawing;

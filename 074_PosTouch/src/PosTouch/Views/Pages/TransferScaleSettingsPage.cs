@@ -1,7 +1,6 @@
 using PosTouch.ViewModels;
 using PosTouch.Views.ChildViews.SytemSettings.ScaleSettings.TransferScaleSettings;
 using System.Windows.Forms.Integration;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

@@ -4,8 +4,6 @@ namespace PosTouch.ViewModels.Products.AIProduct
     using PosTouch.ViewModels.Products;
     using PeltaLin.Core;
     using PosTouch.Views;
-    using PosTouch.Views.Commons;
-    using PosTouch.Views.Product.AIProduct;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
-using PosTouch.ViewModels.Scale;
 using System.Windows;
 using System.Windows.Input;
 using System;

@@ -7,7 +7,6 @@ namespace PosTouch.Views.ChildViews.Inventory.PurchaseStock
     using System.Windows.Forms;
     using PeltaLin;
     using FenreLor.Controls;
-    using PosTouch.ViewModels.Inventory;
     using PosTouch.Views.ChildViews.Keyboards;
 
     /// <summary>

@@ -2,10 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using FenreLor;
 using PeltaLin;
-using PeltaLin.Domain.Model;
-using PosTouch.Common;
 using PosTouch.ViewModels;
-using PosTouch.ViewModels.Inventory;
 
 namespace PosTouch.Views.ChildViews.Inventory.PurchaseStock
 {

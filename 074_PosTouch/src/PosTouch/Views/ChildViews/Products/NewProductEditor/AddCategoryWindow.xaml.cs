@@ -1,7 +1,6 @@
 using PosTouch.ViewModels;
 using System.Diagnostics;
 using System.Windows.Input;
-using PosTouch.CommonServices;
 
 namespace PosTouch.Views.ChildViews.Products.NewProductEditor
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
 using System.Windows.Input;
-using PosTouch.Extensions.Window;
 using PeltaLin.UIKit.ShortcutKey;
 
 namespace PosTouch.Views.ChildViews.Products.NewProductEditor {

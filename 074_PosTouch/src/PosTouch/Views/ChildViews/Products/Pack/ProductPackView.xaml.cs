@@ -1,11 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Rs.PosTouch.Core;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Products;
-using PeltaLin.Domain.Extensions;
 
 namespace PosTouch.Views.ChildViews.Products.Pack
 {

@@ -1,11 +1,7 @@
-using PeltaLin.Extended.ClientRegEnhance;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Themes;
 using PeltaLin.WPFControls;
-using PosTouch.Services;
 using PosTouch.ViewModels.Products;
-using PosTouch.ViewModels.Products.NewProductEditor;
 using PosTouch.Views.ChildViews.Products.NewProductEditor;
 using System;
 using System.Windows;

@@ -1,10 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using POS.Core.MVVM;
-using POS.Core.MVVM.UI;
-using POS.Core.UI;
-using POS.Core.UI.Layouts;
-using POS.Core.UI.Layouts.WinForm;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Products;

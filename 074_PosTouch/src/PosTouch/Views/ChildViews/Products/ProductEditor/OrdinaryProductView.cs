@@ -1,11 +1,8 @@
-using PosCheckout.ViewModels.IndexViews.Product.ProductEditor;
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit.Controls;
-using FenreLor.Attributes;
-using FenreLor.Bind;
 using FenreLor.Controls;
 using System;
 using System.ComponentModel;

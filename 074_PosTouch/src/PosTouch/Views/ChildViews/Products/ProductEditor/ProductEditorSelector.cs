@@ -1,7 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PosTouch.Views.ChildViews.Products.ProductEditor.ProductEditorFreshView;
 using PosTouch.Views.ChildViews.Products.ProductEditor.ProductEditorCateringView;
-using PosTouch.Views.ChildViews.Products.ProductEditor.ProductEditorPetView;
 using PosTouch.ViewModels.Products.ProductEditor;
 using System.Collections.Generic;
 using System.Drawing;

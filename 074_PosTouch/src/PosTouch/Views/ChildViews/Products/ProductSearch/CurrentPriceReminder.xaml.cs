@@ -1,5 +1,4 @@
 using PeltaLin.UIKit;
-using PosTouch.Language;
 using PosTouch.ViewModels.Products.ProductSearch;
 using System.Windows;
 using System.Windows.Input;

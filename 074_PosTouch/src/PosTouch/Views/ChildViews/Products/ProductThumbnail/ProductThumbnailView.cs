@@ -1,6 +1,5 @@
 using System.IO;
 using System.Windows.Media.Imaging;
-using PosTouch.ViewModels.Products.ProductThumbnail;
 
 namespace PosTouch.Views.ChildViews.Products.ProductThumbnail
 {

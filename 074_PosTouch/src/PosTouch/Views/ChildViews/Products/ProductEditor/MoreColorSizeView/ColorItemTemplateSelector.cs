@@ -4,9 +4,6 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor.MoreColorSizeView
     using System.Drawing;
     using System.Linq;
     
-    using PeltaLin.UI.Framework.WinForm.Items.Contracts;
-    using PeltaLin.UI.Framework.WinForm.Items.TemplateSelector.Contracts;
-    using PeltaLin.UI.WinForm.Contracts;
 
     public class ColorItemTemplateSelector : IWinFormDataTemplateSelector
     {

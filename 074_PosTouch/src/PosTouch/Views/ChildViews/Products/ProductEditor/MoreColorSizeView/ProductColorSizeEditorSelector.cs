@@ -4,9 +4,6 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor.MoreColorSizeView
     using System.Drawing;
     using System.Linq;
 
-    using PeltaLin.UI.Framework.WinForm.Items.Contracts;
-    using PeltaLin.UI.Framework.WinForm.Items.TemplateSelector.Contracts;
-    using PeltaLin.UI.WinForm.Contracts;
 
     /// <summary>
     /// Template selector for size editors: one fixed-height text box row per item, stacked
