@@ -1873,6 +1873,8 @@ namespace PeltaLin.Domain.Objects
         KitchenPrinterPaperWidth = 859,
         TicketPrinterPaperWidth = 860,
         IsProductForTotalAmount = 35000,
+        // Whether the till reads prepaid cards with an IC card reader (074 PrePaidCardBuyViewModel).
+        UseIcCard = 35001,
 
         // Settings the payment module's device payments read (PaymentModule LocalDevicePay, LANDI A8S POS).
         社区能效中心PAD设备ID = 1001,
@@ -1976,6 +1978,10 @@ namespace PeltaLin.Domain.Objects
         CustomCouponValueCalculationSystemSetting = 27201,
         OffOptionPlaceOrder = 27202,
         POS_KEYBOARD_ENABLE = 27203,
+
+        // Members the bank terminal router (033 UnionPay/CallGmc) names, used by the ticket module's device refunds.
+        UnionPayOperIDCode = 27024,
+        UnionPaySerialCode = 27025,
         /// <summary>
         /// 本机作为主机（"1" 是）
         /// </summary>

@@ -163,6 +163,11 @@ namespace PeltaLin.Domain.Objects
         餐百便利 = 116,
         General = 34011,
         Version1 = 34012,
+        Cafe = 117,
+        /// <summary>
+        /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
+        /// </summary>
+        CyBang = 37001,
 
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
@@ -199,7 +204,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 延后制作（单独发给KDS）
         /// </summary>
-        DelayedProduction = 7
+        DelayedProduction = 7,
+
+        // Member the ticket module's urge meal (063) names: the table number of the order was updated.
+        UpdatedTableNumber = 27001,
     }
     /// <summary>
     /// 标签类型

@@ -175,5 +175,7 @@ namespace PeltaLin.Domain.Objects
         Clinic = 27006,
 
         // Versions the payment page names.
+        AUTO_PARTS = 31002,
+        PorkStall = 37001,
     }
 }
