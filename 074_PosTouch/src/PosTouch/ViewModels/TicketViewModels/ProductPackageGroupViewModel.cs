@@ -4,7 +4,6 @@ namespace PosTouch.ViewModels.TicketViewModels
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PosTouch.Views.Commons;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,7 +2,6 @@ using PeltaLin;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
-using PosTouch.Common;
 using PosTouch.ViewModels;
 using PeltaLin.Core;
 using PosTouch.Views;

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Account;
-using PosTouch.Views.ChildViews.Account;
-using PosTouch.Views.Base.WinForm;
 
 namespace PosTouch.Views.Pages
 {

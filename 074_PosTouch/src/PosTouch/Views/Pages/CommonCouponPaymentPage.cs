@@ -1,6 +1,5 @@
 using System.Windows;
 using PosTouch.ViewModels.Payments;
-using PosTouch.Views.Base.WPF;
 using PosTouch.Views.ChildViews.PaymentViews;
 
 namespace PosTouch.Views.Pages

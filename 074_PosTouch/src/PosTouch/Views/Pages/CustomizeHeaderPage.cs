@@ -1,6 +1,3 @@
-using PosTouch.ViewModels.MainGrid;
-using PosTouch.Views.ChildViews.AddInventory;
-using PosTouch.Views.Pages.BaseClass;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Payments.PaymentViewModels;
-using PosTouch.Views.Base.WinForm;
 using PosTouch.Views.ChildViews.PaymentViews;
 
 namespace PosTouch.Views.Pages

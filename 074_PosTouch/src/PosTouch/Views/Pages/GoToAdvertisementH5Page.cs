@@ -1,21 +1,15 @@
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Utility.Logging;
-using PeltaLin.Infrastructure.Utility.Time;
 using PeltaLin.Infrastructure.Threading;
-using PosTouch.Language;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using PosTouch.BasePages;
 using PosTouch.Views.ChildViews.WebView;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Extentions;
 using PeltaLin.Infrastructure;
-using PosTouch.ViewModels.WebView;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

@@ -1,13 +1,8 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.HandOverReportPage;
 using PosTouch.Views.ChildViews.HandOverReportPage;
 using System.Windows.Forms.Integration;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

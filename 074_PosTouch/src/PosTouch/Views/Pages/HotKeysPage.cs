@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels;
-using PosTouch.Views.Base.WinForm;
-using PosTouch.Views.ChildViews.HotKeys;
 
 namespace PosTouch.Views.Pages
 {

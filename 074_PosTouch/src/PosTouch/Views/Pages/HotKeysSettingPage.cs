@@ -1,6 +1,4 @@
 using PosTouch.ViewModels;
-using PosTouch.Views.ChildViews.HotKeys;
-using PosTouch.Views.Pages.BaseClass;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

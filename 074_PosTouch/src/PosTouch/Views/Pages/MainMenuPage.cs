@@ -1,8 +1,5 @@
 using System.Windows;
-using PosTouch.Controllers;
 using PosTouch.ViewModels.Menus;
-using PosTouch.Views.Base.WPF;
-using PosTouch.Views.ChildViews.MainMenu;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using PosTouch.ViewModels.Payments;
-using PosTouch.ViewModels.Extensions;
 using System.Windows;
 using PosTouch.Views.ChildViews.PaymentViews;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
-using PosTouch.ViewModels.Base.WPF;
 using System.Windows.Forms;
 using System.Drawing;
-using PosTouch.Views.Base.WPF;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,13 +1,8 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using System.Windows.Forms.Integration;
 using PosTouch.ViewModels.TicketViewModels;
 using PosTouch.Views.ChildViews.Ticket.SalesTicket;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,8 +1,4 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using System.Windows.Forms.Integration;
 using PosTouch.ViewModels.ProductOffice.EditDomain;

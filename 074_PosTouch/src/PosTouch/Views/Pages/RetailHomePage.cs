@@ -1,7 +1,5 @@
 using PosTouch.ViewModels;
 using PosTouch.Views.ChildViews.RetailHomeViews;
-using PosTouch.Views.Pages.BaseClass;
-using PosTouch.Views.Base.WPF;
 using System.Windows;
 
 namespace PosTouch.Views.Pages

@@ -11,7 +11,6 @@ using PosTouch._Common.Printer.Template;
 using PosTouch.P;
 using System;
 using System.Windows.Forms;
-using PosTouch._Common.P;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.Views.Models.Print.LabelPriceTag;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,7 +12,6 @@ using System.Windows;
 using System.Linq.Expressions;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using PosTouch.Commands;
 using System.Windows.Controls;
 
 namespace PosTouch.ViewModels.Print.LabelPriceTag

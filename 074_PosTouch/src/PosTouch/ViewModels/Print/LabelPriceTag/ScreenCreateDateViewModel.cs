@@ -2,7 +2,6 @@ using System;
 using PeltaLin.Domain;
 using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.Common;
 
 namespace PosTouch.ViewModels.Print.LabelPriceTag
 {

@@ -2,7 +2,6 @@ using PeltaLin;
 using PeltaLin.Core;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.UIKit.Controls;
-using PosTouch.ViewModels.HostSetting;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -6,15 +6,11 @@ using System.Linq.Expressions;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using PosTouch.ViewModels;
-using PosTouch.Common;
 using System.Windows.Markup;
 using System.Windows.Media.Effects;
 using PeltaLin.UIKit.Common;
 using PeltaLin.ApplicationServices;
-using PosTouch.Common.Interface;
 using PosTouch.Models;
-using PeltaLin.Core.Platform.Common;
-using PosTouch.ViewServices;
 using PeltaLin.UIKit.Controls;
 using NPOI.HSSF.Util;
 

@@ -1,8 +1,6 @@
 using PosTouch.ViewModels;
 using System.Windows.Controls;
-using PosTouch.Common.Forms.WPF;
 using PosTouch.ViewModels.DailyCashiserSummariesPage;
-using PosTouch.ViewModels.Customer;
 
 namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage
 {

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.UIKit;
-using PosTouch.ViewModels.DiscountRecommended;
 
 namespace PosTouch.Views.ChildViews.DiscountRecommended
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using PosTouch.ViewModels.Payments;
-using PosTouch.Domain.Models.Payments;
 
 namespace PosTouch.Views.ChildViews.PaymentViews {
     /// <summary>

@@ -1,7 +1,6 @@
 using PeltaLin.Infrastructure;
 using System.Windows;
 using PeltaLin.Domain.Services;
-using PosTouch.Common;
 using System;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;

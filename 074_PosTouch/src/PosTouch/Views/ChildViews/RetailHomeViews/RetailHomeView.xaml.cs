@@ -11,21 +11,16 @@ using System.Windows.Media;
 
 using log4net;
 
-using PeltaLin.Abstraction;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Helpers;
 using PeltaLin.UIKit.ShortcutKey;
-using PeltaLin.UIKit.Theme;
 using PeltaLin.Infrastructure;
 
-using PosTouch.Common;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
-using PosTouch.ViewModels.Search;
 
 namespace PosTouch.Views.ChildViews.RetailHomeViews
 {

@@ -1,6 +1,5 @@
 using PosTouch.ViewModels.SystemSettings;
 using PeltaLin.UIKit;
-using PeltaLin.UIKit.DataBind;
 
 /// <summary>
 /// 系统设置项DataTemplate选择器

@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 using Xilium.CefGlue.WindowsForms;
 using PosTouch.ViewModels;
-using PosTouch.ViewModels.WebView;
 using PeltaLin;
 using FenreLor.Controls;
-using PosTouch.ViewModels.MallProducts;
 using System.Drawing;
 using System;
 

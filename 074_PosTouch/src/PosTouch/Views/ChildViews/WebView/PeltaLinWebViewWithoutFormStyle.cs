@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Extensions;
 using FenreLor.Controls;
-using PosTouch.ViewControls;
 using PosTouch.ViewModels;
 using Newtonsoft.Json;
 using System.Web.Script.Serialization;

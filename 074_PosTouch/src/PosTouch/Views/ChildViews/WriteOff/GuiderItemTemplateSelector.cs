@@ -6,12 +6,7 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
 using PosTouch.ViewModels;
-using Doc.Platform.Controls;
-using PeltaLin.UI.VirtualControls;
-using PosTouch.Views.ChildViews.Side;
 using PosTouch.ViewModels.WriteOff;
-using PosTouch.Views.ChildViews.SettingView;
-using PosTouch.Views.ChildViews.CustomerSettingView;
 using Size = System.Drawing.Size;
 
 namespace PosTouch.Views.ChildViews.WriteOff

@@ -1,6 +1,4 @@
-using PosTouch.ViewModels.Print.PrePackage;
 using FenreLor.Controls;
-using PosTouch.Resources.Styles;
 using PeltaLin.Domain.Objects;
 using PeltaLin;
 

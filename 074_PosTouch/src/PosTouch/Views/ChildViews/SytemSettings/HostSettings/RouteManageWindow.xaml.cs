@@ -1,7 +1,4 @@
-using PeltaLin.Core.Primitive;
-using PeltaLin.DomainModel;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.WpfControls;
 using PosTouch.ViewModels.SystemSettings;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using PeltaLin;
-using PosTouch.ViewModels.ChildViews.PrintSetting;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

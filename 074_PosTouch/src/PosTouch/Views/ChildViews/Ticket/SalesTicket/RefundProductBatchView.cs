@@ -1,7 +1,5 @@
 using PeltaLin;
 using FenreLor.Controls;
-using FenreLor.Views;
-using PosTouch.Common;
 using PosTouch.ViewModels.TicketViewModels;
 using System;
 using System.Drawing;

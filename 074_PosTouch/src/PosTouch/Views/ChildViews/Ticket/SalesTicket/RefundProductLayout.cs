@@ -1,10 +1,5 @@
 using PeltaLin;
-using PeltaLin.Domain.Manager;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.GoodsObjs;
-using PeltaLin.LocalizeExtensions;
-using PeltaLin.PluginManage.Basis;
-using PeltaLin.Service;
 using FenreLor;
 using FenreLor.Controls;
 using PosTouch.ViewModels.TicketViewModels;

@@ -2,10 +2,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Utility;
 using FenreLor.Controls;
 using PosTouch;
-using PosTouch.Views.Controls;
 
 using PeltaLin;
 

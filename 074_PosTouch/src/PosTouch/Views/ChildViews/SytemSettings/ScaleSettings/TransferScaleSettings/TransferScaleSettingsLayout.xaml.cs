@@ -4,7 +4,6 @@ using PeltaLin.Core;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.SystemSettings;
-using PosTouch.Views.ChildViews.SytemSettings.BottomButtonArea.SystemSetting;
 
 namespace PosTouch.Views.ChildViews.SytemSettings.ScaleSettings.TransferScaleSettings
 {

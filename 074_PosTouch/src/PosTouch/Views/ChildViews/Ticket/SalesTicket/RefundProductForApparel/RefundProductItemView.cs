@@ -9,15 +9,9 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using FenreLor.Controls;
-using FenreLor.Core.Patterns;
 using PeltaLin.Domain.Repositories;
 using PosTouch.ViewModels;
-using PosTouch.ViewModels.ItemViewModels.Common;
-using PosTouch.ViewModels.Navigation;
-using PosTouch.ViewModels.OperationViewModels;
-using PosTouch.ViewModels.PageViewModels;
 using PosTouch.ViewModels.TicketViewModels;
-using PosTouch.SessionState;
 using PeltaLin;
 #endregion
 

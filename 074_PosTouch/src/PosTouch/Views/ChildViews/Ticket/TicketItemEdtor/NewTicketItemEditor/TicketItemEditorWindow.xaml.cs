@@ -5,13 +5,10 @@ using System.Windows.Input;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.DataReport;
-using PeltaLin.Domain.Services.DataReportServicesFactory;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.TicketViewModels;
 using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;
-using PosTouch.Common.Extension.PosWin;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor
 {

@@ -1,8 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Orders;
-using PeltaLin.Enums;
 using PeltaLin.Infrastructure.Data.Log;
-using PosTouch.ViewModels.DQViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,11 +1,6 @@
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Data.Entity;
-using PeltaLin.Domain.Objects.Data.Settings;
 using PeltaLin.Domain.Objects.Orders;
 using PeltaLin.Infrastructure.Data.Log;
-using PosTouch.Controls;
-using PosTouch.Utilities;
 using PosTouch.ViewModels.Keyboards;
 using PosTouch.ViewModels.TicketViewModels;
 using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;

@@ -1,5 +1,4 @@
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Extensions;
 using PosTouch.ViewModels.TicketViewModels.TicketDetail;
 using PosTouch.Views.Pages;
 using System;

@@ -1,5 +1,4 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Data;
 using PosTouch.ViewModels.Keyboards;
 using PosTouch.ViewModels.TicketViewModels;
 using System;

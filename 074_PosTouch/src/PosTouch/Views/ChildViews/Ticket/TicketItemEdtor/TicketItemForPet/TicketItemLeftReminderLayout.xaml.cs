@@ -1,7 +1,6 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.TicketViewModels;
 using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;
-using PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForRetail;
 using System.Windows.Controls;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForPet
