@@ -47,6 +47,9 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IPrinterSettingRepository, PrinterSettingRepository>();
             ObjectsContainer.Map<IPrintTaskRepository, PrintHistoryRepository>();
             ObjectsContainer.Map<IPrintHistoryRepository, PrintHistoryRepository>();
+            ObjectsContainer.Map<IUserPrinterRepository, UserPrinterRepository>();
+            ObjectsContainer.Map<IPendingOrderServices, PendingOrderServices>();
+            ObjectsContainer.Map<ICategoryRepository, CategoryRepository>();
             ObjectsContainer.Map<IReportRepository, ReportRepository>();
             ObjectsContainer.Map<IReportServices, ReportServices>();
             ObjectsContainer.Map<IPaymentRepository, PaymentRepository>();
@@ -58,6 +61,8 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<ICateRepository, CateRepository>();
             ObjectsContainer.Map<IProductServices, ProductServices>();
             ObjectsContainer.Map<ICustomerServices, CustomerServices>();
+            ObjectsContainer.Map<IProductDepositServices, ProductDepositServices>();
+            ObjectsContainer.Map<IPrepaidCardServices, PrepaidCardServices>();
             ObjectsContainer.Map<ICutsomerRepository, CutsomerRepository>();
             ObjectsContainer.Map<ICustomerPassProductRepository, CustomerPassProductRepository>();
             ObjectsContainer.Map<ICashCouponRepository, CashCouponRepository>();
