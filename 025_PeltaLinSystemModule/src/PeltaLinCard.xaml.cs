@@ -9,16 +9,15 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using PeltaLin.Domain.Model.SystemTable;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Impl;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Util;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
+using ISettingGroup = PeltaLin.UIKit.Controls.ISettingGroup;
 
 namespace PeltaLin.SystemModule
 {

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Windows;
 using PeltaLin.Infrastructure.Net.Http;
 using PeltaLin.Infrastructure.Net.Http.Platform;
-using PeltaLin.SystemModule.Api.StoreApi;
 using PeltaLin.UIKit.Controls;
 
 namespace PeltaLin.SystemModule.Api

@@ -10,7 +10,7 @@ namespace PeltaLin.SystemModule.BarcodeScanner
         /// Stores the switch as an integer setting under the BarcodeScanner key, starting from
         /// false / "0" when nothing is saved.
         /// </summary>
-        SystemSettingLinq.SystemSettingBoolToIntPersistence settingPersistence = new SystemSettingLinq.SystemSettingBoolToIntPersistence(SystemSettingKey.BarcodeScanner, false, "0");
+        SystemSettingLinq.SystemSettingBoolToIntPersistence settingPersistence = new SystemSettingLinq.SystemSettingBoolToIntPersistence(SystemSettingKey.ShowScanEntryWindow, false, "0");
         public BarcodeScannerBindingViewModel(SystemSettingGroupViewModel groupViewModel)
         {
             LoadSettingItems(groupViewModel);
@@ -23,7 +23,7 @@ namespace PeltaLin.SystemModule.BarcodeScanner
             groupViewModel.AddSettingItem("显示摄像头悬浮按钮")
                 .Switch()
                 .SetGetValueCallBack(settingPersistence.GetBoolValue)
-                .SetId(SystemSettingKey.BarcodeScanner.ToString())
+                .SetId(SystemSettingKey.ShowScanEntryWindow.ToString())
                 .SetValueChangeForControlCallBack(settingPersistence.ValueChange)
                 .SetSaveChangeCallBack(OnSave);
         }

@@ -5,7 +5,6 @@ using PeltaLin.Infrastructure;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
-using PeltaLin.UIKit.Controls.Setting.ViewModels.Children;
 using PeltaLin.UIKit.Util;
 using System.Collections.Generic;
 using System.Linq;

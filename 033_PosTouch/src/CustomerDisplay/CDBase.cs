@@ -9,7 +9,7 @@ using PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch.CustomerDisplay
 {
-    internal class CDBase
+    public class CDBase
     {
         private int _baudRate = 0;
         private string _serialPort = "";

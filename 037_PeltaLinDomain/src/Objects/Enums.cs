@@ -2080,6 +2080,18 @@ namespace PeltaLin.Domain.Objects
         ProductLabelIsPrintPreview = 31044,
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
+        /// <summary>
+        /// 消息通知总开关 (message-centre notices shown at all; the notice settings page and NotificationFilter)
+        /// </summary>
+        NoticeSettings_IsMessageNoticeEnabled = 36001,
+        /// <summary>
+        /// 关闭接单窗口后仍提醒新外卖单 (NotificationFilter)
+        /// </summary>
+        MessageCenter_EnableClosedCheckWindows1 = 36002,
+        /// <summary>
+        /// 网络订单桌面弹窗 (message notice settings)
+        /// </summary>
+        IsEnableWebOrderDesktopNotice = 36003,
 
 
     }

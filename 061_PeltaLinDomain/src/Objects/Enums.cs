@@ -164,6 +164,9 @@ namespace PeltaLin.Domain.Objects
         General = 34011,
         Version1 = 34012,
         Cafe = 117,
+        // Versions the message-notice settings (017) name.
+        TEA = 118,
+        BEVERAGE_FOOD = 119,
         /// <summary>
         /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
         /// </summary>
@@ -540,6 +543,26 @@ namespace PeltaLin.Domain.Objects
          /// </summary>
          [EnumDescription("饿了么拒绝配送", 3)]
          OrderDeliveryDowngrade = 3013,
+        /// <summary>
+        /// 网络订单已支付
+        /// </summary>
+        [EnumDescription("网络订单已支付", 3)]
+        WebOrderOrderPaied = 3014,
+        /// <summary>
+        /// 网络订单退款申请
+        /// </summary>
+        [EnumDescription("网络订单退款申请", 3)]
+        WebOrderRefundRequest = 3015,
+        /// <summary>
+        /// 网络订单已取消
+        /// </summary>
+        [EnumDescription("网络订单已取消", 3)]
+        WebOrderOrderCancelled = 3016,
+        /// <summary>
+        /// 网络订单已退款
+        /// </summary>
+        [EnumDescription("网络订单已退款", 3)]
+        WebOrderOrderRefunded = 3017,
          [EnumDescription("接单通知", 3)] OrderNotice = 3014,
          [EnumDescription("配送通知", 3)] DispatchingNotice = 3015,
          [EnumDescription("网单消息提醒", 3)] NetOrderMgsNotice = 3016,

@@ -98,6 +98,14 @@ namespace PeltaLin.Domain.Objects
         [EnumDescription("顾客自助取酒提醒"), EnumDescription("warning_f48", "Icon"), EnumDescription("Theme.NotificationView.Warning.Style1", "Style"),
          NoticeDefault(true, true)]
         TakeOutRemind = 18,
+
+        [EnumDescription("接收新外卖单"), EnumDescription("warning_f48", "Icon"), EnumDescription("Theme.NotificationView.Warning.Style1", "Style"),
+         NoticeDefault(true, true)]
+        ReceiveNewTakeOrder = 19,
+
+        [EnumDescription("日结"), EnumDescription("warning_f48", "Icon"), EnumDescription("Theme.NotificationView.Warning.Style1", "Style"),
+         NoticeDefault(true, true)]
+        DayEnd = 20,
     }
 
 }

@@ -3034,6 +3034,28 @@ namespace PeltaLin.Domain.Objects
             }
         }
 
+        /// <summary>
+        /// 云ERP (the dispatch handler's default host for "/cloud-erp/"; a placeholder host like the other .example hosts)
+        /// </summary>
+        public static string ActiveCloudERPHost
+        {
+            get
+            {
+                return PosClientContext.UseTestMode ? "https://clouderp-test.example" : "https://clouderp.example";
+            }
+        }
+
+        /// <summary>
+        /// 烘焙服务 (the dispatch handler's default host for "/peltalin-baking/"; a placeholder host like the other .example hosts)
+        /// </summary>
+        public static string ActivedBakingServiceApiHost
+        {
+            get
+            {
+                return PosClientContext.UseTestMode ? "https://baking-test.example" : "https://baking.example";
+            }
+        }
+
         public static string ActivedOrderNumberApi
         {
             get

@@ -7,7 +7,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Resources;
 
 namespace PeltaLin.MessageCenterModule.Services
 {

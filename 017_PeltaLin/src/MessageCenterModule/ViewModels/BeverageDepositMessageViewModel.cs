@@ -11,7 +11,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
     public class BeverageDepositMessageViewModel : SystemMessageViewModel
     {
         #region 构造
-        public BeverageDepositMessageViewModel() : base(MessageNoticeType.BeverageDepositMessage)
+        public BeverageDepositMessageViewModel() : base(MessageNoticeType.TakeOutRemind)
         {
             this.Name = "顾客自助取酒提醒".Localize("PeltaLin.MessageCenterModule");
             this.Id = "PeltaLin.MessageCenterModule.BeverageDepositMessage";

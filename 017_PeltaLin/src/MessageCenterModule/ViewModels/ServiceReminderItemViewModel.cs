@@ -1,18 +1,11 @@
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Consts;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.DomainService;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.WebAPI;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.MessageCenterModule.Helpers;
-using PeltaLin.MessageCenterModule.Modules.Banner;
 using System;
 using System.Windows;
-using PeltaLin.UIKit.Events;
-using PeltaLin.MessageCenterModule.CommandActions;
 
 namespace PeltaLin.MessageCenterModule.ViewModels
 {

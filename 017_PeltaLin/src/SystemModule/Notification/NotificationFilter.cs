@@ -6,6 +6,7 @@ using System;
 
 namespace PeltaLin.SystemModule.Notification
 {
+    using Notification = PeltaLin.UIKit.Controls.Notification;
     public class NotificationFilter : INotificationFilter
     {
         /// <summary>
@@ -51,7 +52,7 @@ namespace PeltaLin.SystemModule.Notification
         private bool EnableReceiveNewTakeOrder()
         {
             var repository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            return repository.EqualsValue(SystemSettingKey.IsReceiveNewTakeOrder, "1", "1");
+            return repository.EqualsValue(SystemSettingKey.ReceiveNewTakeOrder, "1", "1");
         }
 
         /// <summary>

@@ -7,9 +7,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.UIKit;
 using PeltaLin.Domain.Objects;
 using System.Windows.Media.Animation;
-using PeltaLin.Domain.Communications;
 using PeltaLin.Infrastructure.Extensions;
-using PeltaLin.Infrastructure.Validation;
 
 namespace PeltaLin.SystemModule.Notification
 {

@@ -110,7 +110,7 @@ namespace PeltaLin.SystemModule.ViewModels
             // "1", whatever was stored. Otherwise the order is stored choice, then the attribute
             // default, then on.
             var settingRepo = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            if (type == MessageNoticeType.BeverageDeposit && !settingRepo.EqualsValue(SystemSettingKey.TTSDisplayBeverageDeposit, "1", ""))
+            if (type == MessageNoticeType.TakeOutRemind && !settingRepo.EqualsValue(SystemSettingKey.TakeOutBeverageDepositOrderRemind, "1", ""))
             {
                 return false;
             }
@@ -149,7 +149,7 @@ namespace PeltaLin.SystemModule.ViewModels
             var settingRepo = ObjectsContainer.GetObject<ISystemSettingRepository>();
             if (type == MessageNoticeType.WebOrder && !settingRepo.EqualsValue(SystemSettingKey.IsEnableWebOrderDesktopNotice, "1", "1"))
                 return false;
-            if (type == MessageNoticeType.BeverageDeposit && !settingRepo.EqualsValue(SystemSettingKey.TTSDisplayBeverageDeposit, "1", ""))
+            if (type == MessageNoticeType.TakeOutRemind && !settingRepo.EqualsValue(SystemSettingKey.TakeOutBeverageDepositOrderRemind, "1", ""))
             {
                 return false;
             }
@@ -233,7 +233,7 @@ namespace PeltaLin.SystemModule.ViewModels
                         }
                         else if (messageNoticeSetting.Type == "BeverageDeposit")
                         {
-                            systemSettingRepo.Set(SystemSettingKey.TTSDisplayBeverageDeposit, "1");
+                            systemSettingRepo.Set(SystemSettingKey.TakeOutBeverageDepositOrderRemind, "1");
                         }
                     }
 
@@ -243,7 +243,7 @@ namespace PeltaLin.SystemModule.ViewModels
                     {
                         if (messageNoticeSetting.Type == "BeverageDeposit")
                         {
-                            systemSettingRepo.Set(SystemSettingKey.TTSDisplayBeverageDeposit, "1");
+                            systemSettingRepo.Set(SystemSettingKey.TakeOutBeverageDepositOrderRemind, "1");
                         }
                     }
                 }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using PeltaLin.Core;
-using PeltaLin.Core.Adornment;
 using PeltaLin.Core.Json;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
@@ -8,7 +7,6 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.SystemModule.Settings.Config.ExtDeviceSetting;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
 using PeltaLin.UIKit.Util;

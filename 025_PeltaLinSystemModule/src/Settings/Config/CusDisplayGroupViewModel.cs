@@ -4,13 +4,10 @@ using System.IO.Ports;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Service.Printer;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
-using PeltaLin.UIKit.Windows;
 using PosTouch.CustomerDisplay;
 using PeltaLin.Domain.Objects;
-using PosTouch.Common;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {

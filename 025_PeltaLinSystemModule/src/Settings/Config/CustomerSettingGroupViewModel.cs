@@ -7,18 +7,10 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Events;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
-using PeltaLin.Domain.Commands.Financial;
-using PeltaLin.Domain.ValueObjects;
 using System.Windows.Threading;
-using PeltaLin.SystemModule.Settings.Config.GeneralSetting;
-using PeltaLin.SystemModule.Settings.Config.GeneralSetting.Views;
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.SystemModule.Settings.Config.GoodsRelated;
-using PeltaLin.SystemModule.Settings.Config.PrintPaperRelated;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.Framework;
-using PeltaLin.PluginManage.Report;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {

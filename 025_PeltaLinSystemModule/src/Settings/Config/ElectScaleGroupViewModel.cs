@@ -1,4 +1,3 @@
-using PeltaLin.UIKit.Widgets.MessageDialogs;
 using PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Services;
@@ -12,7 +11,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using PeltaLin.Core;
-using PeltaLin.Domain.Extensions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.CameraControl;
@@ -20,7 +18,6 @@ using PosTouch;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using System.Windows;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Core.ExtendedSetting;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {

@@ -1,17 +1,10 @@
-using PeltaLin.SystemModule.Settings.Config.GoodsRelated;
-using PeltaLin.SystemModule.Settings.Config.PrintPaperRelated;
 
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Events;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
-using PeltaLin.Domain.Objects.GoodsRelated;
-using PeltaLin.Domain.Commands.Goods;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Commands.Goods.Category;
-using PeltaLin.Domain.ValueObjects;
-using PeltaLin.Domain.Commands.ProceedsCompute;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {

@@ -1,11 +1,6 @@
-using PeltaLin.APP.Print;
 using PeltaLin.Domain.Events;
 using PeltaLin.Infrastructure;
-using PeltaLin.SystemModule.Settings.Config.LabelPrintSetting;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Interfaces;
-using PeltaLin.UIKit.Interfaces.Print;
-using PeltaLin.UIKit.ViewModels.Shared;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {

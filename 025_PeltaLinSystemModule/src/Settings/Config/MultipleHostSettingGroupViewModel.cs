@@ -5,18 +5,13 @@ using PeltaLin.UIKit.Controls;
 using PeltaLin.UIKit.Controls.Setting;
 using System;
 using System.Threading;
-using PeltaLin.Domain.Mvvm;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using System.Text.RegularExpressions;
-using PeltaLin.Domain.Services.Resources.Language;
 using PosTouch;
 using PeltaLin.Core;
-using PeltaLin.Domain.Services.Monitor;
-using PeltaLin.Plugin.Input;
 using DataReportServicesFactory = PeltaLin.Domain.Services.DataReportServicesFactory;
-using PeltaLin.Domain.Services.TcpIpService;
 
 namespace PeltaLin.SystemModule.Settings.Config
 {
@@ -26,8 +21,8 @@ namespace PeltaLin.SystemModule.Settings.Config
     public class MultipleHostSettingGroupViewModel
     {
         private SystemSettingLoadEventArgs loadEventArgs;
-        private SystemSettingItemChildViewModel<string> text;
-        private SystemSettingItemChildViewModel<bool> multipleHostItem;
+        private SettingItemViewModel<string> text;
+        private SettingItemViewModel<bool> multipleHostItem;
         private ISystemSettingRepository systemSettingRepository = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
         private string newIp;
 

@@ -1,6 +1,5 @@
 namespace PeltaLin.SystemModule.Settings.Config
 {
-    using PeltaLin.Domain.Base;
     using PeltaLin.Domain;
     using PeltaLin.Domain.Events;
     using PeltaLin.Domain.Objects;
@@ -9,8 +8,6 @@ namespace PeltaLin.SystemModule.Settings.Config
     using PeltaLin.UIKit.Controls.Setting;
     using System.Windows;
     using System.Windows.Automation.Peers;
-    using PeltaLin.Infrastructure.UI;
-    using PeltaLin.Domain.Infrastructure;
 
     internal class SettingConfigManager
     {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Hardware.Printer;
-using PeltaLin.Domain.Services.Resources.Language;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;

@@ -14,8 +14,6 @@ namespace PeltaLin.SystemModule.Settings.Config
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.TicketPrinters;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Formatters;
-    using PeltaLin.SystemModule.Properties;
-    using PeltaLin.SystemModule.Settings.Config.TicketPrintSetting;
     using PeltaLin.UIKit.Controls;
 
     /// <summary>

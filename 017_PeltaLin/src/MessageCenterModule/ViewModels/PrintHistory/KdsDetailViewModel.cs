@@ -6,7 +6,6 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds;
 using PeltaLin.MessageCenterModule.Models;
 using PosTouch;
-using PosTouch.Base;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.Infrastructure;
 

@@ -1,10 +1,8 @@
 using Newtonsoft.Json;
 using PeltaLin.Core;
 using PeltaLin.Core.Json;
-using PeltaLin.Domain.Network.Messages;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using PosTouch.Reports;
 
 namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
 {

@@ -1,7 +1,5 @@
 using PeltaLin.Core;
-using PeltaLin.Domain.Network.Messages;
 using PeltaLin.Domain.Objects;
-using PosTouch.Reports;
 
 namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
 {

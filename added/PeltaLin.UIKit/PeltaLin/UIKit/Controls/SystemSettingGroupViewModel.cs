@@ -45,6 +45,14 @@ namespace PeltaLin.UIKit.Controls
             return item;
         }
 
+        /// <summary>
+        /// Adds a setting line whose name is its caption.
+        /// </summary>
+        public SystemSettingItemViewModel AddSettingItem(string caption)
+        {
+            return AddSettingItem(caption, caption);
+        }
+
         public void SetGroupLoadCallback(Action<SystemSettingItemViewModel> callback)
         {
             _groupLoadCallback = callback;

@@ -17,6 +17,11 @@ namespace PeltaLin.UIKit.Controls.Setting
 
         public string StyleKey { get; set; }
 
+        /// <summary>
+        /// The name code refers to this editor by (e.g. the setting key it stores).
+        /// </summary>
+        public string Id { get; set; }
+
         public Style Style
         {
             get { return _style; }
