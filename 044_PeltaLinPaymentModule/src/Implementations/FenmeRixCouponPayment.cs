@@ -10,6 +10,7 @@ using PeltaLin.Infrastructure;
 using System.Windows;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure.Net.Http;
+using PeltaLin.POSExternalDeviceServiceFramework.ElectronicPriceTagDevices;
 using PeltaLin.Infrastructure.Security;
 using System.Collections.ObjectModel;
 using PeltaLin.Infrastructure.Helpers;

@@ -5,7 +5,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.PaymentModule.Models;
-using PeltaLin.POSExternalDeviceServiceFramework.Inputers.BarcodeScanner;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
+using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.PaymentModule.Models;
 using System;
 using System.Collections.Generic;
@@ -8,12 +9,11 @@ using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
-using PeltaLin.Domain.Objects.JavaObj.PromotionCalRule;
 using PeltaLin.Infrastructure.Data.Log;
 
 namespace PeltaLin.PaymentModule.Implementations
 {
-    public class PaymentServices : IPaymentServices
+    public class PaymentServices : IPaymentServices, IBaseServices
     {
         IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
         IPaymentRepository paymentRepository = ObjectsContainer.GetObject<IPaymentRepository>();
@@ -108,7 +108,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 var mapSort = fixedPayments.FirstOrDefault(o => o.code == mapCode);
 
-                if (mapSort == null && item.PayMethodType == PayMethodType.ThirdPayAggregate)
+                if (mapSort == null && item.PayMethodType == PayMethodType.ThirdPay)
                 {
                     // For an aggregate channel with no order entry of its own, the fallback is any
                     // other method whose string id contains this one's display name. The first
@@ -309,7 +309,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     // PasswordVerify (coupon) types. Several also drop fixed codes.
                     payments = payments.Where(o => o.PaymentConfig?.ThirdPayMode != ThirdPayMode.CustomerScanCode)
                         .Where(o => !ignorePaymentMethodCodes.Contains(o.GetPaymentCode()))
-                        .Where(o => o.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                        .Where(o => o.PayMethodType != PayMethodType.CommonCoupon).ToList();
                     break;
                 case PaymentEntrance.SupplierOrder:
                     payments = payments.Where(T => T.GetPaymentCode() != PaymentMethodCodes.FenmeRixCoupon).ToList();
@@ -320,7 +320,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 case PaymentEntrance.GridPadOrder:
                     {
                         int[] ingorePayCodes = { 2, 19, 4, 48, PaymentMethodCodes.CreditPayMethodCode };
-                        payments = payments.Where(T => !ingorePayCodes.Contains(T.GetPaymentCode()) && T.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                        payments = payments.Where(T => !ingorePayCodes.Contains(T.GetPaymentCode()) && T.PayMethodType != PayMethodType.CommonCoupon).ToList();
                         break;
                     }
                 case PaymentEntrance.OrderSalesActive:
@@ -332,7 +332,7 @@ namespace PeltaLin.PaymentModule.Implementations
                             2,
                             48
                         };
-                        payments = payments.Where(o => !(o.PayMethodType == PayMethodType.PasswordVerify))
+                        payments = payments.Where(o => !(o.PayMethodType == PayMethodType.CommonCoupon))
                             .Where(o => !ignorePaymentMethodCodes.Contains(o.GetPaymentCode()))
                             .ToList();
                         break;
@@ -340,7 +340,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 case PaymentEntrance.DailyCashierSummariesPayment:
                     // The summary keeps only aggregate WeChat and Ali channels, and a payment with
                     // no config is excluded.
-                    payments = payments.Where(T => T.PaymentConfig != null && (T.PaymentConfig.PayMethodType == PayMethodType.ThirdPayAggregate && (T.PaymentConfig.ThirdPayChannel == PayChannel.WeChat || T.PaymentConfig.ThirdPayChannel == PayChannel.Ali))).Where(T => T.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                    payments = payments.Where(T => T.PaymentConfig != null && (T.PaymentConfig.PayMethodType == PayMethodType.ThirdPay && (T.PaymentConfig.ThirdPayChannel == PayChannel.Wxpay || T.PaymentConfig.ThirdPayChannel == PayChannel.Alipay))).Where(T => T.PayMethodType != PayMethodType.CommonCoupon).ToList();
                     break;
                 case PaymentEntrance.DeliverySaleIndex:
                 case PaymentEntrance.SAASWechatOrder:
@@ -355,13 +355,13 @@ namespace PeltaLin.PaymentModule.Implementations
                         };
                         payments = payments.Where(o => o.PaymentConfig?.ThirdPayMode != ThirdPayMode.CustomerScanCode)
                             .Where(T => !ignorePaymentMethodCodes.Contains(T.GetPaymentCode()))
-                            .Where(o => o.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                            .Where(o => o.PayMethodType != PayMethodType.CommonCoupon).ToList();
                         break;
                     }
                 case PaymentEntrance.AliPaywayIndex:
                     {
                         IEnumerable<int> ingorePays = new[] { 2, 19, 4, 48 };
-                        payments = payments.Where(T => !ingorePays.Contains(T.GetPaymentCode())).Where(T => T.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                        payments = payments.Where(T => !ingorePays.Contains(T.GetPaymentCode())).Where(T => T.PayMethodType != PayMethodType.CommonCoupon).ToList();
                         break;
                     }
                 case PaymentEntrance.GridIndex:
@@ -377,12 +377,12 @@ namespace PeltaLin.PaymentModule.Implementations
                         };
                         payments = payments.Where(o => o.PaymentConfig?.ThirdPayMode != ThirdPayMode.CustomerScanCode)
                             .Where(T => !ignorePaymentMethodCodes.Contains(T.GetPaymentCode()))
-                            .Where(o => o.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                            .Where(o => o.PayMethodType != PayMethodType.CommonCoupon).ToList();
                         break;
                     }
                 case PaymentEntrance.FoodOrder:
                     {
-                        payments = payments.Where(o => o.PayMethodType != PayMethodType.PasswordVerify).ToList();
+                        payments = payments.Where(o => o.PayMethodType != PayMethodType.CommonCoupon).ToList();
                         break;
                     }
                 case PaymentEntrance.SAASAppOrder:
@@ -469,8 +469,8 @@ namespace PeltaLin.PaymentModule.Implementations
                 Code = posDeviceConfig.payMethodCode,
                 PaymentName = posDeviceConfig.clientShowName,
                 PaymentStringId = posDeviceConfig.payMethod,
-                PayMethodType = PayMethodType.Union,
-                ThirdPayMode = ThirdPayMode.DefaultConfig,
+                PayMethodType = PayMethodType.UnionPay,
+                ThirdPayMode = ThirdPayMode.None,
                 SortNumber = sortNumber,
                 ThirdPayChannel = PayChannel.None,
                 IsPeltaLinPay = false,
@@ -492,8 +492,8 @@ namespace PeltaLin.PaymentModule.Implementations
                 Code = code,
                 PaymentName = customerPointPaySwitch.showName,
                 PaymentStringId = customerPointPaySwitch.payMethod,
-                PayMethodType = PayMethodType.CustomerPoint,
-                ThirdPayMode = ThirdPayMode.DefaultConfig,
+                PayMethodType = PayMethodType.CustomerPointsPay,
+                ThirdPayMode = ThirdPayMode.None,
                 Enable = true,
                 SortNumber = sortNumber,
                 ThirdPayChannel = PayChannel.None,
@@ -510,7 +510,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 PaymentName = customPay.Name,
                 PaymentStringId = customPay.Name,
                 PayMethodType = PayMethodType.CustomPay,
-                ThirdPayMode = ThirdPayMode.DefaultConfig
+                ThirdPayMode = ThirdPayMode.None
             };
             // A custom payment is enabled only when EnableEx is set and the entrance allows it.
             config.Enable = customPay.EnableEx ? customPay.IsEntrancePayment(entrance) : false;
@@ -551,8 +551,8 @@ namespace PeltaLin.PaymentModule.Implementations
                 Code = paymethod.PaymethodCode,
                 PaymentName = paymethod.ShowName,
                 PaymentStringId = paymethod.PaymethodCode.ToString(),
-                PayMethodType = PayMethodType.PasswordVerify,
-                ThirdPayMode = ThirdPayMode.DefaultConfig,
+                PayMethodType = PayMethodType.CommonCoupon,
+                ThirdPayMode = ThirdPayMode.None,
                 Enable = paymethod.Enable == 1,
                 SortNumber = sortNumber,
                 ThirdPayChannel = PayChannel.None,
@@ -578,7 +578,7 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 switch (config.PayMethodType)
                 {
-                    case PayMethodType.CustomerPoint:
+                    case PayMethodType.CustomerPointsPay:
                         pay = new CustomerPointsPayment(config.Code, config.PaymentName, config.PaymentStringId);
                         break;
                     case PayMethodType.Deposit:
@@ -587,25 +587,25 @@ namespace PeltaLin.PaymentModule.Implementations
                     case PayMethodType.Cash:
                         pay = new CashPayment();
                         break;
-                    case PayMethodType.Union:
+                    case PayMethodType.UnionPay:
                         pay = CreateUnionPay(config, entrance);
                         break;
-                    case PayMethodType.ThirdPayAggregate:
+                    case PayMethodType.ThirdPay:
                         pay = CreateThirdPay(config, entrance);
                         break;
                     case PayMethodType.StoredValueCard:
                         pay = new StoreValueCardPayment();
                         break;
-                    case PayMethodType.Member:
+                    case PayMethodType.PrepaidCard:
                         pay = new PrepaidCardPayment();
                         break;
-                    case PayMethodType.Simple:
+                    case PayMethodType.ShoppingCard:
                         pay = new ShoppingCardPayment();
                         break;
-                    case PayMethodType.PasswordVerify:
+                    case PayMethodType.CommonCoupon:
                         pay = new CommonCouponPaymentV2(config.Code, config.PaymentName, config.PaymentStringId);
                         break;
-                    case PayMethodType.Custom:
+                    case PayMethodType.PassProduct:
                         pay = new PassPayment(config.Code, config.PaymentName, config.PaymentStringId);
                         break;
                     default:
@@ -778,18 +778,18 @@ namespace PeltaLin.PaymentModule.Implementations
                     }
                 }
             }
-            else if (config.ThirdPayMode == ThirdPayMode.PosFaceRSA)
+            else if (config.ThirdPayMode == ThirdPayMode.FacePay)
             {
                 pay = new JavaThirdPayFacePay(config.Code, config.PaymentName, config.PaymentStringId);
             }
-            else if (config.ThirdPayMode == ThirdPayMode.PosScanCodeMultipleCard)
+            else if (config.ThirdPayMode == ThirdPayMode.CardPay)
             {
                 pay = new ThirdPayMultipleCardPayment(config.Code, config.PaymentName, config.PaymentStringId);
             }
             else
             {
                 pay = new RecordPayment(config.Code, config.PaymentName, config.PaymentStringId);
-                pay.PayMethodType = PayMethodType.Union;
+                pay.PayMethodType = PayMethodType.UnionPay;
             }
             return pay;
         }
@@ -805,7 +805,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
 
             // Only PosScanCode aggregate payments with a non-zero channel are candidates.
-            var thridPays = payments.Where(o => o.PayMethodType == PayMethodType.ThirdPayAggregate && o.PaymentConfig != null && o.PaymentConfig.ThirdPayMode == ThirdPayMode.PosScanCode && (int)o.PaymentConfig.ThirdPayChannel != 0).ToList();
+            var thridPays = payments.Where(o => o.PayMethodType == PayMethodType.ThirdPay && o.PaymentConfig != null && o.PaymentConfig.ThirdPayMode == ThirdPayMode.PosScanCode && (int)o.PaymentConfig.ThirdPayChannel != 0).ToList();
             int wechatPayCode = 13;
             int alipayPayCode = 11;
             int unionPayCode = 86;
@@ -816,13 +816,13 @@ namespace PeltaLin.PaymentModule.Implementations
             alipayChannel = alipayPayCode;
             unionpayChannel = unionPayCode;
 
-            var all = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.All).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
+            var all = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Anypay).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
             // When the fixed code is missing, the candidate with the highest code on that channel
             // is chosen. If none exists, the highest-code All channel is used. For example, WeChat
             // candidates 120 and 131 give 131.
             if (!thridPays.Any(o => o.GetPaymentCode() == wechatPayCode))
             {
-                var wechat = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.WeChat).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
+                var wechat = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Wxpay).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
                 if (wechat != null)
                 {
                     wechatChannel = wechat.GetPaymentCode();
@@ -834,7 +834,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
             if (!thridPays.Any(o => o.GetPaymentCode() == alipayPayCode))
             {
-                var ali = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Ali).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
+                var ali = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Alipay).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
                 if (ali != null)
                 {
                     alipayChannel = ali.GetPaymentCode();
@@ -846,7 +846,7 @@ namespace PeltaLin.PaymentModule.Implementations
             }
             if (!thridPays.Any(o => o.GetPaymentCode() == unionPayCode))
             {
-                var union = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Unian).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
+                var union = thridPays.Where(o => o.PaymentConfig.ThirdPayChannel == PayChannel.Unpay).OrderByDescending(o => o.GetPaymentCode()).FirstOrDefault();
                 if (union != null)
                 {
                     unionpayChannel = union.GetPaymentCode();
@@ -1026,7 +1026,7 @@ namespace PeltaLin.PaymentModule.Implementations
             Delegate ex = null;
             // The 5000 is passed as the request timeout.
             var FP = this.DoNewJavaPaymentRequest<BaseApiModel, ApiResult<List<POSDeviceConfig>>>("/peltalin-pay/device/pollConfig", new BaseApiModel(), 5000, ref ex);
-            if (FP?.Status == ResponseStatus.Ok)
+            if (FP?.Status == ResponseStatus.Success)
             {
                 // An Ok response with a null result is treated as empty.
                 oriData = FP?.Result ?? new List<POSDeviceConfig>();

@@ -39,7 +39,7 @@ namespace PeltaLin.PaymentModule.Implementations
             : base(payCode, paymentName, paymentStringId)
         {
             this.EnableUseCardReader = true;
-            this.PayStatus = PayStatus.开始支付;
+            this.PayStatus = PayStatus.Normal;
         }
 
         public IEnumerable<IPayCard> UsePayCards
@@ -77,7 +77,7 @@ namespace PeltaLin.PaymentModule.Implementations
         protected override TicketPayment BuildTicketPayment()
         {
             TicketPayment ticketPayment = base.BuildTicketPayment();
-            ticketPayment.OperateType = (short)TicketPaymentOperateType.支付;
+            ticketPayment.OperateType = (short)TicketPaymentOperateType.Pay;
             ticketPayment.Change = 0;
             ticketPayment.PaymentId = this.PaymentId;
             // The poll result's external order number wins when present. Otherwise the pay
@@ -186,7 +186,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // cancel succeeds at once.
                 if (!this.HasPayAction)
                 {
-                    this.PayStatus = PayStatus.取消;
+                    this.PayStatus = PayStatus.Canceled;
                     return true;
                 }
 
@@ -203,27 +203,27 @@ namespace PeltaLin.PaymentModule.Implementations
                     if (unifiedPaymentCancelResult.paid || unifiedPaymentCancelResult.payStatus==3)
                     {
                         message = LocalizeExtensions.Localize("检测到已成功支付，不能取消支付！", "PeltaLin.PaymentModule");
-                        this.PayStatus = PayStatus.支付成功;
+                        this.PayStatus = PayStatus.Paid;
                         result = false;
                     }
                 }
                 if (!result)
                 {
-                    if (this.PayStatus == PayStatus.支付成功)
+                    if (this.PayStatus == PayStatus.Paid)
                     {
                         result = false;
                     }
                     //服务器无法连接,提示人工确认支付结果
                     else if (errorCode == CannelPayErrorCode.NoResponse)
                     {
-                        this.PayStatus = PayStatus.支付失败;
+                        this.PayStatus = PayStatus.Error;
                         message = String.Format(LocalizeExtensions.Localize("{0}交易关闭,请和顾客线下确认支付结果!\n\r{1}", "PeltaLin.PaymentModule"), this.PaymentName, message);
                         result = true;
                     }
                     //没有取消成功
                     else if (errorCode == CannelPayErrorCode.NotSuccess)
                     {
-                        this.PayStatus = PayStatus.支付中;
+                        this.PayStatus = PayStatus.Paying;
                         // The remote cancel was refused, so the payment may still be running. Up
                         // to 5 queries are made to learn the real outcome. Two communication
                         // errors in a row end the loop early; any other status resets the count.
@@ -233,7 +233,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         for (Int32 i = 0; i < 5; i++)
                         {
                             this.QueryPayResult(out payResultString);
-                            if (PayStatus == PayStatus.通讯异常)
+                            if (PayStatus == PayStatus.Timeout)
                             {
                                 retryTimes++;
                                 if (retryTimes >= 2) break;
@@ -243,16 +243,16 @@ namespace PeltaLin.PaymentModule.Implementations
                             {
                                 retryTimes = 0;
                             }
-                            if (this.PayStatus != PayStatus.支付中)
+                            if (this.PayStatus != PayStatus.Paying)
                             {
-                                if (this.PayStatus == PayStatus.支付成功)
+                                if (this.PayStatus == PayStatus.Paid)
                                 {
                                     result = false;
                                     break;
                                 }
-                                else if (this.PayStatus == PayStatus.支付失败)
+                                else if (this.PayStatus == PayStatus.Error)
                                 {
-                                    this.PayStatus = PayStatus.取消;
+                                    this.PayStatus = PayStatus.Canceled;
                                     result = true;
                                     break;
                                 }
@@ -274,7 +274,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     else
                     {
                         Logger.ErrorAsync(string.Format("未知的ErrorCode:{0}", errorCode));
-                        this.PayStatus = PayStatus.支付中;
+                        this.PayStatus = PayStatus.Paying;
                         result = false;
                     }
 
@@ -291,14 +291,14 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    this.PayStatus = PayStatus.取消;
+                    this.PayStatus = PayStatus.Canceled;
                 }
             }
 
             // Still in progress after the lock is released. Unless a poll is already running, one
             // more query is started in the background, then this call waits at most 5 seconds
             // before checking the status again.
-            if (this.PayStatus == PayStatus.支付中)
+            if (this.PayStatus == PayStatus.Paying)
             {
                 if (!waiting)
                 {
@@ -315,9 +315,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 this.manualResetEvent.WaitOne(5000);
                 this.manualResetEvent.Dispose();
                 this.manualResetEvent = null;
-                if (this.PayStatus == PayStatus.支付失败)
+                if (this.PayStatus == PayStatus.Error)
                 {
-                    this.PayStatus = PayStatus.取消;
+                    this.PayStatus = PayStatus.Canceled;
                     result = true;
                 }
             }
@@ -358,7 +358,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             if (!this.HasPayAction)
             {
-                this.PayStatus = PayStatus.支付失败;
+                this.PayStatus = PayStatus.Error;
                 if (checkProgressCallback != null)
                 {
                     checkProgressCallback(new ProgressStep()
@@ -381,7 +381,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     base.CurrentContext.AppendPaymentRemarkToTicket(String.Format(LocalizeExtensions.Localize("“{0}”支付操作已被强制完成，交易号：{1}", "PeltaLin.PaymentModule"), this.PaymentName, this.ManualTransactionNo));
                 else
                     base.CurrentContext.AppendPaymentRemarkToTicket(String.Format(LocalizeExtensions.Localize("“{0}”支付操作已被强制完成。", "PeltaLin.PaymentModule"), this.PaymentName));
-                this.PayStatus = PayStatus.强制完成;
+                this.PayStatus = PayStatus.ManualCompleted;
                 return true;
             }
         }
@@ -408,7 +408,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     // The status is set to in progress before the request. That way a cancel
                     // arriving during the call goes through the remote cancel path.
-                    this.PayStatus = PayStatus.支付中;
+                    this.PayStatus = PayStatus.Paying;
                     //判断是否修改连接超时时间
                     var timeout = this.GetPayTimeout();
                     result = DoJavaUnifiedPaymentPosScanClient(timeout, out message, checkProgressCallback);
@@ -550,15 +550,15 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             msg = "";
             var localOrderNo = GetLocalOrderNo();
-            this.PayStatus = PayStatus.支付中;
+            this.PayStatus = PayStatus.Paying;
             var error = this.DoJavaUnifiedPaymentWaitForUserPaying(localOrderNo, GetPayTimeout(), out msg);
-            if (this.PayStatus == PayStatus.支付成功)
+            if (this.PayStatus == PayStatus.Paid)
                 return true;
-            if (this.PayStatus == PayStatus.通讯异常)
+            if (this.PayStatus == PayStatus.Timeout)
             {
                 return null;
             }
-            if (this.PayStatus == PayStatus.支付中)
+            if (this.PayStatus == PayStatus.Paying)
             {
                 msg = PayStatusHelper.GetMessageBy(2);
             }
@@ -614,7 +614,7 @@ namespace PeltaLin.PaymentModule.Implementations
             model.promotionComboGroupInfos = base.CurrentContext.PackageForPaymentPlatform;
             model.totalAmount = PayAmount;
             UnifiedPaymentPosScanClientResponseModel result = null;
-            services.JavaUnifiedPaymentPayCardPay(model, timeout, out result, out msg, out cannelDelegate);
+            services.JavaUnifiedPaymentPayCardPay(model, timeout, out result, out msg, ref cannelDelegate);
             // When a password or SMS code is needed, the confirmed response replaces the first
             // one. A timeout during confirmation becomes a communication error rather than a
             // failure.
@@ -625,7 +625,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     if (msg == PredefinedErrors.TimeOut)
                     {
-                        this.PayStatus = PayStatus.通讯异常;
+                        this.PayStatus = PayStatus.Timeout;
                         return false;
                     }
                 }
@@ -638,7 +638,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (result?.payStatus == 2)
             {
                 //不是最终支付错误前，一直轮询支付结果
-                while (this.PayStatus == PayStatus.支付中)
+                while (this.PayStatus == PayStatus.Paying)
                 {
                     if (this.DoJavaUnifiedPaymentWaitForUserPaying(result.localOrderNo, 1000, out msg))
                     {
@@ -646,7 +646,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         // received. For example, receipt 100 and third-party receipt 85 give a
                         // discount of 15.
                         this.PaymentDiscountAmount = (waitForUserPayingResult?.receiptAmount ?? 0)-(waitForUserPayingResult?.thirdPartReceiptAmount ?? 0);
-                        return this.PayStatus == PayStatus.支付成功;
+                        return this.PayStatus == PayStatus.Paid;
                     }
                     System.Threading.Thread.Sleep(0);
                 }
@@ -654,11 +654,11 @@ namespace PeltaLin.PaymentModule.Implementations
             else if (result?.payStatus == 3)
             {
                 this.PaymentDiscountAmount = (result?.receiptAmount ?? 0)-(result?.thirdPartReceiptAmount ?? 0);
-                this.PayStatus = PayStatus.支付成功;
+                this.PayStatus = PayStatus.Paid;
                 return true;
             }
             // Any other outcome, including no response, is a failure.
-            this.PayStatus = PayStatus.支付失败;
+            this.PayStatus = PayStatus.Error;
             return false;
         }
         /// <summary>
@@ -766,7 +766,7 @@ namespace PeltaLin.PaymentModule.Implementations
             model.paymentId = string.IsNullOrEmpty(model.localOrderNo) ? GetPaymentIdText() : null;
             model.businessType = CurrentContext.BusinessType;
             var services = ThirdPayServicesFactory.Create();
-            services.JavaUnifiedPaymentWaitForUserPaying(model, timeout, out var payResult, out msg, out cannelDelegate);
+            services.JavaUnifiedPaymentWaitForUserPaying(model, timeout, out var payResult, out msg, ref cannelDelegate);
             // The poll result is stored even when null, so it replaces the previous one used by
             // discounts and the ticket.
             waitForUserPayingResult = payResult;
@@ -776,7 +776,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // failure.
             if (msg == PredefinedErrors.TimeOut)
             {
-                this.PayStatus = PayStatus.通讯异常;
+                this.PayStatus = PayStatus.Timeout;
                 return false;
             }
 
@@ -784,13 +784,13 @@ namespace PeltaLin.PaymentModule.Implementations
             {
                 if (waitForUserPayingResult.payStatus == 3)
                 {
-                    this.PayStatus = PayStatus.支付成功;
+                    this.PayStatus = PayStatus.Paid;
                    this.PaymentDiscountAmount = (waitForUserPayingResult?.receiptAmount ?? 0)- (waitForUserPayingResult?.thirdPartReceiptAmount ?? 0);
                     return true;
                 }
                 else if (waitForUserPayingResult.payStatus == 2)
                 {
-                    this.PayStatus = PayStatus.支付中;
+                    this.PayStatus = PayStatus.Paying;
                     return false;
                 }
                 else
@@ -802,13 +802,13 @@ namespace PeltaLin.PaymentModule.Implementations
                     {
                         msg = PayStatusHelper.GetMessageBy(waitForUserPayingResult.payStatus);
                     }
-                    this.PayStatus = PayStatus.支付失败;
+                    this.PayStatus = PayStatus.Error;
                     return false;
                 }
             }
 
             // No result at all is a failure.
-            this.PayStatus = PayStatus.支付失败;
+            this.PayStatus = PayStatus.Error;
             return false;
         }
 
@@ -866,10 +866,10 @@ namespace PeltaLin.PaymentModule.Implementations
             var result = javaPayServices.JavaUnifiedPaymentPayCardRefund(model, timeout, out msg);
             if (result)
             {
-                this.PayStatus = PayStatus.退款成功;
+                this.PayStatus = PayStatus.Refunded;
                 return result;
             }
-            this.PayStatus = PayStatus.支付失败;
+            this.PayStatus = PayStatus.Error;
             return result;
         }
 
@@ -893,7 +893,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
             var timeout = 4000;
-            var timeoutObj = userConfigRepository.GetValue(UserConfigKeys.支付超时延长时间);
+            var timeoutObj = userConfigRepository.GetValue(UserConfigKeys.PAYONLINETIMEOUT);
             Int32 timeoutVal;
             if (!String.IsNullOrEmpty(timeoutObj) && Int32.TryParse(timeoutObj, out timeoutVal) && timeoutVal > 3)
                 timeout = timeoutVal * 1000;
@@ -905,7 +905,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.开始支付;
+            this.PayStatus = PayStatus.Normal;
             this.unifiedPaymentPosScanClientResult = null;
             this.HasPayAction = false;
             this.cancelWait = false;

@@ -29,7 +29,7 @@ namespace PeltaLin.PaymentModule.Models
             CardNO = cardNo;
             PaymentMethodCode = paymentMethodCode;
             Balance = balance;
-            Status = CardStatus.可用;
+            Status = CardStatus.NORMAL;
         }
 
         public PayCard(string inputCode, string cardNo, int paymentMethodCode, decimal balance, string status)
@@ -94,27 +94,27 @@ namespace PeltaLin.PaymentModule.Models
             switch (status)
             {
                 case "0":
-                    return CardStatus.可用;
+                    return CardStatus.NORMAL;
                 case "1":
-                    return CardStatus.挂失;
+                    return CardStatus.REPORT_LOST;
                 case "2":
-                    return CardStatus.已删除;
+                    return CardStatus.INVALID;
                 case "3":
-                    return CardStatus.已冻结;
+                    return CardStatus.DEACTIVATE;
                 case "4":
-                    return CardStatus.已锁定;
+                    return CardStatus.DEACTIVATE;
                 case "5":
-                    return CardStatus.不可用;
+                    return CardStatus.DEACTIVATE;
                 case "6":
-                    return CardStatus.无效状态;
+                    return CardStatus.INVALID;
                 case "7":
-                    return CardStatus.重复卡;
+                    return CardStatus.UNKNOWN;
                 case "8":
-                    return CardStatus.异常卡;
+                    return CardStatus.UNKNOWN;
                 case "9":
-                    return CardStatus.卡类型不符;
+                    return CardStatus.UNKNOWN;
                 default:
-                    return CardStatus.卡类型不符;
+                    return CardStatus.UNKNOWN;
             }
         }
     }

@@ -33,6 +33,7 @@ namespace PeltaLin.Domain.Objects
         public decimal? AdditionalRatePrice { get; set; }
         public long? AdditionalPromotionRuleUid { get; set; }
         public long? AdditionalPromotionRuleUserId { get; set; }
+        public int? SurchargeDiscountType { get; set; }
 
         public PayChannel ThirdPayChannel { get; set; }
 

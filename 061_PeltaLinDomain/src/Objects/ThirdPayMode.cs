@@ -11,6 +11,8 @@ namespace PeltaLin.Domain.Objects
         FacePay = 3,
         WebPay = 4,
         ImmediatePay = 5,
-        CardPay = 6
+        CardPay = 6,
+        // Member PaymentServices names (ObbeVan/MeiTuan 买单 券码 channels); next free number.
+        PeltaLinObbeVanQuanCode = 7
     }
 }

@@ -35,6 +35,11 @@ namespace PeltaLin.Domain.Objects
         /// 卡号
         /// </summary>
         public string cardNo { get; set; }
+
+        /// <summary>
+        /// Card state code ("0" usable; PayCard maps the others).
+        /// </summary>
+        public string status { get; set; }
     }
 
 }

@@ -66,6 +66,15 @@ namespace PeltaLin.Domain.Services
         }
 
         /// <summary>
+        /// How the surcharge is booked (1: as the surcharge promotion rule); PaymentServices copies it from the config.
+        /// </summary>
+        int? SurchargeDiscountType
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
         /// 支付项状态
         /// </summary>
         PayStatus PayStatus

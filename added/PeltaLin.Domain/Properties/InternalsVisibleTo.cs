@@ -7,3 +7,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("PeltaLin.UserModule")]
 // The checkout screen (frmCashier, in the PosTouch exe) marks the ticket's coupons used (V_Ticket.UsedCoupon).
 [assembly: InternalsVisibleTo("PosTouch")]
+// The card payment (ThirdPayMultipleCardPayment) sends each card's input code (UnifiedPaymentPayChannel.inputCode, setter internal).
+[assembly: InternalsVisibleTo("PeltaLin.PaymentModule")]

@@ -1,12 +1,13 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
+using PeltaLin.Infrastructure.CodeEncoders;
 using System;
 using System.Drawing;
 using System.Linq;
-using Plugin = PeltaLin.Domain.Objects.Plugin;
 using static PeltaLin.LocalizeExtensions;
 
 namespace PeltaLin.Domain.Services.Implementations
@@ -76,7 +77,7 @@ namespace PeltaLin.Domain.Services.Implementations
 		public bool HasManualCompletion { get; private set; }
 
 		public string WebOrderNo { get; set; }
-		public override TicketPayment BuildTicketPayment()
+		protected override TicketPayment BuildTicketPayment()
 		{
 			TicketPayment ticketPayment = new TicketPayment
 			{
@@ -90,7 +91,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				externalOrderNo = WaitForUserPayingResult?.externalOrderNo,
 				ReceivedAmount = PayAmount,
 				Change = 0.0M,
-				OperateType = (int)OperateType.Pay,
+				OperateType = (int)TicketPaymentOperateType.Pay,
 				PaymentId = PaymentId
 			};
 
@@ -109,7 +110,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				// The discount recorded on the receipt overrides the amount sent back by the wait
 				// call.
 				WaitForUserPayingResult.discountDetail.discountAmount = PaymentDiscountAmount;
-				ticketPayment.discountDetails = WaitForUserPayingResult.discountDetail.GetPaymentDiscounts(CurrentContext.ProductsForPaymentPlatform);
+				ticketPayment.discountDetails = WaitForUserPayingResult.discountDetail.GetPaymentDiscounts(CurrentContext.ProductsForPaymentPlatform).ToList();
 			}
 
 			if (WaitForUserPayingResult != null && WaitForUserPayingResult.voucherInfos != null)
@@ -142,7 +143,7 @@ namespace PeltaLin.Domain.Services.Implementations
 						// success and the payment result is kept for the receipt.
 						if (UnifiedPaymentCancelResult.paid || UnifiedPaymentCancelResult.payStatus == 3)
 						{
-							cancelMsg = Localize("检测到已成功支付，不能取消支付！");
+							cancelMsg = LocalizeExtensions.Localize("检测到已成功支付，不能取消支付！");
 							PayStatus = PayStatus.Paid;
 							WaitForUserPayingResult = UnifiedPaymentCancelResult.payResult;
 						}
@@ -226,7 +227,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				{
 					if (CurrentContext == null)
 					{
-						msg = Localize("支付上下文为空，无法完成支付！");
+						msg = LocalizeExtensions.Localize("支付上下文为空，无法完成支付！");
 					}
 					else
 					{
@@ -242,7 +243,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				}
 				catch (Exception e)
 				{
-					msg = string.Format(Localize("调用{0}支付方式时出错！信息："), PaymentName) + e.Message;
+					msg = string.Format(LocalizeExtensions.Localize("调用{0}支付方式时出错！信息："), PaymentName) + e.Message;
 				}
 			}
 
@@ -271,7 +272,7 @@ namespace PeltaLin.Domain.Services.Implementations
 			{
 				if (CurrentContext == null)
 				{
-					msg = Localize("支付上下文为空，无法完成支付！");
+					msg = LocalizeExtensions.Localize("支付上下文为空，无法完成支付！");
 				}
 				else
 				{
@@ -280,7 +281,7 @@ namespace PeltaLin.Domain.Services.Implementations
 			}
 			catch (Exception e)
 			{
-				msg = string.Format(Localize("调用{0}支付方式时出错！信息："), PaymentName) + e.Message;
+				msg = string.Format(LocalizeExtensions.Localize("调用{0}支付方式时出错！信息："), PaymentName) + e.Message;
 			}
 
 			if (!string.IsNullOrEmpty(msg))
@@ -484,7 +485,7 @@ namespace PeltaLin.Domain.Services.Implementations
 				{
 					IsSuccess = false,
 					Sender = this,
-					Message = Localize("Key_尚未获取支付二维码", "Full", defaultText: "支付二维码获取异常！"),
+					Message = LocalizeExtensions.Localize("Key_尚未获取支付二维码", "Full", defaultText: "支付二维码获取异常！"),
 					MessageSource = "WaitMessage"
 				});
 				return false;
@@ -520,7 +521,7 @@ namespace PeltaLin.Domain.Services.Implementations
 							{
 								IsSuccess = false,
 								Sender = this,
-								Message = string.Format(Localize("Key_支付失败状态代码", "Full", defaultText: "支付失败！错误代码：{0}"), (WaitForUserPayingResult?.payStatus.ToString() ?? "未知状态")),
+								Message = string.Format(LocalizeExtensions.Localize("Key_支付失败状态代码", "Full", defaultText: "支付失败！错误代码：{0}"), (WaitForUserPayingResult?.payStatus.ToString() ?? "未知状态")),
 								MessageSource = "WaitMessage"
 							});
 						}

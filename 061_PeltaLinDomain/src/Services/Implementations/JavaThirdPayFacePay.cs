@@ -1,3 +1,4 @@
+using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Repositories.Implementations;

@@ -16,6 +16,11 @@ namespace PeltaLin.Domain.Objects
         public int? Enable { get; set; }
         public int PaySubNumber { get; set; }
 
+        /// <summary>
+        /// Position in the payment list (column orderNum, as customPaymethod has); null places it after the ordered ones.
+        /// </summary>
+        public int? orderNum { get; set; }
+
         internal static CouponPaySwitch Create(DbDataReader row)
         {
             return new CouponPaySwitch
@@ -24,6 +29,7 @@ namespace PeltaLin.Domain.Objects
                 ShowName = row.GetValue<string>("showName", null),
                 Enable = row.GetValue<int?>("enable", null),
                 PaySubNumber = row.GetValue("paySubNumber", 0),
+                orderNum = row.GetValue<int?>("orderNum", null),
             };
         }
     }

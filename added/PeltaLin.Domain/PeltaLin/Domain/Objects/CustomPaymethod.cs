@@ -33,6 +33,14 @@ namespace PeltaLin.Domain.Objects
         public long? SurchargePromotionRuleUid { get; set; }
         public long? SurchargePromotionRuleUserId { get; set; }
 
+        /// <summary>
+        /// The time window in which the method may be used (either bound may be unset, as the
+        /// service-fee rules' EffectiveBeginTime/EffectiveEndTime); PaymentServices lists only
+        /// methods effective now.
+        /// </summary>
+        public DateTime? EffectiveBeginTime { get; set; }
+        public DateTime? EffectiveEndTime { get; set; }
+
         public bool EnableEx
         {
             get { return Enable == null || Enable == 1; }
@@ -58,7 +66,18 @@ namespace PeltaLin.Domain.Objects
                 SurchargeDiscountType = row.GetNullableValue<int>("surchargeDiscountType"),
                 SurchargePromotionRuleUid = row.GetNullableValue<long>("surchargePromotionRuleUid"),
                 SurchargePromotionRuleUserId = row.GetNullableValue<long>("surchargePromotionRuleUserId"),
+                EffectiveBeginTime = row.GetNullableValue<DateTime>("effectiveBeginTime"),
+                EffectiveEndTime = row.GetNullableValue<DateTime>("effectiveEndTime"),
             };
+        }
+
+        /// <summary>
+        /// Whether <paramref name="time"/> lies in the method's window (an unset bound is open).
+        /// </summary>
+        public bool IsEffective(DateTime time)
+        {
+            return (!EffectiveBeginTime.HasValue || time >= EffectiveBeginTime.Value)
+                && (!EffectiveEndTime.HasValue || time <= EffectiveEndTime.Value);
         }
 
         /// <summary>
