@@ -2134,6 +2134,16 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 自助开台
         /// </summary>
-        SelfOrder = 1000
+        SelfOrder = 1000,
+
+        /// <summary>
+        /// 待结账（已打印预结单的在座桌台：桌台筛选与计数用，不存入桌台状态）
+        /// </summary>
+        WaitingConsumption = 1001,
+
+        /// <summary>
+        /// 全部可用桌台（空桌与在用桌台的筛选，不存入桌台状态）
+        /// </summary>
+        AllUsableTable = 1002
     }
 }

@@ -86,7 +86,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 DataTable table;
                 using (DBThreadConnection conn = DBConnectionFactory.Create())
                 {
-                    table = conn.GetDataTable(sql, new SQLiteParameter("@status", status), new SQLiteParameter("@allStatus", TableInStatus.Unknown), new SQLiteParameter("@areaUid", areaUid));
+                    table = conn.GetDataTable(sql, new SQLiteParameter("@status", status), new SQLiteParameter("@allStatus", TableInStatus.AllStatus), new SQLiteParameter("@areaUid", areaUid));
                 }
                 if (status == TableInStatus.WaitingConsumption)
                 {
