@@ -112,6 +112,13 @@ namespace PeltaLin.Domain.Objects
         public decimal Amount { get; set; }
 
         /// <summary>
+        /// 关联桌台状态UID（桌台上未挂在订单下的支付）
+        /// </summary>
+        public long TableStatusUid { get; set; }
+
+        public string OtherDatas { get; set; }
+
+        /// <summary>
         /// Reads just three columns, so the row may come from a narrower query than the one Create
         /// expects.
         /// </summary>

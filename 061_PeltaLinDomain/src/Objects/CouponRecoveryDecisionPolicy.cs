@@ -14,7 +14,7 @@ namespace PeltaLin.Domain.Objects
             // redemption is never replayed.
             if (targetOrderContainsBatch) return CouponRecoveryDecision.AlreadyCompleted;
             // With no status or an empty table, the original table status is recreated.
-            if (currentStatus == null || currentStatus.Status == TableInStatus.Empty)
+            if (currentStatus == null || currentStatus.Status == TableInStatus.Normal)
                 return CouponRecoveryDecision.CreateOriginalTableStatus;
             if (currentStatus.TableUid != record.TableUid) return CouponRecoveryDecision.InvalidOriginalTable;
             // The same table with a different status uid means a newer order is open there, so

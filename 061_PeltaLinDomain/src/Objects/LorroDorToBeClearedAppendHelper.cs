@@ -64,7 +64,7 @@ namespace PeltaLin.Domain.Objects
                 Uid = newTableStatusUid,
                 UpdatedDateTime = now,
                 UserId = userId,
-                Status = TableInStatus.Append,
+                Status = TableInStatus.Ordered,
                 SourceType = oldStatus.SourceType,
                 SourceUid = oldStatus.SourceUid,
                 SourceNumber = oldStatus.SourceNumber,

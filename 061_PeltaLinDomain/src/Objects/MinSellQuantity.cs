@@ -35,7 +35,7 @@ namespace PeltaLin.Domain.Objects
             var statusUids = (tableStatuses ?? Enumerable.Empty<TableStatus>())
                 .Where(o => o != null &&
                             o.GroupUid == tableStatusGroupUid &&
-                            (o.Status == TableInStatus.Employed || o.Status == TableInStatus.ForUnderPay))
+                            (o.Status == TableInStatus.Ordered || o.Status == TableInStatus.PartialPaid))
                 .Select(o => o.Uid)
                 .ToList();
             if (!statusUids.Any()) return 0;
