@@ -5,6 +5,11 @@ using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Objects;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 
