@@ -88,6 +88,7 @@ namespace PosTouch
             }
             ObjectInitializer.Initialize();
             MapSellingObjects();
+            MapStockObjects();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -117,6 +118,18 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
             factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
+        }
+
+        /// <summary>
+        /// What the stock screens resolve beyond the domain's mapping: the discard records (server
+        /// queries) and the chain-store receive sheets the stocktaking check reads. An earlier mapping
+        /// is kept.
+        /// </summary>
+        private static void MapStockObjects()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IDiscardInventoryServices>(() => new DiscardInventoryServices());
+            factory.MapDelegateIfNotExit<IChainStoreReceiveSheetRepository>(() => new ChainStoreReceiveSheetRepository());
         }
 
         /// <summary>

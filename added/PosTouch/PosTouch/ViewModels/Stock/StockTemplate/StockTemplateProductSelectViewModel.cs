@@ -34,7 +34,6 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
         {
             pageViewModel = stockTemplateViewModel;
             Template = template;
-            IsStocktakingLookOrginal = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.STOCKTAKINGLOOKORIGINAL, false, 1L));
             var rules = ObjectsContainer.GetObject<IStockRepository>(false)?.GetStocktakingTemplateSelectionRules(template.Uid);
             int index = 0;
             Items = new ObservableCollection<StockTemplateProductItemViewModel>(
@@ -51,11 +50,23 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
 
         public ObservableCollection<StockTemplateProductItemViewModel> Items { get; private set; }
 
+        private bool? isStocktakingLookOrginal;
+
         /// <summary>
         /// The cashier may see the stock the till had before the count (the original-stock column
-        /// of the list, the print and the export).
+        /// of the list, the print and the export); asked of the cashier permissions when first read.
         /// </summary>
-        public bool IsStocktakingLookOrginal { get; private set; }
+        public bool IsStocktakingLookOrginal
+        {
+            get
+            {
+                if (!isStocktakingLookOrginal.HasValue)
+                {
+                    isStocktakingLookOrginal = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.STOCKTAKINGLOOKORIGINAL, false, 1L));
+                }
+                return isStocktakingLookOrginal.Value;
+            }
+        }
 
         public string SearchText
         {
