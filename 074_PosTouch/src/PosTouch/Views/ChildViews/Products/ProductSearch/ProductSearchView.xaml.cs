@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using System.Windows.Input;
 using PosTouch.ViewModels.Products.ProductSearch;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.Views.ChildViews.Products.ProductSearch
 {
@@ -18,7 +19,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductSearch
         {
             InitializeComponent();
         }
-        public PeltaLin.I18n.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
         public IViewLocator ViewLocator { get; set; }
         public void ViewBinding(object viewModel)
         {
