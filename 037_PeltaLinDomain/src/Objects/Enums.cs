@@ -2081,6 +2081,10 @@ namespace PeltaLin.Domain.Objects
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
 
+        // Members the PosTouch product screens name (the goods-received submit page).
+        SystemControl_OrderRecordSupplier = 38001,
+        System_OrderReceiptAutoPrintIsOpen = 38002,
+
 
     }
 

@@ -7,6 +7,6 @@ namespace PosTouch.ViewModels
     public class CategoryViewPager<T> : ViewPager<T>
     {
         public string categorySizeMode = null;
-        public string CategorySizeMode { get { return categorySizeMode; } set { this.categorySizeMode = value; this.NotifyPropertyChanged(o => o.CategorySizeMode); } }
+        public string CategorySizeMode { get { return categorySizeMode; } set { this.categorySizeMode = value; this.RaiseNotifyPropertyChanged(nameof(CategorySizeMode)); } }
     }
 }

@@ -14,7 +14,7 @@ namespace PosTouch.ViewModels.AddInventory
     /// Closing page of receipt entry. The caller reads PageDialogResult: Cancel for close, OK for
     /// finishing without submitting, Retry for submitting.
     /// </summary>
-    public class SubmitInventoryViewModel : BaseWinFormViewModel<EditorSerialNumberViewModel>
+    public class SubmitInventoryViewModel : BaseWinFormViewModel<SubmitInventoryViewModel>
     {
         ISystemSettingRepository settingRepository;
         #region 构造函数

@@ -1,4 +1,5 @@
 using PosTouch.ViewModels.AddInventory;
+using PosTouch.Views.ChildViews.AddInventory;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels.Products.ProductSearch;
-using PeltaLin.ProductModule;
 using PosTouch.Views.ChildViews.Products.ProductSearch;
 
 namespace PosTouch.Views.Pages

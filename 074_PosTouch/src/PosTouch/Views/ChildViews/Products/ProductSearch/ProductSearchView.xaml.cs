@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using System.Windows.Input;
 using PosTouch.ViewModels.Products.ProductSearch;
-using PeltaLin.ProductModule;
 
 namespace PosTouch.Views.ChildViews.Products.ProductSearch
 {

@@ -58,7 +58,7 @@ namespace PosTouch.Views.ChildViews.Products.SemiFinishedProduct
             // value and leaves the date unchanged.
             var newDate = SelectDateTimeService.SelectDay(
                 textBox.DateTime,
-                PeltaLin.UIKit.Controls.DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3),
+                PeltaLin.UIKit.Controls.DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3, null),
                 PeltaLin.UIKit.Controls.DateTimeRange.Month.All,
                 null,
                 Window.GetWindow(textBox),
@@ -329,7 +329,7 @@ namespace PosTouch.Views.ChildViews.Products.SemiFinishedProduct
                         keyword = Keyword ?? string.Empty,
                         currPage = pageNumber,
                         pageSize = this.PageSize
-                    }, ref msg);
+                    }, out msg);
                     return result != null;
                 });
 
