@@ -2093,6 +2093,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         IsEnableWebOrderDesktopNotice = 36003,
 
+        // Members the PosTouch product screens name (the goods-received submit page).
+        SystemControl_OrderRecordSupplier = 38001,
+        System_OrderReceiptAutoPrintIsOpen = 38002,
+
 
     }
 
