@@ -563,10 +563,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("网络订单已退款", 3)]
         WebOrderOrderRefunded = 3017,
-         [EnumDescription("接单通知", 3)] OrderNotice = 3014,
-         [EnumDescription("配送通知", 3)] DispatchingNotice = 3015,
-         [EnumDescription("网单消息提醒", 3)] NetOrderMgsNotice = 3016,
-         [EnumDescription("网单异常提醒", 3)] NetOrderOrderExceptionNotice = 3017,
+         [EnumDescription("接单通知", 3)] OrderNotice = 3018,
+         [EnumDescription("配送通知", 3)] DispatchingNotice = 3019,
+         [EnumDescription("网单消息提醒", 3)] NetOrderMgsNotice = 3020,
+         [EnumDescription("网单异常提醒", 3)] NetOrderOrderExceptionNotice = 3021,
 
         #endregion
 

@@ -154,7 +154,7 @@ namespace PeltaLin.Domain.Objects
         SydaVo = 31,
         fashion = 32,
         GlassFrame = 31001,
-        Cafe,
+        Cafe = 34004,
         Logistics = 34002,
         i7 = 34003,
         Portuguese = 33,

@@ -377,7 +377,7 @@ namespace PeltaLin.Domain.Objects
     WechatScanPayuseOriginalMemberinfomatchpre=29008,
     RFIDMaxBarCodeLength = 31010,
     QueryProductUIDataLogicLocalOnOffOrOther = 31011,
-        ForReceiptVnew,
+        ForReceiptVnew = 34016,
         HideZiYinOrderTable,
         IsPrintKitchenSortByCategory,
         IsPrintPackageName,
