@@ -2092,6 +2092,10 @@ namespace PeltaLin.Domain.Objects
         /// 网络订单桌面弹窗 (message notice settings)
         /// </summary>
         IsEnableWebOrderDesktopNotice = 36003,
+        /// <summary>
+        /// 网单平台设置 (the platforms ticked in the platform settings window, as JSON)
+        /// </summary>
+        WebOrderPlatformSetting = 36004,
 
 
     }

@@ -4,7 +4,7 @@ using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.WebOrderModule.ProductOrder
 {
-    public class ProductOrderService : IProductOrderService
+    public partial class ProductOrderService : IProductOrderService
     {
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace PeltaLin.WebOrderModule.ProductOrder
             // 通知服务端，收到了自营网单
             string productOrderNo = string.Empty;
             string message = string.Empty;
-            if (productOrderServices.OrderReceived(step.WebOrderNo, ref productOrderNo,ref message))
+            if (productOrderServices.OrderReceived(step.WebOrderNo, out productOrderNo,out message))
             {
                 result.IsSuccess = true;
             }

@@ -10,6 +10,18 @@ namespace PeltaLin.Domain.Events
         ShowStoreWebSiteStatusWindow,
         ShowCrossStorePrinterWindow,
         CommunityGroupPurchaseOrderPrint,
-        Refresh
+        Refresh,
+        /// <summary>
+        /// A web order notice was opened (WebOrderModuleArgs.NotificationResponse).
+        /// </summary>
+        WebOrderNotification,
+        /// <summary>
+        /// 取单机配置 (the platform settings window)
+        /// </summary>
+        OpenPlatformSetting,
+        /// <summary>
+        /// Publish the notice of WebOrderModuleArgs.NotificationRequest.
+        /// </summary>
+        Notify
     }
 }

@@ -46,6 +46,16 @@ namespace PeltaLin.Domain.Events
         public bool IsPrintTicket { get; set; }
 
         public List<string> CommunityGroupPurchaseOrderNos { get; set; }
+
+        /// <summary>
+        /// The notice to publish (Notify).
+        /// </summary>
+        public WebOrderNotificationRequest NotificationRequest { get; set; }
+
+        /// <summary>
+        /// The notice that was opened (WebOrderNotification).
+        /// </summary>
+        public WebOrderNotificationResponse NotificationResponse { get; set; }
     }
 
     public class PrintTicket

@@ -6,5 +6,10 @@ namespace PeltaLin.Domain.Events
     public class WebOrderNotificationResponse
     {
         public string OrderNo { get; set; }
+
+        /// <summary>
+        /// What opening the notice asks for.
+        /// </summary>
+        public WebOrderNotificationHandleAction HandleAction { get; set; }
     }
 }

@@ -1516,6 +1516,9 @@ namespace PeltaLin.Domain.Objects
         支付页面_本地支付_扫码=29105,
         标签捷径_点击次数=29106,
         积分按钮_点击次数=29107,
+        // Menus of the web-order module (048).
+        CommunityGroupPurchaseOrder = 36001,
+        MealCompleteByCode = 36002,
     }
 
     public enum ExpressMode

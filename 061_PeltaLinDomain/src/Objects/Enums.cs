@@ -167,6 +167,9 @@ namespace PeltaLin.Domain.Objects
         // Versions the message-notice settings (017) name.
         TEA = 118,
         BEVERAGE_FOOD = 119,
+        // Versions the web-order platform settings (048) name.
+        焦作 = 120,
+        专用版 = 121,
         /// <summary>
         /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
         /// </summary>
@@ -309,6 +312,9 @@ namespace PeltaLin.Domain.Objects
         BasicModule = 7,
         EmployeeRelevant = 8,
         ToolButton = 9,
+        // Categories the web-order module (048) files its menus under.
+        Management = 10,
+        ProductOrder = 11,
     }
     /// <summary>
     /// Ids are not assigned in order: 17 and 43 to 50 are unused, the ranges 66 to 75 and 101 to

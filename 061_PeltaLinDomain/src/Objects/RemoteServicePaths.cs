@@ -2108,6 +2108,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public const string OrderDeliveryDowngradeAudit = "orderService/orderDeliveryDowngradeAudit";
         /// <summary>
+        /// 各设备的网单平台接单开关 (queried and saved by the platform settings window)
+        /// </summary>
+        public const string QueryAllOrderSourceSwitch = "orderService/queryAllOrderSourceSwitch";
+        public const string SaveProductOrderSourceSwitch = "orderService/saveProductOrderSourceSwitch";
+        /// <summary>
         /// 查询订单是否已经开通
         /// </summary>
         public const string QueryProductOrderStatus = "peltalin-api2/pos/v1/user/queryStoreWebSite";

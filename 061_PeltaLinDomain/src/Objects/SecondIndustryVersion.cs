@@ -176,6 +176,7 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         AUTO_PARTS = 31002,
+        Bakery = 36010,
         PorkStall = 37001,
     }
 }

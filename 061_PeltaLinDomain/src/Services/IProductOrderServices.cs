@@ -132,5 +132,15 @@ namespace PeltaLin.Domain.Services
         string GetPaymenthod(SocketOrder so);
 
         bool OrderDeliveryDowngradeAudit(OrderDeliveryDowngradeRequestModel requestModel, out string msg);
+
+        /// <summary>
+        /// The platform switches of every till of the store (which device takes which platform's orders).
+        /// </summary>
+        bool QueryAllOrderSourceSwitch(ref List<OrderSourceSwitchResultItem> switchList, ref string msg);
+
+        /// <summary>
+        /// Saves this till's platform switches.
+        /// </summary>
+        bool SaveProductOrderSourceSwitch(SaveProductOrderSourceSwitchRequestModel requestModel, ref string msg);
     }
 }

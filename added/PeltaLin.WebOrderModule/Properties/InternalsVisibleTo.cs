@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PeltaLin.Tests")]
+[assembly: InternalsVisibleTo("PeltaLin.WebOrderWriteOffModule")]

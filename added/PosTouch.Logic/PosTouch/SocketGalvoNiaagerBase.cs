@@ -18,5 +18,17 @@ namespace PosTouch
         {
             return socketOrder != null && System.Array.IndexOf(platformSources, socketOrder.OrderSource) >= 0;
         }
+
+        /// <summary>
+        /// A platform refused to deliver the order (delivery downgraded to the store): opening its notice
+        /// brings the order up for the cashier to arrange the delivery.
+        /// </summary>
+        public static void DoActionForOrderDeliveryDowngrade(string orderNo)
+        {
+            PeltaLin.Domain.Events.WebOrderModuleEvent.Current.RaiseEvent(new PeltaLin.Domain.Events.WebOrderModuleArgs(PeltaLin.Domain.Events.WebOrderEventAction.WebOrderNotification)
+            {
+                NotificationResponse = new PeltaLin.Domain.Events.WebOrderNotificationResponse { OrderNo = orderNo }
+            });
+        }
     }
 }

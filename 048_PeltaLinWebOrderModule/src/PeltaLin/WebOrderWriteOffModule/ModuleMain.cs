@@ -98,7 +98,7 @@ namespace PeltaLin.WebOrderWriteOffModule
         private void InitMenu()
         {
             MenuRegisterManager.Create("社区团购订单".Localize(), PeltaLin.Domain.Objects.MenuIds.CommunityGroupPurchaseOrder, PeltaLin.Domain.Objects.MenuCategory.ProductOrder)
-                            .AddIndustryVersion(IndustryVersion.AllVersionAndRetail)
+                            .AddIndustryVersion(IndustryVersion.All)
                             .DisplayInMainMenu()
                             .SetDataReport(DataReportKey.CommunityGroupPurchaseOrder)
                             .SetImage(string.Empty, "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_CommunityGroupPurchaseOrder.png")
@@ -107,7 +107,7 @@ namespace PeltaLin.WebOrderWriteOffModule
 
             #region 本机网单管理
             MenuRegisterManager.Create("外卖商品管理".Localize(), PeltaLin.Domain.Objects.MenuIds.ProductGalvoNiaage, PeltaLin.Domain.Objects.MenuCategory.Management)
-                            .AddIndustryVersion(IndustryVersion.AllVersionAndRetail)
+                            .AddIndustryVersion(IndustryVersion.All)
                             .DisplayInMainMenu()
                             .DisplayInShortcut(false)
                             .SetImage("&#xe738;", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_productGalvoNiaage.png")
@@ -244,7 +244,7 @@ namespace PeltaLin.WebOrderWriteOffModule
             if (moduleArgs == null) return;
             // Each window opened by a module event is modal and owned through the event arguments,
             // so the raising code is blocked until the window is closed.
-            if (moduleArgs.EventAction == WebOrderEventAction.PickUpNoticeWindow)//通知表：售卖机
+            if (moduleArgs.EventAction == WebOrderEventAction.ShowPickUpNoticeWindow)//通知表：售卖机
             {
                 Window pickUpNoticeWindow = new PickUpNoticeWindow();
                 pickUpNoticeWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
@@ -260,7 +260,7 @@ namespace PeltaLin.WebOrderWriteOffModule
                 window.SetOwner(moduleArgs);
                 window.ShowDialog();
             }
-            else if (moduleArgs.EventAction == WebOrderEventAction.StoreWebSiteStatus)
+            else if (moduleArgs.EventAction == WebOrderEventAction.ShowStoreWebSiteStatusWindow)
             {
                 //切换门店网站状态窗口
                 Window window = new PeltaLin.WebOrderModule.StoreWebSiteStatus.Views.StoreWebSiteStatusWindow();
@@ -269,7 +269,7 @@ namespace PeltaLin.WebOrderWriteOffModule
                 window.SetOwner(moduleArgs);
                 window.ShowDialog();
             }
-            else if (moduleArgs.EventAction == WebOrderEventAction.PrintTicket)
+            else if (moduleArgs.EventAction == WebOrderEventAction.ShowCrossStorePrinterWindow)
             {
                 //跨店点单弹出单据选择窗口
                 PeltalinApplication.Invoke(new System.Action(() =>
@@ -302,7 +302,7 @@ namespace PeltaLin.WebOrderWriteOffModule
             // pass through without doing anything.
             switch (moduleArgs.EventAction)
             {
-                case WebOrderWriteOffEventAction.OpenWriteOff:
+                case WebOrderWriteOffEventAction.Show:
                     //显示网单核销核销窗口
                     try
                     {

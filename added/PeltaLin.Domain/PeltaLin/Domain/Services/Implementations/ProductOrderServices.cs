@@ -197,5 +197,42 @@ namespace PeltaLin.Domain.Services.Implementations
         {
             throw new NotSupportedException("OrderDeliveryDowngradeAudit: not written (the KDS does not call it)");
         }
+
+        public bool QueryAllOrderSourceSwitch(ref List<OrderSourceSwitchResultItem> switchList, ref string msg)
+        {
+            try
+            {
+                var response = this.DoJavaApiRequest<BaseApiModel, QueryAllOrderSourceSwitchResult>(RemoteServicePaths.QueryAllOrderSourceSwitch, new BaseApiModel());
+                if (response != null && response.Status == ResponseStatus.Success)
+                {
+                    switchList = response.data ?? new List<OrderSourceSwitchResultItem>();
+                    return true;
+                }
+                msg = response?.GetMessage();
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+            }
+            return false;
+        }
+
+        public bool SaveProductOrderSourceSwitch(SaveProductOrderSourceSwitchRequestModel requestModel, ref string msg)
+        {
+            try
+            {
+                var response = this.DoJavaApiRequest<SaveProductOrderSourceSwitchRequestModel, ApiResult>(RemoteServicePaths.SaveProductOrderSourceSwitch, requestModel);
+                if (response != null && response.Status == ResponseStatus.Success)
+                {
+                    return true;
+                }
+                msg = response?.GetMessage();
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+            }
+            return false;
+        }
     }
 }
