@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json;
-using PosTouch.共通控件.IV.次卡包;
 
 namespace PosTouch
 {

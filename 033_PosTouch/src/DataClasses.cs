@@ -69,7 +69,7 @@ namespace PosTouch
     }
 
     [Serializable]
-    class CustomerPassProductRefund
+    partial class CustomerPassProductRefund
     {
         /// <summary>
         /// Records a refund of a customer's pass card, with the price returned, the cashier and the

@@ -8,7 +8,7 @@ namespace PosTouch
     /// <summary>
     /// Reads the customer pass products (times cards, table customerPassProduct) the till holds.
     /// </summary>
-    public static class CustomerPassProductService
+    public static partial class CustomerPassProductService
     {
         /// <summary>
         /// The customer pass product of that uid, or null. isPassProduct: only a card whose pass

@@ -11,7 +11,7 @@ namespace PosTouch.DAL
     /// 次卡数据库操作服务 (held in no part; only what CustomerManagerEx calls, in the style of
     /// ShoppingCardRuleService).
     /// </summary>
-    class PassProductService
+    partial class PassProductService
     {
         /// <summary>
         /// 是否存在启用的次卡 (a NULL enable counts as enabled, as in ShoppingCardRuleService.IsExistsRule)

@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using PeltaLin.Core;
+using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Repositories.Implementations;
+using PeltaLin.Domain.Services;
+using PeltaLin.Domain.Services.Implementations;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.PaymentModule.Implementations;
+using Xunit;
+
+namespace PeltaLin.Tests.Modules.Payment
+{
+    using DBConnectionFactory = PeltaLin.Domain.Objects.DBConnectionFactory;
+
+    // Paying by a scanned payment code through the pay server (PaymentModule JavaThirdPayPosScanCode over
+    // the module's ThirdPayServices, which checks the code against the channel and sends the charge to the
+    // pay server's unified payment API). The pay server is a local HTTP server on 127.0.0.1 that the
+    // till's area-domain settings point to (contextPath peltalin-pay).
+    [Collection("Domain database")]
+    public class ThirdPayScanCodePaymentTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "thirdpay-" + Guid.NewGuid().ToString("N"));
+        private readonly HttpListener listener = new HttpListener();
+        private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private readonly List<KeyValuePair<string, JObject>> requests = new List<KeyValuePair<string, JObject>>();
+        private readonly Owner accountBefore = SecurityContext.Account;
+        private readonly Cashier cashierBefore = Cashier.Current;
+        private Func<JObject, string> answer;
+
+        public ThirdPayScanCodePaymentTests()
+        {
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            ObjectInitializer.Initialize();
+            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
+            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new PeltaLin.Domain.Services.AreaDomainServices());
+            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
+            // as the till's start maps it (PosTouch Program): the payment writes its steps to the app log
+            InstanceFactory.Current.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
+            PosClientContext.ApplicationEdition = "PC_POS";
+            PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+                connection.ExecuteNonQuery("CREATE TABLE areaDomainConfig (id INTEGER, areaid INTEGER, contextPath TEXT, forApiUrl TEXT, domain TEXT, port INTEGER, scheme TEXT)");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig VALUES (1, 1, 'peltalin-pay', '', '127.0.0.1', " + port + ", 'http')");
+            }
+            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
+            new PeltaLin.Domain.Services.AreaDomainServices().ClearAreaDomainCache();
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner("store01", "pw") { IndustryVersion = IndustryVersion.Retail });
+            Cashier.Current = new Cashier { UId = 11, JobNumber = "1001" };
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            Task.Run(Serve);
+        }
+
+        public void Dispose()
+        {
+            stop.Cancel();
+            listener.Close();
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
+            Cashier.Current = cashierBefore;
+            new PeltaLin.Domain.Services.AreaDomainServices().ClearAreaDomainCache();
+            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
+            PosClientContext.ApplicationEdition = null;
+            PosClientContext.ApplicationVersion = null;
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        // The WeChat pos-scan method as PaymentServices configures it (code 13, channel WeChat).
+        private static JavaThirdPayPosScanCode WeChat()
+        {
+            return new JavaThirdPayPosScanCode(13, "微信", "wxpay.posscanclient")
+            {
+                PaymentConfig = new PaymentConfig { Code = 13, PaymentName = "微信", ThirdPayMode = ThirdPayMode.PosScanCode, ThirdPayChannel = PayChannel.Wxpay, PayMethodType = PayMethodType.ThirdPay },
+            };
+        }
+
+        private static bool Pay(PaymentRulesTests.Cart cart, JavaThirdPayPosScanCode payment, string code, out string progress)
+        {
+            cart.OnPaymentSelected(payment, out _);
+            cart.RequestPayAmount = cart.PayableAmount;
+            Assert.True(payment.Caculate(cart, out var msg), msg);
+            Assert.True(payment.SetScanCode(code, out msg), msg);
+            string last = null;
+            var paid = payment.DoPay(step => last = step.Message);
+            progress = last;
+            return paid;
+        }
+
+        [Fact]
+        public void ScannedCode_PaidByThePayServer_PaysTheOrder()
+        {
+            answer = body => new JObject
+            {
+                ["status"] = "success",
+                ["data"] = new JObject { ["payStatus"] = 3, ["localOrderNo"] = "L-900", ["externalOrderNo"] = "WX-1", ["receiptAmount"] = 70, ["thirdPartReceiptAmount"] = 70 },
+            }.ToString();
+            var cart = new PaymentRulesTests.Cart(70m);
+            var payment = WeChat();
+
+            Assert.True(Pay(cart, payment, "134567890123456789", out var progress), progress);
+
+            Assert.Equal(PayStatus.Paid, payment.PayStatus);
+            Assert.Equal("/peltalin-pay/payment/pay", requests.Single().Key);
+            var sent = requests.Single().Value;
+            Assert.Equal("134567890123456789", (string)sent["code"]);
+            Assert.Equal(70m, (decimal)sent["totalAmount"]);
+            Assert.Equal(13, (int)sent["paymethodCode"]);
+            var line = payment.BuildTicketPayments().Single();
+            Assert.Equal(13, line.PayMethodCode);
+            Assert.Equal(70m, line.Amount);
+            Assert.Equal("L-900", line.localOrderNo);
+        }
+
+        [Fact]
+        public void ScannedCode_RefusedByThePayServer_LeavesTheOrderUnpaid()
+        {
+            answer = body => new JObject
+            {
+                ["status"] = "success",
+                ["data"] = new JObject { ["payStatus"] = 4, ["message"] = "用户余额不足", ["localOrderNo"] = "L-901" },
+            }.ToString();
+            var cart = new PaymentRulesTests.Cart(70m);
+            var payment = WeChat();
+
+            Assert.False(Pay(cart, payment, "134567890123456789", out var progress));
+
+            Assert.Equal(PayStatus.Error, payment.PayStatus);
+            Assert.Contains("余额不足", progress);
+            Assert.Single(requests);
+        }
+
+        [Fact]
+        public void CodeOfAnotherChannel_IsRefusedBeforeThePayServerIsAsked()
+        {
+            answer = body => "{\"status\":\"success\"}";
+            var cart = new PaymentRulesTests.Cart(70m);
+            var payment = WeChat();
+
+            Assert.False(Pay(cart, payment, "284567890123456789", out var progress));   // an Alipay code
+
+            Assert.Equal(PayStatus.Error, payment.PayStatus);
+            Assert.Contains("微信", progress);
+            Assert.Empty(requests);
+        }
+
+        private void Serve()
+        {
+            while (!stop.IsCancellationRequested)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); } catch { return; }
+                string body;
+                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                {
+                    body = reader.ReadToEnd();
+                }
+                var json = string.IsNullOrEmpty(body) ? new JObject() : JObject.Parse(body);
+                lock (requests)
+                {
+                    requests.Add(new KeyValuePair<string, JObject>(ctx.Request.Url.AbsolutePath, json));
+                }
+                var bytes = Encoding.UTF8.GetBytes(answer(json));
+                ctx.Response.ContentType = "application/json; charset=utf-8";
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+        }
+    }
+}
