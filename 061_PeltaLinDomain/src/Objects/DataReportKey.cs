@@ -1516,6 +1516,11 @@ namespace PeltaLin.Domain.Objects
         支付页面_本地支付_扫码=29105,
         标签捷径_点击次数=29106,
         积分按钮_点击次数=29107,
+        /// <summary>
+        /// 备菜面板点击 (the PosTouch pre-packaging page counts each time it opens)
+        /// </summary>
+        [EnumDescription("备菜面板点击")]
+        PrepareFoodsPanelClick = 38001,
     }
 
     public enum ExpressMode

@@ -1,4 +1,5 @@
 using PosTouch.ViewModels;
+using PosTouch.Views.ChildViews.AddInventory;
 
 
 namespace PosTouch.Views.Pages
@@ -16,7 +17,7 @@ namespace PosTouch.Views.Pages
             // form setting.
             if (PeltaLin.Domain.Objects.PosClientContext.IndustryVersion== PeltaLin.Domain.Objects.IndustryVersion.Retail && PeltaLin.Domain.Objects.PosClientContext.SecondIndustryVersion == PeltaLin.Domain.Objects.SecondIndustryVersion.Normal)
             {
-                this.WindowState = wing.Tools.BaseFormSetting.WindowState;
+                this.WindowState = BaseFormSetting.WindowState;
             }
             
 

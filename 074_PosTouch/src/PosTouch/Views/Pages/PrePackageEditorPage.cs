@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using PosTouch.ViewModels.Print.PrePackage;
 using PosTouch.Views.ChildViews.Print.PrePackage;
 
 namespace PosTouch.Views.Pages

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using PosTouch.ViewModels.PrePackage;
 using PosTouch.Views.ChildViews.PrePackage;
 
 namespace PosTouch.Views.Pages

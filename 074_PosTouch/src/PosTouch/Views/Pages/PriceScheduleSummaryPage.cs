@@ -1,13 +1,8 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using System.Windows.Forms.Integration;
 using PosTouch.Views.ChildViews.Products.PriceSchedule;
 using PosTouch.ViewModels.Products;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

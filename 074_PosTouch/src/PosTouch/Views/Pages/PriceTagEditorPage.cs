@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using PosTouch.Views.ChildViews.Print.Label;
+using PosTouch.ViewModels.Print.Label;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,12 +1,7 @@
-using PosTouch.Resources;
-using PeltaLin.Service;
 using System.Windows;
-using PosTouch.Extension;
-using PeltaLin.DatabaseService;
 using PeltaLin.UIKit;
 using PosTouch.ViewModels.ProductOffice.StockEidtDomain;
 using PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.Stock;
-using PosTouch.Views.Extensions;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,0 +1,28 @@
+using PeltaLin.Core;
+
+namespace PosTouch.ViewModels.Print.PrePackage
+{
+    /// <summary>
+    /// The pre-package label editor (PrePackageEditorPage).
+    /// </summary>
+    public class PrePackageViewModel : BaseWinFormViewModel<PrePackageViewModel>
+    {
+        /// <summary>
+        /// Leaves the page (Cancel).
+        /// </summary>
+        public IViewCommand CloseCommand
+        {
+            get
+            {
+                return new ActionCommand(obj =>
+                {
+                    if (CurrentPage != null)
+                    {
+                        CurrentPage.PageDialogResult = System.Windows.Forms.DialogResult.Cancel;
+                        CurrentPage.Back();
+                    }
+                });
+            }
+        }
+    }
+}
