@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit.Controls;
 using PosTouch.ViewModels.Products.ProductEditor;
 using PeltaLin.Core;
+using PeltaLin.ProductModule.ViewModels;
 using PosTouch.Views;
 using System;
 using System.Collections.Generic;

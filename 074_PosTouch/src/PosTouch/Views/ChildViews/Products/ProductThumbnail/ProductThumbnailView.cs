@@ -1,4 +1,5 @@
 using System.IO;
+using PosTouch.ViewModels.Products.ProductThumbnail;
 using System.Windows.Media.Imaging;
 
 namespace PosTouch.Views.ChildViews.Products.ProductThumbnail
