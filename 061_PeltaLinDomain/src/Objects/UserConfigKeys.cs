@@ -411,5 +411,9 @@ namespace PeltaLin.Domain.Objects
         /// 允许授权后低于餐台低消下单 (1: an order below the table's minimum fee may go on with a brand admin's authorization)
         /// </summary>
         ChineseFoodOrderWithoutMinimumFeeLimit = 37001,
+        /// <summary>
+        /// 后台允许无码商品收银 ("0": the back office does not allow a sale without barcode; the quick-cashier panel's no-barcode product)
+        /// </summary>
+        SGGo_Android_NoProductCanSale = 38001,
     }
 }

@@ -38,7 +38,7 @@ namespace PosTouch.ViewModels.Products
 
                     // A failed or cancelled cashier check returns here, so the price page is never
                     // opened.
-                    var enterNoBarcodeProductNeedAuthResult = Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.NoBarcodeProduct, true, 0L));
+                    var enterNoBarcodeProductNeedAuthResult = Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.HIDENONEBARCODE, true, 0L));
 
                     if (!enterNoBarcodeProductNeedAuthResult)
                     {

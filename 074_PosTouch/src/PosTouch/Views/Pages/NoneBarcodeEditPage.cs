@@ -1,6 +1,5 @@
 using PosTouch.ViewModels.Products;
 using PosTouch.Views.ChildViews.Products.RapiCashier;
-using PosTouch.Views.Pages.BaseClass;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages
