@@ -1519,6 +1519,11 @@ namespace PeltaLin.Domain.Objects
         // Menus of the web-order module (048).
         CommunityGroupPurchaseOrder = 36001,
         MealCompleteByCode = 36002,
+        /// <summary>
+        /// 备菜面板点击 (the PosTouch pre-packaging page counts each time it opens)
+        /// </summary>
+        [EnumDescription("备菜面板点击")]
+        PrepareFoodsPanelClick = 38001,
     }
 
     public enum ExpressMode
