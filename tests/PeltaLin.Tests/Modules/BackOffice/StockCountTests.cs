@@ -27,6 +27,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             ObjectInitializer.Initialize();
             ObjectsContainer.Map<IBusinessCacheRepository, BusinessCacheRepository>();
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
