@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
+using PeltaLin.SystemModule.Menus.ViewModels;
 using System.Windows.Controls.Primitives;
 
 namespace PeltaLin.SystemModule.Menus.Views
