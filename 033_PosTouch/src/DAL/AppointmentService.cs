@@ -42,7 +42,7 @@ namespace PosTouch.DAL
                 // Each call opens its own unit of work on the local POS database. Nothing written
                 // here is committed until SaveChanges runs inside the using block.
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-               PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+               PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {
@@ -119,7 +119,7 @@ namespace PosTouch.DAL
             try
             {
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {
@@ -331,7 +331,7 @@ namespace PosTouch.DAL
             try
             {
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {
@@ -363,7 +363,7 @@ namespace PosTouch.DAL
             try
             {
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {
@@ -394,7 +394,7 @@ namespace PosTouch.DAL
             try
             {
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {
@@ -425,7 +425,7 @@ namespace PosTouch.DAL
             try
             {
                 using (PeltaLin.Infrastructure.Data.Sqlite.ISqliteUnitOfWork unitOfWork =
-             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosLocalDB))
+             PeltaLin.Domain.Objects.DBConnectionFactory.CreateUintOfWork(Databases.PosDb))
                 {
                     SQLiteParameter[] parameters = new[]
                     {

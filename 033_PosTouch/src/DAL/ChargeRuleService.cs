@@ -3,7 +3,6 @@ using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using System;
 using System.Collections.Generic;
-using DbType = PeltaLin.Domain.Objects.DbType;
 
 namespace PosTouch.DAL
 {

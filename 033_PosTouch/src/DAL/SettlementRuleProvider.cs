@@ -13,7 +13,7 @@ namespace PosTouch.DAL
 			List<SettlementRule> list = new System.Collections.Generic.List<SettlementRule>();
 			// Rules come back in the store's natural order with no sorting; selection order lives
 			// in settlementruleselect.
-			using (System.Data.SQLite.SQLiteDataReader sQLiteDataReader = DBHelper.GetReader("select s.* from settlementrule as s", new System.Data.SQLite.SQLiteParameter[]
+			using (var sQLiteDataReader = DBHelper.GetReader("select s.* from settlementrule as s", new System.Data.SQLite.SQLiteParameter[]
 			{
 				new System.Data.SQLite.SQLiteParameter()
 			}))
@@ -55,7 +55,7 @@ namespace PosTouch.DAL
 		/// </summary>
 		private static int getParentUserId(int userId)
 		{
-			using (System.Data.SQLite.SQLiteDataReader reader = DBHelper.GetReader("select parentUserId from UserView where userId = @userId", new System.Data.SQLite.SQLiteParameter[]
+			using (var reader = DBHelper.GetReader("select parentUserId from UserView where userId = @userId", new System.Data.SQLite.SQLiteParameter[]
 			{
 				new System.Data.SQLite.SQLiteParameter("@userId", userId)
 			}))

@@ -257,7 +257,7 @@ namespace PosTouch.P
                 TotalAmount = TotalAmount,
                 Unit = Unit
             },
-            new CashierPrintParams() { PrintType = PrintTypeEnum.drive, FileName = "cashierLabel4Instruction.dpt" });
+            new CashierPrintParams() { PrintType = PrintTypeEnum.Drive, FileName = "cashierLabel4Instruction.dpt" });
             return temp.GetPrintContext();
         }
 

@@ -155,7 +155,7 @@ namespace PosTouch.P
         [TemplateList("营业总览")]
         public List<DailySummaryItemTemp> FormatDataSale(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_SalesOverview);
+            return CombineItemList(DailySettleStaticsBigType.BusinessOverview);
         }
 
         /// <summary>
@@ -166,118 +166,118 @@ namespace PosTouch.P
         [TemplateList("支付汇总明细")]
         public List<DailySummaryItemTemp> FormatPayment(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_Payment);
+            return CombineItemList(DailySettleStaticsBigType.PaymentSummaryStatistics);
         }
 
         [TemplateList("销售支付明细")]
         public List<DailySummaryItemTemp> FormatPaymentForSales(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_SalesOrderPayment);
+            return CombineItemList(DailySettleStaticsBigType.SalesPaymentDetails);
         }
 
         [TemplateList("充值支付明细")]
         public List<DailySummaryItemTemp> FormatPaymentForRecharge(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_RechargeOrderPayment);
+            return CombineItemList(DailySettleStaticsBigType.RechargePaymentDetails);
         }
 
         [TemplateList("外卖统计")]
         public List<DailySummaryItemTemp> FormatTakeaway(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_WMPlatformStatistcs);
+            return CombineItemList(DailySettleStaticsBigType.TakeawayStatistics);
         }
 
         [TemplateList("美团团购券统计")]
         public List<DailySummaryItemTemp> FormatMeituanGroupBuy(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_MeiTuan);
+            return CombineItemList(DailySettleStaticsBigType.MeituanGroupBuyStatistics);
         }
 
         [TemplateList("抖音团购券统计")]
         public List<DailySummaryItemTemp> FormatObbevanGroupBuy(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ObbeVan);
+            return CombineItemList(DailySettleStaticsBigType.ObbevanGroupBuyStatistics);
         }
 
         [TemplateList("快手团购券统计")]
         public List<DailySummaryItemTemp> FormatKuaishouGroupBuy(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_KuaiShou);
+            return CombineItemList(DailySettleStaticsBigType.KuaishouGroupBuyStatistics);
         }
 
         [TemplateList("京东团购券统计")]
         public List<DailySummaryItemTemp> FormatJingdongGroupBuy(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_JingDong);
+            return CombineItemList(DailySettleStaticsBigType.JingdongGroupBuyStatistics);
         }
 
         [TemplateList("优惠统计")]
         public List<DailySummaryItemTemp> FormatDiscount(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_Discount);
+            return CombineItemList(DailySettleStaticsBigType.DiscountStatistics);
         }
 
         [TemplateList("预定金支付明细")]
         public List<DailySummaryItemTemp> FormatAppointmentPayment(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_AppointMentPayment);
+            return CombineItemList(DailySettleStaticsBigType.AppointmentPaymentDetails);
         }
 
         [TemplateList("次卡销售支付明细")]
         public List<DailySummaryItemTemp> FormatPassProductSales(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_PassProductSales);
+            return CombineItemList(DailySettleStaticsBigType.PassProductSalesDetails);
         }
 
         [TemplateList("预付卡销售支付明细")]
         public List<DailySummaryItemTemp> FormatPrepaidCardSales(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_PrepaidCardSales);
+            return CombineItemList(DailySettleStaticsBigType.PrepaidCardSalesDetails);
         }
 
         [TemplateList("权益卡销售支付明细")]
         public List<DailySummaryItemTemp> FormatCashPrivilegeCard(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_RightsCardPayment);
+            return CombineItemList(DailySettleStaticsBigType.CashPrivilegeCardDetails);
         }
 
         [TemplateList("购物卡销售支付明细")]
         public List<DailySummaryItemTemp> FormatShoppingCardSales(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ShoppingCardSalesPayment);
+            return CombineItemList(DailySettleStaticsBigType.ShoppingCardSalesDetails);
         }
 
         [TemplateList("礼品包销售支付明细")]
         public List<DailySummaryItemTemp> FormatGiftPackageSales(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_GiftPackageSales);
+            return CombineItemList(DailySettleStaticsBigType.GiftPackageSalesDetails);
         }
 
         [TemplateList("会员付费升级支付明细")]
         public List<DailySummaryItemTemp> FormatCustomerPayUpgrade(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_MemberPayUpgrade);
+            return CombineItemList(DailySettleStaticsBigType.CustomerPayUpgradeDetails);
         }
 
         [TemplateList("优惠券销售支付明细")]
         public List<DailySummaryItemTemp> FormatPromotionCoupon(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_PromotionCouponSales);
+            return CombineItemList(DailySettleStaticsBigType.PromotionCouponSalesDetails);
         }
         [TemplateList("门店收支支付明细")]
         public List<DailySummaryItemTemp> FormatStoreIncome(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_StoreIncome);
+            return CombineItemList(DailySettleStaticsBigType.StoreIncomeAndExpenseDetails);
         }
         [TemplateList("团购券统计")]
         public List<DailySummaryItemTemp> FormatGroupBuyCouponStatistics(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_GroupBuyCouponStatistics);
+            return CombineItemList(DailySettleStaticsBigType.GroupBuyCouponStatistics);
         }
         [TemplateList("净销售额统计明细")]
         public List<DailySummaryItemTemp> FormatNetSalesAmountDetails(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_SalesValueReportDetail);
+            return CombineItemList(DailySettleStaticsBigType.NetSalesAmountDetails);
         }
         /// <summary>
         /// The plain and per-account template names share one data section, so both print the same
@@ -287,42 +287,42 @@ namespace PosTouch.P
         [TemplateList("挂账支付明细(按挂账人)")]
         public List<DailySummaryItemTemp> FormatChargePaymentDetails(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ChargePaymentDetails);
+            return CombineItemList(DailySettleStaticsBigType.ChargePaymentDetails);
         }
         [TemplateList("挂账还款明细")]
         [TemplateList("挂账还款明细(按挂账人)")]
         public List<DailySummaryItemTemp> FormatChargeRepaymentDetails(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ChargeRepaymentDetails);
+            return CombineItemList(DailySettleStaticsBigType.ChargeRepaymentDetails);
         }
         [TemplateList("挂账充值明细")]
         [TemplateList("挂账充值明细(按挂账人)")]
         public List<DailySummaryItemTemp> FormatChargeRechargeDetails(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ChargeRechargeDetails);
+            return CombineItemList(DailySettleStaticsBigType.ChargeRechargeDetails);
         }
         [TemplateList("充值统计（按本金赠金）")]
         public List<DailySummaryItemTemp> FormatRechargePrincipalBonusStatistics(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_RechargeByCashTypeStatistics);
+            return CombineItemList(DailySettleStaticsBigType.RechargePrincipalBonusStatistics);
         }
 
         [TemplateList("储值消费统计（按本金赠金）")]
         public List<DailySummaryItemTemp> FormatCustomerBalanceConsumePrincipalBonusStatistics(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_ConsumeByCashTypeStatistics);
+            return CombineItemList(DailySettleStaticsBigType.CustomerBalanceConsumePrincipalBonusStatistics);
         }
 
         [TemplateList("敏感操作")]
         public List<DailySummaryItemTemp> FormatSensitiveOperation(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_SensitiveOperation);
+            return CombineItemList(DailySettleStaticsBigType.SensitiveOperationStatistics);
         }
 
         [TemplateList("单据统计（按销售类型）")]
         public List<DailySummaryItemTemp> FormatTicketStatisticsBySaleType(TemplateBuildArgs args, TemplateFieldArgs fieldArgs)
         {
-            return CombineItemList(DailySettleStaticsBigType.P_BillStatisticsBySaleType);
+            return CombineItemList(DailySettleStaticsBigType.TicketStatisticsBySaleType);
         }
     }
 

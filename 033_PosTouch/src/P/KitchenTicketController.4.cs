@@ -403,7 +403,7 @@ namespace PosTouch.P
                         }
                         kictchenTicketPrintModel.Items = this.SetPackageItem(kictchenTicketPrintModel.Items, kictchenTicketPrintModel.PrintType);
                         ITextTemplatePrintDataProvider dataProvider;
-                        if (TagKitchenTicketDataReader.HasNewTemplate(kictchenTicketPrintModel.PrintMode != PrintModeEnum.百分百驱动打印 ? PrintPrinterType.Normal : PrintPrinterType.Driver, kictchenTicketPrintModel.PrintSize))
+                        if (TagKitchenTicketDataReader.HasNewTemplate(kictchenTicketPrintModel.PrintMode != PrintModeEnum.DrivePrint ? PrintPrinterType.Normal : PrintPrinterType.Driver, kictchenTicketPrintModel.PrintSize))
                         {
                             bool isNotPrintItems = printModel.IsNotPrintItems;
                             // A table change ticket without table change detail enabled prints
@@ -412,7 +412,7 @@ namespace PosTouch.P
                                 isNotPrintItems = true;
                             dataProvider = new TagKitchenTicketDataReader(kictchenTicketPrintModel.PrintSize, isNotPrintItems, printModel.IsPrintOnlyCategory)
                             {
-                                UseDrivePrint = kictchenTicketPrintModel.PrintMode == PrintModeEnum.百分百驱动打印
+                                UseDrivePrint = kictchenTicketPrintModel.PrintMode == PrintModeEnum.DrivePrint
                             };
                         }
                         else

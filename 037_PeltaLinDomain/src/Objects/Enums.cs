@@ -2080,8 +2080,16 @@ namespace PeltaLin.Domain.Objects
         ProductLabelIsPrintPreview = 31044,
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
-
-
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        PosLabelSetIndex = 34500,
+        LabelPrinterTemplateSize = 34501,
+        Pop3Server = 34502,
+        OpenOrRejectPosOrder = 34503,
+        UseHostMenu = 34504,
+        UseHostLayout = 34505,
+        EnableWinningRateConfigOnlyOnHostLocal = 34506,
+        EnableIdentificationOnlyOnHostLocal = 34507,
+        DisablePickTableEngine = 34508,
     }
 
     /// <summary> 餐桌状态枚举

@@ -154,6 +154,18 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 定制
         /// </summary>
+        [EnumDescription("充值本金赠送统计")]
+        RechargePrincipalBonusStatistics = 34500,
+
+        [EnumDescription("会员余额消费本金赠送统计")]
+        CustomerBalanceConsumePrincipalBonusStatistics = 34501,
+
+        [EnumDescription("敏感操作统计")]
+        SensitiveOperationStatistics = 34502,
+
+        [EnumDescription("按销售类型单据统计")]
+        TicketStatisticsBySaleType = 34503,
+
         [EnumDescription("定制")]
         Customized = 100,
     }

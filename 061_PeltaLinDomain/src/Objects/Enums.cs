@@ -168,7 +168,8 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
         /// </summary>
         CyBang = 37001,
-
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        Yding = 34500,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

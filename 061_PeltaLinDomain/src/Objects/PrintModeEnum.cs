@@ -20,12 +20,7 @@ namespace PeltaLin.Domain.Objects
         /// USB打印
         /// </summary>
         USBPrint = 3,
-        Cloud,
-        NetWorkPrint,
         PhysicalAddressPrint,
         Receipt,
-        百分百驱动打印,
-        FeieCloudPrint,
-        LocalNetWork,
     }
 }

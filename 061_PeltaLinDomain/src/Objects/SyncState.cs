@@ -7,6 +7,12 @@ namespace PeltaLin.Domain.Objects
         Received = 0,
 
         //已写入数据库
-        SaveToDatabase = 1
+        SaveToDatabase = 1,
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        None = 34500,
+        PENDING = 34501,
+        Unsynced = 34502,
+        MergeToPosClientStart = 34503,
+        DataChange = 34504,
     }
 }

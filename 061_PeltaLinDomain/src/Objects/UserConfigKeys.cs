@@ -411,5 +411,14 @@ namespace PeltaLin.Domain.Objects
         /// 允许授权后低于餐台低消下单 (1: an order below the table's minimum fee may go on with a brand admin's authorization)
         /// </summary>
         ChineseFoodOrderWithoutMinimumFeeLimit = 37001,
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        用户配置__账户配置信息与旧版本相容 = 34500,
+        ShelfFreshDiscardInventoryThresholdSubmitMode = 34501,
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        是否使用主机菜单配置 = 34502,
+        是否使用主机电子菜单配置 = 34503,
+        是否只有主机可以设置中奖率 = 34504,
+        只在主机进行图片识别 = 34505,
+        启用独立式工作流 = 34506,
     }
 }

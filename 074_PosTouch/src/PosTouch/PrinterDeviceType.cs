@@ -12,6 +12,8 @@ namespace PosTouch
         NET = 0,
         USB = 1,
         Serial = 2,
-        Parallel = 3
+        Parallel = 3,
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        CUSTOMER_DISPLAY = 34500,
     }
 }

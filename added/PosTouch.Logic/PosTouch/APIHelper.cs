@@ -14,6 +14,15 @@ namespace PosTouch
         /// </summary>
         internal const string API_IMG_URL = RemoteServicePaths.ImageServerHost;
 
+        /// <summary>
+        /// The host of the notification socket server (SycSocket connects to it on port 9605, the
+        /// sync link on 9606): the host of the active API server.
+        /// </summary>
+        internal static string STOCKET_URL
+        {
+            get { return new System.Uri(RemoteServicePaths.ActivedJavaApiHost).Host; }
+        }
+
         internal static string GetApiUrl(string path)
         {
             return RemoteServicePaths.ActivedJavaApiHost.TrimEnd('/') + "/" + path.TrimStart('/');

@@ -14,6 +14,33 @@ namespace PosTouch
             get { return "提示".Localize(); }
         }
 
+        /// <summary>
+        /// Shows a notice in the notice display (the Domain's INoticeMessageController): the
+        /// source key, text, title, icon (the till's NoticeIconType, whose values are the Domain's) and message type of the notice, and whether its text is
+        /// read aloud. The notice display holds notices without blocking, so a notice asked for
+        /// as modal shows the same way.
+        /// </summary>
+        public static void ShowNotice(string messageSource, string message, string title, NoticeIconType iconType,
+            PeltaLin.Domain.Objects.MessageNoticeType noticeType, PeltaLin.Domain.Objects.MessageNoticeSubType? noticeSubType, bool playMessage, bool isModal)
+        {
+            var controller = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Services.INoticeMessageController>(false);
+            if (controller == null)
+            {
+                PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().Info(string.Format("通知未显示（无通知控制器）: {0}, {1}", title, message));
+                return;
+            }
+            controller.ShowNotice(new PeltaLin.Domain.Objects.NoticeMessageContent
+            {
+                MessageSource = messageSource,
+                Message = message,
+                Title = title,
+                NoticeIconType = (PeltaLin.Domain.Objects.NoticeIconType)(int)iconType,
+                MessageNoticeType = noticeType,
+                MessageNoticeSubType = noticeSubType,
+                PlayMessage = playMessage
+            });
+        }
+
         public static DialogResult Show(string message)
         {
             return Show(message, DefaultTitle);

@@ -140,7 +140,7 @@ namespace PeltaLin.Tests.HostService
         {
             // The store's kitchen printer 31 is a network printer on this machine; dish 901 prints on it.
             ExecutePosDb("CREATE TABLE userPrinter (uid INTEGER, name TEXT, printType INTEGER, restaurantArea TEXT, orderPrintTypeRule TEXT, printSize INTEGER, printSort INTEGER, address TEXT, deviceType INTEGER, reserveAddress TEXT, PrintMode INTEGER, DrivePrintName TEXT, CloudPrint TEXT, portTypeRule TEXT, isPrintDifTasteInSameProduct INTEGER, IsKitchenPrintUseTicketPrintDevice INTEGER, IsCheckPrinterState TEXT)");
-            ExecutePosDb("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.LocalNetWork + ")");
+            ExecutePosDb("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.NetworkPrint + ")");
             ExecutePosDb("CREATE TABLE cate (productUid INTEGER, printerUids TEXT, sellState INTEGER, isWeighing INTEGER)");
             ExecutePosDb("INSERT INTO cate (productUid, printerUids, sellState) VALUES (901, '31', 1)");
             // the store's options: 80 mm kitchen tickets

@@ -1,3 +1,4 @@
+using static PosTouch.Printer.PrintDataReader.Ticket.ProductStatisticsPrintModel;
 namespace PosTouch.Printer.PrintDataReader
 {
     /// <summary>

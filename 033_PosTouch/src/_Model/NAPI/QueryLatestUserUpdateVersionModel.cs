@@ -35,7 +35,7 @@ namespace PosTouch._Model.NAPI
      * 查询最新版本结果类
      */ 
     [Serializable]
-    class QueryLatestUserUpdateVersionResult : Base._Model.JsonResult.NewJsonResult
+    class QueryLatestUserUpdateVersionResult : NewJsonResult
     {
         /// <summary>
         /// Latest version details; null when the response carries no data.

@@ -239,7 +239,7 @@ namespace PeltaLin.HostService.Services.Print
 
                     // Local-mode documents are added through the data-reader path and return at
                     // once, so the row check and state reset below never apply to them.
-                    if (sourceData.PrintMode == PrintModeEnum.百分百驱动打印)
+                    if (sourceData.PrintMode == PrintModeEnum.DrivePrint)
                     {
                         var t = new TemplateDriveProcessor();
                         if (task.PrintAction == PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTag)

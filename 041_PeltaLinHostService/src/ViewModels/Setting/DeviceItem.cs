@@ -108,7 +108,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                         NameInfo = "使用当前小票机打印".Localize();
                     }
                 }
-                else if (up.PrintMode == PrintModeEnum.Cloud)
+                else if (up.PrintMode == PrintModeEnum.CloudPrint)
                 {
                     // CloudPrint.Name is read without a null check, so a cloud printer with no
                     // CloudPrint object throws here inside the task.
@@ -547,7 +547,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                 }
                             }
                         }
-                        else if (args.UserPrinter.PrintMode == PrintModeEnum.Cloud)
+                        else if (args.UserPrinter.PrintMode == PrintModeEnum.CloudPrint)
                         {
                             // Clearing the addresses for a cloud printer also disables the network
                             // test print and clears the connection flags, before the cloud status

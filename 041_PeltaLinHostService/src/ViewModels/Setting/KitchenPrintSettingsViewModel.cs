@@ -69,7 +69,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
             {
                 KitchenTotalNameInfo = KitchenTotalPrinterIP;
             }
-            else if (printMode == PrintModeEnum.Cloud)
+            else if (printMode == PrintModeEnum.CloudPrint)
             {
                 var cloudPrint = JsonHelper.ToObject<CloudPrint>(repository.GetValue(SystemSettingKey.KitchenTotalCloudPrinter, ""));
                 // If no cloud printer is stored, both parts come out null and the label shows just
@@ -389,7 +389,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                             }
                             settingRepository.Set(SystemSettingKey.KitchenTotalPrinterIP, up.Address);
                         }
-                        else if (up.PrintMode == PrintModeEnum.Cloud)
+                        else if (up.PrintMode == PrintModeEnum.CloudPrint)
                         {
                             printText = $"{"云打印机/".Localize()}{up.CloudPrint.Name}";
                             KitchenTotalNameInfo = $"{up.CloudPrint?.SN}/{up.CloudPrint.Name}";

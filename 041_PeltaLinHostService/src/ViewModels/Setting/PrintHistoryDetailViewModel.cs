@@ -176,7 +176,7 @@ namespace PeltaLin.HostService.ViewModels.Setting
                                         // parsing so that rows are laid out for the ticket's size.
                                         tagKitchenTicketDataReader.SetPrintSize(kitchenModel.PrintSize);
                                         //重试内容重新解析
-                                        if (kitchenModel.PrintMode == PrintModeEnum.百分百驱动打印)//驱动重试
+                                        if (kitchenModel.PrintMode == PrintModeEnum.DrivePrint)//驱动重试
                                         {
                                             TemplateDriveProcessor templateDriveProcessor = new TemplateDriveProcessor();
                                             tagKitchenTicketDataReader.UseDrivePrint = true;

@@ -281,7 +281,7 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
                     commonProperty.DeviceName = printModel.Name;
                 }
                 commonProperty.DeviceId = printModel.DeviceId;
-                if (printModel.PrintMode == PrintModeEnum.NetWorkPrint)
+                if (printModel.PrintMode == PrintModeEnum.NetworkPrint)
                 {
                     commonProperty.Address = printModel.PrintAddress;
                 }
@@ -378,7 +378,7 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
                     {
                         foreach (IPrintAdapter tempPrint in printers)
                         {
-                            if (tempPrint is NetPrinter && pmodel.PrintMode == PrintModeEnum.NetWorkPrint)
+                            if (tempPrint is NetPrinter && pmodel.PrintMode == PrintModeEnum.NetworkPrint)
                             {
                                 NetPrinter ss = tempPrint as NetPrinter;
                                 // A network printer is kept when its address matches either the
@@ -391,7 +391,7 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
                                 }
 
                             }
-                            else if (tempPrint is FeieCloudPrinter && pmodel.PrintMode == PrintModeEnum.Cloud)
+                            else if (tempPrint is FeieCloudPrinter && pmodel.PrintMode == PrintModeEnum.CloudPrint)
                             {
                                 FeieCloudPrinter feie = tempPrint as FeieCloudPrinter;
                                 // Feie printers match only when the model names the Feie printer
@@ -401,7 +401,7 @@ namespace PosTouch.Printer.PrintDataReader.KitchenTicket
                                     allPrinters.Add(tempPrint);
                                 }
                             }
-                            else if (tempPrint is XprinterCloudPrinter && pmodel.PrintMode == PrintModeEnum.Cloud)
+                            else if (tempPrint is XprinterCloudPrinter && pmodel.PrintMode == PrintModeEnum.CloudPrint)
                             {
                                 XprinterCloudPrinter xpcp = tempPrint as XprinterCloudPrinter;
                                 // Xprinter cloud printers match on the model's printer name and

@@ -46,7 +46,7 @@ namespace PosTouch.Printer.PrintDataReader.Label
             templateString.Append("价格:#{价格}\r\n");
             templateString.Append("销售时间:#{销售时间}\r\n");
             templateString.Append("点送方式:#{点送方式}\r\n");
-            if (PosClientContext.IndustryVersion == IndustryVersion.BakeryVersion)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Baking)
             {
                 templateString.Append("当前日期:#{当前日期}\r\n");
                 templateString.Append("保质期:#{新保质期}\r\n");

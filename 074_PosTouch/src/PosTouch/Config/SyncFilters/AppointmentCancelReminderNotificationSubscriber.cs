@@ -43,15 +43,15 @@ namespace PosTouch.Config.SyncFilters
                     string jsonData = JsonHelper.ToJson(data);
                     if (systemSettingRepository.EqualsValue(SystemSettingKey.Pop3Server, "1", "1"))
                     {
-                        NoticeIconType noticeIconType = NoticeIconType.ReservationReminder;
-                        MessageNoticeSubType noticeSubType = MessageNoticeSubType.AppointmentReminder;
+                        NoticeIconType noticeIconType = NoticeIconType.AppointmentReminder;
+                        MessageNoticeSubType noticeSubType = MessageNoticeSubType.AppointmentNotice;
                         // The cancel icon and subtype are chosen only by matching this fixed
                         // phrase in the content text; any other wording is shown as an ordinary
                         // reminder.
                         if (tempAppointmentModel.content.Contains("预约单被取消"))
                         {
-                            noticeIconType = NoticeIconType.ReservationCancellationReminder;
-                            noticeSubType = MessageNoticeSubType.AppointmentCancelReminder;
+                            noticeIconType = NoticeIconType.AppointmentCancelReminder;
+                            noticeSubType = MessageNoticeSubType.AppointmentCancelNotice;
                         }
                         AppMessageBox.ShowNotice("appointment_" + jsonData, tempAppointmentModel.content, "预约提醒", noticeIconType, MessageNoticeType.Appointment, noticeSubType, true, false);
                     }

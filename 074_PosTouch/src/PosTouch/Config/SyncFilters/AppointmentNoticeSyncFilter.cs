@@ -40,7 +40,7 @@ namespace PosTouch.Config.SyncFilters
                 {
                     // The notice key embeds the serialized uid and begin time, so two appointments
                     // with the same uid and time share one key.
-                    AppMessageBox.ShowNotice("appointment_" + jsonData, "您有新的预约，请及时处理！", "预约提醒", NoticeIconType.Notice, MessageNoticeType.Appointment, MessageNoticeSubType.AppointmentReminder, true, false);
+                    AppMessageBox.ShowNotice("appointment_" + jsonData, "您有新的预约，请及时处理！", "预约提醒", NoticeIconType.Notice, MessageNoticeType.Appointment, MessageNoticeSubType.AppointmentNotice, true, false);
                 }
             }
             // Always returns true, whether or not a notice was shown.

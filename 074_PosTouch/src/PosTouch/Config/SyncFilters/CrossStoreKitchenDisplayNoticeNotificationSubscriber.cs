@@ -31,7 +31,7 @@ namespace PosTouch.Config.SyncFilters
                 // as the content.
                 content = content == null ? title : content;
                 // A fixed notice key is used for every message of this type.
-                AppMessageBox.ShowNotice("FinishCrossStorePrint", content, "裱花间通知", NoticeIconType.ColumnView, MessageNoticeType.CrossStoreKitchenDisplayNotice, null, false, false);
+                AppMessageBox.ShowNotice("FinishCrossStorePrint", content, "裱花间通知", NoticeIconType.CrossStoreKitchenDisplayNotice, MessageNoticeType.CrossStorePrint, null, false, false);
             });
         }
     }

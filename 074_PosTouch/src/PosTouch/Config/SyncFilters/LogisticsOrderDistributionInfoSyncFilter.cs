@@ -58,8 +58,8 @@ namespace PosTouch.Config.SyncFilters
             }
             else if (CurrentStatus == -1 && socketOrder != null)
             {
-                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有订单取消配送，请及时需要处理！", "网单提醒", NoticeIconType.ListHighlightingBlue,
-                    MessageNoticeType.OnlineOrder, MessageNoticeSubType.CancelShippingOrder, true, false);
+                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有订单取消配送，请及时需要处理！", "网单提醒", NoticeIconType.SocketOrderNotice,
+                    MessageNoticeType.WebOrder, MessageNoticeSubType.NetworkOrderCancelDelivery, true, false);
                 // Status -1 and 101 both record dispatch type 3. Status 101 also clears the
                 // logistics uid to 0, while -1 keeps it.
                 SocketGalvoNiaager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, logisticsOrderUid, 3);
@@ -75,8 +75,8 @@ namespace PosTouch.Config.SyncFilters
             }
             else if (CurrentStatus == 101 && socketOrder != null)
             {
-                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有订单地址超出配送范围，请及时需要处理！", "网单提醒", NoticeIconType.ListHighlightingBlue,
-                    MessageNoticeType.OnlineOrder, MessageNoticeSubType.IneligibleShippingDistance, true, false);
+                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有订单地址超出配送范围，请及时需要处理！", "网单提醒", NoticeIconType.SocketOrderNotice,
+                    MessageNoticeType.WebOrder, MessageNoticeSubType.BeyondDistributionScope, true, false);
                 SocketGalvoNiaager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, 0, 3);
                 productOrderRepository.ModifyDispatchStatusByProductOrderUid(new ProductOrderStatus
                 {
@@ -90,8 +90,8 @@ namespace PosTouch.Config.SyncFilters
             else if (CurrentStatus == 2 && socketOrder != null)
             {
                 // Status 2 only shows a notice; no local record is changed.
-                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有一笔网单已被骑手取消配送，请及时需要处理！", "网单提醒", NoticeIconType.ListHighlightingBlue,
-                        MessageNoticeType.OnlineOrder, MessageNoticeSubType.CancelShippingOrder, true, false);
+                AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有一笔网单已被骑手取消配送，请及时需要处理！", "网单提醒", NoticeIconType.SocketOrderNotice,
+                        MessageNoticeType.WebOrder, MessageNoticeSubType.NetworkOrderCancelDelivery, true, false);
             }
             return true;
         }

@@ -28,7 +28,7 @@ namespace PosTouch.Config.SyncFilters
                 if (systemSettingRepository.GetValue(SystemSettingKey.OnlineOrderRefundRemind, "0") == "1")
                 {
                     var content = "您有美团外卖/饿了么外卖退款订单，请及时处理";
-                    AppMessageBox.ShowNotice("webOrder", content, "网单提醒", NoticeIconType.ListHighlightingBlue, MessageNoticeType.OnlineOrder, MessageNoticeSubType.OnlineOrderReminder, true, false);
+                    AppMessageBox.ShowNotice("webOrder", content, "网单提醒", NoticeIconType.SocketOrderNotice, MessageNoticeType.WebOrder, MessageNoticeSubType.CancelNetworkOrder, true, false);
                     // The spoken alert needs both the announce setting and the print switch set to
                     // "1".
                     if (systemSettingRepository.GetValue(SystemSettingKey.AutoAnnounceOrderArrival) == "1" && systemSettingRepository.GetValue(SystemSettingKey.PrintSwitch) == "1")

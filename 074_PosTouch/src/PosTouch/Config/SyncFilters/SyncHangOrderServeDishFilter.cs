@@ -9,6 +9,8 @@ using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Core.Json;
 using PosTouch.ViewModels.ChineseFoodPage;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PosTouch.Config.SyncFilters
 {

@@ -1,5 +1,6 @@
 using cn.dalrerio.peltalin.sync;
 using PeltaLin;
+using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data.Log;

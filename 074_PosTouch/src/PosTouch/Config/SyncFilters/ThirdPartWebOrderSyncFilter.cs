@@ -157,7 +157,7 @@ namespace PosTouch.Config.SyncFilters
             builder.AppendLine(string.Format("原送达时间：{0}", remarkInfo.historyEstimateDeliveryTime.ToString("yyyy-MM-dd HH:mm")));
             new WebOrderModuleEvent().RaiseEvent(new WebOrderModuleArgs(WebOrderEventAction.PopupPreview)
             {
-                NotificationRequest = new WebOrderNotificationRequest(socketOrder, MessageNoticeSubType.Web_Announce)
+                NotificationRequest = new WebOrderNotificationRequest(socketOrder, MessageNoticeSubType.NetOrderMgsNotice)
                 {
                     Title = "外卖预订单送达时间修改提醒".Localize(),
                     Message = builder.ToString(),
@@ -216,7 +216,7 @@ namespace PosTouch.Config.SyncFilters
             builder.AppendLine(string.Format("原备注内容：{0}", remarkInfo.oldMemo));
             new WebOrderModuleEvent().RaiseEvent(new WebOrderModuleArgs(WebOrderEventAction.PopupPreview)
             {
-                NotificationRequest = new WebOrderNotificationRequest(socketOrder, MessageNoticeSubType.Web_Announce)
+                NotificationRequest = new WebOrderNotificationRequest(socketOrder, MessageNoticeSubType.NetOrderMgsNotice)
                 {
                     Title = "外卖订单备注修改".Localize(),
                     Message = builder.ToString(),

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using PosTouch.DAL;
 
 using cn.dalrerio.peltalin.checkout.domain;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using PosTouch.DAL;
 
 using cn.dalrerio.peltalin.checkout.domain;
 

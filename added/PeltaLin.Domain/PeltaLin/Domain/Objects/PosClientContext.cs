@@ -88,6 +88,14 @@ namespace PeltaLin.Domain.Objects
         private static string downloadPath;
 
         /// <summary>
+        /// The folder of the driver-print (.dpt) templates: DPT under ApplicationPath.
+        /// </summary>
+        public static string DptPrintTemplatePath
+        {
+            get { return Path.Combine(ApplicationPath, "DPT"); }
+        }
+
+        /// <summary>
         /// Major.minor.build of the entry program unless set.
         /// </summary>
         public static string ApplicationVersion

@@ -85,7 +85,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                     {
                         foreach (IPrintAdapter print in printers)
                         {
-                            if(print is NetPrinter && (printModel.PrintMode == PrintModeEnum.LocalNetWork))
+                            if(print is NetPrinter && (printModel.PrintMode == PrintModeEnum.NetworkPrint))
                             {
                                 NetPrinter tempPrint = print as NetPrinter;
                                 // A printer matches on either the primary or the reserve address.
@@ -97,7 +97,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                                 {
                                      IPrinter.Add(print);
                                 }
-                            }else if (print is FeieCloudPrinter && (printModel.PrintMode == PrintModeEnum.FeieCloudPrint))
+                            }else if (print is FeieCloudPrinter && (printModel.PrintMode == PrintModeEnum.CloudPrint))
                             {
                                 FeieCloudPrinter tempPrint = print as FeieCloudPrinter;
                                 if (tempPrint.SN == printModel.CloudPrinterSn &&
@@ -107,7 +107,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                                     IPrinter.Add(print);
                                 }
                             }
-                            else if (print is XprinterCloudPrinter && (printModel.PrintMode == PrintModeEnum.FeieCloudPrint))
+                            else if (print is XprinterCloudPrinter && (printModel.PrintMode == PrintModeEnum.CloudPrint))
                             {
                                 XprinterCloudPrinter tempPrint = print as XprinterCloudPrinter;
                                 if (tempPrint.Sn == printModel.CloudPrinterSn &&

@@ -6,5 +6,7 @@ namespace cn.dalrerio.peltalin.sync.entity
     /// </summary>
     public class SyncCancelProductOrder : Entity
     {
+        // Fields the till's sync filters read (SyncCancelProductOrderFilter).
+        public string orderNo { get; set; }
     }
 }

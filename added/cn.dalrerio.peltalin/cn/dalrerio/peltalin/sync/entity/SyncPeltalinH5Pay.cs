@@ -6,5 +6,8 @@ namespace cn.dalrerio.peltalin.sync.entity
     /// </summary>
     public class SyncPeltalinH5Pay : Entity
     {
+        // Fields the till's sync filters read (PeltalinH5PaySyncFilter).
+        public string sn { get; set; }
+        public string comment { get; set; }
     }
 }

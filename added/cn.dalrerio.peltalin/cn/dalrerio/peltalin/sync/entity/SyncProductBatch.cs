@@ -6,5 +6,11 @@ namespace cn.dalrerio.peltalin.sync.entity
     /// </summary>
     public class SyncProductBatch : Entity
     {
+        // Fields the till's sync filters read (SyncProductBatchFilter).
+        public long uid { get; set; }
+        public long productUid { get; set; }
+        public int enabled { get; set; }
+        public decimal? currentStock { get; set; }
+        public System.DateTime? productionDate { get; set; }
     }
 }

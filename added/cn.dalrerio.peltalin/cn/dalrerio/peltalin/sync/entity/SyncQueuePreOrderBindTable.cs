@@ -6,5 +6,10 @@ namespace cn.dalrerio.peltalin.sync.entity
     /// </summary>
     public class SyncQueuePreOrderBindTable : Entity
     {
+        // Fields the till's sync filters read (SyncQueuePreOrderBindTableFilter).
+        public string orderNo { get; set; }
+        public string customerAddress { get; set; }
+        public string restaurantTableName { get; set; }
+        public string restaurantAreaName { get; set; }
     }
 }
