@@ -2102,6 +2102,16 @@ namespace PeltaLin.Domain.Objects
         System_OrderReceiptAutoPrintIsOpen = 38002,
 
 
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        PosLabelSetIndex = 34500,
+        LabelPrinterTemplateSize = 34501,
+        Pop3Server = 34502,
+        OpenOrRejectPosOrder = 34503,
+        UseHostMenu = 34504,
+        UseHostLayout = 34505,
+        EnableWinningRateConfigOnlyOnHostLocal = 34506,
+        EnableIdentificationOnlyOnHostLocal = 34507,
+        DisablePickTableEngine = 34508,
     }
 
     /// <summary> 餐桌状态枚举
