@@ -2080,6 +2080,18 @@ namespace PeltaLin.Domain.Objects
         ProductLabelIsPrintPreview = 31044,
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
+        /// <summary>
+        /// 消息通知总开关 (message-centre notices shown at all; the notice settings page and NotificationFilter)
+        /// </summary>
+        NoticeSettings_IsMessageNoticeEnabled = 36001,
+        /// <summary>
+        /// 关闭接单窗口后仍提醒新外卖单 (NotificationFilter)
+        /// </summary>
+        MessageCenter_EnableClosedCheckWindows1 = 36002,
+        /// <summary>
+        /// 网络订单桌面弹窗 (message notice settings)
+        /// </summary>
+        IsEnableWebOrderDesktopNotice = 36003,
 
         // Members the PosTouch product screens name (the goods-received submit page).
         SystemControl_OrderRecordSupplier = 38001,
@@ -2138,6 +2150,16 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 自助开台
         /// </summary>
-        SelfOrder = 1000
+        SelfOrder = 1000,
+
+        /// <summary>
+        /// 待结账（已打印预结单的在座桌台：桌台筛选与计数用，不存入桌台状态）
+        /// </summary>
+        WaitingConsumption = 1001,
+
+        /// <summary>
+        /// 全部可用桌台（空桌与在用桌台的筛选，不存入桌台状态）
+        /// </summary>
+        AllUsableTable = 1002
     }
 }
