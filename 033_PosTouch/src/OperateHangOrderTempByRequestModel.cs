@@ -1,5 +1,6 @@
 using System;
 using PeltaLin.Domain.Objects;
+using PeltaLin;
 
 namespace PosTouch
 {
@@ -16,8 +17,8 @@ namespace PosTouch
         /// </summary>
         public OperateHangOrderTempByRequestModel(Owner vUser, long uid, string tableNo = "")
         {
-            account = vUser.Account;
-            password = vUser.Password;
+            Account = vUser.Account;
+            Password = vUser.Password;
             hangOrderUid = uid;
             this.tableNo = tableNo;
         }

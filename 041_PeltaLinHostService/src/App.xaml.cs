@@ -235,7 +235,7 @@ namespace PeltaLin.HostService
                         if (!window.IsLoaded)
                             _window = null;
 
-                        if (UIKit.Controls.MessageBox.OKCancelShow(_window, "是否确认退出？", "提示") == UIKit.Controls.MessageBoxResult.Accepted)
+                        if (UIKit.Controls.MessageBox.OKCancelShow(_window, "是否确认退出？", "提示") == UIKit.Controls.MessageBoxResult.OK)
                         {
                             Shutdown();
                         }
@@ -254,7 +254,7 @@ namespace PeltaLin.HostService
                     new ApplicationEvent().AddEventHandler(
                         SaveAutoStartApp,
                         ThreadOption.UIThread,
-                        predicate: o => o.ApplicationState == ApplicationState.Exit);
+                        filter: o => o.ApplicationState == ApplicationState.Exit);
 
                     // After the login request, the account is checked; without one, sync,
                     // view-model setup and the window are all skipped.
@@ -266,7 +266,7 @@ namespace PeltaLin.HostService
                             EnableCashierPhoneLogin = true
                         },
                         HasUserLogin = true,
-                        RequestLoginIndustryVersion = IndustryVersion.Peltalin
+                        RequestLoginIndustryVersion = IndustryVersion.PeltaLin
                     });
 
                     if (SecurityContext.Account != null)
@@ -555,7 +555,7 @@ namespace PeltaLin.HostService
             syncConfiguration.AddSyncAndFirstSyncFilter(new ProductSyncFilter());
 
             syncConfiguration.AddSyncAndFirstSyncFilter(SyncUpdateCache.CreateLazySyncFilter<SyncUser, IOwnerRepository>());
-            syncConfiguration.AddSyncAndFirstSyncFilter(SyncUpdateCache.CreateLazySyncFilter<SyncProduct, IProductUnitRepository>());
+            syncConfiguration.AddSyncAndFirstSyncFilter(SyncUpdateCache.CreateLazySyncFilter<cn.dalrerio.peltalin.sync.entity.SyncProduct, IProductUnitRepository>());
             // Printer or category changes clear both printer caches, so printer lookups are
             // rebuilt from the synced data.
             syncConfiguration.AddSyncAndFirstSyncFilter(SyncUpdateCache.CreateLazySyncFilter<SyncUserPrinter>(entityName =>
@@ -587,7 +587,7 @@ namespace PeltaLin.HostService
                 }));
                 syncConfiguration.AddSyncFilter(new DeviceConnectionSyncFilter());
 
-                syncConfiguration.AddSubscriber(new RecordUploadNotificationSubscriber());
+                syncConfiguration.AddSubscriber(new RecordUploadNotificationSubscriber(true));
                 syncConfiguration.AddSubscriber(new PrintHistoryReprintNotificationSubscriber());
             }
         }

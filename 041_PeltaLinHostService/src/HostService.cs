@@ -219,8 +219,8 @@ namespace PeltaLin.HostService {
                 // These mappings must exist before HostServer starts, because request handling
                 // resolves them from the container.
                 Core.InstanceFactory.Current.MapDelegateIfNotExit<ConnModeTool>(() => new OfflineConnModeTool());
-                Core.InstanceFactory.Current.MapDelegateIfNotExit<HangOrderService>(() => new LocalHangOrderService());
-                ObjectsContainer.GetObject<HangOrderService>().init();
+                Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.HostExtension.DataServices.HangOrderService>(() => new LocalHangOrderService());
+                ObjectsContainer.GetObject<PeltaLin.HostExtension.DataServices.HangOrderService>().init();
                 ObjectsContainer.Map<ProductServices, OfflineProductServices>();
                 Core.InstanceFactory.Current.MapDelegateIfNotExit<IProductStockOccupationService>(() => new PeltaLin.Domain.Services.Implementations.ProductStockOccupationService(), null, false);
                 LoggerFactory.GetLogger().Info("StartServer HostServer实例初始化");

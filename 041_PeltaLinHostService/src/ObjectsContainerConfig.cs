@@ -11,6 +11,9 @@ using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
+using PaymentServices = PeltaLin.PaymentModule.Implementations.PaymentServices;
+using ThirdPayServices = PeltaLin.PaymentModule.Implementations.ThirdPayServices;
+using ShoppingCardServices = PeltaLin.PaymentModule.Implementations.ShoppingCardServices;
 
 namespace PeltaLin.HostService
 {
@@ -120,7 +123,7 @@ namespace PeltaLin.HostService
             InstanceFactory.Current.MapDelegate<IGiftPackageSaleRepository>(() => new GiftPackageSaleRepository(), null, false);
             InstanceFactory.Current.MapDelegate<IKdsLogRepository>(() => new KdsLogRepository(), null, false);
             InstanceFactory.Current.MapDelegate<IRestaurantKdsProcessProductRepository>(() => new RestaurantKdsProcessProductRepository(), null, false);
-            InstanceFactory.Current.MapDelegate<IKdsHistoryRepository>(() => new KdsHistoryRepository(), null, false);
+            InstanceFactory.Current.MapDelegate<PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds.IKdsHistoryRepository>(() => new KdsHistoryRepository(), null, false);
             InstanceFactory.Current.MapDelegate<IAIProductRepository>(() => new AIProductRepository(), null, false);
             InstanceFactory.Current.MapDelegate<ICashierRepository>(() => new CashierRepository(), null, false);
             InstanceFactory.Current.MapDelegate<ICashierResultRepository>(() => new CashierResultRepository(), null, false);

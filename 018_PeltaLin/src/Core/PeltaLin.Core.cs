@@ -71,7 +71,11 @@ namespace PeltaLin.Core.Hosting
         X64 = 2,
 
         // Member the write card module (042) names: the card reader/writer host of the POS.
-        OnlyPOS = 3
+        OnlyPOS = 3,
+
+        // Member 061's face detection service (PeltaLinFaceDetectService) names: the host its face
+        // commands run in.
+        Android = 4
     }
 
     public interface IHostCommand

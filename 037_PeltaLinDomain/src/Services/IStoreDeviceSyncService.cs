@@ -31,6 +31,14 @@ namespace PeltaLin.Domain.Services
         /// receivers should treat the two as one set.
         /// </summary>
         ProductStockAndProductStockOccupationReplace,
+        /// <summary>
+        /// Message that the stock of the listed products changed (InventoryService.UpdateInventoryInline).
+        /// </summary>
+        ProductStockChange,
+        /// <summary>
+        /// Message that the inventory cost lock of an order is cancelled (SaleInventoryLockManager).
+        /// </summary>
+        CancelInventoryCost,
     }
 
 }

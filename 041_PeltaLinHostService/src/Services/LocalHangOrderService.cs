@@ -15,7 +15,7 @@ namespace PeltaLin.HostService.Services
     /// Deletes held orders on the cloud API without blocking the caller. Failed deletes are saved
     /// as task records, and a background loop retries them every 30 seconds.
     /// </summary>
-    public class LocalHangOrderService : HangOrderService, IBaseServices
+    public class LocalHangOrderService : PeltaLin.HostExtension.DataServices.HangOrderService, IBaseServices
     {
         private TaskRecordService recordService = null;
 

@@ -19,7 +19,15 @@ namespace PeltaLin.HostService.ViewModels
         /// <summary>
         ///  主窗体对象
         /// </summary>
-        internal MainWindow Window;
+        // Held as object, so the print and request threads that use this view model load no WPF
+        // window type.
+        private object window;
+
+        internal MainWindow Window
+        {
+            get { return (MainWindow)window; }
+            set { window = value; }
+        }
 
         /// <summary>
         /// 厨打设置

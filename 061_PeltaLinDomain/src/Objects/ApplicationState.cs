@@ -23,5 +23,7 @@ namespace PeltaLin.Domain.Objects {
         Accounting,
         Idle,
         Started,//应用启动完毕
+        Application,//已登录账户并开始同步（主机工具）
+        Exit,//应用正在退出
     }
 }

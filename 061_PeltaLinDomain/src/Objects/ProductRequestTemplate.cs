@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// Replenishment request template with an optional reminder schedule.
     /// </summary>
     [Serializable]
-    public class ProductRequestTemplate
+    public partial class ProductRequestTemplate
     {
         public long Uid { get; set; }
         public long UserId { get; set; }

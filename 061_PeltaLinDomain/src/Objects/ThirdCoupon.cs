@@ -113,6 +113,11 @@ namespace PeltaLin.Domain.Objects
         /// 核销核销数
         /// </summary>
         public int consumeNum { get; set; }
+
+        /// <summary>
+        /// 请求标识（重试时不变，服务端据此去重）
+        /// </summary>
+        public string RequestId { get; set; }
     }
 
     /// <summary>

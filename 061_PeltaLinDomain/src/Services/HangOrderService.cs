@@ -7,6 +7,7 @@ using PeltaLin.Infrastructure.Data;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using Newtonsoft.Json;
+using PosTouch;
 
 namespace PeltaLin.Domain.Services
 {
@@ -626,7 +627,7 @@ namespace PeltaLin.Domain.Services
                     hangOrderItem.Barcode = product.barcode;
                 }
                 hangOrderItem.GroupBatchUId = item.GroupBatchUId;
-                hangOrderItem.BatchAddUid = item.BatchAddUid;
+                hangOrderItem.BatchAddUid = item.BatchAddUid.GetValueOrDefault();
                 hangOrderItem.Package = JsonHelper.ToJson(item.Package);
                 hangOrderItem.DisableMergeAndSplit = item.DisableMergeAndSplit;
                 hangOrderItem.ManualDiscount = item.ManualDiscount;
@@ -635,7 +636,7 @@ namespace PeltaLin.Domain.Services
                 hangOrderItem.PromotionalPrice = item.PromotionalPrice;
                 hangOrderItem.Quantity = item.Quantity;
                 hangOrderItem.Remarks = item.Remark;
-                hangOrderItem.buyPassProductAvailableTimes = item.BuyPassProductAvailableTimes;
+                hangOrderItem.buyPassProductAvailableTimes = item.BuyPassProductAvailableTimes.GetValueOrDefault();
                 hangOrderItem.Sort = item.Sort;
                 hangOrderItem.GuiderList = item.GuiderList;
                 hangOrderItem.GroupUId = item.GroupUId;

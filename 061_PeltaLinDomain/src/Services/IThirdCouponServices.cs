@@ -111,5 +111,40 @@ namespace PeltaLin.Domain.Services
         /// <param name="message"></param>
         /// <returns>成功取消核销的优惠券</returns>
         bool CommonCancelCoupon(IEnumerable<string> couponCodes, long requestId, out List<CancelCouponResult> cancelledCoupons, out string message, long? useUid = null);
+
+        /// <summary>
+        /// 查询买单码对应的买单信息（三方平台买单）
+        /// </summary>
+        bool QueryObbeVanMaiDanInfo(string code, out QueryMaiDanInfoResponseModel maiDanInfo, out string msg);
+
+        /// <summary>
+        /// 使用买单
+        /// </summary>
+        bool UseObbeVanMaiDanOrder(UseMaiDanOrderRequestModel requestModel, out string msg);
+
+        /// <summary>
+        /// 取消买单
+        /// </summary>
+        bool CancelObbeVanMaiDanOrder(string localOrderNo, out string msg);
+
+        /// <summary>
+        /// 美团买单预核销（查询买单码对应的买单信息）
+        /// </summary>
+        bool PrepareMeiTuanMaiDan(string code, out PrepareMeiTuanMaiDanResponseModel resultModel, out string msg);
+
+        /// <summary>
+        /// 美团买单核销
+        /// </summary>
+        bool ConsumeMeiTuanMaiDan(ConsumeMeiTuanMaiDanRequestModel requestModel, out string msg);
+
+        /// <summary>
+        /// 美团买单撤销
+        /// </summary>
+        bool RefundMeiTuanMaiDan(string localOrderNo, out string msg);
+
+        /// <summary>
+        /// 按会员查询可用券
+        /// </summary>
+        bool ListCouponByCustomer(ListCouponByCustomerRequest request, out ListCouponByCustomerDTO data, out string msg);
     }
 }

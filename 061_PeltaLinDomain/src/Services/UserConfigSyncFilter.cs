@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// 用户配置自定义同步规则
     /// </summary>
-    internal class UserConfigSyncFilter : ISyncFilter, IFirstSyncFilter
+    public class UserConfigSyncFilter : ISyncFilter, IFirstSyncFilter
     {
         /// <summary>
         /// 存储修改进行中状态，同步过滤器

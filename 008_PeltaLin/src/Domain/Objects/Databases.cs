@@ -83,6 +83,11 @@ namespace PeltaLin.Domain.Objects
         SyncDB = SyncDb,
         LogDB = AppLog,
         UpDownOrderDB = PosDb,
-        CheckoutSystem = PosDb
+        CheckoutSystem = PosDb,
+        // the host service's start makes sure these exist (App.OnStartup): its cache, properties and other data live in posDB, its logs in the app log
+        Cache = PosDb,
+        Props = PosDb,
+        Other = PosDb,
+        Logs = AppLog
     }
 }

@@ -21,7 +21,7 @@ namespace PeltaLin.Core.Hosting
         private static Dictionary<string, HostClient[]> dicHost = new Dictionary<string, HostClient[]>();
         private static Dictionary<string, HostDefined> dicHostDefined = new Dictionary<string, HostDefined>();
 
-        private const int CT_PlatformCount = 4; // one slot per HostPlatform value (OnlyPOS = 3 added)
+        private const int CT_PlatformCount = 5; // one slot per HostPlatform value (OnlyPOS = 3, Android = 4 added)
         /// <summary>
         /// The idle check runs every 30 000 ms.
         /// </summary>

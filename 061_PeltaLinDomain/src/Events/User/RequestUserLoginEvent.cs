@@ -86,6 +86,24 @@ namespace PeltaLin.Domain.Events.User
             get => _enableContactCustomerService;
             set { _enableContactCustomerService = value;RaisePropertyChanged("EnableContactCustomerService"); }
         }
+        private bool? _enableCashierPasswordLogin;
+        /// <summary>
+        /// 是否允许收银员工号密码登录
+        /// </summary>
+        public bool? EnableCashierPasswordLogin
+        {
+            get => _enableCashierPasswordLogin;
+            set { _enableCashierPasswordLogin = value;RaisePropertyChanged("EnableCashierPasswordLogin"); }
+        }
+        private bool? _enableCashierPhoneLogin;
+        /// <summary>
+        /// 是否允许收银员手机号登录
+        /// </summary>
+        public bool? EnableCashierPhoneLogin
+        {
+            get => _enableCashierPhoneLogin;
+            set { _enableCashierPhoneLogin = value;RaisePropertyChanged("EnableCashierPhoneLogin"); }
+        }
 
 
         /// <summary>

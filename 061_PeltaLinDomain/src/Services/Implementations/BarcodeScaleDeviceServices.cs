@@ -132,7 +132,7 @@ namespace PeltaLin.Domain.Services.Implementations
                     }
                     if (PosClientContext.IndustryVersion != IndustryVersion.Fresh)
                     {
-                        if (!PC.DownloadPLU(device, products, ref msg, true))
+                        if (!PC.DownloadPLU(device, products, out msg, true))
                         {
                             device.TransferState = "failure";
                             GetTransferFailForBarcodeScaleso.Add(device);
@@ -151,7 +151,7 @@ namespace PeltaLin.Domain.Services.Implementations
                         Ping ping = new Ping();
                         if (ping.Send(device.Ip).Status == IPStatus.Success)
                         {
-                            if (!PC.DownloadPLU(device, products, ref msg, true))
+                            if (!PC.DownloadPLU(device, products, out msg, true))
                             {
                                 device.TransferState = "failure";
                                 GetTransferFailForBarcodeScaleso.Add(device);

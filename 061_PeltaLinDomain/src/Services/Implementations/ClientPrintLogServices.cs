@@ -48,7 +48,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 printDatetime = printTask.AddQueueTime,
                 printerInfo = printerInfo,
                 printErrorInfo = args.Message,
-                printStatus = (int)PrintStatus.Failure,
+                printStatus = (int)PrintState.Fail,
                 printType = (int)printTask.PrintAction
             });
 
@@ -75,16 +75,16 @@ namespace PeltaLin.Domain.Services.Implementations
 
             switch (printTask.PrintAction)
             {
-                case PrintAction.PrintReceiptTicket:
+                case PrintAction.Ticket:
                     printerInfo = $"{PosClientContext.DeviceId}_{GetPrintTypeInt(printAdapter)}_{"收银小票机"}";
                     break;
-                case PrintAction.PrintWaterTicket:
+                case PrintAction.KitchenTicket:
                     // Kitchen tickets use the device name from the document, falling back to the
                     // default kitchen control name.
                     var deviceName = printTask.GetPrintDocument()?.CommonProperty?.DeviceName ?? "厨打总控";
                     printerInfo = $"{PosClientContext.DeviceId}_{GetPrintTypeInt(printAdapter)}_{deviceName}";
                     break;
-                case PrintAction.PrintDispatchTicket:
+                case PrintAction.ShipTicket:
                     printerInfo = $"{PosClientContext.DeviceId}_{GetPrintTypeInt(printAdapter)}_{"配送小票机"}";
                     break;
             }

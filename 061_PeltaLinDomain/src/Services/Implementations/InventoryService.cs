@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
+using ProductUidWithStock = PeltaLin.WinClient.Product.ProductUidWithStock;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

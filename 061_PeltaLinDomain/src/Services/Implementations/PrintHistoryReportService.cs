@@ -281,7 +281,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 PrintContent = BuildContentSummary(content),
                 ProductDesc = productDesc,
                 ProductUids = source.ProductUids,
-                ErrorMessage = task.ErrorMessage,
+                ErrorMessage = task.PrintResultMsg,
                 PrintState = (int)task.State,
                 RetryTimes = task.RetryTimes,
                 PrintMessage = BuildProcessInfo(task, null),
@@ -300,7 +300,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 PrintState = (int)task.State,
                 RetryTimes = task.RetryTimes,
                 PrintMessage = BuildProcessInfo(task, message),
-                ErrorMessage = task.ErrorMessage,
+                ErrorMessage = task.PrintResultMsg,
                 LastPrintTime = DateTime.Now
             };
         }
@@ -381,7 +381,7 @@ namespace PeltaLin.Domain.Services.Implementations
         {
             if (source == null)
             {
-                return task == null ? PrintAction.UnKnown : task.PrintAction;
+                return task == null ? PrintAction.None : task.PrintAction;
             }
 
             // A source whose default action is left at the enum default falls back to the task's
@@ -468,7 +468,7 @@ namespace PeltaLin.Domain.Services.Implementations
             if (usbPrinter != null)
             {
                 // A USB printer without a DeviceId is named by its device path.
-                return string.IsNullOrEmpty(usbPrinter.DeviceId) ? usbPrinter.DevicePath : usbPrinter.DeviceId;
+                return usbPrinter.DevicePath;
             }
 
             SerialPrinter serialPrinter = adapter as SerialPrinter;

@@ -6,7 +6,6 @@ using PeltaLin.Infrastructure.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static PeltaLin.Domain.Objects.Message.FeeItemCreatedMsg;
 
 namespace PeltaLin.Domain.Services.Implementations
 {

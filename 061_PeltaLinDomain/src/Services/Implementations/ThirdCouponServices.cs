@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// 收银台第三方券业务
     /// </summary>
-    public class ThirdCouponServices : IThirdCouponServices, IBaseServices
+    public partial class ThirdCouponServices : IThirdCouponServices, IBaseServices
     {
         /// <summary>
         /// 查找三方券

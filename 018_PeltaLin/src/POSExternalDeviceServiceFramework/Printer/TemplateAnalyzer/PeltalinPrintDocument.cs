@@ -15,7 +15,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
     /// Output of template processing: page geometry, margins, the template text, the tag provider
     /// and serialized model needed to rebuild it, and a lazily built set of flow documents.
     /// </summary>
-    public class PeltalinPrintDocument
+    public partial class PeltalinPrintDocument
     {
         public double PageWidth { get; set; }
         public double PageHeight { get; set; }
@@ -37,7 +37,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             this.flowDocumentCreateState = state;
         }
 
-        private IEnumerable<FlowDocument> flowDocument = null;
+        // Held as object, so loading the document (a network or serial print task) needs no WPF
+        // type; only driver printing, which reads FlowDocument, uses the WPF documents.
+        private object flowDocument = null;
         [JsonIgnore]
         public IEnumerable<FlowDocument> FlowDocument
         {
@@ -52,7 +54,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     flowDocument = flowDocumentCreator(flowDocumentCreateState);
                 }
 
-                return flowDocument;
+                return (IEnumerable<FlowDocument>)flowDocument;
             }
             set
             {

@@ -15,5 +15,13 @@ namespace PeltaLin.Infrastructure.Data.Log
         {
             return logger == null ? Task.FromResult(0) : logger.ErrorAsync(message);
         }
+
+        /// <summary>
+        /// Writes the error and its exception through logger.ErrorAsync; nothing when there is no logger.
+        /// </summary>
+        public static Task ErrorAsync(this ILogger logger, string message, System.Exception exception)
+        {
+            return logger == null ? Task.FromResult(0) : logger.ErrorAsync(message, exception);
+        }
     }
 }

@@ -1,0 +1,118 @@
+// Stand-in for the AI product recognition engines: the recognition process on the till's
+// computer ("VirtualNetworkMode") and the recognition accelerator card ("DirectMode") that
+// recognise products in a camera image and learn new ones. Neither engine can be had here: no
+// product is found or learnt, every engine command answers that AI recognition is not available,
+// and images are given back unchanged.
+using System.Collections.Generic;
+using System.Drawing;
+using PeltaLin.Domain.Objects;
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>The recognition process on the till (stand-in: recognises nothing).</summary>
+    public class AIProductServices : IAIProductServices
+    {
+        protected const string NotAvailable = "AI识别服务不可用";
+
+        public virtual void UploadImage(CollectAIImage collectAIImage)
+        {
+        }
+
+        public virtual void UploadImage(CollectAIImage collectAIImage, List<ProductImageRecognitionResponseModel> removeProductAreas, List<ProductImageRecognitionResponseModel> replaceProductAreas, List<ProductImageRecognitionResponseModel> addProductAreas)
+        {
+        }
+
+        public virtual AIProductScanResponseModel FindProduct(AIProductScanRequestModel requestModel)
+        {
+            return null;
+        }
+
+        public virtual bool FindProduct(byte[] buffer, float xCoefficient, float yCoefficient, out IEnumerable<ProductImageRecognitionResponseModel> productAreas, out string msg, float checkScore)
+        {
+            productAreas = new List<ProductImageRecognitionResponseModel>();
+            msg = NotAvailable;
+            return false;
+        }
+
+        public virtual bool DetectProduct(byte[] buffer, float xCoefficient, float yCoefficient, out IEnumerable<ProductImageRecognitionResponseModel> productAreas, out string msg)
+        {
+            productAreas = new List<ProductImageRecognitionResponseModel>();
+            msg = NotAvailable;
+            return false;
+        }
+
+        public virtual bool LearnProduct(Image baseImage, byte[] buffer, float xCoefficient, float yCoefficient, Product product, out string msg, out IEnumerable<ProductImageRecognitionResponseModel> productAreas)
+        {
+            productAreas = new List<ProductImageRecognitionResponseModel>();
+            msg = NotAvailable;
+            return false;
+        }
+
+        public virtual bool RemoveLearnProduct(string barcode, string id, out string msg)
+        {
+            msg = NotAvailable;
+            return false;
+        }
+
+        public virtual Image CheckProductInImage(Image source, IEnumerable<ProductImageRecognitionResponseModel> productAreas, bool drawCaption = true, bool drawReSelectimage = true, bool drawSolidBrush = true)
+        {
+            return source;
+        }
+
+        public virtual Image CheckProductInImage(Image source, int width, int height, IEnumerable<ProductImageRecognitionResponseModel> productAreas, bool drawCaption = true, bool drawReSelectimage = true, bool drawSolidBrush = true)
+        {
+            return source;
+        }
+
+        public virtual Image ReselectProduct(Image source, IEnumerable<ProductImageRecognitionResponseModel> productAreas, ProductImageRecognitionResponseModel productArea, Product newProduct)
+        {
+            return source;
+        }
+
+        public virtual Image ReselectProduct(Image source, IEnumerable<ProductImageRecognitionResponseModel> productAreas, ProductImageRecognitionResponseModel productArea, Product newProduct, out byte[] reSelectBytes)
+        {
+            reSelectBytes = null;
+            return source;
+        }
+
+        public virtual Image RemoveProduct(Image source, ref IEnumerable<ProductImageRecognitionResponseModel> productAreas, ProductImageRecognitionResponseModel productArea)
+        {
+            return source;
+        }
+
+        public virtual bool UpdateAIProductReplaceHistory(AIProductReplaceHistory aIProductReplaceHistroy) { return false; }
+
+        public virtual bool UpdateAIProductAddHistory(AIProductAddHistory aIProductReplaceHistroy) { return false; }
+
+        public virtual bool SetScore(float score, out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool UploadAiModel(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool AutoBackupAiModel() { return false; }
+
+        public virtual bool UploadAiModelToAiTool(long uid, string deviceUid, out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool SyncAiModel() { return false; }
+
+        public virtual bool InitiAi(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool GetYSCImgIds(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool GetVersion(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool GetBelongS(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool ModifyGSZH(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool GetRZFile(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool UpdateModel(out string msg) { msg = NotAvailable; return false; }
+
+        public virtual bool ReBootAI(out string msg) { msg = NotAvailable; return false; }
+    }
+
+    /// <summary>The recognition accelerator card (stand-in: recognises nothing).</summary>
+    public class AIProductWithAcceleratorCard : AIProductServices
+    {
+    }
+}
