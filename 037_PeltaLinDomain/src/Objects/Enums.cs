@@ -2097,6 +2097,15 @@ namespace PeltaLin.Domain.Objects
         SystemControl_OrderRecordSupplier = 38001,
         System_OrderReceiptAutoPrintIsOpen = 38002,
 
+        // Members the customer module (054) names (the member selector's card reader, static member code and face camera).
+        CardReader_IsLoopReadCardNumber = 33501,
+        BASIC_FORBIDDEN_STATIC_CUSTOMER_CODE = 33502,
+        CardReader_UserReaderOnSearchForNoInputRecord = 33503,
+        CustomerFaceEnable = 33504,
+        FaceCameraName = 33505,
+        ENABLE_KEYBOARD_FASTCUSTOMER = 33506,
+        LOGIN_START_CARDREADER_LOOP_READ = 33507,
+
 
     }
 

@@ -209,7 +209,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                     // Exact lookup by number is used when either uniqueness-on-number or
                     // number-only search is configured, and always for card reader input;
                     // otherwise a fuzzy keyword query runs.
-                    if (this._userConfigRepository.EqualsValue(UserConfigKey.General_IsCustomerUniquenessOnNumber, "1", false, false) || this._userConfigRepository.EqualsValue(UserConfigKey.General_IsAccurateSearchOnlyByCustomerNo, "1", false, false) || useCardNo)
+                    if (this._userConfigRepository.EqualsValue(UserConfigKeys.General_IsCustomerUniquenessOnNumber, "1", false, false) || this._userConfigRepository.EqualsValue(UserConfigKeys.General_IsAccurateSearchOnlyByCustomerNo, "1", false, false) || useCardNo)
                     {
                         Customer myCust;
                         if (CustomerManagerEx.QueryCustomerByNumber(SecurityContext.Account, keyword, out myCust, out lastNetWorkError))
@@ -297,10 +297,10 @@ namespace PeltaLin.CustomerModule.CustomerSelector
             if (fromKeyboardDevice)
             {
                 var cashierRepository = Infrastructure.ObjectsContainer.GetObject<ICashierServices>(false);
-                var hasRight = cashierRepository.Authentication(CashierAuthKey.FuncKey_1369619075620577562, false);
+                var hasRight = cashierRepository.Authentication(CashierAuthKey.READONLYIC, false);
                 //单据配置开关，用户配置开关
                 var isForbidden = this._systemSettingRepository.EqualsValue(SystemSettingKey.BASIC_FORBIDDEN_STATIC_CUSTOMER_CODE, "1", "0")
-                                  || this._userConfigRepository.EqualsValue(UserConfigKey.General_ForbidStaticCustomerCode, "1", "0", false);
+                                  || this._userConfigRepository.EqualsValue(UserConfigKeys.General_ForbidStaticCustomerCode, "1", "0", false);
                 // The pattern is not anchored, so any keyword containing "00", sixteen digits and
                 // "00" passes, for example "0012345678901234567800" or the same text with extra
                 // characters around it.

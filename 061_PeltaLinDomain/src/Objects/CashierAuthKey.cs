@@ -410,5 +410,9 @@ namespace PeltaLin.Domain.Objects
         CloseAccount = 3800000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
         QueryStockInBrotherStore = 3800000000000000002,
+
+        // Permissions the customer module (054) checks (the member selector's static member code).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]
+        DISABLED_SCAN_STATIC_CODE = 3350000000000000001,
     }
 }

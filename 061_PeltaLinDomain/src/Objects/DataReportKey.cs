@@ -1516,6 +1516,12 @@ namespace PeltaLin.Domain.Objects
         支付页面_本地支付_扫码=29105,
         标签捷径_点击次数=29106,
         积分按钮_点击次数=29107,
+
+        // Members the customer module (054) names.
+        /// <summary>
+        /// 会员积分页查询会员次数
+        /// </summary>
+        TipsCustomerQueryCount = 33501,
     }
 
     public enum ExpressMode

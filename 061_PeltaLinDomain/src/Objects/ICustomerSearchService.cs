@@ -77,5 +77,15 @@ namespace PeltaLin.Domain.Objects
         /// This releases any capture device opened for face search.
         /// </summary>
         void CloseDevice();
+
+        /// <summary>
+        /// Set by the new-member button: the next search offers to add a member instead of only listing.
+        /// </summary>
+        bool IsFromAddCustomer { get; set; }
+
+        /// <summary>
+        /// The trace id the search's log entries are written under.
+        /// </summary>
+        void SetTraceId(long traceId);
     }
 }

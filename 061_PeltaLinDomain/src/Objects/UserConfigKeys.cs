@@ -411,5 +411,11 @@ namespace PeltaLin.Domain.Objects
         /// 允许授权后低于餐台低消下单 (1: an order below the table's minimum fee may go on with a brand admin's authorization)
         /// </summary>
         ChineseFoodOrderWithoutMinimumFeeLimit = 37001,
+        // Members the customer module (054) names (the member selector's search).
+        General_IsCustomerUniquenessOnNumber = 33501,
+        General_IsAccurateSearchOnlyByCustomerNo = 33502,
+        General_ForbidStaticCustomerCode = 33503,
+        SELECTOR_CUSTOMER_IN_CUSTOMERPAGE_BY_DYNAMIC_CODE = 33504,
+        DISABLED_SCAN_STATIC_CODE = 33505,
     }
 }

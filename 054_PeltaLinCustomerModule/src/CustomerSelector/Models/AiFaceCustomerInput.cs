@@ -150,7 +150,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
                 return result;
             }
             var faceService = InstanceFactory.Current.GetInstance<IMemberFaceServices>();
-            var uid = faceService.GetCustomerUidFromFace(faceImage, ref msg);
+            var uid = faceService.GetCustomerUidFromFace(faceImage, out msg);
             // A non-empty msg from the service counts as failure and is returned unchanged.
             if (!string.IsNullOrEmpty(msg)) {
                 return result;
@@ -160,7 +160,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
             {
                 Customer customer = null;
                 TraceLogger.Current.TouchAppLayerBegin(this, "QueryCustomerByUuid",
-                    new { SecurityContext.Account.AccountId, uid });
+                    new { AccountId = SecurityContext.Account.UserId, uid });
 
                 POSInvokeExtensions.Invoke(() =>
                 {
@@ -201,7 +201,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
                 return false;
             }
             var service = ObjectsContainer.GetObject<IMemberFaceServices>();
-            return service.DetectFace(image, ref faceImage, ref msg);
+            return service.DetectFace(image, out faceImage, out msg);
         }
     }
 }

@@ -111,7 +111,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
                     {
                         scanCodeEnd = true;
                         ICustomerServices customerServices = Core.InstanceFactory.Current.GetInstance<ICustomerServices>();
-                        if (!customerServices.QueryCustomerByAliUserId(userId,content, ref customer, ref msg))
+                        if (!customerServices.QueryCustomerByAliUserId(userId,content, out customer, out msg))
                         {
                             _messageController.Alert(msg);
                             return;

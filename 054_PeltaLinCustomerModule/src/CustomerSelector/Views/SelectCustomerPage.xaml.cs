@@ -114,7 +114,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
         private void OpenKeyboard_Click(object sender, RoutedEventArgs e)
        {
             var cashierService = InstanceFactory.Current.GetInstance<ICashierServices>();
-            var authRet = cashierService.Authentication(CashierAuthKey.KEYBOARD_OPEN);
+            var authRet = cashierService.Authentication(CashierAuthKey.AuthDisplayKeyboard);
 
             // Without KEYBOARD_OPEN rights, the keyboard is forced shut whatever its prior state.
             // The toggle is also unchecked, because the click has already flipped it.

@@ -98,7 +98,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
       ICashierServices cashierSV = InstanceFactory.Current.GetInstance<ICashierServices>();
       // Without this permission, the keyboard is closed and the setting is turned off, whatever
       // its previous state.
-      if (!cashierSV.Authentication(CashierAuthKey.Authentication_CustomerKeyboard))
+      if (!cashierSV.Authentication(CashierAuthKey.AuthDisplayKeyboard))
       {
         ScreenKeyboard.Close();
         this.CardReader.AllowUseScreenKeyboard = false;

@@ -35,7 +35,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
             {
                 return false;
             }
-            var result = this._configRepository.GetValue(ClientConfigs.USER_CUSTOMER_SEND_SMS_SETTINGS);
+            var result = this._configRepository.GetValue(UserConfigKeys.SendSmsForCustomer);
 
             if (!string.IsNullOrEmpty(result))
             {
@@ -44,7 +44,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
                 try
                 {
                     var entity = jsonSerializer.Deserialize<SendSmsForCustomer>(result);
-                    if(PosClientContext.IndustryVersion == IndustryVersion.药店版)
+                    if(PosClientContext.IndustryVersion == IndustryVersion.Pharmacy)
                     {
                         if ((entity != null && entity.fromCardSms == 1 && _customer.IcCardRead) || (entity != null && entity.fromInputSms == 1 && !_customer.IcCardRead) || (entity != null && entity.fromCardSms == 1 && entity != null && entity.fromInputSms == 1))
                         {
@@ -64,7 +64,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
                 catch (Exception ex)
                 {
 
-                    WriteErrorLog.Invoke( string.Format("反序列化失败：{0}", result),ex);
+                    Logger.WriteErrorLog.Invoke( string.Format("反序列化失败：{0}", result),ex);
 
                 }
             }
