@@ -43,8 +43,8 @@ namespace PeltaLin.CustomerModule.CustomerAdd.Views
             // is not an AddCustomerViewModel, gets it in baby or pet trades.
             if (true != viewModel?.IsEdit)
             {
-                if (PosClientContext.IndustryVersion == IndustryVersion.IF_Baby ||
-                    PosClientContext.IndustryVersion == IndustryVersion.IF_Pet)
+                if (PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby ||
+                    PosClientContext.IndustryVersion == IndustryVersion.Pet)
                 {
                     return param.FindResource("MotherAndBabyAndPetContent") as System.Windows.DataTemplate;
                 }

@@ -109,15 +109,15 @@ namespace PeltaLin.CustomerModule.CustomerAdd.Views
 
             // Elderly care is checked first, so it wins over the baby and pet layouts whatever the
             // main trade is.
-            if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Old_People_Hope)
+            if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.OldPeople)
             {                             
                 return param.FindResource("OldPeopleSubContent") as System.Windows.DataTemplate;
             }
-            else if (PosClientContext.IndustryVersion == IndustryVersion.IF_Baby)
+            else if (PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby)
             {
                 return param.FindResource("MotherAndBabySubContent") as System.Windows.DataTemplate;
             }
-            else if (PosClientContext.IndustryVersion == IndustryVersion.IF_Pet)
+            else if (PosClientContext.IndustryVersion == IndustryVersion.Pet)
             {
                 return param.FindResource("PetSubContent") as System.Windows.DataTemplate;
             }
