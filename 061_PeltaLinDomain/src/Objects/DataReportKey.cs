@@ -1524,6 +1524,12 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("备菜面板点击")]
         PrepareFoodsPanelClick = 38001,
+
+        // Members the customer module (054) names.
+        /// <summary>
+        /// 会员积分页查询会员次数
+        /// </summary>
+        TipsCustomerQueryCount = 33501,
     }
 
     public enum ExpressMode

@@ -424,5 +424,11 @@ namespace PeltaLin.Domain.Objects
         是否只有主机可以设置中奖率 = 34504,
         只在主机进行图片识别 = 34505,
         启用独立式工作流 = 34506,
+        // Members the customer module (054) names (the member selector's search).
+        General_IsCustomerUniquenessOnNumber = 33501,
+        General_IsAccurateSearchOnlyByCustomerNo = 33502,
+        General_ForbidStaticCustomerCode = 33503,
+        SELECTOR_CUSTOMER_IN_CUSTOMERPAGE_BY_DYNAMIC_CODE = 33504,
+        DISABLED_SCAN_STATIC_CODE = 33505,
     }
 }
