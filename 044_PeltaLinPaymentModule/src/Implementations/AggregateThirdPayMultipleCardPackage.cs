@@ -124,7 +124,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    this.PayStatus = PayStatus.Exception;
+                    this.PayStatus = PayStatus.Error;
                     right = false;
                 }
 
@@ -152,7 +152,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    this.PayStatus = PayStatus.Exception;
+                    this.PayStatus = PayStatus.Error;
                     right = false;
                 }
                 return right;
@@ -184,7 +184,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         callable.DoPay(checkProgressCallback);
                         if (callable.PayStatus != PayStatus.Payed)
                         {
-                            this.PayStatus = PayStatus.Exception;
+                            this.PayStatus = PayStatus.Error;
                             // The first card that does not reach Payed stops the loop. The cards
                             // that were started are then refunded in the block below.
                             break;
@@ -214,7 +214,7 @@ namespace PeltaLin.PaymentModule.Implementations
                             callable.DoRefund(out temp);
                         }
 
-                        this.PayStatus = PayStatus.Exception;
+                        this.PayStatus = PayStatus.Error;
                         b = false;
                     }
 
@@ -249,7 +249,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 }
                 else
                 {
-                    this.PayStatus = PayStatus.Exception;
+                    this.PayStatus = PayStatus.Error;
                     right = false;
                 }
 

@@ -492,7 +492,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 msg = string.IsNullOrEmpty(msg) ? "券撤销失败！".Localize() : msg;
                 // A failed cancel leaves the payment in Exception, not in its prior state, so it
                 // shows as needing attention.
-                this.PayStatus = PayStatus.Exception;
+                this.PayStatus = PayStatus.Error;
             }
             else
             {
@@ -559,7 +559,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     });
                 }
                 LoggerFactory.GetLogger().InfoFormatAsync("核销券失败！OrderNO:{0},msg:{1}",this.CurrentContext?.GetOrderSN(),msg);
-                this.PayStatus = PayStatus.Exception;
+                this.PayStatus = PayStatus.Error;
                 return false;
             }
 
@@ -572,7 +572,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (!success)
             {
                 msg = string.IsNullOrEmpty(msg) ? "券撤销失败！".Localize() : msg;
-                this.PayStatus = PayStatus.Exception;
+                this.PayStatus = PayStatus.Error;
                 return success;
             }
 
@@ -905,7 +905,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.Ready;
+            this.PayStatus = PayStatus.Normal;
         }
         #endregion
         #region extention

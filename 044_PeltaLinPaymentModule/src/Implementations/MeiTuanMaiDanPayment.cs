@@ -200,7 +200,7 @@ namespace PeltaLin.PaymentModule.Implementations
         /// </summary>
         public override void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.Ready;
+            this.PayStatus = PayStatus.Normal;
             this.HasPayAction = false;
         }
 
@@ -504,7 +504,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (cuppoonPayment == null)
                     cuppoonPayment = new RecordPayment(-5000, group.FirstOrDefault()?.Name ?? "优惠券", "-5000")
                     {
-                        PayMethodType = PayMethodType.coupon
+                        PayMethodType = PayMethodType.CommonCoupon
                     };
                 // A new ticket payment id is taken so this entry does not reuse the id of a
                 // configured payment.

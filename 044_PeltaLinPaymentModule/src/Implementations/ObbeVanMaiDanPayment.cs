@@ -97,7 +97,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
                     if (result)
                     {
-                        PayStatus = PayStatus.Success;
+                        PayStatus = PayStatus.Paid;
                     }
                     else
                     {
@@ -106,7 +106,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
                     // The return value follows PayStatus, so it stays true only when the remote
                     // use succeeded.
-                    result = PayStatus == PayStatus.Success;
+                    result = PayStatus == PayStatus.Paid;
                 }
             }
             catch (Exception ex)
@@ -219,7 +219,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public override void ResetPayStatus()
         {
-            PayStatus = PayStatus.NoAction;
+            PayStatus = PayStatus.Normal;
             // Clearing HasPayAction lets a later Cancel succeed locally again.
             HasPayAction = false;
         }
@@ -424,7 +424,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     // ticket.
                     payInstance = new RecordPayment(-201, "代金券".Localize("PeltaLin.PaymentModule"), "代金券")
                     {
-                        PayMethodType = PayMethodType.CouponCode
+                        PayMethodType = PayMethodType.Voucher
                     };
                 }
                 payInstance.InitTicketPaymentId();

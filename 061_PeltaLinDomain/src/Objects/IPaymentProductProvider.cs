@@ -22,5 +22,9 @@ namespace PeltaLin.Domain.Objects
         /// resetAll controls whether all cached data is dropped instead of only part of it.
         /// </summary>
         void ResetCache(bool resetAll);
+        /// <summary>
+        /// The per-product discount details of a MeiTuan bill-pay coupon project.
+        /// </summary>
+        IEnumerable<MeiTuanMaiDanProductDiscountInfo> GetMeiTuanMaiDanDiscountDetails(string projectId);
     }
 }

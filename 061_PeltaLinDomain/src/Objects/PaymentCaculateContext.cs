@@ -757,6 +757,22 @@ namespace PeltaLin.Domain.Objects
         }
 
         /// <summary>
+        /// Adds coupons to the ones the order already uses (the coupon payment's fast scan).
+        /// </summary>
+        internal virtual bool AppendThirdCoupons(IEnumerable<CommonCoupon> coupons, ref string msg)
+        {
+            var allCoupons = new List<CommonCoupon>(this.UsedThirdCoupons ?? new List<CommonCoupon>());
+            allCoupons.AddRange(coupons ?? Enumerable.Empty<CommonCoupon>());
+            string setMessage;
+            if (!SetUsedThirdCoupons(allCoupons, out setMessage))
+            {
+                msg = setMessage;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// 获取可组合的优惠券组合。
         /// </summary>
         /// <param name="coupons"></param>

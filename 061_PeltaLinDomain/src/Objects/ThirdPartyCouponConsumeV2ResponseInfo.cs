@@ -72,5 +72,10 @@ namespace PeltaLin.Domain.Objects
         /// 券指定信息
         /// </summary>
         public ThirdPartyCouponAssignInfo ThirdPartyCouponAssignInfo { get; set; }
+
+        /// <summary>
+        /// 多券核销时每张券的核销结果
+        /// </summary>
+        public List<ThirdPartyCouponV2ConsumeResponseInfo> mulCouponV2ConsumeResponseInfoList { get; set; }
     }
 }

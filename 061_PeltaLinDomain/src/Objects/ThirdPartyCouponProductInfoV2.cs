@@ -3,7 +3,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// Product line sent to the coupon service, carrying combo grouping and the receivable amounts.
     /// </summary>
-    public class ThirdPartyCouponProductInfoV2
+    public partial class ThirdPartyCouponProductInfoV2
     {
         /// <summary>
         /// long 商家Uid

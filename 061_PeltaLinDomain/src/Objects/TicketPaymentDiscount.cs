@@ -58,6 +58,16 @@ namespace PeltaLin.Domain.Objects
         public bool isOpenIncome { get; set; }
 
         /// <summary>
+        /// 券的生意金额
+        /// </summary>
+        public decimal couponBusiAmount { get; set; }
+
+        /// <summary>
+        /// 是否券优惠
+        /// </summary>
+        public bool isCoupon { get; set; }
+
+        /// <summary>
         /// 商品列表，如果是类型PROMOTIONRULE则此项必选，如果是"无条件打折"则此项为空
         /// </summary>
         public IEnumerable<PaymentDiscountProduct> Products { get; set; }

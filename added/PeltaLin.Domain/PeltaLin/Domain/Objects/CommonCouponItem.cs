@@ -38,5 +38,19 @@ namespace PeltaLin.Domain.Objects
         public int maxConsume { get; set; }
         public List<CouponDetail> couponDetailList { get; set; }
         public List<GroupSelectPackageProduct> groupSelectPackageProductList { get; set; }
+
+        // A member's coupon as the coupon service lists it (CommonCouponPaymentV2): whether the
+        // order may use it and why not; after a consume, the goods each coupon was assigned to.
+        public bool canUse { get; set; }
+        public string unavailableReason { get; set; }
+        public List<ThirdPartyCouponAssignInfoAndDiscountInfo> ThirdPartyCouponAssignInfos { get; set; }
+
+        /// <summary>
+        /// Keeps the discount detail (JSON) the service answered.
+        /// </summary>
+        public void SetDiscountInfo(string discountInfo)
+        {
+            DiscountInfo = discountInfo;
+        }
     }
 }

@@ -13,6 +13,8 @@ namespace PeltaLin.Domain.Objects
     {
         public long UId { get; set; }
 
+        public long UserId { get; set; }
+
         public string Name { get; set; }
 
         public string Type { get; set; }

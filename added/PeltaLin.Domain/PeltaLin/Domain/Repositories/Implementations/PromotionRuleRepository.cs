@@ -56,6 +56,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return new PromotionRule
             {
                 UId = row.GetValue<long>("uId"),
+                UserId = row.GetValue<long>("userId"),
                 Name = row.GetValue<string>("name"),
                 Type = row.GetValue<string>("type"),
                 RealType = row.GetValue<string>("type"),
