@@ -2097,6 +2097,24 @@ namespace PeltaLin.Domain.Objects
         SystemControl_OrderRecordSupplier = 38001,
         System_OrderReceiptAutoPrintIsOpen = 38002,
 
+        // Members the restaurant floor (ChineseFoodSpaceManageViewModel) and its host print read.
+        /// <summary>
+        /// 主分机：分机操作后由主屏打印账单（"0"：结账时打印账单）
+        /// </summary>
+        Restaurant_System_Remote_Prepay_Print = 37501,
+        /// <summary>
+        /// 主分机：分机操作后由主屏厨打
+        /// </summary>
+        Restaurant_System_Remote_Kitchen_Print = 37502,
+        /// <summary>
+        /// 餐位图背景模式（Light/Dark）
+        /// </summary>
+        TableMainBackgroundMode = 37503,
+        /// <summary>
+        /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
+        /// </summary>
+        UseOOTPrintLib = 37504,
+
 
     }
 

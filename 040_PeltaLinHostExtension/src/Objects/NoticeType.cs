@@ -28,6 +28,11 @@ namespace PeltaLin.HostExtension.Objects
         /// <summary>
         /// 退款流水通知删除点单
         /// </summary>
-        WebOrderDelete = 4
+        WebOrderDelete = 4,
+
+        /// <summary>
+        /// An online booking was taken (the restaurant floor completes the booking's table status).
+        /// </summary>
+        OnlineBooking = 5
     }
 }

@@ -21,6 +21,14 @@ namespace PeltaLin.Domain.Events {
 
         // Member the shoppingcart module (052) names (the coupon scan of a restaurant cart).
         ScanCoupon,
+
+        // Members the restaurant floor (ChineseFoodSpaceManageViewModel) handles.
+        SavePaymentStatusForWestFood,
+        ClearAbnormalPendingOrder,
+        HandleAbnormalCouponConsume,
+        FuTai,
+        DoKDS,
+        AddOrderReplenishment,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

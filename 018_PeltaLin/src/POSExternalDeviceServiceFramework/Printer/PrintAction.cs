@@ -66,5 +66,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// </summary>
         WebOrder_RefundTicket,
         TemplatePrint = 34001,
+        // Sent by the restaurant floor's host print (HostPrintHelper.DoKDS): a kitchen order for a kitchen display.
+        KDSPrint = 37501,
     }
 }

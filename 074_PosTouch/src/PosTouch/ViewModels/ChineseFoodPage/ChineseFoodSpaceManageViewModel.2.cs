@@ -24,6 +24,7 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.UIKit;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -405,7 +406,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 new HostClientEvent().RaiseEvent(new HostClientEventArgs
                                 {
                                     AtionType = HostClientEventAtionType.PendingOrderDataChanged,
-                                    DataChangedType = PendingOrderDataChangedType.NewSelfServiceOrder,
+                                    DataChangedType = PendingOrderDataChangedType.Refresh,
                                     PendingOrderDataChangeMessage = "有新自助单挂入，请确认！"
                                 });
                             }
@@ -435,7 +436,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             new HostClientEvent().RaiseEvent(new HostClientEventArgs
                             {
                                 AtionType = HostClientEventAtionType.PendingOrderDataChanged,
-                                DataChangedType = PendingOrderDataChangedType.PaidOnline,
+                                DataChangedType = PendingOrderDataChangedType.Close,
                                 PendingOrderDataChangeMessage = "本桌台挂单已线上支付，请确认！"
                             });
                         }

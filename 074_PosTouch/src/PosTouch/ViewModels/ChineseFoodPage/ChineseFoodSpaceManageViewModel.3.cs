@@ -43,8 +43,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         {
                             new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                             {
-                                AtionType = HostClientEventAtionType.UWindow,
-                                DataChangedType = PendingOrderDataChangedType.ClearPendingOrder,
+                                AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                DataChangedType = PendingOrderDataChangedType.Close,
                                 PendingOrderDataChangeMessage = "其它分机已对本桌进行清台操作，请确认！".Localize()
                             });
 
@@ -90,13 +90,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 // A table that moved to Checkout while it was still dining or
                                 // allocated here was paid elsewhere, so the order is cleared. Any
                                 // other status change only asks staff to confirm a changed order.
-                                if (currentTableStatus != null && currentTableStatus.Status == TableInStatus.Checkout &&
-                                    (this.ChineseFoodOrderViewModel.TableStatus.Status == TableInStatus.Dining || this.ChineseFoodOrderViewModel.TableStatus.Status == TableInStatus.AllocatedTable))
+                                if (currentTableStatus != null && currentTableStatus.Status == TableInStatus.Paid &&
+                                    (this.ChineseFoodOrderViewModel.TableStatus.Status == TableInStatus.Ordered || this.ChineseFoodOrderViewModel.TableStatus.Status == TableInStatus.BookedUp))
                                 {
                                     new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                                     {
-                                        AtionType = HostClientEventAtionType.UWindow,
-                                        DataChangedType = PendingOrderDataChangedType.ClearPendingOrder,
+                                        AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                        DataChangedType = PendingOrderDataChangedType.Close,
                                         PendingOrderDataChangeMessage = "其它分机已对本桌进行收银操作，请确认！".Localize()
                                     });
                                 }
@@ -104,8 +104,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 {
                                     new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                                     {
-                                        AtionType = HostClientEventAtionType.UWindow,
-                                        DataChangedType = PendingOrderDataChangedType.Order,
+                                        AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                        DataChangedType = PendingOrderDataChangedType.Refresh,
                                         PendingOrderDataChangeMessage = "其它分机已对本桌进行操作，请确认！".Localize()
                                     });
                                 }
@@ -123,8 +123,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 {
                                     new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                                     {
-                                        AtionType = HostClientEventAtionType.UWindow,
-                                        DataChangedType = PendingOrderDataChangedType.ClearPendingOrder,
+                                        AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                        DataChangedType = PendingOrderDataChangedType.Close,
                                         PendingOrderDataChangeMessage = "其它分机已本桌进行清台操作，请确认！".Localize()
                                     });
                                 }
@@ -136,8 +136,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 {
                                     new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                                     {
-                                        AtionType = HostClientEventAtionType.UWindow,
-                                        DataChangedType = PendingOrderDataChangedType.ClearPendingOrder,
+                                        AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                        DataChangedType = PendingOrderDataChangedType.Close,
                                         PendingOrderDataChangeMessage = "其它分机已对本桌进行清台操作，请确认！".Localize()
                                     });
 
@@ -154,7 +154,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 var deletedOrder = deletedOrderItem.Order;
                                 if (deletedOrder != null)
                                 {
-                                    if (deletedOrder.SourceType == PendingOrderSourceType.SelfService || deletedOrder.SourceType == PendingOrderSourceType.SelfOrderingMachine)
+                                    if (deletedOrder.SourceType == PendingOrderSourceType.SelfServiceOrder || deletedOrder.SourceType == PendingOrderSourceType.SelfServicePrePayOrder)
                                     {
                                         if (!string.IsNullOrEmpty(deletedOrder.SourceNumber))
                                         {
@@ -171,12 +171,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                         // A self-service order in the pay-after-ordering state
                                         // also has its online payment record closed by pending
                                         // order uid when the order is deleted.
-                                        if (deletedOrder.State == PendingOrderState.PayAfterOrdered)
+                                        if (deletedOrder.State == PendingOrderState.Paid)
                                         {
                                             PeltaLin.Infrastructure.ObjectsContainer.GetObject<ISelfServiceOrderPayOnlineRepository>(false).CompleteByPendingOrderUid(deletedOrder.Uid);
                                         }
                                     }
-                                    else if (deletedOrder.SourceType == PendingOrderSourceType.Booking)
+                                    else if (deletedOrder.SourceType == PendingOrderSourceType.Appointment)
                                     {
                                         // A booking uid of zero or less means no booking is
                                         // linked, so no appointment table status is deleted.
@@ -205,8 +205,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             {
                                 new HostClientEvent().RaiseEvent(new HostClientEventArgs()
                                 {
-                                    AtionType = HostClientEventAtionType.UWindow,
-                                    DataChangedType = PendingOrderDataChangedType.ClearPendingOrder,
+                                    AtionType = HostClientEventAtionType.PendingOrderDataChanged,
+                                    DataChangedType = PendingOrderDataChangedType.Close,
                                     PendingOrderDataChangeMessage = "其它分机已作废本桌挂单，请确认！".Localize()
                                 });
                             }
@@ -504,7 +504,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                     // the KitchenPrintPrepareOrder setting is "1", which is also
                                     // the default.
                                     if (!singlePrintData.CurrentTableStatus.IsPrepare ||
-                                       (singlePrintData.CurrentTableStatus.IsPrepare && settingRepository.GetValue(SystemSettingKey.KitchenPrintPrepareOrder, "1") == "1"))
+                                       (singlePrintData.CurrentTableStatus.IsPrepare && settingRepository.GetValue(SystemSettingKey.PrepareIsKitchenPrint, "1") == "1"))
                                     {
                                         ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(singlePrintData.PendingOrderExtend, singlePrintData.CurrentCustomer, singlePrintData.KitchenPrintFlag, singlePrintData.KitchenOrderState, singlePrintData.TableInfo, singlePrintData.PrintOrderItems, "", null, "");
                                     }
@@ -592,7 +592,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             {
                                 bool isPrepare = printData.CurrentTableStatus.IsPrepare;
                                 //准备状态下开台   纯粹在后台打印！！！！！！！
-                                if (!isPrepare || (isPrepare && settingRepository.GetValue(SystemSettingKey.KitchenPrintPrepareOrder, "1") == "1"))
+                                if (!isPrepare || (isPrepare && settingRepository.GetValue(SystemSettingKey.PrepareIsKitchenPrint, "1") == "1"))
                                 {
                                     ChineseFoodOrderPrintManager.KitchenPrintFlag kitchenPrintFlag = isPrepare ? ChineseFoodOrderPrintManager.KitchenPrintFlag.Prepare : ChineseFoodOrderPrintManager.KitchenPrintFlag.Normal;
                                     // Items added to a table that is about to be cleared are
@@ -607,7 +607,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                         */
                                         kitchenPrintFlag = ChineseFoodOrderPrintManager.KitchenPrintFlag.Append;
                                     }
-                                    ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(printData.PendingOrderExtend, printData.CurrentCustomer, kitchenPrintFlag, KitchenOrderState.Printed, printData.TableInfo, null, "", null, "");
+                                    ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(printData.PendingOrderExtend, printData.CurrentCustomer, kitchenPrintFlag, KitchenOrderState.Normal, printData.TableInfo, null, "", null, "");
                                 }
                             }
                             ChineseFoodOrderPrintManager.PrintTag(printData.PendingOrderExtend, printData.CurrentTable, printData.CurrentCustomer, printData.TableInfo, null);
@@ -657,7 +657,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 // but the label is still printed either way.
                                 if (isKitchenPrint)
                                 {
-                                    ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(printData.PendingOrderExtend, printData.CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Append, KitchenOrderState.Printed, printData.TableInfo, printData.PrintOrderItems, "", null, "");
+                                    ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(printData.PendingOrderExtend, printData.CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Append, KitchenOrderState.Normal, printData.TableInfo, printData.PrintOrderItems, "", null, "");
                                 }
                                 ChineseFoodOrderPrintManager.PrintTag(printData.PendingOrderExtend, printData.CurrentTable, printData.CurrentCustomer, printData.TableInfo, null);
                                 if (settingRepository.EqualsValue(SystemSettingKey.Restaurant_System_Remote_Prepay_Print, "0", ""))//结账时打印账单

@@ -32,11 +32,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using PeltaLin.MsgFramework.Core.Models;
 using PeltaLin.Domain.Objects.PCC;
+using PeltaLin.Domain.Events;
 using PosTouch.ViewModels.ChineseFoodPage;
 using Message = PeltaLin.MsgFramework.Core.Models.Message;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PosTouch.Views.ChildViews.MessageCenter;
-using TimePickerViewModel = PosTouch.ViewModels.ChineseFoodPage.PayOrder.TimePickerViewModel;
 using System.Windows;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -64,7 +64,6 @@ using PosTouch.Views.ChildViews.ChineseFoodPage;
 using System.Security.Authentication;
 using PosTouch.ViewModels.ChineseFoodPage.OpenTableProduct;
 using PosTouch.Views.ChildViews.ChineseFoodPage.OpenTableProduct;
-using ToolBar = PeltaLin.Domain.Objects.ToolBar;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Media;
 using PosTouch.ViewModels.Common;
@@ -139,7 +138,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             // first detail's OrderSn, on the basis that every detail belongs to
                             // one order.
                             var syncChangeService = ObjectsContainer.GetObject<IStoreDeviceSyncService>(false);
-                            syncChangeService.Send(StoreDeviceSyncType.StockOccupationDetail, details.Select(T => T.ProductUid), details.FirstOrDefault().OrderSn);
+                            syncChangeService.Send(StoreDeviceSyncType.ProductStockOccupation, details.Select(T => T.ProductUid), details.FirstOrDefault().OrderSn);
                         }
 
                     }
@@ -653,7 +652,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var repo = InstanceFactory.Current.GetInstance<IUserConfigRepository>();
             // The reminder appears only when the combo setting is "1", a table is open, and there
             // is refund information to show.
-            if (repo.EqualsValue(UserConfigKeys.ComboProductRelated, "1"))
+            if (repo.EqualsValue(UserConfigKeys.ComboGroupForOpenTableRemind, "1"))
             {
                 var tableStatus = ShoppingcartViewModel.Current.CurrentTableStatus;
                 if (tableStatus?.TableUid > 0)
@@ -688,10 +687,10 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 case HostClientEventAtionType.SyncHostData:
                     ClientActionManager.SyncHostData(args);
                     break;
-                case HostClientEventAtionType.OpenHostRouteManage:
+                case HostClientEventAtionType.HostRoute:
                     ClientActionManager.OpenHostRouteManage(args);
                     break;
-                case HostClientEventAtionType.PrintHostData:
+                case HostClientEventAtionType.HostPrint:
                     HostPrintManager.DoHostPrint(args);
                     break;
 
@@ -703,7 +702,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 case HostClientEventAtionType.RefundDeposit:
                     ClientActionManager.RefundDeposit(args);
                     break;
-                case HostClientEventAtionType.ChangeConnMode:
+                case HostClientEventAtionType.UpdateConnMode:
                     BaseClientAction.UpdateConnMode(args);
                     break;
                 case HostClientEventAtionType.AddOrderReplenishment:

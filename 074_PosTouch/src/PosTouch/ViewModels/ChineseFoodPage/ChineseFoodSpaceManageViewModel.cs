@@ -55,8 +55,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // Tickets are fetched one call per group uid. A null result for a group is treated as
             // no tickets, so that group's refunds simply contribute nothing.
             var tickets = groupUids.Count > 0
-                ? groupUids.SelectMany(uid => repositories.TicketRepository.GetTicketsByTicketGroupUid(uid) ?? new List<Ticket>()).ToList()
-                : new List<Ticket>();
+                ? groupUids.SelectMany(uid => repositories.TicketRepository.GetTicketsByTicketGroupUid(uid) ?? new List<PeltaLin.Domain.Objects.Ticket>()).ToList()
+                : new List<PeltaLin.Domain.Objects.Ticket>();
 
 
             // PaidOrders is the same order list as Orders. Paid-order amounts are later picked out
@@ -69,7 +69,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 PaidPayments = payments ?? new List<PendingOrderPaymentForTableDisplay>(),
                 PeltalinCouponInfos = peltalinCouponInfos ?? new List<PendingOrderCouponCostForTableDisplay>(),
                 ThirdCouponInfos = thirdCouponInfos ?? new List<OrderThirdCouponInfo>(),
-                Tickets = tickets ?? new List<Ticket>()
+                Tickets = tickets ?? new List<PeltaLin.Domain.Objects.Ticket>()
             };
 
         }
@@ -98,14 +98,14 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     hasStatus = true;
                     // Under the All filter, a table with a status gets no status tile here.
                     // Because hasStatus is already set, it gets no plain tile either.
-                    if (selectedStatus == TableInStatus.All)
+                    if (selectedStatus == TableInStatus.AllStatus)
                         continue;
 
                     var tableViewModel = CreateTableViewModelWithStatus(table, status, tableData, repositories);
                     tableViewModels.Add(tableViewModel);
                 }
 
-                if (!hasStatus && (selectedStatus == TableInStatus.AllUsableTable || selectedStatus == TableInStatus.All))
+                if (!hasStatus && (selectedStatus == TableInStatus.AllUsableTable || selectedStatus == TableInStatus.AllStatus))
                 {
                     var tableViewModel = new ChieseFoodTableViewModel(table, this);
                     // Tables with no open status may still show a reservation, drawn from the
@@ -128,7 +128,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             if (status.GroupUid > 0 && status.Uid != status.GroupUid)
                 return false;
 
-            if (selectedStatus == TableInStatus.ToBePreDepartment)
+            if (selectedStatus == TableInStatus.WaitingConsumption)
             {
                 // The pre-checkout filter keeps only statuses whose additional info marks the
                 // pre-order ticket as printed. Missing info counts as not printed.
@@ -207,7 +207,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 ?? new List<TableStatus>();
             // Only members still waiting to check out count toward UnpaidAmount. TotalAmount
             // covers every order in the group.
-            var unpaidStatusUids = tableStatuses?.Where(T => T.Status == TableInStatus.ToBeDeparted).Select(O => O.Uid) ?? new List<long>();
+            var unpaidStatusUids = tableStatuses?.Where(T => T.Status == TableInStatus.Ordered).Select(O => O.Uid) ?? new List<long>();
 
             // 计算总金额
             var totalAmount = tableData.Orders.Where(T => tableStatuses.Select(O => O.Uid).Contains(T.TableStatusUid)).Sum(O => O.TotalAmount);
@@ -310,27 +310,27 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             // Dish state only applies while guests are still seated (to be departed). Any other
             // status always shows None.
-            if (status.Status == TableInStatus.ToBeDeparted)
+            if (status.Status == TableInStatus.Ordered)
             {
                 // When all dishes are served, that takes precedence over an urgent-production flag
                 // on the same status.
                 if (tableData.ServeOfFoodCounts.Any(T => T.PendingOrderUid == status.PendingOrderUid && T.TotalCount == T.Count))
                 {
-                    tableViewModel.DishesStatus = DishesStatus.AllDishesServed;
+                    tableViewModel.DishesStatus = DishesStatus.ServeOfFood;
                     return;
                 }
 
                 if (tableData.UrgentProductionTableStatusUids.Any(T => T == status.Uid))
                 {
-                    tableViewModel.DishesStatus = DishesStatus.WatingForService;
+                    tableViewModel.DishesStatus = DishesStatus.UrgentProduction;
                     return;
                 }
 
-                tableViewModel.DishesStatus = DishesStatus.None;
+                tableViewModel.DishesStatus = DishesStatus.Normal;
             }
             else
             {
-                tableViewModel.DishesStatus = DishesStatus.None;
+                tableViewModel.DishesStatus = DishesStatus.Normal;
             }
         }
 

@@ -20,7 +20,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Print
             return CommonTicketPrint(new CommonTicketPrintRequest
             {
                 Temp = billTemplate,
-                PrintAction = PrintAction.ZLPrint,
+                PrintAction = PrintAction.BillTicket,
                 PrintCount = printCount,
                 Description = description,
                 EmptyTemplateMessage = "压桌单打印模板不能为空",
@@ -96,7 +96,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Print
                 if (!string.IsNullOrEmpty(template))
                 {
                     // The reader may rewrite the template in place to fit this ticket.
-                    dataReader.CheckTemplate(temp, ref template);
+                    ((IPrinterInfoProvider)dataReader).CheckTemplate(temp, ref template);
                 }
             }
 
@@ -219,7 +219,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Print
             return CommonTicketPrint(new CommonTicketPrintRequest
             {
                 Temp = preOrderTemplate,
-                PrintAction = PrintAction.PreOrderTicketPrint,
+                PrintAction = PrintAction.PreOrderTicket,
                 PrintCount = printCount,
                 Description = description,
                 EmptyTemplateMessage = "预结单打印模板不能为空",
@@ -239,7 +239,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Print
             return CommonTicketPrint(new CommonTicketPrintRequest
             {
                 Temp = ticketTemplate,
-                PrintAction = PrintAction.ReceiptPrint,
+                PrintAction = PrintAction.Ticket,
                 PrintCount = GetCashierTicketPrintCount(printNum),
                 Description = description,
                 EmptyTemplateMessage = "收银小票打印模板不能为空"
@@ -259,7 +259,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.Print
             }
 
             int printCount;
-            if (int.TryParse(ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.ReceiptPrintNum, "1"), out printCount) && printCount > 0)
+            if (int.TryParse(ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.TicketPrintNum, "1"), out printCount) && printCount > 0)
             {
                 return printCount;
             }
