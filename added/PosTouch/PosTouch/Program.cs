@@ -91,6 +91,7 @@ namespace PosTouch
             ObjectInitializer.Initialize();
             MapSellingObjects();
             MapStockObjects();
+            MapTableObjects();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -120,6 +121,24 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
             factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
+        }
+
+        /// <summary>
+        /// The repositories the restaurant table screens read beyond the domain's mapping: the table statuses,
+        /// the pending orders on the tables with their coupons, service bells, locks and bookings, and the client
+        /// printers of their bills. An earlier mapping is kept.
+        /// </summary>
+        private static void MapTableObjects()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<ITableStatusRepository>(() => new TableStatusRepository());
+            factory.MapDelegateIfNotExit<IPendingOrderRepository>(() => new PendingOrderRepository());
+            factory.MapDelegateIfNotExit<IThirdCouponInfoRepository>(() => new ThirdCouponInfoRepository());
+            factory.MapDelegateIfNotExit<IServiceBellRepository>(() => new ServiceBellRepository());
+            factory.MapDelegateIfNotExit<ITableStatusLockRepository>(() => new TableStatusLockRepository());
+            factory.MapDelegateIfNotExit<IAppointmentTableStatusRepository>(() => new AppointmentTableStatusRepository());
+            // the client printers the table bill and pre-order prints check for a template of their own
+            factory.MapDelegateIfNotExit<IClientPrinterRepository>(() => new ClientPrinterRepository());
         }
 
         /// <summary>
