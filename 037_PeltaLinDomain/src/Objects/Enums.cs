@@ -2092,6 +2092,10 @@ namespace PeltaLin.Domain.Objects
         /// 网络订单桌面弹窗 (message notice settings)
         /// </summary>
         IsEnableWebOrderDesktopNotice = 36003,
+        /// <summary>
+        /// 网单平台设置 (the platforms ticked in the platform settings window, as JSON)
+        /// </summary>
+        WebOrderPlatformSetting = 36004,
 
         // Members the PosTouch product screens name (the goods-received submit page).
         SystemControl_OrderRecordSupplier = 38001,
@@ -2116,6 +2120,16 @@ namespace PeltaLin.Domain.Objects
         UseOOTPrintLib = 37504,
 
 
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        PosLabelSetIndex = 34500,
+        LabelPrinterTemplateSize = 34501,
+        Pop3Server = 34502,
+        OpenOrRejectPosOrder = 34503,
+        UseHostMenu = 34504,
+        UseHostLayout = 34505,
+        EnableWinningRateConfigOnlyOnHostLocal = 34506,
+        EnableIdentificationOnlyOnHostLocal = 34507,
+        DisablePickTableEngine = 34508,
     }
 
     /// <summary> 餐桌状态枚举
