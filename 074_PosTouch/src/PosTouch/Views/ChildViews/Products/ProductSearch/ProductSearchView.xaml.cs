@@ -18,7 +18,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductSearch
         {
             InitializeComponent();
         }
-        public PeltaLin.I18n.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
         public IViewLocator ViewLocator { get; set; }
         public void ViewBinding(object viewModel)
         {
