@@ -2,6 +2,7 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using PeltaLin.Infrastructure.Net.Http;
+using PeltaLin.POSExternalDeviceServiceFramework.ElectronicPriceTagDevices;
 
 namespace PosTouch.ViewModels.Print.Invoice.VSDC
 {
