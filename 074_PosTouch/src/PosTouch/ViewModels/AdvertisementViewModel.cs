@@ -1,13 +1,7 @@
-using PeltaLin.UIKit.Interfaces;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Domain.Common;
 using PeltaLin.CheckoutManage;
-using PeltaLin.Domain.Stragegy;
-using PeltaLin.Domain.Helper;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Models;
-using PeltaLin.Host.Extension;
 using PeltaLin.Infrastructure.CodeEncoders;
 namespace PosTouch.ViewModels
 {

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Objects;
 using System;
 using System.Windows;
 using System.Windows.Media;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels
 {

@@ -5,6 +5,7 @@ using PeltaLin.Infrastructure;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels
 {

@@ -1,3 +1,4 @@
+using PeltaLin.ProductModule;
 namespace PosTouch.ViewModels
 {
     public interface IProductInput

@@ -1,7 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PosTouch.Commands;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels
 {

@@ -4,12 +4,13 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Objects;
-using PeltaLin.PluginImplementation;
 using PosTouch.Models;
-using PosTouch.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PosTouch.ViewModels
 {

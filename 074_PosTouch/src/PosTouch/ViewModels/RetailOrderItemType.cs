@@ -5,7 +5,6 @@ using PosTouch.Views.Pages;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Attributes;
 using PeltaLin.Domain.Repositories;
-using PosTouch.Views.ChildViews.Orders;
 using PosTouch.Views.ChildViews.Products.NewProductEditor;
 using PosTouch.ViewModels.Products.ProductEditor;
 using PosTouch.ViewModels.Menus;

@@ -1,4 +1,5 @@
 using System;
+using PosTouch.ViewModels.TicketViewModels;
 
 namespace PosTouch.ViewModels
 {

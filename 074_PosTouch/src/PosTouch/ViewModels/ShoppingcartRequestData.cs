@@ -1,6 +1,4 @@
 using PosCheckout;
-using PeltaLin.Aggregators;
-using PeltaLin.Domain.Bills;
 using PeltaLin.Domain.Objects;
 using System.Windows.Forms;
 

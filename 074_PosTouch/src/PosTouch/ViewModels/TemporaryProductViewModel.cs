@@ -14,6 +14,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels
 {

@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Media;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using ProductAttribute = PeltaLin.Domain.Objects.ProductAttribute;
 
 namespace PosTouch.ViewModels.OrderedProduct
 {

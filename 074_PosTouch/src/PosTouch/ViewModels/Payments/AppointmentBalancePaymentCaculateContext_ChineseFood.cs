@@ -9,10 +9,9 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Application.SyncDaily;
 using PosTouch._Model;
 using PosTouch.CustomerDisplay;
-using PosTouch.Domain.Checkout;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -5,6 +5,7 @@ using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Core;
 using PosTouch.Views;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

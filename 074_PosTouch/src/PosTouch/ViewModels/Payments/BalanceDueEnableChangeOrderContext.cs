@@ -1,14 +1,7 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Factories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Enum;
 using Common;
 using log4net;
-using PeltaLin.Domain.Environment;
-using PeltaLin.Domain.Objects.Promotion;
-using PeltaLin.Domain.Caculates;
-using PeltaLin.Domain.Base;
-using PeltaLin.Domain.Extensions;
 using System.Data.SQLite;
 
 namespace PosTouch.ViewModels.Payments

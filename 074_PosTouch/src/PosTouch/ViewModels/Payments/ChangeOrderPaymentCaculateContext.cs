@@ -2,12 +2,12 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.Tickets.ChangeTicketRequest;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Queries;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {

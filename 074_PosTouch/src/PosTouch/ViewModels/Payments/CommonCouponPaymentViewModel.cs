@@ -1,7 +1,4 @@
 using PeltaLin;
-using PeltaLin.Apartment.Domain.Objects;
-using PeltaLin.AppResources;
-using PeltaLin.Core.ClientStatus;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
@@ -19,6 +16,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

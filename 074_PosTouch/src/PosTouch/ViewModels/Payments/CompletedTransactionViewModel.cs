@@ -8,7 +8,6 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PosTouch.Common;
 using PeltaLin.Domain.Services;
 using System.Windows.Forms;
 using PeltaLin.Core;
@@ -17,6 +16,7 @@ using PosTouch.ViewModels.Customers;
 using PosTouch.ViewModels.Customers.CustomerPwd;
 using PosTouch.ViewModels.Payments.PaymentCaculateContexts.Appointment.Baking;
 using PosTouch.ViewModels.Payments.PaymentCaculateContexts;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

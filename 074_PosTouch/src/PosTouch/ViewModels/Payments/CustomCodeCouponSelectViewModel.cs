@@ -9,6 +9,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Core;
 using PosTouch.Views;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -3,12 +3,11 @@ using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Domain.Services.SyncService;
 using PeltaLin.Infrastructure;
-using PosTouch.SCPayment.ViewModels;
 using PeltaLin.Core;
 using PosTouch.Views;
 using ResourceManager = PeltaLin.Domain.Objects.ResourceManager;
+using PeltaLin.PaymentModule;
 
 
 namespace PosTouch.ViewModels.Payments

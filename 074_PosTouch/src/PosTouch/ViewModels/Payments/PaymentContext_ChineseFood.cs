@@ -5,11 +5,11 @@ using System.Collections;
 using PosTouch.Helper;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PosTouch.Services;
 using PeltaLin.Domain;
 using PeltaLin.Infrastructure;
 using cn.dalrerio.peltalin.checkout.util;
 using Newtonsoft.Json;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 //所属模块 - [餐饮行业]
 namespace PosTouch.ViewModels.Payments
 {

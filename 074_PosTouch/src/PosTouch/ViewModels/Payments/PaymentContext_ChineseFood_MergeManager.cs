@@ -6,6 +6,8 @@ using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.PaymentModule.Implementations;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PeltaLin;
 using PeltaLin.Core;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.HostExtension.Messages;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.TicketModule;
@@ -17,6 +15,9 @@ using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Data;
 using PosTouch.ViewModels.ChineseFoodPage;
 using System.Windows;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -2,14 +2,13 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.ObjectModel;
 using PosTouch.Views;
 using PeltaLin.Infrastructure.Threading;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PeltaLin.Domain.Objects.Values;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

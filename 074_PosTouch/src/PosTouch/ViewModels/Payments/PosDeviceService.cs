@@ -9,6 +9,7 @@ using PosTouch.UniversalElectronicPay;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {

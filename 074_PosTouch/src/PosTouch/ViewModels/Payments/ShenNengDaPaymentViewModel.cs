@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -2,19 +2,17 @@ using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PeltaLin.CheckoutManage;
-using PeltaLin.Domain.Caches;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PosTouch.ViewModel.Components.Orders;
-using PosTouch.ViewModel.Components.Payments;
 using PosTouchCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using static PeltaLin.Domain.Objects.Ticket;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -3,18 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PosTouch.Views.StoreOrder;
 using PeltaLin.Domain.Services;
-using PeltaLin.Infrastructure.DependencyInjection;
-using PeltaLin.Infrastructure.Cloud;
 using StoreOrder = PeltaLin.Domain.Objects.Order;
-using PeltaLin.Infrastructure.Messaging;
 using PeltaLin.Infrastructure.Threading;
-using PeltaLin.Infrastructure.Enums;
 using System.Windows;
-using PeltaLin.Domain.DataPersistenceModel;
-using PeltaLin.CheckoutManage.Plugin;
-using PeltaLin.Plugin.Score;
+using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 
 namespace PosTouch.ViewModels.Payments

@@ -1,14 +1,9 @@
+using PeltaLin.PaymentModule;
 namespace PosTouch.ViewModels.Payments
 {
     using log4net;
     using PeltaLin;
-    using PeltaLin.Domain.Constants;
-    using PeltaLin.Domain.Models;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Domain.Utils;
-    using PeltaLin.Printer;
-    using PeltaLin.PrintManage;
-    using PosTouch.Pages.Payments;
     using PeltaLin.Core;
     using PosTouch.Views;
     using System;

@@ -1,29 +1,19 @@
 using log4net;
-using PeltaLin.Domain.Enums;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using PeltaLin.Infrastructure.DependencyInjection;
-using PeltaLin.Infrastructure.Tracking;
-using PeltaLin.PluginManage.Common;
 using PosTouch.Views;
-using PosTouch.Views.Configurations;
 using System;
 using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {
-    using PeltaLin.Domain.DataPersistenceModel;
     using PeltaLin.Infrastructure.Localization;
     using PeltaLin.Infrastructure.Threading;
-    using PeltaLin.Plugin.MemberManage;
-    using PeltaLin.Plugin.Score;
-    using PeltaLin.UIKit.Toast;
-    using PosTouch.Infrastructure.Contracts.Components;
-    using PosTouch.ViewModels.Settings;
 
     /// <summary>
     /// 支持特殊的二维码格式／支付平台，如coco 支付平台

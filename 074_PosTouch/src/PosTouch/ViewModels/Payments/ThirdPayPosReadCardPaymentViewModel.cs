@@ -1,5 +1,4 @@
 using PeltaLin;
-using PeltaLin.Domain.Exceptions;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
@@ -12,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Animation;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

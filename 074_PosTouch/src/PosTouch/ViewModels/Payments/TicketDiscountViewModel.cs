@@ -7,6 +7,7 @@ using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.Auth;
 using PeltaLin.Core;
 using PosTouch.Views;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -4,6 +4,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Systems;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

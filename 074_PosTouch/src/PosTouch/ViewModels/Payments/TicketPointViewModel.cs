@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

@@ -11,6 +11,7 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments;
+using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {

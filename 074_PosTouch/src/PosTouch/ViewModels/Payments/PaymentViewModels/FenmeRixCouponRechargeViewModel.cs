@@ -1,18 +1,15 @@
 using PeltaLin;
-using PeltaLin.Domain.BLL;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Receipt;
-using PeltaLin.Domain.Object.Receipt;
 using PeltaLin.Domain.Services;
 using PeltaLin.Core;
 using PosTouch.Views;
-using PosTouch.Views.Payment;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
 using PeltaLin.Domain.Services.Implementations;
 using System.Windows.Forms;
+using PeltaLin.PaymentModule;
 
 
 namespace PosTouch.ViewModels.Payments.PaymentViewModels

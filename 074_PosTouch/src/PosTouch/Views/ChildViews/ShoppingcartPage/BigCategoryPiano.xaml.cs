@@ -1,4 +1,3 @@
-using PeltaLin.Views.V2;
 using PosTouch.ViewModels;
 using System.Windows.Controls;
 

@@ -4,18 +4,10 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
-using PosTouch.Resources;
-using PeltaLin.Domain.Enum;
-using PosTouch.Lib;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.ViewModels.TicketViewModels;
-using PeltaLin.Domain.Models;
 using LocalMessage = PosTouch.Resources.LocalMessage.LocalMessage;
-using PosTouch.Resources.Scales;
-using PeltaLin.Service.Printing;
 using System.Windows.Interop;
-using PeltaLin.Domain.Models.Settings;
-using PeltaLin.Service.Report.Puller;
 using System.IO.Ports;
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {

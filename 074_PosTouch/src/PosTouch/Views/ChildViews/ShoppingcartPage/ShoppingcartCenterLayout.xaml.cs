@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PosTouch.Views.ChildViews.AI.ProductRecognition;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.Views.ChildViews.Products;
-using PosTouch.Views.ChildViews.Products.Display;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
 using PosTouch.ViewModels.Products;
@@ -10,7 +9,6 @@ using PosTouch.ViewModels.Products.AIProduct;
 using System.Windows;
 using System.Windows.Controls;
 using WpfToolkit.Controls;
-using PosTouch.ViewModels.Kitchen;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {

@@ -1,6 +1,4 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Service.Messaging;
-using PosTouch.Resources;
 using PosTouch.ViewModels;
 using System;
 using System.Windows;
@@ -8,7 +6,6 @@ using System.Windows.Controls;
 using WpfToolkit.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PosTouch.Lib;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {

@@ -1,5 +1,4 @@
 using PosTouch.ViewModels;
-using PosTouch.ViewModels.ShoppingcartPage;
 using System.Windows;
 using System.Windows.Controls;
 

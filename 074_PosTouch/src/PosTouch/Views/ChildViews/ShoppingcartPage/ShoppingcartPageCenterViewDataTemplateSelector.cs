@@ -1,4 +1,3 @@
-using PosTouch.Views.ChildViews.Products.Display;
 using PosTouch.ViewModels.Products;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,11 +3,8 @@ using PosTouch.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using WpfToolkit.Controls;
-using PosTouch.Resources;
-using PosTouch.Resources.LocalMessage;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.ViewModels.Menus;
-using PosTouch.Lib;
 using System.Windows.Input;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage

@@ -1,27 +1,11 @@
 using PosCommon.ApplicationServices;
-using PeltaLin.BLL;
-using PeltaLin.Domain.Infrastructure;
-using PeltaLin.Domain.Model.Departments;
-using PeltaLin.Domain.Model.Shoppingcart;
-using PeltaLin.Infrastructure.Departments;
-using PeltaLin.Infrastructure.ItemPack;
 using PeltaLin.ApplicationServices;
-using FenreLor.Helpers;
-using PosTouch.Localization;
 using PosTouch.ViewModels.Menus;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using FenreLor.Controls;
-using PeltaLin.Infrastructure.Buddle;
-using PeltaLin.Infrastructure.Hostesses;
-using PeltaLin.Domain.Model.Purchase;
-using PeltaLin.Domain.Model;
-using PeltaLin.Infrastructure.ApplicationParameter;
-using PeltaLin.Domain.Model.Subscription;
-using PeltaLin.Domain.Model.Reservation;
-using PeltaLin.BLL.ApplicationServices;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {

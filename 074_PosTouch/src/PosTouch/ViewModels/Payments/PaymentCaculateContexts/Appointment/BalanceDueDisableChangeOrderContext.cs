@@ -1,9 +1,6 @@
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Factories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Enum;
-using PeltaLin.Domain.Objects.Promotion;
 
 namespace PosTouch.ViewModels.Payments.PaymentCaculateContexts.Appointment
 {

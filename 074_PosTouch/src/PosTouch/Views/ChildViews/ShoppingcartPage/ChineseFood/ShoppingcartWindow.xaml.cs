@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Windows.Markup;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Commands;
-using PeltaLin.UIKit.Validations;
 using PeltaLin.UIKit.Controls;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.ChineseFoodPage;
@@ -15,15 +14,9 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Converters;
-using PeltaLin.UIKit.Themes;
 using System.Windows.Controls.Primitives;
 using PosTouch.ViewModels.Products;
-using PeltaLin.UIKit.Navigation;
 using PeltaLin.Core;
-using PeltaLin.Domain.Model;
-using PosTouch.ViewModels.ChineseFood;
-using PeltaLin.ApplicationServices.Messaging;
-using PeltaLin.UIKit.Devices.Keyboard;
 using PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage.ChineseFood
