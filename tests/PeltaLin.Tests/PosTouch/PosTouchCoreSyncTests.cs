@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.IO;
+using Xunit;
+
+namespace PeltaLin.Tests.PosTouch
+{
+    using cn.dalrerio.peltalin.sync;
+    using cn.dalrerio.peltalin.sync.query;
+    using global::PosTouch.Config.SyncFilters;
+    using PeltaLin.Comm.Sqlite;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Domain.Repositories;
+    using PeltaLin.Domain.Repositories.Implementations;
+    using PeltaLin.Domain.Services;
+    using PeltaLin.Infrastructure;
+
+    // The till's own sync filters (074 Config/SyncFilters) against settings saved in a real posDB:
+    // the user-config filter turns synced user configs into local system settings, and the
+    // appointment filter raises a notice through the notice display when the setting allows it.
+    [Collection("Domain database")]
+    public class PosTouchCoreSyncTests : IDisposable
+    {
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "postouch-core-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly SystemSettingRepository settings = new SystemSettingRepository();
+
+        public PosTouchCoreSyncTests()
+        {
+            SqliteHelper.Initialize(dbFile);
+            ObjectsContainer.Map<ISystemSettingRepository, SystemSettingRepository>();
+            ObjectsContainer.Map<INoticeMessageController, RecordingNoticeController>();
+            RecordingNoticeController.Shown.Clear();
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(Path.GetDirectoryName(dbFile), true);
+        }
+
+        static Expression Assign(string field, object value) => new Expression { field = new Field(field), parameter = value };
+
+        [Fact]
+        public void Synced_workflow_config_switches_the_pick_table_engine_and_host_menu_value_2_is_ignored()
+        {
+            var filter = new SyncUserConfigFilter();
+
+            var insert = new SyncDefinitionItem
+            {
+                actionName = "insert",
+                entityName = "SyncUserConfig",
+                assignExpressions = new List<Expression>
+                {
+                    Assign("configTypeNumber", (int)UserConfigKeys.启用独立式工作流),
+                    Assign("configValue", "1"),
+                }
+            };
+            Assert.False(filter.Filter(insert));
+            Assert.Equal("0", settings.GetValue(SystemSettingKey.DisablePickTableEngine, null));
+
+            var update = new SyncDefinitionItem
+            {
+                actionName = "update",
+                entityName = "SyncUserConfig",
+                assignExpressions = new List<Expression> { Assign("configValue", "2") },
+                condition = new cn.dalrerio.peltalin.sync.query.Condition { conditionExpressions = new List<ConditionExpression> { ConditionExpression.eq(new Field("configTypeNumber"), (int)UserConfigKeys.是否使用主机菜单配置) } }
+            };
+            filter.Filter(update);
+            Assert.Null(settings.GetValue(SystemSettingKey.UseHostMenu, null));
+
+            update.assignExpressions = new List<Expression> { Assign("configValue", "1") };
+            filter.Filter(update);
+            Assert.Equal("1", settings.GetValue(SystemSettingKey.UseHostMenu, null));
+        }
+
+        [Fact]
+        public void A_synced_appointment_raises_a_notice_only_while_appointment_notices_are_on()
+        {
+            var row = new SyncDefinitionItem
+            {
+                actionName = "insert",
+                entityName = "SyncAppointment",
+                assignExpressions = new List<Expression> { Assign("uid", 42L), Assign("beginDateTime", new DateTime(2026, 5, 1, 10, 0, 0)) }
+            };
+
+            settings.Set(SystemSettingKey.Pop3Server, "0");
+            Assert.True(new AppointmentNoticeSyncFilter().Filter(row));
+            Assert.Empty(RecordingNoticeController.Shown);
+
+            settings.Set(SystemSettingKey.Pop3Server, "1");
+            Assert.True(new AppointmentNoticeSyncFilter().Filter(row));
+            var notice = Assert.Single(RecordingNoticeController.Shown);
+            Assert.Equal("预约提醒", notice.Title);
+            Assert.Equal(MessageNoticeType.Appointment, notice.MessageNoticeType);
+            Assert.Equal(MessageNoticeSubType.AppointmentNotice, notice.MessageNoticeSubType);
+            Assert.StartsWith("appointment_", notice.MessageSource);
+            Assert.Contains("42", notice.MessageSource);
+        }
+
+        public class RecordingNoticeController : INoticeMessageController
+        {
+            public static readonly List<NoticeMessageContent> Shown = new List<NoticeMessageContent>();
+
+            public void ShowNotice(NoticeMessageContent content) => Shown.Add(content);
+
+            public void SetHandler(INoticeMessageHandler noticeMessageHandler) { }
+        }
+    }
+}
