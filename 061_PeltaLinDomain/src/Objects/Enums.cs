@@ -171,6 +171,10 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮帮 (a catering edition; the table minimum-fee rule applies to it with the PorkStall second industry)
         /// </summary>
         CyBang = 37001,
+        // Version the PosTouch gift platter selector names (its background).
+        RestaurantPet = 120,
+        // Version the PosTouch gift platter's new-category node names (its big category).
+        SuitingRetailApp = 121,
 
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);

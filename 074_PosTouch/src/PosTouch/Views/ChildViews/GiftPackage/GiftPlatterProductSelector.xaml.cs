@@ -18,7 +18,7 @@ namespace PosTouch.Views.ChildViews.GiftPackage
             InitializeComponent();
             // Only the RestaurantPet and Ktv industry versions get the leisure background; others
             // keep the default.
-            if (PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.RestaurantPet || PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.Ktv)
+            if (PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.RestaurantPet || PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.KTV)
                 this.Background = new ImageBrush(PeltaLin.Domain.Objects.ResourceManager.GetImageSource("Images.LeisureBackgroundImage.png"));
         }
 
@@ -37,8 +37,8 @@ namespace PosTouch.Views.ChildViews.GiftPackage
             {
                 // Removing before adding keeps exactly one subscription when ViewBinding runs more
                 // than once.
-                txtKeyWord.PreviewKeyDown -= ShoppingcartPage.frm.Child_KeyDown;
-                txtKeyWord.PreviewKeyDown += ShoppingcartPage.frm.Child_KeyDown;
+                txtKeyWord.PreviewKeyDown -= PosTouch.Views.Pages.ShoppingcartPage.frm.Child_KeyDown;
+                txtKeyWord.PreviewKeyDown += PosTouch.Views.Pages.ShoppingcartPage.frm.Child_KeyDown;
             }
         }
         #endregion
