@@ -22,6 +22,11 @@ namespace FenreLor.Controls
 
         public Rectangle IconRectangle { get; set; }
 
+        /// <summary>
+        /// The picture the box shows in IconRectangle (a search glass ...).
+        /// </summary>
+        public Image Icon { get; set; }
+
         public bool IsNumberValidation { get; set; }
 
         public string PromptText { get; set; }

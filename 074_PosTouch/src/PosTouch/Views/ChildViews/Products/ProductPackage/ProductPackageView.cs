@@ -60,7 +60,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductPackage
         /// <summary>
         /// 当前页面
         /// </summary>
-        public PeltaLin.I18n.IWinFormPage CurrentPage { get; set; }
+        public IWinFormPage CurrentPage { get; set; }
         /// <summary>
         /// The view hosts no child areas, so there is nothing to register or render.
         /// </summary>
