@@ -410,5 +410,7 @@ namespace PeltaLin.Domain.Objects
         CloseAccount = 3800000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
         QueryStockInBrotherStore = 3800000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询商品库存权限")]
+        QueryProductStock = 3800000000000000003,
     }
 }

@@ -415,5 +415,9 @@ namespace PeltaLin.Domain.Objects
         /// 后台允许无码商品收银 ("0": the back office does not allow a sale without barcode; the quick-cashier panel's no-barcode product)
         /// </summary>
         SGGo_Android_NoProductCanSale = 38001,
+        /// <summary>
+        /// 离线连锁库存查询权限 ("1": the store may look up the stock of the chain's other stores)
+        /// </summary>
+        离线连锁库存查询权限 = 38002,
     }
 }
