@@ -414,5 +414,7 @@ namespace PeltaLin.Domain.Objects
         // Permissions the customer module (054) checks (the member selector's static member code).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]
         DISABLED_SCAN_STATIC_CODE = 3350000000000000001,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询商品库存权限")]
+        QueryProductStock = 3800000000000000003,
     }
 }

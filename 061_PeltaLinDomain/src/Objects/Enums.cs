@@ -176,6 +176,11 @@ namespace PeltaLin.Domain.Objects
         CyBang = 37001,
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         Yding = 34500,
+        // Version the PosTouch gift platter selector names (its background).
+        RestaurantPet = 120,
+        // Version the PosTouch gift platter's new-category node names (its big category).
+        SuitingRetailApp = 121,
+
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -430,5 +430,9 @@ namespace PeltaLin.Domain.Objects
         General_ForbidStaticCustomerCode = 33503,
         SELECTOR_CUSTOMER_IN_CUSTOMERPAGE_BY_DYNAMIC_CODE = 33504,
         DISABLED_SCAN_STATIC_CODE = 33505,
+        /// <summary>
+        /// 离线连锁库存查询权限 ("1": the store may look up the stock of the chain's other stores)
+        /// </summary>
+        离线连锁库存查询权限 = 38002,
     }
 }
