@@ -95,13 +95,13 @@ namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage
             // The picker opens on the box's current value and offers ten years before and after.
             var dt = SelectDateTimeService.SelectDayTime
                 (dp.DateTime
-                , yearRange: DateTimeRange.Year.CreateBeforeAndAfterYear(10)
-                , monthRange: DateTimeRange.Month.All
-                , selectableDay: null
-                , hourRange: DateTimeRange.Hour.All
-                , minuteRange: DateTimeRange.Minute.All
-                , windowHandle: this.CurrentPage.GetWindowHandle()
-                , styleKey: "Theme.DateTimePickerWindow.SelectDayTimeStyle1");
+                , yearInfo: DateTimeRange.Year.CreateBeforeAndAfterYear(10)
+                , monthInfo: DateTimeRange.Month.All
+                , unselectableDayFilter: null
+                , hourInfo: DateTimeRange.Hour.All
+                , minuteInfo: DateTimeRange.Minute.All
+                , ownerWindowHandle: this.CurrentPage.GetWindowHandle()
+                , styleResourceKey: "Theme.DateTimePickerWindow.SelectDayTimeStyle1");
             // When no value comes back, the box keeps its previous date.
             if (dt.HasValue)
             {
@@ -116,13 +116,13 @@ namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage
             // step.
             var dt = SelectDateTimeService.SelectDayTime
                 (dp.DateTime
-                , yearRange: DateTimeRange.Year.CreateBeforeAndAfterYear(10)
-                , monthRange: DateTimeRange.Month.All
-                , selectableDay: null
-                , hourRange: DateTimeRange.Hour.All
-                , minuteRange: DateTimeRange.Minute.All
-                , windowHandle: this.CurrentPage.GetWindowHandle()
-                , styleKey: "Theme.DateTimePickerWindow.SelectDayTimeStyle1");
+                , yearInfo: DateTimeRange.Year.CreateBeforeAndAfterYear(10)
+                , monthInfo: DateTimeRange.Month.All
+                , unselectableDayFilter: null
+                , hourInfo: DateTimeRange.Hour.All
+                , minuteInfo: DateTimeRange.Minute.All
+                , ownerWindowHandle: this.CurrentPage.GetWindowHandle()
+                , styleResourceKey: "Theme.DateTimePickerWindow.SelectDayTimeStyle1");
             if (dt.HasValue)
             {
                 dp.DateTime = dt;

@@ -59,7 +59,7 @@ namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage
             AppHotKeyManager appKeyManager = new AppHotKeyManager(this, (long)AppHotKeyCategory.DailyCashiserSummaries);
             // Only Back is registered here, mapped to the page's close command under the
             // DailyCashiserSummaries hot key category.
-            appKeyManager.RegisterHotKey(PeltaLin.Domain.Objects.HotKeyActionType.Back, model.CloseCommand);
+            appKeyManager.RegisterHotKey(PeltaLin.Domain.Objects.HotKeyActionType.GoBack, model.CloseCommand);
         }
     }
 }

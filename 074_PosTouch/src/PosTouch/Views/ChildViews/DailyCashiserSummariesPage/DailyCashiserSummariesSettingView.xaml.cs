@@ -31,9 +31,9 @@ namespace PosTouch.Views.ChildViews.DailyCashiserSummariesPage
             }
         }
 
-        public PeltaLin.UIKit.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
 
-        public PeltaLin.UIKit.IViewLocator ViewLocator { get; set; }
+        public IViewLocator ViewLocator { get; set; }
 
         public void ViewBinding(object viewModel)
         {
