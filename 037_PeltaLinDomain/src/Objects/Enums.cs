@@ -2109,6 +2109,9 @@ namespace PeltaLin.Domain.Objects
         FaceCameraName = 33505,
         ENABLE_KEYBOARD_FASTCUSTOMER = 33506,
         LOGIN_START_CARDREADER_LOOP_READ = 33507,
+        // (the member's ticket history: the day its queries were refused, product pictures shown)
+        CustomerHistory_QueryTime = 33508,
+        IsShowProductImg = 33509,
 
 
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.UIKit.Controls;
-using CustomerModule;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;

@@ -26,6 +26,8 @@ using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 
 using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
+using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
+using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
 namespace PeltaLin.CustomerModule.CustomerHistory
 {
     /// <summary>
@@ -78,7 +80,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
             {
                 requestTicketDataHistory();
             }
-            IsNextconsumptionreminder = PosClientContext.IndustryVersion == IndustryVersion.PetShop;
+            IsNextconsumptionreminder = PosClientContext.IndustryVersion == IndustryVersion.Pet;
         }
 
         /// <summary>
@@ -106,7 +108,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         #endregion
 
         #region public method
-        public bool IsIndustryVersionPet => PosClientContext.IndustryVersion == IndustryVersion.PetShop;
+        public bool IsIndustryVersionPet => PosClientContext.IndustryVersion == IndustryVersion.Pet;
 
         #endregion
         #region public property
@@ -155,7 +157,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         {
             get
             {
-                return (PosClientContext.IndustryVersion == IndustryVersion.Fashion);
+                return (PosClientContext.IndustryVersion == IndustryVersion.Apparel);
             }
         }
 
@@ -358,7 +360,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                         // RequestSuccess, and result keeps the last response either way.
                         result = _customerService.GetCustomerTicketSimpleDetailsHistory(requestModel, out msg);
 
-                        if (result?.Status == ResponseStatus.RequestSuccess)
+                        if (result?.Status == ResponseStatus.Success)
                         {
                             break;
                         }
@@ -374,7 +376,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                             systemSettingRepository.Set(SystemSettingKey.CustomerHistory_QueryTime, DateTime.Now.Date.ToString(), LocalizeExtensions.Localize("会员消费记录禁止查询时间", "PeltaLin.CustomerModule"));
                         }
                     }
-                    if (result?.Status == ResponseStatus.RequestSuccess)
+                    if (result?.Status == ResponseStatus.Success)
                     {
                         // The list is emptied here so that ConvertToCustomerTicketViewModel, which
                         // numbers from the current list count, starts numbering at 1.

@@ -421,7 +421,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     if (localTicket != null)
                     {
                         queryStrategy = "local";
-                        var localRequest = ticketService.ConvertTicketsToRequest(new List<Ticket>() { localTicket });
+                        var localRequest = ticketService.ConvertTicketsToRequest(new List<Ticket>() { localTicket }, false);
                         localTicketReq = localRequest?.tickets?.FirstOrDefault();
                         if (localTicketReq != null)
                         {
@@ -437,7 +437,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     {
                         var customerServices = ObjectsContainer.GetObject<ICustomerServices>();
                         queryStrategy = "api";
-                        useTicket = customerServices.GetTicketItemHistory(new QueryTicketDetailRequestModel((long)(TicketUserId ?? 0), Sn), ref msg);
+                        useTicket = customerServices.GetTicketItemHistory(new QueryTicketDetailRequestModel((long)(TicketUserId ?? 0), Sn), out msg);
                     }
 
                     // 3. 兜底：传入的详细订单可以直接使用

@@ -21,6 +21,9 @@ namespace PeltaLin.Domain.Events {
 
         // Member the shoppingcart module (052) names (the coupon scan of a restaurant cart).
         ScanCoupon,
+
+        // Member the customer module (054) names (a member's history ticket printed through the host).
+        PrintOrder,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

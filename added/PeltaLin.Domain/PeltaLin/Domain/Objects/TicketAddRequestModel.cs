@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Objects
     /// parts as the server names them (lower-case JSON field names).
     /// </summary>
     [Serializable]
-    public class TicketAddRequestModel : BaseApiModel
+    public partial class TicketAddRequestModel : BaseApiModel
     {
         public List<Ticket> tickets { get; set; }
 
@@ -92,7 +92,7 @@ namespace PeltaLin.Domain.Objects
         /// discount); batchNo is the single batch, batchCosts the batches with their costs.
         /// </summary>
         [Serializable]
-        public class TicketItem
+        public partial class TicketItem
         {
             public long productUid { get; set; }
             public string name { get; set; }
@@ -154,7 +154,7 @@ namespace PeltaLin.Domain.Objects
         }
 
         [Serializable]
-        public class TicketPayment
+        public partial class TicketPayment
         {
             public int payMethodCode { get; set; }
             public string payMethod { get; set; }
@@ -162,7 +162,7 @@ namespace PeltaLin.Domain.Objects
         }
 
         [Serializable]
-        public class TicketOnTable
+        public partial class TicketOnTable
         {
             public long? tableUid { get; set; }
             public long? tableAreaUid { get; set; }
