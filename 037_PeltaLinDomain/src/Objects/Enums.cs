@@ -2126,6 +2126,9 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        // (the member's ticket history: the day its queries were refused, product pictures shown)
+        CustomerHistory_QueryTime = 33508,
+        IsShowProductImg = 33509,
 
 
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).

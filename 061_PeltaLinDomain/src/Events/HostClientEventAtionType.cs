@@ -29,6 +29,8 @@ namespace PeltaLin.Domain.Events {
         FuTai,
         DoKDS,
         AddOrderReplenishment,
+        // Member the customer module (054) names (a member's history ticket printed through the host).
+        PrintOrder,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.
