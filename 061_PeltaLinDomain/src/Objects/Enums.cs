@@ -173,6 +173,12 @@ namespace PeltaLin.Domain.Objects
         CyBang = 37001,
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         Yding = 34500,
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        HOME = 34501,
+        FLOWER = 34502,
+        SPORT = 34503,
+        DRINK = 34504,
+        OTHER = 34505,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

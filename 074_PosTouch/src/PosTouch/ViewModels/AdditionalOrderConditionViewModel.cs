@@ -24,7 +24,7 @@ namespace PosTouch.ViewModels
         private void InitArea()
         {
             Areas = new Dictionary<long, string>();
-            var ranges = ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>().GetRangesBySortNo();
+            var ranges = ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>().GetRangesBySortNo(0);
             Areas.Add(-1, "");
             if (ranges != null && ranges.Any())
             {

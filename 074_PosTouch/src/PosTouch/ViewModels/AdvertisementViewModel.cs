@@ -44,7 +44,7 @@ namespace PosTouch.ViewModels
                 // Picks the address from PosClientContext.IndustryVersion every time it is read,
                 // so it follows any change to that value without caching.
                 switch (PosClientContext.IndustryVersion) {
-                    case IndustryVersion.CLOTHING:
+                    case IndustryVersion.Apparel:
                         //服装
                         url = "https://shop-clothing.example/m#/home";
                         break;
@@ -53,19 +53,19 @@ namespace PosTouch.ViewModels
                         //零售 - 家居版
                         url = "https://shop-home.example/m#/home";
                         break;
-                    case IndustryVersion.SNACKS:
+                    case IndustryVersion.Catering:
                         
                         //餐饮版
                         url = "https://shop-snacks.example/m#/home";
                         break;
-                    case IndustryVersion.BAR:
+                    case IndustryVersion.Bar:
                        
                         //酒吧娱乐
                         url = "https://shop-bar.example/m#/home";
                         break;
                     // Only the service line of business opens on the categories page; every other
                     // case opens on the home page.
-                    case IndustryVersion.SERVICE:
+                    case IndustryVersion.LifeService:
                         
                         //服务
                         url = "https://shop-service.example/m#/categories";
@@ -80,7 +80,7 @@ namespace PosTouch.ViewModels
                         //运动健身馆
                         url = "https://shop-sport.example/m#/home";
                         break;
-                    case IndustryVersion.COMMON:
+                    case IndustryVersion.Retail:
                        
                         //零售 - 通用商品版
                         url = "https://shop-common.example/m#/home";

@@ -6,6 +6,7 @@ using PosTouch.Views;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
+using PosTouch.P;
 
 namespace PosTouch.ViewModels
 {

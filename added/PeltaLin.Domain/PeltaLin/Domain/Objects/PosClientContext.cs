@@ -88,6 +88,24 @@ namespace PeltaLin.Domain.Objects
         private static string downloadPath;
 
         /// <summary>
+        /// The fresh-supermarket store mode (second industry 生鲜超市, FreshMarket): the menu
+        /// commands open the WPF screens of that mode.
+        /// </summary>
+        public static bool IsUseFreshMarketStoreMode
+        {
+            get { return SecondIndustryVersion == SecondIndustryVersion.FreshMarket; }
+        }
+
+        /// <summary>
+        /// The retail-market store mode (second industry 商超便利, Market): the main-view command
+        /// opens the new main view of that mode.
+        /// </summary>
+        public static bool IsUseRetailMarketStoreMode
+        {
+            get { return SecondIndustryVersion == SecondIndustryVersion.Market; }
+        }
+
+        /// <summary>
         /// The folder of the driver-print (.dpt) templates: DPT under ApplicationPath.
         /// </summary>
         public static string DptPrintTemplatePath
