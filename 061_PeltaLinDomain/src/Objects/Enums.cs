@@ -177,9 +177,9 @@ namespace PeltaLin.Domain.Objects
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         Yding = 34500,
         // Version the PosTouch gift platter selector names (its background).
-        RestaurantPet = 120,
+        RestaurantPet = 122,
         // Version the PosTouch gift platter's new-category node names (its big category).
-        SuitingRetailApp = 121,
+        SuitingRetailApp = 123,
 
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         HOME = 34501,
