@@ -21,5 +21,6 @@ namespace PeltaLin.UIKit.Controls
         /// </summary>
         None, OK, Cancel, Retry, Ignore, Yes = 6, No,
         Custom1,
+        Custom2, Custom3, Custom4,
     }
 }

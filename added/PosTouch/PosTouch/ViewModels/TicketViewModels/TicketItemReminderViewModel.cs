@@ -10,5 +10,10 @@ namespace PosTouch.ViewModels.TicketViewModels
     public class TicketItemReminderViewModel : BaseWinFormViewModel<TicketItemReminderViewModel>
     {
         public ObservableCollection<CustomerPetViewModel> CustomerPetItems { get; } = new ObservableCollection<CustomerPetViewModel>();
+
+        /// <summary>
+        /// The guider picker shown above the reminder (TicketItemLeftReminderLayout's guider area).
+        /// </summary>
+        public TicketItemGuiderMultiSelectViewModel TicketItemGuiderMultiSelectViewModel { get; set; } = new TicketItemGuiderMultiSelectViewModel();
     }
 }

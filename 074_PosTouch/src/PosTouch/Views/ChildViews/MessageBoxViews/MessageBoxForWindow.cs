@@ -138,7 +138,7 @@ namespace PosTouch.Views.ChildViews.MessageBoxViews
             var result = messageService.LoadingWindow("正在查询商品信息，请稍后...".Localize(), () =>
             {
                 var productService = ObjectsContainer.GetObject<PeltaLin.Domain.Services.IProductServices>();
-                return productService.QueryByBarcodeOrExtCodes(_code, ref msg);
+                return productService.QueryByBarcodeOrExtCodes(_code, out msg);
             });
             // Only a true result counts as success. Anything else is reported as a missing
             // product.

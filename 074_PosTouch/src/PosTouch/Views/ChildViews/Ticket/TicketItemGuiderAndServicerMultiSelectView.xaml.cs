@@ -25,9 +25,9 @@ namespace PosTouch.Views.ChildViews.Ticket
             InitializeComponent();
         }
 
-        public PeltaLin.UIKit.Navigation.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
 
-        public PeltaLin.UIKit.Navigation.IViewLocator ViewLocator { get; set; }
+        public IViewLocator ViewLocator { get; set; }
 
         /// <summary>
         /// Binds only when the retail item carries this panel's view model. Any other input,
@@ -35,9 +35,9 @@ namespace PosTouch.Views.ChildViews.Ticket
         /// </summary>
         public void ViewBinding(object viewModel)
         {
-            if (viewModel != null && viewModel is ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailItemViewModel)
+            if (viewModel != null && viewModel is ViewModels.Ticket.TicketItemForRetail.TicketItemForRetailItemViewModel)
             {
-                var vm = viewModel as ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailItemViewModel;
+                var vm = viewModel as ViewModels.Ticket.TicketItemForRetail.TicketItemForRetailItemViewModel;
                 if (vm.ViewModel is ViewModels.TicketViewModels.TicketItemGuiderAndServicerMultiSelectViewModel)
                 {
                     var guiderAndServicerVM = (vm.ViewModel as ViewModels.TicketViewModels.TicketItemGuiderAndServicerMultiSelectViewModel);

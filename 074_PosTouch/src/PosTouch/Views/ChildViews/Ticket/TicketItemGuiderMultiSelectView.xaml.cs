@@ -21,9 +21,9 @@ namespace PosTouch.Views.ChildViews.Ticket
             InitializeComponent();
         }
 
-        public PeltaLin.UIKit.Navigation.IPage CurrentPage { get; set; }
+        public IPage CurrentPage { get; set; }
 
-        public PeltaLin.UIKit.Navigation.IViewLocator ViewLocator { get; set; }
+        public IViewLocator ViewLocator { get; set; }
 
         /// <summary>
         /// Takes the view model either directly or wrapped in a retail ticket item. Anything else,
@@ -36,9 +36,9 @@ namespace PosTouch.Views.ChildViews.Ticket
                 var vm = viewModel as TicketItemGuiderMultiSelectViewModel;
                 DataContext = vm;
             }
-            else if (viewModel != null && viewModel is ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailItemViewModel)
+            else if (viewModel != null && viewModel is ViewModels.Ticket.TicketItemForRetail.TicketItemForRetailItemViewModel)
             {
-                var vm = viewModel as ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailItemViewModel;
+                var vm = viewModel as ViewModels.Ticket.TicketItemForRetail.TicketItemForRetailItemViewModel;
                 if (vm.ViewModel is TicketItemGuiderMultiSelectViewModel)
                 {
                     var guiderVM = (vm.ViewModel as TicketItemGuiderMultiSelectViewModel);

@@ -58,7 +58,7 @@ namespace PosTouch.Views.ChildViews.SytemSettings.NewPrintSettings
             set;
         }
 
-        public PeltaLin.IViewLocator ViewLocator
+        public IViewLocator ViewLocator
         {
             get;
             set;
@@ -95,7 +95,7 @@ namespace PosTouch.Views.ChildViews.SytemSettings.NewPrintSettings
             set;
         }
 
-        public PeltaLin.IViewLocator ViewLocator
+        public IViewLocator ViewLocator
         {
             get;
             set;

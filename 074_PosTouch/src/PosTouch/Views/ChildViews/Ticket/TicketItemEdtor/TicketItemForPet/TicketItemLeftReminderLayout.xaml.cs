@@ -1,6 +1,6 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.TicketViewModels;
-using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;
+using PosTouch.ViewModels.Ticket.TicketItemForRetail;
 using System.Windows.Controls;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForPet
