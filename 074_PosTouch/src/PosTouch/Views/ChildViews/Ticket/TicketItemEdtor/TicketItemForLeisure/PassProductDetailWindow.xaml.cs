@@ -1,4 +1,5 @@
 using PeltaLin.UIKit.Controls;
+using PeltaLin.UIKit;
 using PosTouch.ViewModels.TicketViewModels.TicketDetail;
 using PosTouch.Views.Pages;
 using System;
@@ -29,7 +30,7 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForLeisure
 
             // Owned by the shopping cart page window when one exists; otherwise a zero handle is
             // passed.
-            window.SetOwner(ShoppingcartPage.Current?.GetWindowHandle() ?? IntPtr.Zero);
+            window.SetOwner(Pages.ShoppingcartPage.Current?.GetWindowHandle() ?? IntPtr.Zero);
             return window.ShowDialogEx();
         }
     }
