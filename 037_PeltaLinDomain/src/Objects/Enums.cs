@@ -2080,8 +2080,38 @@ namespace PeltaLin.Domain.Objects
         ProductLabelIsPrintPreview = 31044,
         LklOnlineRegisterLoginLastDateTime = 34026,
         EnableSupplierArriveTime = 34027,
+        /// <summary>
+        /// 消息通知总开关 (message-centre notices shown at all; the notice settings page and NotificationFilter)
+        /// </summary>
+        NoticeSettings_IsMessageNoticeEnabled = 36001,
+        /// <summary>
+        /// 关闭接单窗口后仍提醒新外卖单 (NotificationFilter)
+        /// </summary>
+        MessageCenter_EnableClosedCheckWindows1 = 36002,
+        /// <summary>
+        /// 网络订单桌面弹窗 (message notice settings)
+        /// </summary>
+        IsEnableWebOrderDesktopNotice = 36003,
+        /// <summary>
+        /// 网单平台设置 (the platforms ticked in the platform settings window, as JSON)
+        /// </summary>
+        WebOrderPlatformSetting = 36004,
+
+        // Members the PosTouch product screens name (the goods-received submit page).
+        SystemControl_OrderRecordSupplier = 38001,
+        System_OrderReceiptAutoPrintIsOpen = 38002,
 
 
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        PosLabelSetIndex = 34500,
+        LabelPrinterTemplateSize = 34501,
+        Pop3Server = 34502,
+        OpenOrRejectPosOrder = 34503,
+        UseHostMenu = 34504,
+        UseHostLayout = 34505,
+        EnableWinningRateConfigOnlyOnHostLocal = 34506,
+        EnableIdentificationOnlyOnHostLocal = 34507,
+        DisablePickTableEngine = 34508,
     }
 
     /// <summary> 餐桌状态枚举
@@ -2134,6 +2164,16 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 自助开台
         /// </summary>
-        SelfOrder = 1000
+        SelfOrder = 1000,
+
+        /// <summary>
+        /// 待结账（已打印预结单的在座桌台：桌台筛选与计数用，不存入桌台状态）
+        /// </summary>
+        WaitingConsumption = 1001,
+
+        /// <summary>
+        /// 全部可用桌台（空桌与在用桌台的筛选，不存入桌台状态）
+        /// </summary>
+        AllUsableTable = 1002
     }
 }

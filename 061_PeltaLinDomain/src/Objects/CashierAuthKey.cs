@@ -404,5 +404,11 @@ namespace PeltaLin.Domain.Objects
         /// 品牌管理员授权 (authorizes an order below the table's minimum fee)
         /// </summary>
         BrandAdminDiscount = 3700000000000000001,
+
+        // Members the PosTouch product screens name (the discard history print, the brother-store stock).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("结账权限")]
+        CloseAccount = 3800000000000000001,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
+        QueryStockInBrotherStore = 3800000000000000002,
     }
 }

@@ -2108,6 +2108,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public const string OrderDeliveryDowngradeAudit = "orderService/orderDeliveryDowngradeAudit";
         /// <summary>
+        /// 各设备的网单平台接单开关 (queried and saved by the platform settings window)
+        /// </summary>
+        public const string QueryAllOrderSourceSwitch = "orderService/queryAllOrderSourceSwitch";
+        public const string SaveProductOrderSourceSwitch = "orderService/saveProductOrderSourceSwitch";
+        /// <summary>
         /// 查询订单是否已经开通
         /// </summary>
         public const string QueryProductOrderStatus = "peltalin-api2/pos/v1/user/queryStoreWebSite";
@@ -3031,6 +3036,28 @@ namespace PeltaLin.Domain.Objects
                 // This host is returned whatever UseTestMode says, so test runs also reach
                 // AreaWinHost.
                 return AreaWinHost;
+            }
+        }
+
+        /// <summary>
+        /// 云ERP (the dispatch handler's default host for "/cloud-erp/"; a placeholder host like the other .example hosts)
+        /// </summary>
+        public static string ActiveCloudERPHost
+        {
+            get
+            {
+                return PosClientContext.UseTestMode ? "https://clouderp-test.example" : "https://clouderp.example";
+            }
+        }
+
+        /// <summary>
+        /// 烘焙服务 (the dispatch handler's default host for "/peltalin-baking/"; a placeholder host like the other .example hosts)
+        /// </summary>
+        public static string ActivedBakingServiceApiHost
+        {
+            get
+            {
+                return PosClientContext.UseTestMode ? "https://baking-test.example" : "https://baking.example";
             }
         }
 

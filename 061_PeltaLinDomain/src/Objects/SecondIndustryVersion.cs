@@ -154,7 +154,7 @@ namespace PeltaLin.Domain.Objects
         SydaVo = 31,
         fashion = 32,
         GlassFrame = 31001,
-        Cafe,
+        Cafe = 34004,
         Logistics = 34002,
         i7 = 34003,
         Portuguese = 33,
@@ -176,6 +176,7 @@ namespace PeltaLin.Domain.Objects
 
         // Versions the payment page names.
         AUTO_PARTS = 31002,
+        Bakery = 36010,
         PorkStall = 37001,
     }
 }

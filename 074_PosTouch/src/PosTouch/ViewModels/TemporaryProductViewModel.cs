@@ -1,16 +1,13 @@
 using PeltaLin;
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Print.Printer;
 using PeltaLin.UIKit.Controls;
-using PeltaLinPinyin;
-using PosTouch.ViewModels.Checkout;
 using PosTouch.ViewModels.Products.ProductEditor;
 using PeltaLin.Core;
+using PeltaLin.ProductModule.ViewModels;
 using PosTouch.Views;
 using System;
 using System.Collections.Generic;

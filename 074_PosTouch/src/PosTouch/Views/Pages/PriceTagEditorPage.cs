@@ -1,7 +1,7 @@
-using PosTouch.Views.ChildViews.Print.Label;
-using PosTouch.ViewModels.Print.Label;
 using System.Drawing;
 using System.Windows.Forms;
+using PosTouch.Views.ChildViews.Print.Label;
+using PosTouch.ViewModels.Print.Label;
 
 namespace PosTouch.Views.Pages
 {

@@ -1,6 +1,6 @@
 using System.IO;
-using System.Windows.Media.Imaging;
 using PosTouch.ViewModels.Products.ProductThumbnail;
+using System.Windows.Media.Imaging;
 
 namespace PosTouch.Views.ChildViews.Products.ProductThumbnail
 {
