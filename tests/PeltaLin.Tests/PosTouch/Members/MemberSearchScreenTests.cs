@@ -47,6 +47,7 @@ namespace PeltaLin.Tests.PosTouch.Members
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             var free = new TcpListener(IPAddress.Loopback, 0);
