@@ -13,6 +13,7 @@ using System.Windows;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using System.Windows.Threading;
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 
 namespace PeltaLin.ScaleManageModule
 {
@@ -37,7 +38,7 @@ namespace PeltaLin.ScaleManageModule
             InstanceFactory.Current.MapSingleton<IScaleManagerService>(ScaleConnnect.Current);
             // Resources, the panel factory, the setting migration and the startup connection all
             // wait for the AfterGetupMenu state. This handler runs on the publishing thread.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.AfterGetupMenu);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.PublisherThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.ApplicationInitialized);
             // The tare reminder runs on the UI thread because it creates a DispatcherTimer and
             // later shows a dialog.
             new ApplicationEvent().AddEventHandler(ShowTareDialogAfterLogin, ThreadOption.UIThread, false, eventItem => eventItem.ApplicationState == Domain.Objects.ApplicationState.AfterCashierLogin);
@@ -168,14 +169,14 @@ namespace PeltaLin.ScaleManageModule
                 {
                     // Only the exact stored value "4" is rewritten. Once migrated, later startups
                     // find a different value and do nothing.
-                    if (repository.EqualsValue(SystemSettingKey.电子秤类型选择, 4.ToString()))
+                    if (repository.EqualsValue(SystemSettingKey.ElecScaleType, 4.ToString()))
                     {
-                        string oldType = repository.GetValue(SystemSettingKey.电子秤类型选择);
+                        string oldType = repository.GetValue(SystemSettingKey.ElecScaleType);
                         string type = 25.ToString();
-                        repository.Set(SystemSettingKey.电子秤类型选择, type);
+                        repository.Set(SystemSettingKey.ElecScaleType, type);
                         // Reads the value back after Set so success is logged only when the write
                         // took effect.
-                        if (repository.EqualsValue(SystemSettingKey.电子秤类型选择, type))
+                        if (repository.EqualsValue(SystemSettingKey.ElecScaleType, type))
                         {
                             LoggerFactory.GetLogger().InfoFormatAsync("通讯秤旧型号配置迁移成功，OldType={0}, NewType={1}", oldType, type);
                             Infrastructure.TraceLog.Services.TraceLogger.Current.Log(Guid.NewGuid().ToString("N"), Infrastructure.TraceLog.Models.TraceEvent.系统,
@@ -194,7 +195,7 @@ namespace PeltaLin.ScaleManageModule
                 LoggerFactory.GetLogger().ErrorAsync("通讯秤旧型号配置迁移异常", ex);
             }
             // A port value of "-" skips connecting at startup. A null repository also skips it.
-            if (repository != null && repository.GetValue(SystemSettingKey.程序启动电子秤控制端口) != "-")
+            if (repository != null && repository.GetValue(SystemSettingKey.ElecScaleComBaudRate) != "-")
             {
                 ScaleConnnect.Current.ConnectWithoutWarning();
             }
@@ -212,24 +213,24 @@ namespace PeltaLin.ScaleManageModule
                 var excuteMsg = "";
                 switch (moduleArgs.scaleManageType)
                 {
-                    case ScaleManageType.收银机发送请求重连:
+                    case ScaleManageType.ConnectThreadPool:
                         // This case leaves IsSuccess untouched; only 借用窗体重连, 去皮重量 and 去除重量 report
                         // a result.
                         ScaleConnnect.Current.ConnectWithoutWarning();
                         break;
-                    case ScaleManageType.借用窗体重连:
+                    case ScaleManageType.Connect:
                         moduleArgs.IsSuccess = ScaleConnnect.Current.SyncConnectWithoutWarning(out excuteMsg);
                         break;
-                    case ScaleManageType.去皮重量:
+                    case ScaleManageType.SetNetWeight:
                         moduleArgs.IsSuccess = ScaleConnnect.Current.SetNetWeight(out excuteMsg);
                         break;
-                    case ScaleManageType.去除重量:
+                    case ScaleManageType.RestWeight:
                         moduleArgs.IsSuccess = ScaleConnnect.Current.RestWeight(out excuteMsg);
                         break;
-                    case ScaleManageType.返回重量:
+                    case ScaleManageType.GetCurrentResult:
                         moduleArgs.ScaleWeightResult = ScaleConnnect.Current.CurrentResult;
                         break;
-                    case ScaleManageType.断开连接:
+                    case ScaleManageType.Dispose:
                         ScaleConnnect.Current.Dispose();
                         break;
                 }

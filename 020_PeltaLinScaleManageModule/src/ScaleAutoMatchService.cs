@@ -110,7 +110,7 @@ namespace PeltaLin.ScaleManageModule
 
             // Only the 其他 and 山上 brands are reordered. The stable sort moves ELACALLSCAPERSERIAL4
             // to the top and keeps the rest in their original order.
-            if (brand != (int)ElectronicScaleDeviceBrand.其他 && brand != (int)ElectronicScaleDeviceBrand.山上 )
+            if (brand != (int)ElectronicScaleDeviceBrand.Other && brand != (int)ElectronicScaleDeviceBrand.山上 )
             {
                 return source;
             }
@@ -372,12 +372,12 @@ namespace PeltaLin.ScaleManageModule
 
             var preferredBrand = this.ResolvePreferredBrand(candidate.Brand, candidate.DeviceType);
 
-            this.settingRepository.Set(SystemSettingKey.电子秤_制造商, ((int)preferredBrand).ToString());
-            this.settingRepository.Set(SystemSettingKey.电子秤_型号, ((int)candidate.DeviceType).ToString());
+            this.settingRepository.Set(SystemSettingKey.ElecScaleBrand, ((int)preferredBrand).ToString());
+            this.settingRepository.Set(SystemSettingKey.ElecScaleType, ((int)candidate.DeviceType).ToString());
             // The port and baud rate are stored together as "port-baud", for example "COM3-9600".
             // A missing baud rate falls back to 9600.
             var baudRate = candidate.BaudRate > 0 ? candidate.BaudRate : DefaultBaudRate;
-            this.settingRepository.Set(SystemSettingKey.電子秤_通訊port, $"{candidate.Port}-{baudRate}");
+            this.settingRepository.Set(SystemSettingKey.ElecScaleComBaudRate, $"{candidate.Port}-{baudRate}");
         }
 
         /// <summary>
@@ -386,13 +386,13 @@ namespace PeltaLin.ScaleManageModule
         /// </summary>
         private ElectronicScaleDeviceBrand ResolvePreferredBrand(ElectronicScaleDeviceBrand currentBrand, ElectronicScaleDeviceType deviceType)
         {
-            if (currentBrand != ElectronicScaleDeviceBrand.其他)
+            if (currentBrand != ElectronicScaleDeviceBrand.Other)
             {
                 return currentBrand;
             }
 
             var brandItems = this.GetBrandItems()
-                .Where(o => o.Brand != ElectronicScaleDeviceBrand.其他)
+                .Where(o => o.Brand != ElectronicScaleDeviceBrand.Other)
                 .OrderBy(o => (int)o.Brand)
                 .ToList();
             foreach (var brandItem in brandItems)
@@ -479,7 +479,7 @@ namespace PeltaLin.ScaleManageModule
 
             // Brand 其他 is left out. Each device type is kept only under the first brand, in
             // ascending brand number, that lists it.
-            foreach (var brand in this.GetBrandItems().Where(o => o.Brand != ElectronicScaleDeviceBrand.其他).OrderBy(o => (int)o.Brand).ToList())
+            foreach (var brand in this.GetBrandItems().Where(o => o.Brand != ElectronicScaleDeviceBrand.Other).OrderBy(o => (int)o.Brand).ToList())
             {
                 var orderedTypeItems = this.GetTypeItems(brand.Value);
                 if (brand.Brand == ElectronicScaleDeviceBrand.山上)

@@ -149,7 +149,7 @@ namespace PeltaLin.ScaleManageModule
             try
             {
                 ISystemSettingRepository iclass = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
-                string value = iclass.GetValue(SystemSettingKey.ScaleOptionValue);
+                string value = iclass.GetValue(SystemSettingKey.ElecScaleComBaudRate);
                 string ComPort = "COM1";
                 int BaudRate = 9600;
                 if (!string.IsNullOrEmpty(value))
@@ -175,7 +175,7 @@ namespace PeltaLin.ScaleManageModule
                 ElectronicScaleDeviceType deviceType;
                 // An unparsable model falls back to WXC. Only types above NoConfigure create a
                 // device; otherwise it stays null and the connect paths return without connecting.
-                if (iclass.GetValue(SystemSettingKey.ScaleModelValue).TryEnumPrase<ElectronicScaleDeviceType>(out deviceType, 
+                if (iclass.GetValue(SystemSettingKey.ElecScaleType).TryEnumPrase<ElectronicScaleDeviceType>(out deviceType, 
                     ElectronicScaleDeviceType.WXC) 
                     && deviceType > ElectronicScaleDeviceType.NoConfigure)
                 {

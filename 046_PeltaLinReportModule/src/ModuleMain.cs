@@ -27,10 +27,10 @@ public class ModuleMain : IModule
     {
         // The Start filter means menu entries are registered once, when the application starts;
         // autoOff is false so the handler stays attached.
-        new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.Default, autoOff: false, (ApplicationEventArgs eventItem) => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
+        new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.Default, keepSubscriberReferenceAlive: false, (ApplicationEventArgs eventItem) => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
         // Hand-over requests are routed here; autoOff is passed as true, unlike the start-up
         // handler.
-        new HandOverReportEvent().AddEventHandler(HandOverReportAction, ThreadOption.Default, autoOff: true, null);
+        new HandOverReportEvent().AddEventHandler(HandOverReportAction, ThreadOption.Default, keepSubscriberReferenceAlive: true, null);
         return true;
     }
 
@@ -38,7 +38,7 @@ public class ModuleMain : IModule
     {
         // The reports entry is shown in the main menu but kept out of the shortcut bar, and only
         // for the listed industry versions.
-        MenuRegisterLinq.SetActionCommand(MenuRegisterLinq.SetImage(MenuRegisterLinq.SetDataReport(MenuRegisterLinq.DisplayInShortcut(MenuRegisterLinq.DisplayInMainMenu(MenuRegisterLinq.AddIndustryVersions(MenuRegisterManager.Create("报表".Localize(), MenuIds.RunReportPage, MenuCategory.OperationalReport), IndustryVersion.GuoKa, IndustryVersion.Catering, IndustryVersion.Supper)), false), DataReportKey.OperationOpenMoudelReport), "\uE6AC", "pack://application:,,,/PeltaLin.ReportModule;component/Images/mainMenuIcon.png"), MenuOpen, null);
+        MenuRegisterLinq.SetActionCommand(MenuRegisterLinq.SetImage(MenuRegisterLinq.SetDataReport(MenuRegisterLinq.DisplayInShortcut(MenuRegisterLinq.DisplayInMainMenu(MenuRegisterLinq.AddIndustryVersions(MenuRegisterManager.Create("报表".Localize(), MenuIds.Report, MenuCategory.OperationalReport), IndustryVersion.GuoKa, IndustryVersion.Catering, IndustryVersion.Supper)), false), DataReportKey.OperationOpenMoudelReport), "\uE6AC", "pack://application:,,,/PeltaLin.ReportModule;component/Images/mainMenuIcon.png"), MenuOpen, null);
         // The ordering entry is limited to the canteen version, and its enabled state is
         // re-evaluated through IsEnableIntelligentOrderingAllocationReplenishment.
         MenuRegisterLinq.SetActionCommand(MenuRegisterLinq.SetEnable(MenuRegisterLinq.SetImage(MenuRegisterLinq.SetDataReport(MenuRegisterLinq.DisplayInMainMenu(MenuRegisterLinq.AddIndustryVersion(MenuRegisterManager.Create("智能订配补".Localize(), MenuIds.IntelligentOrderingAllocationReplenishment, MenuCategory.CanteenOrderingAllocationReplenishment), IndustryVersion.Canteen, SecondIndustryVersion.Normal)), DataReportKey.OperationOpenMoudelReport), "\uE713", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_dingpeibu.png"), IsEnableIntelligentOrderingAllocationReplenishment), MenuOpenIntelligentOrderingAllocationReplenishment, null);

@@ -22,7 +22,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
     /// and reconnect go out as ElectrionicScaleModuleEvent requests.
     /// </summary>
     [Serializable]
-    public class ElectronicScalePanelViewModel : Bindable, IDisposable
+    public partial class ElectronicScalePanelViewModel : Bindable, IDisposable
     {
         private ElectronicScaleCallBackResult HistoryResult { get; set; }
         private nint ownerHandle;
@@ -118,7 +118,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
                 weight = decimal.Zero;
                 isStable = false;
                 var eventEx = new ElectrionicScaleModuleEvent();
-                eventEx.RaiseEvent(new ElectrionicScaleModuleArgs(ScaleManageType.收银机发送请求重连));
+                eventEx.RaiseEvent(new ElectrionicScaleModuleArgs(ScaleManageType.ConnectThreadPool));
             }
             catch (Exception excep)
             {
@@ -134,7 +134,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
                 weight = decimal.Zero;
                 isStable = false;
                 var eventEx = new ElectrionicScaleModuleEvent();
-                var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.借用窗体重连);
+                var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.Connect);
                 eventEx.RaiseEvent(moduleArgs);
             }
             catch (Exception excep)
@@ -208,7 +208,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
             var window = new ScaleAutoMatchWindow(OnAutoMatchApplied);
             if (ownerHandle != IntPtr.Zero)
             {
-                window.WithHandle = ownerHandle;
+                window.SetOwner(ownerHandle);
             }
 
             // Prefers a WPF owner window, then a raw Win32 owner via WindowInteropHelper. With
@@ -253,9 +253,9 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         private string GetScaleDeviceUnit()
         {
             String scaleDeviceUnit = "kg";
-            if (settingRepository.EqualsValue(SystemSettingKey.是否启用称重单位转换, "1", "1"))
+            if (settingRepository.EqualsValue(SystemSettingKey.ProductWeightTransferUnit, "1", "1"))
             {
-                var gRatioValue = settingRepository.GetValue(SystemSettingKey.设备与系统重量转换单位, "0");
+                var gRatioValue = settingRepository.GetValue(SystemSettingKey.ProductWeighChangeUnit, "0");
                 switch (gRatioValue)
                 {
                     case ("0"):
@@ -286,7 +286,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         private bool SetNetWeight(out string message)
         {
             var eventEx = new ElectrionicScaleModuleEvent();
-            var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.去皮重量);
+            var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.SetNetWeight);
             eventEx.RaiseEvent(moduleArgs);
             message = moduleArgs.ExcuteMsg;
             return moduleArgs.IsSuccess;
@@ -311,7 +311,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         private bool RestWeight(out string message)
         {
             var eventEx = new ElectrionicScaleModuleEvent();
-            var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.去除重量);
+            var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.RestWeight);
             eventEx.RaiseEvent(moduleArgs);
             message = moduleArgs.ExcuteMsg;
             return moduleArgs.IsSuccess;

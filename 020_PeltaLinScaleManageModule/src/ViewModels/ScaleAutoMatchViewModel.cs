@@ -192,7 +192,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         public void Initialize()
         {
             BrandItems = autoMatchService.GetBrandItems();
-            var defaultBrandValue = settingRepository.GetValue(SystemSettingKey.ScaleBrand, ((int)ElectronicScaleDeviceBrand.DefaultCommon).ToString());
+            var defaultBrandValue = settingRepository.GetValue(SystemSettingKey.ElecScaleBrand, ((int)ElectronicScaleDeviceBrand.DefaultCommon).ToString());
             if (BrandItems == null || BrandItems.Count == 0)
             {
                 SelectedBrandValue = defaultBrandValue;
@@ -242,7 +242,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
             TypeItems = autoMatchService.GetTypeItems(SelectedBrandValue);
             // The stored model is kept only if it belongs to the newly selected brand. Otherwise
             // the first model of that brand is picked.
-            var defaultTypeValue = settingRepository.GetValue(SystemSettingKey.ScaleType, "");
+            var defaultTypeValue = settingRepository.GetValue(SystemSettingKey.ElecScaleType, "");
             if (TypeItems == null || TypeItems.Count == 0)
             {
                 SelectedTypeValue = string.Empty;
@@ -510,16 +510,16 @@ namespace PeltaLin.ScaleManageModule.ViewModels
             // Goes through ParseBaudRate, so a bad or non-positive rate is saved as 9600.
             var baudRateValue = ParseBaudRate(SelectedBaudRateValue).ToString();
 
-            settingRepository.Set(SystemSettingKey.ScaleBrand, brandValue, "");
-            settingRepository.Set(SystemSettingKey.ScaleType, typeValue, "");
+            settingRepository.Set(SystemSettingKey.ElecScaleBrand, brandValue, "");
+            settingRepository.Set(SystemSettingKey.ElecScaleType, typeValue, "");
             // Stored as "port-baud", for example "COM3" and "9600" become "COM3-9600". With no
             // port the value is just "-", and GetCurrentPort reads that back as an empty port.
-            settingRepository.Set(SystemSettingKey.ScaleInitializationPortAndBaudRate, string.IsNullOrEmpty(port) ? "-" : string.Format("{0}-{1}", port, baudRateValue), "");
+            settingRepository.Set(SystemSettingKey.ElecScaleComBaudRate, string.IsNullOrEmpty(port) ? "-" : string.Format("{0}-{1}", port, baudRateValue), "");
         }
 
         private string GetCurrentPort()
         {
-            var portAndBaudRate = settingRepository.GetValue(SystemSettingKey.ScaleInitializationPortAndBaudRate, "");
+            var portAndBaudRate = settingRepository.GetValue(SystemSettingKey.ElecScaleComBaudRate, "");
             if (string.IsNullOrEmpty(portAndBaudRate) || !portAndBaudRate.Contains("-"))
             {
                 return string.Empty;
@@ -539,7 +539,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
 
         private string GetCurrentBaudRate()
         {
-            var portAndBaudRate = settingRepository.GetValue(SystemSettingKey.ScaleInitializationPortAndBaudRate, "");
+            var portAndBaudRate = settingRepository.GetValue(SystemSettingKey.ElecScaleComBaudRate, "");
             if (string.IsNullOrEmpty(portAndBaudRate) || !portAndBaudRate.Contains("-"))
             {
                 return string.Empty;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
-using MessageBox = PeltaLin.UIKit.Windows.MessageBox;
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 using PeltaLin.ScaleManageModule.ViewModels;
 using PeltaLin.Core;
 using PeltaLin.UIKit.Util;
@@ -13,11 +13,6 @@ using System.Globalization;
 using PeltaLin.UIKit.ShortcutKey;
 using PeltaLin.UIKit;
 using PeltaLin.Domain.Objects;
-using PosTouch.Common.Utility;
-using PeltaLin.Domain.Services.Client;
-using PeltaLin.UIKit.Adorners;
-using PeltaLin.Domain.Constants;
-using PosTouch.Common;
 
 namespace PeltaLin.ScaleManageModule.Views
 {
@@ -59,8 +54,8 @@ namespace PeltaLin.ScaleManageModule.Views
         private void ElectronicScalePanel1_Loaded(object sender, RoutedEventArgs e)
         {
             // Shortcuts are attached on Loaded, once the control is part of the visual tree.
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.ResetElectronicScaleWeight, OnRestWeight));
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.SetElectronicScaleNetWeight, OnSetNetWeight));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.RestWeight, OnRestWeight));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.SetNetWeight, OnSetNetWeight));
         }
 
         private void OnSetNetWeight()

@@ -128,7 +128,7 @@ namespace PeltaLin.ReportModule.ViewModels
                     // This only queues the ticket, so "True" means the task was accepted, not that
                     // the receipt has printed.
                     PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintServiceFactory.Create().AddPrintTask(
-                        POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTicket, printInfo, reader);
+                        POSExternalDeviceServiceFramework.Printer.PrintAction.Ticket, printInfo, reader);
                     isSuccess = true;
                 }
                 catch (Exception e)
@@ -158,7 +158,7 @@ namespace PeltaLin.ReportModule.ViewModels
                     var reader =
                         new PeltaLin.ReportModule.Print.BusinessPeriodSaleStatisticsTicketDataReader(printInfo);
                     PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintServiceFactory.Create().AddPrintTask(
-                        POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTicket, printInfo, reader);
+                        POSExternalDeviceServiceFramework.Printer.PrintAction.Ticket, printInfo, reader);
                     isSuccess = true;
                 }
                 catch (Exception e)
@@ -185,7 +185,7 @@ namespace PeltaLin.ReportModule.ViewModels
                                 args.Arguments[0]);
                     var reader = new Print.BusinessPromotionGroupStatisticsTicketDataReader();
                     PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintServiceFactory.Create().AddPrintTask(
-                        POSExternalDeviceServiceFramework.Printer.PrintAction.PrintTicket, new Print.PromotionGroupStatisticsPrintModel(printInfo), reader);
+                        POSExternalDeviceServiceFramework.Printer.PrintAction.Ticket, new Print.PromotionGroupStatisticsPrintModel(printInfo), reader);
                     isSuccess = true;
                 }
                 catch (Exception e)

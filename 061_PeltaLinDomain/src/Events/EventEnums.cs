@@ -169,6 +169,9 @@ namespace PeltaLin.Domain.Events
         SaleProductPage,
         HandOverReportConfirm,
         CallMasterWorkStop,
+        PreView = 36500,
+        ForceDisplayHanverReportWindow = 36501,
+        DailySummaryNoHandoverReport = 36502,
     }
 
     /// <summary>

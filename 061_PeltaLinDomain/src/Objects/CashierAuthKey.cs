@@ -410,5 +410,19 @@ namespace PeltaLin.Domain.Objects
         CloseAccount = 3800000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
         QueryStockInBrotherStore = 3800000000000000002,
+        [EnumDescription("智能订配补权限")]
+        IntelligentOrderingAllocationReplenishment = 3650000000000000001,
+        [EnumDescription("实时营业汇总权限")]
+        RealTimeBusinessSummary = 3650000000000000002,
+        [EnumDescription("时段销售统计权限")]
+        BusinessPeriodSaleStatistics = 3650000000000000003,
+        [EnumDescription("正餐商品销售权限")]
+        ZhengCanProductSale = 3650000000000000004,
+        [EnumDescription("促销组统计权限")]
+        PromotionGroupStatistics = 3650000000000000005,
+        [EnumDescription("估清商品库存记录权限")]
+        EstimateProductStockLog = 3650000000000000006,
+        [EnumDescription("会员权益卡使用记录权限")]
+        CustomerPrivilegeCardUsageLog = 3650000000000000007,
     }
 }

@@ -1524,6 +1524,19 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("备菜面板点击")]
         PrepareFoodsPanelClick = 38001,
+
+        [EnumDescription("电子秤自动匹配-开始次数")]
+        Manage_ScaleAutoMatchStartCount = 36500,
+
+        [EnumDescription("电子秤自动匹配-成功次数")]
+        Manage_ScaleAutoMatchSuccessCount = 36501,
+
+        [EnumDescription("电子秤自动匹配-失败次数")]
+        Manage_ScaleAutoMatchFailCount = 36502,
+        [EnumDescription("打开报表模块")]
+        OperationOpenMoudelReport = 36503,
+        [EnumDescription("交班报表推送预览")]
+        OperationReportHandoverPush = 36504,
     }
 
     public enum ExpressMode

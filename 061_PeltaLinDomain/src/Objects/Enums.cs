@@ -176,6 +176,10 @@ namespace PeltaLin.Domain.Objects
         CyBang = 37001,
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         Yding = 34500,
+        // Members the report module (046) names (wt-backoffice3).
+        GuoKa = 201,
+        Supper = 202,
+        Canteen = 203,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -316,6 +320,9 @@ namespace PeltaLin.Domain.Objects
         // Categories the web-order module (048) files its menus under.
         Management = 10,
         ProductOrder = 11,
+        // Categories the report module (046) files its menus under.
+        OperationalReport = 12,
+        CanteenOrderingAllocationReplenishment = 13,
     }
     /// <summary>
     /// Ids are not assigned in order: 17 and 43 to 50 are unused, the ranges 66 to 75 and 101 to
@@ -420,6 +427,8 @@ namespace PeltaLin.Domain.Objects
         OpenShoppingCartItemTakeOrderDialog = 27201,
         OpenShoppingCartItemSelfServiceOrderDialog = 27202,
         OpenShoppingCartItemServiceCallDialog = 27203,
+        // Menu the report module (046) registers (wt-backoffice3).
+        IntelligentOrderingAllocationReplenishment = 36500,
     }
     public enum MenuMode
     {

@@ -424,5 +424,6 @@ namespace PeltaLin.Domain.Objects
         是否只有主机可以设置中奖率 = 34504,
         只在主机进行图片识别 = 34505,
         启用独立式工作流 = 34506,
+        SmartProcurementSystemUrl = 36500,
     }
 }

@@ -52,5 +52,10 @@ namespace PeltaLin.Domain.Services
         /// <param name="getCashierDailySettlementRequset"></param>
         /// <returns></returns>
         GetCashierDailySettlementResponseDto GetCashierDailySettlement(GetCashierDailySettlementRequset getCashierDailySettlementRequset);
+
+        /// <summary>
+        /// 查询收银日结历史记录（分页）
+        /// </summary>
+        CashierDailySummaryLogsResponse LoadCashierDailySummaryLogs(LoadCashierDailySummaryLogsRequest request, out string msg);
     }
 }

@@ -63,5 +63,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales
 
         [EnumDescription("奥豪斯")]
         AoHaoSi = 18,
+
+        [EnumDescription("山上")]
+        山上 = 19,
+
+        [EnumDescription("通用")]
+        DefaultCommon = 20,
     }
 }

@@ -142,5 +142,71 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales
         [EnumDescription("奥豪斯 通讯秤R2000", 1)]
         [EnumDescription("R2000", (int)ElectronicScaleDeviceBrand.AoHaoSi)]
         AoHaoSiElectronicScaleDevice = 21,
+            /// <summary>
+        /// 未配置（不创建设备）
+        /// </summary>
+        NoConfigure = -1,
+        /// <summary>
+        /// 未知型号
+        /// </summary>
+        UnKown = 0,
+        [EnumDescription("通用协议", 1)]
+        DefaultCommon = 22,
+        [EnumDescription("WXC", 1)]
+        WXC = 23,
+        [EnumDescription("国产秤", 1)]
+        DomesticScale = 24,
+        [EnumDescription("XinWayB", 1)]
+        XinWayB = 25,
+        [EnumDescription("耀华", 1)]
+        YaoHua = 26,
+        [EnumDescription("FujiA", 1)]
+        FujiA = 27,
+        [EnumDescription("K344", 1)]
+        K344 = 28,
+        [EnumDescription("MT30P", 1)]
+        MT30P = 29,
+        [EnumDescription("英科", 1)]
+        YinKe = 30,
+        [EnumDescription("YiLi", 1)]
+        YiLi = 31,
+        [EnumDescription("AB", 1)]
+        AB = 32,
+        [EnumDescription("CP串口", 1)]
+        CP_Serial = 33,
+        [EnumDescription("YDH", 1)]
+        YDH = 34,
+        [EnumDescription("HJA8_8", 1)]
+        HJA8_8 = 35,
+        [EnumDescription("TCP舜坛", 1)]
+        TCP舜坛 = 36,
+        [EnumDescription("XKXM2080_A", 1)]
+        XKXM2080_ASomeFunction = 37,
+        [EnumDescription("SJBDZ_SMScale串口", 1)]
+        SJBDZ_SMScaleSerial = 38,
+        [EnumDescription("SJBDZ_ESAJCALL", 1)]
+        SJBDZ_ESAJCALL = 39,
+        [EnumDescription("YiHengXiangYao", 1)]
+        YiHengXiangYaoScale = 40,
+        [EnumDescription("YC1800ACS", 1)]
+        YC1800ACS = 41,
+        [EnumDescription("ELACALLSCAPERSERIAL4", 1)]
+        ELACALLSCAPERSERIAL4 = 42,
+        [EnumDescription("XK3190_B串口", 1)]
+        XK3190_BSerial = 43,
+        [EnumDescription("物茗台SDK", 1)]
+        物茗台SDK = 44,
+        [EnumDescription("精准电子秤", 1)]
+        精准电子秤 = 45,
+        [EnumDescription("MT_XJ", 1)]
+        MT_XJ = 46,
+        [EnumDescription("MT_XK300", 1)]
+        MT_XK300 = 47,
+        [EnumDescription("MTINLINESCALE", 1)]
+        MTINLINESCALE = 48,
+        [EnumDescription("HHXJ_WEDGE_MAT", 1)]
+        HHXJ_WEDGE_MAT = 49,
+        [EnumDescription("HHXJ_DD", 1)]
+        HHXJ_DD = 50,
     }
 }

@@ -485,7 +485,7 @@ namespace PeltaLin.ReportModule.ViewModels.DailySummary
             try
             {
                 var template = DailySummaryHistoryTicketTemplate.Create(selectedItems);
-                PrintServiceFactory.Create().AddPrintTask(PrintAction.OutputData, template, new DailySummaryHistoryTicketDataReader());
+                PrintServiceFactory.Create().AddPrintTask(PrintAction.Ticket, template, new DailySummaryHistoryTicketDataReader());
             }
             catch (Exception ex)
             {

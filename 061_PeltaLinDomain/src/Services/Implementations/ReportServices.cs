@@ -8,7 +8,7 @@ using PeltaLin.Infrastructure.Data.Log;
 
 namespace PeltaLin.Domain.Services.Implementations
 {
-    public class ReportServices : IReportServices, IBaseServices
+    public partial class ReportServices : IReportServices, IBaseServices
     {
         /// <summary>
         /// Shortcut for callers that only care whether the shift has any orders; the held order
