@@ -1530,6 +1530,18 @@ namespace PeltaLin.Domain.Objects
         /// 会员积分页查询会员次数
         /// </summary>
         TipsCustomerQueryCount = 33501,
+        [EnumDescription("电子秤自动匹配-开始次数")]
+        Manage_ScaleAutoMatchStartCount = 36500,
+
+        [EnumDescription("电子秤自动匹配-成功次数")]
+        Manage_ScaleAutoMatchSuccessCount = 36501,
+
+        [EnumDescription("电子秤自动匹配-失败次数")]
+        Manage_ScaleAutoMatchFailCount = 36502,
+        [EnumDescription("打开报表模块")]
+        OperationOpenMoudelReport = 36503,
+        [EnumDescription("交班报表推送预览")]
+        OperationReportHandoverPush = 36504,
     }
 
     public enum ExpressMode

@@ -434,5 +434,6 @@ namespace PeltaLin.Domain.Objects
         /// 离线连锁库存查询权限 ("1": the store may look up the stock of the chain's other stores)
         /// </summary>
         离线连锁库存查询权限 = 38002,
+        SmartProcurementSystemUrl = 36500,
     }
 }
