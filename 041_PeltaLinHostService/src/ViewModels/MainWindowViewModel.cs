@@ -19,15 +19,7 @@ namespace PeltaLin.HostService.ViewModels
         /// <summary>
         ///  主窗体对象
         /// </summary>
-        // Held as object, so the print and request threads that use this view model load no WPF
-        // window type.
-        private object window;
-
-        internal MainWindow Window
-        {
-            get { return (MainWindow)window; }
-            set { window = value; }
-        }
+        internal MainWindow Window;
 
         /// <summary>
         /// 厨打设置

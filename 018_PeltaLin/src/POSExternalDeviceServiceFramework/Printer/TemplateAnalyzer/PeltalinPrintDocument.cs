@@ -37,11 +37,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             this.flowDocumentCreateState = state;
         }
 
-        // Held as object, so loading the document (a network or serial print task) needs no WPF
-        // type; only driver printing, which reads FlowDocument, uses the WPF documents.
+        // The flow documents (an IEnumerable<FlowDocument>) are held and handed out as object, so
+        // no member of this class names a WPF type: a network or serial print task, whose document
+        // is stored as JSON, then loads and serializes without WPF. Only driver printing (the XPS
+        // printers) casts them back.
         private object flowDocument = null;
         [JsonIgnore]
-        public IEnumerable<FlowDocument> FlowDocument
+        public object FlowDocument
         {
             get
             {
@@ -54,7 +56,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     flowDocument = flowDocumentCreator(flowDocumentCreateState);
                 }
 
-                return (IEnumerable<FlowDocument>)flowDocument;
+                return flowDocument;
             }
             set
             {
@@ -66,7 +68,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         /// A null document gives an empty string, so a round trip through FlowDocumentFormXamlText
         /// gives null back.
         /// </summary>
-        protected string FlowDocumentToXamlText(FlowDocument doc)
+        protected string FlowDocumentToXamlText(object doc)
         {
             if (doc == null)
             {
@@ -76,7 +78,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             return XamlWriter.Save(doc);
         }
 
-        protected FlowDocument FlowDocumentFormXamlText(string text)
+        protected object FlowDocumentFormXamlText(string text)
         {
             // Null or empty text gives a null document rather than a XAML parse error.
             if (string.IsNullOrEmpty(text))

@@ -83,7 +83,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                         }
                         // Only the first flow document is printed; any others in the collection
                         // are ignored.
-                        var doc = printTask.PrintDocument.FlowDocument.FirstOrDefault();
+                        var doc = ((System.Collections.Generic.IEnumerable<FlowDocument>)printTask.PrintDocument.FlowDocument).FirstOrDefault();
                         var pqueue = RawPrinterHelper.GetPrintQueue(this.PrinterName);
                         var xpsWriter = PrintQueue.CreateXpsDocumentWriter(pqueue);
                         PageImageableArea area = pqueue.GetPrintCapabilities().PageImageableArea;

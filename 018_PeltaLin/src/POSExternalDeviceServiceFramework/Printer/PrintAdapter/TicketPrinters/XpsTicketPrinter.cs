@@ -45,7 +45,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.Ticket
                             return;
                         }
 
-                        var documents = printTask.PrintDocument.FlowDocument;
+                        var documents = (System.Collections.Generic.IEnumerable<FlowDocument>)printTask.PrintDocument.FlowDocument;
 
                         var printQueue = RawPrinterHelper.GetPrintQueue(PrinterName);
 
