@@ -16,5 +16,7 @@ namespace PeltaLin.Domain.Events {
         PrivilegeCard = 6, // 权益卡
         SearchCard = 7, // 查询卡券 
         IntelligenceRecharge = 8,
+        // Member the customer module (054) names (the privilege card row's upgrade).
+        ShengKa = 9, // 升卡
     }
 }

@@ -414,5 +414,12 @@ namespace PeltaLin.Domain.Objects
         // Permissions the customer module (054) checks (the member selector's static member code).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]
         DISABLED_SCAN_STATIC_CODE = 3350000000000000001,
+        // (the member's privilege cards)
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡激活权限")]
+        Privilege_CardActivation = 3350000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡延期权限")]
+        Privilege_CardExtension = 3350000000000000003,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡退卡权限")]
+        Privilege_CardRefund = 3350000000000000004,
     }
 }
