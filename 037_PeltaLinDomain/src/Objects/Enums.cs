@@ -2112,6 +2112,8 @@ namespace PeltaLin.Domain.Objects
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,
+        // (the member's pass products merged by kind)
+        CILENTSETTING_POSMERGEPASSPRODUCT = 33510,
 
 
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).

@@ -63,6 +63,9 @@ namespace PeltaLin.Domain.Events
         AddDeposit,
         Repayment,
         ShoppingCardSelector,
+
+        // Member the customer module (054) names (a pass product of the member taken into the cart).
+        Payproduct,
     }
 
     /// <summary>

@@ -247,7 +247,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         {
             if (Customer.Current == null || Customer.Current.UId == 0)
             {
-                msg = Core.LocalizeExtensions.Localize("请选中会员后再操作！", "PeltaLin.CustomerModule");
+                msg = LocalizeExtensions.Localize("请选中会员后再操作！", "PeltaLin.CustomerModule");
                 return false;
             }
 
@@ -257,7 +257,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             {
                 if (string.IsNullOrEmpty(validate.canNotUseReason))
                 {
-                    msg = Core.LocalizeExtensions.Localize("次卡不可用，请消费其他次卡！", "PeltaLin.CustomerModule");
+                    msg = LocalizeExtensions.Localize("次卡不可用，请消费其他次卡！", "PeltaLin.CustomerModule");
                     return false;
                 }
                 else
@@ -277,13 +277,13 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                 var rule = repo.GetPromotionCombo(PromotionComboPromotionRuleUid.GetValueOrDefault());
                 if (rule == null)
                 {
-                    msg = Core.LocalizeExtensions.Localize("未能获取到套餐促销信息！", "PeltaLin.CustomerModule");
+                    msg = LocalizeExtensions.Localize("未能获取到套餐促销信息！", "PeltaLin.CustomerModule");
                     return false;
                 }
                 var comboGroup = repo.GetPromotionComboGroup(rule.PromotionComboGroupUId);
                 if (comboGroup == null)
                 {
-                    msg = Core.LocalizeExtensions.Localize("未能获取到套餐信息！", "PeltaLin.CustomerModule");
+                    msg = LocalizeExtensions.Localize("未能获取到套餐信息！", "PeltaLin.CustomerModule");
                     return false;
                 }
 
@@ -294,7 +294,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                 };
 
                 // On failure the cart supplies the message.
-                if (shoppingcart.AddPromotionComboGroup(model, ShoppingcartCheckoutMode.Normal, out msg) is false)
+                if (shoppingcart.AddPromotionComboGroup(model, ShoppingcartCheckoutMode.NORMAL, out msg) is false)
                 {
                     return false;
                 }
@@ -305,7 +305,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                 if (product != null)
                 {
                     if (shoppingcart.AddProductWithDefaultQuantity(
-                        new AddProductModel(product, CustomerPassProductUid), ShoppingcartCheckoutMode.Normal) is false)
+                        new AddProductModel(product, CustomerPassProductUid), ShoppingcartCheckoutMode.NORMAL) is false)
                     {
                         msg = string.Empty;
                         return false;
