@@ -211,7 +211,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
       // The panel is disabled while the event is raised and enabled again right after.
       IsEnabled = false;
       AIFaceEvent faceEvent = new AIFaceEvent();
-      faceEvent.RaiseEvent(new AIFaceEventArgs() { IsOpenServiceLog = true, AIFaceOperateType = AIFaceOperateType.Option});
+      faceEvent.RaiseEvent(new AIFaceEventArgs() { IsOpenServiceLog = true, AIFaceOperateType = AIFaceOperateType.OpenServiceLog});
       IsEnabled = true;
     }
   }

@@ -194,7 +194,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels.CustomerDetailPanel
             this.CardNo = customer.Number;
             // The name is masked only when it is exactly 11 characters long. The phone is always
             // masked while the setting equals "1".
-            if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.HideUserPersonalInformation, "1"))
+            if (ObjectsContainer.GetObject<IUserConfigRepository>().EqualsValue(UserConfigKeys.DisableShowBaseCustomerInfo, "1"))
             {
                 this.CustomerName = customer.Name != null && customer.Name.Length == 11 ? HideInfoHelper.HideSensitiveInfo(customer.Name, 3, 4, false) : customer.Name;
                 this.CustomerTel = HideInfoHelper.HideSensitiveInfo(customer.Tel, 3, 4, false);
@@ -289,11 +289,11 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels.CustomerDetailPanel
             // Baby data is requested only in the beauty-shop version. Pet data is requested only
             // in the veterinary version. Kinship data is requested only for beauty shops with the
             // second industry version checked below.
-            var countBaby = PosClientContext.IndustryVersion == IndustryVersion.VersionBeautyShop ? 1 : 0;
+            var countBaby = PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby ? 1 : 0;
            
-            var countPet = PosClientContext.IndustryVersion == IndustryVersion.VersionVetinaray ? 1 : 0;
+            var countPet = PosClientContext.IndustryVersion == IndustryVersion.Pet ? 1 : 0;
            
-            var countKinship = PosClientContext.IndustryVersion == IndustryVersion.VersionBeautyShop && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.VersionBeautyAndHairDresserInStoneAge ? 1 : 0;
+            var countKinship = PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Portuguese ? 1 : 0;
 
             // Consumption statistics cover the 30 days ending now. For example, if now is 10:00 on
             // the 31st, the window starts at 10:00 on the 1st.
