@@ -2109,6 +2109,23 @@ namespace PeltaLin.Domain.Objects
         FaceCameraName = 33505,
         ENABLE_KEYBOARD_FASTCUSTOMER = 33506,
         LOGIN_START_CARDREADER_LOOP_READ = 33507,
+        // Members the restaurant floor (ChineseFoodSpaceManageViewModel) and its host print read.
+        /// <summary>
+        /// 主分机：分机操作后由主屏打印账单（"0"：结账时打印账单）
+        /// </summary>
+        Restaurant_System_Remote_Prepay_Print = 37501,
+        /// <summary>
+        /// 主分机：分机操作后由主屏厨打
+        /// </summary>
+        Restaurant_System_Remote_Kitchen_Print = 37502,
+        /// <summary>
+        /// 餐位图背景模式（Light/Dark）
+        /// </summary>
+        TableMainBackgroundMode = 37503,
+        /// <summary>
+        /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
+        /// </summary>
+        UseOOTPrintLib = 37504,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,

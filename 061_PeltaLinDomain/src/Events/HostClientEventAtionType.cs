@@ -22,6 +22,13 @@ namespace PeltaLin.Domain.Events {
         // Member the shoppingcart module (052) names (the coupon scan of a restaurant cart).
         ScanCoupon,
 
+        // Members the restaurant floor (ChineseFoodSpaceManageViewModel) handles.
+        SavePaymentStatusForWestFood,
+        ClearAbnormalPendingOrder,
+        HandleAbnormalCouponConsume,
+        FuTai,
+        DoKDS,
+        AddOrderReplenishment,
         // Member the customer module (054) names (a member's history ticket printed through the host).
         PrintOrder,
     }

@@ -410,6 +410,8 @@ namespace PeltaLin.Domain.Objects
         CloseAccount = 3800000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
         QueryStockInBrotherStore = 3800000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询商品库存权限")]
+        QueryProductStock = 3800000000000000003,
 
         // Permissions the customer module (054) checks (the member selector's static member code).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]

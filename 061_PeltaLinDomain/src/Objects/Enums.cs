@@ -176,6 +176,17 @@ namespace PeltaLin.Domain.Objects
         CyBang = 37001,
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         Yding = 34500,
+        // Version the PosTouch gift platter selector names (its background).
+        RestaurantPet = 122,
+        // Version the PosTouch gift platter's new-category node names (its big category).
+        SuitingRetailApp = 123,
+
+        // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
+        HOME = 34501,
+        FLOWER = 34502,
+        SPORT = 34503,
+        DRINK = 34504,
+        OTHER = 34505,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
