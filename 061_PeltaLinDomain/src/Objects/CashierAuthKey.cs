@@ -410,6 +410,8 @@ namespace PeltaLin.Domain.Objects
         CloseAccount = 3800000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询兄弟门店库存权限")]
         QueryStockInBrotherStore = 3800000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查询商品库存权限")]
+        QueryProductStock = 3800000000000000003,
 
         // Permissions the customer module (054) checks (the member selector's static member code).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]
@@ -430,5 +432,12 @@ namespace PeltaLin.Domain.Objects
         EstimateProductStockLog = 3650000000000000006,
         [EnumDescription("会员权益卡使用记录权限")]
         CustomerPrivilegeCardUsageLog = 3650000000000000007,
+        // (the member's privilege cards)
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡激活权限")]
+        Privilege_CardActivation = 3350000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡延期权限")]
+        Privilege_CardExtension = 3350000000000000003,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡退卡权限")]
+        Privilege_CardRefund = 3350000000000000004,
     }
 }
