@@ -2092,10 +2092,16 @@ namespace PeltaLin.Domain.Objects
         /// 网络订单桌面弹窗 (message notice settings)
         /// </summary>
         IsEnableWebOrderDesktopNotice = 36003,
+        /// <summary>
+        /// 网单平台设置 (the platforms ticked in the platform settings window, as JSON)
+        /// </summary>
+        WebOrderPlatformSetting = 36004,
 
         // Members the PosTouch product screens name (the goods-received submit page).
         SystemControl_OrderRecordSupplier = 38001,
         System_OrderReceiptAutoPrintIsOpen = 38002,
+
+
         // Members the PosTouch pages and their sync/print code name (wt-ptcore2).
         PosLabelSetIndex = 34500,
         LabelPrinterTemplateSize = 34501,
