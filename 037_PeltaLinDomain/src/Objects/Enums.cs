@@ -2112,6 +2112,12 @@ namespace PeltaLin.Domain.Objects
         EnableWinningRateConfigOnlyOnHostLocal = 34506,
         EnableIdentificationOnlyOnHostLocal = 34507,
         DisablePickTableEngine = 34508,
+
+        // Members the PosTouch ticket, print and settings screens name (wt-ptticket).
+        /// <summary>
+        /// 显示摄像头悬浮按钮 (0 off, 1 on)
+        /// </summary>
+        EnableStorePunchhole = 39001,
     }
 
     /// <summary> 餐桌状态枚举

@@ -11,6 +11,8 @@ namespace PosTouch.Views
         DailyCashiserSummaries_Content,
         DailyCashiserSummaries_Header,
         DiningAreaManageView_Header,
+        HandOverReport_Content,
+        HandOverReport_Header,
         LeisureMainPage_ContentRight,
         LeisureMainPage_Header,
         LeisureMainPage_Right,

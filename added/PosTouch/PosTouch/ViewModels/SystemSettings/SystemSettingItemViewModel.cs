@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels.SystemSettings
     /// the command a button row runs (ClickCommand). Used by SettingItemViewDataTemplateSelector,
     /// SettingTemplateSelector, SettingItemButtonView, SettingItemTextView and AppointmentSettingDisplayItem.
     /// </summary>
-    public class SystemSettingItemViewModel : BaseWinFormViewModel<SystemSettingItemViewModel>
+    public partial class SystemSettingItemViewModel : BaseWinFormViewModel<SystemSettingItemViewModel>
     {
         private string title;
         private string settingText;
