@@ -5,6 +5,7 @@ using System.Windows;
 using PeltaLin.UIKit.Controls;
 using System.Windows.Input;
 using PeltaLin.UIKit;
+using PeltaLin.HostService.ViewModels.Setting;
 
 namespace PosTouch.Views.ChildViews.SytemSettings.KitchenPrintSettings
 {
