@@ -417,7 +417,6 @@ namespace PeltaLin.Domain.Objects
         [PeltaLin.Infrastructure.Attributes.EnumDescription("扫静态会员码权限")]
         DISABLED_SCAN_STATIC_CODE = 3350000000000000001,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查询商品库存权限")]
-        QueryProductStock = 3800000000000000003,
         [EnumDescription("智能订配补权限")]
         IntelligentOrderingAllocationReplenishment = 3650000000000000001,
         [EnumDescription("实时营业汇总权限")]

@@ -63,7 +63,7 @@ namespace PeltaLin.Tests.HostService
                 connection.ExecuteNonQuery("INSERT INTO owner (account, isMaster, type, UserId) VALUES ('store', 1, 0, '1')");
                 // the store's kitchen printer 31: a network printer on this machine; dish 901 prints on it
                 connection.ExecuteNonQuery("CREATE TABLE userPrinter (uid INTEGER, name TEXT, printType INTEGER, restaurantArea TEXT, orderPrintTypeRule TEXT, printSize INTEGER, printSort INTEGER, address TEXT, deviceType INTEGER, reserveAddress TEXT, PrintMode INTEGER, DrivePrintName TEXT, CloudPrint TEXT, portTypeRule TEXT, isPrintDifTasteInSameProduct INTEGER, IsKitchenPrintUseTicketPrintDevice INTEGER, IsCheckPrinterState TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.LocalNetWork + ")");
+                connection.ExecuteNonQuery("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.NetworkPrint + ")");
                 connection.ExecuteNonQuery("CREATE TABLE cate (productUid INTEGER, printerUids TEXT, sellState INTEGER, isWeighing INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO cate (productUid, printerUids, sellState) VALUES (901, '31', 1)");
                 // the store's options: 80 mm kitchen tickets, and its 80 mm kitchen ticket template (one line per dish)
@@ -96,6 +96,7 @@ namespace PeltaLin.Tests.HostService
         {
             HostServer.GetInstance().Dispose();
             PosClientContext.IsChineseFood = chineseFoodBefore;
+            global::PosTouch.ProductPrinterManager.ClearUserPrinterCache(true);
             ConnBuilder.Instance = new ConnBuilder();
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
