@@ -12,6 +12,16 @@ namespace PeltaLin.Domain.Events
         /// 当前激活的消息组件，最迟激活的
         /// </summary>
         public string ActivatedMessageComponentId { get; set; }
+
+        /// <summary>
+        /// What the message centre is asked to do (open itself, or a settings window).
+        /// </summary>
+        public MessageCenterModuleEventAction EventAction { get; set; }
+
+        /// <summary>
+        /// The print history status to open on (e.g. the failed jobs), or null for its default.
+        /// </summary>
+        public PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintState? ActivatedPrintHistoryStatus { get; set; }
     }
 
     /// <summary>

@@ -37,6 +37,12 @@ namespace PeltaLin.Domain.Objects
         Retry = 12,
 
         /// <summary>
+        /// 关闭窗口
+        /// </summary>
+        [EnumDescription("关闭窗口")]
+        UI_GlobalHotKey_CloseWindow = 38500,
+
+        /// <summary>
         /// 1001 切换批发
         /// </summary>
         [EnumDescription("切换批发模式")]

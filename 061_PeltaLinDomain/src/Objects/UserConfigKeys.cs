@@ -435,5 +435,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         离线连锁库存查询权限 = 38002,
         SmartProcurementSystemUrl = 36500,
+        /// <summary>
+        /// 移动点单商城 ("0": the mall mini-program is off; unset: off for a chain store)
+        /// </summary>
+        EnableMobileOrderMallName = 38500,
     }
 }

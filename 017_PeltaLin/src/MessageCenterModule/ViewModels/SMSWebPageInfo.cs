@@ -7,7 +7,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
     /// </summary>
     class SMSWebPageInfo : WebPageInfo
     {
-        public SMSWebPageInfo(string requestURL, double browserWidth, double browserHeight):base(requestURL, new BrowserWindowSettings() { ContentWidth=browserWidth, ContentHeight=browserHeight })
+        public SMSWebPageInfo(string requestURL, double browserWidth, double browserHeight):base(requestURL, new UIKit.Controls.BrowserWindowSettings() { ContentWidth=browserWidth, ContentHeight=browserHeight })
         {
 
         }

@@ -112,7 +112,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         /// </summary>
         protected virtual WebPageInfo CreateWebPageInfo(ServiceReminderMessage serviceReminderMessage)
         {
-            BrowserWindowSettings browserWindowSettings = new BrowserWindowSettings()
+            UIKit.Controls.BrowserWindowSettings browserWindowSettings = new UIKit.Controls.BrowserWindowSettings()
             {
                 ContentWidth = serviceReminderMessage.windowWidth,
                 ContentHeight = serviceReminderMessage.windowLength

@@ -23,7 +23,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
     {
         #region 成员变量
         private ObservableCollection<ServiceReminderItemViewModel> _serviceReminderItems = new ObservableCollection<ServiceReminderItemViewModel>();
-        IServiceReminderService _serviceReminderService = ObjectsContainer.GetObject<IServiceReminderService>(useProxy: false);
+        IServiceReminderService _serviceReminderService = ObjectsContainer.GetObject<IServiceReminderService>();
         #endregion
 
         #region 属性
@@ -123,17 +123,17 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             }
             else if (serviceReminderMessageName.Contains("小程序".Localize("PeltaLin.MessageCenterModule")))
             {
-                IBelongerInfoServices belongerInfoServices = ObjectsContainer.GetObject<IBelongerInfoServices>(useProxy: false);
+                IBelongerInfoServices belongerInfoServices = ObjectsContainer.GetObject<IBelongerInfoServices>();
                 BelongerInfo belongerInfo = belongerInfoServices.GetBelongerInfo();
                 // Mini-program reminders are hidden for agent users.
                 if (belongerInfo != null && belongerInfo.isAgentUser)
                 {
                     return null;
                 }
-                IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(useProxy: false);
+                IUserConfigRepository userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
                 string enableMobileOrderMallName = userConfigRepository.GetValue(UserConfigKeys.EnableMobileOrderMallName);
-                IOwnerRepository ownerRepository = ObjectsContainer.GetObject<IOwnerRepository>(useProxy: false);
-                Owner owner = ownerRepository.Get(usesCacheIfItExists: false);
+                IOwnerRepository ownerRepository = ObjectsContainer.GetObject<IOwnerRepository>();
+                Owner owner = ownerRepository.Get(refrshCache: true);
                 // Hidden when the mall setting is "0", or when it is unset or empty and the owner
                 // is a chain store; any other value shows the item. For example, unset with a
                 // single store shows it.

@@ -49,12 +49,12 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             var stateType = typeof (MessageState);
             StateOptions = new[]
                 {
-                    MessageState.None,
-                    MessageState.New,
-                    MessageState.Processing,
-                    MessageState.Snoozed,
-                    MessageState.Expired,
-                    MessageState.Done,
+                    MessageState.All,
+                    MessageState.Todo,
+                    MessageState.Pending,
+                    MessageState.Scheduled,
+                    MessageState.Notified,
+                    MessageState.Processed,
                     MessageState.Ignored
                 }
                 .ToDictionary(o => o,
@@ -63,7 +63,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
 
             // The list starts filtered to new notices; a null filter would mean no state filter at
             // all.
-            StateFilter = MessageState.New;
+            StateFilter = MessageState.Todo;
 
             // Ignores only the rows on the current page, skipping those already done or ignored,
             // then reloads the page.
@@ -76,7 +76,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                 var items = Items.ToList(); // MsgFrameworkMessageItemViewModel 列表
                 foreach (var it in items)
                 {
-                    if (it.State == MessageState.Done || it.State == MessageState.Ignored)
+                    if (it.State == MessageState.Processed || it.State == MessageState.Ignored)
                         continue;
 
                     svc.Ignore(it.Id);
@@ -200,7 +200,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             var repo = new SQLiteMessageRepository();
 
             int count;
-            repo.GetByFiltersPaged(null, null, _messageNoticeType.ToString(), null, MessageState.New, pageNum: 1, pageSize: 1, total: out count);
+            repo.GetByFiltersPaged(null, null, _messageNoticeType.ToString(), null, MessageState.Todo, pageNum: 1, pageSize: 1, totalCount: out count);
 
             MessageCount = count;
             IsVisible = MessageCount > 0;
@@ -224,14 +224,14 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             var size = PageSize <= 0 ? 20 : PageSize;
             // StateFilter 为 null -> 无状态筛选；否则按所选状态；None(0) 表示无状态
             var ret = repo.GetByFiltersPaged(
-                           fromUtc: beginTimeDt,
-                           toUtc: endTimeDt,
-                           messageType: type,
-                           businessKey: null,
+                           begin: beginTimeDt,
+                           end: endTimeDt,
+                           type: type,
+                           subType: null,
                            state: StateFilter,
                            pageNum: page,
                            pageSize: size,
-                           total: out total) ?? new List<MessageItem>();
+                           totalCount: out total) ?? new List<MessageItem>();
 
             // The collection is bound to the view, so it is rebuilt on the UI thread; rows are
             // shown newest first within the page.

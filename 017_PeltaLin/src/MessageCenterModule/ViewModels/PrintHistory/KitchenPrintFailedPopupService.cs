@@ -106,7 +106,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
                 {
                     OwnerHandle = MenuRegisterManager.GetOwnerHandle(),
                     ActivatedMessageComponentId = "PeltaLin.MessageCenterModule.PrintHistory",
-                    ActivatedPrintHistoryStatus = PrintState.Failed
+                    ActivatedPrintHistoryStatus = PrintState.Fail
                 };
                 @event.RaiseEvent(eventArgument);
             });

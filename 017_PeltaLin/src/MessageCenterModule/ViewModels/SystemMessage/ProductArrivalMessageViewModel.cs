@@ -20,7 +20,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
     public class ProductArrivalMessageViewModel : SystemMessageViewModel
     {
         public ProductArrivalMessageViewModel()
-             : base(MessageNoticeType.ProductArrival)
+             : base(MessageNoticeType.ProductTransfer)
         {
             Name = "货流通知".Localize();
             Id = "PeltaLin.MessageCenterModule.ProductArrivalMessage";
@@ -53,7 +53,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
         {
             var repo = new SQLiteMessageRepository();
             int total;
-            repo.GetByFiltersPaged(null, null, MessageNoticeType.ProductArrival.ToString(), null, MessageState.New,
+            repo.GetByFiltersPaged(null, null, MessageNoticeType.ProductTransfer.ToString(), null, MessageState.Todo,
                 1, 1, out total);
             return total;
         }
@@ -92,7 +92,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
         /// </summary>
         protected override void OnMessageStateChanged()
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.RetailStore)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Retail)
             {
                 RefreshMessageCount();
                 LoadMessageDataAsync();

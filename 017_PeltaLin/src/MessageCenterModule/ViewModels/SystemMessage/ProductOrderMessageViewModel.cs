@@ -12,7 +12,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.SystemMessage
     public class ProductOrderMessageViewModel : SystemMessageViewModel
     {
         public ProductOrderMessageViewModel()
-            : base( MessageNoticeType.ProductOrder)
+            : base( MessageNoticeType.WebOrder)
         {
             // Id is the component key that tells this notice list apart from the others.
             Name = "网络订单".Localize();

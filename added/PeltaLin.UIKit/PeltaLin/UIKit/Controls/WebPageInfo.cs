@@ -49,5 +49,15 @@ namespace PeltaLin.UIKit.Controls
             RequestReceived?.Invoke(args);
             return args.Handled;
         }
+
+        /// <summary>
+        /// A query of the page (the browser's message router): hands it to the RequestReceived
+        /// subscribers, who answer through the callback; a page type that answers some functions
+        /// itself overrides it. Returns whether the query was taken.
+        /// </summary>
+        public virtual bool OnProcessMessageReceived(Xilium.CefGlue.CefBrowser browser, Xilium.CefGlue.CefFrame frame, long queryId, string functionName, string[] args, bool persistent, Xilium.CefGlue.Wrapper.CefMessageRouterBrowserSide.Callback callback)
+        {
+            return RaiseRequestReceived(new WebRequestReceivedArgs(functionName, args, callback == null ? null : new Action<string>(callback.Success)));
+        }
     }
 }

@@ -78,9 +78,27 @@ namespace PeltaLin.UIKit.Controls
             public string Request(string functionName, string argumentsJson)
             {
                 string[] arguments = string.IsNullOrEmpty(argumentsJson) ? new string[0] : Newtonsoft.Json.JsonConvert.DeserializeObject<string[]>(argumentsJson);
-                var args = new WebRequestReceivedArgs(functionName, arguments, null);
-                webPageInfo.RaiseRequestReceived(args);
-                return args.Result;
+                var callback = new ResultCallback();
+                webPageInfo.OnProcessMessageReceived(null, null, 0, functionName, arguments, false, callback);
+                return callback.Result;
+            }
+
+            /// <summary>
+            /// Keeps the answer the page info gives, to return it to the page.
+            /// </summary>
+            private class ResultCallback : Xilium.CefGlue.Wrapper.CefMessageRouterBrowserSide.Callback
+            {
+                public string Result { get; private set; }
+
+                public override void Success(string response)
+                {
+                    Result = response;
+                }
+
+                public override void Failure(int errorCode, string errorMessage)
+                {
+                    Result = null;
+                }
             }
         }
 
