@@ -56,10 +56,10 @@ namespace PeltaLin.MessageCenterModule
 
             // Runs on a background thread and only for the Starting state. Events in other states
             // are skipped by the predicate.
-            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.BackgroundThread, predicate: eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
+            new ApplicationEvent().AddEventHandler(InitModuleConfig, ThreadOption.BackgroundThread, filter: eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
 
             // 主窗口加载完成后执行业务通知
-            new ApplicationEvent().AddEventHandler(OnMainWindowLoaded, ThreadOption.BackgroundThread, predicate: eventItem => eventItem.ApplicationState == ApplicationState.MainWindowLoaded);
+            new ApplicationEvent().AddEventHandler(OnMainWindowLoaded, ThreadOption.BackgroundThread, filter: eventItem => eventItem.ApplicationState == ApplicationState.MainWindowLoaded);
 
             return true;
         }
