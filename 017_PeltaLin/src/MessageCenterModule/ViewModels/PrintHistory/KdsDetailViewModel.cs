@@ -129,7 +129,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
                         else
                         {
                             IPrintService printService = PrintServiceFactory.Create();
-                            KdsTask task = new AdvKdsTask(history);
+                            KdsTask task = new KdsTask(history);
                             // The retry is queued to port 9100; success is reported once it is
                             // queued, not once it is sent.
                             printService.AddKdsTask(task, 9100);
@@ -164,7 +164,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
                         {
                             // The status is set on the shared history object before the save, so
                             // it stays changed in memory even when the save fails.
-                            history.Status = KdsSendState.DisRegarding;
+                            history.Status = KdsSendState.Ignore;
 
                             var repository = ObjectsContainer.GetObject<IKdsHistoryRepository>();
                             if(repository.SaveHistory(history))
