@@ -1,0 +1,108 @@
+using System;
+using System.Collections;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PeltaLin.Core;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
+using PeltaLin.Domain.Objects;
+using Xunit;
+
+namespace PeltaLin.Tests.HostService
+{
+    using DBConnectionFactory = global::PeltaLin.Domain.Objects.DBConnectionFactory;
+    using Databases = global::PeltaLin.Domain.Objects.Databases;
+
+    /// <summary>
+    /// The host service's start maps its container (ObjectsContainerConfig.Maps, as App.OnStartup
+    /// calls it) over a till posDB: every mapping runs (Maps logs and skips the rest on a throw),
+    /// and the host reads a product's supplier, which the till's own ObjectInitializer does not map.
+    /// </summary>
+    [Collection("Domain database")]
+    public class HostObjectsContainerConfigTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "host-maps-" + Guid.NewGuid().ToString("N"));
+        private readonly IDictionary objectsBefore;
+        private readonly IDictionary keysBefore;
+
+        public HostObjectsContainerConfigTests()
+        {
+            // the start replaces the logger, the client context and many mappings: kept and put back
+            objectsBefore = Copy("objects");
+            keysBefore = Copy("key2keys");
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+                connection.ExecuteNonQuery("INSERT INTO product (uid, name, supplierUid) VALUES (901, 'Rice', 71), (902, 'Salt', 72)");
+                connection.ExecuteNonQuery("CREATE TABLE supplier (uid INTEGER, name TEXT, number TEXT, enable INTEGER)");
+                connection.ExecuteNonQuery("INSERT INTO supplier VALUES (71, 'Farm', 'S1', 1), (72, 'Old mill', 'S2', 0)");
+            }
+        }
+
+        public void Dispose()
+        {
+            Restore("objects", objectsBefore);
+            Restore("key2keys", keysBefore);
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+            try
+            {
+                Directory.Delete(dir, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void The_hosts_start_maps_every_repository_and_service_and_reads_a_products_supplier()
+        {
+            new global::PeltaLin.HostService.ObjectsContainerConfig().Maps();
+
+            Assert.IsType<global::PeltaLin.HostService.HostClientContext>(InstanceFactory.Current.GetInstance<ClientContext>());
+            // the last service mapped: no mapping before it threw
+            Assert.NotNull(ObjectsContainer.GetObject<IUserConfigServices>());
+            // image downloads go through the download service mapped just before them
+            Assert.IsAssignableFrom<IDownloadServices>(ObjectsContainer.GetObject<IPeltaLinImageDownloadService>());
+            Assert.Equal("AIProductWithAcceleratorCard", ObjectsContainer.GetObject<IAIProductServices>("DirectMode").GetType().Name);
+
+            var suppliers = ObjectsContainer.GetObject<ISupplierRepository>();
+            Assert.Equal("Farm", suppliers.GetSupplierListByProductUid(901).Single().name);
+            // a disabled supplier is not offered for the product
+            Assert.Empty(suppliers.GetSupplierListByProductUid(902));
+        }
+
+        private static FieldInfo Field(string name)
+        {
+            return typeof(InstanceFactory).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        private static IDictionary Copy(string name)
+        {
+            var source = (IDictionary)Field(name).GetValue(InstanceFactory.Current);
+            var copy = (IDictionary)Activator.CreateInstance(source.GetType());
+            foreach (DictionaryEntry entry in source)
+            {
+                copy.Add(entry.Key, entry.Value);
+            }
+            return copy;
+        }
+
+        private static void Restore(string name, IDictionary saved)
+        {
+            var target = (IDictionary)Field(name).GetValue(InstanceFactory.Current);
+            target.Clear();
+            foreach (DictionaryEntry entry in saved)
+            {
+                target.Add(entry.Key, entry.Value);
+            }
+        }
+    }
+}
