@@ -26,8 +26,8 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 			SystemPrice = package.SellPrice ?? global::System.Decimal.Zero;
 			SalePrice = package.SellPrice ?? global::System.Decimal.Zero;
 			Quantity = package.Qty ?? global::System.Decimal.One;
-			Subtotal = package.Price ?? global::System.Decimal.Zero;
-			OriginalSubtotal = package.Price ?? global::System.Decimal.Zero;
+			Subtotal = package.Price;
+			OriginalSubtotal = package.Price;
 			this.Remark = string.Empty;
 			var list = new List<ShoppingcartItemViewModel>();
 			foreach (V_TicketItem groupItem in groupItems)
