@@ -313,7 +313,7 @@ namespace PeltaLin.CustomerModule.CustomerAdd
             pet.cashierUid = Cashier.Current.UId;
             pet.weightUnit =LocalizeExtensions.Localize("斤", "PeltaLin.CustomerModule");
             IPetFosterageService service = PeltaLin.Core.InstanceFactory.Current.GetInstance<IPetFosterageService>();
-            return service.AddPet(pet, ref msg);
+            return service.AddPet(pet, out msg);
         }
 
         public IViewCommand SelectDateCommand { get; }

@@ -1,4 +1,5 @@
 using System;
+using PeltaLin.Infrastructure.Data;
 
 namespace PeltaLin.Domain.Objects
 {
@@ -8,6 +9,24 @@ namespace PeltaLin.Domain.Objects
     [Serializable]
     public class CustomerPet
     {
+        public CustomerPet()
+        {
+        }
+
+        /// <summary>
+        /// A pet being added (isNew): a fresh uid, enabled, created and updated now.
+        /// </summary>
+        public CustomerPet(bool isNew)
+        {
+            if (isNew)
+            {
+                uid = UIdGenerator.CreateNew();
+                enable = 1;
+                createDateTime = DateTime.Now;
+                updateDateTime = createDateTime;
+            }
+        }
+
         public long uid { get; set; }
 
         public long cashierUid { get; set; }
@@ -25,6 +44,11 @@ namespace PeltaLin.Domain.Objects
         public DateTime? petBirthDay { get; set; }
 
         public string remark { get; set; }
+
+        /// <summary>The pet's weight, in weightUnit.</summary>
+        public decimal weight { get; set; }
+
+        public string weightUnit { get; set; }
 
         public int enable { get; set; }
 
