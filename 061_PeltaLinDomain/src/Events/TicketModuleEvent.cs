@@ -21,7 +21,7 @@ namespace PeltaLin.Domain.Events
         }
     }
 
-    public class TicketModuleArgs : BaseWindowOwner
+    public partial class TicketModuleArgs : BaseWindowOwner
     {
         public TicketModuleArgs()
         { }

@@ -21,6 +21,7 @@ namespace PeltaLin.Domain.Events {
         Default,
         SelectTicket,
         ReturnAndReplaceProduct,
+        SearchTicket,
     }
     /// <summary>
     /// The single member is 0, which is also the default value.

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// 会员优惠券领取记录展示模型
     /// </summary>
     [Serializable]
-    public class CustomerPromotionCouponCodeVO: CouponCode
+    public partial class CustomerPromotionCouponCodeVO: CouponCode
     {
         /// <summary>
         /// 优惠券名称

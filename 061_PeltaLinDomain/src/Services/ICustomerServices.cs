@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// 会员服务
     /// </summary>
-    public interface ICustomerServices : IBaseServices
+    public partial interface ICustomerServices : IBaseServices
     {
         /// <summary>
         /// 新增/编辑人脸

@@ -229,5 +229,18 @@ namespace PeltaLin.Domain.Services.Implementations
         public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
         public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
+
+        /// <summary>
+        /// 分页查询会员用券记录：服务端的用券记录分页接口在各部分中都没有（RemoteServicePaths 无此路径），
+        /// 故不发请求，返回 null，msg 说明查询不可用。
+        /// </summary>
+        public IEnumerable<CustomerPromotionCouponCodeVO> QueryCustomerCouponCodePage(QueryCustomerCouponCodePageRequestModel requestModel, out int total, out int totalUseCount, out string msg)
+        {
+            total = 0;
+            totalUseCount = 0;
+            msg = "会员用券记录查询服务不可用";
+            LoggerFactory.GetLogger().ErrorAsync("QueryCustomerCouponCodePage:" + msg);
+            return null;
+        }
     }
 }
