@@ -2149,6 +2149,15 @@ namespace PeltaLin.Domain.Objects
         /// 显示摄像头悬浮按钮 (0 off, 1 on)
         /// </summary>
         EnableStorePunchhole = 39001,
+        // Settings the member recharge screens (054) keep (wt-members2).
+        /// <summary>
+        /// 会员充值是否打印小票 ("1"/"0")
+        /// </summary>
+        MemberRecharge = 33020,
+        /// <summary>
+        /// 会员充值小票的打印方式 (默认 "1")
+        /// </summary>
+        PRINT_CHARGE_TYPE = 33021,
     }
 
     /// <summary> 餐桌状态枚举

@@ -438,5 +438,8 @@ namespace PeltaLin.Domain.Objects
         Privilege_CardExtension = 3350000000000000003,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡退卡权限")]
         Privilege_CardRefund = 3350000000000000004,
+        // Right the member details (054) check (wt-members2).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("会员操作权限")]
+        OperateCustomer = 33020,
     }
 }

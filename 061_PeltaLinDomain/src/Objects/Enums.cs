@@ -191,6 +191,14 @@ namespace PeltaLin.Domain.Objects
         GuoKa = 201,
         Supper = 202,
         Canteen = 203,
+
+        // Versions the member details and recharge screens (054) name (wt-members2).
+        Mei = 205,
+        Medical = 206,
+        SelfOrder = 207,
+        FastMode = 208,
+        QSR = 209,
+        Everlasting = 210,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

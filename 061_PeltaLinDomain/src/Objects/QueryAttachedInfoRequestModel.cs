@@ -10,7 +10,7 @@ namespace PeltaLin.Domain.Objects
     /// it) or 0 (skip it), not as a bool.
     /// </summary>
     [Serializable]
-    public class QueryAttachedInfoRequestModel: BaseApiModel
+    public partial class QueryAttachedInfoRequestModel: BaseApiModel
     {
         public QueryAttachedInfoRequestModel()
         {

@@ -12,7 +12,7 @@ namespace PeltaLin.Domain.Objects
     /// list, while the hash covers only the uid.
     /// </summary>
     [Serializable]
-    public class SaleGuider : IEquatable<SaleGuider>, ICheckoutKey
+    public partial class SaleGuider : IEquatable<SaleGuider>, ICheckoutKey
     {
         [JsonProperty("guiderUid")]
         public long GuiderUid { get; set; }

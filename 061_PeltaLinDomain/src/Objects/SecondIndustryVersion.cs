@@ -178,5 +178,8 @@ namespace PeltaLin.Domain.Objects
         AUTO_PARTS = 31002,
         Bakery = 36010,
         PorkStall = 37001,
+
+        // Version the member details (054) names (wt-members2).
+        BabyTopSilver = 33001,
     }
 }

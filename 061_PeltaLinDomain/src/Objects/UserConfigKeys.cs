@@ -435,5 +435,16 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         离线连锁库存查询权限 = 38002,
         SmartProcurementSystemUrl = 36500,
+        // Keys the member details and recharge screens (054) read (wt-members2).
+        /// <summary>"0": the back office does not let the till edit member details</summary>
+        IsAllowUserEditCustomerInfo = 33020,
+        /// <summary>"1": a member's balance may be refunded by the system refund policy</summary>
+        EnableSysRefundBalancePolicy = 33021,
+        /// <summary>"1": the food app versions take member recharges (deposits)</summary>
+        AllowRechargeForFoodAppVersion = 33022,
+        /// <summary>"1": guiders' commissions follow the new commission scheme</summary>
+        EnableNewCommissionScheme = 33023,
+        /// <summary>"1": one guider only is chosen for a recharge</summary>
+        SelectSingleGuide = 33024,
     }
 }

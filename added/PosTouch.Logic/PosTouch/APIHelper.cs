@@ -36,5 +36,14 @@ namespace PosTouch
         {
             return GetApiUrl("peltalin-api2/pos/v1/invoice");
         }
+
+        /// <summary>
+        /// The electronic invoice service a member recharge receipt's invoice QR code points at: no part names a
+        /// separate recharge path, so the same invoice service; the code adds the account and the recharge uid.
+        /// </summary>
+        internal static string GetRechargeInvoiceApiUrl()
+        {
+            return GetInvoiceApiUrl();
+        }
     }
 }

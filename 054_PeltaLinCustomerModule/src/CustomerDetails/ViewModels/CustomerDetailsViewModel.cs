@@ -102,7 +102,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             this.CustomerCategoryViewModel.Init(customer.CustomerCategory, customer.Discount);
             // Only the Beauty industry sets IsShowPrepaidCard and checks the birthday. Nothing
             // here resets the flag, so once it is true it stays true for this instance.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Beauty)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 IsShowPrepaidCard = true;
                 CheckMemberBirthday(customer);
@@ -162,10 +162,10 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             msg = string.Empty;
             // Flags are sent as 1 or 0. Kinship needs both the Baby industry and the BabyTopSilver
             // second version.
-            int iNeedCustomerBaby = PosClientContext.IndustryVersion == IndustryVersion.Baby ? 1 : 0;
+            int iNeedCustomerBaby = PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby ? 1 : 0;
             int iNeedCustomerPet = PosClientContext.IndustryVersion == IndustryVersion.Pet ? 1 : 0;
-            int iNeedCustomerKinship = PosClientContext.IndustryVersion == IndustryVersion.Baby && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.BabyTopSilver ? 1 : 0;
-            int iNeedFllowupGuiders = PosClientContext.IndustryVersion == IndustryVersion.Baby || PosClientContext.IndustryVersion == IndustryVersion.Mei || PosClientContext.IndustryVersion == IndustryVersion.Medical ? 1 : 0;
+            int iNeedCustomerKinship = PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.BabyTopSilver ? 1 : 0;
+            int iNeedFllowupGuiders = PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby || PosClientContext.IndustryVersion == IndustryVersion.Mei || PosClientContext.IndustryVersion == IndustryVersion.Medical ? 1 : 0;
             // The consumption-count window ends now and starts 30 days earlier at the same local
             // time of day.
             DateTime testTime = DateTime.Now;
@@ -230,7 +230,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             customerAttachedInfo.Append(customer.AttachedInfoResult);
             customer.AttachedInfoResult = customerAttachedInfo;
             customerService.RefreshAttachedInfo(customer);            
-            this.CustomerTagSelectorViewModel.InitCustomerTags(customerAttachedInfo.customerTags);
+            this.CustomerTagSelectorViewModel.InitSelectedItems(customerAttachedInfo.customerTags);
             this.CustomerPrepaidSelectorViewModel.Init(customerAttachedInfo.prepaidCards);
             // Shopping cards and coupons are read from the customer after RefreshAttachedInfo, not
             // from customerAttachedInfo. Keep these lines below that call so they see what it
@@ -263,7 +263,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             set
             {
                 // Changing read-only mode re-evaluates CanEditCustomer so bound controls update.
-                RaiseNotifyPropertyChanged(ref _isReadOnly, value, () => this.IsReadOnly);
+                RaiseNotifyPropertyChanged(ref _isReadOnly, value, nameof(IsReadOnly));
                 RefreshCanEditCustomer();
             }
         }
@@ -277,7 +277,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             get { return _canEditCustomer; }
             private set
             {
-                RaiseNotifyPropertyChanged(ref _canEditCustomer, value, () => this.CanEditCustomer);
+                RaiseNotifyPropertyChanged(ref _canEditCustomer, value, nameof(CanEditCustomer));
             }
         }
 
@@ -336,7 +336,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string CardNo
         {
             get { return _cardNo; }
-            set { RaiseNotifyPropertyChanged(ref _cardNo, value, () => this.CardNo); }
+            set { RaiseNotifyPropertyChanged(ref _cardNo, value, nameof(CardNo)); }
         }
 
         private string _customerName;
@@ -346,7 +346,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string CustomerName
         {
             get { return _customerName; }
-            set { RaiseNotifyPropertyChanged(ref _customerName, value, () => this.CustomerName); }
+            set { RaiseNotifyPropertyChanged(ref _customerName, value, nameof(CustomerName)); }
         }
 
         private string _customerTel;
@@ -356,7 +356,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string CustomerTel
         {
             get { return _customerTel; }
-            set { RaiseNotifyPropertyChanged(ref _customerTel, value, () => this.CustomerTel); }
+            set { RaiseNotifyPropertyChanged(ref _customerTel, value, nameof(CustomerTel)); }
         }
 
         private string _address;
@@ -366,7 +366,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string Address
         {
             get { return _address; }
-            set { RaiseNotifyPropertyChanged(ref _address, value, () => this.Address); }
+            set { RaiseNotifyPropertyChanged(ref _address, value, nameof(Address)); }
         }
 
         private string _remark;
@@ -376,7 +376,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string Remark
         {
             get { return _remark; }
-            set { RaiseNotifyPropertyChanged(ref _remark, value, () => this.Remark); }
+            set { RaiseNotifyPropertyChanged(ref _remark, value, nameof(Remark)); }
         }
 
         private Nullable<int> _sex;
@@ -386,7 +386,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public Nullable<int> Sex
         {
             get { return _sex; }
-            set { RaiseNotifyPropertyChanged(ref _sex, value, () => this.Sex); }
+            set { RaiseNotifyPropertyChanged(ref _sex, value, nameof(Sex)); }
         }
 
         private decimal _customerBalance;
@@ -399,8 +399,8 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             set
             {
                 // IsRepayment is derived from balance and credit, so both setters raise it.
-                RaiseNotifyPropertyChanged(ref _customerBalance, value, () => this.CustomerBalance);
-                RaiseNotifyPropertyChanged(() => this.IsRepayment);
+                RaiseNotifyPropertyChanged(ref _customerBalance, value, nameof(CustomerBalance));
+                RaiseNotifyPropertyChanged(nameof(IsRepayment));
             }
         }
 
@@ -411,7 +411,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public decimal CustomerPoint
         {
             get { return _customerPoint; }
-            set { RaiseNotifyPropertyChanged(ref _customerPoint, value, () => this.CustomerPoint); }
+            set { RaiseNotifyPropertyChanged(ref _customerPoint, value, nameof(CustomerPoint)); }
         }
 
         private bool _enableCredit;
@@ -423,8 +423,8 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             get { return _enableCredit; }
             set
             {
-                RaiseNotifyPropertyChanged(ref _enableCredit, value, () => this.EnableCredit);
-                RaiseNotifyPropertyChanged(() => this.IsRepayment);
+                RaiseNotifyPropertyChanged(ref _enableCredit, value, nameof(EnableCredit));
+                RaiseNotifyPropertyChanged(nameof(IsRepayment));
             }
         }
 
@@ -458,7 +458,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string PhotoPath
         {
             get { return _photoPath; }
-            set { RaiseNotifyPropertyChanged(ref _photoPath, value, () => this.PhotoPath); }
+            set { RaiseNotifyPropertyChanged(ref _photoPath, value, nameof(PhotoPath)); }
         }
 
         private string _createUserCompany;
@@ -468,7 +468,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public string CreateUserCompany
         {
             get { return _createUserCompany; }
-            set { RaiseNotifyPropertyChanged(ref _createUserCompany, value, () => this.CreateUserCompany); }
+            set { RaiseNotifyPropertyChanged(ref _createUserCompany, value, nameof(CreateUserCompany)); }
         }
 
         private Nullable<DateTime> _customerBirthday;
@@ -478,7 +478,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public Nullable<DateTime> CustomerBirthday
         {
             get { return _customerBirthday; }
-            set { RaiseNotifyPropertyChanged(ref _customerBirthday, value, () => this.CustomerBirthday); }
+            set { RaiseNotifyPropertyChanged(ref _customerBirthday, value, nameof(CustomerBirthday)); }
         }
 
         private Nullable<DateTime> _expiryDate;
@@ -488,7 +488,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public Nullable<DateTime> ExpiryDate
         {
             get { return _expiryDate; }
-            set { RaiseNotifyPropertyChanged(ref _expiryDate, value, () => this.ExpiryDate); }
+            set { RaiseNotifyPropertyChanged(ref _expiryDate, value, nameof(ExpiryDate)); }
         }
 
         private Nullable<DateTime> _createdDate;
@@ -498,7 +498,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public Nullable<DateTime> CreatedDate
         {
             get { return _createdDate; }
-            set { RaiseNotifyPropertyChanged(ref _createdDate, value, () => this.CreatedDate); }
+            set { RaiseNotifyPropertyChanged(ref _createdDate, value, nameof(CreatedDate)); }
         }
 
         private bool _isPayMember;
@@ -508,7 +508,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public bool IsPayMember
         {
             get { return _isPayMember; }
-            set { RaiseNotifyPropertyChanged(ref _isPayMember, value, () => this.IsPayMember); }
+            set { RaiseNotifyPropertyChanged(ref _isPayMember, value, nameof(IsPayMember)); }
         }
 
         /// <summary>
@@ -542,7 +542,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         {
             get
             {
-                if (PosClientContext.IndustryVersion == IndustryVersion.Baby 
+                if (PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby 
                     || PosClientContext.IndustryVersion == IndustryVersion.SelfOrder 
                     || PosClientContext.IndustryVersion == IndustryVersion.FastMode
                     || userConfigRepository.EqualsValue(UserConfigKeys.AllowRechargeForFoodAppVersion, "1"))
@@ -563,7 +563,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             }
             set
             {
-                RaiseNotifyPropertyChanged(ref _isShowPrepaidCard, value, () => this.IsShowPrepaidCard);
+                RaiseNotifyPropertyChanged(ref _isShowPrepaidCard, value, nameof(IsShowPrepaidCard));
             }
         }
 
@@ -575,7 +575,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         public bool IsMemberBirthday
         {
             get { return _isMemberBirthday; }
-            set { RaiseNotifyPropertyChanged(ref _isMemberBirthday, value, () => this.IsMemberBirthday); }
+            set { RaiseNotifyPropertyChanged(ref _isMemberBirthday, value, nameof(IsMemberBirthday)); }
         }
 
         public string ShowCustomerMoney()
@@ -662,7 +662,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                         if (this.userConfigRepository.GetValue(UserConfigKeys.EnableNewCommissionScheme) == "1")
                         {
                             var m = ObjectsContainer.GetObject<IGuiderServices>(false).ConverGuiderToSaleGuider(guider);
-                            var scheme = new NewSchemeCommission { GuiderType = m.GuiderType, CommissionRuleSourceType = CommissionRuleSourceType.SaleRule };
+                            var scheme = new NewSchemeCommission { GuiderType = m.GuiderType, CommissionRuleSourceType = CommissionRuleSourceType.CUSTOMER_RECHARGE };
                             m.NewSchemeCommissions = new List<NewSchemeCommission> { scheme };
                             guiderUid = 0L;
                             saleGuiders = new List<SaleGuider>() { m };

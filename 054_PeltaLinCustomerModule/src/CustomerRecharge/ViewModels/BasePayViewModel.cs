@@ -451,7 +451,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
                     NewSchemeCommission commission = new NewSchemeCommission()
                     {
                         GuiderType = sg.GuiderType,
-                        CommissionRuleSourceType = CommissionRuleSourceType.ResetRechargeUserCommission
+                        CommissionRuleSourceType = CommissionRuleSourceType.CUSTOMER_RECHARGE
                     };
                     sg.NewSchemeCommissions = new List<NewSchemeCommission>() { commission };
 
@@ -488,7 +488,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
                 OrderUid = uid,
                 OrderSN = uid.ToString(),
                 OrderAmount = orderAmount
-            }, PaymentEntrance.Retail);
+            }, PaymentEntrance.Recharge);
         }
 
         /// <summary>
@@ -507,7 +507,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
                 {
                     return false;
                 }
-                PosClientContext.ApplicationState = ApplicationState.BeforeCheckout;
+                PosClientContext.ApplicationState = ApplicationState.Paying;
                 if (buyPrice < 0)
                 {
                     result = this.PaymentModuleProxy.StartRefund();
@@ -532,7 +532,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
             {
                 // Runs on every exit path, including the early return before BeforeCheckout was
                 // set, so the state always ends as Loged.
-                PosClientContext.ApplicationState = ApplicationState.Loged;
+                PosClientContext.ApplicationState = ApplicationState.AfterCashierLogin;
             }
         }
         public virtual void Confirm()
