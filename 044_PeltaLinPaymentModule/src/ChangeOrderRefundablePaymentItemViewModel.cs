@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Implementations;
 
 namespace PeltaLin.PaymentModule

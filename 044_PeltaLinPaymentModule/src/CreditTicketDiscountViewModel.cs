@@ -1,7 +1,6 @@
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
-using cn.dalrerio.peltalin.common.utils;
 using PeltaLin.Domain;
 using System.Windows.Input;
 

@@ -2,7 +2,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule
 {

@@ -215,7 +215,7 @@ namespace PeltaLin.PaymentModule
                 .SetDescription("查询中...".Localize())
                 .SetTask(() =>
                     ObjectsContainer.GetObject<IDepositServices>(false).QueryDepositList(
-                        new DepositQueryRequestModel { phone = customerPhone }, ref depositList, ref msg)
+                        new DepositQueryRequestModel { phone = customerPhone }, out depositList, out msg)
                 ).CreateWindow();
             // The query runs inside the modal loading window; only a true dialog result is taken
             // as success.

@@ -4,7 +4,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework;
-using PeltaLin.POSExternalDeviceServiceFramework.SignalRProxys.DTO.Param;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.UIKit;
 using System;

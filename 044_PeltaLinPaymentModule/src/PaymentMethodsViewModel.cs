@@ -414,19 +414,19 @@ namespace PeltaLin.PaymentModule
             {
                 switch (payment.PayMethodType)
                 {
-                    case PayMethodType.CustomerPoints:
+                    case PayMethodType.CustomerPointsPay:
                         paymentViewModel = new CustomerPointsPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.Loan:
+                    case PayMethodType.Deposit:
                         paymentViewModel = new DepositPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
                     case PayMethodType.Cash:
                         paymentViewModel = new CashPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.BankToMakeLoan:
+                    case PayMethodType.PassProduct:
                         paymentViewModel = new PassProductPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.BankCard:
+                    case PayMethodType.UnionPay:
                         if (IsLocalScanCodePayment(payment))
                         {
                             paymentViewModel = new LocalScanCodeRecordPaymentViewModel(_paymentPageViewModel, _context, payment);
@@ -437,10 +437,10 @@ namespace PeltaLin.PaymentModule
                         }
 
                         break;
-                    case PayMethodType.GiftCard:
+                    case PayMethodType.StoredValueCard:
                         paymentViewModel = new StoredValueCardPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.ApplePay:
+                    case PayMethodType.ThirdPay:
                         // Specific payment codes are checked before third-pay mode and interface
                         // checks, so their order decides which view model is used.
                         if (payment.GetPaymentCode() == (int)CommonPaymentCodes.ObbeVanMaiDan)
@@ -459,7 +459,7 @@ namespace PeltaLin.PaymentModule
                         {
                             paymentViewModel = new ChargeBalancePaymentViewModel(_paymentPageViewModel, _context, payment);
                         }
-                        else if (payment.PaymentConfig.ThirdPayMode == ThirdPayMode.PosMobilePayment)
+                        else if (payment.PaymentConfig.ThirdPayMode == ThirdPayMode.ImmediatePay)
                         {
                             paymentViewModel = new ThirdPayImmediatePayViewModel(_paymentPageViewModel, _context, payment);
                         }
@@ -481,7 +481,8 @@ namespace PeltaLin.PaymentModule
 
                         switch (package.PackageType)
                         {
-                            case PaymentPackageType.ThirdPayPackage:
+                            case PaymentPackageType.AggregatePayment:
+                            case PaymentPackageType.FaceNo:
                                 if (package is AggregateThirdPayMultipleCardPackage)
                                 {
                                     paymentViewModel = new ThirdPayMultipleCardPaymentViewModel(_paymentPageViewModel, _context, payment);
@@ -491,7 +492,7 @@ namespace PeltaLin.PaymentModule
                                     paymentViewModel = new ThirdPayPosScanCodePaymentViewModel(_paymentPageViewModel, _context, payment);
                                 }
                                 break;
-                            case PaymentPackageType.PeltaLinCouponPackage:
+                            case PaymentPackageType.PeltaLinPayCoupon:
                                 paymentViewModel = new PeltaLinPayCouponPaymentViewModel(_paymentPageViewModel, _context, payment);
                                 break;
                             default:
@@ -499,19 +500,19 @@ namespace PeltaLin.PaymentModule
                                 break;
                         }
                         break;
-                    case PayMethodType.MultiPayment:
+                    case PayMethodType.AlreadyPaid:
                         paymentViewModel = new PaidPaymentsPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.DebitCard:
+                    case PayMethodType.PrepaidCard:
                         paymentViewModel = new PrepaidCardPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.Passcard:
+                    case PayMethodType.ShoppingCard:
                         paymentViewModel = new ShoppingcardPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.Coupon://优惠券
+                    case PayMethodType.CommonCoupon://优惠券
                         paymentViewModel = new CommonCouponPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
-                    case PayMethodType.SubsidyPay:
+                    case PayMethodType.customerSubsidy:
                         paymentViewModel = new ViewModel.PaymentViewModels.CustomerSubsidyPaymentViewModel(_paymentPageViewModel, _context, payment);
                         break;
                     case PayMethodType.ChangeOrderBalancePayment:

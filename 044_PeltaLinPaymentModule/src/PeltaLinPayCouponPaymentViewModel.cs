@@ -23,7 +23,7 @@ namespace PeltaLin.PaymentModule
         /// </summary>
         private readonly IPayment peltaLinThridCouponPayment = new RecordPayment(-201, "代金券".Localize("PeltaLin.PaymentModule"), "代金券")
         {
-            PayMethodType = PayMethodType.PeltaLinThridCoupon
+            PayMethodType = PayMethodType.Voucher
         };
 
         public PeltaLinPayCouponPaymentViewModel(PaymentPageViewModel pageViewModel, PaymentCaculateContext context,

@@ -8,8 +8,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Core;
 using PosTouch;
 using PeltaLin.UIKit;
-using PeltaLin.Domain.Services.Hardware.CardReader;
-using PeltaLin.Service.UIInteraction;
 using PeltaLin.Infrastructure.Extensions;
 
 namespace PeltaLin.PaymentModule

@@ -287,7 +287,7 @@ namespace PeltaLin.PaymentModule
                                 registeredCustomer = customer;
                             }
 
-                            ObjectsContainer.GetObject<IGuestService>().ReportGuestEffectData(new ReportGuestEffectDataRequest() { isBounced = true, isPrint = registeredCustomer == null }, ref msg);
+                            ObjectsContainer.GetObject<IGuestService>().ReportGuestEffectData(new ReportGuestEffectDataRequest() { isBounced = true, isPrint = registeredCustomer == null }, out msg);
                         }
                         else
                         {

@@ -1,8 +1,5 @@
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices;
-using PeltaLin.PaymentModule.Interfaces.Base;
-using PeltaLin.PaymentModule.Interfaces.Results;
-using PeltaLin.Resources.Lang;
 
 namespace PeltaLin.PaymentModule.Implementations
 {

@@ -18,7 +18,7 @@ namespace PeltaLin.PaymentModule.Implementations
         public ChangeOrderPaidPayment()
             : base(PAYCODE, "已支付".Localize(), "改单已支付")
         {
-            this.PayMethodType = PayMethodType.CHANGEORDER;
+            this.PayMethodType = PayMethodType.ChangeOrderBalancePayment;
             this.Enable = true;
         }
 

@@ -14,7 +14,6 @@ using Newtonsoft.Json;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.Infrastructure.Data.Log;
 using System.Threading.Tasks;
-using POSExternalDeviceServiceFramework.POSExternalDevices;
 
 namespace PeltaLin.PaymentModule.Models
 {

@@ -2,7 +2,7 @@ using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.PaymentModule.ViewModel
 {
-    public class ThirdPayVerifyCodeOrPasswordViewModel : PeltaLin.UIKit.Controls.CheckPasswordViewModel
+    public class ThirdPayVerifyCodeOrPasswordViewModel : CheckPasswordViewModel
     {
 
         public ThirdPayVerifyCodeOrPasswordViewModel(string name)

@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.ExceptionHandling.Base;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;

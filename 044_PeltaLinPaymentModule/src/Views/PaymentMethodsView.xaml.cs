@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Objects;
-using POSCheckout;
 namespace PeltaLin.PaymentModule.Views
 {
     /// <summary>

@@ -7,7 +7,6 @@ using PeltaLin.UIKit.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.CloudSync.CloudService;
 using PeltaLin.Persistence;
 using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using IHotkeyHandlerMap = PeltaLin.UIKit.IHotkeyHandlerMap;
 using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 
 namespace PeltaLin.PaymentModule.Views

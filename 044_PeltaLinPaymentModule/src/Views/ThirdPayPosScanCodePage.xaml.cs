@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using PeltaLin.Domain.Services.Impl.AliPayTouch;
 using PeltaLin.PaymentModule.Properties;
 using Keyboard = System.Windows.Input.Keyboard;
 using PeltaLin.UIKit;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule.Views
 {

@@ -6,7 +6,6 @@ using System.Windows.Shapes;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Behaviors;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule.Views
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule.Views
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using PeltaLin.Infrastructure.PaymentService.Request;
 using PeltaLin.PaymentModule.ViewModel;
 using PeltaLin.UIKit.Controls;
 

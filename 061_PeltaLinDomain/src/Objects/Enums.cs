@@ -191,6 +191,9 @@ namespace PeltaLin.Domain.Objects
         GuoKa = 201,
         Supper = 202,
         Canteen = 203,
+
+        // Member the payment module names (the real-estate sales edition shows the shopping card and pass payments always); next free small number.
+        房地产销售系统 = 204,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

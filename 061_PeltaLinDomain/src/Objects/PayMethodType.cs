@@ -57,5 +57,8 @@ namespace PeltaLin.Domain.Objects
 
         // Member the prepaid card sale (074 PrePaidCardBuyViewModel) names: a payment after which only the invoice is saved.
         GreenPoints = 35001,
+
+        // Member the payment module names: the balance left from the paid payments of an order being changed (ChangeOrderPaidPayment).
+        ChangeOrderBalancePayment = 29501,
     }
 }

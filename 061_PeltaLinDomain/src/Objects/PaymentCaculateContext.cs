@@ -71,6 +71,55 @@ namespace PeltaLin.Domain.Objects
         public PartialPaidInfo PartialPaidInfo { get; set; }
 
         /// <summary>
+        /// 改单信息：原单、原单的付款和核销的券，以及改单时各自的退款记录
+        /// </summary>
+        public ChangeOrderInfo ChangeOrderInfo { get; set; }
+
+        /// <summary>
+        /// 买单（三方平台买单）带来的券
+        /// </summary>
+        public List<MaiDanCouponInfo> MaiDanCoupons { get; set; }
+
+        /// <summary>
+        /// 三方平台的优惠规则（美团买单），算价时交给计算引擎
+        /// </summary>
+        public List<ThirdDiscountRule> ThirdDiscountRules { get; set; }
+
+        /// <summary>
+        /// A part of a payment of a partly paid order was refunded: the refund goes beside the payment
+        /// it belongs to, so the paid payments show what is left.
+        /// </summary>
+        public virtual bool OnCompletedOfPartialRefund(TicketPayment paidTicketPayment, TicketPayment refundTicketPayment, ref string msg)
+        {
+            if (paidTicketPayment == null || refundTicketPayment == null)
+            {
+                msg = "退款记录为空！";
+                return false;
+            }
+            if (PartialPaidInfo == null)
+            {
+                PartialPaidInfo = new PartialPaidInfo();
+            }
+            if (PartialPaidInfo.PaidOrRefundedPaymentInfos == null)
+            {
+                PartialPaidInfo.PaidOrRefundedPaymentInfos = new List<PaidTicketPayment>();
+            }
+            var refund = new PaidTicketPayment
+            {
+                UId = refundTicketPayment.UId,
+                TicketUId = refundTicketPayment.TicketUId,
+                PayMethod = refundTicketPayment.PayMethod,
+                PayMethodCode = refundTicketPayment.PayMethodCode,
+                PayMethodName = refundTicketPayment.PayMethodName,
+                Amount = refundTicketPayment.Amount > 0 ? -refundTicketPayment.Amount : refundTicketPayment.Amount,
+                localOrderNo = refundTicketPayment.localOrderNo,
+                Uidx = paidTicketPayment.UId
+            };
+            PartialPaidInfo.PaidOrRefundedPaymentInfos.Add(refund);
+            return true;
+        }
+
+        /// <summary>
         /// The member's subsidy statistics (ISubsidyruleServices.GetSubsidyAmountStatistics); null when there is no subsidy.
         /// </summary>
         public Subsidyamountstatitis Subsidyamountstatitis { get; set; }
@@ -747,7 +796,7 @@ namespace PeltaLin.Domain.Objects
             return null;
         }
 
-        protected List<CommonCoupon> UsedThirdCoupons { get; private set; }
+        protected internal List<CommonCoupon> UsedThirdCoupons { get; private set; }
 
         internal virtual bool SetUsedThirdCoupons(List<CommonCoupon> useCoupons, out string msg)
         {

@@ -16,5 +16,10 @@ namespace PeltaLin.Domain.Objects
         RefundOrder = 1,
         Auto = 2,
         Manual = 3,
+
+        /// <summary>
+        /// 部分退款（已付款项中退一部分）
+        /// </summary>
+        Partial = 4,
     }
 }

@@ -71,5 +71,10 @@ namespace PeltaLin.Domain.Objects
         /// Uid of the card's owner.
         /// </summary>
         public long CustomerUid { get; set; }
+
+        /// <summary>
+        /// The card's password (empty when the card has none); the payment asks for it before the card pays.
+        /// </summary>
+        public string Password { get; set; }
     }
 }

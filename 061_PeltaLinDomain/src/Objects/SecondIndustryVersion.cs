@@ -178,5 +178,9 @@ namespace PeltaLin.Domain.Objects
         AUTO_PARTS = 31002,
         Bakery = 36010,
         PorkStall = 37001,
+
+        // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.
+        房地产置业顾问入口 = 34,
+        购房凭证入口 = 35,
     }
 }

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using PeltaLin.UIKit.Controls;
 using System.Windows.Threading;
-using PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput;
 
 namespace PeltaLin.PaymentModule.Views.SimplePayment
 {

@@ -31,12 +31,12 @@ namespace PeltaLin.PaymentModule
 
         public event EventHandler CurrentOrderOperateChanged;
 
-        public void SelectOrderOperate(OrderOperateViewModel orderOperate)
+        internal virtual void SelectOrderOperate(OrderOperateViewModel orderOperate)
         {
             CurrentOrderOperate = orderOperate;
         }
 
-        public void UnselectOrderOperatet(OrderOperateViewModel orderOperate)
+        public virtual void UnselectOrderOperatet(OrderOperateViewModel orderOperate)
         {
             if (ReferenceEquals(CurrentOrderOperate, orderOperate))
             {
@@ -44,7 +44,7 @@ namespace PeltaLin.PaymentModule
             }
         }
 
-        public void ConfirmOrderOperate(OrderOperateViewModel orderOperate)
+        public virtual void ConfirmOrderOperate(OrderOperateViewModel orderOperate)
         {
             UnselectOrderOperatet(orderOperate);
         }

@@ -368,6 +368,16 @@ namespace PeltaLin.PaymentModule
             }
         }
 
+        /// <summary>
+        /// Takes the payment's share of the order as the calculation left it (after a member, card or
+        /// coupon change): what is still to pay of the order less what the other payments took.
+        /// </summary>
+        protected internal virtual void UpdatePaymentContext()
+        {
+            PayAmount = Payment.PayAmount;
+            RaiseNotifyPropertyChanged(nameof(PayableAmount));
+        }
+
         internal virtual void Reset()
         {
             PayStatus = PayStatus.Normal;

@@ -41,7 +41,7 @@ namespace PeltaLin.Domain.Objects
 
         // A member's coupon as the coupon service lists it (CommonCouponPaymentV2): whether the
         // order may use it and why not; after a consume, the goods each coupon was assigned to.
-        public bool canUse { get; set; }
+        public bool? canUse { get; set; }
         public string unavailableReason { get; set; }
         public List<ThirdPartyCouponAssignInfoAndDiscountInfo> ThirdPartyCouponAssignInfos { get; set; }
 
