@@ -63,7 +63,7 @@ namespace PeltaLin.PaymentModule
                 return false;
             }
             //必须先判断订单是否需要确认
-            if (!Context.OrderConfirmation(ref msg))
+            if (!Context.OrderConfirmation(out msg))
             {
                 Controller?.ShowMessage(msg);
                 return false;
@@ -126,7 +126,7 @@ namespace PeltaLin.PaymentModule
             // off. ManualPrint additionally enables the manual print option; that flag is never
             // set back to false here.
             var setting = ObjectsContainer.GetObject<IPaymentSettingsService>().GetSettings();
-            if (setting.CurrentPrintTicketMode == PrintTicketMode.AutoPrintTicketEnable)
+            if (setting.CurrentPrintTicketMode == PrintTicketMode.AutoPrint)
             {
                 SetPrintTicketOnRefundCompleted(true);
             }
@@ -135,7 +135,7 @@ namespace PeltaLin.PaymentModule
                 SetPrintTicketOnRefundCompleted(false);
             }
 
-            if (setting.CurrentPrintTicketMode == PrintTicketMode.ManualPrintTicketEnable)
+            if (setting.CurrentPrintTicketMode == PrintTicketMode.ManualPrint)
             {
                 _printTicketOnRefundCompletedEnable = true;
             }
@@ -163,17 +163,17 @@ namespace PeltaLin.PaymentModule
             controller.CloseRefundProcessWindow();
             if (refundSuccess)
             {
-                if (this.PaymentPageViewModel.PaymentSettingsViewModel.CurrentPrintTicketMode == PrintTicketMode.ManualPrintTicketEnable)
+                if (this.PaymentPageViewModel.PaymentSettingsViewModel.CurrentPrintTicketMode == PrintTicketMode.ManualPrint)
                 {
                     // The manual print dialog opens before the completion callbacks run.
                     controller.OpenRefundCompletedDialog(this);
                 }
-                if (!Context.OnCompletedBefore(ref msg))
+                if (!Context.OnCompletedBefore(out msg))
                 {
                     controller.ShowMessage(msg);
                     return;
                 }
-                if (!Context.OnCompleted(ref msg))
+                if (!Context.OnCompleted(out msg))
                 {
                     controller.ShowMessage(msg);
                 }

@@ -132,12 +132,12 @@ namespace PeltaLin.PaymentModule
             _notSupportRefundPaymentCodes.Add(4);
 
             // 过滤优惠劵支付
-            var unSupportPayCodes = ObjectsContainer.GetObject<ICouponRepository>(throwExceptionWhileNoResult: false)?.GetPayCodesForPayCoupons();
+            var unSupportPayCodes = ObjectsContainer.GetObject<ICouponRepository>()?.GetPayCodesForPayCoupons();
             // The coupon repository is optional; when it is absent or returns nothing, only the
             // three fixed codes are excluded.
             if (unSupportPayCodes != null && unSupportPayCodes.Any())
             {
-                _notSupportRefundPaymentCodes.AddRange(unSupportPayCodes);
+                _notSupportRefundPaymentCodes.UnionWith(unSupportPayCodes);
             }
         }
     }

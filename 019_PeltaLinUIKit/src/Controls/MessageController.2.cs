@@ -22,5 +22,7 @@ namespace PeltaLin.UIKit.Controls
         None, OK, Cancel, Retry, Ignore, Yes = 6, No,
         Custom1,
         Custom2, Custom3, Custom4,
+        /// <summary>The dialog was confirmed (the payment module's refund and coupon dialogs).</summary>
+        Confirmed,
     }
 }

@@ -146,6 +146,55 @@ namespace PeltaLin.PaymentModule
 
         #region paying and refunding
 
+        private RefundProcessWindow _refundProcessWindow;
+
+        /// <summary>Shows the refund methods of the page.</summary>
+        public void OpenSelectRefundMethodDialog()
+        {
+            var page = new SelectOperateMethodPage();
+            page.SetData(PaymentPageViewModel?.SelectRefundMethodViewModel);
+            INavigationWindowService windowService;
+            ShowDialog(page, out windowService);
+            SelectRefundMethodWindowService = null;
+        }
+
+        /// <summary>Shows the refund window until the refund process closes it.</summary>
+        public void WaittingRefund(IRefundProcess refundProcess)
+        {
+            var window = new RefundProcessWindow();
+            window.SetData(refundProcess);
+            if (PaymentWindowService?.CurrentWindow != null && !PaymentWindowService.IsWindowClosed())
+            {
+                window.Owner = PaymentWindowService.CurrentWindow;
+            }
+            _refundProcessWindow = window;
+            window.ShowDialog();
+            _refundProcessWindow = null;
+        }
+
+        public void CloseRefundProcessWindow()
+        {
+            var window = _refundProcessWindow;
+            _refundProcessWindow = null;
+            window?.Close();
+        }
+
+        public void OpenRefundCompletedDialog(IRefundProcess refundProcess)
+        {
+            var window = new RefundCompletedWindow();
+            window.SetData(refundProcess);
+            window.ShowDialog();
+        }
+
+        /// <summary>A refund method failed: the cashier picks another method (its code) or gives up (null).</summary>
+        internal int? ShowRefundFailedWindow(MultiRefund multiRefund)
+        {
+            var window = new RefundFailedWindow();
+            window.SetData(multiRefund);
+            window.ShowDialog();
+            return window.SelectedAlternativeRefundMethod;
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {

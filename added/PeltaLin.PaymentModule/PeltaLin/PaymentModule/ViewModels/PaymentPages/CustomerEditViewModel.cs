@@ -31,6 +31,9 @@ namespace PeltaLin.PaymentModule.ViewModels.PaymentPages
 
         public bool HasCustomer => Customer != null && Customer.UId > 0;
 
+        /// <summary>Whether changing the member runs the order's promotions again (a refund to the member's balance does not).</summary>
+        public bool NeedRunPromotionOnChangeCustomer { get; set; } = true;
+
         /// <summary>The members the card reader or search found, to choose from.</summary>
         public IEnumerable<Customer> Customers
         {
@@ -69,7 +72,7 @@ namespace PeltaLin.PaymentModule.ViewModels.PaymentPages
                 return false;
             }
             string msg;
-            if (!Context.ChangeCustomer(customer, true, out msg))
+            if (!Context.ChangeCustomer(customer, NeedRunPromotionOnChangeCustomer, out msg))
             {
                 PaymentPageViewModel.Controller?.ShowMessage(msg);
                 return false;

@@ -1,0 +1,31 @@
+namespace PeltaLin.PaymentModule
+{
+    /// <summary>
+    /// The refund components of the page (written from their callers: RefundProcess, DefaultRefundProcess,
+    /// SelectRefundMethodViewModel and the refund method list of the payment method views): the refund
+    /// methods of the order, the ones the cashier chose, and the refund process that runs.
+    /// </summary>
+    public partial class PaymentPageViewModel
+    {
+        private RefundMethodsViewModel _refundMethodsViewModel;
+        private SelectRefundMethodViewModel _selectRefundMethodViewModel;
+        private IRefundProcess _currentRefundProcess;
+
+        /// <summary>The refund methods the paid order can be refunded with.</summary>
+        public RefundMethodsViewModel RefundMethodsViewModel => _refundMethodsViewModel ?? (_refundMethodsViewModel = new RefundMethodsViewModel(this, RefundContext));
+
+        /// <summary>The refund methods the cashier chose.</summary>
+        public SelectRefundMethodViewModel SelectRefundMethodViewModel => _selectRefundMethodViewModel ?? (_selectRefundMethodViewModel = new SelectRefundMethodViewModel(this, RefundContext));
+
+        /// <summary>The refund process that was started last (set when it starts).</summary>
+        public IRefundProcess CurrentRefundProcess
+        {
+            get { return _currentRefundProcess; }
+            internal set
+            {
+                _currentRefundProcess = value;
+                RaiseNotifyPropertyChanged(nameof(CurrentRefundProcess));
+            }
+        }
+    }
+}
