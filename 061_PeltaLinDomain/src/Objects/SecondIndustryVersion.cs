@@ -181,5 +181,8 @@ namespace PeltaLin.Domain.Objects
 
         // Version the member details (054) names (wt-members2).
         BabyTopSilver = 33001,
+        // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.
+        房地产置业顾问入口 = 34,
+        购房凭证入口 = 35,
     }
 }
