@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace PosTouch
 {
-    internal class CaseProductItemForRetailManager
+    internal partial class CaseProductItemForRetailManager
     {
         /// <summary>
         /// 自动拆包

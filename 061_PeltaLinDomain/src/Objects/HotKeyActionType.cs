@@ -886,5 +886,21 @@ namespace PeltaLin.Domain.Objects
         CommunityGroupPurchaseOrder = 5 * 1000 + 83,
 
         #endregion =========================================================
+
+        /// <summary>
+        /// The shortcut groups the pack/unpack view (074 ProductPackView) names when it sets the
+        /// shortcuts it takes (ALL less the sale screen's); Back is the go-back key.
+        /// </summary>
+        ALL = 37100,
+        SubmitPayment = 37101,
+        DeleteShopCartItem = 37102,
+        ClearShopCart = 37103,
+        MoveDownCheckItem = 37104,
+        MoveUpCheckItem = 37105,
+        SubCheckItemCount = 37106,
+        AddCheckItemCount = 37107,
+        MoveUpCurrentPageShopCartItem = 37108,
+        MoveDownCurrentPageShopCartItem = 37109,
+        Back = GoBack,
     }
 }

@@ -46,6 +46,14 @@ namespace PosTouch
             }
         }
 
+        /// <summary>
+        /// A view that names the shortcut groups it takes (074 ProductPackView): its keys are bound by
+        /// the RegisterHotKey calls that follow.
+        /// </summary>
+        public AppHotKeyManager(UIElement element, HotKeyActionType actionTypes) : this(element)
+        {
+        }
+
         public bool RegisterHotKey(HotKeyActionType actionType, ICommand command, object commandParameter = null)
         {
             if (element == null || command == null)

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using PeltaLin.Core;
 using PosTouch.Views;
 using System;
