@@ -48,9 +48,10 @@ namespace PosTouch
 
         /// <summary>
         /// A view that names the shortcut groups it takes (074 ProductPackView): its keys are bound by
-        /// the RegisterHotKey calls that follow.
+        /// the RegisterHotKey calls that follow (registered when the page loads, as the views that pass a
+        /// register time; the optional argument keeps a plain 0 bound to the category constructor).
         /// </summary>
-        public AppHotKeyManager(UIElement element, HotKeyActionType actionTypes) : this(element)
+        public AppHotKeyManager(UIElement element, HotKeyActionType actionTypes, AppHotKeyRegisterTimeType registerTime = AppHotKeyRegisterTimeType.PageLoading) : this(element)
         {
         }
 
