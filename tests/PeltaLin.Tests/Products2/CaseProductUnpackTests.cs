@@ -19,7 +19,7 @@ namespace PeltaLin.Tests.Products2
 
         public CaseProductUnpackTests()
         {
-            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(PeltaLin.Domain.Objects.Databases.PosDb);
             store = new StoreBackEndListener();
             DBHelper.ExecuteCommand("CREATE TABLE caseProductItemForRetail(uid INTEGER, caseProductUid INTEGER, caseItemProductUid INTEGER, caseItemProductQuantity NUMERIC)");
             DBHelper.ExecuteCommand("CREATE TABLE unPackCaseProductForOffline(unPackUid INTEGER, caseProductItemRuleUId INTEGER, caseItemProductUid INTEGER, atLeastNeedCaseItemProductStock NUMERIC, createTime DATETIME, operateType TEXT)");
