@@ -1700,6 +1700,10 @@ namespace PeltaLin.Domain.Objects
         Stockin = 8,
         Inventoryloss = 9,
         EditQuantity = 10,
+        /// <summary>
+        /// 退货 (the restaurant version's goods editor, ProductOfficeEditManager)
+        /// </summary>
+        Refund = 11,
     }
 
     public struct Face

@@ -435,5 +435,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         离线连锁库存查询权限 = 38002,
         SmartProcurementSystemUrl = 36500,
+        /// <summary>
+        /// 入库解码自动填写销售价 ("1": the request editor's price column is the sale price, else the order price)
+        /// </summary>
+        STOCKINDECODE_AUTOFILLSALEPRICE = 37100,
     }
 }

@@ -7,5 +7,14 @@ namespace FenreLor.Controls
     /// </summary>
     public class MetroComboBox : ComboBox
     {
+        /// <summary>The text size (the restaurant version's discard rows set Tall).</summary>
+        public MetroComboBoxSize FontSize { get; set; }
+
+        /// <summary>The style names of the box and of its drop-down items, as the other Metro controls.</summary>
+        public string Style { get; set; }
+
+        public string ItemStyle { get; set; }
+
+        public bool UseSelectable { get; set; }
     }
 }

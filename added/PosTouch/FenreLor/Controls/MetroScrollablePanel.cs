@@ -52,6 +52,35 @@ namespace FenreLor.Controls
             set { VerticalScroll.Visible = value; }
         }
 
+        /// <summary>
+        /// The panel the rows of a list are put in (the restaurant version's goods editors): the panel itself,
+        /// which scrolls them.
+        /// </summary>
+        public Panel InnerPanel
+        {
+            get { return this; }
+        }
+
+        private System.Windows.Forms.Layout.LayoutEngine layoutEngine;
+
+        /// <summary>The panel's own layout (the one a set layout falls back on).</summary>
+        public System.Windows.Forms.Layout.LayoutEngine BaseLayoutEngine
+        {
+            get { return base.LayoutEngine; }
+        }
+
+        /// <summary>Lays the panel's rows out with engine from now on (ControlDefaultLayout).</summary>
+        public void SetLayoutEngine(System.Windows.Forms.Layout.LayoutEngine engine)
+        {
+            layoutEngine = engine;
+            PerformLayout();
+        }
+
+        public override System.Windows.Forms.Layout.LayoutEngine LayoutEngine
+        {
+            get { return layoutEngine ?? base.LayoutEngine; }
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

@@ -15,5 +15,8 @@ namespace FenreLor.Controls
         public int HeaderHeight { get; set; }
 
         public string HeaderStyle { get; set; }
+
+        /// <summary>The border widths (the restaurant version's discard rows set them).</summary>
+        public Padding Border { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using PeltaLin;
 using System.Collections.Generic;
 
 namespace PosTouch.ViewModels.ProductOffice.EditDomain

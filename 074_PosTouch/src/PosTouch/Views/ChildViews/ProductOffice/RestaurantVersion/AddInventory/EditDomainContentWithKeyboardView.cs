@@ -1,3 +1,4 @@
+using PeltaLin;
 using System.ComponentModel;
 using System.Drawing;
 using PosTouch.ViewModels.ProductOffice.EditDomain;

@@ -1,7 +1,6 @@
 using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
-using PeltaLin.ProductModule.ViewModels;
 using FenreLor;
 using System;
 using System.Collections.Generic;

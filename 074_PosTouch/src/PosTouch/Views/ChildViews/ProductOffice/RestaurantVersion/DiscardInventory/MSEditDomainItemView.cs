@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using PeltaLin;
 using FenreLor.Controls;
 using PosTouch.ViewModels.ProductOffice.EditDomain;
-using PeltaLin.ProductModule.ViewModels;
 
 namespace PosTouch.Views.ChildViews.ProductOffice.RestaurantVersion.DiscardInventory
 {
