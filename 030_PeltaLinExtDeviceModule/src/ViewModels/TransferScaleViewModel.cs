@@ -3,7 +3,6 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
     using NPOI.SS.UserModel;
     using NPOI.XSSF.UserModel;
     using PeltaLin.Core;
-    using PeltaLin.Domain.Enums;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Services;
@@ -12,7 +11,6 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.Infrastructure.Extensions;
     using PeltaLin.POSExternalDeviceServiceFramework;
-    using PeltaLin.POSExternalDeviceServiceFramework.Device;
     using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
     using PeltaLin.UIKit;
     using PeltaLin.UIKit.Controls;
@@ -1049,7 +1047,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                             }
                             // On both success and failure the state is written back to the device
                             // record. Only on success is the transfer time updated.
-                            if (device.DownloadPLU(ScaleDevice, products, ref errorMessage, true))
+                            if (device.DownloadPLU(ScaleDevice, products, out errorMessage, true))
                             {
                                 ScaleDevice.LastTransferPLUTime = DateTime.Now;
                                 ScaleDevice.TransferState = LocalizeExtensions.Localize("PLU已完成下发！");
@@ -1129,7 +1127,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                                 // The hotkey layout is looked up by the saved device type, not by
                                 // the type currently selected on screen.
                                 var hotkeySetting = deviceRepository.GetHotkeySetting(ScaleDevice.DeviceType);
-                                if (device.DownloadHotkey(ScaleDevice, hotkeySetting, hotkeyItems, ref errorMessage))
+                                if (device.DownloadHotkey(ScaleDevice, hotkeySetting, hotkeyItems, out errorMessage))
                                 {
                                     ScaleDevice.LastTransferHotkeyTime = DateTime.Now;
                                     deviceRepository.UpdateDevice(ScaleDevice);

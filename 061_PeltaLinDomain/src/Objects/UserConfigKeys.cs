@@ -439,5 +439,9 @@ namespace PeltaLin.Domain.Objects
         /// 入库解码自动填写销售价 ("1": the request editor's price column is the sale price, else the order price)
         /// </summary>
         STOCKINDECODE_AUTOFILLSALEPRICE = 37100,
+        /// <summary>
+        /// 条码秤使用触屏销售折扣 ("1": the products sent to a barcode scale carry the till's sale discount)
+        /// </summary>
+        UseTouchSaleDiscountInBarcodeScale = 37101,
     }
 }

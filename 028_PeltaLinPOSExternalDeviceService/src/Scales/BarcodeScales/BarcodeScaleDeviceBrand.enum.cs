@@ -35,5 +35,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
         [EnumDescription("寺冈")]
         SiGang = 9,
 
+        /// <summary>
+        /// The brand whose scales take 4-digit PLU codes only (the scale transfer's PLU check names it).
+        /// </summary>
+        AHT = 10,
+
     }
 }

@@ -7,7 +7,7 @@ using PeltaLin.Infrastructure.Extensions;
 namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
 {
     [Serializable]
-    public class ScaleDeviceSetting
+    public partial class ScaleDeviceSetting
     {
         public string Uid { get; set; }
 
