@@ -450,5 +450,10 @@ namespace PeltaLin.Domain.Objects
         EnableNewCommissionScheme = 33023,
         /// <summary>"1": one guider only is chosen for a recharge</summary>
         SelectSingleGuide = 33024,
+        /// 入库解码自动填写销售价 ("1": the request editor's price column is the sale price, else the order price)
+        STOCKINDECODE_AUTOFILLSALEPRICE = 37100,
+        /// <summary>
+        /// 条码秤使用触屏销售折扣 ("1": the products sent to a barcode scale carry the till's sale discount)
+        UseTouchSaleDiscountInBarcodeScale = 37101,
     }
 }
