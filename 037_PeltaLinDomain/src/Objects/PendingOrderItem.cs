@@ -449,7 +449,7 @@ namespace PeltaLin.Domain.Objects
 
     }
 
-    public class UseCouponInfo
+    public partial class UseCouponInfo
     {
         /// <summary>
         /// These are held as untyped objects, so their shape is whatever the JSON supplied.
