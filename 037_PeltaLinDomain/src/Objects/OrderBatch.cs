@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// Metadata for one batch of items added to an order: who entered it, when, and where it came
     /// from.
     /// </summary>
-    public class OrderBatch
+    public partial class OrderBatch
     {
         public DateTime CreatedDateTime { get; set; }
 

@@ -293,7 +293,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 			}
 			// Order precedence: named guiders first, then scan-to-order, then the batch cashier,
 			// otherwise the "none" label.
-			if (orderBatch.SourceType == PendingOrderSourceType.FoodOrdering && !string.IsNullOrEmpty(orderBatch.SourceNumber))
+			if (orderBatch.SourceType == PendingOrderSourceType.SelfServiceOrder && !string.IsNullOrEmpty(orderBatch.SourceNumber))
 			{
 				return LocalizeExtensions.Localize("扫码点餐");
 			}

@@ -10,6 +10,7 @@ using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
+using ProductAttribute = PeltaLin.Domain.Objects.ProductAttribute;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 

@@ -4,7 +4,7 @@ namespace PeltaLin.HostExtension.Common
     /// JSON of the host's requests, replies and logs, with the shared settings of
     /// PeltaLin.Core.Json.JsonHelper.
     /// </summary>
-    public static class JsonHelper
+    public static partial class JsonHelper
     {
         public static string ToJson(object value)
         {
