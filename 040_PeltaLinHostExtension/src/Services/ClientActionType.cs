@@ -10,6 +10,9 @@ namespace PeltaLin.HostExtension.Services
         Add,
         Remove,
         PartRemove,
+        AddByCompany,
+        RemoveByCompany,
+        PartRefund,
 
         AddPendingOrder = ActionCodes.AddPendingOrder,
         OrderPlaced = ActionCodes.KaiTaiAndAddPendingOrder,

@@ -15,6 +15,7 @@ using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using ProductAttribute = PeltaLin.Domain.Objects.ProductAttribute;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -99,7 +100,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 						};
 						// Waits up to 30000 ms (30 seconds). A non-success status is only logged.
 						JsonResult jsonResult = JsonHelper.ToObject<JsonResult>(WebHelper.RequestUrl(text, request.ToJson(null), 30000, null), null);
-						if (jsonResult.Status != Status.Success)
+						if (jsonResult.Status != Status.success)
 						{
 							LoggerFactory.GetLogger().ErrorAsync(LocalizeExtensions.Localize("添加敏感数据API出错：") + jsonResult.Message);
 						}
@@ -147,7 +148,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 			};
 			string apiUrl = APIHelper.GetApiUrl("peltalin-api2/pos/v1/hangOrder/addHangOrder");
 			JsonResult jsonResult = JsonHelper.ToObject<JsonResult>(WebHelper.RequestUrl(apiUrl, request.ToJson(null), 30000, null), null);
-			if (jsonResult.Status != Status.Success)
+			if (jsonResult.Status != Status.success)
 			{
 				LoggerFactory.GetLogger().ErrorAsync(LocalizeExtensions.Localize("添加挂单请求API出错：") + jsonResult.Message);
 			}
@@ -228,7 +229,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 			joinOccupiedTableOperateDto.occupiedTableAddItems = LogSensitiveDataManager.GetItemsList(logSensitiveData.FromPendingOrderExtend.Items, new long?(logSensitiveData.ToPendingOrderUid));
 			joinOccupiedTableRequestModel.operateInfo = joinOccupiedTableOperateDto;
 			string str = string.Empty;
-			ObjectsContainer.GetObject<IHangOrderService>(false).JoinOccupiedTable(joinOccupiedTableRequestModel, ref str);
+			ObjectsContainer.GetObject<IHangOrderService>(false).JoinOccupiedTable(joinOccupiedTableRequestModel, out str);
 		}
 	}
 }

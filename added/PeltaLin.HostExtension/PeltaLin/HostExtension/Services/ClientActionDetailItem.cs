@@ -6,7 +6,7 @@ namespace PeltaLin.HostExtension.Services
     /// A detail line of a client action's description.
     /// </summary>
     [Serializable]
-    public class ClientActionDetailItem
+    public partial class ClientActionDetailItem
     {
     }
 }
