@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Carries an order with its items and payments so they are added together.
     /// </summary>
-    public class AddPendingOrderRequestModel
+    public partial class AddPendingOrderRequestModel
     {
         public PendingOrder Order { get; set; }
 

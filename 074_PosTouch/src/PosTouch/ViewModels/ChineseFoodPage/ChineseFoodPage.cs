@@ -7,6 +7,10 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
+using TableStatus = PeltaLin.HostExtension.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -209,7 +213,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var route = CouponPendingOrderRoutePolicy.Classify(source.Items);
             // Every other route keeps the source ticket unchanged.
             var ticket = source;
-            if (route == CouponPendingOrderRoute.SingleCouponBatch)
+            if (route == CouponPendingOrderRoute.SingleCouponBatchOnly)
             {
                 // Single() requires SingleCouponBatch to mean exactly one distinct batch UID.
                 // Otherwise it throws.
@@ -363,7 +367,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // Only succeeded recoveries from this device for the ticket's batches are used. A null
             // repository result counts as empty.
             var unfinishedRecoveries = (recoveryRepository.GetUnfinished(deviceIdProvider()) ?? Enumerable.Empty<CouponConsumeRecovery>())
-                .Where(o => o.Status == CouponConsumeRecoveryStatus.Succeeded && batchUids.Contains(o.ConsumeBatchUid))
+                .Where(o => o.Status == CouponConsumeRecoveryStatus.ConsumedPendingCompletion && batchUids.Contains(o.ConsumeBatchUid))
                 .ToList();
 
             // Every batch UID on the ticket needs at least one succeeded, unfinished recovery
