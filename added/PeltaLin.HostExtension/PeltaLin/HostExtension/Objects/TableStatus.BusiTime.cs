@@ -26,9 +26,10 @@ namespace PeltaLin.HostExtension.Objects
     public partial class AddPendingOrderRequestModel
     {
         /// <summary>
-        /// The table the order is put on, sent with the order when the table changes with it (opening a
-        /// table with its first order, a self-service order, a coupon order).
+        /// The table the order is put on (the till's table record, with its row version), sent with the
+        /// order when the table changes with it (opening a table with its first order, a self-service
+        /// order, a coupon order).
         /// </summary>
-        public TableStatus TableStatus { get; set; }
+        public PeltaLin.Domain.Objects.TableStatus TableStatus { get; set; }
     }
 }
