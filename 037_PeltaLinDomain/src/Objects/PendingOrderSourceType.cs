@@ -30,7 +30,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 联盟订单（来源单号为网店订单号）
         /// </summary>
-        Alliance = 6
+        Alliance = 6,
+        /// <summary>
+        /// 呼叫中心订单（来源单号可为逗号分隔的多个单号）
+        /// </summary>
+        Callcenter = 7
     }
 
 }

@@ -5,6 +5,10 @@ namespace PeltaLin.Domain.Objects
     /// </summary>
     public enum PrintType
     {
-        CashierTicket = 1
+        CashierTicket = 1,
+        /// <summary>
+        /// 用户自定义模板打印（小票模板由用户打印模板给出）
+        /// </summary>
+        UserPrinter = 2
     }
 }

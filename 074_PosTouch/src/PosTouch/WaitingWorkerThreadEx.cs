@@ -4,6 +4,7 @@ using System.Windows.Threading;
 using PeltaLin.Infrastructure.Threading;
 using PosTouch.Properties;
 using PosTouch.Views.ChildViews.MessageBoxViews;
+using PeltaLin.HostService.Views;
 using System.Windows.Forms;
 
 namespace PosTouch

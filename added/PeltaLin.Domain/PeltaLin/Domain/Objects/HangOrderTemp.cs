@@ -14,5 +14,9 @@ namespace PeltaLin.Domain.Objects
         public int status { get; set; }
         public string tableNo { get; set; }
         public string hostExtensionVersion { get; set; }
+        /// <summary>The table state the order is kept under (a split-off unpaid part is sent with 20).</summary>
+        public int tableState { get; set; }
+        /// <summary>The uid of the order this one was split from (0: none).</summary>
+        public long groupUid { get; set; }
     }
 }

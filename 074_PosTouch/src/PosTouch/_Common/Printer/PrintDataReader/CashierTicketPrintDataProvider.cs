@@ -130,7 +130,7 @@ namespace PosTouch._Common.Printer.PrintDataReader
             try
             {
                 //受单打印机过滤，统一过滤
-                printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDI);
+                printers = printers.Where(T => T.PrintAdapterType == PrintAdapterType.GDIPrinter);
             }
             catch (Exception ex)
             {
