@@ -11,6 +11,14 @@ namespace PeltaLin.Domain.Objects
         Paid = 2,
         Modify = 3,
         Finish = 4,
-        PaidUnUpload = 5
+        PaidUnUpload = 5,
+        /// <summary>
+        /// 已下单占用台桌（桌台已点菜品统计读取）
+        /// </summary>
+        Occupied = 6,
+        /// <summary>
+        /// 已打印（桌台已点菜品统计读取）
+        /// </summary>
+        Printed = 7
     }
 }

@@ -26,6 +26,16 @@ namespace PeltaLin.PaymentModule
 
         public string CustomCode => PromotionCoupon?.customCode;
 
+        /// <summary>The custom-code category the coupon is listed under (the till's coupon picker, 074 CustomCodeCouponSelectViewModel, lists a category's coupons).</summary>
+        public long CustomCodeCategoryUid => PromotionCoupon?.CustomCodeCategoryUid ?? 0;
+
+        /// <summary>The chosen mark as the till's coupon picker names it (IsSelected); clearing the picker unmarks every coupon.</summary>
+        public bool IsSelect
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
+
         /// <summary>How many of the coupon the order uses.</summary>
         public int Quantity
         {

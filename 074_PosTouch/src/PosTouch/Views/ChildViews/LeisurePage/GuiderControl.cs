@@ -77,7 +77,7 @@ namespace PosTouch.Views.ChildViews.LeisurePage
                     // list below.
                     if (!string.IsNullOrEmpty(guiderCommissionPosition))
                     {
-                        if (oneInstructor.GuiderType == SaleGuiderType.Instructor)
+                        if (oneInstructor.GuiderType == SaleGuiderType.DESIGNATED)
                         {
                             // Instructors are marked with "★" in the accent brush. Text is trimmed
                             // to 200×18 with an ellipsis.
@@ -105,7 +105,7 @@ namespace PosTouch.Views.ChildViews.LeisurePage
                 }
                 foreach (var guider in Guiders)
                 {
-                    if (guider.GuiderType == SaleGuiderType.Instructor)
+                    if (guider.GuiderType == SaleGuiderType.DESIGNATED)
                     {
                         FormattedText designatedGuider = new FormattedText("★ " + guider.GuiderName, System.Globalization.CultureInfo.CurrentCulture,
                                       FlowDirection.LeftToRight, typeface, 14, guiderBrush);
