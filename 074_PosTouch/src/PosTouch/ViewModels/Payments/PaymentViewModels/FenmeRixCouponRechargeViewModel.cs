@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using PeltaLin.Domain.Services.Implementations;
 using System.Windows.Forms;
 using PeltaLin.PaymentModule;
+using PeltaLin.PaymentModule.Implementations;
 
 
 namespace PosTouch.ViewModels.Payments.PaymentViewModels
@@ -18,7 +19,7 @@ namespace PosTouch.ViewModels.Payments.PaymentViewModels
     /// Collects third-party coupons for one payment, redeeming each online as it is entered and
     /// passing the redeemed list to the payment on confirm.
     /// </summary>
-    public class FenmeRixCouponRechargeViewModel : BaseWinFormViewModel<PaymentViewModel>
+    public class FenmeRixCouponRechargeViewModel : BaseWinFormViewModel<FenmeRixCouponRechargeViewModel>
     {
         public ObservableCollection<FenmeRixCouponWriteOffResponseModel> UsedCoupons
         {
@@ -40,7 +41,7 @@ namespace PosTouch.ViewModels.Payments.PaymentViewModels
         {
             this.hllCouponPayment = fenmeRixCouponPayment;
         }
-        PeltaLin.Domain.Services.Implementations.FenmeRixCouponPayment hllCouponPayment = null;
+        PeltaLin.PaymentModule.Implementations.FenmeRixCouponPayment hllCouponPayment = null;
 
 
         string keyword = null;
@@ -187,7 +188,7 @@ namespace PosTouch.ViewModels.Payments.PaymentViewModels
                 // the coupon is added.
                 if (WaitingWorkerThread.Lock(LocalizeExtensions.Localize("核销三方优惠券"), LocalizeExtensions.Localize("系统正在核销三方优惠券，请稍后..."), delegate()
                     {
-                        result = hllCouponPayment.WriteOffCouponFromHttpRequest(this.keyword, "", 1, ref msg);
+                        result = hllCouponPayment.WriteOffCouponFromHttpRequest(this.keyword, "", 1, out msg);
                         if (result != null)
                         {
                             // Any response code other than 0000 is a failure, and its message
