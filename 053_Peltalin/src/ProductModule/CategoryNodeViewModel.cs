@@ -7,7 +7,7 @@ namespace PeltaLin.ProductModule
     /// <summary>
     /// 类目节点（父）
     /// </summary>
-    public class CategoryNodeViewModel : GroupNodeViewModel
+    public partial class CategoryNodeViewModel : GroupNodeViewModel
     {
         /// <summary>
         /// A single repository instance is shared by every category node.
