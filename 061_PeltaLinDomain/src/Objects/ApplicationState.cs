@@ -25,5 +25,6 @@ namespace PeltaLin.Domain.Objects {
         Started,//应用启动完毕
         Application,//已登录账户并开始同步（主机工具）
         Exit,//应用正在退出
+        Handover,//正在交接班
     }
 }

@@ -435,5 +435,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         离线连锁库存查询权限 = 38002,
         SmartProcurementSystemUrl = 36500,
+        /// <summary>
+        /// 凌晨强制交接班："0"/空 关闭；"1" 00:00；"1|HH:mm"（或以 , ; 分隔）指定时间
+        /// </summary>
+        ForceHandoverInShifts = 36600,
     }
 }

@@ -133,7 +133,7 @@ namespace PosTouch.CommonUtility
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorAsync(Localize("凌晨强制交接班检查失败：") + ex);
+                LoggerFactory.GetLogger().ErrorAsync("凌晨强制交接班检查失败：".Localize() + ex);
             }
         }
 
@@ -151,7 +151,7 @@ namespace PosTouch.CommonUtility
             }
             catch (Exception ex)
             {
-                LoggerFactory.GetLogger().ErrorAsync(Localize("凌晨强制交接班执行失败：") + ex);
+                LoggerFactory.GetLogger().ErrorAsync("凌晨强制交接班执行失败：".Localize() + ex);
             }
             finally
             {
@@ -195,7 +195,7 @@ namespace PosTouch.CommonUtility
                 {
                     // An unreadable time still keeps the feature on, at midnight, and logs this on
                     // every tick.
-                    LoggerFactory.GetLogger().Info(string.Format(Localize("强制交接班时间配置[{0}]无效，已按00:00处理。"), configValue));
+                    LoggerFactory.GetLogger().Info(string.Format("强制交接班时间配置[{0}]无效，已按00:00处理。".Localize(), configValue));
                     handoverTime = TimeSpan.Zero;
                 }
             }
