@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace PeltaLin.Tests.PosTouch.Selling
+{
+    using cn.dalrerio.peltalin.sync;
+    using cn.dalrerio.peltalin.sync.query;
+    using global::PosTouch.Config.SyncFilters;
+    using global::PosTouch.DAL;
+    using PeltaLin.Core;
+    using PeltaLin.Domain.Objects;
+    using PeltaLin.Infrastructure.Data.Log;
+
+    /// <summary>
+    /// The till's product-settings sync (074 Config/SyncFilters/CateSyncFilter, built in the PosTouch exe): a
+    /// pushed SyncCate with best-before settings gives each of the product's batches with a production date its
+    /// near/over best-before times in posDB (productBestBeforeForBatch, through the repository ObjectInitializer
+    /// maps); a push that turns best-before off clears them.
+    /// </summary>
+    [Collection("Domain database")]
+    public class CateSyncFilterTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "cate-sync-" + Guid.NewGuid().ToString("N"));
+
+        public CateSyncFilterTests()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            ObjectInitializer.Initialize();
+            DBConnectionFactory.UseBaseDirectory(dir);
+            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                PosDbSchema.Ensure(connection);
+            }
+            DBHelper.ExecuteCommand("CREATE TABLE productBestBeforeForBatch(productBatchUid INTEGER UNIQUE, productUid INTEGER, beforeDateTime DATETIME, afterDateTime DATETIME)");
+            DBHelper.ExecuteCommand("CREATE TABLE ProductBatch(uid INTEGER, productUid INTEGER, batchNO TEXT, enabled INTEGER, currentStock NUMERIC, stock NUMERIC, addType INTEGER, datetime DATETIME, productionDate DATETIME, expiryDate DATETIME, supplierUid INTEGER, remarks TEXT)");
+            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS supplier(uId INTEGER, name TEXT)");
+            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productbatchprice(productUid INTEGER, batchNO TEXT, batchPrice NUMERIC)");
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, categoryUId, enable) VALUES(5, 'Bread', '6905', 2, 1)");
+            // two batches in stock, one of them without a production date, and one sold out
+            DBHelper.ExecuteCommand("INSERT INTO ProductBatch(uid, productUid, batchNO, enabled, currentStock, datetime, productionDate) VALUES " +
+                "(51, 5, 'B1', 1, 4, '2026-05-01 09:00:00', '2026-05-01 08:00:00'), (52, 5, 'B2', 1, 2, '2026-05-01 10:00:00', NULL), (53, 5, 'B3', 1, 0, '2026-05-01 11:00:00', '2026-05-01 06:00:00')");
+        }
+
+        public void Dispose()
+        {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            SQLiteConnection.ClearAllPools();
+        }
+
+        private static SyncDefinitionItem Cate(long productUid, int enableBestBefore, string bestBeforeSetting)
+        {
+            return new SyncDefinitionItem
+            {
+                actionName = "update",
+                entityName = "SyncCate",
+                assignExpressions = new List<Expression>
+                {
+                    new Expression { field = new Field("productUid"), parameter = productUid },
+                    new Expression { field = new Field("enableBestBefore"), parameter = enableBestBefore },
+                    new Expression { field = new Field("bestBeforeSetting"), parameter = bestBeforeSetting },
+                }
+            };
+        }
+
+        private static List<DataRow> Windows()
+        {
+            using (var connection = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                return connection.GetDataTable("SELECT productBatchUid, beforeDateTime, afterDateTime FROM productBestBeforeForBatch ORDER BY productBatchUid").Rows.Cast<DataRow>().ToList();
+            }
+        }
+
+        [Fact]
+        public void Best_before_settings_give_each_dated_batch_its_times_and_turning_them_off_clears_them()
+        {
+            var filter = new CateSyncFilter();
+
+            // three levels: the first one's max (72 h) is the near time, the last one's min (24 h) the over time
+            Assert.True(filter.Filter(Cate(5, 1, "[{\"max\":72,\"min\":48},{\"max\":48,\"min\":24},{\"max\":24,\"min\":24}]")));
+            var row = Assert.Single(Windows());
+            Assert.Equal(51L, Convert.ToInt64(row["productBatchUid"]));
+            Assert.Equal(new DateTime(2026, 5, 4, 8, 0, 0), Convert.ToDateTime(row["beforeDateTime"]));
+            Assert.Equal(new DateTime(2026, 5, 2, 8, 0, 0), Convert.ToDateTime(row["afterDateTime"]));
+
+            // best-before turned off for the product: its batches' times are gone
+            Assert.True(filter.Filter(Cate(5, 0, null)));
+            Assert.Empty(Windows());
+        }
+    }
+}
