@@ -11,6 +11,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         RANDOM = 0,
 
-        DESIGNATED = 1
+        DESIGNATED = 1,
+
+        /// <summary>
+        /// 预约：预约单上预约的服务人员（宠物预约转购物车时带到商品行）
+        /// </summary>
+        RESERVATION = 2
     }
 }

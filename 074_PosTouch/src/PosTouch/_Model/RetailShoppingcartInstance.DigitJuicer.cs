@@ -3,7 +3,6 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Extensions;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
 using PosTouch.ViewModels.Payments;
