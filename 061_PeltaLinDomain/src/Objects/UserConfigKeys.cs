@@ -455,5 +455,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 条码秤使用触屏销售折扣 ("1": the products sent to a barcode scale carry the till's sale discount)
         UseTouchSaleDiscountInBarcodeScale = 37101,
+        /// 凌晨强制交接班："0"/空 关闭；"1" 00:00；"1|HH:mm"（或以 , ; 分隔）指定时间
+        ForceHandoverInShifts = 36600,
     }
 }
