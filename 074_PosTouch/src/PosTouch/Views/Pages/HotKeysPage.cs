@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using PosTouch.ViewModels;
+using PosTouch.Views.ChildViews.HotKeys;
 
 namespace PosTouch.Views.Pages
 {

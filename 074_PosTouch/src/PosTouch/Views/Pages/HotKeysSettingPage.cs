@@ -1,4 +1,5 @@
 using PosTouch.ViewModels;
+using PosTouch.Views.ChildViews.HotKeys;
 using System.Windows.Forms;
 
 namespace PosTouch.Views.Pages
