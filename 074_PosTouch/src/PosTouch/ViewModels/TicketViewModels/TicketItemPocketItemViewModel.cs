@@ -111,7 +111,7 @@ namespace PosTouch.ViewModels.TicketViewModels
     /// </summary>
     public class TicketItemPocketAddItemViewModel : TicketItemPocketItemViewModel
     {
-        public TicketItemPocketAddItemViewModel(TicketItemPocketViewModel ticketItemPocketViewModel, int index) : base(ticketItemPocketViewModel, index)
+        public TicketItemPocketAddItemViewModel(TicketItemPocketViewModel ticketItemPocketViewModel, int index = 0) : base(ticketItemPocketViewModel, index)
         {
         }
 
