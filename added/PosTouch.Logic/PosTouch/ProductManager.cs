@@ -80,6 +80,21 @@ namespace PosTouch
                 awaitCaseItems.Remove(productUId);
         }
 
+        /// <summary>
+        /// The enabled products of a combo group, as the repository reads them with their option package;
+        /// quantities gives by product uid how many of its option package are picked (optionQuantity, empty when none).
+        /// </summary>
+        internal static List<Product> GetProductListByCombos(long promotionComboGroupUId, out Dictionary<long, string> quantities)
+        {
+            var products = ObjectsContainer.GetObject<IProductRepository>().GetProductListByCombos(promotionComboGroupUId) ?? new List<Product>();
+            quantities = new Dictionary<long, string>();
+            foreach (var product in products)
+            {
+                quantities[product.uId] = product.optionQuantity?.ToString() ?? string.Empty;
+            }
+            return products;
+        }
+
         /// <summary>The product of the uid, read from the till's database (null when there is none).</summary>
         internal static Product GetProductByUId(long productUId)
         {

@@ -198,6 +198,7 @@ namespace PeltaLin.Domain.Objects
                 path = row.GetValue<string>("path", null),
                 atLeastAmount = row.GetNullableValue<decimal>("atLeastAmount"),
                 ExtBarcode = row.GetValue<string>("extBarcode", null),
+                optionQuantity = row.GetNullableValue<int>("optionQuantity"),
             };
             if (string.IsNullOrEmpty(product.fullBarcode))
             {
