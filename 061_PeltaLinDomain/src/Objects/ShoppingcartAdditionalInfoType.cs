@@ -9,6 +9,9 @@ namespace PeltaLin.Domain.Objects
         PeltaLinCouponItem = 0,
 
         //优惠券组的条目
-        PeltaLinCouponGroupItem = 1
+        PeltaLinCouponGroupItem = 1,
+
+        //起售限购
+        MinSellQuantity = 2
     }
 }
