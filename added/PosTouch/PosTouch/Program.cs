@@ -120,6 +120,7 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IAIOperationLogRepository>(() => new AIOperationLogRepository());
             factory.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
+            factory.MapDelegateIfNotExit<IProductPackageRepository>(() => new ProductPackageRepository());
             factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
         }
 

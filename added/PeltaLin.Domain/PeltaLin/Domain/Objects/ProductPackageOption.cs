@@ -27,6 +27,12 @@ namespace PeltaLin.Domain.Objects
 
         public decimal? quantity { get; set; }
 
+        /// <summary>
+        /// Weight converted to the base unit of the package's product (set by the till's package group,
+        /// ProductPackageGroupViewModel; 0 until then).
+        /// </summary>
+        public decimal WeightTransUnit { get; set; }
+
         public static ProductPackageOption Create(DataRow row)
         {
             return new ProductPackageOption
