@@ -14,6 +14,7 @@ using PeltaLin.MessageCenterModule.Views;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PeltaLin.MsgFramework.Core.Models;
 using PeltaLin.PluginManage;
+using PeltaLin.SystemModule;
 using PeltaLin.SystemModule.Notification;
 using PeltaLin.SystemModule.ViewModels;
 using PeltaLin.SystemModule.Views;
@@ -144,7 +145,7 @@ namespace PeltaLin.MessageCenterModule
             MessageCenterModuleEvent.Current.AddEventHandler(MessageCenterModuleEventHandler, PeltaLin.Core.ThreadOption.BackgroundThread);
 
             MenuRegisterManager.Create("消息中心".Localize(ModuleName), MenuIds.MessageCenter)
-                .AddIndustryVersion()
+                .AddIndustryVersion(IndustryVersion.All)
                 .DisplayInMainMenu()
                 .DisplayInShortcut()
                 .SetDataReport(DataReportKey.MessageCenter)
@@ -169,7 +170,7 @@ namespace PeltaLin.MessageCenterModule
                         ActivatedMessageComponentId = activatedMessageComponentId,
 
                         ActivatedPrintHistoryStatus = activatedMessageComponentId
-                            == "PeltaLin.MessageCenterModule.PrintHistory" ? POSExternalDeviceServiceFramework.Printer.PrintState.Failed : (POSExternalDeviceServiceFramework.Printer.PrintState?)null
+                            == "PeltaLin.MessageCenterModule.PrintHistory" ? POSExternalDeviceServiceFramework.Printer.PrintState.Fail : (POSExternalDeviceServiceFramework.Printer.PrintState?)null
                     };
                     MessageCenterModuleEventHandler(args);
                 })

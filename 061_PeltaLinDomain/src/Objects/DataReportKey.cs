@@ -1542,6 +1542,11 @@ namespace PeltaLin.Domain.Objects
         OperationOpenMoudelReport = 36503,
         [EnumDescription("交班报表推送预览")]
         OperationReportHandoverPush = 36504,
+        /// <summary>
+        /// 消息中心 (the message centre menu)
+        /// </summary>
+        [EnumDescription("消息中心")]
+        MessageCenter = 38501,
     }
 
     public enum ExpressMode

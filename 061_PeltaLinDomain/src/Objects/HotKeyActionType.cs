@@ -43,6 +43,12 @@ namespace PeltaLin.Domain.Objects
         UI_GlobalHotKey_CloseWindow = 38500,
 
         /// <summary>
+        /// 消息中心
+        /// </summary>
+        [EnumDescription("消息中心")]
+        MessageCenter = 38501,
+
+        /// <summary>
         /// 1001 切换批发
         /// </summary>
         [EnumDescription("切换批发模式")]

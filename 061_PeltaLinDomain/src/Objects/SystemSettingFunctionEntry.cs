@@ -47,5 +47,9 @@ namespace PeltaLin.Domain.Objects
         /// TV设置
         /// </summary>
         public static string TVSetting = "TV设置";
+        /// <summary>
+        /// 消息中心设置
+        /// </summary>
+        public const string MessageCenterSetting = "消息中心设置";
     }
 }

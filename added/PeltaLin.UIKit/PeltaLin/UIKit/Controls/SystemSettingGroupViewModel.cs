@@ -53,6 +53,17 @@ namespace PeltaLin.UIKit.Controls
             return AddSettingItem(caption, caption);
         }
 
+        /// <summary>
+        /// Adds a line that leads to a page of its own (fill it with LoadGroups, put its button on
+        /// with NavigationButton).
+        /// </summary>
+        public SystemSettingNavigationItemViewModel AddNavigationItem(string caption, string pageName)
+        {
+            var item = new SystemSettingNavigationItemViewModel(caption, pageName) { Group = this };
+            Items.Add(item);
+            return item;
+        }
+
         public void SetGroupLoadCallback(Action<SystemSettingItemViewModel> callback)
         {
             _groupLoadCallback = callback;
