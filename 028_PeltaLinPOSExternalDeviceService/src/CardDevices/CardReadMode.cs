@@ -19,6 +19,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices
         /// <summary>
         /// 可变卡号。母卡时，可以通过通信工具更改其中的卡号，这部分数据区域即为可变卡号。不推出使用。
         /// </summary>
-        CardNumber =2
+        CardNumber =2,
+
+        /// <summary>
+        /// Read through a USB card reader (the setting migration names it; the stored values 1 and 2 stay CardID and CardNumber).
+        /// </summary>
+        USB = 3
     }
 }

@@ -27,7 +27,7 @@ namespace PeltaLin.Domain.Objects
         {
             // Only the exact string "0" suppresses the remark. Null, an empty string or any other
             // value keeps it, and other source types always keep it.
-            if (sourceType == PendingOrderSourceType.BookedPendingOrder &&
+            if (sourceType == PendingOrderSourceType.Appointment &&
                 configValue == "0")
             {
                 return string.Empty;

@@ -438,5 +438,18 @@ namespace PeltaLin.Domain.Objects
         Privilege_CardExtension = 3350000000000000003,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡退卡权限")]
         Privilege_CardRefund = 3350000000000000004,
+        // The restaurant table actions the Chinese-food table screens check (ChineseFoodTableActionAuthHelper).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("开台权限")]
+        OpenTable = 4100000000000000001,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("换台权限")]
+        ChangeTable = 4100000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("并台权限")]
+        LorroDor = 4100000000000000003,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("拆台权限")]
+        ChaiTai = 4100000000000000004,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("清台权限")]
+        ClearTable = 4100000000000000005,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("设置桌台导购权限")]
+        SetTableGuider = 4100000000000000006,
     }
 }

@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Objects
             // incomplete instead.
             return cashierLoggedIn
                 ? PeltalinH5PaySyncAction.FetchAndWriteTicket
-                : PeltalinH5PaySyncAction.QueueIncomplete;
+                : PeltalinH5PaySyncAction.StoreUntilCashierLogin;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace PeltaLin.Domain.Objects
             // succeeds.
             if (WeightPartialInfo != null && WeightPartialInfo.TryParseNumber(barcode, out weightValue))
             {
-                barcodeInfo.Weight = weightValue;
+                barcodeInfo.WeightOrQuantity = weightValue;
             }
             decimal amount;
             if (AmountPartialInfo != null && AmountPartialInfo.TryParseNumber(barcode, out amount))

@@ -43,6 +43,14 @@ namespace PeltaLin
             }
         }
 
+        public static object ExecuteScalar(this DbTransaction transaction, string commandText, params DbParameter[] param)
+        {
+            using (var command = SetCommand(transaction, commandText, param))
+            {
+                return Run(command, () => command.ExecuteScalar());
+            }
+        }
+
         public static int ExecuteNonQuery(this DbTransaction transaction, string commandText, params DbParameter[] param)
         {
             using (var command = SetCommand(transaction, commandText, param))

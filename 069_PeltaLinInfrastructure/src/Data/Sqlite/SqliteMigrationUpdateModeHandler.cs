@@ -15,7 +15,7 @@ namespace PeltaLin.Infrastructure.Data.Sqlite
     {
         protected string[] uniqueColumns;
 
-        public SqliteMigrationUpdateModeHandler(string sourceTable, string targetTable, string[] uniqueColumns) : base(sourceTable, targetTable)
+        public SqliteMigrationUpdateModeHandler(string sourceTable, string targetTable, params string[] uniqueColumns) : base(sourceTable, targetTable)
         {
             this.uniqueColumns = uniqueColumns;
         }

@@ -23,6 +23,21 @@ namespace PeltaLin.Infrastructure.Extensions
         }
 
         /// <summary>
+        /// Pads on the right to totalWidth columns of a receipt, where a character outside ASCII
+        /// (Chinese, full-width) takes two columns; a text already that wide is returned as it is.
+        /// </summary>
+        public static string PadRightWhileDouble(this string input, int totalWidth)
+        {
+            input = input ?? string.Empty;
+            int width = 0;
+            foreach (char c in input)
+            {
+                width += c > '\u007f' ? 2 : 1;
+            }
+            return width >= totalWidth ? input : input + new string(' ', totalWidth - width);
+        }
+
+        /// <summary>
         /// Full-width to half-width ASCII, the reverse of ToSBC.
         /// </summary>
         public static string ToDBC(this string input)

@@ -105,8 +105,10 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder.Select
 
         /// <summary>
         /// Adds a condition, joined to the one before it with AND, or with OR when or is true.
+        /// isNamedParameter is false where the clause's @names are bound by the caller's own
+        /// parameters (the only form callers pass); the clause is written as given either way.
         /// </summary>
-        public SelectStatement Where(string clause, bool or = false)
+        public SelectStatement Where(string clause, bool or = false, bool isNamedParameter = false)
         {
             whereClauses.Add(new WhereClause(clause, or));
             return this;

@@ -1,0 +1,64 @@
+using System;
+using System.Linq;
+using PeltaLin.Domain.Objects;
+using Xunit;
+
+namespace PeltaLin.Tests.Domain
+{
+    /// <summary>
+    /// Rules of the Domain joined to the build: a scale's weight barcode read by its format, a
+    /// guider's line on a receipt padded by print columns, the table actions a cashier may be
+    /// asked to authorise, and what an online (H5) payment sync does without a logged-in cashier.
+    /// </summary>
+    public class DomainRulesTests
+    {
+        [Fact]
+        public void A_weight_barcode_gives_its_product_code_weight_and_amount_by_the_scale_format()
+        {
+            var rule = new ProductWeightBarcodeRule();
+            // product code (F/W), weight in kg with 3 decimals (N), amount with 2 (E)
+            rule.InitRule("FFWWWWWNN.NNNEEEE.EE");
+
+            BarcodeInfo info;
+            Assert.True(rule.TryParse("211234501250001575", out info));
+            Assert.Equal("2112345", info.Barcode);
+            Assert.Equal(BarcodeMode.WeightProductBarcode, info.BarcodeMode);
+            Assert.Equal(1.25m, info.WeightOrQuantity);
+            Assert.Equal(15.75m, info.Amount);
+
+            // a plain product barcode of another length is not read as a weighed one
+            Assert.False(rule.TryParse("6901234567892", out info));
+            Assert.Null(info);
+        }
+
+        [Fact]
+        public void A_guiders_receipt_line_pads_the_name_counting_chinese_characters_as_two_columns()
+        {
+            var guider = new TicketItemGuider { Name = "张三", JobNumber = "007", Tel = "138", LeftSpace = 12 };
+            Assert.Equal("张三/007    138", guider.JobNumberAndNamePhoneTxt);
+
+            guider.LeftSpace = 0;
+            Assert.Equal("张三/007  138", guider.JobNumberAndNamePhoneTxt);
+        }
+
+        [Fact]
+        public void Only_the_table_actions_can_be_checked_by_the_table_auth_helper()
+        {
+            Assert.Equal(6, ChineseFoodTableActionAuthHelper.GetAllAuthKeys().Count());
+            Assert.Throws<ArgumentException>(() => ChineseFoodTableActionAuthHelper.CreateVerify(CashierAuthKey.TICKETDISCOUNT));
+            Assert.NotNull(ChineseFoodTableActionAuthHelper.CreateOpenTableVerify());
+        }
+
+        [Fact]
+        public void An_online_paid_order_waits_for_a_cashier_and_is_never_written_twice()
+        {
+            Assert.Equal(PeltalinH5PaySyncAction.SkipExistingTicket, PeltalinH5PaySyncPolicy.Evaluate(true, true));
+            var waiting = PeltalinH5PaySyncPolicy.Evaluate(false, false);
+            Assert.Equal(PeltalinH5PaySyncAction.StoreUntilCashierLogin, waiting);
+            bool fetched = false;
+            Assert.False(PeltalinH5PaySyncPolicy.ResolveFilterResult(waiting, () => fetched = true));
+            Assert.False(fetched);
+            Assert.True(PeltalinH5PaySyncPolicy.ResolveFilterResult(PeltalinH5PaySyncPolicy.Evaluate(false, true), () => true));
+        }
+    }
+}
