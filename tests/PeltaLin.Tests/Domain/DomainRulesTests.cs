@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services.Implementations.Coupon;
 using Xunit;
 
 namespace PeltaLin.Tests.Domain
@@ -59,6 +60,24 @@ namespace PeltaLin.Tests.Domain
             Assert.False(PeltalinH5PaySyncPolicy.ResolveFilterResult(waiting, () => fetched = true));
             Assert.False(fetched);
             Assert.True(PeltalinH5PaySyncPolicy.ResolveFilterResult(PeltalinH5PaySyncPolicy.Evaluate(false, true), () => true));
+        }
+    
+
+        [Fact]
+        public void A_coupon_batch_is_refunded_on_the_platform_only_when_none_of_its_codes_is_active_there()
+        {
+            var detail = new CouponConsumeRecoveryDetail
+            {
+                CouponCodesResolved = true,
+                CouponCodes = { "AB-1" },
+                ThirdCoupons = { new OrderThirdCouponInfo() }
+            };
+            // codes compare ignoring case
+            Assert.Equal(CouponRecoveryPlatformState.NotRefunded, CouponRecoveryPlatformStatePolicy.Evaluate(detail, true, new[] { "ab-1", "X" }));
+            Assert.Equal(CouponRecoveryPlatformState.AlreadyRefunded, CouponRecoveryPlatformStatePolicy.Evaluate(detail, true, new[] { "X" }));
+            // a failed query tells nothing; a promotion batch gone with external coupons left is its own state
+            Assert.Equal(CouponRecoveryPlatformState.Unknown, CouponRecoveryPlatformStatePolicy.Evaluate(detail, false, new string[0]));
+            Assert.Equal(CouponRecoveryPlatformState.ExternalCouponsRemaining, CouponRecoveryPromotionPlatformStatePolicy.Evaluate(true, false, true));
         }
     }
 }

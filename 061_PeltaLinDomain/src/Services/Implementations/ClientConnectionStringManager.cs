@@ -9,7 +9,7 @@ namespace PeltaLin.Domain.Services.Implementations
         {
             // The connString argument is ignored; this always returns the connection string for
             // the PeltaLin client database.
-            return DBConnectionFactory.CreateConnectionString(Databases.PeltaLinClient);
+            return PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionString(Databases.PeltaLinClient);
         }
     }
 }

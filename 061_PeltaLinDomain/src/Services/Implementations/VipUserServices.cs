@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace PeltaLin.Domain.Services.Implementations
 {
-    public class VipUserServices : IVipUserServices, IBaseServices
+    public partial class VipUserServices : IVipUserServices, IBaseServices
     {
         /// <summary>
         /// True only when the server reports the add-on configured (haveConfig 1) and not expired

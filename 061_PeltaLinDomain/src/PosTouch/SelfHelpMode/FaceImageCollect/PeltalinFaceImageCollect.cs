@@ -18,7 +18,7 @@ namespace PosTouch.SelfHelpMode.FaceImageCollect
         /// Returns at once. The JPEG encoding and the upload run on a pool thread, so upload
         /// failures reach only the log and never the caller.
         /// </summary>
-        public void Collect(Bitmap bitmap, string imageName, string floder= "/customer_faces/faces", string customerUid = "0")
+        public void Collect(Image bitmap, string imageName, string floder= "/customer_faces/faces", string customerUid = "0")
         {
             try
             {

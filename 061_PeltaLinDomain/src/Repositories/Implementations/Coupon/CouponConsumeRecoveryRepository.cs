@@ -73,7 +73,7 @@ namespace PeltaLin.Domain.Repositories.Implementations.Coupon
                     // DateTime.Now is local time; GetUnfinished orders by this value, so the
                     // newest touched batch comes first.
                     return dbConn.ExecuteNonQuery(CouponConsumeRecoverySqlBuilder.BuildMarkConsumed(),
-                        new SQLiteParameter("@status", (int)CouponRecoveryStatus.ConsumedPendingCompletion),
+                        new SQLiteParameter("@status", (int)CouponConsumeRecoveryStatus.ConsumedPendingCompletion),
                         new SQLiteParameter("@detail", detail),
                         new SQLiteParameter("@lastError", string.Empty),
                         new SQLiteParameter("@updatedDateTime", DateTime.Now),
@@ -184,8 +184,8 @@ namespace PeltaLin.Domain.Repositories.Implementations.Coupon
                     DataTable table = dbConn.GetDataTable(CouponConsumeRecoverySqlBuilder.BuildGetUnfinished(),
                         new SQLiteParameter("@userId", SecurityContext.Account.UserId),
                         new SQLiteParameter("@deviceId", deviceId),
-                        new SQLiteParameter("@consuming", (int)CouponRecoveryStatus.Consuming),
-                        new SQLiteParameter("@consumedPendingCompletion", (int)CouponRecoveryStatus.ConsumedPendingCompletion));
+                        new SQLiteParameter("@consuming", (int)CouponConsumeRecoveryStatus.Consuming),
+                        new SQLiteParameter("@consumedPendingCompletion", (int)CouponConsumeRecoveryStatus.ConsumedPendingCompletion));
 
                     return table.ToObjects<CouponConsumeRecovery>().ToList();
                 }

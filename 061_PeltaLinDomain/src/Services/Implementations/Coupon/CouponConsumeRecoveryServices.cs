@@ -176,7 +176,7 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon {
             bool success = true;
             foreach (long batchUid in NormalizeBatchUids(batchUids)) {
                 CouponConsumeRecovery record = repository.GetByBatchUid(batchUid, deviceIdProvider());
-                if (record == null || record.Status != CouponConsumeRecoveryStatus.Consumed) continue;
+                if (record == null || record.Status != CouponConsumeRecoveryStatus.ConsumedPendingCompletion) continue;
                 try {
                     var detail = JsonConvert.DeserializeObject<CouponConsumeRecoveryDetail>(record.Detail) ?? new CouponConsumeRecoveryDetail();
                     detail.TargetPendingOrderUid = pendingOrderUid;

@@ -108,7 +108,7 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon {
             // A previous cancel already succeeded and only the delete failed; retry only the
             // delete so the platform is not cancelled twice.
             if ((record.OperationType == CouponRecoveryOperationType.Refunding
-                || record.OperationType == CouponRecoveryOperationType.RefundRetrying)
+                || record.OperationType == CouponRecoveryOperationType.RefundingRetry)
                 && string.Equals(record.LastError, RefundSucceededDeleteFailedMessage, StringComparison.Ordinal)) {
                 return DeleteRecord(record, "整批退券成功", RefundSucceededDeleteFailedMessage,
                     CouponRecoveryOperationType.Refunding);
@@ -138,7 +138,7 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon {
                 return DeleteRecord(record, "平台券已退，券核销记录已清理", "平台券已退，但清理券核销记录失败", record.OperationType);
             // With an unknown platform state, cancel is attempted only on a Consumed record that
             // has never started an operation; any earlier attempt may already have refunded.
-            if (platformState == CouponRecoveryPlatformState.Unknown && (record.Status != CouponConsumeRecoveryStatus.Consumed
+            if (platformState == CouponRecoveryPlatformState.Unknown && (record.Status != CouponConsumeRecoveryStatus.ConsumedPendingCompletion
                 || record.OperationType != CouponRecoveryOperationType.None)) {
                 return KeepRecord(record, record.OperationType, "无法确认平台券状态，为避免重复退券，本次未调用外部退券");
             }
@@ -205,10 +205,10 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon {
                 return true;
             }
             if (currentOperation == CouponRecoveryOperationType.Refunding) {
-                claimedOperation = CouponRecoveryOperationType.RefundRetrying;
+                claimedOperation = CouponRecoveryOperationType.RefundingRetry;
                 return true;
             }
-            if (currentOperation == CouponRecoveryOperationType.RefundRetrying) {
+            if (currentOperation == CouponRecoveryOperationType.RefundingRetry) {
                 claimedOperation = CouponRecoveryOperationType.Refunding;
                 return true;
             }

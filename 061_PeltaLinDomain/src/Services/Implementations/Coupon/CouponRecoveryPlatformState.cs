@@ -12,5 +12,9 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon
 		AlreadyRefunded,
 		Unknown,
 		RefundOnly,
+		/// <summary>
+		/// No active batch left, but external (third-party) coupons of the order remain (CouponRecoveryPlatformQuery.Evaluate).
+		/// </summary>
+		ExternalCouponsRemaining,
 	}
 }
