@@ -2158,6 +2158,10 @@ namespace PeltaLin.Domain.Objects
         /// 会员充值小票的打印方式 (默认 "1")
         /// </summary>
         PRINT_CHARGE_TYPE = 33021,
+        /// <summary>
+        /// 会员充值（购买次卡）成功后关闭充值窗口 ("1")
+        /// </summary>
+        MemberRechargeCloseAfter = 33022,
     }
 
     /// <summary> 餐桌状态枚举

@@ -114,6 +114,9 @@ namespace PeltaLin.Domain.Events
         input,
         inputAndValidate,
         TextArea,
+
+        // Member the member recharge pay page (054) names (a remark taken as it is typed).
+        None,
     }
 
     public enum EventAction

@@ -18,5 +18,8 @@ namespace PeltaLin.Domain.Events {
         IntelligenceRecharge = 8,
         // Member the customer module (054) names (the privilege card row's upgrade).
         ShengKa = 9, // 升卡
+        // Members the member recharge screens (054) name (wt-members2).
+        NewPassProductPay = 10, // 购买次卡
+        CardAuthorize = 11, // 充值卡授权（查卡）
     }
 }

@@ -441,5 +441,9 @@ namespace PeltaLin.Domain.Objects
         // Right the member details (054) check (wt-members2).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("会员操作权限")]
         OperateCustomer = 33020,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("手动修改提成权限")]
+        Intelligent_Hotel_SalesGuider = 33021,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("修改充值赠送金额权限")]
+        Recharge_EditRechargeGiftAmount = 33022,
     }
 }

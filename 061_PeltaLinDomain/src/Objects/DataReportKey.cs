@@ -1542,6 +1542,11 @@ namespace PeltaLin.Domain.Objects
         OperationOpenMoudelReport = 36503,
         [EnumDescription("交班报表推送预览")]
         OperationReportHandoverPush = 36504,
+        // Member the member recharge page (054) reports (wt-members2).
+        /// <summary>
+        /// 会员充值页打开耗时（毫秒）
+        /// </summary>
+        Customer_Member_Recharge = 33020,
     }
 
     public enum ExpressMode

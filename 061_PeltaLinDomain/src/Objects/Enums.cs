@@ -199,6 +199,8 @@ namespace PeltaLin.Domain.Objects
         FastMode = 208,
         QSR = 209,
         Everlasting = 210,
+        Intigent_Hotel = 211,
+        Err = 212,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -48,7 +48,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
         #endregion
         #region Methods
         internal override bool recharge(RechargeOnlineRequestModel rechargeOnlineRequestModel, bool ThirdPay,
-			TransferCardBalanceToCustomerRequestModel prepaidCardModel = null, RechargeToShoppingCardRequestModel rechargeToShoppingCardRequestModel = null)
+			PeltaLin.Domain.Objects.TransferCardBalanceToCustomerRequestModel prepaidCardModel = null, RechargeToShoppingCardRequestModel rechargeToShoppingCardRequestModel = null)
         {
             PeltaLin.Domain.Objects.Recharge recharge = new PeltaLin.Domain.Objects.Recharge
             {
@@ -109,7 +109,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
             {
                 // Member data is refreshed only after a successful submit, so the balance checked
                 // in Close includes this top-up. A sync message overwrites msg and is shown below.
-                RechargeViewController.Current.Customer = customerSvc.SyncCustomerInfo(RechargeViewController.Current.Customer?.Number, ref msg);
+                RechargeViewController.Current.Customer = customerSvc.SyncCustomerInfo(RechargeViewController.Current.Customer?.Number, out msg);
                 
                 UpLoadAbnormalRechargeInfo(rechargeOnlineRequestModel.rechargeMoney);
                 // Even on success msg may hold a notice from the recharge or the sync, so it is

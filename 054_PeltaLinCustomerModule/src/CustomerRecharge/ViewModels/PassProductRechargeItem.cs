@@ -85,7 +85,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
                             {
                                 // Err and Beauty show the combo name with its use count. Other
                                 // industries list the combo's products instead, joined with "、".
-                                if (PosClientContext.IndustryVersion == IndustryVersion.Err || PosClientContext.IndustryVersion == IndustryVersion.Beauty)
+                                if (PosClientContext.IndustryVersion == IndustryVersion.Err || PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                                 {
                                     names = combop.name + (CurrentPassProduct.TimeLimitable == 0 ? LocalizeExtensions.Localize("(不限次数)", "PeltaLin.CustomerModule") : ("×" + CurrentPassProduct.Times));
                                 }

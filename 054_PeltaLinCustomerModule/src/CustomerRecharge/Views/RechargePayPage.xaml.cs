@@ -139,7 +139,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Views
                     {
                         // The whole collection is replaced, then the guiders are re-initialised
                         // from it.
-                        viewModel.SelectSaleGuiders = new System.Collections.ObjectModel.ObservableRangeCollection<SaleGuider>(args.SelectSaleGuiders);
+                        viewModel.SelectSaleGuiders = new PeltaLin.Core.ObservableRangeCollection<SaleGuider>(args.SelectSaleGuiders);
                         viewModel.InitGuiders();
                     }
                 }

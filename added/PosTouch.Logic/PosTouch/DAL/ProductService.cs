@@ -436,5 +436,17 @@ namespace PosTouch.DAL
             return DBHelper.ExecuteCommand("UPDATE product SET enable = @enable WHERE uId = @uid",
                 new SQLiteParameter("@enable", enable), new SQLiteParameter("@uid", productUid)) > 0;
         }
+
+        /// <summary>
+        /// The products of a promotion combo (the Domain's IProductRepository.GetProductListByCombos), as the member
+        /// recharge screen lists a combo pass card's products (054 PassProductRechargeItem). comboTimes would give each
+        /// product's times in the combo; the combo's product rows read here carry none, so it is empty.
+        /// </summary>
+        public static List<Product> GetProductListByCombos(long promotionComboGroupUId, out Dictionary<long, string> comboTimes)
+        {
+            comboTimes = new Dictionary<long, string>();
+            var repository = ObjectsContainer.GetObject<IProductRepository>(false);
+            return repository?.GetProductListByCombos(promotionComboGroupUId) ?? new List<Product>();
+        }
     }
 }

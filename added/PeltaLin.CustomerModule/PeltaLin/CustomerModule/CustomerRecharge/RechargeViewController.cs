@@ -1,4 +1,6 @@
 using PeltaLin.Core;
+using PeltaLin.CustomerModule.CustomerRecharge.ViewModels;
+using PeltaLin.CustomerModule.CustomerRecharge.Views;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
@@ -53,6 +55,18 @@ namespace PeltaLin.CustomerModule.CustomerRecharge
             };
             new RequestCashierManagerEvent().RaiseEvent(args);
             return args.IsSuccessed;
+        }
+
+        /// <summary>Shows a recharge item's details (RechargeDetailPage); true when the cashier confirms them.</summary>
+        public bool? OpenRechargeDetailPage(RechargeDetailViewModel viewModel)
+        {
+            return OpenChildPage(new RechargeDetailPage { DataContext = viewModel });
+        }
+
+        /// <summary>Opens the pay page of a recharge item (RechargePayPage); true when it was paid.</summary>
+        public bool? OpenRechargePayPage(BasePayViewModel viewModel)
+        {
+            return OpenChildPage(new RechargePayPage { DataContext = viewModel });
         }
 
         /// <summary>Opens a page as a child window of the recharge window; its dialog result.</summary>
