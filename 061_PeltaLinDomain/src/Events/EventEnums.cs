@@ -93,6 +93,9 @@ namespace PeltaLin.Domain.Events
         // Member the beverage deposit module (050) names (a member's check before a take-out).
         Verify = 27101,
         AppointmentSelect,
+
+        // Member the member recharge page (054) names (choosing the member to recharge).
+        RechargeSelect = 33001,
     }
 
     public enum DepositOperateEnum

@@ -222,13 +222,36 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool RefundPayUpgrade(RefundPayUpgradeValidateRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool TransferCardBalanceToCustomer(TransferCardBalanceToCustomerRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool CardToCardRecharge(CardToCardRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
         public bool BuyPrivilegeCardValidate(BuyPrivilegeCardValidateRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
         public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
+
+        /// <summary>
+        /// 会员卡转账：从一张会员卡的余额转到另一张（RemoteServicePaths.CardToCard）；失败时 msg 为服务器的原因。
+        /// </summary>
+        public bool CardToCardRecharge(CardToCardRechargeRequestModel model, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<CardToCardRechargeRequestModel, ApiResult>(RemoteServicePaths.CardToCard, model, 30000);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    return true;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "会员卡转账失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("CardToCardRecharge:会员卡转账出错", ex);
+                msg = "会员卡转账失败";
+            }
+            return false;
+        }
 
         /// <summary>
         /// 分页查询会员用券记录：服务端的用券记录分页接口在各部分中都没有（RemoteServicePaths 无此路径），
