@@ -93,6 +93,9 @@ namespace PeltaLin.Domain.Events
         // Member the beverage deposit module (050) names (a member's check before a take-out).
         Verify = 27101,
         AppointmentSelect,
+
+        // Member the member recharge page (054) names (choosing the member to recharge).
+        RechargeSelect = 33001,
     }
 
     public enum DepositOperateEnum
@@ -114,6 +117,9 @@ namespace PeltaLin.Domain.Events
         input,
         inputAndValidate,
         TextArea,
+
+        // Member the member recharge pay page (054) names (a remark taken as it is typed).
+        None,
     }
 
     public enum EventAction

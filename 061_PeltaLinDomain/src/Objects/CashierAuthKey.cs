@@ -454,5 +454,9 @@ namespace PeltaLin.Domain.Objects
         ClearTable = 4100000000000000005,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("设置桌台导购权限")]
         SetTableGuider = 4100000000000000006,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("手动修改提成权限")]
+        Intelligent_Hotel_SalesGuider = 33021,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("修改充值赠送金额权限")]
+        Recharge_EditRechargeGiftAmount = 33022,
     }
 }

@@ -1547,6 +1547,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("消息中心")]
         MessageCenter = 38501,
+        // Member the member recharge page (054) reports (wt-members2).
+        /// 会员充值页打开耗时（毫秒）
+        Customer_Member_Recharge = 33020,
     }
 
     public enum ExpressMode

@@ -199,6 +199,8 @@ namespace PeltaLin.Domain.Objects
         FastMode = 208,
         QSR = 209,
         Everlasting = 210,
+        Intigent_Hotel = 211,
+        Err = 212,
         // Member the payment module names (the real-estate sales edition shows the shopping card and pass payments always); next free small number.
         房地产销售系统 = 204,
     }
