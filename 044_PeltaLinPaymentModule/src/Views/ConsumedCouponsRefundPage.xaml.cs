@@ -69,7 +69,7 @@ namespace PeltaLin.PaymentModule.Views
             }
             else
             {
-                MessageBox.OKShow(CurrentWindow, "请选择要退的优惠券！");
+                MessageBox.OKShow(CurrentWindow, "请选择要退的优惠券！", null);
             }
         }
     }

@@ -195,6 +195,46 @@ namespace PeltaLin.PaymentModule
             return window.SelectedAlternativeRefundMethod;
         }
 
+        internal void OpenPaidPaymentsRefundDialog(PaidPaymentsPaymentViewModel paidPaymentsPaymentViewModel)
+        {
+            var page = new PaidPaymentsRefundPage();
+            page.SetPageData(paidPaymentsPaymentViewModel);
+            _paidPaymentsRefundPage = page;
+            ShowDialog(page);
+            _paidPaymentsRefundPage = null;
+        }
+
+        internal void OpenInputRefundAmountDialog(PaidPaymentViewModel paidPaymentViewModel)
+        {
+            var page = new InputRefundAmountPage();
+            page.SetPageData(paidPaymentViewModel);
+            ShowDialog(page);
+        }
+
+        public void OpenChangeOrderPaidPaymentsRefundDialog(ChangeOrderPaidPaymentsPaymentViewModel viewModel)
+        {
+            var page = new ChangeOrderPaidPaymentsRefundPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        public void OpenChangeOrderInputRefundAmountDialog(ChangeOrderRefundablePaymentItemViewModel viewModel)
+        {
+            var page = new ChangeOrderInputRefundAmountPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>Shows the coupons of the original order to refund; Yes when the cashier confirmed a choice.</summary>
+        public MessageBoxResult OpenConsumedCouponsRefundDialog(ChangeOrderConsumedCouponsViewModel viewModel)
+        {
+            var page = new ConsumedCouponsRefundPage();
+            page.SetPageData(viewModel);
+            // the page closes with OK once coupons were ticked
+            var result = ShowDialogResult(this, page);
+            return result == MessageBoxResult.OK ? MessageBoxResult.Yes : result;
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {

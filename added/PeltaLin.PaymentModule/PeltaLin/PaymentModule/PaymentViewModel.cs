@@ -62,6 +62,9 @@ namespace PeltaLin.PaymentModule
         /// </summary>
         public PaymentSelectionMode SelectionMode { get; protected set; }
 
+        /// <summary>The place of the method in the page's list of payments.</summary>
+        public int OrderNumber { get; set; }
+
         public virtual string PaymentName => Payment.PaymentName;
 
         public int PaymentCode => Payment.GetPaymentCode();
@@ -376,6 +379,17 @@ namespace PeltaLin.PaymentModule
         {
             PayAmount = Payment.PayAmount;
             RaiseNotifyPropertyChanged(nameof(PayableAmount));
+        }
+
+        /// <summary>Works out the page's discounts, payments and what is still to pay again (after a paid payment was refunded ...).</summary>
+        public static void Refresh(PaymentPageViewModel paymentPageViewModel)
+        {
+            if (paymentPageViewModel == null)
+            {
+                return;
+            }
+            paymentPageViewModel.RefreshOrderDiscountAndPayments();
+            paymentPageViewModel.RefreshNeedPayAmount();
         }
 
         internal virtual void Reset()
