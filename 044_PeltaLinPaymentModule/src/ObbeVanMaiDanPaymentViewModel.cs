@@ -192,7 +192,7 @@ namespace PeltaLin.PaymentModule
         {
             message = string.Empty;
             QueryMaiDanInfoResponseModel requestResult = null;
-            if (!this._thirdCouponServices.QueryObbeVanMaiDanInfo(scanCode, ref requestResult, ref message))
+            if (!this._thirdCouponServices.QueryObbeVanMaiDanInfo(scanCode, out requestResult, out message))
             {
                 return false;
             }

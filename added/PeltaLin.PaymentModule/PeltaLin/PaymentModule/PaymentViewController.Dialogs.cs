@@ -235,6 +235,36 @@ namespace PeltaLin.PaymentModule
             return result == MessageBoxResult.OK ? MessageBoxResult.Yes : result;
         }
 
+        public void OpenObbeVanMaiDanScanDialog(ObbeVanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new ObbeVanMaiDanScanPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+        }
+
+        public bool OpenObbeVanMaiDanConfirmDialog(ObbeVanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new ObbeVanMaiDanConfirmPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+            return page.IsConfirm == true;
+        }
+
+        public void OpenMeiTuanMaiDanScanDialog(MeiTuanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new MeiTuanMaiDanScanPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+        }
+
+        public bool OpenMeiTuanMaiDanConfirmDialog(MeiTuanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new MeiTuanMaiDanConfirmPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+            return page.IsConfirm == true;
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {

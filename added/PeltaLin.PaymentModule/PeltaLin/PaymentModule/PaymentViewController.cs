@@ -15,6 +15,9 @@ namespace PeltaLin.PaymentModule
     {
         private readonly MessageController _messageController = new MessageController();
 
+        /// <summary>The messages, alerts and loading windows of the payment window.</summary>
+        public IMessageController MessageController => _messageController;
+
         public PaymentViewController()
         {
         }

@@ -48,6 +48,9 @@ namespace PeltaLin.PaymentModule
 
         public PaymentViewController Controller => PaymentPageViewModel.Controller;
 
+        /// <summary>The alerts and loading windows of the payment window (the controller's).</summary>
+        public PeltaLin.UIKit.Controls.IMessageController MessageController => Controller?.MessageController;
+
         public ICommand SelectCommand { get; }
 
         public ICommand UnselectCommand { get; }
