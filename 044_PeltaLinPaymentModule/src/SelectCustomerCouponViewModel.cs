@@ -104,7 +104,7 @@ namespace PeltaLin.PaymentModule
                 RequestCustomerEvent customerEvent = new RequestCustomerEvent();
                 RequestCustomerArgs args = new RequestCustomerArgs()
                 {
-                    SelectorStyle = CustomerOperationType.CustomerInfoLookUpAndEdit,
+                    SelectorStyle = CustomerOperationType.CustomerDetails,
                     Customer = customer,
                     OpenWindowSize = new Size(1024, 768),
                     OpenWindowState = System.Windows.WindowState.Normal,
@@ -130,7 +130,7 @@ namespace PeltaLin.PaymentModule
             }
 
             Customer customer = Context.Customer;
-            CustomerAttachedInfoResult isUpgrading = customer.AttachedInfoResult;
+            CustomerAttachedInfo isUpgrading = customer.AttachedInfoResult;
             Customer customerAfter = Context.Customer;
             if (customerAfter == null || customerAfter.UId <= 0)
             {

@@ -49,7 +49,7 @@ namespace PeltaLin.PaymentModule.Views
             _scanCodeMatchCustomerViewModel.Cancel();
             // Only the skip path is logged, tagged with the order number so the cashier's decision
             // to continue without a member can be traced.
-            ObjectsContainer.GetObject<IAppLogRepository>().AddInfo((EventId)EventLogId.WorkflowScanCodeCancelMatchMember, ((EventId)EventLogId.WorkflowScanCodeCancelMatchMember).ToString(), string.Format(LocalizeExtensions.Localize("单号{0} 操作选择【不选择会员，继续支付】按钮", "PeltaLin.PaymentModule"), _scanCodeMatchCustomerViewModel.Context.GetOrderSN()), LogLevel.Info);
+            ObjectsContainer.GetObject<IAppLogRepository>().AddInfo((EventId)EventLogId.WorkflowScanCodeCancelMatchMember, ((EventId)EventLogId.WorkflowScanCodeCancelMatchMember).ToString(), string.Format(LocalizeExtensions.Localize("单号{0} 操作选择【不选择会员，继续支付】按钮", "PeltaLin.PaymentModule"), _scanCodeMatchCustomerViewModel.Context.GetOrderSN()), LogLevel.Normal);
             CloseWindow();
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using PeltaLin.Core;
+using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Views;
@@ -263,6 +264,63 @@ namespace PeltaLin.PaymentModule
             page.SetPageData(paymentViewModel);
             ShowDialog(page);
             return page.IsConfirm == true;
+        }
+
+        internal void OpenSetNumberOfDinersDialog(DiningInfoViewModel diningInfoViewModel)
+        {
+            var page = new SetNumberOfDinersPage();
+            page.SetData(diningInfoViewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>Asks the cashier to choose the guider of the order; true when one was chosen.</summary>
+        public bool RemindCashierToSelectGuider(GuiderEditViewModel guiderEditViewModel)
+        {
+            var page = new RemindCashierToSelectGuiderPage();
+            page.SetPageData(guiderEditViewModel);
+            ShowDialog(page);
+            return page.DialogResult == MessageBoxResult.OK || page.DialogResult == MessageBoxResult.Yes;
+        }
+
+        internal void OpenScanCodeMatchCustomerDialog(ScanCodeMatchCustomerViewModel viewModel)
+        {
+            var page = new ScanCodeMatchCustomerPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        internal void OpenSelectCustomerCouponDialog(SelectCustomerCouponViewModel selectCustomerCouponViewModel)
+        {
+            var page = new SelectCustomerCouponPage();
+            page.SetPageData(selectCustomerCouponViewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>
+        /// Sends the cashier to recharge the member's balance (the member module answers the
+        /// recharge event); true, with the member as the recharge left it, when the recharge went through.
+        /// </summary>
+        public bool GotoRecharge(ref Customer customer)
+        {
+            if (customer == null)
+            {
+                return false;
+            }
+            var args = new RequestRechargeArgs
+            {
+                Customer = customer,
+                RechargeType = RechargeType.Card,
+            };
+            new RequestRechargeEvent().RaiseEvent(args);
+            if (args.IsRechargeSuccessful != true)
+            {
+                return false;
+            }
+            if (args.Customer != null)
+            {
+                customer = args.Customer;
+            }
+            return true;
         }
 
         /// <summary>Shows why the payment failed (over the payment window).</summary>
