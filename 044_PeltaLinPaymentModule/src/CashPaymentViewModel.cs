@@ -5,7 +5,7 @@ using PeltaLin.PaymentModule.Implementations;
 
 namespace PeltaLin.PaymentModule
 {
-    public class CashPaymentViewModel : PaymentViewModel
+    public partial class CashPaymentViewModel : PaymentViewModel
     {
         public CashPaymentViewModel(PaymentPageViewModel pageViewModel, PaymentCaculateContext context, IPayment payment)
             : base(pageViewModel, context, payment)

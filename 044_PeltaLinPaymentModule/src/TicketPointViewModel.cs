@@ -190,7 +190,7 @@ namespace PeltaLin.PaymentModule
             var msg = "";
             decimal maxExchangePoints = default(decimal), minExchangePoints = default(decimal);
             this.CustomerPoints = Context.Customer?.Point ?? decimal.Zero;
-            Context.GetMaxMinUseCustomerPoint(ref maxExchangePoints, ref minExchangePoints);
+            Context.GetMaxMinUseCustomerPoint(out maxExchangePoints, out minExchangePoints);
             this.InputPoints = maxExchangePoints;
             this.MaxAvailablePoints = maxExchangePoints;
             this.MinAvailablePoints = minExchangePoints;
@@ -232,7 +232,7 @@ namespace PeltaLin.PaymentModule
             this.InputPoints = decimal.Zero;
             string errorMsg = default(string);
             decimal exchangeMoney = default(decimal), usedPoints = default(decimal);
-            if (!Context.SetUsePoint(ref usedPoints, ref exchangeMoney, ref errorMsg))
+            if (!Context.SetUsePoint(ref usedPoints, out exchangeMoney, out errorMsg))
             {
                 this.Controller.ShowMessage(errorMsg);
                 return false;
@@ -281,7 +281,7 @@ namespace PeltaLin.PaymentModule
                 // SetUsePoint may adjust the count passed in. The adjusted count is what is stored
                 // in UsedPoints.
                 decimal useInputPoints = this.InputPoints;
-                if (Context.SetUsePoint(ref useInputPoints, ref exchangeMoney, ref errorMsg))
+                if (Context.SetUsePoint(ref useInputPoints, out exchangeMoney, out errorMsg))
                 {
                     this.UsedPoints = useInputPoints;
                     // If points would be spent for no cash value, they are released and
@@ -338,7 +338,7 @@ namespace PeltaLin.PaymentModule
             // The context may adjust the used count after the order changes. UsedPoints and
             // DeductionAmount are updated only on success. On failure they keep their previous
             // values and no message is shown.
-            if (Context.RefreshUsePoint(ref currentUsedPoints, ref exchangeMoney, ref errorMsg))
+            if (Context.RefreshUsePoint(ref currentUsedPoints, out exchangeMoney, out errorMsg))
             {
                 this.UsedPoints = currentUsedPoints;
                 this.DeductionAmount = exchangeMoney;
@@ -397,7 +397,7 @@ namespace PeltaLin.PaymentModule
             msg = "";
             // The result is kept so the Confirm command's enabled check can read it. Line breaks
             // become spaces so the hint stays on one line.
-            this._exchangeDateEnable = this._customerPointRuleRepository.EnableExchangeDate(ref msg);
+            this._exchangeDateEnable = this._customerPointRuleRepository.EnableExchangeDate(out msg);
             msg = msg.Replace('\n', ' ').Replace('\r', ' ');
             return this._exchangeDateEnable.Value;
         }

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using PeltaLin.Core;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
+using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 using PeltaLin.UIKit.ShortcutKey;
 
 namespace PeltaLin.PaymentModule.Views

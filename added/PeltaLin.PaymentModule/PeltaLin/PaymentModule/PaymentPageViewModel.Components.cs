@@ -19,6 +19,7 @@ namespace PeltaLin.PaymentModule
         private PaymentsProcessViewModel _paymentsProcessViewModel;
         private PrivilegeCardViewModel _privilegeCardViewModel;
         private CouponSelectViewModel _couponSelectViewModel;
+        private TicketPointViewModel _ticketPointViewModel;
 
         /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
@@ -47,6 +48,9 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>The member's privilege cards used on the order.</summary>
         public PrivilegeCardViewModel PrivilegeCardViewModel => _privilegeCardViewModel ?? (_privilegeCardViewModel = new PrivilegeCardViewModel(this, Context));
+
+        /// <summary>The member's points exchanged for money on the order.</summary>
+        public TicketPointViewModel TicketPointViewModel => _ticketPointViewModel ?? (_ticketPointViewModel = new TicketPointViewModel(this, Context));
 
         public PaymentsProcessViewModel PaymentsProcessViewModel => _paymentsProcessViewModel ?? (_paymentsProcessViewModel = new PaymentsProcessViewModel(this));
     }

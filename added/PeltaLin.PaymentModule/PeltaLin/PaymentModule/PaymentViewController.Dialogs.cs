@@ -323,6 +323,13 @@ namespace PeltaLin.PaymentModule
             return true;
         }
 
+        public MessageBoxResult OpenSelectCustomCodeCouponDialog(CustomCodeCouponViewModel customCodeCouponViewModel)
+        {
+            var page = new SelectCustomCodeCouponPage();
+            page.SetData(customCodeCouponViewModel);
+            return ShowDialogResult(this, page);
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {
