@@ -2126,6 +2126,10 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        /// <summary>
+        /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
+        /// </summary>
+        AddInventoryPrintLabel = 37100,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,
