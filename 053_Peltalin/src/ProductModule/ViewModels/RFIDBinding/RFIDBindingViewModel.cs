@@ -123,7 +123,7 @@ namespace PeltaLin.ProductModule.ViewModels.RFIDBinding
 
                     // The server save must succeed before the local write; any server failure is
                     // shown as a network error whatever message came back.
-                    if (this.rfidProductBindingServices.Save(requestModel, ref message))
+                    if (this.rfidProductBindingServices.Save(requestModel, out message))
                     {
                         if (rfidProductBindingRepository.AddBinding(productRfidBindList, this.RFIDAlreadyBindTags))
                         {
@@ -162,7 +162,7 @@ namespace PeltaLin.ProductModule.ViewModels.RFIDBinding
                     {
                         productUids = new List<long>() { this.ProductUid }
                     };
-                    if (this.rfidProductBindingServices.ClearBindings(requestModel, ref message))
+                    if (this.rfidProductBindingServices.ClearBindings(requestModel, out message))
                     {
                         if (this.rfidProductBindingRepository.DeleteBindingProduct(this.ProductUid))
                         {

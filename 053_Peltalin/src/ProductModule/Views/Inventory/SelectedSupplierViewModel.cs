@@ -51,7 +51,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             if (productUid > 0)//不是新增，需要根据开关加载此商品供应商信息
             {
                 string message = "";
-                var supplierGoodsUses = InstanceFactory.Current.GetInstance<IStockFlowServices>().QueryPageByProductUid(productUid, ref message);
+                var supplierGoodsUses = InstanceFactory.Current.GetInstance<IStockFlowServices>().QueryPageByProductUid(productUid, out message);
                 // A lookup error is shown to the user but not thrown, so the list is still built
                 // from whatever result came back.
                 if (!string.IsNullOrEmpty(message))
