@@ -30,7 +30,7 @@ namespace PeltaLin.ProductModule.Views.RFIDBinding
             // the view model's RFIDData callback.
             this.ExecuteOneTimeTaskOnControlLoaded(() =>
             {
-                ExtDeviceModuleArgs args = new ExtDeviceModuleArgs(ExtDeviceEventAction.EnableRFIDData);
+                ExtDeviceModuleArgs args = new ExtDeviceModuleArgs(ExtDeviceEventAction.RFIDBasketReadContinue);
                 args.SettingRFIDDataCallBackAction = viewModel.RFIDData;
                 new ExtDeviceModuleEvent().RaiseEvent(args);
 
