@@ -436,12 +436,26 @@ namespace PeltaLin.Domain.Objects
         离线连锁库存查询权限 = 38002,
         SmartProcurementSystemUrl = 36500,
         /// <summary>
-        /// 入库解码自动填写销售价 ("1": the request editor's price column is the sale price, else the order price)
+        /// 移动点单商城 ("0": the mall mini-program is off; unset: off for a chain store)
         /// </summary>
+        EnableMobileOrderMallName = 38500,
+        // Keys the member details and recharge screens (054) read (wt-members2).
+        /// <summary>"0": the back office does not let the till edit member details</summary>
+        IsAllowUserEditCustomerInfo = 33020,
+        /// <summary>"1": a member's balance may be refunded by the system refund policy</summary>
+        EnableSysRefundBalancePolicy = 33021,
+        /// <summary>"1": the food app versions take member recharges (deposits)</summary>
+        AllowRechargeForFoodAppVersion = 33022,
+        /// <summary>"1": guiders' commissions follow the new commission scheme</summary>
+        EnableNewCommissionScheme = 33023,
+        /// <summary>"1": one guider only is chosen for a recharge</summary>
+        SelectSingleGuide = 33024,
+        /// 入库解码自动填写销售价 ("1": the request editor's price column is the sale price, else the order price)
         STOCKINDECODE_AUTOFILLSALEPRICE = 37100,
         /// <summary>
         /// 条码秤使用触屏销售折扣 ("1": the products sent to a barcode scale carry the till's sale discount)
-        /// </summary>
         UseTouchSaleDiscountInBarcodeScale = 37101,
+        /// 凌晨强制交接班："0"/空 关闭；"1" 00:00；"1|HH:mm"（或以 , ; 分隔）指定时间
+        ForceHandoverInShifts = 36600,
     }
 }
