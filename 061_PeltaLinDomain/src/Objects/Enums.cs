@@ -191,6 +191,16 @@ namespace PeltaLin.Domain.Objects
         GuoKa = 201,
         Supper = 202,
         Canteen = 203,
+
+        // Versions the member details and recharge screens (054) name (wt-members2).
+        Mei = 205,
+        Medical = 206,
+        SelfOrder = 207,
+        FastMode = 208,
+        QSR = 209,
+        Everlasting = 210,
+        // Member the payment module names (the real-estate sales edition shows the shopping card and pass payments always); next free small number.
+        房地产销售系统 = 204,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
