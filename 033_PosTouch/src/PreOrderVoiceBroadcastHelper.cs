@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
+using PeltaLin;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
@@ -266,7 +267,7 @@ namespace PosTouch
         /// </summary>
         private static bool IsBakingAppointment(AppointmentModel appointment)
         {
-            return PosClientContext.IndustryVersion == IndustryVersion.IDS_INDUSTRYVERSION_BAKING &&
+            return PosClientContext.IndustryVersion == IndustryVersion.Baking &&
                 appointment != null;
         }
 
@@ -536,19 +537,19 @@ namespace PosTouch
             actionName = null;
             switch (orderState)
             {
-                case KitchenOrderState.KitchenOrderStateCancel:
+                case KitchenOrderState.Delete:
                     orderNoticeType = 2;
                     content = string.IsNullOrWhiteSpace(orderNo)
                         ? "网单已作废".Localize()
                         : string.Format("订单号：{0}，原因：网单已作废".Localize(), orderNo.Trim());
                     actionName = "作废";
                     return true;
-                case KitchenOrderState.KitchenOrderStateNew:
+                case KitchenOrderState.Normal:
                     orderNoticeType = 1;
                     content = "新订单已进入生产队列".Localize();
                     actionName = "新增";
                     return true;
-                case KitchenOrderState.KitchenOrderStateUpdate:
+                case KitchenOrderState.Modify:
                     orderNoticeType = 6;
                     content = string.IsNullOrWhiteSpace(orderNo)
                         ? "网单已修改".Localize()
@@ -600,7 +601,7 @@ namespace PosTouch
         /// </summary>
         private static bool IsBakingSocketOrder(KitchenOrder kitchenOrder)
         {
-            return PosClientContext.IndustryVersion == IndustryVersion.IDS_INDUSTRYVERSION_BAKING &&
+            return PosClientContext.IndustryVersion == IndustryVersion.Baking &&
                 kitchenOrder != null &&
                 kitchenOrder.AppointmentUid <= 0L &&
                 !string.IsNullOrWhiteSpace(kitchenOrder.WebOrderNo);

@@ -439,5 +439,9 @@ namespace PeltaLin.Domain.Objects
         /// 凌晨强制交接班："0"/空 关闭；"1" 00:00；"1|HH:mm"（或以 , ; 分隔）指定时间
         /// </summary>
         ForceHandoverInShifts = 36600,
+        /// <summary>
+        /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
+        /// </summary>
+        Baking_NewBakingKdsEnable = 36601,
     }
 }
