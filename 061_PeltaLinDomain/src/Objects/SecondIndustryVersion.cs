@@ -178,5 +178,13 @@ namespace PeltaLin.Domain.Objects
         AUTO_PARTS = 31002,
         Bakery = 36010,
         PorkStall = 37001,
+        /// <summary>
+        /// 数码（退货界面弹出数字输入框开关）
+        /// </summary>
+        Numeral = 37601,
+        /// <summary>
+        /// 序列号商品（退货界面显示序列号列）
+        /// </summary>
+        evsaria = 37602,
     }
 }

@@ -10,6 +10,35 @@ namespace FenreLor.Controls
     /// </summary>
     public class MetroScrollablePanel : Panel
     {
+        private FlowLayoutPanel innerPanel;
+
+        /// <summary>
+        /// The panel holding the scrolled rows one under another (the views' item bindings fill it); made when
+        /// first asked.
+        /// </summary>
+        public FlowLayoutPanel InnerPanel
+        {
+            get
+            {
+                if (innerPanel == null)
+                {
+                    innerPanel = new FlowLayoutPanel
+                    {
+                        FlowDirection = FlowDirection.TopDown,
+                        WrapContents = false,
+                        AutoSize = true,
+                        AutoSizeMode = AutoSizeMode.GrowAndShrink,
+                        Location = Point.Empty,
+                        Margin = Padding.Empty,
+                        Padding = Padding.Empty
+                    };
+                    AutoScroll = true;
+                    Controls.Add(innerPanel);
+                }
+                return innerPanel;
+            }
+        }
+
         public Padding Border { get; set; }
 
         public Color BorderColor { get; set; } = Color.Gainsboro;

@@ -162,6 +162,12 @@ namespace PeltaLin.Domain.Objects
         public static bool UseFreeTrialMode { get; set; }
         public static bool UseWholesaleMode { get; set; }
         public static bool IsUseMultiColorSize { get; set; }
+
+        /// <summary>
+        /// What the till calls a product's colour and size (the column titles of the apparel lists).
+        /// </summary>
+        public static string ProductColorTitle { get; set; } = "颜色";
+        public static string ProductSizeTitle { get; set; } = "尺码";
         public static bool IsUseInventoryLock { get; set; }
         public static bool NewSellOff { get; set; }
 

@@ -80,11 +80,11 @@ namespace PosTouch.Views.ChildViews.Ticket.SalesTicket
                 this.CreateBinding(this.labTitle, "Text", tempViewModel, tempViewModel.GetPropertyName(o => o.Title));
                 #endregion
                 #region 事件绑定
-                this.CreateEventBinding(this.btnConfirm, PeltaLin.ViewModels.ControlEventSource.Click,
+                this.CreateEventBinding(this.btnConfirm, PeltaLin.ControlEventSource.Click,
                     tempViewModel.ConfirmCommand);
-                this.CreateEventBinding(this.btnCancel, PeltaLin.ViewModels.ControlEventSource.Click,
+                this.CreateEventBinding(this.btnCancel, PeltaLin.ControlEventSource.Click,
                     tempViewModel.CancelCommand);
-                this.CreateEventBinding(this.btnKeyboard, PeltaLin.ViewModels.ControlEventSource.Click,
+                this.CreateEventBinding(this.btnKeyboard, PeltaLin.ControlEventSource.Click,
                    tempViewModel.KeyboardCommand);
                 // The keyboard button shows a check icon and Title style while IsOpenKeyBoard is
                 // true, and an uncheck icon and Lable style otherwise.
