@@ -81,15 +81,6 @@ namespace FenreLor.Controls
             set { VerticalScroll.Visible = value; }
         }
 
-        /// <summary>
-        /// The panel the rows of a list are put in (the restaurant version's goods editors): the panel itself,
-        /// which scrolls them.
-        /// </summary>
-        public Panel InnerPanel
-        {
-            get { return this; }
-        }
-
         private System.Windows.Forms.Layout.LayoutEngine layoutEngine;
 
         /// <summary>The panel's own layout (the one a set layout falls back on).</summary>
