@@ -1,14 +1,11 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Helpers;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.StockTakingModule.Views;
 using PeltaLin.UIKit.Controls;
-using GalleTor;
-using GalleTor.DAL;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;

@@ -2126,6 +2126,11 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        // Members the stock-taking page names (wt-backoffice3).
+        /// <summary>
+        /// 导入重复商品时另增一行 ("1") 或更换库存 ("0"); unset until the page asks once
+        /// </summary>
+        ImportConflictingProductStrategy = 38501,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,

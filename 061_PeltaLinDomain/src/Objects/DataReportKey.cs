@@ -1547,6 +1547,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("消息中心")]
         MessageCenter = 38501,
+        // Reports of the stock-taking module (062).
+        [EnumDescription("盘点-重新盘点")]
+        StocktakingExportAll = 38502,
+        [EnumDescription("盘点-导入Excel")]
+        Click_StockBackupImportExcel = 38503,
     }
 
     public enum ExpressMode

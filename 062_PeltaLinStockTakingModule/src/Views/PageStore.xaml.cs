@@ -111,7 +111,7 @@ namespace PeltaLin.StockTakingModule.Views
         /// </summary>
         private void InitializeCustomColumns()
         {
-            if (PosClientContext.IndustryVersion != IndustryVersion.BakeryProduct) return;
+            if (PosClientContext.IndustryVersion != IndustryVersion.Baking) return;
             var columnSettings = new List<CustomGridColumnSettingItem>();
             AddColumnSetting(columnSettings, 0, "__Index", "序号".Localize(), true);
             AddColumnSetting(columnSettings, 1, "Barcode", "商品条码".Localize());
@@ -219,7 +219,7 @@ namespace PeltaLin.StockTakingModule.Views
         /// </summary>
         private void CustomizeHeader_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (PosClientContext.IndustryVersion != IndustryVersion.BakeryProduct || customColumnSettings == null) return;
+            if (PosClientContext.IndustryVersion != IndustryVersion.Baking || customColumnSettings == null) return;
             var args = new CustomGridColumnSettingEventArgs
             {
                 SettingKey = GetCustomColumnSettingKey(),
@@ -380,7 +380,7 @@ namespace PeltaLin.StockTakingModule.Views
         /// </summary>
         public DataGridCell GetCell(DataGridRow row, int rowIndex, int columnIndex)
         {
-            var cellsPresenter =  row.FindVisualChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>();
+            var cellsPresenter =  row.FindChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>();
             if (cellsPresenter == null) return null;
             return cellsPresenter.ItemContainerGenerator.ContainerFromIndex(columnIndex) as DataGridCell;
         }
@@ -567,7 +567,7 @@ namespace PeltaLin.StockTakingModule.Views
         private void SetFocus(FrameworkElement cell)
         {
             if (cell == null) return;
-            var txt = cell.FindVisualChild<System.Windows.Controls.Primitives.TextBoxBase>();
+            var txt = cell.FindChild<System.Windows.Controls.Primitives.TextBoxBase>();
             if (txt != null)
             {
                 // Deferred so that the focus is set after the current input and selection

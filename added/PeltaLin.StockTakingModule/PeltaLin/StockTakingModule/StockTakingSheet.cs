@@ -64,6 +64,23 @@ namespace PeltaLin.StockTakingModule
 
         private readonly HashSet<long> counted = new HashSet<long>();
 
+        /// <summary>
+        /// The products of the sheet in their order.
+        /// </summary>
+        internal IEnumerable<StockTakingItem> Items { get { return items; } }
+
+        /// <summary>
+        /// Forgets every count: each product is uncounted again with its stock before the count.
+        /// </summary>
+        public void ClearCounts()
+        {
+            foreach (var item in items)
+            {
+                item.NewStock = item.ProductStock;
+            }
+            counted.Clear();
+        }
+
         public int CountedNumber { get { return counted.Count; } }
 
         public int UncountedNumber { get { return items.Count - counted.Count; } }

@@ -91,6 +91,7 @@ namespace PeltaLin.UIKit.Controls
             window.WindowStartupLocation = window.Owner != null || window.GetOwnerHandle() != IntPtr.Zero
                 ? page.WindowStartupLocation
                 : WindowStartupLocation.CenterScreen;
+            window.WindowState = page.WindowState;
 
             var service = new WindowService(window, frame, page);
             page.NavigationWindowService = service;

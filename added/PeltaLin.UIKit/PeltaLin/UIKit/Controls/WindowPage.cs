@@ -115,6 +115,11 @@ namespace PeltaLin.UIKit.Controls
         public WindowStartupLocation WindowStartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
 
         /// <summary>
+        /// The state the page's window opens in (e.g. maximized).
+        /// </summary>
+        public WindowState WindowState { get; set; } = WindowState.Normal;
+
+        /// <summary>
         /// When true (the default) Esc closes the window.
         /// </summary>
         public bool CloseWindowOnPressEscEnabled { get; set; } = true;
