@@ -2130,6 +2130,9 @@ namespace PeltaLin.Domain.Objects
         /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
         /// </summary>
         AddInventoryPrintLabel = 37100,
+        // Members the stock-taking page names (wt-backoffice3).
+        /// 导入重复商品时另增一行 ("1") 或更换库存 ("0"); unset until the page asks once
+        ImportConflictingProductStrategy = 38501,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,
