@@ -122,6 +122,10 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
             factory.MapDelegateIfNotExit<IProductPackageRepository>(() => new ProductPackageRepository());
             factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
+            // the member screens' tags and pets (the customer module's tag selector and pet entry)
+            factory.MapDelegateIfNotExit<ICustomerTagRepository>(() => new CustomerTagRepository());
+            factory.MapDelegateIfNotExit<IPetRepository>(() => new PetRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPetFosterageService>(() => new PetFosterageService());
         }
 
         /// <summary>
