@@ -2162,6 +2162,10 @@ namespace PeltaLin.Domain.Objects
         /// 会员充值（购买次卡）成功后关闭充值窗口 ("1")
         /// </summary>
         MemberRechargeCloseAfter = 33022,
+        /// <summary>
+        /// 人脸识别到会员时在会员侧边栏显示 ("1")
+        /// </summary>
+        EnableAIFaceCustomerDisplay = 33023,
     }
 
     /// <summary> 餐桌状态枚举

@@ -10,6 +10,10 @@ namespace PeltaLin.Domain.Events
         DetectFace,
         OpenServiceLog,
         ClearTicket,
+
+        // Members the member selector popup (054) names (wt-members2).
+        HideScanShowMainWindow,
+        CloseCustomerWindow,
     }
 
     public enum AddCustomerType

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Events
     /// <summary>
     /// 当前会员变化的
     /// </summary>
-    public class SelectedCustomerChangedEventArgs
+    public partial class SelectedCustomerChangedEventArgs
     {
         /// <summary>
         /// 这次更改前会员

@@ -445,5 +445,7 @@ namespace PeltaLin.Domain.Objects
         Intelligent_Hotel_SalesGuider = 33021,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("修改充值赠送金额权限")]
         Recharge_EditRechargeGiftAmount = 33022,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("收银权限")]
+        I107_CanReceiveMoney = 33023,
     }
 }

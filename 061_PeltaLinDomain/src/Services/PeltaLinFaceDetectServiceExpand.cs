@@ -228,7 +228,7 @@ namespace PeltaLin.Domain.Services
                 Delegate formDatFallBack = null;
                 // The request goes as JSON with a 30000 ms timeout; the remaining arguments are
                 // passed through to DoRequest unchanged.
-                var formData = storeApiServices.DoRequest<ApiResult<QueryFaceDataResponse>>(RemoteServicePaths.ActivedLogServerHost, "/zdwlapi/customerFace/pageQueryCustomerFaceInfo", JsonHelper.ToJson(queryFaceDataRequestModel), 30000, ref formDatFallBack, 5120, 2, false, GetApiSignature());
+                var formData = storeApiServices.DoRequest<ApiResult<QueryFaceDataResponse>>(RemoteServicePaths.ActivedLogServerHost, "/zdwlapi/customerFace/pageQueryCustomerFaceInfo", PeltaLin.Infrastructure.Data.JsonHelper.ToJson(queryFaceDataRequestModel), 30000, ref formDatFallBack, 5120, 2, false, GetApiSignature());
                 if (formData != null)
                 {
                     if (formData.Status == ResponseStatus.Success)

@@ -130,7 +130,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
                 {
                     CheckFaceAIIsVip();
                     string msg = "";
-                    var result = PeltaLinFaceDetectServiceExpand.Instance.QueryCustomerFaceInfo(ref msg);
+                    var result = PeltaLinFaceDetectServiceExpand.Instance.QueryCustomerFaceInfo(out msg);
                 });
                 // 400 ms means about 2.5 ticks per second, and each tick may grab a frame.
                 timer.Interval = TimeSpan.FromMilliseconds(400);
@@ -167,7 +167,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
                         string showMsg = string.Empty;
                         bool isConnected = NetWorkHelper.IsConnectNetwork();
                         IVipUserServices vipUserServices = ObjectsContainer.GetObject<IVipUserServices>();
-                        isFaceVIP = vipUserServices.CheckFaceAIIsVipTypeTerminalDevice(isConnected, ref showMsg);
+                        isFaceVIP = vipUserServices.CheckFaceAIIsVipTypeTerminalDevice(isConnected, out showMsg);
                         // This may run on the background task started in InitFaceData, so the
                         // message box is marshalled to the UI thread.
                         PeltalinApplication.BeginInvoke(() =>
@@ -419,7 +419,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
             }
             if (isFaceVIP)
             {
-                var faceInfo = PeltaLinFaceDetectServiceExpand.Instance.QueryCustomerFaceInfo(ref msg);
+                var faceInfo = PeltaLinFaceDetectServiceExpand.Instance.QueryCustomerFaceInfo(out msg);
                 if (!string.IsNullOrEmpty(msg))
                 {
                     LoggerFactory.GetLogger().Debug("人脸信息查询QueryCustomerFaceInfo：" + msg);

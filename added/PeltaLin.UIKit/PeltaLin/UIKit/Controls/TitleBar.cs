@@ -46,6 +46,13 @@ namespace PeltaLin.UIKit.Controls
             set { SetValue(CloseCommandProperty, value); }
         }
 
+        /// <summary>The title text: the content the bar shows.</summary>
+        public object Title
+        {
+            get { return Content; }
+            set { Content = value; }
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
