@@ -438,5 +438,25 @@ namespace PeltaLin.Domain.Objects
         Privilege_CardExtension = 3350000000000000003,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("权益卡退卡权限")]
         Privilege_CardRefund = 3350000000000000004,
+        // Right the member details (054) check (wt-members2).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("会员操作权限")]
+        OperateCustomer = 33020,
+        // The restaurant table actions the Chinese-food table screens check (ChineseFoodTableActionAuthHelper).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("开台权限")]
+        OpenTable = 4100000000000000001,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("换台权限")]
+        ChangeTable = 4100000000000000002,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("并台权限")]
+        LorroDor = 4100000000000000003,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("拆台权限")]
+        ChaiTai = 4100000000000000004,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("清台权限")]
+        ClearTable = 4100000000000000005,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("设置桌台导购权限")]
+        SetTableGuider = 4100000000000000006,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("手动修改提成权限")]
+        Intelligent_Hotel_SalesGuider = 33021,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("修改充值赠送金额权限")]
+        Recharge_EditRechargeGiftAmount = 33022,
     }
 }

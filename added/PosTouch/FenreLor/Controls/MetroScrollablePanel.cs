@@ -10,6 +10,35 @@ namespace FenreLor.Controls
     /// </summary>
     public class MetroScrollablePanel : Panel
     {
+        private FlowLayoutPanel innerPanel;
+
+        /// <summary>
+        /// The panel holding the scrolled rows one under another (the views' item bindings fill it); made when
+        /// first asked.
+        /// </summary>
+        public FlowLayoutPanel InnerPanel
+        {
+            get
+            {
+                if (innerPanel == null)
+                {
+                    innerPanel = new FlowLayoutPanel
+                    {
+                        FlowDirection = FlowDirection.TopDown,
+                        WrapContents = false,
+                        AutoSize = true,
+                        AutoSizeMode = AutoSizeMode.GrowAndShrink,
+                        Location = Point.Empty,
+                        Margin = Padding.Empty,
+                        Padding = Padding.Empty
+                    };
+                    AutoScroll = true;
+                    Controls.Add(innerPanel);
+                }
+                return innerPanel;
+            }
+        }
+
         public Padding Border { get; set; }
 
         public Color BorderColor { get; set; } = Color.Gainsboro;
@@ -50,6 +79,26 @@ namespace FenreLor.Controls
         {
             get { return VerticalScroll.Visible; }
             set { VerticalScroll.Visible = value; }
+        }
+
+        private System.Windows.Forms.Layout.LayoutEngine layoutEngine;
+
+        /// <summary>The panel's own layout (the one a set layout falls back on).</summary>
+        public System.Windows.Forms.Layout.LayoutEngine BaseLayoutEngine
+        {
+            get { return base.LayoutEngine; }
+        }
+
+        /// <summary>Lays the panel's rows out with engine from now on (ControlDefaultLayout).</summary>
+        public void SetLayoutEngine(System.Windows.Forms.Layout.LayoutEngine engine)
+        {
+            layoutEngine = engine;
+            PerformLayout();
+        }
+
+        public override System.Windows.Forms.Layout.LayoutEngine LayoutEngine
+        {
+            get { return layoutEngine ?? base.LayoutEngine; }
         }
 
         protected override void OnPaint(PaintEventArgs e)
