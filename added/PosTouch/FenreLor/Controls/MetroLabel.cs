@@ -23,6 +23,12 @@ namespace FenreLor.Controls
 
         public bool WrapToLine { get; set; }
 
+        /// <summary>
+        /// The line style of the label's outline (the pre-package label fields draw dotted ones); no outline
+        /// when None.
+        /// </summary>
+        public new ButtonBorderStyle BorderStyle { get; set; }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             if (WrapToLine)
@@ -39,6 +45,10 @@ namespace FenreLor.Controls
                 e.Graphics.DrawImage(Icon, IconRectangle.IsEmpty ? new Rectangle(Point.Empty, Icon.Size) : IconRectangle);
             }
             MetroBorder.Draw(e.Graphics, ClientRectangle, Border, BorderColor);
+            if (BorderStyle != ButtonBorderStyle.None)
+            {
+                ControlPaint.DrawBorder(e.Graphics, ClientRectangle, ForeColor, BorderStyle);
+            }
         }
     }
 }

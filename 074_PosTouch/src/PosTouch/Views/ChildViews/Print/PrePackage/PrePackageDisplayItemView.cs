@@ -1,6 +1,7 @@
 using FenreLor.Controls;
 using PeltaLin.Domain.Objects;
 using PeltaLin;
+using PosTouch.ViewModels.Print.PrePackage;
 
 namespace PosTouch.Views.ChildViews.Print.PrePackage
 {
@@ -87,9 +88,9 @@ namespace PosTouch.Views.ChildViews.Print.PrePackage
             // Fields keyed "barcode" get their own editor and all others use the general style
             // editor. Both edit this same view model instance.
             if (prePackageDisplayItemViewModel.Key == "barcode")
-                this.CurrentPage.PopupViewUseDefaultLayout<PrePackageBarcodeItemStyleView, PrePackageDisplayItemViewModel>(prePackageDisplayItemViewModel, FenreLor.Controls.PopupViewStartPosition.Center);
+                this.CurrentPage.PopupViewUseDefaultLayout<PrePackageBarcodeItemStyleView, PrePackageDisplayItemViewModel>(prePackageDisplayItemViewModel, PopupViewStartPosition.Center);
             else
-                this.CurrentPage.PopupViewUseDefaultLayout<PrePackageItemStyleView, PrePackageDisplayItemViewModel>(prePackageDisplayItemViewModel, FenreLor.Controls.PopupViewStartPosition.Center);
+                this.CurrentPage.PopupViewUseDefaultLayout<PrePackageItemStyleView, PrePackageDisplayItemViewModel>(prePackageDisplayItemViewModel, PopupViewStartPosition.Center);
         }
 
         string IWinFormView.Name

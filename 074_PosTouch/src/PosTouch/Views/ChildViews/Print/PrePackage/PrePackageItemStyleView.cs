@@ -1,6 +1,7 @@
 using FenreLor.Controls;
 using PeltaLin.Domain.Objects;
 using PeltaLin;
+using PosTouch.ViewModels.Print.PrePackage;
 
 namespace PosTouch.Views.ChildViews.Print.PrePackage
 {
