@@ -2158,6 +2158,11 @@ namespace PeltaLin.Domain.Objects
         /// 会员充值小票的打印方式 (默认 "1")
         /// </summary>
         PRINT_CHARGE_TYPE = 33021,
+        // Settings the restaurant table screens read (wt-ptchinese4).
+        /// <summary>
+        /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
+        /// </summary>
+        DebugMode = 36100,
     }
 
     /// <summary> 餐桌状态枚举

@@ -19,6 +19,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 已打印（桌台已点菜品统计读取）
         /// </summary>
-        Printed = 7
+        Printed = 7,
+        /// <summary>
+        /// 正式挂单（主机确认后的挂单，台位操作日志记录的确认后状态）
+        /// </summary>
+        FormalPendingOrder = 8
     }
 }

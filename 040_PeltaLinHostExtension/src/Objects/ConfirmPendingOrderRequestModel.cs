@@ -6,7 +6,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Several orders can be confirmed in one request.
     /// </summary>
-    public class ConfirmPendingOrderRequestModel
+    public partial class ConfirmPendingOrderRequestModel
     {
         public List<PendingOrder> Orders { get; set; }
 

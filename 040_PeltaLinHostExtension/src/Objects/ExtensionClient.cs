@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension.Objects
     /// Companion-side connection to the main till. It applies incoming actions to the local
     /// database and raises ActionCallBack.
     /// </summary>
-    public class ExtensionClient
+    public partial class ExtensionClient
     {
         private ActionFactory actionFactory;
         private int userId;

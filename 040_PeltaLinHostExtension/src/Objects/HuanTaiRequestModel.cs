@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Gives the target table's mark number, region, table and cashier along with the status Uid.
     /// </summary>
-    public class HuanTaiRequestModel
+    public partial class HuanTaiRequestModel
     {
         //桌台的id
         public long TableStatusUid { get; set; }

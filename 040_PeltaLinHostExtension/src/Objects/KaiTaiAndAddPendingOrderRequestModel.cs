@@ -3,7 +3,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Bundles a KaiTai request and an add-order request so both travel in one call.
     /// </summary>
-    public class KaiTaiAndAddPendingOrderRequestModel
+    public partial class KaiTaiAndAddPendingOrderRequestModel
     {
         public KaiTaiRequestModel KaiTaiRequestModel { get; set; }
         public AddPendingOrderRequestModel AddPendingOrderRequestModel { get; set; }

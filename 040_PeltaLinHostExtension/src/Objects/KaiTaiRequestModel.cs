@@ -6,7 +6,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Opens one table; Status carries the table status to apply along with the request.
     /// </summary>
-    public class KaiTaiRequestModel
+    public partial class KaiTaiRequestModel
     {
         /// <summary>
         /// Region_Uid

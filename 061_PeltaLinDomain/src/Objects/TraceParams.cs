@@ -14,6 +14,8 @@ namespace PeltaLin.Domain.Objects
 		Confirm = 3,
 		KaiTaiAndAdd = 4,
 		ModifyTableStatusAndOrder = 5,
+		KaiTaiAdd = 6,
+		LinkTableAdd = 7,
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Repositories
     /// Lookups and updates for open table orders. Most method names spell it "Pendin"; the callers
     /// use these names as written.
     /// </summary>
-    public interface IPendingOrderRepository
+    public partial interface IPendingOrderRepository
     {
         /// <summary>
         /// Left at the default of false, the isIncludeFinishState flag asks to exclude finished

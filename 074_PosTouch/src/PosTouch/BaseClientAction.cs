@@ -17,10 +17,10 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.TraceLog.Models;
 using PeltaLin.Infrastructure.TraceLog.Services;
-using TableStatus = PeltaLin.HostExtension.Objects.TableStatus;
-using PendingOrder = PeltaLin.HostExtension.Objects.PendingOrder;
-using PendingOrderItem = PeltaLin.HostExtension.Objects.PendingOrderItem;
-using PendingOrderExtend = PeltaLin.HostExtension.Objects.PendingOrderExtend;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch
 {
@@ -824,8 +824,8 @@ namespace PosTouch
             var kaiTaiAndAddPendingOrderRequest = requestData as KaiTaiAndAddPendingOrderRequestModel;
             var pendingOrderExtend = new PendingOrderExtend()
             {
-                Order = request.Order,
-                Items = request.OrderItems,
+                Order = request.Order.ToDomainRecord(),
+                Items = request.OrderItems.ToDomainRecords(),
                 Payments = request.OrderPayments ?? kaiTaiAndAddPendingOrderRequest?.Payments,
                 ThirdCoupons = request.ThirdCoupons,
                 PromotionCoupons = request.PromotionCoupons

@@ -6,7 +6,7 @@ namespace PeltaLin.HostExtension.Communication.Entity
     /// Caller's data for one action, returned with its reply or timeout; ActionId defaults to a new
     /// Guid.
     /// </summary>
-    public class ActionRequestCallbackData
+    public partial class ActionRequestCallbackData
     {
         private ActionRequest actionRequest;
 

@@ -19,7 +19,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// database. Each public method opens its own connection. Read failures are logged and the
     /// method returns its default result, so callers cannot tell "not found" from "query failed".
     /// </summary>
-    public class PendingOrderRepository : IPendingOrderRepository
+    public partial class PendingOrderRepository : IPendingOrderRepository
     {
         #region IPendingOrderRepository Members
 

@@ -380,7 +380,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var tableData = LoadTableAmountData(statuses, paidStatuses, repositories);
             tableData.Tables = tables.ToList();
             tableData.Statuses = statuses;
-            tableData.ServeOfFoodCounts = repositories.TableStatusRepository.GetServeOfFoodCount(statuses.Select(o => o.PendingOrderUid).Distinct()) ?? new List<ServeOfFoodCount>();
+            tableData.ServeOfFoodCounts = repositories.TableStatusRepository.GetServeOfFoodCount(statuses.Where(o => o.PendingOrderUid.HasValue).Select(o => o.PendingOrderUid.Value).Distinct()) ?? new List<ServeOfFoodCount>();
             tableData.UrgentProductionTableStatusUids = GetUrgentProductionTableStatusUids().ToList();
             var statusUids = statuses.Select(o => o.Uid).ToList();
             tableData.ServiceBells = statusUids.Count > 0 ? repositories.ServiceBellRepository.GetServiceBellsByTableStatusUids(statusUids) ?? new List<ServiceBell>() : new List<ServiceBell>();
@@ -511,12 +511,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 return;
             }
+            var requestCallbackData = notifyInformation.callbackParam as ActionRequestCallbackData;
+            if (notifyInformation.notifyType == 3 && requestCallbackData != null)
+            {
+                // the host's reply to this till's request: the sender waiting on it goes on
+                requestCallbackData.EndRequest(notifyInformation);
+            }
             var floor = current;
             if (floor == null)
             {
                 return;
             }
-            var requestCallbackData = notifyInformation.callbackParam as ActionRequestCallbackData;
             if (notifyInformation.notifyType == 4)
             {
                 // the first snapshot differs from this till's data: the host's data is taken
