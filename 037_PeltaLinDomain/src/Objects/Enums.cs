@@ -2173,6 +2173,9 @@ namespace PeltaLin.Domain.Objects
         /// 人脸识别到会员时在会员侧边栏显示 ("1")
         /// </summary>
         EnableAIFaceCustomerDisplay = 33023,
+        // Settings the restaurant table screens read (wt-ptchinese4).
+        /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
+        DebugMode = 36100,
     }
 
     /// <summary> 餐桌状态枚举
