@@ -39,11 +39,18 @@ namespace PosTouch
         /// <summary>The row clicked (after it became the selection).</summary>
         public event Action<T> SelectedChanged;
 
-        public void SetItems(IEnumerable<T> source)
+        /// <summary>Shows the items from the first page; the first becomes the selection when selectFirst, else none.</summary>
+        public void SetItems(IEnumerable<T> source, bool selectFirst = true)
         {
             items = source?.Where(i => i != null).ToList() ?? new List<T>();
             PageIndex = 0;
-            Select(items.FirstOrDefault());
+            if (selectFirst)
+            {
+                Select(items.FirstOrDefault());
+                return;
+            }
+            Selected = null;
+            Render();
         }
 
         public void Next()
