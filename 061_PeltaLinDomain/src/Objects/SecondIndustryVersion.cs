@@ -19,7 +19,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 不做区分
         /// </summary>
-        Normal,
+        Normal = 0,
         /// <summary>
         /// 商超便利
         /// </summary>
