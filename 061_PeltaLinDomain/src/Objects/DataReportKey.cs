@@ -1542,6 +1542,14 @@ namespace PeltaLin.Domain.Objects
         OperationOpenMoudelReport = 36503,
         [EnumDescription("交班报表推送预览")]
         OperationReportHandoverPush = 36504,
+        /// <summary>
+        /// 消息中心 (the message centre menu)
+        /// </summary>
+        [EnumDescription("消息中心")]
+        MessageCenter = 38501,
+        // Member the member recharge page (054) reports (wt-members2).
+        /// 会员充值页打开耗时（毫秒）
+        Customer_Member_Recharge = 33020,
     }
 
     public enum ExpressMode
@@ -1700,6 +1708,10 @@ namespace PeltaLin.Domain.Objects
         Stockin = 8,
         Inventoryloss = 9,
         EditQuantity = 10,
+        /// <summary>
+        /// 退货 (the restaurant version's goods editor, ProductOfficeEditManager)
+        /// </summary>
+        Refund = 11,
     }
 
     public struct Face

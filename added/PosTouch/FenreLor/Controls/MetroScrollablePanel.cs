@@ -81,6 +81,26 @@ namespace FenreLor.Controls
             set { VerticalScroll.Visible = value; }
         }
 
+        private System.Windows.Forms.Layout.LayoutEngine layoutEngine;
+
+        /// <summary>The panel's own layout (the one a set layout falls back on).</summary>
+        public System.Windows.Forms.Layout.LayoutEngine BaseLayoutEngine
+        {
+            get { return base.LayoutEngine; }
+        }
+
+        /// <summary>Lays the panel's rows out with engine from now on (ControlDefaultLayout).</summary>
+        public void SetLayoutEngine(System.Windows.Forms.Layout.LayoutEngine engine)
+        {
+            layoutEngine = engine;
+            PerformLayout();
+        }
+
+        public override System.Windows.Forms.Layout.LayoutEngine LayoutEngine
+        {
+            get { return layoutEngine ?? base.LayoutEngine; }
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
