@@ -2160,19 +2160,19 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 会员充值是否打印小票 ("1"/"0")
         /// </summary>
-        MemberRecharge = 33020,
+        MemberRecharge = 33520,
         /// <summary>
         /// 会员充值小票的打印方式 (默认 "1")
         /// </summary>
-        PRINT_CHARGE_TYPE = 33021,
+        PRINT_CHARGE_TYPE = 33521,
         /// <summary>
         /// 会员充值（购买次卡）成功后关闭充值窗口 ("1")
         /// </summary>
-        MemberRechargeCloseAfter = 33022,
+        MemberRechargeCloseAfter = 33522,
         /// <summary>
         /// 人脸识别到会员时在会员侧边栏显示 ("1")
         /// </summary>
-        EnableAIFaceCustomerDisplay = 33023,
+        EnableAIFaceCustomerDisplay = 33523,
         // Settings the restaurant table screens read (wt-ptchinese4).
         /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
         DebugMode = 36100,
