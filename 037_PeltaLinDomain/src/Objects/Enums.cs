@@ -2131,6 +2131,43 @@ namespace PeltaLin.Domain.Objects
         /// 导入重复商品时另增一行 ("1") 或更换库存 ("0"); unset until the page asks once
         /// </summary>
         ImportConflictingProductStrategy = 38501,
+        // Members the system module's setting groups (025) name (wt-backoffice3).
+        /// <summary>
+        /// 整单导购员默认为开台员工 (KTV)
+        /// </summary>
+        AutoSelectSalesmanForWholeBillGuide = 38502,
+        /// <summary>
+        /// 点餐界面显示设置单品导购 (KTV)
+        /// </summary>
+        IsOrderFormSaleSalemanButtonVisble = 38503,
+        /// <summary>
+        /// 汉朔电子价签 CustomerStoreCode
+        /// </summary>
+        Es_CustomerStoreCode = 38504,
+        /// <summary>
+        /// 汉朔电子价签 StoreCode
+        /// </summary>
+        Es_StoreCode = 38505,
+        /// <summary>
+        /// 会员详情常驻
+        /// </summary>
+        PersistentMemberInformation = 38506,
+        /// <summary>
+        /// 收银时自动打开会员档案 (turned off with PersistentMemberInformation)
+        /// </summary>
+        AutoOpenMemberPanelWhenChargeSale = 38507,
+        /// <summary>
+        /// 开启历史会员功能
+        /// </summary>
+        IsEnableHistoryMember = 38508,
+        /// <summary>
+        /// 会员手机号二次确认
+        /// </summary>
+        MemberPhoneSecondConfirm = 38509,
+        /// <summary>
+        /// 会员单据同步上传
+        /// </summary>
+        MemberSyncUpload = 38510,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,

@@ -179,6 +179,11 @@ namespace PeltaLin.Domain.Objects
         Bakery = 36010,
         PorkStall = 37001,
 
+        /// <summary>
+        /// 鞋 (the customer settings default persistent member details on for it)
+        /// </summary>
+        Shoes = 38501,
+
         // Version the member details (054) names (wt-members2).
         BabyTopSilver = 33001,
         // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.

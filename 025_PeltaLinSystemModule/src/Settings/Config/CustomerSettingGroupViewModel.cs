@@ -38,21 +38,21 @@ namespace PeltaLin.SystemModule.Settings.Config
             var birthdayRemindItem = groupViewModel
                 .AddSettingItem("会员生日提醒".Localize(), "会员生日提醒".Localize())
                 .Switch()
-                .DefaultResultBoolToIntHandler(SystemSettingKey.UsingBirthdayRemind);
+                .DefaultResultBoolToIntHandler(SystemSettingKey.CustomerBirthdayRemind);
 
             // Only enabled while birthday reminders are on. It defaults to 3 days, and the allowed
             // choices come from GetBirthdays.
             groupViewModel.AddSettingItem("检查n天内生日的会员".Localize(), "检查n天内生日的会员".Localize())
                 .EnableBy(birthdayRemindItem)
                 .ComboBox(GetBirthdays)
-                .DefaultResultIntHandler(SystemSettingKey.PositiveDaysAheadGenerationCheck,3);
+                .DefaultResultIntHandler(SystemSettingKey.CustomerBirthdayCheckDays,3);
 
            
 
             // Food and garment industries, or clothes and shoes as second industry, default
             // persistent member details to on ("1"). Every other industry defaults to off ("0").
             bool displayMemberInfo = false;
-            if (loadEventArgs?.RequestIndustry == IndustryVersion.Food || loadEventArgs?.RequestIndustry == IndustryVersion.Garment || loadEventArgs?.RequestSecondIndustry == SecondIndustryVersion.Clothes ||
+            if (loadEventArgs?.RequestIndustry == IndustryVersion.Food || loadEventArgs?.RequestIndustry == IndustryVersion.Apparel || loadEventArgs?.RequestSecondIndustry == SecondIndustryVersion.fashion ||
                   loadEventArgs?.RequestSecondIndustry == SecondIndustryVersion.Shoes)
                 displayMemberInfo = true;
 
@@ -110,7 +110,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     .SetNewFunctionFlag()
                     .Remark(birthdayRemindTipString)
                     .Switch()
-                    .DefaultUserConfigResultBoolToIntHandler(UserConfigKeys.CustomerBirthdayRemind)
+                    .DefaultUserConfigResultBoolToIntHandler(UserConfigKeys.CustomerBirthdayRemindSet)
                     .SetValueChangeCallBack((bool newValue, bool oldValue) =>
                     {
                         //不是首次加载并且发生了改变时才交互

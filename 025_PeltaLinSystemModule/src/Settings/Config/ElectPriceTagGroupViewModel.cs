@@ -23,7 +23,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 types.Add(new SettingComboBoxItemViewModel<int>.ComboBoxItem { DisplayText = "无".Localize(), Value = 0 });
                 types.Add(new SettingComboBoxItemViewModel<int>.ComboBoxItem { DisplayText = "汉朔电子价签".Localize(), Value = 1 });
                 return types;
-            }), SystemSettingKey.Is_Electronic_PriceTag, 0);
+            }), SystemSettingKey.ElectionicPriceTagDeviceType, 0);
             
             // Loading here, before the callback below is set, means isElectPriceTag.Value already
             // holds the saved type when visibility is first worked out.
@@ -33,14 +33,14 @@ namespace PeltaLin.SystemModule.Settings.Config
             var settingRepository = InstanceFactory.Current.GetInstance<Domain.Repositories.ISystemSettingRepository>();
             groupViewModel.AddSettingItem("服务URL".Localize(), "服务URL").TextBox(() =>
             {
-                var url = settingRepository.GetValue(SystemSettingKey.ElectronicURL, "");
+                var url = settingRepository.GetValue(SystemSettingKey.ElectionicPriceTagDeviceUrl, "");
                 return url;
-            }).SetSaveChangeCallBack((obj, out msg) =>
+            }).SetSaveChangeCallBack((string obj, out string msg) =>
             {
                 msg = string.Empty;
                 // The text is stored as entered, empty included, and the save always reports
                 // success with no message, so no value is ever rejected.
-                settingRepository.Set(SystemSettingKey.ElectronicURL, obj, "");
+                settingRepository.Set(SystemSettingKey.ElectionicPriceTagDeviceUrl, obj, "");
                 return true;
             });
 
@@ -49,7 +49,7 @@ namespace PeltaLin.SystemModule.Settings.Config
             {
                 var url = settingRepository.GetValue(SystemSettingKey.Es_CustomerStoreCode, "");
                 return url;
-            }).SetSaveChangeCallBack((obj, out msg) =>
+            }).SetSaveChangeCallBack((string obj, out string msg) =>
             {
                 msg = string.Empty;
                 settingRepository.Set(SystemSettingKey.Es_CustomerStoreCode, obj, "");
@@ -62,7 +62,7 @@ namespace PeltaLin.SystemModule.Settings.Config
             {
                 var url = settingRepository.GetValue(SystemSettingKey.Es_StoreCode, "");
                 return url;
-            }).SetSaveChangeCallBack((obj, out msg) =>
+            }).SetSaveChangeCallBack((string obj, out string msg) =>
             {
                 msg = string.Empty;
                 settingRepository.Set(SystemSettingKey.Es_StoreCode, obj, "");

@@ -28,18 +28,18 @@ namespace PeltaLin.SystemModule.Settings.Config
             // The per-item guide reminder appears only for supermarket or food stores, or when the
             // second industry is Chinese.
             if (loadEventArgs?.RequestIndustry == IndustryVersion.Supermarket ||
-                loadEventArgs?.RequestIndustry == IndustryVersion.Food || loadEventArgs?.RequestSecondIndustry == SecondIndustryVersion.Chinese)
+                loadEventArgs?.RequestIndustry == IndustryVersion.Food || loadEventArgs?.RequestSecondIndustry == SecondIndustryVersion.ChineseFood)
             {
                 //开启单品导购提醒
                 groupViewModel.AddSettingItem("单品导购提醒".Localize(), "单品导购提醒".Localize())
                     .Switch()
-                    .DefaultResultBoolToIntHandler(SystemSettingKey.SingleItemGuideReminder);
+                    .DefaultResultBoolToIntHandler(SystemSettingKey.IsPromptGuiderForItem);
 
             }
             //开启整单导购提醒
-            groupViewModel.AddSettingItem(loadEventArgs?.RequestIndustry == IndustryVersion.Hair ? "是否开启提成提醒".Localize() : "整单导购员提醒".Localize(), "整单导购员提醒".Localize()).Switch()
-               .DefaultResultBoolToIntHandler(SystemSettingKey.WholeBillGuideReminder,
-               default(bool), loadEventArgs?.RequestIndustry == IndustryVersion.Hair ? "1" : "0");
+            groupViewModel.AddSettingItem(loadEventArgs?.RequestIndustry == IndustryVersion.Leisure ? "是否开启提成提醒".Localize() : "整单导购员提醒".Localize(), "整单导购员提醒".Localize()).Switch()
+               .DefaultResultBoolToIntHandler(SystemSettingKey.IsPromptGuider,
+               default(bool), loadEventArgs?.RequestIndustry == IndustryVersion.Leisure ? "1" : "0");
 
 
             // These two KTV-only switches are chosen by PosClientContext.IndustryVersion rather

@@ -46,6 +46,48 @@ namespace PeltaLin.SystemModule
         }
 
         /// <summary>
+        /// A switch stored as "1"/"0" in the cashier's user config (the default value when none is
+        /// stored, the default result when it does not parse).
+        /// </summary>
+        public static TItem DefaultUserConfigResultBoolToIntHandler<TItem>(this TItem item, UserConfigKeys key, bool defaultResult = false, string defaultValue = null)
+            where TItem : SettingItemViewModel<bool>
+        {
+            var repository = ObjectsContainer.GetObject<IUserConfigRepository>();
+            item.SetGetValueCallBack(() =>
+            {
+                int value;
+                return int.TryParse(repository.GetValue(key, defaultValue), out value) ? value != 0 : defaultResult;
+            });
+            item.SetSaveChangeCallBack((bool value, out string msg) =>
+            {
+                msg = string.Empty;
+                return repository.Save(key, value ? "1" : "0");
+            });
+            return item;
+        }
+
+        /// <summary>
+        /// Marks the line's group as holding a newly added function.
+        /// </summary>
+        public static SystemSettingItemViewModel SetNewFunctionFlag(this SystemSettingItemViewModel item)
+        {
+            if (item.Group != null)
+            {
+                item.Group.HasNewFunction = true;
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// Shows an explaining text on the line.
+        /// </summary>
+        public static SystemSettingItemViewModel Remark(this SystemSettingItemViewModel item, string remark)
+        {
+            item.TextBlock(() => remark);
+            return item;
+        }
+
+        /// <summary>
         /// Calls back each time the editor's value changes (new value, old value).
         /// </summary>
         public static SettingItemViewModel<T> SetValueChangeForControlCallBack<T>(this SettingItemViewModel<T> item, Action<T, T> callBack)
