@@ -9,6 +9,11 @@ namespace PosTouch.CustomerDisplay
 
         Normal,
 
-        Payment
+        Payment,
+
+        /// <summary>
+        /// Above all others: what the settings page's display test sends.
+        /// </summary>
+        FEP
     }
 }

@@ -2168,6 +2168,26 @@ namespace PeltaLin.Domain.Objects
         /// 会员单据同步上传
         /// </summary>
         MemberSyncUpload = 38510,
+        /// <summary>
+        /// 副屏布局模式 (0 默认布局, 1 购物车+会员)
+        /// </summary>
+        Sys_CustomDisplay_Layout_Mode = 38511,
+        /// <summary>
+        /// 副屏播放广告 ("1"/"0")
+        /// </summary>
+        Sys_CustomDisplay_StartAd = 38512,
+        /// <summary>
+        /// 广告播放样式 (1 原图, 2 拉伸填满, 3 等比留白, 4 等比裁剪)
+        /// </summary>
+        Sys_CustomDisplay_AdvertisingMode = 38513,
+        /// <summary>
+        /// 广告播放等待时间 (秒)
+        /// </summary>
+        Sys_CustomDisplay_WaitingTime = 38514,
+        /// <summary>
+        /// 广告图片切换时间 (秒)
+        /// </summary>
+        Sys_CustomDisplay_Image_PlayingTime = 38515,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,

@@ -10,6 +10,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         Jewellery = 41001,
         /// <summary>
+        /// 批发 (the secondary screen's fixed cart and weight settings name it)
+        /// </summary>
+        Industry_Wholesale = 38501,
+        /// <summary>
         /// All and Initializing are negative so they never clash with a real edition; only values
         /// from 0 up carry a display description.
         /// </summary>

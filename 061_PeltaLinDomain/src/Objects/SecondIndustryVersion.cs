@@ -184,6 +184,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         Shoes = 38501,
 
+        /// <summary>
+        /// 批发专业版 (its fixed cart panel is set by the platform)
+        /// </summary>
+        WholesaleIdustry_Pro = 38502,
+
         // Version the member details (054) names (wt-members2).
         BabyTopSilver = 33001,
         // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.

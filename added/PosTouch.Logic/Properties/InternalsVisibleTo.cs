@@ -3,6 +3,7 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("PosTouch")]
+[assembly: InternalsVisibleTo("PeltaLin.SystemModule")]
 [assembly: InternalsVisibleTo("PeltaLin.ProductPackModule")]
 [assembly: InternalsVisibleTo("PeltaLin.ProductModule")]
 [assembly: InternalsVisibleTo("Peltalin.ProductSeparableModule")]

@@ -34,7 +34,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             // The switch is stored as 1 or 0 under its key and defaults to on.
             var isCusDisplay = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("启用客显", "PeltaLin.SystemModule"), "启用客显")
-                .Switch(null).DefaultResultBoolToIntHandler(SystemSettingKey.启用客显, true, "1");
+                .Switch(null).DefaultResultBoolToIntHandler(SystemSettingKey.IsCusDisplay, true, "1");
             // The switch value is loaded here so the visibility callback below can read it.
             isCusDisplay.ToLoad(groupViewModel);
             var name = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("客显设备", "PeltaLin.SystemModule"), "客显设备").ComboBox(() =>
@@ -57,7 +57,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 });
 
                 return datalist;
-            }).DefaultResultStringHandler(SystemSettingKey.客显设备, "LED");
+            }).DefaultResultStringHandler(SystemSettingKey.CusDisplayType, "LED");
 
             var port = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("客显端口", "PeltaLin.SystemModule"), "客显端口").ComboBox(() =>
             {
@@ -73,9 +73,9 @@ namespace PeltaLin.SystemModule.Settings.Config
                     }
                 }
                 return datalist;
-            }).DefaultResultStringHandler(SystemSettingKey.客显端口, "");
+            }).DefaultResultStringHandler(SystemSettingKey.CusDisplaySerialPort, "");
 
-            var boudrate = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("波特率", "PeltaLin.SystemModule"), "波特率").ComboBox<string>(this.GetBaudRates).DefaultResultStringHandler(SystemSettingKey.波特率, "2400");
+            var boudrate = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("波特率", "PeltaLin.SystemModule"), "波特率").ComboBox<string>(this.GetBaudRates).DefaultResultStringHandler(SystemSettingKey.CusDisplayBaudRate, "2400");
 
             groupViewModel.AddSettingItem(LocalizeExtensions.Localize("测试客显", "PeltaLin.SystemModule"), "测试客显").LoadChildren(item =>
             {

@@ -53,7 +53,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             var dual = SystemSettingLinq.DefaultResultBoolToIntHandler(
                  groupViewModel.AddSettingItem(LocalizeExtensions.Localize("开启双屏", "PeltaLin.SystemModule"), "开启双屏")
-                                       .Switch(), SystemSettingKey.Sys_CustomDisplay_DualScreenEnable, false, "1");
+                                       .Switch(), SystemSettingKey.SecondScreenMode, false, "1");
             dual.SetValueChangeCallBack((newValue, oldValue) =>
             {
                 // The owner is set on every change, even when no alert is shown.
@@ -88,7 +88,7 @@ namespace PeltaLin.SystemModule.Settings.Config
 
             SystemSettingLinq.DefaultResultBoolToIntHandler(
                  groupViewModel.AddSettingItem(LocalizeExtensions.Localize("副屏显示会员信息", "PeltaLin.SystemModule"), "副屏显示会员信息").EnableBy(dual)
-                                       .Switch(), SystemSettingKey.Sys_CustomDisplay_VipInfo_Enable, false, "1");
+                                       .Switch(), SystemSettingKey.CustomerDisplayIsShowCustomerInfo, false, "1");
 
 
             // This stays null when the panel switch is not created. The weight callback below
@@ -100,13 +100,13 @@ namespace PeltaLin.SystemModule.Settings.Config
                 fixShopcartIn=SystemSettingLinq.DefaultResultBoolToIntHandler(
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("固定左侧购物区域", "PeltaLin.SystemModule"), "固定左侧购物区域")
                 .EnableBy(dual)
-                .Switch(), SystemSettingKey.Sys_CustomDisplay_Fix_Shopcart_Column, false);
+                .Switch(), SystemSettingKey.FixShopcartInCustomerDisplay, false);
                 fixShopcartIn.SetValueChangeCallBack(
                     (newValue, oldValue) =>
                     {
                         ISystemSettingRepository systemSettingBll = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                        systemSettingBll.Set(SystemSettingKey.Sys_CustomDisplay_Fix_Shopcart_Column, newValue ? "1" : "0", "固定客显左侧购物栏");
-                        CustomerDisplayModuleEvent.Current.RaiseEvent(new CustomerDisplayModuleArgs(SystemSettingKey.Sys_CustomDisplay_Fix_Shopcart_Column));
+                        systemSettingBll.Set(SystemSettingKey.FixShopcartInCustomerDisplay, newValue ? "1" : "0", "固定客显左侧购物栏");
+                        CustomerDisplayModuleEvent.Current.RaiseEvent(new CustomerDisplayModuleArgs(SystemSettingKey.FixShopcartInCustomerDisplay));
                     });
             }
             // Wholesale only, so wholesale pro gets the weight switch without the panel switch.
@@ -126,18 +126,18 @@ namespace PeltaLin.SystemModule.Settings.Config
                 });
             //点餐版：广告播放（默认不启用）
             string startColumnName = LocalizeExtensions.Localize("点餐播放广告", "PeltaLin.SystemModule");
-            if (PosClientContext.IndustryVersion == IndustryVersion.Industry_Coffee)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Coffee)
                 startColumnName = LocalizeExtensions.Localize("开单副屏广告", "PeltaLin.SystemModule");
-            else if (PosClientContext.IndustryVersion == IndustryVersion.Industry_Catering)
+            else if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
                 startColumnName = LocalizeExtensions.Localize("下单播放广告", "PeltaLin.SystemModule");
-            else if (PosClientContext.IndustryVersion == IndustryVersion.Industry_GroceryShop)
+            else if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket)
                 startColumnName = LocalizeExtensions.Localize("结算播放广告", "PeltaLin.SystemModule");
 
             // The stored key stays the same whatever label the industry gets. Ads default to on
             // ("1") only for grocery shops and to off ("0") for the rest.
             var Start = SystemSettingLinq.DefaultResultBoolToIntHandler(
                     groupViewModel.AddSettingItem(startColumnName, "点餐播放广告").EnableBy(dual)
-                    .Switch(), SystemSettingKey.Sys_CustomDisplay_StartAd, false, PosClientContext.IndustryVersion == IndustryVersion.Industry_GroceryShop ? "1" : "0");
+                    .Switch(), SystemSettingKey.Sys_CustomDisplay_StartAd, false, PosClientContext.IndustryVersion == IndustryVersion.Supermarket ? "1" : "0");
 
             SystemSettingLinq.DefaultResultIntHandler(groupViewModel.AddSettingItem(LocalizeExtensions.Localize("广告播放样式", "PeltaLin.SystemModule"), "广告播放样式")
             .ComboBox(() => new SettingComboBoxItemViewModel<int>.ComboBoxItem[]{
@@ -190,7 +190,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     // The child items are rebuilt on every expand, so directory always points at
                     // the latest text box. The button exists only after this runs, so
                     // SetVideoImageDirectory never sees directory as null.
-                    directory = item.TextBox(() => systemSettingRepository.GetValue(SystemSettingKey.Sys_CustomDisplay_Image_Directory, ""));
+                    directory = item.TextBox(() => systemSettingRepository.GetValue(SystemSettingKey.advImageDirectory, ""));
                     directory.SetSaveChangeCallBack(ValueSaveChange);
                     item.Button(LocalizeExtensions.Localize("选择目录", "PeltaLin.SystemModule"), SetVideoImageDirectory);
                    
@@ -220,7 +220,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     // repository. No CustomerDisplayModuleEvent is raised for the directory.
                     directory.Value = fbDlg.SelectedPath;
                     ISystemSettingRepository systemSettingBll = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                    systemSettingBll.Set(SystemSettingKey.Sys_CustomDisplay_Image_Directory, directory.Value, "副屏图片/视频路径");
+                    systemSettingBll.Set(SystemSettingKey.advImageDirectory, directory.Value, "副屏图片/视频路径");
                 }
             }
         }
@@ -234,18 +234,18 @@ namespace PeltaLin.SystemModule.Settings.Config
         private bool ValueSaveChange(string obj, out string msg)
         {
             msg = string.Empty;
-            var currentValue = systemSettingRepository.GetValue(SystemSettingKey.Sys_CustomDisplay_Image_Directory, "").Trim();
+            var currentValue = systemSettingRepository.GetValue(SystemSettingKey.advImageDirectory, "").Trim();
             // obj must not be null, or Trim throws before anything is saved.
             var tmpValue = obj.Trim();
             if (tmpValue != currentValue)
             {
                 // The report text is "systemsetting.<key name>=<value as typed>".
-                var infoContent = string.Format("systemsetting.{0}={1}", SystemSettingKey.Sys_CustomDisplay_Image_Directory.ToString(), obj);
-                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.SystemSettingChange, infoContent);
+                var infoContent = string.Format("systemsetting.{0}={1}", SystemSettingKey.advImageDirectory.ToString(), obj);
+                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.RK_SYSTEM_SETTING_OPERATE_INFO, infoContent);
             }
             // This always saves and returns true with an empty msg, even when the value has not
             // changed.
-            systemSettingRepository.Set(SystemSettingKey.Sys_CustomDisplay_Image_Directory, obj, "副屏图片/视频文件夹路径");
+            systemSettingRepository.Set(SystemSettingKey.advImageDirectory, obj, "副屏图片/视频文件夹路径");
             return true;
         }
     }

@@ -79,6 +79,15 @@ namespace PeltaLin.SystemModule
         }
 
         /// <summary>
+        /// Shows an explaining content beside the group's header.
+        /// </summary>
+        public static SystemSettingGroupViewModel Remark(this SystemSettingGroupViewModel group, object content)
+        {
+            group.HeaderExtendContent(content);
+            return group;
+        }
+
+        /// <summary>
         /// Shows an explaining text on the line.
         /// </summary>
         public static SystemSettingItemViewModel Remark(this SystemSettingItemViewModel item, string remark)
