@@ -49,6 +49,12 @@ namespace PeltaLin.Domain.Objects
         MessageCenter = 38501,
 
         /// <summary>
+        /// 关闭快捷键窗口
+        /// </summary>
+        [EnumDescription("关闭快捷键窗口")]
+        Close_HotKeysWindow = 38502,
+
+        /// <summary>
         /// 1001 切换批发
         /// </summary>
         [EnumDescription("切换批发模式")]
