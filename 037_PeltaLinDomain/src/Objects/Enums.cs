@@ -2133,6 +2133,63 @@ namespace PeltaLin.Domain.Objects
         // Members the stock-taking page names (wt-backoffice3).
         /// 导入重复商品时另增一行 ("1") 或更换库存 ("0"); unset until the page asks once
         ImportConflictingProductStrategy = 38501,
+        // Members the system module's setting groups (025) name (wt-backoffice3).
+        /// <summary>
+        /// 整单导购员默认为开台员工 (KTV)
+        /// </summary>
+        AutoSelectSalesmanForWholeBillGuide = 38502,
+        /// <summary>
+        /// 点餐界面显示设置单品导购 (KTV)
+        /// </summary>
+        IsOrderFormSaleSalemanButtonVisble = 38503,
+        /// <summary>
+        /// 汉朔电子价签 CustomerStoreCode
+        /// </summary>
+        Es_CustomerStoreCode = 38504,
+        /// <summary>
+        /// 汉朔电子价签 StoreCode
+        /// </summary>
+        Es_StoreCode = 38505,
+        /// <summary>
+        /// 会员详情常驻
+        /// </summary>
+        PersistentMemberInformation = 38506,
+        /// <summary>
+        /// 收银时自动打开会员档案 (turned off with PersistentMemberInformation)
+        /// </summary>
+        AutoOpenMemberPanelWhenChargeSale = 38507,
+        /// <summary>
+        /// 开启历史会员功能
+        /// </summary>
+        IsEnableHistoryMember = 38508,
+        /// <summary>
+        /// 会员手机号二次确认
+        /// </summary>
+        MemberPhoneSecondConfirm = 38509,
+        /// <summary>
+        /// 会员单据同步上传
+        /// </summary>
+        MemberSyncUpload = 38510,
+        /// <summary>
+        /// 副屏布局模式 (0 默认布局, 1 购物车+会员)
+        /// </summary>
+        Sys_CustomDisplay_Layout_Mode = 38511,
+        /// <summary>
+        /// 副屏播放广告 ("1"/"0")
+        /// </summary>
+        Sys_CustomDisplay_StartAd = 38512,
+        /// <summary>
+        /// 广告播放样式 (1 原图, 2 拉伸填满, 3 等比留白, 4 等比裁剪)
+        /// </summary>
+        Sys_CustomDisplay_AdvertisingMode = 38513,
+        /// <summary>
+        /// 广告播放等待时间 (秒)
+        /// </summary>
+        Sys_CustomDisplay_WaitingTime = 38514,
+        /// <summary>
+        /// 广告图片切换时间 (秒)
+        /// </summary>
+        Sys_CustomDisplay_Image_PlayingTime = 38515,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,
