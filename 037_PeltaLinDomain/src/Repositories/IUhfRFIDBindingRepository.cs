@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Repositories
     /// Contract for binding UHF RFID tag EPCs to product uids. Several overloads write bindings;
     /// the bool result reports success, and msg-returning variants carry the failure text.
     /// </summary>
-    public interface IUhfRFIDBindingRepository
+    public partial interface IUhfRFIDBindingRepository
     {
         /// <summary>
         /// 绑定 收小票用到此方法

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services.Implementations.Coupon;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer;
 using Xunit;
 
 namespace PeltaLin.Tests.Domain
@@ -78,6 +79,27 @@ namespace PeltaLin.Tests.Domain
             // a failed query tells nothing; a promotion batch gone with external coupons left is its own state
             Assert.Equal(CouponRecoveryPlatformState.Unknown, CouponRecoveryPlatformStatePolicy.Evaluate(detail, false, new string[0]));
             Assert.Equal(CouponRecoveryPlatformState.ExternalCouponsRemaining, CouponRecoveryPromotionPlatformStatePolicy.Evaluate(true, false, true));
+        }
+    
+
+        [Fact]
+        public void A_printed_rfid_tag_is_refused_when_its_epc_is_not_the_expected_one_or_repeats_in_the_batch()
+        {
+            var validator = new RfidPrintValidator();
+            var batch = new RfidPrintBatchContext();
+            var options = new RfidPrintValidationOptions { ExpectedEpc = "e2 00 1a" };
+
+            var ok = validator.ValidateAndBind(RfidPrintResult.Successful(" E2001A\r\n"), options, batch, null);
+            Assert.Equal(RfidPrintResultState.Success, ok.State);
+            Assert.Equal("E2001A", ok.ActualEpc);
+
+            // the same tag read again in this batch: a misread neighbour, not a new label
+            var again = validator.ValidateAndBind(RfidPrintResult.Successful("E2001A"), new RfidPrintValidationOptions(), batch, null);
+            Assert.Equal(RfidPrintFailureStage.EpcDuplicate, again.FailureStage);
+
+            var other = validator.ValidateAndBind(RfidPrintResult.Successful("E2001B"), options, new RfidPrintBatchContext(), null);
+            Assert.Equal(RfidPrintFailureStage.EpcMismatch, other.FailureStage);
+            Assert.Equal(RfidPrintResultState.DefiniteFailure, other.State);
         }
     }
 }

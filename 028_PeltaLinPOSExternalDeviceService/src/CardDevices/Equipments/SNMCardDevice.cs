@@ -1,4 +1,3 @@
-using PeltaLin.Infrastructure.Device.Card;
 using PeltaLin.Infrastructure.Security;
 using System.Security.Cryptography;
 using System.Text;

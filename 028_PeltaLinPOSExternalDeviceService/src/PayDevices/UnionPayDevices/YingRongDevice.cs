@@ -61,7 +61,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 
         ResponseModel SendData(RequestModel requestModel)
         {
-            var logger = InstanceFactory.Current.GetInstance<ILogger>();
+            var logger = InstanceFactory.Current.GetInstance<PeltaLin.Core.ILogger>();
             try
             {
                 using (TcpClient clientSocket = new TcpClient())

@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// <summary>
     /// RFID建档仓储接口
     /// </summary>
-    public class UhfRFIDBindingRepository : IUhfRFIDBindingRepository
+    public partial class UhfRFIDBindingRepository : IUhfRFIDBindingRepository
     {
         static readonly object UploadingLock = new object();
         AutoResetEvent AutoResetEvent = new AutoResetEvent(false);

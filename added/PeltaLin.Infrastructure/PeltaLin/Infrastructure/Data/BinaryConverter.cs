@@ -10,7 +10,7 @@ namespace PeltaLin.Infrastructure.Data
         /// between bytes are skipped. Throws FormatException on an odd digit count or a non-hex
         /// character.
         /// </summary>
-        public static byte[] ToByteArray(string hex)
+        public static byte[] ToByteArray(this string hex)
         {
             if (hex == null)
             {
@@ -32,7 +32,7 @@ namespace PeltaLin.Infrastructure.Data
         /// <summary>
         /// Two hex digits per byte, no separators.
         /// </summary>
-        public static string ToHexString(byte[] data, bool upperCase)
+        public static string ToHexString(this byte[] data, bool upperCase)
         {
             var builder = new StringBuilder(data.Length * 2);
             string format = upperCase ? "X2" : "x2";
