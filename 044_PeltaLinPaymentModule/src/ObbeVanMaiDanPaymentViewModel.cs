@@ -4,7 +4,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework;
-using PeltaLin.POSExternalDeviceServiceFramework.SignalRProxys.DTO.Param;
 using PeltaLin.PaymentModule.Implementations;
 using PeltaLin.UIKit;
 using System;
@@ -193,7 +192,7 @@ namespace PeltaLin.PaymentModule
         {
             message = string.Empty;
             QueryMaiDanInfoResponseModel requestResult = null;
-            if (!this._thirdCouponServices.QueryObbeVanMaiDanInfo(scanCode, ref requestResult, ref message))
+            if (!this._thirdCouponServices.QueryObbeVanMaiDanInfo(scanCode, out requestResult, out message))
             {
                 return false;
             }

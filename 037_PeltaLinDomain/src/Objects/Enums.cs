@@ -2126,6 +2126,10 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        /// <summary>
+        /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
+        /// </summary>
+        AddInventoryPrintLabel = 37100,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,
@@ -2149,6 +2153,19 @@ namespace PeltaLin.Domain.Objects
         /// 显示摄像头悬浮按钮 (0 off, 1 on)
         /// </summary>
         EnableStorePunchhole = 39001,
+        // Settings the member recharge screens (054) keep (wt-members2).
+        /// <summary>
+        /// 会员充值是否打印小票 ("1"/"0")
+        /// </summary>
+        MemberRecharge = 33020,
+        /// <summary>
+        /// 会员充值小票的打印方式 (默认 "1")
+        /// </summary>
+        PRINT_CHARGE_TYPE = 33021,
+        /// <summary>
+        /// 会员充值（购买次卡）成功后关闭充值窗口 ("1")
+        /// </summary>
+        MemberRechargeCloseAfter = 33022,
     }
 
     /// <summary> 餐桌状态枚举

@@ -178,5 +178,19 @@ namespace PeltaLin.Domain.Objects
         AUTO_PARTS = 31002,
         Bakery = 36010,
         PorkStall = 37001,
+
+        // Version the member details (054) names (wt-members2).
+        BabyTopSilver = 33001,
+        // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.
+        房地产置业顾问入口 = 34,
+        购房凭证入口 = 35,
+        /// <summary>
+        /// 数码（退货界面弹出数字输入框开关）
+        /// </summary>
+        Numeral = 37601,
+        /// <summary>
+        /// 序列号商品（退货界面显示序列号列）
+        /// </summary>
+        evsaria = 37602,
     }
 }
