@@ -4,8 +4,6 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Base;
-using PeltaLin.Persistence.Base;
 using PeltaLin.HostExtension.Objects;
 
 namespace PeltaLin.HostExtension
@@ -13,7 +11,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// Cancels the joined-table group named by MarkNo and logs the change.
     /// </summary>
-    class CancelLorroDorAction : IAction
+    partial class CancelLorroDorAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {

@@ -65,6 +65,9 @@ namespace PeltaLin.HostExtension
                 // 清理后台业务缓存
                 ConfigAction<ClearCacheAction>(ActionCodes.ClearCache, actions);
 
+                // 取消联台
+                ConfigAction<CancelLorroDorAction>(ActionCodes.CancelLorroDor, actions);
+
                 return actions;
             }
         }
