@@ -30,7 +30,7 @@ namespace PeltaLin.PaymentModule.Models
 
             if (successCount == 0 && failedCount > 0)
             {
-                return CouponBatchCancelOutcome.Failed;
+                return CouponBatchCancelOutcome.DefiniteFailure;
             }
 
             // Success needs a succeeded request and exactly requestedCount successes; requesting
@@ -88,7 +88,7 @@ namespace PeltaLin.PaymentModule.Models
 
             if (successCount == 0 && failedCount > 0)
             {
-                return CouponBatchCancelOutcome.Failed;
+                return CouponBatchCancelOutcome.DefiniteFailure;
             }
 
             // An empty expected set never yields Success.

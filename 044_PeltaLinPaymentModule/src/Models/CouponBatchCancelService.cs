@@ -220,7 +220,7 @@ namespace PeltaLin.PaymentModule.Models
 
                 var failedCancelResults = cancelCouponResultv2.Where(o => !o.cancelSuccess).ToList();
                 var v2Outcome = CouponBatchCancelResultPolicy.EvaluatePromotionV2(v2Success, couponCodes.Count, cancelCouponResultv2);
-                if (v2Outcome == CouponBatchCancelOutcome.Failed)
+                if (v2Outcome == CouponBatchCancelOutcome.DefiniteFailure)
                 {
                     return CouponBatchCancelResult.Failed(string.Join("；", failedCancelResults.Select(o => string.Format("券号{0}撤销失败：{1}", o.code, o.desc))));
                 }
@@ -321,7 +321,7 @@ namespace PeltaLin.PaymentModule.Models
                 var failedInfos = cancelInfoList
                     .Where(o => o.CancelCouponState == "FAILED")
                     .ToList();
-                if (outcome == CouponBatchCancelOutcome.Failed)
+                if (outcome == CouponBatchCancelOutcome.DefiniteFailure)
                 {
                     return CouponBatchCancelResult.Failed(string.Join("；", failedInfos.Select(o => string.Format("券号{0}撤销失败：{1}", o.CouponCode, o.Desc))));
                 }
