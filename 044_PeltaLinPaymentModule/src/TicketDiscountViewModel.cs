@@ -11,7 +11,7 @@ using static PeltaLin.UIKit.Controls.MessageBox;
 
 namespace PeltaLin.PaymentModule
 {
-	public class TicketDiscountViewModel : OrderDiscountOperateViewModel
+	public partial class TicketDiscountViewModel : OrderDiscountOperateViewModel
 	{
 		#region isDiscountByDiscountRateEnabled
 		
@@ -365,7 +365,7 @@ namespace PeltaLin.PaymentModule
 			// Change price passes 1 here and in CheckDisableEntireDiscount, so the fixed amount
 			// used for a new total may differ from the one used by rate and deduction; both calls
 			// must keep the same argument.
-			var fixedAmount = base.Context.GetTotalAmountByDisableEntireDiscount(1);
+			var fixedAmount = base.Context.GetTotalAmountByDisableEntireDiscount();
 
 			RoughDiscountAmount = newOrderAmount;
 
@@ -741,7 +741,7 @@ namespace PeltaLin.PaymentModule
 			// confirming just clears the current method.
 			if (_inputDiscountMethod != null)
 			{
-				if (!base.Context.CheckChangeReason(ref message))
+				if (!base.Context.CheckChangeReason(out message))
 				{
 					if (!string.IsNullOrEmpty(message))
 					{
@@ -913,7 +913,7 @@ namespace PeltaLin.PaymentModule
 				// Cancel keeps the coupons and blocks the discount. OK removes every coupon
 				// payment and the used third-party coupons, and the discount is blocked again if
 				// any removal fails.
-				if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow(null,
+				if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow((System.Windows.Window)null,
 					string.Format(Localize("{0}不支持“整单折扣/整单立减/整单改价”。是否继续使用{1}？"), couponName, couponName),
 					Localize("提示"),
 					Localize("是"), 
@@ -1023,7 +1023,7 @@ namespace PeltaLin.PaymentModule
 			// 如果折扣方式是修改价格，则只处理整单折扣禁用的商品
 			if (discountMethod == DiscountMethods.ChangePrice)
 			{
-				fixedPriceAmount = base.Context.GetTotalAmountByDisableEntireDiscount(1);
+				fixedPriceAmount = base.Context.GetTotalAmountByDisableEntireDiscount();
 			}
 			// 如果折扣方式不是修改价格，则需要处理至不支持打折的商品
 			else

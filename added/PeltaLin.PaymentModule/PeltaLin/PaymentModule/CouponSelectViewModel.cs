@@ -227,6 +227,20 @@ namespace PeltaLin.PaymentModule
             return OrderContext == null || OrderContext.SetUseCoupons(Enumerable.Empty<CouponCost>(), out discount, out msg);
         }
 
+        /// <summary>The third-party coupons (source types 6001-6500) among the coupons used on the order.</summary>
+        public System.Collections.Generic.IEnumerable<CouponItemViewModel> UsedThirdCoupons =>
+            _customerCouponItems.Concat(_customCodeCoupons).Where(o => o.IsSelected && o.PromotionCoupon != null && o.PromotionCoupon.IsThridCoupon()).ToList();
+
+        /// <summary>Takes the third-party coupons off the order and uses the others again; false when that fails.</summary>
+        public bool RemoveUsedThirdCouponAndConfirm()
+        {
+            foreach (var item in UsedThirdCoupons)
+            {
+                item.IsSelected = false;
+            }
+            return Confirm();
+        }
+
         /// <summary>Takes the coupon of a discount line off the order and uses the others again.</summary>
         internal void DisableDiscount(cn.dalrerio.peltalin.checkout.vo.DiscountDisplayItem discountDisplayItem)
         {

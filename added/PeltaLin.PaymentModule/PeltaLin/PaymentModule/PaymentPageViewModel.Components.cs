@@ -20,6 +20,9 @@ namespace PeltaLin.PaymentModule
         private PrivilegeCardViewModel _privilegeCardViewModel;
         private CouponSelectViewModel _couponSelectViewModel;
         private TicketPointViewModel _ticketPointViewModel;
+        private TicketDiscountViewModel _ticketDiscountViewModel;
+        private WipeZeroViewModel _wipeZeroViewModel;
+        private FreeOrderViewModel _freeOrderViewModel;
 
         /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
@@ -51,6 +54,15 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>The member's points exchanged for money on the order.</summary>
         public TicketPointViewModel TicketPointViewModel => _ticketPointViewModel ?? (_ticketPointViewModel = new TicketPointViewModel(this, Context));
+
+        /// <summary>The whole-order discount (rate, deduction or new price).</summary>
+        public TicketDiscountViewModel TicketDiscountViewModel => _ticketDiscountViewModel ?? (_ticketDiscountViewModel = new TicketDiscountViewModel(this, Context));
+
+        /// <summary>The wipe-zero of the order amount.</summary>
+        public WipeZeroViewModel WipeZeroViewModel => _wipeZeroViewModel ?? (_wipeZeroViewModel = new WipeZeroViewModel(this, Context));
+
+        /// <summary>Giving the order away (免单).</summary>
+        public FreeOrderViewModel FreeOrderViewModel => _freeOrderViewModel ?? (_freeOrderViewModel = new FreeOrderViewModel(this, Context));
 
         public PaymentsProcessViewModel PaymentsProcessViewModel => _paymentsProcessViewModel ?? (_paymentsProcessViewModel = new PaymentsProcessViewModel(this));
     }
