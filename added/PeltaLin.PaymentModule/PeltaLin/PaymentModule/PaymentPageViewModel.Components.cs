@@ -23,6 +23,7 @@ namespace PeltaLin.PaymentModule
         private TicketDiscountViewModel _ticketDiscountViewModel;
         private WipeZeroViewModel _wipeZeroViewModel;
         private FreeOrderViewModel _freeOrderViewModel;
+        private PromotionOptionsViewModel _promotionOptionsViewModel;
 
         /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
@@ -63,6 +64,9 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>Giving the order away (免单).</summary>
         public FreeOrderViewModel FreeOrderViewModel => _freeOrderViewModel ?? (_freeOrderViewModel = new FreeOrderViewModel(this, Context));
+
+        /// <summary>The promotions the order can choose between.</summary>
+        public PromotionOptionsViewModel PromotionOptionsViewModel => _promotionOptionsViewModel ?? (_promotionOptionsViewModel = new PromotionOptionsViewModel(this, Context));
 
         public PaymentsProcessViewModel PaymentsProcessViewModel => _paymentsProcessViewModel ?? (_paymentsProcessViewModel = new PaymentsProcessViewModel(this));
     }

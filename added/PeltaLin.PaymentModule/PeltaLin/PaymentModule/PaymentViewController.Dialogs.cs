@@ -330,6 +330,13 @@ namespace PeltaLin.PaymentModule
             return ShowDialogResult(this, page);
         }
 
+        public void OpenSelectPromotionOptions(PromotionOptionsViewModel promotionOptionsViewModel)
+        {
+            var page = new OrderDiscountPage();
+            page.SetPageData(promotionOptionsViewModel);
+            ShowDialog(page);
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {
