@@ -69,7 +69,7 @@ namespace PeltaLin.PaymentModule
                     if (v_Ticketitem.DiscountDetails?.Any() == true)
                     {
                         canCalculation = true;
-                        promotionTotalPrice += v_Ticketitem.PromotionalMoney ?? decimal.Zero;
+                        promotionTotalPrice += v_Ticketitem.PromotionalMoney;
                     }
                 }
                 // A value of zero is still shown when a promoted item exists but its promotional
@@ -183,7 +183,7 @@ namespace PeltaLin.PaymentModule
                 }
 
                 //添加优惠券优惠金额到预订单行业。
-                IAppointmentCouponDiscountContext appointmentCouponContext = PosClientContext.IndustryVersion == IndustryVersion.Appointment ? _context as IAppointmentCouponDiscountContext : null;
+                IAppointmentCouponDiscountContext appointmentCouponContext = PosClientContext.IndustryVersion == IndustryVersion.AppointmentV2 ? _context as IAppointmentCouponDiscountContext : null;
                 var usedAppointmentCouponDiscountAmount = appointmentCouponContext != null ? appointmentCouponContext.AppointmentUsedCouponDiscountAmount : decimal.Zero;
                 if (usedAppointmentCouponDiscountAmount > decimal.Zero)
                 {
