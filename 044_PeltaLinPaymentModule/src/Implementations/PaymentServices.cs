@@ -73,7 +73,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             // The customizer registered under the entrance name takes precedence over the default
             // one. If neither is registered, the built-in types are used.
-            INewPayCustomable payCustomable = InstanceFactory.GetObject<INewPayCustomable>(entrance.ToString()) ?? InstanceFactory.GetObject<INewPayCustomable>();
+            INewPayCustomable payCustomable = InstanceFactory.GetObject<INewPayCustomable>(entrance.ToString(), true) ?? InstanceFactory.GetObject<INewPayCustomable>(null, true);
             List<IPayment> payments = new List<IPayment>();
             foreach (var item in payMethods)
             {
@@ -977,7 +977,7 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             // Lookup is by entrance name, then the default customizer. A config carrying only the
             // coupon flag is given to it.
-            INewPayCustomable payCustomable = InstanceFactory.GetObject<INewPayCustomable>(entrance.ToString()) ?? InstanceFactory.GetObject<INewPayCustomable>();
+            INewPayCustomable payCustomable = InstanceFactory.GetObject<INewPayCustomable>(entrance.ToString(), true) ?? InstanceFactory.GetObject<INewPayCustomable>(null, true);
             if (payCustomable != null)
             {
                 var pay = payCustomable.CreateByConfig(new PaymentConfig

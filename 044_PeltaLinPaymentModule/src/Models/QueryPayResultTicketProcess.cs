@@ -2,6 +2,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
+using PeltaLin.PaymentModule.Implementations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +116,7 @@ namespace PeltaLin.PaymentModule.Models
 
                     if (payment == null)
                     {
-                        error = string.Format("{0}不支持查询支付结果！".Localize(), AbnormalTicketPaymentExtensions.GetPayMethodName(currentAbnormalTicketPayment));
+                        error = string.Format("{0}不支持查询支付结果！".Localize(), TicketPaymentNameExtensions.GetPayMethodName(currentAbnormalTicketPayment));
                         currentAbnormalTicketPayment.Remark = string.Format("[查询支付结果] {0}".Localize(), error);
                         ticketRepository.SaveAbnormalTicketPayments(new List<AbnormalTicketPayment>() { currentAbnormalTicketPayment });
                         continue;
