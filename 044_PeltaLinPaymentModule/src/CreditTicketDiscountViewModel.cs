@@ -11,7 +11,7 @@ namespace PeltaLin.PaymentModule
     /// fixed deduction or a requested new total. CurrentDiscountMethod holds the method already
     /// confirmed in Context, and _inputDiscountMethod the one last entered by the cashier.
     /// </summary>
-    public class CreditTicketDiscountViewModel : OrderDiscountOperateViewModel
+    public partial class CreditTicketDiscountViewModel : OrderDiscountOperateViewModel
     {
         #region 属性字段
         private bool _isDiscountByChangePriceEnabled = false;
