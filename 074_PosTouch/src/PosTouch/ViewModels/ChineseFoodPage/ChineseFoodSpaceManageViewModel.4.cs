@@ -153,10 +153,10 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             if (model.ProductStocks != null && model.ProductStocks.Count() > 0)
                             {
                                 var productService = ObjectsContainer.GetObject<IProductServices>(false);
-                                var pss = new List<ProductUidWithStock>();
+                                var pss = new List<PeltaLin.WinClient.Product.ProductUidWithStock>();
                                 foreach (var item in model.ProductStocks)
                                 {
-                                    pss.Add(new ProductUidWithStock() { productUid = item.productUid, stock = item.stock });
+                                    pss.Add(new PeltaLin.WinClient.Product.ProductUidWithStock() { productUid = item.productUid, stock = item.stock });
                                 }
                                 productService.ModifyStockByProductIds(pss);
                             }
@@ -194,7 +194,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // treated as no products, so every detail passes through unexpanded.
             var products = productUids.Count == 0
                 ? new List<Product>()
-                : ProductManager.GetProductByUIds(productUids, "") ?? new List<Product>();
+                : ProductManager.GetProductByUIds(productUids) ?? new List<Product>();
             // Only products flagged isCaseProduct == 1 are expanded here, even though the case
             // item table may hold entries for other products.
             var productsWithSaleableMaterials = new HashSet<long>(products.Where(o => o != null && o.isCaseProduct == 1).Select(o => o.uId));
@@ -294,7 +294,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // BatchNO.
             return new ProductStockOccupationDetail
             {
-                UId = UIdGenerator.CreateNew(),
+                UId = PeltaLin.Infrastructure.Data.UIdGenerator.CreateNew(),
                 UserId = source.UserId,
                 ProductUid = materialItem.caseItemProductUid,
                 BatchNO = source.BatchNO,
@@ -353,7 +353,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 }
             }
             var message = string.Empty;
-            hangOrderService.ClearTable(new ClearTableRequestModel { cashierUid = PCCData.CashierUid, clearTableItems = PCCData.ClearTableItems }, ref message);
+            hangOrderService.ClearTable(new ClearTableRequestModel { cashierUid = PCCData.CashierUid, clearTableItems = PCCData.ClearTableItems }, out message);
         }
 
         /// <summary>
@@ -369,7 +369,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 // This view model registers itself once for every message type it handles. Calling
                 // this twice would register duplicate handlers.
-                notificationService.RegisterHandler(messageType, handler: this);
+                notificationService.RegisterHandler(messageType, null, handler: this);
             }
         }
 
@@ -437,7 +437,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 case "Appointment":
                     {
                         // 处理预约消息
-                        using (var messageForm = ViewLocatorFactory.GetViewLocator().GoWithForm(new Views.Pages.ChineseFoodAppointmentPage(new AppointmentViewModel())))
+                        using (var messageForm = Views.ViewLocatorFactory.GetViewLocator().GoWithForm(new Views.Pages.ChineseFoodAppointmentPage(new AppointmentViewModel())))
                         {
                             messageForm.ShowDialogEx();
                         }

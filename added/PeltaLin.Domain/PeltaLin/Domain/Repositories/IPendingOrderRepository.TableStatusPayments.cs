@@ -8,6 +8,6 @@ namespace PeltaLin.Domain.Repositories
         /// <summary>
         /// 根据桌台状态uids查询支付方式 (the payments taken on the tables, e.g. a deposit before any order)
         /// </summary>
-        IEnumerable<PendingOrderPaymentForTableDisplay> GetPendingOrderPaymentsByTableStatusUids(IEnumerable<long> tableStatusUids);
+        IEnumerable<PendingOrderPayment> GetPendingOrderPaymentsByTableStatusUids(IEnumerable<long> tableStatusUids);
     }
 }

@@ -12,25 +12,31 @@ namespace PeltaLin.Domain.Repositories.Implementations
     public partial class PendingOrderRepository
     {
         /// <summary>
-        /// 根据桌台状态uids查询支付方式: as GetPendingOrderPaymentsByPendingOrerUids, by the payments' table status
-        /// (null for no uids; the empty list when none is found or the query fails).
+        /// 根据桌台状态uids查询支付方式: the payment records taken on the given table statuses (e.g. a deposit before any
+        /// order); null for no uids, the empty list when none is found or the query fails.
         /// </summary>
-        public IEnumerable<PendingOrderPaymentForTableDisplay> GetPendingOrderPaymentsByTableStatusUids(IEnumerable<long> tableStatusUids)
+        public IEnumerable<PendingOrderPayment> GetPendingOrderPaymentsByTableStatusUids(IEnumerable<long> tableStatusUids)
         {
             var uids = tableStatusUids == null ? new List<long>() : tableStatusUids.Distinct().ToList();
             if (!uids.Any())
                 return null;
 
-            IEnumerable<PendingOrderPaymentForTableDisplay> payments = new List<PendingOrderPaymentForTableDisplay>();
+            IEnumerable<PendingOrderPayment> payments = new List<PendingOrderPayment>();
             var parameters = uids.Select((uid, i) => new SQLiteParameter("@tableStatusUid" + i, uid)).ToArray();
-            var sql = "SELECT uid,pendingOrderUid,amount FROM PendingOrderPayment WHERE tableStatusUid IN ("
+            var sql = "SELECT * FROM PendingOrderPayment WHERE tableStatusUid IN ("
                       + string.Join(",", parameters.Select(p => p.ParameterName)) + ")";
             try
             {
                 using (var conn = DBConnectionFactory.Create(Databases.POS))
                 {
                     var dt = conn.GetDataTable(sql, parameters);
-                    payments = dt.ToObjects(o => PendingOrderPaymentForTableDisplay.Create(o));
+                    payments = dt.ToObjects<PendingOrderPayment>(o =>
+                    {
+                        // the row's table status is carried too (Create maps the order's columns only)
+                        var payment = PendingOrderPayment.Create(o);
+                        payment.TableStatusUid = o.GetValue("tableStatusUid", 0L);
+                        return payment;
+                    });
                 }
             }
             catch (Exception ex)
