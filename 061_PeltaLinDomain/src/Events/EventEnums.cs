@@ -10,6 +10,10 @@ namespace PeltaLin.Domain.Events
         DetectFace,
         OpenServiceLog,
         ClearTicket,
+
+        // Members the member selector popup (054) names (wt-members2).
+        HideScanShowMainWindow,
+        CloseCustomerWindow,
     }
 
     public enum AddCustomerType
@@ -93,6 +97,9 @@ namespace PeltaLin.Domain.Events
         // Member the beverage deposit module (050) names (a member's check before a take-out).
         Verify = 27101,
         AppointmentSelect,
+
+        // Member the member recharge page (054) names (choosing the member to recharge).
+        RechargeSelect = 33001,
     }
 
     public enum DepositOperateEnum
@@ -114,6 +121,9 @@ namespace PeltaLin.Domain.Events
         input,
         inputAndValidate,
         TextArea,
+
+        // Member the member recharge pay page (054) names (a remark taken as it is typed).
+        None,
     }
 
     public enum EventAction

@@ -1542,6 +1542,19 @@ namespace PeltaLin.Domain.Objects
         OperationOpenMoudelReport = 36503,
         [EnumDescription("交班报表推送预览")]
         OperationReportHandoverPush = 36504,
+        /// <summary>
+        /// 消息中心 (the message centre menu)
+        /// </summary>
+        [EnumDescription("消息中心")]
+        MessageCenter = 38501,
+        // Member the member recharge page (054) reports (wt-members2).
+        /// 会员充值页打开耗时（毫秒）
+        Customer_Member_Recharge = 33020,
+        // Reports of the stock-taking module (062).
+        [EnumDescription("盘点-重新盘点")]
+        StocktakingExportAll = 38502,
+        [EnumDescription("盘点-导入Excel")]
+        Click_StockBackupImportExcel = 38503,
     }
 
     public enum ExpressMode

@@ -19,7 +19,7 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 不做区分
         /// </summary>
-        Normal,
+        Normal = 0,
         /// <summary>
         /// 商超便利
         /// </summary>
@@ -184,5 +184,13 @@ namespace PeltaLin.Domain.Objects
         // Members the payment module names (entrances of the real-estate sales edition); next free small numbers.
         房地产置业顾问入口 = 34,
         购房凭证入口 = 35,
+        /// <summary>
+        /// 数码（退货界面弹出数字输入框开关）
+        /// </summary>
+        Numeral = 37601,
+        /// <summary>
+        /// 序列号商品（退货界面显示序列号列）
+        /// </summary>
+        evsaria = 37602,
     }
 }

@@ -48,6 +48,9 @@ namespace PeltaLin.PaymentModule
 
         public PaymentViewController Controller => PaymentPageViewModel.Controller;
 
+        /// <summary>The alerts and loading windows of the payment window (the controller's).</summary>
+        public PeltaLin.UIKit.Controls.IMessageController MessageController => Controller?.MessageController;
+
         public ICommand SelectCommand { get; }
 
         public ICommand UnselectCommand { get; }
@@ -61,6 +64,9 @@ namespace PeltaLin.PaymentModule
         /// the payment instead of unselecting it.
         /// </summary>
         public PaymentSelectionMode SelectionMode { get; protected set; }
+
+        /// <summary>The place of the method in the page's list of payments.</summary>
+        public int OrderNumber { get; set; }
 
         public virtual string PaymentName => Payment.PaymentName;
 
@@ -376,6 +382,17 @@ namespace PeltaLin.PaymentModule
         {
             PayAmount = Payment.PayAmount;
             RaiseNotifyPropertyChanged(nameof(PayableAmount));
+        }
+
+        /// <summary>Works out the page's discounts, payments and what is still to pay again (after a paid payment was refunded ...).</summary>
+        public static void Refresh(PaymentPageViewModel paymentPageViewModel)
+        {
+            if (paymentPageViewModel == null)
+            {
+                return;
+            }
+            paymentPageViewModel.RefreshOrderDiscountAndPayments();
+            paymentPageViewModel.RefreshNeedPayAmount();
         }
 
         internal virtual void Reset()
