@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels
     /// batch dishes are added in, and what the restaurant's cart context does with scans and picks. The one
     /// of the window open is Current.
     /// </summary>
-    public class ShoppingcartViewModel
+    public partial class ShoppingcartViewModel
     {
         public ShoppingcartViewModel(ShoppingcartInstance shoppingcartInstance)
         {

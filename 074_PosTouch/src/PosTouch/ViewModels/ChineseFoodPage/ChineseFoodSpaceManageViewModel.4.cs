@@ -147,7 +147,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // action came from.
                     if (actionItem.ActionType == 5002)
                     {
-                        var model = actionData as ProductStockResponseModel;
+                        var model = actionData as ProductStockRequestModel;
                         if (model != null)
                         {
                             if (model.ProductStocks != null && model.ProductStocks.Count() > 0)
@@ -657,7 +657,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 var tableStatus = ShoppingcartViewModel.Current.CurrentTableStatus;
                 if (tableStatus?.TableUid > 0)
                 {
-                    var vm = new ComboGroupForOpenTableRemindViewModel(tableStatus, ShoppingcartViewModel.Current.shoppingcartInstance, args.ComboGroupItems);
+                    var vm = new ComboGroupForOpenTableRemindViewModel(tableStatus, ShoppingcartViewModel.Current.ShoppingcartInstance, args.ComboGroupItems);
                     if (string.IsNullOrEmpty(vm.RefundInfo))
                     {
                         return;

@@ -40,5 +40,41 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 })
                 .ToList();
         }
-    }
+    
+        /// <summary>
+        /// A table's held order as its cart (V_Ticket): header from the held order, lines through the pending-order
+        /// service's line conversion; null without an order header. The total is the held order's, not recomputed.
+        /// </summary>
+        public static V_Ticket ConvertPendingOrderExtendToVTicket(PendingOrderExtend pendingOrderExtend, RestaurantTable table)
+        {
+            if (pendingOrderExtend == null || pendingOrderExtend.Order == null)
+            {
+                return null;
+            }
+            var pendingOrder = pendingOrderExtend.Order;
+            var ticket = new V_Ticket
+            {
+                Quantity = pendingOrder.Quantity,
+                Discount = pendingOrder.Discount,
+                Peoples = pendingOrder.PeopleCount,
+                Remark = pendingOrder.Remark,
+                saleGuiderList = string.IsNullOrEmpty(pendingOrder.Guiders) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<List<SaleGuider>>(pendingOrder.Guiders),
+                TableUId = pendingOrder.TableUid,
+                TabletNO = table?.Name,
+                hangOrderTempUids = new List<long> { pendingOrder.Uid },
+                Deposit = pendingOrder.Deposit
+            };
+            ticket.Items = new List<V_TicketItem>();
+            if (pendingOrderExtend.Items != null && pendingOrderExtend.Items.Any())
+            {
+                var items = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Services.IPendingOrderServices>().ConvertPendingOrderItemToVTicketItem(pendingOrderExtend.Items.ToList());
+                if (items != null)
+                {
+                    ticket.Items.AddRange(items);
+                }
+            }
+            ticket.TotalAmount = pendingOrder.TotalAmount;
+            return ticket;
+        }
+}
 }
