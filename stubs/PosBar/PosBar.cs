@@ -268,6 +268,12 @@ namespace PosBar
 
     public class GoBackButton : Control
     {
+        /// <summary>The forms' designers give the button a transparent background.</summary>
+        public GoBackButton()
+        {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+        }
+
         public Color ColorBase { get; set; }
         public Color ColorBaseStroke { get; set; }
         public Color ColorOn { get; set; }
