@@ -304,7 +304,7 @@ namespace PosTouch
             return true;
         }
 
-        /// <summary>The pay method of the payment list whose name is one of names; else the given default.</summary>
+        /// <summary>Recharges by the pay method: its code from the store's pay methods of that name, else defaultCode.</summary>
         private static void RechargeBy(frmMember form, PayMethod method, int defaultCode)
         {
             var sort = PaymentSortService.GetAllPaymentSort()?.FirstOrDefault(p => p.Text == method.ToString());

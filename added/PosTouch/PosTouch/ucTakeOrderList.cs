@@ -115,7 +115,7 @@ namespace PosTouch
             InitializeComponent();
             orders = new RepeaterPager<HangOrder>(rHangOrder, pnlHangOrderPage, 8,
                 o => o.MarkNo + "  " + (o.ByName ?? string.Empty) + "  ¥" + o.TotalAmount.ToString("0.00"));
-            items = new RepeaterPager<HangOrderItem>(rHangOrderItem, pnlOrderPage, 10, ItemText);
+            items = new RepeaterPager<HangOrderItem>(rHangOrderItem, null, 10, ItemText);
             orders.SelectedChanged += ShowOrder;
             items.SelectedChanged += ItemClicked;
             rHangOrderItem.ContextMenuStrip = cmsServing;
