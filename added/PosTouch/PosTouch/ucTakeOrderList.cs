@@ -212,6 +212,23 @@ namespace PosTouch
             return repository != null && repository.DeleteHangOrderItemsByHangOrderUid(hangOrderUid) && (list.Count == 0 || repository.AddHangOrderItems(list));
         }
 
+        /// <summary>Changes the held orders of the mark and writes each again with its lines (deleted and added in one unit of work).</summary>
+        internal static bool RewriteOrders(long markNO, Action<HangOrder> change)
+        {
+            var repository = Repository;
+            if (repository == null)
+            {
+                return false;
+            }
+            bool ok = true;
+            foreach (var held in repository.GetAllHangOrdersByMarkNO(markNO))
+            {
+                change(held);
+                ok &= repository.AddAndDeleteHangOrderByHangOrderUid(held.UId, held, repository.GetHangOrderItemsByHangOrderUid(held.UId).ToList());
+            }
+            return ok;
+        }
+
         /// <summary>Voids the held order of the mark picked (all its orders), also online.</summary>
         internal bool RemoveOrder(HangOrder order)
         {
@@ -528,12 +545,7 @@ namespace PosTouch
                 {
                     return;
                 }
-                var held = repository.GetAllHangOrdersByMarkNO(order.MarkNo);
-                foreach (var o in held)
-                {
-                    o.Remark = frm.OutRemark;
-                }
-                repository.UpdateHangOrderData(held);
+                RewriteOrders(order.MarkNo, o => o.Remark = frm.OutRemark);
                 order.Remark = frm.OutRemark;
                 lblRemark.Text = frm.OutRemark;
             }
@@ -554,13 +566,11 @@ namespace PosTouch
             {
                 return;
             }
-            var held = repository.GetAllHangOrdersByMarkNO(order.MarkNo);
-            foreach (var o in held)
+            RewriteOrders(order.MarkNo, o =>
             {
                 o.CustomerNumber = args.Customer.Number;
                 o.Customer = args.Customer.Name;
-            }
-            repository.UpdateHangOrderData(held);
+            });
             order.CustomerNumber = args.Customer.Number;
             order.Customer = args.Customer.Name;
             ShowCustomer(args.Customer);

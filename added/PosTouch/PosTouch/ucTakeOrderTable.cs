@@ -205,14 +205,16 @@ namespace PosTouch
                 AppMessageBox.Show("目标桌台已有订单，请使用并桌！".Localize());
                 return false;
             }
-            var orders = repository.GetAllHangOrdersByMarkNO(markNO);
-            foreach (var order in orders)
+            bool ok = true;
+            foreach (var order in repository.GetAllHangOrdersByMarkNO(markNO))
             {
                 order.TableUId = to.UId + ";";
                 order.AreaUId = to.RestaurantAreaUId + ";";
                 order.ByName = string.IsNullOrEmpty(to.Name) ? to.Number : to.Name;
+                // the held order is written again with its lines (deleted and added in one unit of work)
+                ok &= repository.AddAndDeleteHangOrderByHangOrderUid(order.UId, order, repository.GetHangOrderItemsByHangOrderUid(order.UId).ToList());
             }
-            return repository.UpdateHangOrderData(orders);
+            return ok;
         }
 
         /// <summary>Puts the held orders of the other tables picked under the mark of the first one.</summary>
