@@ -212,7 +212,10 @@ namespace PosTouch
             return repository != null && repository.DeleteHangOrderItemsByHangOrderUid(hangOrderUid) && (list.Count == 0 || repository.AddHangOrderItems(list));
         }
 
-        /// <summary>Changes the held orders of the mark and writes each again with its lines (deleted and added in one unit of work).</summary>
+        /// <summary>
+        /// Changes the held orders of the mark and writes each again under its own uid with its lines: the
+        /// repository updates only a held order's data, so the order (and its lines) is deleted and added back.
+        /// </summary>
         internal static bool RewriteOrders(long markNO, Action<HangOrder> change)
         {
             var repository = Repository;
@@ -223,8 +226,10 @@ namespace PosTouch
             bool ok = true;
             foreach (var held in repository.GetAllHangOrdersByMarkNO(markNO))
             {
+                var heldItems = repository.GetHangOrderItemsByHangOrderUid(held.UId).ToList();
                 change(held);
-                ok &= repository.AddAndDeleteHangOrderByHangOrderUid(held.UId, held, repository.GetHangOrderItemsByHangOrderUid(held.UId).ToList());
+                ok &= repository.DeleteHangOrderByHangOrderUid(held.UId) && repository.AddHangOrder(held)
+                    && (heldItems.Count == 0 || repository.AddHangOrderItems(heldItems));
             }
             return ok;
         }

@@ -205,16 +205,12 @@ namespace PosTouch
                 AppMessageBox.Show("目标桌台已有订单，请使用并桌！".Localize());
                 return false;
             }
-            bool ok = true;
-            foreach (var order in repository.GetAllHangOrdersByMarkNO(markNO))
+            return ucTakeOrderList.RewriteOrders(markNO, order =>
             {
                 order.TableUId = to.UId + ";";
                 order.AreaUId = to.RestaurantAreaUId + ";";
                 order.ByName = string.IsNullOrEmpty(to.Name) ? to.Number : to.Name;
-                // the held order is written again with its lines (deleted and added in one unit of work)
-                ok &= repository.AddAndDeleteHangOrderByHangOrderUid(order.UId, order, repository.GetHangOrderItemsByHangOrderUid(order.UId).ToList());
-            }
-            return ok;
+            });
         }
 
         /// <summary>Puts the held orders of the other tables picked under the mark of the first one.</summary>
