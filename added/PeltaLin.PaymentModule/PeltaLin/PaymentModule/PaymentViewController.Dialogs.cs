@@ -1,5 +1,6 @@
 using System;
 using PeltaLin.Core;
+using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
 using PeltaLin.PaymentModule.Views;
@@ -193,6 +194,140 @@ namespace PeltaLin.PaymentModule
             window.SetData(multiRefund);
             window.ShowDialog();
             return window.SelectedAlternativeRefundMethod;
+        }
+
+        internal void OpenPaidPaymentsRefundDialog(PaidPaymentsPaymentViewModel paidPaymentsPaymentViewModel)
+        {
+            var page = new PaidPaymentsRefundPage();
+            page.SetPageData(paidPaymentsPaymentViewModel);
+            _paidPaymentsRefundPage = page;
+            ShowDialog(page);
+            _paidPaymentsRefundPage = null;
+        }
+
+        internal void OpenInputRefundAmountDialog(PaidPaymentViewModel paidPaymentViewModel)
+        {
+            var page = new InputRefundAmountPage();
+            page.SetPageData(paidPaymentViewModel);
+            ShowDialog(page);
+        }
+
+        public void OpenChangeOrderPaidPaymentsRefundDialog(ChangeOrderPaidPaymentsPaymentViewModel viewModel)
+        {
+            var page = new ChangeOrderPaidPaymentsRefundPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        public void OpenChangeOrderInputRefundAmountDialog(ChangeOrderRefundablePaymentItemViewModel viewModel)
+        {
+            var page = new ChangeOrderInputRefundAmountPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>Shows the coupons of the original order to refund; Yes when the cashier confirmed a choice.</summary>
+        public MessageBoxResult OpenConsumedCouponsRefundDialog(ChangeOrderConsumedCouponsViewModel viewModel)
+        {
+            var page = new ConsumedCouponsRefundPage();
+            page.SetPageData(viewModel);
+            // the page closes with OK once coupons were ticked
+            var result = ShowDialogResult(this, page);
+            return result == MessageBoxResult.OK ? MessageBoxResult.Yes : result;
+        }
+
+        public void OpenObbeVanMaiDanScanDialog(ObbeVanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new ObbeVanMaiDanScanPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+        }
+
+        public bool OpenObbeVanMaiDanConfirmDialog(ObbeVanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new ObbeVanMaiDanConfirmPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+            return page.IsConfirm == true;
+        }
+
+        public void OpenMeiTuanMaiDanScanDialog(MeiTuanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new MeiTuanMaiDanScanPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+        }
+
+        public bool OpenMeiTuanMaiDanConfirmDialog(MeiTuanMaiDanPaymentViewModel paymentViewModel)
+        {
+            var page = new MeiTuanMaiDanConfirmPage();
+            page.SetPageData(paymentViewModel);
+            ShowDialog(page);
+            return page.IsConfirm == true;
+        }
+
+        internal void OpenSetNumberOfDinersDialog(DiningInfoViewModel diningInfoViewModel)
+        {
+            var page = new SetNumberOfDinersPage();
+            page.SetData(diningInfoViewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>Asks the cashier to choose the guider of the order; true when one was chosen.</summary>
+        public bool RemindCashierToSelectGuider(GuiderEditViewModel guiderEditViewModel)
+        {
+            var page = new RemindCashierToSelectGuiderPage();
+            page.SetPageData(guiderEditViewModel);
+            ShowDialog(page);
+            return page.DialogResult == MessageBoxResult.OK || page.DialogResult == MessageBoxResult.Yes;
+        }
+
+        internal void OpenScanCodeMatchCustomerDialog(ScanCodeMatchCustomerViewModel viewModel)
+        {
+            var page = new ScanCodeMatchCustomerPage();
+            page.SetPageData(viewModel);
+            ShowDialog(page);
+        }
+
+        internal void OpenSelectCustomerCouponDialog(SelectCustomerCouponViewModel selectCustomerCouponViewModel)
+        {
+            var page = new SelectCustomerCouponPage();
+            page.SetPageData(selectCustomerCouponViewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>
+        /// Sends the cashier to recharge the member's balance (the member module answers the
+        /// recharge event); true, with the member as the recharge left it, when the recharge went through.
+        /// </summary>
+        public bool GotoRecharge(ref Customer customer)
+        {
+            if (customer == null)
+            {
+                return false;
+            }
+            var args = new RequestRechargeArgs
+            {
+                Customer = customer,
+                RechargeType = RechargeType.Card,
+            };
+            new RequestRechargeEvent().RaiseEvent(args);
+            if (args.IsRechargeSuccessful != true)
+            {
+                return false;
+            }
+            if (args.Customer != null)
+            {
+                customer = args.Customer;
+            }
+            return true;
+        }
+
+        public MessageBoxResult OpenSelectCustomCodeCouponDialog(CustomCodeCouponViewModel customCodeCouponViewModel)
+        {
+            var page = new SelectCustomCodeCouponPage();
+            page.SetData(customCodeCouponViewModel);
+            return ShowDialogResult(this, page);
         }
 
         /// <summary>Shows why the payment failed (over the payment window).</summary>
