@@ -11,5 +11,15 @@ namespace PeltaLin.Domain.Objects.Orders
     Number,
     CurrentSellPrice,
     GiftNumber,
+    PRICE,
+    RATE,
+    SELLPRICE,
+    GIFTNUMBER,
+    DiscountPrice,
+    DiscountRate,
+    SellPrice,
+    Gift,
+    Qty,
+    Quantity,
   }
 }

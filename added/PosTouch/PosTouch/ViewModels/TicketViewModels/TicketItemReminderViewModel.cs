@@ -15,5 +15,11 @@ namespace PosTouch.ViewModels.TicketViewModels
         /// The guider picker shown above the reminder (TicketItemLeftReminderLayout's guider area).
         /// </summary>
         public TicketItemGuiderMultiSelectViewModel TicketItemGuiderMultiSelectViewModel { get; set; } = new TicketItemGuiderMultiSelectViewModel();
+
+        /// <summary>
+        /// The panel is the next-consumption reminder (TicketItemLeftReminderView); else the pet item's guider
+        /// panel (TicketItemLeftGuiderForPetView), as the ticket item editor's left panel selector chooses.
+        /// </summary>
+        public bool IsReminder { get; set; }
     }
 }

@@ -21,7 +21,7 @@ namespace PosTouch.Views.ChildViews.Appointment.AppointmentForBaking.WPF
                 ThreadManager.OnUiThread(() =>
                 {
                     txtGreetings.Focus();
-                }, waitUntilComplete: true, priority: DispatcherPriority.Background);
+                }, wait: true, dispatcherPriority: DispatcherPriority.Background);
             };
         }
 

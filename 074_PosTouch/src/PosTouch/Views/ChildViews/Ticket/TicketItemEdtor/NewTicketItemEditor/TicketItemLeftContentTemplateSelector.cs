@@ -5,7 +5,7 @@ using System.Windows.Controls;
 
 using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;
 using TicketItemForRetailViewModel = PosTouch.ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailViewModel;
-using TicketItemForRetailItemViewModel = PosTouch.ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailItemViewModel;
+using TicketItemForRetailItemViewModel = PosTouch.ViewModels.Ticket.TicketItemForRetail.TicketItemForRetailItemViewModel;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor {
     public class TicketItemLeftContentTemplateSelector : DataTemplateSelector {

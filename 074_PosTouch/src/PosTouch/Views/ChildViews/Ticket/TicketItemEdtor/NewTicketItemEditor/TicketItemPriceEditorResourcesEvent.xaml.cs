@@ -6,10 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using CommonPhysicalButtons = PeltaLin.Infrastructure.CommonPhysicalButtons;
-using PhysicalButtonEventArgs = PeltaLin.Infrastructure.PhysicalButtonEventArgs;
 using TicketItemForRetailViewModel = PosTouch.ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailViewModel;
-using PersistenceManager = PosTouch.Persistence.PersistenceManager;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor {
     /// TicketItemPriceEditorResources.xaml 的交互逻辑

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PosTouch.ViewModels.TicketViewModels.TicketItemForRetail;
+using PosTouch.ViewModels.Ticket.TicketItemForRetail;
 
 namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForCatering
 {
