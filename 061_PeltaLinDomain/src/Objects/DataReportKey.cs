@@ -1550,6 +1550,11 @@ namespace PeltaLin.Domain.Objects
         // Member the member recharge page (054) reports (wt-members2).
         /// 会员充值页打开耗时（毫秒）
         Customer_Member_Recharge = 33020,
+        // Reports of the stock-taking module (062).
+        [EnumDescription("盘点-重新盘点")]
+        StocktakingExportAll = 38502,
+        [EnumDescription("盘点-导入Excel")]
+        Click_StockBackupImportExcel = 38503,
     }
 
     public enum ExpressMode
