@@ -8,6 +8,7 @@ using PeltaLin.PluginManage;
 using PeltaLin.UIKit;
 using System.Windows;
 using System.Windows.Controls;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 
 namespace PeltaLin.PaymentModule
 {

@@ -1,5 +1,6 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Core;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 
 namespace PeltaLin.PaymentModule
 {

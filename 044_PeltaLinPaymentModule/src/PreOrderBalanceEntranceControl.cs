@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 
 namespace PeltaLin.PaymentModule
 {

@@ -1,6 +1,7 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 
 namespace PeltaLin.PaymentModule
 {

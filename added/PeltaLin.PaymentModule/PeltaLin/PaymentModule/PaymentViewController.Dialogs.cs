@@ -337,6 +337,14 @@ namespace PeltaLin.PaymentModule
             ShowDialog(page);
         }
 
+        /// <summary>Asks the brand (pick-up) number of the order.</summary>
+        internal virtual void OpenInputBrandDialog(BrandViewModel brandViewModel)
+        {
+            var page = new InputBrandPage();
+            page.SetPageData(brandViewModel);
+            ShowDialog(page);
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {

@@ -13,17 +13,15 @@ namespace PeltaLin.PaymentModule.ViewModels.PaymentPages
     /// order's member prices and promotions again. Held in no part: written from its callers (the
     /// payment page's member, points, coupon and scan-code view models, SelectCustomerPage).
     /// </summary>
-    public class CustomerEditViewModel : Bindable
+    public class CustomerEditViewModel : ComponentViewModel
     {
         private IEnumerable<Customer> _customers = Enumerable.Empty<Customer>();
 
         public CustomerEditViewModel(PaymentPageViewModel paymentPageViewModel, PaymentCaculateContext context)
+            : base(paymentPageViewModel ?? throw new ArgumentNullException(nameof(paymentPageViewModel)))
         {
-            PaymentPageViewModel = paymentPageViewModel ?? throw new ArgumentNullException(nameof(paymentPageViewModel));
             Context = context;
         }
-
-        public PaymentPageViewModel PaymentPageViewModel { get; }
 
         public PaymentCaculateContext Context { get; }
 
