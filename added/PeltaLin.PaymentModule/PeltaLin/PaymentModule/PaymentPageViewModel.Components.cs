@@ -24,6 +24,7 @@ namespace PeltaLin.PaymentModule
         private WipeZeroViewModel _wipeZeroViewModel;
         private FreeOrderViewModel _freeOrderViewModel;
         private PromotionOptionsViewModel _promotionOptionsViewModel;
+        private PaymentPagePrefetchService _prefetchService;
 
         /// <summary>Which components the entrance (sale, recharge, repayment ...) shows and enables.</summary>
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
@@ -67,6 +68,9 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>The promotions the order can choose between.</summary>
         public PromotionOptionsViewModel PromotionOptionsViewModel => _promotionOptionsViewModel ?? (_promotionOptionsViewModel = new PromotionOptionsViewModel(this, Context));
+
+        /// <summary>What the page reads from the server while it opens (supplier payment switches, the member's deposits).</summary>
+        public PaymentPagePrefetchService PrefetchService => _prefetchService ?? (_prefetchService = new PaymentPagePrefetchService(this));
 
         public PaymentsProcessViewModel PaymentsProcessViewModel => _paymentsProcessViewModel ?? (_paymentsProcessViewModel = new PaymentsProcessViewModel(this));
     }
