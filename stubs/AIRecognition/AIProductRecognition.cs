@@ -5,6 +5,8 @@
 // and images are given back unchanged.
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.Domain.Services.Implementations
@@ -13,6 +15,28 @@ namespace PeltaLin.Domain.Services.Implementations
     public class AIProductServices : IAIProductServices
     {
         protected const string NotAvailable = "AI识别服务不可用";
+
+        /// <summary>Cuts the given area out of an image (a learnt product's part of the camera picture).</summary>
+        public static Image CopyImageArea(Image source, Rectangle area)
+        {
+            area.Intersect(new Rectangle(0, 0, source.Width, source.Height));
+            var target = new Bitmap(area.Width, area.Height);
+            using (var graphics = Graphics.FromImage(target))
+            {
+                graphics.DrawImage(source, new Rectangle(0, 0, area.Width, area.Height), area, GraphicsUnit.Pixel);
+            }
+            return target;
+        }
+
+        /// <summary>The image as JPEG bytes (as it is uploaded).</summary>
+        public static byte[] GetImageBuffer(Image image)
+        {
+            using (var stream = new MemoryStream())
+            {
+                image.Save(stream, ImageFormat.Jpeg);
+                return stream.ToArray();
+            }
+        }
 
         public virtual void UploadImage(CollectAIImage collectAIImage)
         {
@@ -114,5 +138,28 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>The recognition accelerator card (stand-in: recognises nothing).</summary>
     public class AIProductWithAcceleratorCard : AIProductServices
     {
+        /// <summary>Downloads a card model and installs it on the card (no card here: nothing is installed).</summary>
+        public static bool DownModelAndUpdate(string downloadUrl, out DownloadResponseModel downloadResponse)
+        {
+            downloadResponse = new DownloadResponseModel { Msg = NotAvailable };
+            return false;
+        }
+    }
+
+    /// <summary>The image upload of the recognition engines (stand-in: the image store cannot be reached, nothing is uploaded, IsUpload stays false).</summary>
+    public class AIBaseServices
+    {
+        public virtual void UploadImage(CollectAIImage collectAIImage)
+        {
+        }
+    }
+
+    /// <summary>The retail engine's learnt-image store (stand-in: nothing is learnt, so nothing is deleted).</summary>
+    public static class AIRetailModeServices
+    {
+        public static AIProductScanResponseModel AIDeleteID(AIProductScanRequestModel requestModel)
+        {
+            return new AIProductScanResponseModel { Result = false, Msg = "AI识别服务不可用" };
+        }
     }
 }

@@ -10,6 +10,7 @@ namespace PeltaLin.Domain.Objects {
         StudyPageDelete = 5,
         ScanAppend = 6,
         Clear = 7,
-        PaySuccess = 8
+        PaySuccess = 8,
+        StudyAiToolsOnline = 9
     }
 } 

@@ -33,10 +33,10 @@ namespace PeltaLin.Domain.Services.Implementations.AI
             // get a new instance on each resolve. These mappings must run before the try block,
             // because the logging in the catch depends on them.
             InstanceFactory.Current.MapDelegate<ILogger>(() => new Log4NetWrapper(), null, true);
-            InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => new SystemSettingRepository(), null, shared: false);
-            InstanceFactory.Current.MapDelegate<IOwnerRepository>(() => new OwnerRepository(), null, shared: false);
-            InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => new UserConfigRepository(), null, shared: false);
-            InstanceFactory.Current.MapDelegate<IUserBrandNoRuleRepository>(() => new UserBrandNoRuleRepository(), null, shared: false);
+            InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => new SystemSettingRepository(), null, useSingleton: false);
+            InstanceFactory.Current.MapDelegate<IOwnerRepository>(() => new OwnerRepository(), null, useSingleton: false);
+            InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => new UserConfigRepository(), null, useSingleton: false);
+            InstanceFactory.Current.MapDelegate<IUserBrandNoRuleRepository>(() => new UserBrandNoRuleRepository(), null, useSingleton: false);
             InstanceFactory.Current.MapDelegate<ClientContext>(() => new ClientContext(), null, true);
 
             try

@@ -273,12 +273,12 @@ namespace PeltaLin.Domain.Services.Implementations.AI
             try
             {
                 var invokeResult = HostManager.RemoteInvoke(
-                    serviceTypeName: "AIRecognitionNoBorderService",
-                    isCatchErrors: true,
+                    tag: "AIRecognitionNoBorderService",
+                    isInMainThread: true,
                     commandType: typeof(AIRecognitionNoBorderCommand),
-                    methodName: invokeMethodName,
-                    data: JsonHelper.ToJson(requestModel), // 依次传入方法参数，只能传入一个自定义类型。
-                    hostPlatform: HostPlatform.ClientHost);
+                    method: invokeMethodName,
+                    argument: JsonHelper.ToJson(requestModel), // 依次传入方法参数，只能传入一个自定义类型。
+                    platform: HostPlatform.X64);
                 return JsonHelper.ToObject<AIProductScanResponseModel>(invokeResult);
             }
             catch (Exception ex)

@@ -182,7 +182,7 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                 float.TryParse(systemSettingRepository.GetValue(SystemSettingKey.AIDetectProductScore, "0.7"), out AIDetectProductScore);
                 // On this edition the box threshold is never allowed below 0.7. Higher configured
                 // values are kept.
-                if (PosClientContext.ApplicationEdition == EditionType.PC_POS_Special_welvebex && AIDetectProductScore < 0.7f)
+                if (PosClientContextWelvebex.Enabled && AIDetectProductScore < 0.7f)
                 {
                     LoggerFactory.GetLogger().Debug(string.Format("AI-AIDetectProductScore检测阈值{0}；重新赋值:", AIDetectProductScore)+0.7);
                     AIDetectProductScore = 0.7f;

@@ -302,7 +302,7 @@ namespace PeltaLin.Domain.Services.Implementations.AI
         {
             if (responseModel.ProductAreas == null) return;
 
-            using (var pconn = Databases.PeltaLinLocal.GetThreadConnection(1000))
+            using (var pconn = DBThreadConnection.GetThreadConnection(Databases.PeltaLinLocal, 1000))
             {
                 #region 烘焙称重和POS扫描的处理
                 //去重校验，相同结果的,去掉权重小的

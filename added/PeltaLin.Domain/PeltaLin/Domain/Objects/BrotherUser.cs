@@ -14,5 +14,8 @@ namespace PeltaLin.Domain.Objects
         public int UserId { get; set; }
 
         public string Company { get; set; }
+
+        /// <summary>1 for the chain's head store (the AI knowledge service reads its models from it).</summary>
+        public int IsTopLevelUser { get; set; }
     }
 }
