@@ -26,7 +26,7 @@ namespace PeltaLin.AIModule
         public bool Init()
         {
             // Lets ".Localize(ModuleName)" lookups resolve strings from this assembly's resources.
-            InstanceFactory.Current.MapDelegate<ResourceManager>(() =>
+            InstanceFactory.Current.MapDelegate<System.Resources.ResourceManager>(() =>
             {
                 return AIModule.Properties.Resources.ResourceManager;
             }, ModuleName, true);
@@ -85,7 +85,7 @@ namespace PeltaLin.AIModule
             {
                 // Failures opening either window are logged instead of propagating out of the
                 // background event handler.
-                Log.LoggerFactory.GetLogger().ErrorAsync("生鲜AI界面打开失败：".Localize() + exp.ToString());
+                PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("生鲜AI界面打开失败：".Localize() + exp.ToString());
             }
         }
 

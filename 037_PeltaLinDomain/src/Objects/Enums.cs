@@ -2233,6 +2233,9 @@ namespace PeltaLin.Domain.Objects
         // Settings the restaurant table screens read (wt-ptchinese4).
         /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
         DebugMode = 36100,
+        // Setting the fresh AI learning screen (058 FreshAIManageViewModel) reads (wt-ai).
+        /// 生鲜图像识别服务的AI版本 (default "1.0")
+        ProductImageRecognitionServiceAIVersion = 39100,
     }
 
     /// <summary> 餐桌状态枚举

@@ -59,7 +59,7 @@ namespace PeltaLin.AIModule.ViewModels
                 imageGroups.Remove(this);
             }
             var desc = $"ai study page delete barcode:{image.IdentityId}";
-            ObjectsContainer.GetObject<ILogServices>().AddAIScanOperate(AIScanEmun.KnowledgeData, AIScanOperateEmun.Delete, 0, desc, null);
+            ObjectsContainer.GetObject<ILogServices>().AddAIScanOperate(AIScanEmun.StudyPageDelete, AIScanOperateEmun.StudyDeleteProduct, 0, desc, null);
             RaiseNotifyPropertyChanged("ImageCount");
             RaiseNotifyPropertyChanged("ImagesTake3");
         }

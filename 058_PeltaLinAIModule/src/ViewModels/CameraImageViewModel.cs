@@ -9,7 +9,6 @@ using PeltaLin.UIKit.Controls;
 
 using System.Windows;
 using System.Windows.Media.Imaging;
-using PeltaLin.Infrastructure.Data.DataSource;
 
 namespace PeltaLin.AIModule.ViewModels
 {

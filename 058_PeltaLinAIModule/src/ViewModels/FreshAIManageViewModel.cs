@@ -34,11 +34,11 @@ namespace PeltaLin.AIModule.ViewModels
                 IsShowList = false;
                 AIProductNodeList = new System.Collections.ObjectModel.ObservableCollection<AIProductNodeViewModel>();
             }
-            using (DBThreadConnection.GetThreadConnection(Databases.AppDataBase))
+            using (DBThreadConnection.GetThreadConnection(Databases.AppData))
             {
                 var repository = ObjectsContainer.GetObject<IProductRepository>();
                 int totalCount = 0;
-                var products = repository.GetProductsWithKeyword(keyword, 1, 20, out totalCount, enableStock: false, enableHide: false, onlyFresh: true);
+                var products = repository.GetProductsWithKeyword(keyword, 1, 20, out totalCount);
                 if (products.Count() > 0)
                 {
                     AIProductNodeList = new ObservableCollection<AIProductNodeViewModel>(products.Select(t =>
@@ -115,7 +115,7 @@ namespace PeltaLin.AIModule.ViewModels
                 {
                     if (SelectAIProductBitmapImages?.Count == 0)
                     {
-                        MessageBox.Show(NavigationWindowService.CurrentWindow, LocalizeExtensions.Localize("请先拍照", "PeltaLin.AIModule"), LocalizeExtensions.Localize("提示", "PeltaLin.AIModule"), MessageBoxButton.Alert);
+                        MessageBox.Show(NavigationWindowService.CurrentWindow, LocalizeExtensions.Localize("请先拍照", "PeltaLin.AIModule"), LocalizeExtensions.Localize("提示", "PeltaLin.AIModule"), MessageBoxButton.OK);
                         return;
                     }
                         if (MessageBox.Show(NavigationWindowService.CurrentWindow, LocalizeExtensions.Localize("确定保存此次操作吗？", "PeltaLin.AIModule"), LocalizeExtensions.Localize("提示", "PeltaLin.AIModule"), MessageBoxButton.OKCancel) == MessageBoxResult.OK)
@@ -222,7 +222,7 @@ namespace PeltaLin.AIModule.ViewModels
                     if (model != null)
                     {
                         ScanTop1Name = model.AIScanProductName;
-                        using (DBThreadConnection.GetThreadConnection(Databases.AppDataBase))
+                        using (DBThreadConnection.GetThreadConnection(Databases.AppData))
                         {
                             var repository = ObjectsContainer.GetObject<IAIProductMappingRepository>();
                             var products = repository.GetAIProductMapping(model)?.ToList();

@@ -1,22 +1,13 @@
 using Newtonsoft.Json;
-using PeltaLin.AIModule.Components;
-using PeltaLin.AIModule.Services;
 using PeltaLin.AIModule.Views.LearnViews;
 using PeltaLin.Core;
-using PeltaLin.Domain.Data;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Data.SQLite;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
-using PosTouch.ILService;
-using PosTouch.product.product;
-using PosTouch.Window;
-using PosTouch.Window.POSWindows;
-using PosTouch.Window.POSPages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -45,7 +36,7 @@ namespace PeltaLin.AIModule.ViewModels
         /// The three plate modes keep pictures under a different folder from the fresh and snack
         /// modes; this flag picks the folder.
         /// </summary>
-        public bool IsBakingPlateAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.DinnerPlateAIV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.MealPlateAIV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.BakingPlateAIV4;      private IEnumerable<AIProductImageGroup> LoadAIImagesV4(int currentPageNum)
+        public bool IsBakingPlateAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.AIPlateDllV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.AIDishesDllV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.AIBakingDllV4;      private IEnumerable<AIProductImageGroup> LoadAIImagesV4(int currentPageNum)
         {
             var newImageGroups = new ObservableCollection<AIProductImageGroup>();
             // A load already running makes this call return an empty collection at once instead of
@@ -245,23 +236,23 @@ namespace PeltaLin.AIModule.ViewModels
             get
             {
                 var showText = string.Empty;
-                if (GlobalProperty.AIScanEnumType == AISettingsEnum.FreshFoodAIV4)
+                if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIFreshDllV4)
                 {
                     showText = "生鲜识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.SnackAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIRetailDllV4)
                 {
                     showText = "零食识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.BakingPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIBakingDllV4)
                 {
                     showText = "烘焙识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.MealPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIDishesDllV4)
                 {
                     showText = "菜品识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.DinnerPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIPlateDllV4)
                 {
                     showText = "餐盘识别4.0".Localize("PeltaLin.AIModule");
                 }

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using PeltaLin.AIModule.Components;
-using PeltaLin.AIModule.Services;
 using PeltaLin.AIModule.Views.LearnViews;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
@@ -8,14 +6,8 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Data.SQLite;
 using PeltaLin.UIKit.Controls;
 using PosTouch;
-using PosTouch.ILService;
-using PosTouch.product.product;
-using PosTouch.Window;
-using PosTouch.Window.POSPages;
-using PosTouch.Window.POSWindows;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -40,9 +32,9 @@ namespace PeltaLin.AIModule.ViewModels
             // LoadPage is set before the page number so that setting CurrentPageNum can call Load.
             imageGroups = new ViewPager<AIProductImageGroup>();            imageGroups.LoadPage = Load;            imageGroups.PageSize = 9;            imageGroups.CurrentPageNum = 1;
         }
-        public bool IsBakingPlateAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.DinnerPlateAIV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.MealPlateAIV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.BakingPlateAIV4;
+        public bool IsBakingPlateAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.AIPlateDllV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.AIDishesDllV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.AIBakingDllV4;
 
-        private bool IsFreshRetailAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.FreshFoodAIV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.SnackAIV4;        public IEnumerable<AIProductImageGroup> Load(ViewPager<AIProductImageGroup> viewPager)
+        private bool IsFreshRetailAIV4 => GlobalProperty.AIScanEnumType == AISettingsEnum.AIFreshDllV4 || GlobalProperty.AIScanEnumType == AISettingsEnum.AIRetailDllV4;        public IEnumerable<AIProductImageGroup> Load(ViewPager<AIProductImageGroup> viewPager)
         {
             // V4 modes build the list from the recognizer's picture ids; other modes page through
             // the stored knowledge data.
@@ -58,7 +50,7 @@ namespace PeltaLin.AIModule.ViewModels
             int totalcount = 0;
             // The total is returned through ref and drives the page count, while imgs holds only
             // the current page.
-            var imgs = AIProductKnowledgeServices.Current.LoadData(KeyWord, viewPager.CurrentPageNum, viewPager.PageSize, ref totalcount);
+            var imgs = AIProductKnowledgeServices.Current.LoadData(KeyWord, viewPager.CurrentPageNum, viewPager.PageSize, out totalcount);
             var imageGroups = new ObservableCollection<AIProductImageGroup>();
             foreach (var img in imgs)
             {
@@ -249,23 +241,23 @@ namespace PeltaLin.AIModule.ViewModels
             get
             {
                 var showText = string.Empty;
-                if (GlobalProperty.AIScanEnumType == AISettingsEnum.FreshFoodAIV4)
+                if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIFreshDllV4)
                 {
                     showText = "生鲜识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.SnackAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIRetailDllV4)
                 {
                     showText = "零食识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.BakingPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIBakingDllV4)
                 {
                     showText = "烘焙识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.MealPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIDishesDllV4)
                 {
                     showText = "菜品识别4.0".Localize("PeltaLin.AIModule");
                 }
-                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.DinnerPlateAIV4)
+                else if (GlobalProperty.AIScanEnumType == AISettingsEnum.AIPlateDllV4)
                 {
                     showText = "餐盘识别4.0".Localize("PeltaLin.AIModule");
                 }

@@ -36,7 +36,7 @@ namespace PeltaLin.Domain.Repositories
         /// Nullable score: passing null leaves the threshold to the implementation instead of the
         /// 0.7 default of the list overload.
         /// </summary>
-        IEnumerable<Product> GetAIProductMapping(ProductImageRecognitionResponseModel responseModel, decimal? compareScore);
+        IEnumerable<Product> GetAIProductMapping(ProductImageRecognitionResponseModel responseModel, decimal? compareScore = null);
 
         IEnumerable<Product> GetAIProductMapping(List<string> productNameList, decimal? compareScore);
 
