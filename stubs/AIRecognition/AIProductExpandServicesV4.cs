@@ -17,6 +17,30 @@ namespace PeltaLin.Domain.Services.Implementations
             set { GlobalProperty.AIScanEnumType = value; }
         }
 
+        /// <summary>Whether the till is set to one of the 4.0 engines (the V4 engine types of AISettingsEnum).</summary>
+        public static bool IsAIV4
+        {
+            get
+            {
+                switch (AIScanEnumType)
+                {
+                    case AISettingsEnum.AIFreshDllV4:
+                    case AISettingsEnum.AIBakingDllV4:
+                    case AISettingsEnum.AIDishesDllV4:
+                    case AISettingsEnum.AIPlateDllV4:
+                    case AISettingsEnum.AIRetailDllV4:
+                        return true;
+                    default:
+                        return false;
+                }
+            }
+        }
+
+        /// <summary>Reads the recognition device's information from the process (none runs here: nothing is read).</summary>
+        public static void GetAIDeviceInfo()
+        {
+        }
+
         /// <summary>Whether a model download is running (set by the callers around a download).</summary>
         public static bool IsDownloadModeing { get; set; }
 

@@ -1,3 +1,4 @@
+using FenlaTra.Entity;
 using PeltaLin.Core;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
@@ -85,7 +86,7 @@ namespace PeltaLin.Domain.Objects
                                 var upyunService = ObjectsContainer.GetObject<IAIProductServices>("DirectMode");
                                 var errMsg = "";
                                 if (!upyunService.UploadAiModelToAiTool(syncMsg.uid, message.DeviceUid, out errMsg))
-                                    Log.LoggerFactory.GetLogger().Info(string.Format("AI工具拉取列表失败: {0}", errMsg));
+                                    LoggerFactory.GetLogger().Info(string.Format("AI工具拉取列表失败: {0}", errMsg));
                             }
                             break;
                         // Without V4 this command does nothing.
@@ -115,7 +116,7 @@ namespace PeltaLin.Domain.Objects
                                             // Single quotes are doubled so each value stays inside
                                             // its SQL string literal. A null clickResult becomes
                                             // ''.
-                                            whr.Append("'").Append(item.clickResult?.Replace("'", "''")).Append("',");
+                                            whr.Append("'").Append(item.ClickResult?.Replace("'", "''")).Append("',");
                                         }
                                         //去掉最后一个逗号
                                         whr.Length -= 1;
@@ -126,7 +127,7 @@ namespace PeltaLin.Domain.Objects
                                     }
                                     catch (Exception es)
                                     {
-                                        Log.LoggerFactory.GetLogger().Error("AI管理工具执行生鲜删除本地映射失败", es);
+                                        LoggerFactory.GetLogger().Error("AI管理工具执行生鲜删除本地映射失败", es);
                                     }
                                 }
                             }
@@ -180,7 +181,7 @@ namespace PeltaLin.Domain.Objects
                 }
                 catch (Exception ex)
                 {
-                    Log.LoggerFactory.GetLogger().ErrorAsync($"接收NotifyClientHelp出错参数：{message.ToJson()}", ex);
+                    LoggerFactory.GetLogger().ErrorAsync($"接收NotifyClientHelp出错参数：{message.ToJson()}", ex);
 
                     //异常则不处理消息
                     return;

@@ -22,6 +22,9 @@ namespace PeltaLin.Domain.Objects
 
         public List<AIToolSyncMessageParamV4> paramV4 { get; set; }
 
+        /// <summary>The fresh-food recognition mappings a "del_fresh_mapping" command names (by clickResult).</summary>
+        public List<AIProductMapping> aiFreshMapping { get; set; }
+
         public DateTime createDateTime { get; set; }
 
         internal static AIToolSyncMessage Create(DataRow row)

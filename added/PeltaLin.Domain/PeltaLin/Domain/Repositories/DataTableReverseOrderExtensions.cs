@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+
+namespace PeltaLin.Domain.Repositories
+{
+    /// <summary>
+    /// The row readers with a reverseOrder flag that the AI product mapping repository calls: with reverseOrder the
+    /// rows are read from the last to the first (otherwise as the Infrastructure's ToObjects/FirstOrDefault); the
+    /// table is disposed after reading unless AutoDisposeDataTable is false.
+    /// </summary>
+    internal static class DataTableReverseOrderExtensions
+    {
+        public static List<T> ToObjects<T>(this DataTable dt, Func<DataRow, T> creator, bool reverseOrder, bool AutoDisposeDataTable = true)
+        {
+            var list = new List<T>();
+            for (int i = 0; i < dt.Rows.Count; i++)
+            {
+                list.Add(creator(dt.Rows[reverseOrder ? dt.Rows.Count - 1 - i : i]));
+            }
+            if (AutoDisposeDataTable)
+            {
+                dt.Dispose();
+            }
+            return list;
+        }
+
+        public static T FirstOrDefault<T>(this DataTable dt, Func<DataRow, T> creator, bool reverseOrder, bool AutoDisposeDataTable = true)
+        {
+            T result = default(T);
+            if (dt != null && dt.Rows.Count > 0)
+            {
+                result = creator(dt.Rows[reverseOrder ? dt.Rows.Count - 1 : 0]);
+            }
+            if (AutoDisposeDataTable && dt != null)
+            {
+                dt.Dispose();
+            }
+            return result;
+        }
+    }
+}
