@@ -126,6 +126,12 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<ICustomerTagRepository>(() => new CustomerTagRepository());
             factory.MapDelegateIfNotExit<IPetRepository>(() => new PetRepository());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPetFosterageService>(() => new PetFosterageService());
+            // what the modules' stock, scale, held-order and coupon screens resolve (the host maps the same)
+            factory.MapDelegateIfNotExit<ISupplierRepository>(() => new SupplierRepository());
+            factory.MapDelegateIfNotExit<IBarcodeScaleDeviceRepository>(() => new BarcodeScaleDeviceRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IStockFlowServices>(() => new StockFlowServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IHangOrderService>(() => new PeltaLin.Domain.Services.HangOrderService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IThirdCouponServices>(() => new ThirdCouponServices());
         }
 
         /// <summary>
