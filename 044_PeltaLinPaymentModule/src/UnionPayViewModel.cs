@@ -64,7 +64,7 @@ namespace PeltaLin.PaymentModule
         {
             // 银联收款耗时毫秒数 = 银联收款结束时间 - 银联收款开始时间
             ulong ulDurationMills = DataReportServicesFactory.DataReportService.SafeGetTickCount() - ulBeginMills;
-            IDataReportService reportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
+            IDataReportServices reportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
             reportService.ReportValue(DataReportKey.IntUnionPayTransactionDuration, (long)ulDurationMills);
         }
 
@@ -107,7 +107,7 @@ namespace PeltaLin.PaymentModule
                 if (!hasDefaultDevice)
                 {
                     var repository = ObjectsContainer.GetObject<IOwnerRepository>();
-                    var owner = repository.Get(autoRefresh: false);
+                    var owner = repository.Get(refrshCache: false);
                     // The owner is read without refreshing and dereferenced directly, so a null
                     // owner throws here.
                     var logContent = string.Format(Localize("银豹账号:{0};UserId:{1};PaymentCode:{2};ClickTime:{3}"), owner.Account, owner.UserId, PaymentCode, DateTime.Now);
@@ -133,13 +133,13 @@ namespace PeltaLin.PaymentModule
 
                 // 银联POS支付耗时毫秒数 = 银联POS支付结束时间 - 发起支付时间
                 ulong ulDurationMills = DataReportServicesFactory.DataReportService.SafeGetTickCount() - ulBeginMills;
-                IDataReportService reportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
+                IDataReportServices reportService = PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService;
                 reportService.ReportValue(DataReportKey.IntUnionPayTransactionDoPayTime, (long)ulDurationMills);
                 return result;
             }
             else
             {
-                PayStatus = PayStatus.PaySuccess;
+                PayStatus = PayStatus.Paid;
                 return true;
             }
         }
@@ -152,7 +152,7 @@ namespace PeltaLin.PaymentModule
             }
             else
             {
-                PayStatus = PayStatus.ManualCompletionSuccess;
+                PayStatus = PayStatus.ManualCompleted;
                 return true;
             }
         }
@@ -165,7 +165,7 @@ namespace PeltaLin.PaymentModule
             }
             else
             {
-                PayStatus = PayStatus.CancelPaySuccess;
+                PayStatus = PayStatus.Canceled;
                 return true;
             }
 

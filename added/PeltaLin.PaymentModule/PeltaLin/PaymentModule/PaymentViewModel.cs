@@ -395,6 +395,12 @@ namespace PeltaLin.PaymentModule
             paymentPageViewModel.RefreshNeedPayAmount();
         }
 
+        /// <summary>The module's localized text (the payment view models show their messages through it).</summary>
+        protected static string Localize(string text)
+        {
+            return text.Localize("PeltaLin.PaymentModule");
+        }
+
         internal virtual void Reset()
         {
             PayStatus = PayStatus.Normal;
