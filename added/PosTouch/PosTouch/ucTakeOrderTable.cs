@@ -205,14 +205,12 @@ namespace PosTouch
                 AppMessageBox.Show("目标桌台已有订单，请使用并桌！".Localize());
                 return false;
             }
-            var orders = repository.GetAllHangOrdersByMarkNO(markNO);
-            foreach (var order in orders)
+            return ucTakeOrderList.RewriteOrders(markNO, order =>
             {
                 order.TableUId = to.UId + ";";
                 order.AreaUId = to.RestaurantAreaUId + ";";
                 order.ByName = string.IsNullOrEmpty(to.Name) ? to.Number : to.Name;
-            }
-            return repository.UpdateHangOrderData(orders);
+            });
         }
 
         /// <summary>Puts the held orders of the other tables picked under the mark of the first one.</summary>

@@ -330,6 +330,21 @@ namespace PeltaLin.PaymentModule
             return ShowDialogResult(this, page);
         }
 
+        public void OpenSelectPromotionOptions(PromotionOptionsViewModel promotionOptionsViewModel)
+        {
+            var page = new OrderDiscountPage();
+            page.SetPageData(promotionOptionsViewModel);
+            ShowDialog(page);
+        }
+
+        /// <summary>Asks the brand (pick-up) number of the order.</summary>
+        internal virtual void OpenInputBrandDialog(BrandViewModel brandViewModel)
+        {
+            var page = new InputBrandPage();
+            page.SetPageData(brandViewModel);
+            ShowDialog(page);
+        }
+
         /// <summary>Shows why the payment failed (over the payment window).</summary>
         internal virtual void ShowPaymentFailedMessage(string msg)
         {
