@@ -919,6 +919,8 @@ namespace PeltaLin.Domain.Objects
         AddCheckItemCount = 37107,
         MoveUpCurrentPageShopCartItem = 37108,
         MoveDownCurrentPageShopCartItem = 37109,
+        /// <summary>The Escape key: the till's label window (074 LabelPriceTagView) closes on it.</summary>
+        KEY_ESCAPE = 37110,
         Back = GoBack,
     }
 }

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 
 namespace PosTouch.Views.ChildViews.Print.LabelPriceTag
 {

@@ -1,6 +1,6 @@
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.UIKit.Controls;
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 
 namespace PosTouch.Views.ChildViews.Print.LabelPriceTag
 {

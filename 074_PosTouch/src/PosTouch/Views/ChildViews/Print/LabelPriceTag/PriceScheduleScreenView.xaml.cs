@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 using PeltaLin.UIKit.Controls;
 
 namespace PosTouch.Views.ChildViews.Print.LabelPriceTag
@@ -26,7 +26,7 @@ namespace PosTouch.Views.ChildViews.Print.LabelPriceTag
         void SelectDate1Click(object sender, MouseButtonEventArgs e)
         {
             var dateEdit = sender as DateTimePickerTextBox;
-            var date = SelectDateTimeService.SelectDay(dateEdit.DateTime, DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3), DateTimeRange.Month.All, null, Window.GetWindow(dateEdit), "Theme.DateTimePickerWindow.SelectDayStyle1");
+            var date = SelectDateTimeService.SelectDay(dateEdit.DateTime, DateTimeRange.Year.Create(DateTime.Now.Year - 2, DateTime.Now.Year + 3, null), DateTimeRange.Month.All, null, Window.GetWindow(dateEdit), "Theme.DateTimePickerWindow.SelectDayStyle1");
             // A null result means the picker was cancelled, so the date shown stays as it was.
             if (date != null)
             {

@@ -1,4 +1,4 @@
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,7 @@
 using PeltaLin.Core;
 using System.Windows;
 using System.Windows.Controls;
-using PosTouch.ViewModels.Print.LabelPriceTag;
+using PeltaLin.LabelPriceTagModule;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch.Views.ChildViews.Print.LablePriceTag
@@ -16,7 +16,7 @@ namespace PosTouch.Views.ChildViews.Print.LablePriceTag
             InitializeComponent();
             // The close command is built here rather than in the view model because closing needs
             // the host window, which only the view can reach.
-            var viewModel = new LabelPriceTagViewModel();
+            var viewModel = new LabelPriceTagViewModel(null);
             viewModel.CloseCommand = new ActionCommand(obj => Window.GetWindow(this)?.Close());
             this.DataContext = viewModel;
 
