@@ -10,6 +10,8 @@ namespace FenreLor.Controls
     {
         public Padding Border { get; set; }
 
+        public new ButtonBorderStyle BorderStyle { get; set; }
+
         public string Style { get; set; }
 
         public bool UseSelectable { get; set; }
