@@ -13,7 +13,7 @@ namespace PosTouch
     /// The till's tickets (小票管理类, over TicketManagerBase's conversions): saving a sold ticket with
     /// its payments and lines, and the stock its products are left with.
     /// </summary>
-    internal class TicketManager : TicketManagerBase
+    internal partial class TicketManager : TicketManagerBase
     {
         /// <summary>
         /// Saves the ticket, its payments and its lines in one transaction of the till's database, then

@@ -12,7 +12,7 @@ namespace PosTouch
     /// The restaurant's host actions done on the client after the host took them: the held order of a table
     /// kept online (the copy the ordering apps read) after it was saved, moved or split.
     /// </summary>
-    public static class ClientActionManager
+    public static partial class ClientActionManager
     {
         /// <summary>
         /// Tables state of a split-off unpaid part (see HangOrderTemp.tableState).

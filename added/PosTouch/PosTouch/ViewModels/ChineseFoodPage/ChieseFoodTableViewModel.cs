@@ -145,6 +145,28 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             NotifyPropertyChanged(o => o.TableDisplayContent);
         }
 
+        /// <summary>
+        /// Opens the order details of the table's status: its held order (with its lines and
+        /// payments) in the order details window (PaidOrderDetailWindow). A free table, or a status
+        /// with no held order, opens nothing. windowState, isCouponInput and
+        /// isShowTableRemarkReminderOnOpen belong to the full order screen (OrderWindowManager and
+        /// ChineseFoodOrderViewModel, left out) and are not used by this window.
+        /// </summary>
+        public void DoOpenOrderDetails(System.Windows.WindowState windowState, bool isCouponInput, bool isShowTableRemarkReminderOnOpen)
+        {
+            if (Status == null)
+            {
+                return;
+            }
+            var pendingOrder = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPendingOrderRepository>()
+                .GetPendinOrderByTableStatusUid(Status.Uid);
+            if (pendingOrder?.Order == null)
+            {
+                return;
+            }
+            PosTouch.Views.ChildViews.ChineseFoodPage.PaidOrderDetailWindow.ShowDialog(new PaidOrderDetailViewModel(new[] { pendingOrder }));
+        }
+
         public void SetLockState()
         {
             isLocked = true;
