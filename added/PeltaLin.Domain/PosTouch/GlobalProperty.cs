@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
 
 namespace PosTouch
 {
@@ -90,5 +91,19 @@ namespace PosTouch
 
         /// <summary>Shows how many print tasks wait in the queue; set by the main window.</summary>
         public static Action<int> ShowQueueToBePrinted { get; set; }
+
+        /// <summary>
+        /// Price limits of the signed-in cashier (lowest discount, largest amount taken off), read
+        /// from the cashier repository; null when no cashier is signed in.
+        /// </summary>
+        public static CashierExt CURRENTCASHIEREXT
+        {
+            get
+            {
+                var cashier = SecurityContext.Cashier;
+                if (cashier == null) return null;
+                return PeltaLin.Infrastructure.ObjectsContainer.GetObject<ICashierRepository>(false).GetCashierExt(cashier.UId);
+            }
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace PosTouch.Views.ChildViews.Appointment.AppointmentForBaking.WPF
                 DiscountTextBox.IsEnabled = false;
             }
 
-            if (!Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ChangePrice, false, 1L)))
+            if (!Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.TICKETITEMCHANGEPRICE, false, 1L)))
             {
                 PriceTextBox.IsEnabled = false;
             }
