@@ -2233,6 +2233,10 @@ namespace PeltaLin.Domain.Objects
         // Settings the restaurant table screens read (wt-ptchinese4).
         /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
         DebugMode = 36100,
+        /// <summary>
+        /// 烘焙预订单可跨店自提 ("1")
+        /// </summary>
+        IfCanPreBookCrossStorePickup_Int = 37603,
     }
 
     /// <summary> 餐桌状态枚举

@@ -66,6 +66,12 @@ namespace PosTouch
             return MessageBox.Show(message, title, buttons);
         }
 
+        /// <summary>Asks OK/cancel under the default title (okText / cancelText name the two answers).</summary>
+        public static DialogResult Show(string message, string okText, string cancelText)
+        {
+            return Show(message, DefaultTitle, okText, cancelText);
+        }
+
         /// <summary>
         /// Asks OK/cancel; the title shows "okText / cancelText" so the cashier sees what each
         /// answer does. Closing the box answers Cancel.

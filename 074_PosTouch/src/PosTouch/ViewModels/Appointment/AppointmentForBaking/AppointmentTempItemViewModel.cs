@@ -101,7 +101,7 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
             // the store is the current account.
             appointmentDetailViewModel.CreatedDatetime = DateTime.Now;
             appointmentDetailViewModel.BeginTime = DateTime.Now;
-            appointmentDetailViewModel.OrderStore = PeltaLin.Infrastructure.Data.AppConvert.ToInt(PeltaLin.Domain.Objects.SecurityContext.Account.UserId);
+            appointmentDetailViewModel.OrderStore = AppConvert.ToInt(PeltaLin.Domain.Objects.SecurityContext.Account.UserId);
             appointmentDetailViewModel.IsTempAppointment = true;
             appointmentDetailViewModel.IsEditorEanbale = true;
 
@@ -155,7 +155,7 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
                 return true;
             }
 
-            CustomerManager.QueryCustomerByUid(PeltaLin.Domain.Objects.SecurityContext.Account, CustomerUid, out var loadedCustomer);
+            CustomerManagerEx.QueryCustomerByUid(PeltaLin.Domain.Objects.SecurityContext.Account, CustomerUid, out var loadedCustomer);
             if (loadedCustomer == null)
             {
                 AppMessageBox.Show("会员信息不存在，请确认".Localize());

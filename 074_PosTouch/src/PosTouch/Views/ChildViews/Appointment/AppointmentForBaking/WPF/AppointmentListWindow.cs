@@ -490,7 +490,7 @@ namespace PosTouch.Views.ChildViews.Appointment.AppointmentForBaking.WPF
 
             if (source.CustomerUid.HasValue && source.CustomerUid.Value > 0) {
                 PeltaLin.Domain.Objects.Customer customerObject;
-                CustomerManager.QueryCustomerByUid(SecurityContext.Account, source.CustomerUid.Value, out customerObject);
+                CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, source.CustomerUid.Value, out customerObject);
                 // A member uid that cannot be found fails the open rather than continuing without
                 // a member.
                 if (customerObject == null) {
