@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using PeltaLin;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Repositories;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
 
 namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
 {
@@ -201,6 +206,118 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
         public void HideAppointmentProductSelector()
         {
             IsShowAppointmentProductSelector = false;
+        }
+
+        /// <summary>The order as the appointment service and the till's appointment table take it.</summary>
+        internal AppointmentModel ToAppointmentModel()
+        {
+            return new AppointmentModel
+            {
+                uid = AppointmentUid > 0 ? (long?)AppointmentUid : null,
+                userId = AppointmentUserId,
+                status = Status,
+                appointmentNo = AppointmentNo,
+                sysAppointmentNo = SysAppointmentNo,
+                customerName = AppointmentName,
+                customerTel = AppointmentTel,
+                customerUid = CustomerUid,
+                customerAddress = DeliveryAddress,
+                remarks = AppointmentRemark,
+                produceStoreId = ProductionDepartment,
+                pickupStoreId = TakeStore,
+                pickupType = OrderTakeType ? 2 : 1,
+                appointmentType = AppointmentTypeValue,
+                produceStatus = ProduceStatus,
+                beReservedorUid = SelectGuiderUid,
+                prepayAount = Deposit,
+                restAmount = WaitAmount,
+                appointDiscount = AppointDiscount,
+                appointAmount = AppointAmount,
+                localOrderNo = LocalOrderNo,
+                payments = PayMethodList,
+                discountDetails = DiscountDetails,
+                promotionCouponCodeUseByAppointmentLogs = PromotionCouponCodeUseByAppointmentLogs,
+                createdDatetime = CreatedDatetime,
+                beginDateTime = BeginTime,
+                endDateTime = EndTime == default(DateTime) ? (DateTime?)null : EndTime,
+                products = AppointmentProducts ?? new List<AppointmentProduct>(),
+            };
+        }
+
+        /// <summary>
+        /// Books a new order (or a draft taken up again) with the appointment service; on success the
+        /// draft is dropped from the till, the list is read anew and the window closes.
+        /// </summary>
+        public void Confim()
+        {
+            var model = ToAppointmentModel();
+            if (IsTempAppointment)
+            {
+                // The draft's uid is the till's own: the booked order gets its uid from the service.
+                model.uid = null;
+            }
+
+            string msg;
+            if (!ObjectsContainer.GetObject<IAppointmentServices>().AddAppointment(model, out msg))
+            {
+                AppMessageBox.Show(string.IsNullOrEmpty(msg) ? "预订单保存失败".Localize() : msg);
+                return;
+            }
+
+            if (IsTempAppointment && AppointmentUid > 0)
+            {
+                ObjectsContainer.GetObject<IAppointmentRepository>(false).DeleteAppointment(AppointmentUid);
+            }
+
+            AppointmentViewModel?.Search();
+            RequestCloseWindow?.Invoke();
+        }
+
+        /// <summary>Marks the booked order completed on the till; on success the list is read anew and the window closes.</summary>
+        public void Complete()
+        {
+            if (!ObjectsContainer.GetObject<IAppointmentRepository>(false).UpdateAppointmentComplete(ToAppointmentModel()))
+            {
+                AppMessageBox.Show("预订单完成失败".Localize());
+                return;
+            }
+
+            AppointmentViewModel?.Search();
+            RequestCloseWindow?.Invoke();
+        }
+
+        /// <summary>Keeps the order as a draft on the till (the drafts list reads it back).</summary>
+        public void SaveTemp()
+        {
+            var model = ToAppointmentModel();
+            model.isTemp = true;
+            if (model.uid == null)
+            {
+                model.uid = PeltaLin.Infrastructure.Data.UIdGenerator.CreateNew();
+            }
+
+            string msg;
+            if (!ObjectsContainer.GetObject<IAppointmentRepository>(false).SaveAppointment(model, out msg))
+            {
+                AppMessageBox.Show(string.IsNullOrEmpty(msg) ? "暂存失败".Localize() : msg);
+                return;
+            }
+
+            AppointmentUid = model.uid.Value;
+            IsTempAppointment = true;
+            AppMessageBox.Show("暂存成功".Localize());
+        }
+
+        /// <summary>Empties what was entered for the order.</summary>
+        public void Clear()
+        {
+            AppointmentName = null;
+            AppointmentTel = null;
+            DeliveryAddress = null;
+            AppointmentRemark = null;
+            Deposit = 0;
+            WaitAmount = 0;
+            AppointmentProducts = null;
         }
     }
 }
