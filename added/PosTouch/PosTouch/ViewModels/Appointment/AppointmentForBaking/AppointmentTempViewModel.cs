@@ -11,9 +11,9 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
     /// <summary>
     /// The cake-order drafts kept on the till (AppointmentTempView, opened from the order list): read from
     /// the appointment repository, one AppointmentTempItemViewModel a draft. Held in no part; written from
-    /// its callers (AppointmentListWindow, AppointmentTempItemViewModel).
+    /// its callers (AppointmentListWindow, AppointmentTempItemViewModel, AppointmentTempPage).
     /// </summary>
-    public class AppointmentTempViewModel : Bindable
+    public class AppointmentTempViewModel : BaseWinFormViewModel<AppointmentTempViewModel>
     {
         public AppointmentTempViewModel(AppointmentViewModel appointmentViewModel)
         {
