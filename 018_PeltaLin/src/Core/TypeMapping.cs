@@ -54,6 +54,7 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IReportServices, ReportServices>();
             ObjectsContainer.Map<IPaymentRepository, PaymentRepository>();
             ObjectsContainer.Map<ICashierRepository, CashierRepository>();
+            ObjectsContainer.Map<IAppointmentRepository, AppointmentRepository>();
             ObjectsContainer.Map<ICashierAuthRepository, CashierAuthRepository>();
             ObjectsContainer.Map<ICashierResultRepository, CashierResultRepository>();
             ObjectsContainer.Map<ICashierServices, CashierServices>();
