@@ -2236,6 +2236,10 @@ namespace PeltaLin.Domain.Objects
         // Setting the fresh AI learning screen (058 FreshAIManageViewModel) reads (wt-ai).
         /// 生鲜图像识别服务的AI版本 (default "1.0")
         ProductImageRecognitionServiceAIVersion = 39100,
+        /// <summary>
+        /// 烘焙预订单可跨店自提 ("1")
+        /// </summary>
+        IfCanPreBookCrossStorePickup_Int = 37603,
     }
 
     /// <summary> 餐桌状态枚举
