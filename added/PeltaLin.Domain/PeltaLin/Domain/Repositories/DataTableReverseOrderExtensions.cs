@@ -7,11 +7,12 @@ namespace PeltaLin.Domain.Repositories
     /// <summary>
     /// The row readers with a reverseOrder flag that the AI product mapping repository calls: with reverseOrder the
     /// rows are read from the last to the first (otherwise as the Infrastructure's ToObjects/FirstOrDefault); the
-    /// table is disposed after reading unless AutoDisposeDataTable is false.
+    /// table is disposed after reading unless AutoDisposeDataTable is false. reverseOrder comes last and is off by
+    /// default, so the other repositories' calls read as the Infrastructure's do.
     /// </summary>
     internal static class DataTableReverseOrderExtensions
     {
-        public static List<T> ToObjects<T>(this DataTable dt, Func<DataRow, T> creator, bool reverseOrder, bool AutoDisposeDataTable = true)
+        public static List<T> ToObjects<T>(this DataTable dt, Func<DataRow, T> creator, bool AutoDisposeDataTable = true, bool reverseOrder = false)
         {
             var list = new List<T>();
             for (int i = 0; i < dt.Rows.Count; i++)
@@ -25,7 +26,7 @@ namespace PeltaLin.Domain.Repositories
             return list;
         }
 
-        public static T FirstOrDefault<T>(this DataTable dt, Func<DataRow, T> creator, bool reverseOrder, bool AutoDisposeDataTable = true)
+        public static T FirstOrDefault<T>(this DataTable dt, Func<DataRow, T> creator, bool AutoDisposeDataTable = true, bool reverseOrder = false)
         {
             T result = default(T);
             if (dt != null && dt.Rows.Count > 0)
