@@ -138,6 +138,36 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>The recognition accelerator card (stand-in: recognises nothing).</summary>
     public class AIProductWithAcceleratorCard : AIProductServices
     {
+        /// <summary>The ids of the product images learnt on the card (no card here: none).</summary>
+        public static string[] GetAcceleratorCardAllIds()
+        {
+            return new string[0];
+        }
+
+        /// <summary>Removes a learnt image from the card (no card here: nothing is removed).</summary>
+        public static bool DeleteCard(string id, string barcode, out string msg)
+        {
+            msg = NotAvailable;
+            return false;
+        }
+
+        /// <summary>Registers a zipped batch of learnt images on the card (no card here: nothing is registered).</summary>
+        public static bool BatchRegisterCard(byte[] fileBuffer, out string msg, int connectTimeout, int readTimeout)
+        {
+            msg = NotAvailable;
+            return false;
+        }
+
+        /// <summary>Learns a product on the card from the selected image area (no card here: nothing is learnt).</summary>
+        public static bool LearnProduct(Image baseImage, byte[] buffer, float xCoefficient, float yCoefficient, Product product, out string msg, out IEnumerable<ProductImageRecognitionResponseModel> productAreas, out string[] learnImageBuffer, out string[] deleteProductImageIds)
+        {
+            msg = NotAvailable;
+            productAreas = new List<ProductImageRecognitionResponseModel>();
+            learnImageBuffer = new string[0];
+            deleteProductImageIds = new string[0];
+            return false;
+        }
+
         /// <summary>Downloads a card model and installs it on the card (no card here: nothing is installed).</summary>
         public static bool DownModelAndUpdate(string downloadUrl, out DownloadResponseModel downloadResponse)
         {
@@ -160,6 +190,34 @@ namespace PeltaLin.Domain.Services.Implementations
         public static AIProductScanResponseModel AIDeleteID(AIProductScanRequestModel requestModel)
         {
             return new AIProductScanResponseModel { Result = false, Msg = "AI识别服务不可用" };
+        }
+    }
+}
+
+namespace PeltaLin.Domain.Services.Implementations
+{
+    /// <summary>
+    /// The fresh-food recognizer's command (run in the till or in its x86 host process; stand-in: it cannot be
+    /// started, recognises nothing and answers every host command that AI recognition is not available).
+    /// </summary>
+    public class FreshAIHanleCommand : PeltaLin.Core.Hosting.IHostCommand
+    {
+        private const string NotAvailable = "AI识别服务不可用";
+
+        public bool InitiAi(out string msg)
+        {
+            msg = NotAvailable;
+            return false;
+        }
+
+        public AIProductScanResponseModel FindProduct(AIProductScanRequestModel requestModel)
+        {
+            return new AIProductScanResponseModel { Result = false, Msg = NotAvailable, ProductAreas = new List<ProductImageRecognitionResponseModel>() };
+        }
+
+        public string ProcessCommand(string method, string argument)
+        {
+            return PeltaLin.Infrastructure.Data.JsonHelper.ToJson(new AIProductScanResponseModel { Result = false, Msg = NotAvailable });
         }
     }
 }
