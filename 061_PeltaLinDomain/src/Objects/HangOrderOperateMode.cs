@@ -15,5 +15,7 @@ namespace PeltaLin.Domain.Objects
         /// 暂时只用于 “可开房” 功能模式
         /// </summary>
         HangorderByStartedTable = 3,
+        // the mode of a handler no hang-order event has set yet (HangOrderHandler)
+        None = 4,
     }
 }

@@ -105,5 +105,16 @@ namespace PosTouch
                 return PeltaLin.Infrastructure.ObjectsContainer.GetObject<ICashierRepository>(false).GetCashierExt(cashier.UId);
             }
         }
+
+        /// <summary>
+        /// The table the cashier started using (可开房): its area; an empty area means no table is started.
+        /// </summary>
+        public static StartUsingClause CURRENTSTARTUSINGCLAUSE { get; set; } = new StartUsingClause();
+    }
+
+    /// <summary>The started table's clause (GlobalProperty.CURRENTSTARTUSINGCLAUSE): the area it stands in.</summary>
+    public class StartUsingClause
+    {
+        public string AreaUId { get; set; }
     }
 }
