@@ -2233,6 +2233,8 @@ namespace PeltaLin.Domain.Objects
         // Settings the restaurant table screens read (wt-ptchinese4).
         /// 调试模式 ("1": the table screens do not show themselves busy while the host answers)
         DebugMode = 36100,
+        /// 桌台列表布局的列数 (the restaurant floor's list layout, TablePanel; default "4")
+        ChineseFood_ListLayout_ColumnCount = 36101,
     }
 
     /// <summary> 餐桌状态枚举
