@@ -2235,6 +2235,8 @@ namespace PeltaLin.Domain.Objects
         DebugMode = 36100,
         /// 桌台列表布局的列数 (the restaurant floor's list layout, TablePanel; default "4")
         ChineseFood_ListLayout_ColumnCount = 36101,
+        /// 转菜时打印厨房单 ("1" or unset: print; the dish-transfer header and edit window)
+        KitchenOrPrintPrint = 36102,
     }
 
     /// <summary> 餐桌状态枚举
