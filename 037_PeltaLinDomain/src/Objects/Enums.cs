@@ -2240,6 +2240,10 @@ namespace PeltaLin.Domain.Objects
         /// 烘焙预订单可跨店自提 ("1")
         /// </summary>
         IfCanPreBookCrossStorePickup_Int = 37603,
+        /// 桌台列表布局的列数 (the restaurant floor's list layout, TablePanel; default "4")
+        ChineseFood_ListLayout_ColumnCount = 36101,
+        /// 转菜时打印厨房单 ("1" or unset: print; the dish-transfer header and edit window)
+        KitchenOrPrintPrint = 36102,
     }
 
     /// <summary> 餐桌状态枚举
