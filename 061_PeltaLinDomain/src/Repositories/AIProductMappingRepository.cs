@@ -9,6 +9,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Extensions;
+using PeltaLin.Domain.Repositories.ReverseOrder;
 using PeltaLin.Infrastructure.Data.SqlBuilder;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Security;

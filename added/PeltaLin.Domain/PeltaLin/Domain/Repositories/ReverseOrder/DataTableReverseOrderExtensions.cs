@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-namespace PeltaLin.Domain.Repositories
+namespace PeltaLin.Domain.Repositories.ReverseOrder
 {
     /// <summary>
     /// The row readers with a reverseOrder flag that the AI product mapping repository calls: with reverseOrder the
     /// rows are read from the last to the first (otherwise as the Infrastructure's ToObjects/FirstOrDefault); the
-    /// table is disposed after reading unless AutoDisposeDataTable is false.
+    /// table is disposed after reading unless AutoDisposeDataTable is false. In a namespace of its own, so only the file that imports it (AIProductMappingRepository.cs) sees these overloads.
     /// </summary>
     internal static class DataTableReverseOrderExtensions
     {
