@@ -30,6 +30,7 @@ namespace PeltaLin.Tests.Devices
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             ObjectInitializer.Initialize();
             SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var conn = DBConnectionFactory.Create())

@@ -19,6 +19,7 @@ namespace PeltaLin.Tests.Domain
         public ChargeOrderRepositoryTests()
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.DBSecondary, dir)));
             using (var conn = DBConnectionFactory.Create(Databases.DBSecondary))

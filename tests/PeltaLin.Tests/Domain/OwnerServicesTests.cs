@@ -34,6 +34,7 @@ namespace PeltaLin.Tests.Domain
             ObjectInitializer.Initialize();
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))

@@ -26,6 +26,7 @@ namespace PeltaLin.Tests.Domain
             PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
             PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
             PeltaLin.Infrastructure.ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
             Directory.CreateDirectory(Path.GetDirectoryName(dbFile));

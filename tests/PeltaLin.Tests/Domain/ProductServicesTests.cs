@@ -33,6 +33,7 @@ namespace PeltaLin.Tests.Domain
             ObjectInitializer.Initialize();
             var api = new StoreApi((path, body) => { calls.Add(path + " " + JsonHelper.ToJson(body)); return reply; });
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))

@@ -25,6 +25,7 @@ namespace PeltaLin.Tests.Domain
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             ObjectInitializer.Initialize();
             SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var conn = DBConnectionFactory.Create())

@@ -13,6 +13,7 @@ namespace PeltaLin.Tests.Domain
         public void UnitOfWorkCommitsAllStepsOrNone()
         {
             var dir = Path.Combine(Path.GetTempPath(), "domain-uow-" + Guid.NewGuid().ToString("N"));
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             var dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.AppLog, dir);
             Directory.CreateDirectory(Path.GetDirectoryName(dbFile));

@@ -32,6 +32,7 @@ namespace PeltaLin.Tests.KDS
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             var server = new Proxy(typeof(IStoreApiServices), (method, args) => { apiCalls.Add(method.Name + " " + args[0] + " " + JsonHelper.ToJson(args[1])); return apiAnswer; });
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.KDS, dir)));
             using (var conn = DBConnectionFactory.Create(Databases.KDS))

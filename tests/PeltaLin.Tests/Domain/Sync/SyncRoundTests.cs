@@ -43,6 +43,7 @@ namespace PeltaLin.Tests.Domain.Sync
             // The plan of this client: SyncConfiguration's own maps of the tables the test database has.
             InstanceFactory.Current.MapSingleton<SyncConfiguration>(new PosDbTablesSyncConfiguration());
 
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             string dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
             Directory.CreateDirectory(Path.GetDirectoryName(dbFile));

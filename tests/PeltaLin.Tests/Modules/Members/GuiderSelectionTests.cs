@@ -20,6 +20,7 @@ namespace PeltaLin.Tests.Modules.Members
         public GuiderSelectionTests()
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))

@@ -49,6 +49,7 @@ namespace PeltaLin.Tests.Modules.Payment
             InstanceFactory.Current.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             var free = new TcpListener(IPAddress.Loopback, 0);

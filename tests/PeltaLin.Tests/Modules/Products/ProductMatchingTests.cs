@@ -25,6 +25,7 @@ namespace PeltaLin.Tests.Modules.Products
             // the repositories the search's estimate-stock step builds, as the till maps them
             PeltaLin.Infrastructure.ObjectsContainer.Map<IProductRepository, ProductRepository>();
             PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))

@@ -21,6 +21,7 @@ namespace PeltaLin.Tests.Modules.Products
         public ProductPackRulesTests()
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))

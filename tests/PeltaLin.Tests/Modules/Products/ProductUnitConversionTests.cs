@@ -23,6 +23,7 @@ namespace PeltaLin.Tests.Modules.Products
         public ProductUnitConversionTests()
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnit(uid INTEGER, userId INTEGER, name TEXT, enable INTEGER)");

@@ -75,6 +75,7 @@ namespace PeltaLin.Tests.Modules.Selling
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new AreaDomainRepository());
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             var l = new TcpListener(IPAddress.Loopback, 0);

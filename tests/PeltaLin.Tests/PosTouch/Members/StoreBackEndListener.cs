@@ -39,6 +39,7 @@ namespace PeltaLin.Tests.PosTouch.Members
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             var free = new TcpListener(IPAddress.Loopback, 0);
