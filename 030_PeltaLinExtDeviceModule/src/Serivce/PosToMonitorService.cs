@@ -188,7 +188,7 @@ namespace PeltaLin.ExtDeviceModule.Serivce
             var sb = new StringBuilder();
             switch (infoMonitorType)
             {
-                case SendInfoMonitorType.AddNew:
+                case SendInfoMonitorType.AddProduct:
                     {
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 添加商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
                         // Shows the last weigh log serial when the item has any, otherwise the
@@ -197,14 +197,14 @@ namespace PeltaLin.ExtDeviceModule.Serivce
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("价格 {0} 数量 {1} 小计 {2}"), ticketItem.PromotionalPrice, ticketItem.Quantity.ToString("0.###"), ticketItem.Subtotal));
                     }
                     break;
-                case SendInfoMonitorType.Change:
+                case SendInfoMonitorType.UpdateProduct:
                     {
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 操作商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
                         sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct.fullBarcode), ticketItem.BelongProduct?.name ?? ""));
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("价格 {0} 数量 {1} 小计 {2}"), ticketItem.PromotionalPrice, ticketItem.Quantity.ToString("0.###"), ticketItem.Subtotal));
                     }
                     break;
-                case SendInfoMonitorType.Delete:
+                case SendInfoMonitorType.DeleteProduct:
                     {
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 删除商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
                         sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct.fullBarcode), ticketItem.BelongProduct?.name ?? ""));

@@ -2190,6 +2190,10 @@ namespace PeltaLin.Domain.Objects
         /// 广告图片切换时间 (秒)
         /// </summary>
         Sys_CustomDisplay_Image_PlayingTime = 38515,
+        /// <summary>
+        /// 启用Pos监控叠加 ("1"/"0"; the special-price edition sends cart events to the LCD monitor)
+        /// </summary>
+        PosToLCDMonitorFlag = 38516,
         // (the member's ticket history: the day its queries were refused, product pictures shown)
         CustomerHistory_QueryTime = 33508,
         IsShowProductImg = 33509,

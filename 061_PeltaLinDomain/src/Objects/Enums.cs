@@ -207,6 +207,8 @@ namespace PeltaLin.Domain.Objects
         Err = 212,
         // Member the payment module names (the real-estate sales edition shows the shopping card and pass payments always); next free small number.
         房地产销售系统 = 204,
+        // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
+        TJJ = 213,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
