@@ -13,29 +13,29 @@ namespace PeltaLin.PaymentModule.Views.Control
 
             switch (wizer)
             {
-                case WipeZeroMode.WipeJiao:
+                case WipeZeroMode.WipeZeroJiao:
                     return "抹角".Localize();
-                case WipeZeroMode.WipeFen:
+                case WipeZeroMode.WipeZeroFen:
                     return "抹分".Localize();
-                case WipeZeroMode.WipeYuan:
+                case WipeZeroMode.WipeZeroYuan:
                     return "抹元".Localize();
-                case WipeZeroMode.WipeLi:
+                case WipeZeroMode.WipeZeroLi:
                     return "抹厘".Localize();
-                case WipeZeroMode.RoundJiao:
+                case WipeZeroMode.RoundingJiao:
                     return "四舍五入(角)".Localize();
-                case WipeZeroMode.RoundFen:
+                case WipeZeroMode.RoundingFen:
                     return "四舍五入(分)".Localize();
-                case WipeZeroMode.RoundYuan:
+                case WipeZeroMode.RoundingYuan:
                     return "四舍五入(元)".Localize();
-                case WipeZeroMode.MedianRoundFen:
+                case WipeZeroMode.MEDIAN_DOWN:
                     return "中位数向下取舍(分)".Localize();
-                case WipeZeroMode.MedianNormalRoundFen:
+                case WipeZeroMode.MEDIAN:
                     return "中位数取舍(分)".Localize();
-                case WipeZeroMode.MedianUpRoundFen:
+                case WipeZeroMode.MEDIAN_UP:
                     return "中位数向上取舍(分)".Localize();
-                case WipeZeroMode.WipeMidianToJiao:
+                case WipeZeroMode.MEDIAN_DOWN_JIAO:
                     return "中位数向下取舍(角)".Localize();
-                case WipeZeroMode.WipeMidianUpToFen:
+                case WipeZeroMode.THREE_HALF_DOWN:
                     return "\u200B三位数舍入(分)".Localize();
                 default:
                     return "抹零".Localize();
