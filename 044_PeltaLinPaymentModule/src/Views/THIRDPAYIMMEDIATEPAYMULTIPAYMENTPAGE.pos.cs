@@ -104,7 +104,7 @@ namespace PeltaLin.PaymentModule.Views
         {
             // Retry is only allowed after a cancelled payment, so a click during or after a
             // completed payment does nothing.
-            if (CurrentPayment != null && CurrentPayment.PayStatus == PayStatus.Cancelled)
+            if (CurrentPayment != null && CurrentPayment.PayStatus == PayStatus.Canceled)
             {
                 CurrentPayment.PayAsync();
             }
