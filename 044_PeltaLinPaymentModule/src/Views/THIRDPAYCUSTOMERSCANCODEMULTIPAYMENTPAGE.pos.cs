@@ -225,7 +225,7 @@ namespace PeltaLin.PaymentModule.Views
                 {
                     if (viewModel?.QRCodeImage != null)
                     {
-                        CustomerDisplayModuleEvent.Current.RaiseEvent(new CustomerDisplayModuleArgs(title: string.Empty, paymentType: viewModel.PaymentName, image: (viewModel.Payment as IQRCCodePayment).GetQRCCode(), paymentAmount: viewModel.PayableAmount));
+                        CustomerDisplayModuleEvent.Current.RaiseEvent(new CustomerDisplayModuleArgs(paymentQRCode: string.Empty, paymentMethod: viewModel.PaymentName, image: (viewModel.Payment as IQRCCodePayment).GetQRCCode(), screenQRTotalAmount: viewModel.PayableAmount));
                         return;
                     }
                 }
