@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using MessageBox = PeltaLin.UIKit.Controls.MessageBox;
 
 namespace PeltaLin.PaymentModule.Views
 {
@@ -28,7 +29,7 @@ namespace PeltaLin.PaymentModule.Views
             // Shifting the loading view up by the title bar height makes it cover the title bar
             // too.
             this.LoadingView.VerticalOffset = (double?)-this.TitleBarHeight;
-            this.LoadingView.DefaultLoadingControlStyle = App.Current.TryFindResource("Theme.LoadingControl.Style1") as Style;
+            this.LoadingView.DefaultLoadingControlStyle = Application.Current.TryFindResource("Theme.LoadingControl.Style1") as Style;
         }
 
         public void SetPageData(ISinglePayment currentPayment)
