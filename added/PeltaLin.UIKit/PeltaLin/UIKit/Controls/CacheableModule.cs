@@ -23,6 +23,20 @@ namespace PeltaLin.UIKit.Controls
             set { SetValue(CacheableContentTemplateProperty, value); }
         }
 
+        /// <summary>
+        /// Preloads a template (PaymentModule's PreloadingModules.Init): the element of a cacheable,
+        /// kept-alive template with an Id is built now and kept, so its first use shows it at once.
+        /// </summary>
+        public static void Register(CacheableContentTemplate template)
+        {
+            if (template == null || !template.CacheEnable || !template.KeepAlive || string.IsNullOrEmpty(template.Id)
+                || Cache.ContainsKey(template.Id))
+            {
+                return;
+            }
+            Cache[template.Id] = template.LoadContent();
+        }
+
         private void LoadContent(CacheableContentTemplate template)
         {
             if (template == null)
