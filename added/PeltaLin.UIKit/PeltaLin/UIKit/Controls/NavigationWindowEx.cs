@@ -16,5 +16,17 @@ namespace PeltaLin.UIKit.Controls
             get { return (double)GetValue(TitleBarHeightProperty); }
             set { SetValue(TitleBarHeightProperty, value); }
         }
+
+        public static readonly DependencyProperty IsMaskEnabledProperty =
+            DependencyProperty.Register("IsMaskEnabled", typeof(bool), typeof(NavigationWindowEx), new PropertyMetadata(false));
+
+        /// <summary>
+        /// Shows the mask over the window (as WindowEx.IsMaskEnabled), set by pages while a dialog is open over them.
+        /// </summary>
+        public bool IsMaskEnabled
+        {
+            get { return (bool)GetValue(IsMaskEnabledProperty); }
+            set { SetValue(IsMaskEnabledProperty, value); }
+        }
     }
 }
