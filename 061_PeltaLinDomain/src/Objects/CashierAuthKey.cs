@@ -460,5 +460,8 @@ namespace PeltaLin.Domain.Objects
         Recharge_EditRechargeGiftAmount = 33022,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("收银权限")]
         I107_CanReceiveMoney = 33023,
+        // Right the brother-store stock view (053) checks before it shows the own store's row.
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("查看商品未税成本权限")]
+        ViewProductUntaxedCost = 37112,
     }
 }

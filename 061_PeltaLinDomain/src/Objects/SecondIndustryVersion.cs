@@ -202,5 +202,9 @@ namespace PeltaLin.Domain.Objects
         /// 序列号商品（退货界面显示序列号列）
         /// </summary>
         evsaria = 37602,
+        /// <summary>
+        /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
+        /// </summary>
+        CateringCommunity = 37111,
     }
 }
