@@ -17,7 +17,7 @@ namespace PeltaLin.ProductModule.ViewModels.AddInventory
         {
             // Buy price visibility is decided once at construction; ShowBuyPrice does not change
             // if permissions change later.
-            var hasBuyAndGiftPrice = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ModuleProduct_CanViewBuyPrice, false, 1L));
+            var hasBuyAndGiftPrice = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false, 1L));
             var stockInActualQuantity = stockFlowItem?.actualQuantity??0;
 
             var stockInActualGiftQuantity = stockFlowItem?.actualGiftQuantity ?? 0;
