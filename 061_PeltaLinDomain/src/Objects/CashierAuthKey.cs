@@ -463,5 +463,8 @@ namespace PeltaLin.Domain.Objects
         // Right the brother-store stock view (053) checks before it shows the own store's row.
         [PeltaLin.Infrastructure.Attributes.EnumDescription("查看商品未税成本权限")]
         ViewProductUntaxedCost = 37112,
+        // Right the goods-received history (053) checks to print buy prices on its slip (sell prices otherwise).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("进货单查看进价权限")]
+        StockFlowAuth = 37113,
     }
 }

@@ -41,7 +41,7 @@ namespace PeltaLin.ProductModule.ViewModels.AddInventory
                 // query products
                 var productids = stockFlowDetail.items.Select(T => T.productUid.ToString()).ToList();
                 // All products are fetched in one call, then matched per line in memory.
-                var products = ProductService.GetProductByUIds(productids, "");
+                var products = ProductManager.GetProductByUIds(productids);
                 var items = new List<AddInventoryHistoryProductItemViewModel>();
                 TotalQuantity = 0M;
                 int itemIndex = 1;
@@ -112,7 +112,7 @@ namespace PeltaLin.ProductModule.ViewModels.AddInventory
             get
             {
                 string show = "--";
-                if (ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ModuleProduct_CanViewBuyPrice, false, 1L)))
+                if (ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false, 1L)))
                 {
                     show = this.TotalAmount.ToMoney();
                 }

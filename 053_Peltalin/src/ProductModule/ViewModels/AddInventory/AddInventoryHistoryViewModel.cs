@@ -55,7 +55,7 @@ namespace PeltaLin.ProductModule.ViewModels.AddInventory
                 excludeEndTime = EndDateTime,
                 defaultPageSize = 300
             });
-            long num = 0L;
+            int num = 0;
             List<AddInventoryHistoryItemViewModel> list = new List<AddInventoryHistoryItemViewModel>();
             if (null != stockFlowDetails && stockFlowDetails.Any<StockFlowDetail>())
             {
