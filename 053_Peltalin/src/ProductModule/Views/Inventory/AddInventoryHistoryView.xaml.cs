@@ -52,7 +52,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             // Opens the day picker owned by the picker's window, with the year page size and month
             // range given as arguments.
             var dateTime = SelectDateTimeService.SelectDay(dt.DateTime, 
-                DateTimeRange.Year.BirthDay_PageSize16, DateTimeRange.Month.All, null, Window.GetWindow(dt), styleKey: "Theme.DateTimePickerWindow.SelectDayStyle1",
+                DateTimeRange.Year.BirthDay_PageSize16, DateTimeRange.Month.All, null, Window.GetWindow(dt), styleResourceKey: "Theme.DateTimePickerWindow.SelectDayStyle1",
                 title: LocalizeExtensions.Localize("进货日期"));
             // A null result means the picker was dismissed, so the current date is kept.
             if (dateTime != null)
