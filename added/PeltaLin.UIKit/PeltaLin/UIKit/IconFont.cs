@@ -20,6 +20,8 @@ namespace PeltaLin.UIKit
         UIIoKeyboard,
         UIIoKeyboard2,
         I____,
+        // The keyboard-shown icon of the product search selector (053 SearchProductSelectorView; I____ is its hidden state).
+        ____,
 
         // Icons of the payment page's more-operations panel.
         CardDetail,
