@@ -461,5 +461,9 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        /// <summary>开台人数可输入 0 ("1": the open-table window accepts zero guests; else at least one)</summary>
+        ENABLE_CHINESE_FOOD_OPEN_SEATCOUNT_CAN_INPUT_ZERO = 36510,
+        /// <summary>连台开台人数可输入 0 ("1": the linked-table open window accepts zero guests; else at least one)</summary>
+        AllowZeroInput = 36511,
     }
 }

@@ -3,6 +3,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Threading;
 using PeltaLin.UIKit.Controls;
+using PosTouch.ViewModels.ChineseFoodPage;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
