@@ -90,16 +90,16 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 if (item.PackageItems != null)
                 {
-                    this.IsKitchenPrint = item.PackageItems.Any(T => T.DishesStatus != DishesStatus.UnDishes);
+                    this.IsKitchenPrint = item.PackageItems.Any(T => T.DishesStatus != DishesStatus.未下单);
                 }
                 else
                 {
-                    this.IsKitchenPrint = item.DishesStatus != DishesStatus.UnDishes;
+                    this.IsKitchenPrint = item.DishesStatus != DishesStatus.未下单;
                 }
             }
             else
             {
-                this.IsKitchenPrint = item.DishesStatus != DishesStatus.UnDishes;
+                this.IsKitchenPrint = item.DishesStatus != DishesStatus.未下单;
             }
             this.ParentModel = parentModel;
 
