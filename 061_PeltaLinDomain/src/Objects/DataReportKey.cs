@@ -1555,6 +1555,11 @@ namespace PeltaLin.Domain.Objects
         StocktakingExportAll = 38502,
         [EnumDescription("盘点-导入Excel")]
         Click_StockBackupImportExcel = 38503,
+        /// <summary>
+        /// 主机桌台数据操作（同步/清空桌台数据的点击，the host action window of the restaurant floor）
+        /// </summary>
+        [EnumDescription("主机桌台数据操作")]
+        CheckoutDataInDevice = 36520,
     }
 
     public enum ExpressMode

@@ -4,6 +4,8 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 using PeltaLin.Infrastructure;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
@@ -295,8 +297,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor
                             // would subtract it again.
                             orderExtend.Order.TotalAmount -= deposit ?? 0M;
 
-                            model.Order = orderExtend.Order;
-                            model.OrderItems = orderExtend.Items;
+                            model.Order = orderExtend.Order.ToHostRecord();
+                            model.OrderItems = orderExtend.Items.ToHostRecords();
                         }
                     }
                     else
@@ -307,7 +309,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor
                         // tables being split off lose them.
                         if (!(lorroDorTableUids?.Contains(tableStatus.Uid) ?? false))
                         {
-                            tableStatus.SourceType = PendingOrderSourceType.Nothing;
+                            tableStatus.SourceType = PendingOrderSourceType.Normal;
                             tableStatus.SourceNumber = string.Empty;
                         }
 
@@ -320,12 +322,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor
                                 orderExtend.Order.SourceUid = 0L;
                                 if (!(lorroDorTableUids?.Contains(tableStatus.Uid) ?? false))
                                 {
-                                    orderExtend.Order.SourceType = PendingOrderSourceType.Nothing;
+                                    orderExtend.Order.SourceType = PendingOrderSourceType.Normal;
                                     orderExtend.Order.SourceNumber = string.Empty;
                                 }
 
-                                model.Order = orderExtend.Order;
-                                model.OrderItems = orderExtend.Items;
+                                model.Order = orderExtend.Order.ToHostRecord();
+                                model.OrderItems = orderExtend.Items.ToHostRecords();
                             }
                         }
                     }
