@@ -149,7 +149,7 @@ namespace PosTouch.Views.ChildViews.Appointment.ChineseFood
             var dateTimePicker = sender as PeltaLin.UIKit.Controls.DateTimePickerTextBox;
             // The picker allows ten years before and after, every month, hour and minute; null
             // means the dialog was cancelled and the current value is kept.
-            var tempDate = PeltaLin.UIKit.Controls.SelectDateTimeService.SelectDayTime(dateTimePicker.DateTime, PeltaLin.UIKit.Controls.DateTimeRange.Year.CreateBeforeAndAfterYear(10), PeltaLin.UIKit.Controls.DateTimeRange.Month.All, null, PeltaLin.UIKit.Controls.DateTimeRange.Hour.All, PeltaLin.UIKit.Controls.DateTimeRange.Minute.All, this.CurrentPage.GetWindowHandle(),styleKey:"Theme.DateTimePickerWindow.SelectDayTimeStyle1");
+            var tempDate = PeltaLin.UIKit.Controls.SelectDateTimeService.SelectDayTime(dateTimePicker.DateTime, PeltaLin.UIKit.Controls.DateTimeRange.Year.CreateBeforeAndAfterYear(10), PeltaLin.UIKit.Controls.DateTimeRange.Month.All, null, PeltaLin.UIKit.Controls.DateTimeRange.Hour.All, PeltaLin.UIKit.Controls.DateTimeRange.Minute.All, this.CurrentPage.GetWindowHandle(),styleResourceKey:"Theme.DateTimePickerWindow.SelectDayTimeStyle1");
             if (tempDate != null)
                 dateTimePicker.DateTime = tempDate;
         }
