@@ -42,7 +42,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
 
         public AddAppointmentViewModel(DateTime appointmentTime)
         {
-            allTables = (ObjectsContainer.GetObject<IRestaurantTableRepository>().GetRanges() ?? Enumerable.Empty<RestaurantTable>()).ToList();
+            allTables = (ObjectsContainer.GetObject<IRestaurantTableRepository>().GetRanges(0) ?? Enumerable.Empty<RestaurantTable>()).ToList();
             TableItems = allTables.Select(o => new AppointmentTableItemViewModel(o, this)).ToList();
             var areas = new List<ChineseFoodAreaViewModel> { new ChineseFoodAreaViewModel("全部".Localize(), this, true) };
             foreach (var area in ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>().GetRangesBySortNo(0) ?? Enumerable.Empty<RestaurantArea>())
@@ -56,7 +56,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
 
         public ObservableCollection<ChineseFoodAreaViewModel> Areas { get; private set; }
 
-        /// <summary>Every table of the store, each once.</summary>
+        /// <summary>Every switched-on dining table of the store, each once.</summary>
         public List<AppointmentTableItemViewModel> TableItems { get; private set; }
 
         /// <summary>The tables of the selected area.</summary>
@@ -274,7 +274,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
     /// <summary>
     /// One table of the booking: chosen or not, and whether it is already booked around the booking's time.
     /// </summary>
-    public class AppointmentTableItemViewModel : Bindable
+    public class AppointmentTableItemViewModel : BaseWinFormViewModel<AppointmentTableItemViewModel>
     {
         private readonly AddAppointmentViewModel owner;
         private bool isSelected;
@@ -299,7 +299,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
             set
             {
                 isSelected = value;
-                RaiseNotifyPropertyChanged("IsSelected");
+                NotifyPropertyChanged(o => o.IsSelected);
                 owner.OnTableSelectionChanged();
             }
         }
@@ -307,7 +307,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
         public bool IsBooked
         {
             get { return isBooked; }
-            set { isBooked = value; RaiseNotifyPropertyChanged("IsBooked"); }
+            set { isBooked = value; NotifyPropertyChanged(o => o.IsBooked); }
         }
 
         public IViewCommand SelectCommand
