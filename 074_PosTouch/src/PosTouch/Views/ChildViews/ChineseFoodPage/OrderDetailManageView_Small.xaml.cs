@@ -3,7 +3,6 @@ using PosTouch.ViewModels.ChineseFoodPage;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using PosTouch.ViewModels.ChineseFoodPage.OrderDetail;
 using PeltaLin.Domain.Repositories;
 
 namespace PosTouch.Views.ChildViews.ChineseFoodPage
