@@ -94,7 +94,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 PendingOrderUid = pendingOrderExtend.Order.Uid,
                 PendingOrderRowVersion = pendingOrderExtend.Order.RowVersion,
                 PendingOrderItemUids = uids,
-                PendingOrderItemProductUids = changed.GroupBy(o => o.Uid).ToDictionary(o => o.Key, o => o.First().ProductUid).Values.ToList(),
+                PendingOrderItemProductUids = changed.Select(o => o.ProductUid).ToList(),
                 DishesStatus = dishesStatus
             };
             string msg;
