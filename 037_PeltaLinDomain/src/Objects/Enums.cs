@@ -2248,6 +2248,9 @@ namespace PeltaLin.Domain.Objects
         ChineseFood_ListLayout_ColumnCount = 36101,
         /// 转菜时打印厨房单 ("1" or unset: print; the dish-transfer header and edit window)
         KitchenOrPrintPrint = 36102,
+        // Settings the system module's setting pages name (wt-backoffice4).
+        /// TV设置: 程序启动时自动启动KDS ("1"/"0")
+        LocalSettingAutoRunKDSScreen = 39020,
     }
 
     /// <summary> 餐桌状态枚举

@@ -20,7 +20,7 @@ namespace PeltaLin.SystemModule.Menus.Views
                 MenuItemViewModel menuItem = item as MenuItemViewModel;
                 if (menuItem != null)
                 {
-                    if (menuItem.MenuId == MenuIds.mnuClientSystemSettingPlan)
+                    if (menuItem.MenuId == MenuIds.ClientSystemSettingPlan)
                     {
                         // FindResource searches up from the container and throws when the key is
                         // not found, so these templates must be defined in reach of the item.

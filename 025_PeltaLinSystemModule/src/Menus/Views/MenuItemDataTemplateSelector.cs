@@ -21,7 +21,7 @@ namespace PeltaLin.SystemModule.Menus.Views
                 if (menuItem != null)
                 {
                     #region V3.2.0.0 Sprint23 提供消息中心MailBox给Client 2017/12/05
-                    if (menuItem.MenuId == MenuIds.mnuPosMessageCenter)
+                    if (menuItem.MenuId == MenuIds.MessageCenter)
                         return element.FindResource("dptMessageCenter") as DataTemplate;
                     else
                         return element.FindResource("dptMenuItemWithMessageCount") as DataTemplate;
