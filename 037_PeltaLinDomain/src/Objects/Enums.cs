@@ -2251,6 +2251,36 @@ namespace PeltaLin.Domain.Objects
         // Settings the system module's setting pages name (wt-backoffice4).
         /// TV设置: 程序启动时自动启动KDS ("1"/"0")
         LocalSettingAutoRunKDSScreen = 39020,
+        /// 收银界面是否显示牌号输入框 (单据设置)
+        TagSwitch = 39021,
+        /// 堂食 默认勾选 (单据设置)
+        DiningInCheckBoxDefaultValue = 39022,
+        /// 打包 默认勾选 (单据设置)
+        TakeAwayCheckBoxDefaultValue = 39023,
+        /// 外卖 默认勾选 (单据设置)
+        DeliveryCheckBoxDefaultValue = 39024,
+        /// 开启挂起功能 / 挂单开启等叫备菜 (单据设置)
+        IsEnOrderPending = 39025,
+        /// 扫码收银是否必填溯源码 (单据设置)
+        NotRecipeCallScanVerifyRequired = 39026,
+        /// 单据备注必填 (单据设置)
+        BillRemarkRequired = 39027,
+        /// 收银界面开启本单不积分勾选项 (单据设置)
+        OpenCheckBoxNoMemberIntegral = 39028,
+        /// 收银填写服务人数 (单据设置)
+        WriteTheNumberOfPeople = 39029,
+        /// 挂单填写服务人数或备注 (单据设置)
+        SuspendedWriteNumberNoteSwitch = 39030,
+        /// 快速点餐收银后是否返回桌台管理 (单据设置)
+        QuickOrderSettlementCheckboxDefaultValue = 39031,
+        /// 销售单据默认搜索范围 (0 本店, 1 全店) (单据设置)
+        SaleTicketSearchScopeDefaultItemKeySysteSettingKey = 39032,
+        /// 换桌是否打印菜品明细 (单据设置)
+        ChangeTableDetailPrinting = 39033,
+        /// 使用分装功能 (单据设置)
+        RepackSaleMenuKeyCodes = 39034,
+        /// 禁止同步其他设备单据 (单据设置)
+        DenySyncOtherDeviceBill = 39035,
     }
 
     /// <summary> 餐桌状态枚举

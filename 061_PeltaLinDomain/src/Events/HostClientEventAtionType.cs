@@ -31,6 +31,8 @@ namespace PeltaLin.Domain.Events {
         AddOrderReplenishment,
         // Member the customer module (054) names (a member's history ticket printed through the host).
         PrintOrder,
+        // Member the system module's abnormal coupon consume page names (refund or hang one recovery record) (wt-backoffice4).
+        ExecuteCouponRecovery,
     }
     /// <summary>
     /// PrintError is the only member, so it is also the zero and default value.

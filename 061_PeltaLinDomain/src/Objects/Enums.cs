@@ -209,6 +209,8 @@ namespace PeltaLin.Domain.Objects
         房地产销售系统 = 204,
         // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
         TJJ = 213,
+        // 多开 (the multi-open edition; the ticket settings group of the system module shows its order-type defaults and pending switch); next free small number (wt-backoffice4).
+        多开 = 214,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -206,5 +206,7 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
         /// </summary>
         CateringCommunity = 37111,
+        // Spa under the beauty industry (the system module's ticket settings hide the people-count switch for it) (wt-backoffice4).
+        Spa = 39020,
     }
 }

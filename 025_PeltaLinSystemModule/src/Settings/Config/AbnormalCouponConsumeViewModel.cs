@@ -76,8 +76,8 @@ namespace PeltaLin.SystemModule.Settings.Config
             CouponCodes = GetCouponCodes(detail);
             // Both commands are disabled while an operation runs. IsBusy's setter calls
             // InvalidateRequerySuggested so that the buttons re-check this.
-            RefundCommand = new ActionCommand(() => !IsBusy, () => Execute(CouponRecoveryOperationType.Refund));
-            HangCommand = new ActionCommand(() => !IsBusy, () => Execute(CouponRecoveryOperationType.Hang));
+            RefundCommand = new ActionCommand(() => !IsBusy, () => Execute(CouponRecoveryOperationType.Refunding));
+            HangCommand = new ActionCommand(() => !IsBusy, () => Execute(CouponRecoveryOperationType.Hanging));
         }
 
         public long RecordUid { get; private set; }
@@ -160,7 +160,7 @@ namespace PeltaLin.SystemModule.Settings.Config
             if (!string.IsNullOrWhiteSpace(detail?.CouponSource)) return detail.CouponSource;
             switch (record.CouponType)
             {
-                case CouponConsumeType.Peltalin:
+                case CouponConsumeType.PeltaLin:
                     return "星禾券";
                 case CouponConsumeType.ThirdParty:
                     return "第三方券";
@@ -187,13 +187,13 @@ namespace PeltaLin.SystemModule.Settings.Config
         /// </summary>
         private static string GetStatusText(CouponConsumeRecovery record)
         {
-            if (record.OperationType == CouponRecoveryOperationType.Refund ||
-                record.OperationType == CouponRecoveryOperationType.Both_ConsumedReverted)
+            if (record.OperationType == CouponRecoveryOperationType.Refunding ||
+                record.OperationType == CouponRecoveryOperationType.RefundingRetry)
                 return "退券待确认";
-            if (record.OperationType == CouponRecoveryOperationType.Hang ||
-                record.OperationType == CouponRecoveryOperationType.Both_HangConsumedReverted)
+            if (record.OperationType == CouponRecoveryOperationType.Hanging ||
+                record.OperationType == CouponRecoveryOperationType.HangingRetry)
                 return "挂单待确认";
-            return record.Status == CouponConsumeRecoveryStatus.Consumed ? "已核销待处理" : "核销结果待确认";
+            return record.Status == CouponConsumeRecoveryStatus.ConsumedPendingCompletion ? "已核销待处理" : "核销结果待确认";
         }
     }
 }

@@ -24,7 +24,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             // The tag number box is left out for the two trades named here; every other trade gets
             // it, off by default.
-            if (PosClientContext.IndustryVersion != IndustryVersion.中医堂 && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood)
+            if (PosClientContext.IndustryVersion != IndustryVersion.TCM && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("收银界面是否显示牌号输入框", "PeltaLin.SystemModule"), "收银界面是否显示牌号输入框")
                     .Switch(() => false)
@@ -33,7 +33,7 @@ namespace PeltaLin.SystemModule.Settings.Config
 
             // The three order-type defaults (dine-in, takeaway, delivery) show only for
             // restaurant, Chinese food or multi-open trades.
-            if (PosClientContext.IndustryVersion == IndustryVersion.餐饮 || PosClientContext.IsChineseFood || PosClientContext.IndustryVersion == IndustryVersion.多开)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Catering || PosClientContext.IsChineseFood || PosClientContext.IndustryVersion == IndustryVersion.多开)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("堂食", "PeltaLin.SystemModule"), "堂食")
                     .Switch(() => false)
@@ -56,7 +56,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     .Switch()
                     .DefaultResultBoolToIntHandler(Domain.Objects.SystemSettingKey.IsEnOrderPending, false, "0");
             }
-            if (PosClientContext.IndustryVersion == IndustryVersion.中医堂)
+            if (PosClientContext.IndustryVersion == IndustryVersion.TCM)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("扫码收银是否必填溯源码", "PeltaLin.SystemModule"), "扫码收银是否必填溯源码")
                     .Switch()
@@ -77,22 +77,22 @@ namespace PeltaLin.SystemModule.Settings.Config
 
             // The people-count switch is hidden for snack, Chinese food and spa shops; pet shops
             // see a pet-count label stored under the same key.
-            if (PosClientContext.IndustryVersion != IndustryVersion.热食类小吃 && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && !(PosClientContext.IndustryVersion == IndustryVersion.美甲美容 && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Spa) && !PosClientContext.IsChineseFood)
+            if (PosClientContext.IndustryVersion != IndustryVersion.SNACK_CATERING && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && !(PosClientContext.IndustryVersion == IndustryVersion.Leisure && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Spa) && !PosClientContext.IsChineseFood)
             {
-                groupViewModel.AddSettingItem(PosClientContext.IndustryVersion == IndustryVersion.宠物 ? LocalizeExtensions.Localize("收银填写宠物数量", "PeltaLin.SystemModule") : LocalizeExtensions.Localize("收银填写服务人数", "PeltaLin.SystemModule"), "收银填写服务人数")
+                groupViewModel.AddSettingItem(PosClientContext.IndustryVersion == IndustryVersion.Pet ? LocalizeExtensions.Localize("收银填写宠物数量", "PeltaLin.SystemModule") : LocalizeExtensions.Localize("收银填写服务人数", "PeltaLin.SystemModule"), "收银填写服务人数")
                     .Switch(() => false)
                     .DefaultResultBoolToIntHandler(Domain.Objects.SystemSettingKey.WriteTheNumberOfPeople);
             }
-            if (PosClientContext.IndustryVersion != IndustryVersion.热食类小吃 && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && !PosClientContext.IsChineseFood)
+            if (PosClientContext.IndustryVersion != IndustryVersion.SNACK_CATERING && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && !PosClientContext.IsChineseFood)
             {
                 // This one starts on when no value is saved yet, unlike the other switches here.
-                groupViewModel.AddSettingItem(PosClientContext.IndustryVersion == IndustryVersion.宠物 ? LocalizeExtensions.Localize("挂单填写宠物数量或备注", "PeltaLin.SystemModule") : LocalizeExtensions.Localize("挂单填写服务人数或备注", "PeltaLin.SystemModule"), "挂单填写服务人数或备注")
+                groupViewModel.AddSettingItem(PosClientContext.IndustryVersion == IndustryVersion.Pet ? LocalizeExtensions.Localize("挂单填写宠物数量或备注", "PeltaLin.SystemModule") : LocalizeExtensions.Localize("挂单填写服务人数或备注", "PeltaLin.SystemModule"), "挂单填写服务人数或备注")
                     .Switch()
                     .DefaultResultBoolToIntHandler(Domain.Objects.SystemSettingKey.SuspendedWriteNumberNoteSwitch, true, "0");
 
                 // Nested, so it also needs the outer trade check to pass before these further
                 // exclusions apply.
-                if (PosClientContext.IndustryVersion != IndustryVersion.中医堂 && PosClientContext.IndustryVersion != IndustryVersion.美甲美容 && PosClientContext.IndustryVersion != IndustryVersion.多开 && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.茶饮)
+                if (PosClientContext.IndustryVersion != IndustryVersion.TCM && PosClientContext.IndustryVersion != IndustryVersion.Leisure && PosClientContext.IndustryVersion != IndustryVersion.多开 && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.BubbleTea)
                 {
                     groupViewModel.AddSettingItem(LocalizeExtensions.Localize("挂单开启等叫备菜", "PeltaLin.SystemModule"), "挂单开启等叫备菜")
                         .Switch(() => false)
@@ -116,20 +116,20 @@ namespace PeltaLin.SystemModule.Settings.Config
                 .ComboBox(GetSaleTicketDefaultSearchScopes)
                 .DefaultResultIntHandler(Domain.Objects.SystemSettingKey.SaleTicketSearchScopeDefaultItemKeySysteSettingKey, GetDefaultSaleTicketSearchScope());
 
-            if (PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && PosClientContext.IndustryVersion != IndustryVersion.多开 && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.茶饮)
+            if (PosClientContext.IndustryVersion != IndustryVersion.ChineseFood && PosClientContext.IndustryVersion != IndustryVersion.多开 && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.BubbleTea)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("换桌是否打印菜品明细", "PeltaLin.SystemModule"), "换桌是否打印菜品明细")
                     .Switch(() => false)
                     .DefaultResultBoolToIntHandler(Domain.Objects.SystemSettingKey.ChangeTableDetailPrinting);
             }
-            if (PosClientContext.IndustryVersion == IndustryVersion.餐饮)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("使用分装功能", "PeltaLin.SystemModule"), "使用分装功能")
                     .Switch()
                     .DefaultResultBoolToIntHandler(Domain.Objects.SystemSettingKey.RepackSaleMenuKeyCodes, false, "0");
             }
             // Shown only for restaurant and Chinese food trades.
-            if (PosClientContext.IndustryVersion == IndustryVersion.餐饮 || PosClientContext.IsChineseFood)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Catering || PosClientContext.IsChineseFood)
             {
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("禁止同步其他设备单据", "PeltaLin.SystemModule"), "禁止同步其他设备单据")
                     .Switch()
