@@ -4,6 +4,7 @@ using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.PluginManage;
 using PeltaLin.ExtDeviceModule.Serivce;
+using PeltaLin.ExtDeviceModule.Devices;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Repositories;
 using System.Windows;

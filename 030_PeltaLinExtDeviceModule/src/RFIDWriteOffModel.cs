@@ -511,7 +511,7 @@ namespace PeltaLin.ExtDeviceModule
                         };
                         // Under the new version, local bindings are marked sold (100) only after
                         // the server accepts the change.
-                        result = service.ChangeUhfRFIDBindingStatus(new RFIDUhfProductChangeRequestModel() { changeDto = req }, ref msg);
+                        result = service.ChangeUhfRFIDBindingStatus(new RFIDUhfProductChangeRequestModel() { changeDto = req }, out msg);
                         if (result == true)
                         {
                             var obj = ObjectsContainer.GetObject<IUhfRFIDBindingRepository>();

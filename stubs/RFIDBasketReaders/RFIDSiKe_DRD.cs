@@ -36,6 +36,9 @@ namespace PeltaLin.ExtDeviceModule.Devices
 
         public void ReadRFIDLabelContinue(out string message) { message = NotAvailable; }
 
+        /// <summary>The 030 ExtDevice ModuleMain's call (not inverting / only reading); the reader is not available.</summary>
+        public void ReadRFIDLabelContinue(bool notInvert, bool onlyRead, out string message) { message = NotAvailable; }
+
         public void StopReadRFIDLabel(out string message) { message = NotAvailable; }
 
         public bool WriteRFIDLabel(List<RFIDUsedlog> logs, out string message)

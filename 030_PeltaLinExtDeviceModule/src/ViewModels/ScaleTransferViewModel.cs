@@ -2,18 +2,12 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
-using PeltaLin.Domain.Services.Impl;
-using PeltaLin.ExtDeviceModule.Roles;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Infrastructure.Data.Log;
-using PeltaLin.Infrastructure.Events;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
-using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Devices;
-using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Devices.TLD;
-using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Devices.ZK;
 using PeltaLin.UIKit.Controls;
 using System;
 using System.Collections.Generic;
@@ -25,18 +19,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using PeltaLin.ExtDeviceModule.Views;
-using PeltaLin.ExtDeviceModule.Views.BarcodeScale;
 using System.Collections.ObjectModel;
-using PeltaLin.Core.Command;
 
-using PeltaLin.Scales;
 using System.Net.NetworkInformation;
 using System.Windows.Input;
 
 using PosTouch;
-using PosTouch.BLL;
-using PosTouch.Model;
-using LocalizationResources;
 using System.Data.SqlClient;
 using System.Data;
 using Newtonsoft.Json;
@@ -111,7 +99,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
         {
             get
             {
-                return PosClientContext.IndustryVersion == IndustryVersion.IsFresh;
+                return PosClientContext.IndustryVersion == IndustryVersion.Fresh;
             }
         }
         //全选
@@ -225,7 +213,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                     }
 
                     //生鲜工作台从v3.4版本，最大行数量限制为3个
-                    if (PosClientContext.IndustryVersion == IndustryVersion.IsFresh && PosClientContext.SecondIndustryVersion!= SecondIndustryVersion.IsFresh水果 && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.MobaSance工作台)
+                    if (PosClientContext.IndustryVersion == IndustryVersion.Fresh && PosClientContext.SecondIndustryVersion!= SecondIndustryVersion.Fruit && PosClientContext.SecondIndustryVersion != SecondIndustryVersion.MobaSance工作台)
                     {
                         if (ScaleTransferList != null && ScaleTransferList.Count() >= 3)
                         {
@@ -235,7 +223,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                     }
 
                     //冰淇淋/咖啡版本新增单一条码秤
-                    if (PosClientContext.IndustryVersion == IndustryVersion.BingQiLin || PosClientContext.IndustryVersion == IndustryVersion.CoffeeShop)
+                    if (PosClientContext.IndustryVersion == IndustryVersion.BingQiLin || PosClientContext.IndustryVersion == IndustryVersion.Coffee)
                     {
                         if (ScaleTransferList != null && ScaleTransferList.Count() >= 1)
                         {
@@ -364,7 +352,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                             }
                             // The last argument false asks the device for an incremental download.
                             // The full transfer below passes true.
-                            if (scaleDevice.DownloadPLU(scaleDeviceSetting, products, ref msg, false))
+                            if (scaleDevice.DownloadPLU(scaleDeviceSetting, products, out msg, false))
                             {
                                 // The transfer time is recorded only on success. The transfer
                                 // state is saved in both cases, so the list shows the latest
@@ -778,7 +766,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                             }
                             // true requests a full download of the whole product list for this
                             // scale.
-                            if (scaleDevice.DownloadPLU(scaleDeviceSetting, products, ref msg, true))
+                            if (scaleDevice.DownloadPLU(scaleDeviceSetting, products, out msg, true))
                             {
                                 scaleDeviceSetting.LastTransferPLUTime = DateTime.Now;
                                 scaleDeviceSetting.TransferState = LocalizeExtensions.Localize("PLU已完成下发！");

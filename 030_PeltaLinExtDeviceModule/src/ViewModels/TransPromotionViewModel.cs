@@ -123,7 +123,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                 selectPromotionList = new List<long>();
             }
             if (!PosTouch.WaitingWorkerThread.LockForWPF(LocalizeExtensions.Localize("系统正在加载促销活动，请稍候！"),
-                fun:
+                threadAction:
                 () =>
                 {
                     try
@@ -133,7 +133,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                         IPromotionRuleRepository promotionRuleRepository =
                             ObjectsContainer.GetObject<IPromotionRuleRepository>();
 
-                        List<PromotionRule> prList = promotionRuleRepository.GetPromotionRuleForScale();
+                        IEnumerable<PromotionRule> prList = promotionRuleRepository.GetPromotionRuleForScale();
                         foreach (PromotionRule item in prList)
                         {
                             itemList.Add(new PromotionItemViewModel()

@@ -182,7 +182,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                             foreach (var barcodescale in item.BarcodeScalesList)
                             {             
                                 //兼容托利多
-                                if (barcodescale != BarcodeScaleDeviceManufacturers.ToledoCAS)
+                                if (barcodescale != BarcodeScaleDeviceManufacturers.MTScale)
                                 {  
                                     PageViewModel.messageController?.Alert(LocalizeExtensions.Localize("当前仅“托利多”支持按商品传秤，其他品牌暂不支持"));
                                     return;

@@ -2281,6 +2281,8 @@ namespace PeltaLin.Domain.Objects
         RepackSaleMenuKeyCodes = 39034,
         /// 禁止同步其他设备单据 (单据设置)
         DenySyncOtherDeviceBill = 39035,
+        /// RFID核销: 单个标签重复识别的检查间隔（秒，至少2）
+        RFIDIdentifySingleCheckInterval = 39036,
     }
 
     /// <summary> 餐桌状态枚举

@@ -172,6 +172,10 @@ namespace PeltaLin.Domain.Events
         RFIDBasketReadStop,
         RFIDBasketWrite,
         RFIDBasketDispose,
+        // Actions the RFID write-off window raises (wt-backoffice4).
+        addRFIDWriteOffServer,
+        removeRFIDWriteOffServer,
+        setBlacklist,
     }
 
     public enum HandOverReportEventAction

@@ -1004,6 +1004,9 @@ namespace PeltaLin.Domain.Objects
         /// 快捷称重
         /// </summary>
         RK_FAST_TRANS_SCALE_CLIEK_COUNT = 1415,
+        // Key the scale transfer screen of the external device module reports (wt-backoffice4).
+        [EnumDescription("生鲜传秤")]
+        MallProductsFresh = 39020,
         /// <summary>
         /// 标签价签
         /// </summary>

@@ -211,6 +211,9 @@ namespace PeltaLin.Domain.Objects
         TJJ = 213,
         // 多开 (the multi-open edition; the ticket settings group of the system module shows its order-type defaults and pending switch); next free small number (wt-backoffice4).
         多开 = 214,
+        // 工作台 and 冰淇淋 editions (the scale transfer screen limits their barcode scales); next free small numbers (wt-backoffice4).
+        GZT = 215,
+        BingQiLin = 216,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

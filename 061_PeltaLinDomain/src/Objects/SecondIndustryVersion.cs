@@ -208,5 +208,8 @@ namespace PeltaLin.Domain.Objects
         CateringCommunity = 37111,
         // Spa under the beauty industry (the system module's ticket settings hide the people-count switch for it) (wt-backoffice4).
         Spa = 39020,
+        // Workbench second industries the scale transfer screen names (wt-backoffice4).
+        GZT_超市便利 = 39021,
+        MobaSance工作台 = 39022,
     }
 }

@@ -461,5 +461,14 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        // Keys the external device module names (wt-backoffice4).
+        /// <summary>
+        /// 特价传秤: "1" 特价活动商品按特价下发到条码秤
+        /// </summary>
+        IsTSDiscountPrice = 39020,
+        /// <summary>
+        /// RFID新版核销: "1" 核销时填写备注并向服务端变更标签绑定状态
+        /// </summary>
+        RfidNewVersionOnOff = 39021,
     }
 }

@@ -19,7 +19,7 @@ namespace PosTouch.DAL
     /// GlassFrame serial numbers, QueryProductUIDataLogicLocalOnOffOrOther) are left out; 服装, 餐饮,
     /// 生鲜 and 母婴 are the Domain's Apparel, Catering, Fresh and MotherAndBaby.
     /// </summary>
-    public static class ProductService
+    public static partial class ProductService
     {
         /// <summary>
         /// 查询商品: an exact pass (name, pinyin, barcode, extended barcode) and, when it finds
