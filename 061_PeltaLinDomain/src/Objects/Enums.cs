@@ -253,6 +253,9 @@ namespace PeltaLin.Domain.Objects
 
         // Member the ticket module's urge meal (063) names: the table number of the order was updated.
         UpdatedTableNumber = 27001,
+
+        // Member the web order module's cross-store kitchen print names (a confirmed web order sent to the kitchen); next free small number (wt-backoffice4).
+        Confirmed = 8,
     }
     /// <summary>
     /// 标签类型

@@ -14,12 +14,13 @@ namespace PosTouch.P
     /// </summary>
     internal class KitchenDisplayController : IDisposable
     {
-        public void AddToKitchenPrint(Ticket ticket, IEnumerable<TicketItem> ticketItems, KitchenOrderState state)
+        /// <returns>whether the kitchen order was saved (false without a kitchen order repository or ticket)</returns>
+        public bool AddToKitchenPrint(Ticket ticket, IEnumerable<TicketItem> ticketItems, KitchenOrderState state)
         {
             var repository = ObjectsContainer.GetObject<IKitchenOrderRepository>(false);
             if (repository == null || ticket == null)
             {
-                return;
+                return false;
             }
             var dateTime = ticket.Datetime.ToString("yyyy-MM-dd HH:mm:ss");
             var order = new KitchenOrder
@@ -46,7 +47,7 @@ namespace PosTouch.P
                 remarks = o.Remark,
                 barcode = o.Barcode
             }).ToList();
-            repository.AddKitchenOrder(order, new List<KitchenOrderPayment>(), items);
+            return repository.AddKitchenOrder(order, new List<KitchenOrderPayment>(), items);
         }
 
         public void Dispose()
