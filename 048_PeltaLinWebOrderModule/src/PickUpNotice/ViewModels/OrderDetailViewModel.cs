@@ -38,7 +38,7 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.ViewModels
                 decimal productAmount, totalAttributeAmount;
                 productAmount = totalAttributeAmount = 0;
                 //商品总额
-                productAmount = socketOrder.orderItems.Sum(T => (T.ProductEShopSellPrice ?? 0) * Convert.ToDecimal(T.ProductQuantity ?? 0));
+                productAmount = socketOrder.orderItems.Sum(T => T.ProductEShopSellPrice * Convert.ToDecimal(T.ProductQuantity ?? 0));
 
                 //计算附加属性费用
                 totalAttributeAmount = this.GetTotalOriAttributeAmount(socketOrder.orderItems);
