@@ -2283,6 +2283,18 @@ namespace PeltaLin.Domain.Objects
         DenySyncOtherDeviceBill = 39035,
         /// RFID核销: 单个标签重复识别的检查间隔（秒，至少2）
         RFIDIdentifySingleCheckInterval = 39036,
+        /// 小票打印规格 (每行字符数 32/48/66, 默认 32) (小票打印设置)
+        TicketPrintSize = 39037,
+        /// 收银小票打印张数 (默认 1) (小票打印设置)
+        DefaultPrintNumber = 39038,
+        /// 配送小票打印张数 (默认 1) (小票打印设置)
+        SendDefaultPrintNumber = 39039,
+        /// 开启反馈通道打印 ("1"/"0") (小票打印设置)
+        OpenFeedback = 39040,
+        /// 交接班打印小票后是否打开钱箱 ("1"/"0") (小票打印设置)
+        IsOpenMoneyBoxWhenAssetPrinted = 39041,
+        /// 总机打印分机压桌单 ("1"/"0") (小票打印设置)
+        PrintHostPressTable = 39042,
     }
 
     /// <summary> 餐桌状态枚举

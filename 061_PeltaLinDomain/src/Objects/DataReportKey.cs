@@ -1007,6 +1007,9 @@ namespace PeltaLin.Domain.Objects
         // Key the scale transfer screen of the external device module reports (wt-backoffice4).
         [EnumDescription("生鲜传秤")]
         MallProductsFresh = 39020,
+        // Key the system module's setting pages report a changed setting under (wt-backoffice4).
+        [EnumDescription("修改系统设置")]
+        ModifySysSetting = 39021,
         /// <summary>
         /// 标签价签
         /// </summary>

@@ -214,6 +214,12 @@ namespace PeltaLin.Domain.Objects
         // 工作台 and 冰淇淋 editions (the scale transfer screen limits their barcode scales); next free small numbers (wt-backoffice4).
         GZT = 215,
         BingQiLin = 216,
+        // Editions the system module's ticket print settings name; next free small numbers (wt-backoffice4).
+        云服务 = 217,
+        便利店 = 218,
+        智能餐饮 = 219,
+        大型零售 = 220,
+        torrato = 221,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

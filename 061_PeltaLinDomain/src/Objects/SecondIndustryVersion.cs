@@ -211,5 +211,6 @@ namespace PeltaLin.Domain.Objects
         // Workbench second industries the scale transfer screen names (wt-backoffice4).
         GZT_超市便利 = 39021,
         MobaSance工作台 = 39022,
+        集团现制 = 39023,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
@@ -75,7 +76,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 return true;
             });
             // Feed lines range from 0 to 10, default 0.
-            groupViewModel.AddSettingItem(LocalizeExtensions.Localize("小票走纸行数", "PeltaLin.SystemModule"), "小票走纸行数").ComboBox<int>(() => GetGoPagers()).DefaultResultIntHandler(SystemSettingKey.GoPager, 0);
+            groupViewModel.AddSettingItem(LocalizeExtensions.Localize("小票走纸行数", "PeltaLin.SystemModule"), "小票走纸行数").ComboBox<int>(() => GetGoPagers()).DefaultResultIntHandler(SystemSettingKey.GoPagerNum, 0);
             groupViewModel.AddSettingItem(LocalizeExtensions.Localize("收银小票打印张数", "PeltaLin.SystemModule"), "收银小票打印张数")
                 .ComboBox<int>(() => GetPrintNumbers())
                 .DefaultResultIntHandler(SystemSettingKey.DefaultPrintNumber, 1);
@@ -94,7 +95,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 // The copy count is enabled only while the table-slip switch is on; its range is 1
                 // to 3.
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("压桌单打印单数", "PeltaLin.SystemModule"), "压桌单打印单数").EnableBy(isPressureTable).ComboBox<int>(() => GetPressureNumbers())
-                    .DefaultResultIntHandler(SystemSettingKey.PressureNumber, 1);
+                    .DefaultResultIntHandler(SystemSettingKey.PressureCount, 1);
 
                 if (PosClientContext.IndustryVersion == IndustryVersion.大型零售)
                 {
@@ -115,18 +116,18 @@ namespace PeltaLin.SystemModule.Settings.Config
                 {
                     // When no encoding is saved, the box shows the BodyName of the system ANSI
                     // code page, but it does not save that default.
-                    return settingRepository.GetValue(SystemSettingKey.TicketPrinterCode, System.Text.Encoding.Default.BodyName);
+                    return settingRepository.GetValue(SystemSettingKey.TicketPrinterEncoding, System.Text.Encoding.Default.BodyName);
                 })
                     .SetSaveChangeCallBack((string client, out string msg) => {
                         msg = string.Empty;
                         // Only a real change, with whitespace trimmed, is reported. The value is
                         // still saved untrimmed either way.
-                        if (client.Trim() != settingRepository.GetValue(SystemSettingKey.TicketPrinterCode, "").Trim())
+                        if (client.Trim() != settingRepository.GetValue(SystemSettingKey.TicketPrinterEncoding, "").Trim())
                         {
-                            var describe = string.Format("systemsetting.{0}={1}", SystemSettingKey.TicketPrinterCode.ToString(), client);
+                            var describe = string.Format("systemsetting.{0}={1}", SystemSettingKey.TicketPrinterEncoding.ToString(), client);
                             Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.ModifySysSetting, describe);
                         }
-                        settingRepository.Set(SystemSettingKey.TicketPrinterCode, client);
+                        settingRepository.Set(SystemSettingKey.TicketPrinterEncoding, client);
                         return true;
                     });
             }
