@@ -2295,6 +2295,12 @@ namespace PeltaLin.Domain.Objects
         IsOpenMoneyBoxWhenAssetPrinted = 39041,
         /// 总机打印分机压桌单 ("1"/"0") (小票打印设置)
         PrintHostPressTable = 39042,
+        /// 自动全选数据同步: 上次收银员成功登录时间 (yyyy-MM-dd HH:mm:ss)
+        AutoFullDatasyncCashierLastlogintime = 39043,
+        /// 自动全选数据同步是否待执行 ("1"/"0")
+        AutoFullDatasyncPending = 39044,
+        /// 自动全选数据同步最后成功时间 (yyyy-MM-dd HH:mm:ss)
+        AutoFullDatasyncLastSuccessTime = 39045,
     }
 
     /// <summary> 餐桌状态枚举
