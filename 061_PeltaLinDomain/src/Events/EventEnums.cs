@@ -156,6 +156,8 @@ namespace PeltaLin.Domain.Events
         NotifyRFIDDevice,
         ShowRFIDWriteOff,
         ShowScaleTransfer,
+        // Asked by the system module's barcode scale settings ("前往设置条码秤") (wt-backoffice4).
+        OpenEditDialog,
     }
 
     /// <summary>

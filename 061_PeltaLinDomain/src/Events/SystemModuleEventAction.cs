@@ -63,5 +63,9 @@ namespace PeltaLin.Domain.Events {
         /// </summary>
         OpenUserPrintSettings,
         工控变更 = 34001,
+        /// <summary>
+        /// 收银小票重新注册模板 (after the barcode scale format changed; wt-backoffice4)
+        /// </summary>
+        RegisterOrderTemplate = 39020,
     }
 }

@@ -1010,6 +1010,8 @@ namespace PeltaLin.Domain.Objects
         // Key the system module's setting pages report a changed setting under (wt-backoffice4).
         [EnumDescription("修改系统设置")]
         ModifySysSetting = 39021,
+        [EnumDescription("修改条码秤格式")]
+        EditBarcodeScaleFormat = 39022,
         /// <summary>
         /// 标签价签
         /// </summary>

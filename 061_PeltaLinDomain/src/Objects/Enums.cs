@@ -220,6 +220,11 @@ namespace PeltaLin.Domain.Objects
         智能餐饮 = 219,
         大型零售 = 220,
         torrato = 221,
+        // Editions the system module's barcode scale settings name; next free small numbers (wt-backoffice4).
+        Warehouse = 222,
+        JewelryExternal = 223,
+        Shopping = 224,
+        Butcher = 225,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

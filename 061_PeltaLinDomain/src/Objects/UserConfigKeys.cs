@@ -470,5 +470,14 @@ namespace PeltaLin.Domain.Objects
         /// RFID新版核销: "1" 核销时填写备注并向服务端变更标签绑定状态
         /// </summary>
         RfidNewVersionOnOff = 39021,
+        // Keys the system module's barcode scale settings name (wt-backoffice4).
+        /// <summary>
+        /// 称重识别码: "1-<code>" shows the code
+        /// </summary>
+        WeightedQrCodeRecognition = 39022,
+        /// <summary>
+        /// "1": the barcode scale format is the back office's (read-only 13/18 digit formats)
+        /// </summary>
+        SystemHideTcsBarcodeCorrelation = 39023,
     }
 }

@@ -73,7 +73,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                         // This default stays when the stored setting is empty, cannot be parsed,
                         // or has no PieceFormat.
                         string PieceFormat = "01000";
-                        string pieceVal = userConfigRepository.GetValue(UserConfigKeys.ProductExtScaleSettingFormat);
+                        string pieceVal = userConfigRepository.GetValue(UserConfigKeys.ProductExtScaleSetting);
                         if (!string.IsNullOrEmpty(pieceVal))
                         {
                             try
@@ -99,15 +99,15 @@ namespace PeltaLin.SystemModule.Settings.Config
                         {
                             // These text lambdas read the repository again each time the text is
                             // requested, not once when the item is built.
-                            return userConfigRepository.EqualsValue(UserConfigKeys.ScaleBarcodeCheck, "1") ? "开启".Localize() : "关闭".Localize();
+                            return userConfigRepository.EqualsValue(UserConfigKeys.ProductWeightBarcodeVerify, "1") ? "开启".Localize() : "关闭".Localize();
                         });
                         Setting.AddSettingItem("收银小票称重商品数量固定为1".Localize(), "收银小票称重商品数量固定为1").TextBlock(() =>
                         {
-                            return userConfigRepository.EqualsValue(UserConfigKeys.WeighGoodsQuantityIsOne, "1") ? "开启".Localize() : "关闭".Localize();
+                            return userConfigRepository.EqualsValue(UserConfigKeys.ScanWeighItemCntEqual1, "1") ? "开启".Localize() : "关闭".Localize();
                         });
                         Setting.AddSettingItem("收银小票隐藏称重商品单价".Localize(), "收银小票隐藏称重商品单价").TextBlock(() =>
                         {
-                            return userConfigRepository.EqualsValue(UserConfigKeys.WeighGoodsUnitPriceIsHide, "1") ? "开启".Localize() : "关闭".Localize();
+                            return userConfigRepository.EqualsValue(UserConfigKeys.HIDE_WEIGHT_PRODUCT_PRICE, "1") ? "开启".Localize() : "关闭".Localize();
                         });
                     }
 
@@ -149,7 +149,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     bool isFrist = true;
 
                     formatGroup.LoadItems(group =>
-                        ((SystemSettingItemChildViewModel<string>)group.AddSettingItem("秤码格式".Localize(), "秤码格式")
+                        ((SettingItemViewModel<string>)group.AddSettingItem("秤码格式".Localize(), "秤码格式")
                             .ComboBox<string>(() =>
                             {
                                 List<SettingComboBoxItemViewModel<string>.ComboBoxItem> items = new List<SettingComboBoxItemViewModel<string>.ComboBoxItem>();
