@@ -1,7 +1,6 @@
 using PeltaLin.POSExternalDeviceServiceFramework.ElectronicPriceTagDevices.Devices;
 using PeltaLin.Infrastructure.Extensions;
 using System.Collections.Generic;
-using PeltaLin.Localization;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.ElectronicPriceTagDevices
 {

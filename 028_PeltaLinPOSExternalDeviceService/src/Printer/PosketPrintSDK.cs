@@ -14,7 +14,7 @@ using System.Text;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 {
-    internal class PosketPrintSDK : IRFIDPrinterSDK
+    internal partial class PosketPrintSDK : IRFIDPrinterSDK
     {
         public const string DllPath = "CDFPSK.dll";
         private int dpi = 203;//203dpi 八个分辨率表示点（Dot）

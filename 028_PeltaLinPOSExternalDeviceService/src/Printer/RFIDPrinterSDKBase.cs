@@ -6,7 +6,7 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells;
 
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 {
-    public abstract class RFIDPrinterSDKBase : IRFIDPrinterSDK
+    public abstract partial class RFIDPrinterSDKBase : IRFIDPrinterSDK
     {
         // 异或加密固定秘钥
         private const string FixedXorKey = "124578";

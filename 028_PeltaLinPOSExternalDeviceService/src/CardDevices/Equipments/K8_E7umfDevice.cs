@@ -12,7 +12,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
     /// A card reader driver that calls E7umf.dll. Each public call connects, finds the card,
     /// authenticates one sector and reads or writes one block, then closes.
     /// </summary>
-    public class K8_E7umfDevice : ICardDevice
+    public partial class K8_E7umfDevice : ICardDevice
     {
         /// <summary>
         /// This holds the handle returned by fw_init. Values above 0 are treated as an open
