@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Navigation;
-using PeltaLin.Core.Sessions;
 
 namespace PeltaLin.UIKit.Controls
 {

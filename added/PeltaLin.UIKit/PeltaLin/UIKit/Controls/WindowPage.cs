@@ -11,7 +11,7 @@ namespace PeltaLin.UIKit.Controls
     /// page for its shortcut keys when shown and tells it when it closes; the page carries its own
     /// Toast and LoadingView (shown over its content).
     /// </summary>
-    public class WindowPage : Page
+    public partial class WindowPage : Page
     {
         private readonly Toast _toast = new Toast();
         private readonly LoadingView _loadingView = new LoadingView();
