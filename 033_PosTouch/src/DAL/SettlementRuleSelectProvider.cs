@@ -6,14 +6,14 @@ using System.Linq;
 
 namespace PosTouch.DAL
 {
-	internal class SettlementRuleSelectProvider
+	internal partial class SettlementRuleSelectProvider
 	{
 		internal static System.Collections.Generic.IList<SettlementRuleSelect> QuerySettlementRuleSelects()
 		{
 			List<SettlementRuleSelect> list = new System.Collections.Generic.List<SettlementRuleSelect>();
 			// Highest priority comes first; callers relying on list order get descending priority,
 			// and ties keep no defined order.
-			using (System.Data.SQLite.SQLiteDataReader sQLiteDataReader = DBHelper.GetReader("select s.* from settlementruleselect as s order by s.priority desc", new System.Data.SQLite.SQLiteParameter[]
+			using (PeltaLin.Domain.Objects.DBThreadDataReader sQLiteDataReader = DBHelper.GetReader("select s.* from settlementruleselect as s order by s.priority desc", new System.Data.SQLite.SQLiteParameter[]
 			{
 				new System.Data.SQLite.SQLiteParameter()
 			}))

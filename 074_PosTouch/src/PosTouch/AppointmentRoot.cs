@@ -170,7 +170,7 @@ namespace PosTouch
 }
 namespace PosTouch.DAL
 {
-    class SettlementRuleSelectProvider
+    partial class SettlementRuleSelectProvider
     {
     }
 }
