@@ -28,6 +28,7 @@ using MessageBoxResult = PeltaLin.UIKit.Controls.MessageBoxResult;
 using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
 using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
 using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
+using QueryCustomerHistoryTicketRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketRequestModel;
 namespace PeltaLin.CustomerModule.CustomerHistory
 {
     /// <summary>

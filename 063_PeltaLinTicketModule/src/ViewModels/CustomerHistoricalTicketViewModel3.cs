@@ -8,6 +8,7 @@ using PosTouch;
 using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
 using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
 using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
+using QueryCustomerHistoryTicketRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketRequestModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -12,6 +12,7 @@ using PosTouch;
 using PostBackParameter = PeltaLin.Domain.Objects.PostBackParameter;
 using QueryCustomerHistoryTicketSimpleDetailsResponeModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsResponeModel;
 using QueryCustomerHistoryTicketSimpleDetailsRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketSimpleDetailsRequestModel;
+using QueryCustomerHistoryTicketRequestModel = PeltaLin.Domain.Objects.QueryCustomerHistoryTicketRequestModel;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
 using PosTouch.P;

@@ -70,7 +70,7 @@ namespace PosTouch.ViewModels.TicketViewModels
             {
                 return;
             }
-            var requestModel = new QueryCustomerHistoryTicketRequestModel
+            var requestModel = new PeltaLin.Domain.Objects.QueryCustomerHistoryTicketRequestModel
             {
                 customerUid = customer.UId,
                 startTime = StartDateTime,
