@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.QueryResult;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -9,7 +8,7 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Persistence;
-using PeltaLin.Persistence.SqlExpressions;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PeltaLin.HostExtension
 {
@@ -17,7 +16,7 @@ namespace PeltaLin.HostExtension
     /// Handles a batch change of table statuses: every status is locked by Uid and row version
     /// before any is written, and the locks are dropped when the call ends.
     /// </summary>
-    internal class BatchModifyTableStatusAction : IAction
+    internal partial class BatchModifyTableStatusAction : IAction
     {
         public Communication.Entity.ActionResponse Execute(Communication.AsyncUserToken token
             , int userId, Communication.Common.ActionItem actionItem)
@@ -71,7 +70,7 @@ namespace PeltaLin.HostExtension
                 RestaurantTableService restaurantTableService = new RestaurantTableService();
                 restaurantTableService.UpdateToMinAppBySimpleDto(dto, userId);
 
-                return ActionResponse.Success(ActionsCode.ChangeTableStatusAndAddPendingOrder, dto);
+                return ActionResponse.Success(ActionCodes.ChangeTableStatusAndPendingOrderSimpleDtoSync, dto);
             }
             finally
             {

@@ -69,7 +69,7 @@ namespace PeltaLin.HostExtension
             ConfigAction<ChangeTableStatusAndPendingOrderSimpleAction>(2210, actions);//方法形式包厢修改菜品状态
             ConfigAction<ChangeTableStatusAndPendingOrderSimpleAction>(2211, actions);//桌边转包厢开台
 
-            ConfigAction<SyncHostDataAction>(3002, actions);
+            ConfigAction<Actions.ClientActions.SyncHostDataAction>(3002, actions);
 
             ConfigAction<SyncHostTableDataAction>(6001, actions);
             ConfigAction<DeleteHostDataClientAction>(6002, actions);

@@ -7,10 +7,11 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.HostExtension.Objects.RequestDatas;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PeltaLin.HostExtension
 {
-    class DeleteHostDataAction : IAction
+    partial class DeleteHostDataAction : IAction
     {
         /// <summary>
         /// Clears all orders and status for one table. It checks that both ids are nonzero, but the

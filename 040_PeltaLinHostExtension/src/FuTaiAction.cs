@@ -9,7 +9,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 复台
     /// </summary>
-    internal class FuTaiAction : IAction
+    internal partial class FuTaiAction : IAction
     {
         /// <summary>
         /// Restores a settled, uncleared table group to awaiting order. No table lock is taken

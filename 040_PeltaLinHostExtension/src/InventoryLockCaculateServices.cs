@@ -4,6 +4,8 @@ using PeltaLin.HostExtension.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PeltaLin.HostExtension
 {

@@ -12,7 +12,7 @@ using System.Linq;
 
 namespace PeltaLin.HostExtension
 {
-    public class ProductStockAction : IAction
+    public partial class ProductStockAction : IAction
     {
         /// <summary>
         /// 执行业务逻辑
@@ -40,7 +40,7 @@ namespace PeltaLin.HostExtension
                 // carries ProductStocks is returned as is.
                 if (model.ProductStocks == null || model.ProductStocks.Count == 0)
                 {
-                    ProductServices products = new ProductServices();
+                    Services.ProductServices products = new Services.ProductServices();
                     var result = products.QueryStockByProductUids(model.ProductUids);
                     // An empty or failed stock query leaves any existing model value untouched
                     // instead of clearing it.
@@ -79,7 +79,7 @@ namespace PeltaLin.HostExtension
             }
             if (callBack != null)
                 callBack(model);
-            return ActionResponse.Success(json: JsonHelper.ToJson(model));
+            return ActionResponse.Create(0, notifyClient: true, notifyData: model);
         }
     }
 }

@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.QueryResult;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Infrastructure;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Core;
+using QueryStockOccupationResponseModel = PeltaLin.Domain.Objects.QueryStockOccupationResponseModel;
 
 namespace PeltaLin.HostExtension
 {
@@ -15,7 +15,7 @@ namespace PeltaLin.HostExtension
     /// Returns current stock for the given products together with what the order OrderSn holds
     /// reserved.
     /// </summary>
-    public class QueryProductStockOccupationAction : IAction
+    public partial class QueryProductStockOccupationAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {
@@ -66,7 +66,7 @@ namespace PeltaLin.HostExtension
                 }
             }
 
-            return ActionResponse.Success<ProductStockResponseModel>(ActionsCode.QueryProductStockIsOccupation,
+            return ActionResponse.Success<ProductStockResponseModel>(ActionCodes.QueryStockOccupation,
                 responseModel);
         }
     }

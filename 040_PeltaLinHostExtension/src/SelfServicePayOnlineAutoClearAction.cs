@@ -1,7 +1,7 @@
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.Base.Common;
+using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Domain.Objects;
 
@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension
     /// Handles an auto-clear of a self-service order paid online: releases its stock, clears the
     /// table's pending order and logs the step, all under a table lock.
     /// </summary>
-    internal class SelfServicePayOnlineAutoClearAction : IAction
+    internal partial class SelfServicePayOnlineAutoClearAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {

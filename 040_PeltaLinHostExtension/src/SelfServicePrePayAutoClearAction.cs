@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.Base.Common;
+using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Domain.Objects;
+using SelfServiceOrderHistory = PeltaLin.Domain.Objects.SelfServiceOrderHistory;
 
 namespace PeltaLin.HostExtension
 {
@@ -13,7 +14,7 @@ namespace PeltaLin.HostExtension
     /// Records a prepaid self-service order as handled, under a self-order lock, so it is processed
     /// only once.
     /// </summary>
-    internal class SelfServicePrePayAutoClearAction : IAction
+    internal partial class SelfServicePrePayAutoClearAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {

@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension.Objects
     {
         public string Description { get; set; }
 
-        public List<TableStatus> Statuses { get; set; } = new List<TableStatus>();
+        public List<PeltaLin.Domain.Objects.TableStatus> Statuses { get; set; } = new List<PeltaLin.Domain.Objects.TableStatus>();
 
         public IEnumerable<ClientActionDetailItem> ActionDetailItems { get; set; }
         /// <summary>

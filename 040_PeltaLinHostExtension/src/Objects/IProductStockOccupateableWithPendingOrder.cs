@@ -8,8 +8,8 @@ namespace PeltaLin.HostExtension.Objects
         /// <summary>
         /// The order and its items travel together so that stock can be occupied per item.
         /// </summary>
-        PendingOrder Order { get; set; }
+        PeltaLin.Domain.Objects.PendingOrder Order { get; set; }
 
-        IEnumerable<PendingOrderItem> OrderItems { get; set; }
+        IEnumerable<PeltaLin.Domain.Objects.PendingOrderItem> OrderItems { get; set; }
     }
 }

@@ -68,6 +68,20 @@ namespace PeltaLin.HostExtension
                 // 取消联台
                 ConfigAction<CancelLorroDorAction>(ActionCodes.CancelLorroDor, actions);
 
+                // 批量修改桌台状态、复台
+                ConfigAction<BatchModifyTableStatusAction>(ActionCodes.BatchModifyTableStatus, actions);
+                ConfigAction<FuTaiAction>(ActionCodes.FuTai, actions);
+
+                // 删除桌台数据
+                ConfigAction<DeleteHostDataAction>(ActionCodes.DeleteTableData, actions);
+
+                // 查询库存占用
+                ConfigAction<QueryProductStockOccupationAction>(ActionCodes.QueryStockOccupation, actions);
+
+                // [手机自助点单]自动清台
+                ConfigAction<SelfServicePrePayAutoClearAction>(ActionCodes.SelfServicePrePayAutoClear, actions);
+                ConfigAction<SelfServicePayOnlineAutoClearAction>(ActionCodes.SelfServicePayOnlineAutoClear, actions);
+
                 return actions;
             }
         }

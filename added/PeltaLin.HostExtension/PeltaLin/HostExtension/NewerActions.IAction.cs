@@ -1,0 +1,68 @@
+using System;
+using PeltaLin.HostExtension.Communication.Common;
+using PeltaLin.HostExtension.Communication.Entity;
+
+// Joins the newer host actions (Execute(token, userId, item)) to the factory's IAction: the token
+// is the connection's, set on the item by HostActionHandler before the action runs.
+namespace PeltaLin.HostExtension
+{
+    partial class BatchModifyTableStatusAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class DeleteHostDataAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class FuTaiAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class QueryProductStockOccupationAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class SelfServicePayOnlineAutoClearAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class SelfServicePrePayAutoClearAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+}
+
+namespace PeltaLin.HostExtension
+{
+    partial class ProductStockAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(userId, actionItem, callBack, false);
+        }
+    }
+}
