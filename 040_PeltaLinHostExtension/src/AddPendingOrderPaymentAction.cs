@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 新增(或修改)挂单支付
     /// </summary>
-    internal class AddPendingOrderPaymentAction : IAction
+    internal partial class AddPendingOrderPaymentAction : IAction
     {
         /// <summary>
         /// The order is: validate, stamp the caller identity, take the table lock, save the

@@ -6,8 +6,6 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Base;
-using PeltaLin.Persistence.Base;
 using PeltaLin.HostExtension.Objects;
 
 namespace PeltaLin.HostExtension
@@ -16,7 +14,7 @@ namespace PeltaLin.HostExtension
     /// Voids pending orders across joined tables under a table lock and releases the reserved
     /// stock.
     /// </summary>
-    class LorroDorDeletePendingOrderAction : IAction
+    partial class LorroDorDeletePendingOrderAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PeltaLin.Domain.Enums;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -16,7 +15,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 方法形式对接餐饮系统菜品操作
     /// </summary>
-    class LorroDorModifyDishesStatusAction : IAction
+    partial class LorroDorModifyDishesStatusAction : IAction
     {
         /// <summary>
         /// Sets one dish status on the given order items across the requested orders, under a lock

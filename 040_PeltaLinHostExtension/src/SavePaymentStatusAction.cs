@@ -11,7 +11,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 结账
     /// </summary>
-    internal class SavePaymentStatusAction : IAction
+    internal partial class SavePaymentStatusAction : IAction
     {
         /// <summary>
         /// Settles an order. The table status is optional, but the order is required because the

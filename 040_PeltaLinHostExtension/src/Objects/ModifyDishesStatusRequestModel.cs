@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Applies one DishesStatus to every listed item Uid of the given order.
     /// </summary>
-    public class ModifyDishesStatusRequestModel
+    public partial class ModifyDishesStatusRequestModel
     {
         //挂单Uid
         public long PendingOrderUid { get; set; }

@@ -72,6 +72,14 @@ namespace PeltaLin.HostExtension
                 ConfigAction<BatchModifyTableStatusAction>(ActionCodes.BatchModifyTableStatus, actions);
                 ConfigAction<FuTaiAction>(ActionCodes.FuTai, actions);
 
+                // 收款、结账记录支付方式
+                ConfigAction<AddPendingOrderPaymentAction>(ActionCodes.ShouKuan, actions);
+                ConfigAction<SavePaymentStatusAction>(ActionCodes.SavePaymentStatus, actions);
+
+                // 联台删除订单、联台菜品上菜
+                ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);
+                ConfigAction<LorroDorModifyDishesStatusAction>(ActionCodes.LorroDorModifyDishesStatus, actions);
+
                 // 删除桌台数据
                 ConfigAction<DeleteHostDataAction>(ActionCodes.DeleteTableData, actions);
 

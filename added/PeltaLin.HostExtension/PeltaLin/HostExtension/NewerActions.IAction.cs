@@ -6,6 +6,38 @@ using PeltaLin.HostExtension.Communication.Entity;
 // is the connection's, set on the item by HostActionHandler before the action runs.
 namespace PeltaLin.HostExtension
 {
+    partial class AddPendingOrderPaymentAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class LorroDorDeletePendingOrderAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class LorroDorModifyDishesStatusAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class SavePaymentStatusAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
     partial class BatchModifyTableStatusAction
     {
         ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)

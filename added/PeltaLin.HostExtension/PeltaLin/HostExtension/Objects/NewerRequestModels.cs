@@ -41,3 +41,23 @@ namespace PeltaLin.HostExtension.Objects
         public List<PendingOrderCouponCost> PromotionCoupons { get; set; }
     }
 }
+
+namespace PeltaLin.HostExtension.Objects
+{
+    /// <summary>
+    /// An order to delete as the stock release reads it (the order's uid; whether the store locks
+    /// stock for orders).
+    /// </summary>
+    public partial class DeletePendingOrderRequestModel : IProductStockOccupateableWithPendingOrderUId
+    {
+        public bool IsUseInventoryLock { get; set; }
+    }
+
+    public partial class ModifyDishesStatusRequestModel
+    {
+        /// <summary>
+        /// The version of the order's table session the terminal saw (checked by the table lock).
+        /// </summary>
+        public long TableStatusRowVersion { get; set; }
+    }
+}
