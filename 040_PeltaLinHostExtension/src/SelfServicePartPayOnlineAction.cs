@@ -4,6 +4,8 @@ using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 using System.Collections.Generic;
 
 namespace PeltaLin.HostExtension
@@ -12,7 +14,7 @@ namespace PeltaLin.HostExtension
 	/// Splits a self-service order into a paid part and an unpaid remainder, with both tables and
 	/// orders locked together.
 	/// </summary>
-	internal class SelfServicePartPayOnlineAction : IAction
+	internal partial class SelfServicePartPayOnlineAction : IAction
 	{
 		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
 		{

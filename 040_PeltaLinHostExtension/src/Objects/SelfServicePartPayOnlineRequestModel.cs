@@ -8,9 +8,9 @@ namespace PeltaLin.HostExtension.Objects
     /// </summary>
     public class SelfServicePartPayOnlineRequestModel
     {
-        public TableStatus PaidTableStatus { get; set; }
-        public TableStatus UnPaidTableStatus { get; set; }
-        public PendingOrderExtend PaidPendingOrderExtend { get; set; }
-        public PendingOrderExtend UnPaidPendingOrderExtend { get; set; }
+        public PeltaLin.Domain.Objects.TableStatus PaidTableStatus { get; set; }
+        public PeltaLin.Domain.Objects.TableStatus UnPaidTableStatus { get; set; }
+        public PeltaLin.Domain.Objects.PendingOrderExtend PaidPendingOrderExtend { get; set; }
+        public PeltaLin.Domain.Objects.PendingOrderExtend UnPaidPendingOrderExtend { get; set; }
     }
 }

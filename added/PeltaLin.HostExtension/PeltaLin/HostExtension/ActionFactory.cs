@@ -90,6 +90,9 @@ namespace PeltaLin.HostExtension
                 ConfigAction<SelfServicePrePayAutoClearAction>(ActionCodes.SelfServicePrePayAutoClear, actions);
                 ConfigAction<SelfServicePayOnlineAutoClearAction>(ActionCodes.SelfServicePayOnlineAutoClear, actions);
 
+                // [手机自助点单]在线支付 订单部分不支付
+                ConfigAction<SelfServicePartPayOnlineAction>(ActionCodes.SelfServicePartPayOnline, actions);
+
                 return actions;
             }
         }

@@ -38,6 +38,14 @@ namespace PeltaLin.HostExtension
         }
     }
 
+    partial class SelfServicePartPayOnlineAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
     partial class BatchModifyTableStatusAction
     {
         ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
