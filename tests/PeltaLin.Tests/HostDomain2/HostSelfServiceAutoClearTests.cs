@@ -1,0 +1,121 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Net.Sockets;
+using PeltaLin.HostExtension;
+using PeltaLin.HostExtension.Common;
+using PeltaLin.HostExtension.Communication;
+using PeltaLin.HostExtension.Communication.Common;
+using PeltaLin.HostExtension.Communication.Entity;
+using PeltaLin.HostExtension.Objects;
+using PeltaLin.Persistence;
+using Xunit;
+
+namespace PeltaLin.Tests.HostDomain2
+{
+    /// <summary>
+    /// The automatic clear after a self-service online payment (ActionCodes.SelfServicePayOnlineAutoClear)
+    /// handled by the host's action handler over a host database: the paid order is finished and
+    /// removed with its table session, and a terminal that saw an older version of an order another
+    /// device changed is refused.
+    /// </summary>
+    [Collection("Domain database")]
+    public class HostSelfServiceAutoClearTests : IDisposable
+    {
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-autoclear-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly string cs;
+
+        public HostSelfServiceAutoClearTests()
+        {
+            PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
+            cs = "Data Source=" + dbFile;
+            using (var conn = new SQLiteConnection(cs))
+            {
+                conn.Open();
+                new SQLiteCommand(@"
+create table tableStatus(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, regionUid integer, groupUid integer,
+ pendingOrderUid integer, status integer, rowVersion integer, del bit, updatedBy text, createdDateTime datetime, updatedDateTime datetime);
+create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, tableStatusUid integer, state integer,
+ totalAmount decimal, rowVersion integer, del bit, updatedBy text, createdDateTime datetime, updatedDateTime datetime);
+create table pendingOrderItem(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer);
+create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer);
+create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
+ deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);
+insert into tableStatus(uid, userId, tableUid, regionUid, groupUid, pendingOrderUid, status, rowVersion, del, updatedBy) values
+ (21, 1, 201, 1, 21, 31, 3, 2, 0, 'dev-a'), (22, 1, 202, 1, 22, 32, 3, 1, 0, 'dev-a');
+insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmount, rowVersion, del, updatedBy) values
+ (31, 1, 201, 21, 2, 58, 4, 0, 'dev-a'), (32, 1, 202, 22, 2, 12, 5, 0, 'dev-b');", conn).ExecuteNonQuery();
+            }
+            ConnBuilder.Instance = new TempDbBuilder(cs);
+        }
+
+        public void Dispose()
+        {
+            ConnBuilder.Instance = new ConnBuilder();
+            SQLiteConnection.ClearAllPools();
+            File.Delete(dbFile);
+        }
+
+        private static ActionResponse Send(TableRowModel data)
+        {
+            var item = new ActionItem { ActionType = ActionCodes.SelfServicePayOnlineAutoClear, FromDeviceId = "dev-a", TimeStamp = DateTime.Now };
+            item.SetActionData(data);
+            var e = new SocketAsyncEventArgs { UserToken = new AsyncUserToken { UserId = 1, DeviceId = "dev-a" } };
+            return new HostActionHandler().OnExtensionAction(item, e);
+        }
+
+        private object Scalar(string sql)
+        {
+            using (var conn = new SQLiteConnection(cs))
+            {
+                conn.Open();
+                return new SQLiteCommand(sql, conn).ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void A_paid_self_service_order_clears_its_table_and_a_stale_one_is_refused()
+        {
+            var response = Send(new TableRowModel { TableUid = 201, TableStatusUid = 21, TableStatusRowVersion = 2, PendingOrderUid = 31, PendingOrderRowVersion = 4 });
+
+            Assert.True(response.Code == 0, response.Message);
+            Assert.Equal(ActionCodes.ChangeTableStatusAndPendingOrderSimpleDtoSync, response.NotifyClientActionType);
+            var dto = response.GetNotifyData<ChangeTableStatusAndPendingOrderSimpleDto>();
+            Assert.Equal(new long[] { 31 }, dto.DeletePendingOrderUIds);
+            Assert.Equal(new long[] { 21 }, dto.DeleteTableStatusUIds);
+            Assert.Equal(new long[] { 201 }, dto.TableUids);
+            Assert.Equal(1L, Convert.ToInt64(Scalar("select del from tableStatus where uid = 21")));
+            Assert.Equal(1L, Convert.ToInt64(Scalar("select del from pendingOrder where uid = 31")));
+            Assert.Equal(4L, Convert.ToInt64(Scalar("select state from pendingOrder where uid = 31")));
+
+            // order 32 was changed by another device after this terminal read version 3 of it
+            var stale = Send(new TableRowModel { TableUid = 202, TableStatusUid = 22, TableStatusRowVersion = 1, PendingOrderUid = 32, PendingOrderRowVersion = 3 });
+            Assert.NotEqual(0, stale.Code);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select del from pendingOrder where uid = 32")));
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select del from tableStatus where uid = 22")));
+        }
+
+        private class TempDbBuilder : ConnBuilder
+        {
+            private readonly string cs;
+
+            public TempDbBuilder(string cs)
+            {
+                this.cs = cs;
+            }
+
+            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
+            {
+                return new TempDbConnection(cs);
+            }
+        }
+
+        private class TempDbConnection : PeltaLinConnectionWrapper
+        {
+            public TempDbConnection(string cs)
+            {
+                Init(cs, ConnectionWrapper.SQLiteProvider);
+            }
+        }
+    }
+}
