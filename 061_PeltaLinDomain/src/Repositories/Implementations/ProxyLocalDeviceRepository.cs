@@ -2,6 +2,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using LocalDevice = PeltaLin.POSExternalDeviceServiceFramework.Printer.LocalDevice;
 using System;
 using System.Data;
 using System.Data.SQLite;
@@ -22,7 +23,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     dt = thread.GetDataTable(sql, new SQLiteParameter("@DeviceType", deviceType));
                 // Columns are matched in lower case and strictly; a read error is logged and null
                 // is returned, the same as when no device of that type exists.
-                localDevice = dt.FirstOrDefault<LocalDevice>(toLower: true, strict: true);
+                localDevice = dt.FirstOrDefault<LocalDevice>(isIngoreCase: true);
             }
             catch (Exception e)
             {
