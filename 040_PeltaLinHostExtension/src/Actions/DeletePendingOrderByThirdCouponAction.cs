@@ -1,27 +1,18 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.HostExtension.Domain.Constants;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
-using PeltaLin.HostExtension.Communication.NetworkProtocol.Base;
 using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
-using PeltaLin.HostExtension.Utilities;
-using PeltaLin.Infrastructure.Utitlities;
 using PeltaLin.Persistence;
-using PeltaLin.Print.CommPC;
-using PeltaLin.Print.CommPC.Components;
-using PeltaLin.Print.Contracts;
 using System.Collections.Generic;
-using PeltaLin.HostExtension.Log.Base;
-using PeltaLin.Core.Entities;
 
 namespace PeltaLin.HostExtension.Actions
 {
     /// <summary>
     /// 通过第三方团票券码作废挂单【注：这种方式，都需要删除挂单，所以放在这里】
     /// </summary>
-    class DeletePendingOrderByThirdCouponAction : IAction
+    partial class DeletePendingOrderByThirdCouponAction : IAction
     {
         /// <summary>
         /// Order is check, lock, delete, release stock, log, notify. Returns code 6004 with the

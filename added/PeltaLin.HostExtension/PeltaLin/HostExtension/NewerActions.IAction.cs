@@ -4,6 +4,17 @@ using PeltaLin.HostExtension.Communication.Entity;
 
 // Joins the newer host actions (Execute(token, userId, item)) to the factory's IAction: the token
 // is the connection's, set on the item by HostActionHandler before the action runs.
+namespace PeltaLin.HostExtension.Actions
+{
+    partial class DeletePendingOrderByThirdCouponAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+}
+
 namespace PeltaLin.HostExtension
 {
     partial class AddPendingOrderPaymentAction
