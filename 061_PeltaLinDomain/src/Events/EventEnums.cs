@@ -31,6 +31,10 @@ namespace PeltaLin.Domain.Events
         /// 主设备在线心跳
         /// </summary>
         MainAlive,
+        /// <summary>
+        /// 反向查询（主机经同步反查本机与主机的连接）
+        /// </summary>
+        反向查询,
     }
 
     public enum AppointmentType

@@ -37,7 +37,7 @@ namespace PosTouch.Config.SyncFilters
                 // When there is no extension client, this is reported as not connected, and the
                 // error text is discarded.
                 var connectStatus = ChineseFoodSpaceManageViewModel.ExtensionClient?.CheckConnected(out string err) ?? false;
-                var args = new SystemModuleArgs(SystemModuleEventAction.RecordedStateReport)
+                var args = new SystemModuleArgs(SystemModuleEventAction.AddStateReportLog)
                 {
                     AddStateReportLogRequestModel = new AddStateReportLogRequestModel
                     {
