@@ -14,18 +14,18 @@ using Xunit;
 namespace PeltaLin.Tests.HostDomain2
 {
     /// <summary>
-    /// The automatic clear after a self-service online payment (ActionCodes.SelfServicePayOnlineAutoClear)
-    /// handled by the host's action handler over a host database: the paid order is finished and
-    /// removed with its table session, and a terminal that saw an older version of an order another
-    /// device changed is refused.
+    /// Table and order actions of the newer host form handled by the host's action handler over a
+    /// host database: the automatic clear after a self-service online payment (the paid order is
+    /// finished and removed with its table session; a stale version is refused) and the payments
+    /// taken on a table (收款: they replace the order's payments; a gone order is refused).
     /// </summary>
     [Collection("Domain database")]
-    public class HostSelfServiceAutoClearTests : IDisposable
+    public class HostTableOrderActionsTests : IDisposable
     {
         private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-autoclear-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly string cs;
 
-        public HostSelfServiceAutoClearTests()
+        public HostTableOrderActionsTests()
         {
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
             cs = "Data Source=" + dbFile;
@@ -38,7 +38,9 @@ create table tableStatus(id integer primary key autoincrement, uid integer, user
 create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, tableStatusUid integer, state integer,
  totalAmount decimal, rowVersion integer, del bit, updatedBy text, createdDateTime datetime, updatedDateTime datetime);
 create table pendingOrderItem(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer);
-create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer);
+create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
+ payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
+ amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
 create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
  deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);
 insert into tableStatus(uid, userId, tableUid, regionUid, groupUid, pendingOrderUid, status, rowVersion, del, updatedBy) values
@@ -58,7 +60,12 @@ insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmou
 
         private static ActionResponse Send(TableRowModel data)
         {
-            var item = new ActionItem { ActionType = ActionCodes.SelfServicePayOnlineAutoClear, FromDeviceId = "dev-a", TimeStamp = DateTime.Now };
+            return Send(ActionCodes.SelfServicePayOnlineAutoClear, data);
+        }
+
+        private static ActionResponse Send(int actionType, object data)
+        {
+            var item = new ActionItem { ActionType = actionType, FromDeviceId = "dev-a", TimeStamp = DateTime.Now };
             item.SetActionData(data);
             var e = new SocketAsyncEventArgs { UserToken = new AsyncUserToken { UserId = 1, DeviceId = "dev-a" } };
             return new HostActionHandler().OnExtensionAction(item, e);
@@ -93,6 +100,31 @@ insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmou
             Assert.NotEqual(0, stale.Code);
             Assert.Equal(0L, Convert.ToInt64(Scalar("select del from pendingOrder where uid = 32")));
             Assert.Equal(0L, Convert.ToInt64(Scalar("select del from tableStatus where uid = 22")));
+        }
+
+        [Fact]
+        public void Payments_taken_on_a_table_replace_the_orders_payments()
+        {
+            var request = new AddPendingOrderPaymentRequestModel
+            {
+                TableStatus = new PeltaLin.Domain.Objects.TableStatus { Uid = 22, UserId = 1, RowVersion = 1 },
+                Order = new PeltaLin.Domain.Objects.PendingOrder { Uid = 32, UserId = 1, RowVersion = 5 },
+                OrderPayments = new[] { new PeltaLin.Domain.Objects.PendingOrderPayment { Uid = 901, PayMethodCode = 1, PayMethod = "Cash", Amount = 12 } }
+            };
+            var response = Send(ActionCodes.ShouKuan, request);
+
+            Assert.True(response.Code == 0, response.Message);
+            var dto = response.GetNotifyData<ChangeTableStatusAndPendingOrderSimpleDto>();
+            var order = Assert.Single(dto.OrderExtends);
+            Assert.Equal(12m, Assert.Single(order.Payments).Amount);
+            Assert.Equal(6L, order.Order.RowVersion);
+            Assert.Equal(32L, Convert.ToInt64(Scalar("select pendingOrderUid from pendingOrderPayment where uid = 901")));
+
+            // an order that is no longer on the host is refused, and nothing is stored for it
+            request.Order = new PeltaLin.Domain.Objects.PendingOrder { Uid = 39, UserId = 1, RowVersion = 1 };
+            request.OrderPayments = new[] { new PeltaLin.Domain.Objects.PendingOrderPayment { Uid = 902, Amount = 5 } };
+            Assert.NotEqual(0, Send(ActionCodes.ShouKuan, request).Code);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from pendingOrderPayment where uid = 902")));
         }
 
         private class TempDbBuilder : ConnBuilder
