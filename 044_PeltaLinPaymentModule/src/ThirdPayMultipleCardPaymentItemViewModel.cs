@@ -90,7 +90,7 @@ namespace PeltaLin.PaymentModule
         {
             // Only a card in Normal status can be selected; any other status forces the amount to
             // zero and leaves the item unselected.
-            _isSelected = _payCard.Status == CardStatus.Normal;
+            _isSelected = _payCard.Status == CardStatus.NORMAL;
 
             if (_isSelected)
             {
@@ -113,7 +113,7 @@ namespace PeltaLin.PaymentModule
         /// </summary>
         public bool ToSelectedStateWithoutMsg()
         {
-            _isSelected = _payCard.Status == CardStatus.Normal;
+            _isSelected = _payCard.Status == CardStatus.NORMAL;
 
             if (_isSelected)
             {
@@ -131,23 +131,23 @@ namespace PeltaLin.PaymentModule
         { 
             switch(status)
             { 
-                case CardStatus.Normal:
+                case CardStatus.NORMAL:
                     return "正常";
-                case CardStatus.Disabled:
+                case CardStatus.DEACTIVATE:
                     return "停用";
-                case CardStatus.ReportLoss:
+                case CardStatus.REPORT_LOST:
                     return "挂失";
-                case CardStatus.Unissued:
+                case CardStatus.UNRELEASED:
                     return "未发行";
-                case CardStatus.ReturnCard:
+                case CardStatus.REFUND_THE_CARD:
                     return "退卡";
-                case CardStatus.CardChange:
+                case CardStatus.CHANGE_THE_CARD:
                     return "换卡";
-                case CardStatus.Overdue:
+                case CardStatus.EXPIRED:
                     return "过期";
-                case CardStatus.Expired:
+                case CardStatus.INVALID:
                     return "作废";
-                case CardStatus.PreMadeCardNotInStock:
+                case CardStatus.NOT_STORED:
                     return "制卡未入库";
                 default:
                     return "未知";

@@ -326,19 +326,19 @@ namespace PeltaLin.PaymentModule
             PayStatus = payment.PayStatus;
             // This condition is true for every status, so a reset always happens. The VerifyError
             // assignment is overwritten straight away by the status read back.
-            if (PayStatus != PayStatus.DoPayFailed || PayStatus != PayStatus.DoPaySucceed)
+            if (PayStatus != PayStatus.Error || PayStatus != PayStatus.Paid)
             {
                 payment.ResetPayStatus();
 
-                PayStatus = PayStatus.VerifyError;
+                PayStatus = PayStatus.Error;
                 PayStatus = payment.PayStatus;
             }
 
-            if (PayStatus == PayStatus.DoPayFailed)
+            if (PayStatus == PayStatus.Error)
             {
                 return false;
             }
-            else if (PayStatus == PayStatus.DoPaySucceed)
+            else if (PayStatus == PayStatus.Paid)
             {
                 return true;
             }
@@ -378,7 +378,7 @@ namespace PeltaLin.PaymentModule
         protected internal override bool DoManualCompletion(string transactionNo)
         {
             base.DoManualCompletion(transactionNo);
-            return PayStatus == PayStatus.DoPaySucceed;
+            return PayStatus == PayStatus.Paid;
         }
 
         protected internal override bool DoCancelPay()
@@ -386,7 +386,7 @@ namespace PeltaLin.PaymentModule
             // Guest info is cleared before the base cancel runs.
             Context.GuestInfo = null;
             base.DoCancelPay();
-            return PayStatus == PayStatus.DoPayFailed;
+            return PayStatus == PayStatus.Error;
         }
 
         #endregion

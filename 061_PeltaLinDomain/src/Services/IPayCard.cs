@@ -16,6 +16,8 @@ namespace PeltaLin.Domain.Services
         decimal Balance { get; }
         decimal UseAmount { get; }
 
+        CardStatus Status { get; }
+
         void SetUseAmount(decimal useAmount);
     }
 }
