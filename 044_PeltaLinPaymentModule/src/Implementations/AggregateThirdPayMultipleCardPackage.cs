@@ -76,7 +76,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     // A card that is Payed, or Failed (possibly charged), is refunded instead of
                     // cancelled. Any other state is cancelled first and refunded only if the
                     // cancel did not reach Cannel.
-                    if (callable.PayStatus == PayStatus.Payed || callable.PayStatus == PayStatus.Failed)
+                    if (callable.PayStatus == PayStatus.Paid || callable.PayStatus == PayStatus.Error)
                     {
                         //退款
                         bool refundSuccess = callable.DoRefund(out cancelMessage);
@@ -95,7 +95,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     else
                     {
                         callable.Cannel(checkProgressCallback);
-                        if (callable.PayStatus != PayStatus.Cannel)
+                        if (callable.PayStatus != PayStatus.Canceled)
                         {
                             bool refundSuccess = callable.DoRefund(out cancelMessage);
                             if (!string.IsNullOrWhiteSpace(cancelMessage) && checkProgressCallback != null)
@@ -115,11 +115,11 @@ namespace PeltaLin.PaymentModule.Implementations
                 // were never started; one card left Payed or Exception marks the whole package
                 // Exception and returns false.
                 right = callables.All(o =>
-                         o.PayStatus == PayStatus.Cannel ||
+                         o.PayStatus == PayStatus.Canceled ||
                          o.PayStatus == PayStatus.Refunded);
                 if (right)
                 {
-                    this.PayStatus = PayStatus.Cannel;
+                    this.PayStatus = PayStatus.Canceled;
                     right = true;
                 }
                 else
@@ -164,7 +164,7 @@ namespace PeltaLin.PaymentModule.Implementations
             lock (this._paySyncObject)
             {
                 var b = true;
-                this.PayStatus = PayStatus.WaitingDoPay;
+                this.PayStatus = PayStatus.Paying;
 
                 var hasDoPayList = new List<IPaymentCallable>();
                 var callables = this.SuccessPayments?.OfType<IPaymentCallable>()?.ToList() ?? new List<IPaymentCallable>();
@@ -182,7 +182,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         hasDoPayList.Add(callable);
 
                         callable.DoPay(checkProgressCallback);
-                        if (callable.PayStatus != PayStatus.Payed)
+                        if (callable.PayStatus != PayStatus.Paid)
                         {
                             this.PayStatus = PayStatus.Error;
                             // The first card that does not reach Payed stops the loop. The cards
@@ -198,9 +198,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 // halfway also ends in the refund branch.
                 lock (this._cancelSyncObject)
                 {
-                    if (callables.All(o => o.PayStatus == PayStatus.Payed))
+                    if (callables.All(o => o.PayStatus == PayStatus.Paid))
                     {
-                        this.PayStatus = PayStatus.Payed;
+                        this.PayStatus = PayStatus.Paid;
                         b = true;
                     }
                     else
@@ -381,7 +381,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
         public void ResetPayStatus()
         {
-            this.PayStatus = PayStatus.Init;
+            this.PayStatus = PayStatus.Normal;
             this._canceling = false;
 
             // Only the current SuccessPayments are reset. Child payments that were dropped by an

@@ -405,12 +405,12 @@ namespace PeltaLin.PaymentModule.Views
             bool success = false;
             // Customer pay is used when there is no member or the member id is 0.
             var useCustomerPay = this.CurrentPayment.PaymentViewModel.Context.Customer == null || this.CurrentPayment.PaymentViewModel.Context.Customer.UId == 0;
-            var tradeNo = this.CurrentPayment.PaymentViewModel.Context.GetOrderTradeNo();
+            var tradeNo = this.CurrentPayment.PaymentViewModel.Context.GetOrderSN();
 
             // The touch request runs off the UI thread because it waits for the customer.
             Task.Factory.StartNew(() =>
             {
-                success = _alipayTouchPaymentService.GetScanCodeByTouch(payment.PayAmount, tradeNo, useCustomerPay, ref message);
+                success = _alipayTouchPaymentService.GetScanCodeByTouch(payment.PayAmount, useCustomerPay, out var touchResult, out message);
             });
         }
 

@@ -147,7 +147,7 @@ namespace PeltaLin.PaymentModule.Views
             if (_hasReceivedPayResut) return;
 
             var paymentViewModel = CurrentPayment.PaymentViewModel;
-            if (paymentViewModel.Payment.PayStatus == PayStatus.Success)
+            if (paymentViewModel.Payment.PayStatus == PayStatus.Paid)
             {
                 _hasReceivedPayResut = true;
             }
@@ -171,7 +171,7 @@ namespace PeltaLin.PaymentModule.Views
         /// <summary>重新支付</summary>
         private void RetryClick(object sender, RoutedEventArgs e)
         {
-            if (CurrentPayment != null && CurrentPayment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Waiting)
+            if (CurrentPayment != null && CurrentPayment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Canceled)
             {
                 CurrentPayment.PayAsync();
             }

@@ -70,7 +70,7 @@ namespace PeltaLin.PaymentModule.Views
         {
             // Retry is allowed only from the Waiting status, so a click during or after a payment
             // does not start another one.
-            if (CurrentPayment != null && CurrentPayment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Waiting)
+            if (CurrentPayment != null && CurrentPayment.PayStatus == PeltaLin.Domain.Objects.PayStatus.Canceled)
             {
                 CurrentPayment.PayAsync();
             }

@@ -405,14 +405,14 @@ namespace PeltaLin.PaymentModule.Views
             // A missing customer, or a customer whose UId is 0, is treated as customer pay.
             var useCustomerPay = this.CurrentPayment.PaymentViewModel.Context.Customer == null ||
                                  this.CurrentPayment.PaymentViewModel.Context.Customer.UId == 0;
-            var tradeNo = this.CurrentPayment.PaymentViewModel.Context.GetOrderTradeNo();
+            var tradeNo = this.CurrentPayment.PaymentViewModel.Context.GetOrderSN();
             // The touch request runs off the UI thread; success and message are set inside the
             // task and are not read on this thread afterwards.
             Task.Factory.StartNew(() =>
             {
                 success = this._alipayTouchPaymentService.GetScanCodeByTouch(
-                    payment.PayAmount, tradeNo,
-                    useCustomerPay, ref message);
+                    payment.PayAmount,
+                    useCustomerPay, out var touchResult, out message);
             });
         }
     }

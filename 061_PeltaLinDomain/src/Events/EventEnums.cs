@@ -134,6 +134,9 @@ namespace PeltaLin.Domain.Events
 
         // Actions the payment pages raise.
         Hide,
+
+        // Action the single scan-pay page raises (clearing the payment code on the customer display).
+        ComplexPaymentChange,
     }
 
     public enum EventOperateType

@@ -6,7 +6,7 @@ namespace PeltaLin.UIKit.Controls
     /// <summary>
     /// UIKit's navigation window; reports its title bar height like WindowEx.
     /// </summary>
-    public class NavigationWindowEx : NavigationWindow
+    public partial class NavigationWindowEx : NavigationWindow
     {
         public static readonly DependencyProperty TitleBarHeightProperty =
             DependencyProperty.Register("TitleBarHeight", typeof(double), typeof(NavigationWindowEx), new PropertyMetadata(0d));
