@@ -1,4 +1,5 @@
 using PeltaLin.UIKit.Controls;
+using PeltaLin.CustomerModule.ViewModels;
 
 namespace PeltaLin.PaymentModule.Views
 {

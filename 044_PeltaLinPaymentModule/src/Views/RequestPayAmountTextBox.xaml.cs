@@ -123,7 +123,7 @@ namespace PeltaLin.PaymentModule.Views
             ScanGunManager.AddScanCodeHandler(this, this.OnScanCode);
         }
 
-        private void OnScanCode(object sender, ScanCodeEventArgs e)
+        private void OnScanCode(object sender, ScanCodeRoutedEventArgs e)
         {
             var scanCode = e.ScanCode;
 

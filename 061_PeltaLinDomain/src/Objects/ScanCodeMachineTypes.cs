@@ -16,5 +16,8 @@ namespace PeltaLin.Domain.Objects
 
         // Both a scan gun (keyboard input) and a code reader.
         BothKeyboardAndRecognition=2,
+
+        // The till's built-in scanner (named by the payment module's fast pay process).
+        Internal = 3,
     }
 }

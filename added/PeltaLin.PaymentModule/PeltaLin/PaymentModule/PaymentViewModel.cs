@@ -109,6 +109,12 @@ namespace PeltaLin.PaymentModule
             set { _requestPayAmount = value; RaiseNotifyPropertyChanged(nameof(RequestPayAmount)); }
         }
 
+        /// <summary>Shows the requested amount again (the amount box puts back what the cashier may not change).</summary>
+        public void RefreshRequestPayAmount()
+        {
+            RaiseNotifyPropertyChanged(nameof(RequestPayAmount));
+        }
+
         /// <summary>The amount this method pays of the order after calculation.</summary>
         public decimal PayAmount
         {

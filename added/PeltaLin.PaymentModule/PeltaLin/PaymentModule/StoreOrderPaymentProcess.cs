@@ -187,6 +187,12 @@ namespace PeltaLin.PaymentModule
         /// </summary>
         protected void InternalPayAsync(IEnumerable<PaymentViewModel> payments)
         {
+            // A process that asks the cashier first (fast pay on a recognized code) stops here when refused.
+            if (NeedConfirmPaymentInfo != null && !NeedConfirmPaymentInfo(payments))
+            {
+                IsProcessing = false;
+                return;
+            }
             IsPaying = true;
             IsProcessCompleted = false;
             CurrentPaymentOperation = PaymentOperation.Pay;
@@ -214,6 +220,30 @@ namespace PeltaLin.PaymentModule
             }
             IsPaymentOperationSuccessful = ok;
             Complete(new PaymentOperationCompletedEventArgs(PaymentOperation.Pay, ok));
+        }
+
+        /// <summary>Asked with the methods before they are paid; false stops the payment (null: no question).</summary>
+        protected Func<IEnumerable<PaymentViewModel>, bool> NeedConfirmPaymentInfo { get; set; }
+
+        /// <summary>
+        /// Checks the methods before a payment starts (each method's full amount check); false, with the
+        /// message shown, when one of them fails.
+        /// </summary>
+        protected bool Prepare(IEnumerable<PaymentViewModel> payments)
+        {
+            foreach (var item in payments ?? Enumerable.Empty<PaymentViewModel>())
+            {
+                string msg;
+                if (!item.CheckRequestPayAmount(out msg, true))
+                {
+                    if (!string.IsNullOrEmpty(msg))
+                    {
+                        Controller?.ShowMessage(msg);
+                    }
+                    return false;
+                }
+            }
+            return true;
         }
 
         public bool IsExitingTransaction
