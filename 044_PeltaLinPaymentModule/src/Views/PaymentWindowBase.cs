@@ -11,7 +11,7 @@ namespace PeltaLin.PaymentModule.Views
     /// Base class for the checkout window. It owns the PaymentPageViewModel between SetPageData and
     /// OnClosed.
     /// </summary>
-    public abstract class PaymentWindowBase : WindowEx
+    public abstract partial class PaymentWindowBase : WindowEx
     {
         protected PaymentPageViewModel PaymentPageViewModel { get; private set; }
 

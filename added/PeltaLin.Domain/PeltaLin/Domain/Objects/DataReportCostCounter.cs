@@ -8,5 +8,15 @@ namespace PeltaLin.Domain.Objects
     [Serializable]
     public class DataReportCostCounter
     {
+        [NonSerialized]
+        private readonly System.Diagnostics.Stopwatch _stopwatch = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>
+        /// Ends the timing (the payment pages stop it once they have loaded).
+        /// </summary>
+        public void Stop()
+        {
+            _stopwatch?.Stop();
+        }
     }
 }
