@@ -6,6 +6,7 @@ using PeltaLin.Persistence;
 using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.PluginManage;
 using PeltaLin.UIKit;
+using PeltaLin.PaymentModule.ViewModels.PaymentPages;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;

@@ -49,7 +49,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 else
                 {
-                    ShowMessageBox(msg, LocalizeExtensions.Localize("提示"), MessageBoxButton.OK);
+                    NavigationWindowService?.ShowMessageBox(msg, LocalizeExtensions.Localize("提示"), MessageBoxButton.OK);
                 }
             }
         }
@@ -94,7 +94,7 @@ namespace PeltaLin.PaymentModule.Views
                 // A failed load with no message shows nothing.
                 if (!string.IsNullOrEmpty(msg))
                 {
-                    ShowMessageBox(msg, "提示", MessageBoxButton.OK);
+                    NavigationWindowService?.ShowMessageBox(msg, "提示", MessageBoxButton.OK);
                 }
             }
         }
