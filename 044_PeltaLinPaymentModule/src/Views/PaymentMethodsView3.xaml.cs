@@ -392,9 +392,9 @@ namespace PeltaLin.PaymentModule.Views
 
         private void NoticeMessageMouseLeftButtonDownHandler(object sender, MouseButtonEventArgs e)
         {
-            MessageBox.OKShow(
+            PeltaLin.UIKit.Controls.MessageBox.OKShow(
                 Window.GetWindow(this),
-                "仅收款，不完成订单：只允许使用【在线支付】、【现金】和【自定义支付】。".Localize());
+                "仅收款，不完成订单：只允许使用【在线支付】、【现金】和【自定义支付】。".Localize(), "提示".Localize());
         }
     }
 }

@@ -50,6 +50,7 @@ namespace PeltaLin.PaymentModule.Views
 
         private void UpdateOperateMethodDatas()
         {
+            SuspendLayout();
             _operateMethodDatas.Clear();
             if (Payments != null)
             {
@@ -72,6 +73,17 @@ namespace PeltaLin.PaymentModule.Views
                 }
             }
             OnOperateMethodDatasUpdated(_operateMethodDatas);
+            ResumeLayout();
+        }
+
+        /// <summary>Panels stop laying out their buttons while the entries are rebuilt ...</summary>
+        protected virtual void SuspendLayout()
+        {
+        }
+
+        /// <summary>... and lay them out again once the rebuilt entries are in.</summary>
+        protected virtual void ResumeLayout()
+        {
         }
 
         /// <summary>Panels lay the rebuilt entries out here (pages, placeholders, the "more" button).</summary>
