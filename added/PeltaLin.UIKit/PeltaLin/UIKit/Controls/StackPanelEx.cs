@@ -5,7 +5,7 @@ namespace PeltaLin.UIKit.Controls
     /// <summary>
     /// The UIKit StackPanel; styled by the skin under its own type key.
     /// </summary>
-    public class StackPanelEx : StackPanel
+    public partial class StackPanelEx : StackPanel
     {
     }
 }
