@@ -2126,6 +2126,12 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        // Members the product module's AI selectors name (053, products3).
+        IsReportDataToAliyun = 37550,
+        IsUploadAiClickNodeAritherWenshushiServices = 37551,
+        AisearchproductImageMatch = 37552,
+        // 学习界面画面稳定判断的相似度阈值（图像哈希距离，默认 6）
+        AIRecognitioninitialThreshold = 37553,
         /// <summary>
         /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
         /// </summary>

@@ -14,6 +14,10 @@ namespace PeltaLin.Domain.Objects {
         /// <summary>
         /// 进销存AI盘点
         /// </summary>
-        InventoryAI
+        InventoryAI,
+        // Members the product module's AI selectors name (053).
+        FreshAIProductByFactoryOBM,
+        IVVI,
+        FreshCategory
     }
 }

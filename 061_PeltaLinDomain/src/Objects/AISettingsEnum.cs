@@ -15,6 +15,11 @@ namespace PeltaLin.Domain.Objects
         AIDishesDllV4 = 8,//中式AI本地库
         AIPlateDllV4 = 9,//搜品AI本地库
         AIRetailDllV4 = 10,//零售AI本地库
+        // Members the product module's AI selectors name (053): the cloud recognition clients and the search modes.
+        AliBabaClient = 11,
+        HuaweiClient = 12,
+        PossaPanff = 13,
+        OndimensionalCode = 14,
     
     }
 }

@@ -209,6 +209,9 @@ namespace PeltaLin.Domain.Objects
         房地产销售系统 = 204,
         // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
         TJJ = 213,
+        // Members the product module (053) names.
+        O2OScaleShoothing = 37550,
+        服装批发 = 37551,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

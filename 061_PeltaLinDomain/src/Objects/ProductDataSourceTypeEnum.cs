@@ -15,5 +15,8 @@ namespace PeltaLin.Domain.Objects
         /// AI零售
         /// </summary>
         AIScan = 2,
+        // Members the product module's AI selectors name (053): a product the user picked from the recognised list, or from the fresh category list.
+        User = 3,
+        FreshCategory = 4,
     }
 }

@@ -18,5 +18,9 @@ namespace PeltaLin.Domain.Objects
 
         // Member the shoppingcart module (052) names: a product chosen without the preview.
         NoPreview = 27201,
+
+        // Members the product module's AI scan view names: the recognise button and a whole scan batch.
+        AiRecognitionBtn = 37500,
+        AiBatch = 37501,
     }
 }

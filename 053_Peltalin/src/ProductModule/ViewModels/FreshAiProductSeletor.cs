@@ -77,7 +77,7 @@ namespace PeltaLin.ProductModule.ViewModels
                 // 0.7 is only a starting value. TryParse overwrites it even on failure, setting it
                 // to 0, so a missing or unparsable setting keeps every item with a positive score.
                 var currentAlgorithmThreshold = 0.7f;
-                float.TryParse(systemSettingRepository.GetValue(SystemSettingKey.CurrentAlgorithmThreshold), out currentAlgorithmThreshold);
+                float.TryParse(systemSettingRepository.GetValue(SystemSettingKey.AiFreshAlgorithmThreshold), out currentAlgorithmThreshold);
                 // Strictly greater, so an item scoring exactly at the threshold is dropped.
                 scanResult.Items = scanResult.Items.Where(t => t.Score > currentAlgorithmThreshold).ToList();
 

@@ -52,7 +52,7 @@ namespace PeltaLin.ProductModule.Views
               "FunctionEntry",
               typeof(ProductSelectorFunctionEntry),
               typeof(FreshAiProductSelectorView),
-              new PropertyMetadata(ProductSelectorFunctionEntry.None, OnFunctionEntryChanged)
+              new PropertyMetadata(ProductSelectorFunctionEntry.Default, OnFunctionEntryChanged)
             );
 
         /// <summary>
@@ -225,70 +225,70 @@ namespace PeltaLin.ProductModule.Views
             );
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                HotKeyActionType.MenuItem0,
+                HotKeyActionType.Product1,
                 () =>
                 {
                     OnSelectProductByIndex(0);
                 }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem1,
+                 HotKeyActionType.Product2,
                  () =>
                  {
                      OnSelectProductByIndex(1);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem2,
+                 HotKeyActionType.Product3,
                  () =>
                  {
                      OnSelectProductByIndex(2);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem3,
+                 HotKeyActionType.Product4,
                  () =>
                  {
                      OnSelectProductByIndex(3);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem4,
+                 HotKeyActionType.Product5,
                  () =>
                  {
                      OnSelectProductByIndex(4);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem5,
+                 HotKeyActionType.Product6,
                  () =>
                  {
                      OnSelectProductByIndex(5);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem6,
+                 HotKeyActionType.Product7,
                  () =>
                  {
                      OnSelectProductByIndex(6);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem7,
+                 HotKeyActionType.Product8,
                  () =>
                  {
                      OnSelectProductByIndex(7);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem8,
+                 HotKeyActionType.Product9,
                  () =>
                  {
                      OnSelectProductByIndex(8);
                  }));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                 HotKeyActionType.MenuItem9,
+                 HotKeyActionType.Product10,
                  () =>
                  {
                      OnSelectProductByIndex(9);
@@ -299,7 +299,7 @@ namespace PeltaLin.ProductModule.Views
                      OnNextPage));
 
             this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(
-                     HotKeyActionType.PrePage,
+                     HotKeyActionType.PreviousPage,
                      PreviousPage));
 
             AIEvent aIEvent = new AIEvent();
@@ -388,8 +388,8 @@ namespace PeltaLin.ProductModule.Views
         {
             ulong start = DataReportServicesFactory.DataReportService.SafeGetTickCount();
             ISystemSettingRepository systemSettingRepo = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-            string cameraName = systemSettingRepo.GetValue(SystemSettingKey.SelectCamera, "");
-            string resolution = systemSettingRepo.GetValue(SystemSettingKey.SelectCameraResolution, "");
+            string cameraName = systemSettingRepo.GetValue(SystemSettingKey.ProductCamera, "");
+            string resolution = systemSettingRepo.GetValue(SystemSettingKey.ProductCameraResolution, "");
             // Without a configured camera name and resolution, the camera is left untouched and no
             // init time is reported.
             if (string.IsNullOrEmpty(cameraName) || string.IsNullOrEmpty(resolution))
@@ -410,20 +410,20 @@ namespace PeltaLin.ProductModule.Views
                 this.camera.Stop();
             }
 
-            double left = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.CamareLeft, "20"));
+            double left = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.AiRectX, "20"));
             if (left < 0)
                 left = 0;
-            double top = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.CamareTop, "20"));
+            double top = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.AiRectY, "20"));
             if (top < 0)
                 top = 0;
-            double width = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.CamareWidth, "100"));
+            double width = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.AiRectWidth, "100"));
             // Width and height are clamped to the resolution only when that resolution is known,
             // i.e. non-zero.
             if (width > this.camera.Resolution.Width)
             {
                 if (this.camera.Resolution.Width != 0) width = this.camera.Resolution.Width;
             }
-            double height = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.CamareHeight, "100"));
+            double height = Convert.ToDouble(systemSettingRepo.GetValue(SystemSettingKey.AiRectHeight, "100"));
             if (height > this.camera.Resolution.Height)
             {
                 if (this.camera.Resolution.Height != 0) height = this.camera.Resolution.Height;
@@ -442,7 +442,7 @@ namespace PeltaLin.ProductModule.Views
             this.camera.Start();
             // Reports the elapsed tick count of a full initialisation only.
             ulong ask = DataReportServicesFactory.DataReportService.SafeGetTickCount() - start;
-            DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.InitAiModule, (long)ask);
+            DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.RK_AI_Prepare_COST, (long)ask);
         }
 
         /// <summary>
@@ -465,11 +465,11 @@ namespace PeltaLin.ProductModule.Views
         /// </summary>
         private bool AIScanWeightChange(bool isStable, decimal weight)
         {
-            if (GlobalProperty.AIScanEnumType != AISettingsEnum.None)
+            if (GlobalProperty.AIScanEnumType != AISettingsEnum.Close)
             {
                 ISystemSettingRepository repo = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
                 decimal minWeight;
-                decimal.TryParse(repo.GetValue(SystemSettingKey.AISwitchWeight, "10"), out minWeight);
+                decimal.TryParse(repo.GetValue(SystemSettingKey.ScanWeight, "10"), out minWeight);
                 // AISwitchWeight is divided by 1000 before the comparison. The default "10" gives
                 // a threshold of 0.010, so a weight of 0.012 triggers. If the setting fails to
                 // parse, minWeight stays 0 and any weight of 0 or more passes.
@@ -482,7 +482,7 @@ namespace PeltaLin.ProductModule.Views
                         // With AIByResult = "1", unstable readings are ignored and the scan waits
                         // for a stable one. Otherwise the first reading over the threshold
                         // triggers it.
-                        if (repo.EqualsValue(SystemSettingKey.AIByResult, "1"))
+                        if (repo.EqualsValue(SystemSettingKey.AIIsStableScan, "1"))
                         {
                             if (isStable)
                             {

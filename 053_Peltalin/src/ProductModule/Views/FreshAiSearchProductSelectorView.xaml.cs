@@ -49,7 +49,7 @@ namespace PeltaLin.ProductModule.Views
             this._aISearchProductSelector = aISearchProductSelector;
             // Without an AI setting, the AI toggle and the scan button are hidden and the camera
             // is never started.
-            if (GlobalProperty.AIScanEnumType != AISettingsEnum.NOAISetting)
+            if (GlobalProperty.AIScanEnumType != AISettingsEnum.Close)
             {
                 CameraInit();//摄像头初始化
             }
@@ -87,19 +87,19 @@ namespace PeltaLin.ProductModule.Views
         /// </summary>
         private bool WeightChangeAIScan(bool isStable, decimal weight)
         {
-            if (GlobalProperty.AIScanEnumType != AISettingsEnum.NOAISetting)
+            if (GlobalProperty.AIScanEnumType != AISettingsEnum.Close)
             {
                 var _systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
                 decimal weightValueFromSettings;
                 // The setting is in grams and the weight in the same unit divided by 1000: the
                 // default "10" gives 0.01, so a reading of 0.25 passes. If the setting does not
                 // parse, the threshold is 0 and every reading, including 0, counts as above it.
-                decimal.TryParse(_systemSettingRepository.GetValue(SystemSettingKey.AIProductScanWeight, "10"), out weightValueFromSettings);
+                decimal.TryParse(_systemSettingRepository.GetValue(SystemSettingKey.ScanWeight, "10"), out weightValueFromSettings);
                 if (weight >= weightValueFromSettings / 1000)
                 {
                     if (!isScan)
                     {
-                        var valueStable = _systemSettingRepository.EqualsValue(SystemSettingKey.AiproductScanStable, "1");
+                        var valueStable = _systemSettingRepository.EqualsValue(SystemSettingKey.AIIsStableScan, "1");
                         // With the stable setting on, unstable readings return false without
                         // latching, so a later stable reading of the same item can still trigger.
                         if (valueStable)
@@ -260,8 +260,8 @@ namespace PeltaLin.ProductModule.Views
         {
             var _systemSettingRepository =
                        ObjectsContainer.GetObject<ISystemSettingRepository>();
-            var cameraDeviceName = _systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraDeviceName, "");
-            var resolutionStr = _systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraResolution, "");
+            var cameraDeviceName = _systemSettingRepository.GetValue(SystemSettingKey.ProductCamera, "");
+            var resolutionStr = _systemSettingRepository.GetValue(SystemSettingKey.ProductCameraResolution, "");
             if (string.IsNullOrEmpty(cameraDeviceName) || string.IsNullOrEmpty(resolutionStr))
             {
                 // Without a device or a resolution the camera is not started and no scan area is
@@ -278,13 +278,13 @@ namespace PeltaLin.ProductModule.Views
             }
             this.camera.Start();
             //扫描区域
-            var x = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraScanX, "20"));//截屏X坐标
+            var x = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AiRectX, "20"));//截屏X坐标
             // Negative offsets are clamped to 0.
             if (x < 0) { x = 0; }
-            var y = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraScanY, "20"));//截屏Y坐标
+            var y = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AiRectY, "20"));//截屏Y坐标
             if (y < 0) { y = 0; }
 
-            var width = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraScanWidth, "100"));//截屏宽度
+            var width = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AiRectWidth, "100"));//截屏宽度
             // The scan width and height are capped at the camera resolution, unless that
             // resolution is 0.
             if (width>this.camera.Resolution.Width)
@@ -292,7 +292,7 @@ namespace PeltaLin.ProductModule.Views
                  if (this.camera.Resolution.Width != 0)
                     width =this.camera.Resolution.Width;
             }
-            var height = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AIProductCameraScanHeight, "100"));//截屏高度
+            var height = Convert.ToDouble(_systemSettingRepository.GetValue(SystemSettingKey.AiRectHeight, "100"));//截屏高度
             if (height>this.camera.Resolution.Height)
             {
                 if (this.camera.Resolution.Height != 0)

@@ -5,10 +5,8 @@ namespace PeltaLin.ProductModule.Views
     using System.Windows.Forms.Integration;
     using System.Windows.Interop;
     using Domain.Objects;
-    using Domain.Objects.PeggingProductEditor;
     using Models.PeggingProductEditor;
     using UIKit.Controls;
-    using ViewModels.PeggingProductEditor;
     using ViewModels.PeggingProductSelector;
     using Views.Controls;
 
@@ -19,7 +17,7 @@ namespace PeltaLin.ProductModule.Views
         /// The defaults (None, null) never fire a callback, so the selector keeps its own initial
         /// values until a different value is set.
         /// </summary>
-        public static readonly DependencyProperty FunctionEntryProperty = DependencyProperty.Register("FunctionEntry", typeof(ProductSelectorFunctionEntry), typeof(PeggingProductSelectorView), new PropertyMetadata(ProductSelectorFunctionEntry.None, OnFunctionEntryChanged));
+        public static readonly DependencyProperty FunctionEntryProperty = DependencyProperty.Register("FunctionEntry", typeof(ProductSelectorFunctionEntry), typeof(PeggingProductSelectorView), new PropertyMetadata(ProductSelectorFunctionEntry.Default, OnFunctionEntryChanged));
         public static readonly DependencyProperty HandlerProperty = DependencyProperty.Register("Handler", typeof(IProductHandler), typeof(PeggingProductSelectorView), new PropertyMetadata(null, OnHandlerChanged));
         public static readonly DependencyProperty OldListMainProperty = DependencyProperty.Register("OldListMain", typeof(bool), typeof(PeggingProductSelectorView), new PropertyMetadata(false));
 

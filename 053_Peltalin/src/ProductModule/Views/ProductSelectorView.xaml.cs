@@ -64,7 +64,7 @@ namespace PeltaLin.ProductModule.Views
             get { return (ProductSelectorFunctionEntry)this.GetValue(FunctionEntryProperty); }
             set { this.SetValue(FunctionEntryProperty, value); }
         }
-        public static readonly DependencyProperty FunctionEntryProperty = DependencyProperty.Register("FunctionEntry", typeof(ProductSelectorFunctionEntry), typeof(ProductSelectorView), new PropertyMetadata(ProductSelectorFunctionEntry.None));
+        public static readonly DependencyProperty FunctionEntryProperty = DependencyProperty.Register("FunctionEntry", typeof(ProductSelectorFunctionEntry), typeof(ProductSelectorView), new PropertyMetadata(ProductSelectorFunctionEntry.Default));
 
         public bool SearchPromotionComboEnabled
         {
@@ -84,7 +84,7 @@ namespace PeltaLin.ProductModule.Views
             set { this.SetValue(StartModeProperty, value); }
         }
 
-        public static readonly DependencyProperty StartModeProperty =DependencyProperty.Register("StartMode", typeof(ProductSelectorMode), typeof(ProductSelectorView), new PropertyMetadata(ProductSelectorMode.ProductCategorySelector, OnStartModeChanged));
+        public static readonly DependencyProperty StartModeProperty =DependencyProperty.Register("StartMode", typeof(ProductSelectorMode), typeof(ProductSelectorView), new PropertyMetadata(ProductSelectorMode.ProductCategroySelector, OnStartModeChanged));
 
         private static void OnStartModeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -265,16 +265,16 @@ namespace PeltaLin.ProductModule.Views
         {
             switch (startMode)
             {
-                case ProductSelectorMode.ProductCategorySelector:
+                case ProductSelectorMode.ProductCategroySelector:
                     this.CreateOrShowProductCategroySelectorView();
                     break;
-                case ProductSelectorMode.SearchSelector:
+                case ProductSelectorMode.SearchProductSelector:
                     this.CreateOrShowSearchProductSelectorView();
                     break;
-                case ProductSelectorMode.AISelector:
+                case ProductSelectorMode.AIScanProductSelector:
                     this.CreateOrShowAIScanProductSelectorView();
                     break;
-                case ProductSelectorMode.AISearchSelector:
+                case ProductSelectorMode.AIScanSearchProductSelector:
                     this.CreateOrShowFreshAiSearchProductSelectorView();
                     break;
             }

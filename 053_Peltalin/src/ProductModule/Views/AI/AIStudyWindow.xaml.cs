@@ -87,7 +87,7 @@ namespace PeltaLin.ProductModule.Views.AI
                 EnableShowPromotionComboNode = false,
                 EnableMergeMultiSpecProduct = false,
                 EnableShowNullBarcodeProductNode = false,
-                StartMode = ProductSelectorMode.Normal,
+                StartMode = ProductSelectorMode.Standard,
                 SearchPromotionComboEnabled = false,
                 ProductHandler = aIStudyProductHandler
             };
@@ -221,7 +221,7 @@ namespace PeltaLin.ProductModule.Views.AI
             }
             catch (System.Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
             }
         }
 
@@ -238,8 +238,8 @@ namespace PeltaLin.ProductModule.Views.AI
             string _CameraResolution = string.Empty;
 
             var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            _CameraDeviceName = settings.GetValue(SystemSettingKey.AIRecognitioncameraName, "");
-            _CameraResolution = settings.GetValue(SystemSettingKey.AIRecognitionencameraResolutionatio, "");
+            _CameraDeviceName = settings.GetValue(SystemSettingKey.ProductCamera, "");
+            _CameraResolution = settings.GetValue(SystemSettingKey.ProductCameraResolution, "");
 
             // Without both a device name and a resolution, the camera is neither started nor given
             // an inner area.
@@ -261,21 +261,21 @@ namespace PeltaLin.ProductModule.Views.AI
             }
 
             //属性设置
-            double _InnerLocationX = Convert.ToDouble(settings.GetValue(SystemSettingKey.AIRecognitionstartingPointxAxis, "20"));
+            double _InnerLocationX = Convert.ToDouble(settings.GetValue(SystemSettingKey.AiRectX, "20"));
             if (_InnerLocationX < 0)
                 _InnerLocationX = 0;
-            double _InnerLocationY = Convert.ToDouble(settings.GetValue(SystemSettingKey.AIRecognitionstartingPointyAxis, "20"));
+            double _InnerLocationY = Convert.ToDouble(settings.GetValue(SystemSettingKey.AiRectY, "20"));
             if (_InnerLocationY < 0)
                 _InnerLocationY = 0;
 
-            double _InnerSizeWidth = Convert.ToDouble(settings.GetValue(SystemSettingKey.AIRecognitionincameresolutionxAxis, "100"));
+            double _InnerSizeWidth = Convert.ToDouble(settings.GetValue(SystemSettingKey.AiRectWidth, "100"));
             // Clamp the inner width to the camera width, e.g. a setting of 1920 on a 1280-wide
             // camera becomes 1280. A zero camera width leaves the setting unclamped.
             if (_InnerSizeWidth > this.camera.Resolution.Width)
                 if (this.camera.Resolution.Width != 0)
                     _InnerSizeWidth = this.camera.Resolution.Width;
 
-            double _InnerSizeHeight = Convert.ToDouble(settings.GetValue(SystemSettingKey.AIRecognitionincameraresolutionyAxis, "100"));
+            double _InnerSizeHeight = Convert.ToDouble(settings.GetValue(SystemSettingKey.AiRectHeight, "100"));
             if (_InnerSizeHeight > this.camera.Resolution.Height)
                 if (this.camera.Resolution.Height != 0)
                     _InnerSizeHeight = this.camera.Resolution.Height;
@@ -342,7 +342,7 @@ namespace PeltaLin.ProductModule.Views.AI
                         {
                             // In the retail edition, learning without a border is allowed only for
                             // weighed products or products in a counting category.
-                            if (PosClientContext.IndustryVersion == IndustryVersion.Retailing)
+                            if (PosClientContext.IndustryVersion == IndustryVersion.Retail)
                             {
                                 bool weighting = ObjectsContainer.GetObject<IProductRepository>().IsWeighProduct(aIStudyViewModel.CurrentProduct.uId);
                                 Domain.Objects.Cate cate = ObjectsContainer.GetObject<ICateRepository>().GetCateByProductUId(aIStudyViewModel.CurrentProduct.uId);
@@ -366,7 +366,7 @@ namespace PeltaLin.ProductModule.Views.AI
                         // learning succeeded.
                         if (success)
                         {
-                            ObjectsContainer.GetObject<ILogServices>().AddAIScanOperate(AIScanEmun.Local, AIScanOperateEmun.学习插入, 0, $"ai study add barcode: {aIStudyViewModel.CurrentProduct.barcode}");
+                            ObjectsContainer.GetObject<ILogServices>().AddAIScanOperate(AIScanEmun.Study, AIScanOperateEmun.StudyProduct, 0, $"ai study add barcode: {aIStudyViewModel.CurrentProduct.barcode}");
 
                             //保存图片到本地
                             ObjectsContainer.GetObject<IAIProductImageRepository>().Add(aIStudyViewModel.CurrentProduct.fullBarcode, aIStudyViewModel.CurrentProduct.fullBarcode, buffer, "学习插入".Localize());
@@ -387,7 +387,7 @@ namespace PeltaLin.ProductModule.Views.AI
             }
             catch (Exception ex)
             {
-                Log.LoggerFactory.GetLogger().ErrorAsync("学习按钮点击确认报错".Localize(), ex);
+                LoggerFactory.GetLogger().ErrorAsync("学习按钮点击确认报错".Localize(), ex);
             }
         }
 
@@ -452,7 +452,7 @@ namespace PeltaLin.ProductModule.Views.AI
                 }
                 else
                 {
-                    PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().DebugAsync("[AI学习]获取图片失败".Localize());
+                    LoggerFactory.GetLogger().DebugAsync("[AI学习]获取图片失败".Localize());
                 }
             }
         }

@@ -40,6 +40,19 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public static bool IsUseNewLeisure { get; set; }
 
+        /// <summary>
+        /// The store manages products by life cycle (user config IsUseProductLifeCycle is "1");
+        /// the product module's AI lists then leave out products marked as phased out.
+        /// </summary>
+        public static bool IsUseProductLifeCycle
+        {
+            get
+            {
+                var repository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IUserConfigRepository>(false);
+                return repository != null && repository.GetValue(UserConfigKeys.IsUseProductLifeCycle) == "1";
+            }
+        }
+
         public static ApplicationState ApplicationState { get; set; }
 
         public static string DeviceId { get; set; }

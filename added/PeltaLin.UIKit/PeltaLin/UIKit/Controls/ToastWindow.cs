@@ -50,5 +50,15 @@ namespace PeltaLin.UIKit.Controls
             window._noActivateWindowHelper.ShowOnTop(window);
             window._toast.Show(message, duration, toastStyleName, window.Close);
         }
+
+        /// <summary>
+        /// Shows the toast over a WPF window (the product module's AI study window passes itself).
+        /// Generic, so a null owner still picks the handle overload.
+        /// </summary>
+        public static void Show<TOwner>(TOwner owner, string message, TimeSpan? duration = null, string toastStyleName = null) where TOwner : Window
+        {
+            IntPtr? handle = owner == null ? (IntPtr?)null : new System.Windows.Interop.WindowInteropHelper(owner).Handle;
+            Show(handle, message, duration, toastStyleName);
+        }
     }
 }
