@@ -212,6 +212,8 @@ namespace PeltaLin.Domain.Objects
         // Members the product module (053) names.
         O2OScaleShoothing = 37550,
         服装批发 = 37551,
+        NoodlesProcessing = 37552,
+        PokeSalon = 37553,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -3,7 +3,7 @@ using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.Domain.Repositories
 {
-    public interface IAutoSellOffRepository
+    public partial interface IAutoSellOffRepository
     {
         /// <summary>
         /// Sell-off items, removed by product uid.

@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Services
     /// Unified stock policy for SellOff (clearance) scenarios.
     /// Encapsulates the "new SellOff skips stock" rule shared across multiple entrance points.
     /// </summary>
-    public static class SellOffStockPolicy
+    public static partial class SellOffStockPolicy
     {
         /// <summary>
         /// Determines whether a new SellOff-entry case product (isCaseProduct != 0) should bypass stock.

@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// Repository for products automatically marked as sold out, keyed by product uid in the
     /// autoSellOff table.
     /// </summary>
-    public class AutoSellOffRepository : IAutoSellOffRepository
+    public partial class AutoSellOffRepository : IAutoSellOffRepository
     {
         #region Add
         /// <summary>

@@ -343,7 +343,7 @@ namespace PeltaLin.ProductModule.ViewModels.SellOff
                 SellOffViewModel.SellOffLogger.Debug("沽清数据准备完成".Localize());
                 model.estimateProductDto.estimateProducts = estimateProducts;
 
-                var isSuccess = productServices.EstimateProductStock(model, ref msg);
+                var isSuccess = productServices.EstimateProductStock(model, out msg);
 
                 // Local cache, automatic records and the operation log are updated only after the
                 // server accepts the estimates.

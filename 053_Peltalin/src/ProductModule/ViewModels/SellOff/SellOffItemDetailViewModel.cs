@@ -26,7 +26,7 @@ namespace PeltaLin.ProductModule.ViewModels.SellOff
             // name is just the name with no "-".
             Spec = string.IsNullOrEmpty(product.attribute6) ? product.name : product.attribute6;
             ProductNameWithSpec = product.name + (string.IsNullOrEmpty(product.attribute6) ? "" : "-" + product.attribute6);
-            Stock = product.stock ?? 0;
+            Stock = product.stock;
             IsNoStock = product.noStock == 1;
             // Passing a quantity marks the row as already chosen. Rows without one start at 0 and
             // are not selected.
@@ -238,7 +238,7 @@ namespace PeltaLin.ProductModule.ViewModels.SellOff
             // client context has web-loop auto sell-off enabled.
             IsShowAutoSellOff = !sellOffViewModel.IsWebLoopAutoSellOff && !PosClientContext.WebLoopAutoSellOff;
             var cashierServices = ObjectsContainer.GetObject<ICashierServices>();
-            IsShowOrginalStock = cashierServices.Authentication(CashierAuthKey.SeeProductStock);
+            IsShowOrginalStock = cashierServices.Authentication(CashierAuthKey.SHOWSTOCKED);
             var practiceItems = ObjectsContainer.GetObject<IProductRepository>().GetSeriesPoductList(p.barcode, p.attribute5);
             // More than one product in the series switches the dialog to the per-spec list. One
             // product, or a null result, falls back to the single-item layout.
@@ -485,7 +485,7 @@ namespace PeltaLin.ProductModule.ViewModels.SellOff
                             // changed only after the service call succeeds. The local auto
                             // sell-off record is removed only when the controls are shown and
                             // web-loop mode is off.
-                            var ret = productServices.UpdateCateSellStateToNormalAndUpdateStock(updateCateSellStateToNormalAndUpdateStock, ref msg);
+                            var ret = productServices.UpdateCateSellStateToNormalAndUpdateStock(updateCateSellStateToNormalAndUpdateStock, out msg);
                             if (ret)
                             {
                                 if (IsShowAutoSellOff && !PosClientContext.WebLoopAutoSellOff)

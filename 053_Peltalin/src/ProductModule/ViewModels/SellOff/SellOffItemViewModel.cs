@@ -86,7 +86,7 @@ namespace PeltaLin.ProductModule.ViewModels.SellOff
             }
             // A product with no stock shows blank info and an update quantity of 0.
             this.QuantityInfo = p.stock != null ? p.stock.ToString() : null;
-            this.updateQuantity = p.stock != null ? p.stock.Value : 0;
+            this.updateQuantity = p.stock != null ? p.stock : 0;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace PeltaLin.ProductModule.Views.SellOff
                 EnableShowNullBarcodeProductNode = false,
                 SearchPromotionComboEnabled = false,
                 ProductHandler = new SellOffProductHandler(productSelectorView),
-                StartMode = ProductSelectorMode.CategoryBrowse,
+                StartMode = ProductSelectorMode.Standard,
             };
             productSelectorView.SetProductHandler(productSelectorViewSetting);
             productCenter.Children.Add(productSelectorView);

@@ -185,6 +185,12 @@ namespace PeltaLin.Domain.Objects
         public static bool NewSellOff { get; set; }
 
         /// <summary>
+        /// The store server runs the automatic (daily) sell-off, so the till keeps no local
+        /// automatic sell-off records (the product module's sell-off screens read it).
+        /// </summary>
+        public static bool WebLoopAutoSellOff { get; set; }
+
+        /// <summary>
         /// The label spec types (template specType number and its size text, e.g. "40*30") the
         /// label screens and readers look sizes up in. The table itself is held in no part, so it
         /// starts empty and whoever loads the shop's spec types sets it.
