@@ -38,7 +38,7 @@ namespace PeltaLin.ProductModule.Views.RFIDBinding
                 EnableMergeMultiSpecProduct = false,
                 EnableShowNullBarcodeProductNode = false,
                 SearchPromotionComboEnabled = false,
-                StartMode = ProductSelectorMode.Normal,
+                StartMode = ProductSelectorMode.Standard,
                 ProductHandler = new RFIDProductHandler(productSelectorView)
             };
             productSelectorView.SetProductHandler(setting);

@@ -43,7 +43,7 @@ namespace PeltaLin.ProductModule.Views.RFIDBinding
             this.ExecuteOneTimeTaskOnControlLoaded(() =>
             {
                 var extDeviceEvent = new ExtDeviceModuleEvent();
-                var extDeviceArgs = new ExtDeviceModuleArgs(ExtDeviceEventAction.GetRFIDBasketData);
+                var extDeviceArgs = new ExtDeviceModuleArgs(ExtDeviceEventAction.RFIDBasketReadContinue);
                 // The view model's RFIDData receives the basket data delivered for this request.
                 extDeviceArgs.GetRFIDBasketDataAction = this.viewModel.RFIDData;
                 extDeviceEvent.RaiseEvent(extDeviceArgs);
@@ -51,7 +51,7 @@ namespace PeltaLin.ProductModule.Views.RFIDBinding
                 this.ExecuteOneTimeTaskOnControlUnloaded(() =>
                 {
                     var unsubscribeEvent = new ExtDeviceModuleEvent();
-                    var unsubscribeArgs = new ExtDeviceModuleArgs(ExtDeviceEventAction.RFIDDataCallBackUnSubscribe);
+                    var unsubscribeArgs = new ExtDeviceModuleArgs(ExtDeviceEventAction.RFIDBasketReadStop);
                     // Unsubscribing passes a null callback, so no data callback stays attached
                     // after the dialog unloads.
                     unsubscribeArgs.RFIDDataCallBackAction = null;
@@ -105,10 +105,10 @@ namespace PeltaLin.ProductModule.Views.RFIDBinding
                 EnableShowNullBarcodeProductNode = false,
                 SearchPromotionComboEnabled = false,
                 SearchPassProductEnabled = false,
-                StartMode = ProductSelectorMode.Normal,
+                StartMode = ProductSelectorMode.Standard,
                 ProductHandler = new RFIDProductHandler(productSelectorView)
             };
-            productSelectorView.ItemSizeConverter = new ProductItemSizeValueConverter();
+            productSelectorView.ItemSizeConverter = new ProductItemCellSizeConverter();
             productSelectorView.SetProductHandler(setting);
         }
 

@@ -39,7 +39,7 @@ namespace PeltaLin.ProductModule.Views.AI.ReplaceViews
                 EnableMergeMultiSpecProduct = false,
                 EnableShowNullBarcodeProductNode = false,
                 SearchPromotionComboEnabled = false,
-                StartMode = ProductSelectorMode.SearchMode,
+                StartMode = ProductSelectorMode.SearchProductSelector,
                 ProductHandler = new AIReplaceProductHandler(productSelectorView, aIEventArgs, this)
             };
             productSelectorView.SetProductHandler(productSelectorViewSetting);
