@@ -50,7 +50,7 @@ namespace PeltaLin.Domain.Events
     /// <summary>
     /// Filter settings in, chosen products out through ReturnProducts.
     /// </summary>
-    public class SearchProductF5Param : IDisposable
+    public partial class SearchProductF5Param : IDisposable
     {
         /// <summary>
         /// 这个值用于界面中定位当前选择的商品

@@ -5,7 +5,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// 生产服务接口
     /// </summary>
-    public interface IProduceServices : IBaseServices
+    public partial interface IProduceServices : IBaseServices
     {
         /// <summary>
         /// 生产日志汇总列表分页查询

@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// 生产制作服务实现
     /// </summary>
-    public class ProduceServices : IProduceServices, IBaseServices
+    public partial class ProduceServices : IProduceServices, IBaseServices
     {
         /// <summary>
         /// 根据查询条件分页查询生产制作记录汇总

@@ -42,9 +42,9 @@ namespace PeltaLin.ProductModule.ViewModels.ProductionProduct
             systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
             // The keyboard setting defaults to enabled when unset, while the weight and price-tag
             // settings default to off.
-            isKeyboardEnabled = systemSettingRepository.GetValue<string>(SystemSettingKey.RecipeMakeEnableVirtualKeyboard, "1") == "1";
-            isGetWeight = systemSettingRepository.GetValue<string>(SystemSettingKey.ProductProductionIsGetWeight, "") == "1";
-            isPrintPriceTag = systemSettingRepository.GetValue<string>(SystemSettingKey.ProductProductionIsPrintPriceTag, "") == "1";
+            isKeyboardEnabled = systemSettingRepository.GetValue(SystemSettingKey.RecipeMakeEnableVirtualKeyboard, "1") == "1";
+            isGetWeight = systemSettingRepository.GetValue(SystemSettingKey.ProductProductionIsGetWeight, "") == "1";
+            isPrintPriceTag = systemSettingRepository.GetValue(SystemSettingKey.ProductProductionIsPrintPriceTag, "") == "1";
             Materials = new ObservableCollection<ProductionProductMaterialViewModel>();
 
             SelectedProduct = product;
@@ -501,7 +501,7 @@ namespace PeltaLin.ProductModule.ViewModels.ProductionProduct
 
         private static decimal GetConfiguredUnitQuantity(decimal weight, string baseUnitName, decimal exchangeQuantity)
         {
-            var baseQuantity = ConversionHelper.GetTransferUnitWeight(weight, baseUnitName);
+            var baseQuantity = ConversionHelper.GetConversionQty(weight, baseUnitName);
             // A zero or negative exchange quantity yields 0 instead of a division by zero, and
             // ApplyWeight stores that 0.
             if (exchangeQuantity <= 0)

@@ -94,7 +94,7 @@ namespace PeltaLin.ProductModule.Views.ProductionProduct
                 param.ExcludeStopSupplyProduct = true;
                 // Already chosen materials and the product being made are excluded from the
                 // selector, so a product cannot be its own material or be listed twice.
-                param.LimitProductUid = this.viewModel.Materials
+                param.LimitProductUids = this.viewModel.Materials
                     .Where(o => o.Product != null)
                     .Select(o => o.Product.uId)
                     .Concat(new[] { this.viewModel.SelectedProduct.Product.uId })

@@ -39,7 +39,7 @@ namespace PeltaLin.ProductModule.Views.ProductionProduct
                 EnableShowNullBarcodeProductNode = false,
                 SearchPromotionComboEnabled = false,
                 EnableShowMultistageCategory = false,
-                StartMode = ProductSelectorMode.CategoryBrowse
+                StartMode = ProductSelectorMode.Standard
             };
 
             ProductionProductHandler handler = new ProductionProductHandler(this);
