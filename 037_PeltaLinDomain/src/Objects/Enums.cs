@@ -2132,6 +2132,9 @@ namespace PeltaLin.Domain.Objects
         AisearchproductImageMatch = 37552,
         // 学习界面画面稳定判断的相似度阈值（图像哈希距离，默认 6）
         AIRecognitioninitialThreshold = 37553,
+        // Members the product module's F5 product search page names (053).
+        商品搜索页面展示字段 = 37554,
+        测试单门店 = 37555,
         /// <summary>
         /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
         /// </summary>

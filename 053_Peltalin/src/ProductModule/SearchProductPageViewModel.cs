@@ -104,7 +104,7 @@ namespace PeltaLin.ProductModule
         {
             // Products whose uid is in this set are dropped from every result list. A null
             // LimitProductUid gives an empty set, which drops nothing.
-            limitProductUids = productF5Param.LimitProductUid == null ? new HashSet<long>() : new HashSet<long>(productF5Param.LimitProductUid);
+            limitProductUids = productF5Param.LimitProductUids == null ? new HashSet<long>() : new HashSet<long>(productF5Param.LimitProductUids);
 
             CurrBarCode = productF5Param.CurrBarCode;
             CurrUid = productF5Param.CurrUid;
@@ -122,7 +122,7 @@ namespace PeltaLin.ProductModule
             //代客下单/送货单 过滤逆向保质期组合商品
             ExcludeStopSupplyProduct = productF5Param.ExcludeStopSupplyProduct;//代客下单/送货单 过滤逆向保质期组合商品
             IsFilterCaseProduct = productF5Param.IsFilterCaseProduct;
-            StockColumnAuthKey = productF5Param.StockColumnAuthKey ?? CashierAuthKey.读库存;
+            StockColumnAuthKey = productF5Param.StockColumnAuthKey ?? CashierAuthKey.SHOWSTOCKED;
             LimitNotSameSellPrice = productF5Param.LimitNotSameSellPrice;
 
             // The column flags must be read before LoadData runs, because LoadData may turn
@@ -170,7 +170,7 @@ namespace PeltaLin.ProductModule
                 // the same yogurt-shop or forced-setting condition checked in ConvertToSProduct.
                 dicProductDeposit = bll.CountDepositQuantity();
             }
-            if (PosClientContext.IndustryVersion == IndustryVersion.服装)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Apparel)
             {
                 IProductColorSizeRepository rep = ObjectsContainer.GetObject<IProductColorSizeRepository>();
                 // Only the apparel trade loads colour/size entries. Elsewhere allProductColorSize
@@ -188,7 +188,7 @@ namespace PeltaLin.ProductModule
 
             Attr1DisplayName = "颜色".Localize();
 
-            Attr2DisplayName = PosClientContext.IndustryVersion == IndustryVersion.SmartRetail && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.母婴
+            Attr2DisplayName = PosClientContext.IndustryVersion == IndustryVersion.SmartRetail && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.MotherAndBabyMonopoly
                 ? "容量".Localize()
                 : "尺码".Localize();
             RefreshShowSettingColumn();
@@ -498,7 +498,7 @@ namespace PeltaLin.ProductModule
             if (string.IsNullOrEmpty(settingValue))
             {
                 ISystemSettingRepository repo = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                showSettingValue = repo.GetValue(SystemSettingKey.搜索商品列表显示列, RefreshShowColumnGetDefault());
+                showSettingValue = repo.GetValue(SystemSettingKey.商品搜索页面展示字段, RefreshShowColumnGetDefault());
             }
             else
             {
@@ -548,7 +548,7 @@ namespace PeltaLin.ProductModule
             switch (PosClientContext.IndustryVersion)
             {
                 case IndustryVersion.SmartRetail:
-                    if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.母婴)
+                    if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.MotherAndBabyMonopoly)
                     {
                         setting[3] = '0';
                         setting[4] = '1';
@@ -822,7 +822,7 @@ namespace PeltaLin.ProductModule
                     products2 = products2.Where(o => !limitProductUids.Contains(o.UId)).ToList();
                 }
                 //服饰行业，搜索商品列表默认根据颜色返回顺序排序
-                if (PosClientContext.IndustryVersion == IndustryVersion.服装)
+                if (PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                 {
                     // Apparel rows sort by Attr4, then by the configured order of the colour
                     // (Attr1), then of the size (Attr2). Names missing from the list yield null,
@@ -857,7 +857,7 @@ namespace PeltaLin.ProductModule
                         Barcode = item.barcode,
                         Name = item.name,
                         Stock = item.stock,
-                        StockString = IsAllowShowStock ? (item.stock ?? 0).ToString("0.##") : "**",
+                        StockString = IsAllowShowStock ? item.stock.ToString("0.##") : "**",
                         SellPrice = item.sellPrice
                     };
                     if (!string.IsNullOrEmpty(item.series))
@@ -926,7 +926,7 @@ namespace PeltaLin.ProductModule
                     }
                     // In the mother-and-baby trade, a repeated uid adds no second row. The source
                     // products with that uid get an empty SN and snState 1 instead.
-                    if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.母婴)
+                    if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.MotherAndBabyMonopoly)
                     {
                         bool isExists = productList.Exists(T => T.UId == item.uId);
                         if (isExists)
@@ -942,7 +942,7 @@ namespace PeltaLin.ProductModule
                             continue;
                         }
                     }
-                    if (PosClientContext.IndustryVersion == IndustryVersion.服装)
+                    if (PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                     {
                         tmpSProduct.StockPosition = extend?.FirstOrDefault(T => T.ProductUId == item.uId)?.StockPosition;
                     }
@@ -960,7 +960,7 @@ namespace PeltaLin.ProductModule
             decimal stockCount = 0;
             if (IsAllowShowStock && products != null)
             {
-                if (PosClientContext.IndustryVersion == IndustryVersion.酸奶店 || PosClientContext.IndustryVersion == IndustryVersion.服装)
+                if (PosClientContext.IndustryVersion == IndustryVersion.酸奶店 || PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                 {
                     foreach (var item in products)
                     {
@@ -1100,12 +1100,12 @@ namespace PeltaLin.ProductModule
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
             // Both the chain-stock setting and the cross-store permission are required before any
             // store lookup.
-            if (!userConfigRepository.EqualsValue(UserConfigKeys.开启连锁库存查询, "1", "1"))
+            if (!userConfigRepository.EqualsValue(UserConfigKeys.离线连锁库存查询权限, "1", "1"))
             {
                 AppMessageBox.Show(string.Format("{0}门店无查询连锁库存权限".Localize(), SecurityContext.Account.Company));
                 return;
             }
-            if (!ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.跨店查询库存)))
+            if (!ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.SHOWSTOCKEDOFOTHERSTORE)))
             {
                 AppMessageBox.Show("您没有查看连锁门店库存的权限！".Localize());
                 return;

@@ -214,6 +214,10 @@ namespace PeltaLin.Domain.Objects
         服装批发 = 37551,
         NoodlesProcessing = 37552,
         PokeSalon = 37553,
+        酸奶店 = 37554,
+        汽车经销 = 37555,
+        SmartRetail = 37556,
+        GJL = 37557,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -206,5 +206,10 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
         /// </summary>
         CateringCommunity = 37111,
+        // Members the product module's F5 product search page names (053).
+        纹身 = 37550,
+        婚纱 = 37551,
+        礼服 = 37552,
+        摄影写真 = 37553,
     }
 }

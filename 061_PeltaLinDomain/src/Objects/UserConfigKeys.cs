@@ -461,5 +461,10 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        // Members the product module's F5 product search page names (053).
+        强制显示套餐明细数量 = 37560,
+        搜索商品模糊匹配 = 37561,
+        开启标签V2 = 37562,
+        收银扫套装显示子件 = 37563,
     }
 }

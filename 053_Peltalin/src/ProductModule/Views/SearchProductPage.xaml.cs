@@ -50,8 +50,8 @@ namespace PeltaLin.ProductModule.Views
         private void RegisterPageLifecycle()
         {
             // Both handlers are passed null for sender and event args.
-            this.showStockShortcutKey = new PeltaLinShortcutKeyInfo(HotKeyActionType.查看除本门店外其它门店的库存, () => ShowStockInBrotherStore(null, null));
-            this.goBackShortcutKey = new PeltaLinShortcutKeyInfo(HotKeyActionType.退出选择商品, Close);
+            this.showStockShortcutKey = new PeltaLinShortcutKeyInfo(HotKeyActionType.Stock, () => ShowStockInBrotherStore(null, null));
+            this.goBackShortcutKey = new PeltaLinShortcutKeyInfo(HotKeyActionType.Cancel, Close);
 
             // Shortcut keys and the PropertyChanged subscription are attached on load. The unload
             // task is registered only after that, so each attachment is undone exactly once.
@@ -78,7 +78,7 @@ namespace PeltaLin.ProductModule.Views
 
         private string GetShowStockButtonText()
         {
-            var hotKey = ObjectsContainer.GetObject<IHotKeyRepository>().Get(HotKeyActionType.查看除本门店外其它门店的库存);
+            var hotKey = ObjectsContainer.GetObject<IHotKeyRepository>().Get(HotKeyActionType.Stock);
             // With no hotkey or an empty key value, only the label is shown. Otherwise the key
             // follows in brackets, e.g. label【F5】.
             if (hotKey == null || string.IsNullOrEmpty(hotKey.Value))
@@ -92,7 +92,7 @@ namespace PeltaLin.ProductModule.Views
         private bool IsScreenKeyboardEnabled()
         {
             // Only "1" means enabled. A missing setting defaults to "0".
-            return ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.启用屏幕键盘, "0") == "1";
+            return ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.IsKeyboard, "0") == "1";
         }
 
         private void Btn_ShowScreenKeyboard(object sender, RoutedEventArgs e)
@@ -101,7 +101,7 @@ namespace PeltaLin.ProductModule.Views
 
             // The toggle is stored as a system setting, not kept per window.
             bool enable = !this.IsScreenKeyboardEnabled();
-            ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.启用屏幕键盘, enable ? "1" : "0", "");
+            ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.IsKeyboard, enable ? "1" : "0", "");
             this.RefreshScreenKeyboardState();
 
             if (enable)

@@ -424,6 +424,12 @@ namespace PosTouch.DAL
             return true;
         }
 
+        /// <summary>The number of products in the till (the F5 search skips its stock refresh when there are none).</summary>
+        public static int GetProductCount()
+        {
+            return DBHelper.GetScalar("SELECT COUNT(*) FROM product");
+        }
+
         /// <summary>Removes the product from the till (the store deleted it).</summary>
         public static bool DeleteProductByUId(long productUid)
         {

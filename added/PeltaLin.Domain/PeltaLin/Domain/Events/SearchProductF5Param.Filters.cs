@@ -29,5 +29,20 @@ namespace PeltaLin.Domain.Events
         /// Leave out products whose supply is stopped.
         /// </summary>
         public bool ExcludeStopSupplyProduct { get; set; }
+
+        /// <summary>
+        /// Limit the list to the products the cashier may sell (the cashier's product range).
+        /// </summary>
+        public bool EnableLimitProductAuth { get; set; }
+
+        /// <summary>
+        /// Leave out products hidden from ordering.
+        /// </summary>
+        public bool IsHideFromOrder { get; set; }
+
+        /// <summary>
+        /// The cashier right that shows the stock column; null: the plain stock-reading right.
+        /// </summary>
+        public PeltaLin.Domain.Objects.CashierAuthKey? StockColumnAuthKey { get; set; }
     }
 }
