@@ -6,7 +6,7 @@ using PeltaLin.WinClient.Product;
 
 namespace PeltaLin.Domain.Services
 {
-    public interface IProductServices : IBaseServices
+    public partial interface IProductServices : IBaseServices
     {
         /// <summary>
         /// Call ResetBarcodeRule after barcode settings change so that generated codes follow the

@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// HostService's ObjectsContainerConfig). HostExtension's two ProductServices are the host's own stock
     /// services with other members, not this interface. Members no built caller uses throw NotSupportedException.
     /// </summary>
-    public class ProductServices : IProductServices, IBaseServices
+    public partial class ProductServices : IProductServices, IBaseServices
     {
         /// <summary>
         /// 查询商品线上库存；成功时写回本地商品库存（购物车随后按本地商品校验库存），失败时 msg 说明原因并返回 null。
