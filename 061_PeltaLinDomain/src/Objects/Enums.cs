@@ -225,6 +225,15 @@ namespace PeltaLin.Domain.Objects
         JewelryExternal = 223,
         Shopping = 224,
         Butcher = 225,
+        // Members the product module (053) names.
+        O2OScaleShoothing = 37550,
+        服装批发 = 37551,
+        NoodlesProcessing = 37552,
+        PokeSalon = 37553,
+        酸奶店 = 37554,
+        汽车经销 = 37555,
+        SmartRetail = 37556,
+        GJL = 37557,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -212,5 +212,10 @@ namespace PeltaLin.Domain.Objects
         GZT_超市便利 = 39021,
         MobaSance工作台 = 39022,
         集团现制 = 39023,
+        // Members the product module's F5 product search page names (053).
+        纹身 = 37550,
+        婚纱 = 37551,
+        礼服 = 37552,
+        摄影写真 = 37553,
     }
 }

@@ -479,5 +479,10 @@ namespace PeltaLin.Domain.Objects
         /// "1": the barcode scale format is the back office's (read-only 13/18 digit formats)
         /// </summary>
         SystemHideTcsBarcodeCorrelation = 39023,
+        // Members the product module's F5 product search page names (053).
+        强制显示套餐明细数量 = 37560,
+        搜索商品模糊匹配 = 37561,
+        开启标签V2 = 37562,
+        收银扫套装显示子件 = 37563,
     }
 }
