@@ -484,5 +484,9 @@ namespace PeltaLin.Domain.Objects
         搜索商品模糊匹配 = 37561,
         开启标签V2 = 37562,
         收银扫套装显示子件 = 37563,
+        /// <summary>开台人数可输入 0 ("1": the open-table window accepts zero guests; else at least one)</summary>
+        ENABLE_CHINESE_FOOD_OPEN_SEATCOUNT_CAN_INPUT_ZERO = 36510,
+        /// <summary>连台开台人数可输入 0 ("1": the linked-table open window accepts zero guests; else at least one)</summary>
+        AllowZeroInput = 36511,
     }
 }
