@@ -18,6 +18,16 @@ namespace Xilium.CefGlue.WindowsForms
         public int HttpStatusCode { get; private set; }
     }
 
+    public sealed class TitleChangedEventArgs : EventArgs
+    {
+        public TitleChangedEventArgs(string title)
+        {
+            Title = title;
+        }
+
+        public string Title { get; private set; }
+    }
+
     public class CefWebClient : CefClient
     {
         public CefWebClient(CefWebBrowser core)
@@ -34,6 +44,16 @@ namespace Xilium.CefGlue.WindowsForms
         }
 
         public event EventHandler<LoadEndEventArgs> LoadEnd;
+
+        public event EventHandler<TitleChangedEventArgs> TitleChanged;
+
+        /// <summary>
+        /// No page loads without an engine.
+        /// </summary>
+        public bool IsLoading
+        {
+            get { return false; }
+        }
 
         public string StartUrl { get; set; }
 
@@ -52,6 +72,20 @@ namespace Xilium.CefGlue.WindowsForms
         /// Loads no page: there is no engine.
         /// </summary>
         public void NavigateTo(string url)
+        {
+        }
+
+        /// <summary>
+        /// Takes the handler of the page's queries; with no engine, no query arrives.
+        /// </summary>
+        public void SetHandler(Xilium.CefGlue.Wrapper.CefMessageRouterBrowserSide.Handler handler)
+        {
+        }
+
+        /// <summary>
+        /// Runs no script: there is no page.
+        /// </summary>
+        public void ExecuteScript(string script)
         {
         }
 

@@ -31,6 +31,10 @@ namespace PeltaLin.Domain.Objects
 		/// </summary>
 		public string imgSkipUrl { get; set; }
 		/// <summary>
+		/// AI设置视频的跳转链接
+		/// </summary>
+		public string aiSettingVideoLink { get; set; }
+		/// <summary>
 		/// 跳转后端展示资源是否是压缩包
 		/// </summary>	
 		[JsonProperty("zipFile")]

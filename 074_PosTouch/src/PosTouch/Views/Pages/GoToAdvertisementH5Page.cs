@@ -112,7 +112,7 @@ namespace PosTouch.Views.Pages
             }
             else
             {
-                AppMessageBoxEx.Show("跳转链接已失效，请联系我们", FormStartPosition.CenterScreen, null);
+                AppMessageBox.Show("跳转链接已失效，请联系我们", FormStartPosition.CenterScreen, null);
             }
         }
 

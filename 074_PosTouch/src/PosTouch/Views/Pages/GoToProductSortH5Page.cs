@@ -44,7 +44,7 @@ namespace PosTouch.Views.Pages
                     return false;
                 }
                 return true;
-            }, async: false, isBackgroundThread: true);
+            });
             address = add;
             return postResult;
         }
