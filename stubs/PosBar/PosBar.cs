@@ -59,9 +59,10 @@ namespace PosBar
         public static SizeF Scale { get; set; } = SizeF.Empty;
     }
 
-    public enum ShowTextWiths
+    /// <summary>The text widths a designer gives ShowTextWith (None: the text is not boxed).</summary>
+    public static class ShowTextWiths
     {
-        None
+        public const int None = 0;
     }
 
     public enum ShowBase
@@ -165,6 +166,65 @@ namespace PosBar
         {
             typeof(Control).GetMethod("SetState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(this, new object[] { (int)state, value });
+        }
+
+        private Func<Control> createItem;
+
+        /// <summary>
+        /// Builds the repeater's first item with createItem (later items are built the same way as data
+        /// needs them) on the control's thread, then runs bound.
+        /// </summary>
+        public void SyncPreBind(Func<Control> createItem, Action bound)
+        {
+            this.createItem = createItem;
+            Action build = () =>
+            {
+                if (Controls.Count == 0 && createItem != null)
+                {
+                    Controls.Add(createItem());
+                }
+                bound?.Invoke();
+            };
+            if (InvokeRequired)
+            {
+                Invoke(build);
+            }
+            else
+            {
+                build();
+            }
+        }
+
+        /// <summary>
+        /// Shows one item per data entry, filled by fill (items are added with the item builder of
+        /// SyncPreBind as needed); items beyond the data are hidden.
+        /// </summary>
+        public void Bind<T>(System.Collections.Generic.IEnumerable<T> data, Action<Control, T> fill)
+        {
+            int index = 0;
+            if (data != null)
+            {
+                foreach (T entry in data)
+                {
+                    if (index >= Controls.Count)
+                    {
+                        if (createItem == null)
+                        {
+                            break;
+                        }
+                        Controls.Add(createItem());
+                    }
+                    Control item = Controls[index];
+                    fill?.Invoke(item, entry);
+                    item.Visible = true;
+                    index++;
+                }
+            }
+            for (int i = index; i < Controls.Count; i++)
+            {
+                Controls[i].Visible = false;
+            }
+            DataSource = data;
         }
 
         public object BaseItem { get; set; }

@@ -466,5 +466,8 @@ namespace PeltaLin.Domain.Objects
         // Right the goods-received history (053) checks to print buy prices on its slip (sell prices otherwise).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("进货单查看进价权限")]
         StockFlowAuth = 37113,
+        // Right the bakery deposit form (074 frmCashierDepositBaking) checks before the cashier may change an order's total.
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("基础资料权限")]
+        BaseData = 37000,
     }
 }

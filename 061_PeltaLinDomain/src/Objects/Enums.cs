@@ -209,6 +209,8 @@ namespace PeltaLin.Domain.Objects
         房地产销售系统 = 204,
         // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
         TJJ = 213,
+        // The reception edition's second version (the bakery deposit form takes its cake orders as the baking edition does); next free small number.
+        ReceptionV2 = 214,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

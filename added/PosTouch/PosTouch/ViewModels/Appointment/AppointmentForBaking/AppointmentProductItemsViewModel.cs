@@ -6,7 +6,7 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
     /// The product lines of a cake order's detail (AppointmentDetailViewModel.AppointmentProductModel).
     /// Held in no part; written from its callers (AppointmentTempItemViewModel): only what they use.
     /// </summary>
-    public class AppointmentProductItemsViewModel : Bindable
+    public partial class AppointmentProductItemsViewModel : Bindable
     {
         private bool isEanbaleQuantity;
 
