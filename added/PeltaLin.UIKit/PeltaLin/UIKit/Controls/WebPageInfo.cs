@@ -6,7 +6,7 @@ namespace PeltaLin.UIKit.Controls
     /// Address and content size of a page opened in a WebViewWindow, or its address with the window
     /// settings (size, place, title) to open it with.
     /// </summary>
-    public class WebPageInfo
+    public partial class WebPageInfo
     {
         public WebPageInfo(string requestURL, double contentWidth, double contentHeight)
         {

@@ -25,6 +25,16 @@ namespace PeltaLin.UIKit.Controls
             Content = _browser;
             // The page calls the program through window.external.Request(functionName, argumentsJson).
             _browser.ObjectForScripting = new ScriptBridge(webPageInfo);
+            // A handler done with the page closes the window (CloseWebPage); the page's load script runs after each load.
+            webPageInfo.CloseRequested += () => Dispatcher.BeginInvoke(new Action(Close));
+            _browser.LoadCompleted += (sender, e) =>
+            {
+                if (!string.IsNullOrEmpty(webPageInfo.DocumentLoadedScript))
+                {
+                    try { _browser.InvokeScript("eval", webPageInfo.DocumentLoadedScript); }
+                    catch (System.Runtime.InteropServices.COMException) { }
+                }
+            };
             _browser.Navigate(new Uri(webPageInfo.RequestURL, UriKind.RelativeOrAbsolute));
         }
 

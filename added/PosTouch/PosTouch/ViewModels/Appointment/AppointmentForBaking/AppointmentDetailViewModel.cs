@@ -15,7 +15,7 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
     /// a row. Held in no part; written from its callers (AppointmentListWindow, AppointmentDetailWindow,
     /// AppointmentTempItemViewModel).
     /// </summary>
-    public class AppointmentDetailViewModel : BaseWinFormViewModel<AppointmentDetailViewModel>
+    public partial class AppointmentDetailViewModel : BaseWinFormViewModel<AppointmentDetailViewModel>
     {
         private bool isShowAppointmentProductSelector;
 
