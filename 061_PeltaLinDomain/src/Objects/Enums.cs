@@ -234,6 +234,8 @@ namespace PeltaLin.Domain.Objects
         汽车经销 = 37555,
         SmartRetail = 37556,
         GJL = 37557,
+        // The reception edition's second version (the bakery deposit form takes its cake orders as the baking edition does); next free small number.
+        ReceptionV2 = 214,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
