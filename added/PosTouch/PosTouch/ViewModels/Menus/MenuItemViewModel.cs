@@ -9,6 +9,8 @@ namespace PosTouch.ViewModels.Menus
     /// </summary>
     public class MenuItemViewModel : BaseWinFormViewModel<MenuItemViewModel>
     {
+        private string popupViewName;
+
         public MenuItemViewModel(MenuItemConfig item, MenuMode mode, Action<MenuItemViewModel> selectShortcutMenuCallBack)
         {
             Item = item;
@@ -21,6 +23,19 @@ namespace PosTouch.ViewModels.Menus
         public MenuMode Mode { get; private set; }
 
         public Action<MenuItemViewModel> SelectShortcutMenuCallBack { get; private set; }
+
+        /// <summary>
+        /// The view the entry's pop-up shows while it is open (RetailShortcutMenus clears it when the pop-up closes).
+        /// </summary>
+        public string PopupViewName
+        {
+            get { return popupViewName; }
+            set
+            {
+                popupViewName = value;
+                NotifyPropertyChanged("PopupViewName");
+            }
+        }
 
         public MenuIds MenuId
         {

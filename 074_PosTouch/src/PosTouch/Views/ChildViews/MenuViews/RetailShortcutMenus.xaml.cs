@@ -1,4 +1,3 @@
-using PosTouch.Interfaces;
 using PosTouch.ViewModels.Menus;
 using System;
 using System.Windows;

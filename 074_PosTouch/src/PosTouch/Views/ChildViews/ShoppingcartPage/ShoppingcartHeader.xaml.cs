@@ -3,7 +3,6 @@ using PosTouch.ViewModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using WpfToolkit.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 

@@ -1,4 +1,3 @@
-using PosCommon.ApplicationServices;
 using PeltaLin.ApplicationServices;
 using PosTouch.ViewModels.Menus;
 using System.Windows;
