@@ -73,7 +73,7 @@ namespace PosTouch.ViewModels.Products.AIProduct
             {
                 // The product lookup needs a base-data connection for this thread, disposed after
                 // the check.
-                using (DBThreadConnection.GetThreadConnection(Databases.BaseData))
+                using (DBThreadConnection.GetThreadConnection(Databases.PosDb))
                 {
                     var repository = ObjectsContainer.GetObject<IProductRepository>();
                     var products = repository.GetProductByBarcode(aiMapString);
