@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels
 {
     public class AiProductNodeViewModel : ProductNodeViewModel, IAiInnerRect
     {
-        public AiProductNodeViewModel(Product product) : base(product) 
+        public AiProductNodeViewModel(Product product) : base(product, null) 
         {
             // Caption takes ProductName once here and is a plain property, so later ProductName
             // changes never update it.

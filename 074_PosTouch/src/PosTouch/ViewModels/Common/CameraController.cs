@@ -10,8 +10,6 @@ using PeltaLin.Infrastructure.Data.Log;
 
 namespace PosTouch.ViewModels.Common
 {
-    using AForge.Controls;
-    using AForge.Imaging.Filters;
     using AForge.Video;
     using AForge.Video.DirectShow;
 
