@@ -12,7 +12,7 @@ namespace PosTouch.ViewModels.Products.AIProduct
     /// One AI camera scan batch: the ticket items recognized together, their totals and a command
     /// to delete the batch.
     /// </summary>
-    public class AIScanBatchGroup : BaseWPFViewModel<AIScanBatchGroup>
+    public partial class AIScanBatchGroup : BaseWPFViewModel<AIScanBatchGroup>
     {
         public ProductImageRecognitionCameraViewModel _productImageRecognitionCameraViewModel { get; set; }
         public List<V_TicketItem> ScanBatchTicketItemList { get; set; } = new List<V_TicketItem>();
