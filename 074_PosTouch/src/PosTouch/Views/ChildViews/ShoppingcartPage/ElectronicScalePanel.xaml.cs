@@ -6,7 +6,6 @@ using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.ViewModels.TicketViewModels;
-using LocalMessage = PosTouch.Resources.LocalMessage.LocalMessage;
 using System.Windows.Interop;
 using System.IO.Ports;
 namespace PosTouch.Views.ChildViews.ShoppingcartPage

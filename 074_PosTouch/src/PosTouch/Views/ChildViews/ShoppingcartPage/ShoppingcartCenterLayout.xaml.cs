@@ -8,7 +8,6 @@ using PosTouch.ViewModels.Products;
 using PosTouch.ViewModels.Products.AIProduct;
 using System.Windows;
 using System.Windows.Controls;
-using WpfToolkit.Controls;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {

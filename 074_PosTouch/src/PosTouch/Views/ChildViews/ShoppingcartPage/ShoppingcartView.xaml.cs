@@ -2,7 +2,6 @@ using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
-using WpfToolkit.Controls;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.ViewModels.Menus;
 using System.Windows.Input;

@@ -8,7 +8,6 @@ using PeltaLin.Domain.Objects;
 using System.Windows.Controls.Primitives;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
-using PosTouch.Views.ChildViews.ShoppingcartPage.CommonResources.Leisure;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage.CategoryProductSeletor.Leisure
 {
@@ -82,7 +81,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.CategoryProductSeletor.Leis
         {
             // The search view opens from the text box only in the Beauty industry version. The
             // overlay text block opens it in every version.
-            if (PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == IndustryVersion.Beauty)
+            if (PeltaLin.Domain.Objects.PosClientContext.IndustryVersion == IndustryVersion.Leisure)
             {
                 (this.DataContext as CategoryProductSelectorViewModel)?.OpenSearchViewCommand.Execute(null);
             }
