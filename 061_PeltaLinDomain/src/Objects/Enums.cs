@@ -209,6 +209,9 @@ namespace PeltaLin.Domain.Objects
         房地产销售系统 = 204,
         // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
         TJJ = 213,
+        // Editions the selling page's center layout names (DremcorV3 shows the scale panel under the products, MengDianPro no menu); next free small numbers (wt-ptshop).
+        DremcorV3 = 214,
+        MengDianPro = 215,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

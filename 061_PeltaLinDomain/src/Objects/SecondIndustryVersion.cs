@@ -206,5 +206,9 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
         /// </summary>
         CateringCommunity = 37111,
+        /// <summary>
+        /// The Dremcor menu edition (the selling page shows the scale panel under the products, wt-ptshop)
+        /// </summary>
+        DremcorMenu = 36001,
     }
 }

@@ -36,7 +36,7 @@ namespace PosTouch.Views.ChildViews.PrePackage
             // Any other view model leaves the scale unconnected.
             if (viewmodel != null) { 
                var systemSettingRepository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false);
-                string portName = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.ElectronicScalePortName, "");
+                string portName = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.ElectronicScaleModel, "");
                       // "-" marks no scale port configured; any other value, including the empty
                       // default for an unset key, triggers a connection attempt.
                       if (portName != "-")

@@ -2,6 +2,7 @@ using PeltaLin.Domain.Objects;
 using PosTouch.Views.ChildViews.AI.ProductRecognition;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.Views.ChildViews.Products;
+using PosTouch.Views.ChildViews.ShoppingCartPage;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
 using PosTouch.ViewModels.Products;

@@ -1,7 +1,8 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PosTouch.ViewModels.Ticket;
+using PeltaLin.Infrastructure.Extensions;
+using PosTouch.ViewModels.TicketViewModels;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Media;
