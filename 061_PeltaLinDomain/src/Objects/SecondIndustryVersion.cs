@@ -210,5 +210,10 @@ namespace PeltaLin.Domain.Objects
         /// The Dremcor menu edition (the selling page shows the scale panel under the products, wt-ptshop)
         /// </summary>
         DremcorMenu = 36001,
+        /// <summary>
+        /// 全功能升级 and 商店: the sub-editions the product editor window lays out with the fresh price editor (wt-ptshop)
+        /// </summary>
+        全功能升级 = 36002,
+        商店 = 36003,
     }
 }

@@ -11,8 +11,8 @@ namespace PosTouch.Views.ChildViews.Products.NewProductEditor {
             var element = container as FrameworkElement;
             // The fresh price layout covers retail with 全功能升级, any 鲜 shop, and any 商店 sub-type
             // whatever the industry.
-            if ((PosClientContext.IndustryVersion == IndustryVersion.零售 && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.全功能升级)
-                || PosClientContext.IndustryVersion == IndustryVersion.鲜
+            if ((PosClientContext.IndustryVersion == IndustryVersion.Retail && PosClientContext.SecondIndustryVersion == SecondIndustryVersion.全功能升级)
+                || PosClientContext.IndustryVersion == IndustryVersion.Fresh
                 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.商店) 
                 return element.FindResource("ProductPriceEditorForFresh") as DataTemplate;
             else return element.FindResource("ProductPriceEditor") as DataTemplate;
@@ -23,9 +23,9 @@ namespace PosTouch.Views.ChildViews.Products.NewProductEditor {
         public override DataTemplate SelectTemplate(object item, DependencyObject container) {
             var element = container as FrameworkElement;
             // Any industry other than 餐饮 and 零售 gets the fresh editor layout.
-            if (PosClientContext.IndustryVersion == IndustryVersion.餐饮)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
                 return element.FindResource("ProductEditorCateringExpand") as DataTemplate;
-            else if (PosClientContext.IndustryVersion == IndustryVersion.零售) {
+            else if (PosClientContext.IndustryVersion == IndustryVersion.Retail) {
                 if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.全功能升级)
                     return element.FindResource("ProductEditorRetailMarketExpand") as DataTemplate;
                 else
@@ -46,7 +46,7 @@ namespace PosTouch.Views.ChildViews.Products.NewProductEditor {
         }
 
         void ProductEditorWindow_Loaded(object sender, RoutedEventArgs e) {
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.关闭, () => {
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(PeltaLin.Domain.Objects.HotKeyActionType.UI_GlobalHotKey_CloseWindow, () => {
                 this.Close();
             }));
         }

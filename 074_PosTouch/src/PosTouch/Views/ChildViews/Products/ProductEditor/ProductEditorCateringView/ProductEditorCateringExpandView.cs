@@ -1,6 +1,8 @@
 using FenreLor.Controls;
 using PeltaLin;
 using PosTouch.ViewModels.Products.ProductEditor;
+using PeltaLin.ProductModule.ViewModels;
+using PeltaLin.Infrastructure.Extensions;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
