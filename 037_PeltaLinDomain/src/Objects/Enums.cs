@@ -2248,6 +2248,8 @@ namespace PeltaLin.Domain.Objects
         ChineseFood_ListLayout_ColumnCount = 36101,
         /// 转菜时打印厨房单 ("1" or unset: print; the dish-transfer header and edit window)
         KitchenOrPrintPrint = 36102,
+        /// AI学习结果新上传方式 ("1.0": a learnt product mapping is deleted locally only; the product buttons of the selling page read it, wt-ptshop)
+        AI_NEW_UPLOAD = 36050,
     }
 
     /// <summary> 餐桌状态枚举

@@ -15,6 +15,7 @@ namespace PeltaLin.Domain.Objects
         AIDishesDllV4 = 8,//中式AI本地库
         AIPlateDllV4 = 9,//搜品AI本地库
         AIRetailDllV4 = 10,//零售AI本地库
+        SuperMarketAIDVICE = 11,//商超AI识别设备 (the selling page's product buttons name it; next free number, wt-ptshop)
     
     }
 }

@@ -7,7 +7,7 @@ using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels
 {
-    public class AiProductNodeViewModel : ProductNodeViewModel, IAiInnerRect
+    public partial class AiProductNodeViewModel : ProductNodeViewModel, IAiInnerRect
     {
         public AiProductNodeViewModel(Product product) : base(product, null) 
         {

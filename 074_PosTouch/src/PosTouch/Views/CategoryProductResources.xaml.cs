@@ -4,6 +4,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Products.AIProduct;
+using PeltaLin.ProductModule;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +25,7 @@ namespace PosTouch.Views {
         /// </summary>
         private void btnProduct_MouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.Supermaket && CategoryProductSelectorViewModel.Current.UseSearchMode)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket && CategoryProductSelectorViewModel.Current.UseSearchMode)
             {
                 if (sender is Button)
                 {
@@ -52,14 +53,14 @@ namespace PosTouch.Views {
                             }
                             // The same where-clause is used for the lookup and the delete, so only
                             // rows found here can be removed.
-                            sqlWhere = string.Format("clickResult='{0}' and detectResult in ({1})", nodeViewModel.CurrentProduct.barcode?.Replace("'", "''"), detectResultParam);
+                            sqlWhere = string.Format("clickResult='{0}' and detectResult in ({1})", nodeViewModel.Product.barcode?.Replace("'", "''"), detectResultParam);
                             var AIrepository = ObjectsContainer.GetObject<IAIProductMappingRepository>(false);
                             var result = AIrepository.GetAllProductMapping(sqlWhere);
                             if (result != null && result.Count() > 0)
                             {
                                 if (AppMessageBox.Show($"是否删除AI识别学习【{nodeViewModel.ProductName}】商品？", "提示", "确定", "取消") == System.Windows.Forms.DialogResult.OK)
                                 {
-                                    if (nodeViewModel.CurrentProduct != null)
+                                    if (nodeViewModel.Product != null)
                                     {
                                         // When AI_NEW_UPLOAD equals "1.0", only the local mappings
                                         // are deleted. Otherwise the remote study results must be
@@ -120,7 +121,7 @@ namespace PosTouch.Views {
         /// </summary>
         private void btnProduct_Click(object sender, RoutedEventArgs e)
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.Supermaket && CategoryProductSelectorViewModel.Current.UseSearchMode)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket && CategoryProductSelectorViewModel.Current.UseSearchMode)
             {
                 var monitorItems = ProductImageRecognitionCameraViewModel.Current.AIHideScanProductNodeItem;
                 if (monitorItems?.Count() > 0)
