@@ -29,5 +29,17 @@ namespace FenreLor.Controls
         public bool VerticalScrollbarHighlightOnWheel { get; set; }
 
         public int VerticalScrollbarSize { get; set; }
+
+        public bool ShowHorizontalScrollbar
+        {
+            get { return HorizontalScroll.Visible; }
+            set { HorizontalScroll.Visible = value; }
+        }
+
+        public bool ShowVerticalScrollbar
+        {
+            get { return VerticalScroll.Visible; }
+            set { VerticalScroll.Visible = value; }
+        }
     }
 }
