@@ -24,5 +24,7 @@ namespace PeltaLin.Domain.Objects
         UNKNOWN = Unknow,
         CheckoutResult = AsyncCheckout,
         CheckoutDisplayOnly = AsyncCheckout,
+        // The AI scan handler's "force": the cart is checked out at once (wt-ptshop).
+        Force = SyncCheckout,
     }
 }
