@@ -56,6 +56,14 @@ namespace PeltaLin.Core {
         /// UI线程同步的通知属性改变
         /// </summary>
         /// <param name="propertyName">属性名</param>
+        /// <summary>
+        /// Raises the change of the property the expression names (() => Property), as older view models call it.
+        /// </summary>
+        protected void RaiseNotifyPropertyChanged<T>(System.Linq.Expressions.Expression<System.Func<T>> propertyExpression) {
+            var member = propertyExpression.Body as System.Linq.Expressions.MemberExpression;
+            RaiseNotifyPropertyChanged(member != null ? member.Member.Name : null);
+        }
+
         protected void RaiseNotifyPropertyChangedOnUi(Dispatcher dispatcher, DispatcherPriority priority, string propertyName) {
             // Off the UI thread the notice is queued. With BeginInvoke the caller returns before
             // handlers run. On the UI thread, or with no dispatcher, it is raised at once.

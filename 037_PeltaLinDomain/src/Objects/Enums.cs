@@ -2250,6 +2250,8 @@ namespace PeltaLin.Domain.Objects
         KitchenOrPrintPrint = 36102,
         /// AI学习结果新上传方式 ("1.0": a learnt product mapping is deleted locally only; the product buttons of the selling page read it, wt-ptshop)
         AI_NEW_UPLOAD = 36050,
+        /// 旗舰店设置 (the chain role the till saved; the article-number stock grid clears it to have it checked again, wt-ptshop)
+        FlagshipSetting = 36051,
     }
 
     /// <summary> 餐桌状态枚举

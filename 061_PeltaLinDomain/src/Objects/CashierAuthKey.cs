@@ -466,5 +466,8 @@ namespace PeltaLin.Domain.Objects
         // Right the goods-received history (053) checks to print buy prices on its slip (sell prices otherwise).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("进货单查看进价权限")]
         StockFlowAuth = 37113,
+        // Rights the article-number stock grid checks: show stock (028) and query the chain stores' stock (040); their server numbers are held in no part (wt-ptshop range).
+        PosIllegalSale028 = 3600000000000000028,
+        PosIllegalSale040 = 3600000000000000040,
     }
 }

@@ -212,6 +212,9 @@ namespace PeltaLin.Domain.Objects
         // Editions the selling page's center layout names (DremcorV3 shows the scale panel under the products, MengDianPro no menu); next free small numbers (wt-ptshop).
         DremcorV3 = 214,
         MengDianPro = 215,
+        // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
+        MensWearIndustry = 216,
+        WholesaleUnit = 217,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

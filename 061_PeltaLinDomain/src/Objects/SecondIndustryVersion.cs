@@ -215,5 +215,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         全功能升级 = 36002,
         商店 = 36003,
+        /// <summary>
+        /// The sales sub-edition (the article-number stock grid shows the unit beside the spec, wt-ptshop)
+        /// </summary>
+        SalesIndustry = 36004,
     }
 }

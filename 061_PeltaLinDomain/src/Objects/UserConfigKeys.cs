@@ -461,5 +461,9 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        /// <summary>
+        /// 总部授权同品牌门店查询库存 ("1": the article-number stock grid may query the chain stores' stock, wt-ptshop)
+        /// </summary>
+        hqRetailAuthorizeSameBrandQueryStock = 36050,
     }
 }

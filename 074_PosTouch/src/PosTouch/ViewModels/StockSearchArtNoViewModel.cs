@@ -334,7 +334,7 @@ namespace PosTouch.ViewModels
                 if (p.sellPrice > maxPrice || maxPrice == 0)
                     maxPrice = p.sellPrice;
                 // A null stock counts as 0 in the total.
-                allStocks += p.stock ?? 0;
+                allStocks += p.stock;
             }
             ProductStock = string.Format("总库存:{0}".Localize(), allStocks);
             if (minPrice == maxPrice)
@@ -478,11 +478,11 @@ namespace PosTouch.ViewModels
 
                             var productSpecificationServices = ObjectsContainer.GetObject<IProductSpecificationServices>();
 
-                            if (PosClientContext.IndustryVersion == IndustryVersion.BeautyIndustry)
+                            if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                             {
                                 productArtNoViewModel.Name = productArtNoViewModel.Name + " " + productSpecificationServices.GetProductSpecification(productArtNoViewModel.Attr1, productArtNoViewModel.Attr2, "", 1);
                             }
-                            else if (PosClientContext.IndustryVersion == IndustryVersion.DressingIndustry || PosClientContext.IndustryVersion == IndustryVersion.MensWearIndustry)
+                            else if (PosClientContext.IndustryVersion == IndustryVersion.Apparel || PosClientContext.IndustryVersion == IndustryVersion.MensWearIndustry)
                             {
                                 productArtNoViewModel.Name += productSpecificationServices.GetProductSpecification(productArtNoViewModel.Attr1, productArtNoViewModel.Attr2, "", 2);
                             }

@@ -24,6 +24,15 @@ namespace PeltaLin.UIKit.ShortcutKey
         }
 
         /// <summary>
+        /// A key gesture and the command it executes (when the command can execute).
+        /// </summary>
+        public ShortcutKeyInfo(KeyGesture keyGesture, ICommand command)
+        {
+            _keyGesture = keyGesture ?? throw new ArgumentNullException(nameof(keyGesture));
+            _command = command;
+        }
+
+        /// <summary>
         /// A shortcut key and the action it runs (the gesture is made when the key is bound).
         /// </summary>
         public ShortcutKeyInfo(ShortcutKey shortcutKey, Action action)
