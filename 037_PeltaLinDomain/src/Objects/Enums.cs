@@ -2310,6 +2310,10 @@ namespace PeltaLin.Domain.Objects
         AutoFullDatasyncPending = 39044,
         /// 自动全选数据同步最后成功时间 (yyyy-MM-dd HH:mm:ss)
         AutoFullDatasyncLastSuccessTime = 39045,
+        /// AI学习结果新上传方式 ("1.0": a learnt product mapping is deleted locally only; the product buttons of the selling page read it, wt-ptshop)
+        AI_NEW_UPLOAD = 36050,
+        /// 旗舰店设置 (the chain role the till saved; the article-number stock grid clears it to have it checked again, wt-ptshop)
+        FlagshipSetting = 36051,
     }
 
     /// <summary> 餐桌状态枚举

@@ -217,5 +217,18 @@ namespace PeltaLin.Domain.Objects
         婚纱 = 37551,
         礼服 = 37552,
         摄影写真 = 37553,
+        /// <summary>
+        /// The Dremcor menu edition (the selling page shows the scale panel under the products, wt-ptshop)
+        /// </summary>
+        DremcorMenu = 36001,
+        /// <summary>
+        /// 全功能升级 and 商店: the sub-editions the product editor window lays out with the fresh price editor (wt-ptshop)
+        /// </summary>
+        全功能升级 = 36002,
+        商店 = 36003,
+        /// <summary>
+        /// The sales sub-edition (the article-number stock grid shows the unit beside the spec, wt-ptshop)
+        /// </summary>
+        SalesIndustry = 36004,
     }
 }

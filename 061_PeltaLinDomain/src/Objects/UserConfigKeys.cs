@@ -488,5 +488,7 @@ namespace PeltaLin.Domain.Objects
         ENABLE_CHINESE_FOOD_OPEN_SEATCOUNT_CAN_INPUT_ZERO = 36510,
         /// <summary>连台开台人数可输入 0 ("1": the linked-table open window accepts zero guests; else at least one)</summary>
         AllowZeroInput = 36511,
+        /// 总部授权同品牌门店查询库存 ("1": the article-number stock grid may query the chain stores' stock, wt-ptshop)
+        hqRetailAuthorizeSameBrandQueryStock = 36050,
     }
 }

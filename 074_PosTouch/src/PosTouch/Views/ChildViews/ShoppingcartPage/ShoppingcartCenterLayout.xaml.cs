@@ -2,13 +2,13 @@ using PeltaLin.Domain.Objects;
 using PosTouch.Views.ChildViews.AI.ProductRecognition;
 using PosTouch.Views.ChildViews.MenuViews;
 using PosTouch.Views.ChildViews.Products;
+using PosTouch.Views.ChildViews.ShoppingCartPage;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Menus;
 using PosTouch.ViewModels.Products;
 using PosTouch.ViewModels.Products.AIProduct;
 using System.Windows;
 using System.Windows.Controls;
-using WpfToolkit.Controls;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage
 {
