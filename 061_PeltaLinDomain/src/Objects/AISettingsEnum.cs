@@ -20,7 +20,7 @@ namespace PeltaLin.Domain.Objects
         HuaweiClient = 12,
         PossaPanff = 13,
         OndimensionalCode = 14,
-        SuperMarketAIDVICE = 11,//商超AI识别设备 (the selling page's product buttons name it; next free number, wt-ptshop)
+        SuperMarketAIDVICE = 15,//商超AI识别设备 (the selling page's product buttons name it; next free number, wt-ptshop)
     
     }
 }

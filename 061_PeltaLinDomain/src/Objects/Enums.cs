@@ -235,13 +235,13 @@ namespace PeltaLin.Domain.Objects
         SmartRetail = 37556,
         GJL = 37557,
         // The reception edition's second version (the bakery deposit form takes its cake orders as the baking edition does); next free small number.
-        ReceptionV2 = 214,
+        ReceptionV2 = 226,
         // Editions the selling page's center layout names (DremcorV3 shows the scale panel under the products, MengDianPro no menu); next free small numbers (wt-ptshop).
-        DremcorV3 = 214,
-        MengDianPro = 215,
+        DremcorV3 = 227,
+        MengDianPro = 228,
         // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
-        MensWearIndustry = 216,
-        WholesaleUnit = 217,
+        MensWearIndustry = 229,
+        WholesaleUnit = 230,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
