@@ -13,7 +13,8 @@ namespace PeltaLin.UIKit.Controls
         private readonly LoadingView _loadingView = new LoadingView();
         private bool _overlayAttached;
 
-        public NavigationWindowEx()
+        // Called from the constructor (NavigationWindowEx.Managed.cs).
+        private void InitLoadingView()
         {
             _loadingView.Presenter.Visibility = Visibility.Collapsed;
             Loaded += (s, e) => AttachOverlay();

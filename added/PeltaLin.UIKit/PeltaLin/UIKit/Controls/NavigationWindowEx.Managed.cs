@@ -11,6 +11,7 @@ namespace PeltaLin.UIKit.Controls
     {
         public NavigationWindowEx()
         {
+            InitLoadingView();
             this.Navigating += (s, e) => OnNavigating(e);
             this.LoadCompleted += (s, e) => OnLoadPageCompleted(e);
         }
