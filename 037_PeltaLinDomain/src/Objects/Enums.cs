@@ -2126,6 +2126,15 @@ namespace PeltaLin.Domain.Objects
         /// 经主机打印（"1"：收银小票、压桌单、预结单由主机的打印服务打印）
         /// </summary>
         UseOOTPrintLib = 37504,
+        // Members the product module's AI selectors name (053, products3).
+        IsReportDataToAliyun = 37550,
+        IsUploadAiClickNodeAritherWenshushiServices = 37551,
+        AisearchproductImageMatch = 37552,
+        // 学习界面画面稳定判断的相似度阈值（图像哈希距离，默认 6）
+        AIRecognitioninitialThreshold = 37553,
+        // Members the product module's F5 product search page names (053).
+        商品搜索页面展示字段 = 37554,
+        测试单门店 = 37555,
         /// <summary>
         /// 进货打印标签 (the goods-received setting: which labels a stock-in prints, "1" by default)
         /// </summary>
@@ -2248,6 +2257,63 @@ namespace PeltaLin.Domain.Objects
         ChineseFood_ListLayout_ColumnCount = 36101,
         /// 转菜时打印厨房单 ("1" or unset: print; the dish-transfer header and edit window)
         KitchenOrPrintPrint = 36102,
+        // Settings the system module's setting pages name (wt-backoffice4).
+        /// TV设置: 程序启动时自动启动KDS ("1"/"0")
+        LocalSettingAutoRunKDSScreen = 39020,
+        /// 收银界面是否显示牌号输入框 (单据设置)
+        TagSwitch = 39021,
+        /// 堂食 默认勾选 (单据设置)
+        DiningInCheckBoxDefaultValue = 39022,
+        /// 打包 默认勾选 (单据设置)
+        TakeAwayCheckBoxDefaultValue = 39023,
+        /// 外卖 默认勾选 (单据设置)
+        DeliveryCheckBoxDefaultValue = 39024,
+        /// 开启挂起功能 / 挂单开启等叫备菜 (单据设置)
+        IsEnOrderPending = 39025,
+        /// 扫码收银是否必填溯源码 (单据设置)
+        NotRecipeCallScanVerifyRequired = 39026,
+        /// 单据备注必填 (单据设置)
+        BillRemarkRequired = 39027,
+        /// 收银界面开启本单不积分勾选项 (单据设置)
+        OpenCheckBoxNoMemberIntegral = 39028,
+        /// 收银填写服务人数 (单据设置)
+        WriteTheNumberOfPeople = 39029,
+        /// 挂单填写服务人数或备注 (单据设置)
+        SuspendedWriteNumberNoteSwitch = 39030,
+        /// 快速点餐收银后是否返回桌台管理 (单据设置)
+        QuickOrderSettlementCheckboxDefaultValue = 39031,
+        /// 销售单据默认搜索范围 (0 本店, 1 全店) (单据设置)
+        SaleTicketSearchScopeDefaultItemKeySysteSettingKey = 39032,
+        /// 换桌是否打印菜品明细 (单据设置)
+        ChangeTableDetailPrinting = 39033,
+        /// 使用分装功能 (单据设置)
+        RepackSaleMenuKeyCodes = 39034,
+        /// 禁止同步其他设备单据 (单据设置)
+        DenySyncOtherDeviceBill = 39035,
+        /// RFID核销: 单个标签重复识别的检查间隔（秒，至少2）
+        RFIDIdentifySingleCheckInterval = 39036,
+        /// 小票打印规格 (每行字符数 32/48/66, 默认 32) (小票打印设置)
+        TicketPrintSize = 39037,
+        /// 收银小票打印张数 (默认 1) (小票打印设置)
+        DefaultPrintNumber = 39038,
+        /// 配送小票打印张数 (默认 1) (小票打印设置)
+        SendDefaultPrintNumber = 39039,
+        /// 开启反馈通道打印 ("1"/"0") (小票打印设置)
+        OpenFeedback = 39040,
+        /// 交接班打印小票后是否打开钱箱 ("1"/"0") (小票打印设置)
+        IsOpenMoneyBoxWhenAssetPrinted = 39041,
+        /// 总机打印分机压桌单 ("1"/"0") (小票打印设置)
+        PrintHostPressTable = 39042,
+        /// 自动全选数据同步: 上次收银员成功登录时间 (yyyy-MM-dd HH:mm:ss)
+        AutoFullDatasyncCashierLastlogintime = 39043,
+        /// 自动全选数据同步是否待执行 ("1"/"0")
+        AutoFullDatasyncPending = 39044,
+        /// 自动全选数据同步最后成功时间 (yyyy-MM-dd HH:mm:ss)
+        AutoFullDatasyncLastSuccessTime = 39045,
+        /// AI学习结果新上传方式 ("1.0": a learnt product mapping is deleted locally only; the product buttons of the selling page read it, wt-ptshop)
+        AI_NEW_UPLOAD = 36050,
+        /// 旗舰店设置 (the chain role the till saved; the article-number stock grid clears it to have it checked again, wt-ptshop)
+        FlagshipSetting = 36051,
     }
 
     /// <summary> 餐桌状态枚举

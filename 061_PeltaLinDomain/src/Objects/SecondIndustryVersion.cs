@@ -206,5 +206,29 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
         /// </summary>
         CateringCommunity = 37111,
+        // Spa under the beauty industry (the system module's ticket settings hide the people-count switch for it) (wt-backoffice4).
+        Spa = 39020,
+        // Workbench second industries the scale transfer screen names (wt-backoffice4).
+        GZT_超市便利 = 39021,
+        MobaSance工作台 = 39022,
+        集团现制 = 39023,
+        // Members the product module's F5 product search page names (053).
+        纹身 = 37550,
+        婚纱 = 37551,
+        礼服 = 37552,
+        摄影写真 = 37553,
+        /// <summary>
+        /// The Dremcor menu edition (the selling page shows the scale panel under the products, wt-ptshop)
+        /// </summary>
+        DremcorMenu = 36001,
+        /// <summary>
+        /// 全功能升级 and 商店: the sub-editions the product editor window lays out with the fresh price editor (wt-ptshop)
+        /// </summary>
+        全功能升级 = 36002,
+        商店 = 36003,
+        /// <summary>
+        /// The sales sub-edition (the article-number stock grid shows the unit beside the spec, wt-ptshop)
+        /// </summary>
+        SalesIndustry = 36004,
     }
 }

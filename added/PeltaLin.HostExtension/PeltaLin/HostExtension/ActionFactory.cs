@@ -68,6 +68,31 @@ namespace PeltaLin.HostExtension
                 // 取消联台
                 ConfigAction<CancelLorroDorAction>(ActionCodes.CancelLorroDor, actions);
 
+                // 批量修改桌台状态、复台
+                ConfigAction<BatchModifyTableStatusAction>(ActionCodes.BatchModifyTableStatus, actions);
+                ConfigAction<FuTaiAction>(ActionCodes.FuTai, actions);
+
+                // 收款、结账记录支付方式
+                ConfigAction<AddPendingOrderPaymentAction>(ActionCodes.ShouKuan, actions);
+                ConfigAction<SavePaymentStatusAction>(ActionCodes.SavePaymentStatus, actions);
+
+                // 联台删除订单、联台菜品上菜
+                ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);
+                ConfigAction<LorroDorModifyDishesStatusAction>(ActionCodes.LorroDorModifyDishesStatus, actions);
+
+                // 删除桌台数据
+                ConfigAction<DeleteHostDataAction>(ActionCodes.DeleteTableData, actions);
+
+                // 查询库存占用
+                ConfigAction<QueryProductStockOccupationAction>(ActionCodes.QueryStockOccupation, actions);
+
+                // [手机自助点单]自动清台
+                ConfigAction<SelfServicePrePayAutoClearAction>(ActionCodes.SelfServicePrePayAutoClear, actions);
+                ConfigAction<SelfServicePayOnlineAutoClearAction>(ActionCodes.SelfServicePayOnlineAutoClear, actions);
+
+                // [手机自助点单]在线支付 订单部分不支付
+                ConfigAction<SelfServicePartPayOnlineAction>(ActionCodes.SelfServicePartPayOnline, actions);
+
                 return actions;
             }
         }

@@ -40,6 +40,19 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public static bool IsUseNewLeisure { get; set; }
 
+        /// <summary>
+        /// The store manages products by life cycle (user config IsUseProductLifeCycle is "1");
+        /// the product module's AI lists then leave out products marked as phased out.
+        /// </summary>
+        public static bool IsUseProductLifeCycle
+        {
+            get
+            {
+                var repository = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IUserConfigRepository>(false);
+                return repository != null && repository.GetValue(UserConfigKeys.IsUseProductLifeCycle) == "1";
+            }
+        }
+
         public static ApplicationState ApplicationState { get; set; }
 
         public static string DeviceId { get; set; }
@@ -170,6 +183,12 @@ namespace PeltaLin.Domain.Objects
         public static string ProductSizeTitle { get; set; } = "尺码";
         public static bool IsUseInventoryLock { get; set; }
         public static bool NewSellOff { get; set; }
+
+        /// <summary>
+        /// The store server runs the automatic (daily) sell-off, so the till keeps no local
+        /// automatic sell-off records (the product module's sell-off screens read it).
+        /// </summary>
+        public static bool WebLoopAutoSellOff { get; set; }
 
         /// <summary>
         /// The label spec types (template specType number and its size text, e.g. "40*30") the
