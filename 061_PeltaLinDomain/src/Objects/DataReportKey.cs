@@ -1012,6 +1012,9 @@ namespace PeltaLin.Domain.Objects
         ModifySysSetting = 39021,
         [EnumDescription("修改条码秤格式")]
         EditBarcodeScaleFormat = 39022,
+        // Key the system module's ticket printer page reports its clicks under (wt-backoffice4).
+        [EnumDescription("系统")]
+        系统 = 39023,
         /// <summary>
         /// 标签价签
         /// </summary>

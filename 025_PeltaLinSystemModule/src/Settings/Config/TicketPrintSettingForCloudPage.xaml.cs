@@ -66,7 +66,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     var printService = PrintServiceFactory.Create();
                         // The page passes itself, so the printer list comes from GetSettings built
                         // on the current entries.
-                        var printerList = printService.CreatePrintersWithSettings(PrintAction.ALL, this);
+                        var printerList = printService.CreatePrintersWithSettings(PrintAction.All, this);
                         // With no printer built, nothing is sent and no message appears.
                         if (printerList != null && printerList.Any())
                         {
@@ -79,11 +79,11 @@ namespace PeltaLin.SystemModule.Settings.Config
                                 {
                                     CommonProperty = new CommonProperty { Description = "小票设备连接测试！".Localize() }
                                 },
-                                PrintAction = PrintAction.ALL
+                                PrintAction = PrintAction.All
                             };
                             task.PrintDocument.Node = new TemplateElement { Elements = new List<TemplateElement>() };
-                            task.PrintDocument.Node.Elements.Add(new TemplateElement { ElementType = TemplateElementType.Title, Content = string.Format("{0}打印测试\r\n\r\n".Localize(), deviceName) });
-                            task.PrintDocument.Node.Elements.Add(new TemplateElement { ElementType = TemplateElementType.NormalTex, Content = string.Format("设备：{0}（{1}）打印测试页\r\n\r\n\r\n".Localize(), deviceName, btnTestDeviceName) });
+                            task.PrintDocument.Node.Elements.Add(new TemplateElement { ElementType = TemplateElementType.DoubleTallWideText, Content = string.Format("{0}打印测试\r\n\r\n".Localize(), deviceName) });
+                            task.PrintDocument.Node.Elements.Add(new TemplateElement { ElementType = TemplateElementType.Text, Content = string.Format("设备：{0}（{1}）打印测试页\r\n\r\n\r\n".Localize(), deviceName, btnTestDeviceName) });
                             // Rows are built from the node tree, so the elements must be added
                             // before this call.
                             task.PrintDocument.Rows = formatter.RowFormat(task.PrintDocument.Node, false);
@@ -132,12 +132,12 @@ namespace PeltaLin.SystemModule.Settings.Config
                 };
 
                 // Every network printer is configured as the generic ticket device type.
-                var printDeviceType = TicketPrinterDevice.Generic;
+                var printDeviceType = TicketPrinterDevice.General;
                 // PrintMode 0 is a network printer, 2 a driver printer and 3 a USB printer. Any
                 // other value returns settings with no printer and no PrinterType set.
                 if (setting.PrintMode == 0)
                 {
-                    config.PrinterType = PrinterType.Net;
+                    config.PrinterType = PrinterType.NetPrinter;
                     var netPrinter = new NetPrinterAddress
                     {
                         Address = setting.NewAddress,
@@ -157,7 +157,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 }
                 else if (setting.PrintMode == 3)
                 {
-                    config.PrinterType = PrinterType.USBPrinterUnauth;
+                    config.PrinterType = PrinterType.UsbPrinter;
                     // Lists every present USB printer interface path; the stored key is matched
                     // against these paths, so a printer that is unplugged yields no entry.
                     var devicePathArray = SetupAPINativeMethods.GetDevicePath(Guid.Empty, Usb_TPLPrinterHelper.UsbPrintInterfaceClassGuid, null);
