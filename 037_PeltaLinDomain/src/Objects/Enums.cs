@@ -2301,6 +2301,10 @@ namespace PeltaLin.Domain.Objects
         AutoFullDatasyncPending = 39044,
         /// 自动全选数据同步最后成功时间 (yyyy-MM-dd HH:mm:ss)
         AutoFullDatasyncLastSuccessTime = 39045,
+        /// 主机通讯加密 ("1"/"0"; the branch device's host connection)
+        IsEncryptionMultipleHostConnect = 39046,
+        /// 分机设备名称 (the PC client's name as a branch device)
+        BranchMachineName = 39047,
     }
 
     /// <summary> 餐桌状态枚举

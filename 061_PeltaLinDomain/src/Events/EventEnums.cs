@@ -124,6 +124,9 @@ namespace PeltaLin.Domain.Events
 
         // Member the member recharge pay page (054) names (a remark taken as it is typed).
         None,
+
+        // Member the system module's branch pairing names (a numeric safe code) (wt-backoffice4).
+        Num,
     }
 
     public enum EventAction

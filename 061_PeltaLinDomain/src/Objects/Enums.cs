@@ -225,6 +225,8 @@ namespace PeltaLin.Domain.Objects
         JewelryExternal = 223,
         Shopping = 224,
         Butcher = 225,
+        // The PC client edition (the system module's branch device settings); next free small number (wt-backoffice4).
+        PC客户端 = 226,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

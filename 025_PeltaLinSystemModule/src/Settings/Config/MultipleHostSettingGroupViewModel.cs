@@ -41,7 +41,7 @@ namespace PeltaLin.SystemModule.Settings.Config
             {
                 // The switch value is stored under IsMultipleHost as an int-backed bool, default
                 // false; flipping it rewrites the IP box through SetChange.
-                multipleHostItem = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("开启分机", "PeltaLin.SystemModule"), "开启分机").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsMultipleHost, false).SetValueChangeCallBack(SetChange);
+                multipleHostItem = groupViewModel.AddSettingItem(LocalizeExtensions.Localize("开启分机", "PeltaLin.SystemModule"), "开启分机").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsExtension, false).SetValueChangeCallBack(SetChange);
                 var loaclDeviceServices = ObjectsContainer.GetObject<ILocalDeviceServices>();
                 string ip;
                 // The local IP becomes the default host address when MasterHostIp has never been
@@ -50,7 +50,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("主机ip地址", "PeltaLin.SystemModule"), "主机ip地址").LoadChildren(item =>
                 {
                     text = item.TextBox()
-                        .DefaultResultStringHandler(SystemSettingKey.MasterHostIp, ip)
+                        .DefaultResultStringHandler(SystemSettingKey.AccessHostIPInExtension, ip)
                         .SetValueChangeCallBack(SetIP);
                     var matchButton = item.Button(LocalizeExtensions.Localize("自动匹配", "PeltaLin.SystemModule"), OnMatching);
                     text.EnableTo(matchButton, o => Regex.IsMatch(o, @"((?:(?:25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(?:25[0-5]|2[0-4]\d|[01]?\d?\d))"));
@@ -82,7 +82,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 groupViewModel.AddSettingItem(LocalizeExtensions.Localize("异常券核销", "PeltaLin.SystemModule"), "异常券核销").Button(LocalizeExtensions.Localize("处理异常券核销", "PeltaLin.SystemModule"), OnAbnormalCouponConsume);
                 // This switch reuses the "主机数据" key of the sync row while storing
                 // IsNetworkErrorPrint, so the two rows share a key but keep different settings.
-                groupViewModel.AddSettingItem(LocalizeExtensions.Localize("断网模式", "PeltaLin.SystemModule"), "主机数据").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsNetworkErrorPrint, false);
+                groupViewModel.AddSettingItem(LocalizeExtensions.Localize("断网模式", "PeltaLin.SystemModule"), "主机数据").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.OffLineMode, false);
             }
         }
 
@@ -139,8 +139,8 @@ namespace PeltaLin.SystemModule.Settings.Config
                     // whatever ip and message come back.
                     loaclDeviceServices.VerfyClient(1, args.GetText.Trim(), out ip, out message);
                     ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                    systemSettingRepository.Set(SystemSettingKey.IsMultipleHost, "1");
-                    systemSettingRepository.Set(SystemSettingKey.MasterHostIp, ip);
+                    systemSettingRepository.Set(SystemSettingKey.IsExtension, "1");
+                    systemSettingRepository.Set(SystemSettingKey.AccessHostIPInExtension, ip);
                     MessageBox.Show(loadEventArgs.GetWindowOwner(), message, LocalizeExtensions.Localize("提示", "PeltaLin.SystemModule"));
                     return true;
                 });
@@ -171,8 +171,8 @@ namespace PeltaLin.SystemModule.Settings.Config
                     var repository = ObjectsContainer.GetObject<ISystemSettingRepository>();
                     // A device that has shown its code as host is stored as non-branch with no
                     // master IP.
-                    repository.Set(SystemSettingKey.IsMultipleHost, "0");
-                    repository.Set(SystemSettingKey.MasterHostIp, "");
+                    repository.Set(SystemSettingKey.IsExtension, "0");
+                    repository.Set(SystemSettingKey.AccessHostIPInExtension, "");
                     close = true;
                 }
             }
@@ -182,7 +182,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             (new HostClientEvent()).RaiseEvent(new HostClientEventArgs
             {
-                AtionType = HostClientEventAtionType.Service
+                AtionType = HostClientEventAtionType.OpenHostSettingTool
             });
         }
 
@@ -190,7 +190,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             (new HostClientEvent()).RaiseEvent(new HostClientEventArgs
             {
-                AtionType = HostClientEventAtionType.Data
+                AtionType = HostClientEventAtionType.SyncHostData
             });
         }
 
@@ -210,7 +210,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             (new HostClientEvent()).RaiseEvent(new HostClientEventArgs
             {
-                AtionType = HostClientEventAtionType.Route
+                AtionType = HostClientEventAtionType.HostRoute
             });
         }
     }
