@@ -4,8 +4,8 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
-using GalleTor;
-using GalleTor.DAL;
+using PosTouch;
+using PosTouch.DAL;
 using System;
 using System.Collections.Generic;
 using System.Windows.Markup;
@@ -27,7 +27,7 @@ namespace PeltaLin.StockTakingModule
         /// Defaults to the stock-count page; discard reasons show only when moduleArgs asks for
         /// them, and a null moduleArgs hides them.
         /// </summary>
-        public AssembleProductViewModel(Product product, Product assembItemProdut, decimal caseItemProductQuantity, EditPageTypeEx editPageType = EditPageTypeEx.库存盘点, AssembleProductModuleArgs moduleArgs = null)
+        public AssembleProductViewModel(Product product, Product assembItemProdut, decimal caseItemProductQuantity, EditPageTypeEx editPageType = EditPageTypeEx.StockTaking, AssembleProductModuleArgs moduleArgs = null)
         {
             this.AssembProduct = product;
             this.AssembItemProduct = assembItemProdut;
@@ -42,7 +42,7 @@ namespace PeltaLin.StockTakingModule
             var cashierSrv = ObjectsContainer.GetObject<ICashierServices>();
             // The result of this first check is discarded; the value used for stock display comes
             // from the second check below.
-            cashierSrv.Authentication(CashierAuthKey.库房, false);
+            cashierSrv.Authentication(CashierAuthKey.SHOWSTOCKED, false);
 
             // Without the item product nothing else can be shown, so image, stock, reasons and
             // title stay unset.
@@ -58,9 +58,9 @@ namespace PeltaLin.StockTakingModule
             this.ProductImagePath = imagePath;
 
             // Users without the warehouse permission see "**" in place of the stock figure.
-            if (cashierSrv.Authentication(CashierAuthKey.库房, false))
+            if (cashierSrv.Authentication(CashierAuthKey.SHOWSTOCKED, false))
             {
-                this.ProductStock = AssembItemProduct.stock?.ToString() ?? "";
+                this.ProductStock = AssembItemProduct.stock.ToString();
             }
             else
             {
@@ -68,7 +68,7 @@ namespace PeltaLin.StockTakingModule
             }
 
             // Discard reasons are loaded only on the damage write-off page.
-            if (this.EditPageType == EditPageTypeEx.商品报损)
+            if (this.EditPageType == EditPageTypeEx.DiscardInventory)
             {
                 this.DiscardReasons.AddRange(DiscardInventoryService.GetDiscardReason());
                 this.Title = "报损".Localize();
@@ -108,7 +108,7 @@ namespace PeltaLin.StockTakingModule
             }
         }
 
-        GalleTor.DiscardReason selectDiscardReason;
+        PosTouch.DiscardReason selectDiscardReason;
 
         public Domain.Objects.EditPageTypeEx EditPageType { get; set; }
         /// <summary>
