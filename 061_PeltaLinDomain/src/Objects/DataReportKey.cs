@@ -1015,6 +1015,17 @@ namespace PeltaLin.Domain.Objects
         // Key the system module's ticket printer page reports its clicks under (wt-backoffice4).
         [EnumDescription("系统")]
         系统 = 39023,
+        // Keys the system module's upgrade card reports (wt-backoffice4).
+        [EnumDescription("点击菜单次数")]
+        ClickMenuCounter_7_1 = 39024,
+        [EnumDescription("点击菜单名称")]
+        ClickMenuName = 39025,
+        [EnumDescription("立即更新次数")]
+        ImmediateUpdateCounter_7_1_1 = 39026,
+        [EnumDescription("暂不更新次数")]
+        DontUpdateCounter_7_1_1 = 39027,
+        [EnumDescription("下次启动更新次数")]
+        NextStartUpdateCounter_7_1_1 = 39028,
         /// <summary>
         /// 标签价签
         /// </summary>

@@ -227,6 +227,8 @@ namespace PeltaLin.Domain.Objects
         Butcher = 225,
         // The PC client edition (the system module's branch device settings); next free small number (wt-backoffice4).
         PC客户端 = 226,
+        // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
+        ShopPLus = 227,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -11,7 +11,7 @@ namespace PeltaLin.Domain.Objects
     /// Upgrade state kept in an XML file under AppData. Property names double as element names, and
     /// UpdateXml matches them by reflection.
     /// </summary>
-    public class UpgradeServicesOption
+    public partial class UpgradeServicesOption
     {
         public UpgradeServicesOption()
         {
