@@ -242,6 +242,10 @@ namespace PeltaLin.Domain.Objects
         // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
         MensWearIndustry = 229,
         WholesaleUnit = 230,
+        // The PC client edition (the system module's branch device settings); next free small number (wt-backoffice4).
+        PC客户端 = 226,
+        // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
+        ShopPLus = 227,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
