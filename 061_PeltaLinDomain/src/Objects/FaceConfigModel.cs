@@ -13,6 +13,7 @@ namespace PeltaLin.Domain.Objects
         public int IdentifyType { get; set; }
         public int FacePlatform { get; set; }
         public TecentCloudConfig TecentCloudConfig { get; set; }
+        public TecentCloudConfig YoutuCloudConfig { get; set; }
         public int DefaultThreshold { get; set; }
         public int? IsEncrypt { get; set; }
 

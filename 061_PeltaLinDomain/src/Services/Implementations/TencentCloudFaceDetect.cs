@@ -15,7 +15,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// Crops the first face the cloud service finds in a camera bitmap, with a margin around it.
     /// </summary>
-    public class TencentCloudFaceDetect : IFaceDetect
+    public partial class TencentCloudFaceDetect : IFaceDetect
     {
         #region 腾讯云接口
 

@@ -15,7 +15,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// 腾讯人脸检测api
     /// </summary>
-    public class TencentCloudFaceIdentify : IFaceIdentify
+    public partial class TencentCloudFaceIdentify : IFaceIdentify
     {
         private string m_appid;
         private string m_secret_id;

@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// Detects faces through the cloud detect endpoint and, on success, replaces the caller's
     /// bitmap with a crop around the first face returned.
     /// </summary>
-    public class YouTuFaceDetectcs : IFaceDetect
+    public partial class YouTuFaceDetectcs : IFaceDetect
     {
         private string m_appid;
         private string m_secret_id;
