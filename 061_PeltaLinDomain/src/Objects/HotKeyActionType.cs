@@ -921,6 +921,36 @@ namespace PeltaLin.Domain.Objects
         MoveDownCurrentPageShopCartItem = 37109,
         /// <summary>The Escape key: the till's label window (074 LabelPriceTagView) closes on it.</summary>
         KEY_ESCAPE = 37110,
+
+        // The quick payment panel's buttons 1 to 14 (payment module QuickPaymentPanelView).
+        [EnumDescription("快捷支付1")]
+        QuickPayment1 = 29500,
+        [EnumDescription("快捷支付2")]
+        QuickPayment2 = 29501,
+        [EnumDescription("快捷支付3")]
+        QuickPayment3 = 29502,
+        [EnumDescription("快捷支付4")]
+        QuickPayment4 = 29503,
+        [EnumDescription("快捷支付5")]
+        QuickPayment5 = 29504,
+        [EnumDescription("快捷支付6")]
+        QuickPayment6 = 29505,
+        [EnumDescription("快捷支付7")]
+        QuickPayment7 = 29506,
+        [EnumDescription("快捷支付8")]
+        QuickPayment8 = 29507,
+        [EnumDescription("快捷支付9")]
+        QuickPayment9 = 29508,
+        [EnumDescription("快捷支付10")]
+        QuickPayment10 = 29509,
+        [EnumDescription("快捷支付11")]
+        QuickPayment11 = 29510,
+        [EnumDescription("快捷支付12")]
+        QuickPayment12 = 29511,
+        [EnumDescription("快捷支付13")]
+        QuickPayment13 = 29512,
+        [EnumDescription("快捷支付14")]
+        QuickPayment14 = 29513,
         Back = GoBack,
     }
 }

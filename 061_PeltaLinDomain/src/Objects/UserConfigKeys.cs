@@ -461,5 +461,10 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        /// <summary>
+        /// 快捷支付按钮 (the payment module's quick payment panel: the chosen pay method codes and custom
+        /// coupons, see QuickPaymentService); 590 as in the other UserConfigKeys version (037).
+        /// </summary>
+        QuickPayments = 590,
     }
 }
