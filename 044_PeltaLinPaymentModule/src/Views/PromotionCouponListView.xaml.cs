@@ -97,11 +97,11 @@ namespace PeltaLin.PaymentModule.Views {
                     // Enter does two jobs: with text it searches, and with an empty box it
                     // confirms, but only when at least one customer or scanned coupon is selected.
                     if (!string.IsNullOrEmpty(txtBox.Text)) {
-                        vm.SearchCouponCommand.Execute(null);
+                        vm.SearchCodeCouponCommand.Execute(null);
                     } else {
                         //是否有选中顾客劵或其他券
                         if (vm.CustomerCouponItems?.Any(o => o.IsSelected) == true ||
-                            vm.ScanCouponItems?.Any(o => o.IsSelected) == true) {
+                            vm.SearchedCouponItems?.Any(o => o.IsSelected) == true) {
                             vm.ConfirmCommand.Execute(null);
                         }
                     }
