@@ -31,6 +31,10 @@ namespace PeltaLin.Domain.Events
         /// 主设备在线心跳
         /// </summary>
         MainAlive,
+        /// <summary>
+        /// 反向查询（主机经同步反查本机与主机的连接）
+        /// </summary>
+        反向查询,
     }
 
     public enum AppointmentType
@@ -159,6 +163,8 @@ namespace PeltaLin.Domain.Events
         NotifyRFIDDevice,
         ShowRFIDWriteOff,
         ShowScaleTransfer,
+        // Asked by the system module's barcode scale settings ("前往设置条码秤") (wt-backoffice4).
+        OpenEditDialog,
     }
 
     /// <summary>
@@ -175,6 +181,10 @@ namespace PeltaLin.Domain.Events
         RFIDBasketReadStop,
         RFIDBasketWrite,
         RFIDBasketDispose,
+        // Actions the RFID write-off window raises (wt-backoffice4).
+        addRFIDWriteOffServer,
+        removeRFIDWriteOffServer,
+        setBlacklist,
     }
 
     public enum HandOverReportEventAction

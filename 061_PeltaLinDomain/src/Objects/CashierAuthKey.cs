@@ -466,5 +466,11 @@ namespace PeltaLin.Domain.Objects
         // Right the goods-received history (053) checks to print buy prices on its slip (sell prices otherwise).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("进货单查看进价权限")]
         StockFlowAuth = 37113,
+        // Right the bakery deposit form (074 frmCashierDepositBaking) checks before the cashier may change an order's total.
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("基础资料权限")]
+        BaseData = 37000,
+        // Rights the article-number stock grid checks: show stock (028) and query the chain stores' stock (040); their server numbers are held in no part (wt-ptshop range).
+        PosIllegalSale028 = 3600000000000000028,
+        PosIllegalSale040 = 3600000000000000040,
     }
 }
