@@ -242,6 +242,8 @@ namespace PeltaLin.Domain.Objects
         // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
         MensWearIndustry = 229,
         WholesaleUnit = 230,
+        // The food and drink edition the Alipay touch pay service names (its market sub-edition reads the touch setting of industry "1"); next free small number (wt-payment5).
+        FoodAndDrink = 231,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

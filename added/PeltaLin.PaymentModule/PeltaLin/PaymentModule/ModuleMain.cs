@@ -36,6 +36,8 @@ namespace PeltaLin.PaymentModule
         {
             // PaymentViewControllerFactory resolves the controller through the factory.
             InstanceFactory.Current.MapDelegate<PaymentViewController>(() => new PaymentViewController());
+            // The touch (碰一下) pay service the scan-code pay pages ask for (the device SDK is a stand-in: no device).
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayTouchPaymentService>(() => new PeltaLin.Domain.Services.Implementations.AlipayTouchPaymentService());
 
             new StoreOrderRequestPaymentEvent().AddEventHandler(
                 RequestPaymentHandler,
