@@ -246,6 +246,8 @@ namespace PeltaLin.Domain.Objects
         PC客户端 = 226,
         // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
         ShopPLus = 227,
+        // The food and drink edition the Alipay touch pay service names (its market sub-edition reads the touch setting of industry "1"); next free small number (wt-payment5).
+        FoodAndDrink = 231,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
