@@ -466,5 +466,7 @@ namespace PeltaLin.Domain.Objects
         搜索商品模糊匹配 = 37561,
         开启标签V2 = 37562,
         收银扫套装显示子件 = 37563,
+        // The store's stock-flow modes (a text holding "stockflowin" when stock flows take the supplier of the slip), read by the outbound order (053).
+        PosouttypeVVV = 37564,
     }
 }

@@ -198,7 +198,7 @@ namespace PeltaLin.ProductModule.Views.OutboudOrder
         private void Confirm_Click(object sender, RoutedEventArgs e)
         {
             // Only Confirm asks for cashier permission. Submit goes straight through.
-            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.OutConfirmSubmit)))
+            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.OUTINVENTORY)))
             {
                 return;
             }
