@@ -461,6 +461,24 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        // Keys the external device module names (wt-backoffice4).
+        /// <summary>
+        /// 特价传秤: "1" 特价活动商品按特价下发到条码秤
+        /// </summary>
+        IsTSDiscountPrice = 39020,
+        /// <summary>
+        /// RFID新版核销: "1" 核销时填写备注并向服务端变更标签绑定状态
+        /// </summary>
+        RfidNewVersionOnOff = 39021,
+        // Keys the system module's barcode scale settings name (wt-backoffice4).
+        /// <summary>
+        /// 称重识别码: "1-<code>" shows the code
+        /// </summary>
+        WeightedQrCodeRecognition = 39022,
+        /// <summary>
+        /// "1": the barcode scale format is the back office's (read-only 13/18 digit formats)
+        /// </summary>
+        SystemHideTcsBarcodeCorrelation = 39023,
         // Members the product module's F5 product search page names (053).
         强制显示套餐明细数量 = 37560,
         搜索商品模糊匹配 = 37561,
@@ -468,5 +486,11 @@ namespace PeltaLin.Domain.Objects
         收银扫套装显示子件 = 37563,
         // The store's stock-flow modes (a text holding "stockflowin" when stock flows take the supplier of the slip), read by the outbound order (053).
         PosouttypeVVV = 37564,
+        /// <summary>开台人数可输入 0 ("1": the open-table window accepts zero guests; else at least one)</summary>
+        ENABLE_CHINESE_FOOD_OPEN_SEATCOUNT_CAN_INPUT_ZERO = 36510,
+        /// <summary>连台开台人数可输入 0 ("1": the linked-table open window accepts zero guests; else at least one)</summary>
+        AllowZeroInput = 36511,
+        /// 总部授权同品牌门店查询库存 ("1": the article-number stock grid may query the chain stores' stock, wt-ptshop)
+        hqRetailAuthorizeSameBrandQueryStock = 36050,
     }
 }
