@@ -7,7 +7,7 @@ namespace PeltaLin.ProductModule.Views.Controls
     /// <summary>
     /// 产品分类的项列表控件
     /// </summary>
-    public class ProductItemsControl : PageItemsControl
+    public partial class ProductItemsControl : PageItemsControl
     {
         /// <summary>
         /// Each list gets its own loader rather than the shared Default, so its load queue and
