@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using PeltaLin.Domain.Objects;
+using PosTouch.DAL;
+
+namespace PosTouch
+{
+    /// <summary>The restaurant tables as the take-order screens read them (over the till's restaurantTable).</summary>
+    public static class RestaurantTableManager
+    {
+        /// <summary>The dining tables (type 0) of the area in their order; a key keeps only the table of that name.</summary>
+        public static List<RestaurantTable> GetRestaurantTableByAreaUId(long areaUId, string key)
+        {
+            return RestaurantTableService.GetRestaurantTableByAreaUId(areaUId, key, 0);
+        }
+    }
+}
