@@ -14,7 +14,7 @@ namespace PosTouch.ViewModels.AI
     /// removing a picture takes it out of the recognition engine (AIRecognitionServiceFactory) and out
     /// of the list; a group left with no picture leaves its list of groups.
     /// </summary>
-    public class AIProductImageGroup : Bindable
+    public partial class AIProductImageGroup : Bindable
     {
         private readonly ObservableCollection<AIProductImageGroup> imageGroups;
 
