@@ -1568,6 +1568,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("主机桌台数据操作")]
         CheckoutDataInDevice = 36520,
+        /// <summary>
+        /// 商品出品间隔（零售商品编辑窗口的打开耗时, 074 TicketItemEditorWindow reports it）
+        /// </summary>
+        [EnumDescription("商品出品间隔")]
+        ProductOutputIntervals = 37000,
     }
 
     public enum ExpressMode

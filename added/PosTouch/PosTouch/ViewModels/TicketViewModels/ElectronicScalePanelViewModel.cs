@@ -13,7 +13,7 @@ namespace PosTouch.ViewModels.TicketViewModels
     /// EnableContinuityWeight is the cashier's switch for continuous weighing (each stable reading is
     /// taken for the selected line).
     /// </summary>
-    public class ElectronicScalePanelViewModel : Bindable
+    public partial class ElectronicScalePanelViewModel : Bindable
     {
         private static readonly Lazy<ElectronicScalePanelViewModel> current = new Lazy<ElectronicScalePanelViewModel>(() => new ElectronicScalePanelViewModel());
         private readonly ElectrionicScaleModuleChangeEvent eventSource;

@@ -52,7 +52,7 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor
             try
             {
                 // Starts the open-time measurement, which Window_Loaded reports.
-                BeginSelectProduct = DataReportService.SafeGetTickCount();
+                BeginSelectProduct = DataReportServicesFactory.DataReportService.SafeGetTickCount();
                 IProductAttributeRepository repository = ObjectsContainer.GetObject<IProductAttributeRepository>();
                 repository.GetNoStockProductAttributes();
                 var ticketItemEditorWindow = new TicketItemEditorWindow();
@@ -111,9 +111,9 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor
             if (BeginSelectProduct > 0)
             {
                 //计算商品处理时间
-                UInt64 time = DataReportService.SafeGetTickCount() - BeginSelectProduct;
+                UInt64 time = DataReportServicesFactory.DataReportService.SafeGetTickCount() - BeginSelectProduct;
                 BeginSelectProduct = 0;
-                DataReportService.ReportValue(DataReportKey.ProductOutputIntervals, (long)time);
+                DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.ProductOutputIntervals, (long)time);
             }
         }
 
