@@ -469,5 +469,8 @@ namespace PeltaLin.Domain.Objects
         // Rights the article-number stock grid checks: show stock (028) and query the chain stores' stock (040); their server numbers are held in no part (wt-ptshop range).
         PosIllegalSale028 = 3600000000000000028,
         PosIllegalSale040 = 3600000000000000040,
+        // The product list's right to open a product's details (the edit right is PRODUCTLIST); its server number is held in no part (wt-ptshop range).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("商品详情权限")]
+        详情 = 3600000000000000041,
     }
 }

@@ -1,3 +1,4 @@
+using PeltaLin;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
@@ -43,7 +44,7 @@ namespace PosTouch.ViewModels
         public void SelectProduct(long productUId)
         {
             bool isCanDetails = ViewModels.Auth.Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.详情, false));
-            bool isCanEdit = ViewModels.Auth.Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.编辑商品, false));
+            bool isCanEdit = ViewModels.Auth.Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.PRODUCTLIST, false));
             if (!isCanDetails && !isCanEdit)
             {
                 AppMessageBox.Show("您没有修改商品的权限，请确认！".Localize(), FormStartPosition.CenterScreen);
@@ -63,8 +64,8 @@ namespace PosTouch.ViewModels
             // appear.
             if (autoArgs.product?.uId > 0)
             {
-                SelectorViewModel.Products.Refresh(useCache: false);
-                SelectorViewModel.SearchProducts.Refresh(useCache: false);
+                SelectorViewModel.Products.Refresh();
+                SelectorViewModel.SearchProducts.Refresh();
             }
         }
 

@@ -17,7 +17,7 @@ namespace PosTouch.ViewModels
     /// written from its callers (074 ViewModels/CategoryProductSelectorViewModel.cs adds its
     /// best-before nodes; CateSyncFilter, ProductListViewModel, the selector views).
     /// </summary>
-    public class CategoryProductSelectorViewModel : ProductCategorySelector, IViewModel
+    public partial class CategoryProductSelectorViewModel : ProductCategorySelector, IViewModel
     {
         private static CategoryProductSelectorViewModel current;
         private IProductInput productInput;
