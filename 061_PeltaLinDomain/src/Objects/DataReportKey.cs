@@ -1004,6 +1004,14 @@ namespace PeltaLin.Domain.Objects
         /// 快捷称重
         /// </summary>
         RK_FAST_TRANS_SCALE_CLIEK_COUNT = 1415,
+        // Key the scale transfer screen of the external device module reports (wt-backoffice4).
+        [EnumDescription("生鲜传秤")]
+        MallProductsFresh = 39020,
+        // Key the system module's setting pages report a changed setting under (wt-backoffice4).
+        [EnumDescription("修改系统设置")]
+        ModifySysSetting = 39021,
+        [EnumDescription("修改条码秤格式")]
+        EditBarcodeScaleFormat = 39022,
         /// <summary>
         /// 标签价签
         /// </summary>
@@ -1555,6 +1563,11 @@ namespace PeltaLin.Domain.Objects
         StocktakingExportAll = 38502,
         [EnumDescription("盘点-导入Excel")]
         Click_StockBackupImportExcel = 38503,
+        /// <summary>
+        /// 主机桌台数据操作（同步/清空桌台数据的点击，the host action window of the restaurant floor）
+        /// </summary>
+        [EnumDescription("主机桌台数据操作")]
+        CheckoutDataInDevice = 36520,
     }
 
     public enum ExpressMode

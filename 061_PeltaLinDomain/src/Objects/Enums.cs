@@ -209,12 +209,39 @@ namespace PeltaLin.Domain.Objects
         房地产销售系统 = 204,
         // 特价机 (the special-price edition; the LCD monitor service queues cart events only for it); next free small number.
         TJJ = 213,
+        // 多开 (the multi-open edition; the ticket settings group of the system module shows its order-type defaults and pending switch); next free small number (wt-backoffice4).
+        多开 = 214,
+        // 工作台 and 冰淇淋 editions (the scale transfer screen limits their barcode scales); next free small numbers (wt-backoffice4).
+        GZT = 215,
+        BingQiLin = 216,
+        // Editions the system module's ticket print settings name; next free small numbers (wt-backoffice4).
+        云服务 = 217,
+        便利店 = 218,
+        智能餐饮 = 219,
+        大型零售 = 220,
+        torrato = 221,
+        // Editions the system module's barcode scale settings name; next free small numbers (wt-backoffice4).
+        Warehouse = 222,
+        JewelryExternal = 223,
+        Shopping = 224,
+        Butcher = 225,
+        // Members the product module (053) names.
+        O2OScaleShoothing = 37550,
+        服装批发 = 37551,
+        NoodlesProcessing = 37552,
+        PokeSalon = 37553,
+        酸奶店 = 37554,
+        汽车经销 = 37555,
+        SmartRetail = 37556,
+        GJL = 37557,
+        // The reception edition's second version (the bakery deposit form takes its cake orders as the baking edition does); next free small number.
+        ReceptionV2 = 226,
         // Editions the selling page's center layout names (DremcorV3 shows the scale panel under the products, MengDianPro no menu); next free small numbers (wt-ptshop).
-        DremcorV3 = 214,
-        MengDianPro = 215,
+        DremcorV3 = 227,
+        MengDianPro = 228,
         // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
-        MensWearIndustry = 216,
-        WholesaleUnit = 217,
+        MensWearIndustry = 229,
+        WholesaleUnit = 230,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -254,6 +281,9 @@ namespace PeltaLin.Domain.Objects
 
         // Member the ticket module's urge meal (063) names: the table number of the order was updated.
         UpdatedTableNumber = 27001,
+
+        // Member the web order module's cross-store kitchen print names (a confirmed web order sent to the kitchen); next free small number (wt-backoffice4).
+        Confirmed = 8,
     }
     /// <summary>
     /// 标签类型

@@ -206,6 +206,17 @@ namespace PeltaLin.Domain.Objects
         /// 餐饮社区 (the category selector shows the quick keyboard for it, as for the restaurant)
         /// </summary>
         CateringCommunity = 37111,
+        // Spa under the beauty industry (the system module's ticket settings hide the people-count switch for it) (wt-backoffice4).
+        Spa = 39020,
+        // Workbench second industries the scale transfer screen names (wt-backoffice4).
+        GZT_超市便利 = 39021,
+        MobaSance工作台 = 39022,
+        集团现制 = 39023,
+        // Members the product module's F5 product search page names (053).
+        纹身 = 37550,
+        婚纱 = 37551,
+        礼服 = 37552,
+        摄影写真 = 37553,
         /// <summary>
         /// The Dremcor menu edition (the selling page shows the scale panel under the products, wt-ptshop)
         /// </summary>

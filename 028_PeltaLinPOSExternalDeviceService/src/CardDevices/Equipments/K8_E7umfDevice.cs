@@ -12,7 +12,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
     /// A card reader driver that calls E7umf.dll. Each public call connects, finds the card,
     /// authenticates one sector and reads or writes one block, then closes.
     /// </summary>
-    public class K8_E7umfDevice : ICardDevice
+    public partial class K8_E7umfDevice : ICardDevice
     {
         /// <summary>
         /// This holds the handle returned by fw_init. Values above 0 are treated as an open
@@ -455,7 +455,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 }
 
                 //装载密码
-                if (fw_load_key(icdev, (byte)RFCardKeyMode.RFCardKeyA, Convert.ToByte(setting.CardNumberSector),
+                if (fw_load_key(icdev, (byte)RFCardKeyMode.AKey, Convert.ToByte(setting.CardNumberSector),
                            defaultInitialKey) != 0)
                 {
                     msg = "装载密码失败！";
@@ -467,7 +467,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     msg = "寻卡失败!fw_card error!";
                     return false;
                 }
-                if (fw_authentication(icdev, (byte)RFCardKeyMode.RFCardKeyA, Convert.ToByte(setting.CardNumberSector)) != 0)
+                if (fw_authentication(icdev, (byte)RFCardKeyMode.AKey, Convert.ToByte(setting.CardNumberSector)) != 0)
                 {
                     msg = "认证失败！";
                     return false;
