@@ -243,9 +243,9 @@ namespace PeltaLin.Domain.Objects
         MensWearIndustry = 229,
         WholesaleUnit = 230,
         // The PC client edition (the system module's branch device settings); next free small number (wt-backoffice4).
-        PC客户端 = 226,
+        PC客户端 = 232,
         // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
-        ShopPLus = 227,
+        ShopPLus = 233,
         // The food and drink edition the Alipay touch pay service names (its market sub-edition reads the touch setting of industry "1"); next free small number (wt-payment5).
         FoodAndDrink = 231,
     }
