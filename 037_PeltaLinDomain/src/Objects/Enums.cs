@@ -2305,6 +2305,10 @@ namespace PeltaLin.Domain.Objects
         IsEncryptionMultipleHostConnect = 39046,
         /// 分机设备名称 (the PC client's name as a branch device)
         BranchMachineName = 39047,
+        /// 通讯秤串口与波特率 ("COM3-9600"; "-" when the scale is off)
+        IsElectScalePortBuandRate = 39048,
+        /// 电子秤重量单位显示 (0 千克)
+        ElectScaleWeightUnitDisplayType = 39049,
     }
 
     /// <summary> 餐桌状态枚举

@@ -1026,6 +1026,8 @@ namespace PeltaLin.Domain.Objects
         DontUpdateCounter_7_1_1 = 39027,
         [EnumDescription("下次启动更新次数")]
         NextStartUpdateCounter_7_1_1 = 39028,
+        [EnumDescription("系统设置")]
+        ReportSetting = 39029,
         /// <summary>
         /// 标签价签
         /// </summary>

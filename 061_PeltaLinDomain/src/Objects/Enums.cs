@@ -229,6 +229,8 @@ namespace PeltaLin.Domain.Objects
         PC客户端 = 226,
         // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
         ShopPLus = 227,
+        // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
+        stationerySpecialty = 228,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -212,5 +212,6 @@ namespace PeltaLin.Domain.Objects
         GZT_超市便利 = 39021,
         MobaSance工作台 = 39022,
         集团现制 = 39023,
+        Imports = 39024,
     }
 }

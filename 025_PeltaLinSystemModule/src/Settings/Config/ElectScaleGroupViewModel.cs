@@ -160,7 +160,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                      if (!string.IsNullOrEmpty(port) && scalePortsDic.ContainsValue(port))
                          dicParameter = scalePortsDic.FirstOrDefault(T => T.Value == port);
                      return dicParameter.Key.ToString();
-                 }).SetSaveChangeCallBack((data, out msg) =>
+                 }).SetSaveChangeCallBack((string data, out string msg) =>
                  {
                      msg = "";
                      return true;
@@ -199,13 +199,13 @@ namespace PeltaLin.SystemModule.Settings.Config
                      // key 1 (9600) rather than showing "无".
                      if (dicParameter.Key == 0) return 1.ToString();
                      return dicParameter.Key.ToString();
-                 }).SetSaveChangeCallBack((data, out msg) =>
+                 }).SetSaveChangeCallBack((string data, out string msg) =>
                  {
                      msg = "";
                      return true;
                  });
 
-                 isElectScale.SetSaveChangeCallBack((data, out msg) =>
+                 isElectScale.SetSaveChangeCallBack((bool data, out string msg) =>
                  {
                      string settingValue = "-";
                      if (data)
@@ -231,7 +231,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                          settingRepository.Set(SystemSettingKey.IsElectScalePortBuandRate, settingValue);
                          // Turning the scale off also tells the scale module to close the port
                          // immediately.
-                         new ElectrionicScaleModuleEvent().RaiseEvent(new ElectrionicScaleModuleArgs(ScaleManageType.CloseScalePort));
+                         new ElectrionicScaleModuleEvent().RaiseEvent(new ElectrionicScaleModuleArgs(ScaleManageType.Dispose));
                      }
                      msg = "";
                      return true;
@@ -248,7 +248,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                      groupViewModel.AddSettingItem("连续称重".Localize(), "连续称重").Switch().DefaultResultBoolToIntHandler((SystemSettingKey)204, false);
                  }
                  // Defaults to on for the fresh industry version and off otherwise.
-                 var isElectScaleOpenUnit = groupViewModel.AddSettingItem("开启称重换算").EnableBy(isElectScale).Switch().DefaultResultBoolToIntHandler((SystemSettingKey)263, false, PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.fresh ? "1" : "0");
+                 var isElectScaleOpenUnit = groupViewModel.AddSettingItem("开启称重换算").EnableBy(isElectScale).Switch().DefaultResultBoolToIntHandler((SystemSettingKey)263, false, PosClientContext.IndustryVersion == PeltaLin.Domain.Objects.IndustryVersion.Fresh ? "1" : "0");
                  isElectScaleOpenUnit.ToLoad(groupViewModel);
                  //后台设置显示kg，此处代码不加载UI无关紧要
                  settingRepository.Set(SystemSettingKey.ElectScaleWeightUnitDisplayType, 0.ToString());
@@ -408,13 +408,13 @@ namespace PeltaLin.SystemModule.Settings.Config
             WaitingWorkerThread.LockForWPF("正在测试连接通讯秤".Localize(), () =>
             {
                 var getService = new ElectrionicScaleModuleEvent();
-                var argsPool = new ElectrionicScaleModuleArgs(ScaleManageType.OpenScalePort);
+                var argsPool = new ElectrionicScaleModuleArgs(ScaleManageType.Connect);
                 getService.RaiseEvent(argsPool);
                 // Gives the opened port time to settle before the first weight request.
                 Thread.Sleep(800);
                 if (argsPool.IsSuccess)
                 {
-                    argsPool = new ElectrionicScaleModuleArgs(ScaleManageType.GetWeight);
+                    argsPool = new ElectrionicScaleModuleArgs(ScaleManageType.GetCurrentResult);
                     getService.RaiseEvent(argsPool);
                     // A missing result counts as zero weight, so it reports the failure hints.
                     var weight = argsPool.ScaleWeightResult?.Weight ?? 0;
