@@ -230,5 +230,6 @@ namespace PeltaLin.Domain.Objects
         /// The sales sub-edition (the article-number stock grid shows the unit beside the spec, wt-ptshop)
         /// </summary>
         SalesIndustry = 36004,
+        Imports = 39024,
     }
 }
