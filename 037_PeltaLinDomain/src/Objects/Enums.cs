@@ -2364,6 +2364,11 @@ namespace PeltaLin.Domain.Objects
         PreOrderTicketPrinted = 7,
 
         /// <summary>
+        /// 已删除（桌台状态已作废，选台时不显示）
+        /// </summary>
+        Deleted = 8,
+
+        /// <summary>
         /// 自助开台
         /// </summary>
         SelfOrder = 1000,

@@ -6,13 +6,15 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PosTouch.Views;
+using PeltaLin.UIKit.Util;
+using PeltaLin.Core;
 
 namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
 {
     /// <summary>
     /// 区域和桌子
     /// </summary>
-    public class AreaTableSelectViewModel : PeltaLin.Core.Bindable, IDisplayRefresh
+    public partial class AreaTableSelectViewModel : PeltaLin.Core.Bindable, IDisplayRefresh
     {
         private ViewPager<ChineseFoodAreaViewModel> areas;
         private ViewPager<TableSelectViewModel> tables;
@@ -206,7 +208,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
                 //查询当前桌子的状态信息
                 var tableStatusRepos = ObjectsContainer.GetObject<ITableStatusRepository>();
                 //根据筛选条件，得到某一区域内的全部桌子的状态信息
-                var areaTableStatus = tableStatusRepos.GetRanges(areaUid, FilterSelected.Status == TableInStatus.空桌 ? TableInStatus.全部 : FilterSelected.Status)?.Where(T => T.Status != TableInStatus.已删除);
+                var areaTableStatus = tableStatusRepos.GetRanges(areaUid, FilterSelected.Status == TableInStatus.Normal ? TableInStatus.AllStatus : FilterSelected.Status)?.Where(T => T.Status != TableInStatus.Deleted);
                 var pendingOrderRepos = ObjectsContainer.GetObject<IPendingOrderRepository>();
                 //获取所有桌子状态绑定的状态下的订单
                 var areaTablePendingOrders = pendingOrderRepos.GetPendinOrderByTableStatusUids(areaTableStatus?.Select(T => T.Uid).ToList());
@@ -235,7 +237,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
                                     // checked out or pay later, and that stops the table from
                                     // being listed as a free table below.
                                     isRanges = true;
-                                    if (status.Status != TableInStatus.已结账及稍后支付 && status.Status != TableInStatus.已删除 && FilterSelected.Status != TableInStatus.空桌)
+                                    if (status.Status != TableInStatus.Paid && status.Status != TableInStatus.Deleted && FilterSelected.Status != TableInStatus.Normal)
                                     {
                                         // The table is cloned because a duplicate row may rename
                                         // it later. Without the clone, the shared table entity
@@ -246,27 +248,27 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
                                         // total of 0.
                                         vm.TotalAmount = areaTablePendingOrders.FirstOrDefault(T => T.TableStatusUid == status.Uid)?.TotalAmount ?? 0;
                                         vm.IsShowCheckBox = IsSingleChecked;
-                                        if (status.Status == TableInStatus.已下单)
+                                        if (status.Status == TableInStatus.Ordered)
                                         {
                                             // Only ordered tables get a kitchen state. Served
                                             // takes priority over urgent, and urgent takes
                                             // priority over normal.
                                             if (servedTableStatusUids.Any(T => T == status.Uid))
                                             {
-                                                vm.DishesStatus = DishesStatus.Served;
+                                                vm.DishesStatus = DishesStatus.ServeOfFood;
                                             }
                                             else if (urgentProductionTableStatusUids.Any(T => T == status.Uid))
                                             {
-                                                vm.DishesStatus = DishesStatus.Urgent;
+                                                vm.DishesStatus = DishesStatus.UrgentProduction;
                                             }
                                             else
                                             {
-                                                vm.DishesStatus = DishesStatus.Normol;
+                                                vm.DishesStatus = DishesStatus.Normal;
                                             }
                                         }
                                         else
                                         {
-                                            vm.DishesStatus = DishesStatus.Normol;
+                                            vm.DishesStatus = DishesStatus.Normal;
                                         }
                                     
                                         // The single uid used when changing tables takes priority.
@@ -293,12 +295,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
                         if (!isRanges)
                         {
                             //没有已占用的状态
-                            if (FilterSelected.Status == TableInStatus.全部 || FilterSelected.Status == TableInStatus.空桌)
+                            if (FilterSelected.Status == TableInStatus.AllStatus || FilterSelected.Status == TableInStatus.Normal)
                             {
                                 // Free tables are not cloned. They never share a table with
                                 // another row, so the renaming below never reaches them.
                                 vm = new TableSelectViewModel(allArea.FirstOrDefault(T => T.UId == table.RestaurantAreaUId), table, this);
-                                vm.DishesStatus = DishesStatus.Normol;
+                                vm.DishesStatus = DishesStatus.Normal;
                                 vm.IsShowCheckBox = IsSingleChecked;
                                 tableSelectViewModels.Add(vm);
                             }
@@ -346,7 +348,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
             // is checked straight away, so FilterSelected is set before the tables load.
             if (Entry == AreaTableSelectEntry.CancelPreOrder)
             {
-                var fVM = TableFilterViewModel.Create("已预结".Localize(), TableInStatus.已预结, this, false, TableShowType.Normol);
+                var fVM = TableFilterViewModel.Create("已预结".Localize(), TableInStatus.PreOrderTicketPrinted, this, false, TableShowType.Normol);
                 filters.Add(fVM);
                 fVM.CheckCommand.RunCommand();
             }
@@ -354,13 +356,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
             {
                 // For every other entry, the all filter is created already checked. FilterSelected
                 // is not assigned here, yet InitTables reads it.
-                filters.Add(TableFilterViewModel.Create("全部".Localize(), TableInStatus.全部, this, true, TableShowType.Normol));
-                filters.Add(TableFilterViewModel.Create("空桌".Localize(), TableInStatus.空桌, this, false, TableShowType.Normol));
-                filters.Add(TableFilterViewModel.Create("已开台".Localize(), TableInStatus.已开台, this, false, TableShowType.Normol));
+                filters.Add(TableFilterViewModel.Create("全部".Localize(), TableInStatus.AllStatus, this, true, TableShowType.Normol));
+                filters.Add(TableFilterViewModel.Create("空桌".Localize(), TableInStatus.Normal, this, false, TableShowType.Normol));
+                filters.Add(TableFilterViewModel.Create("已开台".Localize(), TableInStatus.Ordered, this, false, TableShowType.Normol));
                 //已下单
-                filters.Add(TableFilterViewModel.Create("已下单".Localize(), TableInStatus.已下单, this, false, TableShowType.Normol));
+                filters.Add(TableFilterViewModel.Create("已下单".Localize(), TableInStatus.Ordered, this, false, TableShowType.Normol));
                 //待清台
-                filters.Add(TableFilterViewModel.Create("待清台".Localize(), TableInStatus.待清台, this, false, TableShowType.Normol));
+                filters.Add(TableFilterViewModel.Create("待清台".Localize(), TableInStatus.ToBeCleared, this, false, TableShowType.Normol));
             }
             TableFilters = filters;
         }
@@ -388,7 +390,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
         {
 
             var areaRepository = ObjectsContainer.GetObject<IRestaurantAreaRepsoitory>();
-            allArea = areaRepository.GetRangesBySortNo();
+            allArea = areaRepository.GetRangesBySortNo(0);
             this.Areas = new ViewPager<ChineseFoodAreaViewModel>();
             this.Areas.LoadPage = this.InitAreas;
             // Areas are shown nine per page.
