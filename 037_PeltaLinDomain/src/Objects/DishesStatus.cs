@@ -32,5 +32,17 @@ namespace PeltaLin.Domain.Objects
         已下单挂起,
         已取消,
         未下单,
+        /// <summary>
+        /// 已确认（落单已确认）
+        /// </summary>
+        ConfirmedFixed = 9,
+        /// <summary>
+        /// 已落单未确认（显示催菜）
+        /// </summary>
+        NotConfirmed = 10,
+        /// <summary>
+        /// 出菜超时
+        /// </summary>
+        OutOfTime = 11,
     }
 }

@@ -2369,6 +2369,11 @@ namespace PeltaLin.Domain.Objects
         Deleted = 8,
 
         /// <summary>
+        /// 已开台未落单（桌台已开台，尚未下单）
+        /// </summary>
+        TableHaveIdlely = 9,
+
+        /// <summary>
         /// 自助开台
         /// </summary>
         SelfOrder = 1000,

@@ -631,7 +631,7 @@ namespace PosTouch.Views
                         var totalAmountForeground = whiteBrush;
                         // A table waiting to be cleared that is not marked IsUnfinish draws its
                         // total in black. Every other case uses white.
-                        if (TableInStatus == TableInStatus.WaitingTablePieces && !IsUnfinish)
+                        if (TableInStatus == TableInStatus.ToBeCleared && !IsUnfinish)
                         {
                             totalAmountForeground = blackBrush;
                         }
@@ -792,19 +792,19 @@ namespace PosTouch.Views
             {
                 case TableInStatus.TableHaveIdlely:
                     return "未落单";
-                case TableInStatus.OrderedMeals:
+                case TableInStatus.Ordered:
                     if (TableDisplayContent.IsPrintPreOrderTicket)
                     {
                         return "已预结";
                     }
                     return "已落单";
-                case TableInStatus.PayOff:
+                case TableInStatus.Paid:
                     return "已付款";
-                case TableInStatus.PayOffButNotUpload:
+                case TableInStatus.PaidUnUpload:
                     return "(已/部分)付款未上传";
-                case TableInStatus.PartialPayment:
+                case TableInStatus.PartialPaid:
                     return "部分付款";
-                case TableInStatus.WaitingTablePieces:
+                case TableInStatus.ToBeCleared:
                     {
                         // An IsUnfinish table in the clearing state still shows its ordered or
                         // pre-settled label instead of the clearing text.

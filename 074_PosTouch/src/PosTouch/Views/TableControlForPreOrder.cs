@@ -22,13 +22,13 @@ namespace PosTouch.Views
         /// registered as attached but read through the instance wrappers below.
         /// </summary>
         public static readonly System.Windows.DependencyProperty TableInStatusProperty = System.Windows.DependencyProperty.RegisterAttached("TableInStatus", typeof(PeltaLin.Domain.Objects.TableInStatus), typeof(TableControlForPreOrder),
-            new FrameworkPropertyMetadata(PeltaLin.Domain.Objects.TableInStatus.Empty)
+            new FrameworkPropertyMetadata(PeltaLin.Domain.Objects.TableInStatus.Normal)
             {
                 AffectsRender = true
             });
 
         public static readonly System.Windows.DependencyProperty DishesStatusProperty = System.Windows.DependencyProperty.RegisterAttached("DishesStatus", typeof(PeltaLin.Domain.Objects.DishesStatus), typeof(TableControlForPreOrder),
-            new FrameworkPropertyMetadata(PeltaLin.Domain.Objects.DishesStatus.Basic)
+            new FrameworkPropertyMetadata(PeltaLin.Domain.Objects.DishesStatus.Normal)
             {
                 AffectsRender = true
             });
@@ -297,7 +297,7 @@ namespace PosTouch.Views
             string countText;
             // A free table shows DishesCountInfo at 16pt. Any other state shows GetTableText at
             // 12pt. A null content or a null result draws an empty string.
-            if (this.TableInStatus == TableInStatus.Empty)
+            if (this.TableInStatus == TableInStatus.Normal)
             {
                 countText = TableDisplayContent?.DishesCountInfo ?? string.Empty;
             }
@@ -415,26 +415,26 @@ namespace PosTouch.Views
         private string GetTableStatusText()
         {
             // A reminder overrides every table state.
-            if (DishesStatus == DishesStatus.Reminder)
+            if (DishesStatus == DishesStatus.UrgentProduction)
             {
                 return "催菜";
             }
             //状态优先显示
             switch (TableInStatus)
             {
-                case TableInStatus.Empty://空闲
+                case TableInStatus.Normal://空闲
                     return "空闲";
-                case TableInStatus.Basic://未落单
+                case TableInStatus.TableHaveIdlely://未落单
                     return "未落单";
-                case TableInStatus.UnPaidAmount://已落单
+                case TableInStatus.Ordered://已落单
                     return "已落单";
-                case TableInStatus.PartlyPayment://部分付款
+                case TableInStatus.PartialPaid://部分付款
                     return "部分付款";
-                case TableInStatus.FullyPaid://已付款
+                case TableInStatus.Paid://已付款
                     return "已付款";
-                case TableInStatus.NotUploaded:
+                case TableInStatus.PaidUnUpload:
                     return "(已/部分)付款未上传";
-                case TableInStatus.NeedCloseTable://待清台
+                case TableInStatus.ToBeCleared://待清台
                     return "待清台";
             }
             // Any value not listed in the switch also shows as free.
