@@ -2372,6 +2372,16 @@ namespace PeltaLin.Domain.Objects
         PreOrderTicketPrinted = 7,
 
         /// <summary>
+        /// 已删除（桌台状态已作废，选台时不显示）
+        /// </summary>
+        Deleted = 8,
+
+        /// <summary>
+        /// 已开台未落单（桌台已开台，尚未下单）
+        /// </summary>
+        TableHaveIdlely = 9,
+
+        /// <summary>
         /// 自助开台
         /// </summary>
         SelfOrder = 1000,
