@@ -85,5 +85,13 @@ namespace PosTouch
         {
             return action != null && RegisterHotKey(actionType, new ActionCommand(o => action()));
         }
+
+        /// <summary>
+        /// A key whose action reports whether it handled the key (074 ScaleTransferView closes its window).
+        /// </summary>
+        public bool RegisterHotKey(HotKeyActionType actionType, Func<bool> action)
+        {
+            return action != null && RegisterHotKey(actionType, new ActionCommand(o => action()));
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System.Windows.Controls;
 using PeltaLin.Domain.Objects;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.ExtDeviceModule.ViewModels;
 using System.Windows;
 using System.Windows.Input;
 using System;
@@ -113,7 +114,7 @@ namespace PosTouch.Views.ChildViews.Scale
             // The hotkey lives only while this window is loaded and closes it the same way as a
             // click.
             AppHotKeyManager manager = new AppHotKeyManager(this, 3);
-            manager.RegisterHotKey(HotKeyActionType.HOTKEY_AL_PAYMENTINPUTBACK, () =>
+            manager.RegisterHotKey(HotKeyActionType.GoBack, () =>
             {
                 CloseWindow();
                 return true;
