@@ -248,9 +248,8 @@ namespace PeltaLin.Domain.Objects
         ShopPLus = 233,
         // The food and drink edition the Alipay touch pay service names (its market sub-edition reads the touch setting of industry "1"); next free small number (wt-payment5).
         FoodAndDrink = 231,
-        ShopPLus = 227,
         // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
-        stationerySpecialty = 228,
+        stationerySpecialty = 234,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
