@@ -30,9 +30,18 @@ namespace Xilium.CefGlue
 
     public sealed class CefListValue
     {
+        private readonly System.Collections.Generic.Dictionary<int, string> _values = new System.Collections.Generic.Dictionary<int, string>();
+
         public bool SetString(int index, string value)
         {
+            _values[index] = value;
             return true;
+        }
+
+        public string GetString(int index)
+        {
+            string value;
+            return _values.TryGetValue(index, out value) ? value : null;
         }
     }
 

@@ -18,6 +18,16 @@ namespace Xilium.CefGlue.WindowsForms
         public int HttpStatusCode { get; private set; }
     }
 
+    public sealed class LoadStartEventArgs : EventArgs
+    {
+        public LoadStartEventArgs(CefFrame frame)
+        {
+            Frame = frame;
+        }
+
+        public CefFrame Frame { get; private set; }
+    }
+
     public sealed class TitleChangedEventArgs : EventArgs
     {
         public TitleChangedEventArgs(string title)
@@ -43,6 +53,8 @@ namespace Xilium.CefGlue.WindowsForms
             Client = CreateWebClient();
         }
 
+        public event EventHandler<LoadStartEventArgs> LoadStarted;
+
         public event EventHandler<LoadEndEventArgs> LoadEnd;
 
         public event EventHandler<TitleChangedEventArgs> TitleChanged;
@@ -56,6 +68,11 @@ namespace Xilium.CefGlue.WindowsForms
         }
 
         public string StartUrl { get; set; }
+
+        /// <summary>
+        /// Takes the page's process messages; with no engine, no message arrives.
+        /// </summary>
+        public Xilium.CefGlue.PeltaLin.IWebViewMessage MessageHandler { get; set; }
 
         public CefBrowserSettings BrowserSettings { get; set; }
 

@@ -133,7 +133,7 @@ namespace PeltaLin.MessageCenterModule
         {
             if (serviceReminderMessage == null)
                 return;
-            WebPageInfo info = null;
+            UIKit.Controls.WebPageInfo info = null;
             if (serviceReminderMessage.type == "3")
             {
                 info = ViewModels.SMSGiftWebPageInfo.CreateBy(serviceReminderMessage);

@@ -44,7 +44,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         /// <summary>
         /// Uses the window width and length carried by the message as the browser content size.
         /// </summary>
-        protected override WebPageInfo CreateWebPageInfo(ServiceReminderMessage serviceReminderMessage)
+        protected override UIKit.Controls.WebPageInfo CreateWebPageInfo(ServiceReminderMessage serviceReminderMessage)
         {
             return new SMSWebPageInfo(serviceReminderMessage.url, serviceReminderMessage.windowWidth, serviceReminderMessage.windowLength);
         }

@@ -18,7 +18,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         private string _name;
         private string _actionType;
         private string _messageCardInfo;
-        private WebPageInfo _webPageInfo;
+        private UIKit.Controls.WebPageInfo _webPageInfo;
         private bool _needRemind = false;
         public ServiceReminderItemViewModel(ServiceReminderMessage serviceReminderMessage)
         {
@@ -92,7 +92,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         /// <summary>
         /// 页面消息详情
         /// </summary>
-        public WebPageInfo WebPageInfo
+        public UIKit.Controls.WebPageInfo WebPageInfo
         {
             get
             {
@@ -110,14 +110,14 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         /// Overridable so that derived cards can supply different window settings or a different
         /// address; windowLength becomes the content height.
         /// </summary>
-        protected virtual WebPageInfo CreateWebPageInfo(ServiceReminderMessage serviceReminderMessage)
+        protected virtual UIKit.Controls.WebPageInfo CreateWebPageInfo(ServiceReminderMessage serviceReminderMessage)
         {
             UIKit.Controls.BrowserWindowSettings browserWindowSettings = new UIKit.Controls.BrowserWindowSettings()
             {
                 ContentWidth = serviceReminderMessage.windowWidth,
                 ContentHeight = serviceReminderMessage.windowLength
             };
-            return new WebPageInfo(serviceReminderMessage.url, browserWindowSettings);
+            return new UIKit.Controls.WebPageInfo(serviceReminderMessage.url, browserWindowSettings);
         }
     }
 }

@@ -350,7 +350,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         }
     }
 
-    internal class SMSGiftWebPageInfo : WebPageInfo
+    internal class SMSGiftWebPageInfo : UIKit.Controls.WebPageInfo
     {
         #region static
 

@@ -4,9 +4,11 @@ using System.Windows;
 using System.Windows.Forms.Integration;
 using PeltaLin.MessageCenterModule.ViewModels;
 using PeltaLin.UIKit.Controls;
+using WebPageInfo = PeltaLin.MessageCenterModule.ViewModels.WebPageInfo;
 using Xilium.CefGlue;
 using Xilium.CefGlue.PeltaLin;
 using Xilium.CefGlue.WindowsForms;
+using CefWebApp = PosTouch.Views.Base.WebBroswer.CefWebApp;
 
 namespace PeltaLin.MessageCenterModule.Views
 {

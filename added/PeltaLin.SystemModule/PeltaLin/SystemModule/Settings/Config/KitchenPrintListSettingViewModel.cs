@@ -14,6 +14,10 @@ namespace PeltaLin.SystemModule.Settings.Config
     /// </summary>
     public class KitchenPrintListSettingViewModel : SettingGroupViewModel
     {
+        public KitchenPrintListSettingViewModel() : this(null)
+        {
+        }
+
         public KitchenPrintListSettingViewModel(SystemSettingLoadEventArgs args)
         {
             Args = args;
