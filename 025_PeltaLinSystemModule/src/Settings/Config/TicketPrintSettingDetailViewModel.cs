@@ -45,13 +45,13 @@ namespace PeltaLin.SystemModule.Settings.Config
                     rd1 = item.RadioButton("本地打印机".Localize("PeltaLin.SystemModule"));
                     rd1.GroupName = "ticketPrintGruop";
                     rd1.SetGetValueCallBack(() =>
-                        this.settingRepository.EqualsValue(SystemSettingKey.TicketPrinterUIMOdel, "0", "0"))
+                        this.settingRepository.EqualsValue(SystemSettingKey.TicketPrintModule, "0", "0"))
                        .SetSaveChangeCallBack(SaveModule);
                     rd2 = item.RadioButton("云打印机".Localize("PeltaLin.SystemModule"));
                     rd2.GroupName = "ticketPrintGruop";
                     // This callback only reports success and writes nothing. SaveModule on rd1
                     // checks both buttons and persists whichever mode is selected.
-                    rd2.SetGetValueCallBack(() => this.settingRepository.EqualsValue(SystemSettingKey.TicketPrinterUIMOdel, "1", "0"))
+                    rd2.SetGetValueCallBack(() => this.settingRepository.EqualsValue(SystemSettingKey.TicketPrintModule, "1", "0"))
                        .SetSaveChangeCallBack((bool obj, out string msg) =>
                        {
                            msg = string.Empty;
@@ -63,7 +63,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 .VisibilityBy(rd1)
                 .LoadChildren(item =>
                 {
-                    IpItem = item.TextBox(() => this.settingRepository.GetValue(SystemSettingKey.NETWORK_PRINTER_IP, ""));
+                    IpItem = item.TextBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrinterIP, ""));
                     item.Button("快速设置".Localize("PeltaLin.SystemModule"), OnNetworkPrinterQuickSetting);
                     item.Button("修改IP".Localize("PeltaLin.SystemModule"), OnNetworkPrinterIpChange);
                 });
@@ -75,25 +75,25 @@ namespace PeltaLin.SystemModule.Settings.Config
             // defaults to the localized "none" text, which Save rejects as no selection.
             BrandItem = (SettingComboBoxItemViewModel<string>)groupViewModel.AddSettingItem("* 打印机品牌".Localize("PeltaLin.SystemModule"), "* 打印机品牌")
                 .VisibilityBy(rd2)
-                .ComboBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrinterBrand, "无".Localize("PeltaLin.SystemModule")), GetPrintNames)
+                .ComboBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrintBrand, "无".Localize("PeltaLin.SystemModule")), GetPrintNames)
                 .SetValueChangeCallBack(TicketPrintDetailNameValueChanged);
             BrandItem.SetSaveChangeCallBack(Save);
 
             SnItem = groupViewModel.AddSettingItem("* 打印机编号SN".Localize("PeltaLin.SystemModule"), "* 打印机编号SN")
                 .VisibilityBy(rd2)
-                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.PrinterSN, ""));
+                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrintSN, ""));
             SnItem.SetSaveChangeCallBack(SaveText);
             KeyItem = groupViewModel.AddSettingItem("* 打印机识别码KEY".Localize("PeltaLin.SystemModule"), "* 打印机识别码KEY")
                 .VisibilityBy(rd2)
-                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.PrinterKey, ""));
+                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrintKey, ""));
             KeyItem.SetSaveChangeCallBack(SaveText);
             RemarkItem = groupViewModel.AddSettingItem("备注名称".Localize("PeltaLin.SystemModule"), "备注名称")
                 .VisibilityBy(rd2)
-                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.PrinterName, ""));
+                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrintRemark, ""));
             RemarkItem.SetSaveChangeCallBack(SaveText);
             CardNoItem = groupViewModel.AddSettingItem("流量卡号".Localize("PeltaLin.SystemModule"), "流量卡号")
                 .VisibilityBy(rd2)
-                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.PrinterCardNo, ""));
+                .TextBox(() => this.settingRepository.GetValue(SystemSettingKey.TicketPrintCardNo, ""));
             CardNoItem.SetSaveChangeCallBack(SaveText);
         }
 
@@ -105,29 +105,29 @@ namespace PeltaLin.SystemModule.Settings.Config
             // stored settings as they were.
             if (rd2.Value && Save(BrandItem.Value, out msg))
             {
-                settingRepository.Set(SystemSettingKey.TicketPrinterUIMOdel, "1", "打印机类型");
-                settingRepository.Set(SystemSettingKey.PrinterSN, SnItem?.Value, " 打印机编号SN");
-                settingRepository.Set(SystemSettingKey.PrinterKey, KeyItem?.Value, "打印机识别码KEY");
-                settingRepository.Set(SystemSettingKey.PrinterName, RemarkItem?.Value, "打印机备注名称");
-                settingRepository.Set(SystemSettingKey.PrinterCardNo, CardNoItem?.Value, "打印机流量卡号");
+                settingRepository.Set(SystemSettingKey.TicketPrintModule, "1", "打印机类型");
+                settingRepository.Set(SystemSettingKey.TicketPrintSN, SnItem?.Value, " 打印机编号SN");
+                settingRepository.Set(SystemSettingKey.TicketPrintKey, KeyItem?.Value, "打印机识别码KEY");
+                settingRepository.Set(SystemSettingKey.TicketPrintRemark, RemarkItem?.Value, "打印机备注名称");
+                settingRepository.Set(SystemSettingKey.TicketPrintCardNo, CardNoItem?.Value, "打印机流量卡号");
                 // Reports the mode as "systemsetting.<key>=1" right after storing it. The report
                 // runs only on the cloud path that succeeded.
-                string record = $"systemsetting.{SystemSettingKey.TicketPrinterUIMOdel.ToString()}={1}";
-                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.SystemSetting, record);
-                record = $"systemsetting.{SystemSettingKey.TicketPrinterBrand.ToString()}={BrandItem?.Value}";
-                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.SystemSetting, record);
+                string record = $"systemsetting.{SystemSettingKey.TicketPrintModule.ToString()}={1}";
+                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.ModifySysSetting, record);
+                record = $"systemsetting.{SystemSettingKey.TicketPrintBrand.ToString()}={BrandItem?.Value}";
+                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.ModifySysSetting, record);
                 return true;
             }
             else if (rd1.Value)
             {
-                settingRepository.Set(SystemSettingKey.TicketPrinterUIMOdel, "0", "打印机类型");
-                settingRepository.Set(SystemSettingKey.NETWORK_PRINTER_IP, IpItem.Value, "网络小票机 IP");
+                settingRepository.Set(SystemSettingKey.TicketPrintModule, "0", "打印机类型");
+                settingRepository.Set(SystemSettingKey.TicketPrinterIP, IpItem.Value, "网络小票机 IP");
                 // Reports "systemsetting.<key>=0" and then the IP, mirroring what was just stored
                 // for the local mode.
-                string record = $"systemsetting.{SystemSettingKey.TicketPrinterUIMOdel.ToString()}={0}";
-                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.SystemSetting, record);
-                record = $"systemsetting.{SystemSettingKey.NETWORK_PRINTER_IP.ToString()}={IpItem.Value}";
-                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.SystemSetting, record);
+                string record = $"systemsetting.{SystemSettingKey.TicketPrintModule.ToString()}={0}";
+                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.ModifySysSetting, record);
+                record = $"systemsetting.{SystemSettingKey.TicketPrinterIP.ToString()}={IpItem.Value}";
+                PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportValue(Domain.Objects.DataReportKey.ModifySysSetting, record);
                 return true;
             }
             return false;
@@ -265,7 +265,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 // The brand is stored only after the vendor accepted the printer, so the saved
                 // brand always matches a successful registration.
                 if (result)
-                    settingRepository.Set(SystemSettingKey.TicketPrinterBrand, obj, "云打印机品牌");
+                    settingRepository.Set(SystemSettingKey.TicketPrintBrand, obj, "云打印机品牌");
                 else
                 {
                     return false;

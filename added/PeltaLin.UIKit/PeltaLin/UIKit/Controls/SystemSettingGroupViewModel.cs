@@ -24,6 +24,17 @@ namespace PeltaLin.UIKit.Controls
             DisplayCaption = displayCaption;
         }
 
+        private double _groupMinHeight = double.NaN;
+
+        /// <summary>
+        /// The least height of the group's box (NaN: none set); 0 lets it shrink when lines hide.
+        /// </summary>
+        public double GroupMinHeight
+        {
+            get { return _groupMinHeight; }
+            set { RaiseNotifyPropertyChanged(ref _groupMinHeight, value, nameof(GroupMinHeight)); }
+        }
+
         public ObservableCollection<SystemSettingItemViewModel> Items { get; } = new ObservableCollection<SystemSettingItemViewModel>();
 
         /// <summary>

@@ -79,6 +79,16 @@ namespace PeltaLin.UIKit.Controls
             return AddChild(new SettingComboBoxItemViewModel<T>(getItemsCallBack));
         }
 
+        /// <summary>
+        /// A combo box whose value is read through getValueCallBack.
+        /// </summary>
+        public SettingComboBoxItemViewModel<T> ComboBox<T>(Func<T> getValueCallBack, Func<IEnumerable<SettingComboBoxItemViewModel<T>.ComboBoxItem>> getItemsCallBack)
+        {
+            var child = ComboBox(getItemsCallBack);
+            child.SetGetValueCallBack(getValueCallBack);
+            return child;
+        }
+
         public SettingButtonItemViewModel Button(string caption, Action<SystemSettingItemViewModel> click)
         {
             return AddChild(new SettingButtonItemViewModel(caption, click));
@@ -113,6 +123,20 @@ namespace PeltaLin.UIKit.Controls
             }
             IsEnabled = source.Value;
             source.ValueChanged += (newValue, oldValue) => IsEnabled = newValue;
+            return this;
+        }
+
+        /// <summary>
+        /// The line is shown only while the switch (or radio button) is on.
+        /// </summary>
+        public SystemSettingItemViewModel VisibilityBy(SettingItemViewModel<bool> source)
+        {
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+            IsVisibility = source.Value;
+            source.ValueChanged += (newValue, oldValue) => IsVisibility = newValue;
             return this;
         }
 
