@@ -111,14 +111,14 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                     // Only adapters that pass the precheck for this task's print action are
                     // candidates, and waitStart is false. The task is retried only on the adapter
                     // whose id matches the one it was first sent to.
-                    var agetns = service.PrecheckPrinterAdapter(task.PrintAction, waitStart: false);
+                    var agetns = service.PrecheckPrinterAdapter(task.PrintAction, false);
                     var adapter = agetns.Find(o => o.GetPrintAdapterId() == task.PrintAdapterId);
 
                     if (adapter != null)
                     {
                         // Driver and GS13 adapters are refused before the document is touched, so
                         // nothing below runs for them.
-                        if (adapter.PrintAdapterType == PrintAdapterType.Driver || adapter.PrintAdapterType == PrintAdapterType.GS13)
+                        if (adapter.PrintAdapterType == PrintAdapterType.Win32Printer || adapter.PrintAdapterType == PrintAdapterType.XpsPrinter)
                         {
                             m.Alert("暂不支持驱动打印重试！".Localize());
                             return;
@@ -156,7 +156,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                                     TemplateTagProcessor tagProcessor = new TemplateTagProcessor();
                                     //重新解析模板tag
 
-                                    if (task.PrintAction == PrintAction.PrintAction_KitchenTicket && textProvider is TagKitchenTicketDataReader kitchenTicketDataReader)
+                                    if (task.PrintAction == PrintAction.KitchenTicket && textProvider is TagKitchenTicketDataReader kitchenTicketDataReader)
                                     {
                                         // The kitchen reader is given the original print size
                                         // before parsing, so the retried ticket keeps its layout.
@@ -190,7 +190,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                         // The task is reset to the retry state with its main data marked unsent,
                         // so the service sends it again from the start. The callback refreshes the
                         // failure notice once the job completes.
-                        task.State = PrintState.PrintState_Retry;
+                        task.State = PrintState.Retry;
                         task.IsMainDataSent = false;
                         service.AddPrintTask(task, new[] { adapter }, null, (t, a) =>
                         {
@@ -230,7 +230,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                     }
                     // The state is set before the repository update, so if the update fails the
                     // in-memory task still reads as ignored.
-                    task.State = PrintState.PrintState_Ignore;
+                    task.State = PrintState.Ignore;
 
                     var r = ObjectsContainer.GetObject<IPrintHistoryRepository>();
                     var result = r.UpdatePrintTask(task);
@@ -290,7 +290,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             PrintDateTime = task.AddQueueTime.ToString("yyyy/MM/dd") + Environment.NewLine + task.AddQueueTime.ToString("HH:mm:ss");
             PrintStatus = task.State.GetDescription();
             PrintType = task.PrintAction.GetDescription();
-            PrintResultMsg = task.Message;
+            PrintResultMsg = task.PrintResultMsg;
 
             if (doc != null)
                 PrintContent = doc.CurrentTemplate;
@@ -311,7 +311,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             PrintDateTime = history.CreateTime.ToString("yyyy/MM/dd") + Environment.NewLine + history.CreateTime.ToString("HH:mm:ss");
             PrintStatus = history.Status.GetDescription();
             // KDS records are always shown as kitchen tickets.
-            PrintType = PrintAction.PrintAction_KitchenTicket.GetDescription();
+            PrintType = PrintAction.KitchenTicket.GetDescription();
             PrintResultMsg = history.ErrorMessage;
 
             PrintContent = history.Content;
@@ -451,7 +451,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             PrintType = 0;
             // The default view is failed jobs of every type, from two days ago up to the end of
             // today. For example, on the 10th the range is 8th 00:00 to 11th 00:00.
-            PrintStatus = PrintState.PrintState_PrintFail;
+            PrintStatus = PrintState.Fail;
             BeginTime = DateTime.Today.AddDays(-2);
             EndTime = DateTime.Today.AddDays(1);
             pageSize = 20;
@@ -462,7 +462,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                 {
                     // The waiting-for-queue and retry states are left out of the status filter
                     // choices.
-                    if (p.Key == PrintState.PrintState_WaitForQueue || p.Key == PrintState.PrintState_Retry)
+                    if (p.Key == PrintState.WaitingToPrint || p.Key == PrintState.Retry)
                         continue;
                     PrintStatusDic.Add(p.Key, p.Value);
                 }
@@ -473,7 +473,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                 {
                     // The unknown action is excluded. A type value of 0 is passed to the
                     // repository as the "all types" filter.
-                    if (p.Key == PrintAction.PrintAction_Unknown)
+                    if (p.Key == PrintAction.None)
                         continue;
 
                     printActions.Add(p.Key, p.Value);

@@ -16,7 +16,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
     /// Builds print documents from a JSON template: the pretreated template is deserialized into
     /// widget items and each item becomes one row holding one cell.
     /// </summary>
-    public class TemplateJsonProcessor : ITemplateProcessor
+    public partial class TemplateJsonProcessor : ITemplateProcessor
     {
         /// <summary>
         /// 模板未经模型替换
