@@ -50,6 +50,9 @@ namespace PeltaLin.PaymentModule
 
         public string OrderSn => PaymentPageViewModel.OrderSn;
 
+        /// <summary>Whether the payment completed dialog follows this payment (the appointment deposit sets it off).</summary>
+        public bool ShowPaymentCompletedDialog { get; protected set; } = true;
+
         /// <summary>The selection must hold at least one method (unless nothing is owed) and cover what is owed.</summary>
         public virtual bool CanExecute(out string msg)
         {
