@@ -28,6 +28,19 @@ namespace PeltaLin.UIKit.Controls
 
         public SystemSettingGroupViewModel Group { get; internal set; }
 
+        /// <summary>
+        /// The window the settings are shown in (the application's active window), owner of the
+        /// dialogs an item's buttons open; zero when no window is active.
+        /// </summary>
+        public IntPtr OwnerWindowHandle
+        {
+            get
+            {
+                var window = System.Windows.Application.Current?.Windows.OfType<System.Windows.Window>().FirstOrDefault(o => o.IsActive);
+                return window == null ? IntPtr.Zero : PeltaLin.UIKit.Util.WindowUtility.GetWindowHandle(window) ?? IntPtr.Zero;
+            }
+        }
+
         public ObservableCollection<SystemSettingItemChildViewModel> Children { get; } = new ObservableCollection<SystemSettingItemChildViewModel>();
 
         public bool IsVisibility
