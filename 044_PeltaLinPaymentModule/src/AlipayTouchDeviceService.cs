@@ -491,7 +491,7 @@ namespace PeltaLin.PaymentModule
 
             string deviceSN = string.Empty;
             string message = string.Empty;
-            if (alipayTouchService.GetDeviceSN(true, ref deviceSN, ref message) && !string.IsNullOrWhiteSpace(deviceSN))
+            if (alipayTouchService.GetDeviceSN(true, out deviceSN, out message) && !string.IsNullOrWhiteSpace(deviceSN))
             {
                 var  data = new System.Collections.Generic.Dictionary<string, object>();
                 data.Add("SN", deviceSN);
@@ -504,13 +504,13 @@ namespace PeltaLin.PaymentModule
                     return true;
                 }
 
-                var result = true;
+                bool? result = true;
                 if (ShouldCallBindingDeviceApi())
                 {
                     // The bound serial number is stored only after a successful result. When the
                     // API is skipped by config, it is recorded as bound without contacting the
                     // provider.
-                    result = alipayTouchService.BindingDevice(deviceSN, ref message, GetBindingDeviceTimeoutMs());
+                    result = alipayTouchService.BindingDevice(deviceSN, out message, GetBindingDeviceTimeoutMs());
                 }
                 else
                 {

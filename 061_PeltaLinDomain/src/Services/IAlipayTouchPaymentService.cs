@@ -43,6 +43,9 @@ namespace PeltaLin.Domain.Services
         /// </summary>
         bool? BindingDevice(string sn, out string message);
 
+        /// <summary>Binds the device, waiting at most <paramref name="timeout"/> ms for the server.</summary>
+        bool? BindingDevice(string sn, out string message, int timeout);
+
         bool GetDeviceSN(out string sn, out string message);
         /// <summary>
         /// uploadLog also uploads the device log while reading the serial number.

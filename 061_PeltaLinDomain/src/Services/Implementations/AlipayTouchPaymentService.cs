@@ -357,6 +357,11 @@ namespace PeltaLin.Domain.Services.Implementations
         /// </summary>
         public bool? BindingDevice(string sn, out string message)
         {
+            return BindingDevice(sn, out message, 30000);
+        }
+
+        public bool? BindingDevice(string sn, out string message, int timeout)
+        {
             // Trimmed before the blank check, so a serial made only of whitespace is rejected.
             sn = sn?.Trim();
             message = string.Empty;
@@ -371,7 +376,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 alipayTouchDeviceSn = sn
             };
 
-            var response = this.DoJavaApiRequest<BindingAlipayTouchDeviceRequest, ApiResult>("peltalin-api2/pos/v1/alipayTouchDevice/binding", request, 30000);
+            var response = this.DoJavaApiRequest<BindingAlipayTouchDeviceRequest, ApiResult>("peltalin-api2/pos/v1/alipayTouchDevice/binding", request, timeout);
 
             if (response.Status == ResponseStatus.Success)
             {
