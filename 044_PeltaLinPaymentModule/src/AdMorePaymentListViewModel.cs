@@ -4,6 +4,7 @@ namespace PeltaLin.PaymentModule
     using PeltaLin.Domain.Services;
     using PeltaLin.UIKit;
     using PeltaLin.UIKit.Controls;
+    using System;
 
     public class AdMorePaymentListViewModel : AdViewModel
     {
