@@ -475,5 +475,10 @@ namespace PeltaLin.Domain.Objects
         // The product list's right to open a product's details (the edit right is PRODUCTLIST); its server number is held in no part (wt-ptshop range).
         [PeltaLin.Infrastructure.Attributes.EnumDescription("商品详情权限")]
         详情 = 3600000000000000041,
+        // Rights of the discard history (053 DiscardHistoryViewModel): edit a record (also the supervisor check before an approved record's change is sent) and reverse one; their server numbers are held in no part (wt-products4 range).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("报损修改权限")]
+        DiscardInventoryEdit = 37600,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("报损冲销权限")]
+        Invokereverse = 37601,
     }
 }

@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// 获取废弃商品请求
     /// </summary>
     [Serializable]
-    public class QueryDiscardInventoriesRequestModel : BaseApiModel
+    public partial class QueryDiscardInventoriesRequestModel : BaseApiModel
     {
         /// <summary>
         /// Start of the time range for discard records.
@@ -68,7 +68,7 @@ namespace PeltaLin.Domain.Objects
     /// recursively.
     /// </summary>
     [Serializable]
-    public class DiscardInventoryItem
+    public partial class DiscardInventoryItem
     {
         /// <summary>
         /// Item id.

@@ -11,6 +11,8 @@ using PosTouch;
 using PosTouch.DAL;
 using PeltaLin.Domain;
 using System.Collections.ObjectModel;
+using DiscardInventoryItem = PeltaLin.Domain.Objects.DiscardInventoryItem;
+using DiscardInventoryRequestModel = PeltaLin.Domain.Objects.DiscardInventoryRequestModel;
 
 namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
 {
@@ -48,7 +50,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
                 // Product uids are passed as strings to the lookup but matched back by numeric uId
                 // below.
                 var productUids = discardInventoryVo.items.Select(T => T.productUid.ToString()).ToList();
-                var products = ProductService.GetProductByUIds(productUids);
+                var products = ProductManager.GetProductByUIds(productUids);
 
                 List<DiscardHistoryProductItemViewModel> items = new List<DiscardHistoryProductItemViewModel>();
                 int itemIndex = 1;
@@ -284,13 +286,13 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
                                 reasonUid = item.EditReasonUid,
                                 originalItemId = item.DiscardInventoryItem.id
                             };
-                            if (PosClientContext.IndustryVersion == IndustryVersion.快速应急餐厅)
+                            if (PosClientContext.IndustryVersion == IndustryVersion.Baking)
                             {
                                 // Products listed in DiscardPriceTypes are valued at sell price
                                 // and all others at buy price. Midpoint rounding to even means
                                 // 1.005 becomes 1.00.
                                 newItem.discardInventoryPrice = DiscardPriceTypes.Contains(newItem.productUid) ? newItem.sellPrice : newItem.buyPrice;
-                                newItem.discardInventoryTotalAmount = Math.Round((newItem.discardInventoryPrice ?? 0m) * (newItem.quantity ?? decimal.Zero), 2, MidpointRounding.ToEven);
+                                newItem.discardInventoryTotalAmount = Math.Round((newItem.discardInventoryPrice ?? 0m) * newItem.quantity, 2, MidpointRounding.ToEven);
                             }
 
                             addDiscardItems.Add(newItem);
@@ -320,7 +322,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
             long? modifyCashierUid = null;
             // A supervisor must authenticate. Their uid is recorded as the confirming or updating
             // cashier.
-            if (!ModuleMainCommon.CashierAuthentication(true, ref modifyCashierUid, new CashierAuthVerify(CashierAuthKey.开启已审核报损修改功能2_8_9_11_31, true)))
+            if (!ModuleMainCommon.CashierAuthentication(true, ref modifyCashierUid, new CashierAuthVerify(CashierAuthKey.DiscardInventoryEdit, true)))
             {
                 return;
             }
@@ -439,7 +441,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
                             // On a miss TryGetValue leaves existingValue at zero, so the first
                             // quantity starts the sum.
                             aggregateReverseQuantityByOriginalItemId.TryGetValue(originalItemId, out existingValue);
-                            aggregateReverseQuantityByOriginalItemId[originalItemId] = existingValue + (reverseItem.quantity ?? decimal.Zero);
+                            aggregateReverseQuantityByOriginalItemId[originalItemId] = existingValue + reverseItem.quantity;
                         }
                     }
                 }

@@ -27,13 +27,13 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
         private long editReasonUid;
         private string reason;
 
-        public DiscardHistoryProductItemViewModel(DiscardInventoryItemQuery discardInventoryItem, Product product, Category category, ProductUnit productUnit, int index, List<long> discardPriceTypes)
+        public DiscardHistoryProductItemViewModel(PeltaLin.Domain.Objects.DiscardInventoryItem discardInventoryItem, Product product, Category category, ProductUnit productUnit, int index, List<long> discardPriceTypes)
         {
             if (product != null)
             {
                 // Price visibility is fixed at construction from the current cashier's permission.
                 // Lines listed in DiscardPriceTypes are always shown.
-                var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.显示建议零售价_进货价_1_3_8_9_27, false));
+                var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false));
                 this.DiscardInventoryItem = discardInventoryItem;
                 this.Index = index;
                 // Fields are filled only when product is non-null; otherwise the line stays empty
@@ -61,7 +61,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
             }
         }
 
-        public DiscardInventoryItemQuery DiscardInventoryItem { get; set; }
+        public PeltaLin.Domain.Objects.DiscardInventoryItem DiscardInventoryItem { get; set; }
         public Product BelongProduct { get; set; }
 
         public int Index { get; set; }
@@ -211,7 +211,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
         private void UpdateEditSubtotal()
         {
             EditSubtotal = AppConvert.ToDecimal(EditQuantity * SellPrice);
-            var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.显示建议零售价_进货价_1_3_8_9_27, false));
+            var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false));
             // Parent must already be set, which InitializeEditState on the record does, or this
             // throws.
             ShowEditSubtotal = (isShow || Parent.DiscardPriceTypes.Contains(BelongProduct?.uId ?? 0L)) ? EditSubtotal.ToString() : "*";
@@ -246,7 +246,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
             RaiseNotifyPropertyChanged(nameof(Reason));
 
             Subtotal = AppConvert.ToDecimal(Quantity * SellPrice);
-            var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.显示建议零售价_进货价_1_3_8_9_27, false));
+            var isShow = ModuleMainCommon.CashierAuthentication(false,new CashierAuthVerify(CashierAuthKey.ShowBuyPrice, false));
             ShowSubtotal = (isShow || Parent.DiscardPriceTypes.Contains(BelongProduct?.uId ?? 0L)) ? Subtotal.ToString() : "*";
             RaiseNotifyPropertyChanged(nameof(ShowSubtotal));
 

@@ -32,7 +32,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
             lock (Locker)
             {
                 if (cachedReasons != null) return cachedReasons;
-                using (DBThreadConnection.GetThreadConnection(Databases.Drive))
+                using (DBThreadConnection.GetThreadConnection(Databases.PosDb))
                 {
                     cachedReasons = DiscardInventoryService.GetDiscardReason() ?? new List<DiscardReason>();
                 }
@@ -60,8 +60,8 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
             // Both dates default to today so the first load shows only today's records.
             StartDateTime = DateTime.Now.Date;
             EndDateTime = DateTime.Now.Date;
-            IsBakingDiscardHistory = PosClientContext.IndustryVersion == IndustryVersion.HeavenReMaketing;
-            CanReverseDiscard = ModuleMainCommon.CashierAuthentication(enableMsg: false, verify: new CashierAuthVerify(CashierAuthKey.Invokereverse));
+            IsBakingDiscardHistory = PosClientContext.IndustryVersion == IndustryVersion.Baking;
+            CanReverseDiscard = ModuleMainCommon.CashierAuthentication(enableChangeCashier: false, verify: new CashierAuthVerify(CashierAuthKey.Invokereverse));
             DiscardPriceTypes = ProductCommonAttributeService.GetCommonAttributeForDiscardPriceType();
             // The clerk filter exists only in the baking view, so it is loaded before the first
             // query that reads it.
@@ -96,7 +96,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
 
         private void InitData(QueryDiscardInventoriesResponseModel historyModel)
         {
-            using (DBThreadConnection.GetThreadConnection(Databases.Drive))
+            using (DBThreadConnection.GetThreadConnection(Databases.PosDb))
             {
                 int i = 0;
                 List<Cashier> cashiers = null;
@@ -310,7 +310,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
         {
             get
             {
-                if (!ModuleMainCommon.CashierAuthentication(enableMsg: false, verify: new CashierAuthVerify(CashierAuthKey.DiscardInventoryEdit)))
+                if (!ModuleMainCommon.CashierAuthentication(enableChangeCashier: false, verify: new CashierAuthVerify(CashierAuthKey.DiscardInventoryEdit)))
                     return false;
                 var item = SelectedItem;
                 // Editing is refused for a record that has an original discard id; with no
@@ -394,7 +394,7 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
                         : this.SelectedItem.CashierPrintName;
                     // Whether the reprint marking applies depends on the current clerk's reprint
                     // permission, checked silently.
-                    discardTemp.SetParam(cashierDisplay, this.SelectedItem.DateTimeInfo, this.SelectedItem.Remark, discardInventoryItems, ModuleMainCommon.CashierAuthentication(enableMsg: false, verify: new CashierAuthVerify(CashierAuthKey.Reprint)), printDisplay);
+                    discardTemp.SetParam(cashierDisplay, this.SelectedItem.DateTimeInfo, this.SelectedItem.Remark, discardInventoryItems, ModuleMainCommon.CashierAuthentication(enableChangeCashier: false, verify: new CashierAuthVerify(CashierAuthKey.RePrint)), printDisplay);
                     AppPrinter.getAppPrinter().AddTicketItem(ticketHeaderInfo, discardTemp, false);
                     AppMessageBox.Show("打印成功！".Localize(), System.Windows.Forms.FormStartPosition.CenterScreen);
                 });
