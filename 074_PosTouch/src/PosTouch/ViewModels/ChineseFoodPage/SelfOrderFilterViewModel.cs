@@ -92,7 +92,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             set
             {
                 selfServiceOrders = value;
-                this.NotifyPropertyChanged(o => o.SelfServiceOrders);
+                this.RaiseNotifyPropertyChanged(nameof(SelfServiceOrders));
             }
         }
         private ViewPager<SelfServiceOrderViewModel> selfServiceOrders;
