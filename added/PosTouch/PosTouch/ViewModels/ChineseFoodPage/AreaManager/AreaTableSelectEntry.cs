@@ -8,6 +8,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
         /// <summary>转菜: move dishes to another table.</summary>
         ZhuanCai,
         /// <summary>取消预结: only the pre-settled tables are offered.</summary>
-        CancelPreOrder
+        CancelPreOrder,
+        /// <summary>拆台: a second party is opened on a table in use.</summary>
+        ChaiTai
     }
 }
