@@ -2314,6 +2314,14 @@ namespace PeltaLin.Domain.Objects
         AI_NEW_UPLOAD = 36050,
         /// 旗舰店设置 (the chain role the till saved; the article-number stock grid clears it to have it checked again, wt-ptshop)
         FlagshipSetting = 36051,
+        /// 主机通讯加密 ("1"/"0"; the branch device's host connection)
+        IsEncryptionMultipleHostConnect = 39046,
+        /// 分机设备名称 (the PC client's name as a branch device)
+        BranchMachineName = 39047,
+        /// 通讯秤串口与波特率 ("COM3-9600"; "-" when the scale is off)
+        IsElectScalePortBuandRate = 39048,
+        /// 电子秤重量单位显示 (0 千克)
+        ElectScaleWeightUnitDisplayType = 39049,
     }
 
     /// <summary> 餐桌状态枚举

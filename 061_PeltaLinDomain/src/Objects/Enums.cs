@@ -242,6 +242,14 @@ namespace PeltaLin.Domain.Objects
         // Editions the article-number stock grid names (men's wear like the apparel edition; wholesale by unit shows the unit beside the spec); next free small numbers (wt-ptshop).
         MensWearIndustry = 229,
         WholesaleUnit = 230,
+        // The PC client edition (the system module's branch device settings); next free small number (wt-backoffice4).
+        PC客户端 = 232,
+        // The edition whose upgrade card shows the mini-program code (ICRM_MiniAppServices); next free small number (wt-backoffice4).
+        ShopPLus = 233,
+        // The food and drink edition the Alipay touch pay service names (its market sub-edition reads the touch setting of industry "1"); next free small number (wt-payment5).
+        FoodAndDrink = 231,
+        // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
+        stationerySpecialty = 234,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

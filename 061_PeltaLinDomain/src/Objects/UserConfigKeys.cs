@@ -461,6 +461,11 @@ namespace PeltaLin.Domain.Objects
         /// 新版裱花KDS："1" 开启（烘焙预订单新建、修改、取消时推送裱花通知）
         /// </summary>
         Baking_NewBakingKdsEnable = 36601,
+        /// <summary>
+        /// 快捷支付按钮 (the payment module's quick payment panel: the chosen pay method codes and custom
+        /// coupons, see QuickPaymentService); 590 as in the other UserConfigKeys version (037).
+        /// </summary>
+        QuickPayments = 590,
         // Keys the external device module names (wt-backoffice4).
         /// <summary>
         /// 特价传秤: "1" 特价活动商品按特价下发到条码秤
@@ -484,6 +489,8 @@ namespace PeltaLin.Domain.Objects
         搜索商品模糊匹配 = 37561,
         开启标签V2 = 37562,
         收银扫套装显示子件 = 37563,
+        // The store's stock-flow modes (a text holding "stockflowin" when stock flows take the supplier of the slip), read by the outbound order (053).
+        PosouttypeVVV = 37564,
         /// <summary>开台人数可输入 0 ("1": the open-table window accepts zero guests; else at least one)</summary>
         ENABLE_CHINESE_FOOD_OPEN_SEATCOUNT_CAN_INPUT_ZERO = 36510,
         /// <summary>连台开台人数可输入 0 ("1": the linked-table open window accepts zero guests; else at least one)</summary>
