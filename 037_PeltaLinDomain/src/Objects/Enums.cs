@@ -2097,6 +2097,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         WebOrderPlatformSetting = 36004,
 
+        /// <summary>
+        /// 休闲美业模式：点选商品时打开明细编辑（"1"；the leisure board's product input）
+        /// </summary>
+        EnableLeisureBeautyMode = 37800,
+
         // Members the PosTouch product screens name (the goods-received submit page).
         SystemControl_OrderRecordSupplier = 38001,
         System_OrderReceiptAutoPrintIsOpen = 38002,

@@ -11,22 +11,22 @@ namespace PosTouch.ViewModels
         {
             // Combo promotions are checked first, so a combo group never reaches the product
             // branches below even if it carries a current product.
-            if (productNode is PromotionComboGroupViewModel)
+            if ((object)productNode is PromotionComboGroupNodeViewModel)
             {
-                var pcg = productNode as PromotionComboGroupViewModel;
+                var pcg = (object)productNode as PromotionComboGroupNodeViewModel;
                 if (pcg == null || pcg.Group == null)
                     return;
                 var group = pcg.Group;
-                ShoppingcartViewModel.Current.AddPromotionComboGroup(group);
+                ShoppingcartViewModel.Current.AddPromotionComboGroup(group, null, false);
             }
-            else if (productNode is NewProductNodeViewModel)
+            else if ((object)productNode is GiftPackage.NewProductNodeViewModel)
             {
                 // A new-product placeholder node adds nothing to the cart.
                 return;
             }
-            else if (productNode != null && productNode.CurrentProduct != null)
+            else if (productNode != null && productNode.Product != null)
             {
-                var product = productNode.CurrentProduct;
+                var product = productNode.Product;
 
                 // An image pick always opens the item editor, whatever the beauty-mode setting
                 // says.
