@@ -573,7 +573,7 @@ namespace PosTouch._Model
                 this.ShoppingcartChanged(this, eventArgs);
             }
 
-            new ShoppingcartChangedEvent().RaiseEvent(eventArgs);
+            if (PublishGlobalShoppingcartChangedEvent) new ShoppingcartChangedEvent().RaiseEvent(eventArgs);
         }
         private ShoppingcartItemRemovedEventArgs BuildItemRemovedEventArgs(V_TicketItem item, decimal removeQuantity, object state)
         {

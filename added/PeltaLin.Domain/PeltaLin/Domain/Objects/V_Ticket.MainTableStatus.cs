@@ -1,0 +1,11 @@
+namespace PeltaLin.Domain.Objects
+{
+    public partial class V_Ticket
+    {
+        /// <summary>
+        /// The uid of the main table status (the dining area's table) the ticket is paid for when
+        /// several payments are allowed before checkout; null when the ticket is tied to none.
+        /// </summary>
+        public long? MainTableStatusUid { get; set; }
+    }
+}
