@@ -9,51 +9,20 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.UIKit.Interactivity;
-using PeltaLin.UIKit.Interactivity.Window;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.TraceLog.Models;
 using PeltaLin.Infrastructure.TraceLog.Services;
-using PeltaLin.UIKit.Extensions;
-using PeltaLin.UIKit.MessageCenter;
-using PosTouch.Models.AutoPrintStrategy;
 using PosTouch.ViewModels;
-using PosTouch.ViewModels.CommonViewModels;
-using PosTouch.ViewModels.ReportViewModels;
-using PosTouch.ViewModels.TicketViewModels.TicketPayment;
-using PosTouch.Views.ChildViews.Balance;
-using PosTouch.Views.ChildViews.Callup;
 using PosTouch.Views.ChildViews.Common;
-using PosTouch.Views.ChildViews.Customer;
-using PosTouch.Views.ChildViews.Member;
-using PosTouch.Views.ChildViews.MemberCardRecharge;
-using PosTouch.Views.ChildViews.MenuShortcut;
-using PosTouch.Views.ChildViews.Organizer;
-using PosTouch.Views.ChildViews.Pay;
-using PosTouch.Views.ChildViews.Product;
-using PosTouch.Views.ChildViews.ProductionReceipt;
-using PosTouch.Views.ChildViews.Report;
-using PosTouch.Views.ChildViews.Table;
 using PosTouch.Views.ChildViews.Ticket;
-using PosTouch.Views.ChildViews.TicketPacket;
-using PosTouch.Views.ChildViews.Transfer;
 using PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor;
-using PosTouch.ViewModels.Winfrom;
-using PosTouch.YiBao.ViewModels;
-using PosTouch.Z_CameraControl;
-using PosTouch.ViewModels.TicketViewModels.TicketPayment.CouponPay;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.UserModel;
-using PosTouch.Util.Coupon;
-using PosTouch.Models.Scales;
-using PosTouch.ViewModels.Pay.Dailog;
 using PosTouch.RV;
 using System.Windows;
 using PosTouch.ViewModels.Auth;
-using PosTouch.ViewModels.CustomerViewModels;
-using PosTouch.Views.ChildViews.Transfer.Users;
 
 namespace PosTouch._Model
 {
@@ -193,7 +162,7 @@ namespace PosTouch._Model
             var productUid = product.uId;
 
             if (!ProductEnableSale(product, out msg)) return false;
-            if (!productServices.CheckProductIsStopSelling(new List<Product>() { product }, ref msg)) return false;
+            if (!productServices.CheckProductIsStopSelling(new List<Product>() { product }, out msg)) return false;
 
             // Time-priced products must get a current price first; cancelling that prompt aborts
             // the add.
