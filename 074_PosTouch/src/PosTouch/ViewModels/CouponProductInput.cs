@@ -5,6 +5,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.UIKit.Controls;
+using PeltaLin.ProductModule;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,7 +28,7 @@ namespace PosTouch.ViewModels
             {
                 ConfirmText = "确认",
                 Title = "优惠券扫码",
-                ValidType = EditDomainValidEnum.NumberLetterSymbolValid,
+                ValidType = PeltaLin.Domain.Events.EditDomainValidEnum.ScanCode,
                 GetText = ""
             };
             EditDomainModuleEvent.Current.RaiseEvent(arg);
@@ -153,7 +154,7 @@ namespace PosTouch.ViewModels
                 V_Ticket.Current.Coupons.Add(coupon);
             }
             //显示商品已经添加优惠券
-            App.Current.Dispatcher.Invoke(new Action(() =>
+            Application.Current.Dispatcher.Invoke(new Action(() =>
             {
                 // The linked product or combo is added once per coupon. For example, a code that
                 // brings in a main coupon and two bundled coupons adds the same item three times.
