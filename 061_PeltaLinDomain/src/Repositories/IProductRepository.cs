@@ -9,7 +9,7 @@ namespace PeltaLin.Domain.Repositories
     /// Product lookups for sale, editing, scales and stock; implementations are cacheable, so a
     /// write may need the matching cache refreshed.
     /// </summary>
-    public interface IProductRepository : ICacheable
+    public partial interface IProductRepository : ICacheable
     {
         IEnumerable<Product> GetProductByProductSN(string barcode);
 

@@ -12,7 +12,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// 任务调度器
     /// </summary>
-    public class TaskCenter
+    public partial class TaskCenter
     {
         public TaskCenter() 
         {

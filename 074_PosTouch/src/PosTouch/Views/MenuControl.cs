@@ -4,22 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Runtime;
-using PeltaLin.Domain.Model.Purchase;
-using PosCommon.Model;
-using PeltaLin.BLL;
-using PosTouch.Localization;
-using PosTouch.EventHandlers;
 using PeltaLin.ApplicationServices;
-using PeltaLin.Infrastructure.Departments;
-using PeltaLin.Infrastructure.Buddle;
-using PeltaLin.Infrastructure.RecallRecord;
-using PeltaLin.Infrastructure.Hostesses;
-using PeltaLin.Domain.Model.Shoppingcart;
-using FenreLor.Helpers;
-using PeltaLin.Domain.Model.Subscription;
-using PeltaLin.Domain.Model;
-using PeltaLin.Domain.Model.Reservation;
-using PeltaLin.BLL.ApplicationServices;
 
 namespace PosTouch.Views
 {
