@@ -497,5 +497,7 @@ namespace PeltaLin.Domain.Objects
         AllowZeroInput = 36511,
         /// 总部授权同品牌门店查询库存 ("1": the article-number stock grid may query the chain stores' stock, wt-ptshop)
         hqRetailAuthorizeSameBrandQueryStock = 36050,
+        /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
+        New_Product_Default_Print_Tag = 37700,
     }
 }

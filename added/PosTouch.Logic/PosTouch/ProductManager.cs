@@ -9,7 +9,7 @@ namespace PosTouch
     /// <summary>
     /// Stock of the products the cart sells, read from the till's database.
     /// </summary>
-    internal static class ProductManager
+    internal static partial class ProductManager
     {
         /// <summary>
         /// The stock left of the product once the given quantity is taken. A case product

@@ -62,7 +62,7 @@ namespace PosTouch.ViewModels
         #region 初始化控件
         private void Init()
         {
-            var productCategorys = ObjectsContainer.GetObject<ICategoryRepository>().GetALLCategoryList(BigCategoryType.Product).ToList();
+            var productCategorys = ObjectsContainer.GetObject<ICategoryRepository>().GetALLCategoryList(BigCategoryType.ProductCategory, true).ToList();
             // The placeholder entry with uid 0 stands for "no category chosen";
             // SelectedCategoryUid then reads 0.
             productCategorys.Insert(0, new Category
@@ -85,7 +85,7 @@ namespace PosTouch.ViewModels
             var userPrinterList = userPrinterRepository.GetAll(false);
             var printTagList = userPrinterList?.Select(t => new ProductEditorPringTagViewModel
             {
-                PrintName = t.Name,
+                Name = t.Name,
                 UserPrinterUId = t.UId
             });
             // This list stays null when the repository returns null, so every later use checks for
