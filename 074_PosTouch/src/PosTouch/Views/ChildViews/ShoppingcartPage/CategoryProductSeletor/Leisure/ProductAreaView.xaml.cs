@@ -8,6 +8,7 @@ using PeltaLin.Domain.Objects;
 using System.Windows.Controls.Primitives;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Repositories;
+using PosTouch.Views.ChildViews.ShoppingcartPage.CommonResources.Leisure;
 
 namespace PosTouch.Views.ChildViews.ShoppingcartPage.CategoryProductSeletor.Leisure
 {
