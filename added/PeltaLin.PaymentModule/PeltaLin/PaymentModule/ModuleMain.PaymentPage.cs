@@ -1,26 +1,25 @@
 using System;
+using System.Windows.Interop;
+using PeltaLin.PaymentModule.Views;
 
 namespace PeltaLin.PaymentModule
 {
     /// <summary>
-    /// The payment page of a request: its controller (PaymentViewControllerFactory, over the caller's
-    /// window) shows the page and the cashier pays there.
+    /// The payment page of a request: the module's checkout window (044 Views/PaymentPage) over the
+    /// caller's window; the window attaches its controller, loads the page and closes it
+    /// (PaymentWindowBase), and the cashier pays there.
     /// </summary>
     public partial class ModuleMain
     {
         partial void ShowPaymentPage(IntPtr owner, PaymentPageViewModel pageViewModel)
         {
-            var controller = PaymentViewControllerFactory.Create(owner);
-            pageViewModel.Controller = controller;
-            try
+            var page = new PaymentPage();
+            page.SetPageData(pageViewModel);
+            if (owner != IntPtr.Zero)
             {
-                pageViewModel.PaymentPageLoaded();
-                controller.ShowPaymentPage(pageViewModel);
+                new WindowInteropHelper(page).Owner = owner;
             }
-            finally
-            {
-                pageViewModel.OnPaymentPageClosed();
-            }
+            page.ShowDialog();
         }
     }
 }
