@@ -45,7 +45,7 @@ namespace PeltaLin.PaymentModule.Views
                     // if loading is still in progress.
                     if (this.IsLoaded == true)
                     {
-                        this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), style: "Theme.LoadingControl.Style1");
+                        this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), loadingControlStyleKey: "Theme.LoadingControl.Style1");
                     }
 
                     // Removing the handler before adding it keeps it from being attached twice
@@ -84,7 +84,7 @@ namespace PeltaLin.PaymentModule.Views
                 // repeated false cannot close one twice.
                 if (TicketViewModel.IsLoadingDetail == true && this._loadingViewToken == null)
                 {
-                    this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), style: "Theme.LoadingControl.Style1");
+                    this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), loadingControlStyleKey: "Theme.LoadingControl.Style1");
                 }
 
                 if (TicketViewModel.IsLoadingDetail == false && this._loadingViewToken != null)
@@ -110,7 +110,7 @@ namespace PeltaLin.PaymentModule.Views
                 this.TicketViewModel.IsLoadingDetail == true &&
                 this.TicketViewModel.Initialized == false)
             {
-                this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), style: "Theme.LoadingControl.Style1");
+                this._loadingViewToken = LoadingView.Show("系统正在查询订单详情，请稍后...".Localize(), loadingControlStyleKey: "Theme.LoadingControl.Style1");
             }
         }
 
