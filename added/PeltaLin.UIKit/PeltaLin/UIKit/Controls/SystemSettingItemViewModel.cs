@@ -28,6 +28,19 @@ namespace PeltaLin.UIKit.Controls
 
         public SystemSettingGroupViewModel Group { get; internal set; }
 
+        /// <summary>
+        /// The window the settings are shown in (the application's active window), owner of the
+        /// dialogs an item's buttons open; zero when no window is active.
+        /// </summary>
+        public IntPtr OwnerWindowHandle
+        {
+            get
+            {
+                var window = System.Windows.Application.Current?.Windows.OfType<System.Windows.Window>().FirstOrDefault(o => o.IsActive);
+                return window == null ? IntPtr.Zero : PeltaLin.UIKit.Util.WindowUtility.GetWindowHandle(window) ?? IntPtr.Zero;
+            }
+        }
+
         public ObservableCollection<SystemSettingItemChildViewModel> Children { get; } = new ObservableCollection<SystemSettingItemChildViewModel>();
 
         public bool IsVisibility
@@ -79,6 +92,16 @@ namespace PeltaLin.UIKit.Controls
             return AddChild(new SettingComboBoxItemViewModel<T>(getItemsCallBack));
         }
 
+        /// <summary>
+        /// A combo box whose value is read through getValueCallBack.
+        /// </summary>
+        public SettingComboBoxItemViewModel<T> ComboBox<T>(Func<T> getValueCallBack, Func<IEnumerable<SettingComboBoxItemViewModel<T>.ComboBoxItem>> getItemsCallBack)
+        {
+            var child = ComboBox(getItemsCallBack);
+            child.SetGetValueCallBack(getValueCallBack);
+            return child;
+        }
+
         public SettingButtonItemViewModel Button(string caption, Action<SystemSettingItemViewModel> click)
         {
             return AddChild(new SettingButtonItemViewModel(caption, click));
@@ -113,6 +136,20 @@ namespace PeltaLin.UIKit.Controls
             }
             IsEnabled = source.Value;
             source.ValueChanged += (newValue, oldValue) => IsEnabled = newValue;
+            return this;
+        }
+
+        /// <summary>
+        /// The line is shown only while the switch (or radio button) is on.
+        /// </summary>
+        public SystemSettingItemViewModel VisibilityBy(SettingItemViewModel<bool> source)
+        {
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+            IsVisibility = source.Value;
+            source.ValueChanged += (newValue, oldValue) => IsVisibility = newValue;
             return this;
         }
 
