@@ -117,7 +117,29 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public ProductColorSizeBase AddProductColorSizeBaseByName(ProductColorSizeBase model) { throw new NotSupportedException("AddProductColorSizeBaseByName"); }
 
-        public bool AddProduct(List<Product> products, int? coverUnits, out string msg) { throw new NotSupportedException("AddProduct"); }
+        /// <summary>
+        /// 新增商品信息：把商品推送到云端（RemoteServicePaths.AddProducts）；失败时 msg 为服务器的原因。
+        /// </summary>
+        public bool AddProduct(List<Product> products, int? coverUnits, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var request = new ProductRequestDto() { sdkProducts = products };
+                if (coverUnits.HasValue) request.coverUnits = coverUnits.Value;
+                if (Cashier.Current != null) request.cashierUid = Cashier.Current.UId;
+                var result = this.DoJavaApiRequest<ProductRequestDto, ApiResult>(RemoteServicePaths.AddProducts, request);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("AddProduct:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("AddProduct:新增商品出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateProductPrice(List<UpdateSellPriceItem> list) { throw new NotSupportedException("UpdateProductPrice"); }
 
@@ -143,7 +165,32 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public string GetMixedUnitQuantity(decimal baseUnitQuantity, List<ProductUnitExchange> unitExchangeList, bool withUnit = true) { throw new NotSupportedException("GetMixedUnitQuantity"); }
 
-        public bool CheckProductIsStopSelling(List<Product> products, out string msg) { throw new NotSupportedException("CheckProductIsStopSelling"); }
+        /// <summary>
+        /// 检查商品是否停止销售：与商品面板的停售标记同一规则（普通/咖啡/水吧版开启“方便新操作设置”时，
+        /// 商品通用属性 IsNewly 为 3 即停售）；有停售商品时返回 false，msg 列出其名称。
+        /// </summary>
+        public bool CheckProductIsStopSelling(List<Product> products, out string msg)
+        {
+            msg = string.Empty;
+            if (products == null || products.Count == 0) return true;
+            if (!(PosClientContext.IndustryVersion == IndustryVersion.Normal
+                || PosClientContext.IndustryVersion == IndustryVersion.Coffee
+                || PosClientContext.IndustryVersion == IndustryVersion.WaterBar)) return true;
+            var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
+            if (userConfigRepository == null || !userConfigRepository.EqualsValue(UserConfigKeys.方便新操作设置, "1")) return true;
+
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>();
+            var stopped = new List<string>();
+            foreach (var product in products)
+            {
+                if (product == null) continue;
+                var attribute = productRepository.GetProductCommonAttributeByProductUId(product.uId);
+                if (attribute != null && attribute.IsNewly == 3) stopped.Add(product.name);
+            }
+            if (stopped.Count == 0) return true;
+            msg = string.Format("商品[{0}]已停售！".Localize(), string.Join(",", stopped));
+            return false;
+        }
 
         public string GetProductAttributePackage(List<ProductAttributePackage> productAttributePackages, long packUid) { throw new NotSupportedException("GetProductAttributePackage"); }
 
