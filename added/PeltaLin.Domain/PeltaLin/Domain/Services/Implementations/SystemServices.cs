@@ -1,6 +1,8 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Objects.AI.RequestModels;
 using PeltaLin.Domain.Objects.AI.ResponseModels;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +12,9 @@ namespace PeltaLin.Domain.Services.Implementations
     /// The client's system services as the KDS maps them (new SystemServices()); held in no part.
     /// Written is what the repositories and the security context under the KDS call: making sure
     /// a database file exists, copied from its template when missing (DatabaseContext). The other
-    /// members are not called by the KDS and are not written; GetDeviceId is virtual because the
+    /// members are not called by the KDS and are not written, except the back-office (manage site) members
+    /// the client's screens call (GotoManageSite*, GotoManagerSiteWithoutLogin, CreateManageSiteShortcut),
+    /// written from RemoteServicePaths' manage-site formats; GetDeviceId is virtual because the
     /// scale tool's ToolSystemServices overrides it.
     /// </summary>
     public class SystemServices : ISystemServices
@@ -102,7 +106,21 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool CreateManageSiteShortcut(out string msg)
         {
-            throw new NotSupportedException("CreateManageSiteShortcut: not written (the KDS does not call it)");
+            // 店长管理快捷方式：桌面上指向后台站点（RemoteServicePaths.ManageSiteUrl）的网址快捷方式。
+            msg = string.Empty;
+            try
+            {
+                var desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+                var file = System.IO.Path.Combine(desktop, "店长管理".Localize() + ".url");
+                System.IO.File.WriteAllText(file, "[InternetShortcut]\r\nURL=" + RemoteServicePaths.ManageSiteUrl + "\r\n");
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("CreateManageSiteShortcut:创建店长管理快捷方式出错", ex);
+                return false;
+            }
         }
 
         public bool DownloadImageForImageServer(SyncImage image)
@@ -117,22 +135,78 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool GotoManageSite(out string msg, string returnUrl = "Home")
         {
-            throw new NotSupportedException("GotoManageSite: not written (the KDS does not call it)");
+            string address;
+            if (!GotoManageSiteWithoutOpenBrowser(out msg, out address, returnUrl)) return false;
+            try
+            {
+                System.Diagnostics.Process.Start(address);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("GotoManageSite:打开后台出错", ex);
+                return false;
+            }
         }
 
         public bool GotoManagerSiteWithoutLogin(out string msg, string returnUrl)
         {
-            throw new NotSupportedException("GotoManagerSiteWithoutLogin: not written (the KDS does not call it)");
+            msg = string.Empty;
+            try
+            {
+                System.Diagnostics.Process.Start(string.Format(RemoteServicePaths.ManagerSiteReturnUrl, RemoteServicePaths.ManageSiteUrl.TrimEnd('/'), Uri.EscapeDataString(returnUrl ?? string.Empty)));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("GotoManagerSiteWithoutLogin:打开后台出错", ex);
+                return false;
+            }
         }
 
         public bool GotoManageSiteWithoutOpenBrowser(out string msg, out string address, string returnUrl = "Home")
         {
-            throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
+            return GotoManageSiteWithoutOpenBrowser(true, out msg, out address, returnUrl);
         }
 
         public bool GotoManageSiteWithoutOpenBrowser(bool auth, out string msg, out string address, string returnUrl = "Home")
         {
-            throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
+            // 后台地址：auth 时以当前收银员换取的单点登录令牌（RemoteServicePaths.StoreOauthToken）拼成
+            // StoreCashierLoginToManagerSite，否则为后台登录页（ManagerSiteReturnUrl）。
+            msg = string.Empty;
+            address = null;
+            var siteUrl = RemoteServicePaths.ManageSiteUrl.TrimEnd('/');
+            var encodedReturnUrl = Uri.EscapeDataString(returnUrl ?? string.Empty);
+            if (!auth)
+            {
+                address = string.Format(RemoteServicePaths.ManagerSiteReturnUrl, siteUrl, encodedReturnUrl);
+                return true;
+            }
+            try
+            {
+                var cashier = SecurityContext.Cashier ?? Cashier.Current;
+                var account = SecurityContext.Account;
+                var result = this.DoStoreApiRequest<StoreOauthTokenRequestModel, ApiResult<string>>(RemoteServicePaths.StoreOauthToken,
+                    new StoreOauthTokenRequestModel() { cashierJobNumber = cashier.JobNumber, cashierPassword = cashier.Password });
+                if (result.Status != ResponseStatus.Success || string.IsNullOrEmpty(result.Data))
+                {
+                    msg = result.GetMessage();
+                    if (string.IsNullOrEmpty(msg)) msg = "获取后台登录令牌失败".Localize();
+                    LoggerFactory.GetLogger().ErrorAsync("GotoManageSiteWithoutOpenBrowser:" + msg);
+                    return false;
+                }
+                address = string.Format(RemoteServicePaths.StoreCashierLoginToManagerSite, siteUrl + "/", account != null ? account.Account : string.Empty,
+                    cashier.JobNumber, Uri.EscapeDataString(result.Data), encodedReturnUrl, "false");
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("GotoManageSiteWithoutOpenBrowser:获取后台地址出错", ex);
+                return false;
+            }
         }
 
         public bool GotoManageSiteWithoutOpenBrowser(string gotoUrl, out string msg, out string address)
