@@ -97,7 +97,23 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public void ResetBarcodeRule() { throw new NotSupportedException("ResetBarcodeRule"); }
 
-        public string BuildEAN13(string storeCode = "") { throw new NotSupportedException("BuildEAN13"); }
+        private static readonly Random barcodeRandom = new Random();
+
+        /// <summary>
+        /// 生成EAN13条码：门店码（空时无前缀）后补随机数字到12位，再加校验位（EAN13.GetCheckCode）；
+        /// 调用方自行排除本地已有的条码。
+        /// </summary>
+        public string BuildEAN13(string storeCode = "")
+        {
+            var digits = new System.Text.StringBuilder(storeCode ?? string.Empty);
+            if (digits.Length > 12) digits.Length = 12;
+            lock (barcodeRandom)
+            {
+                while (digits.Length < 12) digits.Append((char)('0' + barcodeRandom.Next(10)));
+            }
+            var content = digits.ToString();
+            return content + PeltaLin.Infrastructure.Barcode.EAN13.GetCheckCode(content);
+        }
 
         public string BuildEAN8(string storeCode = "") { throw new NotSupportedException("BuildEAN8"); }
 
