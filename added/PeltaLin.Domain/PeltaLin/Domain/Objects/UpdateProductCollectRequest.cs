@@ -6,7 +6,7 @@ namespace PeltaLin.Domain.Objects
     /// Request of IProductServices.UpdateProductCollect: sets the print state of the collected
     /// products in uidList (024 marks them printed with printState 1).
     /// </summary>
-    public class UpdateProductCollectRequest
+    public class UpdateProductCollectRequest : BaseApiModel
     {
         public List<long> uidList { get; set; }
 

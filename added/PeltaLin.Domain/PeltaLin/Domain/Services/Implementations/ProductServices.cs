@@ -159,11 +159,45 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool UpdateProductPrice(List<UpdateSellPriceItem> list) { throw new NotSupportedException("UpdateProductPrice"); }
 
-        public bool EstimateProductStock(EstimateProductStockRequestModel estimateProductStockRequestModel, out string msg) { throw new NotSupportedException("EstimateProductStock"); }
+        /// <summary>沽清：按估清数量设置商品线上库存（RemoteServicePaths.EstimateProductStock）；失败时 msg 为服务器的原因。</summary>
+        public bool EstimateProductStock(EstimateProductStockRequestModel estimateProductStockRequestModel, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<EstimateProductStockRequestModel, ApiResult>(RemoteServicePaths.EstimateProductStock, estimateProductStockRequestModel);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("EstimateProductStock:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("EstimateProductStock出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateCateHaveStock(UpdateCateHaveStock updateCateHaveStocks, out string msg) { throw new NotSupportedException("UpdateCateHaveStock"); }
 
-        public bool UpdateCateSellStateToNormalAndUpdateStock(UpdateCateSellStateToNormalAndUpdateStock updateCateSellStateToNormalAndUpdateStock, out string msg) { throw new NotSupportedException("UpdateCateSellStateToNormalAndUpdateStock"); }
+        /// <summary>取消沽清并恢复库存（RemoteServicePaths.UpdateCateSellStateToNormalAndUpdateStock）；失败时 msg 为服务器的原因。</summary>
+        public bool UpdateCateSellStateToNormalAndUpdateStock(UpdateCateSellStateToNormalAndUpdateStock updateCateSellStateToNormalAndUpdateStock, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<UpdateCateSellStateToNormalAndUpdateStock, ApiResult>(RemoteServicePaths.UpdateCateSellStateToNormalAndUpdateStock, updateCateSellStateToNormalAndUpdateStock);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("UpdateCateSellStateToNormalAndUpdateStock:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("UpdateCateSellStateToNormalAndUpdateStock出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateProductBacths() { throw new NotSupportedException("UpdateProductBacths"); }
 
@@ -175,9 +209,37 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool CheckPriceSchedulePrice(long productUid, decimal newPrice, out string msg) { throw new NotSupportedException("CheckPriceSchedulePrice"); }
 
-        public IEnumerable<QueryProductCollectReponseDetail> QueryProductCollect(QueryProductCollectRequest request) { throw new NotSupportedException("QueryProductCollect"); }
+        /// <summary>查询时间段内的商品领用记录（RemoteServicePaths.QueryProductCollect）；失败时返回 null。</summary>
+        public IEnumerable<QueryProductCollectReponseDetail> QueryProductCollect(QueryProductCollectRequest request)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryProductCollectRequest, QueryProductCollectReponse>(RemoteServicePaths.QueryProductCollect, request);
+                if (result.Status == ResponseStatus.Success) return result.data ?? new List<QueryProductCollectReponseDetail>();
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductCollect:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductCollect:查询商品领用出错", ex);
+            }
+            return null;
+        }
 
-        public bool UpdateProductCollect(UpdateProductCollectRequest request) { throw new NotSupportedException("UpdateProductCollect"); }
+        /// <summary>更新商品领用记录的打印状态（RemoteServicePaths.UpdateProductCollect）。</summary>
+        public bool UpdateProductCollect(UpdateProductCollectRequest request)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<UpdateProductCollectRequest, ApiResult>(RemoteServicePaths.UpdateProductCollect, request);
+                if (result.Status == ResponseStatus.Success) return true;
+                LoggerFactory.GetLogger().ErrorAsync("UpdateProductCollect:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("UpdateProductCollect:更新商品领用出错", ex);
+            }
+            return false;
+        }
 
         public string GetMixedUnitQuantity(decimal baseUnitQuantity, List<ProductUnitExchange> unitExchangeList, bool withUnit = true) { throw new NotSupportedException("GetMixedUnitQuantity"); }
 
