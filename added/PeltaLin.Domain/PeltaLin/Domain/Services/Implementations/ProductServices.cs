@@ -280,6 +280,44 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool IsProductSellOffForDisplay(Product product) { throw new NotSupportedException("IsProductSellOffForDisplay"); }
 
-        public bool QueryByBarcodeOrExtCodes(string code, out string msg) { throw new NotSupportedException("QueryByBarcodeOrExtCodes"); }
+        /// <summary>
+        /// 根据条码或外码查询云端商品（RemoteServicePaths.QueryByBarcodeOrExtCodes）并把本地没有的商品存入本地，
+        /// 之后重新扫码即可找到；云端也没有时返回 false。
+        /// </summary>
+        public bool QueryByBarcodeOrExtCodes(string code, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var request = new QueryByBarcodeOrExtCodesRequestModel() { codes = new List<string>() { code }, tables = new List<string>() { "0" } };
+                var result = this.DoJavaApiRequest<QueryByBarcodeOrExtCodesRequestModel, ApiResult<List<Product>>>(RemoteServicePaths.QueryByBarcodeOrExtCodes, request);
+                if (result.Status != ResponseStatus.Success)
+                {
+                    msg = result.GetMessage();
+                    LoggerFactory.GetLogger().ErrorAsync("QueryByBarcodeOrExtCodes:" + msg);
+                    return false;
+                }
+                var products = result.Data;
+                if (products == null || products.Count == 0)
+                {
+                    msg = "该商品不存在".Localize();
+                    return false;
+                }
+                var productRepository = ObjectsContainer.GetObject<IProductRepository>();
+                var localUids = new HashSet<long>();
+                foreach (var local in productRepository.GetPoductListByUids(products.ConvertAll(o => o.uId)) ?? new List<Product>())
+                {
+                    localUids.Add(local.uId);
+                }
+                var newProducts = products.FindAll(o => !localUids.Contains(o.uId));
+                return newProducts.Count == 0 || productRepository.AddProductList(newProducts);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("QueryByBarcodeOrExtCodes:查询商品出错", ex);
+                return false;
+            }
+        }
     }
 }
