@@ -9,8 +9,9 @@ namespace PeltaLin.Domain.Services.Implementations
     /// no part. Written are the two calls the KDS makes when a called number is scanned: the
     /// meal-ready notice to the customer's official account and the meal-complete notice to a
     /// delivery platform. Both go to the store server through IBaseServices' request helpers and
-    /// are true only on a Success reply; msg carries the server's message. The other members are
-    /// not called by the KDS and are not written.
+    /// are true only on a Success reply; msg carries the server's message. The web shop status window's
+    /// two calls (QueryStorewebsite, SetProductOrderStatus) are written the same way. The other members
+    /// are not called by the KDS and are not written.
     /// </summary>
     public class ProductOrderServices : IProductOrderServices
     {
@@ -28,14 +29,28 @@ namespace PeltaLin.Domain.Services.Implementations
             return result.Status == ResponseStatus.Success;
         }
 
+        /// <summary>查询网店状态（RemoteServicePaths.QueryProductOrderStatus）；读取失败时返回 null。</summary>
         public Storewebsite QueryStorewebsite()
         {
-            throw new NotSupportedException("QueryStorewebsite: not written (the KDS does not call it)");
+            try
+            {
+                var result = this.DoJavaApiRequest<StorewebsiteResult>(RemoteServicePaths.QueryProductOrderStatus, 30 * 1000);
+                if (result.Status == ResponseStatus.Success) return result.data;
+                PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("QueryStorewebsite:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("QueryStorewebsite:查询网店状态出错", ex);
+            }
+            return null;
         }
 
+        /// <summary>设置网店开关状态（RemoteServicePaths.SetProductOrderStatus）：1 开，0 关。</summary>
         public bool SetProductOrderStatus(int status, out string msg)
         {
-            throw new NotSupportedException("SetProductOrderStatus: not written (the KDS does not call it)");
+            var result = this.DoJavaApiRequest<UpdateStoreWebSiteStatusRequestModel, ApiResult>(RemoteServicePaths.SetProductOrderStatus, new UpdateStoreWebSiteStatusRequestModel() { status = status }, 30 * 1000);
+            msg = result.GetMessage();
+            return result.Status == ResponseStatus.Success;
         }
 
         public bool StockFlowReturn(StockFlowReturnRequest request, out string msg)
