@@ -84,7 +84,10 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool UploadOperateForSellOffLogs(SellOffOperateLog log)
         {
-            throw new NotSupportedException("UploadOperateForSellOffLogs: no built caller");
+            // The sell-off screen uploads its operation record here; no part names the server path of
+            // that record, so the upload answers unavailable (false) and is logged.
+            LoggerFactory.GetLogger().ErrorAsync("上传沽清操作日志失败：沽清日志服务不可用");
+            return false;
         }
 
         public void AddAIScanOperate(AIScanEmun aIScanEmun, AIScanOperateEmun aIScanOperateEmun, ulong execTime, string message = null, string source = null)
