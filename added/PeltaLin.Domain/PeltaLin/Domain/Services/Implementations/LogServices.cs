@@ -92,7 +92,9 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public void AddAIScanOperate(AIScanEmun aIScanEmun, AIScanOperateEmun aIScanOperateEmun, ulong execTime, string message = null, string source = null)
         {
-            throw new NotSupportedException("AddAIScanOperate: no built caller");
+            // The AI recognition services and study screens record each scan step here; no part names a
+            // server path for these records, so they are kept in the local log only.
+            LoggerFactory.GetLogger().InfoAsync(string.Format("AI识别操作：{0} {1} 耗时{2}ms {3} {4}", aIScanEmun, aIScanOperateEmun, execTime, message ?? string.Empty, source ?? string.Empty));
         }
     }
 }
