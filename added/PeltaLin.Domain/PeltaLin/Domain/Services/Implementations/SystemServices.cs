@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// Written is what the repositories and the security context under the KDS call: making sure
     /// a database file exists, copied from its template when missing (DatabaseContext). The other
     /// members are not called by the KDS and are not written, except the back-office (manage site) members
-    /// the client's screens call (GotoManageSite*, GotoManagerSiteWithoutLogin, CreateManageSiteShortcut),
+    /// the client's screens call (GotoManageSite*, GotoManagerSiteWithoutLogin, CreateManageSiteShortcut, GetAddressWithOauthToken),
     /// written from RemoteServicePaths' manage-site formats; GetDeviceId is virtual because the
     /// scale tool's ToolSystemServices overrides it.
     /// </summary>
@@ -188,17 +188,10 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 var cashier = SecurityContext.Cashier ?? Cashier.Current;
                 var account = SecurityContext.Account;
-                var result = this.DoStoreApiRequest<StoreOauthTokenRequestModel, ApiResult<string>>(RemoteServicePaths.StoreOauthToken,
-                    new StoreOauthTokenRequestModel() { cashierJobNumber = cashier.JobNumber, cashierPassword = cashier.Password });
-                if (result.Status != ResponseStatus.Success || string.IsNullOrEmpty(result.Data))
-                {
-                    msg = result.GetMessage();
-                    if (string.IsNullOrEmpty(msg)) msg = "获取后台登录令牌失败".Localize();
-                    LoggerFactory.GetLogger().ErrorAsync("GotoManageSiteWithoutOpenBrowser:" + msg);
-                    return false;
-                }
+                string token;
+                if (!TryGetOauthToken(cashier, out token, out msg)) return false;
                 address = string.Format(RemoteServicePaths.StoreCashierLoginToManagerSite, siteUrl + "/", account != null ? account.Account : string.Empty,
-                    cashier.JobNumber, Uri.EscapeDataString(result.Data), encodedReturnUrl, "false");
+                    cashier.JobNumber, token, encodedReturnUrl, "false");
                 return true;
             }
             catch (Exception ex)
@@ -214,9 +207,57 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("GotoManageSiteWithoutOpenBrowser: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 带单点登录令牌的站点地址：站点域名由区域域名服务按 areaDomainContextPath 分配，queryPath 依次填入
+        /// 账号、收银员工号、令牌与 returnUrl；失败时 msg 为原因。
+        /// </summary>
         public bool GetAddressWithOauthToken(string areaDomainContextPath, string queryPath, string returnUrl, out string msg, out string address)
         {
-            throw new NotSupportedException("GetAddressWithOauthToken: not written (the KDS does not call it)");
+            msg = string.Empty;
+            address = null;
+            try
+            {
+                var dispatchService = PeltaLin.Core.InstanceFactory.Current.GetInstance<IAreaDomainServices>();
+                var areaDomains = dispatchService != null ? dispatchService.DispatchAreaDomains(areaDomainContextPath) : null;
+                if (areaDomains == null || areaDomains.Count == 0)
+                {
+                    msg = "获取站点地址失败".Localize();
+                    return false;
+                }
+                var cashier = SecurityContext.Cashier ?? Cashier.Current;
+                var account = SecurityContext.Account;
+                string token;
+                if (!TryGetOauthToken(cashier, out token, out msg)) return false;
+                address = areaDomains[0].ToString().TrimEnd('/') + string.Format(queryPath, account != null ? account.Account : string.Empty,
+                    cashier.JobNumber, token, Uri.EscapeDataString(returnUrl ?? string.Empty));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("GetAddressWithOauthToken:获取站点地址出错", ex);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 以收银员工号与密码换取单点登录令牌（RemoteServicePaths.StoreOauthToken），返回已转义的令牌。
+        /// </summary>
+        private bool TryGetOauthToken(Cashier cashier, out string token, out string msg)
+        {
+            token = null;
+            var result = this.DoStoreApiRequest<StoreOauthTokenRequestModel, ApiResult<string>>(RemoteServicePaths.StoreOauthToken,
+                new StoreOauthTokenRequestModel() { cashierJobNumber = cashier.JobNumber, cashierPassword = cashier.Password });
+            if (result.Status != ResponseStatus.Success || string.IsNullOrEmpty(result.Data))
+            {
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "获取后台登录令牌失败".Localize();
+                LoggerFactory.GetLogger().ErrorAsync("StoreOauthToken:" + msg);
+                return false;
+            }
+            msg = string.Empty;
+            token = Uri.EscapeDataString(result.Data);
+            return true;
         }
 
         public bool GetHostToken(out string msg, out ApiResult<string> token)
