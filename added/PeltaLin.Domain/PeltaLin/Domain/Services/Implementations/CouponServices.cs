@@ -127,12 +127,17 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public PromotionCouponDto GetShoppingCardCouponDto(string code, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            // The shopping-card coupon screen searches a code here; no part names the server path of
+            // that query, so it answers unavailable.
+            msg = "购物卡券查询服务不可用";
+            return null;
         }
 
         public List<PromotionCouponDto> GetShoppingCardCouponDtoList(long promotionCouponUid, string startCode, string endCode, int promotionCodeState, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            // As GetShoppingCardCouponDto: no part names the server path of the code-range query.
+            msg = "购物卡券查询服务不可用";
+            return null;
         }
 
         public bool SubmitBatchActivePromotionCouponCodeDto(SubimtBatchActivePromotionCouponCode model, out string msg)
@@ -145,9 +150,12 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>批量验券（同上面的 BatchValidate）；失败时返回 null。</summary>
         public IEnumerable<PromotionCouponBatchValidateResult> BatchValidate(List<string> codes)
         {
-            throw new NotSupportedException("called by no built file");
+            IEnumerable<PromotionCouponBatchValidateResult> results;
+            string msg;
+            return BatchValidate(codes, out results, out msg) ? results : null;
         }
 
         public bool UseCoupon(long? customerUId, long ticketUId, PromotionCoupon promotionCoupon, out string msg)
@@ -157,7 +165,10 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool CheckCouponUsageLimitTimes(IEnumerable<PromotionCoupon> promotionCoupons, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            // The shopping-card screen checks the coupons' usage limits here; no part names the server
+            // path of that check, so it answers unavailable.
+            msg = "优惠券使用次数校验服务不可用";
+            return false;
         }
     }
 }
