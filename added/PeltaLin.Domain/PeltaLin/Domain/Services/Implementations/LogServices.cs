@@ -84,12 +84,17 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool UploadOperateForSellOffLogs(SellOffOperateLog log)
         {
-            throw new NotSupportedException("UploadOperateForSellOffLogs: no built caller");
+            // The sell-off screen uploads its operation record here; no part names the server path of
+            // that record, so the upload answers unavailable (false) and is logged.
+            LoggerFactory.GetLogger().ErrorAsync("上传沽清操作日志失败：沽清日志服务不可用");
+            return false;
         }
 
         public void AddAIScanOperate(AIScanEmun aIScanEmun, AIScanOperateEmun aIScanOperateEmun, ulong execTime, string message = null, string source = null)
         {
-            throw new NotSupportedException("AddAIScanOperate: no built caller");
+            // The AI recognition services and study screens record each scan step here; no part names a
+            // server path for these records, so they are kept in the local log only.
+            LoggerFactory.GetLogger().InfoAsync(string.Format("AI识别操作：{0} {1} 耗时{2}ms {3} {4}", aIScanEmun, aIScanOperateEmun, execTime, message ?? string.Empty, source ?? string.Empty));
         }
     }
 }

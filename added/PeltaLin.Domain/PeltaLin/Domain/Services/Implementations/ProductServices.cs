@@ -97,7 +97,23 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public void ResetBarcodeRule() { throw new NotSupportedException("ResetBarcodeRule"); }
 
-        public string BuildEAN13(string storeCode = "") { throw new NotSupportedException("BuildEAN13"); }
+        private static readonly Random barcodeRandom = new Random();
+
+        /// <summary>
+        /// 生成EAN13条码：门店码（空时无前缀）后补随机数字到12位，再加校验位（EAN13.GetCheckCode）；
+        /// 调用方自行排除本地已有的条码。
+        /// </summary>
+        public string BuildEAN13(string storeCode = "")
+        {
+            var digits = new System.Text.StringBuilder(storeCode ?? string.Empty);
+            if (digits.Length > 12) digits.Length = 12;
+            lock (barcodeRandom)
+            {
+                while (digits.Length < 12) digits.Append((char)('0' + barcodeRandom.Next(10)));
+            }
+            var content = digits.ToString();
+            return content + PeltaLin.Infrastructure.Barcode.EAN13.GetCheckCode(content);
+        }
 
         public string BuildEAN8(string storeCode = "") { throw new NotSupportedException("BuildEAN8"); }
 
@@ -117,15 +133,71 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public ProductColorSizeBase AddProductColorSizeBaseByName(ProductColorSizeBase model) { throw new NotSupportedException("AddProductColorSizeBaseByName"); }
 
-        public bool AddProduct(List<Product> products, int? coverUnits, out string msg) { throw new NotSupportedException("AddProduct"); }
+        /// <summary>
+        /// 新增商品信息：把商品推送到云端（RemoteServicePaths.AddProducts）；失败时 msg 为服务器的原因。
+        /// </summary>
+        public bool AddProduct(List<Product> products, int? coverUnits, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var request = new ProductRequestDto() { sdkProducts = products };
+                if (coverUnits.HasValue) request.coverUnits = coverUnits.Value;
+                if (Cashier.Current != null) request.cashierUid = Cashier.Current.UId;
+                var result = this.DoJavaApiRequest<ProductRequestDto, ApiResult>(RemoteServicePaths.AddProducts, request);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("AddProduct:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("AddProduct:新增商品出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateProductPrice(List<UpdateSellPriceItem> list) { throw new NotSupportedException("UpdateProductPrice"); }
 
-        public bool EstimateProductStock(EstimateProductStockRequestModel estimateProductStockRequestModel, out string msg) { throw new NotSupportedException("EstimateProductStock"); }
+        /// <summary>沽清：按估清数量设置商品线上库存（RemoteServicePaths.EstimateProductStock）；失败时 msg 为服务器的原因。</summary>
+        public bool EstimateProductStock(EstimateProductStockRequestModel estimateProductStockRequestModel, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<EstimateProductStockRequestModel, ApiResult>(RemoteServicePaths.EstimateProductStock, estimateProductStockRequestModel);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("EstimateProductStock:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("EstimateProductStock出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateCateHaveStock(UpdateCateHaveStock updateCateHaveStocks, out string msg) { throw new NotSupportedException("UpdateCateHaveStock"); }
 
-        public bool UpdateCateSellStateToNormalAndUpdateStock(UpdateCateSellStateToNormalAndUpdateStock updateCateSellStateToNormalAndUpdateStock, out string msg) { throw new NotSupportedException("UpdateCateSellStateToNormalAndUpdateStock"); }
+        /// <summary>取消沽清并恢复库存（RemoteServicePaths.UpdateCateSellStateToNormalAndUpdateStock）；失败时 msg 为服务器的原因。</summary>
+        public bool UpdateCateSellStateToNormalAndUpdateStock(UpdateCateSellStateToNormalAndUpdateStock updateCateSellStateToNormalAndUpdateStock, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<UpdateCateSellStateToNormalAndUpdateStock, ApiResult>(RemoteServicePaths.UpdateCateSellStateToNormalAndUpdateStock, updateCateSellStateToNormalAndUpdateStock);
+                if (result.Status == ResponseStatus.Success) return true;
+                msg = result.GetMessage();
+                LoggerFactory.GetLogger().ErrorAsync("UpdateCateSellStateToNormalAndUpdateStock:" + msg);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("UpdateCateSellStateToNormalAndUpdateStock出错", ex);
+            }
+            return false;
+        }
 
         public bool UpdateProductBacths() { throw new NotSupportedException("UpdateProductBacths"); }
 
@@ -137,13 +209,66 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool CheckPriceSchedulePrice(long productUid, decimal newPrice, out string msg) { throw new NotSupportedException("CheckPriceSchedulePrice"); }
 
-        public IEnumerable<QueryProductCollectReponseDetail> QueryProductCollect(QueryProductCollectRequest request) { throw new NotSupportedException("QueryProductCollect"); }
+        /// <summary>查询时间段内的商品领用记录（RemoteServicePaths.QueryProductCollect）；失败时返回 null。</summary>
+        public IEnumerable<QueryProductCollectReponseDetail> QueryProductCollect(QueryProductCollectRequest request)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryProductCollectRequest, QueryProductCollectReponse>(RemoteServicePaths.QueryProductCollect, request);
+                if (result.Status == ResponseStatus.Success) return result.data ?? new List<QueryProductCollectReponseDetail>();
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductCollect:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductCollect:查询商品领用出错", ex);
+            }
+            return null;
+        }
 
-        public bool UpdateProductCollect(UpdateProductCollectRequest request) { throw new NotSupportedException("UpdateProductCollect"); }
+        /// <summary>更新商品领用记录的打印状态（RemoteServicePaths.UpdateProductCollect）。</summary>
+        public bool UpdateProductCollect(UpdateProductCollectRequest request)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<UpdateProductCollectRequest, ApiResult>(RemoteServicePaths.UpdateProductCollect, request);
+                if (result.Status == ResponseStatus.Success) return true;
+                LoggerFactory.GetLogger().ErrorAsync("UpdateProductCollect:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("UpdateProductCollect:更新商品领用出错", ex);
+            }
+            return false;
+        }
 
         public string GetMixedUnitQuantity(decimal baseUnitQuantity, List<ProductUnitExchange> unitExchangeList, bool withUnit = true) { throw new NotSupportedException("GetMixedUnitQuantity"); }
 
-        public bool CheckProductIsStopSelling(List<Product> products, out string msg) { throw new NotSupportedException("CheckProductIsStopSelling"); }
+        /// <summary>
+        /// 检查商品是否停止销售：与商品面板的停售标记同一规则（普通/咖啡/水吧版开启“方便新操作设置”时，
+        /// 商品通用属性 IsNewly 为 3 即停售）；有停售商品时返回 false，msg 列出其名称。
+        /// </summary>
+        public bool CheckProductIsStopSelling(List<Product> products, out string msg)
+        {
+            msg = string.Empty;
+            if (products == null || products.Count == 0) return true;
+            if (!(PosClientContext.IndustryVersion == IndustryVersion.Normal
+                || PosClientContext.IndustryVersion == IndustryVersion.Coffee
+                || PosClientContext.IndustryVersion == IndustryVersion.WaterBar)) return true;
+            var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);
+            if (userConfigRepository == null || !userConfigRepository.EqualsValue(UserConfigKeys.方便新操作设置, "1")) return true;
+
+            var productRepository = ObjectsContainer.GetObject<IProductRepository>();
+            var stopped = new List<string>();
+            foreach (var product in products)
+            {
+                if (product == null) continue;
+                var attribute = productRepository.GetProductCommonAttributeByProductUId(product.uId);
+                if (attribute != null && attribute.IsNewly == 3) stopped.Add(product.name);
+            }
+            if (stopped.Count == 0) return true;
+            msg = string.Format("商品[{0}]已停售！".Localize(), string.Join(",", stopped));
+            return false;
+        }
 
         public string GetProductAttributePackage(List<ProductAttributePackage> productAttributePackages, long packUid) { throw new NotSupportedException("GetProductAttributePackage"); }
 
@@ -155,6 +280,44 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool IsProductSellOffForDisplay(Product product) { throw new NotSupportedException("IsProductSellOffForDisplay"); }
 
-        public bool QueryByBarcodeOrExtCodes(string code, out string msg) { throw new NotSupportedException("QueryByBarcodeOrExtCodes"); }
+        /// <summary>
+        /// 根据条码或外码查询云端商品（RemoteServicePaths.QueryByBarcodeOrExtCodes）并把本地没有的商品存入本地，
+        /// 之后重新扫码即可找到；云端也没有时返回 false。
+        /// </summary>
+        public bool QueryByBarcodeOrExtCodes(string code, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var request = new QueryByBarcodeOrExtCodesRequestModel() { codes = new List<string>() { code }, tables = new List<string>() { "0" } };
+                var result = this.DoJavaApiRequest<QueryByBarcodeOrExtCodesRequestModel, ApiResult<List<Product>>>(RemoteServicePaths.QueryByBarcodeOrExtCodes, request);
+                if (result.Status != ResponseStatus.Success)
+                {
+                    msg = result.GetMessage();
+                    LoggerFactory.GetLogger().ErrorAsync("QueryByBarcodeOrExtCodes:" + msg);
+                    return false;
+                }
+                var products = result.Data;
+                if (products == null || products.Count == 0)
+                {
+                    msg = "该商品不存在".Localize();
+                    return false;
+                }
+                var productRepository = ObjectsContainer.GetObject<IProductRepository>();
+                var localUids = new HashSet<long>();
+                foreach (var local in productRepository.GetPoductListByUids(products.ConvertAll(o => o.uId)) ?? new List<Product>())
+                {
+                    localUids.Add(local.uId);
+                }
+                var newProducts = products.FindAll(o => !localUids.Contains(o.uId));
+                return newProducts.Count == 0 || productRepository.AddProductList(newProducts);
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("QueryByBarcodeOrExtCodes:查询商品出错", ex);
+                return false;
+            }
+        }
     }
 }
