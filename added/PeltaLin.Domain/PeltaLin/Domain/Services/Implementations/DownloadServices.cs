@@ -75,9 +75,46 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// Downloads the gzip file to decompressPath\fileName and decompresses it there into a file of
+        /// the same name without the extension (callers give "name.GZip"). The callers pass a path
+        /// relative to the download server ("pospaltouch/{0}.exe"), whose base no part names: such a
+        /// path fails with "下载服务不可用" in the step message.
+        /// </summary>
         public bool DownloadGZipFileWithDecompress(string downloadPath, string fileName, string decompressPath, Action<ProgressStep> checkProgressCallback)
         {
-            throw new NotSupportedException();
+            Uri uri;
+            if (!Uri.TryCreate(downloadPath, UriKind.Absolute, out uri))
+            {
+                checkProgressCallback?.Invoke(new ProgressStep { IsSuccess = false, Message = "下载服务不可用" });
+                return false;
+            }
+            try
+            {
+                Directory.CreateDirectory(decompressPath);
+                string gzipPath = Path.Combine(decompressPath, fileName);
+                if (!DownloadFile(uri.AbsoluteUri, fileName, gzipPath, checkProgressCallback))
+                {
+                    checkProgressCallback?.Invoke(new ProgressStep { IsSuccess = false, Message = "下载文件失败" });
+                    return false;
+                }
+                string targetPath = Path.Combine(decompressPath, Path.GetFileNameWithoutExtension(fileName));
+                using (FileStream input = File.OpenRead(gzipPath))
+                using (System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(input, System.IO.Compression.CompressionMode.Decompress))
+                using (FileStream output = new FileStream(targetPath, FileMode.Create, FileAccess.Write))
+                {
+                    gzip.CopyTo(output);
+                }
+                File.Delete(gzipPath);
+                checkProgressCallback?.Invoke(new ProgressStep { IsSuccess = true, Message = "下载完成" });
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().Info($"下载解压GZip文件时出错，下载url为：{downloadPath}, 原因：{ex}");
+                checkProgressCallback?.Invoke(new ProgressStep { IsSuccess = false, Message = ex.Message });
+                return false;
+            }
         }
 
         public bool DownloadZipFile(string downloadPath, string fileName, string decompressPath, Action<ProgressStep> checkProgressCallback, FileInfo oldFileInfo, out string msg)
@@ -85,9 +122,56 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// DownloadFile that also answers the remote file's Last-Modified time (null when the server
+        /// sends none) and, on failure, the reason in Msg.
+        /// </summary>
         public bool DownloadFile(string downloadUrl, string fileName, string savePath, Action<ProgressStep> checkProgressCallback, out DownloadResponseModel responseModel)
         {
-            throw new NotSupportedException();
+            responseModel = new DownloadResponseModel();
+            string dir = Path.GetDirectoryName(Path.GetFullPath(savePath));
+            string tempPath = Path.Combine(dir, fileName + ".downloadTemp");
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(downloadUrl);
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    if (!string.IsNullOrEmpty(response.Headers[HttpResponseHeader.LastModified]))
+                    {
+                        responseModel.RemoteFileLastModifyTime = response.LastModified;
+                    }
+                    using (Stream input = response.GetResponseStream())
+                    using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
+                    {
+                        ProgressStep step = new ProgressStep { Maximum = (int)Math.Max(0, response.ContentLength) };
+                        byte[] buffer = new byte[81920];
+                        int read;
+                        while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                        {
+                            output.Write(buffer, 0, read);
+                            step.Value += read;
+                            checkProgressCallback?.Invoke(step);
+                        }
+                    }
+                }
+                if (File.Exists(savePath))
+                {
+                    File.Delete(savePath);
+                }
+                File.Move(tempPath, savePath);
+                checkProgressCallback?.Invoke(new ProgressStep { Maximum = (int)new FileInfo(savePath).Length, Value = (int)new FileInfo(savePath).Length, IsSuccess = true });
+                return true;
+            }
+            catch (Exception ex)
+            {
+                responseModel.Msg = ex.Message;
+                LoggerFactory.GetLogger().Info($"下载文件时出错，下载url为：{downloadUrl}, 原因：{ex}");
+                if (File.Exists(tempPath))
+                {
+                    File.Delete(tempPath);
+                }
+                return false;
+            }
         }
 
         public bool GetText(string url, out string content)

@@ -128,9 +128,34 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("DownloadImageForImageServer: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 设备标识：存于注册表 Software\PeltaLin 的 DeviceId；没有（或 rebuild）时由 CPU 与硬盘标识
+        /// （都为空时用 MAC 地址）的 MD5 生成并存回，与客户端的 PeltaLinDeviceIdBuilder 同法。
+        /// </summary>
         public virtual string GetDeviceId(bool rebuild = false)
         {
-            throw new NotSupportedException("GetDeviceId: not written (the KDS does not call it)");
+            using (var rkSoft = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\PeltaLin"))
+            {
+                string deviceId = rkSoft.GetValue("DeviceId")?.ToString();
+                if (string.IsNullOrEmpty(deviceId) || rebuild)
+                {
+                    deviceId = BuildDeviceId();
+                    rkSoft.SetValue("DeviceId", deviceId);
+                }
+                return deviceId;
+            }
+        }
+
+        private static string BuildDeviceId()
+        {
+            var cpu = System.Linq.Enumerable.FirstOrDefault(HardwareInformation.GetCpuInformations());
+            var disk = System.Linq.Enumerable.FirstOrDefault(HardwareInformation.GetDiskInformations());
+            string deviceId = (cpu?.ProcessorID ?? string.Empty) + (disk?.SerialNumber ?? string.Empty);
+            if (string.IsNullOrEmpty(deviceId))
+            {
+                deviceId = HardwareInformation.GetMacAddress();
+            }
+            return System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(deviceId, "MD5");
         }
 
         public bool GotoManageSite(out string msg, string returnUrl = "Home")
@@ -260,9 +285,14 @@ namespace PeltaLin.Domain.Services.Implementations
             return true;
         }
 
+        /// <summary>
+        /// No part names the server path of the host token; answers the failure form.
+        /// </summary>
         public bool GetHostToken(out string msg, out ApiResult<string> token)
         {
-            throw new NotSupportedException("GetHostToken: not written (the KDS does not call it)");
+            token = null;
+            msg = "获取主机令牌服务不可用".Localize();
+            return false;
         }
 
         public bool GetWebSitePathWithToken(out string msg, out string address)
@@ -325,9 +355,28 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("UploadAIFreshOperateLog: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 广告信息：id 为广告位（noticeType），请求广告系统（ActiveADSystemApiHost + GetADInfo）；
+        /// 失败或没有广告时为 null。
+        /// </summary>
         public ADInfo GetADInfo(int id)
         {
-            throw new NotSupportedException("GetADInfo: not written (the KDS does not call it)");
+            try
+            {
+                var result = this.DoRequest<ADRequestModel, ApiResult<ADInfo>>(RemoteServicePaths.ActiveADSystemApiHost,
+                    RemoteServicePaths.GetADInfo, new ADRequestModel() { noticeType = id });
+                if (result == null || result.Status != ResponseStatus.Success)
+                {
+                    LoggerFactory.GetLogger().Info("GetADInfo:" + (result != null ? result.GetMessage() : string.Empty));
+                    return null;
+                }
+                return result.Data;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("GetADInfo:获取广告信息出错", ex);
+                return null;
+            }
         }
 
         public bool ADOpen(long advertisingUid)
@@ -350,9 +399,27 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("CheckVipTypeNumber: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// Ends every running process of that name (without extension); one that cannot be ended is logged.
+        /// </summary>
         public void KillProcess(string processName)
         {
-            throw new NotSupportedException("KillProcess: not written (the KDS does not call it)");
+            foreach (var process in System.Diagnostics.Process.GetProcessesByName(processName))
+            {
+                try
+                {
+                    process.Kill();
+                    process.WaitForExit(3000);
+                }
+                catch (Exception ex)
+                {
+                    LoggerFactory.GetLogger().ErrorAsync("KillProcess:结束进程出错 " + processName, ex);
+                }
+                finally
+                {
+                    process.Dispose();
+                }
+            }
         }
 
         public bool UpdateDeviceName(DeviceInfoRequestModel requestModel)
@@ -370,9 +437,28 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("GetDeviceList: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 查询客户端升级最新版本号（RemoteServicePaths.QueryClientUpgradeVersion）；没有可更新版本或
+        /// 请求失败时为 null（调用方提示“当前没有可更新版本”）。
+        /// </summary>
         public ClientCheckVersionResponseModel CheckClientLatestVersion()
         {
-            throw new NotSupportedException("CheckClientLatestVersion: not written (the KDS does not call it)");
+            try
+            {
+                var account = SecurityContext.Account;
+                var result = this.DoStoreApiRequest<QueryClientUpgradeVersionRequestModel, ApiResult<ClientCheckVersionResponseModel>>(RemoteServicePaths.QueryClientUpgradeVersion,
+                    new QueryClientUpgradeVersionRequestModel() { curVersion = PosClientContext.ApplicationVersion, clientType = "POS_PC", account = account != null ? account.Account : string.Empty });
+                if (result == null || result.Status != ResponseStatus.Success || result.Data == null || string.IsNullOrEmpty(result.Data.toVersion))
+                {
+                    return null;
+                }
+                return result.Data;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("CheckClientLatestVersion:查询客户端最新版本出错", ex);
+                return null;
+            }
         }
 
         public QueryMaxVersionResponseModel QueryMaxVersion()
