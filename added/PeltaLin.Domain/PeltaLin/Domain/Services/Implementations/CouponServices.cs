@@ -158,9 +158,31 @@ namespace PeltaLin.Domain.Services.Implementations
             return BatchValidate(codes, out results, out msg) ? results : null;
         }
 
+        /// <summary>
+        /// 核销优惠券（RemoteServicePaths.PromotionCouponCodeUse）：券码、顾客与单据 uid；失败时 msg 说明原因并返回 false。
+        /// </summary>
         public bool UseCoupon(long? customerUId, long ticketUId, PromotionCoupon promotionCoupon, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            msg = string.Empty;
+            try
+            {
+                var response = this.DoJavaApiRequest<PromotionCouponCodeUseRequestModel, ApiResult>(RemoteServicePaths.PromotionCouponCodeUse,
+                    new PromotionCouponCodeUseRequestModel() { code = promotionCoupon.Code, customerUid = customerUId, ticketUid = ticketUId });
+                if (response.Status != ResponseStatus.Success)
+                {
+                    msg = response.GetMessage();
+                    if (string.IsNullOrEmpty(msg)) msg = "核销优惠券失败！".Localize();
+                    LoggerFactory.GetLogger().ErrorAsync("UseCoupon:" + msg);
+                    return false;
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("UseCoupon:核销优惠券出错", ex);
+                return false;
+            }
         }
 
         public bool CheckCouponUsageLimitTimes(IEnumerable<PromotionCoupon> promotionCoupons, out string msg)

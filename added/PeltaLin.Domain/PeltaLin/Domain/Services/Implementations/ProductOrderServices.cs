@@ -1,4 +1,6 @@
 using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
 
@@ -68,14 +70,42 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("GetAddressInfo: not written (the KDS does not call it)");
         }
 
+        /// <summary>查询外卖订单的基本信息（订单服务 RemoteServicePaths.QueryProductOrderInfoForClient）；失败时 msg 为原因。</summary>
         public bool QueryProductOrderInfoForClient(string orderNo, out SocketOrderInfo socketOrderInfo, out string msg, string actionType = "")
         {
-            throw new NotSupportedException("QueryProductOrderInfoForClient: not written (the KDS does not call it)");
+            socketOrderInfo = null;
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoOrderApiRequest<QueryProductOrderInfoRequestModel, QueryProductOrderInfoResponseModel>(RemoteServicePaths.QueryProductOrderInfoForClient,
+                    new QueryProductOrderInfoRequestModel() { orderNo = orderNo, actionType = actionType }, 30 * 1000);
+                if (result == null)
+                {
+                    msg = "查询网单信息失败，返回数据异常！".Localize();
+                    return false;
+                }
+                if (result.Status != ResponseStatus.Success)
+                {
+                    msg = result.GetMessage();
+                    return false;
+                }
+                socketOrderInfo = result.result;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("QueryProductOrderInfoForClient:查询网单信息出错", ex);
+                return false;
+            }
         }
 
+        /// <summary>出餐打包完成提醒自提顾客（RemoteServicePaths.NotifyPickUp）；失败时 msg 为原因。</summary>
         public bool NotifyPickUp(List<long> orderIds, out string msg)
         {
-            throw new NotSupportedException("NotifyPickUp: not written (the KDS does not call it)");
+            var result = this.DoJavaApiRequest<NotifyPickUpRequestModel, ApiResult>(RemoteServicePaths.NotifyPickUp, new NotifyPickUpRequestModel() { productOrderIds = orderIds }, 30 * 1000);
+            msg = result.GetMessage();
+            return result.Status == ResponseStatus.Success;
         }
 
         public SocketOrderAdditionalInfo GetSocketOrderAdditionalInfo(string orderNo, out string msg)
@@ -88,9 +118,37 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("GetWaiMaiCode: not written (the KDS does not call it)");
         }
 
+        /// <summary>收银机接受订单（订单服务 RemoteServicePaths.OrderReceived）；state 为服务端回的订单状态，失败时 msg 为原因。</summary>
         public bool OrderReceived(string orderNo, out string state, out string msg)
         {
-            throw new NotSupportedException("OrderReceived: not written (the KDS does not call it)");
+            state = string.Empty;
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoOrderApiRequest<OrderServiceRequestModel, OrderServiceResponseModel>(RemoteServicePaths.OrderReceived,
+                    new OrderServiceRequestModel() { orderNo = orderNo }, 30 * 1000);
+                if (result == null)
+                {
+                    msg = "接单失败，返回数据异常！".Localize();
+                    return false;
+                }
+                if (result.result != null)
+                {
+                    state = result.result.State;
+                }
+                if (result.Status != ResponseStatus.Success)
+                {
+                    msg = result.GetMessage();
+                    return false;
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                msg = ex.Message;
+                LoggerFactory.GetLogger().ErrorAsync("OrderReceived:接单出错", ex);
+                return false;
+            }
         }
 
         public bool PrepareOrder(string orderNo, out string msg)
@@ -198,9 +256,13 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("SetWebOrderPOIRecevie: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// The server's display switches per platform: no part names their server path, so no
+        /// platform is switched on (the platform screen then lists only what it always lists).
+        /// </summary>
         public PlatformDisplaySetting GetPlatformDisplaySetting()
         {
-            throw new NotSupportedException("GetPlatformDisplaySetting: not written (the KDS does not call it)");
+            return new PlatformDisplaySetting();
         }
 
         public string GetPaymenthod(SocketOrder so)
