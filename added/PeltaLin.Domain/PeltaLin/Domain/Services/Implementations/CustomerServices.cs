@@ -183,35 +183,24 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool CustomerCameraCoverSave(CustomerCameraRequest customerCamera) { throw new NotSupportedException(); }
         public CustomerCameraDto QueryCustomerCameras(QueryCustomerCameraRequest queryCustomerCameraRequest) { throw new NotSupportedException(); }
         public bool UpdateCustomerNumber(long customerUid, string customerNumber, out string msg) { throw new NotSupportedException(); }
-        public ApiResult AddCustomer(AddCustomerRequest addCustomerRequest) { throw new NotSupportedException(); }
         public IEnumerable<QueryCustomerNeedRemindTicketResponseModel> QueryVaccineProjects(long customerUId, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
         public bool ExtendExpireDate(ExtendExpireDateRequestModel extendExpireDateRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool AddOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool RefundOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<QueryCustomerDisctountTicket> QueryCustomerDisctountTickets(QueryCustomerDisctountTicketsRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool CheckCustomer(Customer customer, out string msg) { throw new NotSupportedException(); }
         public void RefreshCustomerPromotionLimits(Customer customer) { throw new NotSupportedException(); }
         public QueryCustomerHistoryTicketResponseModel GetCustomerTicketHistory(QueryCustomerHistoryTicketRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public QueryCustomerHistoryTicketSimpleDetailsResponeModel GetCustomerTicketSimpleDetailsHistory(QueryCustomerHistoryTicketSimpleDetailsRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
         public List<RechargeDetails> QueryCustomerRechargeLogDetails(long customerUId, out string msg) { throw new NotSupportedException(); }
-        public bool RechargeRefundValidate(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg) { throw new NotSupportedException(); }
-        public bool RechargeRefund(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
         public Customer SyncCustomerInfo(string customerNumber, out string msg) { throw new NotSupportedException(); }
         public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message) { throw new NotSupportedException(); }
-        public bool BuyPrivilegeCard(BuyPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public bool ActivatePrivilegeCard(ActivatePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public bool ExtendPrivilegeCard(ExtendPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public bool RefundPrivilegeCard(RefundPrPrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool UpgradePrivilegeCard(UpgradePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public bool SendConsumeSmsValidateCode(long customerUId, long uid, out string msg) { throw new NotSupportedException(); }
-        public bool CheckConsumeSmsValidateCode(long customerUId, long uid, string validateCode, out string msg) { throw new NotSupportedException(); }
         public bool CardToCardTransferCoupon(CardToCardTransferCouponRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool ReportTheLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool CancelTheReportOfLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public List<CustomerPrivilegeCard> QueryCustomerPrivilegeCard(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public bool DelCustomerKinShip(DelCustomerKinShipRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool AddOrUpdateCustomerKinShip(CustomerKinShipRequestModel model, bool isNew, out string msg) { throw new NotSupportedException(); }
         public CustomerPassProduct QueryCustomerPassProductDetailByUid(QueryCustomerPassProductDetailByUidRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
@@ -223,7 +212,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool TransferCardBalanceToCustomer(TransferCardBalanceToCustomerRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
-        public bool BuyPrivilegeCardValidate(BuyPrivilegeCardValidateRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
         public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
@@ -265,5 +253,198 @@ namespace PeltaLin.Domain.Services.Implementations
             LoggerFactory.GetLogger().ErrorAsync("QueryCustomerCouponCodePage:" + msg);
             return null;
         }
+
+        /// <summary>
+        /// 校验会员是否已冻结或已过期（本地）：没有会员或会员期限已过时返回 false，msg 说明原因。
+        /// </summary>
+        public bool CheckCustomer(Customer customer, out string msg)
+        {
+            if (customer == null || customer.UId <= 0)
+            {
+                msg = "会员不存在";
+                return false;
+            }
+            if (customer.ExpiryDate.HasValue && customer.ExpiryDate.Value.Date < DateTime.Today)
+            {
+                msg = string.Format("会员【{0}】已过期", customer.Name);
+                return false;
+            }
+            msg = string.Empty;
+            return true;
+        }
+
+        /// <summary>
+        /// 新增会员（RemoteServicePaths.AddCustomer）：返回服务器的结果；出错时返回失败结果，Message 为原因。
+        /// </summary>
+        public ApiResult AddCustomer(AddCustomerRequest addCustomerRequest)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<AddCustomerRequest, ApiResult>(RemoteServicePaths.AddCustomer, addCustomerRequest);
+                if (result.Status != ResponseStatus.Success)
+                {
+                    LoggerFactory.GetLogger().ErrorAsync("AddCustomer:" + result.GetMessage());
+                }
+                return result;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("AddCustomer:新增会员出错", ex);
+                return new ApiResult() { Status = ResponseStatus.Error, Message = "新增会员失败" };
+            }
+        }
+
+        /// <summary>
+        /// 充值退款校验（RemoteServicePaths.RechargeRefundValidate）：服务器判定不可退时 msg 为其给出的原因。
+        /// </summary>
+        public bool RechargeRefundValidate(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<RechargeRefundValidateReuqestModel, RechargeRefundValidateResponeModel>(RemoteServicePaths.RechargeRefundValidate, CreateRechargeRefundRequest(rechargeDetails, refundRechargeUid));
+                if (result.Status == ResponseStatus.Success)
+                {
+                    if (result.data == null || result.data.canBeRefund)
+                    {
+                        return true;
+                    }
+                    msg = string.Join(Environment.NewLine, result.data.validateErrorMsgs ?? new string[0]);
+                }
+                else
+                {
+                    msg = result.GetMessage();
+                }
+                if (string.IsNullOrEmpty(msg)) msg = "该充值记录不能退款";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("RechargeRefundValidate:充值退款校验出错", ex);
+                msg = "充值退款校验失败";
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// 充值退款（RemoteServicePaths.RechargeRefund）；失败时 msg 为服务器的原因。
+        /// </summary>
+        public bool RechargeRefund(RechargeDetails rechargeDetails, long refundRechargeUid, out string msg)
+        {
+            return PostApi(RemoteServicePaths.RechargeRefund, CreateRechargeRefundRequest(rechargeDetails, refundRechargeUid), "RechargeRefund", "充值退款失败", out msg);
+        }
+
+        private static RechargeRefundValidateReuqestModel CreateRechargeRefundRequest(RechargeDetails rechargeDetails, long refundRechargeUid)
+        {
+            return new RechargeRefundValidateReuqestModel()
+            {
+                refundDto = new RefundDto()
+                {
+                    cashierUid = SecurityContext.Cashier == null ? 0L : SecurityContext.Cashier.UId,
+                    originalLogUid = rechargeDetails.rechargeUid,
+                    originalLogUserId = rechargeDetails.rechargeUserId,
+                    payMethodCode = rechargeDetails.payMethodCode,
+                    rechargeChannelCode = rechargeDetails.rechargeChannelCode,
+                    refundRechargeUid = refundRechargeUid,
+                }
+            };
+        }
+
+        /// <summary>购买权益卡前校验（RemoteServicePaths.BuyPrivilegeCardValidate）。</summary>
+        public bool BuyPrivilegeCardValidate(BuyPrivilegeCardValidateRequestModel requestModel, out string msg)
+        {
+            return PostApi(RemoteServicePaths.BuyPrivilegeCardValidate, requestModel, "BuyPrivilegeCardValidate", "权益卡购买校验失败", out msg);
+        }
+
+        /// <summary>购买权益卡（RemoteServicePaths.BuyPrivilegeCard）。</summary>
+        public bool BuyPrivilegeCard(BuyPrivilegeCardRequestModel requestModel, out string msg)
+        {
+            return PostApi(RemoteServicePaths.BuyPrivilegeCard, requestModel, "BuyPrivilegeCard", "购买权益卡失败", out msg);
+        }
+
+        /// <summary>激活权益卡（RemoteServicePaths.ActivatePrivilegeCard）。</summary>
+        public bool ActivatePrivilegeCard(ActivatePrivilegeCardRequestModel requestModel, out string msg)
+        {
+            return PostApi(RemoteServicePaths.ActivatePrivilegeCard, requestModel, "ActivatePrivilegeCard", "激活权益卡失败", out msg);
+        }
+
+        /// <summary>延长权益卡有效期（RemoteServicePaths.ExtendPrivilegeCard）。</summary>
+        public bool ExtendPrivilegeCard(ExtendPrivilegeCardRequestModel requestModel, out string msg)
+        {
+            return PostApi(RemoteServicePaths.ExtendPrivilegeCard, requestModel, "ExtendPrivilegeCard", "权益卡延期失败", out msg);
+        }
+
+        /// <summary>退权益卡（RemoteServicePaths.RefundPrPrivilegeCard）。</summary>
+        public bool RefundPrivilegeCard(RefundPrPrivilegeCardRequestModel requestModel, out string msg)
+        {
+            return PostApi(RemoteServicePaths.RefundPrPrivilegeCard, requestModel, "RefundPrivilegeCard", "权益卡退款失败", out msg);
+        }
+
+        /// <summary>
+        /// 查询会员的权益卡（RemoteServicePaths.QueryCustomerPrivilegeCards）；失败时返回 null，msg 为原因。
+        /// </summary>
+        public List<CustomerPrivilegeCard> QueryCustomerPrivilegeCard(long cusotmerId, out string msg)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryCustomerByUidRequestModel, ApiResult<List<CustomerPrivilegeCard>>>(RemoteServicePaths.QueryCustomerPrivilegeCards, new QueryCustomerByUidRequestModel() { customerUid = cusotmerId });
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    return result.Data ?? new List<CustomerPrivilegeCard>();
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "查询会员权益卡失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryCustomerPrivilegeCard:查询会员权益卡出错", ex);
+                msg = "查询会员权益卡失败";
+            }
+            LoggerFactory.GetLogger().ErrorAsync("QueryCustomerPrivilegeCard:" + msg);
+            return null;
+        }
+
+        /// <summary>
+        /// 发送消费短信验证码（RemoteServicePaths.SendConsumeSmsValidateCode）；uid 为本次发送事件的uid。
+        /// </summary>
+        public bool SendConsumeSmsValidateCode(long customerUId, long uid, out string msg)
+        {
+            return PostApi(RemoteServicePaths.SendConsumeSmsValidateCode, new SendConsumeSmsRequest() { customerUid = customerUId, uid = uid }, "SendConsumeSmsValidateCode", "发送短信验证码失败", out msg);
+        }
+
+        /// <summary>
+        /// 校验会员输入的消费短信验证码（RemoteServicePaths.CheckConsumeSmsValidateCode）；不对时 msg 为服务器的原因。
+        /// </summary>
+        public bool CheckConsumeSmsValidateCode(long customerUId, long uid, string validateCode, out string msg)
+        {
+            return PostApi(RemoteServicePaths.CheckConsumeSmsValidateCode, new CheckConsumeSmsRequest() { customerUid = customerUId, uid = uid, clientInputValidateCode = validateCode }, "CheckConsumeSmsValidateCode", "短信验证码校验失败", out msg);
+        }
+
+        /// <summary>
+        /// Posts a request whose answer is only success or failure; on failure msg is the server's reason
+        /// (failMsg when it gives none, or when the call itself fails).
+        /// </summary>
+        private bool PostApi<TRequest>(string path, TRequest request, string name, string failMsg, out string msg) where TRequest : PeltaLin.BaseApiModel
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<TRequest, ApiResult>(path, request);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    return true;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = failMsg;
+                LoggerFactory.GetLogger().ErrorAsync(name + ":" + msg);
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync(name + ":" + failMsg, ex);
+                msg = failMsg;
+            }
+            return false;
+        }
+
     }
 }
