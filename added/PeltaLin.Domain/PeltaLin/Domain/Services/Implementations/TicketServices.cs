@@ -126,9 +126,25 @@ namespace PeltaLin.Domain.Services.Implementations
             };
         }
 
+        /// <summary>
+        /// 反结账前经服务器校验（ReverseValidateTicketV2）；不可反结账时 msg 为服务器的原因。
+        /// </summary>
         public bool ReverseValidateTicket(Ticket ticket, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            if (ticket == null)
+            {
+                msg = "单据不存在！";
+                return false;
+            }
+            ValidateTicketResponseModel refundInfo = null;
+            string message = null;
+            if (!ReverseValidateTicketV2(ticket.UId, ref refundInfo, ref message))
+            {
+                msg = string.IsNullOrEmpty(message) ? "反结账校验失败" : message;
+                return false;
+            }
+            msg = string.Empty;
+            return true;
         }
 
         public bool PartRefundValidateTicket(long ticketUid, out string msg)
@@ -141,9 +157,24 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// The till's tickets, each with its lines and payments read from the till's database, as one
+        /// upload request (ConvertTicketToRequest per ticket).
+        /// </summary>
         public TicketAddRequestModel ConvertTicketsToRequest(List<Ticket> tickets, bool isUsingCustomerPoint)
         {
-            throw new NotSupportedException("called by no built file");
+            if (tickets == null)
+            {
+                return null;
+            }
+            var ticketRepository = ObjectsContainer.GetObject<ITicketRepository>();
+            return new TicketAddRequestModel
+            {
+                tickets = tickets.Where(o => o != null).Select(o => ConvertTicketToRequest(o,
+                    (ticketRepository.GetTicketItemByTicketId(o.UId) ?? Enumerable.Empty<TicketItem>()).ToList(),
+                    (ticketRepository.GetTicketPaymentByTicketId(o.UId) ?? Enumerable.Empty<TicketPayment>()).ToList(),
+                    isUsingCustomerPoint)).ToList(),
+            };
         }
 
         public bool SubmitTicket_new(List<Ticket> tickets, bool needUploadTicket, out string msg, bool isUsingCustomerPoint = false)
@@ -151,14 +182,65 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// 订单提交：把本机单据（含明细与支付）上传到服务器（RemoteServicePaths.TicketAdd）；失败时 msg 为服务器的原因。
+        /// 调用方在成功后改本机的上传状态。
+        /// </summary>
         public bool SubmitTicket_new(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint = false)
         {
-            throw new NotSupportedException("called by no built file");
+            if (tickets == null || tickets.Count == 0)
+            {
+                msg = "没有要上传的单据";
+                return false;
+            }
+            return SubmitTicketRequest(ConvertTicketsToRequest(tickets, isUsingCustomerPoint), out msg);
         }
 
+        /// <summary>
+        /// 异常订单提交：单据以给定的支付（明细读自本机）上传（RemoteServicePaths.TicketAdd）；成功后本机单据记为已上传、已完成。
+        /// </summary>
         public bool SubmitAbnormalTicket(Ticket ticket, IEnumerable<TicketPayment> ticketPayments, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            if (ticket == null)
+            {
+                msg = "单据不存在！";
+                return false;
+            }
+            var ticketRepository = ObjectsContainer.GetObject<ITicketRepository>();
+            var items = (ticketRepository.GetTicketItemByTicketId(ticket.UId) ?? Enumerable.Empty<TicketItem>()).ToList();
+            var request = new TicketAddRequestModel
+            {
+                tickets = new List<TicketAddRequestModel.Ticket> { ConvertTicketToRequest(ticket, items, (ticketPayments ?? Enumerable.Empty<TicketPayment>()).ToList(), ticket.appliedCustomerMoneyFromPoint > 0) },
+            };
+            if (!SubmitTicketRequest(request, out msg))
+            {
+                return false;
+            }
+            ticketRepository.UpdateTicketSentState(ticket.UId, 0);
+            ticketRepository.UpdateTicketIsComplete(ticket.UId, 1);
+            return true;
+        }
+
+        private bool SubmitTicketRequest(TicketAddRequestModel request, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                var result = this.DoJavaApiRequest<TicketAddRequestModel, ApiResult>(RemoteServicePaths.TicketAdd, request);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    return true;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "单据上传失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("SubmitTicket:单据上传出错", ex);
+                msg = "单据上传失败";
+            }
+            LoggerFactory.GetLogger().ErrorAsync("SubmitTicket:" + msg);
+            return false;
         }
 
         public IEnumerable<NeedRemindTicketSimpleInfo> QueryNeedRemindTickets(DateTime startDate, int days, int pageNum, int pageSize, out int count)
@@ -259,9 +341,27 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// 订单分页查询（RemoteServicePaths.QueryTicketPages）：postBackParameter 为下一页的游标；失败时返回 null 且游标不变。
+        /// </summary>
         public IEnumerable<TicketPageModel> QueryTicketPages(QueryTicketPagesRequestModel requestModel, out PostBackParameter postBackParameter)
         {
-            throw new NotSupportedException("called by no built file");
+            postBackParameter = requestModel?.postBackParameter;
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryTicketPagesRequestModel, ApiResult<QueryTicketPagesResponseModel>>(RemoteServicePaths.QueryTicketPages, requestModel);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    postBackParameter = result.Data?.postBackParameter;
+                    return result.Data?.result ?? new List<TicketPageModel>();
+                }
+                LoggerFactory.GetLogger().ErrorAsync("QueryTicketPages:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("QueryTicketPages:订单分页查询出错", ex);
+            }
+            return null;
         }
 
         public string GetDiscountTypeFlag(TicketItem item)
@@ -274,9 +374,15 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// 订单信息编辑：服务端的编辑接口在各部分中都没有（RemoteServicePaths 无此路径），故不发请求，返回 false，msg 说明服务不可用
+        /// （调用方据此不改本机单据）。
+        /// </summary>
         public bool UpdateTicketInfo(Ticket ticket, List<UpdateTicketPayment> updateTicketPayments, out string msg)
         {
-            throw new NotSupportedException("called by no built file");
+            msg = "订单信息编辑服务不可用";
+            LoggerFactory.GetLogger().ErrorAsync("UpdateTicketInfo:" + msg);
+            return false;
         }
 
         public bool QueryServerPrint(string openid, long customerUid, string sn, out string msg)
