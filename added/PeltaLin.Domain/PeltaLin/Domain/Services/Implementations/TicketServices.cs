@@ -326,19 +326,70 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// 订单序号：单据在今天本机单据中的序号（按时间从 1 起），只在今天最后 range 张单据中按小票号（或网单号）查找；
+        /// 找不到时返回 -1（打印为空）。
+        /// </summary>
         public int GetTicketOrderIndex(string ticketSn, string weborderNo, int range = 100)
         {
-            throw new NotSupportedException("called by no built file");
+            if (string.IsNullOrEmpty(ticketSn) && string.IsNullOrEmpty(weborderNo))
+            {
+                return -1;
+            }
+            try
+            {
+                var rows = new List<KeyValuePair<string, string>>();
+                using (var connection = DBConnectionFactory.Create(Databases.MAIN))
+                using (var reader = connection.ExecuteReader("SELECT sn, webOrderNO FROM ticket WHERE datetime >= @today ORDER BY datetime, uId",
+                    new System.Data.SQLite.SQLiteParameter("@today", DateTime.Today.ToString("yyyy-MM-dd"))))
+                {
+                    while (reader.Read())
+                    {
+                        rows.Add(new KeyValuePair<string, string>(
+                            reader.IsDBNull(0) ? null : Convert.ToString(reader.GetValue(0)),
+                            reader.IsDBNull(1) ? null : Convert.ToString(reader.GetValue(1))));
+                    }
+                }
+                for (int i = rows.Count - 1; i >= 0 && i >= rows.Count - range; i--)
+                {
+                    if ((!string.IsNullOrEmpty(ticketSn) && rows[i].Key == ticketSn)
+                        || (!string.IsNullOrEmpty(weborderNo) && rows[i].Value == weborderNo))
+                    {
+                        return i + 1;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("GetTicketOrderIndex:读取订单序号出错", ex);
+            }
+            return -1;
         }
 
+        /// <summary>
+        /// 订单用券的凭证标识：所用优惠券的名称一行（补打小票时放在备注前）；没有用券时为空。
+        /// </summary>
         public string GetConsumePromotionCoupon(List<PromotionCoupon> usedCoupons)
         {
-            throw new NotSupportedException("called by no built file");
+            var names = (usedCoupons ?? new List<PromotionCoupon>()).Where(o => o != null).Select(o => o.Name).Where(o => !string.IsNullOrEmpty(o)).ToList();
+            if (names.Count == 0)
+            {
+                return string.Empty;
+            }
+            return "优惠券：" + string.Join("，", names) + Environment.NewLine;
         }
 
+        /// <summary>
+        /// 会员剩余优惠券：会员的券中本单没有用掉的（按券码），每张一行（名称与到期日）；没有时为空。
+        /// </summary>
         public string GetUnUsedCouponInfo(List<CouponDto> allCoupons, List<PromotionCoupon> usedCoupons)
         {
-            throw new NotSupportedException("called by no built file");
+            var usedCodes = new HashSet<string>((usedCoupons ?? new List<PromotionCoupon>()).Where(o => o != null)
+                .SelectMany(o => new[] { o.Code, o.ActualCode }).Where(o => !string.IsNullOrEmpty(o)));
+            var lines = (allCoupons ?? new List<CouponDto>()).Where(o => o != null && !usedCodes.Contains(o.Code))
+                .Select(o => o.EndTime.HasValue ? o.Name + " " + o.EndTime.Value.ToString("yyyy-MM-dd") : o.Name)
+                .Where(o => !string.IsNullOrEmpty(o)).ToList();
+            return string.Join(Environment.NewLine, lines);
         }
 
         /// <summary>
@@ -364,9 +415,23 @@ namespace PeltaLin.Domain.Services.Implementations
             return null;
         }
 
+        /// <summary>
+        /// 商品名后的优惠类型标识：赠品为【赠】。餐饮与休闲版按手工赠送的优惠明细，其他版本按商品的赠品标记且实价为 0。
+        /// </summary>
         public string GetDiscountTypeFlag(TicketItem item)
         {
-            throw new NotSupportedException("called by no built file");
+            if (PosClientContext.IndustryVersion == IndustryVersion.Restaurant || PosClientContext.IndustryVersion == IndustryVersion.Leisure)
+            {
+                if (item?.discountDetails?.Any(o => o.discountType == "ITEM_MANUAL_GIFT") == true)
+                {
+                    return "【赠】";
+                }
+            }
+            else if (item?.SdkProduct?.isGift == 1 && item.RealPrice == 0)
+            {
+                return "【赠】";
+            }
+            return string.Empty;
         }
 
         public bool QueryInoviceAmount(string sn, out decimal inoviceAmount, out string msg)
