@@ -162,7 +162,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public IEnumerable<NeedRemindCycleProductItem> QueryPeriodicConsumptionRemind(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
         public bool AddServiceProject(AddServiceProjectRequestModel data, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<QueryAddServiceProject> QueryCustomerServiceProjects(long customerUId, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
-        public IEnumerable<CustomerCategory> GetCustomerCategories() { throw new NotSupportedException(); }
         public CustomerCategory GetCustomerCategory(CustomerCategoryRequestModel requestModel) { throw new NotSupportedException(); }
         public IEnumerable<Customer> QueryBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
         public IEnumerable<Customer> QueryLunarBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
@@ -192,29 +191,19 @@ namespace PeltaLin.Domain.Services.Implementations
         public QueryCustomerHistoryTicketResponseModel GetCustomerTicketHistory(QueryCustomerHistoryTicketRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public QueryCustomerHistoryTicketSimpleDetailsResponeModel GetCustomerTicketSimpleDetailsHistory(QueryCustomerHistoryTicketSimpleDetailsRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
-        public List<RechargeDetails> QueryCustomerRechargeLogDetails(long customerUId, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
         public Customer SyncCustomerInfo(string customerNumber, out string msg) { throw new NotSupportedException(); }
         public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message) { throw new NotSupportedException(); }
         public bool UpgradePrivilegeCard(UpgradePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool CardToCardTransferCoupon(CardToCardTransferCouponRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool ReportTheLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool CancelTheReportOfLoss(ReportTheLossRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool DelCustomerKinShip(DelCustomerKinShipRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool AddOrUpdateCustomerKinShip(CustomerKinShipRequestModel model, bool isNew, out string msg) { throw new NotSupportedException(); }
         public CustomerPassProduct QueryCustomerPassProductDetailByUid(QueryCustomerPassProductDetailByUidRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public List<ExpireDateChangeLog> QueryExpireDateChangeLogsByCustomerUid(QueryExpireDateChangeLogsByCustomerUid requestModel, out string msg) { throw new NotSupportedException(); }
-        public List<PayUpgradeCategoryLog> QueryPayUpgradeCategoryLogs(QueryPayUpgradeCategoryLogRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public CustomerPayUpgradeDetail QueryCustomerPayUpgradeDetail(QueryCustomerPayUpgradeDetailRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public bool RefundPayUpgradeValidate(RefundPayUpgradeValidateRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool RefundPayUpgrade(RefundPayUpgradeValidateRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool TransferCardBalanceToCustomer(TransferCardBalanceToCustomerRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
         public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
-        public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
 
         /// <summary>
@@ -418,6 +407,117 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool CheckConsumeSmsValidateCode(long customerUId, long uid, string validateCode, out string msg)
         {
             return PostApi(RemoteServicePaths.CheckConsumeSmsValidateCode, new CheckConsumeSmsRequest() { customerUid = customerUId, uid = uid, clientInputValidateCode = validateCode }, "CheckConsumeSmsValidateCode", "短信验证码校验失败", out msg);
+        }
+
+        /// <summary>会员挂失（RemoteServicePaths.ReportTheLoss）。</summary>
+        public bool ReportTheLoss(ReportTheLossRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.ReportTheLoss, model, "ReportTheLoss", "会员挂失失败", out msg);
+        }
+
+        /// <summary>取消会员挂失（RemoteServicePaths.CancelTheReportOfLoss）。</summary>
+        public bool CancelTheReportOfLoss(ReportTheLossRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.CancelTheReportOfLoss, model, "CancelTheReportOfLoss", "取消挂失失败", out msg);
+        }
+
+        /// <summary>删除会员亲属关系（RemoteServicePaths.DelKinship）。</summary>
+        public bool DelCustomerKinShip(DelCustomerKinShipRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.DelKinship, model, "DelCustomerKinShip", "删除亲属失败", out msg);
+        }
+
+        /// <summary>新增（isNew）或修改会员亲属关系（RemoteServicePaths.AddKinship / UpdateKinship）。</summary>
+        public bool AddOrUpdateCustomerKinShip(CustomerKinShipRequestModel model, bool isNew, out string msg)
+        {
+            return isNew
+                ? PostApi(RemoteServicePaths.AddKinship, model, "AddCustomerKinShip", "新增亲属失败", out msg)
+                : PostApi(RemoteServicePaths.UpdateKinship, model, "UpdateCustomerKinShip", "修改亲属失败", out msg);
+        }
+
+        /// <summary>付费升级退款校验（RemoteServicePaths.RefundPayUpgradeValidate）。</summary>
+        public bool RefundPayUpgradeValidate(RefundPayUpgradeValidateRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.RefundPayUpgradeValidate, model, "RefundPayUpgradeValidate", "付费升级退款校验失败", out msg);
+        }
+
+        /// <summary>付费升级退款（RemoteServicePaths.RefundPayUpgrade）。</summary>
+        public bool RefundPayUpgrade(RefundPayUpgradeValidateRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.RefundPayUpgrade, model, "RefundPayUpgrade", "付费升级退款失败", out msg);
+        }
+
+        /// <summary>储值卡余额转入会员（RemoteServicePaths.TransferCardBalanceToCustomer）。</summary>
+        public bool TransferCardBalanceToCustomer(TransferCardBalanceToCustomerRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.TransferCardBalanceToCustomer, model, "TransferCardBalanceToCustomer", "余额转入会员失败", out msg);
+        }
+
+        /// <summary>
+        /// 退礼包（RemoteServicePaths.RefundGiftPackage，支付服务）；失败时 msg 为服务器的原因。
+        /// </summary>
+        public bool RefundGiftPackage(RefundGiftPackageRequestModel requestModel, out string msg)
+        {
+            msg = string.Empty;
+            try
+            {
+                Delegate cancel = null;
+                var result = this.DoNewJavaPaymentRequest<RefundGiftPackageRequestModel, ApiResult>(RemoteServicePaths.RefundGiftPackage, requestModel, 30000, ref cancel);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    return true;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "退礼包失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("RefundGiftPackage:退礼包出错", ex);
+                msg = "退礼包失败";
+            }
+            LoggerFactory.GetLogger().ErrorAsync("RefundGiftPackage:" + msg);
+            return false;
+        }
+
+        /// <summary>会员付费升级记录（RemoteServicePaths.QueryPayUpgradeCategoryLogs）；失败时返回 null。</summary>
+        public List<PayUpgradeCategoryLog> QueryPayUpgradeCategoryLogs(QueryPayUpgradeCategoryLogRequestModel requestModel, out string msg)
+        {
+            return QueryList<QueryPayUpgradeCategoryLogRequestModel, PayUpgradeCategoryLog>(RemoteServicePaths.QueryPayUpgradeCategoryLogs, requestModel, "QueryPayUpgradeCategoryLogs", "查询付费升级记录失败", out msg);
+        }
+
+        /// <summary>会员的充值记录（RemoteServicePaths.QueryCustomerRechargeLogDetails）；失败时返回 null。</summary>
+        public List<RechargeDetails> QueryCustomerRechargeLogDetails(long customerUId, out string msg)
+        {
+            return QueryList<QueryCustomerByUidRequestModel, RechargeDetails>(RemoteServicePaths.QueryCustomerRechargeLogDetails, new QueryCustomerByUidRequestModel() { customerUid = customerUId }, "QueryCustomerRechargeLogDetails", "查询充值记录失败", out msg);
+        }
+
+        /// <summary>会员分类（RemoteServicePaths.GetCustomerCategories）；失败时为空。</summary>
+        public IEnumerable<CustomerCategory> GetCustomerCategories()
+        {
+            string msg;
+            return QueryList<BaseApiModel, CustomerCategory>(RemoteServicePaths.GetCustomerCategories, new BaseApiModel(), "GetCustomerCategories", "查询会员分类失败", out msg) ?? new List<CustomerCategory>();
+        }
+
+        private List<TItem> QueryList<TRequest, TItem>(string path, TRequest request, string name, string failMsg, out string msg) where TRequest : PeltaLin.BaseApiModel
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<TRequest, ApiResult<List<TItem>>>(path, request);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    return result.Data ?? new List<TItem>();
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = failMsg;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync(name + ":" + failMsg, ex);
+                msg = failMsg;
+            }
+            LoggerFactory.GetLogger().ErrorAsync(name + ":" + msg);
+            return null;
         }
 
         /// <summary>
