@@ -174,7 +174,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public List<ShoppingCardDto> RefreshShoppingCards(Customer customer) { throw new NotSupportedException(); }
         public List<ShoppingCardDto> RefreshShoppingCards(Customer customer, List<ShoppingCard> shoppingCards) { throw new NotSupportedException(); }
         public bool RefundCustomerPassProduct(RefundCustomerPassProductRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public SuggestionRefundBalanceResponseData GetSuggestionRefundBalanceResponseData(QueryCustomerByUidRequestModel model) { throw new NotSupportedException(); }
         public bool CustomerPayUpgradeCategory(PayUpGradeCategory payUpGradeCategory) { throw new NotSupportedException(); }
         public IEnumerable<QueryNeedRemindServiceProjectItem> QueryNeedRemindServiceProjects(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
         public bool BuyGiftPackage(BuyGiftPackageRequestModel buyGiftPackageRequestModel, out string msg) { throw new NotSupportedException(); }
@@ -186,10 +185,7 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool ExtendExpireDate(ExtendExpireDateRequestModel extendExpireDateRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool AddOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool RefundOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
-        public IEnumerable<QueryCustomerDisctountTicket> QueryCustomerDisctountTickets(QueryCustomerDisctountTicketsRequestModel model, out string msg) { throw new NotSupportedException(); }
         public void RefreshCustomerPromotionLimits(Customer customer) { throw new NotSupportedException(); }
-        public QueryCustomerHistoryTicketResponseModel GetCustomerTicketHistory(QueryCustomerHistoryTicketRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public QueryCustomerHistoryTicketSimpleDetailsResponeModel GetCustomerTicketSimpleDetailsHistory(QueryCustomerHistoryTicketSimpleDetailsRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
@@ -203,7 +199,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
         public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
-        public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg) { throw new NotSupportedException(); }
         public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
 
         /// <summary>
@@ -507,6 +502,82 @@ namespace PeltaLin.Domain.Services.Implementations
                 {
                     msg = string.Empty;
                     return result.Data ?? new List<TItem>();
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = failMsg;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync(name + ":" + failMsg, ex);
+                msg = failMsg;
+            }
+            LoggerFactory.GetLogger().ErrorAsync(name + ":" + msg);
+            return null;
+        }
+
+        /// <summary>会员消费历史（RemoteServicePaths.QueryCustomerHistoryTickets）；失败时返回 null，msg 为原因。</summary>
+        public QueryCustomerHistoryTicketResponseModel GetCustomerTicketHistory(QueryCustomerHistoryTicketRequestModel requestModel, out string msg)
+        {
+            return QueryData<QueryCustomerHistoryTicketRequestModel, QueryCustomerHistoryTicketResponseModel>(RemoteServicePaths.QueryCustomerHistoryTickets, requestModel, "GetCustomerTicketHistory", "查询会员消费历史失败", out msg);
+        }
+
+        /// <summary>
+        /// 会员消费历史的简化明细（RemoteServicePaths.QueryCustomerHistoryTicketSimpleDetails）：返回服务器的结果；失败时返回 null，msg 为原因。
+        /// </summary>
+        public QueryCustomerHistoryTicketSimpleDetailsResponeModel GetCustomerTicketSimpleDetailsHistory(QueryCustomerHistoryTicketSimpleDetailsRequestModel requestModel, out string msg)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryCustomerHistoryTicketSimpleDetailsRequestModel, QueryCustomerHistoryTicketSimpleDetailsResponeModel>(RemoteServicePaths.QueryCustomerHistoryTicketSimpleDetails, requestModel);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    return result;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "查询会员消费明细失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("GetCustomerTicketSimpleDetailsHistory:查询会员消费明细出错", ex);
+                msg = "查询会员消费明细失败";
+            }
+            LoggerFactory.GetLogger().ErrorAsync("GetCustomerTicketSimpleDetailsHistory:" + msg);
+            return null;
+        }
+
+        /// <summary>建议退余额（RemoteServicePaths.CalculateSuggestionRefundBalance）；失败时返回 null。</summary>
+        public SuggestionRefundBalanceResponseData GetSuggestionRefundBalanceResponseData(QueryCustomerByUidRequestModel model)
+        {
+            string msg;
+            return QueryData<QueryCustomerByUidRequestModel, SuggestionRefundBalanceResponseData>(RemoteServicePaths.CalculateSuggestionRefundBalance, model, "GetSuggestionRefundBalanceResponseData", "计算建议退款金额失败", out msg);
+        }
+
+        /// <summary>会员的优惠记录（RemoteServicePaths.QueryCustomerDisctountTickets，一页）；失败时返回 null。</summary>
+        public IEnumerable<QueryCustomerDisctountTicket> QueryCustomerDisctountTickets(QueryCustomerDisctountTicketsRequestModel model, out string msg)
+        {
+            var data = QueryData<QueryCustomerDisctountTicketsRequestModel, QueryCustomerDisctountTicketsResponseModel>(RemoteServicePaths.QueryCustomerDisctountTickets, model, "QueryCustomerDisctountTickets", "查询会员优惠记录失败", out msg);
+            return data == null ? null : (data.result ?? new List<QueryCustomerDisctountTicket>());
+        }
+
+        /// <summary>礼包售卖记录分页（RemoteServicePaths.QuerySellInfoPage）；失败时返回 null。</summary>
+        public IEnumerable<SellInfoPage> QuerySellInfoPage(QuerySellInfoPageRequestModel requestModel, out int currPage, out int totalSize, out string msg)
+        {
+            var data = QueryData<QuerySellInfoPageRequestModel, QuerySellInfoPageResponseModel>(RemoteServicePaths.QuerySellInfoPage, requestModel, "QuerySellInfoPage", "查询礼包记录失败", out msg);
+            currPage = data?.currPage ?? 0;
+            totalSize = data?.totalSize ?? 0;
+            return data == null ? null : (data.result ?? new List<SellInfoPage>());
+        }
+
+        private TData QueryData<TRequest, TData>(string path, TRequest request, string name, string failMsg, out string msg) where TRequest : PeltaLin.BaseApiModel where TData : class
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<TRequest, ApiResult<TData>>(path, request);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    msg = string.Empty;
+                    return result.Data;
                 }
                 msg = result.GetMessage();
                 if (string.IsNullOrEmpty(msg)) msg = failMsg;
