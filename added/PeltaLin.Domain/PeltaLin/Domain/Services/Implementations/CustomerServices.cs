@@ -1,4 +1,5 @@
 using PeltaLin.Domain.Objects;
+using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
@@ -158,7 +159,6 @@ namespace PeltaLin.Domain.Services.Implementations
         }
 
         public CustomerFaceManageResult CustomerFaceManage(byte[] bmpBytes, CustomerFaceLogin customer, bool isAdd = true, bool isDetect = false) { throw new NotSupportedException(); }
-        public bool QueryCustomerByUid(long customrUid, int needFullInfo, out Customer customer, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<NeedRemindCycleProductItem> QueryPeriodicConsumptionRemind(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
         public bool AddServiceProject(AddServiceProjectRequestModel data, out string msg) { throw new NotSupportedException(); }
         public IEnumerable<QueryAddServiceProject> QueryCustomerServiceProjects(long customerUId, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
@@ -168,10 +168,8 @@ namespace PeltaLin.Domain.Services.Implementations
         public IEnumerable<CustomerBabyDto> QueryBabyBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
         public IEnumerable<CustomerPetDto> QueryPetBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
         public List<CustomerTag> RefreshCustomerTag(Customer customer) { throw new NotSupportedException(); }
-        public List<CouponDto> RefreshCustomerCoupons(Customer customer) { throw new NotSupportedException(); }
         public List<CouponDto> RefreshCustomerCoupons(Customer customer, List<CouponCode> couponCodes) { throw new NotSupportedException(); }
         public List<CashCouponDto> RefreshCustomerCashCoupons(Customer customer) { throw new NotSupportedException(); }
-        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer) { throw new NotSupportedException(); }
         public List<ShoppingCardDto> RefreshShoppingCards(Customer customer, List<ShoppingCard> shoppingCards) { throw new NotSupportedException(); }
         public bool RefundCustomerPassProduct(RefundCustomerPassProductRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool CustomerPayUpgradeCategory(PayUpGradeCategory payUpGradeCategory) { throw new NotSupportedException(); }
@@ -589,6 +587,83 @@ namespace PeltaLin.Domain.Services.Implementations
             }
             LoggerFactory.GetLogger().ErrorAsync(name + ":" + msg);
             return null;
+        }
+
+        /// <summary>
+        /// 按uid查询会员（QueryCustomerByUid）；失败时 msg 为服务器的原因，customer 为 null。
+        /// </summary>
+        public bool QueryCustomerByUid(long customrUid, int needFullInfo, out Customer customer, out string msg)
+        {
+            customer = null;
+            var result = QueryCustomerByUid(customrUid, needFullInfo);
+            if (result != null && result.Status == ResponseStatus.Success && result.data != null)
+            {
+                msg = string.Empty;
+                customer = result.data;
+                return true;
+            }
+            msg = result?.GetMessage();
+            if (string.IsNullOrEmpty(msg)) msg = "查询会员失败";
+            return false;
+        }
+
+        /// <summary>
+        /// 会员的优惠券：会员附加信息中的券码，名称与有效期取本机的优惠券；在有效期内的 Flag 为 0。结果放到 customer.CustomerCoupons。
+        /// </summary>
+        public List<CouponDto> RefreshCustomerCoupons(Customer customer)
+        {
+            if (customer == null) return new List<CouponDto>();
+            var couponRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ICouponRepository>();
+            var now = DateTime.Now;
+            var list = (customer.AttachedInfoResult?.couponCodeDtos ?? new List<CouponCode>()).Where(o => o != null).Select(o =>
+            {
+                var coupon = couponRepository?.GetPromotionCouponByUid(o.promotionCouponUid);
+                var usable = coupon != null && (!coupon.StartDate.HasValue || coupon.StartDate.Value <= now) && (!coupon.EndDate.HasValue || coupon.EndDate.Value >= now);
+                return new CouponDto()
+                {
+                    Name = coupon?.Name,
+                    Code = o.code,
+                    sourceType = o.sourceType,
+                    CouponUId = o.promotionCouponUid,
+                    BeginTime = coupon?.StartDate,
+                    EndTime = coupon?.EndDate,
+                    Flag = usable ? 0 : 1,
+                    CouponCode = o,
+                };
+            }).ToList();
+            customer.CustomerCoupons = list;
+            return list;
+        }
+
+        /// <summary>
+        /// 会员的购物卡：会员附加信息中的购物卡，名称取本机的购物卡规则；在可用期内的 Flag 为 0，可用余额为卡余额。结果放到 customer.ShoppingCards。
+        /// </summary>
+        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer)
+        {
+            if (customer == null) return new List<ShoppingCardDto>();
+            var ruleRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IShoppingCardRuleRepository>();
+            var now = DateTime.Now;
+            var list = (customer.AttachedInfoResult?.shoppingCards ?? new List<ShoppingCard>()).Where(o => o != null).Select(o =>
+            {
+                var rule = ruleRepository?.GetShoppingCardRuleByUId(o.ShoppingCardRuleUid);
+                var usable = (!o.StartUseDateTime.HasValue || o.StartUseDateTime.Value <= now) && (!o.ExpireDateTime.HasValue || o.ExpireDateTime.Value >= now);
+                return new ShoppingCardDto()
+                {
+                    UId = o.UId,
+                    Name = rule?.Name,
+                    ShoppingCardRuleUid = o.ShoppingCardRuleUid,
+                    ShoppingCardRuleUserUid = o.ShoppingCardRuleUserId,
+                    PurchaseDateTime = o.PurchaseDateTime,
+                    createUserCompany = o.createUserCompany,
+                    StartUseDateTime = o.StartUseDateTime,
+                    ExpireDateTime = o.ExpireDateTime,
+                    Balance = o.Balance,
+                    BalanceEx = o.Balance,
+                    Flag = usable ? 0 : 1,
+                };
+            }).ToList();
+            customer.ShoppingCards = list;
+            return list;
         }
 
         /// <summary>
