@@ -195,7 +195,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public List<ExpireDateChangeLog> QueryExpireDateChangeLogsByCustomerUid(QueryExpireDateChangeLogsByCustomerUid requestModel, out string msg) { throw new NotSupportedException(); }
         public CustomerPayUpgradeDetail QueryCustomerPayUpgradeDetail(QueryCustomerPayUpgradeDetailRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool BatchRecharge(BatchRechargeRequestModel model, out string msg) { throw new NotSupportedException(); }
-        public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes) { throw new NotSupportedException(); }
         public bool UpdateCustomerPassword(UpdateCustomerPasswordRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool TryGetCustomerBindPrepaidCards(long customerUid, out List<PrepaidCardResult> prepaidCards, out string message) { throw new NotSupportedException(); }
 
@@ -664,6 +663,48 @@ namespace PeltaLin.Domain.Services.Implementations
             }).ToList();
             customer.ShoppingCards = list;
             return list;
+        }
+
+        /// <summary>
+        /// 校验会员次卡可用性：按会员的次卡校验结果（ValidateCustomerPassProducts，没有时先线上校验）。不可用时
+        /// canNotUseReason 为服务器给的原因；maxUseTimes 为可用次数（有次数限制时不超过限制次数减去计数后已用次数），
+        /// 本次使用次数超过它时不可用。
+        /// </summary>
+        public bool ValidateCustomerPassProduct(Customer c, long customerPassProductUid, decimal useTimes, int? optionQuantity, out string canNotUseReason, out int maxUseTimes)
+        {
+            maxUseTimes = 0;
+            if (c == null)
+            {
+                canNotUseReason = "会员不存在";
+                return false;
+            }
+            if (c.ValidateCustomerPassProducts == null)
+            {
+                RefreshValidateCustomerPassProducts(c);
+            }
+            var validate = c.ValidateCustomerPassProducts?.FirstOrDefault(o => o.customerPassproductUid == customerPassProductUid);
+            if (validate == null)
+            {
+                canNotUseReason = "会员次卡校验失败";
+                return false;
+            }
+            maxUseTimes = validate.availableTimes;
+            if (validate.usageLimitType == 1)
+            {
+                maxUseTimes = Math.Min(maxUseTimes, Math.Max(0, validate.usageLimitTimes - validate.useTimesFromCountStartTime));
+            }
+            if (validate.canUse != 1)
+            {
+                canNotUseReason = string.IsNullOrEmpty(validate.canNotUseReason) ? "会员次卡不可用" : validate.canNotUseReason;
+                return false;
+            }
+            if (useTimes > maxUseTimes)
+            {
+                canNotUseReason = string.Format("会员次卡可用次数不足，最多可用{0}次", maxUseTimes);
+                return false;
+            }
+            canNotUseReason = string.Empty;
+            return true;
         }
 
         /// <summary>
