@@ -183,7 +183,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool ExtendExpireDate(ExtendExpireDateRequestModel extendExpireDateRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool AddOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
         public bool RefundOwedAmount(AddOrRefundOwedAmountRequestModel addOrRefundOwedAmountRequestModel, out string msg) { throw new NotSupportedException(); }
-        public void RefreshCustomerPromotionLimits(Customer customer) { throw new NotSupportedException(); }
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
@@ -705,6 +704,39 @@ namespace PeltaLin.Domain.Services.Implementations
             }
             canNotUseReason = string.Empty;
             return true;
+        }
+
+        /// <summary>
+        /// 刷新会员促销限制：向服务器查询会员在本机未结束的促销规则上已用的优惠次数
+        /// （RemoteServicePaths.QueryUsePromotionRuleDisctountTimes），放到 customer.PromotionLimits；查询失败时保持原样。
+        /// </summary>
+        public void RefreshCustomerPromotionLimits(Customer customer)
+        {
+            if (customer == null || customer.UId <= 0) return;
+            try
+            {
+                var now = DateTime.Now;
+                var ruleUids = (ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPromotionRuleRepository>()?.GetAllPromotionRule() ?? Enumerable.Empty<PromotionRule>())
+                    .Where(o => o != null && o.EndDateTime >= now).Select(o => o.UId.ToString()).Distinct().ToList();
+                if (ruleUids.Count == 0)
+                {
+                    customer.PromotionLimits = new List<cn.dalrerio.peltalin.checkout.vo.PromotionLimit>();
+                    return;
+                }
+                var result = this.DoJavaApiRequest<QueryUsePromotionRuleDisctountTimesRequestModel, QueryUsePromotionRuleDisctountTimesResponseModel>(RemoteServicePaths.QueryUsePromotionRuleDisctountTimes,
+                    new QueryUsePromotionRuleDisctountTimesRequestModel() { customerUid = customer.UId, promotionRuleUids = ruleUids });
+                if (result.Status == ResponseStatus.Success)
+                {
+                    customer.PromotionLimits = (result.data ?? new List<PromotionRuleDisctountTimesItem>())
+                        .Select(o => new cn.dalrerio.peltalin.checkout.vo.PromotionLimit() { PromotionRuleUid = o.promotionRuleUid, UsedTimes = o.totalDiscountTimes }).ToList();
+                    return;
+                }
+                LoggerFactory.GetLogger().ErrorAsync("RefreshCustomerPromotionLimits:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("RefreshCustomerPromotionLimits:查询会员促销限制出错", ex);
+            }
         }
 
         /// <summary>
