@@ -186,7 +186,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
-        public Customer SyncCustomerInfo(string customerNumber, out string msg) { throw new NotSupportedException(); }
         public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message) { throw new NotSupportedException(); }
         public bool UpgradePrivilegeCard(UpgradePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool CardToCardTransferCoupon(CardToCardTransferCouponRequestModel model, out string msg) { throw new NotSupportedException(); }
@@ -737,6 +736,42 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 LoggerFactory.GetLogger().ErrorAsync("RefreshCustomerPromotionLimits:查询会员促销限制出错", ex);
             }
+        }
+
+        /// <summary>会员分页查询（PosTouch 的 APIMethor.METHOR_QUERYCUSTOMER）；RemoteServicePaths 没有此路径。</summary>
+        private const string QueryCustomerPagePath = "peltalin-api2/pos/v1/customer/queryCustomerPage";
+
+        /// <summary>
+        /// 同步会员信息：按会员号向服务器查询会员（会员号相同者优先，否则第一个）；查不到或失败时返回 null，msg 为原因。
+        /// </summary>
+        public Customer SyncCustomerInfo(string customerNumber, out string msg)
+        {
+            if (string.IsNullOrWhiteSpace(customerNumber))
+            {
+                msg = "会员号为空";
+                return null;
+            }
+            try
+            {
+                var result = this.DoJavaApiRequest<QueryCustomerPageRequestModel, ApiResult<JavaPager<Customer>>>(QueryCustomerPagePath,
+                    new QueryCustomerPageRequestModel() { number = customerNumber, pageNo = 1, pageSize = 10 }, 8000);
+                if (result.Status == ResponseStatus.Success)
+                {
+                    var customers = (result.Data?.result ?? Enumerable.Empty<Customer>()).Where(o => o != null).ToList();
+                    var customer = customers.FirstOrDefault(o => o.Number == customerNumber) ?? customers.FirstOrDefault();
+                    msg = customer == null ? "查找不到该会员" : string.Empty;
+                    return customer;
+                }
+                msg = result.GetMessage();
+                if (string.IsNullOrEmpty(msg)) msg = "同步会员信息失败";
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("SyncCustomerInfo:同步会员信息出错", ex);
+                msg = "同步会员信息失败";
+            }
+            LoggerFactory.GetLogger().ErrorAsync("SyncCustomerInfo:" + msg);
+            return null;
         }
 
         /// <summary>
