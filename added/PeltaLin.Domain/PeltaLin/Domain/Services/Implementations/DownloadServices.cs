@@ -17,42 +17,8 @@ namespace PeltaLin.Domain.Services.Implementations
     {
         public bool DownloadFile(string downloadUrl, string fileName, string savePath, Action<ProgressStep> checkProgressCallback)
         {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(savePath));
-            string tempPath = Path.Combine(dir, fileName + ".downloadTemp");
-            try
-            {
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(downloadUrl);
-                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
-                using (Stream input = response.GetResponseStream())
-                using (FileStream output = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
-                {
-                    ProgressStep step = new ProgressStep { Maximum = (int)Math.Max(0, response.ContentLength) };
-                    byte[] buffer = new byte[81920];
-                    int read;
-                    while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
-                    {
-                        output.Write(buffer, 0, read);
-                        step.Value += read;
-                        checkProgressCallback?.Invoke(step);
-                    }
-                }
-                if (File.Exists(savePath))
-                {
-                    File.Delete(savePath);
-                }
-                File.Move(tempPath, savePath);
-                checkProgressCallback?.Invoke(new ProgressStep { Maximum = (int)new FileInfo(savePath).Length, Value = (int)new FileInfo(savePath).Length, IsSuccess = true });
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LoggerFactory.GetLogger().Info($"下载文件时出错，下载url为：{downloadUrl}, 原因：{ex}");
-                if (File.Exists(tempPath))
-                {
-                    File.Delete(tempPath);
-                }
-                return false;
-            }
+            DownloadResponseModel responseModel;
+            return DownloadFile(downloadUrl, fileName, savePath, checkProgressCallback, out responseModel);
         }
 
         public bool DownloadFile(string downloadPath, string fileName, string savePath)
