@@ -21,8 +21,6 @@ namespace PosTouch
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
     /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
     /// (its main screen with the till's cart). Each step
-    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the
-    /// selling page (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -92,6 +90,7 @@ namespace PosTouch
             MapSellingObjects();
             MapStockObjects();
             MapTableObjects();
+            MapDomainServices();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -132,6 +131,27 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IStockFlowServices>(() => new StockFlowServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IHangOrderService>(() => new PeltaLin.Domain.Services.HangOrderService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IThirdCouponServices>(() => new ThirdCouponServices());
+        }
+
+        /// <summary>
+        /// The domain services the screens and modules resolve that the domain's mapping leaves out (the host
+        /// maps the same ones): system, area, web-order, guider, member face, payment, charge-order, VIP,
+        /// production, offline-data and WeChat services. An earlier mapping is kept.
+        /// </summary>
+        private static void MapDomainServices()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISystemServices>(() => new SystemServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAreaDomainServices>(() => new PeltaLin.Domain.Services.AreaDomainServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductOrderServices>(() => new ProductOrderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IGuiderServices>(() => new GuiderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IMemberFaceServices>(() => new MemberFaceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPaymentServices>(() => new PeltaLin.PaymentModule.Implementations.PaymentServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IChargeOrderServices>(() => new ChargeOrderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVipUserServices>(() => new VipUserServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOfflineDataService>(() => new OfflineDataService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IWechatService>(() => new PeltaLin.Domain.Services.WechatService());
         }
 
         /// <summary>
