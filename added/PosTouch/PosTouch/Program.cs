@@ -135,7 +135,7 @@ namespace PosTouch
 
         /// <summary>
         /// The domain services the screens and modules resolve that the domain's mapping leaves out (the host
-        /// maps the same ones): system, area, web-order, guider, member face, payment, charge-order, VIP,
+        /// maps the same ones): system, area, web-order, guider, member face, charge-order, VIP,
         /// production, offline-data and WeChat services. An earlier mapping is kept.
         /// </summary>
         private static void MapDomainServices()
@@ -146,7 +146,6 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductOrderServices>(() => new ProductOrderServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IGuiderServices>(() => new GuiderServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IMemberFaceServices>(() => new MemberFaceServices());
-            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPaymentServices>(() => new PeltaLin.PaymentModule.Implementations.PaymentServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IChargeOrderServices>(() => new ChargeOrderServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVipUserServices>(() => new VipUserServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());

@@ -38,6 +38,9 @@ namespace PeltaLin.PaymentModule
             InstanceFactory.Current.MapDelegate<PaymentViewController>(() => new PaymentViewController());
             // The touch (碰一下) pay service the scan-code pay pages ask for (the device SDK is a stand-in: no device).
             InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayTouchPaymentService>(() => new PeltaLin.Domain.Services.Implementations.AlipayTouchPaymentService());
+            // The module's payment and third-party coupon services its pay pages and coupon checks resolve.
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPaymentServices>(() => new PeltaLin.PaymentModule.Implementations.PaymentServices());
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.IThirdPartyCouponServices>(() => new PeltaLin.PaymentModule.Models.Payments.ThirdPartyCouponServices());
 
             new StoreOrderRequestPaymentEvent().AddEventHandler(
                 RequestPaymentHandler,
