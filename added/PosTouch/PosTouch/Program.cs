@@ -91,6 +91,7 @@ namespace PosTouch
             MapStockObjects();
             MapTableObjects();
             MapDomainServices();
+            MapScreenRepositories();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -151,6 +152,36 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOfflineDataService>(() => new OfflineDataService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IWechatService>(() => new PeltaLin.Domain.Services.WechatService());
+        }
+
+        /// <summary>
+        /// The repositories the screens, modules and domain services of the till resolve that nothing else in
+        /// its start maps (the host maps the same for its side): order-note phrases, NFC member and invoice
+        /// settings, the cart bar's items, RFID bindings and their log, period menus, notices and their flags,
+        /// web packs, web orders and their steps and delivery downgrades, gift-package sales, abnormal coupon
+        /// consumes, barcode formats and API settings. An earlier mapping is kept.
+        /// </summary>
+        private static void MapScreenRepositories()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<IOrderNoteQuickPhrasesRepository>(() => new OrderNoteQuickPhrasesRepository());
+            factory.MapDelegateIfNotExit<IAlipayBPaasNfcMemberSettingRepository>(() => new AlipayBPaasNfcMemberSettingRepository());
+            factory.MapDelegateIfNotExit<IShoppingcartBarItemConfigRepositoy>(() => new ShoppingcartBarItemConfigRepositoy());
+            factory.MapDelegateIfNotExit<IInvoiceUserSettingRepository>(() => new InvoiceUserSettingRepository());
+            factory.MapDelegateIfNotExit<IUhfRFIDBindingRepository>(() => new UhfRFIDBindingRepository());
+            factory.MapDelegateIfNotExit<IPeriodTimeMenuRepository>(() => new PeriodTimeMenuRepository());
+            factory.MapDelegateIfNotExit<INotifyRecordsRepository>(() => new NotifyRecordsRepository());
+            factory.MapDelegateIfNotExit<IWebPackMenuRepository>(() => new WebPackMenuRepository());
+            factory.MapDelegateIfNotExit<ISocketOrderRepository>(() => new SocketOrderRepository());
+            factory.MapDelegateIfNotExit<IRFIDUsedlogRepository>(() => new RFIDUsedlogRepository());
+            factory.MapDelegateIfNotExit<IProductOrderStepResultRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Orders.ProductOrderStepResultRepository());
+            factory.MapDelegateIfNotExit<IOrderDeliveryDowngradeHistoryRepository>(() => new OrderDeliveryDowngradeHistoryRepository());
+            factory.MapDelegateIfNotExit<INotifyFlagRepository>(() => new NotifyFlagRepository());
+            factory.MapDelegateIfNotExit<IMessageNoticeSettingRepository>(() => new MessageNoticeSettingRepository());
+            factory.MapDelegateIfNotExit<IGiftPackageSaleRepository>(() => new GiftPackageSaleRepository());
+            factory.MapDelegateIfNotExit<ICouponConsumeRecoveryRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Coupon.CouponConsumeRecoveryRepository());
+            factory.MapDelegateIfNotExit<IBarcodeDataFormatRepository>(() => new BarcodeDataFormatRepository());
+            factory.MapDelegateIfNotExit<IApiConfigRepository>(() => new ApiConfigRepository());
         }
 
         /// <summary>
