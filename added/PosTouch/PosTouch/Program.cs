@@ -137,7 +137,8 @@ namespace PosTouch
         /// <summary>
         /// The domain services the screens and modules resolve that the domain's mapping leaves out (the host
         /// maps the same ones): system, area, web-order, guider, member face, charge-order, VIP,
-        /// production, offline-data and WeChat services. An earlier mapping is kept.
+        /// production, offline-data, WeChat, NFC member pay, RFID binding, stock occupation, voice and user/notice sync
+        /// services. An earlier mapping is kept.
         /// </summary>
         private static void MapDomainServices()
         {
@@ -152,6 +153,12 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOfflineDataService>(() => new OfflineDataService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IWechatService>(() => new PeltaLin.Domain.Services.WechatService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayCustomerPaymentService>(() => new AlipayTouchPaymentService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IRFIDProductBindingServices>(() => new RFIDProductBindingServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductStockOccupationService>(() => new ProductStockOccupationService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVoiceServices>(() => new VoiceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INewSyncServices>(() => new NewSyncServices());
         }
 
         /// <summary>
