@@ -19,9 +19,18 @@ namespace PosTouch.Views.Pages
             PageViewModel = model;
         }
 
+        // KaiTaiActionView is a window opened with its view model (it cannot sit in an element host):
+        // going to this page shows it as a dialog and puts no form on the page stack.
+        public override bool GoPage(IViewLocator viewLocator, System.Collections.Generic.Stack<IPage> pages)
+        {
+            ViewLocator = viewLocator;
+            new KaiTaiActionView((KaiTaiActionViewModel)PageViewModel).ShowDialog();
+            return false;
+        }
+
         public override ElementHostView RenderPageView()
         {
-            return new ElementHostView(new KaiTaiActionView());
+            return new ElementHostView();
         }
     }
 }
