@@ -2327,6 +2327,8 @@ namespace PeltaLin.Domain.Objects
         IsElectScalePortBuandRate = 39048,
         /// 电子秤重量单位显示 (0 千克)
         ElectScaleWeightUnitDisplayType = 39049,
+        /// 启用临时菜 ("1": the banquet meal standard's dish picker offers making a temporary dish; s7chinese1 range)
+        ENABLE_TEMPORARY_FOOD = 42201,
     }
 
     /// <summary> 餐桌状态枚举

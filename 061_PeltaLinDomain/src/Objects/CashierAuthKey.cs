@@ -480,5 +480,7 @@ namespace PeltaLin.Domain.Objects
         DiscardInventoryEdit = 37600,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("报损冲销权限")]
         Invokereverse = 37601,
+        // The right the banquet meal standard checks before a temporary dish is made (074 MealStandardWindow); its server number is held in no part (s7chinese1 range).
+        OrderNoWork = 42200,
     }
 }

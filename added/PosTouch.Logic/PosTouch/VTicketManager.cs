@@ -24,5 +24,16 @@ namespace PosTouch
             };
             ticket.discountDetails = vTicket.TicketDiscountDetails;
         }
+
+        /// <summary>
+        /// A new cart line of the product and quantity, built as the till's cart builds its lines (the banquet
+        /// meal standard's dishes).
+        /// </summary>
+        internal static V_TicketItem ConvertItem(Product product, decimal quantity)
+        {
+            var instance = PeltaLin.Core.InstanceFactory.GetObject<PosTouch._Model.ShoppingcartInstance>(PosTouch._Model.ShoppingcartInstance.GetShoppingcartInstanceKey(
+                PosClientContext.IndustryVersion, PosClientContext.SecondIndustryVersion), false);
+            return instance.BuildShoppingcartItem(product, quantity);
+        }
     }
 }

@@ -193,7 +193,7 @@ namespace PosTouch.ViewModels
                     mealStandardItemViewModel.Quantity += ticketItemForRetailViewModel.TicketItem.Quantity;
                     if (mealStandardItemViewModel.TicketItemViewModel != null && mealStandardItemViewModel.TicketItemViewModel.TicketItem != null)
                     {
-                        mealStandardItemViewModel.TicketItemViewModel.Number = mealStandardItemViewModel.Quantity;
+                        mealStandardItemViewModel.TicketItemViewModel.Quantity = mealStandardItemViewModel.Quantity;
                         mealStandardItemViewModel.TicketItemViewModel.TicketItem.Quantity = mealStandardItemViewModel.Quantity;
                     }
                 }
@@ -291,7 +291,7 @@ namespace PosTouch.ViewModels
             var shoppingcartInstance = InstanceFactory.GetObject<ShoppingcartInstance>(ShoppingcartInstance.GetShoppingcartInstanceKey(
                    PeltaLin.Domain.Objects.PosClientContext.IndustryVersion, PeltaLin.Domain.Objects.PosClientContext.SecondIndustryVersion), false);
             shoppingcartInstance.Init(Ticket, new Customer());
-            shoppingcartInstance.Checkout(ShoppingcartCheckoutMode.SubmitOrder);
+            shoppingcartInstance.Checkout(ShoppingcartCheckoutMode.SyncCheckout);
 
             return flag;
         }

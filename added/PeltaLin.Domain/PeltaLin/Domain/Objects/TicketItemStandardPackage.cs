@@ -11,6 +11,8 @@ namespace PeltaLin.Domain.Objects
     public class TicketItemStandardPackage
     {
         public long GroupBatchUId { get; set; }
+        /// <summary>The package's own uid (the meal standard gives it its group batch uid).</summary>
+        public long Uid { get; set; }
         public decimal Qty { get; set; }
         public decimal Price { get; set; }
         public decimal SellPrice { get; set; }

@@ -63,7 +63,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 						string text = null;
 						// The stock is computed net of what is already in the cart, so the check
 						// accounts for the quantity being added on top.
-						decimal productStock = ProductManager.GetProductStock(product, qtyInCart, out text, decimal.One);
+						decimal productStock = ProductManager.GetProductStock(product, qtyInCart, out text);
 						PeltaLin.Domain.Objects.UserOption val = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IUserOptionRepository>(false).Get();
 						// The block only applies when the user option forbids selling below zero
 						// stock and less than 0.01 remains.
@@ -95,13 +95,13 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 						// Quick selection adds the dish straight to the current ticket; the
 						// add-item entry first opens the item editor on a throwaway ticket and
 						// adds only if the editor returns true.
-						if (entry == PeltaLin.Domain.Objects.ProductSelectorEntry.QuickSelection)
+						if (entry == PeltaLin.Domain.Objects.ProductSelectorEntry.ProductEntry)
 						{
 							PeltaLin.Domain.Objects.V_Ticket ticket2 = _mealStandardViewModel.Ticket;
 							PosTouch.ViewModels.TicketViewModels.TicketItemForRetail.TicketItemForRetailViewModel val8 = _mealStandardViewModel.Bulid(ticket2, product);
 							_mealStandardViewModel.AddMealStandardItem(val8);
 						}
-						else if (entry == PeltaLin.Domain.Objects.ProductSelectorEntry.AddTicketItem)
+						else if (entry == PeltaLin.Domain.Objects.ProductSelectorEntry.ImageEntry)
 						{
 							// The editor dialog is opened through the UI dispatcher so it runs on
 							// the application's UI thread.
@@ -150,8 +150,8 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 										// set.
 										val5.TicketItem.Price = temporaryProductViewModel.SellPrice;
 										val5.TicketItem.Quantity = temporaryProductViewModel.Quantity;
-										val5.Number = temporaryProductViewModel.Quantity;
-										val5.SystemPrice = temporaryProductViewModel.SellPrice;
+										val5.Quantity = temporaryProductViewModel.Quantity;
+										val5.CurrentSellPrice = temporaryProductViewModel.SellPrice;
 										// Additional info is created only when missing, so an
 										// existing instance keeps its fields and only gains the
 										// temporary-dish detail.
@@ -169,7 +169,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 										// and print targets.
 										val6.Product = JsonHelper.ToJson<PeltaLin.Domain.Objects.Product>(temporaryProductViewModel.CurrentProuct, (JsonSerializerSettings)null);
 										PeltaLin.Domain.Objects.TemporaryProductDetail val7 = val6;
-										ObservableCollection<PosTouch.ViewModels.Products.ProductEditor.ProductEditorPringTagViewModel> userPrinters = temporaryProductViewModel.UserPrinters;
+										ObservableCollection<PeltaLin.ProductModule.ViewModels.ProductEditorPringTagViewModel> userPrinters = temporaryProductViewModel.UserPrinters;
 										IEnumerable<long> p16;
 										if (userPrinters == null)
 										{
@@ -179,7 +179,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 										}
 										else
 										{
-											p16 = userPrinters.Select<PosTouch.ViewModels.Products.ProductEditor.ProductEditorPringTagViewModel, long>(new Func<PosTouch.ViewModels.Products.ProductEditor.ProductEditorPringTagViewModel, long>((PosTouch.ViewModels.Products.ProductEditor.ProductEditorPringTagViewModel T) => T.UserPrinterUId));
+											p16 = userPrinters.Select<PeltaLin.ProductModule.ViewModels.ProductEditorPringTagViewModel, long>(new Func<PeltaLin.ProductModule.ViewModels.ProductEditorPringTagViewModel, long>((PeltaLin.ProductModule.ViewModels.ProductEditorPringTagViewModel T) => T.UserPrinterUId));
 										}
 										val7.PrinterUids = p16;
 										((PeltaLin.Domain.Objects.PendingOrderItemAdditionalInfo)additionalInfo).TemporaryProductDetail = val6;
@@ -218,7 +218,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.MealStandard
 			val.SearchPromotionComboEnabled = false;
 			// Creating categories or products, promotion combos and barcode-less products are all
 			// hidden; the selector only picks existing dishes.
-			val.StartMode = PeltaLin.Domain.Objects.ProductSelectorMode.ChangeProduct;
+			val.StartMode = PeltaLin.Domain.Objects.ProductSelectorMode.ProductCategroySelector;
 			val.ProductHandler = new MealStandardHandler(productSelectorView, mealStandardViewModel, this);
 			PeltaLin.Domain.Objects.ProductSelectorViewSetting selectorView = val;
 			productSelectorView.SetProductHandler(selectorView);
