@@ -24,9 +24,9 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
         {
             this.InitializeComponent();
             if (tableStatus ==null ||
-                tableStatus.Status == TableInStatus.待开台) 
+                tableStatus.Status == TableInStatus.Normal) 
             {
-                if(BaseFormSetting.PageSizeMode == PageMode.Big)
+                if(BaseFormSetting.PageSizeMode == PageSizeMode.Large)
                 {
                     this.WindowState = formWindowState;
                     this.rightContent.Content = new OrderOperateManageView();
@@ -41,7 +41,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
             }
             else
             {
-                if (BaseFormSetting.PageSizeMode == PageMode.Big)
+                if (BaseFormSetting.PageSizeMode == PageSizeMode.Large)
                 {
                     this.WindowState = formWindowState;
                     this.rightContent.Content = new OrderDetailManageView();
