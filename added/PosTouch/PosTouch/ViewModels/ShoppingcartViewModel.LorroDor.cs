@@ -14,6 +14,12 @@ namespace PosTouch.ViewModels
         /// <summary>The temporary dish last made at the till for this order (its product is saved, its printers are on its line).</summary>
         public Product TemporaryProduct { get; private set; }
 
+        /// <summary>The cart's ticket (the lines ordered).</summary>
+        public V_Ticket Ticket
+        {
+            get { return ShoppingcartInstance?.Shoppingcart; }
+        }
+
         public void SetTemporaryProduct(Product product)
         {
             TemporaryProduct = product;
