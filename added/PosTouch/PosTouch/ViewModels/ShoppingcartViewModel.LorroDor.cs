@@ -20,6 +20,12 @@ namespace PosTouch.ViewModels
             get { return ShoppingcartInstance?.Shoppingcart; }
         }
 
+        /// <summary>Starts a new order batch (the dishes of an added order go into a batch of their own).</summary>
+        public void RefreshOrderBatch()
+        {
+            OrderBatchUid = PeltaLin.Infrastructure.Data.UIdGenerator.CreateNew();
+        }
+
         public void SetTemporaryProduct(Product product)
         {
             TemporaryProduct = product;

@@ -1,6 +1,6 @@
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.ChineseFoodPage;
-using PosTouch.Views.ChildViews.Products;
+using PosTouch.Views.ChildViews.ShoppingCartPage;
 using System.Windows;
 using System.Windows.Controls;
 
