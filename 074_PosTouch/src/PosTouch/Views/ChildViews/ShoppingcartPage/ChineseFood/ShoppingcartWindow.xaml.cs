@@ -145,7 +145,7 @@ namespace PosTouch.Views.ChildViews.ShoppingcartPage.ChineseFood
             }
 
             // If refunding coupons fails the close is cancelled and the window stays open.
-            e.Cancel = !ShoppingcartViewModel.Current.TryRefundCouponBatches(CouponExitReason.ExitPage);
+            e.Cancel = !ShoppingcartViewModel.Current.TryRefundCouponBatches(CouponExitReason.WindowClosing);
         }
 
         private void ShoppingcartWindow_IsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
