@@ -40,6 +40,9 @@ namespace PosTouch.ViewModels
         /// <summary>The selector offers making a temporary dish.</summary>
         public bool IsShowTemporaryProduct { get; set; }
 
+        /// <summary>The selector picks for a booking or a sell-off (not the selling screen's cart).</summary>
+        public bool IsFromAppointmentOrSellOff { get; set; }
+
         /// <summary>
         /// Starts the RFID basket's reading when the till uses one (SystemSettingKey.IsUseRFIDBasket): each code
         /// read goes to the selector's input as a search key.

@@ -2,7 +2,7 @@ using PeltaLin.Domain.Objects;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Appointment;
 using PosTouch.ViewModels.ChineseFoodPage;
-using PosTouch.Views.ChildViews.Products;
+using PosTouch.Views.ChildViews.ShoppingCartPage;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -77,7 +77,7 @@ namespace PosTouch.Views.ChildViews.Appointment.ChineseFood
             // CurrentPage must already be set, since every area is rendered through it.
             CurrentPage.RenderView(LayoutAreaName.Shoppingcart_Header, new ShoppingcartHeaderView(), new ChineseFoodShoppingCartHeaderViewModel());
 
-            var categoryProductSelectorViewModel = new CategoryProductSelectorViewModel(true)
+            var categoryProductSelectorViewModel = new CategoryProductSelectorViewModel()
             {
                 EnableAddNoneBarcodeProduct = false,
                 DisableShowPassProductNode = true,
@@ -97,7 +97,7 @@ namespace PosTouch.Views.ChildViews.Appointment.ChineseFood
             // A null customer is replaced by an empty Customer, so the cart is never given null.
             ShoppingcartViewModel.Current.SetCustomer(this.currentCustomer ?? new Customer());
 
-            CurrentPage.RenderView(LayoutAreaName.Shoppingcart_ProductArea, new CategoryProductSelector(CategoryProductEntry.Appointment), categoryProductSelectorViewModel);
+            CurrentPage.RenderView(LayoutAreaName.Shoppingcart_ProductArea, new CategoryProductSelector(), categoryProductSelectorViewModel);
             CurrentPage.RenderView(LayoutAreaName.Shoppingcart_LeftArea, new ShoppingcartView(), ShoppingcartViewModel.Current);
         }
     }
