@@ -9,6 +9,10 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -24,8 +24,6 @@ using PeltaLin.HostExtension.Objects;
 using System.Windows.Forms;
 using PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor;
 using LorroDor = PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor;
-using TableForOpen = PosTouch.ViewModels.ChineseFoodPage.TableAction.TableForOpen;
-using TableForMerge = PosTouch.ViewModels.ChineseFoodPage.TableAction.TableForMerge;
 using System.Windows.Threading;
 using PosTouch.ViewModels.ChineseFoodPage.TableAction;
 using System.ComponentModel;
@@ -33,6 +31,10 @@ using LorroDorOrderRequestModel = PeltaLin.HostExtension.Objects.LorroDorOrderRe
 using LorroDorInfo = PeltaLin.Domain.Objects.LorroDorInfo;
 using System.Security.Policy;
 using AddPendingOrderRequestModel = PeltaLin.HostExtension.Objects.AddPendingOrderRequestModel;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

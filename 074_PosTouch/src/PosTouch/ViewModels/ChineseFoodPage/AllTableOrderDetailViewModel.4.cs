@@ -17,11 +17,14 @@ using System.Windows.Forms;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.Domain.Services;
 using PeltaLin.Persistence;
-using static PosTouch.ViewModels.PosSecondScreenViewModel;
 using PosTouch.Views.ChildViews.ShoppingcartPage.ChineseFood;
 using PeltaLin.UIKit;
 using System.Collections.Concurrent;
 using PeltaLin.HostExtension;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -21,6 +21,10 @@ using PosTouch.ViewModels.Auth;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.ChineseFoodPage.TableAction;
 using PosTouch.ViewModels.ChineseFoodPage.TableAction.LorroDor;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

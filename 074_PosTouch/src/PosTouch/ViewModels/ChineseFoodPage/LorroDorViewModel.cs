@@ -19,6 +19,10 @@ using PeltaLin.UIKit;
 using Newtonsoft.Json;
 using PosTouch.ViewModels.ChineseFoodPage;
 using System.Linq.Expressions;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
     public class MarkNoInfo
