@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace PeltaLin.Domain.Objects
 {
-    public class PendingOrder : IPrintDataAdapter
+    public partial class PendingOrder : IPrintDataAdapter
     {
         public long Id { get; set; }
 

@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Objects
     /// One line of an open order. Besides pricing and combo data, it supplies product, batch and
     /// quantity to stock-cost settlement through IInventoryCostItem.
     /// </summary>
-    public class PendingOrderItem : IInventoryCostItem
+    public partial class PendingOrderItem : IInventoryCostItem
     {
         #region Fields
 

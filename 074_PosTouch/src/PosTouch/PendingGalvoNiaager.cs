@@ -13,6 +13,11 @@ using PeltaLin.Domain.Objects;
 using System.Threading.Tasks;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
 
 namespace PosTouch
 {
@@ -76,7 +81,7 @@ namespace PosTouch
             // UploadPaidOrder picks up again; moving this after the send would lose that retry
             // path.
             tableStatusRepo.UpdateTableStatusState(tableStatusUids, TableInStatus.PaidUnUpload);//付款待上传
-            ObjectsContainer.GetObject<IPendingOrderRepository>().UpdatePendinOrderState(pendingOrderUids, PendingOrderState.PaidUnSubmit);
+            ObjectsContainer.GetObject<IPendingOrderRepository>().UpdatePendinOrderState(pendingOrderUids, PendingOrderState.PaidUnUpload);
             //设置菜品为原单加菜不可取消
             OrderEditLockService.SetDisableUnlock(tableStatusList);
 
@@ -147,11 +152,10 @@ namespace PosTouch
                     TableUid = T.TableUid,
                     TableStatusUid = T.Uid,
                     TableStatusRowVersion = T.RowVersion,
-                }),
-                PendingOrderUids = pendingOrderUids,
+                }).ToList(),
                 PendingOrderGroupUids = validOrders.Select(T => T.GroupUid).Where(T => T != 0),
-                PendingOrders = ordersForConfirm,
-                IsClearTable = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.TableSettingClearSetting, "") == "1",
+                Orders = ordersForConfirm.Select(T => T.ToHostRecord()).ToList(),
+                IsClearTable = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.ClearPosTable, "") == "1",
                 IsUseInventoryLock = PosClientContext.IsUseInventoryLock
             };
             var ticketRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ITicketRepository>();
@@ -274,7 +278,7 @@ namespace PosTouch
                     Uid = T.Uid,
                     TotalAmount = T.TotalAmount,
                     CreatedDateTime = T.CreatedDateTime,
-                    IsSelfServicePrePayOrder = T.SourceType == PendingOrderSourceType.SelfServicePrePay
+                    IsSelfServicePrePayOrder = T.SourceType == PendingOrderSourceType.SelfServicePrePayOrder
                 }),
                 ticketBindings,
                 couponCosts.Select(T => new PendingOrderReceivedAmountCoupon
@@ -324,13 +328,13 @@ namespace PosTouch
                 // Discount is cleared when the bound ticket totals zero, or for a self-service
                 // prepaid order whose own total is zero.
                 if (ticketBindings.Any(T => T.OrderUid == order.Uid && T.TicketTotalAmount == decimal.Zero)
-                    || (order.SourceType == PendingOrderSourceType.SelfServicePrePay
+                    || (order.SourceType == PendingOrderSourceType.SelfServicePrePayOrder
                         && order.TotalAmount == decimal.Zero))
                 {
                     order.Discount = decimal.Zero;
                 }
 
-                order.State = PendingOrderState.Ok;
+                order.State = PendingOrderState.FormalPendingOrder;
             }
 
             return orders;
@@ -477,17 +481,17 @@ namespace PosTouch
             if (tableTableStatuss != null)
             {
                 //等待开台，更新为用餐中
-                if (tableTableStatuss.Any(T => T.Status == TableInStatus.WaitOpenTable))
+                if (tableTableStatuss.Any(T => T.Status == TableInStatus.TableHaveIdlely))
                 {
-                    tableStatus = tableTableStatuss.FirstOrDefault(T => T.Status == TableInStatus.WaitOpenTable);
-                    tableStatus.Status = TableInStatus.InEating;
+                    tableStatus = tableTableStatuss.FirstOrDefault(T => T.Status == TableInStatus.TableHaveIdlely);
+                    tableStatus.Status = TableInStatus.Ordered;
                     tableStatus.UpdatedDateTime = current;
                 }
                 //挂单中，更新为用餐中
-                else if (tableTableStatuss.Any(T => T.Status == TableInStatus.HangOrder && T.PendingOrderUid != null && T.PendingOrderUid > 0))
+                else if (tableTableStatuss.Any(T => T.Status == TableInStatus.Ordered && T.PendingOrderUid != null && T.PendingOrderUid > 0))
                 {
-                    tableStatus = tableTableStatuss.FirstOrDefault(T => T.Status == TableInStatus.HangOrder && T.PendingOrderUid != null && T.PendingOrderUid > 0);
-                    tableStatus.Status = TableInStatus.InEating;
+                    tableStatus = tableTableStatuss.FirstOrDefault(T => T.Status == TableInStatus.Ordered && T.PendingOrderUid != null && T.PendingOrderUid > 0);
+                    tableStatus.Status = TableInStatus.Ordered;
                     tableStatus.UpdatedDateTime = current;
                     var pendingOrderExtend = ObjectsContainer.GetObject<IPendingOrderRepository>()
                                 .GetPendinOrderByUid(tableStatus.PendingOrderUid ?? 0);
@@ -515,7 +519,7 @@ namespace PosTouch
                     TableUid = restaurantTable.UId,
                     UpdatedDateTime = current,
                     UserId = Convert.ToInt32(SecurityContext.Account.UserId),
-                    Status = TableInStatus.InEating
+                    Status = TableInStatus.Ordered
                 };
                 //桌台上没有状态或者有状态但状态已经不是下面情况  新建台签 
                 if (tableTableStatuss != null && tableTableStatuss.Count() > 0)
@@ -534,7 +538,7 @@ namespace PosTouch
             // against it.
             var orderExtend = ChineseFoodOrderDataTransfer.ConvertVTicketToPendingOrderExtend(ticket, tableStatus, pendingOrderUid, null);
             orderExtend.Order.CustomerUid = customer?.UId ?? 0;
-            orderExtend.Order.State = PendingOrderState.Ok;
+            orderExtend.Order.State = PendingOrderState.FormalPendingOrder;
             tableStatus.Guiders = orderExtend.Order.Guiders;
             //写入付款记录
             var pendingOrderPayments = new List<PendingOrderPayment>();
@@ -559,12 +563,26 @@ namespace PosTouch
             var systemSettingRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>();
             var model = new PeltaLin.HostExtension.Objects.DianDanAndShouYinRequestModel
             {
-                Order = orderExtend.Order,
-                OrderItems = orderExtend.Items,
+                KaiTaiRequestModel = new KaiTaiRequestModel
+                {
+                    Uid = tableStatus.Uid,
+                    RegionUid = tableStatus.RegionUid,
+                    TableUid = tableStatus.TableUid,
+                    CashierUid = tableStatus.CashierUid,
+                    Guiders = tableStatus.Guiders,
+                    PeopleCount = tableStatus.PeopleCount,
+                    ChildrenCount = tableStatus.ChildrenCount,
+                },
+                AddPendingOrderRequestModel = new AddPendingOrderRequestModel
+                {
+                Order = orderExtend.Order.ToHostRecord(),
+                OrderItems = orderExtend.Items.ToHostRecords(),
                 TableStatus = tableStatus,
-                Payments = pendingOrderPayments,
+                Payments = pendingOrderPayments.ToHostRecords(),
+                IsUseInventoryLock = PosClientContext.IsUseInventoryLock,
+                },
                 TicketSn = ticketSn,
-                IsClearTable = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.TableSettingClearSetting, "") == "1"
+                IsClearTable = systemSettingRepository.GetValue(PeltaLin.Domain.Objects.SystemSettingKey.ClearPosTable, "") == "1"
             };
             ActionRequestCallbackData callBackData = new ActionRequestCallbackData();
             string msg = string.Empty;
@@ -614,7 +632,7 @@ namespace PosTouch
                             // runs when at least one earlier item exists, so the list is not
                             // empty.
                             var orderSn = stockOccupationDetailList.FirstOrDefault().OrderSn;
-                            ObjectsContainer.GetObject<IStoreDeviceSyncService>().Send(StoreDeviceSyncType.OccupyInventory, stockOccupationDetailList.Select(T => T.ProductUid), orderSn);
+                            ObjectsContainer.GetObject<IStoreDeviceSyncService>().Send(StoreDeviceSyncType.ProductStockOccupation, stockOccupationDetailList.Select(T => T.ProductUid), orderSn);
                         }
                     }
                 });

@@ -11,6 +11,8 @@ using System.Linq;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using OrderBatch = PeltaLin.Domain.Objects.OrderBatch;
 
 namespace PosTouch.ViewModels
 {
@@ -54,7 +56,7 @@ namespace PosTouch.ViewModels
                 TableUid = tableStatus?.TableUid ?? 0L,
                 RegionUid = tableStatus?.RegionUid ?? 0L,
                 TableStatusUid = tableStatus?.Uid ?? 0L,
-                SourceType = PendingOrderSourceType.手机预订,
+                SourceType = PendingOrderSourceType.Appointment,
                 SourceUid = 0L,
                 SourceNumber = string.Empty,
                 CreatedDateTime = DateTime.Now,
@@ -109,8 +111,8 @@ namespace PosTouch.ViewModels
                 ManualDiscount = ticketItem.ManualDiscount,
                 PromotionalPrice = ticketItem.PromotionalPrice,
                 Quantity = ticketItem.Quantity,
-                SellPriceWithoutTax = ticketItem.SellPriceWithoutTax ?? 0,
-                TaxFee = ticketItem.TaxFee ?? 0,
+                SellPriceWithoutTax = ticketItem.SellPriceWithoutTax,
+                TaxFee = ticketItem.TaxFee,
                 SellPrice = ticketItem.Price,
                 ProductName = ticketItem.Name,
                 Barcode = ticketItem.BelongProduct?.barcode,
@@ -118,9 +120,9 @@ namespace PosTouch.ViewModels
                 SubTotal = ticketItem.Subtotal,
                 IsNullCodeProduct = (-9998 == ticketItem.ProductUId),
                 GiveReason = ticketItem.GiveReason,
-                ProductAttributes = GetAttributes(ticketItem.Tags),
+                ProductAttributes = ticketItem.Tags,
                 Guiders = JsonHelper.ToJson(ticketItem.GuiderList),
-                DishesStatus = isPrepare ? DishesStatus.isPrepare : DishesStatus.isNotPrepare,
+                DishesStatus = isPrepare ? DishesStatus.已下单挂起 : DishesStatus.Normal,
                 CreatedDateTime = DateTime.Now,
                 DiscountDetails = JsonHelper.ToJson(ticketItem.DiscountDetails),
                 Remark = ticketItem.Remark,
@@ -188,9 +190,9 @@ namespace PosTouch.ViewModels
                 result.PromotionComboGroupUid = ticketItem.Package.PromotionComboGroupUId;
                 result.PromotionComboGroupQuantity = ticketItem.Package.Qty ?? 0;
                 result.PromotionComboGroupName = ticketItem.Package.Name;
-                result.PromotionComboGroupSystemPrice = ticketItem.Package.Price ?? 0;
+                result.PromotionComboGroupSystemPrice = ticketItem.Package.Price;
                 result.PromotionComboGroupSellPrice = ticketItem.Package.SellPrice ?? 0;
-                result.PromotionComboGroupRuleUid = ticketItem.Package.Id ?? 0;
+                result.PromotionComboGroupRuleUid = ticketItem.Package.Id;
             }
             else
             {
@@ -256,7 +258,7 @@ namespace PosTouch.ViewModels
             }
 
             var ticketItems = new List<V_TicketItem>();
-            List<PeltaLin.Domain.Objects.Product> products = ProductManager.GetProductByUIds(items.Select(t => t.ProductUid.ToString()).ToList(), "");
+            List<PeltaLin.Domain.Objects.Product> products = ProductManager.GetProductByUIds(items.Select(t => t.ProductUid.ToString()).ToList());
             foreach (var item in items)
             {
                 var product = products.FirstOrDefault(T => T.uId == item.ProductUid);
@@ -306,7 +308,7 @@ namespace PosTouch.ViewModels
                 Remark = item.Remark,
                 Quantity = item.Quantity,
                 Price = item.SellPrice,
-                Tags = GetAttributes(item.ProductAttributes?.ToList()),
+                Tags = item.ProductAttributes?.ToList(),
                 AdditionalPrice = item.ProductAttributeSubtotal,
                 DiscountedAdditionalPrice = item.DiscountedProductAttributeSubtotal,
                 PromotionalPrice = item.PromotionalPrice,

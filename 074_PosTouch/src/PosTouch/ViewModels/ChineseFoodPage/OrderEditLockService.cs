@@ -13,6 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PeltaLin.HostExtension.Services;
 using System.Windows.Forms;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
