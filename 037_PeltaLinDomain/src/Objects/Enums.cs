@@ -2327,6 +2327,8 @@ namespace PeltaLin.Domain.Objects
         IsElectScalePortBuandRate = 39048,
         /// 电子秤重量单位显示 (0 千克)
         ElectScaleWeightUnitDisplayType = 39049,
+        /// 生鲜AI识别语音播报 ("1": the goods-received screen (053 InventoryWindow) speaks the name of the product the AI scale recognised; s7inventory range)
+        FreshProductAISearchVoice = 42500,
     }
 
     /// <summary> 餐桌状态枚举

@@ -6,7 +6,7 @@ using PeltaLin.Infrastructure;
 
 namespace PeltaLin.Domain.Objects
 {
-    public class BarcodeInfo
+    public partial class BarcodeInfo
     {
         public string Flag { get; set; }
 

@@ -480,5 +480,10 @@ namespace PeltaLin.Domain.Objects
         DiscardInventoryEdit = 37600,
         [PeltaLin.Infrastructure.Attributes.EnumDescription("报损冲销权限")]
         Invokereverse = 37601,
+        // Rights the goods-received screen (053 InventoryViewModel) checks: choose the last buy price as the buy price, and add a new product from it; their server numbers are held in no part (s7inventory range).
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("进货价选择权限")]
+        IsSelectBuyPrice = 42500,
+        [PeltaLin.Infrastructure.Attributes.EnumDescription("进货新增商品权限")]
+        AddNewProduct = 42501,
     }
 }

@@ -250,6 +250,9 @@ namespace PeltaLin.Domain.Objects
         FoodAndDrink = 231,
         // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
         stationerySpecialty = 234,
+        // No edition chosen, and the to-business quick-return edition (the goods-received screen (053) syncs the product life cycle without an edition and offers purchase history and one-piece scans to KToB); main's largest small value 234 + 61.. (s7inventory).
+        None = 295,
+        KToB = 296,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

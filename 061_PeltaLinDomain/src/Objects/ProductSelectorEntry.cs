@@ -22,5 +22,8 @@ namespace PeltaLin.Domain.Objects
         // Members the product module's AI scan view names: the recognise button and a whole scan batch.
         AiRecognitionBtn = 37500,
         AiBatch = 37501,
+
+        // Member the goods-received screen (053 InventoryWindow) names: a product taken by a scanned barcode (s7inventory range).
+        Barcode = 42500,
     }
 }

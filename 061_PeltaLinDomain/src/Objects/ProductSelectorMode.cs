@@ -27,5 +27,7 @@ namespace PeltaLin.Domain.Objects
 
         // Member the shoppingcart module (052) names: the plain category selector.
         Standard = ProductCategroySelector,
+        // The selector that lists the products without stock first (the goods-received screen (053) starts on it in the agricultural edition); main's largest 3 + 61 (s7inventory).
+        NoStockProductPriority = 64,
     }
 }

@@ -6,7 +6,7 @@ using PeltaLin.Infrastructure.Extensions;
 /// <summary>
 /// ProductSelector列表页面控件的设置
 /// </summary>
-public class ProductSelectorViewSetting
+public partial class ProductSelectorViewSetting
 {
     /// <summary>
     /// Only the products the cashier is allowed to sell are listed (the category pages pass it to

@@ -20,7 +20,7 @@ namespace PeltaLin.ProductModule.ViewModels
             this.inventoryViewModel = inventoryViewModel;
             // Evaluated once when the line is built, so a later change of cashier rights does not
             // update an existing line.
-            isShowBuyPrice = ModuleMainCommon.CashierAuthentication(verify: new CashierAuthVerify(CashierAuthKey.LookBuyPrice));
+            isShowBuyPrice = ModuleMainCommon.CashierAuthentication(verify: new CashierAuthVerify(CashierAuthKey.ShowBuyPrice));
             SnList = new System.Collections.Generic.List<string>();
         }
 

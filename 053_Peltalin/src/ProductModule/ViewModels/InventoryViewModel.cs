@@ -104,9 +104,9 @@ namespace PeltaLin.ProductModule.ViewModels
             {
                 // Repeated rows apply only when the setting equals "1" and the industry is shoe or
                 // apparel, or the secondary industry is dress.
-                string val = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.RepeatProductStatus, "");
+                string val = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.RepeatPAddNewRowInAddInventory, "");
                 bool status = val == "1";
-                return status && (PosClientContext.IndustryVersion == IndustryVersion.ShoeApparel || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Dress);
+                return status && (PosClientContext.IndustryVersion == IndustryVersion.Apparel || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.fashion);
             }
         }
         /// <summary>
@@ -146,7 +146,7 @@ namespace PeltaLin.ProductModule.ViewModels
             {
                 // The scan mode is read live from settings rather than from the draft, so restored
                 // lines follow the current setting.
-                return ObjectsContainer.GetObject<ISystemSettingRepository>().EqualsValue(SystemSettingKey.InventoryItemListScanCode, "1");
+                return ObjectsContainer.GetObject<ISystemSettingRepository>().EqualsValue(SystemSettingKey.ScanMode, "1");
             }
         }
         /// <summary>
@@ -197,9 +197,9 @@ namespace PeltaLin.ProductModule.ViewModels
         {
             // 要放在InitData.因为从这个方法一开始加载的数据就需要进货价
             IsSelectBuyPrice = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.IsSelectBuyPrice, false, 1));
-            IsEditBuyPrice = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.IsEditBuyPrice, false, 1));
+            IsEditBuyPrice = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.EDITPRICEFORPRODUCTREQUEST, false, 1));
             IsAddNewProduct = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.AddNewProduct, false, 1));
-            IsShowStock = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ViewProductStock, false, 1));
+            IsShowStock = ModuleMainCommon.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.SHOWSTOCKED, false, 1));
             IsExistsProductUnit = false;
             // Prices, products and supplier ranges are loaded once here. Later price lookups use
             // these snapshots and query the server only for supplier pairs that are missing.
@@ -209,7 +209,7 @@ namespace PeltaLin.ProductModule.ViewModels
             IUserConfigRepository userConfig = ObjectsContainer.GetObject<IUserConfigRepository>();
             // The supplier-uniqueness rule is turned on by the "stockflowin" token in the stock-in
             // user config.
-            StockFlowSupplierUnique = userConfig.GetValue(UserConfigKeys.Stockin).Contains("stockflowin");
+            StockFlowSupplierUnique = userConfig.GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin");
             ISystemSettingRepository systemSettingRepository = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
             IsNewSupplyChain = systemSettingRepository.NewSupplyChain();
         }
@@ -295,7 +295,7 @@ namespace PeltaLin.ProductModule.ViewModels
                         {
                             if (AppMessageBox.Show(string.Format("系统检测到在{0} 提交过程超时中断。无法确认是否已提交成功。\r\n请人为云后台确认如已经提交成功,则点‘跳过’,如人为云后台确认未提交,可点‘重试’", cache.InvertoryDateTime.ToString("yyyy-MM-dd HH:mm:ss")), "超时货单数据恢复", "跳过", "重试") == DialogResult.OK)
                             {
-                                systemSettingRepository.Set(SystemSettingKey.StockIOGlobalRange, "", "进货货流全局编号");
+                                systemSettingRepository.Set(SystemSettingKey.InvertoryGlobalUid, "", "进货货流全局编号");
                             }
                             else
                             {
@@ -317,7 +317,7 @@ namespace PeltaLin.ProductModule.ViewModels
                     }
                     else
                     {
-                        systemSettingRepository.Set(SystemSettingKey.StockIOGlobalRange, "", "进货货流全局编号");
+                        systemSettingRepository.Set(SystemSettingKey.InvertoryGlobalUid, "", "进货货流全局编号");
                     }
                     if (!isInvertoryEmpty)
                     {
@@ -507,7 +507,7 @@ namespace PeltaLin.ProductModule.ViewModels
             {
                 if (p.supplierUId > 0)
                 {
-                    supplieruid = p.supplierUId;
+                    supplieruid = p.supplierUId ?? 0;
                 }
                 else if (selectedSupplier != null)
                 {
@@ -522,7 +522,7 @@ namespace PeltaLin.ProductModule.ViewModels
                 }
                 else
                 {
-                    supplieruid = p.supplierUId;
+                    supplieruid = p.supplierUId ?? 0;
                 }
             }
             if (supplieruid > 0)
@@ -562,7 +562,7 @@ namespace PeltaLin.ProductModule.ViewModels
                 {
                     string errmsg = "";
                     //在这里会直接调用一次接口方法去获取到供应商和商品的价格关系
-                    var results = ObjectsContainer.GetObject<IStockFlowServices>().QueryByProductUidAndSupplierUid(product.uId, supplierUid, ref errmsg);
+                    var results = ObjectsContainer.GetObject<IStockFlowServices>().QueryByProductUidAndSupplierUid(product.uId, supplierUid, out errmsg);
                     if (!string.IsNullOrEmpty(errmsg))
                     {
                         AppMessageBox.Show(LocalizeExtensions.Localize("获取供应商进货价失败：") + errmsg, FormStartPosition.CenterScreen);
@@ -711,7 +711,7 @@ namespace PeltaLin.ProductModule.ViewModels
                 }
                 inventoryItems.Add(inventoryItem);
             }
-            return new EditDomainViewModel(inventoryItems, EditPageType.EditQuantity, isInit: true)
+            return new EditDomainViewModel(inventoryItems, EditPageType.EditQuantity, isAddInventory: true)
             {
                 Title = string.Format("品名：{0}", title),
                 PageType = EditPageType.EditQuantity,
@@ -779,8 +779,8 @@ namespace PeltaLin.ProductModule.ViewModels
             decimal weight = default(decimal);
             EditDomainViewModel inventoryPage = null;
             List<Product> productItems = new List<Product>();
-            bool isSyncLifeCycle = (PosClientContext.IndustryVersion == IndustryVersion.ShoeApparel || PosClientContext.IndustryVersion == IndustryVersion.None) && PosClientContext.IsUseProductLifeCycle;
-            List<Product> seriesProducts = isBarcodeProduct ? new List<Product> { p } : ProductService.GetSeriesPoductList(p.barcode, p.attribute5, false, false, false, isSyncLifeCycle);
+            bool isSyncLifeCycle = (PosClientContext.IndustryVersion == IndustryVersion.Apparel || PosClientContext.IndustryVersion == IndustryVersion.None) && PosClientContext.IsUseProductLifeCycle;
+            List<Product> seriesProducts = isBarcodeProduct ? new List<Product> { p } : productRepository.GetSeriesPoductList(p.barcode, p.attribute5, false, false)?.ToList();
             // Any product in the series with an excessive shelf life cancels the whole scan.
             if (!CheckProductShelfLife(seriesProducts))
             {
@@ -803,7 +803,7 @@ namespace PeltaLin.ProductModule.ViewModels
                         string errormsg = string.Empty;
                         // The weight is read in the line's existing unit, or else in the base
                         // unit, so the reading matches the unit of the line it will be added to.
-                        InstanceFactory.Current.GetInstance<IScaleManagerService>().TryGetStableWeight(ref weight, ref errormsg, unitName, 3);
+                        InstanceFactory.Current.GetInstance<IScaleManagerService>().TryGetStableWeight(out weight, out errormsg, unitName, 3);
                     }
                     else if (ScanMode)
                     {

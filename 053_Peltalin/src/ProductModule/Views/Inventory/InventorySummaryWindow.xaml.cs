@@ -105,7 +105,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
         /// <param name="e"></param>
         private void btnConfirm_Click(object sender, RoutedEventArgs e)
         {
-            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.InventoryIn)))
+            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.ADDINVENTORY)))
             {
                 return;
             }
@@ -173,7 +173,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             }
 
             // 出库 判断供应商都一至
-            if (ObjectsContainer.GetObject<IUserConfigRepository>().GetValue(UserConfigKeys.PermissionNew).Contains("stockflowin") && noSupplierCount > 0)
+            if (ObjectsContainer.GetObject<IUserConfigRepository>().GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin") && noSupplierCount > 0)
             {
                 var miss1 = objMsg.OKCancel(string.Format(LocalizeExtensions.Localize("列表有{0}个商品的供应商 不是{1}，请确认是否提交？\r\n（注：多个供货商，不支持预付金。如需输入预付金，请按供货商进货）"),
                     noSupplierCount, _addInventorySummaryViewModel?.SelectedSupplier?.name ?? ""), LocalizeExtensions.Localize("出库"), LocalizeExtensions.Localize("提交"), LocalizeExtensions.Localize("取消"));
@@ -229,7 +229,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             var supplyRepository = new SelectedSupplierViewModel(d2.ProductUid);
             // The header supplier is merged into the per-product list only under the "stockflowin"
             // permission, so it can be picked even when that product has no record of it.
-            var judIsNewOutWarehouse = ObjectsContainer.GetObject<IUserConfigRepository>().GetValue(UserConfigKeys.PermissionNew).Contains("stockflowin");
+            var judIsNewOutWarehouse = ObjectsContainer.GetObject<IUserConfigRepository>().GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin");
             var tempSupplier = _addInventorySummaryViewModel?.SelectedSupplier;
             if (judIsNewOutWarehouse && tempSupplier!=null)
             {

@@ -17,6 +17,7 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure.Extensions;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.UIKit.ShortcutKey;
+using PeltaLin.UIKit;
 
 namespace PeltaLin.ProductModule.Views.Inventory
 {
@@ -55,11 +56,11 @@ namespace PeltaLin.ProductModule.Views.Inventory
                 EnableCategoryHideFromClient = false,
                 LimitProductAuth = true,
                 ExcludeStopSupplyProduct = IsFreshOrRetail() && PosClientContext.IsUseProductLifeCycle,
-                StartMode = ProductSelectorMode.Product,
+                StartMode = ProductSelectorMode.Standard,
                 ProductHandler = new InventoryHandler(productSelectorView, inventoryViewModel, this),
             };
             // Agriculture starts on the no-stock-priority view instead of the plain product list.
-            if (PosClientContext.IndustryVersion == IndustryVersion.Agriculture)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Agricultural)
             {
                 setting.StartMode = ProductSelectorMode.NoStockProductPriority;
             }
@@ -68,17 +69,17 @@ namespace PeltaLin.ProductModule.Views.Inventory
             // The AI selector may be absent, so its data type is set only when it exists.
             if (productSelectorView.aiSearchProductSelector != null)
             {
-                productSelectorView.aiSearchProductSelector.AIProductDataType = AIProductDataType.InstockProduct;
+                productSelectorView.aiSearchProductSelector.AIProductDataType = AIProductDataType.InventoryAI;
             }
             productCenter.Children.Add(productSelectorView);
         }
         static bool IsFreshOrRetail()
         {
-            return PosClientContext.IndustryVersion == IndustryVersion.Agriculture || PosClientContext.IndustryVersion == IndustryVersion.Retail;
+            return PosClientContext.IndustryVersion == IndustryVersion.Agricultural || PosClientContext.IndustryVersion == IndustryVersion.Retail;
         }
         private void WindowEx_Loaded(object sender, RoutedEventArgs e)
         {
-            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.ACTION_CLEAR_ORDER, _inventoryViewModel.ClearOrderCommand));
+            this.AddShortcutKeyPreview(new PeltaLinShortcutKeyInfo(HotKeyActionType.InventoryClear, _inventoryViewModel.ClearOrderCommand));
             // Worked example: a window Height of 716 gives (716 - 256) / 46 = 10 rows, so PageSzie
             // becomes 9. Math.Floor drops any partial row.
             var pageSize = (int)Math.Floor((this.Height - 256) / 46);//46是提示输入框为：1行时的高度
@@ -144,7 +145,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
             // No picker is needed when the supplier is not unique and StockFlowFromSupplier is not
             // "1". Returning true here lets ShowWindow open the window.
-            if (!inventoryViewModel.StockFlowSupplierUnique && !systemSettingRepository.EqualsValue(SystemSettingKey.StockFlowFromSupplier, "1", ""))
+            if (!inventoryViewModel.StockFlowSupplierUnique && !systemSettingRepository.EqualsValue(SystemSettingKey.SelectSupplierInAddInventory, "1", ""))
             {
                 return true;
             }
@@ -189,7 +190,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             {
                 var printProduct = new V_BarcodePrint();
                 printProduct.P = item.BelongProduct;
-                printProduct.Qty = item.Stock;
+                printProduct.Qty = item.Stock ?? 0;
                 BarcodePrintList.Add(printProduct);
             }
             LabelPriceTagModuleEvent.Current.RaiseEvent(new LabelPriceTagModuleArgs(BarcodePrintList)
@@ -277,7 +278,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
                         _inventoryViewModel.ClearOrderCommand.Execute(null);
                         this.Close();
                     }
-                    else if (inventorySummaryWindow.DialogResultEx == PeltaLin.UIKit.Controls.MessageBoxResult.Custom)
+                    else if (inventorySummaryWindow.DialogResultEx == PeltaLin.UIKit.Controls.MessageBoxResult.Custom1)
                     {
                         isSaveTemp = false;
                         this.Close();
@@ -422,7 +423,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
                             }
                         }
                         //学习图片和品名
-                        if (PosClientContext.IndustryVersion == IndustryVersion.Agriculture && productSelectorView != null && productSelectorView.freshAiSearchProductSelectorView != null)
+                        if (PosClientContext.IndustryVersion == IndustryVersion.Agricultural && productSelectorView != null && productSelectorView.freshAiSearchProductSelectorView != null)
                         {
                             // Dispatcher.CurrentDispatcher.Invoke runs the block synchronously on
                             // the calling thread's dispatcher.

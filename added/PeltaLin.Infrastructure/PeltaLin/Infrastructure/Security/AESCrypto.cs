@@ -9,7 +9,7 @@ namespace PeltaLin.Infrastructure.Security
     /// stored face-service credentials and 053 InventoryViewModel its stocktaking data: CBC with
     /// PKCS7 padding, key and IV as UTF-8 bytes (a two-argument call uses a zero IV).
     /// </summary>
-    public static class AESCrypto
+    public static partial class AESCrypto
     {
         public static string AESDecryptBase64String(string cipherText, string key)
         {

@@ -4,6 +4,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.ProductModule.ViewModels;
 using PeltaLin.UIKit.Controls;
 using System;
+using PeltaLin.UIKit;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -79,7 +80,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
 
             // Only the confirm path asks for cashier authorisation for batch stock management; the
             // request path goes straight to Submit.
-            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.BatchStockManagement)))
+            if (!ModuleMainCommon.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.ADDINVENTORY)))
             {
                 return;
             }
@@ -146,7 +147,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
             // The mismatch prompt appears only when the module flag contains "stockflowin";
             // cancelling aborts the submit.
-            if (userConfigRepository.GetValue(UserConfigKeys.ModuleFlag).Contains("stockflowin") && sgCount > 0)
+            if (userConfigRepository.GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin") && sgCount > 0)
             {
 
                 var alert = msgDialog.OKCancel(string.Format(LocalizeExtensions.Localize("列表有{0}个商品的供应商 不是{1}，请确认是否提交？\r\n（注：多个供货商，不支持预付金。如需输入预付金，请按供货商进货）"), sgCount, _addInventorySummaryViewModel?.SelectedSupplier?.name ?? ""), LocalizeExtensions.Localize("出库"), LocalizeExtensions.Localize("提交"), LocalizeExtensions.Localize("取消"));
@@ -211,7 +212,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             var selectSupplier = _addInventorySummaryViewModel?.SelectedSupplier;
             // Under "stockflowin" the header's selected supplier is added to this product's
             // supplier list if absent, so it can always be chosen.
-            if (userConfigRepository.GetValue(UserConfigKeys.ModuleFlag).Contains("stockflowin")&&  selectSupplier != null)
+            if (userConfigRepository.GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin")&&  selectSupplier != null)
             {
                 if (@VM?.SupplierList != null && @VM.SupplierList.FirstOrDefault(T => T.SupplyUid == selectSupplier.uid) == null)
                 {
