@@ -18,11 +18,55 @@ namespace PosTouch
     /// </summary>
     internal static class StockFlowInManager
     {
+        /// <summary>One line taken in: the product, its unit, the quantities and the prices.</summary>
+        internal class StockInLine
+        {
+            public long ProductUid { get; set; }
+            public long CategoryUid { get; set; }
+            public string Barcode { get; set; }
+            public string Name { get; set; }
+            public long UnitUid { get; set; }
+            public string Unit { get; set; }
+            public decimal Quantity { get; set; }
+            public decimal GiftQuantity { get; set; }
+            public decimal? BuyPrice { get; set; }
+            public decimal? SellPrice { get; set; }
+            public long SupplierUid { get; set; }
+            public string BatchNo { get; set; }
+            public string ProductionDate { get; set; }
+            public string ExpiryDate { get; set; }
+            public string Remark { get; set; }
+        }
+
+        /// <summary>The goods-received list's lines (InventoryItemViewModel) taken in.</summary>
+        internal static bool? StockIn(IList<StockProduct> lines, decimal paid, string remark, bool confirmationRequired, int noUpdateProductSupplier, long flowUid, out string msg)
+        {
+            var stockInLines = lines.Select(line => new StockInLine
+            {
+                ProductUid = line.UId,
+                CategoryUid = line.CategoryUId,
+                Barcode = line.BelongProduct?.barcode ?? line.Barcode,
+                Name = line.Name,
+                UnitUid = line.UnitUId,
+                Unit = line.Unit,
+                Quantity = line.Stock ?? 0,
+                GiftQuantity = line.GiftUnitQuantity ?? 0,
+                BuyPrice = line.BuyPrice,
+                SellPrice = line.SellPrice,
+                SupplierUid = line.supplierId,
+                BatchNo = line.BatchNo,
+                ProductionDate = line.ProductionDate,
+                ExpiryDate = line.ExpiryDate,
+                Remark = line.Remark,
+            }).ToList();
+            return StockIn(stockInLines, paid, remark, confirmationRequired, noUpdateProductSupplier, flowUid, out msg);
+        }
+
         /// <summary>
         /// true: taken in; false: refused (msg says why); null: no answer from the server (the
         /// outcome is unknown).
         /// </summary>
-        internal static bool? StockIn(IList<StockProduct> lines, decimal paid, string remark, bool confirmationRequired, int noUpdateProductSupplier, long flowUid, out string msg)
+        internal static bool? StockIn(IList<StockInLine> lines, decimal paid, string remark, bool confirmationRequired, int noUpdateProductSupplier, long flowUid, out string msg)
         {
             msg = string.Empty;
             Owner account = SecurityContext.Account;
@@ -42,16 +86,16 @@ namespace PosTouch
             {
                 flow.stockFlowsInItems.Add(new StockFlowsItem
                 {
-                    productUid = line.UId,
-                    categoryUid = line.CategoryUId,
-                    updateStock = line.Stock ?? 0,
-                    giftUnitQuantity = line.GiftUnitQuantity,
+                    productUid = line.ProductUid,
+                    categoryUid = line.CategoryUid,
+                    updateStock = line.Quantity,
+                    giftUnitQuantity = line.GiftQuantity,
                     buyPrice = line.BuyPrice,
-                    supplierUid = line.supplierId,
-                    barcode = line.BelongProduct?.barcode ?? line.Barcode,
+                    supplierUid = line.SupplierUid,
+                    barcode = line.Barcode,
                     sellPrice = line.SellPrice,
                     productName = line.Name,
-                    productUnitUid = line.UnitUId,
+                    productUnitUid = line.UnitUid,
                     productUnitName = line.Unit,
                     batchNo = line.BatchNo,
                     productionDate = line.ProductionDate,
@@ -91,7 +135,7 @@ namespace PosTouch
         }
 
         /// <summary>Adds each line's quantity and gift quantity (in base units) to the product's stock in posDB.</summary>
-        private static void RaiseLocalStock(IList<StockProduct> lines)
+        private static void RaiseLocalStock(IList<StockInLine> lines)
         {
             bool isExistsProductUnit;
             Dictionary<string, decimal> exchanges = ProductUnitService.GetProductUnitExchange(out isExistsProductUnit);
@@ -99,12 +143,12 @@ namespace PosTouch
             foreach (var line in lines)
             {
                 decimal factor;
-                if (!exchanges.TryGetValue(line.UId + "-" + line.UnitUId, out factor) || factor <= 0)
+                if (!exchanges.TryGetValue(line.ProductUid + "-" + line.UnitUid, out factor) || factor <= 0)
                 {
                     factor = 1;
                 }
-                decimal quantity = ((line.Stock ?? 0) + (line.GiftUnitQuantity ?? 0)) * factor;
-                added[line.UId] = (added.ContainsKey(line.UId) ? added[line.UId] : 0) + quantity;
+                decimal quantity = (line.Quantity + line.GiftQuantity) * factor;
+                added[line.ProductUid] = (added.ContainsKey(line.ProductUid) ? added[line.ProductUid] : 0) + quantity;
             }
             var stocks = added.ToDictionary(o => o.Key, o => ProductService.GetProductStock(o.Key) + o.Value);
             ProductService.ModifyStockByProductId(stocks);
