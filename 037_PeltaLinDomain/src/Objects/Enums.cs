@@ -2329,6 +2329,8 @@ namespace PeltaLin.Domain.Objects
         ElectScaleWeightUnitDisplayType = 39049,
         /// 启用临时菜 ("1": the banquet meal standard's dish picker offers making a temporary dish; s7chinese1 range)
         ENABLE_TEMPORARY_FOOD = 42201,
+        /// 生鲜AI识别语音播报 ("1": the goods-received screen (053 InventoryWindow) speaks the name of the product the AI scale recognised; s7inventory range)
+        FreshProductAISearchVoice = 42500,
     }
 
     /// <summary> 餐桌状态枚举
