@@ -2327,6 +2327,8 @@ namespace PeltaLin.Domain.Objects
         IsElectScalePortBuandRate = 39048,
         /// 电子秤重量单位显示 (0 千克)
         ElectScaleWeightUnitDisplayType = 39049,
+        /// 生产部门 (the production department (receiving store) chosen for cake orders; ProductOrderProductionDepartmentHelper, wt-s7leisure)
+        MachineId = 42300,
     }
 
     /// <summary> 餐桌状态枚举

@@ -499,5 +499,7 @@ namespace PeltaLin.Domain.Objects
         hqRetailAuthorizeSameBrandQueryStock = 36050,
         /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
         New_Product_Default_Print_Tag = 37700,
+        /// 订烤下单允许上级/同级/下级门店接单 ("1": the production departments are the parent, sibling and child stores, else the siblings only; wt-s7leisure)
+        OrderingProcessingOrderAllowedOtherUser = 42301,
     }
 }

@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Services
     /// <summary>
     /// Most calls return false with a reason in msg instead of throwing.
     /// </summary>
-    public interface IAppointmentServices : IBaseServices
+    public partial interface IAppointmentServices : IBaseServices
     {
         /// <summary>
         /// Ties coupon use to both a customer and an appointment.

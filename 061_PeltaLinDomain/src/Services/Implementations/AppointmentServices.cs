@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Services.Implementations
     /// <summary>
     /// 到店预约相关接口
     /// </summary>
-    public class AppointmentServices : IAppointmentServices, IBaseServices
+    public partial class AppointmentServices : IAppointmentServices, IBaseServices
     {
         /// <summary>
         /// 其它门店提货
