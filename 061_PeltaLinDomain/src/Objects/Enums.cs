@@ -250,6 +250,9 @@ namespace PeltaLin.Domain.Objects
         FoodAndDrink = 231,
         // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
         stationerySpecialty = 234,
+        // The snooker and net-cafe editions (the leisure stock selector shows the leisure background on them); main's largest + 51.. (wt-s7leisure).
+        SNOOKER = 285,
+        NETCAFE = 286,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

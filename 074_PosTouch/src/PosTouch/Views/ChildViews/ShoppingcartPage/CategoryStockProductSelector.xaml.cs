@@ -53,8 +53,8 @@ namespace PosTouch.Views.ChildViews.ShoppingCartPage
             {
                 // Removing before adding keeps repeated ViewBinding calls from attaching the
                 // handler twice.
-                this.txtKeyWord.PreviewKeyDown -= ShoppingcartPage.frm.Child_KeyDown;
-                this.txtKeyWord.PreviewKeyDown += ShoppingcartPage.frm.Child_KeyDown;
+                this.txtKeyWord.PreviewKeyDown -= PosTouch.Views.Pages.ShoppingcartPage.frm.Child_KeyDown;
+                this.txtKeyWord.PreviewKeyDown += PosTouch.Views.Pages.ShoppingcartPage.frm.Child_KeyDown;
             }
         }
 
