@@ -253,6 +253,9 @@ namespace PeltaLin.Domain.Objects
         // The snooker and net-cafe editions (the leisure stock selector shows the leisure background on them); main's largest + 51.. (wt-s7leisure).
         SNOOKER = 285,
         NETCAFE = 286,
+        // Editions the goods-in screen's "no product found" opens the fresh product editor for (wt-s7leisure).
+        MajorIndustry = 287,
+        ChineseMedicineIndustry = 288,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

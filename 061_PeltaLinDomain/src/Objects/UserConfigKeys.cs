@@ -501,5 +501,7 @@ namespace PeltaLin.Domain.Objects
         New_Product_Default_Print_Tag = 37700,
         /// 订烤下单允许上级/同级/下级门店接单 ("1": the production departments are the parent, sibling and child stores, else the siblings only; wt-s7leisure)
         OrderingProcessingOrderAllowedOtherUser = 42301,
+        /// 门店是否允许新增商品 ("0": the back office does not let the store create products; NoGoodsFoundViewModel, wt-s7leisure)
+        IsAllowCreateProduct = 42302,
     }
 }

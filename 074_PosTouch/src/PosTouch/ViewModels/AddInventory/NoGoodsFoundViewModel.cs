@@ -4,12 +4,13 @@ using PeltaLin.Infrastructure;
 using PosTouch.ViewModels.Products.ProductEditor;
 using PosTouch.Views.ChildViews.Products.NewProductEditor;
 using PosTouch.Views.Pages;
+using PosTouch.Views;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace PosTouch.ViewModels.AddInventory
 {
-    public class NoGoodsFoundViewModel : PeltaLin.Core.Bindable
+    public partial class NoGoodsFoundViewModel : PeltaLin.Core.Bindable
     {
         private string barcode = "";
         public List<PeltaLin.Domain.Objects.Product> TempProductList;
@@ -52,8 +53,8 @@ namespace PosTouch.ViewModels.AddInventory
                 }
                 else if (PosClientContext.IndustryVersion == IndustryVersion.MajorIndustry ||
                     PosClientContext.IndustryVersion == IndustryVersion.ChineseMedicineIndustry ||
-                    PosClientContext.SecondIndustryVersion == SecondIndustryVersion.PharmacyIndustry ||
-                    PosClientContext.IndustryVersion == IndustryVersion.FreshIndustry 
+                    PosClientContext.SecondIndustryVersion == SecondIndustryVersion.SecondIndustryForMedicineHealth ||
+                    PosClientContext.IndustryVersion == IndustryVersion.Fresh 
                    )
                 {
                     ProductEditorForFreshViewModel productEditorForFreshViewModel = new ProductEditorForFreshViewModel();

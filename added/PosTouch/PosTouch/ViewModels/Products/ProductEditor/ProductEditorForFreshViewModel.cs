@@ -18,7 +18,7 @@ namespace PosTouch.ViewModels.Products.ProductEditor
     /// print tags and attribute packages chosen, and, for a new product, the fields a scanned barcode
     /// fills from a product the till already has (GuessProduct).
     /// </summary>
-    public class ProductEditorForFreshViewModel : Bindable
+    public partial class ProductEditorForFreshViewModel : Bindable
     {
         private long unitUid;
         private decimal customerPrice;

@@ -224,7 +224,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor
         /// <param name="areaName">areaName</param>
         /// <param name="view">view</param>
         /// <param name="viewModel">viewModel</param>
-        public void RenderView(LayoutAreaName areaName, PeltaLin.UIKit.Controls.IView view, IViewModel viewModel)
+        public void RenderView(LayoutAreaName areaName, IView view, IViewModel viewModel)
         {
         }
         #endregion
