@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels.MessageCenter
     /// The till's message centre: its tabs (one per message type), the tab it opens on (DefualtOpenView)
     /// and the tab selected. Current is the one of the till.
     /// </summary>
-    public class MessageCenterViewModel : Bindable
+    public partial class MessageCenterViewModel : Bindable
     {
         private static MessageCenterViewModel current;
 
