@@ -8,6 +8,7 @@ namespace PosTouch.Views.ChildViews.Inventory.PurchaseStock
     using PeltaLin;
     using FenreLor.Controls;
     using PosTouch.Views.ChildViews.Keyboards;
+    using PosTouch.ViewModels.Inventory;
 
     /// <summary>
     /// Product items scroll at the top (0 to 321), the batch row sits below (321 to 371), and the
