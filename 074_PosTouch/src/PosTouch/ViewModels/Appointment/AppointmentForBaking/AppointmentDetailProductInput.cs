@@ -1,3 +1,5 @@
+using PeltaLin.ProductModule;
+
 namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
 {
 	/// <summary>
@@ -36,11 +38,11 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
 			}
 
 			// A node with no current product is ignored.
-			if (productNode.CurrentProduct == null)
+			if (productNode.Product == null)
 			{
 				return;
 			}
-			appointmentDetailViewModel.AddSelectedProduct(productNode.CurrentProduct);
+			appointmentDetailViewModel.AddSelectedProduct(productNode.Product);
 		}
 
 
@@ -54,7 +56,7 @@ namespace PosTouch.ViewModels.Appointment.AppointmentForBaking
 			// Search mode must be switched on before searching, and the results are reset to page
 			// 1 so a new keyword never opens on a stale page.
 			SelectorViewModel.UseSearchMode = true;
-			SelectorViewModel.SearchKeyword(keyword);
+			SelectorViewModel.SearchKey = keyword;
 			if (SelectorViewModel.SearchProducts != null)
 			{
 				SelectorViewModel.SearchProducts.CurrentPageNum = 1;
