@@ -159,6 +159,7 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVoiceServices>(() => new VoiceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INewSyncServices>(() => new NewSyncServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBrotherUserServices>(() => new BrotherUserServices());
         }
 
         /// <summary>
