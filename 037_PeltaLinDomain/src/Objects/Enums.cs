@@ -2331,6 +2331,8 @@ namespace PeltaLin.Domain.Objects
         ENABLE_TEMPORARY_FOOD = 42201,
         /// 生鲜AI识别语音播报 ("1": the goods-received screen (053 InventoryWindow) speaks the name of the product the AI scale recognised; s7inventory range)
         FreshProductAISearchVoice = 42500,
+        /// 生产部门 (the production department (receiving store) chosen for cake orders; ProductOrderProductionDepartmentHelper, wt-s7leisure)
+        MachineId = 42300,
     }
 
     /// <summary> 餐桌状态枚举

@@ -253,6 +253,12 @@ namespace PeltaLin.Domain.Objects
         // No edition chosen, and the to-business quick-return edition (the goods-received screen (053) syncs the product life cycle without an edition and offers purchase history and one-piece scans to KToB); main's largest small value 234 + 61.. (s7inventory).
         None = 295,
         KToB = 296,
+        // The snooker and net-cafe editions (the leisure stock selector shows the leisure background on them); main's largest + 51.. (wt-s7leisure).
+        SNOOKER = 285,
+        NETCAFE = 286,
+        // Editions the goods-in screen's "no product found" opens the fresh product editor for (wt-s7leisure).
+        MajorIndustry = 287,
+        ChineseMedicineIndustry = 288,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
