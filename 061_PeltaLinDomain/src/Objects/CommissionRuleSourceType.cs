@@ -28,6 +28,14 @@ namespace PeltaLin.Domain.Objects
         /// 会员充值时
         /// </summary>
         CUSTOMER_RECHARGE,
+        /// <summary>
+        /// 次卡消费时（StoreOrderPayCompleteProcess）
+        /// </summary>
+        QuickBuy = 16,
+        /// <summary>
+        /// 其它（新提成方案，StoreOrderPayCompleteProcess）
+        /// </summary>
+        Other = 17,
         None = 0,
     }
 }

@@ -1,6 +1,5 @@
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using Common;
 using log4net;
 using System.Data.SQLite;
 

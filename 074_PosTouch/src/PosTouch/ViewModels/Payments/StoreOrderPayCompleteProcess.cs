@@ -7,15 +7,14 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PosTouchCommon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using static PeltaLin.Domain.Objects.Ticket;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     /// <summary>
     /// 门店订单的收银操作
     /// </summary>
@@ -206,11 +205,11 @@ namespace PosTouch.ViewModels.Payments
                     if (totalAmountOfSumTicket != 0)
                     {
                         //订单付款金额，把每次优惠的金额计算进去
-                        payment.Amount -= payment.PaymentDiscountAmount;
-                        payment.ReceivedAmount -= payment.PaymentDiscountAmount;
+                        payment.Amount -= payment.PaymentDiscountAmount.Value;
+                        payment.ReceivedAmount -= payment.PaymentDiscountAmount.Value;
 
-                        ticket.TotalAmount -= payment.PaymentDiscountAmount;
-                        ticket.TotalProfit -= payment.PaymentDiscountAmount;
+                        ticket.TotalAmount -= payment.PaymentDiscountAmount.Value;
+                        ticket.TotalProfit -= payment.PaymentDiscountAmount.Value;
 
                         //最后修正整单的折扣比例
                         ticket.Discount = ticket.TotalAmount / totalAmountOfSumTicket * 100;
@@ -466,7 +465,7 @@ namespace PosTouch.ViewModels.Payments
                 // merged tables are added.
                 if (tableMarkNo > 0)
                 {
-                    lineup = HangGalvoNiaagerBase.GetLineUpByMarkNO(tableMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
+                    lineup = HangGalvoNiaager.GetLineUpByMarkNO(tableMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
                 }
                 if (tableMergeMarkNos != null)
                 {
@@ -481,7 +480,7 @@ namespace PosTouch.ViewModels.Payments
                         }
                         // Each lookup overwrites the out values, so time, people, remark and table
                         // uid end up from the last table looked up.
-                        l = HangGalvoNiaagerBase.GetLineUpByMarkNO(tableMergeMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
+                        l = HangGalvoNiaager.GetLineUpByMarkNO(tableMergeMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
                         // Each merged table is followed by ";" and there is no separator between
                         // the main table and the first merged one.
                         lineup += l + ";";
@@ -506,7 +505,7 @@ namespace PosTouch.ViewModels.Payments
             var ticketServices = ObjectsContainer.GetObject<ITicketServices>(false);
             // WebOrderNO is still unset at this point in BuildTicket, because
             // ShoppingcartCopyToTicket runs later.
-            t.TabletNO = ticketServices.GetLineUp(lineUp, string.IsNullOrEmpty(t.WebOrderNO) ? TicketType.OneByOne : TicketType.TradeInAdvance, t.orderSource, t.WebOrderNO);
+            t.TabletNO = ticketServices.GetLineUp(lineUp, string.IsNullOrEmpty(t.WebOrderNO) ? TicketType.StoreTicket : TicketType.WebOrder, t.orderSource, t.WebOrderNO);
         }
 
         #endregion
@@ -601,7 +600,7 @@ namespace PosTouch.ViewModels.Payments
             var guiderList = shoppingcartItem.GuiderList;
             if (guiderList == null || !guiderList.Any()) return;
             // The pet service industry never sets guider commissions here.
-            if (PosClientContext.IndustryVersion == IndustryVersion.PETSERVICE) return;
+            if (PosClientContext.IndustryVersion == IndustryVersion.Pet) return;
             // Pass product use, either on the item or on its package, takes priority over the new
             // guider setting.
             if (shoppingcartItem.AppliedCustomerPassProductUid > 0 || IsAppliedCustomerPassProductGroup(shoppingcartItem))
@@ -622,7 +621,7 @@ namespace PosTouch.ViewModels.Payments
         /// <param name="context"></param>
         private void CheckItemReminder(V_TicketItem shoppingcartItem, PaymentCaculateContext context)
         {
-            if (PosClientContext.IndustryVersion == IndustryVersion.PETS)
+            if (PosClientContext.IndustryVersion == IndustryVersion.Pet)
             {
                 var customer = context.Customer;
                 if (customer != null && customer.UId > 0)
@@ -708,30 +707,30 @@ namespace PosTouch.ViewModels.Payments
             tItem.TaxFee = item.TaxFee;
             tItem.SellPriceWithoutTax = item.SellPriceWithoutTax; //不含税的项目售价
             tItem.Remark = item.Remark;
-            tItem.buyPassProductAvailableTimes = item.BuyPassProductAvailableTimes; //购买计次卡项目的可用次数
+            tItem.buyPassProductAvailableTimes = item.BuyPassProductAvailableTimes ?? 0; //购买计次卡项目的可用次数
             tItem.SellPrice = item.Price; //商品售价
             tItem.TicketUId = ticket.UId;
             //小票项目总促销金额
             if (!qty.HasValue)
             {
-                tItem.TotalAmount = item.PromotionalMoney ?? 0;
+                tItem.TotalAmount = item.PromotionalMoney;
             }
             else
             {
-                var promoMoneyOfItem = item.PromotionalMoney ?? 0;
+                var promoMoneyOfItem = item.PromotionalMoney;
                 // The promotional money is split by quantity. Example: 30 for 3 units with qty 2
                 // gives 20. item.Quantity must be non-zero.
                 tItem.TotalAmount = promoMoneyOfItem * Convert.ToDecimal(qty) / item.Quantity;
             }
             tItem.MatchSceneMarketingRules = item.MatchSceneMarketingRules;
             tItem.TotalProfit = 0;
-            if (GlobalProperty.ApplyPassProduct && item.AppliedCustomerPassProductUid.HasValue)
+            if (GlobalProperty.ApplyPassProduct && item.AppliedCustomerPassProductUid > 0)
             {
                 //使用计次卡
-                tItem.CustomerPassProductCost = item.AppliedCustomerPassProductUid.Value;
+                tItem.CustomerPassProductCost = item.AppliedCustomerPassProductUid;
 
                 var customerPassProductRepository = ObjectsContainer.GetObject<ICustomerPassProductRepository>(false);
-                if (customerPassProductRepository.IsComboPassProduct(item.AppliedCustomerPassProductUid.Value))
+                if (customerPassProductRepository.IsComboPassProduct(item.AppliedCustomerPassProductUid))
                 {
                     //套餐次卡所扣次数按分组
                     tItem.PassProductUseTime = item.Package?.Qty ?? 1;
@@ -771,7 +770,7 @@ namespace PosTouch.ViewModels.Payments
             var items = shoppingcart.Items;
             var customer = context.Customer;
             // Read once for the whole cart, so every item uses the same guider setting.
-            bool IsUseNewGuider = userConfigRepository.EqualsValue(UserConfigKeys.PAYOPTION_USE_NEW_GUIDER, "1");
+            bool IsUseNewGuider = userConfigRepository.EqualsValue(UserConfigKeys.UseNewGuider, "1");
 
             List<TicketItem> ticketItems = new List<TicketItem>();
             if (items != null)
@@ -790,7 +789,7 @@ namespace PosTouch.ViewModels.Payments
                     {
                         CreateTicketItem(ticket, item, ref tItem, p, ref i, null, quantityOfShoppingcartItem, customer);
 
-                        tItem.batchCosts = ProductBatchManager.GetDefaultProductBatch(item.ProductUId, quantityOfShoppingcartItem, GlobalProperty.CURRENTTICKET, false);
+                        tItem.batchCosts = ProductBatchManager.GetDefaultProductBatch(item.ProductUId, quantityOfShoppingcartItem, GlobalProperty.CURRENTTICKET);
                         ticketItems.Add(tItem);
                     }
                     else

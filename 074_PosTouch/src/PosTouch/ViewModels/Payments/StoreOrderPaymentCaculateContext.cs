@@ -4,14 +4,13 @@ using System.Diagnostics;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
-using StoreOrder = PeltaLin.Domain.Objects.Order;
 using PeltaLin.Infrastructure.Threading;
 using System.Windows;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     public partial class StoreOrderPaymentCaculateContext : PaymentCaculateContext , IPassProductUseable, IShoppingcartContext
     {
 
@@ -19,7 +18,7 @@ namespace PosTouch.ViewModels.Payments
         /// Single-ticket submission goes through the same path as multi-ticket submission, so the
         /// post-submit steps always run for it as well.
         /// </summary>
-        public override bool SubmitTicket(Ticket ticket, out string msg, bool isUsingCustomerPoint = false)
+        public virtual bool SubmitTicket(Ticket ticket, out string msg, bool isUsingCustomerPoint = false)
         {
             return SubmitTicket_core(new List<Ticket> { ticket }, out msg, isUsingCustomerPoint);
         }
@@ -54,7 +53,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 List<long> ticketUidList = loadOriginalOrders(tickets);
 
-                 S2DataJobManager.Instance.CloseTabledoJob4Ticket(POSUserManager.getCurrentUser().UserName, ticketUidList);
+                 S2DataJobManager.Instance.CloseTabledoJob4Ticket(Cashier.Current?.Name, ticketUidList);
 
                 AuthInfoManager.Instance.UpdateDataVersion(ticketUidList);
 
@@ -73,7 +72,7 @@ namespace PosTouch.ViewModels.Payments
         /// </summary>
         /// <param name="tickets"></param>
         /// <returns></returns>
-        bool SubmitTicket_new(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint)
+        protected virtual bool SubmitTicket_new(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint)
         {
             if (ViewController.GalvoNiaager.SubmitOrder(tickets, out msg, isUsingCustomerPoint) != TicketResultStatus.Success)
             {
