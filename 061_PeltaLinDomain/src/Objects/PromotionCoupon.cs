@@ -12,7 +12,7 @@ namespace PeltaLin.Domain.Objects
     /// stored text.
     /// </summary>
     [Serializable]
-    public class PromotionCoupon
+    public partial class PromotionCoupon
     {
         private long uid;
         private int enable;

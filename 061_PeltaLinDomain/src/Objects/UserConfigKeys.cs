@@ -499,5 +499,7 @@ namespace PeltaLin.Domain.Objects
         hqRetailAuthorizeSameBrandQueryStock = 36050,
         /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
         New_Product_Default_Print_Tag = 37700,
+        /// 全部分次支付模式 ("1": merged paid held orders count wholly as unpaid, their payments are not summed; PaymentContext_ChineseFood, wt-s7payctx)
+        IsFullPartialPaidMode = 42100,
     }
 }

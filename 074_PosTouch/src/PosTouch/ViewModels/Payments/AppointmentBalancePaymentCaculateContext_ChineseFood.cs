@@ -11,10 +11,10 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure.Data;
 using PosTouch._Model;
 using PosTouch.CustomerDisplay;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     /// <summary>
     /// 关联“预约单”的订单中的“余额”的退款计算上下文。
     /// </summary>

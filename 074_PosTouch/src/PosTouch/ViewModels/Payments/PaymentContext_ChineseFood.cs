@@ -9,10 +9,10 @@ using PeltaLin.Domain;
 using PeltaLin.Infrastructure;
 using cn.dalrerio.peltalin.checkout.util;
 using Newtonsoft.Json;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 //所属模块 - [餐饮行业]
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     class PaymentContext_ChineseFood : StoreOrderPaymentCaculateContext
     {
         private ShoppingcartExternalInfo shoppingcartExternalInfo;

@@ -6,11 +6,12 @@ using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
 using PeltaLin.PaymentModule.Implementations;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     internal class PaymentContext_ChineseFood_MergeManager
     {
         protected V_Ticket shoppingcart;
@@ -196,7 +197,7 @@ namespace PosTouch.ViewModels.Payments
                 return ticketItems;
 
             // 获取所有产品
-            var _productRepository = ObjectsContainer.GetObject<IProductRepository>(notLog: false);
+            var _productRepository = ObjectsContainer.GetObject<IProductRepository>(false);
             // Products are loaded in one query by distinct uid. A product no longer found leaves
             // SdkProduct null rather than failing the merge.
             var productUids = items.Select(p => p.ProductUid).Distinct();
@@ -374,7 +375,7 @@ namespace PosTouch.ViewModels.Payments
                 ticket.discountDetails = new List<Ticket.TicketDiscountDetail>();
             }
 
-            var usedCouponPays = ObjectsContainer.GetObject<IPaymentRepository>(notLog: false).GetAllCommonCouponPay(false) ?? new List<CouponPaySwitch>();
+            var usedCouponPays = ObjectsContainer.GetObject<IPaymentRepository>(false).GetAllCommonCouponPay(false) ?? new List<CouponPaySwitch>();
 
             foreach (var extend in shoppingcart.paidPendingOrderExtends)
             {
@@ -467,7 +468,7 @@ namespace PosTouch.ViewModels.Payments
                             localOrderNo = payment.LocalOrderNo,
                             PayMethodName = payment.PayMethodCaption,
                             externalOrderNo = payment.ExtenalOrderNo,
-                            ticketCashCouponPayItems = otherData.ticketCashCouponPayItems,
+                            ticketCashCouponPayItems = otherData.ticketCashCouponPayItems?.ToList(),
                         };
 
                         //优惠券支付有支付抵扣优惠
