@@ -14,7 +14,7 @@ namespace PeltaLin.PaymentModule
     /// Written from its callers (the view models deriving from it and the payment page); the refund
     /// counterpart is RefundViewModel.
     /// </summary>
-    public class PaymentViewModel : Bindable
+    public partial class PaymentViewModel : Bindable
     {
         private string _icon;
         private bool _visible = true;
@@ -51,13 +51,13 @@ namespace PeltaLin.PaymentModule
         /// <summary>The alerts and loading windows of the payment window (the controller's).</summary>
         public PeltaLin.UIKit.Controls.IMessageController MessageController => Controller?.MessageController;
 
-        public ICommand SelectCommand { get; }
+        public virtual IViewCommand SelectCommand { get; }
 
-        public ICommand UnselectCommand { get; }
+        public virtual IViewCommand UnselectCommand { get; }
 
-        public ICommand ConfirmPayAmountCommand { get; }
+        public virtual IViewCommand ConfirmPayAmountCommand { get; }
 
-        public ICommand ReviewCommand { get; }
+        public IViewCommand ReviewCommand { get; }
 
         /// <summary>
         /// ShowDialog: the method takes its amount in a dialog (deposit, card), so a second click reviews
@@ -103,7 +103,7 @@ namespace PeltaLin.PaymentModule
         public bool IsSelected => PaymentPageViewModel.SelectedPayments != null && PaymentPageViewModel.SelectedPayments.Contains(this);
 
         /// <summary>The amount the cashier asks this method to take (for cash: what the customer hands over).</summary>
-        public decimal? RequestPayAmount
+        public virtual decimal? RequestPayAmount
         {
             get { return _requestPayAmount; }
             set { _requestPayAmount = value; RaiseNotifyPropertyChanged(nameof(RequestPayAmount)); }

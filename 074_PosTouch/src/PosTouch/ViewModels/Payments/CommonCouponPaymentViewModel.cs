@@ -7,7 +7,6 @@ using PosTouch.ViewModels.Keyboards;
 using PeltaLin.Core;
 using PosTouch.Views;
 using PosTouch.Views.Pages;
-using PeltaLin_CN;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -46,7 +45,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        protected internal override bool DoPay()
+        protected override bool DoPay()
         {
             // In scan-and-consume mode, a payment already marked as paid online is accepted
             // without running redemption again.
@@ -63,12 +62,12 @@ namespace PosTouch.ViewModels.Payments
             });
         }
 
-        protected internal override bool DoRefund(out string msg)
+        protected override bool DoRefund(out string msg)
         {
             return commonCouponPayment.DoRefund(out msg);
         }
 
-        public override IViewCommand RemovePaymentCommand => new ActionCommand(T =>
+        public override IViewCommand UnselectCommand => new ActionCommand(T =>
         {
             // In scan-and-consume mode the payment cannot be removed once it holds any coupon; the
             // command returns without clearing anything.
@@ -83,7 +82,7 @@ namespace PosTouch.ViewModels.Payments
                 UsedCoupons.Clear();
             #endregion
             // Local and domain coupon state is cleared before the base removal runs.
-            ViewCommandExecutor.RunCommand(base.RemovePaymentCommand, T);
+            ViewCommandExecutor.RunCommand(base.UnselectCommand, T);
         });
 
 
@@ -106,7 +105,7 @@ namespace PosTouch.ViewModels.Payments
                                                                             IsShowUsedCoupons = true;
                                                                         });
 
-        protected internal override void UpdatePaymentContext()
+        protected override void UpdatePaymentContext()
         {
             this.BookAmount = commonCouponPayment.BookAmount;
             // This is the amount still to pay: the payable amount less what GetPaidAmount reports.
@@ -144,7 +143,7 @@ namespace PosTouch.ViewModels.Payments
                     }
                     else
                     {
-                        ViewCommandExecutor.RunCommand(base.RemovePaymentCommand);
+                        ViewCommandExecutor.RunCommand(base.UnselectCommand);
                     }
                 }
             }
@@ -253,7 +252,7 @@ namespace PosTouch.ViewModels.Payments
                                                                    // kept.
                                                                    if (UsedCoupons == null || UsedCoupons.Count == 0)
                                                                    {
-                                                                       ViewCommandExecutor.RunCommand(RemovePaymentCommand, null);
+                                                                       ViewCommandExecutor.RunCommand(UnselectCommand, null);
                                                                    }
 
                                                                     ViewLocator.Back(1);
@@ -584,7 +583,7 @@ namespace PosTouch.ViewModels.Payments
                 }
                 else
                 {
-                    ViewCommandExecutor.RunCommand(RemovePaymentCommand);
+                    ViewCommandExecutor.RunCommand(UnselectCommand);
                     return;
                 }
 
@@ -621,7 +620,7 @@ namespace PosTouch.ViewModels.Payments
                         {
                             if (pageViewModel.SelectedPayments[i] != this)
                                 ViewCommandExecutor.RunCommand(pageViewModel.SelectedPayments[i]
-                                    .RemovePaymentCommand);
+                                    .UnselectCommand);
                         }
                     }
                 }

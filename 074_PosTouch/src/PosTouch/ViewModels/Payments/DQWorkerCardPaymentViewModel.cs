@@ -26,7 +26,7 @@ namespace PosTouch.ViewModels.Payments
         {
             get; set;
         }
-        protected internal override void UpdatePaymentContext()
+        protected override void UpdatePaymentContext()
         {
             BookAmount = payment.BookAmount;
             // Remaining amount is the payable total minus what other payments have already
@@ -94,7 +94,7 @@ namespace PosTouch.ViewModels.Payments
         {
             get
             {
-                return RemovePaymentCommand;
+                return UnselectCommand;
             }
         }
         public override IViewCommand ConfirmPayAmountCommand
@@ -107,7 +107,7 @@ namespace PosTouch.ViewModels.Payments
                     // removed rather than confirmed.
                     if (DQPayAmount == decimal.Zero)
                     {
-                        ViewCommandExecutor.RunCommand(RemovePaymentCommand, null);
+                        ViewCommandExecutor.RunCommand(UnselectCommand, null);
                         return;
                     }
                     context.RequestPayAmount = RequestPayAmount;

@@ -67,10 +67,10 @@ namespace PosTouch.ViewModels.Payments
             // A non-numeric short code is ignored and leaves the screen unchanged.
             if (decimal.TryParse(scanCode, out amount))
             {
-                var cash = pageViewModel.paymentViewModels.FirstOrDefault(o => o.payment.PayMethodType == PayMethodType.现金);
+                var cash = pageViewModel.AllPayments.FirstOrDefault(o => o.Payment.PayMethodType == PayMethodType.Cash);
                 if (cash != null)
                 {
-                    var needPayAmount = this.context.PayableAmount - this.context.GetPaidAmount(cash.payment);
+                    var needPayAmount = this.context.PayableAmount - this.context.GetPaidAmount(cash.Payment);
                     // When cash already covers the payable amount, the scan is not used for cash.
                     if (needPayAmount <= 0)
                     {
@@ -104,10 +104,10 @@ namespace PosTouch.ViewModels.Payments
             var codes = new List<Int32>();
             // Payment codes listed inside a package are hidden, so only the package itself shows;
             // an empty or null list gives an empty result.
-            var packages = payments.Where(o => o.payment is IPaymentPackage);
+            var packages = payments.Where(o => o.Payment is IPaymentPackage);
             foreach (var item in packages)
             {
-                var package = item.payment as IPaymentPackage;
+                var package = item.Payment as IPaymentPackage;
                 if (package != null)
                 {
                     codes.AddRange(package.PaymentCodes);
@@ -157,11 +157,11 @@ namespace PosTouch.ViewModels.Payments
             if (payCode == 0)
                 return false;
 
-            var payVM = pageViewModel.paymentViewModels.FirstOrDefault(o => o.PaymentCode == payCode);
+            var payVM = pageViewModel.AllPayments.FirstOrDefault(o => o.PaymentCode == payCode);
             if (payVM == null)
                 return false;
 
-            var needPayAmount = this.context.PayableAmount - this.context.GetPaidAmount(payVM.payment);
+            var needPayAmount = this.context.PayableAmount - this.context.GetPaidAmount(payVM.Payment);
             if (needPayAmount <= 0)
             {
                 if (pageViewModel.SelectedPayments != null && pageViewModel.SelectedPayments.Count == 1)
@@ -173,7 +173,7 @@ namespace PosTouch.ViewModels.Payments
             var thirdPayAmountVM = payVM as ThirdPayPosScanCodePaymentViewModel;
             // A payment that is not a scan-code method, or is already paid, cannot take another
             // code.
-            if (thirdPayAmountVM == null || thirdPayAmountVM.Payed)
+            if (thirdPayAmountVM == null || thirdPayAmountVM.PayStatus == PayStatus.Paid)
                 return false;
 
             ThreadManager.OnUiThread(new Action(() =>
@@ -185,7 +185,7 @@ namespace PosTouch.ViewModels.Payments
             // method is selected before it is confirmed.
             ThreadManager.OnUiThread(new Action(() =>
             {
-                thirdPayAmountVM.SetScanCode(scanCode);
+                thirdPayAmountVM.SetScanCode(scanCode, false);
                 ViewCommandExecutor.RunCommand(thirdPayAmountVM.ConfirmPayAmountCommand, null);
             }), false, System.Windows.Threading.DispatcherPriority.Background);
             return true;

@@ -83,7 +83,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        protected internal override void UpdatePaymentContext()
+        protected override void UpdatePaymentContext()
         {
             BookAmount = payment.BookAmount;
             // The amount still due is the payable total minus what other payments have paid,
@@ -135,7 +135,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public override IViewCommand RemovePaymentCommand
+        public override IViewCommand UnselectCommand
         {
             get
             {

@@ -27,9 +27,9 @@ namespace PosTouch.ViewModels.Payments
 
         }
 
-        protected internal override bool DoPay()
+        protected override bool DoPay()
         {
-            var device = payment as IPaymentCallable;
+            var device = Payment as IPaymentCallable;
             if (device == null) return false;
             // Resets the device status so the loop below does not act on the previous attempt's
             // state.
@@ -37,7 +37,7 @@ namespace PosTouch.ViewModels.Payments
             var result = false;
             var source = new CancellationTokenSource();
             var cancellationToken = source.Token;
-            PaymentWaitingView paymentWaitingView = new PaymentWaitingView(payment);
+            PaymentWaitingView paymentWaitingView = new PaymentWaitingView(Payment);
             // The device call runs on a worker thread; when it finishes, the dialog is closed with
             // a true result on the UI thread.
             Task.Factory.StartNew(() =>
@@ -56,7 +56,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 // Checked before every dialog display, so a payment that has already finished or
                 // failed is never waited on again.
-                if (payment.PayStatus != PayStatus.Paying)
+                if (Payment.PayStatus != PayStatus.Paying)
                     return result;
                 paymentWaitingView.Message = "Key_等待被扫支付完成".Localize("Full", "正在调用支付，请稍等...");
                 paymentWaitingView.Title = "Key_支付中".Localize("Full", "支付中");
@@ -76,7 +76,7 @@ namespace PosTouch.ViewModels.Payments
                         return result;
                     }
                     else
-                        paymentWaitingView = new PaymentWaitingView(payment);
+                        paymentWaitingView = new PaymentWaitingView(Payment);
                 }
                 else if (dialogResult != false)
                 {
@@ -93,7 +93,7 @@ namespace PosTouch.ViewModels.Payments
                         return result;
                     }
                     else
-                        paymentWaitingView = new PaymentWaitingView(payment);
+                        paymentWaitingView = new PaymentWaitingView(Payment);
                 }
             }
             Payed = result;

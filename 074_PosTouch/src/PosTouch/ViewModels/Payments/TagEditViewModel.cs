@@ -11,7 +11,6 @@ namespace PosTouch.ViewModels.Payments
     using System.Linq;
     using System.Collections.ObjectModel;
     using System.Windows.Forms;
-    using Constants = PeltaLin.Constants;
 
     public class TagEditViewModel : TicketOperateViewModel
     {

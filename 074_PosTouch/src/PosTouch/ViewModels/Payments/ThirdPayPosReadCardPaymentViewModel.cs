@@ -128,7 +128,7 @@ namespace PosTouch.ViewModels.Payments
             }
         }
 
-        public override IViewCommand RemovePaymentCommand
+        public override IViewCommand UnselectCommand
         {
             get
             {
@@ -138,7 +138,7 @@ namespace PosTouch.ViewModels.Payments
                     // callback fires after the payment is removed or cancelled.
                     var device = ObjectsContainer.GetObject<ILocalDeviceServices>();
                     device.StopAutoReadCardNumber();
-                    ViewCommandExecutor.RunCommand(base.RemovePaymentCommand);
+                    ViewCommandExecutor.RunCommand(base.UnselectCommand);
                 });
             }
         }

@@ -185,7 +185,7 @@ namespace PosTouch.ViewModels.Payments
                     // payment instead of paying.
                     if (useAmount <= 0)
                     {
-                        ViewCommandExecutor.RunCommand(this.RemovePaymentCommand, null);
+                        ViewCommandExecutor.RunCommand(this.UnselectCommand, null);
                     }
                     else
                     {
