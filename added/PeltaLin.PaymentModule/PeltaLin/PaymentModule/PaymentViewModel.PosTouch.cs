@@ -1,3 +1,4 @@
+using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.PaymentModule
@@ -26,6 +27,30 @@ namespace PeltaLin.PaymentModule
                     PayStatus = PayStatus.Normal;
                 }
                 RaiseNotifyPropertyChanged(nameof(Payed));
+            }
+        }
+        private bool _hasOpreate;
+
+        /// <summary>The cashier is working on this payment (it was selected and its input panel opened).</summary>
+        public bool HasOpreate
+        {
+            get { return _hasOpreate; }
+            set { _hasOpreate = value; RaiseNotifyPropertyChanged(nameof(HasOpreate)); }
+        }
+
+        /// <summary>
+        /// The cancel key of the payment's input panel: the panel closes and the page shows itself again in its
+        /// operate area. The card-reader payments stop their reader first, the staff card leaves the payment.
+        /// </summary>
+        public virtual IViewCommand KeyboardCancelCommand
+        {
+            get
+            {
+                return new ActionCommand(obj =>
+                {
+                    HasOpreate = false;
+                    PaymentPageViewModel.PaymentOpratePageData = PaymentPageViewModel;
+                });
             }
         }
     }

@@ -52,7 +52,7 @@ namespace PosTouch.ViewModels.Payments
             set
             {
                 scanCode = value;
-                NotifyPropertyChanged(o => o.ScanCode);
+                RaiseNotifyPropertyChanged(() => ScanCode);
             }
         }
 
@@ -75,8 +75,8 @@ namespace PosTouch.ViewModels.Payments
         {
             get
             {
-                if (pageViewModel.SelectedPayments != null
-                    && pageViewModel.SelectedPayments.Contains(this))
+                if (PaymentPageViewModel.SelectedPayments != null
+                    && PaymentPageViewModel.SelectedPayments.Contains(this))
                 {
                     return ReviewCommand;
                 }
@@ -87,7 +87,7 @@ namespace PosTouch.ViewModels.Payments
                         // Cleared on each selection so an old card number cannot be charged.
                         ScanCode = "";
                         string message;
-                        if (!context.OnPaymentSelected(payment, out message))
+                        if (!Context.OnPaymentSelected(Payment, out message))
                         {
                             AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                         }
@@ -95,11 +95,11 @@ namespace PosTouch.ViewModels.Payments
                         {
                             HasOpreate = true;
                             UpdatePaymentContext();
-                            pageViewModel.RefreshOrderDiscountAndPayments();
+                            PaymentPageViewModel.RefreshOrderDiscountAndPayments();
                             // Reading starts only after selection succeeds and the context is
                             // updated.
                             LoopReadCard();
-                            pageViewModel.PaymentOpratePageData = this;
+                            PaymentPageViewModel.PaymentOpratePageData = this;
                         }
                     });
                 }
@@ -122,7 +122,7 @@ namespace PosTouch.ViewModels.Payments
                         var device = ObjectsContainer.GetObject<ILocalDeviceServices>();
                         // Reading stops before charging so the same card is not confirmed twice.
                         device.StopAutoReadCardNumber();
-                        SetScanCode(ScanCode);
+                        SetScanCode(ScanCode, false);
                         ViewCommandExecutor.RunCommand(base.ConfirmPayAmountCommand);
                     });
             }
