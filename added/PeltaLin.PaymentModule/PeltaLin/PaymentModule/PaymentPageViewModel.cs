@@ -17,7 +17,7 @@ namespace PeltaLin.PaymentModule
     /// </summary>
     public partial class PaymentPageViewModel : Bindable
     {
-        private readonly ObservableCollection<PaymentViewModel> _selectedPayments = new ObservableCollection<PaymentViewModel>();
+        private ObservableCollection<PaymentViewModel> _selectedPayments = new ObservableCollection<PaymentViewModel>();
         private readonly ObservableCollection<RefundViewModel> _selectedRefundMethods = new ObservableCollection<RefundViewModel>();
         private List<PaymentViewModel> _allPayments = new List<PaymentViewModel>();
         private bool _useSinglePaymentMode = true;
@@ -138,7 +138,12 @@ namespace PeltaLin.PaymentModule
 
         public IEnumerable<PaymentViewModel> VisiblePayments => _allPayments.Where(o => o.Visible).ToList();
 
-        public ObservableCollection<PaymentViewModel> SelectedPayments => _selectedPayments;
+        /// <summary>The selected payment methods (the till's own payment view models may hand the page a new list).</summary>
+        public ObservableCollection<PaymentViewModel> SelectedPayments
+        {
+            get { return _selectedPayments; }
+            set { _selectedPayments = value ?? new ObservableCollection<PaymentViewModel>(); RaiseNotifyPropertyChanged(nameof(SelectedPayments)); }
+        }
 
         public ObservableCollection<RefundViewModel> SelectedRefundMethods => _selectedRefundMethods;
 

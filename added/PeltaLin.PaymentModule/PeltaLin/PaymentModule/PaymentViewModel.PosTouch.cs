@@ -53,5 +53,38 @@ namespace PeltaLin.PaymentModule
                 });
             }
         }
+        private decimal _bookAmount;
+        private string _detailContent;
+        private string _paymentDetailContent;
+
+        /// <summary>What the payment books of the order (the payment's BookAmount), shown on the payment line.</summary>
+        public decimal BookAmount
+        {
+            get { return _bookAmount; }
+            set { _bookAmount = value; RaiseNotifyPropertyChanged(nameof(BookAmount)); }
+        }
+
+        /// <summary>The amount text of the payment line (e.g. the booked amount as money).</summary>
+        public string DetailContent
+        {
+            get { return _detailContent; }
+            set { _detailContent = value; RaiseNotifyPropertyChanged(nameof(DetailContent)); }
+        }
+
+        /// <summary>The second line of the payment (coupon count, discount taken ...).</summary>
+        public string PaymentDetailContent
+        {
+            get { return _paymentDetailContent; }
+            set { _paymentDetailContent = value; RaiseNotifyPropertyChanged(nameof(PaymentDetailContent)); }
+        }
+
+        /// <summary>
+        /// Whether the payment takes effect as soon as it is selected; a payment that needs its amount or coupons
+        /// confirmed first (the coupon payments) turns it off.
+        /// </summary>
+        public bool EnableAutoComplete { get; set; } = true;
+
+        /// <summary>Plain storage of the requested amount for a view model that keeps it outside the base's notification.</summary>
+        protected decimal? requestPayAmount;
     }
 }

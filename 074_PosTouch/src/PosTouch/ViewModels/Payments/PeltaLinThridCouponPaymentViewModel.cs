@@ -46,8 +46,8 @@ namespace PosTouch.ViewModels.Payments
             {
                 // A payment already in the page's selected list is not re-selected; the context's
                 // selection hook runs only on first selection.
-                if (pageViewModel.SelectedPayments != null
-                    && pageViewModel.SelectedPayments.Contains(this))
+                if (PaymentPageViewModel.SelectedPayments != null
+                    && PaymentPageViewModel.SelectedPayments.Contains(this))
                 {
                     return ReviewCommand;
                 }
@@ -56,7 +56,7 @@ namespace PosTouch.ViewModels.Payments
                     return new ActionCommand(obj =>
                         {
                             string message;
-                            if (!context.OnPaymentSelected(payment, out message))
+                            if (!Context.OnPaymentSelected(Payment, out message))
                             {
                                 AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                             }
@@ -71,7 +71,7 @@ namespace PosTouch.ViewModels.Payments
         /// Plain storage that bypasses any base-class logic, so the value set in
         /// UpdatePaymentContext is kept as is.
         /// </summary>
-        public override decimal RequestPayAmount
+        public override decimal? RequestPayAmount
         {
             get
             {
@@ -85,16 +85,16 @@ namespace PosTouch.ViewModels.Payments
 
         protected override void UpdatePaymentContext()
         {
-            BookAmount = payment.BookAmount;
+            BookAmount = Payment.BookAmount;
             // The amount still due is the payable total minus what other payments have paid,
             // excluding this payment's own share.
-            PayAmount = context.PayableAmount - context.GetPaidAmount(payment);
-            RequestPayAmount = payment.PayAmount;
+            PayAmount = Context.PayableAmount - Context.GetPaidAmount(Payment);
+            RequestPayAmount = Payment.PayAmount;
             DetailContent = AppConvert.ToMoney(BookAmount, false);
 
             // The detail line is set only when the discount is positive; otherwise the previous
             // text is left unchanged.
-            var discountAmout = context.GetPassProductDiscountAmount();
+            var discountAmout = Context.GetPassProductDiscountAmount();
             if (discountAmout > 0) //存在有效优惠折扣金额
                 PaymentDetailContent = string.Format("Key_已优惠".Localize("Full", "已优惠{0:0.##}"), discountAmout);
         }
@@ -107,29 +107,29 @@ namespace PosTouch.ViewModels.Payments
                 {
                     // The requested amount has to reach the context before Caculate runs, because
                     // the calculation reads it from there.
-                    context.RequestPayAmount = RequestPayAmount;
+                    Context.RequestPayAmount = RequestPayAmount ?? 0m;
                     string message;
-                    bool result = payment.Caculate(context, out message);
+                    bool result = Payment.Caculate(Context, out message);
                     if (!result)
                     {
                         AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                     }
-                    else if (!context.OnSelectedPaymentsChanged(payment, out message))
+                    else if (!Context.OnSelectedPaymentsChanged(Payment, out message))
                     {
                         AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                     }
                     else
                     {
                         UpdatePaymentContext();
-                        if (pageViewModel.SelectedPayments == null)
+                        if (PaymentPageViewModel.SelectedPayments == null)
                         {
-                            pageViewModel.SelectedPayments = new List<PaymentViewModel>();
+                            PaymentPageViewModel.SelectedPayments = new System.Collections.ObjectModel.ObservableCollection<PaymentViewModel>();
                         }
                         // Removes entries whose payment the context no longer holds, and this
                         // entry itself, so it appears exactly once after Add.
-                        pageViewModel.SelectedPayments.RemoveAll(o =>
-                            !context.SelectedPayments.Contains(o.payment) || o == this);
-                        pageViewModel.SelectedPayments.Add(this);
+                        PaymentPageViewModel.SelectedPayments.RemoveAll(o =>
+                            !Context.SelectedPayments.Contains(o.Payment) || o == this);
+                        PaymentPageViewModel.SelectedPayments.Add(this);
                     }
                 });
             }
@@ -148,20 +148,20 @@ namespace PosTouch.ViewModels.Payments
                     {
                         GlobalProperty.ApplyPassProduct = false;
                         string message;
-                        if (!context.OnRemovePayment(payment, out message))
+                        if (!Context.OnRemovePayment(Payment, out message))
                         {
                             AppMessageBox.Show(message, FormStartPosition.CenterScreen);
                             return;
                         }
                     }
 
-                    if (pageViewModel.SelectedPayments != null)
-                        pageViewModel.SelectedPayments.Remove(this);
+                    if (PaymentPageViewModel.SelectedPayments != null)
+                        PaymentPageViewModel.SelectedPayments.Remove(this);
 
                     // Zeroed before the refresh so the context recalculates without this payment's
                     // amount.
                     BookAmount = 0;
-                    context.RequestPayAmount = 0;
+                    Context.RequestPayAmount = 0;
                     UpdatePaymentContext();
 
                     // Zeroed again because UpdatePaymentContext reloads BookAmount from the
@@ -173,8 +173,8 @@ namespace PosTouch.ViewModels.Payments
                     if (state != null && state.Equals("DisableRefreshOrderDiscountAndPayments"))
                         return;
 
-                    pageViewModel.RefreshOrderDiscountAndPayments();
-                    pageViewModel.PaymentOpratePageData = pageViewModel;
+                    PaymentPageViewModel.RefreshOrderDiscountAndPayments();
+                    PaymentPageViewModel.PaymentOpratePageData = PaymentPageViewModel;
                 });
             }
         }
