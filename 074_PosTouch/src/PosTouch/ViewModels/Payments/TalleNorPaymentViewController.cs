@@ -64,13 +64,13 @@ namespace PosTouch.ViewModels.Payments
             {
                 return false;
             }
-            PaymentViewModel model = pageViewModel.paymentViewModels.FirstOrDefault(o => o.PaymentCode == payCode);
+            PaymentViewModel model = pageViewModel.AllPayments.FirstOrDefault(o => o.PaymentCode == payCode);
             if (model == null)
             {
                 return false;
             }
 
-            var left = context.PayableAmount - context.GetPaidAmount(model.payment);
+            var left = context.PayableAmount - context.GetPaidAmount(model.Payment);
             // A fully paid amount for this payment rejects the scan instead of applying it again.
             if (left <= 0)
             {
@@ -93,8 +93,8 @@ namespace PosTouch.ViewModels.Payments
             Thread.Sleep(50);
             ThreadManager.OnUiThread(() =>
             {
-                couponPayment.SearchCoupon(scanCode);
-                ViewCommandExecutor.RunCommand(couponPayment.ConfirmCommand);
+                couponPayment.SearchCoupon(scanCode, out _);
+                ViewCommandExecutor.RunCommand(couponPayment.ConfirmPayAmountCommand);
             }, false, DispatcherPriority.Background);
 
             return true;
