@@ -14,7 +14,7 @@ namespace PeltaLin.PaymentModule.Implementations
 	/// <summary>
 	/// 通用券支付
 	/// </summary>
-	public class CommonCouponPayment : RecordPayment, ICouponCallable, ICouponPayment, INotifyPaymentProcessStateChanged
+	public partial class CommonCouponPayment : RecordPayment, ICouponCallable, ICouponPayment, INotifyPaymentProcessStateChanged
 	{
 		private List<CommonCoupon> usedCoupons;
 		private List<TicketAddRequestModel.TicketCashCouponPayItem> _ticketCashCouponPayItems;
@@ -40,7 +40,7 @@ namespace PeltaLin.PaymentModule.Implementations
 			{
 				return this.usedCoupons;
 			}
-			private set
+			set
 			{
 				this.usedCoupons = value;
 			}

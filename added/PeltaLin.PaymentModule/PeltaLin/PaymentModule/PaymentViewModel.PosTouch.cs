@@ -1,5 +1,6 @@
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
+using PeltaLin.Domain.Services;
 
 namespace PeltaLin.PaymentModule
 {
@@ -86,5 +87,21 @@ namespace PeltaLin.PaymentModule
 
         /// <summary>Plain storage of the requested amount for a view model that keeps it outside the base's notification.</summary>
         protected decimal? requestPayAmount;
+        /// <summary>
+        /// Refunds the payment after it was paid (the order is given up): a payment with a call outside takes its
+        /// refund back through its own refund call; one that is only recorded has nothing to give back.
+        /// </summary>
+        protected internal virtual bool DoRefund(out string msg)
+        {
+            msg = string.Empty;
+            var callable = Payment as IPaymentCallable;
+            if (callable == null)
+            {
+                return true;
+            }
+            var ok = callable.DoRefund(out msg);
+            PayStatus = callable.PayStatus;
+            return ok;
+        }
     }
 }

@@ -16,10 +16,11 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
 using PeltaLin.PaymentModule;
+using PeltaLin.PaymentModule.Implementations;
 
 namespace PosTouch.ViewModels.Payments
 {
-    public class CommonCouponPaymentViewModel : PaymentViewModel
+    public partial class CommonCouponPaymentViewModel : PaymentViewModel
     {
         CommonCouponPayment commonCouponPayment;
 
@@ -49,7 +50,7 @@ namespace PosTouch.ViewModels.Payments
         {
             // In scan-and-consume mode, a payment already marked as paid online is accepted
             // without running redemption again.
-            if (commonCouponPayment.PayStatus == PayStatus.线上支付成功 && commonCouponPayment.UseScanAndConsumeMode ==true )
+            if (commonCouponPayment.PayStatus == PayStatus.Paid && commonCouponPayment.UseScanAndConsumeMode ==true )
             {
                 this.Payed = true;
                 return true;
@@ -110,7 +111,7 @@ namespace PosTouch.ViewModels.Payments
             this.BookAmount = commonCouponPayment.BookAmount;
             // This is the amount still to pay: the payable amount less what GetPaidAmount reports.
             // For example, 100 − 40 = 60. RequestPayAmount starts from this value.
-            this.PayAmount = context.PayableAmount - context.GetPaidAmount(commonCouponPayment);
+            this.PayAmount = Context.PayableAmount - Context.GetPaidAmount(commonCouponPayment);
             this.RequestPayAmount = this.PayAmount;
             this.DetailContent = AppConvert.ToMoney(this.BookAmount);
             // The coupon count is shown only when the domain list exists; otherwise the earlier
@@ -351,7 +352,7 @@ namespace PosTouch.ViewModels.Payments
         {
             if (commonCouponItem == null)
                 return false;
-            var tContext = context as PeltaLin.Domain.Objects.TicketPaymentCaculateContext;
+            var tContext = Context as PeltaLin.Domain.Objects.PaymentCaculateContext;
             if (tContext == null)
                 return false;
             // Only type 101 coupons are checked against the cart; any other type passes. A null
@@ -366,7 +367,7 @@ namespace PosTouch.ViewModels.Payments
                     return false;
                 }
 
-                var shoppingCartTicketItems = tContext.GetShoppingCartTicketItems();
+                var shoppingCartTicketItems = tContext.GetPaymentV_TicketItems();
                 if(shoppingCartTicketItems == null || !shoppingCartTicketItems.Any())
                     return false;
 
@@ -404,7 +405,7 @@ namespace PosTouch.ViewModels.Payments
         {
             if (commonCouponItem == null)
                 return false;
-            var tContext = context as PeltaLin.Domain.Objects.TicketPaymentCaculateContext;
+            var tContext = Context as PeltaLin.Domain.Objects.PaymentCaculateContext;
             if (tContext == null)
                 return false;
             if (commonCouponItem.couponType == 101)
@@ -416,7 +417,7 @@ namespace PosTouch.ViewModels.Payments
                     return false;
                 }
 
-                var shoppingCartTicketItems = tContext.GetShoppingCartTicketItems();
+                var shoppingCartTicketItems = tContext.GetPaymentV_TicketItems();
                 if(shoppingCartTicketItems == null || !shoppingCartTicketItems.Any())
                     return false;
 
@@ -429,7 +430,7 @@ namespace PosTouch.ViewModels.Payments
                     // reports those.
                     if (currentProduct != null)
                     {
-                        var totalAmout = itemGroup.Sum(T => T.OriTotalAmount);
+                        var totalAmout = itemGroup.Sum(T => T.TotalOriginalMoney);
                         // The expected amount is the package product's totalPrice times the
                         // CurrentCoupon quantity. For example, 30 × 2 = 60 must exactly equal the
                         // summed OriTotalAmount of that product name in the cart.
@@ -534,14 +535,14 @@ namespace PosTouch.ViewModels.Payments
         {
             // An already selected payment only reopens its page. Otherwise the context may refuse
             // the selection with a message before the page opens.
-            if (pageViewModel.SelectedPayments != null && pageViewModel.SelectedPayments.Contains(this))
+            if (PaymentPageViewModel.SelectedPayments != null && PaymentPageViewModel.SelectedPayments.Contains(this))
             {
                 ViewLocatorFactory.GetViewLocator().GoWithWindow(new CommonCouponPaymentPage(this)).ShowDialogEx();
             }
             else
             {
                 var msg = string.Empty;
-                if (context.OnPaymentSelected(payment, out msg) == false)
+                if (Context.OnPaymentSelected(Payment, out msg) == false)
                 {
                     AppMessageBox.Show(msg, FormStartPosition.CenterScreen);
                     return;
@@ -549,7 +550,7 @@ namespace PosTouch.ViewModels.Payments
 
                 UpdatePaymentContext();
 
-                pageViewModel.RefreshOrderDiscountAndPayments();
+                PaymentPageViewModel.RefreshOrderDiscountAndPayments();
 
                 ViewLocatorFactory.GetViewLocator().GoWithWindow(new CommonCouponPaymentPage(this)).ShowDialogEx();
             }
@@ -566,7 +567,7 @@ namespace PosTouch.ViewModels.Payments
             var msg = string.Empty;
             decimal discountAmount = 0M;
             decimal discountRate = 0M;
-            if (!this.commonCouponPayment.ValiateCoupon(ref msg, ref discountAmount, ref discountRate))
+            if (!this.commonCouponPayment.ValiateCoupon(out msg, out discountRate, out discountAmount))
             {
                 AppMessageBox.Show(msg, FormStartPosition.CenterScreen);
                 return;
@@ -576,10 +577,10 @@ namespace PosTouch.ViewModels.Payments
                 if (commonCouponPayment.UsedCoupons != null && commonCouponPayment.UsedCoupons.Any())
                 {//计算此次支付实际支付的金额，不能超过优惠券的金额值
                     var discountMaxValue = discountAmount;
-                    if (context.PayableAmount > discountMaxValue)
-                        context.RequestPayAmount = discountMaxValue;
+                    if (Context.PayableAmount > discountMaxValue)
+                        Context.RequestPayAmount = discountMaxValue;
                     else
-                        context.RequestPayAmount = context.PayableAmount;
+                        Context.RequestPayAmount = Context.PayableAmount;
                 }
                 else
                 {
@@ -590,13 +591,13 @@ namespace PosTouch.ViewModels.Payments
                 // Caculate and OnSelectedPaymentsChanged must both succeed before the page lists
                 // are touched; either failure shows its message and leaves SelectedPayments
                 // unchanged.
-                var result = payment.Caculate(context, out msg);
+                var result = Payment.Caculate(Context, out msg);
                 if (result == false)
                 {
                     AppMessageBox.Show(msg, FormStartPosition.CenterScreen);
                     return;
                 }
-                else if (context.OnSelectedPaymentsChanged(payment, out msg) == false)
+                else if (Context.OnSelectedPaymentsChanged(Payment, out msg) == false)
                 {
                     AppMessageBox.Show(msg, FormStartPosition.CenterScreen);
                     return;
@@ -605,9 +606,9 @@ namespace PosTouch.ViewModels.Payments
                 HasOpreate = false;
 
                 UpdatePaymentContext();
-                if (pageViewModel.SelectedPayments == null)
+                if (PaymentPageViewModel.SelectedPayments == null)
                 {
-                    pageViewModel.SelectedPayments = new List<PaymentViewModel>();
+                    PaymentPageViewModel.SelectedPayments = new ObservableCollection<PaymentViewModel>();
                 }
 
                 // Only in this edition does a type 101 coupon, which the code treats as a dish
@@ -616,10 +617,10 @@ namespace PosTouch.ViewModels.Payments
                 {
                     if (this.UsedCoupons?.Any(T => T.CouponItem?.couponType == 101) == true)
                     {
-                        for (int i = 0; i < pageViewModel.SelectedPayments.Count(); i++)
+                        for (int i = 0; i < PaymentPageViewModel.SelectedPayments.Count(); i++)
                         {
-                            if (pageViewModel.SelectedPayments[i] != this)
-                                ViewCommandExecutor.RunCommand(pageViewModel.SelectedPayments[i]
+                            if (PaymentPageViewModel.SelectedPayments[i] != this)
+                                ViewCommandExecutor.RunCommand(PaymentPageViewModel.SelectedPayments[i]
                                     .UnselectCommand);
                         }
                     }
@@ -628,13 +629,13 @@ namespace PosTouch.ViewModels.Payments
                 // Drops every page view model whose payment the context no longer holds as
                 // selected, then adds this one at most once, so the page list follows
                 // context.SelectedPayments.
-                pageViewModel.SelectedPayments.RemoveAll(o => context.SelectedPayments.Contains(o.payment) == false);
+                PaymentPageViewModel.SelectedPayments.RemoveAll(o => Context.SelectedPayments.Contains(o.Payment) == false);
 
-                if (!pageViewModel.SelectedPayments.Contains(this))
-                    pageViewModel.SelectedPayments.Add(this);
+                if (!PaymentPageViewModel.SelectedPayments.Contains(this))
+                    PaymentPageViewModel.SelectedPayments.Add(this);
 
-                pageViewModel.RefreshOrderDiscountAndPayments();
-                pageViewModel.PaymentOpratePageData = pageViewModel;
+                PaymentPageViewModel.RefreshOrderDiscountAndPayments();
+                PaymentPageViewModel.PaymentOpratePageData = PaymentPageViewModel;
             }
         });
     }

@@ -93,8 +93,8 @@ namespace PosTouch.ViewModels.Payments
             Thread.Sleep(50);
             ThreadManager.OnUiThread(() =>
             {
-                couponPayment.SearchCoupon(scanCode, out _);
-                ViewCommandExecutor.RunCommand(couponPayment.ConfirmPayAmountCommand);
+                couponPayment.SearchCoupon(scanCode);
+                ViewCommandExecutor.RunCommand(couponPayment.ConfirmCommand);
             }, false, DispatcherPriority.Background);
 
             return true;

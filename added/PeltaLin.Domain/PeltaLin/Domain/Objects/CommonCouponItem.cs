@@ -28,6 +28,8 @@ namespace PeltaLin.Domain.Objects
         public decimal discountAmount { get; set; }
         public string discountType { get; set; }
         public string DiscountInfo { get; set; }
+        /// <summary>The products a package coupon is for (as the coupon query lists them).</summary>
+        public List<PackageProduct> packageProductList { get; set; }
         public string discountCode { get; set; }
 
         /// <summary>

@@ -12,5 +12,10 @@ namespace PeltaLin.Domain.Objects
         /// 商品名称
         /// </summary>
         public string goodName { get; set; }
+
+        /// <summary>
+        /// 商品总价 (the price the coupon gives for one of the product)
+        /// </summary>
+        public decimal totalPrice { get; set; }
     }
 }
