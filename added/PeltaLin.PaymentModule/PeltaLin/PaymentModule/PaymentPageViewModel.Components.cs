@@ -10,7 +10,7 @@ namespace PeltaLin.PaymentModule
     public partial class PaymentPageViewModel
     {
         private EntranceControl _entranceControl;
-        private readonly ObservableCollection<OrderDiscountOperateViewModel> _discounts = new ObservableCollection<OrderDiscountOperateViewModel>();
+        private ObservableCollection<OrderDiscountOperateViewModel> _discounts = new ObservableCollection<OrderDiscountOperateViewModel>();
         private CustomerEditViewModel _customerEditViewModel;
         private PaymentSettingsViewModel _paymentSettingsViewModel;
         private StoreOrderPaymentProcess _storeOrderPaymentProcess;
@@ -30,7 +30,12 @@ namespace PeltaLin.PaymentModule
         public EntranceControl EntranceControl => _entranceControl ?? (_entranceControl = EntranceControl.GetEntranceControl(Entrance));
 
         /// <summary>The discounts in effect on the order (coupons, wipe-zero, manual and automatic discounts).</summary>
-        public ObservableCollection<OrderDiscountOperateViewModel> Discounts => _discounts;
+        /// <summary>The whole-order discounts in effect (the till's own discount view models may hand the page a new list).</summary>
+        public ObservableCollection<OrderDiscountOperateViewModel> Discounts
+        {
+            get { return _discounts; }
+            set { _discounts = value ?? new ObservableCollection<OrderDiscountOperateViewModel>(); RaiseNotifyPropertyChanged(nameof(Discounts)); }
+        }
 
         public CustomerEditViewModel CustomerEditViewModel => _customerEditViewModel ?? (_customerEditViewModel = new CustomerEditViewModel(this, Context));
 

@@ -14,5 +14,13 @@ namespace PeltaLin.PaymentModule
             get { return _paymentOpratePageData ?? this; }
             set { _paymentOpratePageData = value; RaiseNotifyPropertyChanged(nameof(PaymentOpratePageData)); }
         }
+        private System.Collections.Generic.IEnumerable<object> _selectTags;
+
+        /// <summary>The order tags the till's own tag editor (PosTouch.ViewModels.Payments.TagEditViewModel) confirmed.</summary>
+        public System.Collections.Generic.IEnumerable<object> SelectTags
+        {
+            get { return _selectTags; }
+            set { _selectTags = value; RaiseNotifyPropertyChanged(nameof(SelectTags)); }
+        }
     }
 }

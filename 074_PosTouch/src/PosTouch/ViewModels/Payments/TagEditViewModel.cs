@@ -12,7 +12,7 @@ namespace PosTouch.ViewModels.Payments
     using System.Collections.ObjectModel;
     using System.Windows.Forms;
 
-    public class TagEditViewModel : TicketOperateViewModel
+    public partial class TagEditViewModel : TicketOperateViewModel
     {
         private ObservableCollection<TagGroupViewModel> tagGroups;
         private ObservableCollection<TagItemViewModel> selectTagItems;

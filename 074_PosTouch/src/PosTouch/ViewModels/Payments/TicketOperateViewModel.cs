@@ -12,7 +12,7 @@ namespace PosTouch.ViewModels.Payments
     /// Base for one discount or payment operation shown on the payment page; subclasses override
     /// the commands and RemoveOperate to apply and undo their own effect.
     /// </summary>
-    public class TicketOperateViewModel : BaseWPFViewModel<TicketOperateViewModel>
+    public partial class TicketOperateViewModel : OrderDiscountOperateViewModel
     {
         protected PaymentCaculateContext context;
         protected PaymentPageViewModel pageViewModel;
@@ -23,6 +23,7 @@ namespace PosTouch.ViewModels.Payments
         private bool isOprating;
 
         public TicketOperateViewModel(PaymentPageViewModel pageViewModel, PaymentCaculateContext context)
+            : base(pageViewModel, context)
         {
             this.pageViewModel = pageViewModel;
             this.context = context;
@@ -143,7 +144,7 @@ namespace PosTouch.ViewModels.Payments
                     // before Remove is called on it.
                     if (pageViewModel.Discounts == null)
                     {
-                        pageViewModel.Discounts = new List<object>();
+                        pageViewModel.Discounts = new System.Collections.ObjectModel.ObservableCollection<OrderDiscountOperateViewModel>();
                     }
 
                     // The subclass undoes its effect first; only after that is the entry dropped
