@@ -34,13 +34,13 @@ namespace PeltaLin.SystemModule.Settings
             {
                 groupViewModel.AddSettingItem("主界面风格".Localize(), "主界面风格")
                    .LoadChildren(item => item.ComboBox(() => "", GetMainStyles)
-                   .DefaultResultString(SystemSettingKey.MainUIStyleShown, value: "Retail")); 
+                   .DefaultResultStringHandler(SystemSettingKey.MainUIStyleShown, defaultResult: "Retail")); 
             }
             if (PosClientContext.IndustryVersion == IndustryVersion.Stocktaking)
             {
                 groupViewModel.AddSettingItem("传统盘点样式".Localize(), "传统盘点样式")
                       .LoadChildren(item => item.ComboBox(() => "", GetStocktakingStyles)
-                       .DefaultResultString(SystemSettingKey.TraditionalTakingStyle, value: "Retail"));
+                       .DefaultResultStringHandler(SystemSettingKey.TraditionalTakingStyle, defaultResult: "Retail"));
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Chain &&
@@ -54,7 +54,7 @@ namespace PeltaLin.SystemModule.Settings
                 {                    
                     groupViewModel.AddSettingItem("按商品标签组加载销售分类".Localize(), "按商品标签组加载销售分类")
                                  .LoadChildren(item => item.ComboBox<long>(GetProductTagGroups)
-                                 .DefaultResultLong(SystemSettingKey.SalesCategoriesByProductTagGroup, 10007));
+                                 .DefaultResultLongHandler(SystemSettingKey.SalesCategoriesByProductTagGroup, 10007));
                 }
             }
 
@@ -62,26 +62,26 @@ namespace PeltaLin.SystemModule.Settings
             // supplies the local default, true.
             groupViewModel.AddSettingItem("是否合并商品".Localize(), "是否合并商品")
                     .Remark("（该设置项已迁移至云后台，云后台已设置则以云后台为准）".Localize())
-                    .Switch().DefaultResultBoolToInt(SystemSettingKey.MergeOrderItem, value: true);
+                    .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.MergeOrderItem, defaultResult: true);
 
 
             // runTimeValue "1" is passed alongside the default. The same pattern of value plus
             // runtime value recurs in the switches below.
             groupViewModel.AddSettingItem("在主页显示新增商品按钮".Localize(), "在主页显示新增商品按钮")
-                .Switch().DefaultResultBoolToInt(SystemSettingKey.DisplayAddProduct, runTimeValue: "1");
+                .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.DisplayAddProduct, defaultValue: "1");
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Unknow
                         || PosClientContext.IndustryVersion == IndustryVersion.Retail
                         || PosClientContext.IndustryVersion == IndustryVersion.GeneralMerchandise)
             {
                 groupViewModel.AddSettingItem("主界面显示货号".Localize(), "主界面显示货号")
-                    .Switch().DefaultResultBoolToInt(SystemSettingKey.DisplayProductNoInMain, false, "1");
+                    .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.DisplayProductNoInMain, false, "1");
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Stocktaking)
             {
                 groupViewModel.AddSettingItem("在主页显示商品库存".Localize(), "在主页显示商品库存")
-                     .Switch().DefaultResultBoolToInt(SystemSettingKey.DisplayProductStock, false, "0"); ;
+                     .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.DisplayProductStock, false, "0"); ;
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Unknow
@@ -90,7 +90,7 @@ namespace PeltaLin.SystemModule.Settings
                          || PosClientContext.IndustryVersion == IndustryVersion.Chain)
             {
                 groupViewModel.AddSettingItem("在主页显示选中商品图片".Localize(), "在主页显示选中商品图片")
-                    .Switch().DefaultResultBoolToInt(SystemSettingKey.DisplaySelectedProductImage, false, "0"); ;
+                    .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.DisplaySelectedProductImage, false, "0"); ;
             }
            
             if (PosClientContext.IndustryVersion == IndustryVersion.Unknow
@@ -98,11 +98,11 @@ namespace PeltaLin.SystemModule.Settings
                         || PosClientContext.IndustryVersion == IndustryVersion.GeneralMerchandise)
             {
                 groupViewModel.AddSettingItem("主界面显示上单信息".Localize(), "主界面显示上单信息")
-                         .Switch().DefaultResultBoolToInt(SystemSettingKey.ShowLastReceiptInfoInMainUI, false, "0");
+                         .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.ShowLastReceiptInfoInMainUI, false, "0");
             }
 
             groupViewModel.AddSettingItem("开启商品搜索".Localize(), "开启商品搜索")
-                     .Switch().DefaultResultBoolToInt(SystemSettingKey.IsProductSearchEnable, false, "1");
+                     .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsProductSearchEnable, false, "1");
 
             #region 商品搜索模式
 
@@ -128,7 +128,7 @@ namespace PeltaLin.SystemModule.Settings
                          new SettingComboBoxItemViewModel<string>.ComboBoxItem(){ DisplayText = "精确搜索+模糊搜索".Localize(), Value = "2" }
 
                      };
-                   }).DefaultResultString(SystemSettingKey.ProductSearchMode, "0");
+                   }).DefaultResultStringHandler(SystemSettingKey.ProductSearchMode, "0");
                 groupViewModel.AddSettingItem(SystemSettingItemConstants.ProductSearchPrecisionOptions)
                     .SetVertical()
                     .LoadChildren(item =>
@@ -146,7 +146,7 @@ namespace PeltaLin.SystemModule.Settings
 
                         item.Row().LoadChildren(row =>
                         {
-                            pinyin = row.CheckBox("拼音码".Localize()).DefaultResultBoolToInt(SystemSettingKey.ProductSearchIsPinyin, value: false, runTimeValue: "1");
+                            pinyin = row.CheckBox("拼音码".Localize()).DefaultResultBoolToIntHandler(SystemSettingKey.ProductSearchIsPinyin, defaultResult: false, defaultValue: "1");
 
                             var pinyinMode = row.ComboBox<string>(() =>
                                                 {
@@ -158,12 +158,12 @@ namespace PeltaLin.SystemModule.Settings
                                                 })
                                                 .VisibleBy(pinyin, value => value && cbProductSearchMode.Value == "2")
                                                 .VisibleBy(cbProductSearchMode, data => pinyin.Value && data == "2")
-                                                .DefaultResultString(SystemSettingKey.ProductSearchIsPinyinMode, "0");
+                                                .DefaultResultStringHandler(SystemSettingKey.ProductSearchIsPinyinMode, "0");
                         });
 
                         item.Row().LoadChildren(row =>
                         {
-                            mnemonicCode = row.CheckBox("助记码".Localize()).DefaultResultBoolToInt(SystemSettingKey.ProductSearchIsMnemonicCode, value: false, runTimeValue: "1");
+                            mnemonicCode = row.CheckBox("助记码".Localize()).DefaultResultBoolToIntHandler(SystemSettingKey.ProductSearchIsMnemonicCode, defaultResult: false, defaultValue: "1");
 
                             var mnemonicCodeMode = row.ComboBox<string>(() =>
                                                         {
@@ -175,28 +175,28 @@ namespace PeltaLin.SystemModule.Settings
                                                         })
                                                         .VisibleBy(mnemonicCode, value => value && cbProductSearchMode.Value == "2")
                                                         .VisibleBy(cbProductSearchMode, data => mnemonicCode.Value && data == "2")
-                                                        .DefaultResultString(SystemSettingKey.ProductSearchIsMnemonicCodeMode, "0");
+                                                        .DefaultResultStringHandler(SystemSettingKey.ProductSearchIsMnemonicCodeMode, "0");
                         });
 
                         item.Row().LoadChildren(row =>
                         {
-                            barcode = row.CheckBox("条码".Localize()).DefaultResultBoolToInt(SystemSettingKey.ProductSearchIsBarcode, value: false, runTimeValue: "1");
+                            barcode = row.CheckBox("条码".Localize()).DefaultResultBoolToIntHandler(SystemSettingKey.ProductSearchIsBarcode, defaultResult: false, defaultValue: "1");
                         });
 
                         item.Row().LoadChildren(row =>
                         {
-                            productName = row.CheckBox("品名".Localize()).DefaultResultBoolToInt(SystemSettingKey.ProductSearchIsPName, value: false, runTimeValue: "1");
+                            productName = row.CheckBox("品名".Localize()).DefaultResultBoolToIntHandler(SystemSettingKey.ProductSearchIsPName, defaultResult: false, defaultValue: "1");
                         });
 
                         item.Row().LoadChildren(row =>
                         {
-                            productNo = row.CheckBox("货号".Localize()).DefaultResultBoolToInt(SystemSettingKey.ProductSearchIsSku, value: false, runTimeValue: "1");
+                            productNo = row.CheckBox("货号".Localize()).DefaultResultBoolToIntHandler(SystemSettingKey.ProductSearchIsSku, defaultResult: false, defaultValue: "1");
                         });
 
                         // Shared by all five checkboxes so that unticking the last one is caught
                         // whichever box it was. The check runs on every change, but only acts when
                         // all five are off at once.
-                        OnSettingItemChildChangedHandler<bool> o = (obj, old) =>
+                        System.Action<bool, bool> o = (obj, old) =>
                         {
                             if (!barcode.Value && !pinyin.Value && !productName.Value && !productNo.Value && !mnemonicCode.Value)
                             {
@@ -233,14 +233,14 @@ namespace PeltaLin.SystemModule.Settings
                                       new SettingComboBoxItemViewModel<string>.ComboBoxItem(){ DisplayText = "3秒自动关闭提示并可继续搜索".Localize(), Value = "1" },
                                   };
                               })
-                              .DefaultResultString(SystemSettingKey.ProductSearchNotFoundMessageMode, "0");
+                              .DefaultResultStringHandler(SystemSettingKey.ProductSearchNotFoundMessageMode, "0");
 
                 if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
                 {
                     groupViewModel.AddSettingItem(SystemSettingItemConstants.ProductSearchFuzzyBarcodePrecision)
                             .CaptionExtend(new HelpIcon("模糊搜索出多个结果时，如果开启则自动选中条码完整匹配的商品（如输入123，条码或者扩展条码为123），否则由用户选择！".Localize()))
                             .VisibilityBy(cbProductSearchMode, key => key == "0" || key == "2")
-                            .Switch().DefaultUserConfigResultBoolToInt(UserConfigKeys.ProductSearchFuzzyBarcodePrecision, value: true);
+                            .Switch().DefaultUserConfigResultBoolToIntHandler(UserConfigKeys.ProductSearchFuzzyBarcodePrecision, defaultResult: true);
                 }
             }
 
@@ -255,7 +255,7 @@ namespace PeltaLin.SystemModule.Settings
                 )
             {
                 groupViewModel.AddSettingItem("主界面点击商品图片是否显示详情".Localize(), "主界面点击商品图片是否显示详情")
-                    .Switch().DefaultResultBoolToInt(SystemSettingKey.ShowDetailForProductIamge, false, "1");
+                    .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.ShowDetailForProductIamge, false, "1");
 
             }
 
@@ -283,8 +283,8 @@ namespace PeltaLin.SystemModule.Settings
                                             {
                                                 return false;
                                             })
-                                            .DefaultResultBoolToInt(SystemSettingKey.ElectronicScale_ShowScale, value: false,
-                         runTimeValue: PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Restaurant_Lunchbox ? "1" : "");
+                                            .DefaultResultBoolToIntHandler(SystemSettingKey.ElectronicScale_ShowScale, defaultResult: false,
+                         defaultValue: PosClientContext.SecondIndustryVersion == SecondIndustryVersion.Restaurant_Lunchbox ? "1" : "");
 
 
                 //2,电子秤统一去皮
@@ -295,7 +295,7 @@ namespace PeltaLin.SystemModule.Settings
                                 {
                                     return false;
                                 })
-                              .DefaultResultBoolToInt(SystemSettingKey.ElectronicScale_ForcedZero, value: false)
+                              .DefaultResultBoolToIntHandler(SystemSettingKey.ElectronicScale_ForcedZero, defaultResult: false)
                               .SetSaveChangeCallBack((bool obj, out string msg) =>
                               {
                                   msg = string.Empty;
@@ -316,7 +316,7 @@ namespace PeltaLin.SystemModule.Settings
             if (PosClientContext.IndustryVersion == IndustryVersion.Catering)
             {
                 groupViewModel.AddSettingItem("下载商品图片".Localize(), "下载商品图片")
-                  .Switch().DefaultResultBoolToInt(SystemSettingKey.ShowImage, runTimeValue: PosClientContextWelvebex.Enabled ? "0" : "1");
+                  .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.ShowImage, defaultValue: PosClientContextWelvebex.Enabled ? "0" : "1");
 
                 groupViewModel.AddSettingItem("商品编辑模式".Localize(), "商品编辑模式")
                      .ComboBox<string>(() =>
@@ -327,12 +327,12 @@ namespace PeltaLin.SystemModule.Settings
                              new SettingComboBoxItemViewModel<string>.ComboBoxItem(){ DisplayText = "列表".Localize(), Value = "列表".Localize() }
                            };
                      })
-                     .DefaultResultString(SystemSettingKey.ProductEditMode, !(!PosClientContextWelvebex.Enabled && PosClientContext.IndustryVersion != IndustryVersion.Catering) ? "点选".Localize() : "列表".Localize());
+                     .DefaultResultStringHandler(SystemSettingKey.ProductEditMode, !(!PosClientContextWelvebex.Enabled && PosClientContext.IndustryVersion != IndustryVersion.Catering) ? "点选".Localize() : "列表".Localize());
             }
 
             if (PosClientContext.IndustryVersion != IndustryVersion.Retail
                        && PosClientContext.IndustryVersion != IndustryVersion.GeneralMerchandise
-                       && PosClientContext.IndustryVersion != IndustryVersion.Chinese)
+                       && PosClientContext.IndustryVersion != IndustryVersion.ChineseFood)
             {
                 groupViewModel.AddSettingItem("商品显示模式".Localize(), "商品显示模式")
                       .ComboBox<string>(() =>
@@ -366,7 +366,7 @@ namespace PeltaLin.SystemModule.Settings
 
                           return list;
                       })
-                      .DefaultResultString(SystemSettingKey.MainUIStyle, value: "1");
+                      .DefaultResultStringHandler(SystemSettingKey.MainUIStyle, defaultResult: "1");
             }
 
             //菜单模式
@@ -382,7 +382,7 @@ namespace PeltaLin.SystemModule.Settings
 
                         return list;
                     })
-                    .DefaultResultString(SystemSettingKey.PublicMainFontSize, "0");
+                    .DefaultResultStringHandler(SystemSettingKey.PublicMainFontSize, "0");
             }
 
             // Chain qualifies only while the current main view is the scan-code model, so this
@@ -400,7 +400,7 @@ namespace PeltaLin.SystemModule.Settings
                         list.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem() { DisplayText = "所有商品，点击任何区域打开商品详情".Localize(), Value = "2" });
                         return list;
                     })
-                    .DefaultResultString(SystemSettingKey.PublicOpenDetailOption, "0");
+                    .DefaultResultStringHandler(SystemSettingKey.PublicOpenDetailOption, "0");
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Chain
@@ -414,13 +414,13 @@ namespace PeltaLin.SystemModule.Settings
                                 list.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem() { DisplayText = "简化商品详情(不显示规格/口味/导购)".Localize(), Value = "1" });
                                 return list;
                             })
-                            .DefaultResultString(SystemSettingKey.PublicIsDetailStyle, value: "1");
+                            .DefaultResultStringHandler(SystemSettingKey.PublicIsDetailStyle, defaultResult: "1");
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Chain)
             {
                 groupViewModel.AddSettingItem("商品详情显示整单总计".Localize(), "商品详情显示整单总计")
-                               .Switch().DefaultResultBoolToInt(SystemSettingKey.PublicHasDetailShowTotallAmount, value: false, runTimeValue: "0");
+                               .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.PublicHasDetailShowTotallAmount, defaultResult: false, defaultValue: "0");
             }
 
             // Chinese-food items are appended here, before the shared edit-mode and coupon items,
@@ -442,7 +442,7 @@ namespace PeltaLin.SystemModule.Settings
                          list.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem() { DisplayText = "点选".Localize(), Value = "点选".Localize() });
                          return list;
                      })
-                     .DefaultResultString(SystemSettingKey.ProductEditMode, value: "列表".Localize());
+                     .DefaultResultStringHandler(SystemSettingKey.ProductEditMode, defaultResult: "列表".Localize());
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Catering || PosClientContext.IsChineseFood)
@@ -450,7 +450,7 @@ namespace PeltaLin.SystemModule.Settings
                 //券扫码下单手动选择数量
                 groupViewModel.AddSettingItem("券扫码下单手动选择数量".Localize(), "券扫码下单手动选择数量")
                               .Remark("券扫码下单时，如果此券码可核销的商品/套餐数量大于1时，则手动选择本次需核销的数量".Localize())
-                              .Switch().DefaultResultBoolToInt(SystemSettingKey.CouponChooseQuantity, value: false);
+                              .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.CouponChooseQuantity, defaultResult: false);
 
                 groupViewModel.AddSettingItem("券扫码下单默认张数".Localize(), "券扫码下单默认张数")
                                .ComboBox<string>(() =>
@@ -461,12 +461,12 @@ namespace PeltaLin.SystemModule.Settings
                                          new SettingComboBoxItemViewModel<string>.ComboBoxItem(){ DisplayText = "最大可用张数".Localize(), Value = "1" },
                                      };
                                })
-                               .DefaultResultString(SystemSettingKey.CouponScanOrderCopies, "1");
+                               .DefaultResultStringHandler(SystemSettingKey.CouponScanOrderCopies, "1");
 
                 //下单后等叫
                 groupViewModel.AddSettingItem("下单后等叫".Localize(), "下单后等叫")
                               .Remark("桌台落单后，是否允许将叫起的菜品再改为等叫".Localize())
-                              .Switch().DefaultResultBoolToInt(SystemSettingKey.IsItemTakeAfterOrdering, value: false, runTimeValue: "1");
+                              .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsItemTakeAfterOrdering, defaultResult: false, defaultValue: "1");
             }
 
             if (PosClientContext.IndustryVersion == IndustryVersion.Stocktaking)
@@ -482,11 +482,11 @@ namespace PeltaLin.SystemModule.Settings
 
                                    return data;
                                })
-                               .DefaultResultString(SystemSettingKey.SoldOutQuantityShownMode, "0");
+                               .DefaultResultStringHandler(SystemSettingKey.SoldOutQuantityShownMode, "0");
 
                 groupViewModel.AddSettingItem("商品销售售罄时".Localize(), "商品销售售罄时")
                               .Remark("关闭时显示售罄标识，开启后售罄商品将不展示在列表中".Localize())
-                              .Switch().DefaultResultBoolToInt(SystemSettingKey.IsProductSellOutShownMode, value: false);
+                              .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsProductSellOutShownMode, defaultResult: false);
             }
 
             // Catering extras are added last. They write IsDisplayOrder as a switch, while the
@@ -532,7 +532,7 @@ namespace PeltaLin.SystemModule.Settings
 
                          return data;
                      })
-                    .DefaultResultInt(SystemSettingKey.CountInARow, 4);
+                    .DefaultResultIntHandler(SystemSettingKey.CountInARow, 4);
 
             //点单界面显示收银
             groupViewModel.AddSettingItem("点单界面显示收银".Localize(), "点单界面显示收银")
@@ -545,7 +545,7 @@ namespace PeltaLin.SystemModule.Settings
 
                         return data;
                     })
-                   .DefaultResultInt(SystemSettingKey.IsDisplayCashier, 0);
+                   .DefaultResultIntHandler(SystemSettingKey.IsDisplayCashier, 0);
 
             //点单界面显示已点商品信息
             groupViewModel.AddSettingItem("点单界面显示已点商品信息".Localize(), "点单界面显示已点商品信息")
@@ -558,16 +558,16 @@ namespace PeltaLin.SystemModule.Settings
 
                          return data;
                      })
-                    .DefaultResultInt(SystemSettingKey.IsDisplayOrder, 0);
+                    .DefaultResultIntHandler(SystemSettingKey.IsDisplayOrder, 0);
 
             //加入购物车后自动退出搜索商品
             groupViewModel.AddSettingItem("加入购物车后自动退出搜索商品".Localize(), "加入购物车后自动退出搜索商品")
-                    .Switch().DefaultResultBoolToInt(SystemSettingKey.IsEscingAfterAddShoppingCart, value: false);
+                    .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsEscingAfterAddShoppingCart, defaultResult: false);
 
             //禁用主分机请求等待动画
             groupViewModel.AddSettingItem("禁用主分机等待动画".Localize(), "禁用主分机等待动画")
                  .Remark("开启后，主分机下单请求不触发界面的等待动画".Localize())
-                 .Switch().DefaultResultBoolToInt(SystemSettingKey.IsMainAndSlaveWaittingAnimation, value: false, runTimeValue: "0");
+                 .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsMainAndSlaveWaittingAnimation, defaultResult: false, defaultValue: "0");
         }
 
 
@@ -577,7 +577,7 @@ namespace PeltaLin.SystemModule.Settings
             if (groupViewModel == null) return;
             //点单界面显示已点商品信息
             groupViewModel.AddSettingItem("点单界面显示已点商品信息".Localize(), "点单界面显示已点商品信息")
-                     .Switch().DefaultResultBoolToInt(SystemSettingKey.IsDisplayOrder, value: false);
+                     .Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsDisplayOrder, defaultResult: false);
         }
 
         private IEnumerable<SettingComboBoxItemViewModel<long>.ComboBoxItem> GetProductTagGroups()

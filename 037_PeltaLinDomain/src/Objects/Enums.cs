@@ -2327,6 +2327,88 @@ namespace PeltaLin.Domain.Objects
         IsElectScalePortBuandRate = 39048,
         /// 电子秤重量单位显示 (0 千克)
         ElectScaleWeightUnitDisplayType = 39049,
+        /// 主界面风格 ("Catering" 菜单模式 / "Retail" 扫码模式 / "RetailDarkMain"), product settings (s7system)
+        MainUIStyleShown = 42600,
+        /// 传统盘点样式 ("Catering"/"Retail")
+        TraditionalTakingStyle = 42601,
+        /// 按商品标签组加载销售分类 (the uid of the product tag group)
+        SalesCategoriesByProductTagGroup = 42602,
+        /// 是否合并商品 ("1"/"0")
+        MergeOrderItem = 42603,
+        /// 在主页显示新增商品按钮 ("1"/"0")
+        DisplayAddProduct = 42604,
+        /// 主界面显示货号 ("1"/"0")
+        DisplayProductNoInMain = 42605,
+        /// 在主页显示商品库存 ("1"/"0")
+        DisplayProductStock = 42606,
+        /// 在主页显示选中商品图片 ("1"/"0")
+        DisplaySelectedProductImage = 42607,
+        /// 主界面显示上单信息 ("1"/"0")
+        ShowLastReceiptInfoInMainUI = 42608,
+        /// 开启商品搜索 ("1"/"0")
+        IsProductSearchEnable = 42609,
+        /// 商品搜索模式 ("0" 模糊搜索, "1" 仅精确搜索, "2" 精确搜索+模糊搜索)
+        ProductSearchMode = 42610,
+        /// 主界面点击商品图片是否显示详情 ("1"/"0")
+        ShowDetailForProductIamge = 42611,
+        /// 主界面是否显示称重模块 ("1"/"0")
+        ElectronicScale_ShowScale = 42612,
+        /// 点单前强制校验去皮 ("1"/"0")
+        ElectronicScale_ForcedZero = 42613,
+        /// 下载商品图片 ("1"/"0")
+        ShowImage = 42614,
+        /// 商品显示模式 ("0".."7")
+        MainUIStyle = 42615,
+        /// 菜单模式字号 ("0" 默认, "1" 大号)
+        PublicMainFontSize = 42616,
+        /// 点选商品设置 ("0".."2")
+        PublicOpenDetailOption = 42617,
+        /// 商品详情样式 ("0" 全部显示, "1" 简化)
+        PublicIsDetailStyle = 42618,
+        /// 商品详情显示整单总计 ("1"/"0")
+        PublicHasDetailShowTotallAmount = 42619,
+        /// 一行显示桌台数量 (4..9)
+        CountInARow = 42620,
+        /// 点单界面显示收银 (0/1)
+        IsDisplayCashier = 42621,
+        /// 点单界面显示已点商品信息 (0/1)
+        IsDisplayOrder = 42622,
+        /// 加入购物车后自动退出搜索商品 ("1"/"0")
+        IsEscingAfterAddShoppingCart = 42623,
+        /// 禁用主分机等待动画 ("1"/"0")
+        IsMainAndSlaveWaittingAnimation = 42624,
+        /// 券扫码下单手动选择数量 ("1"/"0")
+        CouponChooseQuantity = 42625,
+        /// 券扫码下单默认张数 ("0" 1张, "1" 最大可用张数)
+        CouponScanOrderCopies = 42626,
+        /// 下单后等叫 ("1"/"0")
+        IsItemTakeAfterOrdering = 42627,
+        /// 商品沽清数量售罄时 ("0".."2")
+        SoldOutQuantityShownMode = 42628,
+        /// 商品销售售罄时 ("1"/"0")
+        IsProductSellOutShownMode = 42629,
+        /// 商品搜索: 拼音码 ("1"/"0")
+        ProductSearchIsPinyin = 42630,
+        /// 商品搜索: 拼音码的搜索方式 ("0" 模糊, "1" 精确)
+        ProductSearchIsPinyinMode = 42631,
+        /// 商品搜索: 助记码 ("1"/"0")
+        ProductSearchIsMnemonicCode = 42632,
+        /// 商品搜索: 助记码的搜索方式 ("0" 模糊, "1" 精确)
+        ProductSearchIsMnemonicCodeMode = 42633,
+        /// 商品搜索: 条码 ("1"/"0")
+        ProductSearchIsBarcode = 42634,
+        /// 商品搜索: 品名 ("1"/"0")
+        ProductSearchIsPName = 42635,
+        /// 商品搜索: 货号 ("1"/"0")
+        ProductSearchIsSku = 42636,
+        /// 预包装模板选择 (the uid of the pre-packaged label template; "0"/"1" the local templates) (标签价签设置)
+        BannerTagTemplateLanguage = 42637,
+        /// 堂食打标签 ("1"/"0") (标签价签设置)
+        DineInPrintLabel = 42638,
+        /// 计重商品指定价签打印单位 ("" the product's unit, "1" 斤) (标签价签设置)
+        WeighWidthGoodsDesignationsPrintingunits = 42639,
+        /// 生产制作打印商品标签 ("1"/"0") (标签价签设置)
+        ProductionPrintLabel = 42640,
     }
 
     /// <summary> 餐桌状态枚举

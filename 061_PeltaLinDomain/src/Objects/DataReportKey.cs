@@ -1589,6 +1589,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         [EnumDescription("商品出品间隔")]
         ProductOutputIntervals = 37000,
+        /// <summary>
+        /// 标签价签设置-收银或挂单时打标签 (the label print settings report the two flags when the choice changes, s7system)
+        /// </summary>
+        SettingLabelPrintForParam = 42600,
     }
 
     public enum ExpressMode

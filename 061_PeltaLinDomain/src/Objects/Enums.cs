@@ -250,6 +250,15 @@ namespace PeltaLin.Domain.Objects
         FoodAndDrink = 231,
         // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
         stationerySpecialty = 234,
+        // Editions the system module's product settings name (main style, search mode, display mode); main's largest small value 234 + 71.. (s7system).
+        Unknow = 305,
+        Chain = 306,
+        GeneralMerchandise = 307,
+        Stocktaking = 308,
+        Tally = 309,
+        // Editions the system module's label print settings name (s7system).
+        电子产品 = 310,
+        生产包装 = 311,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -350,7 +359,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 餐饮版(新UI)
         /// </summary>
-        RetailLight
+        RetailLight,
+        /// <summary>
+        /// 扫码模式 (the product settings offer the click-product option to the chain edition in it); main's largest 4 + 71 (s7system)
+        /// </summary>
+        ScanCodeModel = 75
     }
     /// <summary>
     /// Self (0) and SELF (6) are separate members that differ only by case, so compare by value and

@@ -231,5 +231,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         SalesIndustry = 36004,
         Imports = 39024,
+        // Second versions the system module's product settings name (s7system).
+        Restaurant_Lunchbox = 42600,
+        Retail = 42601,
+        // Second versions the system module's label print settings name (s7system).
+        水果生鲜 = 42602,
+        乡村超市 = 42603,
     }
 }

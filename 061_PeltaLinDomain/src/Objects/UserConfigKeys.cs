@@ -499,5 +499,9 @@ namespace PeltaLin.Domain.Objects
         hqRetailAuthorizeSameBrandQueryStock = 36050,
         /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
         New_Product_Default_Print_Tag = 37700,
+        /// 商品标签组可见 ("0": the product settings hide the sales categories by product tag group, s7system)
+        ProductTagGroupIsVisible = 42600,
+        /// 自动识别完整条码 ("1": a fuzzy product search with several results picks the one whose barcode matches in full, s7system)
+        ProductSearchFuzzyBarcodePrecision = 42601,
     }
 }

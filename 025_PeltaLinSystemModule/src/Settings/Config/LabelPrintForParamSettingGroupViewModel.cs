@@ -61,11 +61,11 @@ namespace PeltaLin.SystemModule.Settings.Config
                 // stored default "", so it is chosen when nothing else is set.
                 comboBoxItemList.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem { DisplayText = "本地模板(40*30)".Localize(), Value = "" });
                 return comboBoxItemList;
-            }).DefaultResultStringHandler(SystemSettingKey.GoodSaleTagTemplateLanguage, "");//销售标签模板语言选择
+            }).DefaultResultStringHandler(SystemSettingKey.SaleTagTemplate, "");//销售标签模板语言选择
 
             // Only the caption changes for this trade; the setting key and the stored value stay
             // the same.
-            var equipmentStr = (PosClientContext.IndustryVersion == IndustryVersion.咖啡厅) ? "商品吊牌模板选择".Localize() : "商品标签模板选择".Localize();
+            var equipmentStr = (PosClientContext.IndustryVersion == IndustryVersion.Coffee) ? "商品吊牌模板选择".Localize() : "商品标签模板选择".Localize();
             groupViewModel.AddSettingItem(equipmentStr, "商品标签模板选择").ComboBox(() =>
             {
                 var comboBoxItemList = new List<SettingComboBoxItemViewModel<string>.ComboBoxItem>();
@@ -85,14 +85,14 @@ namespace PeltaLin.SystemModule.Settings.Config
                 // Empty key again means the local template, matching the default "".
                 comboBoxItemList.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem { DisplayText = "本地模板(40*30)".Localize(), Value = ""});
                 return comboBoxItemList;
-            }).DefaultResultStringHandler(SystemSettingKey.GoodsTagTemplateLanguage, "");//商品标签模板语言选择
+            }).DefaultResultStringHandler(SystemSettingKey.ProductTagTemplate, "");//商品标签模板语言选择
             // The price-label setting exists only for these trades; for other trades the item is
             // never added.
-            if (PosClientContext.IndustryVersion == IndustryVersion.服装鞋帽
-                || PosClientContext.IndustryVersion == IndustryVersion.超市便利店
+            if (PosClientContext.IndustryVersion == IndustryVersion.Apparel
+                || PosClientContext.IndustryVersion == IndustryVersion.Supermarket
                 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.水果生鲜
                 || PosClientContext.IndustryVersion == IndustryVersion.电子产品
-                || PosClientContext.IndustryVersion == IndustryVersion.母婴用品)
+                || PosClientContext.IndustryVersion == IndustryVersion.MotherAndBaby)
             {
                 groupViewModel.AddSettingItem("商品价签模板选择".Localize(), "商品价签模板选择").ComboBox(() =>
                 {
@@ -114,10 +114,10 @@ namespace PeltaLin.SystemModule.Settings.Config
                     }
                     comboBoxItemList.Add(new SettingComboBoxItemViewModel<string>.ComboBoxItem { DisplayText = "本地模板(40*30)".Localize(), Value = "" });
                     return comboBoxItemList;
-                }).DefaultResultStringHandler(SystemSettingKey.GoodsPriceTagTemplateLanguage, "");//商品价签模板语言选择
+                }).DefaultResultStringHandler(SystemSettingKey.PriceTagTemplate, "");//商品价签模板语言选择
             }
 
-            if (PosClientContext.IndustryVersion == IndustryVersion.超市便利店 || PosClientContext.IsChineseFood)//超市便利店/快餐饭店打印小票模板选择
+            if (PosClientContext.IndustryVersion == IndustryVersion.Supermarket || PosClientContext.IsChineseFood)//超市便利店/快餐饭店打印小票模板选择
             {
                 // Computed here but not read inside this block.
                 string srcPath = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\";
@@ -154,18 +154,18 @@ namespace PeltaLin.SystemModule.Settings.Config
             }
             
             // Coffee-shop and electronics trades get no reverse-label switch.
-            if (PosClientContext.IndustryVersion != IndustryVersion.咖啡厅 
+            if (PosClientContext.IndustryVersion != IndustryVersion.Coffee 
                 && PosClientContext.IndustryVersion != IndustryVersion.电子产品)//咖啡/电子无反向
-                groupViewModel.AddSettingItem("反向标签".Localize(), "反向标签").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.LabelReversePrinting, false, "1");
+                groupViewModel.AddSettingItem("反向标签".Localize(), "反向标签").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.csLabelPrintDirection, false, "1");
             // Dine-in labels are hidden for coffee-shop, electronics and supermarket trades.
-            if (PosClientContext.IndustryVersion != IndustryVersion.咖啡厅
+            if (PosClientContext.IndustryVersion != IndustryVersion.Coffee
                 && PosClientContext.IndustryVersion != IndustryVersion.电子产品
-                && PosClientContext.IndustryVersion != IndustryVersion.超市便利店)//咖啡/电子/超市便利店无堂食打标签
+                && PosClientContext.IndustryVersion != IndustryVersion.Supermarket)//咖啡/电子/超市便利店无堂食打标签
                 groupViewModel.AddSettingItem("堂食打标签".Localize(), "堂食打标签").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.DineInPrintLabel, false, "0");
 
             // The next statement is the only one this if controls, even though it is not indented.
             if (PosClientContext.SecondIndustryVersion == SecondIndustryVersion.乡村超市
-                || PosClientContext.IndustryVersion == IndustryVersion.超市便利店
+                || PosClientContext.IndustryVersion == IndustryVersion.Supermarket
                 || PosClientContext.SecondIndustryVersion == SecondIndustryVersion.水果生鲜)
             groupViewModel.AddSettingItem("计重商品指定价签打印单位".Localize(), "计重商品指定价签打印单位").ComboBox(() =>
             {
@@ -177,7 +177,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 return comboBoxItemList;
             }).DefaultResultStringHandler(SystemSettingKey.WeighWidthGoodsDesignationsPrintingunits, "");
 
-            groupViewModel.AddSettingItem("合并打印标签".Localize(), "合并打印标签").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.MergePrintLabel, false, "0");//合并打印标签
+            groupViewModel.AddSettingItem("合并打印标签".Localize(), "合并打印标签").Switch().DefaultResultBoolToIntHandler(SystemSettingKey.IsMergerLabel, false, "0");//合并打印标签
             // Captured by the value-change callback below, so each instance of this settings group
             // tracks its own first call.
             bool isFrist = true;
@@ -224,7 +224,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     {
                         // Builds one report string for both flags. For index 2 this gives
                         // "systemsetting.CkeckOutPrinterLabel=0,HangupPrinterLabel=1".
-                        string DataStr = $"systemsetting.{SystemSettingKey.CkeckOutPrinterLabel.ToString()}={(outValue ? "1" : "0")},{SystemSettingKey.HangupPrinterLabel.ToString()}={(cbValue ? "1" : "0")}";
+                        string DataStr = $"systemsetting.{SystemSettingKey.IsCashierPrintLabel.ToString()}={(outValue ? "1" : "0")},{SystemSettingKey.IsHangOrderPrintLabel.ToString()}={(cbValue ? "1" : "0")}";
                         DataReportServicesFactory.DataReportService.ReportValue(DataReportKey.SettingLabelPrintForParam, DataStr);
                     }
                     isFrist = false;
@@ -246,8 +246,8 @@ namespace PeltaLin.SystemModule.Settings.Config
         private int GetValueCashierOrHang()
         {
             var systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            bool outValue = systemSettingRepository.GetValue(SystemSettingKey.CkeckOutPrinterLabel, "1") == "1";
-            bool cbValue = systemSettingRepository.GetValue(SystemSettingKey.HangupPrinterLabel, "1") == "1";
+            bool outValue = systemSettingRepository.GetValue(SystemSettingKey.IsCashierPrintLabel, "1") == "1";
+            bool cbValue = systemSettingRepository.GetValue(SystemSettingKey.IsHangOrderPrintLabel, "1") == "1";
             if (outValue && cbValue)
                 return 3;
             if (outValue)
@@ -288,8 +288,8 @@ namespace PeltaLin.SystemModule.Settings.Config
             }
             // Both keys are always written, even if only one flag changed, so the pair stays
             // consistent with the chosen index.
-            systemSettingRepository.Set(SystemSettingKey.CkeckOutPrinterLabel, outValue ? "1" : "0", "");
-            systemSettingRepository.Set(SystemSettingKey.HangupPrinterLabel, cbValue ? "1" : "0", "");
+            systemSettingRepository.Set(SystemSettingKey.IsCashierPrintLabel, outValue ? "1" : "0", "");
+            systemSettingRepository.Set(SystemSettingKey.IsHangOrderPrintLabel, cbValue ? "1" : "0", "");
             msg = "";
             return true;
         }

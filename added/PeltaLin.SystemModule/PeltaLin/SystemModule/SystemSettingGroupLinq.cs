@@ -34,6 +34,45 @@ namespace PeltaLin.SystemModule
         }
 
         /// <summary>
+        /// Lays the line out with its editors under the caption, one under the other (style "Vertical").
+        /// </summary>
+        public static SystemSettingItemViewModel SetVertical(this SystemSettingItemViewModel item)
+        {
+            item.StyleKey = "Vertical";
+            return item;
+        }
+
+        /// <summary>
+        /// The line is shown only while predicate holds for the source editor's value.
+        /// </summary>
+        public static SystemSettingItemViewModel VisibilityBy<T>(this SystemSettingItemViewModel item, SettingItemViewModel<T> source, Func<T, bool> predicate)
+        {
+            if (source == null || predicate == null)
+            {
+                throw new ArgumentNullException(source == null ? nameof(source) : nameof(predicate));
+            }
+            item.IsVisibility = predicate(source.Value);
+            source.ValueChanged += (newValue, oldValue) => item.IsVisibility = predicate(newValue);
+            return item;
+        }
+
+        /// <summary>
+        /// The editor is shown only while predicate holds for the source editor's value (checked again
+        /// on each change of the source).
+        /// </summary>
+        public static TItem VisibleBy<TItem, T>(this TItem item, SettingItemViewModel<T> source, Func<T, bool> predicate)
+            where TItem : SystemSettingItemChildViewModel
+        {
+            if (source == null || predicate == null)
+            {
+                throw new ArgumentNullException(source == null ? nameof(source) : nameof(predicate));
+            }
+            item.IsVisible = predicate(source.Value);
+            source.ValueChanged += (newValue, oldValue) => item.IsVisible = predicate(newValue);
+            return item;
+        }
+
+        /// <summary>
         /// Reloads a combo box (its items and value) each time the source editor's value changes, e.g. the
         /// models of the chosen brand.
         /// </summary>

@@ -37,6 +37,18 @@ namespace PeltaLin.SystemModule
             return item;
         }
 
+        public static TItem DefaultResultLongHandler<TItem>(this TItem item, SystemSettingKey key, long defaultResult = 0)
+            where TItem : SettingItemViewModel<long>
+        {
+            item.SetGetValueCallBack(() =>
+            {
+                long value;
+                return long.TryParse(Repository.GetValue(key, null), out value) ? value : defaultResult;
+            });
+            item.SetSaveChangeCallBack((long value, out string msg) => Save(key, value.ToString(), out msg));
+            return item;
+        }
+
         public static TItem DefaultResultStringHandler<TItem>(this TItem item, SystemSettingKey key, string defaultResult = "")
             where TItem : SettingItemViewModel<string>
         {

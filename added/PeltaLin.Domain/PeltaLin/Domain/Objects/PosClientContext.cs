@@ -8,7 +8,7 @@ namespace PeltaLin.Domain.Objects
     /// Run-time state of this till client: which device and edition it is, its industry version
     /// and modes. The host program fills it at start-up and after sign-in; Domain code reads it.
     /// </summary>
-    public static class PosClientContext
+    public static partial class PosClientContext
     {
         private static IndustryVersion industryVersion = IndustryVersion.Initializing;
 

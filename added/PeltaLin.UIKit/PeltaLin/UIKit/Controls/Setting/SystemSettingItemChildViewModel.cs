@@ -7,7 +7,7 @@ namespace PeltaLin.UIKit.Controls.Setting
     /// One editor on a settings line. Type names the editor kind ("Switch", "ComboBox", "TextBox",
     /// ...), which ItemChildSelector maps to a template; StyleKey names a style resource for it.
     /// </summary>
-    public class SystemSettingItemChildViewModel : Bindable
+    public partial class SystemSettingItemChildViewModel : Bindable
     {
         private bool _isEnabled = true;
         private string _caption;
