@@ -2409,6 +2409,8 @@ namespace PeltaLin.Domain.Objects
         WeighWidthGoodsDesignationsPrintingunits = 42639,
         /// 生产制作打印商品标签 ("1"/"0") (标签价签设置)
         ProductionPrintLabel = 42640,
+        /// 响应盲扫 ("1"/"0"): a barcode scanned while no input box has the focus is taken (通用设置 - 盲扫设置)
+        BlindScan = 42641,
     }
 
     /// <summary> 餐桌状态枚举

@@ -259,6 +259,8 @@ namespace PeltaLin.Domain.Objects
         // Editions the system module's label print settings name (s7system).
         电子产品 = 310,
         生产包装 = 311,
+        // The laundry edition (the settings list gives it blind scan and RFID basket recognition, s7system).
+        Laundry = 312,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

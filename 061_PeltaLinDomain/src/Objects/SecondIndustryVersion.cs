@@ -237,5 +237,7 @@ namespace PeltaLin.Domain.Objects
         // Second versions the system module's label print settings name (s7system).
         水果生鲜 = 42602,
         乡村超市 = 42603,
+        // The leisure second version (the settings list gives it blind scan, s7system).
+        Leisure = 42604,
     }
 }

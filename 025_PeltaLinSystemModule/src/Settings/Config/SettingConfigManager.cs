@@ -6,6 +6,7 @@ namespace PeltaLin.SystemModule.Settings.Config
     using PeltaLin.Infrastructure;
     using PeltaLin.UIKit.Controls;
     using PeltaLin.UIKit.Controls.Setting;
+    using PeltaLin.SystemModule.Settings.Config.TVSetting;
     using System.Windows;
     using System.Windows.Automation.Peers;
 
@@ -40,9 +41,9 @@ namespace PeltaLin.SystemModule.Settings.Config
                         });
 
                     // 响应盲扫的行业
-                    if (args.RequestIndustry == IndustryVersion.Retailer || args.RequestIndustry == IndustryVersion.SupermarketIndustryVersion ||
-                        args.RequestIndustry == IndustryVersion.RestaurantIndustryVersion || args.RequestIndustry == IndustryVersion.Pharmacy || args.RequestIndustry == IndustryVersion.BeautyIndustryVersion ||
-                        args.RequestIndustry == IndustryVersion.Bakery ||
+                    if (args.RequestIndustry == IndustryVersion.Retail || args.RequestIndustry == IndustryVersion.Supermarket ||
+                        args.RequestIndustry == IndustryVersion.Catering || args.RequestIndustry == IndustryVersion.Pharmacy || args.RequestIndustry == IndustryVersion.Leisure ||
+                        args.RequestIndustry == IndustryVersion.Baking ||
                         (args.RequestSecondIndustry != null && args.RequestSecondIndustry == SecondIndustryVersion.Leisure) 
                         || args.RequestIndustry == IndustryVersion.Laundry || PosClientContext.IsChineseFood)
                     {
@@ -128,8 +129,8 @@ namespace PeltaLin.SystemModule.Settings.Config
                 });
 
             // 厨打设置
-            if (args.RequestIndustry == IndustryVersion.KioskIndustryVersion || args.RequestIndustry == IndustryVersion.RestaurantIndustryVersion ||
-                args.RequestIndustry == IndustryVersion.Bakery)
+            if (args.RequestIndustry == IndustryVersion.Kiosk || args.RequestIndustry == IndustryVersion.Catering ||
+                args.RequestIndustry == IndustryVersion.Baking)
             {
                 // The kitchen printing page appears only for kiosk, restaurant and bakery stores.
                 args.SettingConfig.DefaultStylePage(LocalizeExtensions.Localize("厨打设置", "PeltaLin.SystemModule"), "厨打设置")
@@ -138,7 +139,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     {
                         // Kiosk stores get an extra host kitchen-print group with no sort value,
                         // placed before the shared kitchen-print group.
-                        if (args.RequestIndustry == IndustryVersion.KioskIndustryVersion)
+                        if (args.RequestIndustry == IndustryVersion.Kiosk)
                         {
                             page.DefaultStyleGroup(LocalizeExtensions.Localize("厨打设置", "PeltaLin.SystemModule"), "厨打设置", false)
                                .LoadItems(group =>
@@ -165,7 +166,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     });
 
                 // 裱花间打印机设置
-                if (args.RequestIndustry == IndustryVersion.Bakery)
+                if (args.RequestIndustry == IndustryVersion.Baking)
                 {
                     // The bakery page also uses sort 3, the same as the kitchen page. Its title is
                     // not localized, so it shows in Chinese in every language.
@@ -208,7 +209,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                 });
 
             // TV设置
-            if (args.RequestIndustry == IndustryVersion.RestaurantIndustryVersion)
+            if (args.RequestIndustry == IndustryVersion.Catering)
             {
                 // In the main list, the TV page appears only for restaurant stores, and it has no
                 // auto-start KDS switch. That switch is added only on the TV function entry.
@@ -231,9 +232,9 @@ namespace PeltaLin.SystemModule.Settings.Config
                     .LoadGroups(page =>
                     {
                         // 生鲜设备[条码秤] 涉及AI识别条码使用
-                        if (args.RequestIndustry == IndustryVersion.SupermarketIndustryVersion ||
-                            args.RequestIndustry == IndustryVersion.RestaurantIndustryVersion ||
-                            args.RequestIndustry == IndustryVersion.Bakery)
+                        if (args.RequestIndustry == IndustryVersion.Supermarket ||
+                            args.RequestIndustry == IndustryVersion.Catering ||
+                            args.RequestIndustry == IndustryVersion.Baking)
                         {
                             // The device group appears only where barcode scales are used:
                             // supermarket, restaurant and bakery. Face recognition is added for
@@ -257,7 +258,7 @@ namespace PeltaLin.SystemModule.Settings.Config
 
             // For supermarkets, ScaleSettingGroups registers its own scale page through args
             // instead of the shared scale groups on the hardware page.
-            if (args.RequestIndustry == IndustryVersion.SupermarketIndustryVersion)
+            if (args.RequestIndustry == IndustryVersion.Supermarket)
             {
                 //新增电子秤
                 new ScaleSettingGroups(args);
@@ -345,14 +346,14 @@ namespace PeltaLin.SystemModule.Settings.Config
                         });
 
                     // 监控视频字符叠加
-                    if (args.RequestIndustry == IndustryVersion.SupermarketIndustryVersion)
+                    if (args.RequestIndustry == IndustryVersion.Supermarket)
                         page.AddGroup<SettingGroupControl, PosToMonitorGroupViewModel>(LocalizeExtensions.Localize("监控视频字符叠加", "PeltaLin.SystemModule"), "监控视频字符叠加", new PosToMonitorGroupViewModel("监控视频字符叠加", args))
                         .SetSort(3);
 
                     // Communication and barcode scales are hidden for Restaurant, laundry and
                     // supermarket stores; supermarkets get their scale settings from
                     // ScaleSettingGroups instead.
-                    if (args.RequestIndustry != IndustryVersion.Restaurant && args.RequestIndustry != IndustryVersion.Laundry && args.RequestIndustry != IndustryVersion.SupermarketIndustryVersion)
+                    if (args.RequestIndustry != IndustryVersion.Restaurant && args.RequestIndustry != IndustryVersion.Laundry && args.RequestIndustry != IndustryVersion.Supermarket)
                     {
                         //通讯秤
                         page.DefaultStyleGroup(LocalizeExtensions.Localize("通讯秤", "PeltaLin.SystemModule"), "通讯秤", true)
@@ -368,7 +369,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     }
 
                     // 电子价签
-                    if (args.RequestIndustry != IndustryVersion.BeautyIndustryVersion)
+                    if (args.RequestIndustry != IndustryVersion.Leisure)
                         page.DefaultStyleGroup(LocalizeExtensions.Localize("电子价签", "PeltaLin.SystemModule"), "电子价签", true)
                     .SetSort(5)
                     .LoadItems(group =>
@@ -378,7 +379,7 @@ namespace PeltaLin.SystemModule.Settings.Config
                     });
 
                     //RFID餐牌
-                    if(args.RequestIndustry == IndustryVersion.KioskIndustryVersion || args.RequestIndustry == IndustryVersion.RestaurantIndustryVersion)
+                    if(args.RequestIndustry == IndustryVersion.Kiosk || args.RequestIndustry == IndustryVersion.Catering)
                         page.DefaultStyleGroup(LocalizeExtensions.Localize("RFID餐牌", "PeltaLin.SystemModule"), "RFID餐牌", true)
                     .SetSort(6)
                     .LoadItems(group =>
