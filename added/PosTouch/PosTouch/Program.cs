@@ -21,8 +21,6 @@ namespace PosTouch
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
     /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
     /// (its main screen with the till's cart). Each step
-    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the
-    /// selling page (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
     internal static class Program
@@ -92,6 +90,8 @@ namespace PosTouch
             MapSellingObjects();
             MapStockObjects();
             MapTableObjects();
+            MapDomainServices();
+            MapScreenRepositories();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -132,6 +132,63 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IStockFlowServices>(() => new StockFlowServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IHangOrderService>(() => new PeltaLin.Domain.Services.HangOrderService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IThirdCouponServices>(() => new ThirdCouponServices());
+        }
+
+        /// <summary>
+        /// The domain services the screens and modules resolve that the domain's mapping leaves out (the host
+        /// maps the same ones): system, area, web-order, guider, member face, charge-order, VIP,
+        /// production, offline-data, WeChat, NFC member pay, RFID binding, stock occupation, voice and user/notice sync
+        /// services. An earlier mapping is kept.
+        /// </summary>
+        private static void MapDomainServices()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISystemServices>(() => new SystemServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAreaDomainServices>(() => new PeltaLin.Domain.Services.AreaDomainServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductOrderServices>(() => new ProductOrderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IGuiderServices>(() => new GuiderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IMemberFaceServices>(() => new MemberFaceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IChargeOrderServices>(() => new ChargeOrderServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVipUserServices>(() => new VipUserServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOfflineDataService>(() => new OfflineDataService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IWechatService>(() => new PeltaLin.Domain.Services.WechatService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayCustomerPaymentService>(() => new AlipayTouchPaymentService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IRFIDProductBindingServices>(() => new RFIDProductBindingServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductStockOccupationService>(() => new ProductStockOccupationService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVoiceServices>(() => new VoiceServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INewSyncServices>(() => new NewSyncServices());
+        }
+
+        /// <summary>
+        /// The repositories the screens, modules and domain services of the till resolve that nothing else in
+        /// its start maps (the host maps the same for its side): order-note phrases, NFC member and invoice
+        /// settings, the cart bar's items, RFID bindings and their log, period menus, notices and their flags,
+        /// web packs, web orders and their steps and delivery downgrades, gift-package sales, abnormal coupon
+        /// consumes, barcode formats and API settings. An earlier mapping is kept.
+        /// </summary>
+        private static void MapScreenRepositories()
+        {
+            var factory = InstanceFactory.Current;
+            factory.MapDelegateIfNotExit<IOrderNoteQuickPhrasesRepository>(() => new OrderNoteQuickPhrasesRepository());
+            factory.MapDelegateIfNotExit<IAlipayBPaasNfcMemberSettingRepository>(() => new AlipayBPaasNfcMemberSettingRepository());
+            factory.MapDelegateIfNotExit<IShoppingcartBarItemConfigRepositoy>(() => new ShoppingcartBarItemConfigRepositoy());
+            factory.MapDelegateIfNotExit<IInvoiceUserSettingRepository>(() => new InvoiceUserSettingRepository());
+            factory.MapDelegateIfNotExit<IUhfRFIDBindingRepository>(() => new UhfRFIDBindingRepository());
+            factory.MapDelegateIfNotExit<IPeriodTimeMenuRepository>(() => new PeriodTimeMenuRepository());
+            factory.MapDelegateIfNotExit<INotifyRecordsRepository>(() => new NotifyRecordsRepository());
+            factory.MapDelegateIfNotExit<IWebPackMenuRepository>(() => new WebPackMenuRepository());
+            factory.MapDelegateIfNotExit<ISocketOrderRepository>(() => new SocketOrderRepository());
+            factory.MapDelegateIfNotExit<IRFIDUsedlogRepository>(() => new RFIDUsedlogRepository());
+            factory.MapDelegateIfNotExit<IProductOrderStepResultRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Orders.ProductOrderStepResultRepository());
+            factory.MapDelegateIfNotExit<IOrderDeliveryDowngradeHistoryRepository>(() => new OrderDeliveryDowngradeHistoryRepository());
+            factory.MapDelegateIfNotExit<INotifyFlagRepository>(() => new NotifyFlagRepository());
+            factory.MapDelegateIfNotExit<IMessageNoticeSettingRepository>(() => new MessageNoticeSettingRepository());
+            factory.MapDelegateIfNotExit<IGiftPackageSaleRepository>(() => new GiftPackageSaleRepository());
+            factory.MapDelegateIfNotExit<ICouponConsumeRecoveryRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Coupon.CouponConsumeRecoveryRepository());
+            factory.MapDelegateIfNotExit<IBarcodeDataFormatRepository>(() => new BarcodeDataFormatRepository());
+            factory.MapDelegateIfNotExit<IApiConfigRepository>(() => new ApiConfigRepository());
         }
 
         /// <summary>
