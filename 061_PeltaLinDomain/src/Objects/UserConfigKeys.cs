@@ -505,5 +505,9 @@ namespace PeltaLin.Domain.Objects
         IsAllowCreateProduct = 42302,
         /// 全部分次支付模式 ("1": merged paid held orders count wholly as unpaid, their payments are not summed; PaymentContext_ChineseFood, wt-s7payctx)
         IsFullPartialPaidMode = 42100,
+        /// 商品标签组可见 ("0": the product settings hide the sales categories by product tag group, s7system)
+        ProductTagGroupIsVisible = 42600,
+        /// 自动识别完整条码 ("1": a fuzzy product search with several results picks the one whose barcode matches in full, s7system)
+        ProductSearchFuzzyBarcodePrecision = 42601,
     }
 }
