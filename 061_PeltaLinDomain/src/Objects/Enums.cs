@@ -292,6 +292,12 @@ namespace PeltaLin.Domain.Objects
 
         // Member the web order module's cross-store kitchen print names (a confirmed web order sent to the kitchen); next free small number (wt-backoffice4).
         Confirmed = 8,
+
+        // Members the web-order sync notices name for the kitchen print of an online order (new order, meal number, label, waiting to complete); main's largest + 1.. (wt-s7web).
+        NEW_ORDER = 27002,
+        FETCH_MEALS_NUMBER = 27003,
+        LABEL = 27004,
+        WAIT_COMPLETE = 27005,
     }
     /// <summary>
     /// 标签类型

@@ -44,14 +44,14 @@ namespace PosTouch.Config.SyncFilters
             if (CurrentStatus == 100 && socketOrder != null)
             {
                 var result = SocketGalvoNiaager.Ship(SecurityContext.Account, socketOrder.OrderNO, socketOrder.SourceType);
-                if (result.Status == Status.Success)
+                if (result.Status == ResponseStatus.Success)
                 {
                     SocketGalvoNiaager.ModifySocketOrderState(socketOrder.OrderNO, 2);
                     productOrderRepository.ModifyStatusByProductOrderUid(new ProductOrderStatus { OrderNo = socketOrder.OrderNO, Status = 2 });
                 }
 
                 // The auto-accept step runs even when shipping failed.
-                if (settingRepository.GetValue(SystemSettingKey.AutoAcceptWebOrder) == "1")
+                if (settingRepository.GetValue(SystemSettingKey.AutoReceiveNewProductOrder) == "1")
                 {
                     SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "cashier");
                 }
