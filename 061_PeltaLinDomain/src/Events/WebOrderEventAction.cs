@@ -22,6 +22,10 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// Publish the notice of WebOrderModuleArgs.NotificationRequest.
         /// </summary>
-        Notify
+        Notify,
+        /// <summary>
+        /// Show the notice of WebOrderModuleArgs.NotificationRequest as a pop-up preview (the web-order change notices).
+        /// </summary>
+        PopupPreview
     }
 }

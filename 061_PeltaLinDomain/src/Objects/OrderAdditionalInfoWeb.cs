@@ -109,5 +109,8 @@ namespace PeltaLin.Domain.Objects
 
         // 日序
         public string daySn { get; set; }
+
+        // 日序 (the name some notices send it under; ThirdPartWebOrderSyncFilter reads either)
+        public string daySeq { get; set; }
     }
 }

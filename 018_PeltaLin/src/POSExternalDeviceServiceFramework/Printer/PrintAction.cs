@@ -68,5 +68,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         TemplatePrint = 34001,
         // Sent by the restaurant floor's host print (HostPrintHelper.DoKDS): a kitchen order for a kitchen display.
         KDSPrint = 37501,
+        // Slips of the web-order notices (ThirdPartWebOrderSyncFilter): delivery time changed, remark changed, delivery status, preparation reminder (wt-s7web).
+        ORDER_DELIVERY_TIME_UPDATE = 42000,
+        ORDER_COMMENT_UPDATE = 42001,
+        ORDER_DELIVERY_STATUS_NOTICE = 42002,
+        ORDER_PREPARATION_NOTICE = 42003,
     }
 }

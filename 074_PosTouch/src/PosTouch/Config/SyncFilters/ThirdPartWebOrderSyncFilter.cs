@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using cn.dalrerio.peltalin.sync;
 using PeltaLin;
 using PeltaLin.Core;
 using PeltaLin.Domain.Events;
@@ -73,7 +74,7 @@ namespace PosTouch.Config.SyncFilters
                 // When the setting is absent the default follows the client context: "0" if
                 // PosClientContextWelvebex.Enabled, otherwise "1", so only a stored or default "1"
                 // prints the slip.
-                if (setting.GetValue(SystemSettingKey.ORDER_RECEIVE_ENABLED, PosClientContextWelvebex.Enabled ? "0" : "1") == "1")
+                if (setting.GetValue(SystemSettingKey.ReceiveNewTakeOrder, PosClientContextWelvebex.Enabled ? "0" : "1") == "1")
                 {
                     this.PrintDeliveryStatusNotice(sysNotification.content);
                 }
