@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Objects;
 using PosTouch.ProductOrder;
-using PosTouch.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -88,7 +87,7 @@ namespace PosTouch.ProductOrder
         {
             // Auto receive runs only when the setting is exactly "1". When it is off, the order is
             // not queued for retry.
-            var onSetting = settingRepository.EqualsValue(SystemSettingKey.EnableReceiveOrderAutomatically, "1");
+            var onSetting = settingRepository.EqualsValue(SystemSettingKey.AutoReceiveNewProductOrder, "1");
             if (!onSetting)
             {
                 msg = "未开启自动接单!";
@@ -402,7 +401,7 @@ namespace PosTouch.ProductOrder
 
             // Auto checkout runs only when the setting is exactly "1" and the order is prepaid.
             // Neither failure is retried.
-            var onSetting = settingRepository.EqualsValue(SystemSettingKey.AutoCheckout, "1");
+            var onSetting = settingRepository.EqualsValue(SystemSettingKey.WebOrderAutoCashier, "1");
             if (!onSetting)
             {
                 enableRetry = false;

@@ -179,7 +179,7 @@ namespace PosTouch.ProductOrder
                             GuiderUid = order.guiderUid,
                             GuiderJobNumber = guider.JobNumber,
                             GuiderName = guider.Name,
-                            GuiderType = guider.IsDesignated ? SaleGuiderType.Designated : SaleGuiderType.PingGuider
+                            GuiderType = guider.IsDesignated ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM
                         });
                 }
             }
@@ -340,7 +340,7 @@ namespace PosTouch.ProductOrder
             // cost list, never null.
             if (ProductSettingManager.GetIsEnableBatch(productUid) && productQuantity != decimal.Zero)
             {
-                var productBatches = ProductBatchManager.GetProductBatch(productUid);
+                var productBatches = ProductBatchService.GetProductBatch(productUid, 1);
                 // Allots the item quantity across batches in list order, each batch taking at most
                 // its current stock. For example, 5 units over batches with stock 3 and 4 give
                 // costs of 3 and 2. A batch with no stock value counts as 0 but still gets a zero

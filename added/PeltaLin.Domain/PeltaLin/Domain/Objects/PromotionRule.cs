@@ -38,5 +38,7 @@ namespace PeltaLin.Domain.Objects
         public string Paymethods { get; set; }
 
         public List<string> Modes { get; set; }
+        /// <summary>The coupon the rule comes from (a coupon rule), when it has one (the web-order ticket's coupon remark reads it).</summary>
+        public long? PromotionCouponUId { get; set; }
     }
 }
