@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PeltaLin.Core;
 using PeltaLin.Domain.Services;
@@ -18,7 +19,18 @@ namespace PeltaLin.Tests.BackOffice
         [Fact]
         public void ModulesNotificationService_SpeaksNoticesThroughTheProgramsVoice()
         {
-            var previous = InstanceFactory.Current.GetInstance<IVoiceServices>(null, true);
+            Func<IVoiceServices> previous = null;
+            try
+            {
+                var mapped = InstanceFactory.Current.GetInstance<IVoiceServices>(null, true);
+                if (mapped != null)
+                    previous = () => mapped;
+            }
+            catch (TypeLoadException)
+            {
+                // PosTouch's start maps the till's own voice, whose System.Speech synthesizer Mono lacks.
+                previous = () => new PeltaLin.Domain.Services.Implementations.VoiceServices();
+            }
             var voice = new Voice();
             InstanceFactory.Current.MapDelegate<IVoiceServices>(() => voice);
             try
@@ -33,7 +45,7 @@ namespace PeltaLin.Tests.BackOffice
             finally
             {
                 if (previous != null)
-                    InstanceFactory.Current.MapDelegate<IVoiceServices>(() => previous);
+                    InstanceFactory.Current.MapDelegate<IVoiceServices>(previous);
                 else
                     InstanceFactory.Current.RemoveMap<IVoiceServices>(null);
             }
