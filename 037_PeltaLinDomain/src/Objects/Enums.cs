@@ -2329,6 +2329,12 @@ namespace PeltaLin.Domain.Objects
         ElectScaleWeightUnitDisplayType = 39049,
         /// 启用临时菜 ("1": the banquet meal standard's dish picker offers making a temporary dish; s7chinese1 range)
         ENABLE_TEMPORARY_FOOD = 42201,
+        /// 叫起只打印所选菜品 ("1", the default: the linked tables' recall prints the dishes picked; else a table note; s7chinese1 range)
+        IsNoEnableKitchenPrintersRecall = 42202,
+        /// 等叫只打印所选菜品 ("1", the default: the linked tables' hold prints the dishes picked; else a table note)
+        IsNoEnableKitchenPrintersWaiting = 42203,
+        /// 联台点单后自动打印结账单 ("1": after the linked tables' order the bill is printed)
+        Meal_AutoPrintLorroDorRestaurantTicket = 42204,
     }
 
     /// <summary> 餐桌状态枚举

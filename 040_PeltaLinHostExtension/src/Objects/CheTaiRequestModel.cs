@@ -8,5 +8,8 @@ namespace PeltaLin.HostExtension.Objects
         public long TableStatusUid { get; set; }
 
         public string MarkNo { get; set; }
+
+        /// <summary>The row version of the table status the till cleared (the host checks it is still current).</summary>
+        public long TableStatusRowVersion { get; set; }
     }
 }

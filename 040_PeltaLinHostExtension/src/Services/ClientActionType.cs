@@ -18,6 +18,13 @@ namespace PeltaLin.HostExtension.Services
         OrderPlaced = ActionCodes.KaiTaiAndAddPendingOrder,
         CompletedPendingOrder = ActionCodes.UnlockPendingOrderState,
         PendingOrder_PayReceipt = ActionCodes.ShouKuan,
-        UnLockTable = ActionCodes.UnlockTableStatus
+        UnLockTable = ActionCodes.UnlockTableStatus,
+
+        // The linked tables' actions (the whole-group order detail sends them to the host).
+        LorroDorOrder = ActionCodes.LorroDorModifyOrder,
+        CancelLorroDor = ActionCodes.CancelLorroDor,
+        ModifyDishessStatus = ActionCodes.LorroDorModifyDishesStatus,
+        DeleteLorroDorPendingOrder = ActionCodes.LorroDorDeletePendingOrder,
+        UpdateLorroDorPendingOrderForModify = ActionCodes.LorroDorTuiCaiOrder
     }
 }

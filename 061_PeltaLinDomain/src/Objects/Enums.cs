@@ -292,6 +292,9 @@ namespace PeltaLin.Domain.Objects
 
         // Member the web order module's cross-store kitchen print names (a confirmed web order sent to the kitchen); next free small number (wt-backoffice4).
         Confirmed = 8,
+
+        // 叫起 (the held dishes called up), which the linked tables' detail sends to the kitchen; next free small number in the s7chinese1 range.
+        Back = 27032,
     }
     /// <summary>
     /// 标签类型

@@ -499,5 +499,9 @@ namespace PeltaLin.Domain.Objects
         hqRetailAuthorizeSameBrandQueryStock = 36050,
         /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
         New_Product_Default_Print_Tag = 37700,
+        /// 退菜必须填写原因 ("1": a dish is returned only with a reason or remark; the linked tables' detail checks it, s7chinese1 range)
+        POS_Force_Fill_Refund_Remark = 42200,
+        /// 清台打印结账单 ("1": clearing the linked tables prints their bill)
+        ReceiptForDining = 42201,
     }
 }

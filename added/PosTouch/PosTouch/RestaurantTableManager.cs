@@ -12,5 +12,11 @@ namespace PosTouch
         {
             return RestaurantTableService.GetRestaurantTableByAreaUId(areaUId, key, 0);
         }
+
+        /// <summary>The tables of the uids given.</summary>
+        public static List<RestaurantTable> GetRestaurantTableByTableUIds(IEnumerable<long> tableUids)
+        {
+            return RestaurantTableService.GetRestaurantTableByTableUIds(tableUids);
+        }
     }
 }

@@ -272,7 +272,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 OrderItems?.Where(T => T.IsSelected)?.ToList();
             if (selectedItems == null || selectedItems.Count == 0)
             {
-                AppMessageBox.Show("Key_请先选择需要操作的菜品".Localize(LocalKeyType.Full, "请先选择需要操作的菜品！"));
+                AppMessageBox.Show("Key_请先选择需要操作的菜品".Localize("Full", "请先选择需要操作的菜品！"));
                 return;
             }
 
@@ -318,7 +318,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // Returning a dish needs cashier authorization. If it is refused, the command
                     // ends without a message and nothing changes.
                     if (!Auth.Authenticator.CashierAuthentication(true,
-                            new CashierAuthVerify(CashierAuthKey.AlreadyOrderedCancellationItem, false, 1)))
+                            new CashierAuthVerify(CashierAuthKey.DELETEHANGORDERITEM, false, 1)))
                     {
                         return;
                     }
@@ -388,7 +388,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(extend,
                                 CurrentCustomer,
                                 ChineseFoodOrderPrintManager.GetKitchenPrintFlag((DishesStatus)Convert.ToInt32(btnsValue)),
-                                KitchenOrderState.Wait,
+                                KitchenOrderState.DelayedProduction,
                                 tableInfo, waitPendingOrderItems, extraMessage, null, "");
                         }
                     }
@@ -410,7 +410,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(extend,
                                 CurrentCustomer,
                                 ChineseFoodOrderPrintManager.GetKitchenPrintFlag((DishesStatus)Convert.ToInt32(btnsValue)),
-                                KitchenOrderState.PriorityBegin,
+                                KitchenOrderState.Quick,
                                 tableInfo, returnWorkPendingOrderItems, extraMessage, null, "");
                         }
                     }
@@ -427,7 +427,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(extend,
                                     CurrentCustomer,
                                     ChineseFoodOrderPrintManager.GetKitchenPrintFlag((DishesStatus)Convert.ToInt32(btnsValue)),
-                                    KitchenOrderState.Add,
+                                    KitchenOrderState.Normal,
                                     tableInfo, extend.Items?.Where(T => selectedPendingOrderItemUids.Contains(T.Uid))?.ToList(), "", null, "");
                             }
                             else
@@ -443,16 +443,16 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                     // This message shows once the status change succeeds, whatever the printers
                     // report.
-                    AppMessageBox.Show("Key_菜品操作成功".Localize(LocalKeyType.Full, "菜品操作成功"));
+                    AppMessageBox.Show("Key_菜品操作成功".Localize("Full", "菜品操作成功"));
                 }
                 else
                 {
-                    AppMessageBox.Show("Key_菜品操作失败".Localize(LocalKeyType.Full, "菜品操作失败"));
+                    AppMessageBox.Show("Key_菜品操作失败".Localize("Full", "菜品操作失败"));
                 }
             }
             else
             {
-                AppMessageBox.Show("Key_请先选择需要操作的菜品".Localize(LocalKeyType.Full, "请先选择需要操作的菜品！"));
+                AppMessageBox.Show("Key_请先选择需要操作的菜品".Localize("Full", "请先选择需要操作的菜品！"));
             }
         });
     }

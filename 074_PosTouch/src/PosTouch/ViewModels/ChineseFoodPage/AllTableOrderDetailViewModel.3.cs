@@ -35,6 +35,7 @@ using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PeltaLin.HostExtension.Services;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -113,7 +114,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     }
 
                     string tip = "";
-                    if (BaseClientAction.Send(ClientActionType.CancelLorroDor,
+                    if (BaseClientAction.Send((int)ClientActionType.CancelLorroDor,
                         new CancelLorroDorRequestModel() { MarkNo = markNo }, out tip))
                     {
                         AppMessageBox.Show("解散联台成功！".Localize(), FormStartPosition.CenterScreen);
@@ -304,7 +305,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     batchContextData.ClientContextDatas.Add(new ClientContextData
                     {
                         ChineseFoodOrderPrintData =
-                               new ChineseFoodOrderPrintData(orderExtend, tableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Refund, KitchenOrderState.Finished,
+                               new ChineseFoodOrderPrintData(orderExtend, tableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Refund, KitchenOrderState.Serve,
                                strTableInfo, table)
                                {
                                    PrintOrderItems = selectedItemForbackList.ToList(),
@@ -339,7 +340,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // A single request carries the recalculated orders and, through the callback data, the
             // per-table print and log payloads; only on success does the window close with
             // DialogResult true.
-            if (BaseClientAction.Send(ClientActionType.UpdateLorroDorPendingOrderForModify, model2, out tip2, actionRequestCallbackData))
+            if (BaseClientAction.Send((int)ClientActionType.UpdateLorroDorPendingOrderForModify, model2, out tip2, actionRequestCallbackData))
             {
                 AppMessageBox.Show("退菜成功！".Localize(), FormStartPosition.CenterScreen);
                 if (AllTableOrderDetailWindow != null)
@@ -417,7 +418,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
             model.Models = modifyDishessStatusModels;
 
-            if (BaseClientAction.Send(ClientActionType.ModifyDishessStatus, model, out tip))
+            if (BaseClientAction.Send((int)ClientActionType.ModifyDishessStatus, model, out tip))
             {
                 // The view is reloaded only after the Host accepts the change, so new row versions
                 // are picked up for the next action.
@@ -474,7 +475,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         private void DeletePendingOrder()
         {
             //【权限检查】 非法操作：作废该订单 的验证
-            if (!Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.CancelLorroDorOrder, false, 1L)))
+            if (!Authenticator.CashierAuthentication(true, new CashierAuthVerify(CashierAuthKey.DELETEHANGORDER, false, 1L)))
             {
                 return ;
             }
@@ -533,7 +534,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     {
                         LogSensitiveData = new LogSensitiveData(tableStatus, orderExtend) { Remark = remarkinfo },
                         ChineseFoodOrderPrintData =
-                              new ChineseFoodOrderPrintData(orderExtend, tableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Delete, KitchenOrderState.Cancel,
+                              new ChineseFoodOrderPrintData(orderExtend, tableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Delete, KitchenOrderState.Delete,
                               strTableInfo, table)
                               {
                                   PrintOrderItems = orderExtend.Items.ToList()
@@ -559,7 +560,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                 //发送作废的交互到Host
                 string tip ="";
-                if (BaseClientAction.Send(ClientActionType.DeleteLorroDorPendingOrder, model, out tip, actionRequestCallbackData))
+                if (BaseClientAction.Send((int)ClientActionType.DeleteLorroDorPendingOrder, model, out tip, actionRequestCallbackData))
                 {
 
                     AppMessageBox.Show("整单作废成功！".Localize(), FormStartPosition.CenterScreen);

@@ -290,7 +290,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                 TableStatus = findTableStatus,
                                                 IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                                             });
-                                            eventContext.ChineseFoodOrderPrintData = new ChineseFoodOrderPrintData(newPendingOrderExtend, findTableStatus, currentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Append, KitchenOrderState.Unknow, findTableAreaText, findTable)
+                                            eventContext.ChineseFoodOrderPrintData = new ChineseFoodOrderPrintData(newPendingOrderExtend, findTableStatus, currentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Append, KitchenOrderState.Normal, findTableAreaText, findTable)
                                             {
                                                 IsAppendOrderOnToBeClearedTable = true,
                                                 PrintOrderItems = newPendingOrderExtend.Items.ToList(),
@@ -353,7 +353,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                         findTableStatus,
                                                         currentCustomer,
                                                         ChineseFoodOrderPrintManager.KitchenPrintFlag.Append,
-                                                        KitchenOrderState.Unknow,
+                                                        KitchenOrderState.Normal,
                                                         findTableAreaText,
                                                         findTable)
                                                     {
@@ -374,7 +374,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                 // payment and linked to the new order Uid before it
                                                 // is sent. These changes are made to the same status
                                                 // object that goes in the request.
-                                                findTableStatus.Status = TableInStatus.WaitingForPayment;
+                                                findTableStatus.Status = TableInStatus.Ordered;
                                                 findTableStatus.PendingOrderUid = newPendingOrderExtend.Order.Uid;
                                                 lorrodorModel.Models.Add(new AddPendingOrderRequestModel()
                                                 {
@@ -383,7 +383,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                     TableStatus = findTableStatus,
                                                     IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                                                 });
-                                                eventContext.ChineseFoodOrderPrintData = new ChineseFoodOrderPrintData(newPendingOrderExtend, findTableStatus, currentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Default, KitchenOrderState.Unknow, findTableAreaText, findTable) { PrintOrderItems = newPendingOrderExtend.Items.ToList() };
+                                                eventContext.ChineseFoodOrderPrintData = new ChineseFoodOrderPrintData(newPendingOrderExtend, findTableStatus, currentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Default, KitchenOrderState.Normal, findTableAreaText, findTable) { PrintOrderItems = newPendingOrderExtend.Items.ToList() };
                                                 eventContext.LogSensitiveData = new LogSensitiveData(findTableStatus, newPendingOrderExtend);
                                             }
                                         }

@@ -25,6 +25,7 @@ using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PeltaLin.HostExtension.Services;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
@@ -91,7 +92,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                 var errorMessage = "";
                 CustomerAttachedInfo attachedInfo = null;
-                if (CustomerManager.QueryAttachedInfo(CurrentCustomer.UId, out attachedInfo, out errorMessage))
+                if (CustomerManagerEx.QueryAttachedInfo(CurrentCustomer.UId, out attachedInfo, out errorMessage))
                 {
                     CurrentCustomer.AttachedInfoResult = attachedInfo;
 
@@ -115,7 +116,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                            var e = new RequestCustomerEvent();
                            var args = new RequestCustomerArgs()
                            {
-                               SelectorStyle = CustomerOperationType.SelectOrAdd,
+                               SelectorStyle = CustomerOperationType.Search,
                                OwnerHandle = MenuRegisterManager.GetOwnerHandle()
                            };
                            e.RaiseEvent(args);
@@ -191,7 +192,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         }
         private void Refresh()
         {
-            using (var thread_conn = DBThreadConnection.GetThreadConnection(Databases.LocalCashier))
+            using (var thread_conn = DBThreadConnection.GetThreadConnection(Databases.PosDb))
             {
                 var tableStatusRepository = ObjectsContainer.GetObject<ITableStatusRepository>();
                 allTableStatuses = tableStatusRepository.GetTableStatusByMarkNo(markNo) ?? new List<TableStatus>();
@@ -200,7 +201,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 var mainAll = LorroDorToBeClearedAppendHelper.GetMainTableStatuses(allTableStatuses);
                 // Billed tables are left out of the guider and table-info lists; if every table is
                 // billed, all non-null tables are used, so the screen never ends up empty.
-                var tableStatuses = allTableStatuses.Where(T => T != null && T.Status != TableInStatus.Billed).ToList();
+                var tableStatuses = allTableStatuses.Where(T => T != null && T.Status != TableInStatus.Paid).ToList();
                 if (tableStatuses.Count == 0)
                 {
                     tableStatuses = allTableStatuses.Where(T => T != null).ToList();
@@ -453,7 +454,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     JobNumber = t.GuiderJobNumber,
                     UId = t.GuiderUid,
                     Name = t.GuiderName,
-                    IsDesignated = t.GuiderType == SaleGuiderType.Designated
+                    IsDesignated = t.GuiderType == SaleGuiderType.DESIGNATED
                 });
             }
 
@@ -473,7 +474,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     GuiderJobNumber = t.JobNumber,
                     GuiderUid = t.UId,
                     GuiderName = t.Name,
-                    GuiderType = t.IsDesignated ? SaleGuiderType.Designated : SaleGuiderType.CommonType
+                    GuiderType = t.IsDesignated ? SaleGuiderType.DESIGNATED : SaleGuiderType.RANDOM
                 });
             }
 
@@ -525,7 +526,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             get
             {
                 if (allTableStatuses != null)
-                    return allTableStatuses.Any(T => T != null && (T.Status == TableInStatus.Billed || T.Status == TableInStatus.PartlyBill));
+                    return allTableStatuses.Any(T => T != null && (T.Status == TableInStatus.Paid || T.Status == TableInStatus.PartialPaid));
                 return false;
             }
         }

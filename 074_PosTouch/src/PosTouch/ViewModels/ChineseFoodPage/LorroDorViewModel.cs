@@ -81,7 +81,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // A group is shown only if none of its tables is Cleared and the helper finds
                     // at least one main table status. The same helper check is repeated in the
                     // item constructor, which returns early on zero.
-                    if (!item.Any(T => T.Status == TableInStatus.Cleared) && LorroDorToBeClearedAppendHelper.GetMainTableStatuses(item).Count != 0)
+                    if (!item.Any(T => T.Status == TableInStatus.Deleted) && LorroDorToBeClearedAppendHelper.GetMainTableStatuses(item).Count != 0)
                     {
                         list.Add(new LorroDorItemViewModel(this, item.ToList()));
                     }
@@ -288,7 +288,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
             // Any table already Cleared means the group is stale; the action stops until the list
             // refreshes.
-            if (tableStatuses.Any(T => T.Status == TableInStatus.Cleared))
+            if (tableStatuses.Any(T => T.Status == TableInStatus.Deleted))
             {
                 AppMessageBox.Show("联台桌台状态已发生变化，请等待界面刷新！");
                 return false;
