@@ -318,6 +318,8 @@ namespace PeltaLin.Domain.Objects
         FETCH_MEALS_NUMBER = 27003,
         LABEL = 27004,
         WAIT_COMPLETE = 27005,
+        // 叫起 (the held dishes called up), which the linked tables' detail sends to the kitchen; next free small number in the s7chinese1 range.
+        Back = 27032,
     }
     /// <summary>
     /// 标签类型
