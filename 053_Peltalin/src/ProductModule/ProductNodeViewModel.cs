@@ -17,7 +17,7 @@ namespace PeltaLin.ProductModule
     /// Tile for an ordinary product; sale-out, stop-selling and stock notice are filled in later by
     /// the search selector's timer, not at construction.
     /// </summary>
-    public class ProductNodeViewModel : NodeViewModel
+    public partial class ProductNodeViewModel : NodeViewModel
     {
         protected Product product;
 

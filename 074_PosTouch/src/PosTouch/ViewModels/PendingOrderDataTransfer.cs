@@ -140,7 +140,7 @@ namespace PosTouch.ViewModels
             }
             // A ticket item without a batch uid was added since the order was last held, so it
             // opens a new batch with its own generated uid.
-            if (ticketItem.OrderBatchUid == null)
+            if (ticketItem.OrderBatchUid == 0)
             {
                 result.OrderBatchUid = UIdGenerator.CreateNew();
                 result.OrderBatch = new OrderBatch()

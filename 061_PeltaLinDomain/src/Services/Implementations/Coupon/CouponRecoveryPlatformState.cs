@@ -16,5 +16,10 @@ namespace PeltaLin.Domain.Services.Implementations.Coupon
 		/// No active batch left, but external (third-party) coupons of the order remain (CouponRecoveryPlatformQuery.Evaluate).
 		/// </summary>
 		ExternalCouponsRemaining,
+		/// <summary>
+		/// The platform cannot confirm that the coupon was verified (consumed); the abnormal coupon recovery
+		/// hangs nothing for such a record unless it was already consumed.
+		/// </summary>
+		NotVerified,
 	}
 }

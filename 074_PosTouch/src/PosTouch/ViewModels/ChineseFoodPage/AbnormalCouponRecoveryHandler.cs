@@ -87,7 +87,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // this exact message. Matching it ordinally skips the hang, so the coupon items are
             // not added to the order twice.
             if (record.OperationType == CouponRecoveryOperationType.Hanging ||
-                record.OperationType == CouponRecoveryOperationType.HangClaimed)
+                record.OperationType == CouponRecoveryOperationType.HangingRetry)
             {
                 if (string.Equals(record.LastError, HangSucceededDeleteFailedMessage, StringComparison.Ordinal))
                 {
@@ -108,7 +108,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
 
             // The batch is already on the target order, so only the cleanup is left to do.
-            if (completion == CouponRecoveryCompletionState.TargetContainsCouponBatch)
+            if (completion == CouponRecoveryCompletionState.Completed)
             {
                 return DeleteRecord(record, "目标单据已包含本批券商品，券核销记录已清理");
             }
@@ -131,7 +131,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
             // A refunded coupon has nothing left to restore, so the record is removed instead of
             // being hung.
-            if (platformState == CouponRecoveryPlatformState.Refunded)
+            if (platformState == CouponRecoveryPlatformState.AlreadyRefunded)
             {
                 return DeleteRecord(record, "平台券已退，券核销记录已清理");
             }
@@ -141,7 +141,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
             // NotVerified blocks the hang, except for records whose status is already Hanging,
             // which were past verification when they were saved.
-            if (record.Status != CouponConsumeRecoveryStatus.Hanging &&
+            if (record.Status != CouponConsumeRecoveryStatus.ConsumedPendingCompletion &&
                 platformState == CouponRecoveryPlatformState.NotVerified)
             {
                 return KeepRecord(record, record.OperationType, "无法确认券是否核销成功，本次未执行挂单");
@@ -160,7 +160,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 record,
                 tableStatus,
                 false);
-            if (decision == CouponRecoveryDecision.Blocked)
+            if (decision == CouponRecoveryDecision.InvalidOriginalTable)
             {
                 return KeepRecord(record, record.OperationType, "原物理桌台状态无效，不能挂到其它桌台");
             }
@@ -169,7 +169,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // The table has been reopened since the redemption, so the operator must confirm
             // before the items join the new order. Declining returns without marking the record,
             // so it stays unchanged.
-            if (decision == CouponRecoveryDecision.AppendToCurrentOrder)
+            if (decision == CouponRecoveryDecision.NeedConfirmAppendToNewOrder)
             {
                 shouldAppendToNewOrder = confirmAppendToNewOrder("原桌台已重新开台，继续将券商品追加到当前新订单吗？");
                 if (!shouldAppendToNewOrder)
@@ -199,12 +199,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
             // The table is closed, so it is reopened with a fresh status before hanging. That new
             // status also supplies the pending order uid used below.
-            if (decision == CouponRecoveryDecision.OpenNewOrder)
+            if (decision == CouponRecoveryDecision.CreateOriginalTableStatus)
             {
                 tableStatus = BuildTableStatus(table);
                 string kaiTaiMessage;
                 if (!ClientActionManager.DoKaiTai(
-                    new KaiTaiRequestModel { Status = tableStatus, IsOpenDetailWindow = false },
+                    new KaiTaiRequestModel { Status = tableStatus.ToHostRecord(), IsOpenDetailWindow = false },
                     false,
                     out kaiTaiMessage))
                 {
@@ -337,7 +337,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             foreach (var item in items)
             {
                 item.TicketItemUid = 0;
-                var oldBatchUid = item.OrderBatchUid ?? 0L;
+                var oldBatchUid = item.OrderBatchUid;
                 long newBatchUid;
                 if (!batchUids.TryGetValue(oldBatchUid, out newBatchUid))
                 {
@@ -403,10 +403,10 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
             if (currentOperation == CouponRecoveryOperationType.Hanging)
             {
-                claimedOperation = CouponRecoveryOperationType.HangClaimed;
+                claimedOperation = CouponRecoveryOperationType.HangingRetry;
                 return true;
             }
-            if (currentOperation == CouponRecoveryOperationType.HangClaimed)
+            if (currentOperation == CouponRecoveryOperationType.HangingRetry)
             {
                 claimedOperation = CouponRecoveryOperationType.Hanging;
                 return true;

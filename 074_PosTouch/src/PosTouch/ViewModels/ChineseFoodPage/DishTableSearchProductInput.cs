@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using PeltaLin.ProductModule;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
     /// <summary>表格商品输入把 Scan 归一化事件适配到当前筛选表格的新数据模型。</summary>
-    public class DishTableSearchProductInput : IProductInput
+    public partial class DishTableSearchProductInput : IProductInput
     {
         private readonly DishTableSearchViewModel viewModel;
 
@@ -21,7 +22,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             if (productNode == null) return;
             SetSelectedProductNode(productNode);
-            viewModel.SelectProduct(productNode.CurrentProduct);
+            viewModel.SelectProduct(productNode.Product);
         }
 
         public void OnSearchKeyChanged(string keyword) { }
@@ -34,11 +35,11 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         /// </summary>
         private static void SetSelectedProductNode(ProductNodeViewModel productNode)
         {
-            var selector = productNode.SelectorViewModel;
+            var selector = productNode.Selector as CategoryProductSelectorViewModel;
             if (selector != null)
             {
-                ClearSelected(selector.Products?.Items);
-                ClearSelected(selector.SearchProducts?.Items);
+                ClearSelected(selector.Products?.Items?.OfType<ProductNodeViewModel>());
+                ClearSelected(selector.SearchProducts?.Items?.OfType<ProductNodeViewModel>());
             }
 
             productNode.IsSelect = true;

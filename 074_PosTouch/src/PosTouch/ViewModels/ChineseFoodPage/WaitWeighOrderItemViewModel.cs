@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
+    using ProductUnitExchange = PeltaLin.Domain.Objects.ProductUnitExchange;
     public class WaitWeighOrderItemViewModel : Bindable
     {
         /// <summary>

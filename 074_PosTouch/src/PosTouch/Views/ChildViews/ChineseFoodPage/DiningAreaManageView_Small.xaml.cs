@@ -47,7 +47,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
             ChineseFoodSpaceManageViewModel.Current.WindowHandle = this.CurrentPage.GetWindowHandle();
 
             this.CurrentPage.RenderView(LayoutAreaName.DiningAreaManageView_Header, (IView)new MainPageHeader(), (IViewModel)ChineseFoodSpaceManageViewModel.Current.ShoppingcartHeaderViewModel);
-            if (ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false).GetValue(PeltaLin.Domain.Objects.SystemSettingKey.Electronic_Scale_Parameters, "") != "-")
+            if (ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false).GetValue(PeltaLin.Domain.Objects.SystemSettingKey.ElecScaleComBaudRate, "") != "-")
             {
                 PosTouch.ViewModels.TicketViewModels.ElectronicScalePanelViewModel.Current.ConnectWithoutWarning();
             }

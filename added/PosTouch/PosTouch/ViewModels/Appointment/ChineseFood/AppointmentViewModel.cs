@@ -4,7 +4,7 @@ namespace PosTouch.ViewModels.Appointment.ChineseFood
     /// The table bookings screen of the Chinese restaurant edition (AppointmentView, AppointmentView_Small,
     /// ChineseFoodAppointmentPage); its views and the business-time items (BusinessTimeViewModel) use no member of it.
     /// </summary>
-    public class AppointmentViewModel : BaseWinFormViewModel<AppointmentViewModel>
+    public partial class AppointmentViewModel : BaseWinFormViewModel<AppointmentViewModel>
     {
     }
 }
