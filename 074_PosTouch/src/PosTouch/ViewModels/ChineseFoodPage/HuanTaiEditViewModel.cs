@@ -14,6 +14,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {

@@ -16,6 +16,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
 
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
