@@ -18,8 +18,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// The per-product print, weighing and sell-off settings (table cate, one row per productUid),
     /// read as Cate.Create reads a row. Written from its callers: the weighing-barcode parsers ask
     /// for one product's row, the product lists (ProductRepository.SetEstimateStock) and the
-    /// checkout for the rows of several products. The remaining interface members are called by no
-    /// built file.
+    /// checkout for the rows of several products; the sell-off screens save the sell-off state
+    /// (UpdateSellOffInfo). The remaining interface members are called by no built file.
     /// </summary>
     public class CateRepository : ICateRepository
     {
@@ -60,9 +60,41 @@ namespace PeltaLin.Domain.Repositories.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// Saves the sell-off (沽清) state of each product, as the sell-off screens set it after the
+        /// store server took it (053 ProductSellOffViewModel, SellOffHistoryViewModel, the restore of
+        /// SellOffItemDetailViewModel): sellState 1 with the estimated stock left, or 0 (selling
+        /// normally again); a product without a cate row gets one.
+        /// </summary>
         public bool UpdateSellOffInfo(IEnumerable<Cate> items)
         {
-            throw new NotSupportedException("called by no built file");
+            if (items == null)
+            {
+                return false;
+            }
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    foreach (var item in items)
+                    {
+                        object estimateStock = item.EstimateStock.HasValue ? (object)item.EstimateStock.Value : DBNull.Value;
+                        int changed = conn.ExecuteNonQuery("UPDATE cate SET sellState = @sellState, estimateStock = @estimateStock WHERE productUid = @productUid",
+                            new SQLiteParameter("@sellState", item.SellSate), new SQLiteParameter("@estimateStock", estimateStock), new SQLiteParameter("@productUid", item.ProductUId));
+                        if (changed == 0)
+                        {
+                            conn.ExecuteNonQuery("INSERT INTO cate (productUid, sellState, estimateStock) VALUES (@productUid, @sellState, @estimateStock)",
+                                new SQLiteParameter("@productUid", item.ProductUId), new SQLiteParameter("@sellState", item.SellSate), new SQLiteParameter("@estimateStock", estimateStock));
+                        }
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync($"保存商品沽清状态失败：{ex}");
+                return false;
+            }
         }
 
         public bool UpdateEstimateStock(TransactionWrapper tran, Ticket ticket, IEnumerable<TicketItem> ticketItems)
