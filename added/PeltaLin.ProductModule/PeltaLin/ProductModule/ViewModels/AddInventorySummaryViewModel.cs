@@ -118,7 +118,8 @@ namespace PeltaLin.ProductModule.ViewModels
         /// answers, and the lines are sent under the list's global flow number
         /// (SystemSettingKey.InvertoryGlobalUid, so a retried submit is the same flow).
         /// true: accepted (the list and its draft are cleared); false: refused (msg shown, the
-        /// draft kept as a normal draft); null: no answer (the draft stays "submitting").
+        /// draft kept as a normal draft); null: no answer (the draft stays "submitting" and the
+        /// list is locked for a retry of the same flow).
         /// </summary>
         public bool? Confirm(List<AddInventorySummaryItemViewModel> items, decimal money, string remark, bool isConfirmRequest, int noUpdateProductSupplier)
         {
@@ -152,6 +153,12 @@ namespace PeltaLin.ProductModule.ViewModels
             {
                 inventoryViewModel.SaveTempFile(0);
                 InstanceFactory.Current.GetInstance<IMessageController>().Alert(LocalizeExtensions.Localize("进货提交失败：") + msg);
+            }
+            else
+            {
+                // The outcome is unknown: the list is locked (as getHistory's retry restores it) so
+                // only the same flow can be sent again, and the draft keeps its "submitting" mark.
+                inventoryViewModel.IsForbidChange = true;
             }
             return result;
         }
