@@ -256,6 +256,8 @@ namespace PeltaLin.Domain.Objects
         // Editions the goods-in screen's "no product found" opens the fresh product editor for (wt-s7leisure).
         MajorIndustry = 287,
         ChineseMedicineIndustry = 288,
+        // The case-wine edition (the till's older price-tag rows show the unit with the base unit on it; wt-s7leisure).
+        箱酒专版 = 289,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

@@ -231,5 +231,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         SalesIndustry = 36004,
         Imports = 39024,
+        /// <summary>
+        /// 箱酒品牌 (the case-wine brand sub-edition: price-tag rows show the unit with the base unit on it; wt-s7leisure)
+        /// </summary>
+        箱酒品牌 = 42303,
     }
 }

@@ -1,5 +1,6 @@
 using PeltaLin.Domain.Objects;
 using System.Linq;
+using PeltaLin.LabelPriceTagModule;
 
 namespace PosTouch.ViewModels.Print.LabelPriceTag
 {
@@ -87,7 +88,7 @@ namespace PosTouch.ViewModels.Print.LabelPriceTag
             get {
                 string unit = "";
                 // 服装专版 takes the unit from attribute4 only. Other editions take attribute6.
-                if(PosClientContext.IndustryVersion == IndustryVersion.服装专版)
+                if(PosClientContext.IndustryVersion == IndustryVersion.Apparel)
                 {
                     //服装的单位使用attribute4
                     if (!string.IsNullOrEmpty(Product.attribute4)) {
