@@ -16,7 +16,7 @@ namespace PosTouch.Views.Pages
         {
             FormSize = new Size(1366, 708);
             WindowState = FormWindowState.Normal;
-            PageViewModel = new ProductEditorViewModel();
+            PageViewModel = new ProductEditorViewModel { CurrentPage = this };
         }
 
         public override OrdinaryProductView RenderPageView()
