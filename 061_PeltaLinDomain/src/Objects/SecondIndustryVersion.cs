@@ -235,5 +235,13 @@ namespace PeltaLin.Domain.Objects
         /// 箱酒品牌 (the case-wine brand sub-edition: price-tag rows show the unit with the base unit on it; wt-s7leisure)
         /// </summary>
         箱酒品牌 = 42303,
+        // Second versions the system module's product settings name (s7system).
+        Restaurant_Lunchbox = 42600,
+        Retail = 42601,
+        // Second versions the system module's label print settings name (s7system).
+        水果生鲜 = 42602,
+        乡村超市 = 42603,
+        // The leisure second version (the settings list gives it blind scan, s7system).
+        Leisure = 42604,
     }
 }
