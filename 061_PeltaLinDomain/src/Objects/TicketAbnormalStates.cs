@@ -49,5 +49,9 @@ namespace PeltaLin.Domain.Objects
         /// 已经退款--（匹配客户端状态），更新，完成退款，支付状态，客户端进入退款失败界面
         /// </summary>
         ResultMaxRetryCountOfQueryPaymentInfo = -2,
+        /// <summary>
+        /// 改单异常：改单提交失败，新单待按实际情况处理（ChangeOrderPaymentCaculateContext）
+        /// </summary>
+        改单异常 = 16,
     }
 }

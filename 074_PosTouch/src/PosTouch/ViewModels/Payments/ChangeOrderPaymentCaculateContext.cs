@@ -1,5 +1,5 @@
 using PeltaLin.Domain.Objects;
-using PeltaLin.Domain.Objects.Tickets.ChangeTicketRequest;
+using PeltaLin.Domain.Objects.Tickets;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.HostExtension.Common;
@@ -7,10 +7,10 @@ using PeltaLin.Infrastructure;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ticket = PeltaLin.Domain.Objects.Ticket;
 
 namespace PosTouch.ViewModels.Payments
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     /// <summary>
     /// 改单订单支付计算上下文
     /// </summary>
@@ -153,7 +153,7 @@ namespace PosTouch.ViewModels.Payments
             var ticketPayments = _tr.GetTicketPaymentByTicketId(newTicket.UId);
 
             var _ts = ObjectsContainer.GetObject<ITicketServices>(false);
-            var ticket = _ts.ConvertTicketToRequest(newTicket, ticketItems, ticketPayments, isUsingCustomerPoint);
+            var ticket = _ts.ConvertTicketToRequest(newTicket, ticketItems.ToList(), ticketPayments.ToList(), isUsingCustomerPoint);
             if (ticket == null)
             {
                 msg = "改单单据为空！";
@@ -179,7 +179,7 @@ namespace PosTouch.ViewModels.Payments
             // up; the original ticket is left unchanged.
             if (!ticketSubmitState)
             {
-                _tr.UpdateTicketAbnormalState(newTicket.UId, (int)Ticket.EnumTicketAbnormalState.改单异常);
+                _tr.UpdateTicketAbnormalState(newTicket.UId, (int)TicketAbnormalStates.改单异常);
                 _tr.UpdateTicketIsComplete(newTicket.UId, Ticket.NO);
                 if (string.IsNullOrWhiteSpace(msg))
                 {

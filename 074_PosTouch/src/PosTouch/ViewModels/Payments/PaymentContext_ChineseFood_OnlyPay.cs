@@ -7,7 +7,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.TicketModule;
 using PeltaLin.CheckoutManage;
 using PeltaLin.Persistence;
 using PeltaLin.Domain.Services;

@@ -500,6 +500,44 @@ namespace PosTouch.ViewModels.Payments
             return SubmitTicket(Ticket, out msg, externalInfo?.ApplyCustomerPoint ?? false);
         }
 
+        /// <summary>
+        /// A part of a paid payment of the order was refunded (partial payment): the refund is kept
+        /// beside the paid payment it belongs to.
+        /// </summary>
+        public virtual bool OnCompletedOfPartialRefund(PaidTicketPayment paidTicketPayment, TicketPayment refundTicketPayment, out string msg)
+        {
+            string message = string.Empty;
+            bool result = base.OnCompletedOfPartialRefund(paidTicketPayment, refundTicketPayment, ref message);
+            msg = message;
+            return result;
+        }
+
+        /// <summary>The payment module hands a paid payment's refund here; a paid payment goes to the overload above.</summary>
+        public override bool OnCompletedOfPartialRefund(TicketPayment paidTicketPayment, TicketPayment refundTicketPayment, ref string msg)
+        {
+            var paid = paidTicketPayment as PaidTicketPayment;
+            if (paid == null)
+            {
+                return base.OnCompletedOfPartialRefund(paidTicketPayment, refundTicketPayment, ref msg);
+            }
+            bool result = OnCompletedOfPartialRefund(paid, refundTicketPayment, out string message);
+            msg = message;
+            return result;
+        }
+
+        /// <summary>A part payment of the order was completed (partial payment); a store order keeps nothing more.</summary>
+        public virtual bool OnCompletedOfPartialPay(out string msg)
+        {
+            msg = string.Empty;
+            return true;
+        }
+
+        /// <summary>Writes a step of this payment to the log, with the context's kind and order.</summary>
+        protected void WriteInfo(string name, object value)
+        {
+            PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().Info(string.Format("[{0}:{1}] {2}: {3}", ContextTypeName, orderUId, name, value));
+        }
+
         /// <summary>No points plugin is held: the points of the ticket come with its upload.</summary>
         private bool addScore()
         {

@@ -1,10 +1,11 @@
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure.Data;
 
 namespace PosTouch.ViewModels.Payments.PaymentCaculateContexts.Appointment
 {
-    public class BalanceDueDisableChangeOrderContext: PaymentCaculateContext
+    public partial class BalanceDueDisableChangeOrderContext: PaymentCaculateContext
     {
         protected V_Ticket shoppingcart;
         private long? orderUId;
