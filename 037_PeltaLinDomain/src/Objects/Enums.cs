@@ -2399,6 +2399,10 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 全部可用桌台（空桌与在用桌台的筛选，不存入桌台状态）
         /// </summary>
-        AllUsableTable = 1002
+        AllUsableTable = 1002,
+        /// <summary>
+        /// 已做账（多次付的桌台：其挂单已记账，PaymentContext_ChineseFood_OnlyPay 读取其券）
+        /// </summary>
+        已做账 = 1013
     }
 }

@@ -3,7 +3,7 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// 单据付款的内容信息
     /// </summary>
-    public class TicketPaymentContent
+    public partial class TicketPaymentContent
     {
         /// <summary>
         /// 会员储值支付信息

@@ -141,7 +141,7 @@ namespace PosTouch.ViewModels.Payments
                 localOrderNo = payment.LocalOrderNo,
                 PayMethodName = payment.PayMethodCaption,
                 externalOrderNo = payment.ExtenalOrderNo,
-                ticketCashCouponPayItems = otherDatas?.ticketCashCouponPayItems, // 现金券支持
+                ticketCashCouponPayItems = otherDatas?.ticketCashCouponPayItems?.ToList(), // 现金券支持
             };
 
             decimal paymentDiscountAmount = 0m;

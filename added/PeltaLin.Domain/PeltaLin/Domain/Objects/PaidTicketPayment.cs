@@ -7,7 +7,7 @@ namespace PeltaLin.Domain.Objects
     /// it belongs under, 0 for a top-level payment.
     /// </summary>
     [Serializable]
-    public class PaidTicketPayment : TicketPayment
+    public partial class PaidTicketPayment : TicketPayment
     {
         public long Uidx { get; set; }
     }

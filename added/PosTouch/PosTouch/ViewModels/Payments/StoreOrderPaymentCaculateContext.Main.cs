@@ -538,6 +538,19 @@ namespace PosTouch.ViewModels.Payments
             PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().Info(string.Format("[{0}:{1}] {2}: {3}", ContextTypeName, orderUId, name, value));
         }
 
+        /// <summary>
+        /// Keeps the payment steps taken so far with the cart, so that the next payment of the order
+        /// (partial payment) opens with them (PaymentPageMemory.FromTicket).
+        /// </summary>
+        protected void DoSavePaymentSnapshot()
+        {
+            if (PaymentSnapshot == null || shoppingcart == null)
+            {
+                return;
+            }
+            shoppingcart.PaymentSnapshot = PaymentSnapshot;
+        }
+
         /// <summary>No points plugin is held: the points of the ticket come with its upload.</summary>
         private bool addScore()
         {
