@@ -250,6 +250,26 @@ namespace PeltaLin.Domain.Objects
         FoodAndDrink = 231,
         // The stationery edition (its electronic scale settings add tare and continuous weighing); next free small number (wt-backoffice4).
         stationerySpecialty = 234,
+        // No edition chosen, and the to-business quick-return edition (the goods-received screen (053) syncs the product life cycle without an edition and offers purchase history and one-piece scans to KToB); main's largest small value 234 + 61.. (s7inventory).
+        None = 295,
+        KToB = 296,
+        // The snooker and net-cafe editions (the leisure stock selector shows the leisure background on them); main's largest + 51.. (wt-s7leisure).
+        SNOOKER = 285,
+        NETCAFE = 286,
+        // Editions the goods-in screen's "no product found" opens the fresh product editor for (wt-s7leisure).
+        MajorIndustry = 287,
+        ChineseMedicineIndustry = 288,
+        // Editions the system module's product settings name (main style, search mode, display mode); main's largest small value 234 + 71.. (s7system).
+        Unknow = 305,
+        Chain = 306,
+        GeneralMerchandise = 307,
+        Stocktaking = 308,
+        Tally = 309,
+        // Editions the system module's label print settings name (s7system).
+        电子产品 = 310,
+        生产包装 = 311,
+        // The laundry edition (the settings list gives it blind scan and RFID basket recognition, s7system).
+        Laundry = 312,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>
@@ -292,6 +312,12 @@ namespace PeltaLin.Domain.Objects
 
         // Member the web order module's cross-store kitchen print names (a confirmed web order sent to the kitchen); next free small number (wt-backoffice4).
         Confirmed = 8,
+
+        // Members the web-order sync notices name for the kitchen print of an online order (new order, meal number, label, waiting to complete); main's largest + 1.. (wt-s7web).
+        NEW_ORDER = 27002,
+        FETCH_MEALS_NUMBER = 27003,
+        LABEL = 27004,
+        WAIT_COMPLETE = 27005,
     }
     /// <summary>
     /// 标签类型
@@ -350,7 +376,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 餐饮版(新UI)
         /// </summary>
-        RetailLight
+        RetailLight,
+        /// <summary>
+        /// 扫码模式 (the product settings offer the click-product option to the chain edition in it); main's largest 4 + 71 (s7system)
+        /// </summary>
+        ScanCodeModel = 75
     }
     /// <summary>
     /// Self (0) and SELF (6) are separate members that differ only by case, so compare by value and
