@@ -15,7 +15,6 @@ using PeltaLin.ApplicationServices;
 using PosTouch.Models;
 using PeltaLin.UIKit.Controls;
 using PeltaLin.HostExtension.Common;
-using Common.SkinableControl;
 using cn.dalrerio.peltalin.sync.entity;
 using PeltaLin.MsgFramework.Core.Interfaces;
 using PeltaLin.ProductModule;
@@ -23,11 +22,12 @@ using PeltaLin.Core;
 
 namespace PosTouch.ViewModels.Payments.HostExtension
 {
+    using Ticket = PeltaLin.Domain.Objects.Ticket;
     public class ChineseFoodHostExtensionService: IHostExtensionService
     {
         public bool BuildAndSubmitOrders(PeltaLin.Domain.Objects.V_Ticket ticket, PeltaLin.Domain.Objects.Customer customer, IEnumerable<TicketPayment> ticketPayments)
         {
-            return PosTouch.ViewModels.ChineseFoodPage.PendingGalvoNiaager.Instance.BuildAndSubmitOrders(ticket, customer, ticketPayments);
+            return PosTouch.PendingGalvoNiaager.Instance.BuildAndSubmitOrders(ticket, customer, ticketPayments);
         }
 
         /// <summary>
@@ -40,12 +40,12 @@ namespace PosTouch.ViewModels.Payments.HostExtension
             if (pendingOrderUids != null && pendingOrderUids.Count > 0)
             {
                 string errorMsg = string.Empty;
-                if (!PosTouch.ViewModels.ChineseFoodPage.PendingGalvoNiaager.Instance.SubmitOrders(pendingOrderUids, out errorMsg))
+                if (!PosTouch.PendingGalvoNiaager.Instance.SubmitOrders(pendingOrderUids, out errorMsg))
                 {
                     // Only the first uid is used to find a serial number for the message; when no
                     // ticket matches, a generic wording is shown instead.
                     Ticket ticket = ObjectsContainer.GetObject<ITicketRepository>().GetByTicketHangOrderUid(pendingOrderUids.FirstOrDefault());
-                    LoggerFactory.GetLogger().Error("【主分机】提交单据至主机失败：".Localize() + errorMsg + "，失败的pendingOrderUids：".Localize() + JsonHelper.ToJson(pendingOrderUids));
+                    LoggerFactory.GetLogger().Error("【主分机】提交单据至主机失败：".Localize() + errorMsg + "，失败的pendingOrderUids：".Localize() + PeltaLin.Infrastructure.Data.JsonHelper.ToJson(pendingOrderUids));
                     // The message tells the cashier a retry will follow, but nothing in this
                     // method retries or queues anything.
                     AppMessageBox.Show(string.Format("主机未处理{0}单据(稍后将尝试自动重新推送主机处理).{1}".Localize(), ticket?.Sn ?? "本".Localize(), errorMsg), FormStartPosition.CenterScreen);
