@@ -27,7 +27,7 @@ namespace PosTouch.ViewModels.Payments
         protected V_Ticket shoppingcart;
         protected PosTouch._Model.ShoppingcartInstance shoppingcartInstance;
         private readonly ShoppingcartExternalInfo externalInfo;
-        private readonly StoreOrderPayCompleteProcess completeProcess = new StoreOrderPayCompleteProcess();
+        private StoreOrderPayCompleteProcess process;
         private List<HttpDataProvider> behindHttps = new List<HttpDataProvider>();
         private long? orderUId;
         private List<TicketPayment> appliedPayments;
@@ -55,6 +55,9 @@ namespace PosTouch.ViewModels.Payments
             }
             SetRemark(shoppingcart.Remark);
         }
+
+        /// <summary>Builds the ticket from the cart and the payments (made when first needed: it reads the user's settings).</summary>
+        private StoreOrderPayCompleteProcess completeProcess => process ?? (process = new StoreOrderPayCompleteProcess());
 
         /// <summary>Submits the built tickets (see the other half).</summary>
         protected StoreOrderViewController ViewController { get; private set; }
