@@ -7,7 +7,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Infrastructure;
-using PeltaLin.TicketModule;
 using PeltaLin.CheckoutManage;
 using PeltaLin.Persistence;
 using PeltaLin.Domain.Services;
@@ -142,7 +141,7 @@ namespace PosTouch.ViewModels.Payments
                 localOrderNo = payment.LocalOrderNo,
                 PayMethodName = payment.PayMethodCaption,
                 externalOrderNo = payment.ExtenalOrderNo,
-                ticketCashCouponPayItems = otherDatas?.ticketCashCouponPayItems, // 现金券支持
+                ticketCashCouponPayItems = otherDatas?.ticketCashCouponPayItems?.ToList(), // 现金券支持
             };
 
             decimal paymentDiscountAmount = 0m;

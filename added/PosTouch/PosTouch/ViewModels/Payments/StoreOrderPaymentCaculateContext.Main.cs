@@ -27,7 +27,7 @@ namespace PosTouch.ViewModels.Payments
         protected V_Ticket shoppingcart;
         protected PosTouch._Model.ShoppingcartInstance shoppingcartInstance;
         private readonly ShoppingcartExternalInfo externalInfo;
-        private readonly StoreOrderPayCompleteProcess completeProcess = new StoreOrderPayCompleteProcess();
+        private StoreOrderPayCompleteProcess process;
         private List<HttpDataProvider> behindHttps = new List<HttpDataProvider>();
         private long? orderUId;
         private List<TicketPayment> appliedPayments;
@@ -55,6 +55,9 @@ namespace PosTouch.ViewModels.Payments
             }
             SetRemark(shoppingcart.Remark);
         }
+
+        /// <summary>Builds the ticket from the cart and the payments (made when first needed: it reads the user's settings).</summary>
+        private StoreOrderPayCompleteProcess completeProcess => process ?? (process = new StoreOrderPayCompleteProcess());
 
         /// <summary>Submits the built tickets (see the other half).</summary>
         protected StoreOrderViewController ViewController { get; private set; }
@@ -498,6 +501,57 @@ namespace PosTouch.ViewModels.Payments
                 return false;
             }
             return SubmitTicket(Ticket, out msg, externalInfo?.ApplyCustomerPoint ?? false);
+        }
+
+        /// <summary>
+        /// A part of a paid payment of the order was refunded (partial payment): the refund is kept
+        /// beside the paid payment it belongs to.
+        /// </summary>
+        public virtual bool OnCompletedOfPartialRefund(PaidTicketPayment paidTicketPayment, TicketPayment refundTicketPayment, out string msg)
+        {
+            string message = string.Empty;
+            bool result = base.OnCompletedOfPartialRefund(paidTicketPayment, refundTicketPayment, ref message);
+            msg = message;
+            return result;
+        }
+
+        /// <summary>The payment module hands a paid payment's refund here; a paid payment goes to the overload above.</summary>
+        public override bool OnCompletedOfPartialRefund(TicketPayment paidTicketPayment, TicketPayment refundTicketPayment, ref string msg)
+        {
+            var paid = paidTicketPayment as PaidTicketPayment;
+            if (paid == null)
+            {
+                return base.OnCompletedOfPartialRefund(paidTicketPayment, refundTicketPayment, ref msg);
+            }
+            bool result = OnCompletedOfPartialRefund(paid, refundTicketPayment, out string message);
+            msg = message;
+            return result;
+        }
+
+        /// <summary>A part payment of the order was completed (partial payment); a store order keeps nothing more.</summary>
+        public virtual bool OnCompletedOfPartialPay(out string msg)
+        {
+            msg = string.Empty;
+            return true;
+        }
+
+        /// <summary>Writes a step of this payment to the log, with the context's kind and order.</summary>
+        protected void WriteInfo(string name, object value)
+        {
+            PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().Info(string.Format("[{0}:{1}] {2}: {3}", ContextTypeName, orderUId, name, value));
+        }
+
+        /// <summary>
+        /// Keeps the payment steps taken so far with the cart, so that the next payment of the order
+        /// (partial payment) opens with them (PaymentPageMemory.FromTicket).
+        /// </summary>
+        protected void DoSavePaymentSnapshot()
+        {
+            if (PaymentSnapshot == null || shoppingcart == null)
+            {
+                return;
+            }
+            shoppingcart.PaymentSnapshot = PaymentSnapshot;
         }
 
         /// <summary>No points plugin is held: the points of the ticket come with its upload.</summary>
