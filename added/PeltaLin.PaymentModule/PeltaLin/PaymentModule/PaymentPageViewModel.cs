@@ -217,8 +217,8 @@ namespace PeltaLin.PaymentModule
             return Context?.GetPaidAmount(exclude, true) ?? 0m;
         }
 
-        /// <summary>Unselects every selected method; with <paramref name="force"/> the list is emptied even when one refuses.</summary>
-        public void ClearSelectedPayments(bool force = false)
+        /// <summary>Unselects every selected method; with <paramref name="force"/> the list is emptied even when one refuses. True when none stays selected.</summary>
+        public bool ClearSelectedPayments(bool force = false)
         {
             foreach (var item in SelectedPayments.ToList())
             {
@@ -234,6 +234,7 @@ namespace PeltaLin.PaymentModule
             }
             ChangeAmount = 0m;
             RefreshNeedPayAmount();
+            return SelectedPayments.Count == 0;
         }
 
         internal void RefreshNeedPayAmount()

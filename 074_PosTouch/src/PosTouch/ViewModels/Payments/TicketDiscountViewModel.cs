@@ -11,7 +11,7 @@ using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {
-    public class TicketDiscountViewModel : TicketOperateViewModel
+    public partial class TicketDiscountViewModel : TicketOperateViewModel
     {
         private List<DigitalQuickInputViewModel> discountQuickInputViewModels;
         private decimal orderAmount;
@@ -28,9 +28,9 @@ namespace PosTouch.ViewModels.Payments
 
             // Other contexts leave the fixed total at 0, and the amount becomes OrderAmount × rate
             // / 100.
-            if (context is TicketPaymentCaculateContext)
+            if (context is PaymentCaculateContext)
             {
-                TotalAmountByDisableEntireDiscount = (context as TicketPaymentCaculateContext).GetTotalAmountByDisableEntireDiscount();
+                TotalAmountByDisableEntireDiscount = (context as PaymentCaculateContext).GetTotalAmountByDisableEntireDiscount();
             }
         }
 
@@ -147,7 +147,7 @@ namespace PosTouch.ViewModels.Payments
                 {
                     if (pageViewModel.Discounts == null)
                     {
-                        pageViewModel.Discounts = new List<object>();
+                        pageViewModel.Discounts = new System.Collections.ObjectModel.ObservableCollection<OrderDiscountOperateViewModel>();
                     }
 
                     if (!pageViewModel.ClearSelectedPayments())
@@ -205,7 +205,7 @@ namespace PosTouch.ViewModels.Payments
                         DetailContent = string.Format("{0:0.##}%", DiscountRate);
                         if (pageViewModel.Discounts == null)
                         {
-                            pageViewModel.Discounts = new List<object>();
+                            pageViewModel.Discounts = new System.Collections.ObjectModel.ObservableCollection<OrderDiscountOperateViewModel>();
                         }
                         // A rate of 100 means no discount, so this entry is taken off the list
                         // instead of being kept.
@@ -228,8 +228,8 @@ namespace PosTouch.ViewModels.Payments
         /// <returns></returns>
         private bool CheckDiscount()
         {
-            bool result = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.ADJUST_DISCOUNT, false, 1));
-            CashierExt cashier = CashierManager.GetCashierExt(SecurityContext.Cashier.UId);
+            bool result = Authenticator.CashierAuthentication(false, new CashierAuthVerify(CashierAuthKey.Discount, false, 1));
+            CashierExt cashier = PosTouch.DAL.CashierService.GetCashierExt(SecurityContext.Cashier.UId);
             var lowestDiscount = cashier?.LowestDiscount;
             var lowestDiscountPrice = cashier?.LowestDiscountPrice;
             // This is the amount taken off, not the price after the discount: 200 − 185 = 15.
@@ -243,7 +243,7 @@ namespace PosTouch.ViewModels.Payments
                 bool authorized = false;
                 int? authLowestDiscount = null;
                 decimal? authLowestDiscountPrice = null;
-                if (Authenticator.ShowCashierAuthDialog(DiscountRate, discountAfterdiscountPrice, ref authLowestDiscount, ref authLowestDiscountPrice, new CashierAuthVerify(CashierAuthKey.ADJUST_DISCOUNT, false, 1)))
+                if (Authenticator.ShowCashierAuthDialog(DiscountRate, discountAfterdiscountPrice, ref authLowestDiscount, ref authLowestDiscountPrice, new CashierAuthVerify(CashierAuthKey.Discount, false, 1)))
                 {
                     // The limits from the approval dialog replace the cashier's own. A null limit
                     // does not restrict. If the dialog is cancelled, the check fails.

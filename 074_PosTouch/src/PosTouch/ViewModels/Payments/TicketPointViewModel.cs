@@ -12,7 +12,7 @@ using PeltaLin.PaymentModule;
 
 namespace PosTouch.ViewModels.Payments
 {
-    public class TicketPointViewModel : TicketOperateViewModel
+    public partial class TicketPointViewModel : TicketOperateViewModel
     {
         bool hasPointExchangeProduct;
         decimal maxUsePoint;
@@ -39,7 +39,7 @@ namespace PosTouch.ViewModels.Payments
                 {
                     if (context.Customer == null || context.Customer.UId == 0)
                     {
-                        pageViewModel.PaymentOpratePageData = new CustomerEditViewModel(pageViewModel, context) { FromData = this };
+                        pageViewModel.PaymentOpratePageData = new PeltaLin.PaymentModule.ViewModels.PaymentPages.CustomerEditViewModel(pageViewModel, context) { FromData = this };
                     }
                     else
                     {
@@ -154,7 +154,7 @@ namespace PosTouch.ViewModels.Payments
             string error = null;
             decimal changeMoney = 0, usedPointUsedForExchangeProduct;
             usedPointUsedForExchangeProduct = 0;
-            if (!context.SetUsePoint(ref usedPointUsedForExchangeProduct, ref changeMoney, ref error))
+            if (!context.SetUsePoint(ref usedPointUsedForExchangeProduct, out changeMoney, out error))
             {
                 AppMessageBox.Show(error, FormStartPosition.CenterScreen);
                 return;
@@ -178,7 +178,7 @@ namespace PosTouch.ViewModels.Payments
                     // The exchange-date check runs before any amount check, so a closed redemption
                     // window is reported even for valid input.
                     var repo = ObjectsContainer.GetObject<ICustomerPointRuleRepository>(false);
-                    bool success = repo.EnableExchangeDate(ref error);
+                    bool success = repo.EnableExchangeDate(out error);
 
                     if (!success)
                     {
@@ -224,7 +224,7 @@ namespace PosTouch.ViewModels.Payments
                         // SetUsePoint can adjust the point count through the ref argument. The
                         // adjusted value is stored in the field so the property setter does not
                         // recompute ExchangeMoney.
-                        if (context.SetUsePoint(ref usedPointUsedForExchangeProduct, ref changeMoney, ref error))
+                        if (context.SetUsePoint(ref usedPointUsedForExchangeProduct, out changeMoney, out error))
                         {
                             usedPoint = usedPointUsedForExchangeProduct;
                             this.NotifyPropertyChanged(o => o.UsedPoint);
@@ -233,7 +233,7 @@ namespace PosTouch.ViewModels.Payments
                             // removed rather than listed at zero.
                             if (changeMoney == 0 && UsedPoint > 0)
                             {
-                                RemoveCommand.RunCommand();
+                                ViewCommandExecutor.RunCommand(RemoveCommand);
                             }
                             else
                             {
@@ -243,7 +243,7 @@ namespace PosTouch.ViewModels.Payments
                                 // again updates the amount without adding a duplicate.
                                 if (pageViewModel.Discounts == null)
                                 {
-                                    pageViewModel.Discounts = new List<object>();
+                                    pageViewModel.Discounts = new System.Collections.ObjectModel.ObservableCollection<OrderDiscountOperateViewModel>();
                                 }
 
                                 this.Amount = ExchangeMoney;
@@ -265,7 +265,7 @@ namespace PosTouch.ViewModels.Payments
                     }
                     else
                     {
-                        RemoveCommand.RunCommand();
+                        ViewCommandExecutor.RunCommand(RemoveCommand);
                         this.pageViewModel.PaymentOpratePageData = pageViewModel;
                     }
                 });

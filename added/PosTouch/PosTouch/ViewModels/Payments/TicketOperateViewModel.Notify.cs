@@ -12,6 +12,12 @@ namespace PosTouch.ViewModels.Payments
         {
             RaiseNotifyPropertyChanged(ExpressionPropertyName.Of(property));
         }
+
+        /// <summary>Raises the change of a property by name (the flag of the older base, whether to raise it at once, is not needed here).</summary>
+        protected void NotifyPropertyChanged(string propertyName, bool immediately)
+        {
+            RaiseNotifyPropertyChanged(propertyName);
+        }
     }
 
     /// <summary>The property name a selector such as o => o.Amount names.</summary>

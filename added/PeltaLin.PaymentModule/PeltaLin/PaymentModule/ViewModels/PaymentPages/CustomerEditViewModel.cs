@@ -32,6 +32,9 @@ namespace PeltaLin.PaymentModule.ViewModels.PaymentPages
         /// <summary>Whether changing the member runs the order's promotions again (a refund to the member's balance does not).</summary>
         public bool NeedRunPromotionOnChangeCustomer { get; set; } = true;
 
+        /// <summary>The operation that opened the member editor (the till's point exchange), to go back to once a member is chosen.</summary>
+        public object FromData { get; set; }
+
         /// <summary>The members the card reader or search found, to choose from.</summary>
         public IEnumerable<Customer> Customers
         {
