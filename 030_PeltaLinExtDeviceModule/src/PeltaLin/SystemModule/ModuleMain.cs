@@ -31,6 +31,12 @@ namespace PeltaLin.SystemModule
         public void InitModuleConfig(ApplicationEventArgs applicationEvent)
         {
             new ExtDeviceModuleEvent().AddEventHandler(NotifySystemEvent, ThreadOption.BackgroundThread, false, null);
+
+            // 系统设置注册. Each registrar picks its pages by args.Function and args.RequestIndustry; they run on the
+            // publisher's thread, so the pages are in args.SettingConfig when RaiseEvent returns.
+            new SystemSettingLoadEvent().AddEventHandler(Settings.Config.SettingConfigManager.Register);
+            new SystemSettingLoadEvent().AddEventHandler(Settings.Config.HostSettingConfigManager.Register);
+            new SystemSettingLoadEvent().AddEventHandler(Settings.Config.TVSetting.TVSettingConfigManager.Register);
         }
         /// <summary>
         /// 收到通知后耦合设备上线
