@@ -34,11 +34,11 @@ namespace PeltaLin.SystemModule
         }
 
         /// <summary>
-        /// Lays the line out with its editors under the caption, one under the other (style "Vertical").
+        /// Lays the line out with its editors under the caption, one under the other.
         /// </summary>
         public static SystemSettingItemViewModel SetVertical(this SystemSettingItemViewModel item)
         {
-            item.StyleKey = "Vertical";
+            item.IsVertical = true;
             return item;
         }
 
