@@ -26,6 +26,10 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// Show the notice of WebOrderModuleArgs.NotificationRequest as a pop-up preview (the web-order change notices).
         /// </summary>
-        PopupPreview
+        PopupPreview,
+        /// <summary>
+        /// The delivery of an order changed (WebOrderModuleArgs.NotificationRequest with its DeliveryAction, e.g. downgraded to the store's own delivery).
+        /// </summary>
+        DeliveryUpdated
     }
 }

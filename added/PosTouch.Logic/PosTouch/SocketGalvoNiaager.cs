@@ -33,7 +33,7 @@ namespace PosTouch
     /// socketOrder tables, their state changes, and the calls of the store's order service
     /// (shipping, order info, preparing) and the kitchen print the web-order notices start.
     /// </summary>
-    public static class SocketGalvoNiaager
+    public static partial class SocketGalvoNiaager
     {
         /// <summary>The steps of an order the sync notices start again (WinProductOrder.ExecWork).</summary>
         public static readonly WebOrderWorker WinProductOrder = new WebOrderWorker();

@@ -31,7 +31,7 @@ namespace PosTouch.Config.SyncFilters
         /// </summary>
         public bool Filter(SyncDefinitionItem data)
         {
-            if (PosClientContext.IndustryVersion != IndustryVersion.餐饮 && !PosClientContext.IsChineseFood)
+            if (PosClientContext.IndustryVersion != IndustryVersion.Catering && !PosClientContext.IsChineseFood)
                 return false;
             if (data == null)
                 return false;
@@ -66,9 +66,9 @@ namespace PosTouch.Config.SyncFilters
                     new WebOrderModuleEvent().RaiseEvent(
                             new WebOrderModuleArgs(WebOrderEventAction.DeliveryUpdated)
                             {
-                                NotificationRequest = new WebOrderNotificationRequest(prms, MessageNoticeSubType.Web_订单降级需接单)
+                                NotificationRequest = new WebOrderNotificationRequest(prms, MessageNoticeSubType.OrderDeliveryDowngrade)
                                 {
-                                    DeliveryAction = WebOrderDeliveryAction.Downgrade
+                                    DeliveryAction = WebOrderDeliveryAction.OrderDeliveryDowngrade
                                 }
                             }
                     );
