@@ -33,7 +33,7 @@ namespace PosTouch.Config.SyncFilters
         {
             get
             {
-                return SyncState.PosClientToMergStart;
+                return SyncState.MergeToPosClientStart;
             }
         }
 
@@ -47,7 +47,7 @@ namespace PosTouch.Config.SyncFilters
             SyncSelfServiceOrder syncSelfServiceOrder = data.ToSyncEntity<SyncSelfServiceOrder>();
             if (syncSelfServiceOrder != null)
             {
-                var rt = RestaurantTableManager.GetRestaurantTable(syncSelfServiceOrder.restaurantAreaName, syncSelfServiceOrder.restaurantTableName);
+                var rt = DAL.RestaurantTableService.GetRestaurantTable(syncSelfServiceOrder.restaurantAreaName, syncSelfServiceOrder.restaurantTableName, 0);
                 // A table uid of 0 counts as unknown, the same as when no table is found.
                 if (rt == null || rt.UId == 0)//因为没有餐桌，这个数据就不保存了
                 {

@@ -6,5 +6,8 @@ namespace cn.dalrerio.peltalin.sync.entity
     /// </summary>
     public class SyncSelfServiceOrder : Entity
     {
+        // Fields the till's sync filters read (SyncSelfServiceOrderCheckFilter: the order's table).
+        public string restaurantAreaName { get; set; }
+        public string restaurantTableName { get; set; }
     }
 }
