@@ -2097,6 +2097,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         WebOrderPlatformSetting = 36004,
 
+        // Members the web-order refund notice handler names (ProductOrderCancelHandler): remind of refunded platform orders, read the reminder aloud, print switch (wt-s7web).
+        OnlineOrderRefundRemind = 42000,
+        AutoAnnounceOrderArrival = 42001,
+        PrintSwitch = 42002,
+
         /// <summary>
         /// 休闲美业模式：点选商品时打开明细编辑（"1"；the leisure board's product input）
         /// </summary>
