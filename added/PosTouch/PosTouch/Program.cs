@@ -92,6 +92,7 @@ namespace PosTouch
             MapTableObjects();
             MapDomainServices();
             MapScreenRepositories();
+            RegisterSyncFilters();
             InitializeBarcodeRules();
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
@@ -190,6 +191,44 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<ICouponConsumeRecoveryRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Coupon.CouponConsumeRecoveryRepository());
             factory.MapDelegateIfNotExit<IBarcodeDataFormatRepository>(() => new BarcodeDataFormatRepository());
             factory.MapDelegateIfNotExit<IApiConfigRepository>(() => new ApiConfigRepository());
+        }
+
+        /// <summary>
+        /// Registers the till's own sync filters and notice subscribers (Config/SyncFilters) with the domain's sync
+        /// configuration, as the modules register theirs at their start: product, category area, batch, AI mapping,
+        /// user setting, stock-flow, web-order, pay-code, self-service and device data taken in during a sync, and
+        /// the pushed notices of web orders, kitchens, stock flows and pop-up messages. The appointment and beverage
+        /// deposit ones are registered by their modules; the stock-flow notice handler takes type numbers no part names.
+        /// </summary>
+        private static void RegisterSyncFilters()
+        {
+            var syncConfiguration = InstanceFactory.Current.GetInstance<SyncConfiguration>();
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncProductFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.CateSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncProductBatchFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncAIProductMappingFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncUserConfigFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncRestaurantAreaFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.DeviceConnectionSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.ExtensionControllerBySyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.StockFlowControllerSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.StockFlowOutNotifySyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.StockFlowOutReturnNotifySyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.LogisticsOrderDistributionInfoSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.OrderDeliveryDowngradeSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.ThirdPartWebOrderSyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncCancelProductOrderFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncQueuePreOrderBindTableFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.PeltalinH5PaySyncFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncSelfServiceOrderCheckFilter());
+            syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.ResetAreaDomainNotificationSubscriber());
+            syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.SyncFullEntitiesNotificationSubscriber());
+            syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.CrossStoreKitchenDisplayNoticeNotificationSubscriber());
+            NotifyConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.PopupMessageHandler());
+            NotifyConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.ProductOrderHandler());
+            NotifyConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.ProductOrderCancelHandler());
+            NotifyConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.SyncNotifyKdsDeviceInfoHandler());
+            NotifyConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.SyncNotifyKitchenHandler());
         }
 
         /// <summary>
