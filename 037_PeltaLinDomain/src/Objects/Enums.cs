@@ -222,6 +222,8 @@ namespace PeltaLin.Domain.Objects
         LineupMax = 86,
         ClientBrowser = 87,
         AdditionalOrderStop = 88,
+        /// 转菜/换台厨打加打标题 ("1", the default: the kitchen tickets of dishes moved to another table carry "A 换到 B" as their title; s7chinese2 range)
+        Printer_Addition_Title_TableChange_Flag = 42250,
         CheckedRestoreSetting = 89,
         ClosedLevelCategory = 90,
         TicketUploadDiscontinued = 91,
@@ -2399,6 +2401,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 全部可用桌台（空桌与在用桌台的筛选，不存入桌台状态）
         /// </summary>
-        AllUsableTable = 1002
+        AllUsableTable = 1002,
+
+        /// <summary>
+        /// 维修中（桌台停用维修：换台时只能换到空台；s7chinese2: main's largest + 41）
+        /// </summary>
+        InMaintenance = 1043
     }
 }

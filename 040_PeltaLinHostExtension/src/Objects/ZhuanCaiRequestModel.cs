@@ -5,7 +5,7 @@ namespace PeltaLin.HostExtension.Objects
     /// <summary>
     /// Carries both orders with their item lists, the source and the target, for a ZhuanCai.
     /// </summary>
-    public class ZhuanCaiRequestModel
+    public partial class ZhuanCaiRequestModel
     {
         public PendingOrder FromOrder { get; set; }
 

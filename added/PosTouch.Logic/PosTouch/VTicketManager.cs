@@ -3,7 +3,7 @@ using PeltaLin.Domain.Objects;
 namespace PosTouch
 {
     /// <summary>The cart's ticket (V_Ticket) carried over to the ticket that is saved.</summary>
-    internal static class VTicketManager
+    internal static partial class VTicketManager
     {
         /// <summary>
         /// The fees as the checkout calculated them before any change (tax, service and shipping fee) and
@@ -23,6 +23,17 @@ namespace PosTouch
                 shippingFeeOrign = result.ShippingFeeOrign
             };
             ticket.discountDetails = vTicket.TicketDiscountDetails;
+        }
+
+        /// <summary>
+        /// A new cart line of the product and quantity, built as the till's cart builds its lines (the banquet
+        /// meal standard's dishes).
+        /// </summary>
+        internal static V_TicketItem ConvertItem(Product product, decimal quantity)
+        {
+            var instance = PeltaLin.Core.InstanceFactory.GetObject<PosTouch._Model.ShoppingcartInstance>(PosTouch._Model.ShoppingcartInstance.GetShoppingcartInstanceKey(
+                PosClientContext.IndustryVersion, PosClientContext.SecondIndustryVersion), false);
+            return instance.BuildShoppingcartItem(product, quantity);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
             if (actionStatus == TableActionStatus.PreHuanTai)
             {
-                if (tableSelectViewModel.TableInStatus == TableInStatus.Empty)
+                if (tableSelectViewModel.TableInStatus == TableInStatus.Normal)
                 {
                     msgController.Alert("当前桌台未落单，不允许操作换台，请确认！".Localize());
                     return;
@@ -117,7 +117,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     return;
                 }
                 nextHuanTaiTable = null;
-                if (tableSelectViewModel.TableInStatus != TableInStatus.Empty)
+                if (tableSelectViewModel.TableInStatus != TableInStatus.Normal)
                 {
                     // Picking the source table again as the target cancels it and goes back to
                     // choosing a source.
@@ -130,26 +130,26 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     }
                     // Two partly occupied tables cannot be merged; only a free table is accepted
                     // then.
-                    if (preHuanTaiTable.TableInStatus == TableInStatus.Half && tableSelectViewModel.TableInStatus == TableInStatus.Half)
+                    if (preHuanTaiTable.TableInStatus == TableInStatus.PartialPaid && tableSelectViewModel.TableInStatus == TableInStatus.PartialPaid)
                     {
                         msgController.Alert("请选择空台！".Localize());
                         return;
                     }
 
-                    if (tableSelectViewModel.TableInStatus == TableInStatus.Complete || tableSelectViewModel.TableInStatus == TableInStatus.CompleteHistory)
+                    if (tableSelectViewModel.TableInStatus == TableInStatus.Paid || tableSelectViewModel.TableInStatus == TableInStatus.PaidUnUpload)
                     {
                         msgController.Alert("当前桌台已结清，不允许操作换台，请确认！".Localize());
                         return;
                     }
                     // A source under maintenance can move only to a free table.
-                    if (preHuanTaiTable.TableInStatus == TableInStatus.InMaintenance && tableSelectViewModel.TableInStatus != TableInStatus.Empty)
+                    if (preHuanTaiTable.TableInStatus == TableInStatus.InMaintenance && tableSelectViewModel.TableInStatus != TableInStatus.Normal)
                     {
                         msgController.Alert("请选择空台！".Localize());
                         return;
                     }
-                    if (tableSelectViewModel.TableInStatus == TableInStatus.Full || tableSelectViewModel.TableInStatus == TableInStatus.Half)
+                    if (tableSelectViewModel.TableInStatus == TableInStatus.Ordered || tableSelectViewModel.TableInStatus == TableInStatus.PartialPaid)
                     {
-                        if (preHuanTaiTable.TableInStatus == TableInStatus.Complete || preHuanTaiTable.TableInStatus == TableInStatus.CompleteHistory)
+                        if (preHuanTaiTable.TableInStatus == TableInStatus.Paid || preHuanTaiTable.TableInStatus == TableInStatus.PaidUnUpload)
                         {
                             var messageBoxResult = msgController.OKCancel(string.Format("从【{0}】换至【{1}】", preHuanTaiTable.Name,
                                                                 tableSelectViewModel.CurrentTable.Name));
@@ -252,7 +252,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // Only a target that already has guests is merged, and only when the source is not
             // settled. A free target, or a settled source moving onto an occupied table, goes
             // through the plain move request below.
-            if ((nextHuanTaiTable.TableInStatus == TableInStatus.Half || nextHuanTaiTable.TableInStatus == TableInStatus.Full) && preHuanTaiTable.TableInStatus != TableInStatus.Complete)
+            if ((nextHuanTaiTable.TableInStatus == TableInStatus.PartialPaid || nextHuanTaiTable.TableInStatus == TableInStatus.Ordered) && preHuanTaiTable.TableInStatus != TableInStatus.Paid)
             {
                 DoHuanTai(preHuanTaiTable, nextHuanTaiTable);
             }
@@ -284,7 +284,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     TableUid = nextHuanTaiTable.CurrentTable.UId,
                     CashierUid = Cashier.Current.UId,
                     RowVersion = preHuanTaiTable.Status.RowVersion,
-                    PendingOrderItems = transferItems
+                    PendingOrderItems = transferItems.ToHostRecords()
                 };
                 var callbackData = new ActionRequestCallbackData
                 {
@@ -349,7 +349,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 long? transferBatchUid = null;
                 if (preOrder != null && preOrder.Items != null && preOrder.Items.Count() > 0) //如果原有桌台有菜单
                 {
-                    var productList = ProductManager.GetProductByUIds(preOrder.Items.Select(t => t.ProductUid.ToString()).ToList(), "");
+                    var productList = ProductManager.GetProductByUIds(preOrder.Items.Select(t => t.ProductUid.ToString()).ToList());
                     // Every moved item gets one fresh batch uid. That is how the moved lines are
                     // picked out of the merged order for the transfer history.
                     long newOrderBatchUid = UIdGenerator.CreateNew();
@@ -380,19 +380,19 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         else
                         {
                             var seatFeeProduct = PeltaLin.Domain.Objects.Product.BuildSeatFee(nextTable.CurrentTable.seatingFee.Value, nextTable.CurrentTable.RestaurantAreaUId);
-                            var newSeatItem = VTicketManager.ConvertItem(seatFeeProduct, totalPeopleCount, null, decimal.MinusOne, null, false);
+                            var newSeatItem = VTicketManager.ConvertItem(seatFeeProduct, totalPeopleCount);
                             // Items[0] is safe here only because at least one item was added or
                             // already present; when every source item is a seat fee and the target
                             // ticket was empty, the list is empty.
                             newSeatItem.OrderBatchUid = nextOrderVTicket.Items[0].OrderBatchUid;
-                            CurrTicket.SetItem(nextOrderVTicket, newSeatItem, true);
+                            CurrTicket.SetItem(nextOrderVTicket, newSeatItem);
                         }
                     }
                 }
                 Customer customer = new Customer();
                 if (nextOrder.Order?.CustomerUid > 0)
                 {
-                    CustomerManager.QueryCustomerByUid(SecurityContext.Account, nextOrder.Order.CustomerUid, out customer);
+                    CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, nextOrder.Order.CustomerUid, out customer);
                 }
 
                 decimal totalAmount;
@@ -400,7 +400,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 // Discounts and totals are worked out again for the merged ticket. The customer is
                 // the target order's own, or a blank customer when there is none or the lookup
                 // gives null.
-                var vTicketItems = VTicketManager.GetDiscountAfterResult(nextOrderVTicket, customer ?? new Customer(), out totalAmount, out quantity, true);
+                var vTicketItems = VTicketManager.GetDiscountAfterResult(nextOrderVTicket, customer ?? new Customer(), out totalAmount, out quantity);
                 nextOrderVTicket.Items = vTicketItems;
                 nextOrderVTicket.TotalAmount = totalAmount;
                 nextOrderVTicket.Quantity = quantity;
@@ -417,15 +417,15 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                 var huanTaiAndModifyPendingOrderRequestModel = new HuanTaiAndModifyPendingOrderRequestModel
                 {
-                    PreTable = preTable.Status,
-                    Table = nextTable.Status,                   
+                    PreTable = preTable.Status.ToHostRecord(),
+                    Table = nextTable.Status.ToHostRecord(),                   
                 };
                 // Order and items go into the request only when the merged order has lines;
                 // otherwise only the two table statuses are sent.
                 if (newOrder.Items != null && newOrder.Items.Count() > 0)
                 {
-                    huanTaiAndModifyPendingOrderRequestModel.Order = newOrder.Order;
-                    huanTaiAndModifyPendingOrderRequestModel.Items = newOrder.Items;
+                    huanTaiAndModifyPendingOrderRequestModel.Order = newOrder.Order.ToHostRecord();
+                    huanTaiAndModifyPendingOrderRequestModel.Items = newOrder.Items.ToHostRecords();
                 }
                 // If the source status has no pending order uid, it is filled from the order that
                 // was looked up, so the host can tell which order is emptied.
@@ -445,7 +445,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 };
                 if (nextOrder != null && nextOrder.Order != null)
                 {
-                    callbackData.ContextData.HuanTaiLogSensitiveData.ToPendingOrderUid = nextOrder.Order.Uid;
+                    ((ClientContextData)callbackData.ContextData).HuanTaiLogSensitiveData.ToPendingOrderUid = nextOrder.Order.Uid;
                 }
                 string errorMsg;
                 if (BaseClientAction.SendAndWaitResponse(2010, huanTaiAndModifyPendingOrderRequestModel, out errorMsg, callbackData))
@@ -531,7 +531,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                     {
                                         hangOrderUid = pendingOrderExtend.Order.Uid,
                                         tableNo = nextHuanTaiTable.CurrentTable.UId.ToString() + ";"
-                                    }, ref errorMsg);
+                                    }, out errorMsg);
                                 }
                             }
                         }                        
@@ -591,7 +591,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         orderExtend.Order.RegionUid = nextHuanTaiTable.CurrentTable.RestaurantAreaUId;
                         OrderBatchTableTransferHistoryHelper.Append(GetTransferItems(orderExtend), transferRecord);
                         string errorMsg = "";
-                        ObjectsContainer.GetObject<IHangOrderService>().UpdateTableNo(new UpdateTableNoRequestModel { hangOrderUid = orderExtend.Order.Uid, tableNo = nextHuanTaiTable.CurrentTable.UId.ToString() + ";" }, ref errorMsg);
+                        ObjectsContainer.GetObject<IHangOrderService>().UpdateTableNo(new UpdateTableNoRequestModel { hangOrderUid = orderExtend.Order.Uid, tableNo = nextHuanTaiTable.CurrentTable.UId.ToString() + ";" }, out errorMsg);
 
                         //发送到ios
                         ClientActionManager.SaveHangorderInOnline(orderExtend, nextHuanTaiTable.Status);

@@ -98,17 +98,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 return;
             }
-            if (tableSelectViewModel.TableInStatus == TableInStatus.TableInStatus_Over || tableSelectViewModel.TableInStatus == TableInStatus.TableInStatus_HadOver)
+            if (tableSelectViewModel.TableInStatus == TableInStatus.Paid || tableSelectViewModel.TableInStatus == TableInStatus.PaidUnUpload)
             {
                 AppMessageBox.Show("当前桌台已结清，不允许操作转菜，请确认！".Localize());
                 return;
             }
-            else if (tableSelectViewModel.TableInStatus == TableInStatus.TableInStatus_WaitingClean)
+            else if (tableSelectViewModel.TableInStatus == TableInStatus.ToBeCleared)
             {
                 AppMessageBox.Show("请先手动清台！".Localize());
                 return;
             }
-            else if (tableSelectViewModel.TableInStatus == TableInStatus.TableInStatus_Empty)
+            else if (tableSelectViewModel.TableInStatus == TableInStatus.Normal)
             {
                 this.ToZhuanCaiTable = tableSelectViewModel.CurrentTable;
                 this.DoKaiTai();
@@ -140,13 +140,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             var model = new ZhuanCaiRequestModel()
             {
-                FromOrder = fromPendingOrderExtend.Order,
-                FromOrderItems = fromPendingOrderExtend.Items,
-                TransferItems = ZhuanCaiItems,
+                FromOrder = fromPendingOrderExtend.Order.ToHostRecord(),
+                FromOrderItems = fromPendingOrderExtend.Items.ToHostRecords(),
+                TransferItems = ZhuanCaiItems.ToHostRecords(),
                 FromTableStatusRowVersion = fromTableStatus.RowVersion,
                 ToTableStatusRowVersion = toTableStatus.RowVersion,
-                ToOrder = toPendingOrderExtend.Order,
-                ToOrderItems = toPendingOrderExtend.Items
+                ToOrder = toPendingOrderExtend.Order.ToHostRecord(),
+                ToOrderItems = toPendingOrderExtend.Items.ToHostRecords()
             };
             string tip;
             if (!BaseClientAction.SendAndWaitResponse(2008, model, out tip))
@@ -179,13 +179,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // With this setting the table opens at once without asking for details.
             if (AreaTableManager.CheckOpenTableWithoutChooseStation())
             {
-                var request = new KaiTaiRequestModel() { Status = status };
+                var request = new KaiTaiRequestModel() { Status = status.ToHostRecord() };
                 DoKaiTai(request, false);
                 this.SelectViewModel.TableRefresh(false);
             }
             else
             {
-                var viewModel = new KaiTaiActionViewModel(new KaiTaiRequestModel() { Status = status }, this.ToZhuanCaiTable);
+                var viewModel = new KaiTaiActionViewModel(new KaiTaiRequestModel() { Status = status.ToHostRecord() }, this.ToZhuanCaiTable);
                 viewModel.Caption = string.Format("{0} {1}", areaName, this.ToZhuanCaiTable.Name);
                 viewModel.AreaName = areaName;
                 KaiTaiActionView view = new KaiTaiActionView(viewModel);
@@ -306,7 +306,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         {
                             V_TicketItem seatFeeItem = null;
                             var product = PeltaLin.Domain.Objects.Product.BuildSeatFee(fee.Value, ToZhuanCaiTable.RestaurantAreaUId);
-                            seatFeeItem = VTicketManager.ConvertItem(product, this.ToZhuanCaiTableStatus.PeopleCount, null, -1);
+                            seatFeeItem = VTicketManager.ConvertItem(product, this.ToZhuanCaiTableStatus.PeopleCount);
                             // Items[0] is always there because at least one moved dish was added
                             // above.
                             seatFeeItem.OrderBatchUid = toTicket.Items[0].OrderBatchUid;
@@ -318,16 +318,16 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     Customer fromCustomer = new Customer();
                     if (fromPendingOrderExtend.Order?.CustomerUid>0)
                     {
-                        CustomerManager.QueryCustomerByUid(SecurityContext.Account, fromPendingOrderExtend.Order.CustomerUid, out fromCustomer);
+                        CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, fromPendingOrderExtend.Order.CustomerUid, out fromCustomer);
                     }
                     Customer toCustomer = new Customer();
                     if (toPendingOrderExtend != null && toPendingOrderExtend.Order != null && toPendingOrderExtend.Order.CustomerUid > 0)
                     {
-                        CustomerManager.QueryCustomerByUid(SecurityContext.Account, toPendingOrderExtend.Order.CustomerUid, out toCustomer);
+                        CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, toPendingOrderExtend.Order.CustomerUid, out toCustomer);
                     }
                     else if (this.ToZhuanCaiTableStatus.CustomerUid > 0)
                     {
-                        CustomerManager.QueryCustomerByUid(SecurityContext.Account, this.ToZhuanCaiTableStatus.CustomerUid, out toCustomer);
+                        CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, this.ToZhuanCaiTableStatus.CustomerUid, out toCustomer);
                     }
                     // Both tickets are priced again with their own customer, because discounts may
                     // depend on the items and on the member.
@@ -383,7 +383,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                                 var head = oldName + "换到".Localize() + newName;
                                 ///厨房单
-                                ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(toData, fromCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.ItemsChangeTable, KitchenOrderState.KO_StateTableChange, "", ZhuanCaiItems, head, new ChangeTableInfo()
+                                ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(toData, fromCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.ItemsChangeTable, KitchenOrderState.ChangeTable, "", ZhuanCaiItems, head, new ChangeTableInfo()
                                 {
                                     isCleanPreOrder = fromItems1 == null || fromItems1.Count == 0,
                                     OldPendingOrderExtend = fromData,
