@@ -22,6 +22,14 @@ namespace PeltaLin.Domain.Events
         /// <summary>
         /// Publish the notice of WebOrderModuleArgs.NotificationRequest.
         /// </summary>
-        Notify
+        Notify,
+        /// <summary>
+        /// Show the notice of WebOrderModuleArgs.NotificationRequest as a pop-up preview (the web-order change notices).
+        /// </summary>
+        PopupPreview,
+        /// <summary>
+        /// The delivery of an order changed (WebOrderModuleArgs.NotificationRequest with its DeliveryAction, e.g. downgraded to the store's own delivery).
+        /// </summary>
+        DeliveryUpdated
     }
 }

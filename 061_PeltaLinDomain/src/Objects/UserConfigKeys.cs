@@ -499,5 +499,19 @@ namespace PeltaLin.Domain.Objects
         hqRetailAuthorizeSameBrandQueryStock = 36050,
         /// 新增商品默认厨打 ("1": a new product (the temporary dish) takes the kitchen printers by default, wt-ptmodel)
         New_Product_Default_Print_Tag = 37700,
+        /// 订烤下单允许上级/同级/下级门店接单 ("1": the production departments are the parent, sibling and child stores, else the siblings only; wt-s7leisure)
+        OrderingProcessingOrderAllowedOtherUser = 42301,
+        /// 门店是否允许新增商品 ("0": the back office does not let the store create products; NoGoodsFoundViewModel, wt-s7leisure)
+        IsAllowCreateProduct = 42302,
+        /// 全部分次支付模式 ("1": merged paid held orders count wholly as unpaid, their payments are not summed; PaymentContext_ChineseFood, wt-s7payctx)
+        IsFullPartialPaidMode = 42100,
+        /// 商品标签组可见 ("0": the product settings hide the sales categories by product tag group, s7system)
+        ProductTagGroupIsVisible = 42600,
+        /// 自动识别完整条码 ("1": a fuzzy product search with several results picks the one whose barcode matches in full, s7system)
+        ProductSearchFuzzyBarcodePrecision = 42601,
+        /// 退菜必须填写原因 ("1": a dish is returned only with a reason or remark; the linked tables' detail checks it, s7chinese1 range)
+        POS_Force_Fill_Refund_Remark = 42200,
+        /// 清台打印结账单 ("1": clearing the linked tables prints their bill)
+        ReceiptForDining = 42201,
     }
 }

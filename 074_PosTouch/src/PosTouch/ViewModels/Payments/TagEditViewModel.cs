@@ -11,9 +11,8 @@ namespace PosTouch.ViewModels.Payments
     using System.Linq;
     using System.Collections.ObjectModel;
     using System.Windows.Forms;
-    using Constants = PeltaLin.Constants;
 
-    public class TagEditViewModel : TicketOperateViewModel
+    public partial class TagEditViewModel : TicketOperateViewModel
     {
         private ObservableCollection<TagGroupViewModel> tagGroups;
         private ObservableCollection<TagItemViewModel> selectTagItems;
