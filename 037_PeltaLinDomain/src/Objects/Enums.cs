@@ -222,6 +222,8 @@ namespace PeltaLin.Domain.Objects
         LineupMax = 86,
         ClientBrowser = 87,
         AdditionalOrderStop = 88,
+        /// 转菜/换台厨打加打标题 ("1", the default: the kitchen tickets of dishes moved to another table carry "A 换到 B" as their title; s7chinese2 range)
+        Printer_Addition_Title_TableChange_Flag = 42250,
         CheckedRestoreSetting = 89,
         ClosedLevelCategory = 90,
         TicketUploadDiscontinued = 91,
@@ -2504,6 +2506,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 已做账（多次付的桌台：其挂单已记账，PaymentContext_ChineseFood_OnlyPay 读取其券）
         /// </summary>
-        已做账 = 1013
+        已做账 = 1013,
+
+        /// <summary>
+        /// 维修中（桌台停用维修：换台时只能换到空台；s7chinese2: main's largest + 41）
+        /// </summary>
+        InMaintenance = 1043
     }
 }

@@ -12,5 +12,11 @@ namespace PosTouch
         {
             return RestaurantAreaService.GetAllRestaurantAreas(areaType);
         }
+
+        /// <summary>The area of the uid; null when there is none.</summary>
+        public static RestaurantArea GetRestaurantAreaByUId(long uId)
+        {
+            return RestaurantAreaService.GetRestaurantAreaByUId(uId);
+        }
     }
 }
