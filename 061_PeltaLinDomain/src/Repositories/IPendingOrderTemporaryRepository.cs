@@ -5,7 +5,7 @@ namespace PeltaLin.Domain.Repositories
 	/// <summary>
 	/// Temporary copies of open orders, keyed by table status uid.
 	/// </summary>
-	public interface IPendingOrderTemporaryRepository
+	public partial interface IPendingOrderTemporaryRepository
 	{
 		bool Save(PendingOrderTemporary pendingOrderTemporary);
         /// <summary>

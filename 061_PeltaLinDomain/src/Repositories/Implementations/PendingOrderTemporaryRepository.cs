@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// Holds at most one draft per table when writes go through InsertOrUpdate. Detail holds the
     /// serialized PendingOrderExtend.
     /// </summary>
-    public class PendingOrderTemporaryRepository : IPendingOrderTemporaryRepository
+    public partial class PendingOrderTemporaryRepository : IPendingOrderTemporaryRepository
     {
         /// <summary>
         /// 保存挂单暂存数据

@@ -322,8 +322,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 model2.Models.Add(new PeltaLin.HostExtension.Objects.AddPendingOrderRequestModel()
                 {
-                    Order = o.Order,
-                    OrderItems = o.Items,
+                    Order = o.Order.ToHostRecord(),
+                    OrderItems = o.Items.ToHostRecords(),
                     TableStatus = allTableStatuses.FirstOrDefault(T => T.Uid == o.Order.TableStatusUid),
                     IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                 });

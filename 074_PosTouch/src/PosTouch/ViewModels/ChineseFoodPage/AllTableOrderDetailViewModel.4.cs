@@ -195,7 +195,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                             }
 
                                             var newTicket = new V_Ticket();
-                                            CurrTicket.SetItem(newTicket, newItem, true);
+                                            CurrTicket.SetItem(newTicket, newItem);
                                             multTable2VTicket.Add(lorrodorInfo.TableStatus.Uid, newTicket);
                                         }
                                         else
@@ -210,7 +210,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                 var newStandardPackageGroupBatchUId = multTable2LorroDorStandardPackageGroupBatchUId[lorrodorInfo.TableStatus.Uid];
                                                 newItem.StandardPackage.GroupBatchUId = newStandardPackageGroupBatchUId;
                                             }
-                                            CurrTicket.SetItem(multTable2VTicket[lorrodorInfo.TableStatus.Uid], newItem, true);
+                                            CurrTicket.SetItem(multTable2VTicket[lorrodorInfo.TableStatus.Uid], newItem);
                                         }
                                     }
                                 }
@@ -245,13 +245,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                         if (findTable != null && findTable.seatingFee != null && findTable.seatingFee > decimal.Zero && findTable.seatingFee * findTableStatus.PeopleCount > decimal.Zero)
                                         {
                                             var seatFeeProduct = Product.BuildSeatFee(findTable.seatingFee.Value, findTable.RestaurantAreaUId);
-                                            seatFreePackage = VTicketManager.ConvertItem(seatFeeProduct, findTableStatus.PeopleCount, null, -1);
+                                            seatFreePackage = VTicketManager.ConvertItem(seatFeeProduct, findTableStatus.PeopleCount);
                                             // The fee line takes the order batch of the table's
                                             // first dish, so it prints and groups with that batch.
                                             // Every ticket here holds at least one dish, so
                                             // Items[0] exists.
                                             seatFreePackage.OrderBatchUid = kv.Value.Items[0].OrderBatchUid;
-                                            CurrTicket.SetItem(kv.Value, seatFreePackage, true);
+                                            CurrTicket.SetItem(kv.Value, seatFreePackage);
                                         }
                                         // This branch covers a table waiting to be cleared. It
                                         // builds a separate pending order whose group id is its
@@ -285,8 +285,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                             }
                                             lorrodorModel.Models.Add(new AddPendingOrderRequestModel()
                                             {
-                                                Order = newPendingOrderExtend.Order,
-                                                OrderItems = newPendingOrderExtend.Items,
+                                                Order = newPendingOrderExtend.Order.ToHostRecord(),
+                                                OrderItems = newPendingOrderExtend.Items.ToHostRecords(),
                                                 TableStatus = findTableStatus,
                                                 IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                                             });
@@ -324,12 +324,12 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                     var addItemUids = new List<long>();
                                                     foreach (var item in tempOldTicket.Items)
                                                     {
-                                                        CurrTicket.SetItem(countNewTicket, item, true);
+                                                        CurrTicket.SetItem(countNewTicket, item);
                                                     }
                                                     foreach (var item in kv.Value.Items)
                                                     {
                                                         addItemUids.Add(item.BelongHangOrderItemUId);
-                                                        CurrTicket.SetItem(countNewTicket, item, true);
+                                                        CurrTicket.SetItem(countNewTicket, item);
                                                     }
                                                     if (ShoppingcartViewModel.Current.Customer != null && ShoppingcartViewModel.Current.Customer.UId > 0)
                                                     {
@@ -340,8 +340,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                     var finalPendingOrderExtend = ChineseFoodOrderDataTransfer.ConvertVTicketToPendingOrderExtend(countNewTicket, findTableStatus, findPendingOrderUid.Value, oldPendingOrderExtend);
                                                     lorrodorModel.Models.Add(new AddPendingOrderRequestModel
                                                     {
-                                                        Order = finalPendingOrderExtend.Order,
-                                                        OrderItems = finalPendingOrderExtend.Items,
+                                                        Order = finalPendingOrderExtend.Order.ToHostRecord(),
+                                                        OrderItems = finalPendingOrderExtend.Items.ToHostRecords(),
                                                         TableStatus = findTableStatus,
                                                         IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                                                     });
@@ -378,8 +378,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                 findTableStatus.PendingOrderUid = newPendingOrderExtend.Order.Uid;
                                                 lorrodorModel.Models.Add(new AddPendingOrderRequestModel()
                                                 {
-                                                    Order = newPendingOrderExtend.Order,
-                                                    OrderItems = newPendingOrderExtend.Items,
+                                                    Order = newPendingOrderExtend.Order.ToHostRecord(),
+                                                    OrderItems = newPendingOrderExtend.Items.ToHostRecords(),
                                                     TableStatus = findTableStatus,
                                                     IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                                                 });

@@ -65,7 +65,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                 // Discounts are worked out per table ticket. A blank customer stands in when none
                 // is selected.
-                CurrTicket.GetDiscountAfterResult(vTicket, CurrentCustomer ?? new Customer(),true);
+                CurrTicket.GetDiscountAfterResult(vTicket, CurrentCustomer ?? new Customer());
                 var extend = ChineseFoodOrderDataTransfer.ConvertVTicketToPendingOrderExtend(vTicket,
                                  newTableStatus, waitUpdateLorroDorGroupUid);
                 // Each appended order heads its own group.
@@ -83,8 +83,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 var requestData = new AddPendingOrderRequestModel
                 {
                     TableStatus        = newTableStatus,
-                    Order              = extend.Order,
-                    OrderItems         = extend.Items,
+                    Order              = extend.Order.ToHostRecord(),
+                    OrderItems         = extend.Items.ToHostRecords(),
                     IsUseInventoryLock = PosClientContext.IsUseInventoryLock
                 };
                 requestModel.Models.Add(requestData);
@@ -193,7 +193,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         }
                     }
                     
-                    CurrTicket.SetItem(existsOrder, clone, true);
+                    CurrTicket.SetItem(existsOrder, clone);
                 }
             }
 

@@ -150,8 +150,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // customer 0.
                     currentPendingOrderExtend.Order.CustomerUid = CurrentCustomer?.UId ?? 0;
                     var newOrderExtend = ExecuteDiscount(currentPendingOrderExtend);
-                    model.Order = newOrderExtend.Order;
-                    model.OrderItems = newOrderExtend.Items;
+                    model.Order = newOrderExtend.Order.ToHostRecord();
+                    model.OrderItems = newOrderExtend.Items.ToHostRecords();
                 }
                 tableStatus.CustomerUid = CurrentCustomer?.UId ?? 0;
                 tableStatus.CustomerCategoryUid = CurrentCustomer?.CustomerCategoryUId ?? 0;
@@ -291,7 +291,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             // Null statuses and empty titles are skipped, so the "共{0}台" count covers only tables
             // that have a title.
-            return (tableStatuses ?? Enumerable.Empty<TableStatus>()).Where(T => T != null).Select(exk).Where(T => !String.IsNullOrEmpty(T)).ToList();
+            return (tableStatuses ?? Enumerable.Empty<TableStatus>()).Where(T => T != null).Select(GetTableName).Where(T => !String.IsNullOrEmpty(T)).ToList();
         }
         private int peopleCount;
         public int PeopleCount

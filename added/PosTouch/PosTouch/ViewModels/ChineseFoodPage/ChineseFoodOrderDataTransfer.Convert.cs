@@ -28,7 +28,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             return (ticketItems ?? Enumerable.Empty<V_TicketItem>())
                 .Where(T => T != null)
-                .Select(T => PendingOrderDataTransfer.ConvertVTicketItemToPendingOrderItem(pendingOrderUid, T, oldPendingOrderExtend))
+                .Select(T =>
+                {
+                    var item = PendingOrderDataTransfer.ConvertVTicketItemToPendingOrderItem(pendingOrderUid, T, oldPendingOrderExtend);
+                    // A line of a linked-table group's merged ticket keeps the tables' lines it stands for and its dish status.
+                    if (T.LorroDorInfos != null)
+                    {
+                        item.LorroDorInfos = T.LorroDorInfos;
+                        item.DishesStatus = T.DishesStatus;
+                    }
+                    return item;
+                })
                 .ToList();
         }
 
