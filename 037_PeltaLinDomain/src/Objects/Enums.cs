@@ -2097,6 +2097,11 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         WebOrderPlatformSetting = 36004,
 
+        // Members the web-order refund notice handler names (ProductOrderCancelHandler): remind of refunded platform orders, read the reminder aloud, print switch (wt-s7web).
+        OnlineOrderRefundRemind = 42000,
+        AutoAnnounceOrderArrival = 42001,
+        PrintSwitch = 42002,
+
         /// <summary>
         /// 休闲美业模式：点选商品时打开明细编辑（"1"；the leisure board's product input）
         /// </summary>
@@ -2417,6 +2422,12 @@ namespace PeltaLin.Domain.Objects
         ProductionPrintLabel = 42640,
         /// 响应盲扫 ("1"/"0"): a barcode scanned while no input box has the focus is taken (通用设置 - 盲扫设置)
         BlindScan = 42641,
+        /// 叫起只打印所选菜品 ("1", the default: the linked tables' recall prints the dishes picked; else a table note; s7chinese1 range)
+        IsNoEnableKitchenPrintersRecall = 42202,
+        /// 等叫只打印所选菜品 ("1", the default: the linked tables' hold prints the dishes picked; else a table note)
+        IsNoEnableKitchenPrintersWaiting = 42203,
+        /// 联台点单后自动打印结账单 ("1": after the linked tables' order the bill is printed)
+        Meal_AutoPrintLorroDorRestaurantTicket = 42204,
     }
 
     /// <summary> 餐桌状态枚举

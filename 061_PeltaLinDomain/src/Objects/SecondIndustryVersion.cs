@@ -231,6 +231,10 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         SalesIndustry = 36004,
         Imports = 39024,
+        /// <summary>
+        /// 箱酒品牌 (the case-wine brand sub-edition: price-tag rows show the unit with the base unit on it; wt-s7leisure)
+        /// </summary>
+        箱酒品牌 = 42303,
         // Second versions the system module's product settings name (s7system).
         Restaurant_Lunchbox = 42600,
         Retail = 42601,

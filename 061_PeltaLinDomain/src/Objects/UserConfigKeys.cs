@@ -509,5 +509,9 @@ namespace PeltaLin.Domain.Objects
         ProductTagGroupIsVisible = 42600,
         /// 自动识别完整条码 ("1": a fuzzy product search with several results picks the one whose barcode matches in full, s7system)
         ProductSearchFuzzyBarcodePrecision = 42601,
+        /// 退菜必须填写原因 ("1": a dish is returned only with a reason or remark; the linked tables' detail checks it, s7chinese1 range)
+        POS_Force_Fill_Refund_Remark = 42200,
+        /// 清台打印结账单 ("1": clearing the linked tables prints their bill)
+        ReceiptForDining = 42201,
     }
 }
