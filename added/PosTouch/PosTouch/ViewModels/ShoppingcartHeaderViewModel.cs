@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels
     /// action (Exit, set by the page that shows it), hiding the window, and the network and renewal notices the
     /// header shows until they are clicked away.
     /// </summary>
-    public class ShoppingcartHeaderViewModel : Bindable, IViewModel
+    public partial class ShoppingcartHeaderViewModel : Bindable, IViewModel
     {
         private static readonly Lazy<ShoppingcartHeaderViewModel> current = new Lazy<ShoppingcartHeaderViewModel>(() => new ShoppingcartHeaderViewModel());
         private bool isShowNetMsg;

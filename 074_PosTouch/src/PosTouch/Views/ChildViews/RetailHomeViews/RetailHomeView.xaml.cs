@@ -76,7 +76,7 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
 			}
 			else if ((Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) && Keyboard.IsKeyDown(Key.F1))
 			{
-				ViewCommandExecutor.RunCommand(PeltaLin.Domain.Objects.MenuRegisterManager.GetMenuCommand(MenuIds.Retail_LabelPrint)?.Command);
+				ViewCommandExecutor.RunCommand(PeltaLin.Domain.Objects.MenuRegisterManager.GetMenuCommand(MenuIds.LabelPriceTag)?.Command);
 			}
 			else if (Keyboard.Modifiers == ModifierKeys.None && Keyboard.IsKeyDown(Key.Escape))
 			{
@@ -148,7 +148,7 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
 				this.tempViewModel.CurrentProductFocusPrice = new Action(CurrentProductFocusPrice);
 				this.DataContext = this.tempViewModel;
 				SelectProductGetFocus();
-				this.tempViewModel.CurrentPage.RenderView(LayoutAreaName.RetailHome_Header, new Views.CommonViews.RetailMainPageHeader(), this.tempViewModel.ShoppingcartHeaderViewModel);
+				this.tempViewModel.CurrentPage.RenderView(LayoutAreaName.RetailHome_Header, new Views.MainPageHeader(), this.tempViewModel.ShoppingcartHeaderViewModel);
 				this.tempViewModel.RefreshHangOrder();
 				this.tempViewModel.AuthMenu();
 				IMemberFaceServices memberFaceServices = ObjectsContainer.GetObject<IMemberFaceServices>();
@@ -156,7 +156,7 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
 				{
 					// The customer detect view is rendered before the callbacks below are
 					// attached. The null check then guards the page's current view model.
-					this.tempViewModel.CurrentPage.RenderView(LayoutAreaName.ShoppingcartWithCustomerLayout_pRight, new ChildViews.Customers.CustomerDetect.CustomerDetectForWPF.CustomerDetectSearchViewForWPF(), PosTouch.ViewModels.ShoppingcartPageViewModel.Current.CustomerDetectViewModel);
+					this.tempViewModel.CurrentPage.RenderView(LayoutAreaName.ShoppingcartWithCustomerLayout_pRight, new ChildViews.Customers.CustomerDetect.CustomerDetectForWPF.CustomerSearchWPFLayout(), PosTouch.ViewModels.ShoppingcartPageViewModel.Current.CustomerDetectViewModel);
 					this.tempViewModel.IsShowCustomerSearch = true;
 					if (ShoppingcartPageViewModel.Current != null && ShoppingcartPageViewModel.Current.CustomerDetectViewModel != null)
 					{
@@ -171,30 +171,30 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
 				// share one command.
 				RetailHomeViewShortcutKeys = new List<PeltaLinShortcutKeyInfo>
 				{
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.HangOrderKey,this.tempViewModel.HangTakeOrderCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.TakeOrderKey,this.tempViewModel.HangTakeOrderCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.RapidCashierKey,this.tempViewModel.RapidCashierCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.PressDeleteKey,this.tempViewModel.ClearCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressShingPinHotKey,this.tempViewModel.DeleteCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressReduceItemHotKey,this.tempViewModel.ProductMinusOneCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductFocusKey,this.tempViewModel.ProductFocusCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.CustomFocusKey,this.tempViewModel.CustomFocusCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProducutDetailsKey,this.tempViewModel.ProductDetailsCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangeMoneyProductHotKey,this.tempViewModel.ChangeMoneyProductCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangePromotionKey,this.tempViewModel.ChangePromotionCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangeModeKey,this.tempViewModel.ChangeModeCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.CustomerDetailsKey,this.tempViewModel.CustomerDetailsCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ExchangePointKey,this.tempViewModel.ExchangePointCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.GivenProductKey,this.tempViewModel.GivenCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.FillLastTicketHotKey,this.tempViewModel.FillPrintLastTicketCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProducutGuiderKey,this.tempViewModel.SetGuiderCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.currentProductFocusQtyPressKey,this.tempViewModel.CurrentProductFocusQtyCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.productGetCustomerPressKey,this.tempViewModel.ProductSelectCustomeCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressNoneBoarcodeKey,this.tempViewModel.NoneBoarcodeCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressCancelCustomerKey,this.tempViewModel.CancelCustomCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressProductGuiderKey,this.tempViewModel.ProductGuiderCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressPromotionAnnoucementKey,MenuCommandConfig.Retail_AnnouncementCommand),
-					new PeltaLinShortcutKeyInfo(HotKeyActionType.pressAdditionalRechargeDateTimeKey,MenuCommandConfig.AdditionalRechargeDateTimeCommand)
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.HangOrder,this.tempViewModel.HangTakeOrderCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.TakeOrder,this.tempViewModel.HangTakeOrderCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.Cashier,this.tempViewModel.RapidCashierCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ClearCashierList,this.tempViewModel.ClearCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.DeleteProduct,this.tempViewModel.DeleteCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductMinusOne,this.tempViewModel.ProductMinusOneCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.SelectProductGetFocus,this.tempViewModel.ProductFocusCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.SelectCustomer,this.tempViewModel.CustomFocusCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductDetails,this.tempViewModel.ProductDetailsCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangeMoneyProduct,this.tempViewModel.ChangeMoneyProductCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangePromotion,this.tempViewModel.ChangePromotionCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ChangeMode,this.tempViewModel.ChangeModeCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.CustomerDetails,this.tempViewModel.CustomerDetailsCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ExchangePoint,this.tempViewModel.ExchangePointCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.Given,this.tempViewModel.GivenCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.FillPrintLastTicket,this.tempViewModel.FillPrintLastTicketCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.SetGuider,this.tempViewModel.SetGuiderCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.QtyFocus,this.tempViewModel.CurrentProductFocusQtyCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductSearchCustomer,this.tempViewModel.ProductSelectCustomeCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.NoneBoarcode,this.tempViewModel.NoneBoarcodeCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.CancelCustom,this.tempViewModel.CancelCustomCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.ProductGuider,this.tempViewModel.ProductGuiderCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.Announcement,MenuCommandConfig.Retail_AnnouncementCommand),
+					new PeltaLinShortcutKeyInfo(HotKeyActionType.RechargeForDateTime,MenuCommandConfig.AdditionalRechargeDateTimeCommand)
 				};
 			}
 		}
@@ -336,7 +336,7 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
 			// cashier lacks the switch-member right.
 			this.CustomerTextBox.TurnOff();
 			ICashierServices cashierServices = ObjectsContainer.GetObject<ICashierServices>();
-			if (!cashierServices.Authentication(CashierAuthKey.SwitchMember))
+			if (!cashierServices.Authentication(CashierAuthKey.READONLYIC))
 				this.CustomerTextBox.TurnOn(true);
 			else
 				this.CustomerTextBox.TurnOn(false);
