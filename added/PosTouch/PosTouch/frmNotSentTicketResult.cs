@@ -38,7 +38,7 @@ namespace PosTouch
         {
             using (var connection = PeltaLin.Domain.Objects.DBConnectionFactory.Create(PeltaLin.Domain.Objects.Databases.PosDb))
             {
-                return connection.GetDataTable(NotSentTicketSql, new System.Data.SQLite.SQLiteParameter("@sentState", 0));
+                return connection.GetDataTable(NotSentTicketSql, new System.Data.SQLite.SQLiteParameter("@sentState", (object)0));
             }
         }
 

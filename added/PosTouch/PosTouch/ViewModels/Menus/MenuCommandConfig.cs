@@ -9,7 +9,7 @@ namespace PosTouch.ViewModels.Menus
     /// The menu commands the till's screens and shortcut keys run outside the menus: each runs the command of
     /// the menu entry a module registered (MenuRegisterManager), nothing when no module registered it.
     /// </summary>
-    public class MenuCommandConfig
+    public partial class MenuCommandConfig
     {
         private static ICommand MenuCommand(MenuIds menuId)
         {
