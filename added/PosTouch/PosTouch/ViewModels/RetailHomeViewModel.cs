@@ -549,6 +549,31 @@ namespace PosTouch.ViewModels
             }
         }
 
+        /// <summary>
+        /// The member number, phone or name typed (or read from the card) in the member box: the one member found
+        /// becomes the sale's member; with several the member screen is opened to choose; with none the store's
+        /// answer is shown.
+        /// </summary>
+        public IViewCommand SearchCustomerCommand
+        {
+            get
+            {
+                return Command(() =>
+                {
+                    var detect = ShoppingcartPageViewModel.Current.CustomerDetectViewModel;
+                    if (!detect.Search(CustomerText))
+                    {
+                        ShowMessage(detect.Message);
+                        return;
+                    }
+                    if (detect.SearchResult.Count == 1)
+                        SetCustomer(detect.SearchResult[0]);
+                    else
+                        PosTouch.Views.ViewCommandExecutor.RunCommand(ProductSelectCustomeCommand);
+                });
+            }
+        }
+
         /// <summary>The member box got focus: the member search is opened when it is shown on the screen.</summary>
         public IViewCommand SelectCuetomGotFocusCommand
         {
