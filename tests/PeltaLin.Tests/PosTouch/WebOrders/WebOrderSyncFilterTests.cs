@@ -8,7 +8,6 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
 {
     using cn.dalrerio.peltalin.sync;
     using cn.dalrerio.peltalin.sync.query;
-    using global::PosTouch.Config.SyncFilters;
     using global::PosTouch.DAL;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
@@ -17,7 +16,7 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
     using PeltaLin.Infrastructure.Data.Log;
 
     // A web order cancelled on the server reaches the till as a SyncCancelProductOrder row; the
-    // till's filter cancels the order kept in posDB's socket-order table and its product-order status.
+    // till's filter, registered by its start, cancels the order kept in posDB's socket-order table and its product-order status.
     [Collection("Domain database")]
     public class WebOrderSyncFilterTests : IDisposable
     {
@@ -25,8 +24,8 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
 
         public WebOrderSyncFilterTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db")); // the till's start registers its sync filters
             DBConnectionFactory.UseBaseDirectory(dir);
             Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
@@ -58,7 +57,11 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
                 assignExpressions = new List<Expression> { new Expression { field = new Field("orderNo"), parameter = "W-7" } }
             };
 
-            Assert.True(new SyncCancelProductOrderFilter().Filter(row));
+            var rows = new List<SyncDefinitionItem> { row };
+
+            InstanceFactory.Current.GetInstance<SyncConfiguration>().FilterSyncs(null, rows, SyncState.PENDING);
+
+            Assert.Empty(rows);
 
             Assert.Equal(3, DBHelper.GetScalar("SELECT state FROM socketOrder WHERE orderNo = 'W-7'"));
             Assert.Equal(8, DBHelper.GetScalar("SELECT state FROM socketOrder WHERE orderNo = 'W-8'"));
