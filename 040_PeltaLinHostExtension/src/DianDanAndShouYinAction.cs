@@ -8,6 +8,10 @@ using PeltaLin.HostExtension.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 
 namespace PeltaLin.HostExtension
 {
@@ -15,7 +19,7 @@ namespace PeltaLin.HostExtension
     /// Opens a table and settles its order in one step, under a table lock, then logs the change
     /// and pushes it to the cloud.
     /// </summary>
-    class DianDanAndShouYinAction : IAction
+    partial class DianDanAndShouYinAction : IAction
     {
         public ActionResponse Execute(Communication.AsyncUserToken token, int userId, Communication.Common.ActionItem actionItem)
         {
@@ -28,7 +32,9 @@ namespace PeltaLin.HostExtension
             ActionResponse response = checkActionData(actionData);
             if (response != null) return response;
 
-            initActionData(userId, actionItem, actionData);
+            var order = actionData.Order.ToDomainRecord();
+            var orderItems = actionData.OrderItems.ToDomainRecords();
+            initActionData(userId, actionItem, actionData, order);
 
             var meta = buildMeta(token, actionItem, actionData);
 
@@ -57,7 +63,7 @@ namespace PeltaLin.HostExtension
                 PendingOrderService pendingOrderService = new PendingOrderService();
                 // If this call fails, the stock details computed above are dropped and nothing is
                 // logged.
-                if (!pendingOrderService.DianDanAndShouYin(actionData.TableStatus, actionData.Order, actionData.OrderItems, actionData.Payments, actionData.IsClearTable, out message, out simpleDto))
+                if (!pendingOrderService.DianDanAndShouYin(actionData.TableStatus, order, orderItems, actionData.Payments, actionData.IsClearTable, out message, out simpleDto))
                 {
                     return ActionResponse.Abort(message);
                 }
@@ -67,7 +73,7 @@ namespace PeltaLin.HostExtension
 
                 //记录日志
                 var tableOptLogService = new TableOptLogService();
-                tableOptLogService.dianDanAndShouYinOptLog(token, actionItem, buildTableOptLog(actionData, simpleDto));
+                tableOptLogService.dianDanAndShouYinOptLog(token, actionItem, buildTableOptLog(actionData, order, orderItems, simpleDto));
 
                 //update cloud at min level
                 var restaurantTableService = new RestaurantTableService();
@@ -86,7 +92,7 @@ namespace PeltaLin.HostExtension
         /// settled order, since simpleDto alone may not contain them. Otherwise simpleDto is logged
         /// unchanged.
         /// </summary>
-        private ChangeTableStatusAndPendingOrderSimpleDto buildTableOptLog(DianDanAndShouYinRequestModel actionData, ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
+        private ChangeTableStatusAndPendingOrderSimpleDto buildTableOptLog(DianDanAndShouYinRequestModel actionData, PendingOrder order, IEnumerable<PendingOrderItem> orderItems, ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
         {
             if (actionData.IsClearTable)
             {
@@ -111,8 +117,8 @@ namespace PeltaLin.HostExtension
                 }
                 orderExtends.Add(new PendingOrderExtend
                 {
-                    Order = actionData.Order,
-                    Items = actionData.OrderItems,
+                    Order = order,
+                    Items = orderItems,
                 });
 
                 return new ChangeTableStatusAndPendingOrderSimpleDto
@@ -130,11 +136,11 @@ namespace PeltaLin.HostExtension
         /// The order's cashier and the updater of the order and table status are always taken from
         /// the action item, overriding the payload.
         /// </summary>
-        private void initActionData(int userId, ActionItem actionItem, KaiTaiAndAddPendingOrderRequestModel actionData)
+        private void initActionData(int userId, ActionItem actionItem, KaiTaiAndAddPendingOrderRequestModel actionData, PendingOrder order)
         {
-            actionData.Order.OptCashierUid = actionItem.CashierUid;
+            order.OptCashierUid = actionItem.CashierUid;
 
-            actionData.Order.UpdatedBy = actionItem.FromDeviceId;
+            order.UpdatedBy = actionItem.FromDeviceId;
             actionData.TableStatus.UpdatedBy = actionItem.FromDeviceId;
         }
 

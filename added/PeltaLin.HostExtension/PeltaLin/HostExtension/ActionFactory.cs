@@ -76,6 +76,9 @@ namespace PeltaLin.HostExtension
                 ConfigAction<AddPendingOrderPaymentAction>(ActionCodes.ShouKuan, actions);
                 ConfigAction<SavePaymentStatusAction>(ActionCodes.SavePaymentStatus, actions);
 
+                // 点单并收银（开台、下单、结账一步完成）
+                ConfigAction<DianDanAndShouYinAction>(ActionCodes.DianDanAndShouYin, actions);
+
                 // 联台删除订单、联台菜品上菜
                 ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);
                 ConfigAction<LorroDorModifyDishesStatusAction>(ActionCodes.LorroDorModifyDishesStatus, actions);

@@ -117,3 +117,14 @@ namespace PeltaLin.HostExtension
         }
     }
 }
+
+namespace PeltaLin.HostExtension
+{
+    partial class DianDanAndShouYinAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+}
