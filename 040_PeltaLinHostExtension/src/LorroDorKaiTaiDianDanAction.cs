@@ -8,7 +8,7 @@ using PeltaLin.HostExtension.DataServices;
 
 namespace PeltaLin.HostExtension
 {
-    internal class LorroDorKaiTaiDianDanAction : IAction
+    internal partial class LorroDorKaiTaiDianDanAction : IAction
     {
         /// <summary>
         /// Opens and orders several joined tables in one request. Version limits are checked before
@@ -94,15 +94,16 @@ namespace PeltaLin.HostExtension
         {
             foreach (var model in actionData.Models)
             {
-                if (model.Order != null)
+                IProductStockOccupateableWithPendingOrder request = model;
+                if (request.Order != null)
                 {
-                    model.Order.UserId = userId;
-                    model.Order.OptCashierUid = actionItem.CashierUid;
-                    model.Order.UpdatedBy = actionItem.FromDeviceId;
+                    request.Order.UserId = userId;
+                    request.Order.OptCashierUid = actionItem.CashierUid;
+                    request.Order.UpdatedBy = actionItem.FromDeviceId;
                 }
-                if (model.OrderItems != null)
+                if (request.OrderItems != null)
                 {
-                    foreach (var model2 in model.OrderItems)
+                    foreach (var model2 in request.OrderItems)
                     {
                         model2.UserId = userId;
                     }
@@ -145,10 +146,11 @@ namespace PeltaLin.HostExtension
                     TableStatusRowVersion = model.TableStatus.RowVersion,
                 };
 
-                if (model.Order != null)
+                IProductStockOccupateableWithPendingOrder request = model;
+                if (request.Order != null)
                 {
-                    meta.PendingOrderUid = model.Order.Uid;
-                    meta.PendingOrderRowVersion = model.Order.RowVersion;
+                    meta.PendingOrderUid = request.Order.Uid;
+                    meta.PendingOrderRowVersion = request.Order.RowVersion;
                 }
 
                 metas.Add(meta);

@@ -16,7 +16,7 @@ namespace PeltaLin.HostExtension.Actions
     /// locks the table, reserves dish stock, saves the order, logs the operation and pushes the
     /// change to the mini-app.
     /// </summary>
-    internal class AddPendingOrderByThirdCouponAction : IAction
+    internal partial class AddPendingOrderByThirdCouponAction : IAction
     {
         public PeltaLin.HostExtension.Communication.Entity.ActionResponse Execute(PeltaLin.HostExtension.Communication.AsyncUserToken token, int userId, PeltaLin.HostExtension.Communication.Common.ActionItem actionItem)
         {
@@ -38,16 +38,20 @@ namespace PeltaLin.HostExtension.Actions
             if (actionData.OrderItems == null || actionData.OrderItems.Count() == 0)
                 return ActionResponse.Fail("请求参数\"OrderItems\"无效！");
 
+            IProductStockOccupateableWithPendingOrder request = actionData;
+            var order = request.Order;
+            var orderItems = request.OrderItems;
+
             actionData.TableStatus.UpdatedBy = actionItem.FromDeviceId;
 
-            actionData.Order.OptCashierUid = actionItem.CashierUid;
-            actionData.Order.UpdatedBy = actionItem.FromDeviceId;
+            order.OptCashierUid = actionItem.CashierUid;
+            order.UpdatedBy = actionItem.FromDeviceId;
 
             // Always true after the check above; items get the host's user id rather than trusting
             // the client's.
-            if (actionData.OrderItems != null)
+            if (orderItems != null)
             {
-                foreach (var o in actionData.OrderItems)
+                foreach (var o in orderItems)
                 {
                     o.UserId = userId;
                 }
@@ -81,7 +85,7 @@ namespace PeltaLin.HostExtension.Actions
 
                 string errorMsg;
                 ChangeTableStatusAndPendingOrderSimpleDto simpleDto;
-                if (!service.AddByThirdCoupon(actionData.TableStatus, actionData.Order, actionData.OrderItems, actionData.OrderPayments, actionData.ThirdCoupons, actionData.PromotionCoupons, out errorMsg, out simpleDto))
+                if (!service.AddByThirdCoupon(actionData.TableStatus, order, orderItems, actionData.OrderPayments, actionData.ThirdCoupons, actionData.PromotionCoupons, out errorMsg, out simpleDto))
                     return ActionResponse.Abort(errorMsg);
 
                 //记录各个设备需要清的缓存

@@ -13,7 +13,7 @@ namespace PeltaLin.HostExtension.Actions
     /// Deletes a held coupon order and, when AddModel is present, adds its replacement in the same
     /// service call and under one table lock.
     /// </summary>
-    internal class DeleteAddPendingOrderByThirdCouponAction : IAction
+    internal partial class DeleteAddPendingOrderByThirdCouponAction : IAction
     {
         public PeltaLin.HostExtension.Communication.Entity.ActionResponse Execute(PeltaLin.HostExtension.Communication.AsyncUserToken token, int userId, PeltaLin.HostExtension.Communication.Common.ActionItem actionItem)
         {
@@ -43,8 +43,9 @@ namespace PeltaLin.HostExtension.Actions
                     return ActionResponse.Fail("请求参数\"addModel.OrderItems\"无效！");
 
                 actionData.AddModel.TableStatus.UpdatedBy = actionItem.FromDeviceId;
-                actionData.AddModel.Order.OptCashierUid = actionItem.CashierUid;
-                actionData.AddModel.Order.UpdatedBy = actionItem.FromDeviceId;
+                IProductStockOccupateableWithPendingOrder addRequest = actionData.AddModel;
+                addRequest.Order.OptCashierUid = actionItem.CashierUid;
+                addRequest.Order.UpdatedBy = actionItem.FromDeviceId;
             }
 
             var meta = buildMeta(token, actionItem, actionData);

@@ -79,9 +79,14 @@ namespace PeltaLin.HostExtension
                 // 点单并收银（开台、下单、结账一步完成）
                 ConfigAction<DianDanAndShouYinAction>(ActionCodes.DianDanAndShouYin, actions);
 
-                // 联台删除订单、联台菜品上菜
+                // 第三方优惠（团购券）挂单创建、删除并改单
+                ConfigAction<Actions.AddPendingOrderByThirdCouponAction>(ActionCodes.AddPendingOrderByThirdCoupon, actions);
+                ConfigAction<Actions.DeleteAddPendingOrderByThirdCouponAction>(ActionCodes.DeleteAddPendingOrderByThirdCoupon, actions);
+
+                // 联台删除订单、联台菜品上菜、联台开台点单
                 ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);
                 ConfigAction<LorroDorModifyDishesStatusAction>(ActionCodes.LorroDorModifyDishesStatus, actions);
+                ConfigAction<LorroDorKaiTaiDianDanAction>(ActionCodes.LorroDorKaiTaiDianDan, actions);
 
                 // 删除桌台数据
                 ConfigAction<DeleteHostDataAction>(ActionCodes.DeleteTableData, actions);

@@ -104,7 +104,6 @@ namespace PeltaLin.HostExtension
             return Execute(actionItem?.Token, userId, actionItem);
         }
     }
-
 }
 
 namespace PeltaLin.HostExtension
@@ -121,6 +120,36 @@ namespace PeltaLin.HostExtension
 namespace PeltaLin.HostExtension
 {
     partial class DianDanAndShouYinAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+}
+
+namespace PeltaLin.HostExtension.Actions
+{
+    partial class AddPendingOrderByThirdCouponAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class DeleteAddPendingOrderByThirdCouponAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+}
+
+namespace PeltaLin.HostExtension
+{
+    partial class LorroDorKaiTaiDianDanAction
     {
         ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
         {
