@@ -7,6 +7,7 @@ using PeltaLin.HostExtension.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 
 namespace PeltaLin.HostExtension
 {
@@ -14,7 +15,7 @@ namespace PeltaLin.HostExtension
 	/// Appends self-service items to an existing held order while the table and order are locked; a
 	/// retry from the same device is answered as success.
 	/// </summary>
-	internal class SelfServiceOrderAppendingAction : IAction
+	internal partial class SelfServiceOrderAppendingAction : IAction
 	{
 		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
 		{
@@ -37,10 +38,14 @@ namespace PeltaLin.HostExtension
 				return ActionResponse.Fail("请求参数\"OrderItems\"无效！");
 			}
 
-			actionData.Order.UserId = userId;
-			actionData.Order.OptCashierUid = actionItem.CashierUid;
-			actionData.Order.UpdatedBy = actionItem.FromDeviceId;
-			foreach (PendingOrderItem item in actionData.OrderItems)
+			IProductStockOccupateableWithPendingOrder request = actionData;
+			var order = request.Order;
+			var orderItems = request.OrderItems;
+
+			order.UserId = userId;
+			order.OptCashierUid = actionItem.CashierUid;
+			order.UpdatedBy = actionItem.FromDeviceId;
+			foreach (PendingOrderItem item in orderItems)
 			{
 				item.UserId = userId;
 			}
@@ -58,8 +63,8 @@ namespace PeltaLin.HostExtension
 			{
 			PendingOrderService service = new PendingOrderService();
 			SelfServiceOrderRecoveryDataService recoveryDataService = new SelfServiceOrderRecoveryDataService();
-			string selfOrderNo = actionData.Order.GetLastSelfServiceOrderNo();
-			var recoveryState = recoveryDataService.GetState(userId, selfOrderNo, 0, 0, actionData.TableStatus.Uid, actionData.Order.Uid);
+			string selfOrderNo = order.GetLastSelfServiceOrderNo();
+			var recoveryState = recoveryDataService.GetState(userId, selfOrderNo, 0, 0, actionData.TableStatus.Uid, order.Uid);
 			// The append already reached the host, and the same device may resume, so success is
 			// returned without writing again.
 			if (recoveryState.HasRequestedPendingOrder && SelfServiceOrderRecoveryPolicy.CanResume(recoveryState.History, actionItem.FromDeviceId)) {
@@ -79,13 +84,13 @@ namespace PeltaLin.HostExtension
 					repeatChanges.DeleteTableStatusUIds = new List<long> { actionData.TableStatus.Uid };
 				}
 				if (!recoveryState.HasRequestedPendingOrder) {
-					repeatChanges.DeletePendingOrderUIds = new List<long> { actionData.Order.Uid };
+					repeatChanges.DeletePendingOrderUIds = new List<long> { order.Uid };
 				}
 				// Automatic submissions get an empty message so nothing is shown to the user.
 				return ActionResponse.Repeat(actionData.IsAuto ? "" : "已被其他设备操作了，请刷新后操作", 6004, repeatChanges);
 			}
 
-			var addResult = service.Modify(actionData.TableStatus, actionData.Order, actionData.OrderItems, null, out err, out tableStatus, out tableOrder);
+			var addResult = service.Modify(actionData.TableStatus, order, orderItems, null, out err, out tableStatus, out tableOrder);
 
 			if (!addResult)
 			{
@@ -115,7 +120,7 @@ namespace PeltaLin.HostExtension
 				TableStatusUid = actionData.TableStatus.Uid,
 				TableStatusRowVersion = actionData.TableStatus.RowVersion,
 				PendingOrderUid = actionData.Order.Uid,
-				PendingOrderRowVersion = actionData.Order.RowVersion
+				PendingOrderRowVersion = ((IProductStockOccupateableWithPendingOrder)actionData).Order.RowVersion
 			};
 
 			return meta;

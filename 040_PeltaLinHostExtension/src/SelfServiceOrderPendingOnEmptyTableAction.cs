@@ -7,6 +7,7 @@ using PeltaLin.HostExtension.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 
 namespace PeltaLin.HostExtension
 {
@@ -14,7 +15,7 @@ namespace PeltaLin.HostExtension
 	/// Opens a free table and holds a self-service order on it in one step, under a table lock, and
 	/// can be retried.
 	/// </summary>
-	public class SelfServiceOrderPendingOnEmptyTableAction : IAction
+	public partial class SelfServiceOrderPendingOnEmptyTableAction : IAction
 	{
 		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
 		{
@@ -60,12 +61,16 @@ namespace PeltaLin.HostExtension
 
 			// Owner and operator fields are filled on the host from the session, not taken from
 			// the client payload.
-			actionData.Order.UserId = userId;
-			actionData.Order.OptCashierUid = actionItem.CashierUid;
-			actionData.Order.UpdatedBy = actionItem.FromDeviceId;
+			IProductStockOccupateableWithPendingOrder request = actionData.AddPendingOrderRequestModel;
+			var order = request.Order;
+			var orderItems = request.OrderItems;
+
+			order.UserId = userId;
+			order.OptCashierUid = actionItem.CashierUid;
+			order.UpdatedBy = actionItem.FromDeviceId;
 			actionData.TableStatus.UserId = userId;
 			actionData.TableStatus.UpdatedBy = actionItem.FromDeviceId;
-			foreach (PendingOrderItem item in actionData.OrderItems)
+			foreach (PendingOrderItem item in orderItems)
 			{
 				item.UserId = userId;
 			}
@@ -83,11 +88,11 @@ namespace PeltaLin.HostExtension
 			{
 			PendingOrderService service = new PendingOrderService();
 			SelfServiceOrderRecoveryDataService recoveryDataService = new SelfServiceOrderRecoveryDataService();
-			string selfOrderNo = actionData.Order.GetLastSelfServiceOrderNo();
+			string selfOrderNo = order.GetLastSelfServiceOrderNo();
 			// Table and group uids are passed here, unlike the occupied-table handlers, so the
 			// state can report a different table status already opened on this table.
 			var recoveryState = recoveryDataService.GetState(userId, selfOrderNo,
-				actionData.TableStatus.TableUid, actionData.TableStatus.GroupUid, actionData.TableStatus.Uid, actionData.Order.Uid);
+				actionData.TableStatus.TableUid, actionData.TableStatus.GroupUid, actionData.TableStatus.Uid, order.Uid);
 			// The held order already exists and the same device may resume, so the retry succeeds
 			// without opening the table twice.
 			if (recoveryState.IsPendingOrderPersisted && SelfServiceOrderRecoveryPolicy.CanResume(recoveryState.History, actionItem.FromDeviceId)) {
@@ -114,12 +119,12 @@ namespace PeltaLin.HostExtension
 					repeatChanges.DeleteTableStatusUIds = new List<long> { actionData.TableStatus.Uid };
 				}
 				if (!recoveryState.HasRequestedPendingOrder) {
-					repeatChanges.DeletePendingOrderUIds = new List<long> { actionData.Order.Uid };
+					repeatChanges.DeletePendingOrderUIds = new List<long> { order.Uid };
 				}
 				return ActionResponse.Repeat(actionData.IsAuto ? "" : "已被其他设备操作了，请刷新后操作", 6004, repeatChanges);
 			}
 
-			var addResult = service.KaiTaiAndAddPendingOrder(actionData.TableStatus, actionData.Order, actionData.OrderItems, out err, out ori);
+			var addResult = service.KaiTaiAndAddPendingOrder(actionData.TableStatus, order, orderItems, out err, out ori);
 			if (!addResult)
 			{
 				if (string.IsNullOrEmpty(err)) err = "自助单挂入开台失败，请确认后重新操作！";

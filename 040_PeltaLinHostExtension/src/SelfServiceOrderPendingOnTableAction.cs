@@ -7,6 +7,7 @@ using PeltaLin.HostExtension.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 
 namespace PeltaLin.HostExtension
 {
@@ -14,7 +15,7 @@ namespace PeltaLin.HostExtension
 	/// Holds a self-service order on an already open table under a table lock; same-device retries
 	/// succeed without writing.
 	/// </summary>
-	internal class SelfServiceOrderPendingOnTableAction : IAction
+	internal partial class SelfServiceOrderPendingOnTableAction : IAction
 	{
 		public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
 		{
@@ -38,10 +39,14 @@ namespace PeltaLin.HostExtension
 			}
 
 
-			actionData.Order.UserId = userId;
-			actionData.Order.OptCashierUid = actionItem.CashierUid;
-			actionData.Order.UpdatedBy = actionItem.FromDeviceId;
-			foreach (PendingOrderItem item in actionData.OrderItems)
+			IProductStockOccupateableWithPendingOrder request = actionData;
+			var order = request.Order;
+			var orderItems = request.OrderItems;
+
+			order.UserId = userId;
+			order.OptCashierUid = actionItem.CashierUid;
+			order.UpdatedBy = actionItem.FromDeviceId;
+			foreach (PendingOrderItem item in orderItems)
 			{
 				item.UserId = userId;
 			}
@@ -59,10 +64,10 @@ namespace PeltaLin.HostExtension
 			{
 			PendingOrderService service = new PendingOrderService();
 			SelfServiceOrderRecoveryDataService recoveryDataService = new SelfServiceOrderRecoveryDataService();
-			string selfOrderNo = actionData.Order.GetLastSelfServiceOrderNo();
+			string selfOrderNo = order.GetLastSelfServiceOrderNo();
 			// Zero table and group uids skip the table-opening checks, since this table is already
 			// open.
-			var recoveryState = recoveryDataService.GetState(userId, selfOrderNo, 0, 0, actionData.TableStatus.Uid, actionData.Order.Uid);
+			var recoveryState = recoveryDataService.GetState(userId, selfOrderNo, 0, 0, actionData.TableStatus.Uid, order.Uid);
 			if (recoveryState.IsPendingOrderPersisted && SelfServiceOrderRecoveryPolicy.CanResume(recoveryState.History, actionItem.FromDeviceId)) {
 				LoggerFactory.GetLogger().InfoFormat("自助单同设备幂等恢复：自助单号={0}，Action={1}，设备ID={2}，主机挂单已存在，返回成功。", selfOrderNo, actionItem.ActionType, actionItem.FromDeviceId);
 				return ActionResponse.Success(null);
@@ -84,12 +89,12 @@ namespace PeltaLin.HostExtension
 					repeatChanges.DeleteTableStatusUIds = new List<long> { actionData.TableStatus.Uid };
 				}
 				if (!recoveryState.HasRequestedPendingOrder) {
-					repeatChanges.DeletePendingOrderUIds = new List<long> { actionData.Order.Uid };
+					repeatChanges.DeletePendingOrderUIds = new List<long> { order.Uid };
 				}
 				return ActionResponse.Repeat(actionData.IsAuto ? "" : "已被其他设备操作了，请刷新后操作", 6004, repeatChanges);
 			}
 
-			var addResult = service.Add(actionData.TableStatus, actionData.Order, actionData.OrderItems, null, out err, out items);
+			var addResult = service.Add(actionData.TableStatus, order, orderItems, null, out err, out items);
 
 			if (!addResult)
 			{				

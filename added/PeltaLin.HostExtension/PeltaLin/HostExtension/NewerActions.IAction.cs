@@ -156,4 +156,28 @@ namespace PeltaLin.HostExtension
             return Execute(actionItem?.Token, userId, actionItem);
         }
     }
+
+    partial class SelfServiceOrderPendingOnEmptyTableAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class SelfServiceOrderPendingOnTableAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class SelfServiceOrderAppendingAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
 }

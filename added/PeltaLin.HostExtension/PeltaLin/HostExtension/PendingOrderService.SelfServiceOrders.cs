@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PeltaLin.Domain.Objects;
+using PeltaLin.HostExtension.Objects;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
+
+namespace PeltaLin.HostExtension
+{
+    /// <summary>
+    /// The self-service (mobile) orders as the Domain's records: put on an empty table (the session is
+    /// opened with the order), on an open table (the session takes the order), or appended to the
+    /// table's order (the order moves to the next version of the stored one; payments not given stay).
+    /// </summary>
+    partial class PendingOrderService
+    {
+        public bool KaiTaiAndAddPendingOrder(TableStatus tableStatus, PendingOrder order, IEnumerable<PendingOrderItem> orderItems,
+            out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
+        {
+            msg = null;
+            int userId = order.UserId > 0 ? order.UserId : tableStatus.UserId;
+            tableStatus.UserId = userId;
+            tableStatus.PendingOrderUid = order.Uid;
+            order.TableStatusUid = tableStatus.Uid;
+            using (var conn = CreateHostConn(userId))
+            {
+                using (var tran = conn.BeginTransaction())
+                {
+                    SaveTableStatus(tran, tableStatus);
+                    SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = orderItems });
+                    tran.Commit();
+                }
+            }
+            simpleDto = CreateStatusAndOrderDto(userId, new[] { tableStatus.Uid }, new List<long> { order.Uid });
+            return true;
+        }
+
+        public bool Add(TableStatus tableStatus, PendingOrder order, IEnumerable<PendingOrderItem> orderItems, IEnumerable<PendingOrderPayment> payments,
+            out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
+        {
+            msg = null;
+            simpleDto = null;
+            int userId = order.UserId;
+            using (var conn = CreateHostConn(userId))
+            {
+                var stored = new TableStatusService().GetTableStatusVersion(conn, userId, tableStatus.Uid);
+                if (stored == null || stored.Del)
+                {
+                    msg = "桌台已不存在，请刷新后操作！";
+                    return false;
+                }
+                order.TableStatusUid = tableStatus.Uid;
+                using (var tran = conn.BeginTransaction())
+                {
+                    SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = orderItems, Payments = payments });
+                    tran.ExecuteNonQuery("update tableStatus set pendingOrderUid = @pendingOrderUid, status = @status, updatedBy = @updatedBy, rowVersion = rowVersion + 1, updatedDateTime = @updatedDateTime where userId = @userId and uid = @uid and del = 0",
+                        P("@pendingOrderUid", order.Uid), P("@status", (short)tableStatus.Status), P("@updatedBy", order.UpdatedBy), P("@updatedDateTime", DateTime.Now),
+                        P("@userId", userId), P("@uid", tableStatus.Uid));
+                    tran.Commit();
+                }
+            }
+            simpleDto = CreateStatusAndOrderDto(userId, new[] { tableStatus.Uid }, new List<long> { order.Uid });
+            return true;
+        }
+
+        public bool Modify(TableStatus tableStatus, PendingOrder order, IEnumerable<PendingOrderItem> orderItems, IEnumerable<PendingOrderPayment> payments,
+            out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto, out ChangeTableStatusAndPendingOrderSimpleDto oldDto)
+        {
+            msg = null;
+            simpleDto = null;
+            oldDto = null;
+            int userId = order.UserId;
+            using (var conn = CreateHostConn(userId))
+            {
+                var stored = GetPendingOrderVersion(conn, userId, order.Uid);
+                if (stored == null || stored.Del)
+                {
+                    msg = "订单已不存在，请刷新后操作！";
+                    return false;
+                }
+                oldDto = CreateOrderDto(userId, new List<long> { order.Uid });
+                order.RowVersion = stored.RowVersion;
+                if (payments == null)
+                {
+                    payments = oldDto.OrderExtends.FirstOrDefault()?.Payments;
+                }
+                if (tableStatus != null)
+                {
+                    order.TableStatusUid = tableStatus.Uid;
+                }
+                using (var tran = conn.BeginTransaction())
+                {
+                    SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = orderItems, Payments = payments });
+                    if (tableStatus != null)
+                    {
+                        TouchTableStatus(tran, userId, order.UpdatedBy, tableStatus.Uid);
+                    }
+                    tran.Commit();
+                }
+            }
+            simpleDto = tableStatus == null
+                ? CreateOrderDto(userId, new List<long> { order.Uid })
+                : CreateStatusAndOrderDto(userId, new[] { tableStatus.Uid }, new List<long> { order.Uid });
+            return true;
+        }
+    }
+}
