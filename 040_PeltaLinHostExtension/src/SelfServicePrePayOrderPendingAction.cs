@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.Base.Common;
+using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Domain.Objects;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace PeltaLin.HostExtension
     /// Opens a table and adds the pending order for a prepaid self-service order, with recovery for
     /// retries and for conflicting devices.
     /// </summary>
-    internal class SelfServicePrePayOrderPendingAction : IAction
+    internal partial class SelfServicePrePayOrderPendingAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {
@@ -30,14 +30,18 @@ namespace PeltaLin.HostExtension
             // At least one order item is required.
             if (req.OrderItems == null || req.OrderItems.Count() == 0) return ActionResponse.Fail("请求参数\"OrderItems\"无效！");
 
+            IProductStockOccupateableWithPendingOrder request = req.AddPendingOrderRequestModel;
+            var order = request.Order;
+            var orderItems = request.OrderItems;
+
             // 设置桌台订单所属人员
             req.TableStatus.UpdatedBy = actionItem.FromDeviceId;
             // The table is always set to Occupied, whatever status the client sent.
-            req.TableStatus.Status = TableInStatus.Occupied; // 强制使用这个状态
+            req.TableStatus.Status = TableInStatus.Ordered; // 强制使用这个状态
 
             // 设置挂单相关人员信息
-            req.Order.OptCashierUid = actionItem.CashierUid;
-            req.Order.UpdatedBy = actionItem.FromDeviceId;
+            order.OptCashierUid = actionItem.CashierUid;
+            order.UpdatedBy = actionItem.FromDeviceId;
 
             var meta = this.buildMeta(token, actionItem, req);
             ActionResponse errResp;
@@ -47,8 +51,8 @@ namespace PeltaLin.HostExtension
             {
                 var svr = new PendingOrderService();
                 var recoveryService = new SelfServiceOrderRecoveryDataService();
-                var selfOrderNo = req.Order.GetLastSelfServiceOrderNo();
-                var state = recoveryService.GetState(userId, selfOrderNo, 0, 0, req.TableStatus.Uid, req.Order.Uid);
+                var selfOrderNo = order.GetLastSelfServiceOrderNo();
+                var state = recoveryService.GetState(userId, selfOrderNo, 0, 0, req.TableStatus.Uid, order.Uid);
                 // If the pending order is already stored, only the device recorded in history may
                 // resume. Others get -1002 and nothing is changed.
                 if (state.IsPendingOrderPersisted)
@@ -75,7 +79,7 @@ namespace PeltaLin.HostExtension
                     }
                     if (!state.HasRequestedPendingOrder)
                     {
-                        repeatData.DeletePendingOrderUIds = new List<long>() { req.Order.Uid };
+                        repeatData.DeletePendingOrderUIds = new List<long>() { order.Uid };
                     }
                     return ActionResponse.Repeat(req.IsAuto ? "" : "已被其他设备操作了，请刷新后操作", (int)RetCode.UpdateSuccess, repeatData);
                 }
@@ -84,7 +88,7 @@ namespace PeltaLin.HostExtension
                 ChangeTableStatusAndPendingOrderSimpleDto data;
                 // Opening the table and adding the order happen in one service call, after all the
                 // recovery checks.
-                if (svr.KaiTaiAndAddPendingOrder(req.TableStatus, req.Order, req.OrderItems, req.Payments, out msg, out data) == false)
+                if (svr.KaiTaiAndAddPendingOrder(req.TableStatus, order, orderItems, req.Payments, out msg, out data) == false)
                 {
                     if (string.IsNullOrEmpty(msg)) msg = "先支付自助单挂单失败，请确认后重新操作！";
                     return ActionResponse.Abort(msg);

@@ -94,10 +94,11 @@ namespace PeltaLin.HostExtension
                 // 查询库存占用
                 ConfigAction<QueryProductStockOccupationAction>(ActionCodes.QueryStockOccupation, actions);
 
-                // [手机自助点单]挂入空桌（开台）、挂入已开台桌、追加到桌台订单
+                // [手机自助点单]挂入空桌（开台）、挂入已开台桌、追加到桌台订单、先支付挂单
                 ConfigAction<SelfServiceOrderPendingOnEmptyTableAction>(ActionCodes.SelfServiceOrderPendingOnEmptyTable, actions);
                 ConfigAction<SelfServiceOrderPendingOnTableAction>(ActionCodes.SelfServiceOrderPendingOnTable, actions);
                 ConfigAction<SelfServiceOrderAppendingAction>(ActionCodes.SelfServiceOrderAppending, actions);
+                ConfigAction<SelfServicePrePayOrderPendingAction>(ActionCodes.SelfServicePrePayOrderPending, actions);
 
                 // [手机自助点单]自动清台
                 ConfigAction<SelfServicePrePayAutoClearAction>(ActionCodes.SelfServicePrePayAutoClear, actions);

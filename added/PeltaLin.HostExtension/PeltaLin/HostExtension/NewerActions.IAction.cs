@@ -180,4 +180,12 @@ namespace PeltaLin.HostExtension
             return Execute(actionItem?.Token, userId, actionItem);
         }
     }
+
+    partial class SelfServicePrePayOrderPendingAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
 }

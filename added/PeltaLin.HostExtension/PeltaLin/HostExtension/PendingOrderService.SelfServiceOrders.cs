@@ -21,6 +21,16 @@ namespace PeltaLin.HostExtension
         public bool KaiTaiAndAddPendingOrder(TableStatus tableStatus, PendingOrder order, IEnumerable<PendingOrderItem> orderItems,
             out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
         {
+            return KaiTaiAndAddPendingOrder(tableStatus, order, orderItems, null, out msg, out simpleDto);
+        }
+
+        /// <summary>
+        /// The session opened with the order and the payments already taken (先支付: paid before it is
+        /// put on the table).
+        /// </summary>
+        public bool KaiTaiAndAddPendingOrder(TableStatus tableStatus, PendingOrder order, IEnumerable<PendingOrderItem> orderItems, IEnumerable<PendingOrderPayment> payments,
+            out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
+        {
             msg = null;
             int userId = order.UserId > 0 ? order.UserId : tableStatus.UserId;
             tableStatus.UserId = userId;
@@ -31,7 +41,7 @@ namespace PeltaLin.HostExtension
                 using (var tran = conn.BeginTransaction())
                 {
                     SaveTableStatus(tran, tableStatus);
-                    SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = orderItems });
+                    SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = orderItems, Payments = payments });
                     tran.Commit();
                 }
             }
