@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PeltaLin.Domain.Enums;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
@@ -16,7 +15,7 @@ namespace PeltaLin.HostExtension
     /// <summary>
     /// 方法形式对接餐饮系统
     /// </summary>
-    class LorroDorModifyOrderAction : IAction
+    partial class LorroDorModifyOrderAction : IAction
     {
         /// <summary>
         /// Applies a batch of order, item and table changes sent by a device. The version check and
@@ -46,15 +45,16 @@ namespace PeltaLin.HostExtension
             // be non-null for each model, because it is dereferenced with no check.
             foreach (var item in actionData.Models)
             {
-                if (item.Order != null)
+                IProductStockOccupateableWithPendingOrder request = item;
+                if (request.Order != null)
                 {
-                    item.Order.UserId = userId;
-                    item.Order.OptCashierUid = actionItem.CashierUid;
-                    item.Order.UpdatedBy = actionItem.FromDeviceId;
+                    request.Order.UserId = userId;
+                    request.Order.OptCashierUid = actionItem.CashierUid;
+                    request.Order.UpdatedBy = actionItem.FromDeviceId;
                 }
-                if (item.OrderItems != null)
+                if (request.OrderItems != null)
                 {
-                    foreach (var orderItem in item.OrderItems)
+                    foreach (var orderItem in request.OrderItems)
                     {
                         orderItem.UserId = userId;
                     }
@@ -144,10 +144,11 @@ namespace PeltaLin.HostExtension
                     TableStatusUid = actionDatailtem.TableStatus.Uid,
                     TableStatusRowVersion = actionDatailtem.TableStatus.RowVersion,
                 };
-                if (actionDatailtem.Order != null)
+                IProductStockOccupateableWithPendingOrder request = actionDatailtem;
+                if (request.Order != null)
                 {
-                    meta.PendingOrderUid = actionDatailtem.Order.Uid;
-                    meta.PendingOrderRowVersion = actionDatailtem.Order.RowVersion;
+                    meta.PendingOrderUid = request.Order.Uid;
+                    meta.PendingOrderRowVersion = request.Order.RowVersion;
                 }
                 metaList.Add(meta);
             }

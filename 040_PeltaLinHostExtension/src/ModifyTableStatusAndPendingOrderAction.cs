@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
 using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Communication.Common;
@@ -15,7 +16,7 @@ namespace PeltaLin.HostExtension
     /// Replaces a table's pending order: the request is checked, the version limit is applied, the
     /// table and order are locked, then the order is rewritten.
     /// </summary>
-    internal class ModifyTableStatusAndPendingOrderAction:IAction
+    internal partial class ModifyTableStatusAndPendingOrderAction:IAction
     {
         public Communication.Entity.ActionResponse Execute(Communication.AsyncUserToken token,
             int userId, Communication.Common.ActionItem actionItem)
@@ -46,11 +47,15 @@ namespace PeltaLin.HostExtension
 
             // Owner, cashier and device are taken from the session and request header, so values
             // sent in the body are overwritten.
-            actionData.Order.UserId = userId;
-            actionData.Order.OptCashierUid = actionItem.CashierUid;
-            actionData.Order.UpdatedBy = actionItem.FromDeviceId;
+            IProductStockOccupateableWithPendingOrder request = actionData;
+            var order = request.Order;
+            var orderItems = request.OrderItems;
 
-            foreach (PendingOrderItem item in actionData.OrderItems)
+            order.UserId = userId;
+            order.OptCashierUid = actionItem.CashierUid;
+            order.UpdatedBy = actionItem.FromDeviceId;
+
+            foreach (PendingOrderItem item in orderItems)
             {
                 item.UserId = userId;
             }
@@ -95,8 +100,8 @@ namespace PeltaLin.HostExtension
                 ChangeTableStatusAndPendingOrderSimpleDto dto;
 
 
-                if (!orderService.Modify(actionData.TableStatus, actionData.Order,
-                    actionData.OrderItems, actionData.ThirdCoupons, actionData.PromotionCoupons, 
+                if (!orderService.Modify(actionData.TableStatus, order,
+                    orderItems, actionData.ThirdCoupons, actionData.PromotionCoupons, 
                 out orderCallBackData, out dto))
                 {
                     // Abort carries the service's callback text back to the terminal unchanged.
@@ -116,7 +121,7 @@ namespace PeltaLin.HostExtension
                 RestaurantTableService restaurantTableService = new RestaurantTableService();
                 restaurantTableService.UpdateToMinAppBySimpleDto(dto, userId);
        
-                return ActionResponse.Success(ActionsCode.ChangeTableStatusAndAddPendingOrder, dto);
+                return ActionResponse.Success(ActionCodes.ChangeTableStatusAndPendingOrderSimpleDtoSync, dto);
             }
             finally
             {
@@ -142,7 +147,7 @@ namespace PeltaLin.HostExtension
                 TableStatusUid = actionData.TableStatus.Uid,
                 TableStatusRowVersion = actionData.TableStatus.RowVersion,
                 PendingOrderUid = actionData.Order.Uid,
-                PendingOrderRowVersion = actionData.Order.RowVersion
+                PendingOrderRowVersion = ((IProductStockOccupateableWithPendingOrder)actionData).Order.RowVersion
             };
 
             return meta;

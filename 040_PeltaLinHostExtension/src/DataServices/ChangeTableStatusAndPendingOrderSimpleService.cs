@@ -5,6 +5,11 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.HostExtension.Common;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
+using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 #endregion
 
 namespace PeltaLin.HostExtension.DataServices

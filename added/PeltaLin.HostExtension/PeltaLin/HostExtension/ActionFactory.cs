@@ -76,6 +76,9 @@ namespace PeltaLin.HostExtension
                 ConfigAction<AddPendingOrderPaymentAction>(ActionCodes.ShouKuan, actions);
                 ConfigAction<SavePaymentStatusAction>(ActionCodes.SavePaymentStatus, actions);
 
+                // 修改挂单及桌台状态
+                ConfigAction<ModifyTableStatusAndPendingOrderAction>(ActionCodes.ModifyTableStatusAndPendingOrder, actions);
+
                 // 点单并收银（开台、下单、结账一步完成）
                 ConfigAction<DianDanAndShouYinAction>(ActionCodes.DianDanAndShouYin, actions);
 
@@ -83,10 +86,11 @@ namespace PeltaLin.HostExtension
                 ConfigAction<Actions.AddPendingOrderByThirdCouponAction>(ActionCodes.AddPendingOrderByThirdCoupon, actions);
                 ConfigAction<Actions.DeleteAddPendingOrderByThirdCouponAction>(ActionCodes.DeleteAddPendingOrderByThirdCoupon, actions);
 
-                // 联台删除订单、联台菜品上菜、联台开台点单
+                // 联台删除订单、联台菜品上菜、联台开台点单、联台修改
                 ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);
                 ConfigAction<LorroDorModifyDishesStatusAction>(ActionCodes.LorroDorModifyDishesStatus, actions);
                 ConfigAction<LorroDorKaiTaiDianDanAction>(ActionCodes.LorroDorKaiTaiDianDan, actions);
+                ConfigAction<LorroDorModifyOrderAction>(ActionCodes.LorroDorModifyOrder, actions);
 
                 // 删除桌台数据
                 ConfigAction<DeleteHostDataAction>(ActionCodes.DeleteTableData, actions);

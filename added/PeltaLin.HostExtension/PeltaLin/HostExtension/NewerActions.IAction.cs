@@ -188,4 +188,20 @@ namespace PeltaLin.HostExtension
             return Execute(actionItem?.Token, userId, actionItem);
         }
     }
+
+    partial class ModifyTableStatusAndPendingOrderAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
+    partial class LorroDorModifyOrderAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
 }
