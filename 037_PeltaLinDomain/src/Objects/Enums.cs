@@ -2511,6 +2511,16 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 维修中（桌台停用维修：换台时只能换到空台；s7chinese2: main's largest + 41）
         /// </summary>
-        InMaintenance = 1043
+        InMaintenance = 1043,
+
+        /// <summary>
+        /// 在用（桌台在用，其普通单不再标为挂单中：组合落单 CouponAndNormalOrderRequestPolicy；s7host: main's largest + 121）
+        /// </summary>
+        InUse = 1164,
+
+        /// <summary>
+        /// 在用挂单中（组合落单的普通单桌台由此改回 InUse；s7host: main's largest + 122）
+        /// </summary>
+        InUsePendingOrder = 1165
     }
 }

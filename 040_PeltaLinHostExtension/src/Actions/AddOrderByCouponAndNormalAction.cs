@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace PeltaLin.HostExtension.Actions
 {
-    internal class AddOrderByCouponAndNormalAction : IAction
+    internal partial class AddOrderByCouponAndNormalAction : IAction
     {
         /// <summary>
         /// Order matters: validate, let the policy fill in the request, build lock metas, lock the
@@ -45,7 +45,7 @@ namespace PeltaLin.HostExtension.Actions
                 pendingOrderSimpleDto.ProductStockOccupationDetails = productStockOccupationDetails;
 
                 var tableOptLogSrv = new TableOptLogService();
-                tableOptLogSrv.addPendingOrderOptLog(token, actionItem, pendingOrderSimpleDto);
+                tableOptLogSrv.addPendingOrderOptLog(token, actionItem, pendingOrderSimpleDto, null);
 
                 var tableSrv = new RestaurantTableService();
                 tableSrv.UpdateToMinAppBySimpleDto(pendingOrderSimpleDto, userId);

@@ -4,6 +4,7 @@ using PeltaLin.HostExtension.DataServices;
 using PeltaLin.HostExtension.Objects;
 using System.Collections.Generic;
 using System.Linq;
+using TableStatus = PeltaLin.HostExtension.Objects.TableStatus;
 
 namespace PeltaLin.HostExtension.Actions
 {
@@ -121,7 +122,7 @@ namespace PeltaLin.HostExtension.Actions
             }
         }
 
-        public static void NormalizeNormalTableStatus(TableStatus tableStatus)
+        public static void NormalizeNormalTableStatus(PeltaLin.Domain.Objects.TableStatus tableStatus)
         {
             if (tableStatus?.Status == TableInStatus.InUsePendingOrder)
                 tableStatus.Status = TableInStatus.InUse;
@@ -175,7 +176,7 @@ namespace PeltaLin.HostExtension.Actions
                     TableStatusUid = normalOrder.TableStatus.Uid,
                     TableStatusRowVersion = normalOrder.TableStatus.RowVersion,
                     PendingOrderUid = normalOrder.Order.Uid,
-                    PendingOrderRowVersion = normalOrder.Order.RowVersion
+                    PendingOrderRowVersion = ((IProductStockOccupateableWithPendingOrder)normalOrder).Order.RowVersion
                 });
             }
 
@@ -299,24 +300,25 @@ namespace PeltaLin.HostExtension.Actions
             order.TableStatus.UserId = userId;
             order.TableStatus.UpdatedBy = actionItem.FromDeviceId;
 
-            order.Order.UserId = userId;
-            order.Order.OptCashierUid = actionItem.CashierUid;
-            order.Order.UpdatedBy = actionItem.FromDeviceId;
+            IProductStockOccupateableWithPendingOrder request = order;
+            request.Order.UserId = userId;
+            request.Order.OptCashierUid = actionItem.CashierUid;
+            request.Order.UpdatedBy = actionItem.FromDeviceId;
 
             // Null items are dropped and each remaining item is bound to this order's uid, so the
             // client's values are overwritten.
-            order.OrderItems = order.OrderItems.Where(o => o != null).ToList();
-            foreach (var item in order.OrderItems)
+            request.OrderItems = request.OrderItems.Where(o => o != null).ToList();
+            foreach (var item in request.OrderItems)
             {
                 item.UserId = userId;
                 item.PendingOrderUid = order.Order.Uid;
             }
 
             // Null payment lists become empty lists, so the save never sees null.
-            order.OrderPayments = (order.OrderPayments ?? new List<PendingOrderPayment>())
+            order.Payments = (order.Payments ?? new List<PeltaLin.HostExtension.Objects.PendingOrderPayment>())
                 .Where(o => o != null)
                 .ToList();
-            foreach (var payment in order.OrderPayments)
+            foreach (var payment in order.Payments)
             {
                 payment.UserId = userId;
                 payment.PendingOrderUid = order.Order.Uid;

@@ -7,7 +7,7 @@ namespace PeltaLin.HostExtension.Objects
     /// One payment recorded against a held order, linked through PendingOrderUid to the order's
     /// Uid.
     /// </summary>
-    public class PendingOrderPayment
+    public partial class PendingOrderPayment
     {
         public Int64 Id { get; set; }
         public Int64 Uid { get; set; }

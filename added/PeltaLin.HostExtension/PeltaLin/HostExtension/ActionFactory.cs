@@ -82,9 +82,10 @@ namespace PeltaLin.HostExtension
                 // 点单并收银（开台、下单、结账一步完成）
                 ConfigAction<DianDanAndShouYinAction>(ActionCodes.DianDanAndShouYin, actions);
 
-                // 第三方优惠（团购券）挂单创建、删除并改单
+                // 第三方优惠（团购券）挂单创建、删除并改单、券与普通单组合落单
                 ConfigAction<Actions.AddPendingOrderByThirdCouponAction>(ActionCodes.AddPendingOrderByThirdCoupon, actions);
                 ConfigAction<Actions.DeleteAddPendingOrderByThirdCouponAction>(ActionCodes.DeleteAddPendingOrderByThirdCoupon, actions);
+                ConfigAction<Actions.AddOrderByCouponAndNormalAction>(ActionCodes.AddOrderByCouponAndNormal, actions);
 
                 // 联台删除订单、联台菜品上菜、联台开台点单、联台修改
                 ConfigAction<LorroDorDeletePendingOrderAction>(ActionCodes.LorroDorDeletePendingOrder, actions);

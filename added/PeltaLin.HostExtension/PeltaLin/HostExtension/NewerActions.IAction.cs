@@ -130,6 +130,14 @@ namespace PeltaLin.HostExtension
 
 namespace PeltaLin.HostExtension.Actions
 {
+    partial class AddOrderByCouponAndNormalAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
     partial class AddPendingOrderByThirdCouponAction
     {
         ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)

@@ -158,6 +158,49 @@ namespace PeltaLin.HostExtension
         }
 
         /// <summary>
+        /// 组合落单: the coupon orders (each on its own new session of the table's group, with its coupons) and
+        /// the normal order (the table's own session and order) in one transaction.
+        /// </summary>
+        public bool AddByCouponAndNormal(int userId, List<ThirdCouponPendingOrderRequestModel> couponOrders, List<AddPendingOrderRequestModel> normalOrders,
+            out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)
+        {
+            msg = null;
+            var statusUids = new List<long>();
+            var orderUids = new List<long>();
+            using (var conn = CreateHostConn(userId))
+            {
+                using (var tran = conn.BeginTransaction())
+                {
+                    foreach (var couponOrder in couponOrders)
+                    {
+                        IProductStockOccupateableWithPendingOrder request = couponOrder;
+                        var order = request.Order;
+                        couponOrder.TableStatus.UserId = userId;
+                        couponOrder.TableStatus.PendingOrderUid = order.Uid;
+                        order.TableStatusUid = couponOrder.TableStatus.Uid;
+                        SaveTableStatus(tran, couponOrder.TableStatus);
+                        SaveOrderExtend(tran, userId, new PendingOrderExtend { Order = order, Items = request.OrderItems, Payments = couponOrder.OrderPayments });
+                        new DataServices.OrderThirdCouponInfoService().DeleteInsert(tran, userId, order.Uid, couponOrder.ThirdCoupons);
+                        new DataServices.PendingOrderCouponCostService().DeleteInsert(tran, userId, order.Uid, couponOrder.PromotionCoupons);
+                        statusUids.Add(couponOrder.TableStatus.Uid);
+                        orderUids.Add(order.Uid);
+                    }
+                    foreach (var normalOrder in normalOrders)
+                    {
+                        IProductStockOccupateableWithPendingOrder request = normalOrder;
+                        var order = request.Order;
+                        SaveModel(tran, userId, normalOrder.TableStatus, order, request.OrderItems, normalOrder.OrderPayments, GetPendingOrderVersion(conn, userId, order.Uid));
+                        statusUids.Add(normalOrder.TableStatus.Uid);
+                        orderUids.Add(order.Uid);
+                    }
+                    tran.Commit();
+                }
+            }
+            simpleDto = CreateStatusAndOrderDto(userId, statusUids, orderUids);
+            return true;
+        }
+
+        /// <summary>
         /// 联台开台点单: each joined table's session and its order (when it has one), in one transaction.
         /// </summary>
         public bool Add(int userId, List<AddPendingOrderRequestModel> models, out string msg, out ChangeTableStatusAndPendingOrderSimpleDto simpleDto)

@@ -21,6 +21,7 @@ namespace PeltaLin.HostExtension.Objects
                 Uid = record.Uid,
                 UserId = record.UserId,
                 PendingOrderUid = record.PendingOrderUid,
+                TableStatusUid = record.TableStatusUid,
                 PayMethodCode = record.PayMethodCode,
                 PayMethod = record.PayMethod,
                 PayMethodCaption = record.PayMethodCaption,

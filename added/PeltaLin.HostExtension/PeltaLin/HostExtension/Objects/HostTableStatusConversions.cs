@@ -36,6 +36,8 @@ namespace PeltaLin.HostExtension.Objects
                 SourceNumber = record.SourceNumber,
                 Deposit = record.Deposit,
                 BusiCreateDateTime = record.BusiCreateDateTime,
+                RowVersion = record.RowVersion,
+                UpdatedBy = record.UpdatedBy,
             };
         }
     }
