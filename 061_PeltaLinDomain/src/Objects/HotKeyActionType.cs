@@ -952,5 +952,93 @@ namespace PeltaLin.Domain.Objects
         [EnumDescription("快捷支付14")]
         QuickPayment14 = 29513,
         Back = GoBack,
+
+        // the leisure (beauty/hairdresser) edition's keys (its order board and cart)
+        [EnumDescription("批发")]
+        Leisure_WholeSale = 42850,
+        [EnumDescription("交接班")]
+        Leisure_LogOff = 42851,
+        [EnumDescription("新增会员")]
+        Leisure_NewCustomer = 42852,
+        [EnumDescription("销售单据")]
+        Leisure_SaleTicket = 42853,
+        [EnumDescription("网单")]
+        Leisure_OrderStatus = 42854,
+        [EnumDescription("系统设置")]
+        Leisure_Settings = 42855,
+        [EnumDescription("收货")]
+        Leisure_ReceivingGoodState = 42856,
+        [EnumDescription("盘点")]
+        Leisure_Inventory = 42857,
+        [EnumDescription("要货")]
+        Leisure_ProductApply = 42858,
+        [EnumDescription("商品编辑")]
+        Leisure_ProductEdit = 42859,
+        [EnumDescription("搜索")]
+        Leisure_FocusSearch = 42860,
+        [EnumDescription("会员信息")]
+        Leisure_ClickMemberInfo = 42861,
+        [EnumDescription("快捷键")]
+        Leisure_HideKeyboard = 42862,
+        [EnumDescription("开钱箱")]
+        Leisure_OpenCash = 42863,
+        [EnumDescription("退货")]
+        Leisure_Back = 42864,
+        [EnumDescription("换货")]
+        Leisure_Exchange = 42865,
+        [EnumDescription("调货")]
+        Leisure_Transfer = 42866,
+        [EnumDescription("收支")]
+        Leisure_Income = 42867,
+        [EnumDescription("报损")]
+        Leisure_ProductDomei = 42868,
+        [EnumDescription("沽清")]
+        Leisure_Sell = 42869,
+        [EnumDescription("生产")]
+        Leisure_Produce = 42870,
+        [EnumDescription("预约")]
+        Leisure_Appointment = 42871,
+        [EnumDescription("充值卡")]
+        Leisure_MemberCardInValue = 42872,
+        [EnumDescription("预包装")]
+        Leisure_Preorder = 42873,
+        [EnumDescription("营销券")]
+        Leisure_MarketingCoupon = 42874,
+        [EnumDescription("购次卡")]
+        Leisure_PrepaidCard = 42875,
+        [EnumDescription("核销")]
+        Leisure_ProductCancel = 42876,
+        [EnumDescription("消息中心")]
+        Leisure_Chat = 42877,
+        [EnumDescription("会员付费升级")]
+        Leisure_CustomerRecharge = 42878,
+        [EnumDescription("小票打印")]
+        Leisure_TicketPrinter = 42879,
+        [EnumDescription("条码打印")]
+        Leisure_BarcodePrinter = 42880,
+        [EnumDescription("未上传单据")]
+        Leisure_NotSentTicket = 42881,
+        [EnumDescription("加单")]
+        Leisure_AdditionalOrder = 42882,
+        [EnumDescription("分类层级")]
+        Leisure_AddCategoryLevel = 42883,
+        [EnumDescription("促销导购")]
+        Leisure_PromotionLead = 42884,
+        [EnumDescription("库存查询")]
+        Leisure_StockTransfer = 42885,
+        [EnumDescription("锁屏")]
+        HideWindow = 42886,
+        [EnumDescription("关闭")]
+        CloseWindow = 42887,
+        [EnumDescription("切换销售类型")]
+        ChangeSaleType = 42888,
+        [EnumDescription("清空")]
+        LeisureClearAll = 42889,
+        [EnumDescription("结算")]
+        LeisureSettle = 42890,
+        [EnumDescription("会员")]
+        AddMemberShip = 42891,
+        [EnumDescription("返回")]
+        LeisureBack = 42892,
     }
 }

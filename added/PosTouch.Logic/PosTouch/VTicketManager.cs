@@ -3,7 +3,7 @@ using PeltaLin.Domain.Objects;
 namespace PosTouch
 {
     /// <summary>The cart's ticket (V_Ticket) carried over to the ticket that is saved.</summary>
-    internal static class VTicketManager
+    internal static partial class VTicketManager
     {
         /// <summary>
         /// The fees as the checkout calculated them before any change (tax, service and shipping fee) and

@@ -23,6 +23,9 @@ using PosTouch.Views;
 using PosTouch.Views.Pages;
 using static PeltaLin.LocalizeExtensions;
 using Unit = System.Int32;
+using PendingOrder = PeltaLin.Domain.Objects.PendingOrder;
+using PendingOrderItem = PeltaLin.Domain.Objects.PendingOrderItem;
+using PendingOrderExtend = PeltaLin.Domain.Objects.PendingOrderExtend;
 
 namespace PosTouch.ViewModels.LeisurePage
 {
@@ -209,73 +212,22 @@ namespace PosTouch.ViewModels.LeisurePage
                             }
                         }
                         
-                        CURRENTTICKET = MergeTicket(orders,out customer);
+                        GlobalProperty.CURRENTTICKET = MergeTicket(orders,out customer);
 
                         return true;
-                    }, isShowCancelButton:true);
+                    }, isShowCloseBtn:true);
 
 
                     if (result)
                     {
                         #region 选择支付方式
-                        var viewModel = new TicketPaymentCaculateContext(CURRENTTICKET, customer);
-                        var paymentPageViewModel = new PaymentPageViewModel(PaymentEntrance.NormalPayment, viewModel);
-                        #region 设置弹窗样式
-                        var wpfpaymentPage = ViewLocator.GoWithWindow(new PaymentPage(paymentPageViewModel, new System.Drawing.Rectangle()));
-                        wpfpaymentPage.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-                        wpfpaymentPage.MinWidth = 1024;
-                        wpfpaymentPage.MinHeight = 768;
-
-                        var _width = 0;
-                        var _formWidth = CurrentPage.FormSize.Width;
-                        var _height = CurrentPage.FormSize.Height;
-                        if (_formWidth >= 1366)
-                        {
-                            // Wide forms leave 284 pixels for the side area. Example: a 1366 wide
-                            // form gives a 1082 wide page. Narrower forms fall back to the 1024
-                            // minimum.
-                            _width = _formWidth - 284;
-                        }
-                        else
-                        {
-                            _width = 1024;
-                        }
-                        if (_width < 1024)
-                        {
-                            _width = 1024;
-                        }
-                        wpfpaymentPage.Width = _width;
-                        // Height follows the 1024:768 ratio of the width. Example: a width of 1082
-                        // gives 1082 * 768 / 1024 = 811 with integer division.
-                        int _deMinHeight = _width * 768 / 1024;
-                        if (_deMinHeight > _height)
-                        {
-                            // Scale the width back to the 1024:768 ratio when the ratio-derived
-                            // height would not fit the form height. Example: a form of 1920x900
-                            // gives width 1636 and a derived height of 1226, so the page becomes
-                            // 1200x900.
-                            _width = _height * 1024 / 768; ;
-                            wpfpaymentPage.Width = _width;
-                            wpfpaymentPage.Height = _height;
-                        }
-                        else
-                        {
-                            wpfpaymentPage.Width = _width;
-                            wpfpaymentPage.Height = _deMinHeight;
-
-                        }
-                        // Centre the page horizontally inside the form. The point is in form
-                        // coordinates and is converted to screen coordinates before it is assigned
-                        // to Left and Top.
-                        var _pointLeft = (_formWidth - _width) / 2;
-
-                        System.Drawing.Point p1 = new System.Drawing.Point(_pointLeft, (int)(_height - wpfpaymentPage.Height) / 2);
-                        System.Drawing.Point p2 = CurrentPage.CurrentForm.PointToScreen(p1);
-                        wpfpaymentPage.Left = p2.X;
-                        wpfpaymentPage.Top = p2.Y;
-
-                        #endregion
-                        if (wpfpaymentPage.ShowDialog() == true)
+                        var viewModel = new StoreOrderPaymentCaculateContext(GlobalProperty.CURRENTTICKET, customer);
+                        // The merged ticket is paid through the till's payment request (answered by the payment
+                        // module's checkout window over the board's form).
+                        var paymentArgs = new PeltaLin.Domain.Events.StoreOrderRequestPaymentArgs(viewModel, PaymentEntrance.Default);
+                        paymentArgs.OwnerHandle = CurrentPage?.CurrentForm?.Handle ?? IntPtr.Zero;
+                        new PeltaLin.Domain.Events.StoreOrderRequestPaymentEvent().RaiseEvent(paymentArgs);
+                        if (paymentArgs.IsSuccessed)
                         {
                             #region 关闭并单支付
                             IsShowMerge = false;
@@ -283,7 +235,7 @@ namespace PosTouch.ViewModels.LeisurePage
                         }
                         // The cart is cleared whether payment finished or was cancelled. InitData
                         // then reloads the held orders, since paid ones may no longer exist.
-                        ShoppingcartViewModel.Current?.ClearTicket(false, true, false, false,true);
+                        ShoppingcartViewModel.Current?.ClearTicket(false, true, false);
                         InitData();
                         //并单操作完成后 应该把操作设为Normal
                         ShowNormalOrder();
@@ -307,7 +259,7 @@ namespace PosTouch.ViewModels.LeisurePage
                 {
                     var productUids = orderExtend.Items.Select(t => t.ProductUid.ToString()).ToList();
 
-                    var products = ProductManager.GetProductByUIds(productUids, String.Empty);
+                    var products = ProductManager.GetProductByUIds(productUids);
 
                     foreach (var item in orderExtend.Items)
                     {
@@ -335,7 +287,7 @@ namespace PosTouch.ViewModels.LeisurePage
             long customerUId = cus_uid == null ? 0 : (long)cus_uid;
             if (customerUId > 0)
             {
-                CustomerManager.QueryCustomerByUid(SecurityContext.Account, customerUId, out customer);
+                CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, customerUId, out customer);
             }
 
 
@@ -351,7 +303,7 @@ namespace PosTouch.ViewModels.LeisurePage
             decimal amount;
             decimal totalQuantity = 0;
 
-            var items = VTicketManager.GetDiscountAfterResult(ticket, customer??new Customer(), out amount, out totalQuantity, 100);
+            var items = VTicketManager.GetDiscountAfterResult(ticket, customer??new Customer(), out amount, out totalQuantity);
             ticket.Items = items;
             ticket.TotalAmount = amount;
             ticket.Quantity = totalQuantity;
@@ -378,12 +330,12 @@ namespace PosTouch.ViewModels.LeisurePage
                     {
                         // When a customer was already set, the customer is also cleared after a
                         // completed payment, so the next order does not inherit it.
-                        ShoppingcartViewModel.Current?.ClearTicket(false, true, false, false, true);
+                        ShoppingcartViewModel.Current?.ClearTicket(false, true, false);
                     }
                 }
                 // The last argument keeps the customer only when this call came from an already
                 // chosen customer, and the payment was not completed.
-                ShoppingcartViewModel.Current?.ClearTicket(false, true, false, true, !isCustomerPassCard);
+                ShoppingcartViewModel.Current?.ClearTicket(isCustomerPassCard, true, false);
             }
 
         }
@@ -395,7 +347,7 @@ namespace PosTouch.ViewModels.LeisurePage
         {
             // A customer counts as present only when its uid is positive. With a customer already
             // set, the search page is skipped.
-            bool currentCustomerIsEmpty = !(CURRENTCUSTOMER?.UId > 0);
+            bool currentCustomerIsEmpty = !(GlobalProperty.CURRENTCUSTOMER?.UId > 0);
             if (!currentCustomerIsEmpty)
             {
                 DoOrderWithoutCustomer(true);
@@ -413,7 +365,7 @@ namespace PosTouch.ViewModels.LeisurePage
                     ShoppingcartViewModel.Current?.SetCustomer(viewModel.CurrentCustomer?.Customer);
 
                     // A cancelled or empty search result still leaves a non-null empty Customer.
-                    CURRENTCUSTOMER = viewModel.CurrentCustomer?.Customer ?? new Customer();
+                    GlobalProperty.CURRENTCUSTOMER = viewModel.CurrentCustomer?.Customer ?? new Customer();
 
                     DoOrderWithoutCustomer();
                 }
@@ -682,7 +634,7 @@ namespace PosTouch.ViewModels.LeisurePage
             {
                 if (IsExistRemark)
                 {
-                    return Localize("Key_备注：", "Full", false, "备注：") + Remark;
+                    return PeltaLin.LocalizeExtensions.Localize("Key_备注：", "Full", false, "备注：") + Remark;
                 }
                 return "";
             }
@@ -809,10 +761,10 @@ namespace PosTouch.ViewModels.LeisurePage
 
                      
 
-                    if (AppMessageBox.Show(Localize("Key_是否删除该挂单", "Full", false, "是否删除该挂单？"), Localize("Key_删单", "Full", false, "删单"),Localize("Key_确定", "Full", false, "确定"),Localize("Key_取消", "Full", false, "取消")) == DialogResult.OK)
+                    if (AppMessageBox.Show(PeltaLin.LocalizeExtensions.Localize("Key_是否删除该挂单", "Full", false, "是否删除该挂单？"), PeltaLin.LocalizeExtensions.Localize("Key_删单", "Full", false, "删单"),PeltaLin.LocalizeExtensions.Localize("Key_确定", "Full", false, "确定"),PeltaLin.LocalizeExtensions.Localize("Key_取消", "Full", false, "取消")) == DialogResult.OK)
                     {
                         PendingOrderService pendingOrderService = new PendingOrderService();
-                        pendingOrderService.DeletePendingOrder(pendingOrder);
+                        pendingOrderService.DeletePendingOrder(pendingOrder.ToHostRecord());
 
                         // The list is reloaded, then delete mode is set again, so the new item
                         // view models also show the delete state.
@@ -847,19 +799,19 @@ namespace PosTouch.ViewModels.LeisurePage
 
             var result = WaitingWorkerThread.Lock("取单", "正在取单，请稍后...", () =>
             {
-                CURRENTTICKET = PendingOrderDataTransfer.ConvertPendingOrderExtendToVTicket(PendingOrderExtend, null);
+                GlobalProperty.CURRENTTICKET = PendingOrderDataTransfer.ConvertPendingOrderExtendToVTicket(PendingOrderExtend, null);
                 if (PendingOrderExtend.Order.CustomerUid > 0)
                 {
                     Customer customer = new Customer();
-                    CustomerManager.QueryCustomerByUid(SecurityContext.Account, PendingOrderExtend.Order.CustomerUid, out customer);
+                    CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, PendingOrderExtend.Order.CustomerUid, out customer);
 
-                    CURRENTCUSTOMER = customer;
+                    GlobalProperty.CURRENTCUSTOMER = customer;
                     ShoppingcartViewModel.Current?.refreshCustomer(true);
                 }
                 ShoppingcartViewModel.Current.PendingOrderUid = PendingOrderExtend.Order.Uid;
-                ShoppingcartViewModel.Current.PopulateTicket();
+                ShoppingcartViewModel.Current.SetTemporaryTicket(GlobalProperty.CURRENTTICKET, true);
                 return true;
-            }, isShowCancelButton: true);
+            }, isShowCloseBtn: true);
 
             if (result)
             {
@@ -871,7 +823,7 @@ namespace PosTouch.ViewModels.LeisurePage
                     LeisureViewModel.InitData();
                 }
                 // The cart is cleared after it closes, whether or not payment finished.
-                ShoppingcartViewModel.Current?.ClearTicket(false,true,false,false,true); 
+                ShoppingcartViewModel.Current?.ClearTicket(false, true, false); 
             }
         }
 

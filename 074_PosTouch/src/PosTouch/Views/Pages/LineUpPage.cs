@@ -41,7 +41,7 @@ namespace PosTouch.Views.Pages
 
             // The checkout window opens maximised or normal per the _.IsWinMax setting, with
             // 1024x768 as the normal size.
-            if (_.IsWinMax)
+            if (GlobalProperty.IsWinMax)
             {
                 WindowState = FormWindowState.Maximized;
             }

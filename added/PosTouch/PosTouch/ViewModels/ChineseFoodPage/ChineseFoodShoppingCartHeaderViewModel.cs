@@ -6,5 +6,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
     /// </summary>
     public class ChineseFoodShoppingCartHeaderViewModel : BaseWinFormViewModel<ChineseFoodShoppingCartHeaderViewModel>
     {
+        private int popupHeight;
+
+        /// <summary>The height the header's popups may take: the cart layout's height (set by the leisure cart layout).</summary>
+        public int PopupHeight
+        {
+            get { return popupHeight; }
+            set
+            {
+                popupHeight = value;
+                NotifyPropertyChanged(o => o.PopupHeight);
+            }
+        }
     }
 }

@@ -175,7 +175,7 @@ namespace PosTouch.Views.ChildViews.LeisurePage
             // Leisure_Income is forced to Ctrl+Shift+Enter whatever was stored, and is later bound
             // to the cash flow command.
             var customerSearchHotKey = customerController.Get(HotKeyActionType.Leisure_Income);
-            customerSearchHotKey.KeyModifier = KeyModifiers.Control | KeyModifiers.Shift;
+            customerSearchHotKey.KeyModifier = KeyModifiers.Ctrl | KeyModifiers.Shift;
             // Key codes are stored as Windows Forms Keys values cast to int.
             customerSearchHotKey.Keys = (int)System.Windows.Forms.Keys.Enter;
             setHotKeys.Add(customerSearchHotKey);
