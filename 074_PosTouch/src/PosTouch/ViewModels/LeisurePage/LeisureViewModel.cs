@@ -221,7 +221,7 @@ namespace PosTouch.ViewModels.LeisurePage
                     if (result)
                     {
                         #region 选择支付方式
-                        var viewModel = new StoreOrderPaymentCaculateContext(GlobalProperty.CURRENTTICKET, customer);
+                        var viewModel = new TicketPaymentCaculateContext(GlobalProperty.CURRENTTICKET, customer);
                         // The merged ticket is paid through the till's payment request (answered by the payment
                         // module's checkout window over the board's form).
                         var paymentArgs = new PeltaLin.Domain.Events.StoreOrderRequestPaymentArgs(viewModel, PaymentEntrance.Default);
