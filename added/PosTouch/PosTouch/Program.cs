@@ -221,6 +221,7 @@ namespace PosTouch
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncQueuePreOrderBindTableFilter());
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.PeltalinH5PaySyncFilter());
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncSelfServiceOrderCheckFilter());
+            syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncHangOrderServeDishFilter());
             syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.ResetAreaDomainNotificationSubscriber());
             syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.SyncFullEntitiesNotificationSubscriber());
             syncConfiguration.AddSubscriber(new PosTouch.Config.SyncFilters.CrossStoreKitchenDisplayNoticeNotificationSubscriber());

@@ -18,5 +18,11 @@ namespace PosTouch
         {
             return RestaurantTableService.GetRestaurantTableByTableUIds(tableUids);
         }
+
+        /// <summary>The table of the uid (null when there is none).</summary>
+        public static RestaurantTable GetRestaurantTableByUId(long uId)
+        {
+            return RestaurantTableService.GetRestaurantTableByUId(uId);
+        }
     }
 }

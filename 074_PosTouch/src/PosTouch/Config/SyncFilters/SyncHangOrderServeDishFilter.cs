@@ -39,7 +39,7 @@ namespace PosTouch.Config.SyncFilters
         {
             get
             {
-                return SyncState.PosClientToMergStart;
+                return SyncState.MergeToPosClientStart;
             }
         }
 
@@ -59,7 +59,7 @@ namespace PosTouch.Config.SyncFilters
             }
             // Missing ids become 0 and a missing isLater becomes false, so an entity with no
             // isLater flag is handled as serve now.
-            var syncEntity = data.ToSyncEntity<ObneTo.entity.SyncHangOrderServeDish>();
+            var syncEntity = cn.dalrerio.peltalin.sync.SyncEntityConverter.ToSyncEntity<cn.dalrerio.peltalin.sync.entity.SyncHangOrderServeDish>(data);
             if (syncEntity != null)
             {
                 var hangOrderServeDish = new HangOrderServeDish()
@@ -108,7 +108,7 @@ namespace PosTouch.Config.SyncFilters
                 // only logged and the update still goes ahead.
                 if (pendingOrder.Order.CustomerUid > 0)        //会员UID
                 {
-                    customerServices.QueryCustomerByUid(pendingOrder.Order.CustomerUid, 0, ref currentCustomer, ref queryError);
+                    customerServices.QueryCustomerByUid(pendingOrder.Order.CustomerUid, 0, out currentCustomer, out queryError);
                     if (!string.IsNullOrEmpty(queryError))
                     {
                         LoggerFactory.GetLogger().Error(PeltaLin.LocalizeExtensions.Localize("自助单商品设置等叫/叫起查询会员失败，具体信息：") + queryError);
@@ -159,7 +159,7 @@ namespace PosTouch.Config.SyncFilters
         /// <param name="dishesStatusDefaultUids"></param>
         private void DishesStatusNormal(PendingOrderExtend pendingOrderExtend, TableStatus tableStatus, string tableInfo, Customer currentCustomer, List<long> dishesStatusDefaultUids)
         {
-            DishesStatus tmpSelectedDishesStatus = DishesStatus.Default;
+            DishesStatus tmpSelectedDishesStatus = DishesStatus.Normal;
             var modifyDishesStatusRequestModel = new ModifyDishesStatusRequestModel
             {
                 TableStatusUid = tableStatus.Uid,
@@ -167,7 +167,7 @@ namespace PosTouch.Config.SyncFilters
                 PendingOrderUid = pendingOrderExtend.Order.Uid,
                 PendingOrderRowVersion = pendingOrderExtend.Order.RowVersion,
                 PendingOrderItemUids = dishesStatusDefaultUids,
-                PendingOrderItemProductUids = pendingOrderExtend.Items?.Where(T => dishesStatusDefaultUids.Contains(T.Uid))?.GroupBy(T => T.Uid)?.ToDictionary(T => T.Key, T => T.First().ProductUid),
+                PendingOrderItemProductUids = pendingOrderExtend.Items?.Where(T => dishesStatusDefaultUids.Contains(T.Uid))?.GroupBy(T => T.Uid)?.Select(T => T.First().ProductUid)?.ToList(),
                 DishesStatus = tmpSelectedDishesStatus
             };
             var errorMessage = string.Empty;
@@ -182,14 +182,14 @@ namespace PosTouch.Config.SyncFilters
                 // With the setting at "1" (also the default when it is unset), the changed items
                 // are printed; otherwise only a line with the table text and the status name is
                 // printed.
-                bool isModifyStatusCalled = settingRepository.GetValue(SystemSettingKey.AutoDoukitchenPrintAndkitchenDisplayWhenModifyDishesStatusNormal, "1") == "1" ? true : false;
-                List<PendingOrderItem> changedOrderItems = isModifyStatusCalled ? pendingOrderExtend.Items?.Where(T => dishesStatusDefaultUids.Contains(T.Uid))?.ToList() : null;
+                bool isModifyStatusCalled = settingRepository.GetValue(SystemSettingKey.IsNoEnableKitchenPrintersRecall, "1") == "1" ? true : false;
+                List<PeltaLin.Domain.Objects.PendingOrderItem> changedOrderItems = isModifyStatusCalled ? pendingOrderExtend.Items?.Where(T => dishesStatusDefaultUids.Contains(T.Uid))?.ToList() : null;
                 string modifyDishesStatusDoorplate = isModifyStatusCalled ? null : tableInfo + " " + DishesStatusUtil.SwitchDishesStatusName(tmpSelectedDishesStatus);
                 ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(
                     pendingOrderExtend,
                     currentCustomer,
                     ChineseFoodOrderPrintManager.GetKitchenPrintFlag(tmpSelectedDishesStatus),
-                    KitchenOrderState.DispatcherPrint,//自助单默认是传菜的
+                    KitchenOrderState.Back,//自助单默认是传菜的
                     tableInfo,
                     changedOrderItems,
                     modifyDishesStatusDoorplate,
@@ -215,7 +215,7 @@ namespace PosTouch.Config.SyncFilters
                 PendingOrderUid = pendingOrderExtend.Order.Uid,
                 PendingOrderRowVersion = pendingOrderExtend.Order.RowVersion,
                 PendingOrderItemUids = delayedProductionUids,
-                PendingOrderItemProductUids = pendingOrderExtend.Items?.Where(T => delayedProductionUids.Contains(T.Uid))?.GroupBy(T => T.Uid)?.ToDictionary(T => T.Key, T => T.First().ProductUid),
+                PendingOrderItemProductUids = pendingOrderExtend.Items?.Where(T => delayedProductionUids.Contains(T.Uid))?.GroupBy(T => T.Uid)?.Select(T => T.First().ProductUid)?.ToList(),
                 DishesStatus = tmpSelectedDishesStatus
             };
             var errorMessage = string.Empty;
@@ -227,14 +227,14 @@ namespace PosTouch.Config.SyncFilters
             {
                 // Same rule as in DishesStatusNormal, under its own setting for the delayed
                 // production status.
-                bool isModifyStatusCalled = settingRepository.GetValue(SystemSettingKey.AutoDoukitchenPrintAndkitchenDisplayWhenModifyDishesStatusDelayedProduction, "1") == "1" ? true : false;
-                List<PendingOrderItem> changedOrderItems = isModifyStatusCalled ? pendingOrderExtend.Items?.Where(T => delayedProductionUids.Contains(T.Uid))?.ToList() : null;
+                bool isModifyStatusCalled = settingRepository.GetValue(SystemSettingKey.IsNoEnableKitchenPrintersWaiting, "1") == "1" ? true : false;
+                List<PeltaLin.Domain.Objects.PendingOrderItem> changedOrderItems = isModifyStatusCalled ? pendingOrderExtend.Items?.Where(T => delayedProductionUids.Contains(T.Uid))?.ToList() : null;
                 string modifyDishesStatusDoorplate = isModifyStatusCalled ? null : tableInfo + " " + DishesStatusUtil.SwitchDishesStatusName(tmpSelectedDishesStatus);
                 ChineseFoodOrderPrintManager.DoKitchenPrintAndKitchenDisplay(
                     pendingOrderExtend,
                     currentCustomer,
                     ChineseFoodOrderPrintManager.GetKitchenPrintFlag(tmpSelectedDishesStatus),
-                    KitchenOrderState.Call,
+                    KitchenOrderState.DelayedProduction,
                     tableInfo,
                     changedOrderItems,
                     modifyDishesStatusDoorplate,
