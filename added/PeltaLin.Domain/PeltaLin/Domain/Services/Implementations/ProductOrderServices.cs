@@ -12,8 +12,9 @@ namespace PeltaLin.Domain.Services.Implementations
     /// meal-ready notice to the customer's official account and the meal-complete notice to a
     /// delivery platform. Both go to the store server through IBaseServices' request helpers and
     /// are true only on a Success reply; msg carries the server's message. The web shop status window's
-    /// two calls (QueryStorewebsite, SetProductOrderStatus) are written the same way. The other members
-    /// are not called by the KDS and are not written.
+    /// two calls (QueryStorewebsite, SetProductOrderStatus) are written the same way, and so are the
+    /// members the built PosTouch/host printing code calls (GetOrderPlatform, GetWaiMaiCode). The other
+    /// members have no built caller and are not written.
     /// </summary>
     public class ProductOrderServices : IProductOrderServices
     {
@@ -113,9 +114,17 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("GetSocketOrderAdditionalInfo: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 外卖出餐一维码（小票模板的"外卖出餐一维码"/"美团订单一维码"）：平台的外卖单号 orderSourceSn
+        /// （WebOrderReceiveTemp 把它印作"外卖单号"）；没有订单或没有外卖单号时为空串，模板便去掉这一行。
+        /// </summary>
         public string GetWaiMaiCode(SocketOrder socketOrder)
         {
-            throw new NotSupportedException("GetWaiMaiCode: not written (the KDS does not call it)");
+            if (socketOrder == null || string.IsNullOrEmpty(socketOrder.orderSourceSn))
+            {
+                return string.Empty;
+            }
+            return socketOrder.orderSourceSn;
         }
 
         /// <summary>收银机接受订单（订单服务 RemoteServicePaths.OrderReceived）；state 为服务端回的订单状态，失败时 msg 为原因。</summary>
@@ -236,14 +245,53 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("CheckPackingItems: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 外卖订单的平台名称（TemplateFieldDataManager.GetOrderPlatform 为小票取"订单来源"/"外卖平台"）。
+        /// 翱象订单按 SocketOrder.GetOrderSource 取其子平台（SourceType 90-93），子平台不明时按翱象本身。
+        /// 没有订单时为空串。
+        /// </summary>
         public string GetOrderPlatform(SocketOrder socketOrder)
         {
-            throw new NotSupportedException("GetOrderPlatform: not written (the KDS does not call it)");
+            if (socketOrder == null)
+            {
+                return string.Empty;
+            }
+            var orderSource = socketOrder.GetOrderSource();
+            if (string.IsNullOrEmpty(orderSource))
+            {
+                orderSource = socketOrder.OrderSource;
+            }
+            return GetOrderPlatform(orderSource);
         }
 
+        /// <summary>
+        /// 订单来源对应的平台名称：美团、饿了么、抖音、京东秒送、抖音小时达与 TemplateFieldDataManager.GetOrderPlatform_DQ
+        /// 同名；百度外卖、饿百、翱象取厨房单的名称（TicketManagerBase.ConvertKitchenOrderTypeForNormalTicket）。
+        /// 自营（小程序等）或未知来源为空串，调用处据此印"自营网单"。
+        /// </summary>
         public string GetOrderPlatform(string orderSource)
         {
-            throw new NotSupportedException("GetOrderPlatform: not written (the KDS does not call it)");
+            switch (orderSource)
+            {
+                case "MEITUAN_WAIMAI":
+                    return "美团";
+                case "ELEME_WAIMAI":
+                    return "饿了么";
+                case "OBBEVAN_WAIMAI":
+                    return "抖音";
+                case "JDDJ_MIAOSONG": //京东秒送订单
+                    return "京东秒送";
+                case "OBBEVAN_HOUR":
+                    return "抖音小时达";
+                case "BAIDU_WAIMAI":
+                    return "百度外卖";
+                case "ELEBE_WAIMAI":
+                    return "饿百";
+                case "AOXIANG":
+                    return "翱象";
+                default:
+                    return string.Empty;
+            }
         }
 
         public bool IsPlatformOrder(SocketOrder socketOrder)
