@@ -163,7 +163,7 @@ namespace PeltaLin.Tests.HostService
         /// like an ESC/POS printer it answers each real-time status request (DLE EOT n) with an
         /// "online, no error" status byte (0x12).
         /// </summary>
-        private static Task<byte[]> ReceiveAsync(TcpListener listener)
+        internal static Task<byte[]> ReceiveAsync(TcpListener listener)
         {
             return Task.Run(() =>
             {
@@ -197,7 +197,7 @@ namespace PeltaLin.Tests.HostService
             });
         }
 
-        private static int IndexOf(byte[] haystack, byte[] needle)
+        internal static int IndexOf(byte[] haystack, byte[] needle)
         {
             for (int i = 0; i + needle.Length <= haystack.Length; i++)
             {

@@ -47,6 +47,7 @@ namespace ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel
                 lock (GetLockObjectAndAddSubscribe(downloadUrl, checkProgressCallback))
                 {
                     var downLoadResult = DownloadFileNewGrade(downloadUrl, fileName, savePath);
+                    NotifySubscribers(downloadUrl, downLoadResult, savePath + fileName);
                     if (!downLoadResult)
                     {                        
                         return false;
@@ -59,6 +60,20 @@ namespace ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel
                 LoggerFactory.GetLogger().Info($@"下载文件时出错，下载url为：{downloadUrl}, 原因：{ex.ToString()}");
                 return false;
             }            
+        }
+
+        // The address's subscribers (the callers waiting on it included) get its result once.
+        private static void NotifySubscribers(string downloadUrl, bool isSuccess, string path)
+        {
+            List<ProgressStepDelegate> subscriber;
+            lock (lockObjects)
+            {
+                if (!subscribers.TryGetValue(downloadUrl, out subscriber)) return;
+                subscribers.Remove(downloadUrl);
+            }
+            int length = isSuccess ? (int)new FileInfo(path).Length : 0;
+            foreach (var notify in subscriber)
+                notify(new ProgressStep { Maximum = length, Value = length, IsSuccess = isSuccess, Message = isSuccess ? "下载完成" : "下载失败" });
         }
 
         private static bool DownloadFileNewGrade(string downloadUrl, string fileName, string filePath)
