@@ -168,10 +168,7 @@ namespace PeltaLin.Domain.Services.Implementations
         public IEnumerable<CustomerBabyDto> QueryBabyBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
         public IEnumerable<CustomerPetDto> QueryPetBirthdayCustomers(ref int totalCount, int days, out string msg, int currentPage = 1, int pageSize = 10) { throw new NotSupportedException(); }
         public List<CustomerTag> RefreshCustomerTag(Customer customer) { throw new NotSupportedException(); }
-        public List<CouponDto> RefreshCustomerCoupons(Customer customer, List<CouponCode> couponCodes) { throw new NotSupportedException(); }
         public List<CashCouponDto> RefreshCustomerCashCoupons(Customer customer) { throw new NotSupportedException(); }
-        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer, List<ShoppingCard> shoppingCards) { throw new NotSupportedException(); }
-        public bool RefundCustomerPassProduct(RefundCustomerPassProductRequestModel model, out string msg) { throw new NotSupportedException(); }
         public bool CustomerPayUpgradeCategory(PayUpGradeCategory payUpGradeCategory) { throw new NotSupportedException(); }
         public IEnumerable<QueryNeedRemindServiceProjectItem> QueryNeedRemindServiceProjects(DateTime startDate, int days, int pageNum, int pageSize, out int count) { throw new NotSupportedException(); }
         public bool BuyGiftPackage(BuyGiftPackageRequestModel buyGiftPackageRequestModel, out string msg) { throw new NotSupportedException(); }
@@ -186,7 +183,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public RechargeDetailsData QueryRechargeLogDetails(QueryCustomerRechargeLogDetailsReuqestModel queryCustomerRechargeLogDetailsReuqestModel, out string msg) { throw new NotSupportedException(); }
         public List<CouponCode> QueryCustomerCouponCode(long cusotmerId, out string msg) { throw new NotSupportedException(); }
         public RechargeDetails QueryCustomerRechargeLogDetailDto(long rechargeUid, out string msg) { throw new NotSupportedException(); }
-        public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message) { throw new NotSupportedException(); }
         public bool UpgradePrivilegeCard(UpgradePrivilegeCardRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
         public bool CardToCardTransferCoupon(CardToCardTransferCouponRequestModel model, out string msg) { throw new NotSupportedException(); }
         public CustomerPassProduct QueryCustomerPassProductDetailByUid(QueryCustomerPassProductDetailByUidRequestModel requestModel, out string msg) { throw new NotSupportedException(); }
@@ -399,6 +395,18 @@ namespace PeltaLin.Domain.Services.Implementations
             return PostApi(RemoteServicePaths.CheckConsumeSmsValidateCode, new CheckConsumeSmsRequest() { customerUid = customerUId, uid = uid, clientInputValidateCode = validateCode }, "CheckConsumeSmsValidateCode", "短信验证码校验失败", out msg);
         }
 
+        /// <summary>退会员次卡（RemoteServicePaths.RefundCustomerPassProduct）；失败时 msg 为服务器的原因。</summary>
+        public bool RefundCustomerPassProduct(RefundCustomerPassProductRequestModel model, out string msg)
+        {
+            return PostApi(RemoteServicePaths.RefundCustomerPassProduct, model, "RefundCustomerPassProduct", "退次卡失败", out msg);
+        }
+
+        /// <summary>修改会员资料（RemoteServicePaths.UpdateCustomer）；失败时 message 为服务器的原因。</summary>
+        public bool UpdateCustomer(UpdateCustomerRequestModel customer, out string message)
+        {
+            return PostApi(RemoteServicePaths.UpdateCustomer, customer, "UpdateCustomer", "修改会员失败", out message);
+        }
+
         /// <summary>会员挂失（RemoteServicePaths.ReportTheLoss）。</summary>
         public bool ReportTheLoss(ReportTheLossRequestModel model, out string msg)
         {
@@ -609,10 +617,18 @@ namespace PeltaLin.Domain.Services.Implementations
         /// </summary>
         public List<CouponDto> RefreshCustomerCoupons(Customer customer)
         {
+            return RefreshCustomerCoupons(customer, customer?.AttachedInfoResult?.couponCodeDtos);
+        }
+
+        /// <summary>
+        /// 同上，券码取自给定的 couponCodes（例如 QueryCustomerCouponCode 的结果）。
+        /// </summary>
+        public List<CouponDto> RefreshCustomerCoupons(Customer customer, List<CouponCode> couponCodes)
+        {
             if (customer == null) return new List<CouponDto>();
             var couponRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ICouponRepository>();
             var now = DateTime.Now;
-            var list = (customer.AttachedInfoResult?.couponCodeDtos ?? new List<CouponCode>()).Where(o => o != null).Select(o =>
+            var list = (couponCodes ?? new List<CouponCode>()).Where(o => o != null).Select(o =>
             {
                 var coupon = couponRepository?.GetPromotionCouponByUid(o.promotionCouponUid);
                 var usable = coupon != null && (!coupon.StartDate.HasValue || coupon.StartDate.Value <= now) && (!coupon.EndDate.HasValue || coupon.EndDate.Value >= now);
@@ -637,10 +653,18 @@ namespace PeltaLin.Domain.Services.Implementations
         /// </summary>
         public List<ShoppingCardDto> RefreshShoppingCards(Customer customer)
         {
+            return RefreshShoppingCards(customer, customer?.AttachedInfoResult?.shoppingCards);
+        }
+
+        /// <summary>
+        /// 同上，购物卡取自给定的 shoppingCards。
+        /// </summary>
+        public List<ShoppingCardDto> RefreshShoppingCards(Customer customer, List<ShoppingCard> shoppingCards)
+        {
             if (customer == null) return new List<ShoppingCardDto>();
             var ruleRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IShoppingCardRuleRepository>();
             var now = DateTime.Now;
-            var list = (customer.AttachedInfoResult?.shoppingCards ?? new List<ShoppingCard>()).Where(o => o != null).Select(o =>
+            var list = (shoppingCards ?? new List<ShoppingCard>()).Where(o => o != null).Select(o =>
             {
                 var rule = ruleRepository?.GetShoppingCardRuleByUId(o.ShoppingCardRuleUid);
                 var usable = (!o.StartUseDateTime.HasValue || o.StartUseDateTime.Value <= now) && (!o.ExpireDateTime.HasValue || o.ExpireDateTime.Value >= now);

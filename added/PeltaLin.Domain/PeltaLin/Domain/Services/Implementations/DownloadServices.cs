@@ -83,9 +83,17 @@ namespace PeltaLin.Domain.Services.Implementations
             }
         }
 
+        /// <summary>
+        /// Downloads the zip to decompressPath, the zip file's full path (the caller unpacks it
+        /// itself). A local copy already there (oldFileInfo) stays in place until the new body is
+        /// complete, and is kept when the download fails; msg is then the reason.
+        /// </summary>
         public bool DownloadZipFile(string downloadPath, string fileName, string decompressPath, Action<ProgressStep> checkProgressCallback, FileInfo oldFileInfo, out string msg)
         {
-            throw new NotSupportedException();
+            DownloadResponseModel responseModel;
+            bool result = DownloadFile(downloadPath, fileName, decompressPath, checkProgressCallback, out responseModel);
+            msg = result ? string.Empty : (string.IsNullOrEmpty(responseModel.Msg) ? "下载文件失败" : responseModel.Msg);
+            return result;
         }
 
         /// <summary>
@@ -140,9 +148,30 @@ namespace PeltaLin.Domain.Services.Implementations
             }
         }
 
+        /// <summary>
+        /// The body at url as text (UTF-8 unless it has another byte-order mark), through the same
+        /// download into a temp file; false and an empty content when it cannot be had.
+        /// </summary>
         public bool GetText(string url, out string content)
         {
-            throw new NotSupportedException();
+            content = string.Empty;
+            string tempPath = Path.GetTempFileName();
+            try
+            {
+                if (!DownloadFile(url, Path.GetFileName(tempPath), tempPath, null))
+                {
+                    return false;
+                }
+                content = File.ReadAllText(tempPath);
+                return true;
+            }
+            finally
+            {
+                if (File.Exists(tempPath))
+                {
+                    File.Delete(tempPath);
+                }
+            }
         }
     }
 }

@@ -92,7 +92,29 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 dictPS[item.productUid] = item.stock;
             }
+            return ModifyStockByProductId(dictPS);
+        }
+
+        /// <summary>更新本地库存：按商品Uid设置 product.stock（IProductRepository）。</summary>
+        public bool ModifyStockByProductId(Dictionary<long, decimal> dictPS)
+        {
             return ObjectsContainer.GetObject<IProductRepository>().ModifyStockByProductId(dictPS);
+        }
+
+        /// <summary>查询商品线上库存并写回本地库存；失败时返回 null（原因记入日志）。</summary>
+        public List<ProductUidWithStock> QueryStockByProductUids(List<long> productUids)
+        {
+            string msg;
+            return QueryStockByProductUids(productUids, out msg);
+        }
+
+        /// <summary>
+        /// 查询商品线上库存并写回本地库存，返回本地的该商品（库存为线上库存）；查询失败或本地没有该商品时返回 null。
+        /// </summary>
+        public Product QueryProductAndModifyStockByUid(long uid)
+        {
+            if (QueryStockByProductUids(new List<long>() { uid }) == null) return null;
+            return ObjectsContainer.GetObject<IProductRepository>().GetProductByUId(uid);
         }
 
         public void ResetBarcodeRule() { throw new NotSupportedException("ResetBarcodeRule"); }
@@ -120,12 +142,6 @@ namespace PeltaLin.Domain.Services.Implementations
         public string BuildWeightProductCode(string storeCode) { throw new NotSupportedException("BuildWeightProductCode"); }
 
         public Product QueryProductByUid(long uid) { throw new NotSupportedException("QueryProductByUid"); }
-
-        public bool ModifyStockByProductId(Dictionary<long, decimal> dictPS) { throw new NotSupportedException("ModifyStockByProductId"); }
-
-        public List<ProductUidWithStock> QueryStockByProductUids(List<long> productUids) { throw new NotSupportedException("QueryStockByProductUids"); }
-
-        public Product QueryProductAndModifyStockByUid(long uid) { throw new NotSupportedException("QueryProductAndModifyStockByUid"); }
 
         public bool UpdateProductPresetPricesFromRemote() { throw new NotSupportedException("UpdateProductPresetPricesFromRemote"); }
 
@@ -201,7 +217,23 @@ namespace PeltaLin.Domain.Services.Implementations
 
         public bool UpdateProductBacths() { throw new NotSupportedException("UpdateProductBacths"); }
 
-        public SdkProductGuess GuessProduct(string barCode) { throw new NotSupportedException("GuessProduct"); }
+        /// <summary>
+        /// 条码猜价：按条码向服务器查询商品名称与售价（RemoteServicePaths.ProductGuessGet）；没有结果或失败时返回 null。
+        /// </summary>
+        public SdkProductGuess GuessProduct(string barCode)
+        {
+            try
+            {
+                var result = this.DoJavaApiRequest<ProductGuessRequestModel, ApiResult<SdkProductGuess>>(RemoteServicePaths.ProductGuessGet, new ProductGuessRequestModel() { barcode = barCode }, 8000);
+                if (result.Status == ResponseStatus.Success) return result.Data;
+                LoggerFactory.GetLogger().ErrorAsync("GuessProduct:" + result.GetMessage());
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("GuessProduct:条码猜价出错", ex);
+            }
+            return null;
+        }
 
         public bool AdjustProductPrice(AdjustProductPriceRequestModel adjustProductPriceRequestModel, out string msg) { throw new NotSupportedException("AdjustProductPrice"); }
 
