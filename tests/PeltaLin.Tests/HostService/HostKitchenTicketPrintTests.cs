@@ -44,7 +44,7 @@ namespace PeltaLin.Tests.HostService
     /// receives the ESC/POS bytes of the ticket.
     /// </summary>
     [Collection("Domain database")]
-    public class HostKitchenTicketPrintTests : IDisposable
+    public partial class HostKitchenTicketPrintTests : IDisposable
     {
         private const int PrinterPort = 9100;
         private readonly string dir = Path.Combine(Path.GetTempPath(), "host-kitchen-" + Guid.NewGuid().ToString("N"));

@@ -3,6 +3,7 @@ using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace PeltaLin.Domain.Services.Implementations
 {
@@ -13,7 +14,8 @@ namespace PeltaLin.Domain.Services.Implementations
     /// delivery platform. Both go to the store server through IBaseServices' request helpers and
     /// are true only on a Success reply; msg carries the server's message. The web shop status window's
     /// two calls (QueryStorewebsite, SetProductOrderStatus) are written the same way, and so are the
-    /// members the built PosTouch/host printing code calls (GetOrderPlatform, GetWaiMaiCode). The other
+    /// members the built PosTouch/host printing code calls (GetOrderPlatform, GetWaiMaiCode) and the ticket
+    /// module's DQ refund check (CheckIsSpecialOrderForDQ). The other
     /// members have no built caller and are not written.
     /// </summary>
     public class ProductOrderServices : IProductOrderServices
@@ -225,9 +227,19 @@ namespace PeltaLin.Domain.Services.Implementations
             throw new NotSupportedException("LogisticsOrder_QueryOrderDetail: not written (the KDS does not call it)");
         }
 
+        /// <summary>
+        /// 单据是否含礼品卡/储值特殊商品 (the DQ edition's refund and reversal conditions): no part names
+        /// the server's check nor marks such goods, so an order with goods is answered as special (the
+        /// conditions refuse with their message) and the refusal is logged.
+        /// </summary>
         public bool CheckIsSpecialOrderForDQ(IEnumerable<long> productUids)
         {
-            throw new NotSupportedException("CheckIsSpecialOrderForDQ: not written (the KDS does not call it)");
+            if (productUids == null || !productUids.Any())
+            {
+                return false;
+            }
+            LoggerFactory.GetLogger().ErrorAsync("CheckIsSpecialOrderForDQ:特殊商品校验服务不可用");
+            return true;
         }
 
         public void Log(long orderId, string msg, string orderNo="")

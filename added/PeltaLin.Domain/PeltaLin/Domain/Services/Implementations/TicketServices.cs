@@ -311,19 +311,27 @@ namespace PeltaLin.Domain.Services.Implementations
             }
         }
 
+        /// <summary>
+        /// 网单的牌号 (the kitchen ticket of a web order): the order's own number, its day sequence
+        /// (daySeq, where the web-order module also keeps a generated brand number); without one, the
+        /// number service's number for the order when brand numbers are used; else empty (the kitchen
+        /// ticket then takes the ticket's own).
+        /// </summary>
         public string GetLineUp(SocketOrder socketOrder)
         {
-            throw new NotSupportedException("called by no built file");
+            return socketOrder == null ? string.Empty : GetLineUp(socketOrder.daySeq, TicketType.WebOrder, socketOrder.OrderSource, socketOrder.OrderNO);
         }
 
+        /// <summary>退款退单：061 TicketRefundWorkspace (source check, conditions, refund ticket, refund channel, source state).</summary>
         public bool DoRefund(TicketRefundServiceMode mode, TicketRefundServiceRequestModel data, Action<ProgressStep> callBack)
         {
-            throw new NotSupportedException("called by no built file");
+            return new TicketRefundWorkspace().DoRefund(mode, data, callBack);
         }
 
+        /// <summary>退款预检查：061 TicketRefundWorkspace (source check and the refund conditions).</summary>
         public bool PrecheckRefund(TicketRefundServiceMode mode, TicketRefundServiceRequestModel data, Action<ProgressStep> callBack)
         {
-            throw new NotSupportedException("called by no built file");
+            return new TicketRefundWorkspace().PrecheckRefund(mode, data, callBack);
         }
 
         /// <summary>
