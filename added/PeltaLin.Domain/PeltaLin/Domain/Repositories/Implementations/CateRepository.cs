@@ -19,7 +19,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// read as Cate.Create reads a row. Written from its callers: the weighing-barcode parsers ask
     /// for one product's row, the product lists (ProductRepository.SetEstimateStock) and the
     /// checkout for the rows of several products; the sell-off screens save the sell-off state
-    /// (UpdateSellOffInfo). The remaining interface members are called by no built file.
+    /// (UpdateSellOffInfo); label printing asks for a product's label printers, the category
+    /// selector for the products whose best-before is tracked. The remaining interface members are
+    /// called by no built file.
     /// </summary>
     public class CateRepository : ICateRepository
     {
@@ -50,9 +52,13 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return result;
         }
 
+        /// <summary>
+        /// The label printers set for the product (column labelPrinterUids of its cate row, as stored),
+        /// or "" when none are set.
+        /// </summary>
         public string GetLabelPrinterUids(long productUid)
         {
-            throw new NotSupportedException("called by no built file");
+            return GetCateByProductUId(productUid)?.LabelPrinterUids ?? "";
         }
 
         public string[] GetPrinterByProductUId(long productUid)
@@ -107,9 +113,23 @@ namespace PeltaLin.Domain.Repositories.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// Every product's settings row (the till's best-before nodes pick the products tracked).
+        /// </summary>
         public List<Cate> GetAllCate()
         {
-            throw new NotSupportedException("called by no built file");
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    return conn.GetDataTable("SELECT * FROM cate").ToObjects(Cate.Create);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync($"获取商品分类信息失败：{ex}");
+            }
+            return new List<Cate>();
         }
     }
 }

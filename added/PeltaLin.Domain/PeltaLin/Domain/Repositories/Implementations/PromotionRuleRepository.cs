@@ -18,7 +18,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// providers read (name, type, useType, forCustomer, dates, cron, paymethods, modes). Written
     /// from its callers: the cart's combo groups and the payment surcharge ask for one rule, the
     /// receipt's discount detail for the names of several. A lookup by uid takes the rule as stored
-    /// (a disabled or ended rule still names the discounts already made under it). The remaining
+    /// (a disabled or ended rule still names the discounts already made under it); the scale transfer,
+    /// the discount recommendation and the member's promotion limits list rules. The remaining
     /// interface members are called by no built file.
     /// </summary>
     public class PromotionRuleRepository : IPromotionRuleRepository
@@ -97,19 +98,46 @@ namespace PeltaLin.Domain.Repositories.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// The rules a barcode scale can take (its prices): the enabled single-product discounts
+        /// (PromotionProductDiscount) not yet ended, as the label-price and scale tools select them
+        /// (024 ModuleRepository, 071 ScaleToolRepository), by start.
+        /// </summary>
         public IEnumerable<PromotionRule> GetPromotionRuleForScale()
         {
-            throw new NotSupportedException("called by no built file");
+            return Query("SELECT * FROM promotionRule WHERE enable = 1 AND type = @type AND datetime(CURRENT_TIMESTAMP, 'localtime') < endDatetime ORDER BY startDatetime",
+                new SQLiteParameter("@type", "PromotionProductDiscount"));
         }
 
+        /// <summary>
+        /// The enabled rules (the callers keep those in force).
+        /// </summary>
         public IEnumerable<PromotionRule> GetAllPromotionRule()
         {
-            throw new NotSupportedException("called by no built file");
+            return Query("SELECT * FROM promotionRule WHERE enable = 1");
         }
 
+        private static List<PromotionRule> Query(string sql, params SQLiteParameter[] parameters)
+        {
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    return conn.GetDataTable(sql, parameters).ToObjects(Create);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync($"获取促销规则失败：{ex}");
+            }
+            return new List<PromotionRule>();
+        }
+
+        /// <summary>
+        /// Nothing to reload: the rules are read from posDB on each call, so synced rules are seen at once.
+        /// </summary>
         public void RefreshCache(string syncEntityName)
         {
-            throw new NotSupportedException("called by no built file");
         }
     }
 }

@@ -16,7 +16,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// shoppingCardProductSelectionRuleItem, the sync's SyncShoppingCardProductSelectionRule(Item),
     /// with the columns the two objects' Create read). Written from its callers: the checkout hands
     /// each card's selection rule to the discount engine, the card list and the charge-rule gift text
-    /// name the rule. GetAllShoppingCardRule is called by no built file.
+    /// name the rule, the recharge receipt lists the rules.
     /// </summary>
     public class ShoppingCardRuleRepository : IShoppingCardRuleRepository
     {
@@ -46,9 +46,24 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return shoppingCardRule;
         }
 
+        /// <summary>
+        /// As 033 ShoppingCardRuleService.GetAllShoppingCardRules: the rules on sale (allowSell unset
+        /// counts as on sale), switched off or not.
+        /// </summary>
         public IEnumerable<ShoppingCardRule> GetAllShoppingCardRule()
         {
-            throw new NotSupportedException();
+            try
+            {
+                using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    return conn.GetDataTable("SELECT * FROM shoppingCardRule where ifnull(allowSell,1)=1").ToObjects(Create);
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorAsync("获取所有购物卡规则时失败：" + ex.ToString());
+            }
+            return new List<ShoppingCardRule>();
         }
 
         /// <summary>
