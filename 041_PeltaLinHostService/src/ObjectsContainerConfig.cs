@@ -156,6 +156,7 @@ namespace PeltaLin.HostService
             // This interface is not named as a repository but is mapped here alongside them. It is
             // built from PrintDataProvider.
             InstanceFactory.Current.MapDelegate<IPrintSettingsConfiguration>(() => new PrintDataProvider(), null, false);
+            InstanceFactory.Current.MapDelegate<IClientPrinterRepository>(() => new ClientPrinterRepository(), null, false);
             InstanceFactory.Current.MapDelegate<IProductRequestTemplateRepository>(() => new ProductRequestTemplateRepository(), null, false); //2024.03.25， 增加商品加退货模板对象
             InstanceFactory.Current.MapDelegate<ICustomerPointExchangeAmountRepository>(() => new CustomerPointExchangeAmountRepository(), null, false);
             InstanceFactory.Current.MapDelegate<IStoreInfoRepository>(() => new StoreInfoRepository(), null, false); //门店信息表对象

@@ -37,6 +37,8 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<IClientSystemSettingPlanRepository, ClientSystemSettingPlanRepository>();
             ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds.IKdsHistoryRepository, KdsHistoryRepository>();
             ObjectsContainer.Map<PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.IPrintSettingsConfiguration, PrintDataProvider>();
+            ObjectsContainer.Map<IClientPrinterRepository, ClientPrinterRepository>();
+            ObjectsContainer.Map<IUserLabelPrinterRepository, UserLabelPrinterRepository>();
             ObjectsContainer.Map<IStoreApiServices, StoreApiServices>();
             ObjectsContainer.Map<IProductBestBeforeForBatchRepository, ProductBestBeforeForBatchRepository>();
             ObjectsContainer.Map<IOwnerServices, OwnerServices>();

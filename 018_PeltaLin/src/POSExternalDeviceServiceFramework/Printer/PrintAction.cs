@@ -73,5 +73,15 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         ORDER_COMMENT_UPDATE = 42001,
         ORDER_DELIVERY_STATUS_NOTICE = 42002,
         ORDER_PREPARATION_NOTICE = 42003,
+        // The job kinds 061's PrintDataProvider picks printers for besides the receipt (Ticket), label and kitchen slip (wt-i38c).
+        Warehousing,
+        NoSettlementOrder,
+        WholesaleConsumption,
+        Reprint,
+        Edit,
+        KitchenDrivePrint,
+        PrintFinanceTicket,
+        PrintKitchenCollation,
+        KitchenSerial,
     }
 }

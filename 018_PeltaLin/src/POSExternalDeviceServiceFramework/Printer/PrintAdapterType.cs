@@ -49,5 +49,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         Printer = 34001,
         SharedPrinter = 34002,
         PosOpen = 34003,
+        // 061's PrintDataProvider: Windows driver RFID printing over the raw ticket printers (wt-i38c).
+        WindowsDriveRFIDPrintAdapter,
     }
 }

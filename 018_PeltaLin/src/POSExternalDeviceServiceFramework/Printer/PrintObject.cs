@@ -187,11 +187,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         public List<SerialPortPrinterAddress> ParallelPrinters { get; set; }
     }
 
-    public class UsbPrinterAddress
+    public class UsbPrinterAddress : ClientPrinterSetting
     {
         public string DevicePath { get; set; }
-        public IEnumerable<long> RestaurantAreaUids { get; set; }
-        public IEnumerable<int> OrderSources { get; set; }
     }
 
     /// <summary>
@@ -202,24 +200,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         public string DevicePath { get; set; }
     }
 
-    public class WindowsPrinterAddress
+    public class WindowsPrinterAddress : ClientPrinterSetting
     {
         public string PrinterName { get; set; }
-
-        /// <summary>
-        /// 打印机绑定的后厨制作区域
-        /// </summary>
-        public IEnumerable<long> RestaurantAreaUids { get; set; }
-
-        /// <summary>
-        /// 是否是整单打印机（绑定所有区域）
-        /// </summary>
-        public bool IsTotalPrinter { get; set; }
-
-        /// <summary>
-        /// 绑定订单来源
-        /// </summary>
-        public IEnumerable<int> OrderSources { get; set; }
     }
 
 
@@ -236,7 +219,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         public int BaudRate { get; set; } = 9600;
     }
 
-    public class NetPrinterAddress
+    public class NetPrinterAddress : ClientPrinterSetting
     {
         public string Address { get; set; }
 
@@ -251,21 +234,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         /// 备用打印机地址
         /// </summary>
         public IEnumerable<NetPrinterAddress> ReserveDevices { get; set; }
-
-        /// <summary>
-        /// 打印机绑定的后厨制作区域
-        /// </summary>
-        public IEnumerable<long> RestaurantAreaUids { get; set; }
-
-        /// <summary>
-        /// 是否是整单打印机（绑定所有区域）
-        /// </summary>
-        public bool IsTotalPrinter { get; set; }
-
-        /// <summary>
-        /// 绑定订单来源
-        /// </summary>
-        public IEnumerable<int> OrderSources { get; set; }
     }
 
     public class CloudPrinterAddress

@@ -25,33 +25,33 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             switch (printAdapterType)
             {
-                case PrintAdapterType.UsbPrintAdapter:
+                case PrintAdapterType.USBBarcodePrinter:
                     return GetUsbSettings(printAction);
-                case PrintAdapterType.TicketUsbPrintAdapter:
+                case PrintAdapterType.USBTicketPrinter:
                     return GetTicketUsbSettings(printAction);
-                case PrintAdapterType.RawPrintAdapter:
+                case PrintAdapterType.RawBarcodePrinter:
                     return GetRawSettings();
-                case PrintAdapterType.TicketRawPrintAdapter:
+                case PrintAdapterType.RawTicketPrinter:
                     return GetTicketRawSettings(printAction);
-                case PrintAdapterType.NetPrintAdapter:
+                case PrintAdapterType.NetBarcodePrinter:
                     return GetNetSettings();
-                case PrintAdapterType.TicketNetPrintAdapter:
+                case PrintAdapterType.NetTicketPrinter:
                     return GetTicketNetSettings(printAction);
-                case PrintAdapterType.XpsPrintAdapter:
+                case PrintAdapterType.XpsPrinter:
                     return GetXpsSettings(printAction);
-                case PrintAdapterType.GDIPrintAdapter:
+                case PrintAdapterType.GDIPrinter:
                     return GetGDISettings();
                 case PrintAdapterType.WindowsDriveRFIDPrintAdapter:
                     // The RFID drive adapter reuses the raw ticket printer lookup, while the
                     // parallel RFID adapter below reads the dedicated RFID printer setting.
                     return GetTicketRawSettings(printAction);
-                case PrintAdapterType.WindowsDriveRFIDParallelPrintAdapter:
+                case PrintAdapterType.RFIDPrinter:
                     return GetRFIDSettings();
-                case PrintAdapterType.TicketParallelPrintAdapter:
+                case PrintAdapterType.ParallelTicketPrinter:
                     return GetTicketParallelSettings(printAction);
-                case PrintAdapterType.TicketSerialPrintAdapter:
+                case PrintAdapterType.SerialTicketPrinter:
                     return GetTicketSerialSettings(printAction);
-                case PrintAdapterType.TicketAutoSerialParallelPrintAdapter:
+                case PrintAdapterType.AutoSerialParallelTicketPrinter:
                     return GetTicketAutoSerialParallelSettings(printAction);
                 default:
                     // Unknown adapter types get default settings with no printer lists.
@@ -61,7 +61,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetXpsSettings(PrintAction printAction)
         {
-            var settings = new PrintAdapterSettings { AutoOpenCashBox = false, XpsPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.Drive };
+            var settings = new PrintAdapterSettings { AutoOpenCashBox = false, XpsPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.XpsPrinter };
             // DrivePrint mode appends to XpsPrinters, so that list has to exist before this call.
             // The KitchenPrint branch below then replaces the whole settings object, so printers
             // matched here are dropped for kitchen jobs.
@@ -71,7 +71,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 case PrintAction.Warehousing:
                 case PrintAction.NoSettlementOrder:
-                case PrintAction.NormalConsumption:
+                case PrintAction.Ticket:
                 case PrintAction.WholesaleConsumption:
                 case PrintAction.Print:
                 case PrintAction.Reprint:
@@ -95,9 +95,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     }
                     break;
                 case PrintAction.Edit:
-                case PrintAction.PrintLabel:
+                case PrintAction.Label:
                     break;
-                case PrintAction.KitchenPrint:
+                case PrintAction.KitchenTicket:
                     // The kitchen settings replace everything built so far, including any printers
                     // found by GetNetPrintersForCloud.
                     settings = GetKitchenDriveSettings(printAction);
@@ -137,11 +137,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetUsbSettings(PrintAction printAction)
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, UsbPrinters = new List<UsbPrinterAddress>(), PrinterType = PrinterType.Usb };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, UsbPrinters = new List<UsbPrinterAddress>(), PrinterType = PrinterType.UsbPrinter };
 
             // Only label jobs resolve a USB printer here. Every other action returns the USB type
             // with an empty list.
-            if (printAction == PrintAction.PrintLabel)
+            if (printAction == PrintAction.Label)
             {
                 string usbPrintRegistryKey = settingRepository.GetValue(SystemSettingKey.UsbPrintRealRegistryKey, "");
                 if (!string.IsNullOrEmpty(usbPrintRegistryKey))
@@ -149,7 +149,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     // A device path containing "d31" switches the label to landscape. The same
                     // rule is applied to paths found by name below.
                     if (usbPrintRegistryKey.Contains("d31"))
-                        settings.LabelDirection = PrintDirectionEnum.Landscape;
+                        settings.LabelDirection = (int)PrintDirectionEnum.Landscape;
 
                     settings.UsbPrinters.Add(new UsbPrinterAddress { DevicePath = usbPrintRegistryKey });
                 }
@@ -170,7 +170,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                 if (path.ToUpper().Contains(usbPrintName.ToUpper()))
                                 {
                                     if (path.Contains("d31"))
-                                        settings.LabelDirection = PrintDirectionEnum.Landscape;
+                                        settings.LabelDirection = (int)PrintDirectionEnum.Landscape;
 
                                     settings.UsbPrinters.Add(new UsbPrinterAddress { DevicePath = path });
                                 }
@@ -184,7 +184,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetTicketUsbSettings(PrintAction printAction)
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, UsbPrinters = new List<UsbPrinterAddress>(), PrinterType = PrinterType.Usb };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, UsbPrinters = new List<UsbPrinterAddress>(), PrinterType = PrinterType.UsbPrinter };
             GetNetPrintersForCloud(settings, printAction, PrintModeEnum.USBPrint);
             string[] paths = SetupAPINativeMethods.GetDevicePath(Guid.Empty, Usb_TPLPrinterHelper.UsbPrintInterfaceClassGuid);
 
@@ -287,8 +287,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
             PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = false, ParallelPrinters = new List<SerialPortPrinterAddress>() };
             // Print, Reprint, Edit and label actions get an empty parallel list; only the listed
             // ticket actions resolve a port.
-            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.NormalConsumption
-                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenPrint || printAction == PrintAction.PrintFinanceTicket)
+            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.Ticket
+                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenTicket || printAction == PrintAction.PrintFinanceTicket)
             {
                 InnerGetTicketParallelSettings(settings, false);
             }
@@ -340,8 +340,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
             PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = false, SerialPortPrinters = new List<SerialPortPrinterAddress>() };
             // Same action filter as the parallel path, so Print and Reprint produce no serial
             // printer here.
-            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.NormalConsumption
-                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenPrint || printAction == PrintAction.PrintFinanceTicket)
+            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.Ticket
+                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenTicket || printAction == PrintAction.PrintFinanceTicket)
             {
                 InnerGetTicketSerialSettings(settings, false);
             }
@@ -351,8 +351,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
         private PrintAdapterSettings GetTicketAutoSerialParallelSettings(PrintAction printAction)
         {
             PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = false, ParallelPrinters = new List<SerialPortPrinterAddress>(), SerialPortPrinters = new List<SerialPortPrinterAddress>() };
-            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.NormalConsumption
-                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenPrint || printAction == PrintAction.PrintFinanceTicket)
+            if (printAction == PrintAction.Warehousing || printAction == PrintAction.NoSettlementOrder || printAction == PrintAction.Ticket
+                || printAction == PrintAction.WholesaleConsumption || printAction == PrintAction.KitchenTicket || printAction == PrintAction.PrintFinanceTicket)
             {
                 // Parallel runs before serial, so the caller sees parallel candidates first. Both
                 // lists are created above because both helpers append without checking for null.
@@ -371,9 +371,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
             if (userConfigRepository.EqualsValueFromDb(UserConfigKeys.KitchenDrivePrintUseXps, "1", "0"))
                 UseXps = true;
 
-            PrintAdapterSettings settings = UseXps ? new PrintAdapterSettings { AutoOpenCashBox = false, XpsPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.Drive, Beep = true }
-                : new PrintAdapterSettings { AutoOpenCashBox = false, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.Raw, Beep = true };
-            if (printAction == PrintAction.KitchenPrint)
+            PrintAdapterSettings settings = UseXps ? new PrintAdapterSettings { AutoOpenCashBox = false, XpsPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.XpsPrinter, Beep = true }
+                : new PrintAdapterSettings { AutoOpenCashBox = false, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.RawPrinter, Beep = true };
+            if (printAction == PrintAction.KitchenTicket)
             {
                 string kitchenDrivePrintName = settingRepository.GetValue(SystemSettingKey.KitchenDrivePrintName, "");
                 if (!string.IsNullOrEmpty(kitchenDrivePrintName))
@@ -441,7 +441,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetNetSettings()
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, NetPrinters = new List<NetPrinterAddress>(), PrinterType = PrinterType.Network };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, NetPrinters = new List<NetPrinterAddress>(), PrinterType = PrinterType.NetPrinter };
             string ticketPrintAddress = settingRepository.GetValue(SystemSettingKey.TicketPrintAddress, "");
             if (!string.IsNullOrEmpty(ticketPrintAddress))
                 settings.NetPrinters.Add(new NetPrinterAddress { Address = ticketPrintAddress, Port = 9100 });
@@ -463,7 +463,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetRawSettings()
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.Raw };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.RawPrinter };
             // When label printing of tickets is on, only the label printer is used and the normal
             // Windows printer is ignored.
             if (settingRepository.EqualsValue(SystemSettingKey.IsWindowLabelPrintTicket, "1", ""))
@@ -483,7 +483,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetGDISettings()
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, GDIPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.GDI };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, GDIPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.GDIPrinter };
             // Unlike GetRawSettings, drive-mode label printers are added whether or not the ticket
             // label printer is enabled.
             if (settingRepository.EqualsValue(SystemSettingKey.IsWindowLabelPrintTicket, "1", ""))
@@ -511,7 +511,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             // The stored version must be an integer string; Convert.ToInt32 throws on other text.
             // A missing value gives the default "0".
             int rFIDVersion = Convert.ToInt32(userConfigRepository.GetValue(UserConfigKeys.RFIDPrintVersion, "0"));
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RFIDPrinters = new List<WindowsRFIDPrinterAddress>(), PrinterType = PrinterType.RFID };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RFIDPrinters = new List<WindowsRFIDPrinterAddress>(), PrinterType = PrinterType.RFIDPrinter };
             string windowsPrinter = settingRepository.GetValue(SystemSettingKey.RFIDPrinterName, "");
             // With no RFID printer name, an RFID-typed setting with an empty list is returned.
             if (!string.IsNullOrEmpty(windowsPrinter))
@@ -522,7 +522,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetTicketRawSettings(PrintAction printAction)
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.Raw };
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = true, RawPrinters = new List<WindowsPrinterAddress>(), PrinterType = PrinterType.RawPrinter };
             string windowsPrinter = "";
             switch (printAction)
             {
@@ -562,8 +562,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetKitchenNetSettings(PrintAction printAction)
         {
-            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = false, NetPrinters = new List<NetPrinterAddress>(), CloudPrinters = new List<CloudPrinterAddress>(), PrinterType = PrinterType.Network, Beep = true };
-            if (printAction == PrintAction.KitchenPrint)
+            PrintAdapterSettings settings = new PrintAdapterSettings { AutoOpenCashBox = false, NetPrinters = new List<NetPrinterAddress>(), CloudPrinters = new List<CloudPrinterAddress>(), PrinterType = PrinterType.NetPrinter, Beep = true };
+            if (printAction == PrintAction.KitchenTicket)
             {
                 string kitchenPrinterIsCloud = settingRepository.GetValue(SystemSettingKey.KitchenPrinterIsCloud, "");
                 // Cloud and direct network are exclusive for the main kitchen printer. User
@@ -643,7 +643,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         private PrintAdapterSettings GetTicketNetSettings(PrintAction printAction)
         {
-            if (printAction == PrintAction.KitchenPrint)
+            if (printAction == PrintAction.KitchenTicket)
                 return GetKitchenNetSettings(printAction);
 
             var settings = GetTotalNetSettings(printAction);
@@ -657,7 +657,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 AutoOpenCashBox = false,
                 NetPrinters = new List<NetPrinterAddress>(),
                 CloudPrinters = new List<CloudPrinterAddress>(),
-                PrinterType = PrinterType.Network
+                PrinterType = PrinterType.NetPrinter
             };
 
             GetNetPrintersForCloud(settings, printAction);
@@ -710,7 +710,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     clientPrintType = 3;
                     break;
 
-                case PrintAction.NormalConsumption:
+                case PrintAction.Ticket:
                     clientPrintType = 4;
                     break;
 

@@ -19,6 +19,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.Ticket
         /// <summary>
         /// 移动设备USB打印机
         /// </summary>
-        UsbMobile = 5
+        UsbMobile = 5,
+        // The store's kitchen printers by their device type (061's PrintDataProvider): 0 summary/cash, 2 kitchen, 3 collation (wt-i38c).
+        SummaryCash,
+        KitchenPrint,
+        Collation
     }
 }
