@@ -1,7 +1,7 @@
 using PeltaLin.HostExtension.Communication.Common;
 using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.DataServices;
-using PeltaLin.Base.Common;
+using PeltaLin.HostExtension.Communication;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Domain.Objects;
 using System.Linq;
@@ -12,7 +12,7 @@ namespace PeltaLin.HostExtension
     /// Attaches an online payment to a table's existing pending order and returns the stock
     /// occupied by its items.
     /// </summary>
-    internal class SelfServicePayOnlineAction : IAction
+    internal partial class SelfServicePayOnlineAction : IAction
     {
         public ActionResponse Execute(AsyncUserToken token, int userId, ActionItem actionItem)
         {
@@ -22,11 +22,14 @@ namespace PeltaLin.HostExtension
             if (req.TableStatus == null) return ActionResponse.Fail("请求参数\"TableStatus\"无效！");
             if (req.Order == null) return ActionResponse.Fail("请求参数\"Order\"无效！");
 
+            IProductStockOccupateableWithPendingOrder request = req;
+            var order = request.Order;
+
             // 设置挂单相关人员信息
-            req.Order.OptCashierUid = actionItem.CashierUid;
+            order.OptCashierUid = actionItem.CashierUid;
             // Cashier and device are stamped before the lock meta is built, so the service call
             // sees the acting device.
-            req.Order.UpdatedBy = actionItem.FromDeviceId;
+            order.UpdatedBy = actionItem.FromDeviceId;
 
             var meta = this.buildMeta(token, actionItem, req);
             ActionResponse errResp;
@@ -37,12 +40,12 @@ namespace PeltaLin.HostExtension
                 var service = new InventoryLockCaculateServices();
                 // Stock occupation is computed in SpecSuit mode and, like the auto clear, attached
                 // to the returned data only after the payment succeeds.
-                service.SetProductStockOccupationDetails(userId, req, out var prods, ProductStockOccupateableMode.SpecSuit);
+                service.SetProductStockOccupationDetails(userId, req, out var prods, (short)ProductStockOccupateableMode.SpecSuit);
 
                 string msg;
                 ChangeTableStatusAndPendingOrderSimpleDto data;
                 var svr = new PendingOrderService();
-                if (svr.PayOnline(req.TableStatus, req.Order, req.Payments, out msg, out data) == false)
+                if (svr.PayOnline(req.TableStatus, order, req.Payments.ToDomainRecords(), out msg, out data) == false)
                 {
                     // An empty failure message is treated as a concurrent edit by another device,
                     // which is the default text shown.
@@ -71,7 +74,7 @@ namespace PeltaLin.HostExtension
                 TableStatusUid = actionData.TableStatus.Uid,
                 TableStatusRowVersion = actionData.TableStatus.RowVersion,
                 PendingOrderUid = actionData.Order.Uid,
-                PendingOrderRowVersion = actionData.Order.RowVersion,
+                PendingOrderRowVersion = ((IProductStockOccupateableWithPendingOrder)actionData).Order.RowVersion,
             };
         }
     }

@@ -105,8 +105,9 @@ namespace PeltaLin.HostExtension
                 ConfigAction<SelfServiceOrderAppendingAction>(ActionCodes.SelfServiceOrderAppending, actions);
                 ConfigAction<SelfServicePrePayOrderPendingAction>(ActionCodes.SelfServicePrePayOrderPending, actions);
 
-                // [手机自助点单]自动清台
+                // [手机自助点单]自动清台；在线支付
                 ConfigAction<SelfServicePrePayAutoClearAction>(ActionCodes.SelfServicePrePayAutoClear, actions);
+                ConfigAction<SelfServicePayOnlineAction>(ActionCodes.SelfServicePayOnline, actions);
                 ConfigAction<SelfServicePayOnlineAutoClearAction>(ActionCodes.SelfServicePayOnlineAutoClear, actions);
 
                 // [手机自助点单]在线支付 订单部分不支付

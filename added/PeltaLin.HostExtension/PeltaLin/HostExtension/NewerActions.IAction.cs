@@ -89,6 +89,14 @@ namespace PeltaLin.HostExtension
         }
     }
 
+    partial class SelfServicePayOnlineAction
+    {
+        ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)
+        {
+            return Execute(actionItem?.Token, userId, actionItem);
+        }
+    }
+
     partial class SelfServicePayOnlineAutoClearAction
     {
         ActionResponse IAction.Execute(int userId, ActionItem actionItem, Action<object> callBack)

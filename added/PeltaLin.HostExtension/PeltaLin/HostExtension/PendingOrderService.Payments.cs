@@ -211,6 +211,11 @@ namespace PeltaLin.HostExtension
                 executor.ExecuteNonQuery("delete from pendingOrderPayment where userId = @userId and tableStatusUid = @tableStatusUid and pendingOrderUid = 0",
                     CreateHostDbParameter("@userId", userId), CreateHostDbParameter("@tableStatusUid", tableStatusUid));
             }
+            InsertPayments(executor, userId, pendingOrderUid, tableStatusUid, payments);
+        }
+
+        private void InsertPayments(ISQLExecutor executor, int userId, long pendingOrderUid, long tableStatusUid, IEnumerable<PendingOrderPayment> payments)
+        {
             var now = DateTime.Now;
             foreach (var p in payments ?? Enumerable.Empty<PendingOrderPayment>())
             {

@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Concurrent;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using PeltaLin.HostExtension;
+using PeltaLin.HostExtension.Common;
+using PeltaLin.HostExtension.Communication;
+using PeltaLin.HostExtension.Communication.Common;
+using PeltaLin.HostExtension.Communication.Entity;
+using PeltaLin.HostExtension.Communication.Extension;
+using PeltaLin.HostExtension.Communication.Host;
+using PeltaLin.HostExtension.Objects;
+using PeltaLin.Persistence;
+using Xunit;
+
+namespace PeltaLin.Tests.HostDomain8
+{
+    /// <summary>
+    /// 在线支付 (action 4010, SelfServicePayOnlineAction) sent on behalf of a device through the host's socket server on
+    /// 127.0.0.1 (HostClient to HostServer with the host's action handler, as HostSocketTests) over a host
+    /// database holding a table's session and held order: the online payment is attached to the held order
+    /// and the stock its added dish occupies comes back; a request without its order is refused.
+    /// </summary>
+    [Collection("Domain database")]
+    public class HostSelfServicePayOnlineTests : IDisposable
+    {
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-payonline-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly string cs;
+        private readonly string publicKey;
+        private readonly int port;
+
+        public HostSelfServicePayOnlineTests()
+        {
+            PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
+            cs = "Data Source=" + dbFile;
+            using (var conn = new SQLiteConnection(cs))
+            {
+                conn.Open();
+                new SQLiteCommand(@"
+create table tableStatus(id integer primary key autoincrement, userId integer, uid integer, groupUid integer, regionUid integer, tableUid integer, peopleCount integer,
+ childrenCount integer, status integer, pendingOrderUid integer, cashierUid integer, guiders text, markNo text, updatedDateTime datetime, createdDateTime datetime,
+ customerUid integer, remark text, isPrepare bit, sourceType integer, sourceUid integer, sourceNumber text, deposit decimal, rowVersion integer, del bit, updatedBy text);
+create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal, promotionDiscount decimal,
+ manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal, taxAmount decimal, originalTotalAmount decimal,
+ receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer, cashierUid integer, tableUid integer, regionUid integer, orderTagUids text,
+ sourceType integer, sourceUid integer, sourceNumber text, state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer,
+ deposit decimal, groupUid integer, orderNo integer, rowVersion integer, del bit, updatedBy text);
+create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer, isNullCodeProduct bit,
+ buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal, manualDiscount decimal, promotionDiscount decimal,
+ quantity decimal, sellPriceWithoutTax decimal, taxFee decimal, promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal,
+ promotionComboGroupName text, promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, promotionComboGroupRuleUid integer, productName text,
+ barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text, productAttributes text, guiders text,
+ discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime, remark text, productAttributeSubtotal decimal,
+ discountedProductAttributeSubtotal decimal, promotionalPrice decimal, del bit);
+create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
+ payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
+ amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
+create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
+ deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);
+insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pendingOrderUid, rowVersion, del, updatedBy) values (1, 41, 410, 1, 401, 2, 51, 2, 0, 'dev-a');
+insert into pendingOrder(uid, userId, tableUid, regionUid, tableStatusUid, totalAmount, unpaidAmount, state, sourceType, rowVersion, del, updatedBy)
+ values (51, 1, 401, 1, 41, 30, 30, 0, 0, 4, 0, 'dev-a');
+insert into pendingOrderItem(userId, uid, pendingOrderUid, productUid, quantity, subTotal, orderBatchUid, del) values (1, 511, 51, 601, 1, 10, 0, 0);", conn).ExecuteNonQuery();
+            }
+            ConnBuilder.Instance = new TempDbBuilder(cs);
+
+            string privateKey;
+            using (var rsa = new RSACryptoServiceProvider(1024))
+            {
+                privateKey = rsa.ToXmlString(true);
+                publicKey = rsa.ToXmlString(false);
+            }
+            var server = HostServer.GetInstance();
+            server.Init(10, 1024, privateKey);
+            var logic = new ServerLogic();
+            logic.SetEventCallback(new HostActionHandler());
+            server.SetSocketHandler(logic);
+            Assert.True(server.Start(new IPEndPoint(IPAddress.Loopback, 0)));
+            port = server.ListenPort;
+        }
+
+        public void Dispose()
+        {
+            HostServer.GetInstance().Dispose();
+            ConnBuilder.Instance = new ConnBuilder();
+            SQLiteConnection.ClearAllPools();
+            File.Delete(dbFile);
+        }
+
+        private object Scalar(string sql)
+        {
+            using (var conn = new SQLiteConnection(cs))
+            {
+                conn.Open();
+                return new SQLiteCommand(sql, conn).ExecuteScalar();
+            }
+        }
+
+        /// <summary>The paid held order as the terminal sends it: the table's session, the order and its dishes
+        /// (dish 601 as held, dish 602 added) and the online payment.</summary>
+        private static PaidPendingOrderRequestModel Paid()
+        {
+            return new PaidPendingOrderRequestModel
+            {
+                IsUseInventoryLock = true,
+                TableStatus = new PeltaLin.Domain.Objects.TableStatus { Uid = 41, UserId = 1, RegionUid = 1, TableUid = 401, GroupUid = 410, RowVersion = 2 },
+                Order = new PendingOrder { Uid = 51, UserId = 1, TableUid = 401, RegionUid = 1, TableStatusUid = 41, TotalAmount = 30 },
+                OrderItems = new[]
+                {
+                    new PendingOrderItem { Uid = 511, UserId = 1, PendingOrderUid = 51, ProductUid = 601, Quantity = 1, SubTotal = 10 },
+                    new PendingOrderItem { Uid = 512, UserId = 1, PendingOrderUid = 51, ProductUid = 602, Quantity = 2, SubTotal = 20 },
+                },
+                Payments = new[] { new PendingOrderPayment { Uid = 519, UserId = 1, PendingOrderUid = 51, PayMethodCode = 7, PayMethod = "WxPay", Amount = 30 } },
+            };
+        }
+
+        [Fact]
+        public void Paying_a_tables_held_order_online_attaches_the_payment_and_a_request_without_the_order_is_refused()
+        {
+            var client = new HostClient(false);
+            var notices = new BlockingCollection<Tuple<int, int, object>>();
+            client.Init("cashier", 1, 1, "dev-a", "token", publicKey);
+            client.AddServer("127.0.0.1", port);
+            client.NotifyHandler += (type, code, data, param) => notices.Add(Tuple.Create(type, code, data));
+            try
+            {
+                Assert.True(client.BeginConnect());
+                Next(notices, 1);
+
+                var response = Send(client, notices, ActionCodes.SelfServicePayOnline, Paid());
+
+                Assert.True(response.Code == 0, response.Message);
+                var dto = response.GetNotifyData<ChangeTableStatusAndPendingOrderSimpleDto>();
+                var order = Assert.Single(dto.OrderExtends);
+                Assert.Equal(30m, Assert.Single(order.Payments).Amount);
+                Assert.Equal(5L, order.Order.RowVersion);
+                Assert.Equal(41L, Convert.ToInt64(Scalar("select tableStatusUid from pendingOrderPayment where uid = 519 and pendingOrderUid = 51")));
+                Assert.Equal(3L, Convert.ToInt64(Scalar("select rowVersion from tableStatus where uid = 41")));
+                // the added dish occupies its stock (operation type 0, as every held order's dishes)
+                var occupied = Assert.Single(dto.ProductStockOccupationDetails);
+                Assert.Equal("602|2|0", occupied.ProductUid + "|" + occupied.StockChangeNum.ToString("0") + "|" + occupied.OperationType);
+
+                var withoutOrder = Paid();
+                withoutOrder.Order = null;
+                var refused = Send(client, notices, ActionCodes.SelfServicePayOnline, withoutOrder);
+                Assert.Equal(300, refused.Code);
+                Assert.Equal("请求参数\"Order\"无效！", refused.Message);
+                Assert.Equal(1L, Convert.ToInt64(Scalar("select count(*) from pendingOrderPayment")));
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
+        private static ActionResponse Send(HostClient client, BlockingCollection<Tuple<int, int, object>> notices, int actionType, object data)
+        {
+            // sent on behalf of the device, as the host's cluster link (ExtensionCluster) sends its actions
+            string msg;
+            Assert.True(client.SendActionRequest(actionType, data, new ActionRequestCallbackData(), "dev-a", out msg), msg);
+            return (ActionResponse)Next(notices, 3).Item3;
+        }
+
+        private static Tuple<int, int, object> Next(BlockingCollection<Tuple<int, int, object>> notices, int type)
+        {
+            Tuple<int, int, object> notice;
+            while (notices.TryTake(out notice, 10000))
+            {
+                if (notice.Item1 == type) return notice;
+            }
+            throw new TimeoutException("no notice of type " + type);
+        }
+
+        private class TempDbBuilder : ConnBuilder
+        {
+            private readonly string cs;
+
+            public TempDbBuilder(string cs)
+            {
+                this.cs = cs;
+            }
+
+            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
+            {
+                return new TempDbConnection(cs);
+            }
+        }
+
+        private class TempDbConnection : PeltaLinConnectionWrapper
+        {
+            public TempDbConnection(string cs)
+            {
+                Init(cs, ConnectionWrapper.SQLiteProvider);
+            }
+        }
+    }
+}
