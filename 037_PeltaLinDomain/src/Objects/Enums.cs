@@ -2521,6 +2521,11 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// 在用挂单中（组合落单的普通单桌台由此改回 InUse；s7host: main's largest + 122）
         /// </summary>
-        InUsePendingOrder = 1165
+        InUsePendingOrder = 1165,
+
+        /// <summary>
+        /// 备餐区桌台（扫码点餐的备餐区桌台：结账前多次支付时以同组主餐区桌台为主桌；i38a: next free）
+        /// </summary>
+        Meal = 1166
     }
 }

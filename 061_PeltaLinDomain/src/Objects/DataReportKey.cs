@@ -1593,6 +1593,10 @@ namespace PeltaLin.Domain.Objects
         /// 标签价签设置-收银或挂单时打标签 (the label print settings report the two flags when the choice changes, s7system)
         /// </summary>
         SettingLabelPrintForParam = 42600,
+        /// <summary>
+        /// 挂单收银-准备收银数据耗时 (the table order screen's checkout: milliseconds to prepare the bill; windows custom key, i38a: next free)
+        /// </summary>
+        PosTouch_WindowFrmShoppingObj_SetGroupInfosToAddTicket_PrepareDatas = 1512,
     }
 
     public enum ExpressMode

@@ -513,5 +513,11 @@ namespace PeltaLin.Domain.Objects
         POS_Force_Fill_Refund_Remark = 42200,
         /// 清台打印结账单 ("1": clearing the linked tables prints their bill)
         ReceiptForDining = 42201,
+        /// 允许查询精确称重值 ("1": a dish waiting to be weighed does not stop the table's checkout; the order screen's ConfirmTicket, i38a: next free)
+        AllowQueryAccurateWeightValue = 42602,
+        /// 收银质检 ("1": the table's checkout stops on a dish of a quality-reminded product not checked or failed; the order screen's ConfirmTicket)
+        EnableAIQualityProductQueryCheck = 42603,
+        /// 允许结账前多次支付 ("1": a table's order may be paid in several payments before checkout; the order screen's ConfirmTicket)
+        AllowMultiplePayBeforeCheckout = 42604,
     }
 }

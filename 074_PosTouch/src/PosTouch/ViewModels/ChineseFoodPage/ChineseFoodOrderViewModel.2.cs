@@ -127,8 +127,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     productQualityReminders.TryGetValue(orderItem.ProductUid, out int quickQualityReminder);
                     if (quickQualityReminder == 1)
                     {
-                        if (orderItem.QualityCheckStatus == QualityCheckStatus.Failed ||
-                            orderItem.QualityCheckStatus == QualityCheckStatus.None)
+                        if (orderItem.QualityCheckStatus == QualityCheckStatus.Unqualified ||
+                            orderItem.QualityCheckStatus == QualityCheckStatus.NotCheck)
                         {
                             uncheckedOrFailedProductNames.Add($"{orderItem.ProductName}");
                         }
@@ -173,17 +173,18 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 return;
             }
             LoggerFactory.GetLogger().Info("主机收银锁检测完成".Localize());
+            var orderUid = lockPendingOrderExtend.Order.Uid;
             // From here on, every exit goes through the finally block, which releases the host pay
             // lock and the client lock.
             try
             {
-                using (DBThreadConnection.GetThreadConnection(Databases.BaseDataBase))
+                using (DBThreadConnection.GetThreadConnection(Databases.PosDb))
                 {
                     LoggerFactory.GetLogger().Info("桌台信息正确性校验".Localize());
                     // A table in Paying or PendingOrder status with zero coupon amount still
                     // unpaid is treated as already settled, unless paying several times before
                     // checkout is enabled. In that case a zero balance is allowed to continue.
-                    if (lockTableStatus.Status == TableInStatus.Paying || lockTableStatus.Status == TableInStatus.PendingOrder)
+                    if (lockTableStatus.Status == TableInStatus.PartialPaid || lockTableStatus.Status == TableInStatus.InUsePendingOrder)
                     {
                         if (CouponUnpaidAmount == decimal.Zero && !GetAllowMultiplePayBeforeCheckout())
                         {
@@ -313,7 +314,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
                         return true;
                     }
-                        , autoPass: false, cancelable: true))
+                        , isShowCloseBtn: true))
                     {
                         // The elapsed ticks from method entry to the end of data preparation are
                         // reported. For example, with a start of 1000 and a current value of 1350,
@@ -331,7 +332,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             // entry's GuiderType.
                             var lastSaleGuider = currentTicket.saleGuiderList.LastOrDefault();
                             GlobalProperty.CURRENTGUIDER = GuiderManager.GetGuiderByUId(lastSaleGuider.GuiderUid);
-                            GlobalProperty.CURRENTGUIDER.IsDesignated = lastSaleGuider.GuiderType == SaleGuiderType.Designated;
+                            GlobalProperty.CURRENTGUIDER.IsDesignated = lastSaleGuider.GuiderType == SaleGuiderType.DESIGNATED;
                         }
 
                         // Every merged order UID, whether single, appended or joined, is published
@@ -342,7 +343,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         currentTicket.Remark = Remark;
 
                         //餐饮中cookingorder中是电子点餐菜单过来的订单
-                        var cookingOrder = pendingOrders.FirstOrDefault(T => T.SourceType == PendingOrderSourceType.ElectronicOrder && T.SourceUid > 0);
+                        var cookingOrder = pendingOrders.FirstOrDefault(T => T.SourceType == PendingOrderSourceType.SelfServiceOrder && T.SourceUid > 0);
                         if (cookingOrder != null)
                         {
                             currentTicket.SelfServiceOrderId = cookingOrder.SourceUid;
@@ -406,7 +407,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         if (shoppingcartModel.PlaceOrder(new BaseWindowOwner(OrderDetailWindow.Handle), string.Empty, shoppingcartExternalInfo, out receiptTicket, out failedReason))
                         {
                             LoggerFactory.GetLogger().Info("成功收银触发清空缓存".Localize());
-                            ShoppingcartViewModel.Current.ClearTicket();
+                            ShoppingcartViewModel.Current.ClearTicket(false, false, true);
                             lockPendingOrderExtend = null;
                             OrderBatchItems?.Clear();
                             this.CloseCommand.Execute(null);
@@ -414,7 +415,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         else
                         {
                             LoggerFactory.GetLogger().Info("取消收银刷新界面".Localize());
-                            ShoppingcartViewModel.Current.ClearTicket();
+                            ShoppingcartViewModel.Current.ClearTicket(false, false, true);
                             InitData(null, null, true);
                         }
                     }
@@ -459,7 +460,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 {
                     // A Meal-status table takes the UID of the table with Using status in the same
                     // group. If there is none, it falls back to its own UID.
-                    var mainArea = ObjectsContainer.GetObject<ITableStatusRepository>(false).GetTableStatusByGroupUid(TableStatus.GroupUid)?.FirstOrDefault(T => T.Status == TableInStatus.Using);
+                    var mainArea = ObjectsContainer.GetObject<ITableStatusRepository>(false).GetTableStatusByGroupUid(TableStatus.GroupUid)?.FirstOrDefault(T => T.Status == TableInStatus.Ordered);
                     if (mainArea != null)
                     {
                         ticket.MainTableStatusUid = mainArea.Uid;

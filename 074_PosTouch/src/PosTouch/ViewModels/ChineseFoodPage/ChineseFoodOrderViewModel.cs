@@ -29,7 +29,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             if (selectedItems == null || lockPendingOrderExtend == null) { return result; }
             try
             {
-                var printDishNameWhenServeAtOnce = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.URGENT_REMARKS_DISPLAY_SETTINGS, "1") == "1";
+                var printDishNameWhenServeAtOnce = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.IsNoEnableKitchenPrintersRecall, "1") == "1";
                 // When dish names print for serve-at-once, the remark is left null and the
                 // selected items go in serveAtOncePrintItems; otherwise only a table remark is
                 // sent.
@@ -51,7 +51,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     PromotionCoupons = lockPendingOrderExtend.PromotionCoupons,
                     RefundItems = lockPendingOrderExtend.RefundItems,
                     ThirdCoupons = lockPendingOrderExtend.ThirdCoupons
-                }, CurrentCustomer, GetKitchenPrintFlag(serveAtOnce), KitchenOrderState.ServeAtOnce, TableInfo, serveAtOncePrintItems, serveAtOnceRemark);
+                }, CurrentCustomer, ChineseFoodOrderPrintManager.GetKitchenPrintFlag(serveAtOnce), KitchenOrderState.Quick, TableInfo, serveAtOncePrintItems, serveAtOnceRemark);
                 result = true;
             }
             catch
@@ -69,7 +69,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             ChineseFoodOrderPrintData PrintData = null;
             if (isKitchenPrint)
             {
-                PrintData = new ChineseFoodOrderPrintData(currentPendingOrderExtend, TableStatus, CurrentCustomer, kitchenPrintFlag, KitchenOrderState.Order, TableInfo, Table);
+                PrintData = new ChineseFoodOrderPrintData(currentPendingOrderExtend, TableStatus, CurrentCustomer, kitchenPrintFlag, KitchenOrderState.Modify, TableInfo, Table);
                 // The kitchen slip lists only the edited ticket items, converted under the current
                 // order's Uid, not the whole order.
                 PrintData.PrintOrderItems = ChineseFoodOrderDataTransfer.ConvertVTicketItemsToPendingOrderItems(ticketItems, currentPendingOrderExtend.Order.Uid);
@@ -182,7 +182,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
             // Package sub-items are taken out here; they are handled through their parent package
             // row in DoMulPendingOrderItemQuantityEdit.
-            selectedItems = selectedItems.Where(T => !T.IsPackageItem).ToList();
+            selectedItems = selectedItems.Where(T => T.ParentItem == null).ToList();
             DoMulPendingOrderItemQuantityEdit(selectedItems);
         }
 
@@ -279,7 +279,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         currentPendingOrderExtend,
                         CurrentCustomer,
                         ChineseFoodOrderPrintManager.KitchenPrintFlag.Append,
-                        KitchenOrderState.Create,
+                        KitchenOrderState.Normal,
                         TableInfo,
                         addItems,
                         "");
@@ -294,7 +294,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         currentPendingOrderExtend,
                         CurrentCustomer,
                         ChineseFoodOrderPrintManager.KitchenPrintFlag.Delete,
-                        KitchenOrderState.Order,
+                        KitchenOrderState.Modify,
                         TableInfo,
                         refundPrintItems,
                         "");
@@ -311,7 +311,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             if (resultWindow.DialogResult == MessageBoxResult.Yes)
             {
                 PendingOrderOperateResult operateResult = new PendingOrderOperateResult();
-                var showRemarkWindow = ShowRemarkWindow(viewModel.ShowTip, UserOperationReasonType.OrderItemQuantityEdit, operateResult);
+                var showRemarkWindow = ShowRemarkWindow(viewModel.ShowTip, UserOperationReasonType.Refund, operateResult);
                 Remark = operateResult.RemarkContent;
                 if (showRemarkWindow == MessageBoxResult.Yes)
                 {
@@ -421,7 +421,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     //退菜查询
                     if (tempPendingOrderItems.Count(T => T.ProductUid != 88881238886947888) == 0)
                     {
-                        DoTuiCai(remark, printItems);
+                        DoTuiCai(Remark, printItems);
                         return;
                     }
                     // The working list replaces the order's items before ExecuteDiscount, so
@@ -429,11 +429,11 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // printed.
                     currentPendingOrderExtend.Items = tempPendingOrderItems;
                     ExecuteDiscount(true);
-                    var printData = new ChineseFoodOrderPrintData(currentPendingOrderExtend, TableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Modify, KitchenOrderState.Order, TableInfo, Table);
+                    var printData = new ChineseFoodOrderPrintData(currentPendingOrderExtend, TableStatus, CurrentCustomer, ChineseFoodOrderPrintManager.KitchenPrintFlag.Modify, KitchenOrderState.Modify, TableInfo, Table);
                     if (printItems != null && printItems.Count > 0)
                     {
                         printData.PrintOrderItems = ChineseFoodOrderDataTransfer.GetNewPendingOrderItems(printItems);
-                        printData.refundRemark = remark;
+                        printData.refundRemark = Remark;
                     }
                     else
                     {
@@ -441,7 +441,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         // ModifyPendingOrder is given nothing to send to the kitchen.
                         printData = null;
                     }
-                    if (ModifyPendingOrder(currentPendingOrderExtend, refundPendingOrderItems, null, partRefundPendingOrderItems, remark, printData))
+                    if (ModifyPendingOrder(currentPendingOrderExtend, refundPendingOrderItems, null, partRefundPendingOrderItems, Remark, printData))
                     {
                         // The refund slip is printed only after the save succeeds, and it lists
                         // both full and partial refunds.

@@ -18,5 +18,7 @@ namespace PeltaLin.Domain.Objects
         public int tableState { get; set; }
         /// <summary>The uid of the order this one was split from (0: none).</summary>
         public long groupUid { get; set; }
+        /// <summary>When a mini program began paying the order online (null: no online payment under way).</summary>
+        public DateTime? miniAppLockTime { get; set; }
     }
 }

@@ -7,5 +7,11 @@ namespace PeltaLin.Domain.Objects
         /// several payments are allowed before checkout; null when the ticket is tied to none.
         /// </summary>
         public long? MainTableStatusUid { get; set; }
+
+        /// <summary>
+        /// True when the table's order may be paid in several payments before checkout: the payment only pays
+        /// (PaymentContext_ChineseFood_OnlyPay), the table is checked out later.
+        /// </summary>
+        public bool AllowMultiplePayBeforeCheckout { get; set; }
     }
 }

@@ -146,11 +146,9 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         }
 
         /// <summary>
-        /// Opens the order details of the table's status: its held order (with its lines and
-        /// payments) in the order details window (PaidOrderDetailWindow). A free table, or a status
-        /// with no held order, opens nothing. windowState, isCouponInput and
-        /// isShowTableRemarkReminderOnOpen belong to the full order screen (OrderWindowManager and
-        /// ChineseFoodOrderViewModel, left out) and are not used by this window.
+        /// Opens the table's status in the order screen (OrderWindowManager: the order window over
+        /// ChineseFoodOrderViewModel, the platform coupon scan first when isCouponInput). windowState and
+        /// isShowTableRemarkReminderOnOpen are not used by it (the manager takes the floor's window state).
         /// </summary>
         public void DoOpenOrderDetails(System.Windows.WindowState windowState, bool isCouponInput, bool isShowTableRemarkReminderOnOpen)
         {
@@ -158,13 +156,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             {
                 return;
             }
-            var pendingOrder = PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IPendingOrderRepository>()
-                .GetPendinOrderByTableStatusUid(Status.Uid);
-            if (pendingOrder?.Order == null)
-            {
-                return;
-            }
-            PosTouch.Views.ChildViews.ChineseFoodPage.PaidOrderDetailWindow.ShowDialog(new PaidOrderDetailViewModel(new[] { pendingOrder }));
+            new OrderDetail.OrderWindowManager().ShowOrderDetailWindow(Status.Uid, isCouponInput);
         }
 
         public void SetLockState()

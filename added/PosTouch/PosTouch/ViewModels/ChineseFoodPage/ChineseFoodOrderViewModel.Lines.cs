@@ -55,7 +55,9 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             Area = area;
             TableInfo = string.Join(" ", new[] { area?.Name, table?.Name }.Where(o => !string.IsNullOrEmpty(o)));
             currentPendingOrderExtend = pendingOrder;
+            Remark = pendingOrder?.Order?.Remark;
             OrderItems = new ObservableCollection<ChineseFoodOrderItemViewModel>(BuildOrderItems(pendingOrder));
+            OrderBatchItems = BuildOrderBatchItems(pendingOrder);
         }
 
         /// <summary>Forgets the table and order shown (before another table is opened).</summary>
@@ -66,7 +68,9 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             Area = null;
             TableInfo = null;
             currentPendingOrderExtend = null;
+            Remark = null;
             OrderItems = new ObservableCollection<ChineseFoodOrderItemViewModel>();
+            OrderBatchItems = new ObservableCollection<OrderBatch>();
         }
 
         /// <summary>Checks (or clears) every row and the dishes of every package row.</summary>
@@ -89,7 +93,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         /// The order's dishes (deleted ones left out) in display order: a dish sold in a meal standard or a
         /// promotion combo goes under one package row per standard/combo, numbered with the other rows.
         /// </summary>
-        private static List<ChineseFoodOrderItemViewModel> BuildOrderItems(PendingOrderExtend pendingOrder)
+        internal static List<ChineseFoodOrderItemViewModel> BuildOrderItems(PendingOrderExtend pendingOrder)
         {
             var result = new List<ChineseFoodOrderItemViewModel>();
             var items = (pendingOrder?.Items ?? Enumerable.Empty<PendingOrderItem>()).Where(o => !o.Del).OrderBy(o => o.DisplayOrder).ToList();
