@@ -275,9 +275,24 @@ namespace PosBar
         public TextDirections TextDirection { get; set; }
     }
 
+    /// <summary>A round check mark: a click checks it; a change of Checked raises CheckedChanged.</summary>
     public class RoundButton : Control
     {
-        public bool Checked { get; set; }
+        private bool isChecked;
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked != value)
+                {
+                    isChecked = value;
+                    OnCheckedChanged(EventArgs.Empty);
+                }
+            }
+        }
+
         public Color CheckedColor { get; set; }
         public Color CheckedForeColor { get; set; }
         public long Flag { get; set; }
@@ -288,6 +303,12 @@ namespace PosBar
         protected virtual void OnCheckedChanged(EventArgs e)
         {
             CheckedChanged?.Invoke(this, e);
+        }
+
+        protected override void OnClick(EventArgs e)
+        {
+            Checked = true;
+            base.OnClick(e);
         }
     }
 

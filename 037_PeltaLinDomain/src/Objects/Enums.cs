@@ -2430,6 +2430,15 @@ namespace PeltaLin.Domain.Objects
         IsNoEnableKitchenPrintersWaiting = 42203,
         /// 联台点单后自动打印结账单 ("1": after the linked tables' order the bill is printed)
         Meal_AutoPrintLorroDorRestaurantTicket = 42204,
+        // Keys the web-order window (074 frmProductOrder) reads; numbers of the i37 range.
+        /// 厨打确认 ("1": a web order's first kitchen notice goes without asking)
+        KitchenPrinter_PrintConfirm = 43700,
+        /// 网单即时配送/自提收银打印 ("1", the default: the web-order checkout of delivery type 1 or 2 prints its ticket)
+        Web_Order_Immediately_Deliveries_Printing = 43701,
+        /// 网单预约品收银打印 ("1", the default: a booked web order of delivery type 3 prints its ticket)
+        Web_Order_Appointment_Product_Printing = 43702,
+        /// 网单暂放品收银打印 ("1", the default: the other web orders print their ticket)
+        Web_Order_products_are_on_hold_print = 43703,
     }
 
     /// <summary> 餐桌状态枚举

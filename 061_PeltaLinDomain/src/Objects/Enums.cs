@@ -272,6 +272,8 @@ namespace PeltaLin.Domain.Objects
         生产包装 = 311,
         // The laundry edition (the settings list gives it blind scan and RFID basket recognition, s7system).
         Laundry = 312,
+        // The appointment edition (the web-order window checks an unpaid web order out on the payment page for it); next free small number (i37).
+        IndustryVersionAppointment = 313,
     }
     public delegate void InitOrderEventHandler(object sender, InitOrderEventArgs e);
     /// <summary>

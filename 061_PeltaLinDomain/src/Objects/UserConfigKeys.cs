@@ -519,5 +519,7 @@ namespace PeltaLin.Domain.Objects
         EnableAIQualityProductQueryCheck = 42603,
         /// 允许结账前多次支付 ("1": a table's order may be paid in several payments before checkout; the order screen's ConfirmTicket)
         AllowMultiplePayBeforeCheckout = 42604,
+        /// 烘焙主题5 ("1": the web-order window checks an unpaid web order out on the payment page, not frmCashier; i37 range)
+        IndustryExtender_BakeryTheme5 = 43700,
     }
 }

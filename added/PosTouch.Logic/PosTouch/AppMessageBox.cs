@@ -82,6 +82,17 @@ namespace PosTouch
             return MessageBox.Show(message, caption, MessageBoxButtons.OKCancel) == DialogResult.OK ? DialogResult.OK : DialogResult.Cancel;
         }
 
+        /// <summary>The same question over the owner form (none: over the active window).</summary>
+        public static DialogResult Show(string message, string title, string okText, string cancelText, Form owner)
+        {
+            if (owner == null)
+            {
+                return Show(message, title, okText, cancelText);
+            }
+            var caption = string.IsNullOrEmpty(okText) ? title : string.Format("{0} ({1} / {2})", title, okText, cancelText);
+            return MessageBox.Show(owner, message, caption, MessageBoxButtons.OKCancel) == DialogResult.OK ? DialogResult.OK : DialogResult.Cancel;
+        }
+
         /// <summary>
         /// Asks whether the member exchanges the product with points: OK uses the points, Cancel
         /// sells it as usual.

@@ -39,9 +39,9 @@ namespace PosTouch
         internal decimal _passProductTotalAmount;
         private List<PrepaidCardCost> _prepaidCardCosts;
         private decimal _prepaidTotalAmount;
-        private Ticket _FromWebOrder;
-        private List<TicketItem> _FromWebOrderItem;
-        private List<TicketPayment> _FromWebOrderPayments;
+        internal Ticket _FromWebOrder;
+        internal List<TicketItem> _FromWebOrderItem;
+        internal List<TicketPayment> _FromWebOrderPayments;
         private DateTime? _hangOrderTime;
         internal string LineUp;
         private int peopleQty;

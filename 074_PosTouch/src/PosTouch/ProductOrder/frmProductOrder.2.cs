@@ -1,11 +1,8 @@
 using PosBar;
 using PosCheckout;
 using PeltaLin.ApplicationServices;
-using PeltaLin.CefClient.WindowsForms;
 using PeltaLin.Core;
 using PeltaLin.Domain;
-using PeltaLin.Domain.Base;
-using ObneTo;
 using FenreLor;
 using System;
 using System.ComponentModel;

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
+using PeltaLin.Infrastructure.Data;
 using PosTouch;
 using PosTouch.AppControl;
 using PosTouch.ViewModels.Payments;
@@ -137,7 +138,7 @@ namespace PosTouch.ProductOrder
             // order was already checked out.
             sjr = SocketGalvoNiaager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
 
-            if (sjr.Status == Status.OK)
+            if (sjr.Status == Status.success)
             {
                 if (isExistOrder)
                 { //对本地订单列表数据是否存在做了判断，对云端是否存在另做判断
@@ -257,7 +258,7 @@ namespace PosTouch.ProductOrder
             {
                 // sjr is still OK when ExecCashier fails for a local reason, such as no tickets
                 // built. In that case the message set by ExecCashier is shown instead.
-                if (sjr.Status != Status.OK)
+                if (sjr.Status != Status.success)
                 {
                     msg = sjr.GetMsg();
 
@@ -277,7 +278,7 @@ namespace PosTouch.ProductOrder
                 if (ticketList.Count > 0 && !string.IsNullOrEmpty(ticketList[0].CustomerNumber))
                 {
                     string strMsg = string.Empty;
-                    var sc = CustomerManager.QueryCustomer(SecurityContext.Account, ticketList[0].CustomerNumber, out strMsg, false);
+                    var sc = CustomerManagerEx.QueryCustomer(SecurityContext.Account, ticketList[0].CustomerNumber, out strMsg, false);
                     if (sc != null && sc.result != null && sc.result.Count > 0)
                     {
                         ticketList[0].SdkCustomer = sc.result[0];
@@ -307,7 +308,7 @@ namespace PosTouch.ProductOrder
             isExistOrder = false;
             sjr = SocketGalvoNiaager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
 
-            return sjr.Status == Status.OK;
+            return sjr.Status == Status.success;
         }
 
         private void gotoCashier(SocketOrder order, QueryProductOrderInfo socketOrderInfo)
@@ -359,11 +360,11 @@ namespace PosTouch.ProductOrder
                 if (userConfigRepository.EqualsValue(UserConfigKeys.IndustryExtender_BakeryTheme5, "1") || PosClientContext.IndustryVersion == IndustryVersion.IndustryVersionAppointment)
                 {
                     var paymentContext = new SocketOrderPaymentCaculateContext(ConvertTicketToVTicket(ticket, tItems), ticket.SdkCustomer ?? new Customer(), ticket.TicketGaintPoint);
-                    var paymentPageVM = new PaymentPageViewModel(PaymentEntrance.Default, paymentContext);
-                    var paymentWindow = ViewLocatorFactory.GetViewLocator().GoWithWindow(new PaymentPage(paymentPageVM));
+                    var paymentArgs = new PeltaLin.Domain.Events.StoreOrderRequestPaymentArgs(paymentContext, PaymentEntrance.Default) { OwnerHandle = this.Handle };
+                    new PeltaLin.Domain.Events.StoreOrderRequestPaymentEvent().RaiseEvent(paymentArgs);
                     // The order is marked 4 only when payment is confirmed. On cancel the order
                     // stays open and endCashier is not called here.
-                    if (paymentWindow.ShowDialogEx() == true)
+                    if (paymentArgs.IsSuccessed)
                     {
                         order.State = 4;
                         SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, 4);
@@ -405,7 +406,7 @@ namespace PosTouch.ProductOrder
             }
             else
             {
-                if (sjr.Status != Status.OK)
+                if (sjr.Status != Status.success)
                 {
                     msg = sjr.GetMsg();
                     checkFail(order, sjr.Result?.State ?? "");
@@ -456,8 +457,8 @@ namespace PosTouch.ProductOrder
                 }
 
                 vtItem.ProductUId = ti.ProductUId;
-                vtItem.MatchSceneMarketingRules = ti.MatchSceneMarketingRules;
-                vtItem.IsCaseProduct = Convert.ToInt32(ti.IsCaseProduct);
+                vtItem.MatchSceneMarketingRules = ti.MatchSceneMarketingRules?.ToList();
+                vtItem.IsCaseProduct = Convert.ToBoolean(ti.IsCaseProduct);
                 vtItem.ManualDiscount = 100; //页面调用的默认值
                 vtItem.Name = ti.Name;
                 vtItem.Price = ti.SellPrice;
