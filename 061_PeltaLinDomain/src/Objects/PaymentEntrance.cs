@@ -138,5 +138,7 @@ namespace PeltaLin.Domain.Objects
         TieCountLunchbox = 66,
         开单 = 67,
         快捷菜单 = 68,
+        // the payments of coupons fast-consumed at the cart's coupon scan (074 RetailShoppingcartInstance.CouponProduct.cs)
+        IndependentPayment = 69,
     }
 }

@@ -26,5 +26,9 @@ namespace PeltaLin.Domain.Objects
         CheckoutDisplayOnly = AsyncCheckout,
         // The AI scan handler's "force": the cart is checked out at once (wt-ptshop).
         Force = SyncCheckout,
+        // The PeltaLin coupon scan's names (074 RetailShoppingcartInstance.CouponProduct.cs): Exist checks out at once
+        // (the scan reads the used coupons next), NotExist leaves the checkout to the call that follows.
+        Exist = SyncCheckout,
+        NotExist = DisableCheckout,
     }
 }

@@ -94,6 +94,9 @@ namespace PosTouch
             MapScreenRepositories();
             RegisterSyncFilters();
             InitializeBarcodeRules();
+            // Each cart's PeltaLin coupon scan ("pospalcoupon"): built here, it books fast-consumed coupons through the exe's payment context.
+            InstanceFactory.Current.MapDelegateIfNotExit<Func<PosTouch._Model.ShoppingcartInstance, IFastCouponScan>>(
+                () => cart => new PosTouch._Model.CouponProductInput { ShoppingcartInstance = cart }, PosTouch._Model.ShoppingcartInstance.CouponProductInputKey);
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
         }

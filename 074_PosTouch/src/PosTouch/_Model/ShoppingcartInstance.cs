@@ -52,17 +52,16 @@ namespace PosTouch._Model
         /// </summary>
         protected void InitCouponInput()
         {
-            couponProductInput = new CouponProductInput();
+            couponProductInput = NewCouponProductInput();
             thridCouponProductInput = new ThridCouponProductInput();
             thridCouponProductInput.ShoppingcartInstance = this;
-            couponProductInput.ShoppingcartInstance = this;
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfExitReplace<IFastCouponScan>(() => couponProductInput, "pospalcoupon");
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfExitReplace<IFastCouponScan>(() => thridCouponProductInput, "thirdCoupon");
 
         }
 
 
-        private CouponProductInput couponProductInput;
+        private IFastCouponScan couponProductInput;
         private ThridCouponProductInput thridCouponProductInput;
         private V_TicketItem selectedTempItem;
 

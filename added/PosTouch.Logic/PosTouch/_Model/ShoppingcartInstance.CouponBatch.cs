@@ -1,3 +1,5 @@
+using System;
+using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 
 namespace PosTouch._Model
@@ -29,14 +31,27 @@ namespace PosTouch._Model
             }
             else if (ownCouponInputs)
             {
-                couponProductInput = new CouponProductInput();
+                couponProductInput = NewCouponProductInput();
                 thridCouponProductInput = new ThridCouponProductInput();
-                couponProductInput.ShoppingcartInstance = this;
                 thridCouponProductInput.ShoppingcartInstance = this;
             }
         }
 
         protected virtual bool PublishGlobalShoppingcartChangedEvent => publishGlobalShoppingcartChangedEvent;
+
+        /// <summary>
+        /// The key the till's start registers the maker of the PeltaLin coupon scan under (a
+        /// Func&lt;ShoppingcartInstance, IFastCouponScan&gt;): that scan, 074's CouponProductInput
+        /// (RetailShoppingcartInstance.CouponProduct.cs), books the fast-consumed coupons' payments
+        /// through the exe's payment context, so it is built in the PosTouch exe.
+        /// </summary>
+        public const string CouponProductInputKey = "pospalcoupon";
+
+        /// <summary>The PeltaLin coupon scan bound to this cart; none when no start registered its maker.</summary>
+        private IFastCouponScan NewCouponProductInput()
+        {
+            return InstanceFactory.Current.GetInstance<Func<ShoppingcartInstance, IFastCouponScan>>(CouponProductInputKey, true)?.Invoke(this);
+        }
 
         /// <summary>
         /// This cart's own coupon scan input under the key the till registers it by

@@ -104,6 +104,16 @@ namespace PosTouch._Model
             return true;
         }
 
+        /// <summary>
+        /// The coupon scan's add (CouponProductInput): the product with the model's quantity and
+        /// coupons, as AddProductWithDefaultQuantity adds it.
+        /// </summary>
+        public bool AddProduct(AddProductModel addItem, ShoppingcartCheckoutMode checkoutMode, out string msg)
+        {
+            V_TicketItem shoppingcartItem;
+            return AddProductWithDefaultQuantity(addItem, checkoutMode, out shoppingcartItem, out msg);
+        }
+
         public bool AddProductWithTicketItemEditorWithDefaultQuantity(AddProductModel addProductModel, ShoppingcartCheckoutMode checkoutMode)
         {
             V_TicketItem shoppingcartItem;
@@ -290,6 +300,33 @@ namespace PosTouch._Model
             OnItemAndItemsRemoved(new[] { shoppingcartItem }, removeModel.State, checkoutMode);
             Checkout(checkoutMode);
             return true;
+        }
+
+        /// <summary>
+        /// Takes the quantity off the product's lines in cart order (the coupon scan's removal of
+        /// a coupon's product, one unit per coupon); fails when the cart holds less.
+        /// </summary>
+        public bool DecreaseQuantity(long productUId, decimal changedQuantity, ShoppingcartCheckoutMode checkoutMode, out string msg)
+        {
+            return DecreaseQuantity(o => o.ProductUId == productUId, changedQuantity, false, checkoutMode, out msg);
+        }
+
+        /// <summary>
+        /// Every line goes (the ticket, its member and coupons stay), without a checkout: the
+        /// coupon scan drops what a failed fast consume added.
+        /// </summary>
+        public void ClearItems()
+        {
+            List<V_TicketItem> items;
+            lock (asyncState)
+            {
+                items = shoppingcart.Items?.ToList() ?? new List<V_TicketItem>();
+            }
+            string msg;
+            foreach (var item in items)
+            {
+                RemoveProduct(item, ShoppingcartCheckoutMode.None, out msg);
+            }
         }
 
         #endregion
