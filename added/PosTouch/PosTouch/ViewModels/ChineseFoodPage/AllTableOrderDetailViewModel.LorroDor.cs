@@ -37,29 +37,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var customer = CurrentCustomer != null && CurrentCustomer.UId > 0 && CurrentCustomer.UId == order.CustomerUid ? CurrentCustomer : new Customer();
             CurrTicket.GetDiscountAfterResult(ticket, customer);
             var tableStatus = allTableStatuses?.FirstOrDefault(T => T.Uid == order.TableStatusUid);
-            var result = ChineseFoodOrderDataTransfer.ConvertVTicketToPendingOrderExtend(ticket, tableStatus, order.Uid, pendingOrderExtend);
-            if (result == null || result.Order == null)
-            {
-                return pendingOrderExtend;
-            }
-            var items = result.Items.ToList();
-            for (int i = 0; i < items.Count && i < ticket.Items.Count; i++)
-            {
-                // The lines stay the table's lines: the uid they are stored (and linked) under is kept.
-                if (ticket.Items[i].BelongHangOrderItemUId > 0)
-                {
-                    items[i].Uid = ticket.Items[i].BelongHangOrderItemUId;
-                }
-            }
-            result.Items = items;
-            result.Order.CustomerUid = order.CustomerUid;
-            result.Order.RowVersion = order.RowVersion;
-            result.Order.GroupUid = order.GroupUid;
-            result.Order.PeopleCount = order.PeopleCount;
-            result.Order.TableUid = order.TableUid;
-            result.Order.RegionUid = order.RegionUid;
-            result.Order.TableStatusUid = order.TableStatusUid;
-            return result;
+            return ChineseFoodOrderDataTransfer.ConvertVTicketToSameOrder(ticket, tableStatus, pendingOrderExtend) ?? pendingOrderExtend;
         }
 
         /// <summary>

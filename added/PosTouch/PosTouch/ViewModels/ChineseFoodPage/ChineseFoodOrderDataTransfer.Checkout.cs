@@ -35,5 +35,37 @@ namespace PosTouch.ViewModels.ChineseFoodPage
         {
             return (items ?? Enumerable.Empty<PendingOrderItem>()).Select(o => JsonHelper.ToObject<PendingOrderItem>(JsonHelper.ToJson(o))).ToList();
         }
+
+        /// <summary>
+        /// A repriced ticket of an order back to that order: the same uid, line uids (the lines stay the table's
+        /// lines, stored and linked under them), member, row version, group, guests, table, area and table
+        /// session. Null when the ticket gives no order.
+        /// </summary>
+        public static PendingOrderExtend ConvertVTicketToSameOrder(V_Ticket ticket, TableStatus tableStatus, PendingOrderExtend pendingOrderExtend)
+        {
+            var order = pendingOrderExtend.Order;
+            var result = ConvertVTicketToPendingOrderExtend(ticket, tableStatus, order.Uid, pendingOrderExtend);
+            if (result == null || result.Order == null)
+            {
+                return null;
+            }
+            var items = result.Items.ToList();
+            for (int i = 0; i < items.Count && i < ticket.Items.Count; i++)
+            {
+                if (ticket.Items[i].BelongHangOrderItemUId > 0)
+                {
+                    items[i].Uid = ticket.Items[i].BelongHangOrderItemUId;
+                }
+            }
+            result.Items = items;
+            result.Order.CustomerUid = order.CustomerUid;
+            result.Order.RowVersion = order.RowVersion;
+            result.Order.GroupUid = order.GroupUid;
+            result.Order.PeopleCount = order.PeopleCount;
+            result.Order.TableUid = order.TableUid;
+            result.Order.RegionUid = order.RegionUid;
+            result.Order.TableStatusUid = order.TableStatusUid;
+            return result;
+        }
     }
 }

@@ -69,27 +69,11 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             }
             var customer = CurrentCustomer != null && CurrentCustomer.UId > 0 ? CurrentCustomer : new Customer();
             CurrTicket.GetDiscountAfterResult(ticket, customer);
-            var result = ChineseFoodOrderDataTransfer.ConvertVTicketToPendingOrderExtend(ticket, TableStatus, order.Uid, currentPendingOrderExtend);
-            if (result == null || result.Order == null)
+            var result = ChineseFoodOrderDataTransfer.ConvertVTicketToSameOrder(ticket, TableStatus, currentPendingOrderExtend);
+            if (result == null)
             {
                 return;
             }
-            var items = result.Items.ToList();
-            for (int i = 0; i < items.Count && i < ticket.Items.Count; i++)
-            {
-                if (ticket.Items[i].BelongHangOrderItemUId > 0)
-                {
-                    items[i].Uid = ticket.Items[i].BelongHangOrderItemUId;
-                }
-            }
-            result.Items = items;
-            result.Order.CustomerUid = order.CustomerUid;
-            result.Order.RowVersion = order.RowVersion;
-            result.Order.GroupUid = order.GroupUid;
-            result.Order.PeopleCount = order.PeopleCount;
-            result.Order.TableUid = order.TableUid;
-            result.Order.RegionUid = order.RegionUid;
-            result.Order.TableStatusUid = order.TableStatusUid;
             currentPendingOrderExtend.Order = result.Order;
             currentPendingOrderExtend.Items = result.Items;
             if (isRefresh)
