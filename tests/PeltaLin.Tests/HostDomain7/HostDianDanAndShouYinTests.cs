@@ -34,26 +34,7 @@ namespace PeltaLin.Tests.HostDomain7
             {
                 conn.Open();
                 new SQLiteCommand(@"
-create table tableStatus(id integer primary key autoincrement, userId integer, uid integer, groupUid integer, regionUid integer, tableUid integer, peopleCount integer,
- childrenCount integer, status integer, pendingOrderUid integer, cashierUid integer, guiders text, markNo text, updatedDateTime datetime, createdDateTime datetime,
- customerUid integer, remark text, isPrepare bit, sourceType integer, sourceUid integer, sourceNumber text, deposit decimal, rowVersion integer, del bit, updatedBy text);
-create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal, promotionDiscount decimal,
- manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal, taxAmount decimal, originalTotalAmount decimal,
- receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer, cashierUid integer, tableUid integer, regionUid integer, orderTagUids text,
- sourceType integer, sourceUid integer, sourceNumber text, state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer,
- deposit decimal, groupUid integer, orderNo integer, rowVersion integer, del bit, updatedBy text);
-create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer, isNullCodeProduct bit,
- buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal, manualDiscount decimal, promotionDiscount decimal,
- quantity decimal, sellPriceWithoutTax decimal, taxFee decimal, promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal,
- promotionComboGroupName text, promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, promotionComboGroupRuleUid integer, productName text,
- barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text, productAttributes text, guiders text,
- discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime, remark text, productAttributeSubtotal decimal,
- discountedProductAttributeSubtotal decimal, promotionalPrice decimal, del bit);
-create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
- payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
- amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
-create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
- deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);
+" + HostOrderTables + @"
 insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pendingOrderUid, rowVersion, del, updatedBy) values (1, 29, 290, 1, 209, 2, 0, 3, 0, 'dev-b');", conn).ExecuteNonQuery();
             }
             ConnBuilder.Instance = new TempDbBuilder(cs);
@@ -121,7 +102,30 @@ insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pend
             Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from pendingOrder where uid = 32")));
         }
 
-        private class TempDbBuilder : ConnBuilder
+        /// <summary>The host's table-session and held-order tables (with their payments and row locks).</summary>
+        internal const string HostOrderTables = @"
+create table tableStatus(id integer primary key autoincrement, userId integer, uid integer, groupUid integer, regionUid integer, tableUid integer, peopleCount integer,
+ childrenCount integer, status integer, pendingOrderUid integer, cashierUid integer, guiders text, markNo text, updatedDateTime datetime, createdDateTime datetime,
+ customerUid integer, remark text, isPrepare bit, sourceType integer, sourceUid integer, sourceNumber text, deposit decimal, rowVersion integer, del bit, updatedBy text);
+create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal, promotionDiscount decimal,
+ manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal, taxAmount decimal, originalTotalAmount decimal,
+ receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer, cashierUid integer, tableUid integer, regionUid integer, orderTagUids text,
+ sourceType integer, sourceUid integer, sourceNumber text, state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer,
+ deposit decimal, groupUid integer, orderNo integer, rowVersion integer, del bit, updatedBy text);
+create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer, isNullCodeProduct bit,
+ buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal, manualDiscount decimal, promotionDiscount decimal,
+ quantity decimal, sellPriceWithoutTax decimal, taxFee decimal, promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal,
+ promotionComboGroupName text, promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, promotionComboGroupRuleUid integer, productName text,
+ barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text, productAttributes text, guiders text,
+ discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime, remark text, productAttributeSubtotal decimal,
+ discountedProductAttributeSubtotal decimal, promotionalPrice decimal, del bit);
+create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
+ payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
+ amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
+create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
+ deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);";
+
+        internal class TempDbBuilder : ConnBuilder
         {
             private readonly string cs;
 
