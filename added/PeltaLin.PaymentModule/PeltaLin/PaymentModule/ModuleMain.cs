@@ -36,16 +36,27 @@ namespace PeltaLin.PaymentModule
         {
             // PaymentViewControllerFactory resolves the controller through the factory.
             InstanceFactory.Current.MapDelegate<PaymentViewController>(() => new PaymentViewController());
-            // The touch (碰一下) pay service the scan-code pay pages ask for (the device SDK is a stand-in: no device).
-            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayTouchPaymentService>(() => new PeltaLin.Domain.Services.Implementations.AlipayTouchPaymentService());
-            // The module's payment and third-party coupon services its pay pages and coupon checks resolve.
-            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPaymentServices>(() => new PeltaLin.PaymentModule.Implementations.PaymentServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.IThirdPartyCouponServices>(() => new PeltaLin.PaymentModule.Models.Payments.ThirdPartyCouponServices());
+            MapServices();
 
             new StoreOrderRequestPaymentEvent().AddEventHandler(
                 RequestPaymentHandler,
                 ThreadOption.PublisherThread,
                 true);
+        }
+
+        /// <summary>
+        /// The module's services, mapped once the application is initialized (before the selling page
+        /// and its coupon scans open); an earlier mapping is kept.
+        /// </summary>
+        internal static void MapServices()
+        {
+            // The touch (碰一下) pay service the scan-code pay pages ask for (the device SDK is a stand-in: no device).
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayTouchPaymentService>(() => new PeltaLin.Domain.Services.Implementations.AlipayTouchPaymentService());
+            // The module's payment and third-party coupon services its pay pages and coupon checks resolve.
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPaymentServices>(() => new PeltaLin.PaymentModule.Implementations.PaymentServices());
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.IThirdPartyCouponServices>(() => new PeltaLin.PaymentModule.Models.Payments.ThirdPartyCouponServices());
+            // The store coupons' check, use and payments the cart's coupon scan and the custom-code coupon editor resolve.
+            InstanceFactory.Current.MapDelegateIfNotExit<IPeltaLinCouponFastConsume>(() => new PeltaLin.PaymentModule.Implementations.PeltaLinCouponFastConsume());
         }
 
         /// <summary>

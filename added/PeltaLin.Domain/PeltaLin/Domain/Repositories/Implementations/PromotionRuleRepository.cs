@@ -19,7 +19,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
     /// from its callers: the cart's combo groups and the payment surcharge ask for one rule, the
     /// receipt's discount detail for the names of several. A lookup by uid takes the rule as stored
     /// (a disabled or ended rule still names the discounts already made under it); the scale transfer,
-    /// the discount recommendation and the member's promotion limits list rules. The remaining
+    /// the discount recommendation and the member's promotion limits list rules; the bill-pay coupons
+    /// and the store coupon scan take a coupon's rules. The remaining
     /// interface members are called by no built file.
     /// </summary>
     public class PromotionRuleRepository : IPromotionRuleRepository
@@ -93,9 +94,18 @@ namespace PeltaLin.Domain.Repositories.Implementations
             throw new NotSupportedException("called by no built file");
         }
 
+        /// <summary>
+        /// The rules of the coupons (promotionRule.promotionCouponUid), as stored; the bill-pay coupons
+        /// and the store coupon scan read them.
+        /// </summary>
         public IEnumerable<PromotionRule> GetPromotionRuleByPromotionCouponUIds(List<long> uIds)
         {
-            throw new NotSupportedException("called by no built file");
+            if (uIds == null || uIds.Count == 0)
+            {
+                return new List<PromotionRule>();
+            }
+            var parameters = uIds.Distinct().Select((uid, i) => (DbParameter)new SQLiteParameter("@uId" + i, uid));
+            return Query("SELECT * FROM promotionRule WHERE promotionCouponUid IN (@uids)", new ArrayDbParameter("@uids", parameters));
         }
 
         /// <summary>
@@ -117,7 +127,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return Query("SELECT * FROM promotionRule WHERE enable = 1");
         }
 
-        private static List<PromotionRule> Query(string sql, params SQLiteParameter[] parameters)
+        private static List<PromotionRule> Query(string sql, params DbParameter[] parameters)
         {
             try
             {
