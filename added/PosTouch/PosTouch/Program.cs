@@ -94,7 +94,7 @@ namespace PosTouch
             MapScreenRepositories();
             RegisterSyncFilters();
             InitializeBarcodeRules();
-            // Each cart's PeltaLin coupon scan ("pospalcoupon"): built here, it books fast-consumed coupons through the exe's payment context.
+            // Each cart's PeltaLin coupon scan (ShoppingcartInstance.CouponProductInputKey): built here, it books fast-consumed coupons through the exe's payment context.
             InstanceFactory.Current.MapDelegateIfNotExit<Func<PosTouch._Model.ShoppingcartInstance, IFastCouponScan>>(
                 () => cart => new PosTouch._Model.CouponProductInput { ShoppingcartInstance = cart }, PosTouch._Model.ShoppingcartInstance.CouponProductInputKey);
             // The till's cart: industries without their own cart instance (key "") use the base one.

@@ -13,7 +13,7 @@ namespace PosTouch._Model
     {
         private readonly bool publishGlobalShoppingcartChangedEvent = true;
 
-        /// <param name="registerCouponInputs">register this cart's coupon scan inputs as the till's ("pospalcoupon", "thirdCoupon").</param>
+        /// <param name="registerCouponInputs">register this cart's coupon scan inputs as the till's.</param>
         public ShoppingcartInstance(bool registerCouponInputs)
             : this(registerCouponInputs, true, false)
         {
@@ -55,13 +55,13 @@ namespace PosTouch._Model
 
         /// <summary>
         /// This cart's own coupon scan input under the key the till registers it by
-        /// ("pospalcoupon" or "thirdCoupon"); null for another key or when the cart has none.
+        /// (CouponProductInputKey or "thirdCoupon"); null for another key or when the cart has none.
         /// </summary>
         public IFastCouponScan GetFastCouponScan(string key)
         {
             switch (key)
             {
-                case "pospalcoupon":
+                case CouponProductInputKey:
                     return couponProductInput;
                 case "thirdCoupon":
                     return thridCouponProductInput;

@@ -19,7 +19,7 @@ namespace PeltaLin.Tests.PosTouch.CouponProductScan
 
     /// <summary>
     /// The retail cart's PeltaLin coupon scan (074 CouponProductInput, RetailShoppingcartInstance.CouponProduct.cs):
-    /// the till's start maps its maker, each cart registers its own as the till's "pospalcoupon" scan, which the
+    /// the till's start maps its maker, each cart registers its own as the till's coupon scan, which the
     /// payment module's aggregate scan resolves. The coupon check it asks is the payment module's
     /// PeltaLinCouponFastConsume as the module's start maps it: the store back end of the till's area (a listener on
     /// 127.0.0.1) validates the code, the coupon's promotion rule in posDB names its products.
@@ -67,8 +67,8 @@ namespace PeltaLin.Tests.PosTouch.CouponProductScan
         {
             var cart = new RetailShoppingcartInstance();
             cart.Init(new V_Ticket(), null);
-            scan = InstanceFactory.Current.GetInstance<IFastCouponScan>("pospalcoupon", true);
-            Assert.Same(cart.GetFastCouponScan("pospalcoupon"), scan);
+            scan = InstanceFactory.Current.GetInstance<IFastCouponScan>(ShoppingcartInstance.CouponProductInputKey, true);
+            Assert.Same(cart.GetFastCouponScan(ShoppingcartInstance.CouponProductInputKey), scan);
             return cart;
         }
 

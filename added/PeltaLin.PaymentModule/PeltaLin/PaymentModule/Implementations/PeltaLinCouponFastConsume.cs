@@ -12,7 +12,7 @@ using PeltaLin.Infrastructure.Extensions;
 namespace PeltaLin.PaymentModule.Implementations
 {
     /// <summary>
-    /// POSPAL卡券快速核销: the store's own coupons scanned at the cart (074 CouponProductInput, the
+    /// 卡券快速核销: the store's own coupons scanned at the cart (074 CouponProductInput, the
     /// custom-code coupon editor) and checked by a bill-pay payment (ObbeVanMaiDanPayment). The coupon
     /// service validates and uses the codes (PromotionCouponManager / ICouponServices, the store API);
     /// the products a coupon buys are those of its promotion rule in posDB; the coupons' income is
