@@ -210,7 +210,8 @@ namespace PeltaLin.DataKit.Sqlite
         private static string BuildColumnSqlFragment(ColumnDefinition col, bool forCreateTable)
         {
             var sb = new StringBuilder();
-            sb.Append(col.Name);
+            // Quoted, so a column named like a keyword (index, order) is still a column.
+            sb.Append(QuoteIdentifier(col.Name));
             if (!string.IsNullOrEmpty(col.Type))
             {
                 sb.Append(" ");

@@ -92,7 +92,8 @@ namespace PeltaLin.HostService
 
         private Stream GetDbResourceStream()
         {
-            return thisAssem.GetManifestResourceStream(this.dbResourceName);
+            // No part ships the template database: without it, it is made from the host's table list.
+            return thisAssem.GetManifestResourceStream(this.dbResourceName) ?? HostDbSchema.CreateTemplate(this.dbp_w_d);
         }
 
         internal string GetVersion()

@@ -72,12 +72,20 @@ namespace PosTouch
         }
 
         /// <summary>
-        /// Maps the logger, opens (and creates when missing) the till database, PosDB/posDB.db beside the
-        /// program unless dbFile is given, and maps the repositories and services the domain resolves.
+        /// Maps the logger, opens (and creates when missing) the till's databases, PosDB/posDB.db beside the
+        /// program unless dbFile is given (then the till's databases lie in the folder holding dbFile's PosDB
+        /// folder), and maps the repositories and services the domain resolves.
         /// </summary>
         internal static void InitializeDomain(string dbFile)
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            if (dbFile != null)
+            {
+                DBConnectionFactory.UseBaseDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(dbFile)));
+            }
+            // a fresh install: the till database and the sync database from their empty templates
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            DatabaseContext.IfNotExitCreateDB(Databases.SyncDb);
             if (dbFile == null)
             {
                 SqliteHelper.Initialize();

@@ -391,7 +391,9 @@ namespace PeltaLin.Domain.Objects
                 throw new ArgumentNullException("dbFile or resource is not null!");
             }
 
-            SqliteTool.CreateDb(dbFile, PeltaLin.Infrastructure.CommonResourceManager.Current.GetStreamWithDefaultResources(resource), enableAutoBackup);
+            // No part ships the template databases: without one, it is made from the resource's table list.
+            SqliteTool.CreateDb(dbFile, PeltaLin.Infrastructure.CommonResourceManager.Current.GetStreamWithDefaultResources(resource)
+                ?? DatabaseSchemas.CreateTemplate(resource, resource == AppDBResource || resource == SyncLogDBResource ? string.Empty : DBPassword), enableAutoBackup);
         }
 
         /// <summary>

@@ -31,7 +31,8 @@ namespace PeltaLin.Comm.Sqlite
         }
 
         /// <summary>
-        /// Uses the given database file, creating it and its tables (PosDbSchema) when missing.
+        /// Uses the given database file, keyed as the till's posDB is (DBConnectionFactory), creating
+        /// it and its tables (PosDbSchema) when missing.
         /// </summary>
         public static void Initialize(string dbFile)
         {
@@ -40,7 +41,7 @@ namespace PeltaLin.Comm.Sqlite
             {
                 Directory.CreateDirectory(directory);
             }
-            connectionString = new SQLiteConnectionStringBuilder { DataSource = dbFile }.ToString();
+            connectionString = DBConnectionFactory.CreateConnectionString(Databases.PosDb, dbFile);
             using (var connection = Open())
             {
                 PosDbSchema.Ensure(connection);
