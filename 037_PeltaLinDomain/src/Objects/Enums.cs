@@ -2439,6 +2439,8 @@ namespace PeltaLin.Domain.Objects
         Web_Order_Appointment_Product_Printing = 43702,
         /// 网单暂放品收银打印 ("1", the default: the other web orders print their ticket)
         Web_Order_products_are_on_hold_print = 43703,
+        /// 消费者计数按商品类型累加 ("1": the quantity of a product already in the sale adds up every line of it; the product search, 074 SearchProductHelper, reads it)
+        ConsumerCountAddOfByProductProperty = 43704,
     }
 
     /// <summary> 餐桌状态枚举

@@ -17,5 +17,8 @@ namespace PeltaLin.Domain.Events {
 
         // Member the deposit exchange (074 Member/frmTakeDeposit.cs) names: the product is picked with the chooser.
         UseChooserToSelect,
+
+        // Member the product search (074 SearchProductHelper.SearchProductByBarcode) names: the default chooser of a barcode's products.
+        DefaultDialog,
     }
 }

@@ -1,11 +1,7 @@
-using Common.Util;
-using PeltaLin.Logic.Parser;
 using PeltaLin.Domain;
 using PeltaLin.Domain.Events;
-using PeltaLin.Domain.Helpers;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
-using PeltaLin.Enum;
 using PeltaLin.Infrastructure;
 using PosTouch.ViewModels;
 using PosTouch.ViewModels.Products;
@@ -14,18 +10,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Web;
-using PosTouch.Common;
-using PeltaLin.UIKit.Forms;
-using PosTouch.Forms;
 using System.Windows.Forms;
 using PeltaLin.UIKit.Common;
 using PeltaLin.UIKit.Controls;
-using PeltaLin.Network.OverWAN.Cloud;
-using PeltaLin.Network.OverWAN.Objects;
-using PeltaLin.Domain.CustomEventArgs;
-using PeltaLin.Application;
-using PeltaLin.CheckoutFramework;
-using PeltaLin.CheckoutFramework.Events;
 
 namespace PosTouch
 {
@@ -117,7 +104,7 @@ namespace PosTouch
             {
                 productUid = product.uId,
                 buyPrice = product.buyPrice,
-                stock = product.stock.GetValueOrDefault(),
+                stock = product.stock,
             };
 
             try

@@ -68,6 +68,12 @@ namespace PosTouch
         /// <summary>Component items of each case product, by case product uid.</summary>
         public static Dictionary<long, List<CaseProductItem>> CURRENTCASEPRODUCTITEM { get; set; }
 
+        /// <summary>The store's options (sales below zero stock ...), as the user option repository holds them.</summary>
+        public static UserOption UserOption
+        {
+            get { return PeltaLin.Infrastructure.ObjectsContainer.GetObject<IUserOptionRepository>().Get(); }
+        }
+
         public static bool ApplyPassProduct { get; set; }
 
         public static bool EnableExchangeProduct { get; set; }

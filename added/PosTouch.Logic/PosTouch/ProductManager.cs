@@ -101,6 +101,15 @@ namespace PosTouch
             return ObjectsContainer.GetObject<IProductRepository>().GetProductByUId(productUId);
         }
 
+        /// <summary>
+        /// The enabled products a barcode, name or pinyin matches (DAL.ProductService.GetProductMatching, in every
+        /// category), narrowed by sqlWhere.
+        /// </summary>
+        internal static List<Product> GetProductMatching(string conditions, bool isOrder, bool isHide, bool isAppointment, string sqlWhere, bool canPrecision)
+        {
+            return DAL.ProductService.GetProductMatching(conditions, null, false, isOrder, isHide, isAppointment, sqlWhere, canPrecision);
+        }
+
         /// <summary>The products of the uids (as text) the till holds.</summary>
         internal static List<Product> GetProductByUIds(List<string> productUIds)
         {

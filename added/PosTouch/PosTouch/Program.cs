@@ -36,6 +36,8 @@ namespace PosTouch
 
             InitializeDomain(null);
             Console.WriteLine("PosTouch: database opened and domain initialised");
+            // the waiting boxes WaitingWorkerThread shows (the cart's unpacking of a case product ...)
+            WaitingWorkerThreadEx.Init();
             // Modules subscribe UI-thread handlers while they load: they are posted to this thread.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));

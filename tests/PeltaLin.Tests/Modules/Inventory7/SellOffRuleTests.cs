@@ -87,6 +87,7 @@ namespace PeltaLin.Tests.Modules.Inventory7
         public void A_sold_off_product_without_stock_is_refused_at_the_cart()
         {
             Assert.True(InstanceFactory.Current.GetInstance<ICateRepository>().UpdateSellOffInfo(new[] { new Cate { ProductUId = 801, SellSate = 1, EstimateStock = 0 } }));
+            global::PosTouch.ViewModels.Products.SellOffViewModel.Current().RefreshSellOffProductUids(); // as the till's sell-off window does when it closes
             string msg;
 
             Assert.False(Add(801, out msg));
@@ -95,6 +96,7 @@ namespace PeltaLin.Tests.Modules.Inventory7
 
             // Selling normally again (the restore saves sellState 0): the line is taken.
             Assert.True(InstanceFactory.Current.GetInstance<ICateRepository>().UpdateSellOffInfo(new[] { new Cate { ProductUId = 801, SellSate = 0 } }));
+            global::PosTouch.ViewModels.Products.SellOffViewModel.Current().RefreshSellOffProductUids(); // as the till's sell-off window does when it closes
             Assert.True(Add(801, out msg), msg);
         }
     }

@@ -1,26 +1,25 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Infrastructure;
-using PosTouch.Views.ChildViews.Products;
 
 namespace PosTouch.ViewModels.Products
 {
     /// <summary>
-    /// The till's sell-off list (held in no part; 074 SellOffWindow shows it and the product
-    /// search asks it which products are sold off): one shared instance; products picked in the
-    /// window's product selector join the list once; SellOffProductUids are the products the
-    /// catalogue marks as sold off.
+    /// The till's sell-off list (held in no part; 074 SellOffWindow shows it and the cart's stock rule,
+    /// SearchProductHelper, asks it which products are sold off): one shared instance; products picked in the
+    /// window's product selector join the list once; SellOffProductUids are the products the catalogue marks
+    /// as sold off. It sits below the exe's screens (no WPF type) so that the cart reaches it.
     /// </summary>
-    public class SellOffViewModel : BaseWPFViewModel<SellOffViewModel>
+    public class SellOffViewModel
     {
         private static readonly SellOffViewModel instance = new SellOffViewModel();
 
+        private readonly List<Product> sellOffProducts = new List<Product>();
+
         private SellOffViewModel()
         {
-            SellOffItemViewModels = new ObservableCollection<SellOffItemDetailItemViewModel>();
         }
 
         public static SellOffViewModel Current()
@@ -28,11 +27,8 @@ namespace PosTouch.ViewModels.Products
             return instance;
         }
 
-        /// <summary>The window showing the list.</summary>
-        public SellOffWindow SellOffWindow { get; set; }
-
-        /// <summary>The products picked for sell-off in this visit of the window.</summary>
-        public ObservableCollection<SellOffItemDetailItemViewModel> SellOffItemViewModels { get; private set; }
+        /// <summary>The window showing the list (the exe's SellOffWindow).</summary>
+        public object SellOffWindow { get; set; }
 
         /// <summary>The products the catalogue marks as sold off.</summary>
         public List<long> SellOffProductUids { get; set; }
@@ -43,20 +39,20 @@ namespace PosTouch.ViewModels.Products
             RefreshSellOffProductUids();
         }
 
-        /// <summary>Empties the list of picked products.</summary>
+        /// <summary>Empties the list of products picked in this visit of the window.</summary>
         public void ClearCache()
         {
-            SellOffItemViewModels.Clear();
+            sellOffProducts.Clear();
         }
 
         /// <summary>Adds a picked product to the list, once.</summary>
         public void AddProduct(Product p)
         {
-            if (p == null || SellOffItemViewModels.Any(item => item.ProductUid == p.uId))
+            if (p == null || sellOffProducts.Any(item => item.uId == p.uId))
             {
                 return;
             }
-            SellOffItemViewModels.Add(new SellOffItemDetailItemViewModel(p));
+            sellOffProducts.Add(p);
         }
 
         public void RefreshSellOffProductUids()
