@@ -1,7 +1,10 @@
 // Stand-in for the PosBar Windows Forms control library (panels, repeaters, push, toggle, round and
 // go-back buttons, the watermark text box, the search bar ...), which PosTouch's forms and the payment
 // and printing code below them use and which is held in no part. Plain Windows Forms controls with
-// only the members the callers set and read; no drawing of their own.
+// only the members the callers set and read. The panels (PanelX, Container, Repeater, RepeaterItem)
+// and the push, round, toggle and go-back buttons draw their Image and over it their Text in their
+// Font and ForeColor (a checked round button in its checked colours), each placed by its alignment
+// inside the padded client area; nothing else is drawn.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -110,6 +113,51 @@ namespace PosBar
         }
     }
 
+    /// <summary>The controls' drawing: the image (shrunk to fit MaxImageSize when one is given), then the text.</summary>
+    internal static class Painter
+    {
+        public static void Paint(Graphics g, Control control, string text, Color foreColor, ContentAlignment textAlign, Image image, ContentAlignment imageAlign, Point maxImageSize)
+        {
+            var padding = control.Padding;
+            var area = new Rectangle(padding.Left, padding.Top, control.ClientSize.Width - padding.Horizontal, control.ClientSize.Height - padding.Vertical);
+            if (image != null)
+            {
+                var size = image.Size;
+                if (maxImageSize.X > 0 && maxImageSize.Y > 0)
+                {
+                    float scale = Math.Min(1f, Math.Min((float)maxImageSize.X / size.Width, (float)maxImageSize.Y / size.Height));
+                    size = new Size((int)(size.Width * scale), (int)(size.Height * scale));
+                }
+                int x = area.X + Offset(Horizontal(imageAlign), area.Width - size.Width);
+                int y = area.Y + Offset(Vertical(imageAlign), area.Height - size.Height);
+                g.DrawImage(image, new Rectangle(x, y, size.Width, size.Height));
+            }
+            if (!string.IsNullOrEmpty(text))
+            {
+                using (var brush = new SolidBrush(foreColor))
+                using (var format = new StringFormat { Alignment = Horizontal(textAlign), LineAlignment = Vertical(textAlign) })
+                {
+                    g.DrawString(text, control.Font, brush, area, format);
+                }
+            }
+        }
+
+        private static StringAlignment Horizontal(ContentAlignment align)
+        {
+            return ((int)align & 0x111) != 0 ? StringAlignment.Near : ((int)align & 0x444) != 0 ? StringAlignment.Far : StringAlignment.Center;
+        }
+
+        private static StringAlignment Vertical(ContentAlignment align)
+        {
+            return (int)align < 0x10 ? StringAlignment.Near : (int)align >= 0x100 ? StringAlignment.Far : StringAlignment.Center;
+        }
+
+        private static int Offset(StringAlignment alignment, int room)
+        {
+            return alignment == StringAlignment.Near ? 0 : alignment == StringAlignment.Center ? room / 2 : room;
+        }
+    }
+
     public class BaseControl : Control
     {
         public float BorderBottom { get; set; }
@@ -136,18 +184,25 @@ namespace PosBar
         public float BorderRight { get; set; }
         public float BorderTop { get; set; }
         public Image Image { get; set; }
-        public ContentAlignment ImageAlign { get; set; }
+        public ContentAlignment ImageAlign { get; set; } = ContentAlignment.MiddleCenter;
         public bool IsInnerBorder { get; set; }
         public Point MaxImageSize { get; set; }
         public int Opacity { get; set; }
         public int Radius { get; set; }
         public int ShowTextWith { get; set; }
-        public ContentAlignment TextAlign { get; set; }
+        public ContentAlignment TextAlign { get; set; } = ContentAlignment.MiddleCenter;
 
+        /// <summary>A new text (such as a count badge's) is drawn at once.</summary>
         public override string Text
         {
             get { return base.Text; }
-            set { base.Text = value; }
+            set { base.Text = value; Invalidate(); }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Painter.Paint(e.Graphics, this, Text, ForeColor, TextAlign, Image, ImageAlign, MaxImageSize);
         }
     }
 
@@ -263,7 +318,7 @@ namespace PosBar
         public Color HeadLineColor { get; set; }
         public bool HeadLined { get; set; }
         public Image Image { get; set; }
-        public ContentAlignment ImageAlign { get; set; }
+        public ContentAlignment ImageAlign { get; set; } = ContentAlignment.MiddleCenter;
         public int ImageOffset { get; set; }
         public bool IsEnableColor { get; set; }
         public Color KeepForeColor { get; set; }
@@ -271,8 +326,20 @@ namespace PosBar
         public Point MaxImageSize { get; set; }
         public Color? OverColor { get; set; }
         public int Radius { get; set; }
-        public ContentAlignment TextAlign { get; set; }
+        public ContentAlignment TextAlign { get; set; } = ContentAlignment.MiddleCenter;
         public TextDirections TextDirection { get; set; }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Painter.Paint(e.Graphics, this, Text, ForeColor, TextAlign, Image, ImageAlign, MaxImageSize);
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            Invalidate();
+        }
     }
 
     /// <summary>A round check mark: a click checks it; a change of Checked raises CheckedChanged.</summary>
@@ -288,6 +355,7 @@ namespace PosBar
                 if (isChecked != value)
                 {
                     isChecked = value;
+                    Invalidate();
                     OnCheckedChanged(EventArgs.Empty);
                 }
             }
@@ -310,6 +378,26 @@ namespace PosBar
             Checked = true;
             base.OnClick(e);
         }
+
+        /// <summary>Checked, the button is a disc of CheckedColor with its text in CheckedForeColor.</summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (Checked)
+            {
+                using (var brush = new SolidBrush(CheckedColor))
+                {
+                    e.Graphics.FillEllipse(brush, 0, 0, ClientSize.Width - 1, ClientSize.Height - 1);
+                }
+            }
+            Painter.Paint(e.Graphics, this, Text, Checked ? CheckedForeColor : ForeColor, ContentAlignment.MiddleCenter, Image, ContentAlignment.MiddleCenter, Point.Empty);
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            Invalidate();
+        }
     }
 
     public class ToggleButton : Control
@@ -324,6 +412,7 @@ namespace PosBar
                 if (isChecked != value)
                 {
                     isChecked = value;
+                    Invalidate();
                     CheckedChanged?.Invoke(this, EventArgs.Empty);
                 }
             }
@@ -344,6 +433,13 @@ namespace PosBar
         {
             Checked = !Checked;
             base.OnClick(e);
+        }
+
+        /// <summary>The on text and image when checked, the off ones when not.</summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Painter.Paint(e.Graphics, this, Checked ? OnText : OffText, ForeColor, ContentAlignment.MiddleCenter, Checked ? OnImage : OffImage, ContentAlignment.MiddleLeft, Point.Empty);
         }
     }
 
@@ -368,6 +464,18 @@ namespace PosBar
         public Point MenuPos { get; set; }
         public ShowBase ShowBase { get; set; }
         public string Title { get; set; }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            Painter.Paint(e.Graphics, this, Text, ForeColor, ContentAlignment.MiddleCenter, Image, ContentAlignment.MiddleCenter, MaxImageSize);
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            Invalidate();
+        }
     }
 
     public class SearchBar : Control
