@@ -26,16 +26,7 @@ namespace PeltaLin.Tests.Modules.Products
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE cate(productUid INTEGER, sellState INTEGER, estimateStock NUMERIC, isCounting INTEGER)");
-            // the product page query also reads these columns
-            DBHelper.ExecuteCommand("ALTER TABLE productOption ADD COLUMN productOrder INTEGER");
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN atLeastAmount NUMERIC");
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN rShopDisplayName TEXT");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
         }
 
         public void Dispose()

@@ -25,14 +25,7 @@ namespace PeltaLin.Tests.Modules.Products
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS ProductBatch(uid INTEGER PRIMARY KEY, id INTEGER, productUid INTEGER, supplierUid INTEGER, stock NUMERIC, batchNO TEXT, productionDate DATETIME, remarks TEXT, datetime DATETIME, currentStock NUMERIC, addType INTEGER, enabled INTEGER, expiryDate DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS supplier(uId INTEGER, name TEXT)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productbatchprice(productUid INTEGER, batchNO TEXT, batchPrice NUMERIC)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             DBHelper.ExecuteCommand("INSERT INTO supplier(uId, name) VALUES(3, 'Acme')");
             DBHelper.ExecuteCommand("INSERT INTO productbatchprice(productUid, batchNO, batchPrice) VALUES(5, 'B-old', 2.5)");
         }
@@ -75,10 +68,7 @@ namespace PeltaLin.Tests.Modules.Products
         public void ArrivalDocument_GivesItsBatchesOfTheProduct_AndTheRateOfTheChosenUnit()
         {
             PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Repositories.IProductUnitRepository, ProductUnitRepository>();
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS stockFlowItemBatch(syncId INTEGER, stockFlowId INTEGER, stockFlowItemId INTEGER, productUid INTEGER, batchNO TEXT, productionDate DATETIME, expiryDate DATETIME, updateStock NUMERIC, giftQuantity NUMERIC)");
             DBHelper.ExecuteCommand("INSERT INTO stockFlowItemBatch(stockFlowId, productUid, batchNO, updateStock, giftQuantity) VALUES(70, 5, 'B1', 24, 12), (70, 6, 'B2', 5, 0), (71, 5, 'B3', 1, 0)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnit(uid INTEGER, userId INTEGER, name TEXT, enable INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnitExchange(productUid INTEGER, productUnitUid INTEGER, exchangeQuantity NUMERIC, isBase INTEGER, isRequest INTEGER, enable INTEGER)");
             DBHelper.ExecuteCommand("INSERT INTO productUnit(uid, name, enable) VALUES(7, 'case', 1), (8, 'pack', 1)");
             DBHelper.ExecuteCommand("INSERT INTO productUnitExchange(productUid, productUnitUid, exchangeQuantity, isBase, enable) VALUES(5, 7, 12, 0, 1), (5, 8, 6, 0, -1)");
 

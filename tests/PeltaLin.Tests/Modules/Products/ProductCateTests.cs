@@ -24,13 +24,7 @@ namespace PeltaLin.Tests.Modules.Products
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE productextbarcodes(productUid INTEGER, extBarcode TEXT)");
-            DBHelper.ExecuteCommand("CREATE TABLE cate(productUid INTEGER, sellState INTEGER, estimateStock NUMERIC, isCounting INTEGER)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PosClientContext.NewSellOff = true;
         }
 

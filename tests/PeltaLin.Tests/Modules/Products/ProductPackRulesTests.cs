@@ -23,12 +23,7 @@ namespace PeltaLin.Tests.Modules.Products
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS caseProductItemForRetail(uid INTEGER, caseProductUid INTEGER, caseItemProductUid INTEGER, caseItemProductQuantity NUMERIC)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
         }
 
         public void Dispose()
@@ -44,7 +39,7 @@ namespace PeltaLin.Tests.Modules.Products
 
         private static void Rule(long uid, long caseUid, long itemUid, decimal quantity)
         {
-            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail VALUES(@uid, @case, @item, @qty)",
+            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail(uid, caseProductUid, caseItemProductUid, caseItemProductQuantity) VALUES(@uid, @case, @item, @qty)",
                 new SQLiteParameter("@uid", uid), new SQLiteParameter("@case", caseUid), new SQLiteParameter("@item", itemUid), new SQLiteParameter("@qty", quantity));
         }
 

@@ -25,9 +25,7 @@ namespace PeltaLin.Tests.Modules.Products
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnit(uid INTEGER, userId INTEGER, name TEXT, enable INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnitExchange(productUid INTEGER, productUnitUid INTEGER, exchangeQuantity NUMERIC, isBase INTEGER, isRequest INTEGER, enable INTEGER)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             Unit(1, "bottle", 1, 1, 0, 1);
             Unit(7, "case", 12, 0, 1, 1);
             Unit(8, "pack", 6, 0, 0, -1);   // binding removed

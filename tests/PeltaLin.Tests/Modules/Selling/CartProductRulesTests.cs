@@ -49,11 +49,7 @@ namespace PeltaLin.Tests.Modules.Selling
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions { Option = option });
@@ -104,8 +100,7 @@ namespace PeltaLin.Tests.Modules.Selling
         {
             using (var connection = DBConnectionFactory.Create(Databases.PosDb))
             {
-                connection.ExecuteNonQuery("CREATE TABLE productReminder(uid INTEGER, productUid INTEGER, cycleDays INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO productReminder VALUES(1, 801, 30)");
+                connection.ExecuteNonQuery("INSERT INTO productReminder(uid, productUid, cycleDays) VALUES(1, 801, 30)");
             }
             var industry = PosClientContext.IndustryVersion;
             PosClientContext.IndustryVersion = IndustryVersion.Pet;
@@ -126,10 +121,8 @@ namespace PeltaLin.Tests.Modules.Selling
         {
             using (var connection = DBConnectionFactory.Create(Databases.PosDb))
             {
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardProductSelectionRule(uid INTEGER, userId INTEGER, shoppingCardRuleUid INTEGER, isIncludeAll INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardProductSelectionRuleItem(uid INTEGER, userId INTEGER, productSelectionRuleUid INTEGER, entityType TEXT, entityKey INTEGER, includeType INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO shoppingCardProductSelectionRule VALUES(61, 1, 6, 0)");
-                connection.ExecuteNonQuery("INSERT INTO shoppingCardProductSelectionRuleItem VALUES(611, 1, 61, 'product', 802, 1), (621, 1, 62, 'product', 801, 1)");
+                connection.ExecuteNonQuery("INSERT INTO shoppingCardProductSelectionRule(uid, userId, shoppingCardRuleUid, isIncludeAll) VALUES(61, 1, 6, 0)");
+                connection.ExecuteNonQuery("INSERT INTO shoppingCardProductSelectionRuleItem(uid, userId, productSelectionRuleUid, entityType, entityKey, includeType) VALUES(611, 1, 61, 'product', 802, 1), (621, 1, 62, 'product', 801, 1)");
             }
             Add(802);
             var request = new CheckoutRequestModel

@@ -61,15 +61,11 @@ namespace PeltaLin.Tests.Modules.Selling
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE promotionRule(uId INTEGER PRIMARY KEY, userId INTEGER, name TEXT, type TEXT, useType INTEGER, forCustomer INTEGER, cronExpression TEXT, startDatetime DATETIME, endDatetime DATETIME, excludeDateTime TEXT, enjoyCustomerDiscount INTEGER, paymethods TEXT, modes TEXT, enable INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO promotionRule(uId, name, type, forCustomer, enable) VALUES(31, 'Burger meal', 'PromotionCombo', 0, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionCombo(uid INTEGER PRIMARY KEY, userId INTEGER, promotionRuleUId INTEGER, productUId INTEGER, productQuantity INTEGER, promotionComboGroupUId INTEGER, promotionOptionPackageUid INTEGER, maxOptionQuantity INTEGER, sortValue INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO promotionCombo(uid, promotionRuleUId, productUId, productQuantity, promotionComboGroupUId, promotionOptionPackageUid, sortValue) VALUES(9001, 31, 701, 1, 900, 0, 1), (9002, 31, 702, 2, 900, 0, 2)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionOptionPackage(uid INTEGER PRIMARY KEY, optionQuantity NUMERIC, packageName TEXT, packageOrder INTEGER)");
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
