@@ -20,15 +20,8 @@ namespace PeltaLin.Tests.PosTouch
 
         public PosTouchDalTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE popupMessage(id INTEGER, uid INTEGER, message TEXT, url TEXT, title TEXT, createTime DATETIME, createdDatetime DATETIME, endDatetime DATETIME, clientPrintNotify INTEGER)");
+            Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

@@ -25,14 +25,9 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
         public TablePaymentAmountTests()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrderPayment(id INTEGER, uid INTEGER, userId INTEGER, pendingOrderUid INTEGER, tableStatusUid INTEGER, payMethodCode INTEGER, payMethod TEXT, payMethodCaption TEXT, localOrderNo TEXT, paymentId TEXT, extenalOrderNo TEXT, code TEXT, otherDatas TEXT, amount NUMERIC, changeAmount NUMERIC, createdDateTime TEXT, updatedDateTime TEXT)");
                 // table 101 has order 501 paid 30 in part; table 102 has no order yet, only a deposit of 50;
                 // table 103 (not on the floor asked for) has a deposit too
                 connection.ExecuteNonQuery("INSERT INTO pendingOrderPayment(id, uid, pendingOrderUid, tableStatusUid, amount, otherDatas) VALUES" +

@@ -25,16 +25,8 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
         public TableQuickCashierTests()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
-            // the ticket serial number reads the system settings, kept in the same posDB through the Sqlite helper
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
+            // the ticket serial number reads the system settings, kept in the posDB the till's start opens through the Sqlite helper
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

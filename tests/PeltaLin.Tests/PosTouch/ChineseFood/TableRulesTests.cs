@@ -27,19 +27,13 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
 
         public TableRulesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            // the till's start; the system settings are kept in its posDB, through the Sqlite helper
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER, seatingMinFeeLimit NUMERIC)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType, seatingMinFeeLimit) VALUES(21, 1, 'VIP1', 1, 0, 300), (22, 1, 'A1', 1, 0, NULL)");
             }
-            // the system settings are kept in the same posDB, through the Sqlite helper
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

@@ -24,18 +24,12 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
 
         public TableStatusRepositoryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER)");
                 // hall (area 1): A1..A5, A6 switched off; terrace (area 2): T1
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType) VALUES(11, 1, 'A1', 1, 0), (12, 1, 'A2', 1, 0), (13, 1, 'A3', 1, 0), (14, 1, 'A4', 1, 0), (15, 1, 'A5', 1, 0), (16, 1, 'A6', 0, 0), (21, 2, 'T1', 1, 0)");
-                connection.ExecuteNonQuery("CREATE TABLE TableStatus(uid INTEGER, groupUid INTEGER, userId INTEGER, regionUid INTEGER, tableUid INTEGER, peopleCount INTEGER, childrenCount INTEGER, status INTEGER, pendingOrderUid INTEGER, cashierUid INTEGER, openTableCashierUid INTEGER, guiders TEXT, markNo TEXT, updatedDateTime TEXT, createdDateTime TEXT, customerUid INTEGER, remark TEXT, isPrepare INTEGER, sourceType INTEGER, sourceUid INTEGER, sourceNumber TEXT, deposit NUMERIC, depositUid INTEGER, customerCategoryUid INTEGER, additionalInfo TEXT, totalAmount NUMERIC, rowVersion INTEGER, del INTEGER, updatedBy TEXT)");
                 // A1+A2 merged (group 101, A1 the main table; A2 opened later and printed the pre-order ticket),
                 // A3 paid, A4 waiting to be cleared, A5 free; T1 ordered on the terrace
                 connection.ExecuteNonQuery("INSERT INTO TableStatus(uid, groupUid, regionUid, tableUid, status, pendingOrderUid, createdDateTime, additionalInfo) VALUES" +

@@ -26,20 +26,13 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood5
 
         public TableBookingTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             InstanceFactory.Current.MapDelegateIfNotExit<IAppointmentTableStatusRepository>(() => new AppointmentTableStatusRepository());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS restaurantArea(uId INTEGER, userId INTEGER, name TEXT, areaType INTEGER, sortNo INTEGER, swapTableEnablePrinter INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name, areaType, sortNo) VALUES(1, 'Hall', 0, 1), (2, 'Terrace', 0, 2)");
-                connection.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType) VALUES(11, 1, 'A1', 1, 0), (12, 1, 'A2', 1, 0), (13, 1, 'A3', 1, 0), (21, 2, 'T1', 1, 0)");
-                connection.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS appointmentTableStatus(tableUid INTEGER, appointmentUid INTEGER, appointmentTime DATETIME, isCompleted BOOLEAN, peopleCount INTEGER, customerName TEXT, customerTel TEXT)");
                 // A1 booked at 18:30 (open), A2 booked at 18:00 but already seated, A3 booked for 22:00, T1 booked at 19:30
                 connection.ExecuteNonQuery("INSERT INTO appointmentTableStatus(tableUid, appointmentUid, appointmentTime, isCompleted, peopleCount) VALUES" +
                     "(11, 1, '2026-05-01 18:30:00', 0, 4), (12, 2, '2026-05-01 18:00:00', 1, 2), (13, 3, '2026-05-01 22:00:00', 0, 6), (21, 4, '2026-05-01 19:30:00', 0, 2)");

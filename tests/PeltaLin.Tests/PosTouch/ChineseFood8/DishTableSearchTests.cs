@@ -25,22 +25,15 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood8
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db")); // the till's start maps the table repositories
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                connection.ExecuteNonQuery("CREATE TABLE restaurantArea(uId INTEGER, name TEXT)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name) VALUES(1, '大厅'), (2, '包间')");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, name TEXT, enable INTEGER, tableType INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType) VALUES(11, 1, 'A1', 1, 0), (12, 1, 'A2', 1, 0), (13, 1, 'A3', 1, 0), (21, 2, 'V1', 1, 0)");
-                connection.ExecuteNonQuery("CREATE TABLE tableStatus(uid INTEGER, groupUid INTEGER, tableUid INTEGER, status INTEGER, pendingOrderUid INTEGER, createdDateTime TEXT)");
                 // A1 and V1 ordered, A2's status deleted, A3 ordered but its order finished
-                connection.ExecuteNonQuery("INSERT INTO tableStatus VALUES(101, 101, 11, 2, 501, '2024-05-01 18:00:00'), (102, 102, 12, 8, 502, '2024-05-01 17:00:00'), (103, 103, 13, 2, 503, '2024-05-01 16:00:00'), (201, 201, 21, 2, 601, '2024-05-01 18:30:00')");
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrder(uid INTEGER, tableStatusUid INTEGER, state INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO pendingOrder VALUES(501, 101, 0), (502, 102, 0), (503, 103, 4), (601, 201, 8)");
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrderItem(uid INTEGER, pendingOrderUid INTEGER, productUid INTEGER, productName TEXT, quantity NUMERIC)");
+                connection.ExecuteNonQuery("INSERT INTO tableStatus(uid, groupUid, tableUid, status, pendingOrderUid, createdDateTime) VALUES(101, 101, 11, 2, 501, '2024-05-01 18:00:00'), (102, 102, 12, 8, 502, '2024-05-01 17:00:00'), (103, 103, 13, 2, 503, '2024-05-01 16:00:00'), (201, 201, 21, 2, 601, '2024-05-01 18:30:00')");
+                connection.ExecuteNonQuery("INSERT INTO pendingOrder(uid, tableStatusUid, state) VALUES(501, 101, 0), (502, 102, 0), (503, 103, 4), (601, 201, 8)");
                 // the dish 9001 twice on A1 (two batches), once on every other table; V1 also holds 9002
-                connection.ExecuteNonQuery("INSERT INTO pendingOrderItem VALUES(1, 501, 9001, '宫保鸡丁', 1), (2, 501, 9001, '宫保鸡丁', 2), (3, 502, 9001, '宫保鸡丁', 1), (4, 503, 9001, '宫保鸡丁', 1), (5, 601, 9001, '宫保鸡丁', 1), (6, 601, 9002, '米饭', 4)");
+                connection.ExecuteNonQuery("INSERT INTO pendingOrderItem(uid, pendingOrderUid, productUid, productName, quantity) VALUES(1, 501, 9001, '宫保鸡丁', 1), (2, 501, 9001, '宫保鸡丁', 2), (3, 502, 9001, '宫保鸡丁', 1), (4, 503, 9001, '宫保鸡丁', 1), (5, 601, 9001, '宫保鸡丁', 1), (6, 601, 9002, '米饭', 4)");
             }
         }
 

@@ -30,23 +30,14 @@ namespace PeltaLin.Tests.PosTouch.ChineseFoodOrder
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
                 connection.ExecuteNonQuery("INSERT INTO product(uId, name, sellPrice, enable) VALUES(9001, '宫保鸡丁', 19, 1), (9002, '米饭', 3, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantArea(uId INTEGER, name TEXT)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name) VALUES(1, '大厅')");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, name TEXT, enable INTEGER, tableType INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType) VALUES(11, 1, 'A1', 1, 0)");
-                connection.ExecuteNonQuery("CREATE TABLE tableStatus(uid INTEGER, groupUid INTEGER, regionUid INTEGER, tableUid INTEGER, status INTEGER, pendingOrderUid INTEGER, peopleCount INTEGER, createdDateTime TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO tableStatus VALUES(101, 101, 1, 11, 2, 501, 2, '2024-05-01 18:00:00')");
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrder(uid INTEGER, tableStatusUid INTEGER, tableUid INTEGER, regionUid INTEGER, state INTEGER, totalAmount NUMERIC, quantity NUMERIC, remark TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO pendingOrder VALUES(501, 101, 11, 1, 0, 44, 4, '少辣')");
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrderItem(uid INTEGER, pendingOrderUid INTEGER, productUid INTEGER, productName TEXT, quantity NUMERIC, sellPrice NUMERIC, systemPrice NUMERIC, promotionalPrice NUMERIC, subTotal NUMERIC)");
-                connection.ExecuteNonQuery("INSERT INTO pendingOrderItem VALUES(1, 501, 9001, '宫保鸡丁', 2, 19, 19, 19, 38), (2, 501, 9002, '米饭', 2, 3, 3, 3, 6)");
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrderPayment(uid INTEGER, pendingOrderUid INTEGER, amount NUMERIC)");
+                connection.ExecuteNonQuery("INSERT INTO tableStatus(uid, groupUid, regionUid, tableUid, status, pendingOrderUid, peopleCount, createdDateTime) VALUES(101, 101, 1, 11, 2, 501, 2, '2024-05-01 18:00:00')");
+                connection.ExecuteNonQuery("INSERT INTO pendingOrder(uid, tableStatusUid, tableUid, regionUid, state, totalAmount, quantity, remark) VALUES(501, 101, 11, 1, 0, 44, 4, '少辣')");
+                connection.ExecuteNonQuery("INSERT INTO pendingOrderItem(uid, pendingOrderUid, productUid, productName, quantity, sellPrice, systemPrice, promotionalPrice, subTotal) VALUES(1, 501, 9001, '宫保鸡丁', 2, 19, 19, 19, 38), (2, 501, 9002, '米饭', 2, 3, 3, 3, 6)");
             }
         }
 

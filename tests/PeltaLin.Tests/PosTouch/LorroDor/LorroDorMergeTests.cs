@@ -24,14 +24,10 @@ namespace PeltaLin.Tests.PosTouch.LorroDor
 
         public LorroDorMergeTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
                 connection.ExecuteNonQuery("INSERT INTO product(uId, name, sellPrice, buyPrice, customerPrice, enable) VALUES(1001, 'Fish', 10, 4, 10, 1), (1002, 'Rice', 15, 5, 15, 1)");
             }
         }

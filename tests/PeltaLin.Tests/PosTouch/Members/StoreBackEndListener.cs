@@ -18,7 +18,7 @@ namespace PeltaLin.Tests.PosTouch.Members
     using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
-    /// The store back end of the till's area as the program finds it: the domain's start (ObjectInitializer), a posDB
+    /// The store back end of the till's area as the program finds it: the till's start (Program.InitializeDomain), a posDB
     /// whose area-domain settings name a listener on 127.0.0.1, and the signed-in store account. Requests (path and
     /// body) are recorded; each is answered with Reply.
     /// </summary>
@@ -32,27 +32,21 @@ namespace PeltaLin.Tests.PosTouch.Members
         public StoreBackEndListener()
         {
             Requests = new List<string>();
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
             InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             PosClientContext.ApplicationEdition = "PC_POS";
             PosClientContext.ApplicationVersion = "3.2.1";
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE areaDomainConfig (id INTEGER, areaid INTEGER, contextPath TEXT, forApiUrl TEXT, domain TEXT, port INTEGER, scheme TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig(id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
             }
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             new AreaDomainServices().ClearAreaDomainCache();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Account = "store01", Password = "pw", UserId = "42", Company = "Store One", IndustryVersion = IndustryVersion.Normal });
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");

@@ -24,15 +24,10 @@ namespace PeltaLin.Tests.PosTouch.Pages
 
         public RetailGridHeaderTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS RetailVersionGridColumn(ColumnName TEXT, ColumnCaption TEXT, IsShow INTEGER, UpdateTime DATETIME, CashierUId INTEGER, IndustryVersion INTEGER, \"index\" INTEGER, PRIMARY KEY(ColumnName, CashierUId))");
                 // cashier 7 shows both columns; cashier 99 hid the price later
                 connection.ExecuteNonQuery("INSERT INTO RetailVersionGridColumn(ColumnName, ColumnCaption, IsShow, UpdateTime, CashierUId, \"index\") VALUES" +
                     "('Name', '名称', 1, '2024-01-01 09:00:00', 7, 1), ('Price', '单价', 1, '2024-01-01 09:00:00', 7, 2), ('Price', '单价', 0, '2024-02-01 09:00:00', 99, 2)");

@@ -20,7 +20,6 @@ namespace PeltaLin.Tests.PosTouch.Products
         public DiscardInventoryPrintTests()
         {
             GlobalProperty.TicketPrintSize = 48;
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN discardPriceType INTEGER");
             DBHelper.ExecuteCommand("INSERT INTO productCommonAttribute(productUid, discardPriceType) VALUES(602, 1), (601, 0)");
         }
 

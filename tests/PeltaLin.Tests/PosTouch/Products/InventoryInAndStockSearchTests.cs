@@ -72,7 +72,6 @@ namespace PeltaLin.Tests.PosTouch.Products
         [Fact]
         public void StockSearch_FindsEnabledProductsWithTheirStock()
         {
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productextbarcodes(productUid INTEGER, extBarcode TEXT)");
             foreach (var (uid, name, barcode, enable, stock) in new[] { (701L, "Green tea", "6911", 1, 5m), (702L, "Black tea", "6912", 1, 0m), (703L, "Old tea", "6913", 0, 9m) })
             {
                 DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, enable, stock) VALUES(@uid, @name, @barcode, @enable, @stock)",

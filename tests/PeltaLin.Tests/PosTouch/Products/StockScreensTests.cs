@@ -34,11 +34,6 @@ namespace PeltaLin.Tests.PosTouch.Products
 
         public StockScreensTests()
         {
-            DBHelper.ExecuteCommand("CREATE TABLE stocktakingtemplate(id INTEGER, uid INTEGER, userId INTEGER, name TEXT, enable INTEGER, productOrderBy TEXT, createdDatetime DATETIME, sysUpdateDatetime DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE stocktakingtemplateselectionruleitem(uid INTEGER, templateUserId INTEGER, templateUid INTEGER, entityType TEXT, entityKey INTEGER, includeType INTEGER, additional INTEGER, productUnitUid INTEGER)");
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN brandUid INTEGER");
-            DBHelper.ExecuteCommand("CREATE TABLE chainstorereceivesheet(uid INTEGER, status TEXT)");
-            DBHelper.ExecuteCommand("CREATE TABLE sync(id INTEGER, uid INTEGER, userId INTEGER, toUserId INTEGER, syncTypeNumber INTEGER, json TEXT, remarks TEXT, datetime DATETIME, confirmed INTEGER, stockFlowId INTEGER)");
             InstanceFactory.Current.MapDelegateIfExitReplace<IStockRepository>(() => new StockRepository());
             InstanceFactory.Current.MapDelegateIfExitReplace<IChainStoreReceiveSheetRepository>(() => new ChainStoreReceiveSheetRepository());
             InstanceFactory.Current.MapDelegateIfExitReplace<IDiscardInventoryServices>(() => new DiscardInventoryServices());

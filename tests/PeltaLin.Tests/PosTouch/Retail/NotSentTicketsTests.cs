@@ -22,13 +22,10 @@ namespace PeltaLin.Tests.PosTouch.Retail
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             using (var command = connection.CreateCommand())
             {
-                command.CommandText = "CREATE TABLE IF NOT EXISTS ticket (uId INTEGER, sn TEXT, datetime TEXT, totalAmount REAL, sentState INTEGER);"
-                    + "INSERT INTO ticket (uId, sn, datetime, totalAmount, sentState) VALUES (1, 'T1', '2026-12-01 10:00:00', 12.5, 0);"
+                command.CommandText = "INSERT INTO ticket (uId, sn, datetime, totalAmount, sentState) VALUES (1, 'T1', '2026-12-01 10:00:00', 12.5, 0);"
                     + "INSERT INTO ticket (uId, sn, datetime, totalAmount, sentState) VALUES (2, 'T2', '2026-12-02 10:00:00', 8, 1);"
                     + "INSERT INTO ticket (uId, sn, datetime, totalAmount, sentState) VALUES (3, 'T3', '2026-12-03 10:00:00', 3, 0);";
                 command.ExecuteNonQuery();
