@@ -26,7 +26,7 @@ namespace PeltaLin.Tests.PosTouchApp
         {
             Program.InitializeDomain(dbFile);
 
-            using (var connection = new SQLiteConnection("Data Source=" + dbFile))
+            using (var connection = new SQLiteConnection(PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionString(PeltaLin.Domain.Objects.Databases.PosDb, dbFile)))
             {
                 connection.Open();
                 using (var command = new SQLiteCommand("SELECT count(*) FROM sqlite_master WHERE type='table' AND name IN ('product','ticket','systemSetting')", connection))

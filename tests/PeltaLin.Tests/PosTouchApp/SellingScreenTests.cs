@@ -18,8 +18,9 @@ using Xunit;
 namespace PeltaLin.Tests.PosTouchApp
 {
     /// <summary>
-    /// PosTouch's selling screen as its start opens it (Program: the till database, the domain mapping,
-    /// the selling page with frmMain over the till's cart), a cashier signed in through the log-in
+    /// PosTouch's selling screen as its start opens it on a fresh install (Program: the till's databases made
+    /// in an empty folder, the domain mapping, the selling page with frmMain over the till's cart), the store
+    /// account, the cashier and two products put in as rows only, a cashier signed in through the log-in
     /// page's own checks: barcodes searched through frmMain, a line taken out, the sale paid in cash
     /// through frmCashier's checkout and the ticket found in posDB. Windows Forms runs on an X display
     /// (Xvfb started here when the run has none).
@@ -37,28 +38,14 @@ namespace PeltaLin.Tests.PosTouchApp
 
         public SellingScreenTests()
         {
-            // the till's databases beside the program (the repositories' posDB lies under DatabaseContext's
-            // Windows folder name, as in the cart tests)
-            var dir = Path.GetDirectoryName(Path.GetDirectoryName(dbFile));
-            PeltaLin.Domain.Objects.DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = PeltaLin.Domain.Objects.DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-                PeltaLin.DataKit.Sqlite.SchemaEnsurer.Ensure(connection, TillTables());
-                // the store account saved by the till's last sign-in (the owner row the user module reads)
-                connection.ExecuteNonQuery("CREATE TABLE owner (account TEXT, password TEXT, isMaster INTEGER, version TEXT, type INTEGER, UserId TEXT, ParentUserId TEXT, IsChainStore INTEGER, IsUserGroupParent INTEGER, UseFreeTrialMode INTEGER)");
-                connection.ExecuteNonQuery("CREATE VIEW UserView AS SELECT * FROM owner");
-                connection.ExecuteNonQuery("INSERT INTO owner (account, password, isMaster, type, UserId, ParentUserId) VALUES ('store01', 'secret', 1, 0, '3001', '0')");
-            }
+            // a fresh install: the till's start makes its databases in an empty folder; the test adds rows only
             Program.InitializeDomain(dbFile);
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IOwnerServices)accounts.GetTransparentProxy());
+            // the store account saved by the till's last sign-in (the owner row the user module reads)
+            DBHelper.ExecuteCommand("INSERT INTO owner (account, password, isMaster, type, UserId, ParentUserId) VALUES ('store01', 'secret', 1, 0, '3001', '0')");
             // the modules the start loads: the user module answers the account sign-in
             userModule.Init();
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashier (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, password TEXT, tel TEXT, enable INTEGER, authFrontend INTEGER, authBackend INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME, limitProductAuth INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierAuth (uId INTEGER, userId INTEGER, cashierUId INTEGER, authUId INTEGER, enable INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS cashierResult (id INTEGER, cashierUId INTEGER, loginTime DATETIME, logoutTime DATETIME, revolvingAmount NUMERIC, cashierInputAmount NUMERIC, receivableAmount NUMERIC, sent INTEGER, startSent INTEGER, hashangover INTEGER, cashierHandOverReportUid INTEGER)");
             DBHelper.ExecuteCommand("INSERT INTO cashier (uId, jobNumber, name, password, enable, authFrontend, authBackend) VALUES (11, '1001', 'Ann', 'pw', 1, 1, 0)");
             Product(701, "Tea", "6901", 12.50M, 10);
             Product(702, "Cake", "6902", 5.00M, 4);
@@ -76,25 +63,6 @@ namespace PeltaLin.Tests.PosTouchApp
             SQLiteConnection.ClearAllPools();
             display.Dispose();
             Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true);
-        }
-
-        /// <summary>
-        /// The till's tables (and columns) the search and the checkout read beyond the selling schema: extra
-        /// barcodes, serial numbers, mnemonic codes.
-        /// </summary>
-        private static List<PeltaLin.DataKit.Sqlite.TableDefinition> TillTables()
-        {
-            return new[]
-            {
-                new[] { "productextbarcodes", "uId INTEGER", "productUid INTEGER", "extBarcode TEXT" },
-                new[] { "productsn", "uId INTEGER", "productUId INTEGER", "SN TEXT", "state INTEGER" },
-                new[] { "productCommonAttribute", "mnemonicCode TEXT" },
-            }.Select(t => new PeltaLin.DataKit.Sqlite.TableDefinition
-            {
-                Name = t[0],
-                Columns = t.Skip(1).Select(c => new PeltaLin.DataKit.Sqlite.ColumnDefinition { Name = c.Split(' ')[0], Type = c.Split(' ')[1] }).ToList(),
-                Indexes = new List<PeltaLin.DataKit.Sqlite.IndexDefinition>(),
-            }).ToList();
         }
 
         private static void Product(long uid, string name, string barcode, decimal price, decimal stock)

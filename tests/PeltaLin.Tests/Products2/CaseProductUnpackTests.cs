@@ -21,11 +21,9 @@ namespace PeltaLin.Tests.Products2
         {
             PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(PeltaLin.Domain.Objects.Databases.PosDb);
             store = new StoreBackEndListener();
-            DBHelper.ExecuteCommand("CREATE TABLE caseProductItemForRetail(uid INTEGER, caseProductUid INTEGER, caseItemProductUid INTEGER, caseItemProductQuantity NUMERIC)");
-            DBHelper.ExecuteCommand("CREATE TABLE unPackCaseProductForOffline(unPackUid INTEGER, caseProductItemRuleUId INTEGER, caseItemProductUid INTEGER, atLeastNeedCaseItemProductStock NUMERIC, createTime DATETIME, operateType TEXT)");
             // a box of 6 bottles: box 100 (3 in stock), bottle 200 (none left)
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, stock, buyPrice, enable) VALUES(100, 'Water box', 3, 12, 1), (200, 'Water', 0, 2, 1)");
-            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail VALUES(9, 100, 200, 6)");
+            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail(uid, caseProductUid, caseItemProductUid, caseItemProductQuantity) VALUES(9, 100, 200, 6)");
             CaseProductItemForRetailManagerEx.ClearCache();
         }
 

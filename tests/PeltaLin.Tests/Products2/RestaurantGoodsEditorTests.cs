@@ -24,15 +24,9 @@ namespace PeltaLin.Tests.Products2
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE productUnitExchange(productUid INTEGER, productUnitUid INTEGER, exchangeQuantity NUMERIC, isBase INTEGER, enable INTEGER)");
+            Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             // a case of Cola holds 12 bottles
-            DBHelper.ExecuteCommand("INSERT INTO productUnitExchange VALUES(7, 3, 12, 0, 1)");
+            DBHelper.ExecuteCommand("INSERT INTO productUnitExchange(productUid, productUnitUid, exchangeQuantity, isBase, enable) VALUES(7, 3, 12, 0, 1)");
             ProductUnitManager.ProductUnitExchange = null;
         }
 

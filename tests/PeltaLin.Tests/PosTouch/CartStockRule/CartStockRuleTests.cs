@@ -33,10 +33,9 @@ namespace PeltaLin.Tests.PosTouch.CartStockRule
             store = new StoreBackEndListener();
             // the waiting box the unpacking runs in is a screen: the work runs as it would inside it
             WaitingWorkerThread.LockFunc = (title, message, action, timeout, closeButton, waitPicture) => action();
-            CreateTablesNotInSchema();
             // a box of 6 bottles: box 100 (3 in stock), bottle 200 (none left); noodles 801 (sold off) and 802, none left
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(100, 'Water box', 15, 12, 3, 1), (200, 'Water', 3, 2, 0, 1), (801, 'Beef noodles', 18, 6, 0, 1), (802, 'Pork noodles', 16, 5, 0, 1)");
-            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail VALUES(9, 100, 200, 6)");
+            DBHelper.ExecuteCommand("INSERT INTO caseProductItemForRetail(uid, caseProductUid, caseItemProductUid, caseItemProductQuantity) VALUES(9, 100, 200, 6)");
             DBHelper.ExecuteCommand("INSERT INTO cate(productUid, sellState) VALUES(801, 1)");
             CaseProductItemForRetailManagerEx.ClearCache();
         }
@@ -52,17 +51,9 @@ namespace PeltaLin.Tests.PosTouch.CartStockRule
             try { Directory.Delete(dir, true); } catch (IOException) { }
         }
 
-        // TEMP schema: caseProductItemForRetail, cate, userOption
-        private static void CreateTablesNotInSchema()
-        {
-            DBHelper.ExecuteCommand("CREATE TABLE caseProductItemForRetail(uid INTEGER, caseProductUid INTEGER, caseItemProductUid INTEGER, caseItemProductQuantity NUMERIC)");
-            DBHelper.ExecuteCommand("CREATE TABLE cate(productUid INTEGER, sellState INTEGER, estimateStock NUMERIC, isCounting INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE userOption(userId INTEGER, stockBelowZero INTEGER)");
-        }
-
         private static ShoppingcartInstance NewCart(int stockBelowZero)
         {
-            DBHelper.ExecuteCommand("INSERT INTO userOption VALUES(1, " + stockBelowZero + ")");
+            DBHelper.ExecuteCommand("INSERT INTO userOption(userId, stockBelowZero) VALUES(1, " + stockBelowZero + ")");
             new UserOptionRepository().ClearCache();
             var cart = InstanceFactory.Current.GetInstance<ShoppingcartInstance>();
             cart.Init(new V_Ticket(), null);

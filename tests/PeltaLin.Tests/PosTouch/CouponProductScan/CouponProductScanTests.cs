@@ -41,14 +41,10 @@ namespace PeltaLin.Tests.PosTouch.CouponProductScan
             // coupon 5 discounts Latte (rule 50), coupon 6 Latte and Mocha (rule 60); coupon 7's product selection (rule 70,
             // selection 71) takes Latte and leaves Mocha out
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(901, 'Latte', 20, 5, 100, 1), (902, 'Mocha', 22, 6, 100, 1)");
-            DBHelper.ExecuteCommand("CREATE TABLE promotionRule(uId INTEGER, type TEXT, enable INTEGER, promotionCouponUid INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE promotionProductDiscount(promotionRuleUId INTEGER, productUId INTEGER, promotionProductSelectionRuleUid INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE promotionProductSelectionRule(uid INTEGER, isIncludeAll INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE promotionProductSelectionRuleItem(productSelectionRuleUid INTEGER, includeType INTEGER, entityType TEXT, entityKey INTEGER)");
-            DBHelper.ExecuteCommand("INSERT INTO promotionRule VALUES(50, 'PromotionProductDiscount', 1, 5), (60, 'PromotionProductDiscount', 1, 6), (70, 'PromotionProductDiscount', 1, 7)");
-            DBHelper.ExecuteCommand("INSERT INTO promotionProductDiscount VALUES(50, 901, NULL), (60, 901, NULL), (60, 902, NULL), (70, NULL, 71)");
-            DBHelper.ExecuteCommand("INSERT INTO promotionProductSelectionRule VALUES(71, 0)");
-            DBHelper.ExecuteCommand("INSERT INTO promotionProductSelectionRuleItem VALUES(71, 1, 'product', 901), (71, 2, 'product', 902)");
+            DBHelper.ExecuteCommand("INSERT INTO promotionRule(uId, type, enable, promotionCouponUid) VALUES(50, 'PromotionProductDiscount', 1, 5), (60, 'PromotionProductDiscount', 1, 6), (70, 'PromotionProductDiscount', 1, 7)");
+            DBHelper.ExecuteCommand("INSERT INTO promotionProductDiscount(promotionRuleUId, productUId, promotionProductSelectionRuleUid) VALUES(50, 901, NULL), (60, 901, NULL), (60, 902, NULL), (70, NULL, 71)");
+            DBHelper.ExecuteCommand("INSERT INTO promotionProductSelectionRule(uid, isIncludeAll) VALUES(71, 0)");
+            DBHelper.ExecuteCommand("INSERT INTO promotionProductSelectionRuleItem(productSelectionRuleUid, includeType, entityType, entityKey) VALUES(71, 1, 'product', 901), (71, 2, 'product', 902)");
         }
 
         public void Dispose()

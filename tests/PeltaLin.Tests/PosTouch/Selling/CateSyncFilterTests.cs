@@ -31,17 +31,7 @@ namespace PeltaLin.Tests.PosTouch.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE productBestBeforeForBatch(productBatchUid INTEGER UNIQUE, productUid INTEGER, beforeDateTime DATETIME, afterDateTime DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE ProductBatch(uid INTEGER, productUid INTEGER, batchNO TEXT, enabled INTEGER, currentStock NUMERIC, stock NUMERIC, addType INTEGER, datetime DATETIME, productionDate DATETIME, expiryDate DATETIME, supplierUid INTEGER, remarks TEXT)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS supplier(uId INTEGER, name TEXT)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productbatchprice(productUid INTEGER, batchNO TEXT, batchPrice NUMERIC)");
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, categoryUId, enable) VALUES(5, 'Bread', '6905', 2, 1)");
             // two batches in stock, one of them without a production date, and one sold out
             DBHelper.ExecuteCommand("INSERT INTO ProductBatch(uid, productUid, batchNO, enabled, currentStock, datetime, productionDate) VALUES " +

@@ -30,14 +30,7 @@ namespace PeltaLin.Tests.PosTouch.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(901, 'Bath', 60, 0, 100, 1), (902, 'Snack', 8, 3, 100, 1)");
             cart = new ShoppingcartInstance();
             cart.Init(new V_Ticket(), null);

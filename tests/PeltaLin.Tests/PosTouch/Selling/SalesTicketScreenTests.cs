@@ -25,12 +25,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
             Ticket(1, "S001", "A8", DateTime.Today.AddHours(9), 30M, 0);
             Ticket(2, "S002", "A8", DateTime.Today.AddHours(11), 45M, 0);
             Ticket(3, "S003", "A8", DateTime.Today.AddHours(10), 18M, 1);

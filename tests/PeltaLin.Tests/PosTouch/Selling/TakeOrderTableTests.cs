@@ -23,10 +23,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            Execute("CREATE TABLE hangOrder (uId INTEGER, cashierUId INTEGER, discount NUMERIC, datetime DATETIME, customerNumber TEXT, customer TEXT, areaUId TEXT, areaJson TEXT, tableUId TEXT, tableJson TEXT, markNo INTEGER, peopleQty INTEGER, totalAmount NUMERIC, remark TEXT, sent INT, flag INTEGER, payFlag INTEGER, edition TEXT, byName TEXT, cid TEXT, webOrderUId TEXT, data TEXT, saleGuiderList TEXT, paymentInfo TEXT, appointmentTicketUId INTEGER, deposit NUMERIC, AppointmentUid INTEGER, pickupStoreName TEXT, pickerTel TEXT, pickerName TEXT, selfServiceOrderId INTEGER, type INTEGER, ticketReferFrom TEXT)");
-            Execute("CREATE TABLE hangOrderItem (uId INTEGER, hangOrderUId INTEGER, manualDiscount NUMERIC, productUId INTEGER, currPrice NUMERIC, quantity NUMERIC, remarks TEXT, tags TEXT, barcode TEXT, sort INTEGER, groupUId INTEGER, flag INTEGER, servingTime DATETIME, saleGuiderList TEXT, DisableMergeAndSplit INTEGER, Package TEXT, GroupBatchUId INTEGER, PromotionalPrice NUMERIC, TicketItemNextConsumptionReminder TEXT, servingStartTime DATETIME, batchAddUid INTEGER, batchCosts TEXT, productPacking TEXT, buyPassProductAvailableTimes NUMERIC, discountTypes TEXT, strTagWeighLogSns TEXT, PromotionalMoney NUMERIC)");
             Execute("INSERT INTO hangOrder (uId, cashierUId, datetime, areaUId, tableUId, markNo, totalAmount, byName) VALUES (9001, 11, '2026-12-13 12:00:00', '1;', '101;', 7, 36, 'T101')");
         }
 

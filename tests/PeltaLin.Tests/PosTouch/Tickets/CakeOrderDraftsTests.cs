@@ -28,16 +28,7 @@ namespace PeltaLin.Tests.PosTouch.Tickets
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
-            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
-            {
-                // The columns the repository's SaveAppointment writes; the selling schema holds no appointment table.
-                conn.ExecuteNonQuery("CREATE TABLE appointment (uId PRIMARY KEY, beReservedorUid, beginDateTime, endDateTime, customerName, customerTel, customerUid, remarks, createdDatetime, ticketUid, prepayAount, payMethodCode, appointAmount, appointDiscount, status, cashierUid, appointmentType, areaNumber, markNumber, serviceObjectName, serviceObjectSex, serviceObjectTypeName, serviceObjectEntityKey, isTemp, appointmentNo, pickupType, pickupStoreId, endTime, customerAddress, produceStoreId, isComplete, isSent, prepaidCardCostList, shoppingCardCostList, promotionCouponCodeUseByAppointmentLogs, localOrderNo, sysAppointmentNo, restAmount)");
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
         }
 
         public void Dispose()

@@ -28,18 +28,16 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             PosClientContext.IndustryVersion = IndustryVersion.Retail;
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                Execute(connection, "CREATE TABLE hotKey (uid INTEGER, id INTEGER PRIMARY KEY, name TEXT, alias TEXT, keyModifier INTEGER, keys INTEGER, value TEXT, isShow INTEGER, IndustryVersion INTEGER, SecondIndustryVersion INTEGER)");
-                Execute(connection, "INSERT INTO hotKey VALUES (1, 1002, '挂单', NULL, 2, 72, 'Ctrl+H', 1, NULL, NULL)");
-                Execute(connection, "INSERT INTO hotKey VALUES (2, 1003, '取单', NULL, 0, 113, 'F2', 1, NULL, NULL)");
-                Execute(connection, "INSERT INTO hotKey VALUES (3, 1046, '现金', NULL, 0, 112, 'F1', 2, NULL, NULL)");
-                Execute(connection, "INSERT INTO hotKey VALUES (4, 10, '确定', NULL, 0, 13, 'Enter', 3, NULL, NULL)");
-                Execute(connection, "INSERT INTO hotKey VALUES (5, 1008, '设置', NULL, 0, 119, 'F8', 0, NULL, NULL)");
-                Execute(connection, "INSERT INTO hotKey VALUES (6, 1009, '进货', NULL, 0, 120, 'F9', 1, 1, NULL)");
+                Execute(connection, "INSERT INTO hotKey (uid, id, name, alias, keyModifier, keys, value, isShow, IndustryVersion, SecondIndustryVersion) VALUES " +
+                    "(1, 1002, '挂单', NULL, 2, 72, 'Ctrl+H', 1, NULL, NULL), " +
+                    "(2, 1003, '取单', NULL, 0, 113, 'F2', 1, NULL, NULL), " +
+                    "(3, 1046, '现金', NULL, 0, 112, 'F1', 2, NULL, NULL), " +
+                    "(4, 10, '确定', NULL, 0, 13, 'Enter', 3, NULL, NULL), " +
+                    "(5, 1008, '设置', NULL, 0, 119, 'F8', 0, NULL, NULL), " +
+                    "(6, 1009, '进货', NULL, 0, 120, 'F9', 1, 1, NULL)");
             }
         }
 

@@ -25,14 +25,10 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                Execute(connection, "CREATE TABLE IF NOT EXISTS guider (uId INTEGER, userId INTEGER, name TEXT, jobNumber TEXT, enable INTEGER, showInClient INTEGER, limitGuideProduct INTEGER)");
-                Execute(connection, "CREATE TABLE IF NOT EXISTS guiderproductselectionruleitem (guiderUid INTEGER, entitytype TEXT, entitykey TEXT, includetype INTEGER)");
                 Execute(connection, "INSERT INTO guider (uId, name, jobNumber, enable, showInClient, limitGuideProduct) VALUES (1, '小王', '001', 1, 1, 0), (2, '小李', '002', 1, 1, 1), (3, '小张', '003', 1, 1, 1), (4, '老赵', '004', 0, 1, 0)");
-                Execute(connection, "INSERT INTO guiderproductselectionruleitem VALUES (2, 'product', '88', 1)");
+                Execute(connection, "INSERT INTO guiderproductselectionruleitem (guiderUid, entitytype, entitykey, includetype) VALUES (2, 'product', '88', 1)");
             }
         }
 

@@ -27,16 +27,11 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                Execute(connection, "CREATE TABLE IF NOT EXISTS product (uId INTEGER, name TEXT, enable INTEGER)");
-                Execute(connection, "CREATE TABLE promotionCombo (promotionComboGroupUId INTEGER, productUId INTEGER, productQuantity NUMERIC, promotionOptionPackageUid INTEGER)");
-                Execute(connection, "CREATE TABLE promotionOptionPackage (uid INTEGER, packageName TEXT, optionQuantity INTEGER)");
                 Execute(connection, "INSERT INTO product (uId, name, enable) VALUES (11, '洗剪吹', 1), (12, '护理', 1), (13, '烫发', 0)");
-                Execute(connection, "INSERT INTO promotionOptionPackage VALUES (5, '任选', 2)");
-                Execute(connection, "INSERT INTO promotionCombo VALUES (900, 11, 1, 5), (900, 12, 1, 5), (900, 13, 1, 5)");
+                Execute(connection, "INSERT INTO promotionOptionPackage (uid, packageName, optionQuantity) VALUES (5, '任选', 2)");
+                Execute(connection, "INSERT INTO promotionCombo (promotionComboGroupUId, productUId, productQuantity, promotionOptionPackageUid) VALUES (900, 11, 1, 5), (900, 12, 1, 5), (900, 13, 1, 5)");
             }
         }
 

@@ -23,16 +23,11 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                Execute(connection, "CREATE TABLE IF NOT EXISTS product (uId INTEGER, name TEXT, enable INTEGER)");
-                Execute(connection, "CREATE TABLE productPackageOption (uid INTEGER, packageUid INTEGER, optionProductUid INTEGER, optionProductName TEXT, quantity NUMERIC)");
-                Execute(connection, "CREATE TABLE productCommonAttribute (productUid INTEGER, weight NUMERIC, weightUnit INTEGER)");
                 Execute(connection, "INSERT INTO product (uId, name, enable) VALUES (21, '纸盒', 1), (22, '麻袋', 1), (23, '标签', 1)");
-                Execute(connection, "INSERT INTO productPackageOption VALUES (1, 300, 21, '纸盒', 1), (2, 300, 22, '麻袋', 1), (3, 300, 23, '标签', 1)");
-                Execute(connection, "INSERT INTO productCommonAttribute VALUES (21, 0.5, 1), (22, 2, 1), (23, 0, 1)");
+                Execute(connection, "INSERT INTO productPackageOption (uid, packageUid, optionProductUid, optionProductName, quantity) VALUES (1, 300, 21, '纸盒', 1), (2, 300, 22, '麻袋', 1), (3, 300, 23, '标签', 1)");
+                Execute(connection, "INSERT INTO productCommonAttribute (productUid, weight, weightUnit) VALUES (21, 0.5, 1), (22, 2, 1), (23, 0, 1)");
             }
         }
 

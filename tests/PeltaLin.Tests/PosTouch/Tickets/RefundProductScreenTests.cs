@@ -26,17 +26,11 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                Execute(connection, "CREATE TABLE IF NOT EXISTS product (uId INTEGER, name TEXT, enable INTEGER, shelfLife INTEGER)");
-                Execute(connection, "CREATE TABLE IF NOT EXISTS supplier (uId INTEGER, name TEXT)");
-                Execute(connection, "CREATE TABLE IF NOT EXISTS productbatchprice (productUid INTEGER, batchNO TEXT, batchPrice NUMERIC)");
-                Execute(connection, "CREATE TABLE IF NOT EXISTS ProductBatch (uid INTEGER, productUid INTEGER, supplierUid INTEGER, stock NUMERIC, currentStock NUMERIC, batchNO TEXT, productionDate TEXT, expiryDate TEXT, datetime TEXT, enabled INTEGER, addType INTEGER, remarks TEXT)");
                 Execute(connection, "INSERT INTO supplier (uId, name) VALUES (9, '牧场')");
-                Execute(connection, "INSERT INTO ProductBatch VALUES (801, 55, 9, 10, 4, 'B-0301', '2024-03-01', '2024-03-15', '2024-03-02 08:00:00', 1, 0, NULL)");
-                Execute(connection, "INSERT INTO ProductBatch VALUES (802, 55, 9, 10, 6, 'B-0305', '2024-03-05', '2024-03-19', '2024-03-06 08:00:00', 1, 0, NULL)");
+                Execute(connection, "INSERT INTO ProductBatch (uid, productUid, supplierUid, stock, currentStock, batchNO, productionDate, expiryDate, datetime, enabled, addType, remarks) VALUES (801, 55, 9, 10, 4, 'B-0301', '2024-03-01', '2024-03-15', '2024-03-02 08:00:00', 1, 0, NULL)");
+                Execute(connection, "INSERT INTO ProductBatch (uid, productUid, supplierUid, stock, currentStock, batchNO, productionDate, expiryDate, datetime, enabled, addType, remarks) VALUES (802, 55, 9, 10, 6, 'B-0305', '2024-03-05', '2024-03-19', '2024-03-06 08:00:00', 1, 0, NULL)");
             }
         }
 

@@ -22,9 +22,6 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            Execute("CREATE TABLE IF NOT EXISTS ticket (uid INTEGER, sn TEXT, peoples INTEGER, remark TEXT)");
             Execute("INSERT INTO ticket (uid, sn, peoples, remark) VALUES (501, 'T501', 2, '靠窗')");
         }
 

@@ -46,15 +46,9 @@ namespace PeltaLin.Tests.PosTouch.WebOrderWindow
         public WebOrderWindowTests()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE socketOrder (id INTEGER, orderNo TEXT, datetime DATETIME, state INTEGER, isKitchen INTEGER, totalAmount NUMERIC, daySeq TEXT, customerName TEXT, customerTel TEXT, customerAddress TEXT, orderSource TEXT, orderSourceSn TEXT, deliveryType INTEGER, payType INTEGER, paymentMethod TEXT, comment TEXT, logisticsOrderUid INTEGER, logisticsOrderType INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE socketOrderItem (id INTEGER, orderId INTEGER, productUid INTEGER, productName TEXT, productBarcode TEXT, productQuantity NUMERIC, productPrice NUMERIC, productTotalAmount NUMERIC, totalAmount NUMERIC, comment TEXT, orderItemAttributes TEXT)");
-                connection.ExecuteNonQuery("CREATE TABLE socketOrderPayinfos (id INTEGER, productOrderId INTEGER, payMethodName TEXT, payMethodCode INTEGER, payAmount NUMERIC)");
-                connection.ExecuteNonQuery("CREATE TABLE productOrderStatus (orderNo TEXT, status INTEGER, updateTime DATETIME)");
                 // two web orders of today: W20240001 (a noodle and a tea) waits to be received, W20240002 is complete
                 connection.ExecuteNonQuery("INSERT INTO socketOrder (id, orderNo, datetime, state, isKitchen, totalAmount, daySeq, customerName, customerTel, orderSource, deliveryType) VALUES " +
                     "(1001, 'W20240001', @now, 1, 0, 30, '7', 'Lin', '13800000001', 'ziyin', 2), (1002, 'W20240002', @now, 4, 1, 18, '8', 'Wu', '13800000002', 'MEITUAN_WAIMAI', 2)",
@@ -62,18 +56,13 @@ namespace PeltaLin.Tests.PosTouch.WebOrderWindow
                 connection.ExecuteNonQuery("INSERT INTO socketOrderItem (id, orderId, productUid, productName, productQuantity, productPrice, productTotalAmount, totalAmount) VALUES " +
                     "(5001, 1001, 901, 'Noodles', 2, 12, 24, 24), (5002, 1001, 902, 'Tea', 1, 6, 6, 6), (5003, 1002, 902, 'Tea', 3, 6, 18, 18)");
                 connection.ExecuteNonQuery("INSERT INTO product (uId, name, barcode, sellPrice, buyPrice, stock, enable) VALUES (901, 'Noodles', '6901', 12, 5, 50, 1), (902, 'Tea', '6902', 6, 2, 50, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable (uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER)");
                 // the store's kitchen printer 31: a network printer on this machine; both dishes print on it
-                connection.ExecuteNonQuery("CREATE TABLE userPrinter (uid INTEGER, name TEXT, printType INTEGER, restaurantArea TEXT, orderPrintTypeRule TEXT, printSize INTEGER, printSort INTEGER, address TEXT, deviceType INTEGER, reserveAddress TEXT, PrintMode INTEGER, DrivePrintName TEXT, CloudPrint TEXT, portTypeRule TEXT, isPrintDifTasteInSameProduct INTEGER, IsKitchenPrintUseTicketPrintDevice INTEGER, IsCheckPrinterState TEXT)");
                 connection.ExecuteNonQuery("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.NetworkPrint + ")");
-                connection.ExecuteNonQuery("CREATE TABLE cate (productUid INTEGER, printerUids TEXT, sellState INTEGER, isWeighing INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO cate (productUid, printerUids, sellState) VALUES (901, '31', 1), (902, '31', 1)");
                 // 80 mm kitchen tickets with the store's 80 mm template (the day number, then one line per dish)
-                connection.ExecuteNonQuery("CREATE TABLE userOption (userId INTEGER, selectedKitchenPrinterTemplate INTEGER, selectedTicketPrinterTemplate INTEGER, kitchenPrinterTemplate80 TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO userOption VALUES (1, 80, 80, @template)",
+                connection.ExecuteNonQuery("INSERT INTO userOption (userId, selectedKitchenPrinterTemplate, selectedTicketPrinterTemplate, kitchenPrinterTemplate80) VALUES (1, 80, 80, @template)",
                     new SQLiteParameter("@template", "#{设备名}\n#{牌号}\n#item\n#{商品名称} x#{数量}\n#item\n"));
             }
-            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             ((PeltaLin.Domain.Repositories.Implementations.UserOptionRepository)ObjectsContainer.GetObject<IUserOptionRepository>()).ClearCache();
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();

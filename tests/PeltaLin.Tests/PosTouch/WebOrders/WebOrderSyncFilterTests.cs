@@ -26,16 +26,6 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db")); // the till's start registers its sync filters
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE socketOrder(id INTEGER, orderNo TEXT, state INTEGER, isKitchen INTEGER, logisticsOrderUid INTEGER, logisticsOrderType INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE socketOrderItem(id INTEGER, orderId INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE socketOrderPayinfos(id INTEGER, productOrderId INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE productOrderStatus(orderNo TEXT, status INTEGER, updateTime DATETIME)");
             InstanceFactory.Current.MapDelegate<IProductOrderRepository>(() => new ProductOrderRepository(), null, false);
         }
 
