@@ -28,11 +28,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
         }
 
         public void Dispose()

@@ -21,46 +21,13 @@ namespace PeltaLin.Tests.Modules.BackOffice
         private readonly string dir = Path.Combine(Path.GetTempPath(), "handover-" + Guid.NewGuid().ToString("N"));
         private readonly DateTime login = DateTime.Now.AddHours(-2);
 
-        // The report's queries read these tables and columns, which the selling schema does not hold.
-        private static readonly string[] ReportTables =
-        {
-            "ALTER TABLE ticket ADD COLUMN isWebApiFrom INTEGER", "ALTER TABLE ticket ADD COLUMN reversedDate DATETIME", "ALTER TABLE ticket ADD COLUMN cashierUid INTEGER",
-            "CREATE TABLE cashierResult (id, cashierUId, loginTime, logoutTime, revolvingAmount, cashierInputAmount, receivableAmount, sent, startSent, hashangover, cashierHandOverReportUid)",
-            "CREATE TABLE CashierHandOverReport (id INTEGER PRIMARY KEY, uid, cashierUId, loginTime, logoutTime, ReportData, sentState, number)",
-            "CREATE TABLE appointment (uid, createdDatetime, cashierUId, prepayAount)",
-            "CREATE TABLE appointmentPayment (AppointmentUid, appointmentType, PayMethodCode, amount, orderState, cashierUId, updateTime)",
-            "CREATE TABLE recharge (id, ticketUid, rechargeType, refund, money, giftMoney, payMethod, payMethodCode, cashierUId, state, createtime)",
-            "CREATE TABLE giftPackageSale (uid, giftpackageuid, buyBatchUid, reversed, payMethod, payMethodCode, payAmount, cashierUId, buydate)",
-            "CREATE TABLE customerPassProductSale (uid, PayMethodCode, PayMethod, PayAmount, cashierUId, buyDate)",
-            "CREATE TABLE customerPassProductRefund (uid, PayMethodCode, price, cashierUId, refundDatetime)",
-            "CREATE TABLE IncomeExpensesrecord (id, amount, PayMethodCode, cashieruid, datetime)",
-            "CREATE TABLE ActivatePrepaidCard (uid, payMethodRealCode, PayMethodCode, payAmount, cashieruid, createTime)",
-            "CREATE TABLE prepaidCardRefund (uid, payMethodCode, PayMethod, refundAmount, cashierUId, refundDateTime)",
-            "CREATE TABLE CustomerPayUpgrade (uId, payAmount, payMethod, cashierUid, createTime)",
-            "CREATE TABLE customerPrivilegeCardSale (uid, payMethodCode, payMethod, PayAmount, cashierUId, buyDate)",
-            "CREATE TABLE customerPrivilegeCardRefund (uid, payMethodCode, refundAmount, cashierUId, refundDatetime)",
-            "CREATE TABLE couponSale (uid, buyOrderNo, state, payMethod, payMethodCode, payAmount, cashierUId, buydate)",
-            "CREATE TABLE hangorder (uid, MARKnO, type, datetime, peopleqty, cashierUid, totalAmount)",
-            "CREATE TABLE chargeOrderHistory (subjectUid, cashierUId, orderUid, orderSN, orderAmount, refundTicketInfoList, paymemts, createTime, remark, isSent, state, subSubjectUids, refundUid)",
-            "CREATE TABLE socketOrder (id, datetime, totalAmount, state)",
-            "CREATE TABLE ticketSellReturnRelation (ticketUId, sellTicketUId)",
-        };
-
         public HandOverReportTests()
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
-            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
-            {
-                foreach (var sql in ReportTables) conn.ExecuteNonQuery(sql);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             Cashier.Current = new Cashier { UId = CashierUId };
             Assert.True(ObjectsContainer.GetObject<ICashierResultRepository>().Add(new CashierResult { Id = 1, CashierUId = CashierUId, LoginTime = login, RevolvingAmount = 200m }));
         }

@@ -29,15 +29,9 @@ namespace PeltaLin.Tests.Modules.BackOffice
             ObjectsContainer.Map<IBusinessCacheRepository, BusinessCacheRepository>();
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
-                // The business cache table of the till (held by the till's full schema, not by the test schema).
-                conn.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS BusinessDataCache (cacheType INTEGER, cacheUid INTEGER, dataJson TEXT, stateJson TEXT, PRIMARY KEY (cacheType, cacheUid))");
                 conn.ExecuteNonQuery("INSERT INTO product (uId, name, barcode, sellPrice, stock, enable) VALUES (1, 'cola', '6901', 3.5, 10, 1), (2, 'chips', '6902', 6, 5, 1), (3, 'old', '6903', 1, 4, 0)");
             }
             ObjectsContainer.GetObject<IBusinessCacheRepository>(false).DeleteCacheByUid(BusinessDataCacheType.StockTaking, 0L);

@@ -28,9 +28,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnit(uid INTEGER, userId INTEGER, name TEXT, enable INTEGER)");
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnitExchange(productUid INTEGER, productUnitUid INTEGER, exchangeQuantity NUMERIC, isBase INTEGER, isStockTaking INTEGER, enable INTEGER)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             ProductUnitManager.ProductUnitExchange = null;   // drop the cached rates
         }
 
@@ -68,7 +66,6 @@ namespace PeltaLin.Tests.Modules.BackOffice
         [Fact]
         public void The_open_stock_taking_group_is_the_one_without_an_end_time()
         {
-            DBHelper.ExecuteCommand("CREATE TABLE stockTakingGroup(uid INTEGER, startTime DATETIME, endTime DATETIME)");
             var service = new StockTakingGroupService();
             Assert.Equal(0L, service.GetLatelyStockTakingGroup().uid);   // none open: an empty group
 
@@ -88,6 +85,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
         [Fact]
         public void A_database_error_in_the_group_service_is_logged_and_reported_as_failure()
         {
+            DBHelper.ExecuteCommand("DROP TABLE stockTakingGroup");   // a till's posDB from before the stock-taking groups
             var service = new StockTakingGroupService();   // no stockTakingGroup table on this till
             Assert.False(service.Insert(new StockTakingGroup(3)));
             Assert.False(service.Delete(3));
@@ -97,10 +95,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
         [Fact]
         public void Only_enabled_stock_taking_templates_are_listed_with_their_product_ranges()
         {
-            DBHelper.ExecuteCommand("CREATE TABLE stocktakingtemplate(id INTEGER, uid INTEGER, userId INTEGER, name TEXT, enable INTEGER, calProfitOrLoss INTEGER, createdDatetime DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE stocktakingtemplateselectionruleitem(uid INTEGER, templateUid INTEGER, entityType TEXT, entityKey INTEGER, includeType INTEGER, productUnitUid INTEGER)");
-            DBHelper.ExecuteCommand("INSERT INTO stocktakingtemplate VALUES(1, 21, 0, 'Drinks', 1, 1, '2026-03-01 09:00:00'), (2, 22, 0, 'Old', 0, 0, '2026-03-01 09:00:00')");
-            DBHelper.ExecuteCommand("INSERT INTO stocktakingtemplateselectionruleitem VALUES(1, 21, 'category', 31, 1, NULL), (2, 21, 'product', 5, 1, 7), (3, 22, 'product', 6, 1, NULL)");
+            DBHelper.ExecuteCommand("INSERT INTO stocktakingtemplate(id, uid, userId, name, enable, calProfitOrLoss, createdDatetime) VALUES(1, 21, 0, 'Drinks', 1, 1, '2026-03-01 09:00:00'), (2, 22, 0, 'Old', 0, 0, '2026-03-01 09:00:00')");
+            DBHelper.ExecuteCommand("INSERT INTO stocktakingtemplateselectionruleitem(uid, templateUid, entityType, entityKey, includeType, productUnitUid) VALUES(1, 21, 'category', 31, 1, NULL), (2, 21, 'product', 5, 1, 7), (3, 22, 'product', 6, 1, NULL)");
             var repository = new PeltaLin.Domain.Repositories.Implementations.StockRepository();   // as HostService maps IStockRepository
 
             var template = Assert.Single(repository.GetStocktakingTemplates());

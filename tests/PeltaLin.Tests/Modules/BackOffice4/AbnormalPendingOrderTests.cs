@@ -30,13 +30,9 @@ namespace PeltaLin.Tests.Modules.BackOffice4
             InstanceFactory.Current.MapDelegateIfNotExit<IPendingOrderRepository>(() => new PendingOrderRepository());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                connection.ExecuteNonQuery("CREATE TABLE pendingOrder(uid INTEGER, tableStatusUid INTEGER, rowVersion INTEGER, state INTEGER, regionUid INTEGER, tableUid INTEGER, peopleCount INTEGER, totalAmount NUMERIC, createdDateTime TEXT)");
-                connection.ExecuteNonQuery("CREATE TABLE tableStatus(uid INTEGER, pendingOrderUid INTEGER, rowVersion INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantArea(uId INTEGER, name TEXT)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, name TEXT)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name) VALUES(1, '大厅')");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, name) VALUES(11, 'A1'), (12, 'A2')");
                 // 501 has its table status; 502 lost it; 503 lost it but is finished (state 4); 504 lost it and has no table

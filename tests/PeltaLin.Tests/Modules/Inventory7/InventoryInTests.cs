@@ -31,7 +31,7 @@ namespace PeltaLin.Tests.Modules.Inventory7
                 reader.Read();
                 port = Convert.ToInt64(reader[0]);
             }
-            DBHelper.ExecuteCommand("INSERT INTO areaDomainConfig VALUES (2, 1, 'peltalin-api', '', '127.0.0.1', @port, 'http')", new SQLiteParameter("@port", port));
+            DBHelper.ExecuteCommand("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (2, 1, 'peltalin-api', '', '127.0.0.1', @port, 'http')", new SQLiteParameter("@port", port));
             new AreaDomainServices().ClearAreaDomainCache();
             foreach (var (uid, name, stock) in new[] { (801L, "Rice 5kg", 2m), (802L, "Soy sauce", 0m) })
             {
@@ -39,8 +39,7 @@ namespace PeltaLin.Tests.Modules.Inventory7
                     new SQLiteParameter("@uid", uid), new SQLiteParameter("@name", name), new SQLiteParameter("@barcode", "69" + uid), new SQLiteParameter("@stock", stock));
             }
             // Soy sauce is also bought by the box of 12.
-            DBHelper.ExecuteCommand("CREATE TABLE IF NOT EXISTS productUnitExchange(productUid INTEGER, productUnitUid INTEGER, exchangeQuantity NUMERIC, isBase INTEGER, isRequest INTEGER, enable INTEGER)");
-            DBHelper.ExecuteCommand("INSERT INTO productUnitExchange VALUES(802, 90, 12, 0, 0, 1)");
+            DBHelper.ExecuteCommand("INSERT INTO productUnitExchange(productUid, productUnitUid, exchangeQuantity, isBase, isRequest, enable) VALUES(802, 90, 12, 0, 0, 1)");
         }
 
         public void Dispose()

@@ -49,17 +49,12 @@ namespace PeltaLin.Tests.Modules.Inventory7
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
             optionsBefore = InstanceFactory.Current.GetInstance<IUserOptionRepository>();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions { Option = new UserOption { StockBelowZero = 0 } });
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());
-            DBHelper.ExecuteCommand("CREATE TABLE cate(productUid INTEGER, sellState INTEGER, estimateStock NUMERIC, isCounting INTEGER)");
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(801, 'Beef noodles', 18, 6, 0, 1), (802, 'Pork noodles', 16, 5, 0, 1)");
             cart = new ShoppingcartInstance();
             cart.Init(new V_Ticket(), null);

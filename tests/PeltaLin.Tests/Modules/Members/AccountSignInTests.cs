@@ -53,19 +53,15 @@ namespace PeltaLin.Tests.Modules.Members
             PosClientContext.ApplicationVersion = "3.2.1";
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE owner (account TEXT, password TEXT, isMaster INTEGER, version TEXT, type INTEGER, UserId TEXT, ParentUserId TEXT, IsChainStore INTEGER, IsUserGroupParent INTEGER, UseFreeTrialMode INTEGER)");
-                connection.ExecuteNonQuery("CREATE VIEW UserView AS SELECT * FROM owner");
-                connection.ExecuteNonQuery("CREATE TABLE areaDomainConfig (id INTEGER, areaid INTEGER, contextPath TEXT, forApiUrl TEXT, domain TEXT, port INTEGER, scheme TEXT)");
                 // the store server of the account's area: this machine
-                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             new AreaDomainServices().ClearAreaDomainCache();

@@ -32,12 +32,9 @@ namespace PeltaLin.Tests.Modules.Members
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
-                conn.ExecuteNonQuery("CREATE TABLE cashier (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, password TEXT, tel TEXT, enable INTEGER, authFrontend INTEGER, authBackend INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME, limitProductAuth INTEGER)");
-                conn.ExecuteNonQuery("CREATE TABLE cashierAuth (uId INTEGER, userId INTEGER, cashierUId INTEGER, authUId INTEGER, enable INTEGER, createdDatetime DATETIME, updatedDatetime DATETIME)");
-                conn.ExecuteNonQuery("CREATE TABLE cashierResult (id INTEGER, cashierUId INTEGER, loginTime DATETIME, logoutTime DATETIME, revolvingAmount NUMERIC, cashierInputAmount NUMERIC, receivableAmount NUMERIC, sent INTEGER, startSent INTEGER, hashangover INTEGER, cashierHandOverReportUid INTEGER)");
                 conn.ExecuteNonQuery("INSERT INTO cashier (uId, jobNumber, name, password, enable, authFrontend, authBackend) VALUES (11, '1001', 'Ann', 'pw', 1, 1, 0), (12, '1002', 'Bob', 'pw', 0, 1, 0), (13, '1003', 'Cy', 'pw', 1, 0, 1), (14, '1004', 'Di', 'pw', 1, 1, 1), (15, '1005', 'Ed', 'pw', -1, 1, 1)");
                 conn.ExecuteNonQuery("INSERT INTO cashierAuth (uId, cashierUId, authUId, enable) VALUES (1, 11, " + (long)CashierAuthKey.CUSTOMERCHARGE + ", 1), (2, 11, " + (long)CashierAuthKey.CUSTOMEREDIT + ", 0)");
             }

@@ -22,19 +22,12 @@ namespace PeltaLin.Tests.Modules.Members
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
-                conn.ExecuteNonQuery("CREATE TABLE guider (uId INTEGER, userId INTEGER, jobNumber TEXT, name TEXT, tel TEXT, enable INTEGER, showInClient INTEGER, limitGuideProduct INTEGER, photoPath TEXT, remarks TEXT, createdDatetime DATETIME, updatedDatetime DATETIME)");
-                conn.ExecuteNonQuery("CREATE TABLE guiderproductselectionruleitem (guiderUid INTEGER, entityType TEXT, entityKey INTEGER, includeType INTEGER)");
-                conn.ExecuteNonQuery("CREATE TABLE hangOrderItem (uId INTEGER, saleGuiderList TEXT)");
                 conn.ExecuteNonQuery("INSERT INTO guider (uId, jobNumber, name, enable, showInClient, limitGuideProduct) VALUES (21, '003', 'Any', 1, 1, 0), (22, '001', 'Tea', 1, NULL, 1), (23, '002', 'Wine', 1, 1, 1), (24, '004', 'Off', 0, 1, 0), (25, '005', 'Hidden', 1, 0, 0)");
-                conn.ExecuteNonQuery("INSERT INTO guiderproductselectionruleitem VALUES (22, 'product', 500, 1), (23, 'product', 600, 1)");
-                conn.ExecuteNonQuery("INSERT INTO hangOrderItem VALUES (1, '[{\"guiderUid\":21}]')");
-            }
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
+                conn.ExecuteNonQuery("INSERT INTO guiderproductselectionruleitem (guiderUid, entityType, entityKey, includeType) VALUES (22, 'product', 500, 1), (23, 'product', 600, 1)");
+                conn.ExecuteNonQuery("INSERT INTO hangOrderItem (uId, saleGuiderList) VALUES (1, '[{\"guiderUid\":21}]')");
             }
         }
 

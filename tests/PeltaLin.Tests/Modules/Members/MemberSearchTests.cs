@@ -35,16 +35,11 @@ namespace PeltaLin.Tests.Modules.Members
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE cashCouponRule (uid INTEGER, enable INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardRule (uid INTEGER, enable INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionCoupon (uid INTEGER, enable INTEGER)");
-                connection.ExecuteNonQuery("CREATE TABLE CustomerTag (uid INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO Passproduct (uid, enable) VALUES (61, 1)");
-                connection.ExecuteNonQuery("INSERT INTO cashCouponRule VALUES (71, 0)");
+                connection.ExecuteNonQuery("INSERT INTO cashCouponRule (uid, enable) VALUES (71, 0)");
             }
         }
 

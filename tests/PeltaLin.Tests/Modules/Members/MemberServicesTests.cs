@@ -51,16 +51,14 @@ namespace PeltaLin.Tests.Modules.Members
             PosClientContext.ApplicationVersion = "3.2.1";
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE areaDomainConfig (id INTEGER, areaid INTEGER, contextPath TEXT, forApiUrl TEXT, domain TEXT, port INTEGER, scheme TEXT)");
-                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http'), (2, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http'), (2, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             new AreaDomainServices().ClearAreaDomainCache();

@@ -56,11 +56,7 @@ namespace PeltaLin.Tests.Modules.Payment
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             // As the host maps them (041 ObjectsContainerConfig) and the device framework names devices.
             InstanceFactory.Current.MapDelegate<IUnionPayResultRepository>(() => new UnionPayResultRepository());

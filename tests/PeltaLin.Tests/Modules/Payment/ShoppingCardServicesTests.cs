@@ -28,14 +28,11 @@ namespace PeltaLin.Tests.Modules.Payment
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardRule(uid INTEGER, userId INTEGER, name TEXT, durationInDays INTEGER, enable INTEGER, allowSell INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO shoppingCardRule(uid, name, enable) VALUES(6, 'Fruit card', 1), (7, 'Old card', 0)");
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardBasis(uid INTEGER, shoppingCardRuleUserId INTEGER, shoppingCardRuleUid INTEGER, categoryUid INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO shoppingCardBasis VALUES(1, 0, 6, 31), (2, 0, 6, 32)");
+                connection.ExecuteNonQuery("INSERT INTO shoppingCardBasis(uid, shoppingCardRuleUserId, shoppingCardRuleUid, categoryUid) VALUES(1, 0, 6, 31), (2, 0, 6, 32)");
             }
         }
 
