@@ -23,7 +23,7 @@ namespace PeltaLin.Domain.Objects
         Pos_Label = 12,
         Sync_Label = 13,
         Sync = SyncDb,
-        SyncDatabase = SyncDb,
+        SyncDatabase = PosDb, // SyncSQLExecutor writes the pushed rows of the till's own tables (category, product ...), which live in posDB
         HangOrderBackup = PosDbBackup,
         TempAdd = TempPosDB,
         AppData = PosDb,
