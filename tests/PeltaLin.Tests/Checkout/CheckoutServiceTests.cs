@@ -57,11 +57,7 @@ namespace PeltaLin.Tests.Checkout
             string dir = Path.GetDirectoryName(Path.GetDirectoryName(dbFile));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             SqliteHelper.Initialize(dbFile);
             ObjectInitializer.Initialize();
             // the repositories the checkout request reads, as the till maps them

@@ -32,11 +32,7 @@ namespace PeltaLin.Tests.Devices
             SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var conn = DBConnectionFactory.Create())
-            {
-                conn.ExecuteNonQuery("CREATE TABLE kdshistory (id TEXT PRIMARY KEY, orderSn TEXT, description TEXT, deviceId INTEGER, deviceName TEXT, deviceAddress TEXT, tableInfo TEXT, productInfo TEXT, cashierInfo TEXT, content TEXT, status INTEGER, tryCounter INTEGER, errorMessage TEXT, createTime TEXT, updateTime TEXT)");
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
             settings.Set(SystemSettingKey.AutoDeterminePrinterPortName, "0");
         }

@@ -21,11 +21,7 @@ namespace PeltaLin.Tests.Domain
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.DBSecondary, dir)));
-            using (var conn = DBConnectionFactory.Create(Databases.DBSecondary))
-            {
-                conn.ExecuteNonQuery("CREATE TABLE chargeOrderHistory (subjectUid INTEGER, cashierUId INTEGER, orderUid INTEGER, orderSN TEXT, orderAmount REAL, refundTicketInfoList TEXT, paymemts TEXT, createTime DATETIME, remark TEXT, isSent INTEGER, state INTEGER, subSubjectUids TEXT, refundUid INTEGER)");
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.DBSecondary);
             Cashier.Current = new Cashier { UId = 42 };
         }
 

@@ -27,20 +27,13 @@ namespace PeltaLin.Tests.Domain
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE shoppingCardRule(uid INTEGER, userId INTEGER, name TEXT, durationInDays INTEGER, enable INTEGER, allowSell INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO shoppingCardRule(uid, name, enable) VALUES(6, 'Fruit card', 1), (7, 'Old card', 0)");
-                connection.ExecuteNonQuery("ALTER TABLE Passproduct ADD COLUMN description TEXT");
-                connection.ExecuteNonQuery("ALTER TABLE Passproduct ADD COLUMN price NUMERIC");
                 connection.ExecuteNonQuery("INSERT INTO Passproduct(uid, enable, description, price) VALUES(9, 1, '10 washes', 99)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionCoupon(uid INTEGER, name TEXT, enable INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO promotionCoupon VALUES(5, '5 off', 0)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantArea(uId INTEGER, userId INTEGER, name TEXT, areaType INTEGER, sortNo INTEGER)");
+                connection.ExecuteNonQuery("INSERT INTO promotionCoupon(uid, name, enable) VALUES(5, '5 off', 0)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name, areaType, sortNo) VALUES(1, 'Hall', 0, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, number TEXT, name TEXT, enable INTEGER, tableType INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType) VALUES(11, 1, 'A1', 1, NULL), (12, 1, 'A2', 0, 0), (13, 1, 'Q1', 1, 1), (14, 1, 'A3', 1, 0)");
             }
         }

@@ -36,11 +36,7 @@ namespace PeltaLin.Tests.Domain
             PosClientContext.ApplicationVersion = "3.2.1";
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

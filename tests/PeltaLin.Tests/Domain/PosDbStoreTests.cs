@@ -29,11 +29,7 @@ namespace PeltaLin.Tests.Domain
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
             dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(dbFile));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
+            Assert.True(DatabaseContext.IfNotExitCreateDB(Databases.PosDb));
         }
 
         public void Dispose()
@@ -48,7 +44,13 @@ namespace PeltaLin.Tests.Domain
         {
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
-                Assert.Equal(6L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM sqlite_master WHERE type='table' AND name IN ('product','category','ticket','ticketItem','ticketPayment','systemSetting')")));
+                conn.ExecuteNonQuery("INSERT INTO systemSetting (id, value) VALUES ('kept', '1')");
+            }
+            Assert.True(DatabaseContext.IfNotExitCreateDB(Databases.PosDb)); // an existing database is left as it is
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                Assert.Equal(6L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM sqlite_master WHERE type='table' AND name COLLATE NOCASE IN ('product','category','ticket','ticketItem','ticketPayment','systemSetting')")));
+                Assert.Equal("1", conn.ExecuteScalar("SELECT value FROM systemSetting WHERE id='kept'"));
             }
             var head = new byte[15];
             using (var file = File.OpenRead(dbFile)) file.Read(head, 0, head.Length);

@@ -16,7 +16,6 @@ namespace PeltaLin.Tests.Domain
         public PrintHistoryRepositoryTests()
         {
             SqliteHelper.Initialize(dbFile);
-            SqliteHelper.ExecuteNonQuery("CREATE TABLE PrintHistory (id TEXT PRIMARY KEY, printAction INTEGER, printDocument TEXT, printDocuments TEXT, retryTimes INTEGER, state INTEGER, addQueueTime TEXT, printAdapterId TEXT, printResultMsg TEXT, message TEXT)");
         }
 
         public void Dispose()

@@ -25,17 +25,7 @@ namespace PeltaLin.Tests.Domain
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
-            DBHelper.ExecuteCommand("CREATE TABLE cate(productUid INTEGER, sellState INTEGER, estimateStock NUMERIC, isCounting INTEGER)");
-            DBHelper.ExecuteCommand("ALTER TABLE productOption ADD COLUMN productOrder INTEGER");
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN atLeastAmount NUMERIC");
-            DBHelper.ExecuteCommand("ALTER TABLE productCommonAttribute ADD COLUMN rShopDisplayName TEXT");
-            DBHelper.ExecuteCommand("CREATE TABLE productBestBeforeForBatch(productBatchUid INTEGER UNIQUE, productUid INTEGER, beforeDateTime DATETIME, afterDateTime DATETIME)");
-            DBHelper.ExecuteCommand("CREATE TABLE ProductBatch(uid INTEGER, enabled INTEGER, currentStock NUMERIC)");
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PosClientContext.IndustryVersion = IndustryVersion.Catering;
         }
 

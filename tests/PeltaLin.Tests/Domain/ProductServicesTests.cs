@@ -35,10 +35,9 @@ namespace PeltaLin.Tests.Domain
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
                 connection.ExecuteNonQuery("INSERT INTO product(uId, name, sellPrice, stock, enable) VALUES(701, 'Tea', 12.5, 10, 1), (702, 'Cake', 5, 2, 1)");
             }
         }

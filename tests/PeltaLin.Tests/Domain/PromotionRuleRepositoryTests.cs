@@ -27,11 +27,9 @@ namespace PeltaLin.Tests.Domain
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
-                connection.ExecuteNonQuery("CREATE TABLE promotionRule(uId INTEGER PRIMARY KEY, userId INTEGER, name TEXT, type TEXT, useType INTEGER, forCustomer INTEGER, cronExpression TEXT, startDatetime DATETIME, endDatetime DATETIME, excludeDateTime TEXT, enjoyCustomerDiscount INTEGER, paymethods TEXT, modes TEXT, enable INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO promotionRule(uId, name, type, forCustomer, enable) VALUES(31, 'Card day 10% off', 'PromotionPaymethod', 0, 1), (32, 'Member combo', 'PromotionCombo', 1, 0)");
             }
         }

@@ -27,10 +27,9 @@ namespace PeltaLin.Tests.Domain
             SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var conn = DBConnectionFactory.Create())
             {
-                conn.ExecuteNonQuery("CREATE TABLE clientsystemsettingplanitem (id INTEGER PRIMARY KEY, planUserId INTEGER, planUid INTEGER, optionValueJson TEXT, sysCreateTime TEXT, sysUpdateTime TEXT, planItemUpdateTime TEXT)");
                 foreach (var (id, plan, json) in new[]
                 {
                     (1L, 7L, "{\"optionUid\":1,\"key\":\"TicketPrintNum\",\"value\":\"3\"}"),

@@ -28,11 +28,14 @@ namespace PeltaLin.Tests.Domain
         [Fact]
         public void FreshDatabaseGetsTheSellingTablesAndEnsureCanRunAgain()
         {
-            using (var connection = new SQLiteConnection("Data Source=" + dbFile))
+            SqliteHelper.Initialize(dbFile); // the start's Ensure runs again over the existing file
+            var head = new byte[15];
+            using (var file = File.OpenRead(dbFile)) file.Read(head, 0, head.Length);
+            Assert.NotEqual("SQLite format 3", System.Text.Encoding.ASCII.GetString(head)); // keyed as the till's posDB
+            using (var connection = new SQLiteConnection(DBConnectionFactory.CreateConnectionString(Databases.PosDb, dbFile)))
             {
                 connection.Open();
-                Assert.True(PosDbSchema.Ensure(connection));
-                using (var command = new SQLiteCommand("SELECT count(*) FROM sqlite_master WHERE type='table' AND name IN ('product','category','ticket','ticketItem','ticketPayment','systemSetting')", connection))
+                using (var command = new SQLiteCommand("SELECT count(*) FROM sqlite_master WHERE type='table' AND name COLLATE NOCASE IN ('product','category','ticket','ticketItem','ticketPayment','systemSetting')", connection))
                 {
                     Assert.Equal(6L, Convert.ToInt64(command.ExecuteScalar()));
                 }

@@ -20,6 +20,7 @@ namespace PeltaLin.Tests.Domain
 
             using (var uow = DBConnectionFactory.CreateUintOfWork(Databases.AppLog))
             {
+                // not a program table: the unit of work's own test table for its commit-all-or-none
                 uow.ExecuteCommand("CREATE TABLE t (a INTEGER PRIMARY KEY)");
                 uow.ExecuteCommand("INSERT INTO t (a) VALUES (1)");
                 Assert.True(uow.SaveChanges());

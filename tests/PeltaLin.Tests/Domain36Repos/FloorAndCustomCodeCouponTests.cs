@@ -26,27 +26,18 @@ namespace PeltaLin.Tests.Domain36Repos
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 // the terrace (uid 1) is listed after the hall (uid 2) by its sort number
-                connection.ExecuteNonQuery("CREATE TABLE restaurantArea(uId INTEGER, name TEXT, areaType INTEGER, sortNo INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO restaurantArea VALUES(1, '露台', 0, 2), (2, '大厅', 0, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable(uId INTEGER, restaurantAreaUId INTEGER, name TEXT, enable INTEGER, tableType INTEGER, tableOrder INTEGER)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name, areaType, sortNo) VALUES(1, '露台', 0, 2), (2, '大厅', 0, 1)");
                 // hall: A2 before A1 by table order, A3 switched off, Q1 a queue-type table; terrace: T1
-                connection.ExecuteNonQuery("INSERT INTO restaurantTable VALUES(11, 2, 'A1', 1, 0, 2), (12, 2, 'A2', 1, NULL, 1), (13, 2, 'A3', 0, 0, 3), (14, 2, 'Q1', 1, 1, 4), (21, 1, 'T1', 1, 0, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionCouponCustomCodeCategory(uid INTEGER, name TEXT, orderIndex INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO promotionCouponCustomCodeCategory VALUES(7, '团购', 2), (8, '抖音', 1)");
-                connection.ExecuteNonQuery("CREATE TABLE promotionCoupon(uid INTEGER, name TEXT, enable INTEGER, customCode TEXT, customCodeCategoryUid INTEGER)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantTable(uId, restaurantAreaUId, name, enable, tableType, tableOrder) VALUES(11, 2, 'A1', 1, 0, 2), (12, 2, 'A2', 1, NULL, 1), (13, 2, 'A3', 0, 0, 3), (14, 2, 'Q1', 1, 1, 4), (21, 1, 'T1', 1, 0, 1)");
+                connection.ExecuteNonQuery("INSERT INTO promotionCouponCustomCodeCategory(uid, name, orderIndex) VALUES(7, '团购', 2), (8, '抖音', 1)");
                 // category 7: two coupons with a code, one switched off, one without a code; category 8 holds none
-                connection.ExecuteNonQuery("INSERT INTO promotionCoupon VALUES(101, '双人套餐券', 1, 'TG2', 7), (102, '代金券50', NULL, 'TG50', 7), (103, '旧券', 0, 'OLD', 7), (104, '满减券', 1, NULL, 7), (105, '新客券', 1, 'NEW', 0)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantOpenTableRule(uid INTEGER, openTableType INTEGER, ruleType INTEGER, enable INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableRule VALUES(31, 2, 2, 1), (32, 2, 2, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantOpenTableArea(ruleUid INTEGER, tableUid INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableArea VALUES(31, 11), (31, 21)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantOpenTableProduct(ruleUid INTEGER, productUid INTEGER, promotionRuleUid INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableProduct VALUES(31, 9001, 0), (32, 9002, 0)");
+                connection.ExecuteNonQuery("INSERT INTO promotionCoupon(uid, name, enable, customCode, customCodeCategoryUid) VALUES(101, '双人套餐券', 1, 'TG2', 7), (102, '代金券50', NULL, 'TG50', 7), (103, '旧券', 0, 'OLD', 7), (104, '满减券', 1, NULL, 7), (105, '新客券', 1, 'NEW', 0)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableRule(uid, openTableType, ruleType, enable) VALUES(31, 2, 2, 1), (32, 2, 2, 1)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableArea(ruleUid, tableUid) VALUES(31, 11), (31, 21)");
+                connection.ExecuteNonQuery("INSERT INTO restaurantOpenTableProduct(ruleUid, productUid, promotionRuleUid) VALUES(31, 9001, 0), (32, 9002, 0)");
             }
         }
 

@@ -32,6 +32,7 @@ namespace PeltaLin.Tests.Infrastructure
             using (var conn = new SQLiteConnection("Data Source=:memory:"))
             {
                 conn.Open();
+                // not a program table: the SQL builder's own test table for its upsert
                 conn.ExecuteNonQuery("create table info (orderNo text primary key, flag int)");
                 conn.ExecuteNonQuery(sql, new SQLiteParameter("@orderNo", "A1"), new SQLiteParameter("@flag", 1));
                 conn.ExecuteNonQuery(sql, new SQLiteParameter("@orderNo", "A1"), new SQLiteParameter("@flag", 2));
@@ -57,6 +58,7 @@ namespace PeltaLin.Tests.Infrastructure
             using (var conn = new SQLiteConnection("Data Source=:memory:"))
             {
                 conn.Open();
+                // not a program table: the SQL builder's own test tables (in memory) for its join, order and paging
                 conn.ExecuteNonQuery("create table product (name text, price int, categoryUid int); create table category (uid int, name text);"
                     + "insert into category values (1, 'tea'); insert into product values ('a', 1, 1), ('b', 2, 1), ('c', 3, null), ('d', 4, 1);");
                 var min = new SQLiteParameter("@min", 1);

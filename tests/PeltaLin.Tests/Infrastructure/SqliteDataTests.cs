@@ -13,6 +13,7 @@ namespace PeltaLin.Tests.Infrastructure
             using (var conn = new SQLiteConnection("Data Source=:memory:"))
             {
                 conn.Open();
+                // not a program table: the SQLite data extensions' own test table for their paging
                 conn.ExecuteNonQuery("create table item (id int)");
                 for (int i = 1; i <= 5; i++)
                 {

@@ -34,13 +34,7 @@ namespace PeltaLin.Tests.KDS
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.KDS, dir)));
-            using (var conn = DBConnectionFactory.Create(Databases.KDS))
-            {
-                conn.ExecuteNonQuery("CREATE TABLE kitchenOrder_KDS (uid INTEGER PRIMARY KEY, storeName TEXT, storeTel TEXT, storeAddress TEXT, account TEXT, cashierName TEXT, webOrderNo TEXT, orderSn TEXT, numberName TEXT, orderType TEXT, mealNotice INTEGER, mealNoticeId INTEGER, orderDateTime TEXT, orderState INTEGER, markNo INTEGER, edition TEXT, CID TEXT, remarks TEXT, orderId INTEGER, daySeq TEXT, reservationTime TEXT, reservationTel TEXT, orderSource TEXT, pickupStoreName TEXT, pickerTel TEXT, appointmentUid INTEGER, pickerName TEXT, appointmentOrderNO TEXT, takeType INTEGER, takeMsg TEXT, totalAmount NUMERIC, discountAmount NUMERIC, realAmount NUMERIC, areaUid INTEGER, appointmentAutomation TEXT, KDSState INTEGER, sendTime DATETIME, deliveryType INTEGER)");
-                conn.ExecuteNonQuery("CREATE TABLE kitchenOrderItem_KDS (uid INTEGER PRIMARY KEY, productUid INTEGER, orderUid INTEGER, name TEXT, comboName TEXT, price NUMERIC, qty NUMERIC, datetime TEXT, remarks TEXT, promotionalPrice NUMERIC, specification TEXT, sdkProductAttributes TEXT, orderItemId INTEGER, materialRecipes TEXT, barcode TEXT, productImgPath TEXT)");
-                conn.ExecuteNonQuery("CREATE TABLE kitchenOrderPayment_KDS (uid INTEGER PRIMARY KEY, amount NUMERIC, payMethod TEXT, payMethodCode INTEGER, orderUid INTEGER)");
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.KDS);
         }
 
         public void Dispose()

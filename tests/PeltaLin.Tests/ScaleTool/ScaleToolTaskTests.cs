@@ -37,27 +37,12 @@ namespace PeltaLin.Tests.ScaleTool
             ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
-            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
-            {
-                foreach (var sql in new[]
-                {
-                    "CREATE TABLE ScaleRule (uid INTEGER, userId INTEGER, scaleNumber TEXT, scaleName TEXT, brandName TEXT, modelName TEXT, ipAddress TEXT, portNumber TEXT, enable INTEGER)",
-                    "CREATE TABLE ScaleSyncOrderTask (uid INTEGER, userId INTEGER, orderNumber TEXT, ruleUid INTEGER, operateType INTEGER, priceType INTEGER, productNum INTEGER, finishedProductNum INTEGER, status INTEGER, remark TEXT, scheduleDatetime TEXT, createDatetime TEXT, finishedDatetime DATETIME, scheduleRemark TEXT)",
-                    "CREATE TABLE ScaleSyncOrderTaskItem (id INTEGER, orderUserId INTEGER, orderUid INTEGER, productUid INTEGER, scalePrice NUMERIC)",
-                    "CREATE TABLE IF NOT EXISTS category (uid INTEGER, name TEXT)",
-                    "CREATE TABLE IF NOT EXISTS cate (productUid INTEGER, isCounting INTEGER)",
-                    "CREATE TABLE IF NOT EXISTS ProductPresetPrice (productUid INTEGER, price NUMERIC, enable INTEGER, beginDateTime TEXT, endDateTime TEXT)",
-                    "CREATE TABLE IF NOT EXISTS userConfig (userId INTEGER, configKey TEXT, configValue TEXT)",
-                })
-                {
-                    conn.ExecuteNonQuery(sql);
-                }
-            }
+            // App.OnStartup: the tool's system service makes its databases.
+            var systemService = new ToolSystemServices();
+            systemService.IfNotExitCreateDB(Databases.SystemDB);
+            systemService.IfNotExitCreateDB(Databases.SyncDB);
+            systemService.IfNotExitCreateDB(Databases.LogDB);
+            systemService.IfNotExitCreateDB(Databases.UpDownOrderDB);
             // App.MapObjects: the tool's repository and the Dahua scale under its maker's key.
             InstanceFactory.Current.MapDelegateIfNotExit<IScaleToolRepository>(() => new ScaleToolRepository());
             InstanceFactory.Current.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => new DahuaBarcodeScaleDevice(), "BarcodeScaleDevice" + BarcodeScaleDeviceManufacturers.DaHua);

@@ -35,6 +35,7 @@ namespace PeltaLin.Tests.WinClient
             using (var c = new SQLiteConnection("Data Source=" + db))
             {
                 c.Open();
+                // not a program table: the store API client's environment db, which the WinForms host creating ClientEnvironment supplies (no part sets one)
                 new SQLiteCommand("CREATE TABLE systemSetting(id TEXT PRIMARY KEY, value TEXT, remark TEXT)", c).ExecuteNonQuery();
             }
             ClientEnvironment.Current = new TestEnvironment(db);

@@ -45,16 +45,10 @@ namespace PeltaLin.Tests.Domain.Sync
 
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            string dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(dbFile));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db")); // the system settings the filters write
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
-                conn.ExecuteNonQuery("CREATE TABLE labelPrintingTemplate (uid INTEGER PRIMARY KEY, name TEXT, isDefault INTEGER, labelType INTEGER)");
                 conn.ExecuteNonQuery("INSERT INTO category (uId, userId, parentId, name, enable) VALUES (99, 1, 0, 'deleted on the server', 1)");
             }
 
@@ -216,11 +210,7 @@ namespace PeltaLin.Tests.Domain.Sync
         [Fact]
         public void PushedChangeSet_IsWrittenThroughTheSqlExecutor_AfterTheReceivedFiltersTookTheirStatements()
         {
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.SyncDb))
-            {
-                Assert.True(PosDbSchema.Ensure(connection));
-            }
-            using (var conn = DBConnectionFactory.Create(Databases.SyncDb))
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 conn.ExecuteNonQuery("INSERT INTO category (uId, userId, parentId, name, enable) VALUES (40, 1, 0, 'Old', 1)");
                 conn.ExecuteNonQuery("INSERT INTO product (uId, userId, name, sellPrice, enable) VALUES (501, 1, 'tea', 3.5, 1)");
@@ -246,7 +236,7 @@ namespace PeltaLin.Tests.Domain.Sync
             new SyncHandler().Process(new FenlaTra.Entity.NotifyMessage { MessageType = 140 }, new[] { content });
 
             Assert.Equal(new[] { "insert" }, taken);
-            using (var conn = DBConnectionFactory.Create(Databases.SyncDb))
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 Assert.Equal(40L, Convert.ToInt64(conn.ExecuteScalar("SELECT parentId FROM category WHERE uId = 41")));
                 Assert.Equal(0L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM category WHERE uId = 40")));

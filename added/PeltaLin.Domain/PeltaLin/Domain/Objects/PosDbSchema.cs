@@ -613,7 +613,7 @@ namespace PeltaLin.Domain.Objects
             DatabaseSchemas.Table("producer",
                 "enable INTEGER", "uid INTEGER"),
             DatabaseSchemas.Table("product",
-                "barcode TEXT", "name TEXT", "enable INTEGER", "uId INTEGER", "categoryUId INTEGER",
+                "barcode TEXT", "name TEXT", "enable INTEGER", "uId INTEGER PK", "categoryUId INTEGER",
                 "FullBarcode TEXT", "pinyin TEXT", "stock NUMERIC", "shelfLife INTEGER", "attribute5 TEXT",
                 "attribute7 TEXT", "createdDatetime DATETIME", "updatedDatetime DATETIME", "userId INTEGER",
                 "series TEXT", "buyPrice NUMERIC", "sellPrice NUMERIC", "maxStock NUMERIC", "minStock NUMERIC",
