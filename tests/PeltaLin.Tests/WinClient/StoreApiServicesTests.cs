@@ -13,11 +13,12 @@ using Xunit;
 
 namespace PeltaLin.Tests.WinClient
 {
+    [Collection("Domain database")]
     public class StoreApiServicesTests
     {
         class TestEnvironment : ClientEnvironment
         {
-            public TestEnvironment(string db) : base(SQLiteFactory.Instance, "Data Source=" + db, false, "ua", "1.0") { }
+            public TestEnvironment(string connectionString) : base(SQLiteFactory.Instance, connectionString, false, "ua", "1.0") { }
             protected internal override string GetAccount() { return "acc1"; }
             public override Assembly GetPeltaLinResourcesAssembly() { return null; }
             public override Assembly GetOemResourcesAssembly() { return null; }
@@ -31,14 +32,10 @@ namespace PeltaLin.Tests.WinClient
         // Serves one request on 127.0.0.1 with the reply, and hands back the request seen.
         static ApiResult<List<long>> Call(string reply, out HttpListenerRequest seen, out string body)
         {
-            var db = Path.GetTempFileName();
-            using (var c = new SQLiteConnection("Data Source=" + db))
-            {
-                c.Open();
-                // not a program table: the store API client's environment db, which the WinForms host creating ClientEnvironment supplies (no part sets one)
-                new SQLiteCommand("CREATE TABLE systemSetting(id TEXT PRIMARY KEY, value TEXT, remark TEXT)", c).ExecuteNonQuery();
-            }
-            ClientEnvironment.Current = new TestEnvironment(db);
+            // the till's posDB made as a fresh install makes it: the store API client keeps its settings there
+            PeltaLin.Domain.Objects.DBConnectionFactory.UseBaseDirectory(Path.Combine(Path.GetTempPath(), "winclient-" + Guid.NewGuid().ToString("N")));
+            PeltaLin.Domain.Objects.DatabaseContext.IfNotExitCreateDB(PeltaLin.Domain.Objects.Databases.PosDb);
+            ClientEnvironment.Current = new TestEnvironment(PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionString(PeltaLin.Domain.Objects.Databases.PosDb));
             new SystemSettingRepository().Clear();
             new SystemSettingRepository().Set("AccessToken", "tok");
 
