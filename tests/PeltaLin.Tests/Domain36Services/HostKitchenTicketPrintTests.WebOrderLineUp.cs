@@ -30,7 +30,6 @@ namespace PeltaLin.Tests.HostService
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO product (uId, userId, name, sellPrice, enable) VALUES (901, 1, 'Noodles', 12, 1)");
-                connection.ExecuteNonQuery("CREATE TABLE restaurantTable (uid INTEGER, name TEXT, restaurantAreaUId INTEGER)");
             }
             var listener = new TcpListener(IPAddress.Loopback, PrinterPort);
             listener.Start();

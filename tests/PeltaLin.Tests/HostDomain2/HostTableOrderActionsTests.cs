@@ -10,52 +10,33 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
 using Xunit;
+using static PeltaLin.Tests.HostService.HostDatabase;
 
 namespace PeltaLin.Tests.HostDomain2
 {
     /// <summary>
-    /// Table and order actions of the newer host form handled by the host's action handler over a
-    /// host database: the automatic clear after a self-service online payment (the paid order is
+    /// Table and order actions of the newer host form handled by the host's action handler over the
+    /// host's database: the automatic clear after a self-service online payment (the paid order is
     /// finished and removed with its table session; a stale version is refused) and the payments
     /// taken on a table (收款: they replace the order's payments; a gone order is refused).
     /// </summary>
     [Collection("Domain database")]
     public class HostTableOrderActionsTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-autoclear-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string cs;
-
         public HostTableOrderActionsTests()
         {
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
-            cs = "Data Source=" + dbFile;
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                new SQLiteCommand(@"
-create table tableStatus(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, regionUid integer, groupUid integer,
- pendingOrderUid integer, status integer, rowVersion integer, del bit, updatedBy text, createdDateTime datetime, updatedDateTime datetime);
-create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, tableStatusUid integer, state integer,
- totalAmount decimal, rowVersion integer, del bit, updatedBy text, createdDateTime datetime, updatedDateTime datetime);
-create table pendingOrderItem(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer);
-create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
- payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
- amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
-create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
- deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);
+            HostService.HostDatabase.Create();
+            Execute(@"
 insert into tableStatus(uid, userId, tableUid, regionUid, groupUid, pendingOrderUid, status, rowVersion, del, updatedBy) values
  (21, 1, 201, 1, 21, 31, 3, 2, 0, 'dev-a'), (22, 1, 202, 1, 22, 32, 3, 1, 0, 'dev-a');
 insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmount, rowVersion, del, updatedBy) values
- (31, 1, 201, 21, 2, 58, 4, 0, 'dev-a'), (32, 1, 202, 22, 2, 12, 5, 0, 'dev-b');", conn).ExecuteNonQuery();
-            }
-            ConnBuilder.Instance = new TempDbBuilder(cs);
+ (31, 1, 201, 21, 2, 58, 4, 0, 'dev-a'), (32, 1, 202, 22, 2, 12, 5, 0, 'dev-b');");
         }
 
         public void Dispose()
         {
-            ConnBuilder.Instance = new ConnBuilder();
             SQLiteConnection.ClearAllPools();
-            File.Delete(dbFile);
         }
 
         private static ActionResponse Send(TableRowModel data)
@@ -69,15 +50,6 @@ insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmou
             item.SetActionData(data);
             var e = new SocketAsyncEventArgs { UserToken = new AsyncUserToken { UserId = 1, DeviceId = "dev-a" } };
             return new HostActionHandler().OnExtensionAction(item, e);
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar();
-            }
         }
 
         [Fact]
@@ -125,29 +97,6 @@ insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmou
             request.OrderPayments = new[] { new PeltaLin.Domain.Objects.PendingOrderPayment { Uid = 902, Amount = 5 } };
             Assert.NotEqual(0, Send(ActionCodes.ShouKuan, request).Code);
             Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from pendingOrderPayment where uid = 902")));
-        }
-
-        private class TempDbBuilder : ConnBuilder
-        {
-            private readonly string cs;
-
-            public TempDbBuilder(string cs)
-            {
-                this.cs = cs;
-            }
-
-            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
-            {
-                return new TempDbConnection(cs);
-            }
-        }
-
-        private class TempDbConnection : PeltaLinConnectionWrapper
-        {
-            public TempDbConnection(string cs)
-            {
-                Init(cs, ConnectionWrapper.SQLiteProvider);
-            }
         }
     }
 }

@@ -11,40 +11,29 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
 using Xunit;
+using static PeltaLin.Tests.HostService.HostDatabase;
 
 namespace PeltaLin.Tests.HostDomain7
 {
     /// <summary>
     /// 点单并收银 (action 2016) as the till sends it (PendingGalvoNiaager: the host's records of the order,
     /// its lines and payments, the table session as the till's record) handled by the host's action
-    /// handler over a host database: the table's session and settled order are stored; a table another
+    /// handler over the host's database: the table's session and settled order are stored; a table another
     /// device opened under another group is refused.
     /// </summary>
     [Collection("Domain database")]
     public class HostDianDanAndShouYinTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-diandan-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string cs;
-
         public HostDianDanAndShouYinTests()
         {
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
-            cs = "Data Source=" + dbFile;
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                new SQLiteCommand(@"
-" + HostOrderTables + @"
-insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pendingOrderUid, rowVersion, del, updatedBy) values (1, 29, 290, 1, 209, 2, 0, 3, 0, 'dev-b');", conn).ExecuteNonQuery();
-            }
-            ConnBuilder.Instance = new TempDbBuilder(cs);
+            HostService.HostDatabase.Create();
+            Execute("insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pendingOrderUid, rowVersion, del, updatedBy) values (1, 29, 290, 1, 209, 2, 0, 3, 0, 'dev-b');");
         }
 
         public void Dispose()
         {
-            ConnBuilder.Instance = new ConnBuilder();
             SQLiteConnection.ClearAllPools();
-            File.Delete(dbFile);
         }
 
         private static ActionResponse Send(int actionType, object data)
@@ -53,15 +42,6 @@ insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pend
             item.SetActionData(data);
             var e = new SocketAsyncEventArgs { UserToken = new AsyncUserToken { UserId = 1, DeviceId = "dev-a" } };
             return new HostActionHandler().OnExtensionAction(item, e);
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar();
-            }
         }
 
         private static DianDanAndShouYinRequestModel Request(long tableStatusUid, long tableUid, long groupUid, long orderUid)
@@ -100,52 +80,6 @@ insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pend
             var taken = Send(ActionCodes.DianDanAndShouYin, Request(22, 209, 220, 32));
             Assert.Equal(-1002, taken.Code);
             Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from pendingOrder where uid = 32")));
-        }
-
-        /// <summary>The host's table-session and held-order tables (with their payments and row locks).</summary>
-        internal const string HostOrderTables = @"
-create table tableStatus(id integer primary key autoincrement, userId integer, uid integer, groupUid integer, regionUid integer, tableUid integer, peopleCount integer,
- childrenCount integer, status integer, pendingOrderUid integer, cashierUid integer, guiders text, markNo text, updatedDateTime datetime, createdDateTime datetime,
- customerUid integer, remark text, isPrepare bit, sourceType integer, sourceUid integer, sourceNumber text, deposit decimal, rowVersion integer, del bit, updatedBy text);
-create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal, promotionDiscount decimal,
- manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal, taxAmount decimal, originalTotalAmount decimal,
- receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer, cashierUid integer, tableUid integer, regionUid integer, orderTagUids text,
- sourceType integer, sourceUid integer, sourceNumber text, state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer,
- deposit decimal, groupUid integer, orderNo integer, rowVersion integer, del bit, updatedBy text);
-create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer, isNullCodeProduct bit,
- buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal, manualDiscount decimal, promotionDiscount decimal,
- quantity decimal, sellPriceWithoutTax decimal, taxFee decimal, promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal,
- promotionComboGroupName text, promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, promotionComboGroupRuleUid integer, productName text,
- barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text, productAttributes text, guiders text,
- discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime, remark text, productAttributeSubtotal decimal,
- discountedProductAttributeSubtotal decimal, promotionalPrice decimal, del bit);
-create table pendingOrderPayment(id integer primary key autoincrement, uid integer, userId integer, pendingOrderUid integer, tableStatusUid integer,
- payMethodCode integer, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text, otherDatas text,
- amount decimal, changeAmount decimal, createdDateTime datetime, updatedDateTime datetime);
-create table hostMetadata(id integer primary key autoincrement, uid integer, userId integer, tableName text, rowUid integer, rowKey text, deviceId text,
- deviceName text, cashierUid integer, cashierName text, `lock` integer, lockType integer, sessionId text, createdDateTime datetime, updatedDateTime datetime);";
-
-        internal class TempDbBuilder : ConnBuilder
-        {
-            private readonly string cs;
-
-            public TempDbBuilder(string cs)
-            {
-                this.cs = cs;
-            }
-
-            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
-            {
-                return new TempDbConnection(cs);
-            }
-        }
-
-        private class TempDbConnection : PeltaLinConnectionWrapper
-        {
-            public TempDbConnection(string cs)
-            {
-                Init(cs, ConnectionWrapper.SQLiteProvider);
-            }
         }
     }
 }

@@ -15,6 +15,7 @@ using PeltaLin.HostExtension.Communication.Host;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
 using Xunit;
+using static PeltaLin.Tests.HostService.HostDatabase;
 
 namespace PeltaLin.Tests.HostDomain8
 {
@@ -27,26 +28,18 @@ namespace PeltaLin.Tests.HostDomain8
     [Collection("Domain database")]
     public class HostSelfServicePayOnlineTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-payonline-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string cs;
         private readonly string publicKey;
         private readonly int port;
 
         public HostSelfServicePayOnlineTests()
         {
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
-            cs = "Data Source=" + dbFile;
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                new SQLiteCommand(@"
-" + HostDomain7.HostDianDanAndShouYinTests.HostOrderTables + @"
+            HostService.HostDatabase.Create();
+            Execute(@"
 insert into tableStatus(userId, uid, groupUid, regionUid, tableUid, status, pendingOrderUid, rowVersion, del, updatedBy) values (1, 41, 410, 1, 401, 2, 51, 2, 0, 'dev-a');
 insert into pendingOrder(uid, userId, tableUid, regionUid, tableStatusUid, totalAmount, unpaidAmount, state, sourceType, rowVersion, del, updatedBy)
  values (51, 1, 401, 1, 41, 30, 30, 0, 0, 4, 0, 'dev-a');
-insert into pendingOrderItem(userId, uid, pendingOrderUid, productUid, quantity, subTotal, orderBatchUid, del) values (1, 511, 51, 601, 1, 10, 0, 0);", conn).ExecuteNonQuery();
-            }
-            ConnBuilder.Instance = new HostDomain7.HostDianDanAndShouYinTests.TempDbBuilder(cs);
+insert into pendingOrderItem(userId, uid, pendingOrderUid, productUid, quantity, subTotal, orderBatchUid, del) values (1, 511, 51, 601, 1, 10, 0, 0);");
 
             string privateKey;
             using (var rsa = new RSACryptoServiceProvider(1024))
@@ -66,18 +59,7 @@ insert into pendingOrderItem(userId, uid, pendingOrderUid, productUid, quantity,
         public void Dispose()
         {
             HostServer.GetInstance().Dispose();
-            ConnBuilder.Instance = new ConnBuilder();
             SQLiteConnection.ClearAllPools();
-            File.Delete(dbFile);
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar();
-            }
         }
 
         /// <summary>The paid held order as the terminal sends it: the table's session, the order and its dishes

@@ -11,45 +11,32 @@ using PeltaLin.HostExtension.Communication.Entity;
 using PeltaLin.HostExtension.Objects;
 using PeltaLin.Persistence;
 using Xunit;
+using static PeltaLin.Tests.HostService.HostDatabase;
 
 namespace PeltaLin.Tests.HostService
 {
     /// <summary>
     /// A terminal's cancel of joined tables (ActionCodes.CancelLorroDor) handled by the host's
-    /// action handler over a host database: the tables of the mark lose it, the joined group's
+    /// action handler over the host's database: the tables of the mark lose it, the joined group's
     /// settings are removed, and the terminals are told which tables changed.
     /// </summary>
     [Collection("Domain database")]
     public class HostCancelLorroDorTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "host-lorrodor-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string cs;
-
         public HostCancelLorroDorTests()
         {
             // the host's start maps the logger the operation log writes through
             PeltaLin.Core.InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Core.ILogger>(() => new PeltaLin.Infrastructure.Data.Log.Log4NetWrapper());
-            cs = "Data Source=" + dbFile;
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                new SQLiteCommand(@"
-create table tableStatus(id integer primary key autoincrement, uid integer, userId integer, tableUid integer, regionUid integer,
- markNo text, status integer, rowVersion integer, del bit, createdDateTime datetime, updatedDateTime datetime);
-create table lorroDorConfig(id integer primary key autoincrement, userId integer, markNo text, title text, cashierUid integer,
- customerUid integer, deposit decimal, remark text, updateDateTime datetime, del bit);
+            HostDatabase.Create();
+            Execute(@"
 insert into tableStatus(uid, userId, tableUid, regionUid, markNo, status, rowVersion, del) values
  (11, 1, 101, 1, 'M1', 1, 3, 0), (12, 1, 102, 1, 'M1', 1, 5, 0), (13, 1, 103, 1, 'M2', 1, 1, 0);
-insert into lorroDorConfig(userId, markNo, title, del) values (1, 'M1', 'Party', 0), (1, 'M2', 'Other', 0);", conn).ExecuteNonQuery();
-            }
-            ConnBuilder.Instance = new TempDbBuilder(cs);
+insert into lorroDorConfig(userId, markNo, title, del) values (1, 'M1', 'Party', 0), (1, 'M2', 'Other', 0);");
         }
 
         public void Dispose()
         {
-            ConnBuilder.Instance = new ConnBuilder();
             SQLiteConnection.ClearAllPools();
-            File.Delete(dbFile);
         }
 
         private static ActionResponse Send(object data)
@@ -58,15 +45,6 @@ insert into lorroDorConfig(userId, markNo, title, del) values (1, 'M1', 'Party',
             item.SetActionData(data);
             var e = new SocketAsyncEventArgs { UserToken = new AsyncUserToken { UserId = 1, DeviceId = "dev-a" } };
             return new HostActionHandler().OnExtensionAction(item, e);
-        }
-
-        private object Scalar(string sql)
-        {
-            using (var conn = new SQLiteConnection(cs))
-            {
-                conn.Open();
-                return new SQLiteCommand(sql, conn).ExecuteScalar();
-            }
         }
 
         [Fact]
@@ -91,29 +69,6 @@ insert into lorroDorConfig(userId, markNo, title, del) values (1, 'M1', 'Party',
             // nothing is joined under the mark any more
             Assert.NotEqual(0, Send(new CancelLorroDorRequestModel { MarkNo = "M1" }).Code);
             Assert.NotEqual(0, Send(new CancelLorroDorRequestModel()).Code);
-        }
-
-        private class TempDbBuilder : ConnBuilder
-        {
-            private readonly string cs;
-
-            public TempDbBuilder(string cs)
-            {
-                this.cs = cs;
-            }
-
-            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
-            {
-                return new TempDbConnection(cs);
-            }
-        }
-
-        private class TempDbConnection : PeltaLinConnectionWrapper
-        {
-            public TempDbConnection(string cs)
-            {
-                Init(cs, ConnectionWrapper.SQLiteProvider);
-            }
         }
     }
 }

@@ -16,6 +16,7 @@ namespace PeltaLin.Tests.HostService
 {
     using DBConnectionFactory = global::PeltaLin.Domain.Objects.DBConnectionFactory;
     using Databases = global::PeltaLin.Domain.Objects.Databases;
+    using DatabaseContext = global::PeltaLin.Domain.Objects.DatabaseContext;
 
     /// <summary>
     /// The host service's start maps its container (ObjectsContainerConfig.Maps, as App.OnStartup
@@ -36,13 +37,11 @@ namespace PeltaLin.Tests.HostService
             keysBefore = Copy("key2keys");
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                PosDbSchema.Ensure(connection);
                 connection.ExecuteNonQuery("INSERT INTO product (uid, name, supplierUid) VALUES (901, 'Rice', 71), (902, 'Salt', 72)");
-                connection.ExecuteNonQuery("CREATE TABLE supplier (uid INTEGER, name TEXT, number TEXT, enable INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO supplier VALUES (71, 'Farm', 'S1', 1), (72, 'Old mill', 'S2', 0)");
+                connection.ExecuteNonQuery("INSERT INTO supplier (uId, name, number, enable) VALUES (71, 'Farm', 'S1', 1), (72, 'Old mill', 'S2', 0)");
             }
         }
 

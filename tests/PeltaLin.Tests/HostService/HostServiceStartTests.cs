@@ -36,6 +36,7 @@ namespace PeltaLin.Tests.HostService
 {
     using DBConnectionFactory = global::PeltaLin.Domain.Objects.DBConnectionFactory;
     using Databases = global::PeltaLin.Domain.Objects.Databases;
+    using DatabaseContext = global::PeltaLin.Domain.Objects.DatabaseContext;
 
     /// <summary>
     /// The host service started the way its Windows service starts it (HostService.StartServer,
@@ -57,21 +58,15 @@ namespace PeltaLin.Tests.HostService
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
-            {
-                PosDbSchema.Ensure(connection);
-            }
+            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             // the store account the host serves (its UserId is the host's user)
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.AppData, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.AppData))
             {
-                connection.ExecuteNonQuery("CREATE TABLE owner (account TEXT, password TEXT, isMaster INTEGER, version TEXT, type INTEGER, UserId TEXT, ParentUserId TEXT, IsChainStore INTEGER, IsUserGroupParent INTEGER, UseFreeTrialMode INTEGER)");
                 connection.ExecuteNonQuery("INSERT INTO owner (account, isMaster, type, UserId) VALUES ('store', 1, 0, '1')");
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
-            HostDb.Create(Path.Combine(dir, "host.db"));
+            HostDatabase.Create();
 
             string privateKey;
             using (var rsa = new RSACryptoServiceProvider(1024))
@@ -95,7 +90,6 @@ namespace PeltaLin.Tests.HostService
         {
             HostServer.GetInstance().Dispose();
             PosClientContext.IsChineseFood = chineseFoodBefore;
-            ConnBuilder.Instance = new ConnBuilder();
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.CloseConnections(Databases.AppData);
             DBConnectionFactory.CloseConnections(Databases.Master);
@@ -140,16 +134,12 @@ namespace PeltaLin.Tests.HostService
         public void The_kitchen_printing_the_start_sets_up_sends_a_dish_to_the_network_kitchen_printer_of_the_settings()
         {
             // The store's kitchen printer 31 is a network printer on this machine; dish 901 prints on it.
-            ExecutePosDb("CREATE TABLE userPrinter (uid INTEGER, name TEXT, printType INTEGER, restaurantArea TEXT, orderPrintTypeRule TEXT, printSize INTEGER, printSort INTEGER, address TEXT, deviceType INTEGER, reserveAddress TEXT, PrintMode INTEGER, DrivePrintName TEXT, CloudPrint TEXT, portTypeRule TEXT, isPrintDifTasteInSameProduct INTEGER, IsKitchenPrintUseTicketPrintDevice INTEGER, IsCheckPrinterState TEXT)");
             ExecutePosDb("INSERT INTO userPrinter (uid, name, printType, printSize, printSort, address, deviceType, PrintMode) VALUES (31, 'Hot kitchen', 0, 1, 0, '127.0.0.1', 0, " + (int)PrintModeEnum.NetworkPrint + ")");
-            ExecutePosDb("CREATE TABLE cate (productUid INTEGER, printerUids TEXT, sellState INTEGER, isWeighing INTEGER)");
             ExecutePosDb("INSERT INTO cate (productUid, printerUids, sellState) VALUES (901, '31', 1)");
             // the store's options: 80 mm kitchen tickets
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.Master, dir)));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.Master))
             {
-                connection.ExecuteNonQuery("CREATE TABLE userOption (userId INTEGER, selectedKitchenPrinterTemplate INTEGER, selectedTicketPrinterTemplate INTEGER)");
-                connection.ExecuteNonQuery("INSERT INTO userOption VALUES (1, 80, 80)");
+                connection.ExecuteNonQuery("INSERT INTO userOption (userId, selectedKitchenPrinterTemplate, selectedTicketPrinterTemplate) VALUES (1, 80, 80)");
             }
 
             string msg;
@@ -176,65 +166,6 @@ namespace PeltaLin.Tests.HostService
             using (var connection = DBConnectionFactory.Create(Databases.PosDb))
             {
                 connection.ExecuteNonQuery(sql);
-            }
-        }
-
-        /// <summary>The host's database of open orders, a temporary SQLite file.</summary>
-        private static class HostDb
-        {
-            public static void Create(string file)
-            {
-                string cs = "Data Source=" + file;
-                using (var conn = new SQLiteConnection(cs))
-                {
-                    conn.Open();
-                    new SQLiteCommand(@"
-create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal,
- promotionDiscount decimal, manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal,
- taxAmount decimal, originalTotalAmount decimal, receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer,
- cashierUid integer, tableUid integer, regionUid integer, orderTagUids text, sourceType integer, sourceUid integer, sourceNumber text,
- state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer, deposit decimal);
-create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer,
- isNullCodeProduct bit, buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal,
- manualDiscount decimal, promotionDiscount decimal, quantity decimal, sellPriceWithoutTax decimal, taxFee decimal,
- promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal, promotionComboGroupName text,
- promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, PromotionComboGroupRuleUid integer, productName text,
- barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text,
- productAttributes text, guiders text, discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime,
- remark text, productAttributeSubtotal decimal, discountedProductAttributeSubtotal decimal, promotionalPrice decimal);
-create table pendingOrderPayment(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer,
- payMethodCode text, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text,
- otherDatas text, amount decimal, changeAmount decimal, createdDateTime datetime);
-create table tableStatus(id integer primary key autoincrement, userId integer, uid integer, del integer default 0);
-create table tableOptLog(id integer primary key autoincrement, userId integer, tableUid integer, tableStatusUid integer, pendingOrderUid integer,
- rowVersion integer, command integer, actionCode integer, optDesc text, traceId text, requestContext text, requestDateTime datetime,
- costTime integer, finishDateTime datetime, versionContext text, changeContext text, optCashierUid integer, optDeviceId text,
- optDeviceVer text, optPlatform text, createDateTime datetime);", conn).ExecuteNonQuery();
-                }
-                ConnBuilder.Instance = new TempDbBuilder(cs);
-            }
-
-            private class TempDbBuilder : ConnBuilder
-            {
-                private readonly string cs;
-
-                public TempDbBuilder(string cs)
-                {
-                    this.cs = cs;
-                }
-
-                public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
-                {
-                    return new TempDbConnection(cs);
-                }
-            }
-
-            private class TempDbConnection : PeltaLinConnectionWrapper
-            {
-                public TempDbConnection(string cs)
-                {
-                    Init(cs, ConnectionWrapper.SQLiteProvider);
-                }
             }
         }
 

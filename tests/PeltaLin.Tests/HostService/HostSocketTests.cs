@@ -20,44 +20,20 @@ using Xunit;
 namespace PeltaLin.Tests.HostService
 {
     /// <summary>
-    /// The host's socket server on 127.0.0.1 with its action handler and a temporary SQLite
-    /// database, driven by the terminal-side HostClient.
+    /// The host's socket server on 127.0.0.1 with its action handler over the host's database,
+    /// driven by the terminal-side HostClient.
     /// </summary>
     [Collection("Domain database")]
     public class HostSocketTests : IClassFixture<HostSocketTests.Host>
     {
         public class Host : IDisposable
         {
-            public readonly string DbFile = Path.Combine(Path.GetTempPath(), "hostsvc_" + Guid.NewGuid().ToString("N") + ".db");
             public readonly string PublicKey;
             public readonly int Port;
 
             public Host()
             {
-                string cs = "Data Source=" + DbFile;
-                using (var conn = new SQLiteConnection(cs))
-                {
-                    conn.Open();
-                    new SQLiteCommand(@"
-create table pendingOrder(id integer primary key autoincrement, uid integer, userId integer, wipeZero decimal, discount decimal,
- promotionDiscount decimal, manualDiscount decimal, serviceFee decimal, totalProfit decimal, totalAmount decimal, unpaidAmount decimal,
- taxAmount decimal, originalTotalAmount decimal, receivedAmount decimal, peopleCount integer, remark text, guiders text, customerUid integer,
- cashierUid integer, tableUid integer, regionUid integer, orderTagUids text, sourceType integer, sourceUid integer, sourceNumber text,
- state integer, createdDateTime datetime, updatedDateTime datetime, quantity decimal, tableStatusUid integer, deposit decimal);
-create table pendingOrderItem(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer, productUid integer,
- isNullCodeProduct bit, buyPrice decimal, systemPrice decimal, sellPrice decimal, customerPrice decimal, customerDiscount decimal,
- manualDiscount decimal, promotionDiscount decimal, quantity decimal, sellPriceWithoutTax decimal, taxFee decimal,
- promotionComboGroupBatchNo text, promotionComboGroupUid integer, promotionComboGroupQuantity decimal, promotionComboGroupName text,
- promotionComboGroupSystemPrice decimal, promotionComboGroupSellPrice decimal, PromotionComboGroupRuleUid integer, productName text,
- barcode text, scanBarcode text, totalProfit decimal, subTotal decimal, giveReason text, orderBatchUid integer, orderBatch text,
- productAttributes text, guiders text, discountDetails text, dishesStatus integer, createdDateTime datetime, updatedDateTime datetime,
- remark text, productAttributeSubtotal decimal, discountedProductAttributeSubtotal decimal, promotionalPrice decimal);
-create table pendingOrderPayment(id integer primary key autoincrement, userId integer, uid integer, pendingOrderUid integer,
- payMethodCode text, payMethod text, payMethodCaption text, localOrderNo text, paymentId text, extenalOrderNo text, code text,
- otherDatas text, amount decimal, changeAmount decimal, createdDateTime datetime);
-create table tableStatus(id integer primary key autoincrement, userId integer, uid integer);", conn).ExecuteNonQuery();
-                }
-                ConnBuilder.Instance = new TempDbBuilder(cs);
+                HostDatabase.Create();
 
                 string privateKey;
                 using (var rsa = new RSACryptoServiceProvider(1024))
@@ -77,32 +53,7 @@ create table tableStatus(id integer primary key autoincrement, userId integer, u
             public void Dispose()
             {
                 HostServer.GetInstance().Dispose();
-                ConnBuilder.Instance = new ConnBuilder();
                 SQLiteConnection.ClearAllPools();
-                File.Delete(DbFile);
-            }
-        }
-
-        private class TempDbBuilder : ConnBuilder
-        {
-            private readonly string cs;
-
-            public TempDbBuilder(string cs)
-            {
-                this.cs = cs;
-            }
-
-            public override ConnectionWrapper CreateHostConnByUserId(int userId = 0)
-            {
-                return new TempDbConnection(cs);
-            }
-        }
-
-        private class TempDbConnection : PeltaLinConnectionWrapper
-        {
-            public TempDbConnection(string cs)
-            {
-                Init(cs, ConnectionWrapper.SQLiteProvider);
             }
         }
 
