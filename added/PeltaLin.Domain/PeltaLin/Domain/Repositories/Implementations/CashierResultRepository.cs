@@ -10,8 +10,9 @@ using System.Linq;
 namespace PeltaLin.Domain.Repositories.Implementations
 {
     /// <summary>
-    /// The cashier's shift records (cashierResult table, one column per CashierResult property): a
-    /// record is added at each sign-in and the latest one opens the hand-over report's window.
+    /// The cashier's shift records (the cashierResults table 033's CashierResultService names, one column per
+    /// CashierResult property): a record is added at each sign-in and the latest one opens the hand-over
+    /// report's window.
     /// Held in no part: written from ICashierResultRepository's callers (CashierServices, the
     /// report services, the device-binding notice).
     /// </summary>
@@ -26,7 +27,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 DataTable dt;
                 using (DBThreadConnection conn = DBConnectionFactory.Create(Databases.Cashier))
                 {
-                    dt = conn.GetDataTable("SELECT * FROM cashierResult WHERE cashierUId = @cashierUId ORDER BY loginTime DESC LIMIT 1",
+                    dt = conn.GetDataTable("SELECT * FROM cashierResults WHERE cashierUId = @cashierUId ORDER BY loginTime DESC LIMIT 1",
                         new SQLiteParameter("@cashierUId", cashierId));
                 }
                 return dt.ToObjects<CashierResult>(row => new CashierResult
@@ -53,12 +54,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
         public bool Add(CashierResult cashierResult)
         {
-            return Execute("INSERT INTO cashierResult (" + Columns + ") VALUES (@id, @cashierUId, @loginTime, @logoutTime, @revolvingAmount, @cashierInputAmount, @receivableAmount, @sent, @startSent, @hashangover, @cashierHandOverReportUid)", cashierResult);
+            return Execute("INSERT INTO cashierResults (" + Columns + ") VALUES (@id, @cashierUId, @loginTime, @logoutTime, @revolvingAmount, @cashierInputAmount, @receivableAmount, @sent, @startSent, @hashangover, @cashierHandOverReportUid)", cashierResult);
         }
 
         public bool Modify(CashierResult cashierResult)
         {
-            return Execute("UPDATE cashierResult SET cashierUId = @cashierUId, loginTime = @loginTime, logoutTime = @logoutTime, revolvingAmount = @revolvingAmount, cashierInputAmount = @cashierInputAmount, receivableAmount = @receivableAmount, sent = @sent, startSent = @startSent, hashangover = @hashangover, cashierHandOverReportUid = @cashierHandOverReportUid WHERE id = @id", cashierResult);
+            return Execute("UPDATE cashierResults SET cashierUId = @cashierUId, loginTime = @loginTime, logoutTime = @logoutTime, revolvingAmount = @revolvingAmount, cashierInputAmount = @cashierInputAmount, receivableAmount = @receivableAmount, sent = @sent, startSent = @startSent, hashangover = @hashangover, cashierHandOverReportUid = @cashierHandOverReportUid WHERE id = @id", cashierResult);
         }
 
         public bool DeleteById(long id)
@@ -67,7 +68,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 using (DBThreadConnection conn = DBConnectionFactory.Create(Databases.Cashier))
                 {
-                    return conn.ExecuteNonQuery("DELETE FROM cashierResult WHERE id = @id", new SQLiteParameter("@id", id)) > 0;
+                    return conn.ExecuteNonQuery("DELETE FROM cashierResults WHERE id = @id", new SQLiteParameter("@id", id)) > 0;
                 }
             }
             catch (Exception ex)
