@@ -152,7 +152,7 @@ namespace PosTouch
         /// The domain services the screens and modules resolve that the domain's mapping leaves out (the host
         /// maps the same ones): system, area, web-order, guider, member face, charge-order, VIP,
         /// production, offline-data, WeChat, NFC member pay, RFID binding, stock occupation, voice and user/notice sync
-        /// services. An earlier mapping is kept.
+        /// services, the notice display and the cashier password form's PIN pad. An earlier mapping is kept.
         /// </summary>
         private static void MapDomainServices()
         {
@@ -174,6 +174,11 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INewSyncServices>(() => new NewSyncServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBrotherUserServices>(() => new BrotherUserServices());
+            // the notice display the synced web-order, booking and stock-flow notices go to (AppMessageBox.ShowNotice)
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INoticeMessageController>(() => new NoticeMessageController());
+            // the cashier password form's PIN pad, under the key its plug-in names (frmCashierPwdOrSms)
+            factory.MapDelegateIfNotExit<PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.IPasswordKeyboardDevice>(
+                () => new PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.Devices.K8PasswordKeyboardDevice(), "K8");
         }
 
         /// <summary>
@@ -181,7 +186,7 @@ namespace PosTouch
         /// its start maps (the host maps the same for its side): order-note phrases, NFC member and invoice
         /// settings, the cart bar's items, RFID bindings and their log, period menus, notices and their flags,
         /// web packs, web orders and their steps and delivery downgrades, gift-package sales, abnormal coupon
-        /// consumes, barcode formats and API settings. An earlier mapping is kept.
+        /// consumes, barcode formats, API settings, label templates and partners. An earlier mapping is kept.
         /// </summary>
         private static void MapScreenRepositories()
         {
@@ -204,6 +209,9 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<ICouponConsumeRecoveryRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Coupon.CouponConsumeRecoveryRepository());
             factory.MapDelegateIfNotExit<IBarcodeDataFormatRepository>(() => new BarcodeDataFormatRepository());
             factory.MapDelegateIfNotExit<IApiConfigRepository>(() => new ApiConfigRepository());
+            // the label prints' templates (GDIPrintDataReader, as the host maps them) and the partners their supplier fields fall back to
+            factory.MapDelegateIfNotExit<ILabelPrintingTemplateRepository>(() => new LabelPrintingTemplateRepository());
+            factory.MapDelegateIfNotExit<IPartnerRepository>(() => new PartnerRepository());
         }
 
         /// <summary>
@@ -247,8 +255,9 @@ namespace PosTouch
 
         /// <summary>
         /// The repositories the restaurant table screens read beyond the domain's mapping: the table statuses,
-        /// the pending orders on the tables with their coupons, service bells, locks and bookings, and the client
-        /// printers of their bills. An earlier mapping is kept.
+        /// the pending orders on the tables with their coupons, service bells, locks and bookings, the client
+        /// printers of their bills, business periods and the discount recommendation rule; and the till's
+        /// host actions (BaseClientAction, StoreDeviceSyncService). An earlier mapping is kept.
         /// </summary>
         private static void MapTableObjects()
         {
@@ -261,6 +270,12 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IAppointmentTableStatusRepository>(() => new AppointmentTableStatusRepository());
             // the client printers the table bill and pre-order prints check for a template of their own
             factory.MapDelegateIfNotExit<IClientPrinterRepository>(() => new ClientPrinterRepository());
+            // the host's print action of the table prints, and the stock occupations sent to the host
+            factory.MapDelegateIfNotExit<PeltaLin.HostExtension.Services.IBaseClientAction>(() => new BaseClientAction());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IStoreDeviceSyncService>(() => new ViewModels.ChineseFoodPage.ClientAction.StoreDeviceSyncService());
+            // the business periods the floor shows bookings by, and the discount recommendation rule of a table's checkout
+            factory.MapDelegateIfNotExit<IUserBusinessTimeRepository>(() => new UserBusinessTimeRepository());
+            factory.MapDelegateIfNotExit<IIntelligentPromotionRecommendRuleRepository>(() => new IntelligentPromotionRecommendRuleRepository());
         }
 
         /// <summary>

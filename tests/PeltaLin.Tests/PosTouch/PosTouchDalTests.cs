@@ -46,6 +46,16 @@ namespace PeltaLin.Tests.PosTouch
         }
 
         [Fact]
+        public void A_product_labels_supplier_field_prints_the_products_supplier()
+        {
+            DBHelper.ExecuteCommand("INSERT INTO supplier(uId, name, enable) VALUES(7, 'Green Farm', 1)");
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, supplierUId, enable) VALUES(601, 'Milk', '6911', 7, 1)");
+
+            var label = new global::PosTouch._Common.Printer.PrintDataReader.Label.NewProductGDIPrinterTempModel { P = ProductService.GetProductByUId(601) };
+            Assert.Equal("Green Farm", new global::PosTouch._Common.Printer.PrintDataReader.Label.GDIPrintDataReader().Read(label, "#{供应商}"));
+        }
+
+        [Fact]
         public void Notices_are_paged_and_expired_ones_are_not_recent()
         {
             foreach (var (uid, end) in new[] { (1L, (DateTime?)null), (2L, DateTime.Now.AddDays(-1)), (3L, DateTime.Now.AddDays(1)) })

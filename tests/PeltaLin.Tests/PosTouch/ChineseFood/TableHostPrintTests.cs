@@ -26,7 +26,8 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
     public class TableHostPrintTests : IDisposable
     {
         private readonly string dbFile = Path.Combine(Path.GetTempPath(), "cf-print-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
-        // the host client action the prints go through (the till maps the host's; here one that records them)
+        // the host client action the prints go through: the till maps its BaseClientAction, which reads the floor's host
+        // link (ChineseFoodSpaceManageViewModel, whose WPF brush fields Mono cannot load); here one that records them
         private static RecordingHostAction currentHost;
         private readonly RecordingHostAction host = new RecordingHostAction();
 

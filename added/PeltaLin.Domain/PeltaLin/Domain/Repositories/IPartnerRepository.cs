@@ -3,8 +3,7 @@ using PeltaLin.Domain.Objects;
 namespace PeltaLin.Domain.Repositories
 {
     /// <summary>
-    /// 合作方 reads (held in no part; only what the label readers call). No part holds the table
-    /// or an implementation, so nothing is mapped for it.
+    /// 合作方 reads (held in no part; only what the label readers call).
     /// </summary>
     public interface IPartnerRepository
     {
