@@ -218,6 +218,7 @@ namespace PeltaLin.HostService
             InstanceFactory.Current.MapDelegate<IRFIDProductBindingRepository>(() => new RFIDProductBindingRepository(), null, false); //RFID标签绑定商品表
             InstanceFactory.Current.MapDelegate<IBarcodeDataFormatRepository>(() => new BarcodeDataFormatRepository(), null, false); //条码格式
             InstanceFactory.Current.MapDelegate<ISocketOrderRepository>(() => new SocketOrderRepository(), null, false);
+            InstanceFactory.Current.MapDelegate<ISocketOrderItemTakeAwaySubitemRepository>(() => new SocketOrderItemTakeAwaySubitemRepository(), null, false); // 网单外卖套餐子项（SocketOrderRepository入库时写入）
             InstanceFactory.Current.MapDelegate<IPendingOrderTemporaryRepository>(() => new PendingOrderTemporaryRepository(), null, false);//零售版--临时单
             InstanceFactory.Current.MapDelegate<IHangOrderOnlineRepository>(() => new HangOrderOnlineRepository(), null, false);//零售版--联机挂起缓存表
             InstanceFactory.Current.MapDelegate<IThirdCouponInfoRepository>(() => new ThirdCouponInfoRepository(), null, false);//20250804 第三方券资料

@@ -104,6 +104,17 @@ namespace PeltaLin.Core
             ObjectsContainer.Map<ISyncServices, SyncServices>();
             ObjectsContainer.Map<IFirstSyncProcessor, FirstSyncToDatabaseProcessor>();
             ObjectsContainer.Map<ISyncPackageRepository, SyncPackageRepository>();
+            ObjectsContainer.Map<IAIProductMappingRepository, AIProductMappingRepository>();
+            ObjectsContainer.Map<IAIProductMappingServices, AIProductMappingServices>();
+            ObjectsContainer.Map<IAiStudyLogRepository, AiStudyLogRepository>();
+            ObjectsContainer.Map<IAIProductImageCloudRepository, AIProductImageCloudRepository>();
+            ObjectsContainer.Map<IAIStoreCloudServices, AIStoreCloudServices>();
+            ObjectsContainer.Map<IAIToolSyncMessageRepository, PeltaLin.Domain.Repositories.Implementations.AI.AIToolSyncMessageRepository>();
+            ObjectsContainer.Map<IAIToolSyncMessageService, AIToolSyncMessageService>();
+            ObjectsContainer.Map<IRetryUploadDataRepository, PeltaLin.Domain.Repositories.Implementations.AI.RetryUploadDataRepository>();
+            ObjectsContainer.Map<ISocketOrderPayinfosRepository, SocketOrderPayinfosRepository>();
+            ObjectsContainer.Map<ISocketOrderPackageRepository, SocketOrderPackageRepository>();
+            ObjectsContainer.Map<ISocketOrderItemTakeAwaySubitemRepository, SocketOrderItemTakeAwaySubitemRepository>();
         }
     }
 }

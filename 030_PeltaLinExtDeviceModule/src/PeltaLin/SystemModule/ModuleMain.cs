@@ -13,6 +13,8 @@ namespace PeltaLin.SystemModule
     {
         public bool Init()
         {
+            // 门店接口请求（PeltaLinHttp.UsePeltaLinApi）
+            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Infrastructure.Net.Http.Platform.IHttpPlatformFactory>(() => new Api.PeltaLinApiPlatformFactory(), PeltaLin.Infrastructure.Net.Http.Platform.PeltaLinHttp.PELTALIN_API);
             new ApplicationEvent()
                 .AddEventHandler(InitModuleConfig, ThreadOption.BackgroundThread,
                     false, eventItem => eventItem.ApplicationState == ApplicationState.ApplicationInitialized);
