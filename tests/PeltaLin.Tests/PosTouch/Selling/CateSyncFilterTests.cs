@@ -20,7 +20,8 @@ namespace PeltaLin.Tests.PosTouch.Selling
     /// The till's product-settings sync (074 Config/SyncFilters/CateSyncFilter, built in the PosTouch exe): a
     /// pushed SyncCate with best-before settings gives each of the product's batches with a production date its
     /// near/over best-before times in posDB (productBestBeforeForBatch, through the repository ObjectInitializer
-    /// maps); a push that turns best-before off clears them.
+    /// maps); a push that turns best-before off clears them. The AI product mappings the start's sync filters
+    /// (SyncProductFilter, SyncAIProductMappingFilter) remove once a sync is saved.
     /// </summary>
     [Collection("Domain database")]
     public class CateSyncFilterTests : IDisposable
@@ -82,6 +83,33 @@ namespace PeltaLin.Tests.PosTouch.Selling
             // best-before turned off for the product: its batches' times are gone
             Assert.True(filter.Filter(Cate(5, 0, null)));
             Assert.Empty(Windows());
+        }
+
+        [Fact]
+        public void A_saved_sync_that_disables_a_product_or_deletes_a_study_result_removes_their_AI_mappings()
+        {
+            DBHelper.ExecuteCommand("INSERT INTO AIProductMapping(uid, detectResult, clickResult, studyReultKey) VALUES " +
+                "(1, 'bun', '6905', 'K1'), (2, 'cake', '7001', 'K2'), (3, 'tea', '7002', 'K3')");
+            var rows = new List<SyncDefinitionItem>
+            {
+                new SyncDefinitionItem
+                {
+                    actionName = "update", entityName = "SyncProduct",
+                    assignExpressions = new List<Expression> { new Expression { field = new Field("enable"), parameter = -1 } },
+                    condition = new cn.dalrerio.peltalin.sync.query.Condition { conditionExpressions = new List<ConditionExpression> { ConditionExpression.eq(new Field("uid"), 5L) } }
+                },
+                new SyncDefinitionItem
+                {
+                    actionName = "delete", entityName = "SyncAiStudyResult",
+                    condition = new cn.dalrerio.peltalin.sync.query.Condition { conditionExpressions = new List<ConditionExpression> { ConditionExpression.eq(new Field("studyReultKey"), "K2") } }
+                },
+            };
+
+            InstanceFactory.Current.GetInstance<SyncConfiguration>().FilterSyncs(null, rows, SyncState.SaveToDatabase);
+
+            // the bun's mapping (the disabled product's barcode) and the deleted study result are gone
+            Assert.Equal(1, DBHelper.GetScalar("SELECT count(*) FROM AIProductMapping"));
+            Assert.Equal(3, DBHelper.GetScalar("SELECT uid FROM AIProductMapping"));
         }
     }
 }
