@@ -402,7 +402,7 @@ namespace PeltaLin.PaymentModule
         {
             // A custom factory gets the first chance; the built-in mapping applies only when it
             // returns null.
-            var customableImpl = InstanceFactory.GetObject<INewPayCustomable>();
+            var customableImpl = InstanceFactory.GetObject<INewPayCustomable>(null, true);
 
             PaymentViewModel paymentViewModel = null;
             if (customableImpl != null)

@@ -13,7 +13,7 @@ namespace PeltaLin.PaymentModule.Views
 		public override DataTemplate SelectTemplate(object item, DependencyObject container)
 		{
 			// When no plug-in is registered, or it returns null, the built-in choices below apply.
-			var models = InstanceFactory.Current.GetInstance<Models.ISelectedPaymentListViewCustomable>();
+			var models = InstanceFactory.Current.GetInstance<Models.ISelectedPaymentListViewCustomable>(null, true);
 			if (models != null)
 			{
 				var templateReturn = models.SelectTemplate(item, container);

@@ -3,6 +3,8 @@ using PeltaLin.Core;
 using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services;
+using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
+using PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices;
 
 namespace PeltaLin.PaymentModule
 {
@@ -57,6 +59,28 @@ namespace PeltaLin.PaymentModule
             InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.IThirdPartyCouponServices>(() => new PeltaLin.PaymentModule.Models.Payments.ThirdPartyCouponServices());
             // The store coupons' check, use and payments the cart's coupon scan and the custom-code coupon editor resolve.
             InstanceFactory.Current.MapDelegateIfNotExit<IPeltaLinCouponFastConsume>(() => new PeltaLin.PaymentModule.Implementations.PeltaLinCouponFastConsume());
+            // The payment page's settings (print mode ...) the settings view model saves and the refund and fast pay read.
+            InstanceFactory.Current.MapDelegateIfNotExit<IPaymentSettingsService>(() => new PeltaLin.PaymentModule.Implementations.PaymentSettingsService());
+            // The device framework's pay devices, by the name the device payments ask for ("PayDevice" + device type);
+            // a device without its terminal (its library or its settings) is not enabled, and its payment says so.
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new GmcDevice(), PayDeviceKey(PayDeviceType.GMC));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new GmcTKDevice(), PayDeviceKey(PayDeviceType.GMC_TK));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new GmcJLKDevice(), PayDeviceKey(PayDeviceType.JLK));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new CBCDevice(), PayDeviceKey(PayDeviceType.CBCPOS));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new LKLPayDevice(), PayDeviceKey(PayDeviceType.LKLPay));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new AllinPayDevice(), PayDeviceKey(PayDeviceType.AllinPay));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new JLPayDevice(), PayDeviceKey(PayDeviceType.JLPay));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new IOOPOSDevice(), PayDeviceKey(PayDeviceType.IOOPOSDevice));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new YingRongDevice(), PayDeviceKey(PayDeviceType.YingRongDevice));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new OKCashierPayDevice(), PayDeviceKey(PayDeviceType.OK_CASHIER));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new LANDIAxPOSA8SDevice(), PayDeviceKey(PayDeviceType.LandiAxposA8S));
+            InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new LianDiA8PayDevice(), PayDeviceKey(PayDeviceType.LianDiA8POS));
+        }
+
+        /// <summary>The name a pay device is mapped under (LocalDevicePay, LocalScanCodeRecordPayment and UnionPay ask by it).</summary>
+        private static string PayDeviceKey(PayDeviceType deviceType)
+        {
+            return "PayDevice" + deviceType;
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace PeltaLin.PaymentModule.Views
     {
         public static ExtendViewTemplate GetExtendViewTemplate<TView>() where TView : FrameworkElement
         {
-            return InstanceFactory.Current.GetInstance<ExtendViewTemplate<TView>>();
+            return InstanceFactory.Current.GetInstance<ExtendViewTemplate<TView>>(null, true);
         }
 
         /// <summary>Loads the layout into the view; the layout asks the view's data by key through lookupProperty.</summary>
