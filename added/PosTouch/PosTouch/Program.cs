@@ -169,6 +169,8 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IWechatService>(() => new PeltaLin.Domain.Services.WechatService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IAlipayCustomerPaymentService>(() => new AlipayTouchPaymentService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IRFIDProductBindingServices>(() => new RFIDProductBindingServices());
+            // the product module's UHF tag binding tells the door access control of rebound tags through it
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IRFIDUsedlogService>(() => new RFIDUsedlogService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductStockOccupationService>(() => new ProductStockOccupationService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVoiceServices>(() => new VoiceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
@@ -189,6 +191,8 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IOrderNoteQuickPhrasesRepository>(() => new OrderNoteQuickPhrasesRepository());
             factory.MapDelegateIfNotExit<IAlipayBPaasNfcMemberSettingRepository>(() => new AlipayBPaasNfcMemberSettingRepository());
             factory.MapDelegateIfNotExit<IShoppingcartBarItemConfigRepositoy>(() => new ShoppingcartBarItemConfigRepositoy());
+            // the product tag groups the system module's settings offer for loading the sales categories
+            factory.MapDelegateIfNotExit<IProductTagGroupRepository>(() => new ProductTagGroupRepository());
             factory.MapDelegateIfNotExit<IInvoiceUserSettingRepository>(() => new InvoiceUserSettingRepository());
             factory.MapDelegateIfNotExit<IUhfRFIDBindingRepository>(() => new UhfRFIDBindingRepository());
             factory.MapDelegateIfNotExit<IPeriodTimeMenuRepository>(() => new PeriodTimeMenuRepository());
@@ -272,6 +276,8 @@ namespace PosTouch
         {
             var factory = InstanceFactory.Current;
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IDiscardInventoryServices>(() => new DiscardInventoryServices());
+            // the remark options the stocktaking module offers when a count is submitted
+            factory.MapDelegateIfNotExit<IStockflowRemarksOptionRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Stock.StockflowRemarksOptionRepository());
             factory.MapDelegateIfNotExit<IChainStoreReceiveSheetRepository>(() => new ChainStoreReceiveSheetRepository());
         }
 

@@ -6,6 +6,7 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
 using PeltaLin.ProductModule.ViewModels;
+using PeltaLin.ProductModule.Views.Controls;
 using PeltaLin.ProductModule.Views.Inventory;
 using PeltaLin.UIKit;
 
@@ -52,6 +53,9 @@ namespace PeltaLin.ProductModule
         private void InitModuleConfig(ApplicationEventArgs applicationEvent)
         {
             new RequestProductModuleEvent().AddEventHandler(OnRequestProductModule, ThreadOption.PublisherThread);
+            // The module's product picture loader, which the other modules' screens ask for (the shoppingcart
+            // module's fixed gift editor); an earlier mapping is kept.
+            InstanceFactory.Current.MapDelegateIfNotExit<IProductImageLoader>(() => new ProductImageLoader());
         }
 
         private void OnRequestProductModule(RequestProductModuleArgs args)
