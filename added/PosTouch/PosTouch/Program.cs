@@ -334,11 +334,15 @@ namespace PosTouch
             return SecurityContext.Account != null;
         }
 
+        /// <summary>
+        /// The WPF application of the till's windows: UIKit's PeltalinApplication, as the KDS and the host are,
+        /// which maps the message boxes and notices (IMessageController) the screens and modules ask for.
+        /// </summary>
         private static void CreateWpfApplication()
         {
             if (System.Windows.Application.Current == null)
             {
-                new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+                new PeltaLin.UIKit.PeltalinApplication { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
             }
         }
 
