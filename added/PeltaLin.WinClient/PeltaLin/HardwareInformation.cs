@@ -37,19 +37,11 @@ namespace PeltaLin
 
         public static List<CpuInformation> GetCpuInformations()
         {
-            var result = new List<CpuInformation>();
-            using (var searcher = new ManagementObjectSearcher("SELECT ProcessorId, NumberOfCores FROM Win32_Processor"))
+            return Rows("SELECT ProcessorId, NumberOfCores FROM Win32_Processor").Select(item => new CpuInformation
             {
-                foreach (ManagementBaseObject item in searcher.Get())
-                {
-                    result.Add(new CpuInformation
-                    {
-                        ProcessorID = item["ProcessorId"]?.ToString()?.Trim(),
-                        NumberOfCores = System.Convert.ToInt32(item["NumberOfCores"] ?? 0)
-                    });
-                }
-            }
-            return result;
+                ProcessorID = item["ProcessorId"]?.ToString()?.Trim(),
+                NumberOfCores = System.Convert.ToInt32(item["NumberOfCores"] ?? 0)
+            }).ToList();
         }
 
         public static OperatingSystemInformation GetOperatingSystemInformation()
@@ -79,17 +71,25 @@ namespace PeltaLin
 
         private static List<string> Query(string wql, string property)
         {
-            var result = new List<string>();
+            return Rows(wql).Select(item => item[property]?.ToString()?.Trim()).Where(value => !string.IsNullOrEmpty(value)).ToList();
+        }
+
+        /// <summary>
+        /// The rows WMI answers; none where there is no WMI (Mono's System.Management implements no query).
+        /// </summary>
+        private static List<ManagementBaseObject> Rows(string wql)
+        {
             using (var searcher = new ManagementObjectSearcher(wql))
             {
-                foreach (ManagementBaseObject item in searcher.Get())
+                try
                 {
-                    string value = item[property]?.ToString()?.Trim();
-                    if (!string.IsNullOrEmpty(value))
-                        result.Add(value);
+                    return searcher.Get().Cast<ManagementBaseObject>().ToList();
+                }
+                catch (System.NotImplementedException)
+                {
+                    return new List<ManagementBaseObject>();
                 }
             }
-            return result;
         }
     }
 }

@@ -74,13 +74,15 @@ namespace PosTouch
         }
 
         /// <summary>
-        /// Maps the logger, opens (and creates when missing) the till's databases, PosDB/posDB.db beside the
+        /// Maps the logger and the till's ClientContext, opens (and creates when missing) the till's databases, PosDB/posDB.db beside the
         /// program unless dbFile is given (then the till's databases lie in the folder holding dbFile's PosDB
         /// folder), and maps the repositories and services the domain resolves.
         /// </summary>
         internal static void InitializeDomain(string dbFile)
         {
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            // the till's edition and version (PosClientContext reads them), as the host and scale tool map theirs
+            InstanceFactory.Current.MapDelegate<ClientContext>(() => new ClientContext(), null, true);
             if (dbFile != null)
             {
                 DBConnectionFactory.UseBaseDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(dbFile)));

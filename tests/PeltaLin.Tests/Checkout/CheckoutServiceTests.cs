@@ -53,13 +53,8 @@ namespace PeltaLin.Tests.Checkout
 
         public CheckoutServiceTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            string dir = Path.GetDirectoryName(Path.GetDirectoryName(dbFile));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            SqliteHelper.Initialize(dbFile);
-            ObjectInitializer.Initialize();
+            global::PosTouch.Program.InitializeDomain(dbFile);
             // the repositories the checkout request reads, as the till maps them
             PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
             PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();

@@ -24,9 +24,8 @@ namespace PeltaLin.Tests.Domain
 
         public DownloadServicesTests()
         {
-            PosClientContext.ApplicationVersion = "4.4.0";
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -40,7 +39,8 @@ namespace PeltaLin.Tests.Domain
         public void Dispose()
         {
             listener.Close();
-            PosClientContext.ApplicationVersion = null;
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
             Directory.Delete(dir, true);
         }
 

@@ -33,14 +33,8 @@ namespace PeltaLin.Tests.Domain
 
         public LogServicesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -57,8 +51,6 @@ namespace PeltaLin.Tests.Domain
         public void Dispose()
         {
             listener.Close();
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             GlobalProperty.CURRENTCUSTOMER = null;
             Cashier.Current = null;

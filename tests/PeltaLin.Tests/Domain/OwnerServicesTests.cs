@@ -30,14 +30,8 @@ namespace PeltaLin.Tests.Domain
 
         public OwnerServicesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             host = new Uri("http://127.0.0.1:" + ((IPEndPoint)l.LocalEndpoint).Port + "/");
@@ -51,8 +45,6 @@ namespace PeltaLin.Tests.Domain
         {
             listener.Close();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }

@@ -21,6 +21,7 @@ namespace PeltaLin.Tests.Domain
     public class StoreApiClientTests : IDisposable
     {
         private const string Path = "/peltalin-api2/pos/v1/logisticsOrder/queryTransporterRealTimePosition";
+        private readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "store-api-" + Guid.NewGuid().ToString("N"));
         private readonly HttpListener listener = new HttpListener();
         private readonly List<string> bodies = new List<string>();
         private readonly List<string> versions = new List<string>();
@@ -28,9 +29,8 @@ namespace PeltaLin.Tests.Domain
 
         public StoreApiClientTests()
         {
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(System.IO.Path.Combine(dir, "PosDB", "posDB.db"));
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -44,8 +44,9 @@ namespace PeltaLin.Tests.Domain
         {
             listener.Close();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
+            System.Data.SQLite.SQLiteConnection.ClearAllPools();
+            Directory.Delete(dir, true);
         }
 
         // Answers the given replies in turn, recording what each request carried.

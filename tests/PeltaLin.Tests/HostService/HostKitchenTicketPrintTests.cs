@@ -70,6 +70,9 @@ namespace PeltaLin.Tests.HostService
             }
             PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             ObjectInitializer.Initialize();
+            // the host's client context and system services, as its start maps them (ObjectsContainerConfig, App.OnStartup)
+            InstanceFactory.Current.MapDelegate<global::PeltaLin.Domain.Objects.ClientContext>(() => new global::PeltaLin.HostService.HostClientContext(), null, true);
+            InstanceFactory.Current.MapDelegateIfExitReplace<global::PeltaLin.Domain.Services.ISystemServices>(() => new global::PeltaLin.HostService.HostClientContext.HostClientServices());
             // the store options are cached across tests: read this store's
             ((global::PeltaLin.Domain.Repositories.Implementations.UserOptionRepository)ObjectsContainer.GetObject<IUserOptionRepository>()).ClearCache();
             HostDatabase.Create();
@@ -92,6 +95,8 @@ namespace PeltaLin.Tests.HostService
         public void Dispose()
         {
             HostServer.GetInstance().Dispose();
+            InstanceFactory.Current.RemoveMap<global::PeltaLin.Domain.Objects.ClientContext>(null);
+            InstanceFactory.Current.RemoveMap<global::PeltaLin.Domain.Services.ISystemServices>(null);
             PosClientContext.IsChineseFood = chineseFoodBefore;
             global::PosTouch.ProductPrinterManager.ClearUserPrinterCache(true);
             DBConnectionFactory.CloseConnections(Databases.PosDb);

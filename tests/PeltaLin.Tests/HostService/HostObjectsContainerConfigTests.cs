@@ -21,7 +21,8 @@ namespace PeltaLin.Tests.HostService
     /// <summary>
     /// The host service's start maps its container (ObjectsContainerConfig.Maps, as App.OnStartup
     /// calls it) over a till posDB: every mapping runs (Maps logs and skips the rest on a throw),
-    /// and the host reads a product's supplier, which the till's own ObjectInitializer does not map.
+    /// and the host reads a product's supplier, which the till's own ObjectInitializer does not map;
+    /// its store requests carry the host's edition and device id.
     /// </summary>
     [Collection("Domain database")]
     public class HostObjectsContainerConfigTests : IDisposable
@@ -76,6 +77,34 @@ namespace PeltaLin.Tests.HostService
             Assert.Equal("Farm", suppliers.GetSupplierListByProductUid(901).Single().name);
             // a disabled supplier is not offered for the product
             Assert.Empty(suppliers.GetSupplierListByProductUid(902));
+        }
+
+        [Fact]
+        public void The_hosts_question_for_the_stores_host_carries_the_hosts_edition_and_device_id()
+        {
+            // the host's start over the store listener's posDB: its mapping, then App.OnStartup's system services
+            using (var store = new global::PeltaLin.Tests.PosTouch.Members.StoreBackEndListener(dbFile =>
+            {
+                DBConnectionFactory.UseBaseDirectory(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)));
+                DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+                new global::PeltaLin.HostService.ObjectsContainerConfig().Maps();
+                InstanceFactory.Current.MapDelegateIfExitReplace<ISystemServices>(() => new global::PeltaLin.HostService.HostClientContext.HostClientServices());
+            }))
+            {
+                // the store's area settings send the host's own paths (pos/v1/HostExtension/...) to the listener as well
+                using (var connection = DBConnectionFactory.Create(Databases.PosDb))
+                {
+                    connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) SELECT 3, areaid, 'pos', '', domain, port, scheme FROM areaDomainConfig WHERE id = 1");
+                }
+                new AreaDomainServices().ClearAreaDomainCache();
+
+                new global::PeltaLin.Objects.HostServices().GetHost(out _, out _);
+
+                var headers = store.Headers.Single();
+                Assert.Equal("PC_HostClient_" + typeof(global::PeltaLin.HostService.HostClientContext).Assembly.GetName().Version, headers["User-Agent"]);
+                Assert.EndsWith("HostService", headers["deviceNumber"]);
+                Assert.Equal(ObjectsContainer.GetObject<ISystemServices>().GetDeviceId(), headers["deviceNumber"]);
+            }
         }
 
         private static FieldInfo Field(string name)

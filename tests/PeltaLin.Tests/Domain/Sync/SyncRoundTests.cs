@@ -36,17 +36,11 @@ namespace PeltaLin.Tests.Domain.Sync
 
         public SyncRoundTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             // The plan of this client: SyncConfiguration's own maps of the tables the test database has.
             InstanceFactory.Current.MapSingleton<SyncConfiguration>(new PosDbTablesSyncConfiguration());
 
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db")); // the system settings the filters write
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 conn.ExecuteNonQuery("INSERT INTO category (uId, userId, parentId, name, enable) VALUES (99, 1, 0, 'deleted on the server', 1)");
@@ -68,8 +62,6 @@ namespace PeltaLin.Tests.Domain.Sync
             listener.Close();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             InstanceFactory.Current.RemoveMap<SyncConfiguration>(null);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             DBConnectionFactory.CloseConnections(Databases.SyncDb);
             System.Data.SQLite.SQLiteConnection.ClearAllPools();

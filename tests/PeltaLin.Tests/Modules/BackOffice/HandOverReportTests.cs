@@ -23,11 +23,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
         public HandOverReportTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             Cashier.Current = new Cashier { UId = CashierUId };
             Assert.True(ObjectsContainer.GetObject<ICashierResultRepository>().Add(new CashierResult { Id = 1, CashierUId = CashierUId, LoginTime = login, RevolvingAmount = 200m }));
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
-using PeltaLin.Comm.Sqlite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
@@ -12,30 +11,29 @@ using Xunit;
 
 namespace PeltaLin.Tests.Modules.BackOffice
 {
+    using DBConnectionFactory = PeltaLin.Domain.Objects.DBConnectionFactory;
+
     [Collection("Domain database")]
     public class SystemDataReportApiTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "bo-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "bo-" + Guid.NewGuid().ToString("N"));
 
         public SystemDataReportApiTests()
         {
-            PosClientContext.ApplicationVersion = "3.2.1";
-            PosClientContext.ApplicationFullVersion = "3.2.1.7";
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()
         {
-            PosClientContext.ApplicationVersion = null;
-            PosClientContext.ApplicationFullVersion = null;
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
-            if (Directory.Exists(Path.GetDirectoryName(dbFile)))
-                Directory.Delete(Path.GetDirectoryName(dbFile), true);
+            Directory.Delete(dir, true);
         }
 
         [Fact]
         public void SignatureTokenIsTheSavedSetting_EmptyWhenNoneSaved()
         {
-            SqliteHelper.Initialize(dbFile);
             var repository = new PeltaLin.Domain.Repositories.Implementations.SystemSettingRepository();
             InstanceFactory.Current.MapSingleton<ISystemSettingRepository>(repository);
             var options = new DataReportApiHttpRequestOptions();

@@ -46,12 +46,8 @@ namespace PeltaLin.Tests.Modules.Inventory7
 
         public SellOffRuleTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             optionsBefore = InstanceFactory.Current.GetInstance<IUserOptionRepository>();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions { Option = new UserOption { StockBelowZero = 0 } });
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());

@@ -43,17 +43,12 @@ namespace PeltaLin.Tests.Modules.Members
 
         public AccountSignInTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
             // as KDS's start maps them
             InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -63,7 +58,6 @@ namespace PeltaLin.Tests.Modules.Members
                 // the store server of the account's area: this machine
                 connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
             }
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             new AreaDomainServices().ClearAreaDomainCache();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -81,8 +75,6 @@ namespace PeltaLin.Tests.Modules.Members
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }

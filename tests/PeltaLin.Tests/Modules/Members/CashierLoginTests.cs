@@ -27,12 +27,9 @@ namespace PeltaLin.Tests.Modules.Members
 
         public CashierLoginTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)server.GetTransparentProxy());
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 conn.ExecuteNonQuery("INSERT INTO cashier (uId, jobNumber, name, password, enable, authFrontend, authBackend) VALUES (11, '1001', 'Ann', 'pw', 1, 1, 0), (12, '1002', 'Bob', 'pw', 0, 1, 0), (13, '1003', 'Cy', 'pw', 1, 0, 1), (14, '1004', 'Di', 'pw', 1, 1, 1), (15, '1005', 'Ed', 'pw', -1, 1, 1)");

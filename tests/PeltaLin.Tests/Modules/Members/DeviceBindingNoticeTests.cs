@@ -20,25 +20,24 @@ namespace PeltaLin.Tests.Modules.Members
             var services = new FakeCashierServices();
             InstanceFactory.Current.MapDelegateIfExitReplace<ICashierServices>(() => services);
             InstanceFactory.Current.MapDelegateIfExitReplace<ICashierResultRepository>(() => new FakeCashierResults());
-            var device = PosClientContext.DeviceId;
+            // the till's system services, as its start maps them (Program.MapDomainServices), give this till's device id
+            InstanceFactory.Current.MapDelegateIfNotExit<ISystemServices>(() => new PeltaLin.Domain.Services.Implementations.SystemServices());
             var cashier = Cashier.Current;
             try
             {
-                PosClientContext.DeviceId = "till-1";
                 Cashier.Current = new Cashier { UId = 7 };
                 var subscriber = new UserVipTypeTerminalDeviceBindingNotifySubscriber();
 
-                subscriber.Process(Notice("till-2"), null);
+                subscriber.Process(Notice("another-till"), null);
                 Assert.Null(services.SignedIn);
 
-                subscriber.Process(Notice("till-1"), null);
+                subscriber.Process(Notice(PosClientContext.DeviceId), null);
                 Assert.Equal(7, services.SignedIn.CashierUId);
                 Assert.Equal(LastLogin, services.SignedIn.LoginTime);
                 Assert.False(services.UpdatedState);
             }
             finally
             {
-                PosClientContext.DeviceId = device;
                 Cashier.Current = cashier;
             }
         }

@@ -52,12 +52,8 @@ namespace PeltaLin.Tests.Modules.Payment
 
         public ScanCodeDevicePaymentTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             // As the host maps them (041 ObjectsContainerConfig) and the device framework names devices.
             InstanceFactory.Current.MapDelegate<IUnionPayResultRepository>(() => new UnionPayResultRepository());
             InstanceFactory.Current.MapDelegate<IPayDevice>(() => device, "PayDevice" + PayDeviceType.OK_CASHIER);

@@ -40,18 +40,12 @@ namespace PeltaLin.Tests.Modules.Payment
 
         public ThirdPayScanCodePaymentTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            // the till's start (PosTouch Program): its databases and domain; the payment writes its steps to the app log it maps
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
             InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new PeltaLin.Domain.Services.AreaDomainServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
-            // as the till's start maps it (PosTouch Program): the payment writes its steps to the app log
-            InstanceFactory.Current.MapDelegateIfNotExit<IAppLogRepository>(() => new AppLogRepository());
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -60,7 +54,6 @@ namespace PeltaLin.Tests.Modules.Payment
             {
                 connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-pay', '', '127.0.0.1', " + port + ", 'http')");
             }
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             new PeltaLin.Domain.Services.AreaDomainServices().ClearAreaDomainCache();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner("store01", "pw") { IndustryVersion = IndustryVersion.Retail });
             Cashier.Current = new Cashier { UId = 11, JobNumber = "1001" };
@@ -77,8 +70,6 @@ namespace PeltaLin.Tests.Modules.Payment
             Cashier.Current = cashierBefore;
             new PeltaLin.Domain.Services.AreaDomainServices().ClearAreaDomainCache();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             try { Directory.Delete(dir, true); } catch (IOException) { }

@@ -36,12 +36,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public LabelPriceTagPrintTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Company = "Corner Shop" });
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, FullBarcode, sellPrice, customerPrice, stock, enable, attribute1) VALUES" +
                 "(901, 'Cola', '6901', '6901', 3.5, 3, 10, 1, 'Red'), (902, 'Soda', '6902', '6902', 2.8, 2.5, 10, 1, 'y'), (903, 'Tea', '6903', '6903', 5, 5, 10, 1, NULL)");

@@ -45,12 +45,8 @@ namespace PeltaLin.Tests.Modules.Selling
 
         public CartItemEditTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => userOptions);
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());
 

@@ -58,17 +58,13 @@ namespace PeltaLin.Tests.Modules.Selling
 
         public ComboGroupEditorTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO promotionRule(uId, name, type, forCustomer, enable) VALUES(31, 'Burger meal', 'PromotionCombo', 0, 1)");
                 connection.ExecuteNonQuery("INSERT INTO promotionCombo(uid, promotionRuleUId, productUId, productQuantity, promotionComboGroupUId, promotionOptionPackageUid, sortValue) VALUES(9001, 31, 701, 1, 900, 0, 1), (9002, 31, 702, 2, 900, 0, 2)");
             }
-            PeltaLin.Comm.Sqlite.SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
-            ObjectInitializer.Initialize();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions());
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());
 

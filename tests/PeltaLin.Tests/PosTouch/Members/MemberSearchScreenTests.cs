@@ -45,8 +45,6 @@ namespace PeltaLin.Tests.PosTouch.Members
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
             InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -70,8 +68,6 @@ namespace PeltaLin.Tests.PosTouch.Members
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             PosClientContext.IndustryVersion = industryBefore;
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             new AreaDomainServices().ClearAreaDomainCache();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);

@@ -18,9 +18,9 @@ namespace PeltaLin.Tests.PosTouch.Members
     using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
-    /// The store back end of the till's area as the program finds it: the till's start (Program.InitializeDomain), a posDB
-    /// whose area-domain settings name a listener on 127.0.0.1, and the signed-in store account. Requests (path and
-    /// body) are recorded; each is answered with Reply.
+    /// The store back end of the till's area as the program finds it: the till's start (Program.InitializeDomain, or the
+    /// start given, over the posDB file it is given), a posDB whose area-domain settings name a listener on 127.0.0.1, and
+    /// the signed-in store account. Requests (path and body) and their headers are recorded; each is answered with Reply.
     /// </summary>
     internal sealed class StoreBackEndListener : IDisposable
     {
@@ -29,23 +29,26 @@ namespace PeltaLin.Tests.PosTouch.Members
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
         private readonly Owner accountBefore = SecurityContext.Account;
 
-        public StoreBackEndListener()
+        public StoreBackEndListener() : this(global::PosTouch.Program.InitializeDomain)
+        {
+        }
+
+        public StoreBackEndListener(Action<string> start)
         {
             Requests = new List<string>();
+            Headers = new List<System.Collections.Specialized.NameValueCollection>();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
+            start(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
             InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
-            PosClientContext.ApplicationEdition = "PC_POS";
-            PosClientContext.ApplicationVersion = "3.2.1";
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
-                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig(id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http')");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig(id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http'), (2, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
             }
             new AreaDomainServices().ClearAreaDomainCache();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Account = "store01", Password = "pw", UserId = "42", Company = "Store One", IndustryVersion = IndustryVersion.Normal });
@@ -56,6 +59,8 @@ namespace PeltaLin.Tests.PosTouch.Members
 
         public List<string> Requests { get; private set; }
 
+        public List<System.Collections.Specialized.NameValueCollection> Headers { get; private set; }
+
         public string Reply { get; set; }
 
         public void Dispose()
@@ -63,8 +68,6 @@ namespace PeltaLin.Tests.PosTouch.Members
             stop.Cancel();
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
-            PosClientContext.ApplicationEdition = null;
-            PosClientContext.ApplicationVersion = null;
             new AreaDomainServices().ClearAreaDomainCache();
             InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
@@ -86,6 +89,7 @@ namespace PeltaLin.Tests.PosTouch.Members
                 lock (Requests)
                 {
                     Requests.Add(ctx.Request.Url.AbsolutePath + " " + body);
+                    Headers.Add(ctx.Request.Headers);
                 }
                 var bytes = Encoding.UTF8.GetBytes(Reply ?? "{}");
                 ctx.Response.ContentType = "application/json; charset=utf-8";

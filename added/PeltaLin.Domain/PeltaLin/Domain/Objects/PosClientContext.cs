@@ -55,7 +55,13 @@ namespace PeltaLin.Domain.Objects
 
         public static ApplicationState ApplicationState { get; set; }
 
-        public static string DeviceId { get; set; }
+        /// <summary>
+        /// The device id the program's mapped system services give (ISystemServices.GetDeviceId).
+        /// </summary>
+        public static string DeviceId
+        {
+            get { return PeltaLin.Infrastructure.ObjectsContainer.GetObject<PeltaLin.Domain.Services.ISystemServices>().GetDeviceId(); }
+        }
 
         /// <summary>
         /// The same value as DeviceId.
@@ -63,7 +69,6 @@ namespace PeltaLin.Domain.Objects
         public static string deviceId
         {
             get { return DeviceId; }
-            set { DeviceId = value; }
         }
 
         /// <summary>
@@ -83,7 +88,30 @@ namespace PeltaLin.Domain.Objects
         /// <summary>
         /// Edition code of the installed client, e.g. PC_POS_Special_DQ for a special build.
         /// </summary>
-        public static string ApplicationEdition { get; set; }
+        public static string ApplicationEdition
+        {
+            get { return Client.ApplicationEdition; }
+        }
+
+        private static ClientContext client;
+
+        /// <summary>
+        /// The program's mapped ClientContext, initialised when it is first read; a mapping that gives
+        /// another instance (a non-singleton one, or another program's start) has that one initialised.
+        /// </summary>
+        private static ClientContext Client
+        {
+            get
+            {
+                var context = PeltaLin.Infrastructure.ObjectsContainer.GetObject<ClientContext>();
+                if (context != client)
+                {
+                    context.Initialize();
+                    client = context;
+                }
+                return context;
+            }
+        }
 
         /// <summary>
         /// The folder the client runs from.
@@ -127,43 +155,28 @@ namespace PeltaLin.Domain.Objects
         }
 
         /// <summary>
-        /// Major.minor.build of the entry program unless set.
+        /// The program's version as its mapped ClientContext gives it.
         /// </summary>
         public static string ApplicationVersion
         {
-            get { return applicationVersion ?? EntryVersion()?.ToString(3); }
-            set { applicationVersion = value; }
+            get { return Client.ApplicationVersion; }
         }
-        private static string applicationVersion;
 
         /// <summary>
-        /// The full four-part version of the entry program unless set.
+        /// Edition and version, e.g. PC_POS-4.62.191.4017, as the mapped ClientContext gives it.
         /// </summary>
         public static string ApplicationFullVersion
         {
-            get { return applicationFullVersion ?? EntryVersion()?.ToString(); }
-            set { applicationFullVersion = value; }
+            get { return Client.ApplicationFullVersion; }
         }
-        private static string applicationFullVersion;
 
         /// <summary>
-        /// The entry program's version packed in one number, as ClientContext packs it (major,
-        /// minor in the top byte, build, revision) unless set.
+        /// The version packed in one number, as the mapped ClientContext packs it.
         /// </summary>
         public static int ApplicationIntVersion
         {
-            get
-            {
-                if (applicationIntVersion.HasValue)
-                {
-                    return applicationIntVersion.Value;
-                }
-                var version = EntryVersion();
-                return version == null ? 0 : version.Major | version.Minor << 24 | version.Build << 16 | version.Revision << 8;
-            }
-            set { applicationIntVersion = value; }
+            get { return Client.ApplicationIntVersion; }
         }
-        private static int? applicationIntVersion;
 
         /// <summary>
         /// Number format of money amounts on printed slips.
@@ -242,11 +255,6 @@ namespace PeltaLin.Domain.Objects
             {
                 return null;
             }
-        }
-
-        private static Version EntryVersion()
-        {
-            return (Assembly.GetEntryAssembly() ?? typeof(PosClientContext).Assembly).GetName().Version;
         }
     }
 }
