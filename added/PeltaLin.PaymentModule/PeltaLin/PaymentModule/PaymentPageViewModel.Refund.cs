@@ -10,12 +10,16 @@ namespace PeltaLin.PaymentModule
         private RefundMethodsViewModel _refundMethodsViewModel;
         private SelectRefundMethodViewModel _selectRefundMethodViewModel;
         private IRefundProcess _currentRefundProcess;
+        private IRefundProcess _refundProcess;
 
         /// <summary>The refund methods the paid order can be refunded with.</summary>
         public RefundMethodsViewModel RefundMethodsViewModel => _refundMethodsViewModel ?? (_refundMethodsViewModel = new RefundMethodsViewModel(this, RefundContext));
 
         /// <summary>The refund methods the cashier chose.</summary>
         public SelectRefundMethodViewModel SelectRefundMethodViewModel => _selectRefundMethodViewModel ?? (_selectRefundMethodViewModel = new SelectRefundMethodViewModel(this, RefundContext));
+
+        /// <summary>The process the page refunds with (nothing in the parts picks AppointmentRefundProcess).</summary>
+        internal IRefundProcess RefundProcess => _refundProcess ?? (_refundProcess = new DefaultRefundProcess(this, RefundContext));
 
         /// <summary>The refund process that was started last (set when it starts).</summary>
         public IRefundProcess CurrentRefundProcess

@@ -18,7 +18,6 @@ namespace PeltaLin.PaymentModule
     public partial class PaymentPageViewModel : Bindable
     {
         private ObservableCollection<PaymentViewModel> _selectedPayments = new ObservableCollection<PaymentViewModel>();
-        private readonly ObservableCollection<RefundViewModel> _selectedRefundMethods = new ObservableCollection<RefundViewModel>();
         private List<PaymentViewModel> _allPayments = new List<PaymentViewModel>();
         private bool _useSinglePaymentMode = true;
         private bool _allowEnableMultiPaymentMode = true;
@@ -26,7 +25,6 @@ namespace PeltaLin.PaymentModule
         private decimal _needPayAmount;
         private decimal _needRefundAmount;
         private bool _hasPaidSuccessfully;
-        private bool _isRefundSuccessful;
 
         public PaymentPageViewModel(PaymentEntrance entrance, PaymentCaculateContext context)
             : this(entrance, context, context as IPaymentRefundCaculateContext)
@@ -118,11 +116,8 @@ namespace PeltaLin.PaymentModule
             private set { _hasPaidSuccessfully = value; RaiseNotifyPropertyChanged(nameof(HasPaidSuccessfully)); }
         }
 
-        public bool IsRefundSuccessful
-        {
-            get { return _isRefundSuccessful; }
-            private set { _isRefundSuccessful = value; RaiseNotifyPropertyChanged(nameof(IsRefundSuccessful)); }
-        }
+        /// <summary>Whether the refund process started last (CurrentRefundProcess) refunded the order.</summary>
+        public bool IsRefundSuccessful => CurrentRefundProcess?.IsRefundSuccessful ?? false;
 
         /// <summary>While set, changing a selection does not recalculate the other selected methods.</summary>
         public bool DisableAutoCalculate { get; set; }
@@ -145,7 +140,8 @@ namespace PeltaLin.PaymentModule
             set { _selectedPayments = value ?? new ObservableCollection<PaymentViewModel>(); RaiseNotifyPropertyChanged(nameof(SelectedPayments)); }
         }
 
-        public ObservableCollection<RefundViewModel> SelectedRefundMethods => _selectedRefundMethods;
+        /// <summary>The refund methods the cashier chose: the refund method selector's list, which the refund process refunds.</summary>
+        public ObservableCollection<RefundViewModel> SelectedRefundMethods => SelectRefundMethodViewModel.SelectedRefundMethods;
 
         public int MaxMultiplePaymentCount { get; set; } = 5;
 
@@ -424,47 +420,19 @@ namespace PeltaLin.PaymentModule
             return true;
         }
 
-        /// <summary>Refunds the paid order with the selected refund methods, one after the other.</summary>
+        /// <summary>
+        /// Refunds the paid order through the page's refund process (DefaultRefundProcess: it checks the amounts,
+        /// confirms the order, refunds the selected methods and completes the order, showing its own messages).
+        /// The process runs while its waiting window is shown, so with a controller the result is known on return.
+        /// </summary>
         public bool StartRefund()
         {
-            string msg = string.Empty;
-            var ok = Refund(out msg);
-            if (!ok && !string.IsNullOrEmpty(msg))
-            {
-                Controller?.ShowMessage(msg);
-            }
-            return ok;
-        }
-
-        internal bool Refund(out string msg)
-        {
-            msg = string.Empty;
             if (RefundContext == null || IsRefundSuccessful)
             {
                 return IsRefundSuccessful;
             }
-            if (!SelectedRefundMethods.Any())
-            {
-                msg = "请选择退款方式！".Localize();
-                return false;
-            }
-            if (!RefundContext.OnCompletedBefore(out msg))
-            {
-                return false;
-            }
-            foreach (var item in SelectedRefundMethods)
-            {
-                if (!item.Refund(out msg))
-                {
-                    return false;
-                }
-            }
-            if (!RefundContext.OnCompleted(out msg))
-            {
-                return false;
-            }
-            IsRefundSuccessful = true;
-            return true;
+            RefundProcess.RefundAsync();
+            return IsRefundSuccessful;
         }
 
         #endregion

@@ -37,9 +37,10 @@ namespace PeltaLin.Tests.Modules.Payment
         /// <summary>
         /// The print mode the cashier saves for the payment page (PaymentSettingsViewModel.Save, through the mapped
         /// settings service) is the one a refund prints by (DefaultRefundProcess.InitPrintTicket reads the mapped
-        /// service's settings). The page's view models and the refund process need the page (PaymentPageViewModel),
-        /// which Mono cannot load (its controller and components hold WPF pages and key gestures), so the test
-        /// makes the two service calls they make.
+        /// service's settings). The refund process (DefaultRefundProcess, which PaymentPageViewModel.StartRefund runs)
+        /// and the page derive PeltaLin.Core.Bindable, whose constructor reads System.Windows.Application.Current:
+        /// constructing either under Mono fails loading PresentationFramework, so the test makes the two service
+        /// calls they make.
         /// </summary>
         [Fact]
         public void The_print_mode_saved_for_the_payment_page_is_the_one_a_refund_reads()
