@@ -19,7 +19,7 @@ namespace PosTouch
 {
     /// <summary>
     /// PosTouch's start: opens the till database and maps the domain, loads the modules listed in
-    /// Modules/PosTouch_Modules.config, asks for the account sign-in and the cashier's log-in and opens the selling page
+    /// Modules/PosTouch_Modules.config, asks for the account sign-in (then starts the sync) and the cashier's log-in and opens the selling page
     /// (its main screen with the till's cart). Each step
     /// raises the ApplicationEvent state the modules' ModuleMain handlers wait for.
     /// </summary>
@@ -50,6 +50,8 @@ namespace PosTouch
                 Console.WriteLine("PosTouch: no account signed in, exiting");
                 return;
             }
+            // the store's pushed changes (RegisterSyncFilters' processor takes them in): the sync connection, on a pool task as the host and scale tool start it
+            System.Threading.Tasks.Task.Factory.StartNew(() => PeltaLin.Domain.Services.SyncClient.Current.StartSync());
 
             if (!LoginCashier())
             {
@@ -219,15 +221,18 @@ namespace PosTouch
         }
 
         /// <summary>
-        /// Registers the till's own sync filters and notice subscribers (Config/SyncFilters) with the domain's sync
-        /// configuration, as the modules register theirs at their start: product, category area, batch, AI mapping,
+        /// Registers the domain's sync notice handler and change-set processor, then the till's own sync filters and
+        /// notice subscribers (Config/SyncFilters) with the domain's sync configuration, as the modules register theirs at their start: product, category area, batch, AI mapping,
         /// user setting, stock-flow, web-order, pay-code, self-service and device data taken in during a sync, and
         /// the pushed notices of web orders, kitchens, stock flows and pop-up messages. The appointment and beverage
         /// deposit ones are registered by their modules; the stock-flow notice handler takes type numbers no part names.
         /// </summary>
         private static void RegisterSyncFilters()
         {
+            // the pushed change sets (notice 140) reach the filters below through the domain's processor, as the host and scale tool register it
+            NotifyConfiguration.AddSubscriber(new SyncHandler());
             var syncConfiguration = InstanceFactory.Current.GetInstance<SyncConfiguration>();
+            syncConfiguration.AddProcessor(new Sync140ContentProcessor());
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncProductFilter());
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.CateSyncFilter());
             syncConfiguration.AddSyncFilter(new PosTouch.Config.SyncFilters.SyncProductBatchFilter());

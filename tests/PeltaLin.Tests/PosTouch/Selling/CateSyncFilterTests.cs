@@ -14,6 +14,7 @@ namespace PeltaLin.Tests.PosTouch.Selling
     using global::PosTouch.DAL;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
+    using PeltaLin.Infrastructure.Data;
     using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
@@ -21,7 +22,8 @@ namespace PeltaLin.Tests.PosTouch.Selling
     /// pushed SyncCate with best-before settings gives each of the product's batches with a production date its
     /// near/over best-before times in posDB (productBestBeforeForBatch, through the repository ObjectInitializer
     /// maps); a push that turns best-before off clears them. The AI product mappings the start's sync filters
-    /// (SyncProductFilter, SyncAIProductMappingFilter) remove once a sync is saved.
+    /// (SyncProductFilter, SyncAIProductMappingFilter) remove once a pushed sync is saved (through the notice handler
+    /// and change-set processor the start registers).
     /// </summary>
     [Collection("Domain database")]
     public class CateSyncFilterTests : IDisposable
@@ -86,7 +88,7 @@ namespace PeltaLin.Tests.PosTouch.Selling
         }
 
         [Fact]
-        public void A_saved_sync_that_disables_a_product_or_deletes_a_study_result_removes_their_AI_mappings()
+        public void A_pushed_sync_that_disables_a_product_or_deletes_a_study_result_removes_their_AI_mappings()
         {
             DBHelper.ExecuteCommand("INSERT INTO AIProductMapping(uid, detectResult, clickResult, studyReultKey) VALUES " +
                 "(1, 'bun', '6905', 'K1'), (2, 'cake', '7001', 'K2'), (3, 'tea', '7002', 'K3')");
@@ -105,7 +107,13 @@ namespace PeltaLin.Tests.PosTouch.Selling
                 },
             };
 
-            InstanceFactory.Current.GetInstance<SyncConfiguration>().FilterSyncs(null, rows, SyncState.SaveToDatabase);
+            var content = new SyncContent { Id = 8, SyncTypeNumber = 140, Json = new SyncDefinition { syncDefinitionItems = rows }.ToJson() };
+
+            // the pushed change set, handed to the subscribers of its notice type as SyncClient hands it on
+            foreach (var subscriber in NotifyConfiguration.GetSubscribers(140))
+            {
+                subscriber.Process(new FenlaTra.Entity.NotifyMessage { MessageType = 140 }, new[] { content });
+            }
 
             // the bun's mapping (the disabled product's barcode) and the deleted study result are gone
             Assert.Equal(1, DBHelper.GetScalar("SELECT count(*) FROM AIProductMapping"));
