@@ -54,7 +54,8 @@ namespace PeltaLin.Tests.Domain36Services
                 box.Text = " 6901234567892 ";
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
 
-                for (int i = 0; i < 100 && string.IsNullOrEmpty(model.ProductName); i++) Thread.Sleep(50);
+                // the guess fills the barcode, the name, then the price (the last)
+                for (int i = 0; i < 100 && model.ProductSellPrice == 0m; i++) Thread.Sleep(50);
                 Assert.Equal("Oolong Tea 500ml", model.ProductName);
                 Assert.Equal(4.5m, model.ProductSellPrice);
                 Assert.Equal("6901234567892", model.BarCode);

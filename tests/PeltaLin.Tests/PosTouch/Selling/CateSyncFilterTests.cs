@@ -34,6 +34,8 @@ namespace PeltaLin.Tests.PosTouch.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+            // a sync registry of its own, as a fresh process has (the other tests' starts registered theirs in the shared one)
+            InstanceFactory.Current.RemoveMap<SyncConfiguration>(null);
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, barcode, categoryUId, enable) VALUES(5, 'Bread', '6905', 2, 1)");
             // two batches in stock, one of them without a production date, and one sold out
@@ -109,11 +111,8 @@ namespace PeltaLin.Tests.PosTouch.Selling
 
             var content = new SyncContent { Id = 8, SyncTypeNumber = 140, Json = new SyncDefinition { syncDefinitionItems = rows }.ToJson() };
 
-            // the pushed change set, handed to the subscribers of its notice type as SyncClient hands it on
-            foreach (var subscriber in NotifyConfiguration.GetSubscribers(140))
-            {
-                subscriber.Process(new FenlaTra.Entity.NotifyMessage { MessageType = 140 }, new[] { content });
-            }
+            // the pushed change set, handed to the subscriber of its notice type this start registered, as SyncClient hands it on
+            NotifyConfiguration.GetSubscribers(140).Last().Process(new FenlaTra.Entity.NotifyMessage { MessageType = 140 }, new[] { content });
 
             // the bun's mapping (the disabled product's barcode) and the deleted study result are gone
             Assert.Equal(1, DBHelper.GetScalar("SELECT count(*) FROM AIProductMapping"));
