@@ -15,25 +15,23 @@ namespace PeltaLin.Tests.Domain
             var dir = Path.Combine(Path.GetTempPath(), "domain-uow-" + Guid.NewGuid().ToString("N"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             DBConnectionFactory.UseBaseDirectory(dir);
-            var dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.AppLog, dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(dbFile));
+            // the log database as the program creates it (its InfoLog table keyed by id)
+            DatabaseContext.IfNotExitCreateDB(Databases.AppLog);
 
             using (var uow = DBConnectionFactory.CreateUintOfWork(Databases.AppLog))
             {
-                // not a program table: the unit of work's own test table for its commit-all-or-none
-                uow.ExecuteCommand("CREATE TABLE t (a INTEGER PRIMARY KEY)");
-                uow.ExecuteCommand("INSERT INTO t (a) VALUES (1)");
+                uow.ExecuteCommand("INSERT INTO InfoLog (id, message) VALUES (1, 'a')");
                 Assert.True(uow.SaveChanges());
             }
             using (var uow = DBConnectionFactory.CreateUintOfWork(Databases.AppLog))
             {
-                uow.ExecuteCommand("INSERT INTO t (a) VALUES (2)");
-                uow.ExecuteCommand("INSERT INTO t (a) VALUES (1)");
+                uow.ExecuteCommand("INSERT INTO InfoLog (id, message) VALUES (2, 'b')");
+                uow.ExecuteCommand("INSERT INTO InfoLog (id, message) VALUES (1, 'c')");
                 Assert.ThrowsAny<Exception>(() => uow.SaveChanges());
             }
             using (var conn = DBConnectionFactory.Create(Databases.AppLog))
             {
-                Assert.Equal(1L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM t")));
+                Assert.Equal(1L, Convert.ToInt64(conn.ExecuteScalar("SELECT count(*) FROM InfoLog")));
             }
             DBConnectionFactory.CloseConnections(Databases.AppLog);
         }

@@ -27,13 +27,6 @@ namespace PeltaLin.Tests.Domain36Services
         private readonly StoreBackEndListener store = new StoreBackEndListener();
         private readonly XDisplay display = XDisplay.Ensure();
 
-        public ProductGuessEditorTests()
-        {
-            // The guess lives under the older context path (peltalin-api), on the same server.
-            global::PosTouch.DAL.DBHelper.ExecuteCommand("INSERT INTO areaDomainConfig SELECT 3, areaid, 'peltalin-api', forApiUrl, domain, port, scheme FROM areaDomainConfig WHERE contextPath = 'peltalin-api2'");
-            new AreaDomainServices().ClearAreaDomainCache();
-        }
-
         public void Dispose()
         {
             display.Dispose();

@@ -35,9 +35,6 @@ namespace PeltaLin.Tests.PosTouch.CouponProductScan
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             store = new StoreBackEndListener();
             PeltaLin.PaymentModule.ModuleMain.MapServices();
-            // the coupon check is under peltalin-api: the same listener serves it
-            DBHelper.ExecuteCommand("INSERT INTO areaDomainConfig SELECT 2, areaid, 'peltalin-api', forApiUrl, domain, port, scheme FROM areaDomainConfig WHERE id = 1");
-            new AreaDomainServices().ClearAreaDomainCache();
             // coupon 5 discounts Latte (rule 50), coupon 6 Latte and Mocha (rule 60); coupon 7's product selection (rule 70,
             // selection 71) takes Latte and leaves Mocha out
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(901, 'Latte', 20, 5, 100, 1), (902, 'Mocha', 22, 6, 100, 1)");

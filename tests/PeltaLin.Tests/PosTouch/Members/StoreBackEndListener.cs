@@ -19,7 +19,8 @@ namespace PeltaLin.Tests.PosTouch.Members
 
     /// <summary>
     /// The store back end of the till's area as the program finds it: the till's start (Program.InitializeDomain, or the
-    /// start given, over the posDB file it is given), a posDB whose area-domain settings name a listener on 127.0.0.1, and
+    /// start given, over the posDB file it is given), a posDB whose area-domain settings name a listener on 127.0.0.1 (for both store API folders, peltalin-api2
+    /// and the older peltalin-api), and
     /// the signed-in store account. Requests (path and body) and their headers are recorded; each is answered with Reply.
     /// </summary>
     internal sealed class StoreBackEndListener : IDisposable

@@ -24,30 +24,10 @@ namespace PeltaLin.Tests.PosTouch.Tickets
             "\"cashierName\":\"Ann\",\"totalQuantity\":12,\"totalAmount\":345.5,\"totalAmountCash\":100," +
             "\"customPaymethodTotalAmounts\":[{\"payMethodCode\":1,\"totalAmount\":20}]}}";
 
-        /// <summary>
-        /// The summaries calls go to the store API's older folder (peltalin-api): the area's settings point it at the
-        /// same listener.
-        /// </summary>
-        internal static StoreBackEndListener StoreWithOlderApiFolder()
-        {
-            var store = new StoreBackEndListener();
-            using (var connection = new SQLiteConnection(DBConnectionFactory.CreateConnectionString(Databases.PosDb)))
-            {
-                connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = "INSERT INTO areaDomainConfig SELECT 2, areaid, 'peltalin-api', forApiUrl, domain, port, scheme FROM areaDomainConfig WHERE id = 1";
-                    command.ExecuteNonQuery();
-                }
-            }
-            new AreaDomainServices().ClearAreaDomainCache();
-            return store;
-        }
-
         [Fact]
         public void FirstLoad_FromTodaysMidnight_WhenTheSettingSaysSo_AndHandsTheSummariesIn()
         {
-            using (var store = StoreWithOlderApiFolder())
+            using (var store = new StoreBackEndListener())
             {
                 ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.DailyCashiserSummariesBeginDateTime, "1", "");
                 store.Reply = Summaries;
@@ -75,7 +55,7 @@ namespace PeltaLin.Tests.PosTouch.Tickets
         [Fact]
         public void FirstLoad_SinceTheLastSummaries_LeavesThePeriodToTheServer()
         {
-            using (var store = StoreWithOlderApiFolder())
+            using (var store = new StoreBackEndListener())
             {
                 ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.DailyCashiserSummariesBeginDateTime, "0", "");
                 store.Reply = Summaries;
