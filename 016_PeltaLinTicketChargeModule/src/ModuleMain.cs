@@ -12,6 +12,8 @@ using PeltaLin.Domain.Repositories;
 using PeltaLin.TicketChargeModule.Models;
 using System.Windows;
 using PeltaLin.Domain.Repositories.Implementations;
+using PeltaLin.Domain.Services;
+using PeltaLin.Infrastructure;
 
 namespace PeltaLin.TicketChargeModule
 {
@@ -75,6 +77,8 @@ namespace PeltaLin.TicketChargeModule
         {
             //增加模块主业务视图打开监听事件
             TicketChargeModuleEvent.Current.AddEventHandler(NotifyTicketChargeEvent, ThreadOption.Default, false, null);
+            //挂账账单详情：还款界面的银行转账入口
+            CBSTransDetailsModuleEvent.Current.AddEventHandler(NotifyCBSTransDetailsEvent, ThreadOption.Default, false, null);
 
             //创建并注入菜单注册对象
             MenuRegisterLinq
@@ -139,6 +143,28 @@ namespace PeltaLin.TicketChargeModule
             // The event path can open the window filtered to expired, unrefunded orders, while the
             // menu path always passes false.
             OpenTicketChargeView(moduleArgs.GetHandle(), moduleArgs.IsQueryExpiredNoRefund);
+        }
+
+        /// <summary>
+        /// 响应CBSTransDetailsModuleEvent事件：RepayWindow's bank transfer entry opens the store site's
+        /// transaction details page (RemoteServicePaths.CBSTransDetails) in the web view window, owned
+        /// by the repayment window; a site that refuses the till shows its message.
+        /// </summary>
+        private void NotifyCBSTransDetailsEvent(CBSTransDetailsModuleArgs moduleArgs)
+        {
+            string error;
+            string address;
+            if (!ObjectsContainer.GetObject<ISystemServices>().GotoManageSiteWithoutOpenBrowser(out error, out address, RemoteServicePaths.CBSTransDetails))
+            {
+                InstanceFactory.Current.GetInstance<IMessageController>().Alert(error);
+                return;
+            }
+            WebViewWindow.OpenBrowser(new WebPageInfo(address, new BrowserWindowSettings
+            {
+                Title = "查看交易详情".Localize(),
+                Width = 1024,
+                Height = 768
+            }), moduleArgs.GetHandle(), PeltaLinWindowStartupLocation.CenterOwner);
         }
     }
 }

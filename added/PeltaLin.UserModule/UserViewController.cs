@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
+using PeltaLin.Domain.Events;
 using PeltaLin.Domain.Events.User;
+using PeltaLin.UIKit;
 using PeltaLin.UserModule.Models;
 using PeltaLin.UserModule.ViewModels;
 using PeltaLin.UserModule.ViewModels.UserRegister;
@@ -12,7 +14,7 @@ namespace PeltaLin.UserModule
     /// Opens the module's screens: the account sign-in window (a modal window, so the raiser of
     /// RequestUserLoginEvent goes on only after it closes) and, inside it, the register page
     /// (UserRegisterViewModel) and the store details page that follows a registration
-    /// (UserInfoEditorViewModel).
+    /// (UserInfoEditorViewModel); and the industry chooser of the cashier log-in page.
     /// </summary>
     public class UserViewController
     {
@@ -51,6 +53,18 @@ namespace PeltaLin.UserModule
             {
                 show();
             }
+        }
+
+        /// <summary>
+        /// Shows the industry chooser, owned by the window that asked, until an industry is chosen or
+        /// the window is closed.
+        /// </summary>
+        public void ShowIndustryVersionSelector(RequestSelectIndustryVersionEventArgs args)
+        {
+            var window = new IndustryVersionSelectorWindow();
+            window.DataContext = new IndustryVersionSelectorViewModel(window.Close);
+            window.SetOwner(args);
+            window.ShowDialog();
         }
 
         /// <summary>

@@ -66,8 +66,9 @@ namespace PeltaLin.Infrastructure.Extensions
                 var desc = (v as Enum).GetDescription(key, defaultValue);
                 // Values whose description is null or empty are left out. A non-empty defaultValue
                 // makes every value appear.
+                // A value with two names (IndustryVersion.ChinaeseFood and ChineseFood) is listed once.
                 if (!string.IsNullOrEmpty(desc))
-                    result.Add(v, desc);
+                    result[v] = desc;
             }
             return result;
         }

@@ -118,6 +118,33 @@ namespace PeltaLin.Tests.Modules.Members
             Assert.Equal(new[] { "/peltalin-api/api/auth/user/signin/ store01 refused", "/peltalin-api/api/auth/user/signin/ store02 signed" }, requests);
         }
 
+        /// <summary>
+        /// The account signed in again while the till runs (RequestUserValidateEvent, raised by the store
+        /// API's token signature and the sync, answered by the handler Init subscribed; its args are a
+        /// window owner, a type Mono cannot load, so the answer's sign-in is called here).
+        /// </summary>
+        [Fact]
+        public void ReSignIn_RenewsTheToken_AndARefusalOpensThePageAndKeepsTheTillsAccount()
+        {
+            SaveAccount("store01", "right1");
+            Assert.True(global::PosTouch.Program.SignInAccount());
+            var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
+            settings.Set(SystemSettingKey.AccessToken, "expired");
+
+            Assert.True(module.SignInAgain(out var user));
+            Assert.Equal("store01", user.Account);
+            Assert.Null(page.Shown);
+            Assert.Equal("token-store01", settings.GetValue(SystemSettingKey.AccessToken, ""));
+
+            // the password was changed on the server: the page opens; nobody signs in there
+            passwords["store01"] = "changed";
+            Assert.False(module.SignInAgain(out user));
+            Assert.Null(user);
+            Assert.Equal("账号或密码错误", page.Message);
+            Assert.Equal("store01", SecurityContext.Account.Account);
+            Assert.Equal(3, requests.Count);
+        }
+
         private void SaveAccount(string account, string password)
         {
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
