@@ -41,6 +41,8 @@ namespace PosTouch
             // Modules subscribe UI-thread handlers while they load: they are posted to this thread.
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Console.WriteLine("PosTouch: module list " + (LoadModules() ? "read" : "not found"));
+            // the payment page's discount recommendation, a window of the till's
+            ViewModels.Payments.PaymentModuleActions.Subscribe();
             ApplicationEvent.RaiseEvent(ApplicationState.ApplicationInitialized);
 
             // The account's sign-in page (the user module) is a WPF window.

@@ -44,6 +44,8 @@ namespace PeltaLin.PaymentModule
                 RequestPaymentHandler,
                 ThreadOption.PublisherThread,
                 true);
+            // the coupon scan and coupon list, and a third-party payment refunded by its order number (ModuleMain.Requests.cs)
+            SubscribeRequests();
         }
 
         /// <summary>
@@ -59,6 +61,8 @@ namespace PeltaLin.PaymentModule
             InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Objects.IThirdPartyCouponServices>(() => new PeltaLin.PaymentModule.Models.Payments.ThirdPartyCouponServices());
             // The store coupons' check, use and payments the cart's coupon scan and the custom-code coupon editor resolve.
             InstanceFactory.Current.MapDelegateIfNotExit<IPeltaLinCouponFastConsume>(() => new PeltaLin.PaymentModule.Implementations.PeltaLinCouponFastConsume());
+            // The fast coupon scan of any coupon's origin (the aggregate tab of the scan window, a code scanned in directly).
+            InstanceFactory.Current.MapDelegateIfNotExit<IFastCouponScan>(() => new PeltaLin.PaymentModule.ViewModel.FastScanCouponCode.AggregateConsumptionFastCouponScan(), AggregateConsumptionScanKey);
             // The payment page's settings (print mode ...) the settings view model saves and the refund and fast pay read.
             InstanceFactory.Current.MapDelegateIfNotExit<IPaymentSettingsService>(() => new PeltaLin.PaymentModule.Implementations.PaymentSettingsService());
             // The device framework's pay devices, by the name the device payments ask for ("PayDevice" + device type);

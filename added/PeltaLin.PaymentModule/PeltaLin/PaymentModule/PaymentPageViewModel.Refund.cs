@@ -21,6 +21,18 @@ namespace PeltaLin.PaymentModule
         /// <summary>The process the page refunds with (nothing in the parts picks AppointmentRefundProcess).</summary>
         internal IRefundProcess RefundProcess => _refundProcess ?? (_refundProcess = new DefaultRefundProcess(this, RefundContext));
 
+        /// <summary>
+        /// A refund page opens with the paid order's payments chosen as its refund methods (SelectRefundMethodsBy:
+        /// each paid method, cash where the order's method is not offered, up to the refund amount).
+        /// </summary>
+        partial void OnPaymentPageLoaded()
+        {
+            if (IsRefundMode && RefundContext != null)
+            {
+                SelectRefundMethodViewModel.SelectRefundMethodsBy(RefundContext.GetOrderPayments());
+            }
+        }
+
         /// <summary>The refund process that was started last (set when it starts).</summary>
         public IRefundProcess CurrentRefundProcess
         {

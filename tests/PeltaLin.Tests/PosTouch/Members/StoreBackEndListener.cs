@@ -64,6 +64,9 @@ namespace PeltaLin.Tests.PosTouch.Members
 
         public string Reply { get; set; }
 
+        /// <summary>The answer by request path, where one request leads to another; null falls back to Reply.</summary>
+        public Func<string, string> ReplyFor { get; set; }
+
         public void Dispose()
         {
             stop.Cancel();
@@ -92,7 +95,7 @@ namespace PeltaLin.Tests.PosTouch.Members
                     Requests.Add(ctx.Request.Url.AbsolutePath + " " + body);
                     Headers.Add(ctx.Request.Headers);
                 }
-                var bytes = Encoding.UTF8.GetBytes(Reply ?? "{}");
+                var bytes = Encoding.UTF8.GetBytes(ReplyFor?.Invoke(ctx.Request.Url.AbsolutePath) ?? Reply ?? "{}");
                 ctx.Response.ContentType = "application/json; charset=utf-8";
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();

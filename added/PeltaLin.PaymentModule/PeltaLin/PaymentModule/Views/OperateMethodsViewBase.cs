@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
+using PeltaLin.Domain.Objects;
 
 namespace PeltaLin.PaymentModule.Views
 {
@@ -9,7 +10,9 @@ namespace PeltaLin.PaymentModule.Views
     /// Base of the payment method panels (PaymentMethodsView, PaymentMethodsView1..5, the keyboard panels):
     /// turns the page's payment methods (or, on a refund page, its refund methods) into the buttons the
     /// panel lays out, and tells the panel when they were rebuilt. The payment-only predecessor is
-    /// PaymentMethodsViewBase; this one serves both payment and refund. Written from its subclasses.
+    /// PaymentMethodsViewBase; this one serves both payment and refund. Written from its subclasses. As its
+    /// predecessor, it starts the page's payment for the caller's PaymentModuleProxy.StartPay (the routed
+    /// StartPayEvent), and the page's refund for StartRefund (StartRefundEvent).
     /// </summary>
     public class OperateMethodsViewBase : UserControl
     {
@@ -26,6 +29,28 @@ namespace PeltaLin.PaymentModule.Views
         public OperateMethodsViewBase()
         {
             Loaded += (s, e) => OnLoaded();
+            AddHandler(PaymentModuleProxy.StartPayEvent, new StartPayEventHandler(StartPayEventHandler));
+            AddHandler(PaymentModuleProxy.StartRefundEvent, new StartRefundEventHandler(StartRefundEventHandler));
+        }
+
+        public void StartPayEventHandler(object sender, StartPayEventArgs e)
+        {
+            if (DataContext is PaymentPageViewModel vmPayment)
+            {
+                vmPayment.StoreOrderPaymentProcess.StartPayCommand.Execute(null);
+                e.Success = vmPayment.HasPaidSuccessfully;
+                e.Context = vmPayment.Context;
+            }
+        }
+
+        public void StartRefundEventHandler(object sender, StartRefundEventArgs e)
+        {
+            if (DataContext is PaymentPageViewModel vmPayment)
+            {
+                vmPayment.StartRefundCommand.Execute(null);
+                e.Success = vmPayment.IsRefundSuccessful;
+                e.Context = vmPayment.RefundContext;
+            }
         }
 
         public IEnumerable<PaymentViewModel> Payments
