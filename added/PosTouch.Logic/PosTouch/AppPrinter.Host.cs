@@ -178,7 +178,8 @@ namespace PosTouch
             {
                 temp.IsRetryPrint = true;
             }
-            var action = temp.DefaultPrintAction == PrintAction.None ? PrintAction.Ticket : temp.DefaultPrintAction;
+            // a sales receipt goes to the ticket printers (TicketTemp's own action, AfterNotifyOrderSucceed, names when it prints, and no printer serves it)
+            var action = isCashierTicket || temp.DefaultPrintAction == PrintAction.None ? PrintAction.Ticket : temp.DefaultPrintAction;
             string typeName = string.IsNullOrEmpty(title) ? (isCashierTicket ? "收银小票" : temp.GetType().Name) : title;
             var service = PrintServiceFactory.Create();
             int count = service.AddPrintTask(action, temp, printCount, new CustomTempDataReader(typeName, temp.GetCurrentContext()));

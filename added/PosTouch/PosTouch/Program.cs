@@ -113,6 +113,9 @@ namespace PosTouch
                 () => cart => new PosTouch._Model.CouponProductInput { ShoppingcartInstance = cart }, PosTouch._Model.ShoppingcartInstance.CouponProductInputKey);
             // The till's cart: industries without their own cart instance (key "") use the base one.
             InstanceFactory.Current.MapDelegateIfNotExit<PosTouch._Model.ShoppingcartInstance>(() => new PosTouch._Model.ShoppingcartInstance());
+            // the ticket module's reprints (the till's print path) and changes of paid tickets (the till's cart paid on the payment module's page)
+            AppPrinter.SubscribeTicketReprint();
+            ViewModels.Payments.ChangeOrderRequest.Subscribe();
         }
 
         /// <summary>
@@ -140,6 +143,11 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<IHotKeyRepository>(() => new HotKeyRepository());
             factory.MapDelegateIfNotExit<IProductPackageRepository>(() => new ProductPackageRepository());
             factory.MapDelegateIfNotExit<IRechargeRepository>(() => new RechargeRepository());
+            // the clothing tag prices a receipt's lines read when it is queued (TicketItemTemp.FormatTagPrice), as the host maps them
+            factory.MapDelegateIfNotExit<IProductAttributeForClothingRepository>(() => new ProductAttributeForClothingRepository());
+            // the line-up numbers a checkout gives its ticket (PaymentCaculateContext.CheckBrandNumber), under the names the host and the web-order module map them by
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBrandService>(() => new BrandService(), "LocalBrandService");
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBrandService>(() => new OnlineBrandService(), "OnlineBrandService");
             // the member screens' tags and pets (the customer module's tag selector and pet entry)
             factory.MapDelegateIfNotExit<ICustomerTagRepository>(() => new CustomerTagRepository());
             factory.MapDelegateIfNotExit<IPetRepository>(() => new PetRepository());

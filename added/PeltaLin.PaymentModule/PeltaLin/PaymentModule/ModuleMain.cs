@@ -44,6 +44,8 @@ namespace PeltaLin.PaymentModule
                 RequestPaymentHandler,
                 ThreadOption.PublisherThread,
                 true);
+            // the ticket history's abnormal tickets (ModuleMain.AbnormalTickets.cs)
+            AbnormalTicketEvent.Instance.AddEventHandler(OpenAbnormalTickets, ThreadOption.PublisherThread, true);
         }
 
         /// <summary>
