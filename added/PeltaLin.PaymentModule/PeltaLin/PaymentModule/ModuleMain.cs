@@ -46,6 +46,8 @@ namespace PeltaLin.PaymentModule
                 true);
             // the coupon scan and coupon list, and a third-party payment refunded by its order number (ModuleMain.Requests.cs)
             SubscribeRequests();
+            // the ticket history's abnormal tickets (ModuleMain.AbnormalTickets.cs)
+            AbnormalTicketEvent.Instance.AddEventHandler(OpenAbnormalTickets, ThreadOption.PublisherThread, true);
         }
 
         /// <summary>
