@@ -61,6 +61,8 @@ namespace PosTouch
 
             // the industrial PC's basket reader: its change refreshes the selling screen's RFID basket
             Config.RegiterIndustryProxy.Map();
+            // the selling screen's requests the till answers with its own screens (held orders, tables, product editor, change of table)
+            SellingRequests.Subscribe();
             var mainForm = OpenSellingScreen();
             mainForm.Shown += (sender, e) => ApplicationEvent.RaiseEvent(ApplicationState.MainWindowLoaded);
             Application.Run(mainForm);

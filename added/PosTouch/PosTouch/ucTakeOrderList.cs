@@ -165,7 +165,7 @@ namespace PosTouch
         public void LoadOrders()
         {
             var key = txtSearch.Text?.Trim();
-            IEnumerable<HangOrder> list = Repository?.GetAllHangOrders() ?? new List<HangOrder>();
+            IEnumerable<HangOrder> list = Repository?.GetAllHangOrdersForAppointment() ?? new List<HangOrder>();
             list = list.GroupBy(o => o.MarkNo).Select(g => g.First()).OrderByDescending(o => o.Datetime);
             if (!string.IsNullOrEmpty(key))
             {
@@ -353,7 +353,7 @@ namespace PosTouch
             {
                 return false;
             }
-            var newMark = (repository.GetAllHangOrders().Select(o => o.MarkNo).DefaultIfEmpty(0).Max()) + 1;
+            var newMark = (repository.GetAllHangOrdersForAppointment().Select(o => o.MarkNo).DefaultIfEmpty(0).Max()) + 1;
             var newOrder = new HangOrder
             {
                 UId = UIdGenerator.CreateNew(),

@@ -14,6 +14,8 @@ using PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.Views;
 using PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Models;
 using PeltaLin.ShoppingcartModule.Remark.ViewModels;
 using PeltaLin.ShoppingcartModule.Remark.Views;
+using PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels;
+using PeltaLin.ShoppingcartModule.Shoppingcart.Views;
 using PeltaLin.UIKit;
 using PeltaLin.UIKit.Controls;
 using PosTouch._Model;
@@ -27,8 +29,8 @@ namespace PeltaLin.ShoppingcartModule
     /// lines), the line editor (RequestVTicketItemEvent: attributes and quantity), the remark and
     /// price change reason editor (RequestRemarkEditorEvent), the gift and redemption editors
     /// (RequestPromotionGiftMatchEditorEvent, with the promotion match handlers mapped) and the
-    /// custom code coupon editor (RequestCustomCodeEditorEvent). Held in no part; written from the
-    /// cart's requests.
+    /// custom code coupon editor (RequestCustomCodeEditorEvent) and the promotions matched
+    /// (RequestPromotionMatchListEditorEvent). Held in no part; written from the cart's requests.
     /// </summary>
     public class ModuleMain : IModule
     {
@@ -42,6 +44,7 @@ namespace PeltaLin.ShoppingcartModule
             RequestRemarkEditorEvent.Current.AddEventHandler(OnRequestRemarkEditor, ThreadOption.PublisherThread);
             new RequestPromotionGiftMatchEditorEvent().AddEventHandler(OnRequestPromotionGiftMatchEditor, ThreadOption.PublisherThread);
             new RequestCustomCodeEditorEvent().AddEventHandler(OnRequestCustomCodeEditor, ThreadOption.PublisherThread);
+            new RequestPromotionMatchListEditorEvent().AddEventHandler(OnRequestPromotionMatchListEditor, ThreadOption.PublisherThread);
             return true;
         }
 
@@ -202,6 +205,25 @@ namespace PeltaLin.ShoppingcartModule
             {
                 var page = new SetCustomCodeCouponQuantityPage { DataContext = new CustomCodeCouponEditorViewModel(args.CustomCode, args.Shoppingcart) };
                 NavigationWindowService.ShowDialogWindow(page, args.OwnerHwnd);
+            });
+        }
+
+        /// <summary>
+        /// The promotions the cart's checkout matched (ShoppingcartPromotionMatchListView), from the
+        /// response given, else the cart's last checkout.
+        /// </summary>
+        internal static void OnRequestPromotionMatchListEditor(RequestPromotionMatchListEditorEventArgs args)
+        {
+            if (args == null || args.Shoppingcart == null)
+            {
+                return;
+            }
+            OnUi(() =>
+            {
+                var response = args.CheckoutResponse ?? (args.Shoppingcart as ShoppingcartInstance)?.LastCheckoutResult;
+                var view = new ShoppingcartPromotionMatchListView { DataContext = new ShoppingcartPromotionMatchListViewModel(args.Shoppingcart, response) };
+                view.SetOwner(args.OwnerHwnd);
+                view.ShowDialog();
             });
         }
 
