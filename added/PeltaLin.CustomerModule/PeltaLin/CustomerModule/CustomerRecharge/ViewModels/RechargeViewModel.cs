@@ -89,8 +89,14 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.ViewModels
                 return;
             }
             var payViewModel = new CardRechargePayViewModel(item) { RefreshCustomerAction = () => RaiseNotifyPropertyChanged("Customer") };
-            RechargeViewController.Current.OpenRechargePayPage(payViewModel);
+            if (RechargeViewController.Current.OpenRechargePayPage(payViewModel) == true)
+            {
+                IsRecharged = true;
+            }
         }
+
+        /// <summary>Whether a recharge was paid on this screen (the recharge request's answer).</summary>
+        public bool IsRecharged { get; private set; }
 
         public bool ChangeCustomer(Customer customer, out string msg)
         {
