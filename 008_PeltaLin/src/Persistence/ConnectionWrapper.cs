@@ -61,7 +61,14 @@ namespace PeltaLin.Persistence
 
 		protected override DbCommand CreateDbCommand()
 		{
-			return CreateOrGetConnection().CreateCommand();
+			var command = CreateOrGetConnection().CreateCommand();
+			// as in SetCommand: parameter names match ignoring case (the host's @SourceType / "@sourceType")
+			var sqliteCommand = command as SQLiteCommand;
+			if (sqliteCommand != null)
+			{
+				sqliteCommand.Parameters.NoCase = true;
+			}
+			return command;
 		}
 
 		public override void Open()

@@ -34,11 +34,18 @@ namespace PosTouch
         private const int SyncTableDataActionCode = 6001;
 
         /// <summary>
-        /// The host setting tool is a program of its own that no part holds; the till only tells
-        /// the user when it cannot be opened.
+        /// Opens the host setting tool: the host service's exe beside the till (HostClientContext's
+        /// PeltaLin.HostService.exe), which runs as the tool in the user's session; the user is told
+        /// only when it is not there.
         /// </summary>
         public static void TryOpenHostSettingTool()
         {
+            string tool = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PeltaLin.HostService.exe");
+            if (System.IO.File.Exists(tool))
+            {
+                System.Diagnostics.Process.Start(tool);
+                return;
+            }
             LoggerFactory.GetLogger().Info("打开主机配置工具：未安装");
             AppMessageBox.Show(LocalizeExtensions.Localize("未找到主机配置工具！"), FormStartPosition.CenterScreen);
         }

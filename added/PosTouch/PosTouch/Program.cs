@@ -52,6 +52,8 @@ namespace PosTouch
             }
             // the store's pushed changes (RegisterSyncFilters' processor takes them in): the sync connection, on a pool task as the host and scale tool start it
             System.Threading.Tasks.Task.Factory.StartNew(() => PeltaLin.Domain.Services.SyncClient.Current.StartSync());
+            // the restaurant floor's link to the store's host (its table actions go through it), on a pool task as the host starts its client
+            System.Threading.Tasks.Task.Factory.StartNew(() => ConnectHost(SetFloorExtensionClient));
 
             if (!LoginCashier())
             {
@@ -101,6 +103,8 @@ namespace PosTouch
                 SqliteHelper.Initialize(dbFile);
             }
             ObjectInitializer.Initialize();
+            // the host extension's services (the host client's tables and held orders) keep this till's data in its posDB
+            PeltaLin.HostExtension.Common.ConnectionStringManager.Instance = new ClientConnectionStringManager();
             MapSellingObjects();
             MapStockObjects();
             MapTableObjects();
@@ -180,6 +184,8 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncUserService>(() => new SyncUserService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INewSyncServices>(() => new NewSyncServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBrotherUserServices>(() => new BrotherUserServices());
+            // the till's registration with the store's host (ConnectHost), as the host maps it
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IHostExtensionServices>(() => new HostExtensionServices());
             // the notice display the synced web-order, booking and stock-flow notices go to (AppMessageBox.ShowNotice)
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.INoticeMessageController>(() => new NoticeMessageController());
             // the cashier password form's PIN pad, under the key its plug-in names (frmCashierPwdOrSms)
@@ -339,6 +345,42 @@ namespace PosTouch
         {
             new RequestUserLoginEvent().RaiseEvent(new RequestUserLoginEventArgs() { HasUserLogin = true });
             return SecurityContext.Account != null;
+        }
+
+        /// <summary>
+        /// Connects the till to its host as the host's start connects its client (HostService.InitExtension): the store's
+        /// RegisterExtension names the host (its key, IP list and port), the client is built from that answer, the
+        /// signed-in account and the token as the host reads it (the saved AccessToken, else a refreshed one), handed to
+        /// setClient and started. A refused registration is logged and builds no client (null).
+        /// </summary>
+        internal static PeltaLin.HostExtension.Objects.ExtensionClient ConnectHost(Action<PeltaLin.HostExtension.Objects.ExtensionClient> setClient)
+        {
+            ExtensionRegisterResponseModel host;
+            string msg;
+            if (!ObjectsContainer.GetObject<PeltaLin.Domain.Services.IHostExtensionServices>().RegisterExtension(out host, out msg) || host == null)
+            {
+                LoggerFactory.GetLogger().Info("【主分机】注册分机失败：" + msg);
+                return null;
+            }
+            string token = ObjectsContainer.GetObject<ISystemSettingRepository>().GetValue(SystemSettingKey.AccessToken);
+            if (string.IsNullOrEmpty(token))
+            {
+                ObjectsContainer.GetObject<PeltaLin.Domain.Services.IStoreApiServices>().RefreshAccessToken(SecurityContext.Account.Account, token, out token);
+            }
+            var client = new PeltaLin.HostExtension.Objects.ExtensionClient(SecurityContext.Account.UserIdInt, SecurityContext.Account.Account,
+                PosClientContext.ApplicationIntVersion, PosClientContext.DeviceId, token, host.keydata, host.GetHostIpList(), host.hostPort,
+                (status, data) => LoggerFactory.GetLogger().Info("【主分机】主机连接状态：" + status));
+            setClient(client);
+            client.Start();
+            return client;
+        }
+
+        /// <summary>
+        /// The floor's host link (BaseClientAction reads it); apart from ConnectHost, as the floor is a WPF view model.
+        /// </summary>
+        private static void SetFloorExtensionClient(PeltaLin.HostExtension.Objects.ExtensionClient client)
+        {
+            ViewModels.ChineseFoodPage.ChineseFoodSpaceManageViewModel.ExtensionClient = client;
         }
 
         /// <summary>

@@ -20,6 +20,16 @@ namespace PeltaLin.Tests.HostService
 
         public static global::PeltaLin.HostService.SqliteSettings Create()
         {
+            UseClientConfiguration();
+            SQLiteConnection.ClearAllPools();
+            if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+            settings = new global::PeltaLin.HostService.SqliteSettings();
+            Assert.True(settings.CheckDatabaseVersion());
+            return settings;
+        }
+
+        public static void UseClientConfiguration()
+        {
             // Under Mono the first use of System.Web (HttpUtility, FormsAuthentication: the store API calls of
             // other tests) makes ConfigurationManager read System.Web's configuration, which holds no application
             // settings; the client configuration (this assembly's App.config) is read again, as on Windows.
@@ -28,11 +38,6 @@ namespace PeltaLin.Tests.HostService
             {
                 system.SetValue(null, Activator.CreateInstance(system.FieldType.Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
             }
-            SQLiteConnection.ClearAllPools();
-            if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
-            settings = new global::PeltaLin.HostService.SqliteSettings();
-            Assert.True(settings.CheckDatabaseVersion());
-            return settings;
         }
 
         public static void Execute(string sql)
