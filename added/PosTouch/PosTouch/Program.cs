@@ -14,6 +14,8 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PluginManage;
+using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales;
+using PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.BarcodeScaleDevices;
 
 namespace PosTouch
 {
@@ -150,6 +152,31 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IStockFlowServices>(() => new StockFlowServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IHangOrderService>(() => new PeltaLin.Domain.Services.HangOrderService());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IThirdCouponServices>(() => new ThirdCouponServices());
+            // the checkout's payments: frmCashier's record of an online payment, the coupon, points and prepaid-card payments,
+            // the device and scan-code pay results, the payment page's supplier payments, members' guests and category discounts
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOrderOperateHistoryServices>(() => new OrderOperateHistoryServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ICommonCouponServices>(() => new CommonCouponServices());
+            factory.MapDelegateIfNotExit<IUnionPayResultRepository>(() => new UnionPayResultRepository());
+            factory.MapDelegateIfNotExit<ICustomerPointRuleRepository>(() => new CustomerPointRuleRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IExternalCustomerPointsService>(() => new ExternalCustomerPointsService());
+            factory.MapDelegateIfNotExit<IPrepaidCardRepository>(() => new PrepaidCardRepository());
+            factory.MapDelegateIfNotExit<IActivatePrepaidCardRepository>(() => new ActivatePrepaidCardRepository());
+            factory.MapDelegateIfNotExit<IActivatePrepaidCardListRepository>(() => new ActivatePrepaidCardListRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISupplierPaymentService>(() => new SupplierPaymentService());
+            factory.MapDelegateIfNotExit<IGuestRepository>(() => new GuestRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IGuestService>(() => new GuestService());
+            factory.MapDelegateIfNotExit<IProductCategoryDisRepository>(() => new ProductCategoryDisRepository());
+            factory.MapDelegateIfNotExit<IPrivilegeCardRuleRepository>(() => new PrivilegeCardRuleRepository());
+            factory.MapDelegateIfNotExit<IPassProductItemRepository>(() => new PassProductItemRepository());
+            factory.MapDelegateIfNotExit<ICustomerPassProductSaleRepository>(() => new CustomerPassProductSaleRepository());
+            // the give and refund reasons, service fees, unique-code scans and what the receipts print (WeChat card, localization, templates, USB printers)
+            factory.MapDelegateIfNotExit<IUserOperationReasonRepository>(() => new UserOperationReasonRepository());
+            factory.MapDelegateIfNotExit<IServiceFeeRepository>(() => new ServiceFeeRepository());
+            factory.MapDelegateIfNotExit<IProductTraceabilityCodeRepository>(() => new ProductTraceabilityCodeRepository());
+            factory.MapDelegateIfNotExit<IWxCardConfigRepository>(() => new WxCardConfigRepository());
+            factory.MapDelegateIfNotExit<IUserLocalizationRepository>(() => new UserLocalizationRepository());
+            factory.MapDelegateIfNotExit<IUserPrintTemplateRepository>(() => new UserPrintTemplateRepository());
+            factory.MapDelegateIfNotExit<IUsbPrintDevicesConfigRepository>(() => new UsbPrintDevicesConfigRepository());
         }
 
         /// <summary>
@@ -185,6 +212,15 @@ namespace PosTouch
             // the cashier password form's PIN pad, under the key its plug-in names (frmCashierPwdOrSms)
             factory.MapDelegateIfNotExit<PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.IPasswordKeyboardDevice>(
                 () => new PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.Devices.K8PasswordKeyboardDevice(), "K8");
+            // the area-domain rows (which server answers which path), the host-print setting, service reminders and belonger info,
+            // the CRM mini-app, pet hospital; the sync's alerts and pushed popups (the till's SyncDialogHander)
+            factory.MapDelegateIfNotExit<IAreaDomainRepository>(() => new AreaDomainRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISystemSettingServices>(() => new SystemSettingServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IServiceReminderService>(() => new ServiceReminderService());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBelongerInfoServices>(() => new BelongerInfoServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ICRM_MiniAppServices>(() => new CRM_MiniAppServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IPetHospitalServices>(() => new PetHospitalServices());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.ISyncDialogHander>(() => new Config.SyncFilters.SyncDialogHander());
         }
 
         /// <summary>
@@ -220,6 +256,15 @@ namespace PosTouch
             // the label prints' templates (GDIPrintDataReader, as the host maps them) and the partners their supplier fields fall back to
             factory.MapDelegateIfNotExit<ILabelPrintingTemplateRepository>(() => new LabelPrintingTemplateRepository());
             factory.MapDelegateIfNotExit<IPartnerRepository>(() => new PartnerRepository());
+            // the clothing attributes of the label prints, the AI study's images and products, RFID bindings, combo categories,
+            // the version options of the service info, the service expiration log
+            factory.MapDelegateIfNotExit<IProductAttributeForClothingRepository>(() => new ProductAttributeForClothingRepository());
+            factory.MapDelegateIfNotExit<IAIProductImageRepository>(() => new AIProductImageRepository());
+            factory.MapDelegateIfNotExit<IAIProductRepository>(() => new AIProductRepository());
+            factory.MapDelegateIfNotExit<IRFIDProductBindingRepository>(() => new RFIDProductBindingRepository());
+            factory.MapDelegateIfNotExit<IPromotionComboCategoryRepository>(() => new PromotionComboCategoryRepository());
+            factory.MapDelegateIfNotExit<IVersionOptionRepository>(() => new VersionOptionRepository());
+            factory.MapDelegateIfNotExit<IServiceExpirationLogRepository>(() => new ServiceExpirationLogRepository());
         }
 
         /// <summary>
@@ -287,6 +332,15 @@ namespace PosTouch
             // the business periods the floor shows bookings by, and the discount recommendation rule of a table's checkout
             factory.MapDelegateIfNotExit<IUserBusinessTimeRepository>(() => new UserBusinessTimeRepository());
             factory.MapDelegateIfNotExit<IIntelligentPromotionRecommendRuleRepository>(() => new IntelligentPromotionRecommendRuleRepository());
+            // the tables in use, the retail temporary and online held orders, self-service online pays, bookings' payments,
+            // the stock allocation of held orders and the semi-finished product notices
+            factory.MapDelegateIfNotExit<IUsingTableRepository>(() => new UsingTableRepository());
+            factory.MapDelegateIfNotExit<IPendingOrderTemporaryRepository>(() => new PendingOrderTemporaryRepository());
+            factory.MapDelegateIfNotExit<IHangOrderOnlineRepository>(() => new HangOrderOnlineRepository());
+            factory.MapDelegateIfNotExit<ISelfServiceOrderPayOnlineRepository>(() => new SelfServiceOrderPayOnlineRepository());
+            factory.MapDelegateIfNotExit<IAppointmentPaymentRepository>(() => new AppointmentPaymentRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IInventoryService>(() => new InventoryService());
+            factory.MapDelegateIfNotExit<ISemiFinishedProductRepository>(() => new SemiFinishedProductRepository());
         }
 
         /// <summary>
@@ -301,6 +355,25 @@ namespace PosTouch
             // the remark options the stocktaking module offers when a count is submitted
             factory.MapDelegateIfNotExit<IStockflowRemarksOptionRepository>(() => new PeltaLin.Domain.Repositories.Implementations.Stock.StockflowRemarksOptionRepository());
             factory.MapDelegateIfNotExit<IChainStoreReceiveSheetRepository>(() => new ChainStoreReceiveSheetRepository());
+            // stock occupations, the stocktaking's draft cache, the stock search's images, colours, sizes and specifications,
+            // sell-offs and their pending order lines, price schedules
+            factory.MapDelegateIfNotExit<IProductStockOccupationRepository>(() => new ProductStockOccupationRepository());
+            factory.MapDelegateIfNotExit<IBusinessCacheRepository>(() => new BusinessCacheRepository());
+            factory.MapDelegateIfNotExit<IProductImageRepository>(() => new ProductImageRepository());
+            factory.MapDelegateIfNotExit<IProductColorSizeRepository>(() => new ProductColorSizeRepository());
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProductSpecificationServices>(() => new ProductSpecificationServices());
+            factory.MapDelegateIfNotExit<IAutoSellOffRepository>(() => new AutoSellOffRepository());
+            factory.MapDelegateIfNotExit<IPendingOrderItemRepository>(() => new PendingOrderItemRepository());
+            factory.MapDelegateIfNotExit<IPriceScheduleServices>(() => new PriceScheduleServices());
+            factory.MapDelegateIfNotExit<IProductPriceScheduleRepository>(() => new ProductPriceScheduleRepository());
+            // the scale transfer (ExtDeviceModule): the barcode scales' service and the drivers of the device framework by maker,
+            // under the key BarcodeScaleDeviceServices.GetKey gives; the SDK makers' and Mettler-Toledo's are built in the scale tool only
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IBarcodeScaleDeviceServices>(() => new BarcodeScaleDeviceServices());
+            var scaleKeys = new BarcodeScaleDeviceServices();
+            factory.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => new DahuaBarcodeScaleDevice(), scaleKeys.GetKey(BarcodeScaleDeviceManufacturers.DaHua));
+            factory.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => new RongTaBarcodeScaleDevice(), scaleKeys.GetKey(BarcodeScaleDeviceManufacturers.RongTa));
+            factory.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => new TaiHangBarcodeScaleDevice(), scaleKeys.GetKey(BarcodeScaleDeviceManufacturers.TaiHang));
+            factory.MapDelegateIfNotExit<IBarcodeScaleDevice>(() => new SiGangBarcodeScaleDevice(), scaleKeys.GetKey(BarcodeScaleDeviceManufacturers.SiGang));
         }
 
         /// <summary>

@@ -55,14 +55,6 @@ namespace PeltaLin.Tests.Checkout
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(dbFile);
-            // the repositories the checkout request reads, as the till maps them
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductRepository, ProductRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductExtendedPropertyRepository, ProductExtendedPropertyRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductTagRepository, ProductTagRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductBrandRepository, ProductBrandRepository>();
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions());
             InstanceFactory.Current.MapDelegateIfExitReplace<ICateRepository>(() => new Cates());
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner());

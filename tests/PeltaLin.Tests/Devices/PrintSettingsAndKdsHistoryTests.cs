@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Devices
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters;
@@ -27,12 +26,8 @@ namespace PeltaLin.Tests.Devices
 
         public PrintSettingsAndKdsHistoryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
             settings.Set(SystemSettingKey.AutoDeterminePrinterPortName, "0");
         }

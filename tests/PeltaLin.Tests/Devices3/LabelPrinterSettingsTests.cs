@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Devices3
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BarcodePrinters;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -26,12 +25,8 @@ namespace PeltaLin.Tests.Devices3
 
         public LabelPrinterSettingsTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
             settings.Set(SystemSettingKey.AutoDeterminePrinterPortName, "0");
         }

@@ -8,7 +8,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories.Implementations;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>Credit (挂账) orders kept in the till database: repayments wait to be sent, a top-up the server took is only reported.</summary>
     [Collection("Domain database")]
@@ -18,9 +17,8 @@ namespace PeltaLin.Tests.Domain
 
         public ChargeOrderRepositoryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DatabaseContext.IfNotExitCreateDB(Databases.DBSecondary);
             Cashier.Current = new Cashier { UId = 42 };
         }

@@ -13,7 +13,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Domain.Services;
     using PeltaLin.Domain.Services.Implementations;
     using PeltaLin.Infrastructure.Data;
-    using PeltaLin.Infrastructure.Data.Log;
     using ObjectsContainer = PeltaLin.Infrastructure.ObjectsContainer;
 
     /// <summary>ICouponServices and ITicketServices as ObjectInitializer maps them: the cart's coupon check
@@ -22,13 +21,12 @@ namespace PeltaLin.Tests.Domain
     [Collection("Domain database")]
     public class CouponAndTicketServicesTests : IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
         private readonly List<string> calls = new List<string>();
         private ApiResult reply;
 
         public CouponAndTicketServicesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             var api = new StoreApi((method, path, body) => { calls.Add(method + " " + path + " " + JsonHelper.ToJson(body)); return reply; });
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
         }
@@ -37,6 +35,7 @@ namespace PeltaLin.Tests.Domain
         {
             InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
             V_Ticket.Current = null;
+            till.Dispose();
         }
 
         private static ApiResult<List<PromotionCouponBatchValidateResult>> Validated(params PromotionCouponBatchValidateResult[] results) =>

@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// Names looked up through the repositories ObjectInitializer maps, over a till posDB: a charge
@@ -23,11 +22,8 @@ namespace PeltaLin.Tests.Domain
 
         public GiftAndTableLookupsTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO shoppingCardRule(uid, name, enable) VALUES(6, 'Fruit card', 1), (7, 'Old card', 0)");

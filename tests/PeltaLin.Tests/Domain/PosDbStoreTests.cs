@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Repositories.Implementations;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>The keyed till database (PosDb) through DatabaseContext's own password and paths.</summary>
     [Collection("Domain database")]
@@ -21,15 +20,10 @@ namespace PeltaLin.Tests.Domain
 
         public PosDbStoreTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            // the repositories look these up as the till maps them
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IGuiderRepository, GuiderRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IUserConfigRepository, UserConfigRepository>();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
+            // the till's start creates its database in the empty folder
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             dbFile = DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir);
-            Assert.True(DatabaseContext.IfNotExitCreateDB(Databases.PosDb));
         }
 
         public void Dispose()

@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>A catering till's product page (GetProductsWithCategoryForSale) marking products whose batches near
     /// their best-before date, through the IProductBestBeforeForBatchRepository ObjectInitializer maps, over a posDB.</summary>
@@ -21,11 +20,8 @@ namespace PeltaLin.Tests.Domain
 
         public ProductBestBeforeForBatchTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             PosClientContext.IndustryVersion = IndustryVersion.Catering;
         }
 

@@ -14,7 +14,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Services;
     using PeltaLin.Infrastructure.Data;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.WinClient.Product;
     using ObjectsContainer = PeltaLin.Infrastructure.ObjectsContainer;
 
@@ -29,13 +28,10 @@ namespace PeltaLin.Tests.Domain
 
         public ProductServicesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             var api = new StoreApi((path, body) => { calls.Add(path + " " + JsonHelper.ToJson(body)); return reply; });
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO product(uId, name, sellPrice, stock, enable) VALUES(701, 'Tea', 12.5, 10, 1), (702, 'Cake', 5, 2, 1)");

@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Domain
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.PaymentModule.Implementations;
 
     /// <summary>IPromotionRuleRepository as ObjectInitializer maps it, over a till posDB holding synced
@@ -23,11 +22,8 @@ namespace PeltaLin.Tests.Domain
 
         public PromotionRuleRepositoryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO promotionRule(uId, name, type, forCustomer, enable) VALUES(31, 'Card day 10% off', 'PromotionPaymethod', 0, 1), (32, 'Member combo', 'PromotionCombo', 1, 0)");

@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Domain
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>A till setting plan applied through the settings repository as ObjectInitializer maps it: the
     /// plan's items are read from the till db and written as settings.</summary>
@@ -22,12 +21,8 @@ namespace PeltaLin.Tests.Domain
 
         public SettingPlanTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            SqliteHelper.Initialize(Path.Combine(dir, "settings", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var conn = DBConnectionFactory.Create())
             {
                 foreach (var (id, plan, json) in new[]

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices;
 using Xunit;
@@ -19,8 +18,15 @@ namespace PeltaLin.Tests.Domain
     /// 127.0.0.1: the amount goes in cents, AES-encrypted as hex, and the sale counts only when the
     /// terminal answers code 0 with the order paid.
     /// </summary>
-    public class YingRongPayDeviceTests
+    public class YingRongPayDeviceTests : IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
+
+        public void Dispose()
+        {
+            till.Dispose();
+        }
+
         private static readonly string Key = (string)typeof(YingRongDevice).GetField("aesKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         private static Task<string> Terminal(TcpListener listener, string answer)
@@ -47,8 +53,6 @@ namespace PeltaLin.Tests.Domain
         [Fact]
         public void A_sale_is_sent_in_cents_and_counts_only_when_the_terminal_reports_it_paid()
         {
-            // the till's start maps the logger the device writes its failures to
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             try

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading.Tasks;
 using ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel;
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Data.Log;
 using Xunit;
 
 namespace PeltaLin.Tests.Libraries39
@@ -20,12 +19,12 @@ namespace PeltaLin.Tests.Libraries39
     public class ModuleDownloadTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
         private readonly string dir = Path.Combine(Path.GetTempPath(), "mdl_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         private readonly string baseUrl;
 
         public ModuleDownloadTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -40,6 +39,7 @@ namespace PeltaLin.Tests.Libraries39
         {
             listener.Close();
             Directory.Delete(dir, true);
+            till.Dispose();
         }
 
         private Task Serve(int status, string body)

@@ -13,7 +13,6 @@ namespace PeltaLin.Tests.Libraries39
     using PeltaLin.Comm.Sqlite;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer;
     using PeltaLin.PrintService;
     using PeltaLin.Tests.HostService;
@@ -32,12 +31,8 @@ namespace PeltaLin.Tests.Libraries39
 
         public SimplePrintServiceTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            SqliteHelper.Initialize(Path.Combine(dir, "PosDB", "posDB.db"));
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            Directory.CreateDirectory(Path.GetDirectoryName(DBConnectionFactory.CreateConnectionStringByDir(Databases.PosDb, dir)));
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

@@ -40,9 +40,6 @@ namespace PeltaLin.Tests.Members
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new AreaDomainRepository());
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -64,7 +61,6 @@ namespace PeltaLin.Tests.Members
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }

@@ -22,21 +22,22 @@ namespace PeltaLin.Tests.PosTouch
     [Collection("Domain database")]
     public class PosTouchCoreSyncTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "postouch-core-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "postouch-core-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
         private readonly SystemSettingRepository settings = new SystemSettingRepository();
 
         public PosTouchCoreSyncTests()
         {
-            SqliteHelper.Initialize(dbFile);
-            ObjectsContainer.Map<ISystemSettingRepository, SystemSettingRepository>();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(dbFile);
             ObjectsContainer.Map<INoticeMessageController, RecordingNoticeController>();
             RecordingNoticeController.Shown.Clear();
         }
 
         public void Dispose()
         {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
-            Directory.Delete(Path.GetDirectoryName(dbFile), true);
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true);
         }
 
         static Expression Assign(string field, object value) => new Expression { field = new Field(field), parameter = value };

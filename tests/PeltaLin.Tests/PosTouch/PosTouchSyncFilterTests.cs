@@ -18,19 +18,20 @@ namespace PeltaLin.Tests.PosTouch
     [Collection("Domain database")]
     public class PosTouchSyncFilterTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "postouch-sync-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "postouch-sync-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
         private readonly SystemSettingRepository settings = new SystemSettingRepository();
 
         public PosTouchSyncFilterTests()
         {
-            SqliteHelper.Initialize(dbFile);
-            ObjectsContainer.Map<ISystemSettingRepository, SystemSettingRepository>();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(dbFile);
         }
 
         public void Dispose()
         {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
-            Directory.Delete(Path.GetDirectoryName(dbFile), true);
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true);
         }
 
         static SyncDefinitionItem Row(string entity) => new SyncDefinitionItem { entityName = entity };

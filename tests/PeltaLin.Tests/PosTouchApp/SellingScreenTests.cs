@@ -57,8 +57,8 @@ namespace PeltaLin.Tests.PosTouchApp
             Cashier.Current = cashierBefore;
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             GlobalProperty.CURRENTTICKET = null;
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IOwnerServices>(() => new PeltaLin.Domain.Services.Implementations.OwnerServices());
+            InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
+            InstanceFactory.Current.RemoveMap<IOwnerServices>(null);
             PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             display.Dispose();

@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Products2
     using global::PosTouch.ViewModels.ProductOffice.EditDomain;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
 
     // The restaurant version's goods editor as 074's ProductOfficeEditManager builds it for chosen goods: one row
     // per product, its prices scaled by the unit's exchange rate read from the till's posDB.
@@ -22,7 +21,6 @@ namespace PeltaLin.Tests.Products2
 
         public RestaurantGoodsEditorTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             // a case of Cola holds 12 bottles

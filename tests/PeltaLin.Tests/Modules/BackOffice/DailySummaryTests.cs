@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.Modules.BackOffice
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.ReportModule.ViewModels.DailySummary;
 
     /// <summary>
@@ -24,11 +23,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
         public DailySummaryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

@@ -7,7 +7,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Data.Log;
 using Xunit;
 
 namespace PeltaLin.Tests.Modules.BackOffice
@@ -21,10 +20,10 @@ namespace PeltaLin.Tests.Modules.BackOffice
     public class ExpressServiceAddressListTests : IDisposable
     {
         private readonly WebOrderWriteOffTests.StoreApi api = new WebOrderWriteOffTests.StoreApi();
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
 
         public ExpressServiceAddressListTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => api);
         }
 
@@ -32,6 +31,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
         {
             InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
             InstanceFactory.Current.RemoveMap<IOrderAddressService>(null);
+            till.Dispose();
         }
 
         private static IOrderAddressService Service()

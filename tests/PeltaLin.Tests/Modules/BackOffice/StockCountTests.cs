@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.Modules.BackOffice
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.StockTakingModule;
     using DBConnectionFactory = PeltaLin.Domain.Objects.DBConnectionFactory;
 
@@ -24,12 +23,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
         public StockCountTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            ObjectsContainer.Map<IBusinessCacheRepository, BusinessCacheRepository>();
-            DBConnectionFactory.CloseConnections(Databases.PosDb);
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 conn.ExecuteNonQuery("INSERT INTO product (uId, name, barcode, sellPrice, stock, enable) VALUES (1, 'cola', '6901', 3.5, 10, 1), (2, 'chips', '6902', 6, 5, 1), (3, 'old', '6903', 1, 4, 0)");

@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Modules.BackOffice
     using global::PosTouch.DAL;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
     using DBConnectionFactory = PeltaLin.Domain.Objects.DBConnectionFactory;
 
     /// <summary>
@@ -25,10 +24,8 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
         public StockTakingTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             ProductUnitManager.ProductUnitExchange = null;   // drop the cached rates
         }
 

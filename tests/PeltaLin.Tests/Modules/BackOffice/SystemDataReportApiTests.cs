@@ -26,6 +26,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
 
         public void Dispose()
         {
+            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null); // the area stand-in
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             Directory.Delete(dir, true);

@@ -6,7 +6,6 @@ using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.Infrastructure;
 using PeltaLin.Infrastructure.Data;
-using PeltaLin.Infrastructure.Data.Log;
 using Xunit;
 
 namespace PeltaLin.Tests.Modules.BackOffice
@@ -20,10 +19,10 @@ namespace PeltaLin.Tests.Modules.BackOffice
     public class WebOrderWriteOffTests : IDisposable
     {
         private readonly StoreApi api = new StoreApi();
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
 
         public WebOrderWriteOffTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => api);
             InstanceFactory.Current.MapDelegateIfExitReplace<IWriteOffService>(() => new WriteOffServices());
         }
@@ -32,6 +31,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
         {
             InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
             InstanceFactory.Current.RemoveMap<IWriteOffService>(null);
+            till.Dispose();
         }
 
         [Fact]

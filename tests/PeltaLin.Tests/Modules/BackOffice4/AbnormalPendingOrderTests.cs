@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Modules.BackOffice4
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// 异常挂单数据 (the branch device settings' list, AbnormalPendingOrderViewModel; the view model itself is
@@ -24,13 +23,8 @@ namespace PeltaLin.Tests.Modules.BackOffice4
 
         public AbnormalPendingOrderTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            // the till's start maps the held-order repository (Program.MapSellingObjects)
-            InstanceFactory.Current.MapDelegateIfNotExit<IPendingOrderRepository>(() => new PendingOrderRepository());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO restaurantArea(uId, name) VALUES(1, '大厅')");

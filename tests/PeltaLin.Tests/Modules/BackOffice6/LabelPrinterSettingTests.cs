@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.Modules.BackOffice6
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
-    using PeltaLin.Infrastructure.Data.Log;
     using ObjectsContainer = PeltaLin.Infrastructure.ObjectsContainer;
 
     /// <summary>
@@ -22,19 +21,19 @@ namespace PeltaLin.Tests.Modules.BackOffice6
     [Collection("Domain database")]
     public class LabelPrinterSettingTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "bo6-settings-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "bo6-settings-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
 
         public LabelPrinterSettingTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
-            SqliteHelper.Initialize(dbFile);
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(dbFile);
         }
 
         public void Dispose()
         {
+            DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
-            try { Directory.Delete(Path.GetDirectoryName(dbFile), true); } catch (IOException) { }
+            try { Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true); } catch (IOException) { }
         }
 
         [Fact]

@@ -45,10 +45,6 @@ namespace PeltaLin.Tests.Modules.Members
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
-            // as KDS's start maps them
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -74,7 +70,6 @@ namespace PeltaLin.Tests.Modules.Members
             UserViewController.Current = controllerBefore;
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }

@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Modules.Members
     using PeltaLin.CustomerModule.CustomerAdd;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// A new member as the add-member pages send it (AddCustomerViewModel.Save and SendSmsValidateCode go through the
@@ -21,11 +20,10 @@ namespace PeltaLin.Tests.Modules.Members
     public class AddCustomerTests : IDisposable
     {
         private readonly List<AddCustomerRequest> sent = new List<AddCustomerRequest>();
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
 
         public AddCustomerTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             var services = new CustomerServicesProxy(request =>
             {
                 sent.Add(request);
@@ -37,7 +35,7 @@ namespace PeltaLin.Tests.Modules.Members
         public void Dispose()
         {
             InstanceFactory.Current.RemoveMap<ICustomerServices>(null);
-            ObjectInitializer.Initialize();
+            till.Dispose();
         }
 
         [Fact]

@@ -10,8 +10,15 @@ using Xunit;
 
 namespace PeltaLin.Tests.Modules.Members
 {
-    public class DeviceBindingNoticeTests
+    public class DeviceBindingNoticeTests : IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
+
+        public void Dispose()
+        {
+            till.Dispose();
+        }
+
         private static readonly DateTime LastLogin = new DateTime(2026, 12, 1, 8, 30, 0);
 
         [Fact]
@@ -20,8 +27,6 @@ namespace PeltaLin.Tests.Modules.Members
             var services = new FakeCashierServices();
             InstanceFactory.Current.MapDelegateIfExitReplace<ICashierServices>(() => services);
             InstanceFactory.Current.MapDelegateIfExitReplace<ICashierResultRepository>(() => new FakeCashierResults());
-            // the till's system services, as its start maps them (Program.MapDomainServices), give this till's device id
-            InstanceFactory.Current.MapDelegateIfNotExit<ISystemServices>(() => new PeltaLin.Domain.Services.Implementations.SystemServices());
             var cashier = Cashier.Current;
             try
             {

@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.Modules.Members
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Domain.Services.Implementations;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>The guiders the guider page offers for a sold product (GuiderRepository as GuiderViewModel asks it), over a till db.</summary>
     [Collection("Domain database")]
@@ -19,10 +18,8 @@ namespace PeltaLin.Tests.Modules.Members
 
         public GuiderSelectionTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))
             {
                 conn.ExecuteNonQuery("INSERT INTO guider (uId, jobNumber, name, enable, showInClient, limitGuideProduct) VALUES (21, '003', 'Any', 1, 1, 0), (22, '001', 'Tea', 1, NULL, 1), (23, '002', 'Wine', 1, 1, 1), (24, '004', 'Off', 0, 1, 0), (25, '005', 'Hidden', 1, 0, 0)");
@@ -34,8 +31,6 @@ namespace PeltaLin.Tests.Modules.Members
         [Fact]
         public void SaleGuidersCommission_StaysWithTheSoldItem_AndOldItemsNameTheirGuidersByUid()
         {
-            ObjectInitializer.Initialize();
-            InstanceFactory.Current.MapDelegateIfNotExit<PeltaLin.Domain.Repositories.IGuiderRepository>(() => new GuiderRepository());
             // the guider page's choice for a 200.00 sale: Tea, designated, 5% commission (10.00) on the whole sale
             var tea = new GuiderServices().ConverGuiderToSaleGuider(new Guider { UId = 22, JobNumber = "001", Name = "Tea", IsDesignated = true });
             tea.NewSchemeCommissions = new System.Collections.Generic.List<NewSchemeCommission>

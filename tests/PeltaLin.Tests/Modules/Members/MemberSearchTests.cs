@@ -14,7 +14,6 @@ namespace PeltaLin.Tests.Modules.Members
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
     using PeltaLin.Infrastructure.Data;
-    using PeltaLin.Infrastructure.Data.Log;
     using ObjectsContainer = PeltaLin.Infrastructure.ObjectsContainer;
 
     /// <summary>A found member's attached info as PosTouch loads it (CustomerManagerEx.QueryAttachedInfo, asking for
@@ -29,13 +28,10 @@ namespace PeltaLin.Tests.Modules.Members
 
         public MemberSearchTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
+            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             var api = new StoreApi((path, body) => { calls.Add(path + " " + JsonHelper.ToJson(body)); return replies[(string)path]; });
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
-            DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO Passproduct (uid, enable) VALUES (61, 1)");

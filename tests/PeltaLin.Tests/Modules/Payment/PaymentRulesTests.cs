@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PeltaLin.Core;
-using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
@@ -10,8 +9,10 @@ using Xunit;
 namespace PeltaLin.Tests.Modules.Payment
 {
     // The payment rules of PeltaLin.PaymentModule on one cart: how much each method pays of what is owed.
-    public class PaymentRulesTests
+    public class PaymentRulesTests : System.IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
+
         private class Settings : ISystemSettingRepository
         {
             public Dictionary<string, PeltaLin.Domain.Objects.SystemSetting> GetAll(bool fromEmptyDb = false) => null;
@@ -100,7 +101,11 @@ namespace PeltaLin.Tests.Modules.Payment
             InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => new Settings());
             InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => new UserConfig());
             InstanceFactory.Current.MapDelegate<ICutsomerRepository>(() => new Customers());
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
+        }
+
+        public void Dispose()
+        {
+            till.Dispose();
         }
 
         private static bool Pay(IPayment payment, Cart cart, decimal request, out string msg)

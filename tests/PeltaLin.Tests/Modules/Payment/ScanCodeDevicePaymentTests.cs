@@ -54,8 +54,7 @@ namespace PeltaLin.Tests.Modules.Payment
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            // As the host maps them (041 ObjectsContainerConfig) and the device framework names devices.
-            InstanceFactory.Current.MapDelegate<IUnionPayResultRepository>(() => new UnionPayResultRepository());
+            // the terminal under the name the device framework gives it
             InstanceFactory.Current.MapDelegate<IPayDevice>(() => device, "PayDevice" + PayDeviceType.OK_CASHIER);
         }
 

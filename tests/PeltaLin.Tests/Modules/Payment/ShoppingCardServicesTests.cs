@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Modules.Payment
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Services;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// IShoppingCardServices as ObjectInitializer maps it and ShoppingCardRuleManager calls it on a member's
@@ -24,11 +23,8 @@ namespace PeltaLin.Tests.Modules.Payment
 
         public ShoppingCardServicesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
             {
                 connection.ExecuteNonQuery("INSERT INTO shoppingCardRule(uid, name, enable) VALUES(6, 'Fruit card', 1), (7, 'Old card', 0)");

@@ -43,9 +43,6 @@ namespace PeltaLin.Tests.Modules.Payment
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             // the till's start (PosTouch Program): its databases and domain; the payment writes its steps to the app log it maps
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new PeltaLin.Domain.Services.AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -69,7 +66,6 @@ namespace PeltaLin.Tests.Modules.Payment
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             Cashier.Current = cashierBefore;
             new PeltaLin.Domain.Services.AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             try { Directory.Delete(dir, true); } catch (IOException) { }

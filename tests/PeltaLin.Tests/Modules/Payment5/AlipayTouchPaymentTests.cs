@@ -5,7 +5,6 @@ using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.PaymentModule.Implementations;
 using Xunit;
 
@@ -18,8 +17,7 @@ namespace PeltaLin.Tests.Modules.Payment5
     {
         private readonly Dictionary<string, string> settings = new Dictionary<string, string>();
         private readonly Dictionary<UserConfigKeys, string> userConfig = new Dictionary<UserConfigKeys, string>();
-        private readonly ISystemSettingRepository settingsBefore = InstanceFactory.Current.GetInstance<ISystemSettingRepository>(null, true);
-        private readonly IUserConfigRepository userConfigBefore = InstanceFactory.Current.GetInstance<IUserConfigRepository>(null, true);
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
 
         private class Settings : ISystemSettingRepository
         {
@@ -65,7 +63,6 @@ namespace PeltaLin.Tests.Modules.Payment5
 
         public AlipayTouchPaymentTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             var s = new Settings(settings);
             var u = new UserConfig(userConfig);
             InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => s);
@@ -74,14 +71,9 @@ namespace PeltaLin.Tests.Modules.Payment5
 
         public void Dispose()
         {
-            if (settingsBefore != null)
-                InstanceFactory.Current.MapDelegate<ISystemSettingRepository>(() => settingsBefore);
-            else
-                InstanceFactory.Current.RemoveMap<ISystemSettingRepository>(null);
-            if (userConfigBefore != null)
-                InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => userConfigBefore);
-            else
-                InstanceFactory.Current.RemoveMap<IUserConfigRepository>(null);
+            InstanceFactory.Current.RemoveMap<ISystemSettingRepository>(null);
+            InstanceFactory.Current.RemoveMap<IUserConfigRepository>(null);
+            till.Dispose();
         }
 
         [Fact]

@@ -10,7 +10,6 @@ namespace PeltaLin.Tests.Modules.Products
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
-    using PeltaLin.Infrastructure.Data.Log;
 
     // The reads the common-product page (CommonProductModule) makes on a fresh posDB: its category
     // tree (CategoryViewModel.InitData) and one category's products a page at a time
@@ -22,11 +21,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public CommonProductQueryTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

@@ -5,7 +5,6 @@ using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Repositories.Implementations;
-using PeltaLin.Infrastructure.Data.Log;
 using PosTouch.DAL;
 using Xunit;
 
@@ -22,10 +21,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public ProductBatchArrivalTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DBHelper.ExecuteCommand("INSERT INTO supplier(uId, name) VALUES(3, 'Acme')");
             DBHelper.ExecuteCommand("INSERT INTO productbatchprice(productUid, batchNO, batchPrice) VALUES(5, 'B-old', 2.5)");
         }
@@ -67,7 +64,6 @@ namespace PeltaLin.Tests.Modules.Products
         [Fact]
         public void ArrivalDocument_GivesItsBatchesOfTheProduct_AndTheRateOfTheChosenUnit()
         {
-            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Repositories.IProductUnitRepository, ProductUnitRepository>();
             DBHelper.ExecuteCommand("INSERT INTO stockFlowItemBatch(stockFlowId, productUid, batchNO, updateStock, giftQuantity) VALUES(70, 5, 'B1', 24, 12), (70, 6, 'B2', 5, 0), (71, 5, 'B3', 1, 0)");
             DBHelper.ExecuteCommand("INSERT INTO productUnit(uid, name, enable) VALUES(7, 'case', 1), (8, 'pack', 1)");
             DBHelper.ExecuteCommand("INSERT INTO productUnitExchange(productUid, productUnitUid, exchangeQuantity, isBase, enable) VALUES(5, 7, 12, 0, 1), (5, 8, 6, 0, -1)");

@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.Modules.Products
     using global::PosTouch.DAL;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
 
     // The per-product cate rows (CateRepository, mapped by ObjectInitializer as the till maps it) as
     // the product search (PosTouch.DAL.ProductService) and the scale-label parser read them.
@@ -20,11 +19,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public ProductCateTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             PosClientContext.NewSellOff = true;
         }
 

@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.Modules.Products
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Repositories.Implementations;
-    using PeltaLin.Infrastructure.Data.Log;
 
     // The product search the pack page runs (PosTouch.DAL.ProductService) on a fresh posDB.
     [Collection("Domain database")]
@@ -21,13 +20,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public ProductMatchingTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            // the repositories the search's estimate-stock step builds, as the till maps them
-            PeltaLin.Infrastructure.ObjectsContainer.Map<IProductRepository, ProductRepository>();
-            PeltaLin.Infrastructure.ObjectsContainer.Map<PeltaLin.Domain.Services.IFreshIdentificationCodeService, PeltaLin.Domain.Services.Implementations.FreshIdentificationCodeService>();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

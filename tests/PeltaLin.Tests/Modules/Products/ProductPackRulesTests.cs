@@ -3,7 +3,6 @@ using System.IO;
 using System.Data.SQLite;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.ProductModule;
 using PosTouch.DAL;
 using Xunit;
@@ -20,10 +19,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public ProductPackRulesTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

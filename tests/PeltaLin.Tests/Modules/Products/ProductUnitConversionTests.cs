@@ -4,7 +4,6 @@ using System.Data.SQLite;
 using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
-using PeltaLin.Infrastructure.Data.Log;
 using PosTouch;
 using PosTouch.DAL;
 using Xunit;
@@ -22,10 +21,8 @@ namespace PeltaLin.Tests.Modules.Products
 
         public ProductUnitConversionTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             Unit(1, "bottle", 1, 1, 0, 1);
             Unit(7, "case", 12, 0, 1, 1);
             Unit(8, "pack", 6, 0, 0, -1);   // binding removed

@@ -3,20 +3,23 @@ using FenlaTra.Entity;
 using PeltaLin.Core;
 using PeltaLin.Domain.Services;
 using PeltaLin.Domain.Services.Implementations;
-using PeltaLin.Infrastructure.Data.Log;
 using PeltaLin.ProductModule.Models;
 using Xunit;
 
 namespace PeltaLin.Tests.Modules.Products3
 {
-    public class BatchOperateInventoryNoticeTests
+    public class BatchOperateInventoryNoticeTests : System.IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
+
+        public void Dispose()
+        {
+            till.Dispose();
+        }
+
         [Fact]
         public void Notice_SyncsTheBatchPartition_AndDropsInvalidContent()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            IProductServices previous = null;
-            try { previous = InstanceFactory.Current.GetInstance<IProductServices>(); } catch { }
             var services = new RecordingProductServices();
             InstanceFactory.Current.MapDelegateIfExitReplace<IProductServices>(() => services);
             try
@@ -36,8 +39,7 @@ namespace PeltaLin.Tests.Modules.Products3
             }
             finally
             {
-                var restore = previous ?? new ProductServices();
-                InstanceFactory.Current.MapDelegateIfExitReplace<IProductServices>(() => restore);
+                InstanceFactory.Current.RemoveMap<IProductServices>(null);
             }
         }
 

@@ -45,9 +45,6 @@ namespace PeltaLin.Tests.Modules.Selling
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new AreaDomainRepository());
             // the module's mapping of its service (ModuleMain.InitModuleConfig)
             InstanceFactory.Current.MapDelegateIfExitReplace<IBeverageDepositOrderService>(() => new BeverageDepositOrderService());
             var l = new TcpListener(IPAddress.Loopback, 0);
@@ -71,7 +68,6 @@ namespace PeltaLin.Tests.Modules.Selling
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }

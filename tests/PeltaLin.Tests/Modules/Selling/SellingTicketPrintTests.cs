@@ -21,7 +21,7 @@ namespace PeltaLin.Tests.Modules.Selling
     [Collection("Domain database")]
     public class SellingTicketPrintTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "selling-" + Guid.NewGuid().ToString("N"), "posDB.db");
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "selling-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
 
         // The readers pick the paper width from the cashier's user option (80 mm here).
         class UserOptions : IUserOptionRepository
@@ -42,15 +42,16 @@ namespace PeltaLin.Tests.Modules.Selling
 
         public SellingTicketPrintTests()
         {
-            SqliteHelper.Initialize(dbFile); // the readers read the trailing-empty-line setting
-            InstanceFactory.Current.MapDelegateIfExitReplace<ISystemSettingRepository>(() => new PeltaLin.Domain.Repositories.Implementations.SystemSettingRepository());
+            PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
+            global::PosTouch.Program.InitializeDomain(dbFile);
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions());
         }
 
         public void Dispose()
         {
+            PeltaLin.Domain.Objects.DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
-            Directory.Delete(Path.GetDirectoryName(dbFile), true);
+            Directory.Delete(Path.GetDirectoryName(Path.GetDirectoryName(dbFile)), true);
         }
 
         static string[] Print(object template, TagTicketDataReader reader)

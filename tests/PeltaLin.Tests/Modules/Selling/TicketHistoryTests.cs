@@ -71,8 +71,6 @@ namespace PeltaLin.Tests.Modules.Selling
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             InstanceFactory.Current.MapDelegateIfExitReplace<IUserOptionRepository>(() => new UserOptions());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new AreaDomainRepository());
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -110,7 +108,6 @@ namespace PeltaLin.Tests.Modules.Selling
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             Directory.Delete(dir, true);

@@ -26,7 +26,6 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood5
 
         public TableBookingTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<IAppointmentTableStatusRepository>(() => new AppointmentTableStatusRepository());
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))

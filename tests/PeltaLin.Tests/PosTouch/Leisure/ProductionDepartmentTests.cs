@@ -18,20 +18,16 @@ namespace PeltaLin.Tests.PosTouch.Leisure
     public class ProductionDepartmentTests : IDisposable
     {
         private readonly StoreBackEndListener store = new StoreBackEndListener();
-        private readonly bool mappedBrothers;
         private readonly bool mappedAppointments;
 
         public ProductionDepartmentTests()
         {
-            mappedBrothers = InstanceFactory.Current.GetInstance<IBrotherUserServices>(null, true) == null;
             mappedAppointments = InstanceFactory.Current.GetInstance<IAppointmentServices>(null, true) == null;
-            InstanceFactory.Current.MapDelegateIfNotExit<IBrotherUserServices>(() => new BrotherUserServices());
             InstanceFactory.Current.MapDelegateIfNotExit<IAppointmentServices>(() => new AppointmentServices());
         }
 
         public void Dispose()
         {
-            if (mappedBrothers) InstanceFactory.Current.RemoveMap<IBrotherUserServices>(null);
             if (mappedAppointments) InstanceFactory.Current.RemoveMap<IAppointmentServices>(null);
             store.Dispose();
         }

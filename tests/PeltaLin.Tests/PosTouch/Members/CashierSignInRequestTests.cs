@@ -11,8 +11,9 @@ namespace PeltaLin.Tests.PosTouch.Members
     using PeltaLin.Infrastructure;
 
     /// <summary>
-    /// From PosTouch's start on an empty folder, a cashier's sign-in on the log-in page (CashierLoginService) reaches the
-    /// store server of the till's area, a listener on 127.0.0.1, with the till's identity: the client version of its
+    /// From PosTouch's start on an empty folder, with no mapping of the test's own: a cashier's sign-in on the log-in page
+    /// (CashierLoginService) is routed by the area-domain rows, stored as the account's dispatch stores them, to the store
+    /// server of the till's area, a listener on 127.0.0.1, with the till's identity: the client version of its
     /// edition, its ClientContext's full version as user agent and its system services' device id.
     /// </summary>
     [Collection("Domain database")]

@@ -19,8 +19,8 @@ namespace PeltaLin.Tests.PosTouch.Members
 
     /// <summary>
     /// The store back end of the till's area as the program finds it: the till's start (Program.InitializeDomain, or the
-    /// start given, over the posDB file it is given), a posDB whose area-domain settings name a listener on 127.0.0.1 (for both store API folders, peltalin-api2
-    /// and the older peltalin-api), and
+    /// start given, over the posDB file it is given) with its own mapping, area-domain rows stored as the account's dispatch stores
+    /// them that name a listener on 127.0.0.1 (for both store API folders, peltalin-api2 and the older peltalin-api), and
     /// the signed-in store account. Requests (path and body) and their headers are recorded; each is answered with Reply.
     /// </summary>
     internal sealed class StoreBackEndListener : IDisposable
@@ -40,17 +40,18 @@ namespace PeltaLin.Tests.PosTouch.Members
             Headers = new List<System.Collections.Specialized.NameValueCollection>();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
             start(Path.Combine(dir, "PosDB", "posDB.db"));
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new StoreApiServices());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IAreaDomainServices>(() => new AreaDomainServices());
-            InstanceFactory.Current.MapDelegateIfNotExit<IAreaDomainRepository>(() => new PeltaLin.Domain.Repositories.Implementations.AreaDomainRepository());
             var free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            // stored as the account's dispatch (AreaDomainServices.RequestAreaDomainConfig) stores the rows it is sent
+            var areaDomains = PeltaLin.Infrastructure.ObjectsContainer.GetObject<IAreaDomainRepository>();
+            areaDomains.DeleteAll();
+            areaDomains.AddRange(new[]
             {
-                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig(id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api2', '', '127.0.0.1', " + port + ", 'http'), (2, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
-            }
+                new AreaDomainConfig { Id = 1, Areaid = 1, ContextPath = "peltalin-api2", ForApiUrl = "", Domain = "127.0.0.1", Port = port, Protocol = "http" },
+                new AreaDomainConfig { Id = 2, Areaid = 1, ContextPath = "peltalin-api", ForApiUrl = "", Domain = "127.0.0.1", Port = port, Protocol = "http" },
+            });
             new AreaDomainServices().ClearAreaDomainCache();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Account = "store01", Password = "pw", UserId = "42", Company = "Store One", IndustryVersion = IndustryVersion.Normal });
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -70,7 +71,6 @@ namespace PeltaLin.Tests.PosTouch.Members
             listener.Close();
             typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
             new AreaDomainServices().ClearAreaDomainCache();
-            InstanceFactory.Current.RemoveMap<IAreaDomainServices>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
             try { Directory.Delete(dir, true); } catch (IOException) { }

@@ -8,13 +8,19 @@ namespace PeltaLin.Tests.PosTouch.PaymentContexts
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// The coupons of the store-order payment contexts (074 ViewModels/Payments).
     /// </summary>
-    public class PaymentContextCouponTests
+    public class PaymentContextCouponTests : System.IDisposable
     {
+        private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
+
+        public void Dispose()
+        {
+            till.Dispose();
+        }
+
         /// <summary>
         /// Paying a changed sale (ChangeOrderPaymentCaculateContext over the store-order context): the
         /// coupons the original sale consumed come preselected, but only the cart's other coupons are
@@ -23,7 +29,6 @@ namespace PeltaLin.Tests.PosTouch.PaymentContexts
         [Fact]
         public void ChangedSaleConsumesOnlyTheCouponsTheOriginalSaleDidNot()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             var original = new PromotionCoupon { Code = "A100" };
             var added = new PromotionCoupon { Code = "B200" };
             var cart = new V_Ticket { TotalAmount = 80m, UsedCoupons = new List<PromotionCoupon> { original, added } };

@@ -32,17 +32,8 @@ namespace PeltaLin.Tests.PosTouch.Products
     {
         private readonly StoreBackEndListener store = new StoreBackEndListener();
 
-        public StockScreensTests()
-        {
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStockRepository>(() => new StockRepository());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IChainStoreReceiveSheetRepository>(() => new ChainStoreReceiveSheetRepository());
-            InstanceFactory.Current.MapDelegateIfExitReplace<IDiscardInventoryServices>(() => new DiscardInventoryServices());
-        }
-
         public void Dispose()
         {
-            InstanceFactory.Current.RemoveMap<IChainStoreReceiveSheetRepository>(null);
-            InstanceFactory.Current.RemoveMap<IDiscardInventoryServices>(null);
             store.Dispose();
         }
 

@@ -15,7 +15,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Infrastructure.Data;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// The till's product-settings sync (074 Config/SyncFilters/CateSyncFilter, built in the PosTouch exe): a
@@ -33,7 +32,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
         public CateSyncFilterTests()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             // a sync registry of its own, as a fresh process has (the other tests' starts registered theirs in the shared one)
             InstanceFactory.Current.RemoveMap<SyncConfiguration>(null);
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));

@@ -11,7 +11,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
     using global::PosTouch.DAL;
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// The pet appointment's way into the till's cart (074 _Model/PetAppointmentInput with its context): a
@@ -29,7 +28,6 @@ namespace PeltaLin.Tests.PosTouch.Selling
         public PetAppointmentInputTests()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable) VALUES(901, 'Bath', 60, 0, 100, 1), (902, 'Snack', 8, 3, 100, 1)");
             cart = new ShoppingcartInstance();

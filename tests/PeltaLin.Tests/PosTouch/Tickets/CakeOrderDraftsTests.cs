@@ -9,7 +9,6 @@ namespace PeltaLin.Tests.PosTouch.Tickets
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Infrastructure;
-    using PeltaLin.Infrastructure.Data.Log;
 
     /// <summary>
     /// The cake-order drafts (read by AppointmentTempViewModel, kept by AppointmentDetailViewModel.SaveTemp)
@@ -24,11 +23,8 @@ namespace PeltaLin.Tests.PosTouch.Tickets
 
         public CakeOrderDraftsTests()
         {
-            InstanceFactory.Current.MapDelegateIfNotExit<ILogger>(() => new Log4NetWrapper());
-            ObjectInitializer.Initialize();
             DBConnectionFactory.CloseConnections(Databases.PosDb); // the connections earlier tests left
-            DBConnectionFactory.UseBaseDirectory(dir);
-            DatabaseContext.IfNotExitCreateDB(Databases.PosDb);
+            global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
         }
 
         public void Dispose()

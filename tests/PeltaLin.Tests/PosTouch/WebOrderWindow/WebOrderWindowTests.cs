@@ -73,7 +73,7 @@ namespace PeltaLin.Tests.PosTouch.WebOrderWindow
 
         public void Dispose()
         {
-            InstanceFactory.Current.MapDelegateIfExitReplace<IStoreApiServices>(() => new PeltaLin.Domain.Services.Implementations.StoreApiServices());
+            InstanceFactory.Current.RemoveMap<IStoreApiServices>(null);
             global::PosTouch.ProductPrinterManager.ClearUserPrinterCache(true);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();

@@ -26,12 +26,10 @@ namespace PeltaLin.Tests.PosTouch.WebOrders
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db")); // the till's start registers its sync filters
-            InstanceFactory.Current.MapDelegate<IProductOrderRepository>(() => new ProductOrderRepository(), null, false);
         }
 
         public void Dispose()
         {
-            InstanceFactory.Current.RemoveMap<IProductOrderRepository>(null);
             DBConnectionFactory.CloseConnections(Databases.PosDb);
             SQLiteConnection.ClearAllPools();
         }
