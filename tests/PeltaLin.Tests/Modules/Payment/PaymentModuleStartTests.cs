@@ -24,8 +24,6 @@ namespace PeltaLin.Tests.Modules.Payment
         {
             global::PosTouch.Program.InitializeDomain(Path.Combine(dir, "PosDB", "posDB.db"));
             PeltaLin.PaymentModule.ModuleMain.MapServices();
-            // the ticket numbers the settings check, as the till's WebOrderWriteOff ModuleMain maps them
-            InstanceFactory.Current.MapDelegateIfNotExit<IBrandService>(() => new PeltaLin.Domain.Services.Implementations.BrandService(), "LocalBrandService");
         }
 
         public void Dispose()
