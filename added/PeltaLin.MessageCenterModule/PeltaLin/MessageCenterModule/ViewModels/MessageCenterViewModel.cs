@@ -22,6 +22,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             Controller = new MessageCenterController(this);
 
             ServiceReminderViewModel = new ServiceReminderViewModel();
+            PrintHistoryViewModel = new PrintHistoryViewModel();
             BeverageDepositMessageViewModel = new BeverageDepositMessageViewModel();
             ProductOrderMessageViewModel = new ProductOrderMessageViewModel();
             SelfServiceOrderMessageViewModel = new SelfServiceOrderMessageViewModel();
@@ -31,6 +32,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             var components = new List<IMessageComponent>
             {
                 ServiceReminderViewModel,
+                PrintHistoryViewModel,
                 BeverageDepositMessageViewModel,
                 ProductOrderMessageViewModel,
                 SelfServiceOrderMessageViewModel,
@@ -51,9 +53,6 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                 }
             }
             MessageComponents = new ReadOnlyCollection<IMessageComponent>(components);
-            // The print history component of this folder is written against another print
-            // framework and is not built: the one registered under its id, if any, is shown.
-            PrintHistoryViewModel = components.FirstOrDefault(o => o.Id == "PeltaLin.MessageCenterModule.PrintHistory");
         }
 
         public MessageCenterController Controller { get; private set; }
@@ -65,7 +64,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
 
         public ServiceReminderViewModel ServiceReminderViewModel { get; private set; }
 
-        public IMessageComponent PrintHistoryViewModel { get; private set; }
+        public PrintHistoryViewModel PrintHistoryViewModel { get; private set; }
 
         public BeverageDepositMessageViewModel BeverageDepositMessageViewModel { get; private set; }
 
@@ -83,10 +82,9 @@ namespace PeltaLin.MessageCenterModule.ViewModels
         /// </summary>
         public void ApplyActivatedPrintHistoryStatus(PrintState? status)
         {
-            var printHistory = PrintHistoryViewModel as IPrintHistoryFilter;
-            if (status.HasValue && printHistory != null)
+            if (status.HasValue)
             {
-                printHistory.ApplyActivatedFilter(status.Value);
+                PrintHistoryViewModel.ApplyActivatedFilter(status.Value);
             }
         }
 
@@ -112,13 +110,5 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                 }
             });
         }
-    }
-
-    /// <summary>
-    /// A print history component that can be opened on one print status.
-    /// </summary>
-    public interface IPrintHistoryFilter
-    {
-        void ApplyActivatedFilter(PrintState status);
     }
 }
