@@ -210,6 +210,8 @@ namespace PosTouch
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IGuiderServices>(() => new GuiderServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IMemberFaceServices>(() => new MemberFaceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IChargeOrderServices>(() => new ChargeOrderServices());
+            // the deposits the payment page's 订金 payment pays with (the deposit module maps the same at ApplicationInitialized)
+            factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IDepositServices>(() => new DepositServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IVipUserServices>(() => new VipUserServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IProduceServices>(() => new ProduceServices());
             factory.MapDelegateIfNotExit<PeltaLin.Domain.Services.IOfflineDataService>(() => new OfflineDataService());

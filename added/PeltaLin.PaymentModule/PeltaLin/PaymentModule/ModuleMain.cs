@@ -81,6 +81,11 @@ namespace PeltaLin.PaymentModule
             InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new OKCashierPayDevice(), PayDeviceKey(PayDeviceType.OK_CASHIER));
             InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new LANDIAxPOSA8SDevice(), PayDeviceKey(PayDeviceType.LandiAxposA8S));
             InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new LianDiA8PayDevice(), PayDeviceKey(PayDeviceType.LianDiA8POS));
+            // A device type no class serves has no terminal here (the payment list creates their payments for every order).
+            foreach (PayDeviceType deviceType in Enum.GetValues(typeof(PayDeviceType)))
+            {
+                InstanceFactory.Current.MapDelegateIfNotExit<IPayDevice>(() => new UnavailablePayDevice(), PayDeviceKey(deviceType));
+            }
         }
 
         /// <summary>The name a pay device is mapped under (LocalDevicePay, LocalScanCodeRecordPayment and UnionPay ask by it).</summary>

@@ -131,7 +131,8 @@ namespace PeltaLin.PaymentModule
 
         public IEnumerable<PaymentViewModel> AllPayments => _allPayments;
 
-        public IEnumerable<PaymentViewModel> VisiblePayments => _allPayments.Where(o => o.Visible).ToList();
+        /// <summary>The methods shown: those the payment list shows (a package hides the methods it holds), still visible.</summary>
+        public IEnumerable<PaymentViewModel> VisiblePayments => (_paymentMethodsViewModel?.VisiblePayments ?? _allPayments).Where(o => o.Visible).ToList();
 
         /// <summary>The selected payment methods (the till's own payment view models may hand the page a new list).</summary>
         public ObservableCollection<PaymentViewModel> SelectedPayments
@@ -294,6 +295,12 @@ namespace PeltaLin.PaymentModule
                 {
                     Controller?.ShowMessage(msg);
                 }
+            }
+            if (!IsRefundMode)
+            {
+                // The payment list (PaymentMethodsViewModel) builds the entrance's methods from the payment settings.
+                PaymentMethodsViewModel.Init();
+                SetPayments(PaymentMethodsViewModel.AllPayments);
             }
             OnPaymentPageLoaded();
             RefreshNeedPayAmount();

@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Linq;
 using PeltaLin.Core;
 using PeltaLin.Infrastructure;
 using PeltaLin.Domain.Objects;
@@ -49,6 +50,31 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.True(ObjectsContainer.GetObject<IPaymentSettingsService>(false).SaveSettings(settings));
 
             Assert.Equal(PrintTicketMode.ManualPrint, ObjectsContainer.GetObject<IPaymentSettingsService>().GetSettings().CurrentPrintTicketMode);
+        }
+
+        /// <summary>
+        /// The payment methods the payment page offers an order: as it loads, 044's PaymentMethodsViewModel builds the
+        /// entrance's methods (PaymentServices.GetPayments) and keeps those whose Premise holds. The page, the list and
+        /// the payment view models derive Bindable (no PresentationFramework under Mono), so the test makes the list's
+        /// two calls: cash, the member balance, the bank card and the saved enabled custom method are offered; a device
+        /// payment without its terminal is built (a device type no class serves included) and left out.
+        /// </summary>
+        [Fact]
+        public void The_payment_page_offers_cash_and_the_enabled_methods_and_leaves_out_the_payments_without_a_terminal()
+        {
+            global::PosTouch.DAL.DBHelper.ExecuteCommand("INSERT INTO customPaymethod(enable, uId, code, name) VALUES(1, 71, 1071, '挂账'), (0, 72, 1072, '停用')");
+
+            var payments = new PaymentServices().GetPayments(PaymentEntrance.Default, false, true).ToList();
+            string msg;
+            var offered = payments.Where(o => o.Premise(out msg)).Select(o => o.GetPaymentCode()).ToList();
+
+            foreach (var code in new[] { 1, 2, 3, 1071 }) // 现金, 储值卡, 银联 (no card reader: recorded by hand), the saved custom method
+            {
+                Assert.Contains(code, offered);
+            }
+            Assert.DoesNotContain(payments, o => o.GetPaymentCode() == 1072);
+            Assert.Contains(payments, o => o.GetPaymentCode() == 34); // 总公司预付卡: its device type has no class
+            Assert.DoesNotContain(34, offered);
         }
 
         /// <summary>A device payment whose terminal's library is not installed is refused before paying.</summary>
