@@ -92,6 +92,8 @@ namespace PeltaLin.Tests.PosTouch.TicketOperations
                 Assert.Contains("20240501123000001", text);
                 Assert.Contains("Tea", text);
                 Assert.Contains("【补打单】", text);
+                Assert.Contains("支付方式：现金:30", text); // the cash payment and its amount, not the type's name
+                Assert.DoesNotContain("TicketPayment", text);
             }
             finally
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json;
 using PeltaLin.Infrastructure.Extensions;
+using PosTouch;
 
 namespace PeltaLin.Domain.Objects
 {
@@ -90,6 +91,14 @@ namespace PeltaLin.Domain.Objects
         public TicketPayment CloneByJson()
         {
             return JsonConvert.DeserializeObject<TicketPayment>(JsonConvert.SerializeObject(this));
+        }
+
+        /// <summary>
+        /// The payment as receipts list it, "name:amount" (its name, else its pay code), e.g. "现金:17.5".
+        /// </summary>
+        public override string ToString()
+        {
+            return (string.IsNullOrEmpty(PayMethodName) ? PayMethod : PayMethodName) + ":" + AppConvert.ToString(Amount);
         }
     }
 }
