@@ -111,7 +111,7 @@ namespace PeltaLin.Domain.Services
         private Boolean GetToken(String oldToken,  out String token)
         {
             ISystemSettingRepository setting = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            SystemSetting accessTokenSytem = setting.Get(SystemSettingKey.ACCESS_TOKEN);
+            SystemSetting accessTokenSytem = setting.Get(SystemSettingKey.AccessToken);
 
             token = null;
             // The cached setting is read first. The repository value is the fallback only when the
@@ -119,7 +119,7 @@ namespace PeltaLin.Domain.Services
             if ((accessTokenSytem == null) || (accessTokenSytem.Value == null) || accessTokenSytem.Value.Length == 0)
             {
                 LoggerFactory.GetLogger().Error("【新通知】获取缓存TOKEN失败.尝试通过数据库查询获取.");
-                token = setting.GetValue(SystemSettingKey.ACCESS_TOKEN, "");
+                token = setting.GetValue(SystemSettingKey.AccessToken, "");
             }
             else
             {
@@ -160,7 +160,7 @@ namespace PeltaLin.Domain.Services
         private String GetRefreshToken()
         {
             ISystemSettingRepository setting = ObjectsContainer.GetObject<ISystemSettingRepository>();
-            String token = setting.GetValue(SystemSettingKey.REFRESH_TOKEN, "");
+            String token = setting.GetValue(SystemSettingKey.RefreshToken, "");
             return token;
         }
 

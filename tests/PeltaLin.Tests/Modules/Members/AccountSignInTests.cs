@@ -36,6 +36,8 @@ namespace PeltaLin.Tests.Modules.Members
         private readonly List<string> requests = new List<string>();
         private readonly Dictionary<string, string> passwords = new Dictionary<string, string> { { "store01", "right1" }, { "store02", "right2" } };
         private readonly CancellationTokenSource stop = new CancellationTokenSource();
+        private System.Collections.Specialized.NameValueCollection lastHeaders;
+        private string lastBody;
         private readonly Owner accountBefore = SecurityContext.Account;
         private readonly UserViewController controllerBefore = UserViewController.Current;
         private readonly PageStandIn page = new PageStandIn();
@@ -53,6 +55,7 @@ namespace PeltaLin.Tests.Modules.Members
             {
                 // the store server of the account's area: this machine
                 connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (1, 1, 'peltalin-api', '', '127.0.0.1', " + port + ", 'http')");
+                connection.ExecuteNonQuery("INSERT INTO areaDomainConfig (id, areaid, contextPath, forApiUrl, domain, port, scheme) VALUES (2, 1, 'zdwlapi', '', '127.0.0.1', " + port + ", 'http')");
             }
             new AreaDomainServices().ClearAreaDomainCache();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -140,6 +143,30 @@ namespace PeltaLin.Tests.Modules.Members
             Assert.Equal(3, requests.Count);
         }
 
+        /// <summary>
+        /// After the sign-in, a store request signed with the account's token (the customer selector's member face list,
+        /// 061 PeltaLinFaceDetectServiceExpand, for a store on the local face platform with biometric sign-in set) is
+        /// signed with the token the sign-in saved.
+        /// </summary>
+        [Fact]
+        public void AfterSignIn_TheFaceListIsSignedWithTheSavedToken()
+        {
+            SaveAccount("store01", "right1");
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                connection.ExecuteNonQuery("INSERT INTO apiConfig (typeNumber, CustomJson) VALUES (2, '{\"facePlatform\":2}')");
+            }
+            var settings = ObjectsContainer.GetObject<ISystemSettingRepository>();
+            settings.Set(SystemSettingKey.EnableBioMetric, "1");
+            settings.Set(SystemSettingKey.BioMetricPasscode, "1234");
+            Assert.True(global::PosTouch.Program.SignInAccount());
+
+            PeltaLinFaceDetectServiceExpand.Instance.QueryCustomerFaceInfo(out _);
+
+            Assert.Equal("/zdwlapi/customerFace/pageQueryCustomerFaceInfo  refused", requests[1]);
+            Assert.Equal(Md5(lastBody + "store01" + PosClientContext.DeviceId + lastHeaders["time-stamp"] + "token-store01"), lastHeaders["data-token-signature-v2"]);
+        }
+
         private void SaveAccount(string account, string password)
         {
             using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
@@ -172,6 +199,8 @@ namespace PeltaLin.Tests.Modules.Members
                 bool signedWithPassword = right != null && string.Equals(signature, Md5(right + body), StringComparison.OrdinalIgnoreCase);
                 lock (requests)
                 {
+                    lastHeaders = ctx.Request.Headers;
+                    lastBody = body;
                     requests.Add(ctx.Request.Url.AbsolutePath + " " + account + (signedWithPassword ? " signed" : " refused"));
                 }
                 string reply = signedWithPassword

@@ -35,7 +35,7 @@ namespace PeltaLin.Domain.Services.Implementations
         public string GetToken()
         {
             var settingRepository = ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.ISystemSettingRepository>(false);
-            return settingRepository.GetValue(SystemSettingKey.StoreApiAccessToken, "");
+            return settingRepository.GetValue(SystemSettingKey.AccessToken, "");
         }
 
         public virtual bool RequestErrorHandler(ApiResult apiResult, RequestSetting requestSetting)
