@@ -57,6 +57,8 @@ namespace PosTouch
         {
             InitializeComponent();
             InitShoppingcart();
+            GlobalProperty.SHOWMSGWIN = ShowSystemMessage;
+            GlobalProperty.SHOWBULLETIN = () => ShowSystemMessage(PosTouch.DAL.PopupMessageService.GetRecentlyPopupMessage(), 300, 100);
         }
 
         /// <summary>The till's cart: the industry's cart instance over the sale in hand (GlobalProperty.CURRENTTICKET).</summary>
@@ -111,6 +113,17 @@ namespace PosTouch
             ucShopCart.ShowItems(items);
             lblTicketItemQty.Text = items.Sum(o => o.Quantity).ToString("0.###");
             lblTotalAmount.Text = "¥ " + ShoppingcartInstance.GetTotalAmount().ToString("0.00");
+        }
+
+        /// <summary>The store's bulletins in the notice window (frmSystemMessage), on the main window's thread (the sync calls it).</summary>
+        private void ShowSystemMessage(System.Collections.Generic.List<PopupMessage> bulletins, int width, int height)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<System.Collections.Generic.List<PopupMessage>, int, int>(ShowSystemMessage), bulletins, width, height);
+                return;
+            }
+            new frmSystemMessage(bulletins, width, height).Show(this);
         }
 
         /// <summary>The product of the code (typed or scanned) into the cart: the product search of the cart.</summary>

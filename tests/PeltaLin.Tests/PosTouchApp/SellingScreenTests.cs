@@ -150,6 +150,40 @@ namespace PeltaLin.Tests.PosTouchApp
             }
         }
 
+        [Fact]
+        public void A_pushed_bulletin_and_a_pushed_popup_open_the_main_windows_notice_window()
+        {
+            var page = new global::PosTouch.Views.Pages.ShoppingcartPage();
+            Assert.True(page.GoPage(null, new Stack<global::PosTouch.Views.IPage>()));
+            using (var screen = global::PosTouch.Views.Pages.ShoppingcartPage.frm)
+            {
+                try
+                {
+                    // a store bulletin (notice 1000) through the subscriber the start registers: stored in posDB, then
+                    // the unexpired stored bulletins are shown
+                    NotifyConfiguration.GetSubscribers(1000).Last().Process(new FenlaTra.Entity.NotifyMessage { MessageType = 1000,
+                        MessageContent = "{\"id\":1,\"uid\":5,\"title\":\"Closing\",\"message\":\"Shop closes at 6\"}" }, null);
+                    Assert.Equal(new[] { "Closing  Shop closes at 6" }, NoticeLines(screen));
+
+                    // a popup the store pushes, through the till's mapped dialog handler
+                    InstanceFactory.Current.GetInstance<ISyncDialogHander>().Popup(new FenlaTra.Entity.PopupWindowNotify { Title = "Stock", Message = "Milk arrived", Url = "http://shop/milk" });
+                    Assert.Equal(new[] { "Stock  Milk arrived  http://shop/milk" }, NoticeLines(screen));
+                }
+                finally
+                {
+                    GlobalProperty.SHOWMSGWIN = null;
+                    GlobalProperty.SHOWBULLETIN = null;
+                }
+            }
+        }
+
+        /// <summary>The lines of the notice window the main window opened last.</summary>
+        private static string[] NoticeLines(frmMain screen)
+        {
+            var notice = screen.OwnedForms.OfType<frmSystemMessage>().Last();
+            return ((System.Windows.Forms.ListBox)Field(notice, "lstBulletins")).Items.Cast<string>().ToArray();
+        }
+
         /// <summary>
         /// frmMain's search (doSearch) for a code that names one product: TextSearchProductHandler finds it
         /// (IsProductCode, through the barcode rules the start loads) and AppendBarcodeInfo adds it to the
