@@ -19,7 +19,7 @@ namespace PosTouch
             Text = "通知";
             Size = new Size(width, height);
             lstBulletins = new ListBox { Dock = DockStyle.Fill, HorizontalScrollbar = true };
-            foreach (var bulletin in bulletins ?? new List<PopupMessage>())
+            foreach (var bulletin in bulletins)
             {
                 lstBulletins.Items.Add(string.Join("  ", new[] { bulletin.title, bulletin.message, bulletin.url }.Where(o => !string.IsNullOrEmpty(o))));
             }
