@@ -444,7 +444,10 @@ namespace DevExpress.Xpf.Editors {
                             {
                                 encoder.Save(memStream);
                                 memStream.Position = 0;
-                                bitmap2 = new Bitmap(memStream);
+                                using (var streamBitmap = new Bitmap(memStream))
+                                {
+                                    bitmap2 = new Bitmap(streamBitmap);
+                                }
                             }
                             catch (Exception ex)
                             {
