@@ -86,15 +86,18 @@ namespace PeltaLin.CameraControl
                 {
                     rect = GetAiScanRangBoxRectInControl(RenderSize, AiScanRangBoxRect);
                 }
-                _rangeBox.Width = rect.Width;
-                _rangeBox.Height = rect.Height;
-                Canvas.SetLeft(_rangeBox, rect.X);
-                Canvas.SetTop(_rangeBox, rect.Y);
+                if (rect != Rect.Empty)
+                {
+                    _rangeBox.Width = rect.Width;
+                    _rangeBox.Height = rect.Height;
+                    Canvas.SetLeft(_rangeBox, rect.X);
+                    Canvas.SetTop(_rangeBox, rect.Y);
+                }
             }
         }
 
         /// <summary>
-        /// Writes the box's control-space rectangle back to AiScanRangBoxRect once the box is
+        /// Writes the box's rectangle in camera pixels back to AiScanRangBoxRect once the box is
         /// loaded, so the stored value follows user resizing.
         /// </summary>
         private void _rangeBox_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -102,7 +105,8 @@ namespace PeltaLin.CameraControl
             if (!_rangeBox.IsLoaded) return;
             var left = Canvas.GetLeft(_rangeBox);
             var top = Canvas.GetTop(_rangeBox);
-            AiScanRangBoxRect = new Rect(left, top, e.NewSize.Width, e.NewSize.Height);
+            Rect cameraRect = GetAiScanRangBoxRectInCamera(RenderSize);
+            AiScanRangBoxRect = cameraRect.IsEmpty ? new Rect(left, top, e.NewSize.Width, e.NewSize.Height) : cameraRect;
         }
 
         /// <summary>
