@@ -37,6 +37,23 @@ namespace PeltaLin.Tests.Comm
         }
 
         [Fact]
+        public void DecimalWrittenUnderACommaCultureReadsBack()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string json = JsonSerializer.Serialize(new JsonObject().SetValue("Price", 12.5m));
+
+                Assert.Equal(12.5m, JsonSerializer.Deserialize<JsonObject>(json).GetValue<decimal>("Price"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void TruncatedInputIsRejected()
         {
             var error = Assert.ThrowsAny<Exception>(() => JsonSerializer.Deserialize("{\"a\":1"));

@@ -5,6 +5,7 @@ using System.Text;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Globalization;
 
 namespace PeltaLin.Comm.Serialize
 {
@@ -283,7 +284,8 @@ namespace PeltaLin.Comm.Serialize
                 return;
             }
 
-            // An enum with a registered type name is written as a bare TypeName.Member token.
+            // An enum with a registered type name and a named value is written as a bare
+            // TypeName.Member token.
             // Otherwise it falls through to WriteNumber and is written as its number.
             if (type.IsEnum && this.CheckWriteEnum(writer, value, additions))
                 return;
@@ -349,9 +351,10 @@ namespace PeltaLin.Comm.Serialize
         {
             Type type = value.GetType();
             string typeString = GetTypeString(type, additions, false);
-            if (!string.IsNullOrEmpty(typeString))
+            string enumName = Enum.GetName(type, value);
+            if (!string.IsNullOrEmpty(typeString) && enumName != null)
             {
-                writer.Write(string.Format("{0}.{1}", typeString, Enum.GetName(type, value)));
+                writer.Write(string.Format("{0}.{1}", typeString, enumName));
                 return true;
             }
             return false;
@@ -367,8 +370,10 @@ namespace PeltaLin.Comm.Serialize
             Type type = value.GetType();
             if (type.IsEnum)
                 writer.Write(((Enum)value).ToString("d"));
+            else if (value is char)
+                writer.Write(((int)(char)value).ToString(CultureInfo.InvariantCulture));
             else
-                writer.Write(value.ToString());
+                writer.Write(Convert.ToString(value, CultureInfo.InvariantCulture));
             if ((serializeFlag & JsonSerializeFlag.WriteValueType) == JsonSerializeFlag.WriteValueType)
             {
                 TypeCode tc = Type.GetTypeCode(value.GetType());
@@ -408,13 +413,17 @@ namespace PeltaLin.Comm.Serialize
 
         /// <summary>
         /// Written as a quoted "yyyy-MM-dd HH:mm:ss" string, to whole seconds. With WriteValueType
-        /// a T follows the closing quote.
+        /// it is written as the yyyyMMdd or yyyyMMddHHmmss number followed by a T.
         /// </summary>
         private void WriteDateTime(TextWriter writer, DateTime value)
         {
-            WriteString(writer, value.ToString("yyyy-MM-dd HH:mm:ss"));
             if ((serializeFlag & JsonSerializeFlag.WriteValueType) == JsonSerializeFlag.WriteValueType)
+            {
+                writer.Write(GetDateTime(value).ToString(CultureInfo.InvariantCulture));
                 writer.Write('T');
+            }
+            else
+                WriteString(writer, value.ToString("yyyy-MM-dd HH:mm:ss"));
         }
         /// <summary>
         /// Writes a quoted string. Double quote and backslash are always escaped with a backslash.
