@@ -195,7 +195,7 @@ namespace PeltaLin.Comm.Serialize
             {
                 object value;
                 if (src.TryGetValue(col.ColumnName, out value))
-                    row[col] = value != null && value != DBNull.Value ? ConvertValue(value, col.DataType) : null;
+                    row[col] = value != null && value != DBNull.Value ? ConvertValue(value, col.DataType) : DBNull.Value;
             }
             if (!orgProposed)
                 row.EndEdit();

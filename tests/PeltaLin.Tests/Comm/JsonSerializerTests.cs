@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using PeltaLin.Comm.Serialize;
 using Xunit;
 
@@ -34,6 +35,18 @@ namespace PeltaLin.Tests.Comm
             Assert.Equal(2, array.Count);
             Assert.Equal("x", array[0]);
             Assert.Equal(true, ((JsonObject)array[1]).GetValue<bool>("k"));
+        }
+
+        [Fact]
+        public void NullFillsAnIntegerColumnAsDBNull()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Qty", typeof(int));
+            var row = table.Rows.Add(5);
+
+            JsonSerializer.FillToRow(new JsonObject().SetValue("Qty", null), row);
+
+            Assert.Equal(DBNull.Value, row["Qty"]);
         }
 
         [Fact]

@@ -276,7 +276,7 @@ namespace PeltaLin.Comm.Serialize
                 {
                     // null and DBNull skip conversion. Every other value is converted to the
                     // column's DataType.
-                    row[column] = value == null || value == DBNull.Value ? null : ConvertValue(value, column.DataType);
+                    row[column] = value == null || value == DBNull.Value ? DBNull.Value : ConvertValue(value, column.DataType);
                 }
             }
             if (!has)
