@@ -135,10 +135,12 @@ namespace PeltaLin.Comm.Serialize
                 }
             }
 
-            this.CheckInitDefinedTypes();
+            Dictionary<Type, string> strs;
+            while ((strs = typeStrs) == null)
+                this.CheckInitDefinedTypes();
 
             string retStr;
-            return typeStrs.TryGetValue(type, out retStr) ? retStr : null;
+            return strs.TryGetValue(type, out retStr) ? retStr : null;
         }
 
         public Type GetProxyType(Type srcType)
@@ -162,10 +164,12 @@ namespace PeltaLin.Comm.Serialize
                 return FListProxyType.MakeGenericType(srcType.GetGenericArguments());
             }
 
-            this.CheckInitDefinedTypes();
+            Dictionary<Type, Type> pTypes;
+            while ((pTypes = proxyTypes) == null)
+                this.CheckInitDefinedTypes();
 
             Type rltType;
-            return proxyTypes.TryGetValue(srcType, out rltType) ? rltType : null;
+            return pTypes.TryGetValue(srcType, out rltType) ? rltType : null;
         }
         // 反序列化 -> 获取类型
         public Type GetTypeFromString(Type defaultType, string typeString)
@@ -194,10 +198,12 @@ namespace PeltaLin.Comm.Serialize
                 return typeof(List<object>);
             }
 
-            this.CheckInitDefinedTypes();
+            Dictionary<string, Type> types;
+            while ((types = strTypes) == null)
+                this.CheckInitDefinedTypes();
 
             Type type;
-            return strTypes.TryGetValue(typeString, out type) ? type : null;
+            return types.TryGetValue(typeString, out type) ? type : null;
         }
 
         public IJsonObjectCreator GetObjectCreator(Type type)
@@ -243,9 +249,9 @@ namespace PeltaLin.Comm.Serialize
                     {
                         // typeStrs is cleared together with the other maps, so the next lookup
                         // rebuilds all of them under the lock.
+                        typeStrs = null;
                         strTypes = null;
                         proxyTypes = null;
-                        typeStrs = null;
                     }
                 }
             }

@@ -193,8 +193,10 @@ namespace PeltaLin.Comm.Serialize
                     if ((str = parent.GetTypeString(type)) != null)
                         return str;
             }
-            CheckInitDefinedTypes();
-            return typeStrs.TryGetValue(type, out str) ? str : null; ;
+            Dictionary<Type, string> strs;
+            while ((strs = typeStrs) == null)
+                CheckInitDefinedTypes();
+            return strs.TryGetValue(type, out str) ? str : null; ;
         }
 
         /// <summary>
@@ -218,8 +220,10 @@ namespace PeltaLin.Comm.Serialize
                 return FListProxyType.MakeGenericType(srcType.GetGenericArguments());
             else
             {
-                CheckInitDefinedTypes();
-                return proxyTypes.TryGetValue(srcType, out proxyType) ? proxyType : null;
+                Dictionary<Type, Type> pTypes;
+                while ((pTypes = proxyTypes) == null)
+                    CheckInitDefinedTypes();
+                return pTypes.TryGetValue(srcType, out proxyType) ? proxyType : null;
             }
         }
 
@@ -250,8 +254,10 @@ namespace PeltaLin.Comm.Serialize
             }
             else
             {
-                CheckInitDefinedTypes();
-                return strTypes.TryGetValue(typeString, out type) ? type : null;
+                Dictionary<string, Type> types;
+                while ((types = strTypes) == null)
+                    CheckInitDefinedTypes();
+                return types.TryGetValue(typeString, out type) ? type : null;
             }
         }
 
@@ -298,9 +304,9 @@ namespace PeltaLin.Comm.Serialize
                 if (isNew)
                 {
                     //清楚所有已经初始化的类型
+                    typeStrs = null;
                     strTypes = null;
                     proxyTypes = null;
-                    typeStrs = null;
                 }
             }
         }
