@@ -155,10 +155,18 @@ namespace PeltaLin
             {
                 while (true)
                 {
-                    if (record.CurrentConnectionCount > 0)
+                    bool mustWait;
+                    lock (CurrentConnectionCountLockObject)
                     {
-                        // Reset before waiting so an earlier signal does not end the wait at once.
-                        ConnectionDisposeWaitEvent.Reset();
+                        mustWait = record.CurrentConnectionCount > 0;
+                        if (mustWait)
+                        {
+                            // Reset before waiting so an earlier signal does not end the wait at once.
+                            ConnectionDisposeWaitEvent.Reset();
+                        }
+                    }
+                    if (mustWait)
+                    {
                         ConnectionDisposeWaitEvent.WaitOne();
                     }
                     else
