@@ -86,14 +86,15 @@ namespace ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel
                 {
                     try
                     {
-                        client.DownloadFile(downloadUrl, path);
+                        client.DownloadFile(downloadUrl, tempPath);
+                        File.Move(tempPath, path);
                     }
                     catch (Exception e)
                     {
                         LoggerFactory.GetLogger().Info($@"插件升级--下载：{downloadUrl} 失败，失败原因：{e.ToString()}");
-                        if (File.Exists(path))
+                        if (File.Exists(tempPath))
                         {
-                            File.Delete(path);
+                            File.Delete(tempPath);
                         }
 
                         return false;
