@@ -311,12 +311,19 @@ namespace PeltaLin.Domain.Objects
                 }
 
                 //如果至此还有活动线程，则必须要等到所有活动线程中的连接全部结束后才能返回。
-                if (activeConnections.Count > 0)
+                ManualResetEvent waitEvent = null;
+                lock (((ICollection)activeConnections).SyncRoot)
                 {
-                    // This returns only after every active item has been released by its thread
-                    // and disposed.
-                    disposeAllWaitEvent = new ManualResetEvent(false);
-                    disposeAllWaitEvent.WaitOne();
+                    if (activeConnections.Count > 0)
+                    {
+                        // This returns only after every active item has been released by its thread
+                        // and disposed.
+                        disposeAllWaitEvent = waitEvent = new ManualResetEvent(false);
+                    }
+                }
+                if (waitEvent != null)
+                {
+                    waitEvent.WaitOne();
                 }
 
                 // Finalizers run before afterAction, so connection resources that are released by
