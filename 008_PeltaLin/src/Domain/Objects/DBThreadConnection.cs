@@ -150,7 +150,7 @@ namespace PeltaLin.Domain.Objects
         public DataTable GetPageDatas(SelectStatement selectStatement, DataPageInfo pageInfo, out int recordCount, params SQLiteParameter[] param)
         {
             SelectStatement ss = selectStatement.ToCount();
-            return this.Connection.GetPageDatas(selectStatement.ToSql(), ss.ToSql(), pageInfo.OffsetSize, pageInfo.PageSize, out recordCount, param);
+            return this.Connection.GetPageDatasWithOffset(selectStatement.ToSql(), ss.ToSql(), pageInfo.OffsetSize, pageInfo.PageSize, out recordCount, param);
         }
 
         /// <summary>
