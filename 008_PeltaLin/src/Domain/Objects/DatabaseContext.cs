@@ -266,7 +266,7 @@ namespace PeltaLin.Domain.Objects
                     break;
 
                 case Databases.PosDbBackup:
-                    dbFile = Path.Combine(appPath, DBRelativePath, PosDbFileName);
+                    dbFile = Path.Combine(appPath, DBRelativePath, PosDbBackupFileName);
                     dbPassword = DBPassword;
                     break;
             }
