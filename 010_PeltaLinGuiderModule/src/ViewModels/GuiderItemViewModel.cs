@@ -602,9 +602,8 @@ namespace PeltaLin.GuiderModule.ViewModels
                     Category category = ObjectsContainer.GetObject<ICategoryRepository>().GetCategoryByUid(ShoppingcartItem.BelongProduct.categoryUId);
                     if (category?.categoryType == 1)
                     {
-                        // NewSchemeCommissions is dereferenced here before the null check further
-                        // down.
-                        if (saleGuider.NewSchemeCommissions.Find(o => o.guiderPositionUids?.Contains(PositionUid ?? 0) == true) != null)
+                        // A null NewSchemeCommissions list matches no position.
+                        if (saleGuider.NewSchemeCommissions?.Find(o => o.guiderPositionUids?.Contains(PositionUid ?? 0) == true) != null)
                         {
                             IsSelected = true;
                         }

@@ -666,7 +666,7 @@ namespace PeltaLin.GuiderModule.ViewModels
                     if (c != null && c.categoryType == 1)
                     {
                         //鑰佸笀甯﹂〕
-                        var cm = saleGuider.NewSchemeCommissions.Find(o =>
+                        var cm = saleGuider.NewSchemeCommissions?.Find(o =>
                         {
                             if (o.guiderPositionUids != null)
                                 return o.guiderPositionUids.Contains(PositionUid ?? 0);
