@@ -99,12 +99,12 @@ namespace PeltaLin.GuiderModule.ViewModels {
         private List<Guider> _originalSelectedGuiders = new List<Guider>();
 
 		/// <summary>
-		/// Reads only the visible Guiders, so a selected guider hidden by the current search filter
-		/// is left out of the result.
+		/// Reads every cached item, so a selected guider hidden by the current search filter
+		/// is kept in the result.
 		/// </summary>
 		public void Confirm() {
 			SelectedGuiders = new List<Guider>();
-			foreach ( var guider in Guiders ) {
+			foreach ( var guider in _allGuiders ) {
 				if ( guider.IsSelected ) {
 					SelectedGuiders.Add( guider.Guider );
 				}
