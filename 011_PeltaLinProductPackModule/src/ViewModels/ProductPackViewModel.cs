@@ -620,6 +620,11 @@ namespace PeltaLin.ProductPackModule.ViewModels
                         ShowMessage(LocalizeExtensions.Localize("小件商品数量输入错误，请确认！"));
                         return;
                     }
+                    if (quantity % CurrentCaseItemProductForPack.CaseItemProductQuantity != 0)
+                    {
+                        ShowMessage(LocalizeExtensions.Localize("小件商品数量必须为大件商品所含数量的整数倍，请确认！"));
+                        return;
+                    }
 
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine(string.Format(LocalizeExtensions.Localize("· 组装 {0} {1}【{2}】"), quantity, CurrentCaseItemProductForPack.CaseItemProductUnit, CurrentCaseItemProductForPack.ProductName));
