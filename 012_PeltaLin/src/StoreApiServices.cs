@@ -178,7 +178,9 @@ namespace PeltaLin
                                 case 1032:
                                     // RefreshAccessToken goes through DoRequest again, with the
                                     // stored refresh token as its token.
-                                    if (RefreshAccessToken(settings.Account, settings.ClientVersion, out string token))
+                                    if (token401ExceptionRetryTimes-- > 0 &&
+                                        settings.Token != new SystemSettingRepository().GetValue("RefreshToken") &&
+                                        RefreshAccessToken(settings.Account, settings.ClientVersion, out string token))
                                     {
                                         settings.Token = token;
                                         // Cleared so that if the next attempt throws before
@@ -289,6 +291,7 @@ namespace PeltaLin
                     // 200–400 ms pause.
                     rt--;
                     token401ExceptionRetryTimes--;
+                    resultString = string.Empty;
                     if (rt > 0 && token401ExceptionRetryTimes > 0)
                     {
                         int r = rd.Next(200, 400);

@@ -69,6 +69,70 @@ namespace PeltaLin.Tests.WinClient
             }
         }
 
+        // Calls the Java API with every request sent, through the area-domain config, to 127.0.0.1,
+        // which answers each path with reply(path) up to max requests; hands back the paths seen.
+        static List<string> CallThroughAreaDomain(Func<string, string> reply, int max, out ApiResult<List<long>> result)
+        {
+            PeltaLin.Domain.Objects.DBConnectionFactory.UseBaseDirectory(Path.Combine(Path.GetTempPath(), "winclient-" + Guid.NewGuid().ToString("N")));
+            PeltaLin.Domain.Objects.DatabaseContext.IfNotExitCreateDB(PeltaLin.Domain.Objects.Databases.PosDb);
+            ClientEnvironment.Current = new TestEnvironment(PeltaLin.Domain.Objects.DBConnectionFactory.CreateConnectionString(PeltaLin.Domain.Objects.Databases.PosDb));
+            new SystemSettingRepository().Clear();
+            new SystemSettingRepository().Set("AccessToken", "tok");
+            new SystemSettingRepository().Set("RefreshToken", "refresh");
+
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            new AreaDomainRepository().AddRange(new[] { new AreaDomainConfig { Id = 1, Areaid = 1, ContextPath = "peltalin-api", ForApiUrl = "common", Domain = IPAddress.Loopback.ToString(), Port = port, Protocol = "http" } });
+            new AreaDomainServices().ClearAreaDomainCache();
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://" + IPAddress.Loopback + ":" + port + "/");
+            listener.Start();
+            var paths = new List<string>();
+            var serve = Task.Run(() =>
+            {
+                while (paths.Count < max)
+                {
+                    var ctx = listener.GetContext();
+                    lock (paths) paths.Add(ctx.Request.Url.AbsolutePath);
+                    var bytes = Encoding.UTF8.GetBytes(reply(ctx.Request.Url.AbsolutePath));
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                }
+                listener.Close();
+            });
+            try
+            {
+                result = new Caller().DoJavaApiRequest<Req, ApiResult<List<long>>>("peltalin-api/api/q", new Req { x = 3 }, "9.1", 5000);
+            }
+            finally
+            {
+                listener.Close();
+                new AreaDomainServices().ClearAreaDomainCache();
+            }
+            lock (paths) return new List<string>(paths);
+        }
+
+        [Fact]
+        public void ExpiredRefreshToken_EndsAfterOneRefresh_InsteadOfRefreshingItselfWithoutEnd()
+        {
+            var paths = CallThroughAreaDomain(path => "{\"status\":0,\"errorCode\":1028}", 6, out var result);
+
+            Assert.Equal(new[] { "/peltalin-api/api/q", "/peltalin-api/api/auth/user/refreshAccessToken" }, paths);
+            Assert.Equal(1028, result.ErrorCode);
+        }
+
+        [Fact]
+        public void RenewedTokenRejectedAgain_StopsRetrying()
+        {
+            var paths = CallThroughAreaDomain(path => path.EndsWith("refreshAccessToken") ? "{\"status\":2,\"data\":{\"accessToken\":\"tok2\"}}" : "{\"status\":0,\"errorCode\":1028}", 12, out var result);
+
+            Assert.Equal(5, paths.Count);
+            Assert.Equal(1028, result.ErrorCode);
+        }
+
         [Fact]
         public void DoRequest_SendsSignedPostAndParsesSuccess()
         {

@@ -102,8 +102,9 @@ namespace PeltaLin.Domain.Services.Implementations
                         }
                         apiResult = JsonHelper.ToObject<ApiResult>(resultString);
 
-                        if (apiResult.Status != ResponseStatus.Success && settings.ProcessError(apiResult))
+                        if (apiResult.Status != ResponseStatus.Success && exceptionRetryTimes > 0 && settings.ProcessError(apiResult))
                         {
+                            exceptionRetryTimes--;
                             // The signature handled the error (token renewed, signed in again ...): call again.
                             resultString = string.Empty;
                             continue;
@@ -189,6 +190,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 {
                     rt--;
                     exceptionRetryTimes--;
+                    resultString = string.Empty;
                     if (rt > 0 && exceptionRetryTimes > 0)
                     {
                         int r = rd.Next(200, 400);
