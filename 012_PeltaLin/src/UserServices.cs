@@ -128,9 +128,14 @@ namespace PeltaLin
                         }
                         break;
                     case 111:
-                        // Retries with the MAC address whatever uid was used. Each repeat clears
-                        // the tokens again.
-                        return SignIn(account, password, clientVersion, out signInResult, HardwareInformation.GetMacAddress());
+                        // Retries with the MAC address unless that uid was already used. Each repeat
+                        // clears the tokens again.
+                        var macUid = HardwareInformation.GetMacAddress();
+                        if (deviceUid != macUid)
+                        {
+                            return SignIn(account, password, clientVersion, out signInResult, macUid);
+                        }
+                        break;
                 }
 
                 LogHelper.LogError("账号登陆API出错：" + signInResult.Message);
