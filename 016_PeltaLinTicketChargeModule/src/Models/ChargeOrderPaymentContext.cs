@@ -157,15 +157,15 @@ namespace PeltaLin.TicketChargeModule.Models
         }
 
         /// <summary>
-        /// A null amount is treated as 0, so the later null check never matches and a stored amount
-        /// is always set. The amount is checked against OriginalAmount, not OrderAmount. What is
+        /// A null amount is checked as 0 but clears the stored amount, so the full OrderAmount is
+        /// payable again. The amount is checked against OriginalAmount, not OrderAmount. What is
         /// stored is OrderAmount minus the amount; if the amount is larger, the stored value is
         /// negative and the payable amount goes above OrderAmount.
         /// </summary>
         public override bool SetRequestOrderAmount(decimal? amount, out string msg)
         {
-            amount = amount ?? 0.0m;
-            if (GetOriginalAmount() < amount)
+            decimal checkedAmount = amount ?? 0.0m;
+            if (GetOriginalAmount() < checkedAmount)
             {
                 msg = "挂账还款不能大于应还金额！".Localize();
                 return false;

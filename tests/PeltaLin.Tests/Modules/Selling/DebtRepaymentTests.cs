@@ -21,5 +21,16 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.True(context.SetReductionAmount(15m, out msg));
             Assert.Equal(105m, context.PayableAmount);
         }
+
+        [Fact]
+        public void Clearing_a_changed_repayment_amount_makes_the_whole_debt_payable_again()
+        {
+            var context = new ChargeOrderPaymentContext(new ChargeOrder { OrderAmount = 120m, UsedAmount = 100m, OriginalAmount = 120m });
+
+            Assert.True(context.SetRequestOrderAmount(80m, out _));
+            Assert.Equal(80m, context.PayableAmount);
+            Assert.True(context.SetRequestOrderAmount(null, out _));
+            Assert.Equal(120m, context.PayableAmount);
+        }
     }
 }
