@@ -103,9 +103,15 @@ namespace PeltaLin.TicketChargeModule.Models
 
             if (nextRunTime <= now)
             {
-                // Unlike the check above, this Parse throws if the value is not valid for next
-                // month.
-                nextRunTime = DateTime.Parse($"{now.AddMonths(1):yyyy-MM}-{monthRemindTime}");
+                if (!DateTime.TryParse($"{now.AddMonths(1):yyyy-MM}-{monthRemindTime}", out nextRunTime))
+                {
+                    // Next month lacks the day (e.g. 31 before a 30-day month) and a timer cannot
+                    // wait the two months to the one after, so the schedule is made again on the
+                    // first day of that month.
+                    this.monthTimer?.Dispose();
+                    this.monthTimer = new Timer(_ => this.ScheduleNextMonth(monthRemindTime), null, new DateTime(now.Year, now.Month, 1).AddMonths(2) - now, InfiniteTimeSpan);
+                    return;
+                }
             }
 
             var dueTime = nextRunTime - now;
