@@ -51,6 +51,7 @@ namespace PeltaLin.TicketChargeModule
         {
             InstanceFactory.Current.GetInstance<MsgFramework.Core.Interfaces.INotificationService>().RegisterHandler("ChargeOrder", null,
                   new ChargeOrderNoticeHandler());
+            scheduler?.Dispose();
             scheduler = new ChargeOrderReminderScheduler();
             // Start runs on a pool thread so the login event handler returns without waiting on
             // the scheduler.
