@@ -455,6 +455,8 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 				else
 				{
 					LoggerFactory.GetLogger().WarnAsync("银联支付信息不全，撤销还款失败");
+					PeltaLin.UIKit.Controls.MessageBox.Show(Window.GetWindow(RepayHistoryWindow), "银联支付信息不全，撤销还款失败".Localize(), "系统消息".Localize(), MessageBoxButton.OK);
+					return false;
 				}
 
 				return true;
