@@ -25,6 +25,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 		private DateTime beginTime;//开始时间
 		private DateTime endTime;//结束时间
 		private ViewPager<ChargeTicketDetailViewModel> tickets;//列表
+		private readonly Dictionary<string, ChargeTicketDetailViewModel> selectedRows = new Dictionary<string, ChargeTicketDetailViewModel>();
 
 		IChargeOrderServices chargeOrderServices = ObjectsContainer.GetObject<IChargeOrderServices>();
 		/// <summary>
@@ -173,10 +174,20 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 			if (responseData == null || responseData.result == null) return retList;
 			foreach (var item in responseData.result)
 			{
-				retList.Add(new ChargeTicketDetailViewModel(item, null, item.refundAmount)
+				ChargeTicketDetailViewModel row = null;
+				row = new ChargeTicketDetailViewModel(item, null, item.refundAmount)
 				{
-					SelectAction = this.SelectAction
-				});
+					SelectAction = (info, isSelect) =>
+					{
+						if (info != null)
+						{
+							if (isSelect) selectedRows[info.ticketUid + "|" + info.userId] = row;
+							else selectedRows.Remove(info.ticketUid + "|" + info.userId);
+						}
+						this.SelectAction(info, isSelect);
+					}
+				};
+				retList.Add(row);
 			}
 			return retList;
 		}
@@ -269,10 +280,10 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 						return;
 					}
 
-					// The total covers only the ticked rows on the current page, while the empty
-					// check above uses the list kept across pages. Example: ticked rows of 50 and
+					// The total covers the tickets in the list kept across pages, as the empty
+					// check above does. Example: ticked rows of 50 and
 					// 20 give 70.
-					RepayAmount = Tickets.Items.Where(T => T.IsSelected).Sum(T => T.AfterAmountInArrear);
+					RepayAmount = this.RefundTicketInfoList.Select(T => T.ticketUid + "|" + T.userId).Where(K => selectedRows.ContainsKey(K)).Sum(K => selectedRows[K].AfterAmountInArrear);
 					// A zero or negative total keeps the window open.
 					if (RepayAmount <= decimal.Zero)
 					{
