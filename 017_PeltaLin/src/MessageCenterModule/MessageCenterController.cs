@@ -46,6 +46,7 @@ namespace PeltaLin.MessageCenterModule
                     
                 };
                 
+                _messageCenterViewModel.ApplyActivatedPrintHistoryStatus(activatedPrintHistoryStatus);
                 window.SetPageData(_messageCenterViewModel);
                 window.SetOwner( owner);
                 window.ShowDialog();
