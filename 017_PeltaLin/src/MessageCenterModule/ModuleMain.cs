@@ -232,7 +232,7 @@ namespace PeltaLin.MessageCenterModule
             // A new view model is made per call. The static guard in ShowMessageCenterWindow still
             // allows only one window.
             var messageCenterViewModel = new PeltaLin.MessageCenterModule.ViewModels.MessageCenterViewModel();
-            messageCenterViewModel.Controller.ShowMessageCenterWindow(args.OwnerHandle, args?.ActivatedMessageComponentId, null);
+            messageCenterViewModel.Controller.ShowMessageCenterWindow(args.OwnerHandle, args?.ActivatedMessageComponentId, args.ActivatedPrintHistoryStatus);
         }
         /// <summary>
         /// Nothing to reset here, so this only logs.
