@@ -59,10 +59,20 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
             var jsonSerializer = JsonSerializer.Create(JsonHelper.GetDefualtJsonSerializerSettings());
             jsonSerializer.Formatting = Newtonsoft.Json.Formatting.Indented;
 
+            if (json == null)
+                return json;
             TextReader tr = new StringReader(json);
             JsonTextReader reader = new JsonTextReader(tr);
             //反序列化
-            KitchenViewOrder entity = jsonSerializer.Deserialize<KitchenViewOrder>(reader);
+            KitchenViewOrder entity;
+            try
+            {
+                entity = jsonSerializer.Deserialize<KitchenViewOrder>(reader);
+            }
+            catch (JsonException)
+            {
+                return json;
+            }
             if (entity != null)
             {
                 TextWriter tw = new StringWriter();
