@@ -13,7 +13,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels.PrintHistory
         /// </summary>
         private static readonly Regex PrintMarkerRegex = new Regex(@"\[(start|end):[^\]]*\]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
         private static readonly Regex SeparatorRegex = new Regex(@"^-{3,}$", RegexOptions.Compiled);
-        private static readonly Regex DetailLineRegex = new Regex(@"^[xX×*]?\s*\d+(\.\d+)?", RegexOptions.Compiled);
+        private static readonly Regex DetailLineRegex = new Regex(@"^[xX×*]?\s*\d+(\.\d+)?$", RegexOptions.Compiled);
         private static readonly Regex RemarkLineRegex = new Regex(@"^(备注|口味|做法|规格)[:：]", RegexOptions.Compiled);
 
         public static string GetLastPrintResultMessage(string printResultMsg)
