@@ -124,6 +124,11 @@ namespace PeltaLin.MessageCenterModule.ViewModels
                             return;
                         }
                         var document = task.GetPrintDocument();
+                        if (document == null)
+                        {
+                            m.Alert("打印内容不存在，请确认！".Localize());
+                            return;
+                        }
 
                         // A tag provider name means the document was built from a data model. The
                         // rows are rebuilt from the stored model and template rather than resent
