@@ -263,9 +263,9 @@ namespace PeltaLin.Core {
             }
             switch(e.Action) {
                 case NotifyCollectionChangedAction.Add:
-                    // 如果添加的项在当前页范围内，触发集合变化
-                    if(this.IsItemInCurrentPage(e.NewStartingIndex)) {
-                        this.OnCollectionChanged(e);
+                    // 如果添加的项在当前页或之前，刷新当前页
+                    if(e.NewStartingIndex < this.CurrentPageNum*this.PageSize) {
+                        this.OnCollectionReset();
                     } else {
                         // 仅更新总页数相关属性
                         this.OnPropertyChanged("DatasCount");
@@ -274,9 +274,9 @@ namespace PeltaLin.Core {
                     }
                     break;
                 case NotifyCollectionChangedAction.Remove:
-                    // 如果移除的项在当前页范围内，触发集合变化
-                    if(this.IsItemInCurrentPage(e.OldStartingIndex)) {
-                        this.OnCollectionChanged(e);
+                    // 如果移除的项在当前页或之前，刷新当前页
+                    if(e.OldStartingIndex < this.CurrentPageNum*this.PageSize) {
+                        this.OnCollectionReset();
                     } else {
                         // 仅更新总页数相关属性
                         this.OnPropertyChanged("DatasCount");
@@ -288,13 +288,13 @@ namespace PeltaLin.Core {
                     // 如果替换的项在当前页范围内，触发集合变化
                     if(this.IsItemInCurrentPage(e.NewStartingIndex)) {
                         // A replace does not change the count, so no paging notices are needed.
-                        this.OnCollectionChanged(e);
+                        this.OnCollectionReset();
                     }
                     break;
                 case NotifyCollectionChangedAction.Move:
                     // 如果移动的项在当前页范围内，触发集合变化
                     if(this.IsItemInCurrentPage(e.OldStartingIndex) || this.IsItemInCurrentPage(e.NewStartingIndex)) {
-                        this.OnCollectionChanged(e);
+                        this.OnCollectionReset();
                     }
                     break;
                 case NotifyCollectionChangedAction.Reset:
