@@ -50,9 +50,9 @@ namespace PeltaLin.Core
         public static FormService<TForm> GetCurrent(object id, bool autoCreate = false, bool isKeepLive = false)
         {
             // The cast yields null when the service registered under this id is of a different
-            // type. In that case a new service is created and registered.
+            // type. In that case, if autoCreate is set, a new service is created and registered.
             var current = WindowServiceManager.Current.GetWindowService(id) as FormService<TForm>;
-            if (current == null)
+            if (current == null && autoCreate)
             {
                 return Create(id, isKeepLive);
             }
@@ -66,10 +66,10 @@ namespace PeltaLin.Core
 
         public TForm GetForm()
         {
-            // A kept-live form is returned even after disposal. Only weakly held forms are checked
-            // for disposal below.
+            // A kept-live form is returned only while it is not disposing or disposed. Weakly held
+            // forms are checked for disposal below.
             if (keepLiveForm != null)
-                return keepLiveForm;
+                return (keepLiveForm.IsDisposed || keepLiveForm.Disposing) ? null : keepLiveForm;
 
             var form = windowReference.Target as TForm;
             // A collected, disposing or disposed form all come back as null, so callers handle
@@ -215,7 +215,7 @@ namespace PeltaLin.Core
         {
             get
             {
-                // For a kept-live form this is true as long as the field is set.
+                // For a kept-live form this is true as long as the form is not disposed.
                 return GetForm() != null;
             }
         }
