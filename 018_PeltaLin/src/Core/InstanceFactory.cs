@@ -19,7 +19,7 @@ namespace PeltaLin.Core
         /// Passed as the parameter list of every emitted method. The emitted body never reads an
         /// argument, and the delegate is still bound as Func&lt;T&gt; with no arguments.
         /// </summary>
-        static readonly System.Type[] ConstructorParameterTypes = new Type[] { typeof(object[]) };
+        static readonly System.Type[] ConstructorParameterTypes = Type.EmptyTypes;
 
         private static readonly InstanceFactory current = new InstanceFactory();
 
@@ -595,10 +595,10 @@ namespace PeltaLin.Core
                     this.TypeFullName = String.Empty;
                     this.Key = String.Empty;
                 }
-                // The hash comes from the raw text. A parsed "T-k" does not equal a key built from
+                // The text is rebuilt with "_", so a parsed "T-k" equals a key built from
                 // ("k", "T"), whose text is "T_k".
-                this.fullKey = fullKey;
-                hashCode = fullKey.GetHashCode();
+                this.fullKey = index > 0 ? fullKey.Substring(0, index) + "_" + fullKey.Substring(index + 1) : "_";
+                hashCode = this.fullKey.GetHashCode();
             }
 
             public string Key
