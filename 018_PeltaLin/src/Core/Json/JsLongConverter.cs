@@ -44,7 +44,7 @@ namespace PeltaLin.Core.Json
                     // For a non-nullable target, a missing or empty value reads as 0 instead of
                     // failing.
                     if (string.IsNullOrEmpty(value))
-                        return 0;
+                        return objectType == typeof(ulong) ? (object)0UL : 0L;
                     type = objectType;
                     nullable = false;
                 }
@@ -55,7 +55,7 @@ namespace PeltaLin.Core.Json
                 // Conversion errors are never rethrown: nullable targets get null, others get 0.
                 if (nullable)
                     return null;
-                return 0;
+                return objectType == typeof(ulong) ? (object)0UL : 0L;
             }
         }
 
