@@ -47,6 +47,9 @@ namespace PeltaLin.Comm {
             System.Threading.Mutex mutex = null;
             bool createdNew;
             using(mutex = new System.Threading.Mutex(true, mutexName, out createdNew, SmUtils.CreateMutexSecurity())) {
+                if(!createdNew) {
+                    mutex.WaitOne();
+                }
                 try {
                     using(SmHander hander = new SmHander(false, address, 128)) {
                         hander.Connect();

@@ -54,6 +54,8 @@ namespace PeltaLin.Core
             bool createNew;
             using (Mutex listenMutex = new Mutex(true, mutexName, out createNew, SmUtils.CreateMutexSecurity()))
             {
+                if (!createNew)
+                    listenMutex.WaitOne();
                 try
                 {
                     using (SmHander listenHandler = new SmHander(false, address, SmServer.ListenBufferSize))
