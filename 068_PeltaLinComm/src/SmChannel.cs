@@ -394,7 +394,15 @@ namespace PeltaLin.Comm
 						}
 					}
 					SmChannel.CommandHeader header = SmChannel.CommandHeader.CreateResponse(this.requestId, num, length);
-					base.Channel.InternalSend(header, this.responseStream);
+					try
+					{
+						base.Channel.InternalSend(header, this.responseStream);
+					}
+					finally
+					{
+						SmUtils.ReleaseObject(this.responseStream);
+						this.responseStream = null;
+					}
 					this.isFinished = true;
 				}
 			}

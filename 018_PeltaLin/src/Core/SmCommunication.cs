@@ -490,7 +490,15 @@ namespace PeltaLin.Core
                             responseStream.Position = 0;
                     }
                     var header = CommandHeader.CreateResponse(requestId, responseCommand, responseLength);
-                    Channel.InternalSend(header, responseStream);
+                    try
+                    {
+                        Channel.InternalSend(header, responseStream);
+                    }
+                    finally
+                    {
+                        SmUtils.ReleaseObject(responseStream);
+                        responseStream = null;
+                    }
                     isFinished = true;
                 }
             }
