@@ -404,6 +404,8 @@ namespace PeltaLin.Core
             {
                 this.result = result;
                 this.status = success ? 1 : 2;
+                ManualResetEvent doneEvent = waitHandle as ManualResetEvent;
+                if (doneEvent != null) doneEvent.Set();
             }
 
             public bool IsSuccess
@@ -562,7 +564,7 @@ namespace PeltaLin.Core
             {
                 try
                 {
-                    SmAsyncResult rs = new SmAsyncResult(this, buffer, readEvent, callback, state);
+                    SmAsyncResult rs = new SmAsyncResult(this, buffer, new ManualResetEvent(false), callback, state);
 
                     ThreadPool.RegisterWaitForSingleObject(readEvent, readCallback,
                         rs, CheckPeerTimeout, true);
