@@ -319,7 +319,8 @@ namespace PeltaLin.Core.SmHelpers
                         if (fi_ != EndItem) fi_.Prev = lockFirst;
                         first.Value = default(T);
                         bool ok2;//ok and ok2 will in one time can not be true!
-                        do
+                        if (fi_ == EndItem) { lockFirst.Next = null; lockLast = lockFirst; }
+                        else do
                         {
                             ok2 = false;
                             fi = last;
@@ -328,6 +329,7 @@ namespace PeltaLin.Core.SmHelpers
                                 lockLast = new LinkItem();
                                 lockLast.Value = fi.Value;
                                 lockLast.Prev = last.Prev;
+                                lockLast.Prev.Next = lockLast;
                                 last.Prev = null;
                                 last.Value = default(T);
                             }
