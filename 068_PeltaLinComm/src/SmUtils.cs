@@ -314,6 +314,19 @@ namespace PeltaLin.Comm {
 
         #region 序列化
 
+        // A stream may return fewer bytes than asked; reads go on until size bytes or the end.
+        private static int ReadFully(Stream srcStream, byte[] bytes, int size) {
+            int readSize = 0;
+            while(readSize < size) {
+                int c = srcStream.Read(bytes, readSize, size - readSize);
+                if(c <= 0) {
+                    break;
+                }
+                readSize += c;
+            }
+            return readSize;
+        }
+
         public static void WriteBoolean(Stream destStream, bool value) {
             destStream.WriteByte((byte)(value ? 1 : 0));
         }
@@ -347,7 +360,7 @@ namespace PeltaLin.Comm {
         public static Int16 ReadShort(Stream srcStream) {
             int size = 2;
             byte[] bytes = new byte[size];
-            int readSize = srcStream.Read(bytes, 0, size);
+            int readSize = ReadFully(srcStream, bytes, size);
             if(readSize < size) {
                 throw new SmSerializationException(false);
             }
@@ -362,7 +375,7 @@ namespace PeltaLin.Comm {
         public static Int32 ReadInteger(Stream srcStream) {
             int size = 4;
             byte[] bytes = new byte[size];
-            int readSize = srcStream.Read(bytes, 0, size);
+            int readSize = ReadFully(srcStream, bytes, size);
             if(readSize < size) {
                 throw new SmSerializationException(false);
             }
@@ -377,7 +390,7 @@ namespace PeltaLin.Comm {
         public static Int64 ReadLong(Stream srcStream) {
             int size = 8;
             byte[] bytes = new byte[size];
-            int readSize = srcStream.Read(bytes, 0, size);
+            int readSize = ReadFully(srcStream, bytes, size);
             if(readSize < size) {
                 throw new SmSerializationException(false);
             }
@@ -392,7 +405,7 @@ namespace PeltaLin.Comm {
         public static Single ReadFloat(Stream srcStream) {
             int size = 4;
             byte[] bytes = new byte[size];
-            int readSize = srcStream.Read(bytes, 0, size);
+            int readSize = ReadFully(srcStream, bytes, size);
             if(readSize < size) {
                 throw new SmSerializationException(false);
             }
@@ -407,7 +420,7 @@ namespace PeltaLin.Comm {
         public static Double ReadDouble(Stream srcStream) {
             int size = 8;
             byte[] bytes = new byte[size];
-            int readSize = srcStream.Read(bytes, 0, size);
+            int readSize = ReadFully(srcStream, bytes, size);
             if(readSize < size) {
                 throw new SmSerializationException(false);
             }
@@ -438,7 +451,7 @@ namespace PeltaLin.Comm {
                 }
             }
             byte[] bytes = new byte[length];
-            int readSize = srcStream.Read(bytes, 0, length);
+            int readSize = ReadFully(srcStream, bytes, length);
             if(readSize < length) {
                 throw new SmSerializationException(false);
             }

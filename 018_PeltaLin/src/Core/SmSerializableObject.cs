@@ -99,14 +99,9 @@ namespace PeltaLin.Core
         private static short ReadShort(Stream srcStream)
         {
             int sz = 2;
-            var bs = new byte[sz];
-            // The whole value must come back from a single Read call. A short count is treated as
-            // corrupt or truncated input.
-            int c = srcStream.Read(bs, 0, sz);
-            if (c < sz)
-            {
-                throw new SmSerializationException(false);
-            }
+            // The value is gathered across as many Read calls as needed. End of stream before all
+            // bytes arrive is treated as corrupt or truncated input.
+            var bs = ReadBytes(srcStream, sz);
 
             return BitConverter.ToInt16(bs, 0);
         }
@@ -119,12 +114,7 @@ namespace PeltaLin.Core
         private static int ReadInteger(Stream srcStream)
         {
             int sz = 4;
-            var bs = new byte[sz];
-            int c = srcStream.Read(bs, 0, sz);
-            if (c < sz)
-            {
-                throw new SmSerializationException(false);
-            }
+            var bs = ReadBytes(srcStream, sz);
 
             return BitConverter.ToInt32(bs, 0);
         }
@@ -137,12 +127,7 @@ namespace PeltaLin.Core
         private static long ReadLong(Stream srcStream)
         {
             int sz = 8;
-            var bs = new byte[sz];
-            int c = srcStream.Read(bs, 0, sz);
-            if (c < sz)
-            {
-                throw new SmSerializationException(false);
-            }
+            var bs = ReadBytes(srcStream, sz);
 
             return BitConverter.ToInt64(bs, 0);
         }
@@ -155,12 +140,7 @@ namespace PeltaLin.Core
         private static float ReadFloat(Stream srcStream)
         {
             int sz = 4;
-            var bs = new byte[sz];
-            int c = srcStream.Read(bs, 0, sz);
-            if (c < sz)
-            {
-                throw new SmSerializationException(false);
-            }
+            var bs = ReadBytes(srcStream, sz);
 
             return BitConverter.ToSingle(bs, 0);
         }
@@ -173,12 +153,7 @@ namespace PeltaLin.Core
         private static double ReadDouble(Stream srcStream)
         {
             int sz = 8;
-            var bs = new byte[sz];
-            int c = srcStream.Read(bs, 0, sz);
-            if (c < sz)
-            {
-                throw new SmSerializationException(false);
-            }
+            var bs = ReadBytes(srcStream, sz);
 
             return BitConverter.ToDouble(bs, 0);
         }
@@ -228,7 +203,7 @@ namespace PeltaLin.Core
         }
 
         /// <summary>
-        /// Sizes up to 81920 bytes are read in one call. Larger ones are read chunk by chunk so
+        /// Sizes up to 81920 bytes are read into one buffer. Larger ones are read chunk by chunk so
         /// memory grows only as data actually arrives.
         /// </summary>
         private static byte[] ReadBytes(Stream srcStream, int size)
@@ -237,10 +212,15 @@ namespace PeltaLin.Core
             if (size <= chunkSize)
             {
                 var bs = new byte[size];
-                int c = srcStream.Read(bs, 0, size);
-                if (c < size)
+                int offset = 0;
+                while (offset < size)
                 {
-                    throw new SmSerializationException(false);
+                    int c = srcStream.Read(bs, offset, size - offset);
+                    if (c <= 0)
+                    {
+                        throw new SmSerializationException(false);
+                    }
+                    offset += c;
                 }
                 return bs;
             }
