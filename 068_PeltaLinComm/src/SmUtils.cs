@@ -125,7 +125,7 @@ namespace PeltaLin.Comm {
             if(year < 2010 || year >= 2074) {
                 throw new Exception(String.Format("当前时间“{0}”不合法。", currentTime));
             }
-            timestamp = ((currentTime.Year - 2010) & 0x2f); //47年
+            timestamp = ((currentTime.Year - 2010) & 0x3f); //63年
 
             timestamp = timestamp * 366 + currentTime.DayOfYear;
             timestamp = timestamp * 24 + currentTime.Hour;
@@ -178,6 +178,7 @@ namespace PeltaLin.Comm {
             do {
                 oldValue = flag;
                 newValue = oldValue;
+                pass = true;
 
                 if(inclusiveCheck != 0) {
                     if(isFullyInclude) {

@@ -174,7 +174,7 @@ SetLastError = true)]
                         throw new Exception(string.Format("当前时间“{0}”不合法。", node));
                     // Time in 2 ms ticks since 2010, each year counted as 366 days. Example: 2010,
                     // day 1, 00:00:00.000 gives (0*366+1)*24*3600*500 = 43,200,000.
-                    current = (((node.Year - 2010) & 0x2F) * 366 + node.DayOfYear) * 24 + node.Hour;
+                    current = (((node.Year - 2010) & 0x3F) * 366 + node.DayOfYear) * 24 + node.Hour;
                     current = (current * 60L + node.Minute) * 60L + node.Second;
                     current = current * 500L + (node.Millisecond >> 1);
                 }
@@ -242,6 +242,7 @@ SetLastError = true)]
             while (true)
             {
                 oldValue = flag;
+                result = true;
                 int newValue = oldValue;
                 if (inclusiveCheck != 0)
                 {
