@@ -291,6 +291,7 @@ namespace PeltaLin.Core
             this.RaiseNotifyPropertyChanged("CurrentPageNum");
             this.RaiseNotifyPropertyChanged("HasNextPage");
             this.RaiseNotifyPropertyChanged("IsNotFirstPage");
+            this.RaiseNotifyPropertyChanged("PageString");
         }
 
         public void RefreshShowItems(PageRefreshModel pageRefreshModel)
