@@ -16,10 +16,19 @@ namespace PeltaLin.Core
         /// service must be constructed on one.
         /// </summary>
         WeakReference windowReference = new WeakReference(new TWindow());
+        bool windowClosed;
 
         public WindowService(object id)
         {
             windowId = id;
+            TWindow window = GetWindow();
+            if (window != null)
+                window.Closed += OnWindowClosed;
+        }
+
+        void OnWindowClosed(object sender, EventArgs e)
+        {
+            windowClosed = true;
         }
 
         public static WindowService<TWindow> Create(object id)
@@ -43,6 +52,9 @@ namespace PeltaLin.Core
 
         TWindow GetWindow()
         {
+            // A closed WPF window cannot be shown again, so it counts as gone.
+            if (windowClosed)
+                return null;
             return windowReference.Target as TWindow;
         }
 
@@ -181,9 +193,8 @@ namespace PeltaLin.Core
         {
             get
             {
-                // Alive means not yet collected. A closed window that has not been collected still
-                // counts as alive.
-                return windowReference.IsAlive;
+                // Alive means not yet closed or collected.
+                return GetWindow() != null;
             }
         }
     }
