@@ -65,7 +65,7 @@ namespace PeltaLin.Domain.Objects
                         foreach(var obj in elem.Children)
                         {
                             var e = obj as ItemListElement;
-                            if (e != null)
+                            if (e != null && e.Name != null)
                                 dicGroup[e.Name] = e;
                         }
                         int length = children.Length;
@@ -92,7 +92,7 @@ namespace PeltaLin.Domain.Objects
                                         // Expansion replaces the group with its own children, e.g.
                                         // a group with 3 children adds 3 entries, all tagged with
                                         // the strategy's group name.
-                                        for (int k = 0, kmax = child.children.Length; k < kmax;k++)
+                                        for (int k = 0, kmax = child.children != null ? child.children.Length : 0; k < kmax;k++)
                                         {
                                             var realChild = child.children[k];
                                             // The first expanded child gets the parent's fields
