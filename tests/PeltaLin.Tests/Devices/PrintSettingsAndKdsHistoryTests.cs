@@ -93,5 +93,16 @@ namespace PeltaLin.Tests.Devices
             resend.CheckInitHistory();
             Assert.Same(task.History, resend.History);
         }
+
+        [Fact]
+        public void APrinterSettingSavedAgainByNameIsUpdated()
+        {
+            var repository = ObjectsContainer.GetObject<IPrinterSettingRepository>();
+            repository.SaveByName(new WebPrinterSetting { name = "Front", ticketType = WebTicketType.Ticket, printerType = WebPrinterType.Serial, printerSize = PrintTemplateSize.Ticket80 });
+            repository.SaveByName(new WebPrinterSetting { name = "Front", ticketType = WebTicketType.FreeTicket, printerType = WebPrinterType.Parallel, printerSize = PrintTemplateSize.Ticket58 });
+
+            var saved = repository.QueryList().Single();
+            Assert.Equal(WebTicketType.FreeTicket + "|" + WebPrinterType.Parallel + "|" + PrintTemplateSize.Ticket58, saved.ticketType + "|" + saved.printerType + "|" + saved.printerSize);
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 // reads back.
                 string sql = SqliteHelper.FormatSql("insert into PrinterSetting(name,ticketType,printerType,printerSize,content,remark)" +
                     "values('{0}',{1},{2},{3},'{4}','{5}')",
-                    setting.name, (int)setting.ticketType, (int)setting.printerType, setting.printerSize, setting.content, setting.remark);
+                    setting.name, (int)setting.ticketType, (int)setting.printerType, (int)setting.printerSize, setting.content, setting.remark);
                 SqliteHelper.ExecuteNonQuery(sql);
                 var idObj = SqliteHelper.QueryScalar("SELECT last_insert_rowid()");
                 id = SysUtils.ToInt64(idObj);
@@ -33,7 +33,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             // Update keys on id, so the setting must already carry the id of its row.
             string sql = SqliteHelper.FormatSql("update PrinterSetting set name='{0}',ticketType={1},printerType={2},printerSize={3},content='{4}',remark='{5}' where id={6}",
-                   setting.name, setting.ticketType, setting.printerType, setting.printerSize, setting.content, setting.remark, setting.id);
+                   setting.name, (int)setting.ticketType, (int)setting.printerType, (int)setting.printerSize, setting.content, setting.remark, setting.id);
             int result = SqliteHelper.ExecuteNonQuery(sql);
             return result > 0;
         }
