@@ -84,7 +84,7 @@ namespace PeltaLin.Infrastructure.Barcode
             { font = new Font(font.FontFamily, font.Size / 25.4f * graphics.DpiX, font.Style, GraphicsUnit.Pixel); }
             else if (font.Unit != GraphicsUnit.Pixel)
             {
-                font = new Font(font.FontFamily, font.Size * font.SizeInPoints, font.Style, GraphicsUnit.Pixel);
+                font = new Font(font.FontFamily, font.SizeInPoints * (graphics != null ? graphics.DpiY : 96f) / 72f, font.Style, GraphicsUnit.Pixel);
             }
             // Without a Graphics, the text size is only estimated as a square of font.Size. It is
             // measured properly once the bitmap exists.

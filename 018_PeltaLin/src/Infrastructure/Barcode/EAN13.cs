@@ -74,7 +74,7 @@ namespace PeltaLin.Infrastructure.Barcode
 			// The drawing code below works in pixels, so a font in any other unit is rebuilt with
 			// a pixel unit.
 			if (font.Unit != GraphicsUnit.Pixel)
-				font = new Font(font.FontFamily, font.Size * font.SizeInPoints, FontStyle.Regular, GraphicsUnit.Pixel);
+				font = new Font(font.FontFamily, font.SizeInPoints * (graphics != null ? graphics.DpiY : 96f) / 72f, FontStyle.Regular, GraphicsUnit.Pixel);
 			// With no Graphics to measure with, the font size stands in for the digit box until
 			// the bitmap's own Graphics can measure it.
 			SizeF TestFS = (graphics != null) ? graphics.MeasureString("9", font) : new SizeF(font.Size, font.Size);
