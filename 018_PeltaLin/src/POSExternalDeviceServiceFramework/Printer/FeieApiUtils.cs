@@ -238,6 +238,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         private static void ThrowWebError(WebException ex)
         {
             var resp = (HttpWebResponse)ex.Response;
+            if (resp == null) throw ex;
             throw new FeieServerException(resp.StatusCode, $"请求飞鹅接口时，服务端返回异常：{resp.StatusCode}", ex);
         }
     }
