@@ -221,9 +221,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             Color foreColor = string.IsNullOrEmpty(barcodeCell.ColorString) ? Color.Black : System.Drawing.ColorTranslator.FromHtml(barcodeCell.ColorString);
             int width = (int)(recf.width * conversion);
             int height = (int)(recf.height * conversion);
-            // The barcode content becomes part of the file name. Content that contains characters
-            // not allowed in a path will make the save fail.
-            path = path + "\\" + barcodeCell.Content + "-" + width + "-" + height + ".bmp";
+            // The barcode content becomes part of the file name. Characters not allowed in a file
+            // name, and the escape character itself, are written as their hex code.
+            path = path + "\\" + ToFileNamePart(barcodeCell.Content) + "-" + width + "-" + height + ".bmp";
             if (!File.Exists(path))
             {
                 // The font size is converted to pixels at the printer's dpi before rendering. For
@@ -250,6 +250,25 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             {
                 LoggerFactory.GetLogger().ErrorFormatAsync("汉印-Rfid绘制Barcode失败，返回错误码{0}", status);
             }
+        }
+
+
+        private static string ToFileNamePart(string content)
+        {
+            char[] invalid = Path.GetInvalidFileNameChars();
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in content ?? string.Empty)
+            {
+                if (c == '_' || Array.IndexOf(invalid, c) >= 0)
+                {
+                    sb.Append('_').Append(((int)c).ToString("X4"));
+                }
+                else
+                {
+                    sb.Append(c);
+                }
+            }
+            return sb.ToString();
         }
 
 
