@@ -43,6 +43,19 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds
             return DelayTicks;
         }
 
+        private bool TrySendTask(out string msg)
+        {
+            try
+            {
+                return SendTask(out msg);
+            }
+            catch (SocketException ex)
+            {
+                msg = ex.Message;
+                return false;
+            }
+        }
+
         /// <summary>
         /// Kds服务的端口，默认9000
         /// </summary>
@@ -100,7 +113,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds
                 messageBuilder.Append(task.Content);
                 var time = DateTime.Now;
                 KdsExecuteStatus type;
-                if (SendTask(out string msg))
+                if (TrySendTask(out string msg))
                 {
                     task.History.Status = KdsSendState.Success;
                     task.History.AddMessage("发送成功。");
