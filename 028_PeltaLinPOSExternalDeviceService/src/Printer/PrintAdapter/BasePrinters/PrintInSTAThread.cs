@@ -1,5 +1,6 @@
 using PeltaLin.Infrastructure.Data.Log;
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Threading;
 
@@ -64,6 +65,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             else
             {
                 bool needReturn = false;
+                Exception startException = null;
                 Dispatcher startedPrintDispatcher = null;
                 lock (asyncState)
                 {
@@ -99,6 +101,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                                     catch (Exception ex)
                                     {
                                         needWork = false;
+                                        startException = ex;
                                         lock (asyncState)
                                         {
                                             // Back to 0 so the next caller can try to create a
@@ -201,8 +204,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                     }
                 }
 
-                // The thread failed to start, so the action is dropped and only logged, not thrown
-                // to the caller.
+                // If the thread failed to start, the creator gets the exception of its first
+                // action.
+                if (needReturn && startException != null)
+                {
+                    ExceptionDispatchInfo.Capture(startException).Throw();
+                }
                 if (startedPrintDispatcher == null)
                 {
                     LoggerFactory.GetLogger().ErrorAsync("无法读取到STA线程。");

@@ -1,5 +1,6 @@
 using PeltaLin.Infrastructure.Data.Log;
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Threading;
 
@@ -62,6 +63,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             else
             {
                 bool blockFlag = false;
+                Exception initException = null;
                 Dispatcher currentPrintDispatcher;
                 lock (PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.asyncState)
                 {
@@ -92,6 +94,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                                     catch (Exception ex2)
                                     {
                                         isOk = false;
+                                        initException = ex2;
                                         lock (PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.asyncState)
                                         {
                                             PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.status = 0;
@@ -176,6 +179,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                             currentPrintDispatcher = PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.printDispatcher;
                         }
                     }
+                }
+                if (blockFlag && initException != null)
+                {
+                    ExceptionDispatchInfo.Capture(initException).Throw();
                 }
                 // The action is not run when no dispatcher is available, and the caller gets no
                 // exception.
