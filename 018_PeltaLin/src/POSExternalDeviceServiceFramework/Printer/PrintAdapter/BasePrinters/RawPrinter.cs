@@ -234,26 +234,28 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
         /// <returns></returns>
         public static bool SendFileToPrinter(String szPrinterName, String szFileName)
         {
-            System.IO.FileStream fs = new System.IO.FileStream(szFileName, System.IO.FileMode.Open);
-            System.IO.BinaryReader br = new System.IO.BinaryReader(fs);
-            // The whole file is loaded into memory. A length above Int32.MaxValue makes
-            // Convert.ToInt32 throw OverflowException.
-            Byte[] bytes = new Byte[fs.Length];
+            using (System.IO.FileStream fs = new System.IO.FileStream(szFileName, System.IO.FileMode.Open))
+            using (System.IO.BinaryReader br = new System.IO.BinaryReader(fs))
+            {
+                // The whole file is loaded into memory. A length above Int32.MaxValue makes
+                // Convert.ToInt32 throw OverflowException.
+                Byte[] bytes = new Byte[fs.Length];
 
-            IntPtr pUnmanagedBytes = new IntPtr(0);
-            // Get the number of bytes in the file.
-            Int32 nLen = Convert.ToInt32(fs.Length);
-            // Read the contents of the file into the array.
-            bytes = br.ReadBytes(nLen);
-            // Allocate some unmanaged memory for those bytes.
-            pUnmanagedBytes = Marshal.AllocCoTaskMem(nLen);
-            // Copy the managed byte array into the unmanaged array.
-            Marshal.Copy(bytes, 0, pUnmanagedBytes, nLen);
-            // Send the unmanaged bytes to the printer.
-            Boolean bSuccess = SendBytesToPrinter(szPrinterName, null, pUnmanagedBytes, nLen);
-            // Free the unmanaged memory that you allocated earlier.
-            Marshal.FreeCoTaskMem(pUnmanagedBytes);
-            return bSuccess;
+                IntPtr pUnmanagedBytes = new IntPtr(0);
+                // Get the number of bytes in the file.
+                Int32 nLen = Convert.ToInt32(fs.Length);
+                // Read the contents of the file into the array.
+                bytes = br.ReadBytes(nLen);
+                // Allocate some unmanaged memory for those bytes.
+                pUnmanagedBytes = Marshal.AllocCoTaskMem(nLen);
+                // Copy the managed byte array into the unmanaged array.
+                Marshal.Copy(bytes, 0, pUnmanagedBytes, nLen);
+                // Send the unmanaged bytes to the printer.
+                Boolean bSuccess = SendBytesToPrinter(szPrinterName, null, pUnmanagedBytes, nLen);
+                // Free the unmanaged memory that you allocated earlier.
+                Marshal.FreeCoTaskMem(pUnmanagedBytes);
+                return bSuccess;
+            }
         }
 
         public static Boolean SendBytesToPrinter(String szPrinterName, String docName, Byte[] bytes)
@@ -289,7 +291,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             IntPtr pBytes;
             Int32 dwCount;
             // How many characters are in the string?
-            dwCount = (szString.Length + 1) * Marshal.SystemMaxDBCSCharSize;
+            dwCount = System.Text.Encoding.Default.GetByteCount(szString) + 1;
             // Assume that the printer is expecting ANSI text, and then convert
             // the string to ANSI text.
             pBytes = Marshal.StringToCoTaskMemAnsi(szString);
