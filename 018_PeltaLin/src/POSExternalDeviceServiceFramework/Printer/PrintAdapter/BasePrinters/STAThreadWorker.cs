@@ -221,6 +221,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
         private void OnExecute()
         {
             Thread thd = Thread.CurrentThread;
+            ActionWork pendingWork = null;
             try
             {
                 LoggerFactory.GetLogger().InfoAsync(String.Format("【STA线程：{0}】线程开始执行", thd.ManagedThreadId));
@@ -233,7 +234,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                     {
                         if (this.queue.Count > 0)
                         {
-                            work = this.queue.Dequeue();
+                            work = pendingWork = this.queue.Dequeue();
                         }
                         else
                         {
@@ -316,6 +317,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             catch(Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync(String.Format("【STA线程：{0}】出现处理异常", thd.ManagedThreadId), ex);
+                if (pendingWork != null)
+                {
+                    pendingWork.EndExecute(ex);
+                }
             }
             finally
             {
@@ -396,6 +401,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             {
                 lock (this.waitObject)
                 {
+                    if (this.status >= EndSuccessStatus)
+                    {
+                        return;
+                    }
                     this.status = error == null ? EndSuccessStatus : EndErrorStatus;
                     this.lastError = error;
                     Monitor.PulseAll(this.waitObject);
