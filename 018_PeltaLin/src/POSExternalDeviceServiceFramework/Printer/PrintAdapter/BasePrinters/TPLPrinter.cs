@@ -24,7 +24,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             {
                 return false;
             }
-            if (SetupAPINativeMethods.GetTplPorts().Contains<string>(this.DevicePath))
+            if (!SetupAPINativeMethods.GetTplPorts().Contains<string>(this.DevicePath))
             {
                 return false;
             }
