@@ -104,5 +104,36 @@ namespace PeltaLin.Tests.Devices
             var saved = repository.QueryList().Single();
             Assert.Equal(WebTicketType.FreeTicket + "|" + WebPrinterType.Parallel + "|" + PrintTemplateSize.Ticket58, saved.ticketType + "|" + saved.printerType + "|" + saved.printerSize);
         }
+
+        [Fact]
+        public void ATaskWhosePrintThrowsIsPrintedOnTheRetry()
+        {
+            var printed = new System.Threading.ManualResetEventSlim();
+            var executor = new PrintExecutor { PrintAdapter = new ThrowsOncePrinter(), PrintSuccessCallBack = (t, p) => printed.Set() };
+            executor.AddPrintTask(new PrintTask { Id = "P-1", AddQueueTime = DateTime.Now });
+            executor.Restart();
+
+            Assert.True(printed.Wait(10000));
+        }
+
+        private class ThrowsOncePrinter : IPrintAdapter
+        {
+            private int calls;
+            public PrintAdapterType PrintAdapterType => PrintAdapterType.NetTicketPrinter;
+            public string PrintExecutorId { get; set; }
+            public bool Premise(PrintAction printAction) => true;
+            public PrintAdapterSettings Settings { get; set; }
+            public bool Print(IPrintTaskQueue queue, PrintTask printTask, out string msg)
+            {
+                if (calls++ == 0) throw new System.IO.IOException("printer went offline");
+                msg = string.Empty;
+                return true;
+            }
+            public string GetPrintAdapterId() => "ThrowsOnce";
+            public int? PrintSize => null;
+            public PrintSortType PrintSortType => default(PrintSortType);
+            public int? IsPrintDifTasteInSameProduct => null;
+            public System.Collections.Generic.IEnumerable<IPrintAdapter> ReservePrintAdapters { get; set; }
+        }
     }
 }

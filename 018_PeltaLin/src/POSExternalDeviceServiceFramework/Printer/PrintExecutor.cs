@@ -284,9 +284,38 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             catch (Exception exc)
             {
                 // Every exception is caught and only logged, so a failing task never ends the
-                // worker loop. A task that throws before its state is updated stays in Printing
-                // and is not picked again.
+                // worker loop. A task that throws while still in Printing counts as a failed
+                // attempt and is retried, or failed once the retry limit is reached.
                 LoggerFactory.GetLogger().ErrorAsync("打印任务出错！", exc);
+                var failedTask = state as PrintTask;
+                if (failedTask != null && failedTask.State == PrintState.Printing)
+                {
+                    failedTask.IncrementRetryTimes();
+                    failedTask.State = failedTask.RetryTimes >= MaxRetryTimes ? PrintState.Fail : PrintState.Retry;
+                    if (failedTask.State == PrintState.Fail)
+                    {
+                        RemovePrintTask(failedTask);
+                        try
+                        {
+                            OnError(exc.Message, new PrintTask()
+                            {
+                                AddQueueTime = failedTask.AddQueueTime,
+                                Id = failedTask.Id,
+                                PrintAdapterId = failedTask.PrintAdapterId,
+                                PrintContent = failedTask.PrintContent,
+                                PrintDataSource = failedTask.PrintDataSource,
+                                PrintDocument = failedTask.PrintDocument,
+                                State = PrintState.Normal,
+                                PrintDocuments = failedTask.PrintDocuments,
+                                PrintAction = failedTask.PrintAction
+                            }, PrintAdapter);
+                        }
+                        catch (Exception callbackExc)
+                        {
+                            LoggerFactory.GetLogger().ErrorAsync("打印任务出错！", callbackExc);
+                        }
+                    }
+                }
             }
         }
 
@@ -458,7 +487,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         {
             lock (tasksSyncState)
             {
-                StopExecutor();
+                lock (executorLockObject)
+                {
+                    if (IsActive)
+                        IsPausePrint = true;
+                }
 
                 // Only waiting tasks are dropped. A task that is currently printing finishes, and
                 // finished tasks remain in the list.
