@@ -71,6 +71,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
                                 if (fontSizeMode == null || fontSizeMode != tCell.FontSizeMode || isBlod != tCell.IsBlod)
                                 {
                                     fontSizeMode = tCell.FontSizeMode;
+                                    isBlod = tCell.IsBlod;
                                     EscPosSetTextStyle textStyleCmd = null;
                                     switch (tCell.FontSizeMode)
                                     {
