@@ -5,7 +5,9 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using PeltaLin.POSExternalDeviceServiceFramework;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
+using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
@@ -55,6 +57,15 @@ namespace PeltaLin.Tests.Devices
 
             byte[] text = Encoding.GetEncoding(936).GetBytes("合计 12.50");
             Assert.Equal(new byte[] { 0x1B, 0x40 }.Concat(text).Concat(new byte[] { 0x0A, 0x1D, 0x56, 0x42, 3 }), bytes);
+        }
+
+        [Fact]
+        public void PaperOutStatusFailsInsteadOfWarningNearEnd()
+        {
+            var result = new EscPosReturnState(1).CheckState(new byte[] { 0x0F }, out CheckPrinterStateMessage message);
+
+            Assert.Equal(EscPosReturnStateEnum.Failed, result);
+            Assert.Equal(PrinterState.PaperRunOut, message.PrinterState);
         }
 
         [Fact]

@@ -62,9 +62,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
             }
 
             var state = response[0];
-            // Paper near-end is checked before paper-out, so a byte with both bit pairs set
-            // reports only the warning.
-            if ((state & 0x03) == 0x03)
+            // Paper near-end is checked before paper-out, but a byte with both bit pairs set
+            // is reported as paper-out.
+            if ((state & 0x03) == 0x03 && (state & 0x0C) != 0x0C)
             {
                 message = new CheckPrinterStateMessage()
                 {
