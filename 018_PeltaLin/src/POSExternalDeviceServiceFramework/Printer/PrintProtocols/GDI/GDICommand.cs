@@ -132,13 +132,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.GDI
                             break;
                         case ContentType.Image:
                             ImageCell imageCell = templateCell as ImageCell;
-                            // recf is still null for image and barcode cells here because only
-                            // text cells build one in this method.
+                            // Image and barcode cells draw into a copy of their own rectangle.
+                            recf = CopyRecF(imageCell.RecF, 0, 0);
                             GDIImageRenderer.DrawImg(graphics, imageCell.ImageData, recf);
                             break;
                         case ContentType.Barcode:
                             BarcodeCell barcodeCell = templateCell as BarcodeCell;
                             Font font2 = new Font(barcodeCell.textFontFamily, barcodeCell.textFontSize, barcodeCell.textFontStyle, graphics.PageUnit);
+                            recf = CopyRecF(barcodeCell.RecF, 0, 0);
                             GDIImageRenderer.DrawBarcodeImg(graphics, barcodeCell.Content, font2, recf, barcodeCell.UseFixedWidth, barcodeCell.Align, barcodeCell.ColorString);
                             break;
                     }
