@@ -28,7 +28,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
         {
             // Width rounds up to a whole byte, e.g. 50 dots gives 56, sent as 7 bytes per row.
             var realWidth = (Width + 7) / 8 * 8;
-            var realHeight = Height * (realWidth) / Height;
+            var realHeight = Height;
 
             return Encoding.Default.GetBytes(string.Format("BITMAP {0},{1},{2},{3},{4},", X, Y, realWidth / 8, realHeight, Mode));
         }
