@@ -141,7 +141,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TaskQueue
                     // Local status is what the shared status becomes when this pass ends: 0 when
                     // idle, 2 when waiting to retry.
                     var status = 0;
-                    // One args object is shared by every task in this pass.
+                    // Each task in this pass gets its own args object.
                     var execArg = new TaskExecuteArgs(this);
                     BaseTask delayExecTask = null;
                     try
@@ -151,6 +151,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TaskQueue
                             var task = Pop();
                             if (task == null)
                                 break;
+                            execArg = new TaskExecuteArgs(this);
                             try
                             {
                                 task.Execute(execArg);
