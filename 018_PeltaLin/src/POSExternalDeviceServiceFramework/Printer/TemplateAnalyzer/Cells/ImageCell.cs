@@ -74,13 +74,21 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
         }
 
         /// <summary>
-        /// Reading this runs OnPaint, which may create the bitmap and write a temporary file.
+        /// Reading this runs OnPaint while the image is not yet prepared, which may create the
+        /// bitmap and write a temporary file.
         /// </summary>
         public virtual string ImageFileName
         {
             get
             {
-                OnPaint();
+                lock (this.imageDataLock)
+                {
+                    if (this.imageData == null
+                        || (string.IsNullOrEmpty(this.imagePath) && string.IsNullOrEmpty(this.imageFile)))
+                    {
+                        OnPaint();
+                    }
+                }
                 return imageFile;
             }
         }
@@ -121,6 +129,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
         /// </summary>
         protected virtual void OnPaint()
         {
+            bool saveTempImage = false;
             // Sources are checked in order: a relative path under the exe folder, then a file
             // path, then an in-memory bitmap that is saved to a temp file.
             if (!string.IsNullOrEmpty(this.imagePath))
@@ -142,9 +151,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
                         if (System.IO.File.Exists(path))
                         {
                             // The file is copied into a new Bitmap. The Image loaded from the file
-                            // itself is not disposed here.
-                            Image img = Image.FromFile(path);
-                            imageData = new Bitmap(img);
+                            // itself is disposed right away.
+                            using (Image img = Image.FromFile(path))
+                            {
+                                imageData = new Bitmap(img);
+                            }
                         }
                     }
                 }
@@ -166,7 +177,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
                 {
                     Directory.CreateDirectory(dirPath);
                 }
-                this.imageData.Save(this.imageFile, ImageFormat.Bmp);
+                saveTempImage = true;
             }
             // Images are only scaled down, never enlarged, unless Padding forces a redraw. A zero
             // or negative box skips scaling.
@@ -212,6 +223,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
                 }
                 this.imageData.Dispose();
                 this.imageData = newImage;
+            }
+            if (saveTempImage)
+            {
+                this.imageData.Save(this.imageFile, ImageFormat.Bmp);
             }
         }
 
