@@ -150,6 +150,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
             cell.RecF = this.RecF;
             cell.ColorString = this.ColorString;
             cell.Transform = this.Transform;
+            cell.IsBlod = this.IsBlod;
         }
 
         /// <summary>
