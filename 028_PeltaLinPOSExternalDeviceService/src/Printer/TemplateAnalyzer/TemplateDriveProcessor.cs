@@ -494,6 +494,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                             innerRow.CopyAttributesTo(row);
                             row.Cells.AddRange(innerRow.Cells);
                         }
+                        else if (sb != null)
+                            sb.Length = 0;
                     }
                     else if (elem is ImageElement)
                     {
@@ -571,7 +573,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                             {
                                 TableCellInfo cinfo = row.Cells[row.Cells.Count - 1] as TableCellInfo;
                                 if (cinfo != null)
-                                    cinfo.ColumnSpan = tcell.Index - row.Cells.Count - 1;
+                                    cinfo.ColumnSpan = tcell.Index - row.Cells.Count + 1;
                             }
                         }
 

@@ -553,6 +553,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                         // cells reach the row.
                         if (errType == FFlag_FieldInvisible)
                         {
+                            if (sb != null)
+                            {
+                                sb.Length = 0;
+                            }
                             return errType;
                         }
 
@@ -691,7 +695,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                                 var lastsCell = row.Cells[row.Cells.Count - 1] as TableCellInfo;
                                 if (lastsCell != null)
                                 {
-                                    lastsCell.ColumnSpan = tableCellElem.Index - row.Cells.Count - 1;
+                                    lastsCell.ColumnSpan = tableCellElem.Index - row.Cells.Count + 1;
                                 }
                             }
                         }
