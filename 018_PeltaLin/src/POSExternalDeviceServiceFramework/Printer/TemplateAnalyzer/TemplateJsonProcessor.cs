@@ -306,7 +306,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     default:
                         {
                             //处理二维码，一维码、文本的时候需要从model 获取到具体值(绑定值)，绑定标签这里直接根据key即可获取值;
-                            if (item.CodeType != null && !string.IsNullOrEmpty(paramKey) && !paramKey.Equals("无"))
+                            if ((item.CodeType == "1" || item.CodeType == "2") && !string.IsNullOrEmpty(paramKey) && !paramKey.Equals("无"))
                             {
                                 if (item.CodeType.Equals("2"))
                                 {
