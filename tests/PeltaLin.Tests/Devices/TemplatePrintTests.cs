@@ -50,6 +50,22 @@ namespace PeltaLin.Tests.Devices
         }
 
         [Fact]
+        public void TextBeforeAPlaceholderOnTheSameRowIsKept()
+        {
+            var rows = Rows("Total: [?#{Total}?]", "Total", "12.50");
+
+            Assert.Equal("Total: 12.50", string.Concat(rows.Single().Cells.OfType<TextCell>().Select(c => c.Text)));
+        }
+
+        [Fact]
+        public void LastLineEndingInBlanksParses()
+        {
+            var rows = Rows("Total #{Total}\n  ", "Total", "12.50");
+
+            Assert.Equal("Total 12.50", string.Concat(rows.First().Cells.OfType<TextCell>().Select(c => c.Text)));
+        }
+
+        [Fact]
         public void TicketLineEncodesAsGbkTextLineFeedAndFeedCut()
         {
             var commands = new EscPosCommand[] { new EscPosInitialize(), new EscPosPlainString("合计 12.50"), new EscPosLineFeed(), new EscPosCutPage(CutPageMode.FeedNCutPage, 3) };

@@ -322,7 +322,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 			{
 				int startBlockIndex = this.offset;
 
-				if (this.template[this.offset] == '#')
+				if (this.offset < this.length && this.template[this.offset] == '#')
 				{
 					if (this.CheckString(this.offset + 1, "item"))
 					{
@@ -375,6 +375,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 								{
 									// 如果是<符号的话，那么没有定义名称
 									this.offset = attrOffset;
+									itemName = string.Empty;
 								}
 								else
 								{
@@ -437,7 +438,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 
 							// An end tag may be followed only by blanks and a line break, even on
 							// the last line; otherwise it throws.
-							if (this.current is SelectorElement && this.SkipSpaceCheckRow())
+							if (this.current is SelectorElement && (this.SkipSpaceCheckRow() || this.IsRowOrEnd()))
 							{
 								ElementListBase prevCurrent = this.current;
 								this.current = this.current.Parent;
@@ -510,7 +511,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 						{
 							this.offset += "table:end".Length + 1;
 
-							if (this.current is TableElement && this.SkipSpaceCheckRow())
+							if (this.current is TableElement && (this.SkipSpaceCheckRow() || this.IsRowOrEnd()))
 							{
 								ElementListBase prevCurrent = this.current;
 								this.current = this.current.Parent;
@@ -539,7 +540,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 
 								if (idx == 0)
 								{
-									string msg = this.GetString();
+									string msg = this.GetString() ?? string.Empty;
 									// Widths are split on commas or spaces, and "*" is stored as
 									// -1 and may appear once. "{20, *,10}" gives [20, -1, 10] and
 									// "{}" gives no columns. A second "*", a non-number or a
@@ -609,7 +610,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 						{
 							this.offset += "{:end}".Length + 1;
 
-							if (this.current is BlockElement && this.SkipSpaceCheckRow())
+							if (this.current is BlockElement && (this.SkipSpaceCheckRow() || this.IsRowOrEnd()))
 							{
 								ElementListBase prevCurrent = this.current;
 								this.current = this.current.Parent;
@@ -942,6 +943,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 				if (imageType != ImageType.None)
 				{
 					ElementListBase parent = this.current;
+					this.AcceptToText();
 					ImageElement imageElem = new ImageElement(imageType);
 					current = imageElem;
 
@@ -984,6 +986,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
 				char endCh = this.template[this.offset + 1];
 				PlaceholderElement ph = null;
 				long resumeFlag = 0;
+				this.AcceptToText();
 
 				if (endCh == '$')
 				{

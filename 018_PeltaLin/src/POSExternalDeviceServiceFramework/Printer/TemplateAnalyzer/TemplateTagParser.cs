@@ -273,7 +273,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             {
                 int start = this.offset;
                 //首先判断是否有#item分项标识
-                if (this.template[this.offset] == '#')
+                if (this.offset < this.length && this.template[this.offset] == '#')
                 {
                     //检查是否有#item的子标记
                     if (this.CheckString(this.offset + 1, "item"))
@@ -314,7 +314,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                                 if (stoppedChar == 0)
                                     title = this.GetString(beginTitleIndex + 1, this.offset - beginTitleIndex - 1);
                                 else if (stoppedChar == 1)
+                                {
                                     this.offset = beginTitleIndex;//回退
+                                    title = string.Empty;
+                                }
                                 else if (this.template[this.offset - 1] == '\r')
                                     title = this.GetString(beginTitleIndex + 1, this.offset - beginTitleIndex - 2);
                                 else
@@ -361,7 +364,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                         this.offset += ("selector:end".Length + 1);
                         // An end tag is accepted only while the matching block is current and only
                         // when nothing follows it on the line; otherwise parsing throws.
-                        if (this.current is SelectorElement && this.SkipSpaceCheckRow())
+                        if (this.current is SelectorElement && (this.SkipSpaceCheckRow() || this.IsRowOrEnd()))
                         {
                             ElementListBase oldSelector = this.current;
                             this.current = this.current.Parent;
@@ -431,7 +434,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     else if (this.CheckString(this.offset + 1, "table:end"))
                     {
                         this.offset += ("table:end".Length + 1);
-                        if (this.current is TableElement && this.SkipSpaceCheckRow())
+                        if (this.current is TableElement && (this.SkipSpaceCheckRow() || this.IsRowOrEnd()))
                         {
                             ElementListBase table = this.current;
                             this.current = this.current.Parent;
@@ -464,7 +467,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                             int stoppped = this.SearchChars(new char[] { '}' });
                             if (stoppped == 0)
                             {
-                                string[] cols = this.GetString().Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                                string[] cols = (this.GetString() ?? string.Empty).Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                 int count = cols.Length;
                                 int[] listWidths = new int[count];
                                 if (count > 0)
@@ -735,6 +738,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                 {
                     //暂存当前元素
                     ElementListBase bakCurrent = this.current;
+                    this.AcceptToText();
                     ImageElement bcElem = new ImageElement(type);
                     this.current = bcElem;
                     this.offset = ix;
@@ -769,6 +773,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                 char ch = this.template[this.offset + 1];
                 PlaceholderElement ph = null;
                 long ix = 0;
+                this.AcceptToText();
                 // This check is not part of the else-if chain below. A '$' still reaches the final
                 // else branches, but none of them match '$', so ph stays a Block placeholder.
                 if (ch == '$')
@@ -907,7 +912,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     bool matched = (closedCount == 1);
                     // Multi-char closers need every char present. For example, "]]" matches only
                     // when the next char is also ']'.
-                    if (!matched && (this.offset + closedCount < this.length))
+                    if (!matched && (this.offset + closedCount <= this.length))
                     {
                         matched = true;
                         for (int n = 1; n < closedCount; n++)
