@@ -85,7 +85,7 @@ namespace PeltaLin.UIKit.Actions
                         {
                             value = converter.ConvertFrom(Value);
                         }
-                        else if (valueType.IsSubclassOf(propertyType))
+                        else if (propertyType.IsAssignableFrom(valueType))
                         {
                             value = Value;
                         }
