@@ -59,6 +59,8 @@ namespace PeltaLin.UIKit.Behaviors
             if (AssociatedObject.IsLoaded)
             {
                 RunCloseWindowTimer();
+                AssociatedObject.Loaded -= WindowPageLoadedHandler;
+                AssociatedObject.Loaded += WindowPageLoadedHandler;
             }
             else
             {
