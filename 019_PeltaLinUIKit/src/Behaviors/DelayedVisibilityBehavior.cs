@@ -10,7 +10,7 @@ namespace PeltaLin.UIKit.Behaviors
     public class DelayedVisibilityBehavior : FrameworkElementBehavior<FrameworkElement>
     {
         private int _delaySeconds;
-        private bool _isEnabled;
+        private bool _isEnabled = true;
         
         #region Overrides of Behavior
 
@@ -83,6 +83,10 @@ namespace PeltaLin.UIKit.Behaviors
 
         private void AssociatedObjectLoaded(object sender, RoutedEventArgs e)
         {
+            if (!IsEnabled)
+            {
+                return;
+            }
             // If the target is Visible, a visible element is hidden first (Hidden keeps its layout
             // space) and revealed after the delay. For any other target, the element is shown
             // first and switched to the target after the delay.
