@@ -61,7 +61,10 @@ namespace PeltaLin.UIKit.Behaviors
         private void DispatcherShutdownStarted(object sender, EventArgs e)
         {
             ExecuteTask();
-            _dispatcher.ShutdownStarted -= DispatcherShutdownStarted;
+            if (_dispatcher != null)
+            {
+                _dispatcher.ShutdownStarted -= DispatcherShutdownStarted;
+            }
         }
 
         private void AssociatedObjectUnloaded(object sender, RoutedEventArgs e)
