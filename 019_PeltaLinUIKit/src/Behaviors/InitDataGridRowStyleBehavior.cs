@@ -43,7 +43,7 @@ namespace PeltaLin.UIKit.Behaviors
             {
                 // Only a real binding is copied; a plain value or no value leaves the row's
                 // IsEnabled untouched.
-                if (parentDataGrid.GetValue(Controls.DataGridOptions.IsRowEnabledBindingProperty) is System.Windows.Data.BindingExpression isRowEnabledBindingExpression)
+                if ((BindingOperations.GetBindingExpression(parentDataGrid, Controls.DataGridOptions.IsRowEnabledBindingProperty) ?? parentDataGrid.GetValue(Controls.DataGridOptions.IsRowEnabledBindingProperty)) is System.Windows.Data.BindingExpression isRowEnabledBindingExpression)
                 {
                     // The binding is reused rather than the grid's value, so it resolves against
                     // each row's own DataContext.
