@@ -82,6 +82,7 @@ namespace PeltaLin.UIKit.Behaviors
             {
                 var screenPoint = Mouse.GetPosition(AssociatedObject);
                 Point referenctToScreenPoint = AssociatedObject.PointToScreen(screenPoint);
+                referenctToScreenPoint = PresentationSource.FromVisual(AssociatedObject).CompositionTarget.TransformFromDevice.Transform(referenctToScreenPoint);
                 Console.WriteLine(referenctToScreenPoint.X - _offsetOnMouseDown.X);
                 // The window is placed so the original grab point stays under the pointer.
                 AssociatedObject.Left = referenctToScreenPoint.X - _offsetOnMouseDown.X;
