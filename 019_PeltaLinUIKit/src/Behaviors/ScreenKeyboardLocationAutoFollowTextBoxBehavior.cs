@@ -105,11 +105,11 @@ namespace PeltaLin.UIKit.Behaviors
         private void PlaceHolderMouseDownHandler(object sender, MouseButtonEventArgs e)
         {
             var focusedElement = Keyboard.FocusedElement;
-            Point mousedownPoint = e.GetPosition(null);
+            Point mousedownPoint = new Point(AssociatedObject.Left, AssociatedObject.Top);
             // DragMove blocks until the button is released, so the positions before and after
             // bracket the whole drag.
             AssociatedObject.DragMove();
-            Point mouseupPoint = e.GetPosition(null);
+            Point mouseupPoint = new Point(AssociatedObject.Left, AssociatedObject.Top);
             double dis = (mouseupPoint - mousedownPoint).Length;
             // Moves of 20 units or less count as a tap and keep auto-follow on.
             if (dis > 20)
