@@ -89,7 +89,7 @@ namespace PeltaLin.UIKit.Behaviors
 
         Behavior IBehaviorCreator.Create()
         {
-            return new SetScrollUnitBehavior();
+            return new SetScrollUnitBehavior { ScrollUnit = ScrollUnit };
         }
     }
 }
