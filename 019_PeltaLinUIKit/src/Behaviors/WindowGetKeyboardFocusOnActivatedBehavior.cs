@@ -46,9 +46,8 @@ namespace PeltaLin.UIKit.Behaviors
             }
             else
             {
-                // Throws when the element has no host window. This escapes from Loaded or
-                // OnAttached.
-                throw new Exception();
+                // The element has no host window, so there is nothing to subscribe to.
+                return;
             }
         }
 
@@ -73,8 +72,8 @@ namespace PeltaLin.UIKit.Behaviors
                 {
                     var window = Window.GetWindow(focusElement);
                     // Focus is pulled back only when it sits in another window or nowhere. Note
-                    // that the comparison is against the element, not _window.
-                    if (window != null && window != AssociatedObject)
+                    // that the comparison is against _window, the host of the element.
+                    if (window != null && window != _window)
                     {
                         Keyboard.Focus(_window);
                     }
