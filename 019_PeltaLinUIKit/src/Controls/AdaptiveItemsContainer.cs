@@ -120,12 +120,18 @@ namespace PeltaLin.UIKit.Controls
 		{
 			if (_moreButton == null || !ShowMoreButton) return 0;
 
-			// An infinite measure returns the button's natural size, even while it is collapsed
-			// and has no arranged size.
+			// An infinite measure returns the button's natural size; a collapsed button is briefly
+			// made hidden so that it measures, since it has no arranged size.
+			Visibility visibility = _moreButton.Visibility;
+			if (visibility == Visibility.Collapsed)
+				_moreButton.SetCurrentValue(UIElement.VisibilityProperty, Visibility.Hidden);
 			_moreButton.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
-			return Orientation == Orientation.Horizontal
+			double size = Orientation == Orientation.Horizontal
 				? _moreButton.DesiredSize.Width
 				: _moreButton.DesiredSize.Height;
+			if (visibility == Visibility.Collapsed)
+				_moreButton.SetCurrentValue(UIElement.VisibilityProperty, visibility);
+			return size;
 		}
 	}
 }
