@@ -141,11 +141,12 @@ namespace PeltaLin.UIKit.Controls
                 throw new InvalidOperationException();
             }
 
-            // Items are compared with the container, so this counts only items that are their own
-            // containers. With three visible buttons, the first gets FirstButtonStyle, the second
-            // MiddleButtonStyle and the third LastButtonStyle.
-            var visibleItems = btnGp.Items.OfType<FrameworkElement>().Where(
-                btnInternal => btnInternal.Visibility == Visibility.Visible);
+            // Each item counts through its container; an item not generated yet counts as itself
+            // (a plain data item as visible). With three visible buttons, the first gets
+            // FirstButtonStyle, the second MiddleButtonStyle and the third LastButtonStyle.
+            var visibleItems = btnGp.Items.Cast<object>()
+                .Select(i => btnGp.ItemContainerGenerator.ContainerFromItem(i) ?? i)
+                .Where(btnInternal => !(btnInternal is UIElement element) || element.Visibility == Visibility.Visible);
 
             int size = visibleItems.Count();
             Style style = null;
@@ -189,8 +190,14 @@ namespace PeltaLin.UIKit.Controls
             ButtonBaseGroup btnGp =
                 ItemsControl.ItemsControlFromItemContainer(btn) as
                 ButtonBaseGroup;
+            if (btnGp == null)
+            {
+                return;
+            }
 
-            foreach (var item in btnGp.Items.OfType<ButtonBase>())
+            foreach (var item in btnGp.Items.Cast<object>()
+                .Select(i => btnGp.ItemContainerGenerator.ContainerFromItem(i))
+                .OfType<ButtonBase>())
             {
                 // Setting Style directly replaces any style the button had before.
                 item.Style = this.SelectStyle(null, item);
