@@ -61,6 +61,7 @@ namespace PeltaLin.UIKit.Controls
                 containerForItem = GetOrCreateControl(template, false);
                 return false;
             }
+            containerForItem = null;
             return base.IsItemItsOwnContainerOverride(item);
         }
 
