@@ -45,6 +45,7 @@ namespace PeltaLin.UIKit.Controls
             // Rebuilt on every arrange; it collects each cell rectangle so OnRender can paint
             // everything outside them.
             geometryGroup = new GeometryGroup();
+            InvalidateVisual();
 
             // Example: width 500, 4 columns, spacing 10 gives (500 - 30) / 4 = 117.5 per column,
             // raised to ItemMinWidth if smaller.
@@ -58,15 +59,16 @@ namespace PeltaLin.UIKit.Controls
                 UIElement child = Children[0];
                 int columnSpan = GetColumnSpan(child);
                 // A span of n covers n columns plus the n - 1 gaps between them; with itemW 117.5
-                // and spacing 10, span 2 gives 245.
-                double itemWidth = (itemW + ColumnSpacing) * (columnSpan - 1) + itemW;
-                var rect = new Rect(new Point(0, 0), new Size(itemWidth, itemH));
+                // and spacing 10, span 2 gives 245. A collapsed first child (span 0) takes no
+                // width and starts one gap to the left, so the next child still starts at 0.
+                double itemWidth = Math.Max(0, (itemW + ColumnSpacing) * (columnSpan - 1) + itemW);
+                var rect = new Rect(new Point(itemWidth > 0 ? 0 : -ColumnSpacing, 0), new Size(itemWidth, itemH));
                 for (int i = 0; i < Children.Count; i++)
                 {
                     child = Children[i];
 
                     child.Arrange(rect);
-                    geometryGroup.Children.Add(new RectangleGeometry(rect));
+                    if (itemWidth > 0) geometryGroup.Children.Add(new RectangleGeometry(rect));
 
                     // Only the cell width is added here; the gap is added below, unless the row
                     // wraps.
@@ -79,7 +81,7 @@ namespace PeltaLin.UIKit.Controls
                         itemWidth = (itemW + ColumnSpacing) * (columnSpan - 1) + itemW;
                         // A zero span (no measure has set it) gives a negative width and skips all
                         // placement logic, leaving this step's position unchanged.
-                        if (itemWidth < 0) continue;
+                        if (itemWidth < 0) { itemWidth = 0; continue; }
                         rect.Width = itemWidth;
 
                         // The next cell plus a trailing gap would overrun the width, so check
@@ -88,7 +90,7 @@ namespace PeltaLin.UIKit.Controls
                         {
                             if (rect.X + itemWidth <= arrangeBounds.Width)
                             {
-                                rect.X += itemWidth;
+                                rect.X = arrangeBounds.Width - itemWidth;
                             }
                             else
                             {
@@ -165,7 +167,7 @@ namespace PeltaLin.UIKit.Controls
                 child.Measure(new Size(constraint.Width, ItemMinHeight));
                 // Collapsed children get no span and take no columns, so the arrange pass places
                 // them with a zero span.
-                if (child.Visibility == Visibility.Collapsed) continue;
+                if (child.Visibility == Visibility.Collapsed) { SetColumnSpan(child, 0); continue; }
                 double childWidth = child.DesiredSize.Width;
                 int columnSpan = (int)(childWidth / ItemMinWidth);
                 // A partial column rounds the span up, but never above the column count; a width
@@ -174,6 +176,7 @@ namespace PeltaLin.UIKit.Controls
                 {
                     columnSpan++;
                 }
+                if (columnSpan > _columns) columnSpan = _columns;
                 if (columnSpan == 0) columnSpan = 1;
                 SetColumnSpan(child, columnSpan);
 
