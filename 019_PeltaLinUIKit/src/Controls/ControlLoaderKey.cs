@@ -180,13 +180,13 @@ namespace PeltaLin.UIKit.Controls
             // Next looks for the owner type in the control's assembly, so attached properties
             // declared beside the control can be found.
             var targetType = TypeUtility.GetTypeInCache(type.Assembly, typeStr);
-            var scResult = System.ComponentModel.DependencyPropertyDescriptor.FromName(propStr, targetType, type, true);
+            var scResult = targetType == null ? null : System.ComponentModel.DependencyPropertyDescriptor.FromName(propStr, targetType, type, true);
             if (scResult != null)
                 return scResult.DependencyProperty;
 
             // Finally searches without an assembly, for owner types declared elsewhere.
             targetType = TypeUtility.GetTypeInCache(typeStr);
-            scResult = System.ComponentModel.DependencyPropertyDescriptor.FromName(propStr, targetType, type, true);
+            scResult = targetType == null ? null : System.ComponentModel.DependencyPropertyDescriptor.FromName(propStr, targetType, type, true);
             if (scResult != null)
                 return scResult.DependencyProperty;
             
