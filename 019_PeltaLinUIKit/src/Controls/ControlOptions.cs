@@ -834,6 +834,11 @@ namespace PeltaLin.UIKit.Controls
             obj.SetValue(SuffixNormalForegroundProperty, value);
         }
 
+        public static void SetSuffixNormalForeground(DependencyObject obj, Brush value)
+        {
+            obj.SetValue(SuffixNormalForegroundProperty, value);
+        }
+
         /// <summary>
         /// Black by default, so the disabled suffix looks the same as the normal one until this is
         /// set.
