@@ -98,10 +98,14 @@ namespace PeltaLin.UIKit.Controls
             {
                 var dayInfo = (DayInfo) e.NewValue;
                 // When the month being shown is the current one, the selection jumps to today.
-                // Otherwise the previous SelectedDay is kept.
+                // Otherwise the previous SelectedDay is kept, clamped to the new month.
                 if (dayInfo.Year == DateTime.Now.Year && dayInfo.Month == DateTime.Now.Month)
                 {
                     picker.SelectedDay = DateTime.Now.Day;
+                }
+                else
+                {
+                    picker.CoerceValue(SelectedDayProperty);
                 }
 
                 // This runs after SelectedDay is set, so the list is rebuilt for the new month.
