@@ -37,7 +37,7 @@ namespace PeltaLin.UIKit.Controls
             set { SetValue(DaysProperty, value); }
         }
 
-        public static readonly DependencyProperty SelectedDayRangeProperty = DependencyProperty.Register("SelectedDayRange", typeof(DayRange?), typeof(Calendar), new PropertyMetadata(null));
+        public static readonly DependencyProperty SelectedDayRangeProperty = DependencyProperty.Register("SelectedDayRange", typeof(DayRange?), typeof(DayRangeSelector), new PropertyMetadata(null));
         public DayRange? SelectedDayRange
         {
             get { return (DayRange?)GetValue(SelectedDayRangeProperty); }
