@@ -77,11 +77,12 @@ namespace PeltaLin.UIKit.Controls
         public double? DefaultValue {
             get => _defaultValue;
             set {
-                // Number falls under the same rule as PositiveNumber here, so a default of zero or
-                // below becomes 1; for example -5 becomes 1.
+                // A default outside the sign rule is moved into it; for example -5 with
+                // PositiveNumber becomes 1.
                 if (value != null)
                     switch (NumberType) {
                         case NumberTypes.Number:
+                            break;
                         case NumberTypes.PositiveNumber:
                         case NumberTypes.LoosePositiveInteger:
                             if (value <= 0) value = 1;
@@ -251,9 +252,8 @@ namespace PeltaLin.UIKit.Controls
                         minValue = Math.Min((double) minValue, 0.0);
                         break;
                     case NumberTypes.LoosePositiveInteger:
-                        // Unlike PositiveNumber, this takes the smaller value, so MinValue 5
-                        // becomes 1 while MinValue -3 stays -3.
-                        minValue = Math.Min((double) minValue, 1.0);
+                        // Like PositiveNumber, MinValue 5 stays 5 while MinValue -3 becomes 1.
+                        minValue = Math.Max((double) minValue, 1.0);
                         break;
                     default:
                         throw new NotImplementedException();

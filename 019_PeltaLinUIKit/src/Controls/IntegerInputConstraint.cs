@@ -66,7 +66,8 @@ namespace PeltaLin.UIKit.Controls
         }
 
         /// <summary>
-        /// Number is forced above zero like PositiveNumber, so 0 or -3 becomes 1.
+        /// A default outside the sign rule is moved into it; for example -3 with PositiveNumber
+        /// becomes 1.
         /// </summary>
         public int? DefaultValue {
             get => _defaultValue;
@@ -74,6 +75,7 @@ namespace PeltaLin.UIKit.Controls
                 if (value != null)
                     switch (NumberType) {
                         case NumberTypes.Number:
+                            break;
                         case NumberTypes.PositiveNumber:
                             if (value <= 0) value = 1;
                             break;
