@@ -38,8 +38,8 @@ namespace PeltaLin.UIKit.Controls
             Child = _previewImage;
         }
 
-        public Point Translation { get; }
-        public Point AnchorPoint { get; }
+        public Point Translation { get; set; }
+        public Point AnchorPoint { get; set; }
 
         /// <summary>
         /// Sets the image to use as visual indicator
