@@ -153,7 +153,7 @@ namespace PeltaLin.UIKit.Controls
                     //如果当前的宽度加上width不超过总宽度，说明能放下一个完整的
                     if (rect.X + width <= arrangeBounds.Width)
                     {
-                        rect.X += width;
+                        rect.X = arrangeBounds.Width - width;
                     }
                     else
                     {
