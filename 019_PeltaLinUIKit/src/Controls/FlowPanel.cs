@@ -341,7 +341,7 @@ namespace PeltaLin.UIKit.Controls
                     {
                         // Right is measured from the right edge of the available space, so the
                         // child's width is subtracted to get its left.
-                        left = availableSize.Width - r - child.DesiredSize.Width;
+                        left = double.IsInfinity(availableSize.Width) ? 0 : availableSize.Width - r - child.DesiredSize.Width;
                     }
                 }
                 else
@@ -354,7 +354,7 @@ namespace PeltaLin.UIKit.Controls
                     double b = (double)child.GetValue(BottomProperty);
                     if (!double.IsNaN(b))
                     {
-                        top = availableSize.Height - b - child.DesiredSize.Height;
+                        top = double.IsInfinity(availableSize.Height) ? 0 : availableSize.Height - b - child.DesiredSize.Height;
                     }
                 }
                 else
