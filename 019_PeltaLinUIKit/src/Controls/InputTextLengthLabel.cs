@@ -19,7 +19,7 @@ namespace PeltaLin.UIKit.Controls
 
         public int InputTextLength
         {
-            // Read-only outside the class; updated only from the text box's TextChanged event.
+            // Read-only outside the class; updated when a text box is attached and from its TextChanged event.
             get => (int)GetValue(InputTextLengthPropertyKey.DependencyProperty);
             private set => SetValue(InputTextLengthPropertyKey, value);
         }
@@ -40,6 +40,7 @@ namespace PeltaLin.UIKit.Controls
                 // box is set again.
                 _textBox.TextChanged -= TextBoxTextChangedHandler;
                 _textBox.TextChanged += TextBoxTextChangedHandler;
+                InputTextLength = _textBox.Text?.Length ?? 0;
 
                 // MaxLength is bound rather than read once, so later changes to the limit appear
                 // in the label.
