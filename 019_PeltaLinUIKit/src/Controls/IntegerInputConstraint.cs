@@ -179,8 +179,10 @@ namespace PeltaLin.UIKit.Controls
             }
 
             var number = 0;
-            // "-" passes the loose patterns but fails here, so while typing a lone minus is
-            // rejected by this rule. Digit strings too large for int are also rejected.
+            // "-" passes the loose patterns and is accepted here, so a negative value can be
+            // started while typing. Digit strings too large for int are rejected.
+            if (text == "-")
+                return true;
             if (!int.TryParse(text, out number))
                 return false;
             // Compared against the raw limits, not the sign-adjusted ones from GetRange.
