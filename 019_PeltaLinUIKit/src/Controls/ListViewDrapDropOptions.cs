@@ -145,7 +145,7 @@ namespace PeltaLin.UIKit.Controls
 
                     // Remove then insert at the target index: moving index 1 to 3 in a five-item
                     // list puts the item at index 3 after the others shift left.
-                    if (_sourceIndex != targetIndex)
+                    if (_sourceIndex != targetIndex && ItemsControl.ItemsControlFromItemContainer(_draggedItem) == listView)
                     {
                         var items = listView.ItemsSource as IList;
                         if (items != null)
@@ -183,6 +183,8 @@ namespace PeltaLin.UIKit.Controls
             // DoDragDrop blocks until the drag ends, so the drop handler has already run when it
             // returns.
             DragDrop.DoDragDrop(_draggedItem, dataObject, DragDropEffects.Move);
+            _draggedItem = null;
+            _isDragging = false;
 
         }
 
