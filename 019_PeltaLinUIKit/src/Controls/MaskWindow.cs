@@ -67,8 +67,9 @@ namespace PeltaLin.UIKit.Controls
             // this must be called again.
             Top = Owner.Top;
             Left = Owner.Left;
-            Width = Owner.Width;
-            Height = Owner.Height;
+            Width = Owner.ActualWidth;
+            Height = Owner.ActualHeight;
+            WindowState = Owner.WindowState == WindowState.Maximized ? WindowState.Maximized : WindowState.Normal;
         }
     }
 }
