@@ -151,9 +151,9 @@ namespace PeltaLin.UIKit.Controls
 
         protected override DependencyObject GetContainerForItemOverride()
         {
-            // Every generated container gets a fixed height of 50, which overrides any Height set
-            // by an item container style.
-            return new MultiComboBoxItem { Height = 50 };
+            // Every generated container is at least 50 high (the touch row height its caller
+            // relies on); taller content or a taller item container style is not clipped.
+            return new MultiComboBoxItem { MinHeight = 50 };
         }
     }
 }
