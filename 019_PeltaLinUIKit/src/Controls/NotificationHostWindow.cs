@@ -81,6 +81,7 @@ namespace PeltaLin.UIKit.Controls
 
         protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
         {
+            base.OnClosing(e);
             if (!_internalCloseWindow)
             {
                 if (!_notificationLayout.IsCompleted)
