@@ -225,7 +225,7 @@ namespace PeltaLin.UIKit.Controls
             // covers whole numbers without leading zeros. Partial input such as "-", "." or "007"
             // leaves Value unchanged.
             if (string.IsNullOrWhiteSpace(Text)) SetCurrentValue(ValueProperty, null);
-            else if (Regex.IsMatch(Text, @"^-?([1-9]\d*\.\d*|0\.\d*[1-9]\d*|0?\.0+|0)$") || Regex.IsMatch(Text, @"^-?[1-9]\d*$"))
+            else if (Regex.IsMatch(Text, @"^-?([1-9]\d*\.\d*|0?\.\d*[1-9]\d*|0?\.0+|0)$") || Regex.IsMatch(Text, @"^-?[1-9]\d*$"))
                 SetCurrentValue(ValueProperty, double.Parse(Text));
         }
     }
