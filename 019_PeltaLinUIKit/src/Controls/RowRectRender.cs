@@ -252,10 +252,10 @@ namespace PeltaLin.UIKit.Controls
                     }
                     else if (LeftRect != null && RightRect != null)
                     {
-                        // The box runs from the smaller Left and Top to the larger Right, but it
-                        // uses the smaller Bottom. For example, a left element at (0,5)-(10,25)
-                        // and a right one at (50,5)-(80,30) give (0,5)-(80,25).
-                        return new Rect(new Point(Math.Min(LeftRect.Value.Left, RightRect.Value.Left), Math.Min(LeftRect.Value.Top, RightRect.Value.Top)), new Point(Math.Max(LeftRect.Value.Right, RightRect.Value.Right), Math.Min(LeftRect.Value.Bottom, RightRect.Value.Bottom)));
+                        // The box runs from the smaller Left and Top to the larger Right and
+                        // Bottom. For example, a left element at (0,5)-(10,25)
+                        // and a right one at (50,5)-(80,30) give (0,5)-(80,30).
+                        return new Rect(new Point(Math.Min(LeftRect.Value.Left, RightRect.Value.Left), Math.Min(LeftRect.Value.Top, RightRect.Value.Top)), new Point(Math.Max(LeftRect.Value.Right, RightRect.Value.Right), Math.Max(LeftRect.Value.Bottom, RightRect.Value.Bottom)));
                     }
 
                     // A row with a single element is drawn around that element's own bounds.
