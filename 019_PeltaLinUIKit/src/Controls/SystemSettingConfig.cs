@@ -16,8 +16,8 @@ namespace PeltaLin.UIKit.Controls
         {
             var config = pageConfigs.FirstOrDefault(o => o.Caption == caption);
             // A page is rebuilt when it is missing, has no element, or its element has no view
-            // model; the rebuilt page is appended while any stale entry with the same caption
-            // stays in the list, and FirstOrDefault keeps returning that earlier entry.
+            // model; a missing page is appended, otherwise the existing entry gets the new element
+            // and keeps its groups.
             if (config == null || config.Element == null || config.Element.DataContext == null)
             {
                 var view = new SystemSettingPage();
@@ -25,7 +25,10 @@ namespace PeltaLin.UIKit.Controls
                 view.DataContext = vm;
                 // The new element always gets a SystemSettingPageViewModel as its DataContext, so
                 // GetViewModel on this config never returns null.
-                config = AddPage(caption, view);
+                if (config == null)
+                    config = AddPage(caption, view);
+                else
+                    config.Element = view;
             }
             return config;
         }
