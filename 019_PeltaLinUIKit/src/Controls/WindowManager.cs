@@ -114,6 +114,10 @@ namespace PeltaLin.UIKit.Controls
             }
 
             var windowEx = new WindowEx();
+            if (setWindowOwnerCallback != null)
+            {
+                setWindowOwnerCallback(windowEx);
+            }
             windowEx.Content = content;
             return windowEx;
         }
