@@ -374,7 +374,7 @@ namespace PeltaLin.UIKit.Controls
         private void UpdateDisplayYearsAndUpdatePageTurningButtonState(int displayYearStartIndex)
         {
             // A null page size means all years are shown at once.
-            UpdateDisplayYears(displayYearStartIndex, YearInfo.PageSize ?? YearInfo.Years.Count);
+            UpdateDisplayYears(displayYearStartIndex, Math.Max(1, YearInfo.PageSize ?? YearInfo.Years.Count));
 
             UpdatePageTurningButtonState();
         }
