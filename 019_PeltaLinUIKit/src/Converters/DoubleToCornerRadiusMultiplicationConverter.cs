@@ -59,7 +59,7 @@ namespace PeltaLin.UIKit.Converters
                 if (parts.Length == 1)
                 {
                     // 单值模式：所有角相同
-                    if (double.TryParse(parts[0], out double multiplier))
+                    if (double.TryParse(parts[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double multiplier))
                     {
                         double result = baseValue * multiplier;
                         cornerRadius = new CornerRadius(result);
@@ -72,7 +72,7 @@ namespace PeltaLin.UIKit.Converters
                     {
                         // A part that fails to parse keeps that corner at 0 and does not fail the
                         // whole conversion. For example, value 8 with "1 1 x 0.5" gives 8,8,0,4.
-                        if (double.TryParse(parts[i], out double multiplier))
+                        if (double.TryParse(parts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double multiplier))
                         {
                             double result = baseValue * multiplier;
                             // 按圆角参数位置设置对应值

@@ -59,7 +59,7 @@ namespace PeltaLin.UIKit.Converters
                 if (parts.Length == 1)
                 {
                     // 单值模式：所有边相同
-                    if (double.TryParse(parts[0], out double multiplier))
+                    if (double.TryParse(parts[0], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double multiplier))
                     {
                         double result = baseValue * multiplier;
                         thickness = new Thickness(result);
@@ -72,7 +72,7 @@ namespace PeltaLin.UIKit.Converters
                     {
                         // An unparsable part leaves that side at 0. For example, value 10 with "1
                         // 2 x 1" gives left 10, top 20, right 0, bottom 10.
-                        if (double.TryParse(parts[i], out double multiplier))
+                        if (double.TryParse(parts[i], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double multiplier))
                         {
                             double result = baseValue * multiplier;
                             // 按Thickness参数位置设置对应值
