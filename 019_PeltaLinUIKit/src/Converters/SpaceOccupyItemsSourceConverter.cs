@@ -37,7 +37,7 @@ namespace PeltaLin.UIKit.Converters
                 int columns = (int)values[1];
                 // Padding count to reach the next multiple of columns. For example, 10 items in 4
                 // columns gives 4 - 2 = 2 nulls, for 12 cells.
-                int k = columns - (itemsSource.Count % columns);
+                int k = columns == 0 ? 0 : columns - (itemsSource.Count % columns);
                 // An exact multiple gives k equal to columns. For example, 8 items in 4 columns
                 // would add a whole empty row, so the padding is dropped.
                 if (k == columns)
