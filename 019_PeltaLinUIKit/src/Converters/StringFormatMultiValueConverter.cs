@@ -135,7 +135,7 @@ namespace PeltaLin.UIKit.Converters
             // Only null, UnsetValue or an empty string hide a block. Any other non-string, such as
             // 0, keeps it visible.
             string text = value as string;
-            if (string.IsNullOrEmpty(text))
+            if (text != null && text.Length == 0)
                 return true;
 
             return false;
