@@ -30,15 +30,15 @@ namespace PeltaLin.UIKit.Converters
             // IsPhoneNumber has already allowed digits only, so this filter keeps every character
             // here.
             var digitsOnly = new string(phoneNumber.Where(char.IsDigit).ToArray());
-            // The rule is chosen by the first two letters of the culture name, lowercased; a
-            // culture name shorter than two characters throws here.
-            switch (culture.Name.Substring(0, 2).ToLower())
+            // The rule is chosen by the last two letters of the culture name (the region code),
+            // lowercased; a culture name shorter than two characters throws here.
+            switch (culture.Name.Substring(culture.Name.Length - 2).ToLower())
             {
-                // Example: 5551234567 becomes 555-123-****-4567; all ten digits stay visible and
-                // the stars are only inserted.
+                // Example: 5551234567 becomes 555-****-567, as the country-code rule masks
+                // 15551234567 to 1-555-****-567.
                 case "us": // 美国号码，通常为10位数字
                     if (digitsOnly.Length == 10)
-                        return $"{digitsOnly.Substring(0, 3)}-{digitsOnly.Substring(3, 3)}-****-{digitsOnly.Substring(6)}";
+                        return $"{digitsOnly.Substring(0, 3)}-****-{digitsOnly.Substring(7)}";
                     break;
                 // Since IsPhoneNumber needs at least 10 digits, only the 10- and 11-digit rules
                 // here can ever match; the 9- and 8-digit cases always fall through.
@@ -105,7 +105,7 @@ namespace PeltaLin.UIKit.Converters
 
             // 根据国家代码处理
             if (digitsOnly.StartsWith("1") && digitsOnly.Length == 11) // 美国
-                return $"{digitsOnly.Substring(0, 3)}-{digitsOnly.Substring(3, 3)}-****-{digitsOnly.Substring(7)}";
+                return $"{digitsOnly.Substring(0, 1)}-{digitsOnly.Substring(1, 3)}-****-{digitsOnly.Substring(8)}";
             else if (digitsOnly.StartsWith("86") && digitsOnly.Length == 13) // 中国
                 return $"{digitsOnly.Substring(0, 3)}****{digitsOnly.Substring(7)}";
             else if (digitsOnly.StartsWith("44") && digitsOnly.Length == 12) // 英国
