@@ -35,9 +35,8 @@ namespace PeltaLin.UIKit.Converters
                 // "1.5" gives 6 on every corner.
                 if (strParr.Length == 1)
                 {
-                    // double.Parse uses the thread's current culture, so the parameter must use
-                    // that culture's decimal separator.
-                    double val = double.Parse(strParr[0]);
+                    // The parameter is XAML text, so it is read with the invariant culture.
+                    double val = double.Parse(strParr[0], CultureInfo.InvariantCulture);
                     result.TopLeft = cr.TopLeft * val;
                     result.TopRight = cr.TopRight * val;
                     result.BottomLeft = cr.BottomLeft * val;
@@ -50,7 +49,7 @@ namespace PeltaLin.UIKit.Converters
                     // above.
                     for (int i = 0; i < strParr.Count(); i++)
                     {
-                        double val = double.Parse(strParr[i]);
+                        double val = double.Parse(strParr[i], CultureInfo.InvariantCulture);
                         if (i == 0)
                         {
                             result.TopLeft = cr.TopLeft * val;

@@ -34,7 +34,7 @@ namespace PeltaLin.UIKit.Converters
                 CornerRadius result = new CornerRadius(0);
                 if (strParr.Length == 1)
                 {
-                    double val = double.Parse(strParr[0]);
+                    double val = double.Parse(strParr[0], CultureInfo.InvariantCulture);
                     result.TopLeft = cr * val;
                     result.TopRight = cr * val;
                     result.BottomLeft = cr * val;
@@ -46,7 +46,7 @@ namespace PeltaLin.UIKit.Converters
                     // BottomRight and the fourth to BottomLeft.
                     for (int i = 0; i < strParr.Count(); i++)
                     {
-                        double val = double.Parse(strParr[i]);
+                        double val = double.Parse(strParr[i], CultureInfo.InvariantCulture);
                         if (i == 0)
                         {
                             result.TopLeft = cr * val;

@@ -33,7 +33,7 @@ namespace PeltaLin.UIKit.Converters
                 Thickness result = new Thickness(0);
                 if (strParr.Length == 1)
                 {
-                    double val = double.Parse(strParr[0]);
+                    double val = double.Parse(strParr[0], CultureInfo.InvariantCulture);
                     result.Left = cr * val;
                     result.Top = cr * val;
                     result.Right = cr * val;
@@ -45,7 +45,7 @@ namespace PeltaLin.UIKit.Converters
                     // four-argument Thickness constructor.
                     for (int i = 0; i < strParr.Count(); i++)
                     {
-                        double val = double.Parse(strParr[i]);
+                        double val = double.Parse(strParr[i], CultureInfo.InvariantCulture);
                         if (i == 0)
                         {
                             result.Left = cr * val;

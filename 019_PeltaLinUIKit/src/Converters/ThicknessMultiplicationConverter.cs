@@ -32,7 +32,7 @@ namespace PeltaLin.UIKit.Converters
                 Thickness result = new Thickness(0);
                 if (strParr.Length == 1)
                 {
-                    double val = double.Parse(strParr[0]);
+                    double val = double.Parse(strParr[0], CultureInfo.InvariantCulture);
                     result.Left = thkness.Left * val;
                     result.Top = thkness.Top * val;
                     result.Right = thkness.Right * val;
@@ -44,7 +44,7 @@ namespace PeltaLin.UIKit.Converters
                     // 10, Top 5, Right 10, Bottom 0.
                     for (int i = 0; i < strParr.Count(); i++)
                     {
-                        double val = double.Parse(strParr[i]);
+                        double val = double.Parse(strParr[i], CultureInfo.InvariantCulture);
                         if (i == 0)
                         {
                             result.Left = thkness.Left * val;
