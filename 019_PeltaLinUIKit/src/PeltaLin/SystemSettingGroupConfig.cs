@@ -27,11 +27,11 @@ namespace PeltaLin
         {
             get
             {
-                // With no stored view model, each read returns a new TViewModel that is not
-                // stored, so its state does not persist between reads.
-                if (base.Datas != null) return base.Datas;
+                // With no stored view model, the first read creates a TViewModel and stores it,
+                // so its state persists between reads.
+                if (base.Datas == null) base.Datas = new TViewModel();
 
-                return new TViewModel();
+                return base.Datas;
             }
             set
             {

@@ -268,8 +268,8 @@ namespace PeltaLin
         /// <returns>配置的组列表</returns>
         public IEnumerable<SettingGroupViewModel> GetGroupDatas()
         {
-            // For typed configs Datas is never null, so each group without a stored view model
-            // contributes a fresh throwaway instance.
+            // For typed configs Datas is never null: a group without a stored view model
+            // contributes the one its first read created and stored.
             return groupConfigs
                 .Select(o => o.Datas)
                 .Where(o => o != null)
