@@ -22,11 +22,11 @@ namespace PeltaLin
         {
             get
             {
-                // With no stored view model, each read returns a fresh TViewModel that is never
-                // stored, so changes made to it are lost on the next read.
+                // With no stored view model, a fresh TViewModel is created and stored, so later
+                // reads return the same instance.
                 if (base.Datas != null) return base.Datas;
 
-                return new TViewModel();
+                return base.Datas = new TViewModel();
             }
             set
             {
@@ -224,8 +224,8 @@ namespace PeltaLin
             }
             if (datas != null)
             {
-                // Reads this.Datas, which for a typed page with no stored view model yields a new
-                // unstored instance, so the group links to an object the page does not keep.
+                // Reads this.Datas, which for a typed page with no stored view model creates and
+                // stores one, so the group links to the object the page keeps.
                 datas.PageDatas = this.Datas;
                 // Only raises the page flag: once any group has a new function the page keeps it,
                 // and a later group without one cannot clear it.
