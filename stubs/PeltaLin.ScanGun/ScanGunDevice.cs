@@ -61,6 +61,7 @@ namespace PeltaLin.UIKit.ScanGun
         public static void SetScanCodeConverterDevice(string vendorId, string productId, Func<string, string> scanCodeConverter, char directInputTerminator) { }
         public static void AddScanCodeConverterDevice(string vendorId, string productId, Func<string, string> scanCodeConverter, char directInputTerminator) { }
         public static void AddKnownDevice(params DeviceInfo[] devices) { knownDevices.AddRange(devices); }
+        public static void RemoveKnownDevice(params DeviceInfo[] devices) { foreach (var device in devices) knownDevices.Remove(device); }
     }
 
     /// <summary>

@@ -312,7 +312,7 @@ namespace PeltaLin.UIKit.ScanGun
         /// <param name="scanGunDevices">要移除的已知扫码枪设备信息数组</param>
         public static void RemoveKnownDevice(params DeviceInfo[] scanGunDevices)
         {
-            ScanGunDevice.AddKnownDevice(scanGunDevices);
+            ScanGunDevice.RemoveKnownDevice(scanGunDevices);
         }
         #endregion
     }
