@@ -20,9 +20,9 @@ namespace PeltaLin.UIKit
         /// <summary>
         /// Infers the taskbar side by comparing the working area with the full bounds. If the
         /// widths match, the taskbar is horizontal, and it is Top only when the working area starts
-        /// below 0. Otherwise it is Left when the working area starts right of 0, else Right. The
-        /// test uses absolute coordinates, so on a secondary monitor whose Left or Top is not 0 the
-        /// result can differ. A monitor with no taskbar reports Bottom.
+        /// below the top of the bounds. Otherwise it is Left when the working area starts right of
+        /// the left of the bounds, else Right. The test uses the monitor's own bounds, so it also
+        /// holds on a secondary monitor whose Left or Top is not 0. A monitor with no taskbar reports Bottom.
         /// </summary>
         public TaskBarLocation GetTaskBarLocation()
         {
@@ -30,14 +30,14 @@ namespace PeltaLin.UIKit
             var top = WorkingArea.Width == Bounds.Width;
             if (top)
             {
-                if (WorkingArea.Top > 0)
+                if (WorkingArea.Top > Bounds.Top)
                 {
                     tbl = TaskBarLocation.Top;
                 }
             }
             else
             {
-                if (WorkingArea.Left > 0)
+                if (WorkingArea.Left > Bounds.Left)
                 {
                     tbl = TaskBarLocation.Left;
                 }
