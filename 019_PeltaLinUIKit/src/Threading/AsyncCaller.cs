@@ -1,5 +1,6 @@
 using PeltaLin.UIKit.Controls;
 using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -36,6 +37,7 @@ namespace PeltaLin.UIKit.Threading
         public static TResult Invoke<TResult>(Func<TResult> func)
         {
             var result = default(TResult);
+            ExceptionDispatchInfo error = null;
             var dispatcher = Application.Current.Dispatcher;
             if (dispatcher.Thread == Thread.CurrentThread)
             {
@@ -53,6 +55,10 @@ namespace PeltaLin.UIKit.Threading
                         {
                             if (func != null)
                                 result = func();
+                        }
+                        catch (Exception ex)
+                        {
+                            error = ExceptionDispatchInfo.Capture(ex);
                         }
                         finally
                         {
@@ -90,6 +96,8 @@ namespace PeltaLin.UIKit.Threading
                 // Pumps a nested message loop so the UI keeps repainting and handling input while
                 // this call blocks; the worker ends the loop by setting frame.Continue to false.
                 Dispatcher.PushFrame(frame);
+                if (error != null)
+                    error.Throw();
             }
             else
             {
