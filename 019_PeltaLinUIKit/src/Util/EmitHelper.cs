@@ -40,7 +40,7 @@ namespace PeltaLin.UIKit.Util
             // Only the public parameterless constructor is looked up; if there is none,
             // constructor is null and emitting Newobj with it fails.
             var constructor = type.GetConstructor(Type.EmptyTypes);
-            return GetCreateInstanceMethod<T>(type, constructor, ConstructorParameterTypes);
+            return GetCreateInstanceMethod<T>(type, constructor, Type.EmptyTypes);
         }
 
         public static Func<object, object> GetGetter(PropertyInfo property)
@@ -107,8 +107,11 @@ namespace PeltaLin.UIKit.Util
             generator.Emit(OpCodes.Ldarg_0);
             // The instance argument is cast or unboxed to the getter's declaring type before the
             // call.
-            EmitCastToReference(generator, getter.DeclaringType);
-            if (getter.IsFinal)
+            if (getter.DeclaringType.IsValueType)
+            { generator.Emit(OpCodes.Unbox, getter.DeclaringType); }
+            else
+            { EmitCastToReference(generator, getter.DeclaringType); }
+            if (getter.IsFinal || getter.DeclaringType.IsValueType)
             { generator.Emit(OpCodes.Call, getter); }
             else
             { generator.Emit(OpCodes.Callvirt, getter); }
