@@ -29,7 +29,7 @@ namespace PeltaLin.UIKit.Util
                     return _typeMap[endWithName];
                 }
                 var assemblys = AppDomain.CurrentDomain.GetAssemblies();
-                foreach (var assemblyTemp in assemblys)
+                foreach (var assemblyTemp in assemblys.Where(a => !a.IsDynamic))
                 {
                     var types = assemblyTemp.GetExportedTypes();
                     // Matching is by FullName suffix, so the first assembly and type in load order
