@@ -701,7 +701,14 @@ namespace PeltaLin.ScaleManageModule
                             {
                                 currentWeight = result.Weight;
                                 matched = true;
-                                waitEvent.Set();
+                                try
+                                {
+                                    waitEvent.Set();
+                                }
+                                catch (ObjectDisposedException)
+                                {
+                                    // The wait has already ended and the event is released.
+                                }
                             }
                         }, out connectMessage);
                     }
