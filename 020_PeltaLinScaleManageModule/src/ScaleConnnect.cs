@@ -39,6 +39,7 @@ namespace PeltaLin.ScaleManageModule
         /// </summary>
         private int retryThread_Count;
         private long lastTicketCount;
+        private volatile bool isDisposed;
 
         private ScaleConnnect()
         {
@@ -306,12 +307,17 @@ namespace PeltaLin.ScaleManageModule
                 var resultStable = this.GetCurrElectronicScale();
                 tmpWeight = resultStable.Weight;
 
-                // A stable positive reading returns at once; otherwise the checks below run on the
-                // last weight read.
+                // A stable positive reading returns at once; a reading still unstable fails;
+                // otherwise the checks below run on the last weight read.
                 if (resultStable.IsStable && tmpWeight > 0)
                 {
                     stableWeight = ConversionHelper.GetConversionQty(tmpWeight, productBaseUnit);
                     return true;
+                }
+                if (!resultStable.IsStable)
+                {
+                    msg = "尚未获取到重量".Localize();
+                    return false;
                 }
             }
             #region 判断重量异常
@@ -341,6 +347,7 @@ namespace PeltaLin.ScaleManageModule
         public void Dispose()
         {
             // The retry loop runs only while this count is below 3.
+            this.isDisposed = true;
             this.retryThread_Count = 10;
             if (this.ElectronicScaleDevice != null)
             {
@@ -353,6 +360,7 @@ namespace PeltaLin.ScaleManageModule
 
         public void RetryThreadConnect()
         {
+            this.isDisposed = false;
             // Only one retry thread runs at a time; a second call while it is alive does nothing.
             if (this.threadPlu != null && this.threadPlu.IsAlive)
             {
@@ -368,11 +376,15 @@ namespace PeltaLin.ScaleManageModule
 
                     // Ends after 3 consecutive failures. A successful reconnect or a fresh reading
                     // resets the count to 0, so failures separated by good periods never add up.
-                    while (this.retryThread_Count < maxCount)
+                    while (this.retryThread_Count < maxCount && !this.isDisposed)
                     {
                         try
                         {
                             Thread.Sleep(3300);
+                            if (this.isDisposed)
+                            {
+                                break;
+                            }
                             // Watchdog: lastTicketCount is set by SetResult on every reading, so a
                             // positive value means at least one reading has arrived. More than
                             // 3000 ms without one forces a reconnect. The 3300 ms sleep is longer
