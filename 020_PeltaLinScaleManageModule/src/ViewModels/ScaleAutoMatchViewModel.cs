@@ -34,6 +34,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         /// </summary>
         private CancellationTokenSource matchCancellationTokenSource;
         private bool isDisposed;
+        private bool isMatchedSettingsApplied;
 
         private IList<ScaleAutoMatchBrandItem> brandItems;
         private IList<ScaleAutoMatchTypeItem> typeItems;
@@ -339,6 +340,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
                         // Apply the settings before the callback and the dialog, so the caller's
                         // refresh and the success box both see the matched scale already in place.
                         autoMatchService.ApplyMatchedSettings(result.Candidate);
+                        isMatchedSettingsApplied = true;
                         MatchStatusText = string.Format("匹配成功：{0}-{1}-{2}，已自动应用并重连。", result.Candidate.BrandText, result.Candidate.TypeText, result.Candidate.Port);
                         if (onMatchedApplied != null)
                         {
@@ -495,7 +497,7 @@ namespace PeltaLin.ScaleManageModule.ViewModels
         /// </summary>
         public void HandleWindowClosing()
         {
-            if (!IsMatching)
+            if (!IsMatching && !isMatchedSettingsApplied)
             {
                 SaveCurrentSettings();
             }
