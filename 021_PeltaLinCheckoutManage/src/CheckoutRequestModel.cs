@@ -370,8 +370,8 @@ namespace PeltaLin.CheckoutManage
                 {
                     // The new context is also published through the DiscountContext property
                     // before the basket is built, so Abort can stop this session.
-                    DiscountContext discountContext = DiscountContext = CreateDiscountContext(externalInfo);
                     AdditionalOrderDateTime = externalInfo?.AdditionalOrderDateTime;
+                    DiscountContext discountContext = DiscountContext = CreateDiscountContext(externalInfo);
 
                     // Coupons cached from the previous cart are dropped so that
                     // GetCouponsOrSelectedCoupons reads them again from the new cart.
@@ -1227,9 +1227,9 @@ namespace PeltaLin.CheckoutManage
                                     {
                                         promotionComboGroupBatchUid = item.GroupBatchUId,
                                         promotionComboGroupUId = item.GroupUId,
-                                        quantity = item.Package.Qty.GetValueOrDefault(),
+                                        quantity = (item.Package ?? new TicketItemPackage()).Qty.GetValueOrDefault(),
                                         products = new List<ThirdDiscountProductItem>(),
-                                        sellPrice = item.Package.OriSellPrice
+                                        sellPrice = (item.Package ?? new TicketItemPackage()).OriSellPrice
                                     };
                                     thirdDiscount.items.Add(comboItem);
                                     comboItemList.Add(comboItem);

@@ -91,6 +91,18 @@ namespace PeltaLin.Tests.Checkout
         }
 
         [Fact]
+        public void ResetDiscountsOnTheAdditionalOrderDateItCarries()
+        {
+            var cart = new V_Ticket();
+            cart.Items.Add(Line(1, 1.01M));
+            var date = new DateTime(2024, 3, 5, 10, 0, 0);
+            var request = new CheckoutRequestModel();
+            request.Reset(cart, null, new global::PosTouch.ShoppingcartExternalInfo { AdditionalOrderDateTime = date });
+
+            Assert.Equal(date, request.DiscountContext.DiscountDate);
+        }
+
+        [Fact]
         public void RequestNeverResetGivesNoResponse()
         {
             Assert.Null(new CheckoutService().Checkout(new CheckoutRequestModel()));
