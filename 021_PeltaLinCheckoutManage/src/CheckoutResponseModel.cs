@@ -824,7 +824,7 @@ namespace PeltaLin.CheckoutManage
                 var pointCalculator = new CustomerPointCalculator(discountContext, discountResult);
                 // Pay methods are rebuilt from the selected payments so that reward points are
                 // worked out from them. For a payment package, each successful payment is added
-                // with the package's whole PayAmount.
+                // with its own PayAmount.
                 discountContext.Paymethods.Clear();
                 foreach (var selectedPayment in selectedPayments)
                 {
@@ -836,7 +836,7 @@ namespace PeltaLin.CheckoutManage
                             {
                                 discountContext.Paymethods.Add(new Paymethod
                                 {
-                                    Code = payment.GetPaymentCode(), Amount = selectedPayment.PayAmount
+                                    Code = payment.GetPaymentCode(), Amount = payment.PayAmount
                                 });
                             }
                         }
