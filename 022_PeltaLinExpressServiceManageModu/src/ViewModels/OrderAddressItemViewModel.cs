@@ -169,8 +169,8 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
                     if (first != null)
                         attributeItems.Add(new MailingItem.ProductAttributeItem()
                                                {
-                                                   packageUid = first.uid,
-                                                   productAttributeUid = first.packageUid,
+                                                   packageUid = first.packageUid,
+                                                   productAttributeUid = first.uid,
                                                    quantity = quantity,
                                                    sellprice = sellprice,
                                                    subtotal = sellprice * quantity
