@@ -123,8 +123,8 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
                         LoggerFactory.GetLogger().ErrorAsync(string.Format("邮寄商品明细关联异常，重新获取线上单据失败。销售单：{0}，错误：{1}", ticketSN, error));
                     }
                 }
-                // When there are no items, OrderItems is left unset, so DefaultQuanity and
-                // BuildOrder would throw on enumerating it.
+                // When there are no items, OrderItems is left unset, and DefaultQuanity and
+                // BuildOrder treat it as empty.
                 if (items?.Any() == true)
                 {
                     List<OrderItemViewModel> orderItemViewModels = new List<OrderItemViewModel>();
@@ -254,7 +254,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
 
             // The first address of each item gets the item's full quantity and all others get
             // zero, e.g. quantity 3 over two addresses becomes 3 and 0.
-            foreach (var orderItem in this.OrderItems)
+            foreach (var orderItem in this.OrderItems ?? Enumerable.Empty<OrderItemViewModel>())
             {
                 if (orderItem != null && orderItem.OrderAddressItems != null)
                 {
@@ -279,7 +279,7 @@ namespace PeltaLin.ExpressServiceManageModule.ViewModels
         {
             var error = "";
             var totalQuantity = decimal.Zero;
-            foreach (var orderItemViewModel in this.OrderItems)
+            foreach (var orderItemViewModel in this.OrderItems ?? Enumerable.Empty<OrderItemViewModel>())
             {
                 // The total runs over all addresses, aborted ones too, so the zero check only
                 // catches a request where nothing was split anywhere.
