@@ -778,9 +778,9 @@ namespace PeltaLin.LabelPriceTagModule
                 .LeftOuterJoin(new TableClause("productCommonAttribute b"), "b.productUid=p.uid")
                 .Where("enable = 1");
 
-            // Only null skips the date filter. A non-empty array is read as start at index 0 and
-            // end at index 1, both exclusive.
-            if (createDateTimes != null)
+            // A null array or one with fewer than two entries skips the date filter. Otherwise it is
+            // read as start at index 0 and end at index 1, both exclusive.
+            if (createDateTimes != null && createDateTimes.Length > 1)
             {
                 //添加建档时间查询条件
                 statement = statement.Where(string.Format("createdDatetime > '{0}' And createdDatetime < '{1}'", createDateTimes[0].ToString("yyyy-MM-dd HH:mm:ss"), createDateTimes[1].ToString("yyyy-MM-dd HH:mm:ss")));
