@@ -160,7 +160,7 @@ namespace PeltaLin.LabelPriceTagModule
 
                     // The job is still running while completed plus failed jobs have not reached
                     // PrintMaximum; the user may then force quit, which cancels the executor.
-                    if (isStartPrint && this.PrintValue != this.PrintMaximum)
+                    if (isStartPrint && this.PrintValue < this.PrintMaximum)
                     {
                         isForceQuit = LabelPricePrintHelper.AppMessageBox_ShowOKCancel(("打印机正在执行打印任务，请稍候！\n如存在异常可强制退出".Localize("Peltalin.LabelPriceTagModule")), null, "强制退出".Localize());
                         if (!isForceQuit)
@@ -201,7 +201,7 @@ namespace PeltaLin.LabelPriceTagModule
                 {
                     // Confirm starts a new batch only when none is in progress, because PrintValue
                     // and the RFID counters are reset just below.
-                    if (isStartPrint && this.PrintValue != this.PrintMaximum )
+                    if (isStartPrint && this.PrintValue < this.PrintMaximum )
                     {
                         LabelPricePrintHelper.AppMessageBox_Show("打印机正在执行打印任务，请稍候！".Localize());
                         return;
