@@ -167,8 +167,8 @@ namespace PeltaLin.LabelPriceTagModule
             {
                 return new ActionCommand((obj) =>
                 {
-                    // Throws if the last load cleared the list to null.
-                    var selectItem = this.ProductPlanList.FirstOrDefault(T => T.IsSelected);
+                    // No selection when the last load cleared the list to null.
+                    var selectItem = this.ProductPlanList?.FirstOrDefault(T => T.IsSelected);
                     if (selectItem == null)
                     {
                         return;
