@@ -64,7 +64,7 @@ namespace PeltaLin.LabelPriceTagModule.Views
                     {
                         (obj as LabelSingleProductViewModel).CurrentProductList = new ObservableCollection<ProductItemViewModel>((
                             (obj as LabelSingleProductViewModel).CurrentProductList.OrderBy(o =>
-                                SingleProduct_DataGrid.ItemContainerGenerator.IndexFromContainer(SingleProduct_DataGrid.ItemContainerGenerator.ContainerFromItem(o)))));
+                                SingleProduct_DataGrid.Items.IndexOf(o))));
                     }
                 });
 
