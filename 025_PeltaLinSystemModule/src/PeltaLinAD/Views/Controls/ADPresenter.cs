@@ -124,6 +124,7 @@ namespace PeltaLin.SystemModule.PeltaLinAD.Views.Controls
         }
 
         private ADInfo info;
+        private bool closed;
         private ButtonBase closeButton;
         private ButtonBase contentButton;
 
@@ -198,6 +199,7 @@ namespace PeltaLin.SystemModule.PeltaLinAD.Views.Controls
 
                 // Hidden at once, without waiting for the server call, so the close feels
                 // immediate.
+                closed = true;
                 Visibility = Visibility.Collapsed;
 
                 if (info != null)
@@ -249,6 +251,8 @@ namespace PeltaLin.SystemModule.PeltaLinAD.Views.Controls
             // Unspecified and any value at or below zero load nothing and leave the control
             // hidden.
             if (id <= 0) return;
+            // A close hides only the banner it was made on; a new id may show again.
+            closed = false;
             ADInfo ai = null;
             // An expired entry is dropped here, so only a fresh entry is shown straight from the
             // cache.
@@ -387,7 +391,8 @@ namespace PeltaLin.SystemModule.PeltaLinAD.Views.Controls
             this.Dispatcher.Invoke(() =>
                 {
                     this.Source = CommonResourceManager.Current.GetImageSourceFormDrive(filePath);
-                    this.Visibility = Visibility.Visible;
+                    if (!closed)
+                        this.Visibility = Visibility.Visible;
                 });
         }
         #endregion
