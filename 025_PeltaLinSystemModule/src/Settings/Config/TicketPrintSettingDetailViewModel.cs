@@ -169,7 +169,7 @@ namespace PeltaLin.SystemModule.Settings.Config
         {
             // Key and card number are disabled for the brand whose registration does not send
             // them. Every other brand re-enables them.
-            KeyItem.IsEnabled = CardNoItem.IsEnabled = newValue != "芯烨打印机".Localize("PeltaLin.SystemModule");
+            KeyItem.IsEnabled = CardNoItem.IsEnabled = newValue != "芯烨打印机";
         }
 
         private bool Save(string obj, out string msg)
@@ -196,7 +196,7 @@ namespace PeltaLin.SystemModule.Settings.Config
 
                 // The key is required for every brand except the one registered through
                 // XprinterApiUtils. That brand registers with the serial and name only.
-                if (obj != "芯烨打印机".Localize("PeltaLin.SystemModule") && string.IsNullOrEmpty(KeyItem?.Value))
+                if (obj != "芯烨打印机" && string.IsNullOrEmpty(KeyItem?.Value))
                 {
                     msg = "请输入打印机识别码KEY!".Localize("PeltaLin.SystemModule");
                     return false;
