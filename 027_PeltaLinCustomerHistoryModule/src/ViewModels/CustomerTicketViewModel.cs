@@ -270,6 +270,8 @@ namespace PeltaLin.CustomerHistoryModule.ViewModels
                     RequestTicketDetailHistory();
                     // This needs a history view, since its window is read here. A row built
                     // without one cannot open the dialog.
+                    if (_historyTicketsView == null)
+                        return;
                     CustomerHistoryTicketDetailView.ShowDialog(_historyTicketsView, _historyTicketsView.window);
                 });
             }

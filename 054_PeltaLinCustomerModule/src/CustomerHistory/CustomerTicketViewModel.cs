@@ -360,7 +360,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                 return new ActionCommand((obj) =>
                 {
                     //如果查询成功显示弹框
-                    if (RequestTicketDetailHistory())
+                    if (RequestTicketDetailHistory() && _historyTicketsView != null)
                     {
                         CustomerHistoryTicketDetailView.ShowDialog(_historyTicketsView,_historyTicketsView.window);
                     }
