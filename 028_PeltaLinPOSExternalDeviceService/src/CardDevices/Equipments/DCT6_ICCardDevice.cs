@@ -191,6 +191,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
         {
             try
             {
+                if (icdev > 0)
+                {
+                    this.Close();
+                }
+
                 byte com;
                 if (byte.TryParse(port.Replace("COM", ""), out com))
                 {

@@ -87,6 +87,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 msg = ex.Message;
                 return string.Empty;
             }
+            finally
+            {
+                this.Close();
+            }
         }
         public void Dispose()
         {

@@ -82,6 +82,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 msg = exp.Message;
                 return string.Empty;
             }
+            finally
+            {
+                Close();
+            }
         }
 
         public void Dispose()
