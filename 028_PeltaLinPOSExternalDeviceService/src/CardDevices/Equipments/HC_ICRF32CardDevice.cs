@@ -191,8 +191,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                         return string.Empty;
                     }
 
-                    // The device is opened on every read and not closed here; a later read
-                    // overwrites icdev with a new handle.
+                    // The device is opened on every read and closed again when the read
+                    // finishes.
                     if (!ConnectToDevice(setting.Port, setting.BaudRate))
                     {
                         msg = "未能连接到设备，请确认连接是否正常，配置是否正确！";
@@ -208,12 +208,22 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                         setting.CardNumberBlock = 0;
                     }
                     UInt32 writeValue = 0;
+                    if (setting.CardReadMode == CardReadMode.CardID)
+                    {
+                        UInt64 snr;
+                        if (rf_card(icdev, 1, out snr) != 0)
+                        {
+                            msg = "寻卡失败!rf_card error!";
+                            return string.Empty;
+                        }
+                        writeValue = (UInt32)snr;
+                    }
 
                     switch (setting.CardReadMode)
                     {
                         case CardReadMode.CardID:
-                            // The buffer holds the four bytes of a zero UInt32, not data from the
-                            // card, so CardID mode returns the hex text of those bytes.
+                            // The buffer holds the four bytes of the card serial found by rf_card,
+                            // so CardID mode returns the hex text of those bytes.
                             return ReadCardID(BitConverter.GetBytes(writeValue), out msg);
                         case CardReadMode.CardNumber:
                             return ReadCardNumber(out msg, setting);
@@ -226,6 +236,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 {
                     msg = ex.Message;
                     return string.Empty;
+                }
+                finally
+                {
+                    Close();
                 }
             }
         }
@@ -446,6 +460,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
             {
                 msg = ex.Message;
                 return false;
+            }
+            finally
+            {
+                Close();
             }
         }
 
