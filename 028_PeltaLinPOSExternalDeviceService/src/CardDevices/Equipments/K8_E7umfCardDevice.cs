@@ -1020,7 +1020,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
             {
                 //如果没有设置端口，续打开自加载dll的，开启usb通信
                 if (port == "USB")
+                {
+                    if (icdev != 0)
+                        Close();
                     icdev = fw_init(100, 0);
+                }
                 else
                 {
                     short portNumber;
@@ -1031,6 +1035,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     {
                         if (portNumber <= 100)
                             portNumber = (short)(portNumber - 1);
+                        if (icdev != 0)
+                            Close();
                         icdev = fw_init(portNumber, band);
                         lresult = true;
                     }
