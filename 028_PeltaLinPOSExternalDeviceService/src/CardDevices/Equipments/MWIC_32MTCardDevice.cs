@@ -187,8 +187,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                         return string.Empty;
                     }
 
-                    // The connection opened here is not closed on this path, so icdev keeps the
-                    // handle after the read.
+                    // The connection opened here is closed again once the read finishes.
                     if (!ConnectToDevice(setting.Port, setting.BaudRate))
                     {
                         msg = "未能连接到设备，请确认连接是否正常，配置是否正确！";
@@ -210,6 +209,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 {
                     msg = ex.Message;
                     return string.Empty;
+                }
+                finally
+                {
+                    Close();
                 }
             }
         }
