@@ -188,6 +188,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     msg = ex.Message;
                     return string.Empty;
                 }
+                finally
+                {
+                    Close();
+                }
             }
         }
 
