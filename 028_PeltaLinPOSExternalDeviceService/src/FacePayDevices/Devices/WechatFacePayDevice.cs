@@ -168,6 +168,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.FacePayDevices.Devices
             }
 
             requestModel.cmd = "getWxpayfaceCode";
+            this.hasFaceCode = false;
             faceCodeResult = CallWxpayFaceService<FaceCodeResult>(requestModel);
             if (faceCodeResult.return_code == ReturnCode.SUCCESS)
             {
