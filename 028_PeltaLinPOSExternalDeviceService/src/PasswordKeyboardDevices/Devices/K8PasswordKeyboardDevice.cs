@@ -108,14 +108,15 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.Dev
                     byte[] passwordInput = new byte[64];
 
                     int icStatus = 0;
-                    // Polls until the confirm key (0xA2) or a read status of 0; the cancel,
-                    // timeout, 0xA4 and 0xA5 codes and any other code keep the loop going.
+                    // Polls until the confirm key (0xA2), a read status of 0, the cancel or
+                    // timeout code, or any unlisted code; the 0xA4 and 0xA5 codes keep the loop going.
                     while (icStatus == 0)
                     {
                         switch (fw_PassGet(icdev, lenRecv, passwordInput))
                         {
                             case 0xA1:  //按取消键
                                 {
+                                    icStatus = 1;
                                     break;
                                 }
                             case 0xA2:  //按确定键
@@ -125,6 +126,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.Dev
                                 }
                             case 0xA3:  //密码读取超时
                                 {
+                                    icStatus = 1;
                                     break;
                                 }
                             case 0xA4:
@@ -143,6 +145,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PasswordKeyboardDevices.Dev
                                     int i = lenRecv[0];
                                     for (int j = 0; j < i - 1; j++)
                                         str += ((char)(passwordInput[j])).ToString();
+                                    icStatus = 1;
+                                    break;
+                                }
+                            default:
+                                {
                                     icStatus = 1;
                                     break;
                                 }
