@@ -61,7 +61,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 		{
 			get
 			{
-				return base.Enable;
+				return System.IO.File.Exists(componentPath);
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 		{
 			get
 			{
-				return base.Enable;
+				return System.IO.File.Exists(componentPath);
 			}
 		}
 
