@@ -142,8 +142,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
                 requestMsg.Append(amount.ToString().PadLeft(12, '0'));
                 //优惠金额
                 requestMsg.Append("0".PadLeft(12, '0'));
-                // A non-empty OldDate shorter than 8 characters throws here, and the catch returns
-                // the request as built up to that point.
+                // A non-empty OldDate shorter than 8 characters throws here, and the catch logs
+                // the error and rethrows it.
                 requestMsg.Append(string.IsNullOrEmpty(request.OldDate) ? "".PadRight(8) : request.OldDate.Substring(0, 8));   //原交易日期 原交易参考号不为空时为必送项 消费与退货交易时，MIS POS系统同时采用参考号和日期查询原交易，二者或other就原交易作交易取消动作
                 requestMsg.Append((request.OldRefNo??"").PadRight(8)); //原交易参考号 不为空时为必送项
                 requestMsg.Append("".PadLeft(6, '0'));//原批次号
@@ -161,6 +161,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
             catch (Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync("构造工行MIS Pos交易数据时出错：" + ex.Message);
+                throw;
             }
             return requestMsg.ToString();
         }
