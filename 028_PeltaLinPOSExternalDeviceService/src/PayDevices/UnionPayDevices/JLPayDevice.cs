@@ -116,7 +116,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
 
             requestMsg.Append(batchNumber.PadRight(6));//原批次号
             requestMsg.Append(oldDate.PadRight(14));            //原交易日期时间 yyyyMMddHHmmss
-            requestMsg.Append("".PadRight(12));//原交易检索参考号
+            requestMsg.Append((oldRefNo ?? "").PadRight(12));//原交易检索参考号
             // PadRight only pads and never truncates. A QR string, or any other value, longer than
             // its width shifts every field after it.
             requestMsg.Append(QRInfo.Trim().PadRight(30));//拉卡拉交易时填写扫码上传的交易串号，银行交易时为空
