@@ -720,6 +720,7 @@ namespace PeltaLin.TicketModule.Models
 
                 payDeviceRequest.PayCode = refundInfo.PayMethodCode.ToString();
                 payDeviceRequest.Currency = payDeviceResult.Currency;
+                payDeviceRequest.TransTicketNo = payDeviceResult.TransTicketNo;
                 payDeviceRequest.Entry = PayDeviceEntryType.None;
                 // The order UId from the original payment wins; the ticket UId is only used when
                 // it is null.

@@ -410,7 +410,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
                 MerchantTradeNumber = payDeviceResult.MerchantTradeNumber,
                 Currency = payDeviceResult.Currency,
                 PaymentMode = payDeviceResult.PaymentMode,
-                OldTraceNo = payDeviceResult.CertificateNumber
+                OldTraceNo = payDeviceResult.CertificateNumber,
+                TransTicketNo = payDeviceResult.TransTicketNo
 
             };
             return request;
