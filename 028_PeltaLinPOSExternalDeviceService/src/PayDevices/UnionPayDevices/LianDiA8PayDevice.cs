@@ -151,8 +151,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
                         cmdBuilder.Append('P');
                         break;
                     default:
-                        // An unsupported type is caught below, so the returned string stops after
-                        // the operator field.
+                        // An unsupported type is logged below and rethrown, so no command is
+                        // returned.
                         throw new NotSupportedException();
                 }
 
@@ -192,7 +192,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
                     }
                     else
                     {
-                        // An unknown pay code also ends the command early, through the catch
+                        // An unknown pay code is also logged and rethrown by the catch
                         // below.
                         throw new NotSupportedException();
                     }
@@ -236,6 +236,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.PayDevices.UnionPayDevices
             catch (Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync("构造联迪A8智能POS交易数据时出错："+ex.Message);
+                throw;
             }
 
             return cmdBuilder.ToString();
