@@ -165,12 +165,20 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         {
             if (printTask == null)
                 return;
-            if (printTask.PrintStartAsyncState != null)
+            var startAsyncState = printTask.PrintStartAsyncState;
+            if (startAsyncState != null)
             {
                 // Reset before WaitOne discards any earlier signal, so only a Set after this call
                 // releases the waiter. A Set made between the null check and Reset is lost.
-                printTask.PrintStartAsyncState.Reset();
-                printTask.PrintStartAsyncState.WaitOne();
+                try
+                {
+                    startAsyncState.Reset();
+                    startAsyncState.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The worker sets the event before disposing it, so the task is finished.
+                }
             }
         }
 
@@ -178,10 +186,18 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         {
             if (printTask == null)
                 return;
-            if (printTask.PrintEndAsyncState != null)
+            var endAsyncState = printTask.PrintEndAsyncState;
+            if (endAsyncState != null)
             {
-                printTask.PrintEndAsyncState.Reset();
-                printTask.PrintEndAsyncState.WaitOne();
+                try
+                {
+                    endAsyncState.Reset();
+                    endAsyncState.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The worker sets the event before disposing it, so the task is finished.
+                }
             }
         }
     }

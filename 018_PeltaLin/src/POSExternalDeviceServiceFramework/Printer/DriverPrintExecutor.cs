@@ -177,8 +177,15 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             {
                 // The event is reset before waiting, so a signal from an earlier task does not
                 // release this wait early.
-                printEvent.Reset();
-                printEvent.WaitOne();
+                try
+                {
+                    printEvent.Reset();
+                    printEvent.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The worker sets the event before disposing it, so the task is finished.
+                }
             }
         }
 
@@ -190,8 +197,15 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             var printEvent = printTask.PrintEndAsyncState;
             if (printEvent != null)
             {
-                printEvent.Reset();
-                printEvent.WaitOne();
+                try
+                {
+                    printEvent.Reset();
+                    printEvent.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The worker sets the event before disposing it, so the task is finished.
+                }
             }
         }
     }
