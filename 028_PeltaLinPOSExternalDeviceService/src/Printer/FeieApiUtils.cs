@@ -248,6 +248,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         private static void ThrowWebError(WebException ex)
         {
             var res = (HttpWebResponse)ex.Response;
+            if (res == null) throw ex;
             throw new FeieServerException(res.StatusCode, $"请求飞鹅接口时，服务端返回异常：{res.StatusCode}", ex);
         }
     }
