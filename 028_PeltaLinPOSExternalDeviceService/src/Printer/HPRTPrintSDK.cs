@@ -328,9 +328,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             var w = (int)(recf.width / 25.4 * dpi);
             var h = (int)(recf.height / 25.4 * dpi);
             // The cache key is content plus the pixel size, so the same barcode at the same size
-            // is drawn only once. Content goes straight into the file name, so characters that are
-            // invalid in a path make the save fail.
-            imgDirectory = imgDirectory + "\\" + content + "-" + w + "-" + h + ".bmp";
+            // is drawn only once. Characters not allowed in a file name, and the escape character
+            // itself, are written as their hex code.
+            imgDirectory = imgDirectory + "\\" + ToFileNamePart(content) + "-" + w + "-" + h + ".bmp";
             if (!File.Exists(imgDirectory))
             {
                 // Converts font size from millimetres to a pixel font at printer resolution.
@@ -349,6 +349,20 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             {
                 LoggerFactory.GetLogger().ErrorFormatAsync("Rfid绘制Barcode失败，返回错误码{0}", result);
             }
+        }
+
+        private static string ToFileNamePart(string content)
+        {
+            char[] invalid = Path.GetInvalidFileNameChars();
+            var sb = new StringBuilder();
+            foreach (char c in content ?? string.Empty)
+            {
+                if (c == '_' || Array.IndexOf(invalid, c) >= 0)
+                    sb.Append('_').Append(((int)c).ToString("X4"));
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
 
         /// <summary>
