@@ -65,6 +65,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             else
             {
                 bool needReturn = false;
+                bool needRetry = false;
                 Exception startException = null;
                 Dispatcher startedPrintDispatcher = null;
                 lock (asyncState)
@@ -197,6 +198,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                         {
                             // Another caller is starting the thread; wait for it to finish.
                             Monitor.Wait(asyncState);
+                            needRetry = status != 2;
                         }
 
                         if (status == 2)
@@ -205,12 +207,16 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 }
 
                 // If the thread failed to start, the creator gets the exception of its first
-                // action.
+                // action and a caller that waited for it tries again.
                 if (needReturn && startException != null)
                 {
                     ExceptionDispatchInfo.Capture(startException).Throw();
                 }
-                if (startedPrintDispatcher == null)
+                if (needRetry)
+                {
+                    DoAction(action);
+                }
+                else if (startedPrintDispatcher == null)
                 {
                     LoggerFactory.GetLogger().ErrorAsync("无法读取到STA线程。");
                 }

@@ -63,6 +63,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
             else
             {
                 bool blockFlag = false;
+                bool needRetry = false;
                 Exception initException = null;
                 Dispatcher currentPrintDispatcher;
                 lock (PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.asyncState)
@@ -170,9 +171,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                         else if (PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.status == 1)
                         {
                             // Another caller is creating the thread, so this one waits. If it
-                            // wakes with status 0, currentPrintDispatcher stays null and the
-                            // action is dropped with only a log entry.
+                            // wakes without a running thread, it tries again.
                             Monitor.Wait(PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.asyncState);
+                            needRetry = PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.status != 2;
                         }
                         if (PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePrinters.PrintInSTAThread.status == 2)
                         {
@@ -184,9 +185,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 {
                     ExceptionDispatchInfo.Capture(initException).Throw();
                 }
-                // The action is not run when no dispatcher is available, and the caller gets no
-                // exception.
-                if (currentPrintDispatcher == null)
+                // The creator gets the exception of its failed first action; a caller that
+                // waited for a thread that failed tries again.
+                if (needRetry)
+                {
+                    DoAction(action);
+                }
+                else if (currentPrintDispatcher == null)
                 {
                     LoggerFactory.GetLogger().ErrorAsync("无法读取到STA线程。");
                 }
