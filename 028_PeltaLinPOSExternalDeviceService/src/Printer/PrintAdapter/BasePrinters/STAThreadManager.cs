@@ -94,7 +94,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 int startRuningTicks = this.startRuningTicks;
                 // A tick value of 0 means no job is being timed, which is why NewTicks never
                 // returns 0.
-                if ((this.runningWork != null) && (startRuningTicks > 0))
+                if ((this.runningWork != null) && (startRuningTicks != 0))
                 {
                     // The unchecked subtraction stays correct when Environment.TickCount wraps
                     // from int.MaxValue to negative values.
