@@ -222,6 +222,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 Thread expiredThread;
                 lock (queue)
                 {
+                    // The task may have ended meanwhile; then the thread is not stuck.
+                    if (runningWork != action)
+                        return false;
                     expiredThread = runningThread;
                     // Cleared first so the aborted thread's loop stops and a new thread can be
                     // started.
@@ -255,7 +258,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                     ActionWork action;
                     lock (queue)
                     {
-                        if (queue.Count > 0)
+                        if (queue.Count > 0 && runningThread == currentThread)
                             action = queue.Dequeue();
                         else
                             action = null;
@@ -304,7 +307,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                         {
                             // Monitor.Wait returns false on timeout; the thread retires only if
                             // the queue is still empty and it is still the current thread.
-                            if (queue.Count == 0 && !Monitor.Wait(queue, CT_IdleTicks)
+                            if (queue.Count == 0 && runningThread == currentThread && !Monitor.Wait(queue, CT_IdleTicks)
                                 && queue.Count == 0 && runningThread == currentThread) //10分钟内没有逻辑操作，线程自动结束。
                                 runningThread = null;
                         }

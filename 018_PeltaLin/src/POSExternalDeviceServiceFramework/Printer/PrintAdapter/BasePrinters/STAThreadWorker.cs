@@ -199,6 +199,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                 Thread thd;
                 lock (this.queue)
                 {
+                    // The task may have ended meanwhile; then the thread is not stuck.
+                    if (this.runningWork != work)
+                    {
+                        return false;
+                    }
                     // runningThread is cleared before the abort. The old thread's loop then exits,
                     // and its FreeThreadHolding cannot unregister a newer thread.
                     thd = this.runningThread;
@@ -232,7 +237,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter.BasePr
                     // enqueuing meanwhile.
                     lock (this.queue)
                     {
-                        if (this.queue.Count > 0)
+                        if (this.queue.Count > 0 && this.runningThread == thd)
                         {
                             work = pendingWork = this.queue.Dequeue();
                         }
