@@ -266,7 +266,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter
                             XpsTicketPrinter.Settings = xpsSettings1;
                             printers.Add(XpsTicketPrinter);
                         }
-                        printers.Add(new XpsPrinter());
                     }
                     break;
             }

@@ -505,9 +505,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAdapter
                     };
                     result.Add(printer);
                 }
-                // One extra XpsPrinter with no name or settings is added whenever at least one is
-                // configured. A list of N addresses yields N+1 adapters.
-                result.Add(new XpsPrinter() { });
             }
             return result;
         }
