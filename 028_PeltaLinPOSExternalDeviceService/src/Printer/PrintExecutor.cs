@@ -150,9 +150,43 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             }
             catch (Exception ex)
             {
-                // Any exception, including a null PrintAdapter or repository, is only logged. The
-                // task then keeps state Printing, and GetNextPrintTask never picks it again.
+                // Any exception, including a null PrintAdapter or repository, is logged. A task
+                // still in state Printing counts as a failed attempt and is retried or dropped.
                 LoggerFactory.GetLogger().ErrorAsync("打印任务出错！", ex);
+                var failedTask = state as PrintTask;
+                if (failedTask != null && failedTask.State == PrintState.Printing)
+                {
+                    failedTask.RetryTimes++;
+                    if (failedTask.RetryTimes >= MaxRetryTimes)
+                    {
+                        failedTask.State = PrintState.Fail;
+                        this.RemovePrintTask(failedTask);
+                        try
+                        {
+                            PrintFailedCallBack?.Invoke(ex.Message, new PrintTask
+                            {
+                                AddQueueTime = failedTask.AddQueueTime,
+                                Id = failedTask.Id,
+                                PrintAdapterId = failedTask.PrintAdapterId,
+                                PrintContent = failedTask.PrintContent,
+                                PrintDataSource = failedTask.PrintDataSource,
+                                PrintDocument = failedTask.PrintDocument,
+                                RetryTimes = 0,
+                                State = PrintState.Normal,
+                                PrintDocuments = failedTask.PrintDocuments,
+                                PrintAction = failedTask.PrintAction,
+                            }, PrintAdapter);
+                        }
+                        catch (Exception callbackEx)
+                        {
+                            LoggerFactory.GetLogger().ErrorAsync("打印任务出错！", callbackEx);
+                        }
+                    }
+                    else
+                    {
+                        failedTask.State = PrintState.Retry;
+                    }
+                }
             }
         }
 
