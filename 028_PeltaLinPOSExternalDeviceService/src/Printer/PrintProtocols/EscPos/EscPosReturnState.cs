@@ -61,9 +61,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
             }
 
             var responseBits = response[0];
-            // The near-end check, where bits 0 and 1 are both set (mask 0x03), is done first. So a
-            // byte with 0x0F reports a warning, not an out-of-paper failure.
-            if ((responseBits & 0x03) == 3)
+            // The near-end check, where bits 0 and 1 are both set (mask 0x03), applies only when the
+            // paper-end bits are not both set. So a byte with 0x0F reports an out-of-paper failure.
+            if ((responseBits & 0x03) == 3 && (responseBits & 0x0C) != 12)
             {
                 message = new CheckPrinterStateMessage()
                 {
