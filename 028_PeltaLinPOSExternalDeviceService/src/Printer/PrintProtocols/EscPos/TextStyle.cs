@@ -3,8 +3,8 @@ using System;
 namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscPos
 {
     /// <summary>
-    /// Flags enum, but DoubleWidth is 3, which equals Bold plus DoubleHeight. Testing
-    /// HasFlag(DoubleWidth) is therefore also true for Bold together with DoubleHeight.
+    /// Flags enum; each style occupies its own bit, so styles can be combined and
+    /// tested independently with HasFlag.
     /// </summary>
     [Flags]
     public enum TextStyle : byte
@@ -17,6 +17,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.EscP
         DoubleHeight = 0x02,
         //加倍宽
         //倍宽加倍高为: TextStyle.DoubleHeight | TextStyle.DoubleWidth
-        DoubleWidth = 3
+        DoubleWidth = 0x04
     }
 }
