@@ -19,7 +19,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.GDI
                 var size = g.MeasureString(content, font, (int)(pd.DefaultPageSettings.PaperSize.Width - x), sf);
                 var recF = new RectangleF(new PointF(x, y), size);
                 var mx = new System.Drawing.Drawing2D.Matrix();
+                mx.Translate(x, y);
                 mx.Scale(xMultiplication, yMultiplication);
+                mx.Translate(-x, -y);
                 mx.RotateAt(rotation, new PointF(x + size.Width / 2, y + size.Height / 2));
                 g.Transform = mx;
                 g.DrawString(content, font, Brushes.Black, recF, sf);

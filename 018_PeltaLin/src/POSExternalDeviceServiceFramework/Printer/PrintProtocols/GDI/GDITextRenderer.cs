@@ -24,7 +24,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.GDI
                 Matrix matrix = new Matrix();
                 // Scaling before RotateAt multiplies both, so the rotation pivot is also scaled by
                 // the multipliers.
+                matrix.Translate(x, y);
                 matrix.Scale(xMultiplication, yMultiplication);
+                matrix.Translate(-x, -y);
                 matrix.RotateAt(rotation, new PointF(x + size.Width / 2, y + size.Height / 2));      //按文字lable的中心点旋转
 
                 g.Transform = matrix;
