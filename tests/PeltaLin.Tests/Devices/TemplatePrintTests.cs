@@ -85,6 +85,12 @@ namespace PeltaLin.Tests.Devices
         }
 
         [Fact]
+        public void LabelBitmapHeaderSendsTheImageHeight()
+        {
+            Assert.Equal("BITMAP 0,0,2,8,0,", Encoding.Default.GetString(new LabelImage(0, 0, 16, 8, 0).GetBytes()));
+        }
+
+        [Fact]
         public void LabelBarcodeTagBecomesCode128CellAndTsplBarcodeCommand()
         {
             var cell = Rows("#barcode{#{Code}}", "Code", "6901234567892").SelectMany(r => r.Cells).OfType<BarcodeCell>().Single();

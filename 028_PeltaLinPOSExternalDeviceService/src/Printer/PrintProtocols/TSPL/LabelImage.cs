@@ -56,8 +56,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
             //根据上层给出的图片像素宽度 是8的倍数 则不用调整
             int width = (this.Width + 7) / 8 * 8;
             // Width is rounded up to a whole byte of dots, for example 100 becomes 104, and is
-            // sent in bytes (104 / 8 = 13). A Height of zero throws DivideByZeroException here.
-            int height = this.Height * width / Height;
+            // sent in bytes (104 / 8 = 13). Height is sent as given, in dots.
+            int height = this.Height;
             // The header ends with a comma and no line break, so the bitmap data must come
             // directly after it in the stream.
             byte[] _header = System.Text.Encoding.Default.GetBytes($"BITMAP {this.X},{this.Y},{width / 8},{height},{this.Mode},");
