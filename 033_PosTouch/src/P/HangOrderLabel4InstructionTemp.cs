@@ -163,7 +163,7 @@ namespace PosTouch.P
             context = context + "DENSITY 15\n";
             context = context + "DIRECTION " + systemSettingRepository.GetValue(SystemSettingKey.csLabelPrintDirection, "1") + "\n";
             context = context + "SPEED 5\n";
-            context = context + "CODE PAGE 437\n";
+            context = context + "CODEPAGE 437\n";
             context = context + "BEEP\n";
             context = context + "CLS\n";
 

@@ -41,7 +41,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
         {
             // Text bytes are encoded with Encoding.Default, so the printer's code page has to
             // match that system code page or the printed characters will not match.
-            return System.Text.Encoding.Default.GetBytes($"CODE PAGE {this.CodePage} \r\n");
+            return System.Text.Encoding.Default.GetBytes($"CODEPAGE {this.CodePage} \r\n");
         }
     }
 }

@@ -17,7 +17,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
         {
             // The number is formatted with the current culture and sent through Encoding.Default,
             // so the bytes follow the machine's ANSI code page.
-            return Encoding.Default.GetBytes(string.Format("CODE PAGE {0} \r\n", this.CodePage));
+            return Encoding.Default.GetBytes(string.Format("CODEPAGE {0} \r\n", this.CodePage));
         }
     }
 }
