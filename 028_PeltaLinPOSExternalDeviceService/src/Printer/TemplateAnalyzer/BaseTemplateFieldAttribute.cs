@@ -161,17 +161,18 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                                 break;
                             case CT_FieldArgs:
                                 TemplateFieldArgs fieldArgs = null;
+                                ElementBase current = elem;
                                 // When the element has no field arguments, the lookup moves up
                                 // through PlaceholderElement parents that have exactly one child.
                                 // It stops at the first element that has field arguments, or at a
                                 // parent that does not qualify.
                                 while(true)
                                 {
-                                    IAllowAttributeElement aae = elem as IAllowAttributeElement;
+                                    IAllowAttributeElement aae = current as IAllowAttributeElement;
                                     if(aae != null && aae.AttributeList != null)
                                         fieldArgs = aae.AttributeList.FieldArgs;
-                                    if (fieldArgs == null && elem.Parent != null && elem.Parent is PlaceholderElement && ((PlaceholderElement)elem.Parent).Children.Count == 1)
-                                        elem = elem.Parent;
+                                    if (fieldArgs == null && current.Parent != null && current.Parent is PlaceholderElement && ((PlaceholderElement)current.Parent).Children.Count == 1)
+                                        current = current.Parent;
                                     else
                                         break;
                                 }
