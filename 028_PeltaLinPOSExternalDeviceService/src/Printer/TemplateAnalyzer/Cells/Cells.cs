@@ -15,7 +15,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
         }
         public ContentType ContentType { get; set; }
 
-        public PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.RecF RecF { get; set; }
+        public PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells.RecF RecF { get; set; }
 
         public string ColorString { get; set; }
         public string BorderWidth { get; set; }
@@ -43,7 +43,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
             }
         }
 
-        public PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.RecF RecF { get; set; }
+        public PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells.RecF RecF { get; set; }
 
         public string ColorString { get; set; }
         public string BorderWidth { get; set; }
