@@ -76,9 +76,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Ce
                     string filePath = Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath) + "\\";
                     if (File.Exists(filePath + this.imagePath))
                     {
-                        var image = Image.FromFile(filePath + this.imagePath);
-                        var src = new Bitmap(image);
-                        imageData = new Bitmap(image);
+                        using (var image = Image.FromFile(filePath + this.imagePath))
+                        using (var src = new Bitmap(image))
+                        {
+                            imageData = new Bitmap(image);
+                        }
                     }
                 }
             }
