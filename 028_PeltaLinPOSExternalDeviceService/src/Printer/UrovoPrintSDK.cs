@@ -149,8 +149,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             // The cache name is made from the content and the size in dots, so the same code at
             // the same size is drawn only once; characters not allowed in a file name, and the
             // escape character itself, are written as their hex code.
-            printerFilePath = printerFilePath + "\\" + ToFileNamePart(barcodeCell.Content) + "-" + w + "-" + h + ".bmp";
-            filePath = filePath + "\\" + ToFileNamePart(barcodeCell.Content) + "-" + w + "-" + h + ".bmp";
+            printerFilePath = printerFilePath + "\\" + HPRTPrintSDK.ToFileNamePart(barcodeCell.Content) + "-" + w + "-" + h + ".bmp";
+            filePath = filePath + "\\" + HPRTPrintSDK.ToFileNamePart(barcodeCell.Content) + "-" + w + "-" + h + ".bmp";
             if (!File.Exists(filePath))
             { 
                 // The font size is taken as millimetres and turned into pixels at the printer
@@ -186,8 +186,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             int w = (int)(recf.width * conversion);
             int h = (int)(recf.height * conversion);
 
-            printerFilePath = printerFilePath + "\\" + ToFileNamePart(qrCodeCell.Content) + "-" + w + "-" + h + ".bmp";
-            filePath = filePath + "\\" + ToFileNamePart(qrCodeCell.Content) + "-" + w + "-" + h + ".bmp";
+            printerFilePath = printerFilePath + "\\" + HPRTPrintSDK.ToFileNamePart(qrCodeCell.Content) + "-" + w + "-" + h + ".bmp";
+            filePath = filePath + "\\" + HPRTPrintSDK.ToFileNamePart(qrCodeCell.Content) + "-" + w + "-" + h + ".bmp";
             if (!File.Exists(filePath))
             {
                 Image image = qrCodeCell.ImageData;
@@ -199,20 +199,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 result = PrinterUsb.Bitmap_USB(((uint)(recf.x * conversion)).ToString(), ((uint)(recf.y * conversion)).ToString(), w, h, 1, printerFilePath);
             }
             if (result == 0) LoggerFactory.GetLogger().ErrorFormatAsync("Urovo-Rfid绘制QRCode失败，返回错误码{0}", result);
-        }
-
-        private static string ToFileNamePart(string content)
-        {
-            char[] invalid = Path.GetInvalidFileNameChars();
-            var sb = new System.Text.StringBuilder();
-            foreach (char c in content ?? string.Empty)
-            {
-                if (c == '_' || Array.IndexOf(invalid, c) >= 0)
-                    sb.Append('_').Append(((int)c).ToString("X4"));
-                else
-                    sb.Append(c);
-            }
-            return sb.ToString();
         }
 
         public void PrintRFIDText(RFIDCell rfidCell) 

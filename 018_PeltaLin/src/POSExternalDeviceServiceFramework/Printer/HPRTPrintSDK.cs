@@ -253,7 +253,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
         }
 
 
-        private static string ToFileNamePart(string content)
+        internal static string ToFileNamePart(string content)
         {
             char[] invalid = Path.GetInvalidFileNameChars();
             var sb = new System.Text.StringBuilder();
