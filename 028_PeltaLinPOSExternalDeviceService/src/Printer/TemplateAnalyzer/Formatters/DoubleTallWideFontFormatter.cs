@@ -50,12 +50,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Fo
                 // marker inside its own segment, so no styled segment spans a break. The first
                 // segment starts with the original start marker and the last ends with the
                 // original end marker.
-                var content = newLineRegex.Replace(match.Value, newLine => tag +
-                    tagType +
-                    startTag +
+                var content = newLineRegex.Replace(match.Value, newLine => endTag +
+                    tag +
                     newLine.Value +
-                    endTag +
-                    tag);
+                    tag +
+                    tagType +
+                    startTag);
 
                 return tag + tagType + content + tag;
             });
