@@ -66,6 +66,18 @@ namespace PeltaLin.Tests.Devices
         }
 
         [Fact]
+        public void AFeedAfterTextOnTheSameLinePrintsAfterTheText()
+        {
+            var element = new TemplateElement { Template = "Thanks#FEED{2}" };
+            var formatter = new POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Formatters.TemplateFormatter();
+            formatter.Format(element);
+            var rows = formatter.RowFormat(element).ToList();
+
+            Assert.Equal("Thanks", ((TextCell)rows[0].Cells.Single()).Text);
+            Assert.Equal("FeedCell", rows[1].Cells.Single().GetType().Name);
+        }
+
+        [Fact]
         public void TicketLineEncodesAsGbkTextLineFeedAndFeedCut()
         {
             var commands = new EscPosCommand[] { new EscPosInitialize(), new EscPosPlainString("合计 12.50"), new EscPosLineFeed(), new EscPosCutPage(CutPageMode.FeedNCutPage, 3) };

@@ -220,10 +220,17 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Fo
                             rows.Add(row);
                         }
                         break;
-                    // Unlike images, a feed does not flush pending text, so the feed row lands
-                    // before the row of text that came earlier. A content that fails to parse
+                    // Like images, a feed flushes pending text first, so the feed row lands
+                    // after the row of text that came earlier. A content that fails to parse
                     // gives 0 rows.
                     case TemplateElementType.Feed:
+                        if (cells.Count > 0)
+                        {
+                            TemplateRow rowPending = new TemplateRow();
+                            rowPending.Cells.AddRange(cells);
+                            rows.Add(rowPending);
+                            cells = new List<ITemplateCell>();
+                        }
                         TemplateRow rowFeed = new TemplateRow();
 
                         int rowCout = 0;
