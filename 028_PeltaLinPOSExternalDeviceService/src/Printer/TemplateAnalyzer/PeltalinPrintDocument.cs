@@ -53,10 +53,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
         {
             var commonProperty = printTaskDescription.GetCommonProperty(model);
             // This builds a fresh copy for each document so that later edits, such as the
-            // per-label left margin, do not touch the description's own instance. columnNum is not
-            // copied, so the copy always keeps 1.
+            // per-label left margin, do not touch the description's own instance. columnNum is
+            // copied as well.
             var marginWithGraphicsUnit =  printTaskDescription.MarginWithGraphicsUnit!=null?new PaddingWithGraphicsUnit
             {
+                columnNum= printTaskDescription.MarginWithGraphicsUnit.columnNum,
                 columnSpace= printTaskDescription.MarginWithGraphicsUnit.columnSpace,
                 marginLeft= printTaskDescription.MarginWithGraphicsUnit.marginLeft,
                 marginTop= printTaskDescription.MarginWithGraphicsUnit.marginTop,
