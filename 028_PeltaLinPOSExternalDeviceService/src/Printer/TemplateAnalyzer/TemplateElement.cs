@@ -63,8 +63,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
             // The match is lowercased, so "LEFT" and "Left" both hit the "left" case.
             var alignStr = GetElementAttribute(TemplateAttributeType.Align)?.ToLower();
 
-            // The defaultAlign argument is never used, and any unrecognised value falls back to
-            // Left.
+            // A missing or unrecognised value falls back to defaultAlign.
             switch (alignStr)
             {
                 case "left":
@@ -85,7 +84,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer
                     return CellAlign.Right;
 
                 default:
-                    return CellAlign.Left;
+                    return defaultAlign;
             }
         }
 
