@@ -259,6 +259,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                     iarConnect.AsyncWaitHandle.WaitOne(2000, false);//等异步的完成，或超时2000毫秒后继续。
                     if (clientSocket.Connected)
                     {
+                        clientSocket.ReceiveTimeout = 2000;
                         foreach (var command in commands)
                         {
                             // Encoding.Default is the system ANSI code page, which must match the
@@ -267,8 +268,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                             //接收秤的返回值。
                             var buffer = new Byte[1024];
                             // Waits for one reply per command before sending the next, so the
-                            // scale acknowledges each line; a scale that never replies blocks this
-                            // call.
+                            // scale acknowledges each line; a scale that never replies times out
+                            // and the send fails.
                             clientSocket.Receive(buffer);
                         }
                         clientSocket.Close();//关闭Socket对象，防止由于循环发送，连接多个服务器并绑定，造成内存溢出等问题。
@@ -299,6 +300,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                     iarConnect.AsyncWaitHandle.WaitOne(2000, false);//等异步的完成，或超时2000毫秒后继续。
                     if (clientSocket.Connected)
                     {
+                        clientSocket.ReceiveTimeout = 2000;
                         clientSocket.Send(commands.ToArray<byte>());
                         //接收秤的返回值。
                         var buffer = new Byte[1024];
