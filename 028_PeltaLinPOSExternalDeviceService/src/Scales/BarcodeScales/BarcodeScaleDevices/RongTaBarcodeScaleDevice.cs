@@ -372,9 +372,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                         // The price is sent in cents, truncated. Example: 12.34 becomes 1234.
                         plu[j].UnitPrice = Convert.ToInt32(p.sellPrice * 100);
                         plu[j].WeightUnit = GetUnit(p);
-                        // Convert.ToInt32 of an empty string throws, which happens for 5-character
-                        // barcodes. That exception reaches the catch block below.
-                        plu[j].Deptment = Convert.ToInt32(prefix);
+                        // A 5-character barcode has no prefix, so its department stays 0.
+                        plu[j].Deptment = string.IsNullOrEmpty(prefix) ? 0 : Convert.ToInt32(prefix);
                         plu[j].Tare = 0;
                         plu[j].ShlefTime = 15;
                         plu[j].PackageType = 0;
@@ -398,17 +397,20 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                             j = 0;
                             plu = new PLU[4];
                         }
-                        else if (n == total - 1 && total % 4 != 0)
+                        else if (n == total - 1)
                         {
                             rtscaleTransferPLUCluster(plu);
                         }
                     }
                 }
-                // The Temp directory is not created here. Writing the file below needs it to exist
-                // already, for example from a hotkey send earlier.
+                // The Temp directory is created below if it does not exist yet.
                 rtscaleDisConnectEx(device.Ip);
 
 
+                if (!System.IO.Directory.Exists(Application.StartupPath + "\\Temp"))
+                {
+                    System.IO.Directory.CreateDirectory(Application.StartupPath + "\\Temp");
+                }
                 string file = System.IO.Path.Combine(Application.StartupPath, string.Format(@"Temp\{0}.plu", device.Uid));
                 if (System.IO.File.Exists(file))
                     System.IO.File.Delete(file);
