@@ -105,7 +105,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                     string datafile = System.IO.Path.Combine(Application.StartupPath, string.Format(@"Temp\Hokey{0}.csv", device.Port));
                     if (File.Exists(datafile))
                         File.Delete(datafile);
-                    // Temp is not created here. SaveCsv needs the directory to exist.
+                    // Temp is created here if missing. SaveCsv needs the directory to exist.
+                    if (!System.IO.Directory.Exists(Application.StartupPath + "\\Temp"))
+                    {
+                        System.IO.Directory.CreateDirectory(Application.StartupPath + "\\Temp");
+                    }
                     SaveCsv(dt, datafile);
                     string jsonpath2 = System.IO.Path.Combine(DeviceSDKHelper.BarcodeScaleDeviceSdkPath, "kas_template.json");
                     // The scale model is added to the address as ":sm110", ":sm110n" or ":sm120".
@@ -247,7 +251,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                 // Large lists then cost quadratic time.
                 product = products.ElementAt(i-1);
                 // The barcode must be at least 7 characters. It is read as a 2-character prefix
-                // followed by a 5-character item code, and a shorter barcode throws here.
+                // followed by a 5-character item code, and a shorter or missing barcode is skipped.
+                if (product.barcode == null || product.barcode.Length < 7)
+                    continue;
                 string pre = product.barcode.Substring(0, 2);
 
                 string itemcode = product.barcode.Substring(2, 5);
