@@ -239,10 +239,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                         pluInfo.Append(",");
                         pluInfo.Append(product.name);//品名
                         pluInfo.Append(",");
-                        // "N2" uses the current culture, so a price of 1234.5 becomes "1,234.50"
-                        // under a culture with a comma group separator. That inserts an extra
-                        // comma into the line.
-                        pluInfo.Append(product.sellPrice.ToString("N2").PadRight(7, ' ')); //单价
+                        // "F2" with the invariant culture writes no group separator and a '.'
+                        // decimal point, so a price of 1234.5 becomes "1234.50".
+                        pluInfo.Append(product.sellPrice.ToString("F2", System.Globalization.CultureInfo.InvariantCulture).PadRight(7, ' ')); //单价
                         pluInfo.Append(",");
                         pluInfo.Append("0         "); // 重量
                         pluInfo.Append(",");
