@@ -95,10 +95,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
                     break;
                 case BarcodeScaleDeviceManufacturers.RongTa:
                     AddProductMessages(result, productList.Where(o => !int.TryParse(o.PluCode, out var pluCode)), "商品PLU码必须为数字，请调整PLU码。", "容大PLU码非数字");
-                    // Substring(0, 2) throws when the barcode is shorter than 2 characters, and
-                    // Length throws on a null barcode, so this rule assumes every barcode has at
-                    // least two characters.
-                    AddProductMessages(result, productList.Where(o => o.barcode.Length == 5 || !int.TryParse(o.barcode.Substring(0, 2), out var barcodePrefix)), "商品条码不能为5位，且前2位必须为数字，请调整。", "容大5位条码或条码前2位非数字");
+                    // A barcode shorter than 2 characters is reported as lacking a numeric prefix,
+                    // and Length throws on a null barcode, so this rule assumes every barcode is
+                    // non-null.
+                    AddProductMessages(result, productList.Where(o => o.barcode.Length == 5 || o.barcode.Length < 2 || !int.TryParse(o.barcode.Substring(0, 2), out var barcodePrefix)), "商品条码不能为5位，且前2位必须为数字，请调整。", "容大5位条码或条码前2位非数字");
                     break;
                 case BarcodeScaleDeviceManufacturers.DaHua:
                     // The price is compared in cents after rounding, so 9999.994 rounds to 999999
@@ -134,13 +134,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales
             if (manufacturers == BarcodeScaleDeviceManufacturers.DaHua)
             {
                 // Only the last four PLU digits are compared for this brand, with leading zeros
-                // ignored. "12" pads to "1200", and "51234" and "01234" both give "1234", so those
+                // ignored. "12" pads to "0012", and "51234" and "01234" both give "1234", so those
                 // two count as duplicates.
                 keySelector = o =>
                 {
                     var pluCode = o.PluCode ?? string.Empty;
                     if (pluCode.Length < 4)
-                        pluCode = pluCode.PadRight(4, '0');
+                        pluCode = pluCode.PadLeft(4, '0');
                     if (pluCode.Length > 4)
                         pluCode = pluCode.Substring(pluCode.Length - 4, 4);
                     return pluCode.TrimStart('0');
