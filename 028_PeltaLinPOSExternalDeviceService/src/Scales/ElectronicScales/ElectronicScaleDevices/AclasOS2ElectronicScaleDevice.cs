@@ -313,6 +313,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     //flag重量类型 设置
                     bool isSuccess = true;
                     var result = new ElectronicScaleCallBackResult();
+                    // A reading starts out successful; only the fault bits below clear IsSuccess.
+                    result.IsSuccess = true;
                     result.IsStable = true;
                     /*Bit0是稳定标志位
                      * Bit1如果为1表示重量溢出，此时重量值不要显示。
@@ -361,7 +363,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     }
                     else
                     {
-                        result.IsSuccess = false;
                         result.Message = "当前OP盒没有软解锁" + Environment.NewLine;
                     }
 
@@ -374,7 +375,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     else
                     {
 
-                        result.IsSuccess = false;
                         result.Message = "当前OP盒硬件没解锁" + Environment.NewLine;
                     }
 
@@ -388,7 +388,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     else
                     {
 
-                        result.IsSuccess = false;
                         result.Message = "结果的最低位可能非零" + Environment.NewLine;
                     }
 
@@ -426,8 +425,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
             /// <param name="flag"></param>
             public static void DisplayIS1Info(string status, string sign, string weight, string fUnit, int flag)//同SENSORINFO只是重新包装成IS1格式
             {
-                // IS1-format callback. A status of "F" is a failed reading. "U" means unstable,
-                // and any other status is taken as stable.
+                // IS1-format callback. A status of "F" is a failed reading. "US" or "U" means
+                // unstable, and any other status is taken as stable.
                 try
                 {
                     /*为F表示称重失败无法识别该状态（溢出、称台不稳定）
@@ -446,13 +445,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
 
                     bool isSuccess = true;
                     var result = new ElectronicScaleCallBackResult();
+                    result.IsSuccess = true;
                     if (status == "F")
                     {
                         isSuccess = false;
                         result.IsSuccess = false;
                         result.Message += "重量溢出或没有开机归零";
                     }
-                    else if (status == "U")
+                    else if (status == "US" || status == "U")
                     {
                         result.IsStable = false;
                     }
