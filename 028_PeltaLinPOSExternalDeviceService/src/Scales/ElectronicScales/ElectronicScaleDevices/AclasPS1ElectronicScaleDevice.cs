@@ -43,7 +43,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 ElectronicScaleCallBackResult result = null;
 
                 // The native comm object is created, hooked and opened on the UI thread. Failures
-                // there are only logged, and Connect still returns true.
+                // there are logged and make Connect return false.
+                string openError = null;
                 PeltaLin.Infrastructure.Threading.ThreadManager.OnUiThread(() =>
                 {
                     try
@@ -68,13 +69,23 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
 
                         // Uses the port and baud rate from the settings, with the port name
                         // upper-cased.
-                        Dll.openport(deviceSettings.ComPort.ToUpper(), deviceSettings.BaudRate);
+                        if (!Dll.openport(deviceSettings.ComPort.ToUpper(), deviceSettings.BaudRate))
+                        {
+                            throw new InvalidOperationException("Failed to open port " + deviceSettings.ComPort);
+                        }
                     }
                     catch (Exception ex)
                     {
+                        openError = ex.Message;
                         LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
                     }
                 }, true, System.Windows.Threading.DispatcherPriority.Background);
+
+                if (openError != null)
+                {
+                    message = openError;
+                    return false;
+                }
 
 
                 // Resends the latest reading every 500 ms until Dispose sets isDisposed, even when
