@@ -43,13 +43,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                                 if(temp == 0x0A)
                                 {
                                     isStartRecordBuffer = true;
-                                    // Frames shorter than 5 bytes are discarded. The first 10
+                                    // Frames shorter than 5 bytes are discarded. Up to the first 10
                                     // characters, trimmed of spaces, are parsed as the weight.
                                     if(buffers.Count >= 5)
                                     {
                                         var buffersArr = buffers.ToArray();
                                         var str = Encoding.ASCII.GetString(buffersArr);
-                                        var weightStr = str.Substring(0, 10);
+                                        var weightStr = str.Substring(0, Math.Min(10, str.Length));
                                         weightStr = weightStr.Trim(' ');
                                         decimal weight;
                                         // Stable means the same value as the previous frame. For
@@ -93,6 +93,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 catch (Exception ex)
                 {
                     LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                    serialPort?.Dispose();
+                    serialPort = null;
                     message = ex.Message;
                     return false;
                 }
