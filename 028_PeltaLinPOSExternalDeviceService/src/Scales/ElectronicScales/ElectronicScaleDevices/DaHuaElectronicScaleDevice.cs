@@ -98,6 +98,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 catch (Exception ex)
                 {
                     LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                    serialPort?.Close();
+                    serialPort = null;
                     message = ex.Message;
                     return false;
                 }
