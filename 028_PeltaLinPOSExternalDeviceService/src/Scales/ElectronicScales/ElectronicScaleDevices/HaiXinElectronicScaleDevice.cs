@@ -114,8 +114,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
         }
 
         /// <summary>
-        /// Dispose closes the SDK port but leaves the polling timer running, so later polls go to a
-        /// closed port.
+        /// Dispose stops and releases the polling timer, then closes the SDK port.
         /// </summary>
         public void Dispose()
         {
@@ -123,6 +122,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
             {
                 if (isDisposed)
                     return;
+                if (monitorTimer != null)
+                {
+                    monitorTimer.Stop();
+                    monitorTimer.Dispose();
+                    monitorTimer = null;
+                }
                 string message;
                 if (HasDLL(out message))
                 {
@@ -143,9 +148,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
         {
             try
             {
-                // The StringBuilder is given no capacity, so what the SDK can write depends on its
-                // default capacity.
-                StringBuilder value = new StringBuilder();  //传输缓冲
+                // The StringBuilder is given an explicit capacity large enough for a full reply.
+                StringBuilder value = new StringBuilder(1024);  //传输缓冲
                 var ret = DLL.OPO_GetResult(value);      //读取结果
                 String weight = value.ToString();
                 // The reply is comma-separated with at least six fields: [0] N or T (gross or
