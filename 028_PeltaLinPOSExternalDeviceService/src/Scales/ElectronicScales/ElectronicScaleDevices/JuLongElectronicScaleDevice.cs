@@ -47,6 +47,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                             // parse can see overwritten bytes.
                             Thread thread = new Thread(() =>
                             {
+                              try
+                              {
                                 // EndRead is called on the parse thread. The next BeginRead
                                 // depends only on the sleep, not on EndRead having completed.
                                 if (serialPort == null)
@@ -136,6 +138,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                                         isTry = 0;
                                     }
                                 }
+                              }
+                              catch (Exception threadEx)
+                              {
+                                  LoggerFactory.GetLogger().ErrorAsync(threadEx.ToString());
+                              }
                             });
                             thread.Start();
 
@@ -153,6 +160,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 catch (Exception ex)
                 {
                     LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                    serialPort?.Close();
+                    serialPort = null;
                     message = ex.Message;
                     return false;
                 }
