@@ -81,6 +81,16 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                             monitorTimer.Start();
                         }
                     }
+                    else
+                    {
+                        message = "称启动连续输出失败！";
+                        return false;
+                    }
+                }
+                else
+                {
+                    message = "称的串口配置错误！";
+                    return false;
                 }
                 return true;
             }
