@@ -223,6 +223,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 string message;
                 if (HasDLL(out message))
                 {
+                    if (monitorTimer != null)
+                    {
+                        monitorTimer.Stop();
+                        monitorTimer.Dispose();
+                        monitorTimer = null;
+                    }
                     DLL.OPO_Close();
                     isDisposed = true;
                 }
