@@ -60,13 +60,12 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     ElectronicScaleCallBackResult result = new ElectronicScaleCallBackResult();
                     char[] TempDatabuffers = new char[100];
                     // Read blocks until at least one character arrives. It can return fewer than
-                    // 100, but the loop scans all 100 slots. The unfilled slots are '\0' and get
-                    // appended to the frame buffer.
-                    serialPort.Read(TempDatabuffers, 0, TempDatabuffers.Length);
+                    // 100, so the loop scans only the slots that were filled.
+                    int readCount = serialPort.Read(TempDatabuffers, 0, TempDatabuffers.Length);
                     // The buffer is static and persists between polls, so a frame cut across two
                     // reads is joined on the next tick.
                     serialPort.DiscardOutBuffer();
-                    for (int i = 0; i < TempDatabuffers.Length; i++)
+                    for (int i = 0; i < readCount; i++)
                     {
                         var buffer = TempDatabuffers[i];
                         if (buffer.ToString() == "=")
