@@ -110,11 +110,11 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                     return false;
                 }
 
-                // Only the last character of ComPort is parsed, so "COM3" gives port 3, while
-                // "COM12" gives port 2.
+                // The trailing digits of ComPort are parsed, so "COM3" gives port 3 and
+                // "COM12" gives port 12.
                 var port = 1;
 
-                if (!int.TryParse(deviceSettings.ComPort.LastOrDefault().ToString(), out port))
+                if (!int.TryParse(new string(deviceSettings.ComPort.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray()), out port))
                 {
                     message = "电子秤串口配置错误！";
                     return false;
