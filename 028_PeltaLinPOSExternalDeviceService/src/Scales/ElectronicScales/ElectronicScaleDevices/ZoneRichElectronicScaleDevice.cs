@@ -92,6 +92,15 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.ElectronicScales.Ele
                 string message;
                 if (HasDLL(out message))
                 {
+                    lock (syncstate)
+                    {
+                        if (monitorTimer != null)
+                        {
+                            monitorTimer.Stop();
+                            monitorTimer.Dispose();
+                            monitorTimer = null;
+                        }
+                    }
                     DLL.EB_Disconnect();
                     isDisposed = true;
                 }
