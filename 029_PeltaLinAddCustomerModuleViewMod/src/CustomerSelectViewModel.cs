@@ -220,10 +220,10 @@ namespace PeltaLin.AddCustomerModule.ViewModels
                         ShowMessage(showMsg);
                         return false;
                     }
-                    // The OK button is captioned "新增会员", so returning false here means the cancel
-                    // button, not the add button; the add-member action then runs with the
+                    // The OK button is captioned "新增会员", so returning true here means the add
+                    // button, not the cancel button; the add-member action then runs with the
                     // keyword.
-                    if (!ShowMessage(showMsg, "知道了".Localize(), "新增会员".Localize()))
+                    if (ShowMessage(showMsg, "知道了".Localize(), "新增会员".Localize()))
                         GotoAddCustomer(keyword, EventArgs.Empty);
                     return false;
                 }
@@ -304,8 +304,8 @@ namespace PeltaLin.AddCustomerModule.ViewModels
                 return false;
             }
 
-            // The very first keyword is accepted without the static-code check below.
-            if (string.IsNullOrEmpty(_lastKeyword))
+            // The very first keyword not from the keyboard device is accepted at once.
+            if (string.IsNullOrEmpty(_lastKeyword) && !fromKeyboardDevice)
             {
                 _lastKeyword = keyword;
                 return true;

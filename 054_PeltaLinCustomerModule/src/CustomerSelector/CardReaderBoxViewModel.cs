@@ -280,9 +280,9 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 msg = "Key_会员查询关键字不能为空".Localize("Full", false, "会员查询关键字不能为空！");
                 return false;
             }
-            // On the first search the keyword is only recorded, so the duplicate check and the
-            // static code check are both skipped.
-            if (string.IsNullOrEmpty(_lastKeyword))
+            // On the first search a keyword not from the keyboard device is only recorded, so the
+            // duplicate check and the static code check are both skipped.
+            if (string.IsNullOrEmpty(_lastKeyword) && !fromKeyboardDevice)
             {
                 _lastKeyword = keyword;
                 return true;

@@ -394,8 +394,8 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
         }
 
         /// <summary>
-        /// Any keyword passes on the first search. A repeated keyword is rejected only while the
-        /// previous search still holds customers.
+        /// Any keyword not from the keyboard device passes on the first search. A repeated keyword
+        /// is rejected only while the previous search still holds customers.
         /// </summary>
         private bool CheckKeyword(string keyword, bool fromKeyboardDevice, out string msg)
         {
@@ -405,7 +405,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
                 msg = "Key_会员查询关键字不能为空".Localize("PeltaLin.CustomerModule", "会员查询关键字不能为空！");
                 return false;
             }
-            if (string.IsNullOrEmpty(this._lastKeyword))
+            if (string.IsNullOrEmpty(this._lastKeyword) && !fromKeyboardDevice)
             {
                 this._lastKeyword = keyword;
                 return true;
