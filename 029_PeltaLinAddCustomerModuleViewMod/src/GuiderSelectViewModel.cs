@@ -25,6 +25,8 @@ namespace PeltaLin.AddCustomerModule.ViewModels
 
         private List<Guider> allGuiders;
 
+        private List<GuiderItemViewModel> allModels;
+
         private ObservableCollection<GuiderItemViewModel> models;
 
         private ObservableCollection<GuiderItemViewModel> selectedModels;
@@ -45,8 +47,8 @@ namespace PeltaLin.AddCustomerModule.ViewModels
         }
 
         /// <summary>
-        /// Every change rebuilds the rows from allGuiders, keeping the selection marks only for
-        /// guides in SelectedModels; a tick made before a new search is lost.
+        /// Every change filters the rows built once from allGuiders, so a tick made before a new
+        /// search is kept.
         /// </summary>
         public string SearchKey
         {
@@ -56,19 +58,12 @@ namespace PeltaLin.AddCustomerModule.ViewModels
                 searchKey = value;
                 if (string.IsNullOrEmpty(searchKey))
                 {
-                    Models = new ObservableCollection<GuiderItemViewModel>(allGuiders.Select(o => new GuiderItemViewModel(o)
-                    {
-                        IsSelect = SelectedModels?.FirstOrDefault(p => p._guider.UId == o.UId) != null
-                    }));
+                    Models = new ObservableCollection<GuiderItemViewModel>(allModels);
                 }
                 else
                 {
                     // Name matching is case-sensitive and needs a non-null Name on every guide.
-                    Models = new ObservableCollection<GuiderItemViewModel>(allGuiders.Where(o=>o.Name.Contains(searchKey))
-                        .Select(o => new GuiderItemViewModel(o)
-                    {
-                        IsSelect = SelectedModels?.FirstOrDefault(p => p._guider.UId == o.UId) != null
-                    }));
+                    Models = new ObservableCollection<GuiderItemViewModel>(allModels.Where(o => o._guider.Name.Contains(searchKey)));
                 }
                
                
@@ -80,13 +75,14 @@ namespace PeltaLin.AddCustomerModule.ViewModels
         {
             var repository = ObjectsContainer.GetObject<IGuiderRepository>();
             allGuiders = repository.GetGuiders().ToList();
+            allModels = allGuiders.Select(o => new GuiderItemViewModel(o)
+            {
+                IsSelect = SelectedModels?.FirstOrDefault(p => p._guider.UId == o.UId) != null
+            }).ToList();
             // With no guides, Models stays null until SearchKey is set.
             if (allGuiders != null && allGuiders.Any())
             {
-                Models = new ObservableCollection<GuiderItemViewModel>(allGuiders.Select(o => new GuiderItemViewModel(o)
-                {
-                    IsSelect = SelectedModels?.FirstOrDefault(p => p._guider.UId == o.UId) != null
-                }));
+                Models = new ObservableCollection<GuiderItemViewModel>(allModels);
             }
         }
 
@@ -112,9 +108,9 @@ namespace PeltaLin.AddCustomerModule.ViewModels
 
         private void Confirm()
         {
-            // Only the ticked rows in the current, possibly filtered, list are kept, so selected
-            // guides outside the filter are dropped.
-            SelectedModels = new ObservableCollection<GuiderItemViewModel>(Models?.Where(o => o.IsSelect) ?? Enumerable.Empty<GuiderItemViewModel>());
+            // The ticked rows of the whole list are kept, so selected guides outside the current
+            // filter stay selected.
+            SelectedModels = new ObservableCollection<GuiderItemViewModel>(allModels?.Where(o => o.IsSelect) ?? Enumerable.Empty<GuiderItemViewModel>());
             Close();
         }
     }
