@@ -357,8 +357,9 @@ namespace PeltaLin.ExtDeviceModule
 
                         item.ColorAndRule = sb.ToString();
                         item.SellPriceString = AppConvert.ToMoney(product.sellPrice, false);
-                        // Each new row starts at one. Later EPCs for the same key raise this count
-                        // in the else branch.
+                        // Each new row starts at one and takes the count of EPCs seen by the time
+                        // it reaches the list. Later EPCs for the same key raise this count in the
+                        // else branch.
                         item.Quantity = 1M;
                         item.ProductImage = ProductImage.GetProductImageSourceWithIndustryVersion(product.path);
                         item.ProductImagePath = product.path;
@@ -366,10 +367,13 @@ namespace PeltaLin.ExtDeviceModule
                         PeltalinApplication.BeginInvoke(new Action(() =>
                         {
                             // EventArgs.添加UI需要在UI线程完成,第一次添加时添加到UI界面
+                            lock (lockRFIDBasket)
                             lock (lockRFIDBasketUI)
                             {
                                 var items = this.ProductItems;
                                 if (items == null) return;
+                                List<string> epcs;
+                                if (ProductEPCQtyDic.TryGetValue(extKey, out epcs)) item.Quantity = epcs.Count;
                                 items.Add(item);
                             }
                         }));
@@ -387,6 +391,7 @@ namespace PeltaLin.ExtDeviceModule
                             this.EPCDatetimeDic[extSign].TicketCount = System.Environment.TickCount;
                             this.EPCDatetimeDic[extSign].ExtKey = extKey;
                             //更新对应的显示的数量
+                            lock (lockRFIDBasketUI)
                             if (ProductItems != null)
                             {
                                 foreach (var item in this.ProductItems)
@@ -625,7 +630,7 @@ namespace PeltaLin.ExtDeviceModule
                         }
                     }
 
-                    if (removeProduct.Count > 0)
+                    if (removeKey.Count > 0)
                     {
                         lock (lockRFIDBasketUI)
                         {
