@@ -36,6 +36,7 @@ namespace PeltaLin.ExtDeviceModule.Serivce
         {
             var ip = "";
             var port = "";
+            var drained = false;
             try
             {
                 lock (this.syncState)
@@ -80,6 +81,7 @@ namespace PeltaLin.ExtDeviceModule.Serivce
                         {
                             SendToMonitorEx(networkStream, posToMonitorDataType, info);
                         }
+                        drained = true;
                     }
                 }
             }
@@ -90,10 +92,15 @@ namespace PeltaLin.ExtDeviceModule.Serivce
             finally
             {
                 // The flag is cleared on every exit path, including the early returns, so later
-                // sends are not blocked.
+                // sends are not blocked. Entries queued after a completed drain, whose own task
+                // found the flag still set, get a new send task.
                 lock (this.syncState)
                 {
                     this.running = false;
+                    if (drained && this.infoQueue.Count > 0)
+                    {
+                        Task.Factory.StartNew(() => this.SendInfo());
+                    }
                 }
             }
         }
@@ -193,21 +200,21 @@ namespace PeltaLin.ExtDeviceModule.Serivce
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 添加商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
                         // Shows the last weigh log serial when the item has any, otherwise the
                         // product's full barcode.
-                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct.fullBarcode), ticketItem.BelongProduct?.name ?? ""));
+                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct?.fullBarcode ?? ""), ticketItem.BelongProduct?.name ?? ""));
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("价格 {0} 数量 {1} 小计 {2}"), ticketItem.PromotionalPrice, ticketItem.Quantity.ToString("0.###"), ticketItem.Subtotal));
                     }
                     break;
                 case SendInfoMonitorType.UpdateProduct:
                     {
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 操作商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
-                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct.fullBarcode), ticketItem.BelongProduct?.name ?? ""));
+                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct?.fullBarcode ?? ""), ticketItem.BelongProduct?.name ?? ""));
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("价格 {0} 数量 {1} 小计 {2}"), ticketItem.PromotionalPrice, ticketItem.Quantity.ToString("0.###"), ticketItem.Subtotal));
                     }
                     break;
                 case SendInfoMonitorType.DeleteProduct:
                     {
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("{0} {1} 删除商品"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), Cashier.Current.Name));
-                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct.fullBarcode), ticketItem.BelongProduct?.name ?? ""));
+                        sb.AppendLine(string.Format("{0} {1}", (ticketItem.tagWeighLogSns?.Count > 0 ? ticketItem.tagWeighLogSns.LastOrDefault() ?? "" : ticketItem.BelongProduct?.fullBarcode ?? ""), ticketItem.BelongProduct?.name ?? ""));
                         // Delete formats quantity with "F3", so 1.5 shows as "1.500". Add and
                         // change use "0.###" and show "1.5".
                         sb.AppendLine(string.Format(LocalizeExtensions.Localize("价格 {0} 数量 {1} 小计 {2}"), ticketItem.PromotionalPrice, ticketItem.Quantity.ToString("F3"), ticketItem.Subtotal));
