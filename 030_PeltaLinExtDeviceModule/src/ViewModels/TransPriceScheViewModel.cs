@@ -141,7 +141,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                     List<long> priceUidList = new List<long>();
                     // Selected schedules with null AdjustResults are skipped altogether, including
                     // their uid.
-                    foreach (var item in PriceScheduleList)  
+                    foreach (var item in PriceScheduleList ?? Enumerable.Empty<PriceScheduleItemViewModel>())  
                     {
                         if (item.IsSelected && item.AdjustResults != null)
                         {
