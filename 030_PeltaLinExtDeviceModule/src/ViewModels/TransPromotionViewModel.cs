@@ -88,7 +88,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                 {
                     // Each Uid is added only once, even if the list holds it twice.
                     List<Int64> lstCondition = new List<Int64>();
-                    foreach (PromotionItemViewModel item in this.promotionList)
+                    foreach (PromotionItemViewModel item in this.promotionList ?? Enumerable.Empty<PromotionItemViewModel>())
                     {
                         if (item.IsSelected)
                         {
