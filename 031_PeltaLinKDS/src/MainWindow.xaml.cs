@@ -45,6 +45,8 @@ namespace PeltaLin.KDS
 
         private SerialPort mySerialPort;
 
+        private string scanBuffer = string.Empty;
+
         public MainWindow()
         {
             beginTime = DataReportServicesFactory.DataReportService.SafeGetTickCount();
@@ -128,6 +130,7 @@ namespace PeltaLin.KDS
                     // Open throws if the port is already open, so it is closed first when reused;
                     // Close on a closed port does nothing.
                     mySerialPort.Close();//先关闭 确保状态关闭
+                    mySerialPort.PortName = ComPorts.FirstOrDefault();
 
                     // 9600 baud, 8 data bits, no parity, one stop bit, no handshake.
                     mySerialPort.Parity = Parity.None; //无 
@@ -208,17 +211,26 @@ namespace PeltaLin.KDS
                 SerialPort sp = (SerialPort)sender;
 
                 byte[] buf = new byte[9600];
-                // Only the bytes waiting when the event fires are read, so each event is parsed on
-                // its own. More than 9600 waiting bytes makes Read throw, which the catch below
-                // logs.
-                sp.BaseStream.Read(buf, 0, sp.BytesToRead);
+                // Only the bytes waiting when the event fires are read; they are kept with earlier
+                // events' text until a complete p={...} is present. More than 9600 waiting bytes
+                // makes Read throw, which the catch below logs.
+                int count = sp.BaseStream.Read(buf, 0, sp.BytesToRead);
 
-                string Line = Encoding.UTF8.GetString(buf);
+                string Line = Encoding.UTF8.GetString(buf, 0, count);
 
                 if (string.IsNullOrEmpty(Line))
                 {
                     Line = sp.ReadExisting();
                 }
+
+                scanBuffer += Line;
+                int braceStart = scanBuffer.IndexOf("p={");
+                if (braceStart < 0 || scanBuffer.IndexOf("}", braceStart) < 0)
+                {
+                    return;
+                }
+                Line = scanBuffer;
+                scanBuffer = string.Empty;
 
                 // Data without this marker is dropped without any message.
                 if (Line.Contains("kds://callscreen.example"))
