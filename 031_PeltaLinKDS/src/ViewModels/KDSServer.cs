@@ -142,8 +142,15 @@ namespace PeltaLin.KDS.ViewModels
                         var kitchenOrder = JsonHelper.ToObject<PeltaLin.Domain.Objects.KitchenOrder>(Encoding.Default.GetString(bytes));
                         if (kitchenOrder != null && !kitchenOrderUids.Contains(kitchenOrder.Uid))
                         {
+                            // An order that is not saved is neither recorded nor acknowledged, so
+                            // the till sends it again.
+                            if (!ObjectsContainer.GetObject<IKitchenOrderRepository>(false).AddKitchenOrder(kitchenOrder, kitchenOrder.PayMethods, kitchenOrder.OrderItems))
+                            {
+                                LoggerFactory.GetLogger().ErrorAsync("KDS数据保存失败:" + kitchenOrder.Uid);
+                                session.Stop();
+                                return;
+                            }
                             kitchenOrderUids.Add(kitchenOrder.Uid);
-                            ObjectsContainer.GetObject<IKitchenOrderRepository>(false).AddKitchenOrder(kitchenOrder, kitchenOrder.PayMethods, kitchenOrder.OrderItems);
                             //发送数据到TV
                             var kdsModel = new TVModel { operateType = 2324, numberName = kitchenOrder.NumberName };
                             VerfyClient(kdsModel);
@@ -266,6 +273,10 @@ namespace PeltaLin.KDS.ViewModels
         /// <param name="kDSModel"></param>
         private void SendTV(string ip, TVModel kDSModel)
         {
+            if (kDSModel != null)
+            {
+                kDSModel = JsonHelper.ToObject<TVModel>(JsonHelper.ToJson(kDSModel));
+            }
             Task.Factory.StartNew(() =>
             {
                 try
