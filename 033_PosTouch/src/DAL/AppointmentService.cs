@@ -95,6 +95,7 @@ namespace PosTouch.DAL
                     // SaveChanges is not reached if any statement throws, so a failed payment row
                     // leaves the appointment row uncommitted as well.
                     unitOfWork.SaveChanges();
+                    result = true;
                 }
             }
             catch (Exception exc)
@@ -131,6 +132,7 @@ namespace PosTouch.DAL
                     };
                     unitOfWork.ExecuteCommand(insertAppointmentPaymentSql, parameters);
                     unitOfWork.SaveChanges();
+                    result = true;
                 }
             }
             catch (Exception exc)
