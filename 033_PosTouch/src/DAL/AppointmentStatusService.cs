@@ -246,7 +246,7 @@ namespace PosTouch.DAL
         }
 
         /// <summary>
-        /// Reader maps id, appointmentUId, appointmentTicketUId, status and arrival, but not
+        /// Reader maps id, appointmentUId, appointmentTicketUId, status, arrival and
         /// hangOrderUid. Records loaded here and passed back to the full ModifyAppointmentStatus
         /// will write whatever hangOrderUid the object holds at that point.
         /// </summary>
@@ -276,6 +276,11 @@ namespace PosTouch.DAL
             if (DBNull.Value != reader["arrival"])
             {
                 appointmentStatus.Arrival = Convert.ToInt32(reader["arrival"]);
+            }
+
+            if (DBNull.Value != reader["hangOrderUid"])
+            {
+                appointmentStatus.hangOrderUid = Convert.ToInt64(reader["hangOrderUid"]);
             }
 
             return appointmentStatus;
