@@ -281,7 +281,7 @@ namespace PosTouch.DAL
                                     WHEN 0 THEN '空闲'   
                                     ELSE  '服务中' END) AS GuiderStatus
                               FROM guider a
-                              WHERE a.enable IS NULL OR a.enable == 1";
+                              WHERE (a.enable IS NULL OR a.enable == 1)";
             if (productUid != null)
             {
                 // When a product is given, guiders with limitGuideProduct=0 are always listed.
@@ -294,7 +294,7 @@ namespace PosTouch.DAL
                                     ELSE  '服务中' END) AS GuiderStatus
                         FROM guider a
                          left join guiderproductselectionruleitem b on a.uid=b.guideruid and b.entitytype='product' and b.entitykey='" + productUid.ToString() + @"'
-                        WHERE a.enable IS NULL OR a.enable == 1 
+                        WHERE (a.enable IS NULL OR a.enable == 1) 
                         and (a.limitGuideProduct=0 or (a.limitGuideProduct=1 and (( b.includetype=1 and b.entitytype='product' and b.entitykey='" + productUid.ToString() + @"' ))))";
             }
             // Both query texts end inside their WHERE clause, so these additions must start with

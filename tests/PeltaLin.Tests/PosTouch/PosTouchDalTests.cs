@@ -72,5 +72,15 @@ namespace PeltaLin.Tests.PosTouch
             Assert.True(PopupMessageService.DeletePopupMessageByUid(1));
             Assert.False(PopupMessageService.DeletePopupMessageByUid(1));
         }
+
+        [Fact]
+        public void Guiders_for_a_product_leave_out_those_limited_to_other_products()
+        {
+            DBHelper.ExecuteCommand("INSERT INTO guider(uId, jobNumber, name, enable, limitGuideProduct) VALUES(21, '001', 'Any', 1, 0), (22, '002', 'Wine', NULL, 1)");
+            DBHelper.ExecuteCommand("INSERT INTO guiderproductselectionruleitem(guiderUid, entityType, entityKey, includeType) VALUES(22, 'product', '600', 1)");
+
+            Assert.Equal(new[] { "Any" }, GuiderManager.GetAllGuiders(500).Select(g => g.Name).ToArray());
+            Assert.Equal(new[] { "Any", "Wine" }, GuiderManager.GetAllGuiders(600).Select(g => g.Name).ToArray());
+        }
     }
 }
