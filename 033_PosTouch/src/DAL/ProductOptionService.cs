@@ -318,7 +318,7 @@ namespace PosTouch.DAL
         }
 
         /// <summary>
-        /// Columns are read without NULL checks here, unlike Reader.
+        /// Each column is copied only when it is not NULL, as in Reader.
         /// </summary>
         private static IList<ProductOption> GetProductOptionsBySql(string safeSql)
         {
@@ -332,12 +332,12 @@ namespace PosTouch.DAL
                     {
                         ProductOption productOption = new ProductOption();
                                     
-                        productOption.ProductUId = (long)dr["productUId"];        
-                        productOption.UserId = (long)dr["userId"];        
-                        productOption.EShopDisplayName = (string)dr["eShopDisplayName"];        
-                        productOption.ProductOrder = (int?)dr["productOrder"];        
-                        productOption.HideFromEShop = (int?)dr["hideFromEShop"];        
-                        productOption.EShopSellPrice = Convert.ToDecimal(dr["eShopSellPrice"]);                
+                        if (DBNull.Value != dr["productUId"]) productOption.ProductUId = (long)dr["productUId"];
+                        if (DBNull.Value != dr["userId"]) productOption.UserId = (long)dr["userId"];
+                        if (DBNull.Value != dr["eShopDisplayName"]) productOption.EShopDisplayName = (string)dr["eShopDisplayName"];
+                        if (DBNull.Value != dr["productOrder"]) productOption.ProductOrder = (int?)dr["productOrder"];
+                        if (DBNull.Value != dr["hideFromEShop"]) productOption.HideFromEShop = (int?)dr["hideFromEShop"];
+                        if (DBNull.Value != dr["eShopSellPrice"]) productOption.EShopSellPrice = Convert.ToDecimal(dr["eShopSellPrice"]);
                         productOptions.Add(productOption);
                     }
                 }
@@ -365,12 +365,12 @@ namespace PosTouch.DAL
                     {
                         ProductOption productOption = new ProductOption();
                                     
-                        productOption.ProductUId = (long)dr["productUId"];        
-                        productOption.UserId = (long)dr["userId"];        
-                        productOption.EShopDisplayName = (string)dr["eShopDisplayName"];        
-                        productOption.ProductOrder = (int?)dr["productOrder"];        
-                        productOption.HideFromEShop = (int?)dr["hideFromEShop"];        
-                        productOption.EShopSellPrice = Convert.ToDecimal(dr["eShopSellPrice"]);                
+                        if (DBNull.Value != dr["productUId"]) productOption.ProductUId = (long)dr["productUId"];
+                        if (DBNull.Value != dr["userId"]) productOption.UserId = (long)dr["userId"];
+                        if (DBNull.Value != dr["eShopDisplayName"]) productOption.EShopDisplayName = (string)dr["eShopDisplayName"];
+                        if (DBNull.Value != dr["productOrder"]) productOption.ProductOrder = (int?)dr["productOrder"];
+                        if (DBNull.Value != dr["hideFromEShop"]) productOption.HideFromEShop = (int?)dr["hideFromEShop"];
+                        if (DBNull.Value != dr["eShopSellPrice"]) productOption.EShopSellPrice = Convert.ToDecimal(dr["eShopSellPrice"]);
                         productOptions.Add(productOption);
                     }
                 }
