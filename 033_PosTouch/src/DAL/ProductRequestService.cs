@@ -242,6 +242,10 @@ namespace PosTouch.DAL
                             productRequest.ProductRequestTemplateUid = Convert.ToInt64(reader["ProductRequestTemplateUid"]);
                         }
 
+                        if (DBNull.Value != reader["specifiedArriveTime"])
+                        {
+                            productRequest.SpecifiedArriveTime = Convert.ToDateTime(reader["specifiedArriveTime"]);
+                        }
 
                     }
                 }
