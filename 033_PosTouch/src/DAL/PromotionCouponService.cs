@@ -379,7 +379,7 @@ namespace PosTouch.DAL
         private static PromotionCoupon dbReader(DBThreadDataReader reader)
         {
             // A property is set only when its column is not NULL; otherwise it keeps its default.
-            // Any exception is logged, and the partly filled coupon is still returned.
+            // Any exception is logged and then thrown again.
             PromotionCoupon promotionCoupon = new PromotionCoupon();
             try
             {
@@ -450,6 +450,7 @@ namespace PosTouch.DAL
             catch (Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync("DAL读取优惠券出错：" + ex.Message + "\r\n" + ex.StackTrace);
+                throw;
             }
             return promotionCoupon;
         }
