@@ -247,7 +247,7 @@ namespace PosTouch.DAL
         /// <returns>PromotionProductDiscount object</returns>
         internal static PromotionProductDiscount GetPromotionProductDiscountByUId(long uId)
         {
-            const string safeSql = "SELECT * FROM promotionProductDiscount WHERE UId = @UId";
+            const string safeSql = "SELECT p.*,t.sellPrice FROM promotionProductDiscount p left join product t on t.Uid = p.productUId WHERE p.UId = @UId";
 
             try
             {
