@@ -507,10 +507,10 @@ namespace PosTouch.DAL
         {
             List<RestaurantTable> list = new List<RestaurantTable>();
             // tableUIds must be one string with a semicolon after every id, such as "12;305;". A
-            // row matches when the text contains its UId followed by ';', so "12;" and "305;"
+            // row matches when the text contains its whole UId followed by ';', so "12;" and "305;"
             // match here. An id with no semicolon after it is never matched. A null tableType
             // counts as type 0.
-            string sql = "SELECT * FROM restaurantTable WHERE ifnull(tableType,0)=@tableType and @TableUIds LIKE '%'||UId||';%' ORDER BY tableOrder";
+            string sql = "SELECT * FROM restaurantTable WHERE ifnull(tableType,0)=@tableType and ';'||@TableUIds LIKE '%;'||UId||';%' ORDER BY tableOrder";
             try
             {
                 SQLiteParameter[] cmdParameters = new SQLiteParameter[] 
@@ -678,7 +678,7 @@ namespace PosTouch.DAL
             // hangorder.tableUId uses the same semicolon-terminated id list, so one suspended
             // order can be joined to several tables. Grouping on markNo and uId returns each
             // order/table pair once. A table seated by orders 7 and 9 maps to the list [7, 9].
-            string sql = @"SELECT t.[uId], o.[markNo] FROM restaurantTable t INNER JOIN hangorder o ON o.tableUId LIKE '%'||t.UId||';%' where ifnull(tableType,0)=@tableType GROUP BY markNO, t.[uId]";
+            string sql = @"SELECT t.[uId], o.[markNo] FROM restaurantTable t INNER JOIN hangorder o ON ';'||o.tableUId LIKE '%;'||t.UId||';%' where ifnull(tableType,0)=@tableType GROUP BY markNO, t.[uId]";
 
             try
             {
