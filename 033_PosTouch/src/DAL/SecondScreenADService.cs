@@ -20,7 +20,7 @@ namespace PosTouch.DAL
             List<SecondScreenAD> SmallSecondScreenADList = new List<SecondScreenAD>();
 
             //rangetype 大广告是空和0 小广告是2
-            string TSQL = "SELECT * FROM secondScreenAD WHERE (enabled IS NULL OR enabled == 1) AND rangeType != 2 AND rangeType != 1 AND (startDateTime IS NULL OR startDateTime <= @now) AND (endDateTime IS NULL OR endDateTime >= @now) ORDER BY orderIndex";
+            string TSQL = "SELECT * FROM secondScreenAD WHERE (enabled IS NULL OR enabled == 1) AND (rangeType IS NULL OR (rangeType != 2 AND rangeType != 1)) AND (startDateTime IS NULL OR startDateTime <= @now) AND (endDateTime IS NULL OR endDateTime >= @now) ORDER BY orderIndex";
             try
             {
                 // DateTime.Now is local time, so startDateTime and endDateTime are compared as

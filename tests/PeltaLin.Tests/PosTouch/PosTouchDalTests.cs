@@ -74,6 +74,14 @@ namespace PeltaLin.Tests.PosTouch
         }
 
         [Fact]
+        public void The_customer_displays_big_ads_include_those_stored_without_a_range_type()
+        {
+            DBHelper.ExecuteCommand("INSERT INTO secondScreenAD(uid, enabled, rangeType, orderIndex, fileUrl) VALUES(1, 1, NULL, 1, 'a.png'), (2, 1, 0, 2, 'b.png'), (3, 1, 2, 3, 'small.png'), (4, 1, 1, 4, 'c.png')");
+
+            Assert.Equal(new long[] { 1, 2 }, new SecondScreenADService().GetSecondScreenAD().Select(a => a.Uid).ToArray());
+        }
+
+        [Fact]
         public void Guiders_for_a_product_leave_out_those_limited_to_other_products()
         {
             DBHelper.ExecuteCommand("INSERT INTO guider(uId, jobNumber, name, enable, limitGuideProduct) VALUES(21, '001', 'Any', 1, 0), (22, '002', 'Wine', NULL, 1)");
