@@ -362,6 +362,7 @@ namespace PosTouch
                 SetPropertyMergeAndSplit(discountContext,normalBasketItem, item);
                 normalBasketItem.PropertyBag.PutProperty("ProductPackingOptionList", item.ProductPackingOptionList);
                 normalBasketItem.TaxFeeRate = productRepository.GetTaxFeeRateByProductUId(product.uId);
+                normalBasketItem.PropertyBag.PutProperty("shoppingcartItem", item);
 
 
                 // Items belonging to a combo group are bucketed by group uid and batch uid. Each
@@ -890,7 +891,7 @@ namespace PosTouch
 
             if (expectedCustomerPassProductUids != null)
             {
-                discountContext.ExpectedCustomerPassProducts = expectedCustomerPassProductUids.Select(o => new cn.dalrerio.peltalin.checkout.vo.ExpectedCustomerPassProduct(o)).ToList();
+                discountContext.ExpectedCustomerPassProducts = (customerPassProductUids ?? new List<long>()).Union(expectedCustomerPassProductUids).Select(o => new cn.dalrerio.peltalin.checkout.vo.ExpectedCustomerPassProduct(o)).ToList();
             }
 
             discountContext.DiscountCredential.Coupons.Clear();
@@ -1540,7 +1541,7 @@ namespace PosTouch
                 }
                 // The "shoppingcartItem" entry is read with a direct cast and dereferenced. Every
                 // basket item that reaches this loop needs that entry holding a V_TicketItem. The
-                // pass-product overload of CalculateDiscount adds it for each item.
+                // two overloads of CalculateDiscount both add it for each item.
                 V_TicketItem item2 = map["shoppingcartItem"] as V_TicketItem;
                 model.HangOrderItemInfo = item2.HangOrderItemInfo;
 
