@@ -37,7 +37,7 @@ namespace PosTouch
                             var miniLocalPath = PeltaLin.Infrastructure.Helpers.PathHelper.Combine(PosClientContext.ApplicationPath, imageInfo.MiniPath);
                             succeed = WebHelper.ConvertToSmallImage(localPath + ".temp", miniLocalPath, (double)imageInfo.Width);
                         }
-                        if (succeed)
+                        if (succeed && imageInfo.Width != 0 && !string.IsNullOrEmpty(imageInfo.MiniPath))
                         {
                             // The existing target is deleted first because File.Move throws when
                             // the destination exists.
