@@ -236,8 +236,8 @@ namespace PosTouch
                 if (HangOrderServiceBase.ModifyHangOrderTotalAmountByMarkNO(ho.UId, ho.MarkNo, amount))
                 {
                     // Both resulting groups are published again, each under its own mark number.
-                    SaveHangOrdersInOnline(ho.MarkNo);
-                    SaveHangOrdersInOnline(newMarkNo);
+                    SaveHangOrdersInOnlineFromMarkNo(ho.MarkNo);
+                    SaveHangOrdersInOnlineFromMarkNo(newMarkNo);
                     return true;
                 }
             }
