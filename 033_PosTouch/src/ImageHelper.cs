@@ -27,7 +27,7 @@ namespace PosTouch
                 Stream s = response.GetResponseStream();
                 byte[] read = new byte[1024];
                 int offset = 0;
-                using (MemoryStream mStream = new MemoryStream())
+                MemoryStream mStream = new MemoryStream();
                 {
                     while ((offset = s.Read(read, 0, read.Length)) > 0)
                     {
