@@ -24,7 +24,7 @@ namespace PosTouch
             object obj2 = y.GetType().GetProperty(property.Name).GetValue(y, null);
             int compareValue;   
             if (obj1 == null)
-                compareValue = 0;
+                compareValue = obj2 == null ? 0 : -1;
             else if (obj1 is IComparable)
             {
                 IComparable comparableValueX = (IComparable)obj1;
