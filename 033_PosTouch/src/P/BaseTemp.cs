@@ -555,8 +555,10 @@ namespace PosTouch.P
                 foreach (var key in keys)
                 {
                     // Each line is read as "key:value". Only the first two parts are used, so
-                    // anything after a second colon is dropped.
+                    // anything after a second colon is dropped; a line without a colon is skipped.
                     string[] line = key.Split(':');
+                    if (line.Length < 2)
+                        continue;
 
                     k = line[0].Trim();
                     v = line[1].Trim();
