@@ -196,8 +196,8 @@ namespace PosTouch.P
                 //解析小票模板方法，执行多次
                 args.SetCacheValue("packageUId", PackageUid);
                 // This branch only runs for a group registered in CURRENTCOMBOGROPRODUCT; Package
-                // itself is read without a null check, even though the next lines guard it.
-                context += "* " + Package.Name;
+                // itself may still be null, so it is read with a null check like the next lines.
+                context += "* " + Package?.Name;
                 if(!fieldArgs.HasValue("hidePrice"))
                 {
                     context += "(套餐价：" + (Package?.SellPrice?.ToString("N2") ?? "未设置") + ")";
@@ -259,8 +259,8 @@ namespace PosTouch.P
                     {
                         // The subtotal sums every ordinary line whose category or barcode matches,
                         // so lines sharing a barcode count toward this header even if their
-                        // category differs.
-                        var amount = btemp.BillItems.Where(T => (T.CategoryUId == tit.CategoryUId || T.Barcode == tit.Barcode) && (T.Package == null) && (T.StandardPackage == null)).Sum(T => T.Amount + T.AdditionPrice);
+                        // category differs; a header line without a barcode matches by category only.
+                        var amount = btemp.BillItems.Where(T => (T.CategoryUId == tit.CategoryUId || (!string.IsNullOrEmpty(tit.Barcode) && T.Barcode == tit.Barcode)) && (T.Package == null) && (T.StandardPackage == null)).Sum(T => T.Amount + T.AdditionPrice);
 
                         return string.Concat(">>", category.name, "(小计:", amount, ")");
                     }
