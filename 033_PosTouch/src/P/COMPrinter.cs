@@ -327,6 +327,7 @@ namespace PosTouch.P
         {
             MemoryStream image = new MemoryStream();
             image.Write(buffer, 0, buffer.Length);
+            image.Position = 0;
             return new Bitmap(image);
         }
 
