@@ -57,13 +57,13 @@ namespace PosTouch.P
             var IsSmart = systemSettingRepository.GetValue(SystemSettingKey.IsApplySmartDevicePrint, "0") == "1";
             if (AppPrinter.IsLabelPrinter || IsSmart)
             {
-                // Counts labels across all passed items. With merge on it is one per line, so
-                // three lines give 3. Otherwise it sums the quantities, so quantities 2 and 3 give
-                // 5.
+                // Counts labels across the passed cashier-label items. With merge on it is one per
+                // line, so three lines give 3. Otherwise it sums the quantities, so quantities 2
+                // and 3 give 5.
                 decimal totalLabelQty = systemSettingRepository.EqualsValue(SystemSettingKey.IsBarcodeMergePrint, "1",
                         string.Empty)
-                    ? items.Count
-                    : items.Sum(t => t.Quantity);
+                    ? items.Count(t => IsCashierLabelProduct(t.BelongProduct))
+                    : items.Where(t => IsCashierLabelProduct(t.BelongProduct)).Sum(t => t.Quantity);
                 // Running label number, starting at 1. It must advance exactly as the label count
                 // does so that "index of total" stays consistent across lines.
                 decimal currentIndex = 1;
@@ -89,8 +89,8 @@ namespace PosTouch.P
             {
                var totalLabelQuantity = systemSettingRepository.EqualsValue(SystemSettingKey.IsBarcodeMergePrint, "1",
                         string.Empty)
-                    ? items.Count
-                    : items.Sum(t => t.Quantity);
+                    ? items.Count(t => IsCashierLabelProduct(t.BelongProduct))
+                    : items.Where(t => IsCashierLabelProduct(t.BelongProduct)).Sum(t => t.Quantity);
                 // Numbering restarts at 1 for this path, so its labels are counted independently
                 // of the first path.
                 var currentIndex = 1m;               
@@ -224,10 +224,10 @@ namespace PosTouch.P
                 return true;
             }
 
-            // An unflagged product prints only when this user setting equals "1". Its default is
-            // "0", so by default such products print nothing.
+            // An unflagged product prints only when this user setting does not equal "1". Its
+            // default is "0", so by default such products print.
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>(false);//是否只打印保税品
-            return userConfigRepository.EqualsValue(UserConfigKeys.OnlyPrintBondedProduct, "1", "0");
+            return !userConfigRepository.EqualsValue(UserConfigKeys.OnlyPrintBondedProduct, "1", "0");
         }
         /// <summary>
         /// 获取PrintValue（打印商品标签）
@@ -388,7 +388,7 @@ namespace PosTouch.P
                         RealPrice = item.PromotionalPrice,
                         SellPrice = item.Price,
                         TimeOfSale = time,
-                        TotalAmount = (item.PromotionalPrice + (item.AdditionalPrice ?? 0)) * item.Quantity,
+                        TotalAmount = (item.PromotionalPrice + (item.AdditionalPrice ?? 0)) * (systemSettingRepository.EqualsValue(SystemSettingKey.IsBarcodeMergePrint, "1", string.Empty) || isWeighProduct ? item.Quantity : decimal.One),
                         Unit = item.BelongProduct?.baseUnitName,
                         ProductionDate = item.BelongProduct?.productionDate,
                         ShelfLife = item.BelongProduct?.shelfLife,

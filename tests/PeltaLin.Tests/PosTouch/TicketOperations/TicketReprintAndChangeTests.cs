@@ -102,6 +102,36 @@ namespace PeltaLin.Tests.PosTouch.TicketOperations
         }
 
         [Fact]
+        public void A_reprint_of_the_labels_sends_one_cashier_label_per_sold_unit_to_the_label_printer()
+        {
+            // label jobs other tests queued go out before the label printer is pointed here
+            Assert.True(global::PosTouch.AppPrinter.getAppPrinter().AddTagItem(new List<string>(), null, "", null).Wait(10000));
+            ObjectsContainer.GetObject<ISystemSettingRepository>().Set(SystemSettingKey.LabelPrinterIP, "127.0.0.1", "");
+            // the products of the lines, as the history loads them (none is flagged in attribute1, and the
+            // setting to label only flagged products is left at its default)
+            foreach (var item in items)
+            {
+                item.SdkProduct = new Product { uId = item.ProductUId, name = item.Name };
+            }
+            var listener = StartPrinter();
+            try
+            {
+                var received = ReceiveLabels(listener, 3);
+                var request = new StartPrintTicketEventArgs { Ticket = sale, TicketItems = items, TicketPayment = payments, DoPrintTag = true };
+                StartPrintTicketEvent.Current.RaiseEvent(request);
+                Assert.True(request.Success, request.ErrorMessage);
+
+                Assert.True(received.Wait(TimeSpan.FromSeconds(60)));
+                Assert.Equal(2, received.Result.Count(l => l.Contains("品名:Tea")));
+                Assert.Equal(1, received.Result.Count(l => l.Contains("品名:Cake")));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void A_change_of_the_paid_sale_is_saved_in_posDB_as_a_new_ticket_of_the_sold_lines_and_the_paid_payments()
         {
             var change = new ChangeOrderEventArgs
@@ -145,6 +175,26 @@ namespace PeltaLin.Tests.PosTouch.TicketOperations
                     System.Threading.Thread.Sleep(1000);
                 }
             }
+        }
+
+        /// <summary>The label printer: the given number of connections, one label each, as it gets them.</summary>
+        private static Task<List<string>> ReceiveLabels(TcpListener listener, int count)
+        {
+            return Task.Run(() =>
+            {
+                var result = new List<string>();
+                for (int i = 0; i < count; i++)
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    using (var stream = client.GetStream())
+                    using (var memory = new MemoryStream())
+                    {
+                        stream.CopyTo(memory);
+                        result.Add(Encoding.Default.GetString(memory.ToArray())); // as the label printer sends it (NetTagPrinter)
+                    }
+                }
+                return result;
+            });
         }
 
         /// <summary>
