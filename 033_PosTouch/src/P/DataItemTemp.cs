@@ -12,6 +12,7 @@ using System.Linq;
 namespace PosTouch.P
 {
     #region 中餐账单标签、中餐结算账单标签,二者内容一致,但是模板不同
+    [Serializable]
     public class DataItemTemp : IProductItemTemp
     {
         long IProductItemTemp.ProductId
