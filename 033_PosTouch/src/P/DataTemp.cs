@@ -756,7 +756,7 @@ namespace PosTouch.P
             TicketItems = SetTakeAwayNum(TicketItems);
 
             Dictionary<long, Category> dictionary = new Dictionary<long, Category>();
-            if (isShowCategory)
+            if (isShowCategory && TicketItems.Count > 0)
             {
                 DataItemTemp dataItemTemp = TicketItems[0];
                 // Only the first item is checked. If it has no category but has a barcode, every
