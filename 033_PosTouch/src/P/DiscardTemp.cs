@@ -82,7 +82,7 @@ namespace PosTouch.P
             TotalQuantity = qty;
             TotalPurchaseAmount = purchaseAmount;
             TotalSaleAmount = saleAmount;
-            DiscardItems = discardItems;
+            DiscardItems = discardItems ?? new List<IDiscardInventoryItem>();
             IsShowBuyPrice = isShowBuyPrice;
             
         }
