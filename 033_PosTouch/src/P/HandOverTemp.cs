@@ -483,9 +483,9 @@ namespace PosTouch.P
                     {
                         if (HandOverReportPromotionStatistics.IsPackagePromotion(packageItem.DiscountType) && packageItem.Items != null)
                         {
-                            // A nested CombineItemList may add its own total row to the list,
-                            // decided by the same PromotionStatistics settings as the parent
-                            // section.
+                            // A nested CombineItemList may add its own total row, decided by the
+                            // same PromotionStatistics settings as the parent section; only the
+                            // child rows are kept.
                             var childList = CombineItemList(packageItem, HandoverStaticsBigType.PromotionStatistics, (reportChild, item) =>
                             {
                                 // The two leading spaces indent the child rows under the set-meal
@@ -499,7 +499,7 @@ namespace PosTouch.P
                                 item.OrderUnitName = "笔".Localize();
                                 SetPackagePromotionFields(reportChild, item);
                             });
-                            list.AddRange(childList);
+                            list.AddRange(childList.Take(packageItem.Items.Count()));
                         }
                     }
                 }
