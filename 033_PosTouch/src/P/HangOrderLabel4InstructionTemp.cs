@@ -19,10 +19,9 @@ namespace PosTouch.P
         private static HangOrderLabel4InstructionTemp current;
 
         /// <summary>
-        /// Every read rebuilds the instance, so settings on a previously returned object are not
-        /// carried over and the template file is rechecked.
+        /// The instance is built on first read and reused until reset or dispose.
         /// </summary>
-        public static HangOrderLabel4InstructionTemp Current { get { init(); return current; } }
+        public static HangOrderLabel4InstructionTemp Current { get { if (current == null) init(); return current; } }
 
         static void init()
         {
