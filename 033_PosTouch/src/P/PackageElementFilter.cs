@@ -44,6 +44,9 @@ namespace PosTouch.P
             // calls with the same parent reuse the cached lists.
             if (this.parent != parent)
             {
+                defaultList = null;
+                packageList = null;
+
                 foreach (var child in parent.Children)
                 {
 
