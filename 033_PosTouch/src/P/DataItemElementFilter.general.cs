@@ -16,8 +16,8 @@ namespace PosTouch.P
         {
             base.AfterInited();
             // The tare-weight row is appended only for this trade edition, after the base setup
-            // has built DefaultList.
-            if (SecondIndustryVersion.SydaVo == PeltaLin.Domain.Objects.PosClientContext.SecondIndustryVersion)
+            // has built DefaultList; a template with no direct row gets none.
+            if (SecondIndustryVersion.SydaVo == PeltaLin.Domain.Objects.PosClientContext.SecondIndustryVersion && DefaultList != null)
             {
                 RowElement row = new RowElement();
                 TextElement text = new TextElement("    去包装重量:");

@@ -152,7 +152,8 @@ namespace PosTouch.P
                 placeholder.AddItem(weight);
                 weigthInfo.AddItem(placeholder);
 
-                base.DefaultList.Add(weigthInfo);
+                if (base.DefaultList != null)
+                    base.DefaultList.Add(weigthInfo);
             }
         }
 
