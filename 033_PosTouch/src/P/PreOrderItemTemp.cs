@@ -253,7 +253,7 @@ namespace PosTouch.P
                     && GlobalProperty.CURRENTCOMBOGROPRODUCT.ContainsKey(GroupUId))
                 {
                     args.SetCacheValue("packageUId", PackageUid);
-                    val += "* " + Package.Name;
+                    val += "* " + Package?.Name;
                     if (!fieldArgs.HasValue("hidePrice"))
                         val += "(套餐价：" + (Package?.SellPrice?.ToString("N2") ?? "未设置") + ")";
                     val += "×" + (Package?.Qty ?? 1);
@@ -334,7 +334,7 @@ namespace PosTouch.P
                         // The subtotal covers refund items or ordered items according to this
                         // row's IsRefund. Rows match on the same category or the same barcode, and
                         // package rows are excluded.
-                        var coll = (IsRefund ? model_list.RefundPreOrderItems : model_list.PreOrderItems).Where(T => (T.CategoryUId == model.CategoryUId || T.Barcode==model.Barcode) && T.Package == null && T.StandardPackage == null);
+                        var coll = (IsRefund ? model_list.RefundPreOrderItems : model_list.PreOrderItems).Where(T => (T.CategoryUId == model.CategoryUId || (!string.IsNullOrEmpty(model.Barcode) && T.Barcode==model.Barcode)) && T.Package == null && T.StandardPackage == null);
                         // The adapter's TotalBusiMoney is used when present; otherwise the row's
                         // Amount is. Example: amounts 12.5 and 7.5 give "小计:20".
                         var amount = coll.Sum(T => T.DataAdapter?.GetPrintDataItemSource()?.TotalBusiMoney ?? T.Amount);
