@@ -725,6 +725,7 @@ namespace PosTouch.P
             TaxFee = taxFee;
             ServiceFee = serviceFee;
             CreateTime = createTime;
+            SaleGuiders = saleGuiders;
             return true;
         }
 
@@ -1421,7 +1422,7 @@ namespace PosTouch.P
                     Dictionary<long, Category> categoryMapping = new Dictionary<long, Category>();
                     // IndexOf > 0 means a "#{品类}" at the very start of the template is not
                     // detected.
-                    var isShowCategory = str.IndexOf("#{品类}") > 0;
+                    var isShowCategory = str.IndexOf("#{品类}") > 0 && this.PreOrderItems.Count > 0;
 
                     if (isShowCategory)
                     {
