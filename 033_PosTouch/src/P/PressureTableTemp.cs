@@ -189,8 +189,8 @@ namespace PosTouch.P
                 this.Title = StringHelper.PushCenter(title, ticketPrintSize);
                 this.TotalAmount = totalAmount;
                 this.TicketPrintSize = ticketPrintSize;
-                // The remark overwrites the endNote assigned above.
-                this.EndNote = remark;
+                // The remark, if any, is appended to the endNote assigned above.
+                this.EndNote = string.IsNullOrEmpty(remark) ? endNote : (string.IsNullOrEmpty(endNote) ? remark : endNote + "\n" + remark);
 
                 result =true;
             }
