@@ -80,7 +80,7 @@ namespace PosTouch.P
 
             decimal value;
 
-            if (fieldValue is decimal?)
+            if (fieldValue == null || fieldValue is decimal?)
             {
                 decimal? v = (decimal?)fieldValue;
 
