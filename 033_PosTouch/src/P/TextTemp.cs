@@ -6,10 +6,10 @@ namespace PosTouch.P
     class TextTemp : BaseTemp
     {
         /// <summary>
-        /// Static, so every instance shares one text: constructing a TextTemp with a value or
-        /// clearing any instance changes what all of them return.
+        /// Per instance, so each TextTemp keeps its own text: constructing a TextTemp with a value or
+        /// clearing an instance changes only what that instance returns.
         /// </summary>
-        static string context = "";
+        string context = "";
 
         public TextTemp()
         {
@@ -29,7 +29,7 @@ namespace PosTouch.P
         internal override string GetDriveContext()
         {
             // In this edition one term is swapped for another on every read, and the swapped text
-            // is written back to the shared field.
+            // is written back to this instance's field.
             if (PosClientContext.ApplicationEdition == "PC_POS_Special_fenmerix")
             {
                 context = context.Replace("预付卡", "集团卡");
