@@ -701,9 +701,9 @@ namespace PosTouch.P
                 decimal totalQty = 0;
                 if (tt != null)
                 {
-                    // The quantity always sums the sale items, even for refund lines. A Qty that
+                    // Refund lines sum the refund items and sale lines the sale items. A Qty that
                     // is not numeric throws here.
-                    totalQty = tt.TicketItems.Where(T => T.CategoryUId == this.CategoryUId && T.Package == null && T.StandardPackage == null)
+                    totalQty = (IsRefund ? tt.RefundItems : tt.TicketItems).Where(T => T.CategoryUId == this.CategoryUId && T.Package == null && T.StandardPackage == null)
                     .Sum(T => Convert.ToDecimal(T.Qty));
                 }
 
