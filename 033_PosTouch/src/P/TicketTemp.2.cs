@@ -126,10 +126,10 @@ namespace PosTouch.P
             if (isShowCategory)
             {
                 // Reads the first item only: when it has no category but has a barcode, every item
-                // is assumed to be the same and gets its category looked up by barcode. An empty
-                // list would throw here, and the lookup result is used without a null check.
-                TicketItemTemp titem = TicketItems[0];
-                if (titem.CategoryUId == 0 && !string.IsNullOrEmpty(titem.Barcode))
+                // is assumed to be the same and gets its category looked up by barcode. The lookup
+                // result is used without a null check.
+                TicketItemTemp titem = TicketItems.FirstOrDefault();
+                if (titem != null && titem.CategoryUId == 0 && !string.IsNullOrEmpty(titem.Barcode))
                 {
                     Category cate = null;
                     foreach (var ti in TicketItems)
