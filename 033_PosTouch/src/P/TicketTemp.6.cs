@@ -81,7 +81,7 @@ namespace PosTouch.P
                     Dictionary<long, Category> categoryDic = new Dictionary<long, Category>();
                     //品类开启判断是否需要排序销售品项
                     bool isCategory = context.IndexOf("#{品类}") > 0 || context.IndexOf("#{categoryamount}") > 0;
-                    if (isCategory)
+                    if (isCategory && productItems.Count > 0)
                     {
                         // Only the first item is checked. If it already has a category UId,
                         // barcode items after it are not resolved. productItems must not be empty
