@@ -1925,7 +1925,7 @@ namespace PosTouch.P
         /// Replaces the placeholder "value" with newValue right-aligned to minLen printed columns.
         /// Example: "5" with minLen 4 becomes "   5". A longer value takes spaces from the
         /// template's padding on its left to keep the columns aligned; the placeholder name is then
-        /// taken from "#{...}" for formatValue.
+        /// taken from "#{...}", past those spaces, for formatValue.
         /// </summary>
         private string getAutoFilling(string text, Dictionary<string, string> kf, string value, string newValue, int minLen)
         {
@@ -1967,7 +1967,7 @@ namespace PosTouch.P
                     }
                 }
             }
-            return text.Replace(value, formatValue(kf, value.Remove(0, 2).TrimEnd('}'), newValue));
+            return text.Replace(value, formatValue(kf, value.TrimStart(' ').Remove(0, 2).TrimEnd('}'), newValue));
         }
 
         private string caughtMiddle(string text, string beginValue, string endValue)

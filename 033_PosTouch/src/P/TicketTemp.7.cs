@@ -292,9 +292,9 @@ namespace PosTouch.P
 
                 }
             }
-            // The placeholder key is recovered by removing the two leading characters and the
-            // closing braces from the matched text.
-            return text.Replace(value, formatValue(kf, value.Remove(0, 2).TrimEnd(new char[] { '}' }), newValue));
+            // The placeholder key is recovered by trimming leading spaces, then removing the two
+            // leading characters and the closing braces from the matched text.
+            return text.Replace(value, formatValue(kf, value.TrimStart(' ').Remove(0, 2).TrimEnd(new char[] { '}' }), newValue));
         }
 
         private string caughtMiddle(string text, string beginValue, string endValue)

@@ -854,9 +854,9 @@ namespace PosTouch.P
                 }
             }
 
-            // The tag name for formatValue is taken from the matched text by dropping "#{" and the
-            // closing brace.
-            return text.Replace(value, formatValue(kf, value.Remove(0, 2).TrimEnd('}'), newValue));
+            // The tag name for formatValue is taken from the matched text by dropping the spaces
+            // taken in front of it, "#{" and the closing brace.
+            return text.Replace(value, formatValue(kf, value.TrimStart(' ').Remove(0, 2).TrimEnd('}'), newValue));
         }
 
         /// <summary>
