@@ -60,7 +60,14 @@ namespace PosTouch.P
                         if (iHandle.ToInt32() == -1)
                             break;
 
-                        DoPrint(iHandle, Content);
+                        try
+                        {
+                            DoPrint(iHandle, Content);
+                        }
+                        finally
+                        {
+                            CloseDeviceHandle(iHandle);
+                        }
                         rtn = true;
                         break;
                     }
@@ -77,6 +84,9 @@ namespace PosTouch.P
         {
 
         }
+
+        [DllImport("kernel32.dll", EntryPoint = "CloseHandle", SetLastError = true)]
+        private static extern bool CloseDeviceHandle(IntPtr handle);
         #region Print Methon
 
         /// <summary>
@@ -120,16 +130,22 @@ namespace PosTouch.P
                 TsplUSBTagPrinter.tspl_dll.TSPL_GetPrinterStatus(rs.printer, ref num);
                 if (4 == num)
                 {
-                    // On these status values the method returns without calling PortClose or
-                    // PrinterDestroy, so the port and printer object stay open.
+                    // On these status values the port is closed and the printer object destroyed
+                    // before the method returns without printing.
+                    TsplUSBTagPrinter.tspl_dll.PortClose(rs.printer);
+                    TsplUSBTagPrinter.tspl_dll.PrinterDestroy(rs.printer);
                     return;
                 }
                 if (65 == num)
                 {
+                    TsplUSBTagPrinter.tspl_dll.PortClose(rs.printer);
+                    TsplUSBTagPrinter.tspl_dll.PrinterDestroy(rs.printer);
                     return;
                 }
                 if (69 == num)
                 {
+                    TsplUSBTagPrinter.tspl_dll.PortClose(rs.printer);
+                    TsplUSBTagPrinter.tspl_dll.PrinterDestroy(rs.printer);
                     return;
                 }
                 // Clears anything left from an earlier job before the new setup and drawing
@@ -238,8 +254,8 @@ namespace PosTouch.P
                     TsplUSBTagPrinter.tspl_dll.TSPL_BarCode(rs.printer, oPrint.xPos, oPrint.yPos, oPrint.codeType, oPrint.height, oPrint.readable, oPrint.rotation, oPrint.narrow, oPrint.wide, oPrint.data);
                 }
 
-                // Prints one set with one copy; the port is closed and the printer object
-                // destroyed only on this path.
+                // Prints one set with one copy; the port is then closed and the printer object
+                // destroyed.
                 TsplUSBTagPrinter.tspl_dll.TSPL_Print(rs.printer, 1, 1);
                 TsplUSBTagPrinter.tspl_dll.PortClose(rs.printer);
                 TsplUSBTagPrinter.tspl_dll.PrinterDestroy(rs.printer);
