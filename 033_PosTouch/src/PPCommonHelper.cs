@@ -622,13 +622,16 @@ namespace PosTouch
                 {
                     socket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
                     socket.Disconnect(false);
-                    socket.Close();
                 }
                 catch (System.Net.Sockets.SocketException)
                 {
                 }
                 catch (System.ObjectDisposedException)
                 {
+                }
+                finally
+                {
+                    socket.Close();
                 }
             }
         }

@@ -39,15 +39,18 @@ namespace PeltaLin.HostService
 				try
 				{
 					// Errors during teardown are swallowed, because an unconnected or already
-					// closed socket may throw here.
+					// closed socket may throw here; the socket is closed in any case.
 					socket.Shutdown(SocketShutdown.Both);
 					socket.Disconnect(false);
-					socket.Close();
 				}
 				catch (SocketException)
 				{ }
 				catch (ObjectDisposedException)
 				{ }
+				finally
+				{
+					socket.Close();
+				}
 			}
 		}
 	}
