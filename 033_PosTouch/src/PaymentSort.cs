@@ -205,6 +205,7 @@ namespace PosTouch
             set
             {
                 this.state = value;
+                this.isRun = true;
             }
         }
 
