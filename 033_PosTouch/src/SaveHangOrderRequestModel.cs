@@ -135,9 +135,9 @@ namespace PosTouch
                     orderContent.MultiPaymentModeAllowOnlinePay = true;//混合支付，继续支付
                     var paymentAmount = pendingOrderPayments.Sum(T => T.Amount);
                     // Payments already recorded are deducted from the unpaid amount; the result is
-                    // not clamped, so it can go below zero.
+                    // clamped at zero.
                     if (paymentAmount > 0 && pendingOrderExtend.Order.OnlineUnpaidAmount.HasValue)
-                        pendingOrderExtend.Order.OnlineUnpaidAmount -= paymentAmount;
+                        pendingOrderExtend.Order.OnlineUnpaidAmount = Math.Max(0m, pendingOrderExtend.Order.OnlineUnpaidAmount.Value - paymentAmount);
 
                 }
                 hangOrderTemp = new HangOrderTemp()
