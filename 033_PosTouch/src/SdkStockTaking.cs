@@ -155,6 +155,7 @@ namespace PosTouch
         /// <summary>
         /// One entry per batch of the product, carrying the same counters as the product line.
         /// </summary>
+        [Serializable]
         public class SdkStockTakingTimeRangeProducBatchSellQuantity
         {
             public string batchNo;
