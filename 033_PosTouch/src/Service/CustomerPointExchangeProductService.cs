@@ -66,8 +66,8 @@ namespace PosTouch.Service
             //返回值
             bool isExcute = false;
             //SQL语句
-            string addSql = "INSERT INTO customerPointExchangeProduct (userId, customerPointRuleUid, productUid, pointExchangeOneProduct)" +
-                        "VALUES (@userId, @customerPointRuleUid, @productUid, @pointExchangeOneProduct)";
+            string addSql = "INSERT INTO customerPointExchangeProduct (userId, productUid, pointExchangeOneProduct)" +
+                        "VALUES (@userId, @productUid, @pointExchangeOneProduct)";
 
             //SQL语句字典（key：商品uid，value：语句）
             Dictionary<long, string> mTSQLDic = new Dictionary<long, string>();
@@ -161,7 +161,7 @@ namespace PosTouch.Service
             //返回值
             bool isExcute = false;
             //SQL语句
-            string sql = "UPDATE CustomerPointExchangeProduct SET userId = @userId, customerPointRuleUid = @customerPointRuleUid, pointExchangeOneProduct = @pointExchangeOneProduct WHERE productUid = @productUid";
+            string sql = "UPDATE CustomerPointExchangeProduct SET userId = @userId, pointExchangeOneProduct = @pointExchangeOneProduct WHERE productUid = @productUid";
             //参数
             SQLiteParameter[] parameters = new SQLiteParameter[]
             {
