@@ -89,9 +89,13 @@ namespace PosTouch
 				customerUid = customerUid
 			};
 			string str1 = WebHelper.RequestUrl(apiUrl, shoppingCardRequestModel.ToString(), 30000, null);
-			// The response is dereferenced without a null check, so an unparsable or empty reply
-			// throws instead of setting msg.
+			// An unparsable or empty reply yields null, which keeps the preset msg and returns the
+			// empty list.
 			ShoppingCardResponeModel shoppingCardResponeModel = JsonHelper.ToObject<ShoppingCardResponeModel>(str1, null);
+			if (shoppingCardResponeModel == null)
+			{
+				return shoppingCards;
+			}
 			// A success status with null data counts as "member has no cards"; only the
 			// success-with-data branch clears msg.
 			if (shoppingCardResponeModel.Status != Status.success)
