@@ -30,7 +30,7 @@ namespace PosTouch
             while (stockSize >= 1000)
             {
                 string body = string.Format("\"account\":\"{0}\",\"password\":\"{1}\",\"limitStartId\":{2},\"limitSize\":1000",
-                    user.Account, user.Password, initStockId);
+                    StoreManager.JsonEscape(user.Account), StoreManager.JsonEscape(user.Password), initStockId);
 
                 string requestBodyJsonStr = WebHelper.RequestUrl(GET_STOCK_URL, "{" + body + "}");
                 SdkStockResult result = JsonHelper.ToObject<SdkStockResult>(requestBodyJsonStr);

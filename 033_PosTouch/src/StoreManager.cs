@@ -23,7 +23,7 @@ namespace PosTouch
             // failure.
             List<SdkStore> sdkUsers = new List<SdkStore>();
             var url = APIHelper.GetApiUrl("peltalin-api/api/auth/pad/usergroups/users/get/");
-            var data = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", user.Account, user.Password);
+            var data = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", JsonEscape(user.Account), JsonEscape(user.Password));
             // The outer braces are added here rather than in the format string, where a bare brace
             // would be read as a placeholder.
             string respone = WebHelper.RequestUrl(url, "{" + data + "}", 30000, null);
@@ -51,7 +51,7 @@ namespace PosTouch
             List<SdkStoreLevel> sdkStores = new List<SdkStoreLevel>();
 
             var url = APIHelper.GetApiUrl("peltalin-api/api/auth/user/getChainStoreInfos/");
-            string postData = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", user.Account, user.Password);
+            string postData = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", JsonEscape(user.Account), JsonEscape(user.Password));
             string respone = WebHelper.RequestUrl(url, "{" + postData + "}", 30000, null);
 
             SdkStoreLevels result = JsonHelper.ToObject<SdkStoreLevels>(respone, null);
@@ -78,7 +78,7 @@ namespace PosTouch
             // the service returns.
             int isChildStore = -1;
             var url = APIHelper.GetApiUrl("peltalin-api2/pos/v1/user/isChildStore");
-            var data = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", user.Account, user.Password);
+            var data = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"", JsonEscape(user.Account), JsonEscape(user.Password));
             string respone = WebHelper.RequestUrl(url, "{" + data + "}", 30000, null);
 
             IsChildStoreResponeModel result = JsonHelper.ToObject<IsChildStoreResponeModel>(respone, null);
@@ -93,5 +93,18 @@ namespace PosTouch
             return isChildStore;
         }
         #endregion
+
+        internal static string JsonEscape(string value)
+        {
+            if (value == null) return string.Empty;
+            var sb = new System.Text.StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+                else if (c < ' ') sb.AppendFormat("\\u{0:x4}", (int)c);
+                else sb.Append(c);
+            }
+            return sb.ToString();
+        }
     }
 }

@@ -825,16 +825,16 @@ namespace PosTouch
             if (dtStart == null || dtEnd == null)
             {
                 postText = string.Format("\"account\":\"{0}\",\"password\":\"{1}\"",
-                                            user.Account,
-                                            user.Password);
+                                            StoreManager.JsonEscape(user.Account),
+                                            StoreManager.JsonEscape(user.Password));
             }
             else
             {
                 // The outer braces are added at the request call, because literal braces in a
                 // format string would have to be doubled.
                 postText = string.Format("\"account\":\"{0}\",\"password\":\"{1}\",\"startDate\":\"{2}\",\"endDate\":\"{3}\"",
-                                            user.Account,
-                                            user.Password,
+                                            StoreManager.JsonEscape(user.Account),
+                                            StoreManager.JsonEscape(user.Password),
                                             dtStart.Value.ToString("yyyy-MM-dd HH:mm:ss"),
                                             dtEnd.Value.ToString("yyyy-MM-dd HH:mm:ss"));
             }

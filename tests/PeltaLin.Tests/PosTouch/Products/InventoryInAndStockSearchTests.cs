@@ -90,5 +90,21 @@ namespace PeltaLin.Tests.PosTouch.Products
             search.SearchCommand.Execute(null);
             Assert.Empty(search.Products);
         }
+
+        [Fact]
+        public void StoreStock_IsAskedWithTheAccountsPasswordAsOneJsonString()
+        {
+            SecurityContext.Account.Password = @"pa\ss";
+            store.Reply = "{\"status\":\"success\",\"productStocks\":[{\"id\":1,\"productUid\":701,\"stock\":7}]}";
+            string msg;
+
+            var stocks = global::PosTouch.ProductManagerCommon.GetStock(SecurityContext.Account, out msg);
+
+            string request = store.Requests.Single();
+            Assert.Contains("/products/get/stock/", request);
+            var body = Newtonsoft.Json.Linq.JObject.Parse(request.Substring(request.IndexOf(' ') + 1));
+            Assert.Equal(@"pa\ss", (string)body["password"]);
+            Assert.Equal(7m, stocks.Single(o => o.productUid == 701).stock);
+        }
     }
 }
