@@ -237,6 +237,10 @@ namespace PosTouch.Sync
                                     break;
                                 }
                             }
+                            if (m_Stoped)
+                            {
+                                return;
+                            }
                         }
                     }
                     else
@@ -312,7 +316,7 @@ namespace PosTouch.Sync
                 // Password login is used when token mode is off or no token is stored.
                 if (!tokenMode || string.IsNullOrEmpty(accessToken))
                 {
-                    LoggerFactory.GetLogger().Error(string.Format("mode = {0},token = {1}, 使用密码登录.", tokenMode, accessToken));
+                    LoggerFactory.GetLogger().Error(string.Format("mode = {0},token = {1}, 使用密码登录.", tokenMode, string.IsNullOrEmpty(accessToken) ? "" : "***"));
                     accessToken = SecurityContext.Account.Password;
                     loginMode = LoginMode.PassWordMode;
                 }
