@@ -333,6 +333,13 @@ namespace PosTouch.Sync
 
             LoggerFactory.GetLogger().Info($"连接回调完成,index = {index}, connect = {m_Socket.Connected}, 客户端UTC时间:{DateTime.UtcNow}");
 
+            if (m_Stoped)
+            {
+                LoggerFactory.GetLogger().Info("停止，关闭连接并退出.");
+                m_Socket.Close();
+                return;
+            }
+
 
             if (m_Socket.Connected == false)
             {
@@ -714,6 +721,11 @@ namespace PosTouch.Sync
         private void OnErrorNotify(ref FenlaTra.Tcp.TcpHeader tcpHeader, byte[] data)
         {
             ErrorNotify notify = StructHelper.BytesToObject<ErrorNotify>(data);
+            if (notify == null)
+            {
+                LoggerFactory.GetLogger().Info($"收到的错误通知对象为空，不处理.");
+                return;
+            }
             LoggerFactory.GetLogger().Error($"服务端下发错误通知: UserId: {notify.UserId}, Command: {notify.Command}, Code: {notify.ErrorCode}, Message: {notify.ErrorMessage}");
         }
 

@@ -299,6 +299,13 @@ namespace PeltaLin.Domain.Services
                 }
 
                 logger.Info(string.Format("连接回调完成,index = {0}, connect = {1}, 客户端UTC时间:{2}", nIdx, m_Socket.Connected, DateTime.UtcNow));
+                // A connect that completes after Dispose is closed here instead of logging in.
+                if (m_Stoped)
+                {
+                    logger.Info("停止，关闭连接并退出.");
+                    m_Socket.Close();
+                    return;
+                }
                 if (!m_Socket.Connected)
                 {
                     // 在连接上的其他server kick，避免后续重连时重新用第压根就没连上的Server列表第一位重新连接
@@ -651,6 +658,11 @@ namespace PeltaLin.Domain.Services
         private void OnErrorNotify(ref TcpHeader tcpHeader, byte[] data)
         {
             FenlaTra.Entity.ErrorNotify error = StructHelper.BytesToObject<FenlaTra.Entity.ErrorNotify>(data);
+            if (error == null)
+            {
+                logger.Info("收到的错误通知对象为空，不处理.");
+                return;
+            }
 
             logger.Error(string.Format("服务端下发错误通知: UserId: {0}, Command: {1}, Code: {2}, Message: {3}",
                 error.UserId,
