@@ -212,11 +212,11 @@ namespace PosTouch.UnionPay
                 try
                 {
                     string responseMsg = response;
-                    // These devices reply with fixed-width fields read in order; a plain CCBPos
+                    // These devices reply with fixed-width fields read in order; a CCBPos or YFCCBPos
                     // uses this layout when the JLPay device is present, because Submit routes it
                     // there.
                     if (_componentType == PayDeviceType.JLPay || _componentType == PayDeviceType.JLPayFore
-                        || (_componentType == PayDeviceType.CCBPos && JLPayDevice.IsExist))
+                        || ((_componentType == PayDeviceType.CCBPos || _componentType == PayDeviceType.YFCCBPos) && JLPayDevice.IsExist))
                     {
                         // Takes the next len characters and advances the cursor. A short reply
                         // yields what remains and leaves it in place, so later fields repeat the
