@@ -218,7 +218,7 @@ namespace PosTouch.UnionPay
             }
             // The output layout (2,4,20,6,12,38,15,8,6,4,6,12,6,4,3 = 146 chars) is positional, so
             // field order and widths must not change.
-            res.Append(errno.PadRight(2)).Append(DeviceId.PadRight(4)).Append(CardNo.PadRight(20)).Append(Retinfo.PadRight(6))
+            res.Append(errno.PadRight(2)).Append(DeviceId.PadRight(4)).Append(CardNo.PadRight(20)).Append((Retinfo.Length > 6 ? Retinfo.Substring(0, 6) : Retinfo).PadRight(6))
                 .Append(Amount.PadRight(12)).Append(subMerchantCode.PadRight(38)).Append(oldrefernumber.PadRight(15)).Append(Time.PadRight(8))
                 .Append(Retcode.PadRight(6)).Append(Date.PadRight(4)).Append(Time1.PadRight(6)).Append(token.PadRight(12))
                 .Append(TransType.PadRight(6)).Append(Note.PadRight(4)).Append(Reserved.PadRight(3));
