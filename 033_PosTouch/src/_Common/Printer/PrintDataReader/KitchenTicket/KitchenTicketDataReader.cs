@@ -477,7 +477,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                             }
                             else if (itemModel.HistoryQuantity != null)
                             {
-                                var unit = string.IsNullOrEmpty(itemModel.Product.baseUnitName) ? "份" : itemModel.Product.baseUnitName;
+                                var unit = string.IsNullOrEmpty(itemModel.Product?.baseUnitName) ? "份" : itemModel.Product.baseUnitName;
                                 // For other industries, a zero current quantity means the whole
                                 // earlier amount is printed. When the quantities are equal, the
                                 // line takes the "5份【改5份】" change form instead of a difference.
@@ -528,7 +528,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.KitchenTicket
                         case "单位":
                             // The unit column is blank whenever a history quantity exists, because
                             // the "数量" field then carries its own unit text or a bare difference.
-                            resultValue = itemModel.HistoryQuantity == null ? (string.IsNullOrEmpty(itemModel.Product.baseUnitName) ? "份" : itemModel.Product.baseUnitName).PadRight(3) : String.Empty;
+                            resultValue = itemModel.HistoryQuantity == null ? (string.IsNullOrEmpty(itemModel.Product?.baseUnitName) ? "份" : itemModel.Product.baseUnitName).PadRight(3) : String.Empty;
                             break;
                         case "单价":
                             resultValue = itemModel.Product != null ? itemModel.Product.sellPrice.ToString().PadLeft(5) : itemModel.Price.ToString().PadLeft(5);
