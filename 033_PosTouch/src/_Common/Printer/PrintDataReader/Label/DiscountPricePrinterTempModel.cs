@@ -34,6 +34,6 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
         /// Either can be overwritten afterwards.
         /// </summary>
         public DateTime TimeOfPrint { get; set; } = DateTime.Now;
-        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-dd-MM");
+        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-MM-dd");
     }
 }

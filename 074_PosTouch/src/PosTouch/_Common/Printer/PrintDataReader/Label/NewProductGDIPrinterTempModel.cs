@@ -95,7 +95,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
         /// <summary>
         /// 当前时间
         /// </summary>
-        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-dd-MM");
+        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-MM-dd");
         /// <summary>
         /// 支付方式
         /// </summary>

@@ -26,7 +26,7 @@ namespace PosTouch._Common.Printer.PrintDataReader.Label
         /// <summary>
         /// 打印日期
         /// </summary>
-        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-dd-MM");
+        public string CurrentDate { get; set; } = DateTime.Now.ToString("yyyy-MM-dd");
         /// <summary>
         /// 备注
         /// </summary>
