@@ -93,7 +93,7 @@ namespace PeltaLin.AppointmentModule
                 // method and one payment line.
                 IPayment payment = context.SelectedPayments.First();
                 // tp may be null if the payment builds no ticket payments; the PayDeviceResult
-                // check below dereferences it directly.
+                // check below tolerates that.
                 TicketPayment tp = payment.BuildTicketPayments().FirstOrDefault();
                 appointment.payMethodCode = payment.GetPaymentCode();
                 appointment.prepayAount = context.Deposit;
@@ -105,7 +105,7 @@ namespace PeltaLin.AppointmentModule
                 item.amount = context.Deposit;
                 item.appointmentUid = appointment?.uid ?? 0;
                 item.payMethod = appointment.payMethodCode.Value;
-                if (tp.PayDeviceResult != null)
+                if (tp?.PayDeviceResult != null)
                 {
                     item.localPayHistory = JsonHelper.ToJson(tp.PayDeviceResult);
                 }
