@@ -139,7 +139,7 @@ namespace PeltaLin.Domain.Objects
                 CreatedDateTime = row.GetValue<DateTime>("createdDateTime"),
                 Guiders = row.GetValue<String>("guiders"),
                 MarkNo = row.GetValue<String>("markNo"),
-                PendingOrderUid = row.GetValue<Int64>("pendingOrderUid"),
+                PendingOrderUid = row.GetNullableValue<Int64>("pendingOrderUid"),
                 PeopleCount = row.GetValue<Int32>("peopleCount"),
                 ChildrenCount = row.GetValue<Int32>("childrenCount"),
                 RegionUid = row.GetValue<Int64>("regionUid"),

@@ -91,5 +91,16 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
             Assert.Equal(2, counts[(short)TableInStatus.Paid]);
             Assert.False(counts.ContainsKey((short)TableInStatus.Ordered));
         }
+
+        [Fact]
+        public void A_booked_table_without_an_order_reads_with_no_pending_order()
+        {
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                connection.ExecuteNonQuery("UPDATE TableStatus SET status = 1, pendingOrderUid = NULL WHERE uid = 104");
+            }
+
+            Assert.False(new TableStatusRepository().GetTableStatusByGroupUid(104).Single().PendingOrderUid.HasValue);
+        }
     }
 }
