@@ -119,7 +119,9 @@ namespace Xilium.CefGlue
                 BrowserSubprocessPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PeltaLin.CEFHost.exe"),
                 MultiThreadedMessageLoop = true,
                 ResourcesDirPath = cefpath,
+#if DEBUG
                 RemoteDebuggingPort = 33229,
+#endif
                 CachePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "temp\\caches"),
                 LocalesDirPath = Path.Combine(cefpath, "locales"),
                 ExternalMessagePump = true,
