@@ -20,10 +20,11 @@ namespace PeltaLin.CustomerDisplayModule
            p.WindowStartupLocation = WindowStartupLocation.Manual;
            // Index 1 is the second screen, sized to fill it.
            var bound = ScreenHelper.GetScreenBound(1);
-           p.Left = bound.Location.X;
-           p.Top = bound.Location.Y;
-            p.Width = bound.Width;
-            p.Height = bound.Height;
+           var m = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+           p.Left = bound.Location.X * m.M11;
+           p.Top = bound.Location.Y * m.M22;
+            p.Width = bound.Width * m.M11;
+            p.Height = bound.Height * m.M22;
             p.Show(); 
         }
     }
