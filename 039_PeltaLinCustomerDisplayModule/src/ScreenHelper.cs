@@ -31,11 +31,17 @@ namespace PeltaLin.CustomerDisplayModule
                 var screenRectangle = GetScreenBound(showOnMonitor);
 
                 // Bounds are in device pixels while WPF Left, Top, Width and Height use
-                // device-independent units, so the two only match at 96 DPI.
-                window.Left = screenRectangle.Location.X;
-                window.Top = screenRectangle.Location.Y;
-                window.Width = screenRectangle.Width;
-                window.Height = screenRectangle.Height;
+                // device-independent units, so the bounds are scaled by the system DPI.
+                double scaleX, scaleY;
+                using (var g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+                {
+                    scaleX = g.DpiX / 96.0;
+                    scaleY = g.DpiY / 96.0;
+                }
+                window.Left = screenRectangle.Location.X / scaleX;
+                window.Top = screenRectangle.Location.Y / scaleY;
+                window.Width = screenRectangle.Width / scaleX;
+                window.Height = screenRectangle.Height / scaleY;
             }
             window.Show();
         }

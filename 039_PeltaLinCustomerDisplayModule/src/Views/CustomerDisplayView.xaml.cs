@@ -268,7 +268,12 @@ namespace PeltaLin.CustomerDisplayModule.Views
                     Rectangle scrRect = ScreenHelper.GetScreenBound(DisplayHelper.DisplayType.Second);
                     if (scrRect.Left > 0)
                     {
-                        current.Left = scrRect.X;
+                        // X is in device pixels and Left in device-independent units, so X is
+                        // scaled by the system DPI.
+                        using (var g = System.Drawing.Graphics.FromHwnd(System.IntPtr.Zero))
+                        {
+                            current.Left = scrRect.X * 96.0 / g.DpiX;
+                        }
                     }
                 }
             }
