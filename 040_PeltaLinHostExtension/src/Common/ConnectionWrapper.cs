@@ -177,12 +177,11 @@ namespace PeltaLin.HostExtension.Common
         }
 
         /// <summary>
-        /// CreateOrGetConnection already opens a closed connection, so the Open call that follows
-        /// works on a connection that is already open.
+        /// CreateOrGetConnection already opens a closed connection, so no further Open call is made.
         /// </summary>
         public override void Open()
         {
-            this.CreateOrGetConnection().Open();
+            this.CreateOrGetConnection();
         }
 
         public DbParameter CreateDbParameter(string name, object value, bool toJson = false)
