@@ -273,8 +273,8 @@ namespace PeltaLin.Domain.Services
 
         /// <summary>
         /// Runs on a thread-pool thread. On failure it chooses the next server, backs off and
-        /// starts another connect that calls back here; on success it resets per-connection state,
-        /// starts receiving and sends the login.
+        /// starts another connect that calls back here (after Dispose it stops); on success it resets
+        /// per-connection state, starts receiving and sends the login.
         /// </summary>
         private void AsyncConnectCallback(IAsyncResult ar)
         {
@@ -852,9 +852,9 @@ namespace PeltaLin.Domain.Services
         }
 
         /// <summary>
-        /// Closes the socket once: only the first caller passes the m_isClosing guard. Without
-        /// shutdown it reconnects at once on the calling thread; with shutdown it also releases the
-        /// receive event args.
+        /// Closes the socket once: only the first caller passes the m_isClosing guard, though a later
+        /// shutdown still closes the socket of the pending reconnect. Without shutdown it reconnects
+        /// at once on the calling thread; with shutdown it also releases the receive event args.
         /// </summary>
         public void CloseClientSocket(bool shutdown = false)
         {
@@ -870,6 +870,11 @@ namespace PeltaLin.Domain.Services
             {
                 if (m_isClosing)
                 {
+                    // On shutdown the socket of the pending reconnect is closed too.
+                    if (shutdown)
+                    {
+                        m_Socket.Close();
+                    }
                     logger.Info("正在重连中，取消本次重连操作");
                     return;
                 }

@@ -614,6 +614,7 @@ namespace PeltaLin.HostExtension.Communication.Extension
                         break;
                     case CommandConstant.SYNC:
                         iCallBackType = 2;
+                        m_isFetching = 0;
                         break;
                 }
 
@@ -891,7 +892,8 @@ namespace PeltaLin.HostExtension.Communication.Extension
         /// <summary>
         /// Closes the link and, unless shutdown is true or auto-reconnect is off, starts
         /// reconnecting. m_isClosing stays set until the next connect succeeds, so repeated calls
-        /// and sends do nothing.
+        /// and sends do nothing, except that a shutdown still closes the socket of the pending
+        /// reconnect.
         /// </summary>
         public void CloseClientSocket(bool shutdown = false)
         {
@@ -904,6 +906,10 @@ namespace PeltaLin.HostExtension.Communication.Extension
             {
                 if (m_isClosing)
                 {
+                    if (shutdown)
+                    {
+                        m_Socket.Close();
+                    }
                     LogHelper.LogInfo("正在重连中，取消本次重连操作");
                     return;
                 }
