@@ -162,16 +162,24 @@ namespace PeltaLin.HostExtension.DataServices
             lockKey = Lock(t);
             if (isBlock)
             {
-                using (ConnectionWrapper conn = CreateHostConn(userId))
+                try
                 {
-                    if (CheckMeta(conn, t, out res))
+                    using (ConnectionWrapper conn = CreateHostConn(userId))
                     {
-                        return true;
+                        if (CheckMeta(conn, t, out res))
+                        {
+                            return true;
+                        }
+                        // A failed check releases the monitor here, so on false the caller holds
+                        // nothing for this record.
+                        Unlock(lockKey);
+                        return false;
                     }
-                    // A failed check releases the monitor here, so on false the caller holds
-                    // nothing for this record.
+                }
+                catch
+                {
                     Unlock(lockKey);
-                    return false;
+                    throw;
                 }
             }
             else
@@ -214,17 +222,25 @@ namespace PeltaLin.HostExtension.DataServices
             lockKeys = Locks(ts);
             if (isBlock)
             {
-                using (ConnectionWrapper conn = CreateHostConn(userId))
+                try
                 {
-                    foreach (T meta in ts)
+                    using (ConnectionWrapper conn = CreateHostConn(userId))
                     {
-                        if (!CheckMeta(conn, meta, out res))
+                        foreach (T meta in ts)
                         {
-                            Unlocks(lockKeys);
-                            return false;
+                            if (!CheckMeta(conn, meta, out res))
+                            {
+                                Unlocks(lockKeys);
+                                return false;
+                            }
                         }
+                        return true;
                     }
-                    return true;
+                }
+                catch
+                {
+                    Unlocks(lockKeys);
+                    throw;
                 }
             }
             else
