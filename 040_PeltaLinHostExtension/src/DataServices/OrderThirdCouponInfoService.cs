@@ -84,11 +84,11 @@ namespace PeltaLin.HostExtension.DataServices
             {
                 data.UpdatedDateTime = DateTime.Now;
             }
-            // The update leaves del and createdDateTime alone, so it never restores a soft-deleted
-            // coupon and keeps the first creation time.
+            // The update only ever sets del, never clears it, and leaves createdDateTime alone, so
+            // it never restores a soft-deleted coupon and keeps the first creation time.
             string sql =
               @"UPDATE thirdCouponInfo SET caption=@caption,code=@code,maxConsume=@maxConsume,minConsume=@minConsume,paymethodCode=@paymethodCode,promotionGroupUid=@promotionGroupUid,commonCouponItem=@commonCouponItem,
-                   consumeDate=@consumeDate,cashierUid=@cashierUid,useScanAndConsumeMode=@useScanAndConsumeMode,pendingOrderUid=@pendingOrderUid,updatedDateTime=@updatedDateTime WHERE userId=@userId AND uid=@uid ";
+                   consumeDate=@consumeDate,cashierUid=@cashierUid,useScanAndConsumeMode=@useScanAndConsumeMode,pendingOrderUid=@pendingOrderUid,updatedDateTime=@updatedDateTime,del=CASE WHEN @del=1 THEN 1 ELSE del END WHERE userId=@userId AND uid=@uid ";
             return conn.ExecuteNonQuery(sql, CreateParameters(data)) > 0;
         }
         public bool Remove(ISQLExecutor conn, int userId, long uid)

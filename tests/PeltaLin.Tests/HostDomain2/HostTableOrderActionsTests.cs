@@ -18,7 +18,8 @@ namespace PeltaLin.Tests.HostDomain2
     /// Table and order actions of the newer host form handled by the host's action handler over the
     /// host's database: the automatic clear after a self-service online payment (the paid order is
     /// finished and removed with its table session; a stale version is refused) and the payments
-    /// taken on a table (收款: they replace the order's payments; a gone order is refused).
+    /// taken on a table (收款: they replace the order's payments; a gone order is refused), and the
+    /// handler's cluster sync of another host's rows (a coupon deleted there is deleted here).
     /// </summary>
     [Collection("Domain database")]
     public class HostTableOrderActionsTests : IDisposable
@@ -97,6 +98,22 @@ insert into pendingOrder(uid, userId, tableUid, tableStatusUid, state, totalAmou
             request.OrderPayments = new[] { new PeltaLin.Domain.Objects.PendingOrderPayment { Uid = 902, Amount = 5 } };
             Assert.NotEqual(0, Send(ActionCodes.ShouKuan, request).Code);
             Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from pendingOrderPayment where uid = 902")));
+        }
+
+        [Fact]
+        public void A_coupon_deleted_on_another_host_is_deleted_here_by_the_cluster_sync()
+        {
+            Execute(@"insert into thirdCouponInfo(uid, userId, pendingOrderUid, caption, code, del, createdDateTime, updatedDateTime)
+ values (61, 1, 31, 'coupon', 'c-61', 0, '2026-01-01 10:00:00', '2026-01-01 10:00:00');");
+            var deleted = new PeltaLin.Domain.Objects.OrderThirdCouponInfo
+            {
+                Uid = 61, UserId = 1, PendingOrderUid = 31, Caption = "coupon", Code = "c-61", Del = true,
+                CreatedDateTime = new DateTime(2026, 1, 1, 10, 0, 0), UpdatedDateTime = new DateTime(2026, 1, 1, 10, 5, 0)
+            };
+
+            Assert.True(new HostActionHandler().HandleClusterInitModel(1, new ClusterInitModel { ThirdCouponInfos = new[] { deleted } }));
+
+            Assert.Equal(1L, Convert.ToInt64(Scalar("select del from thirdCouponInfo where uid = 61")));
         }
     }
 }
