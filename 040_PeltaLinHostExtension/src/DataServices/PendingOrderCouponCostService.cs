@@ -75,8 +75,8 @@ namespace PeltaLin.HostExtension.DataServices
         }
 
         /// <summary>
-        /// The update does not touch createdDateTime or del. A row already marked del=1 keeps that
-        /// flag while its other columns are overwritten.
+        /// The update does not touch createdDateTime. It can set del=1 but never clears it, so a row
+        /// already marked del=1 keeps that flag while its other columns are overwritten.
         /// </summary>
         public Boolean Update(ISQLExecutor conn, PendingOrderCouponCost data, Boolean updateDateTime = true)
         {
@@ -84,7 +84,7 @@ namespace PeltaLin.HostExtension.DataServices
             {
                 data.UpdatedDateTime = DateTime.Now;
             }
-            String sql = @"UPDATE pendingOrderCouponCost SET promotionCoupon=@promotionCoupon,consumeDate=@consumeDate,cashierUid=@cashierUid,pendingOrderUid=@pendingOrderUid
+            String sql = @"UPDATE pendingOrderCouponCost SET promotionCoupon=@promotionCoupon,consumeDate=@consumeDate,cashierUid=@cashierUid,pendingOrderUid=@pendingOrderUid,del=CASE WHEN @del=1 THEN 1 ELSE del END
                             ,tableUid=@tableUid,consumeBatchId=@consumeBatchId,unpaidAmount=@unpaidAmount,paidAmount=@paidAmount,updatedDateTime=@updatedDateTime,sourceType=@sourceType 
                             WHERE userId=@userId AND uid=@uid ";
 
