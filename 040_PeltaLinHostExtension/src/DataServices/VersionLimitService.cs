@@ -116,9 +116,22 @@ namespace PeltaLin.HostExtension.DataServices
             }
             else
             {
-                // Other platforms use an ordinal string comparison, where "10.0" sorts before
-                // "9.0".
-                return limitMinVer.CompareTo(tokenVer) > 0;
+                // Other platforms compare each dot segment as an integer, so "10.0" sorts after
+                // "9.0". A missing segment counts as 0; a segment that is not a number falls back
+                // to the string comparison of the whole versions.
+                var minVcs = limitMinVer.Split('.');
+                var clientVer = tokenVer.Split('.');
+                for (int i = 0; i < Math.Max(minVcs.Length, clientVer.Length); i++)
+                {
+                    int minCode = 0, clientCode = 0;
+                    if ((i < minVcs.Length && !int.TryParse(minVcs[i], out minCode))
+                        || (i < clientVer.Length && !int.TryParse(clientVer[i], out clientCode)))
+                    {
+                        return limitMinVer.CompareTo(tokenVer) > 0;
+                    }
+                    if (minCode != clientCode) return minCode > clientCode;
+                }
+                return false;
             }
         }
 
