@@ -33,9 +33,11 @@ namespace PeltaLin.HostExtension
 
             var tableStatusService = new TableStatusService();
 
-            // The return value is ignored. The dto may be null, and it is still logged and
-            // returned in the success response.
-            tableStatusService.Futai(userId, actionData.GroupUid, actionItem.FromDeviceId, out dto);
+            // A failed restore is reported to the device and is not logged.
+            if (!tableStatusService.Futai(userId, actionData.GroupUid, actionItem.FromDeviceId, out dto))
+            {
+                return ActionResponse.Fail("复台失败！");
+            }
 
             var releateTableOpLogService = new TableOptLogService(); 
             releateTableOpLogService.fuTaiOptLog(token, actionItem, dto);
