@@ -175,13 +175,16 @@ namespace PeltaLin.HostExtension
                 // written with the given operation type.
                 if (oldItems != null && oldItems.Count() > 0)
                 {
-                    foreach (var item in costItems)
+                    foreach (var group in costItems.GroupBy(T => new { ProductUid = T.GetProductUid(), BatchNo = T.GetInventoryBatchNo() }))
                     {
-                        var oldItem = oldItems.FirstOrDefault(T => T.GetProductUid() == item.GetProductUid() && T.GetInventoryBatchNo() == item.GetInventoryBatchNo());
+                        var item = group.First();
+                        var saleQty = group.Sum(T => T.GetSaleQuantity());
+                        var oldGroup = oldItems.Where(T => T.GetProductUid() == item.GetProductUid() && T.GetInventoryBatchNo() == item.GetInventoryBatchNo());
+                        var oldItem = oldGroup.FirstOrDefault();
 
                         ProductStockOccupationDetail productStockOccupationDetail = new ProductStockOccupationDetail()
                         {
-                            StockChangeNum = item.GetSaleQuantity(),
+                            StockChangeNum = saleQty,
                             ProductUid = item.GetProductUid(),
                             BatchNO = item.GetInventoryBatchNo(),
                             UId = UIdGenerator.CreateNew(),
@@ -195,7 +198,7 @@ namespace PeltaLin.HostExtension
                         {
                             // A positive difference reserves more, a negative one releases, e.g.
                             // old 5, new 3 gives release of 2; no change writes no row.
-                            var oldQty = item.GetSaleQuantity() - oldItem.GetSaleQuantity();
+                            var oldQty = saleQty - oldGroup.Sum(T => T.GetSaleQuantity());
                             if (oldQty != 0)
                             {
                                 productStockOccupationDetail.StockChangeNum = Math.Abs(oldQty);

@@ -119,6 +119,38 @@ insert into pendingOrderItem(userId, uid, pendingOrderUid, productUid, quantity,
             }
         }
 
+        [Fact]
+        public void A_held_dish_ordered_again_on_a_second_line_occupies_the_added_quantity()
+        {
+            var client = new HostClient(false);
+            var notices = new BlockingCollection<Tuple<int, int, object>>();
+            client.Init("cashier", 1, 1, "dev-a", "token", publicKey);
+            client.AddServer("127.0.0.1", port);
+            client.NotifyHandler += (type, code, data, param) => notices.Add(Tuple.Create(type, code, data));
+            try
+            {
+                Assert.True(client.BeginConnect());
+                Next(notices, 1);
+
+                // dish 601 is held once (line 511); two more portions of it come on a line of their own
+                var paid = Paid();
+                paid.OrderItems = new[]
+                {
+                    new PendingOrderItem { Uid = 511, UserId = 1, PendingOrderUid = 51, ProductUid = 601, Quantity = 1, SubTotal = 10 },
+                    new PendingOrderItem { Uid = 512, UserId = 1, PendingOrderUid = 51, ProductUid = 601, Quantity = 2, SubTotal = 20 },
+                };
+                var response = Send(client, notices, ActionCodes.SelfServicePayOnline, paid);
+
+                Assert.True(response.Code == 0, response.Message);
+                var occupied = Assert.Single(response.GetNotifyData<ChangeTableStatusAndPendingOrderSimpleDto>().ProductStockOccupationDetails);
+                Assert.Equal("601|2|0", occupied.ProductUid + "|" + occupied.StockChangeNum.ToString("0") + "|" + occupied.OperationType);
+            }
+            finally
+            {
+                client.Dispose();
+            }
+        }
+
         private static ActionResponse Send(HostClient client, BlockingCollection<Tuple<int, int, object>> notices, int actionType, object data)
         {
             // sent on behalf of the device, as the host's cluster link (ExtensionCluster) sends its actions
