@@ -237,6 +237,7 @@ namespace PeltaLin.HostExtension.Objects
             else
             {
                 Client.AfterOnInitResponse(resp, resp.SceneTime);
+                ActionInitResponse();
             }
         }
 
