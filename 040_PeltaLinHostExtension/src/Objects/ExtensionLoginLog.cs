@@ -81,7 +81,7 @@ namespace PeltaLin.HostExtension.Objects
                 DeviceName = row.GetValue<string>("deviceName"),
                 Platform = row.GetValue<int>("platform"),
                 LoginDateTime = row.GetValue<DateTime>("loginDateTime"),
-                LogoutDateTime = row.GetValue<DateTime>("logoutDateTime"),
+                LogoutDateTime = row.IsNull("logoutDateTime") ? (DateTime?)null : row.GetValue<DateTime>("logoutDateTime"),
                 Version = row.GetValue<int>("version"),
                 VersionName = row.GetValue<string>("VersionName"),
                 Domain = row.GetValue<string>("domain"),
