@@ -413,6 +413,7 @@ namespace PeltaLin.HostExtension.Objects
                         }
                         else
                         {
+                            formatedStr = string.Empty;
                             decimal temp = new decimal();
                             // A discount price, when present, is printed in place of the parsed
                             // attribute value.
