@@ -220,10 +220,11 @@ namespace PeltaLin.HostExtension
                                 CreateDbParameter("@userId", order.Order?.UserId),
                                 CreateDbParameter("@pendingOrderUid", order.Order?.Uid)
                             );
-                            // Order, Items and Payments are passed through unchanged. Items must
-                            // be enumerable here, because Add loops over them without a null
+                            // Entries without an Order are skipped. Null Items are passed as an
+                            // empty sequence, because Add loops over them without a null
                             // check.
-                            Add(transaction, order.Order, order.Items, order.Payments);
+                            if (order.Order != null)
+                                Add(transaction, order.Order, order.Items ?? Enumerable.Empty<PendingOrderItem>(), order.Payments);
                         }
                         // Everything commits together: a failure in any order rolls back the
                         // deletes of the earlier orders too, and the method returns false.
