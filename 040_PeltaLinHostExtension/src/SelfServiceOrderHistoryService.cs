@@ -285,9 +285,11 @@ namespace PeltaLin.HostExtension
                     try
                     {
                         // The commit happens only when the batch insert reports success; otherwise
-                        // the transaction is disposed uncommitted.
+                        // the transaction is disposed uncommitted and false is returned.
                         if (BatchAdd(trans, "selfServiceOrderHistory", canAddHistorys, CreateParametersForSelfServiceOrderHistory))
                             trans.Commit();
+                        else
+                            return false;
                     }
                     catch (Exception e)
                     {
