@@ -37,6 +37,10 @@ namespace PeltaLin.HostExtension
 			{
 				return ActionResponse.Fail("请求参数\"OrderItems\"无效！");
 			}
+			if (actionData.TableStatus == null)
+			{
+				return ActionResponse.Fail("请求参数\"TableStatus\"无效！");
+			}
 
 
 			IProductStockOccupateableWithPendingOrder request = actionData;
@@ -51,7 +55,7 @@ namespace PeltaLin.HostExtension
 				item.UserId = userId;
 			}
 
-			// TableStatus is not null-checked above, yet the lock meta reads its Uid and
+			// TableStatus is null-checked above, so the lock meta can read its Uid and
 			// RowVersion.
 			SelfOrderMeta metaForLock = buildMeta(token, actionItem, actionData);
 			TableJoinLockset lockset = new TableJoinLockset(userId);
