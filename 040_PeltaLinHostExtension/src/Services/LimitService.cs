@@ -54,13 +54,14 @@ namespace PeltaLin.HostExtension.Services
                         }
                     }
 
-                    // The per-config lists are pruned under configDictLock, while Check guards
-                    // them with a lock on the config list, so the two do not exclude each other.
+                    // The per-config lists are pruned under configDictLock and, as in Check,
+                    // under a lock on each config list.
                     lock (configDictLock)
                     {
                         foreach (var kv0 in configDict)
                         {
                             var value = kv0.Value;
+                            lock (value)
                             foreach (var limitModel in value)
                             {
                                 foreach (var kv1 in limitModel.StatDict)
