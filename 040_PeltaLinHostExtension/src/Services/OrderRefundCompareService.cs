@@ -264,7 +264,8 @@ namespace PeltaLin.HostExtension.Services
                     {
                         sb.Append(attr.attributeValue).Append(";");
                         sb.Append(attr.packageUid).Append(";");
-                        sb.Append(attr.quantity.ToString().TrimEnd(new[] { '.', '0' })).Append(";");
+                        var qtyText = attr.quantity.ToString();
+                        sb.Append(qtyText.Contains(".") ? qtyText.TrimEnd('0').TrimEnd('.') : qtyText).Append(";");
                     }
                 }
 
