@@ -41,6 +41,21 @@ namespace PeltaLin.HostService
         [DllImport("user32.dll")]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
 
+        [DllImport("user32.dll")]
+        private static extern bool PostThreadMessage(uint threadId, uint msg, IntPtr wParam, IntPtr lParam);
+
+        private void RaiseRunningTool()
+        {
+            Process current = Process.GetCurrentProcess();
+            foreach (Process _prc in Process.GetProcessesByName(current.ProcessName))
+            {
+                if (_prc.Id != current.Id && _prc.SessionId == current.SessionId && _prc.Threads.Count > 0)
+                {
+                    PostThreadMessage((uint)_prc.Threads[0].Id, 0x8001, IntPtr.Zero, IntPtr.Zero);
+                }
+            }
+        }
+
         private MainWindow window { get; set; }
 
         private bool IsInSystemService()
@@ -204,10 +219,12 @@ namespace PeltaLin.HostService
             {
                 // The mutex has a Global\ name, so it spans sessions. Only the tool calls
                 // CheckSingleProcess, so the service never holds it. A second tool copy skips the
-                // tray, window and login setup.
+                // tray, window and login setup: it asks the running tool of its session to show
+                // its window (message 0x8001) and exits.
                 if (!CheckSingleProcess())
                 {
-                    ShowMainWindow();
+                    RaiseRunningTool();
+                    Shutdown();
                 }
                 else
                 {
