@@ -742,10 +742,13 @@ namespace PeltaLin.HostService {
         }
 
         private void ReplaceHostIP(IEnumerable<string> ips) {
-            hostServices.RegisterHost(ips, ServerConstant.DEFAULT_LISTEN_PORT, PosClientContext.DeviceId, PosClientContext.ApplicationFullVersion, out _, out int ex);
+            bool registered = hostServices.RegisterHost(ips, ServerConstant.DEFAULT_LISTEN_PORT, PosClientContext.DeviceId, PosClientContext.ApplicationFullVersion, out _, out int ex);
             // Result 10001 from registration makes this device step down as host.
             if (ex == 10001) {
                 closeHostServer();
+            }
+            if (!registered) {
+                throw new Exception("主机IP注册失败");
             }
         }
 
