@@ -108,7 +108,7 @@ namespace PeltaLin.HostService.Objects
                     if (item != null && item.field != null && item.field.name != null && condition != null)
                     {
                         strKey = condition.parameter?.ToString() ?? "";
-                        strValue = item.parameter.ToString();
+                        strValue = item.parameter?.ToString() ?? "";
                     }
                 }
                 else if (data.actionName == "insert")

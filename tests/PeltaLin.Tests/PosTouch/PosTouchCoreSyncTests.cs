@@ -76,6 +76,23 @@ namespace PeltaLin.Tests.PosTouch
         }
 
         [Fact]
+        public void A_synced_update_that_clears_a_config_value_is_ignored_and_keeps_the_setting()
+        {
+            var filter = new SyncUserConfigFilter();
+            settings.Set(SystemSettingKey.UseHostMenu, "1");
+
+            var update = new SyncDefinitionItem
+            {
+                actionName = "update",
+                entityName = "SyncUserConfig",
+                assignExpressions = new List<Expression> { Assign("configValue", null) },
+                condition = new cn.dalrerio.peltalin.sync.query.Condition { conditionExpressions = new List<ConditionExpression> { ConditionExpression.eq(new Field("configTypeNumber"), (int)UserConfigKeys.是否使用主机菜单配置) } }
+            };
+            Assert.False(filter.Filter(update));
+            Assert.Equal("1", settings.GetValue(SystemSettingKey.UseHostMenu, null));
+        }
+
+        [Fact]
         public void A_synced_appointment_raises_a_notice_only_while_appointment_notices_are_on()
         {
             var row = new SyncDefinitionItem

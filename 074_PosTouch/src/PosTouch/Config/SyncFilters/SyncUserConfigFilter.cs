@@ -48,7 +48,7 @@ namespace PosTouch.Config.SyncFilters
                     if (assignItem != null && assignItem.field != null && assignItem.field.name != null && condition != null)
                     {
                         configTypeNumber = condition.parameter + "";
-                        configValue = assignItem.parameter.ToString();
+                        configValue = assignItem.parameter + "";
                     }
                 }
                 else if (data.actionName == "insert")
