@@ -71,7 +71,10 @@ namespace PeltaLin.HostService.Services
                             {
                                 if (task.NotifyData != null)
                                     if (TrySendPrintCallback(printContext.ReqDto, task.NotifyData as NewNotifyResponse))
+                                    {
+                                        task.NotifyData = null;
                                         DecreaseTaskTimes(printContext);
+                                    }
 
                             }
                         }
