@@ -208,10 +208,12 @@ namespace PeltaLin.HostService
                     state = true;  
                 } 
             }
-            catch (Exception)
+            catch (Exception ex)
             {  
-                // Only the new file is removed here; the old database and its backup stay.
-                if (!string.IsNullOrEmpty(newDbFile)) File.Delete(newDbFile);
+                LoggerFactory.GetLogger().Error("更新数据库时出错！", ex);
+                // The new file is removed only while the old database is still in place; the
+                // backup stays.
+                if (!string.IsNullOrEmpty(newDbFile) && File.Exists(dbFile)) File.Delete(newDbFile);
             }
             return state;
         }
