@@ -147,8 +147,7 @@ namespace PeltaLin.HostService.ViewModels
                         if (promotionComboGroups != null && promotionComboGroups.Count > 0)
                         {
                             // Clears the list cache before repopulating. The dictionary is not
-                            // cleared, so a refresh adds keys that already exist; those Adds throw
-                            // and are logged per group, and the existing entries are kept.
+                            // cleared; a refresh overwrites the entry of each group it rebuilds.
                             GlobalProperty.CURRENTCOMBOGROPRODUCTLIST = null;
                             GlobalProperty.PromotionComboGroups = promotionComboGroups;
                             foreach (PromotionComboGroup pcg in promotionComboGroups)
@@ -159,7 +158,7 @@ namespace PeltaLin.HostService.ViewModels
                                     // stop the rest.
                                     Product combo = BuildComboProduct(pcg, cUId);
                                     if (combo != null)
-                                    { GlobalProperty.CURRENTCOMBOGROPRODUCT.Add(pcg.uid, combo); }
+                                    { GlobalProperty.CURRENTCOMBOGROPRODUCT[pcg.uid] = combo; }
                                 }
                                 catch (Exception ex)
                                 {
