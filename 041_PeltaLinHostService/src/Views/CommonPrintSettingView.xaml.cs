@@ -23,12 +23,13 @@ namespace PeltaLin.HostService.Views
 
         /// <summary>
         /// PreviewMouseUp fires before the CheckBox toggles, so IsChecked still holds the old
-        /// state. Its inverse is the value about to be shown and is what gets saved.
+        /// state. Its inverse is the value about to be shown and is what gets saved, only for a
+        /// left-button release over the pressed box, the one release that toggles it.
         /// </summary>
         private void cb_IsDelayedProductionPrintDetail_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
             // A null (indeterminate) state saves nothing.
-            if (cb_IsDelayedProductionPrintDetail.IsChecked != null)
+            if (cb_IsDelayedProductionPrintDetail.IsChecked != null && e.ChangedButton == MouseButton.Left && cb_IsDelayedProductionPrintDetail.IsPressed)
             {
                 var newValue = !cb_IsDelayedProductionPrintDetail.IsChecked.Value;
                 settingRepository.Set(PeltaLin.Domain.Objects.SystemSettingKey.IsDelayedProductionPrintDetail, newValue ? "1" : "0");
@@ -37,7 +38,7 @@ namespace PeltaLin.HostService.Views
 
         private void cb_IsProductionPrintDetail_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (cb_IsProductionPrintDetail.IsChecked != null)
+            if (cb_IsProductionPrintDetail.IsChecked != null && e.ChangedButton == MouseButton.Left && cb_IsProductionPrintDetail.IsPressed)
             {
                 var newValue = !cb_IsProductionPrintDetail.IsChecked.Value;
                 settingRepository.Set(PeltaLin.Domain.Objects.SystemSettingKey.IsProductionPrintDetail, newValue ? "1" : "0");
@@ -46,7 +47,7 @@ namespace PeltaLin.HostService.Views
 
         private void cb_IsChangeTablePrintDetail_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (cb_IsChangeTablePrintDetail.IsChecked != null)
+            if (cb_IsChangeTablePrintDetail.IsChecked != null && e.ChangedButton == MouseButton.Left && cb_IsChangeTablePrintDetail.IsPressed)
             {
                 var newValue = !cb_IsChangeTablePrintDetail.IsChecked.Value;
                 settingRepository.Set(PeltaLin.Domain.Objects.SystemSettingKey.IsChangeTablePrintDetail, newValue ? "1" : "0");
@@ -63,7 +64,7 @@ namespace PeltaLin.HostService.Views
 
         private void cb_IsPrintForDeletePendingOrderItem_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (cb_IsPrintForDeletePendingOrderItem.IsChecked != null)
+            if (cb_IsPrintForDeletePendingOrderItem.IsChecked != null && e.ChangedButton == MouseButton.Left && cb_IsPrintForDeletePendingOrderItem.IsPressed)
             {
                 var newValue = !cb_IsPrintForDeletePendingOrderItem.IsChecked.Value;
                 settingRepository.Set(PeltaLin.Domain.Objects.SystemSettingKey.IsPrintForDeletePendingOrderItem, newValue ? "1" : "0");
