@@ -74,11 +74,14 @@ namespace PeltaLin.HostService.Views
                     {
                         if (ThreadAction())
                         {
-                            // The success path does not check IsDisposed, unlike the other paths.
+                            // The success path checks IsDisposed, like the other paths.
                             ThreadManager.OnUiThread(() =>
                             {
-                                this.DialogResult = true;
-                                this.Close();
+                                if (!IsDisposed)
+                                {
+                                    this.DialogResult = true;
+                                    this.Close();
+                                }
                             });
                         }
                         else
@@ -95,14 +98,14 @@ namespace PeltaLin.HostService.Views
                     }
                     catch (Exception exception)
                     {
-                        // An exception still closes with DialogResult true, so callers see the
-                        // same result as success.
+                        // An exception closes with DialogResult false, so callers see the
+                        // same result as failure.
                         LoggerFactory.GetLogger().ErrorAsync("Lock Operation：" + exception.ToString());
                         ThreadManager.OnUiThread(() =>
                         {
                             if (!IsDisposed)
                             {
-                                this.DialogResult = true;
+                                this.DialogResult = false;
                                 this.Close();
                             }
                         });
@@ -136,7 +139,7 @@ namespace PeltaLin.HostService.Views
                                     {
                                         // Thread.Abort raises ThreadAbortException inside
                                         // ThreadAction, which the catch above logs and then queues
-                                        // a close with true. The close with false queued below may
+                                        // a close with false. The close with false queued below may
                                         // run first; whichever runs second is skipped by the
                                         // IsDisposed check.
                                         _thread.Abort();

@@ -12,8 +12,8 @@ namespace PosTouch
     /// WaitingWorkerThread.Lock): while shown it runs ThreadAction off the UI thread and closes OK
     /// when it returns true, Cancel when it returns false. Timeout (seconds, 0: none) closes it with
     /// Cancel when the work runs longer. AlterError: an exception of the work is shown to the user
-    /// before the box closes (Cancel); otherwise it is only logged and the box closes OK, like the
-    /// WPF waiting box. Written from WaitingWorkerThreadEx, its caller.
+    /// before the box closes (Cancel); otherwise it is only logged and the box closes Cancel too,
+    /// like the WPF waiting box. Written from WaitingWorkerThreadEx, its caller.
     /// </summary>
     public class frmLockOperation : Form
     {
@@ -89,7 +89,7 @@ namespace PosTouch
                     }
                     else
                     {
-                        result = DialogResult.OK;
+                        result = DialogResult.Cancel;
                     }
                 }
                 OnUi(() => Finish(result));
