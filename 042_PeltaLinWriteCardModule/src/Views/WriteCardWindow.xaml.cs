@@ -251,11 +251,16 @@ namespace PeltaLin.WriteCardModule.Views
                 {
                     if (selectedWriteCardItem.IsSuccess)
                     {
-                        // Continuing calls AutoWriteCard, which toggles state, so it pauses the
-                        // timer; declining leaves it running.
-                        if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow(this, LocalizeExtensions.Localize("该卡已经写过了,是否继续写卡"), LocalizeExtensions.Localize("提示"), LocalizeExtensions.Localize("继续"), LocalizeExtensions.Localize("暂停")) == PeltaLin.UIKit.Controls.MessageBoxResult.OK)
+                        // The timer is held while the prompt is open. Pausing calls AutoWriteCard,
+                        // which toggles state and stops the timer; continuing restarts it.
+                        dispatcherTimer.Stop();
+                        if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow(this, LocalizeExtensions.Localize("该卡已经写过了,是否继续写卡"), LocalizeExtensions.Localize("提示"), LocalizeExtensions.Localize("继续"), LocalizeExtensions.Localize("暂停")) != PeltaLin.UIKit.Controls.MessageBoxResult.OK)
                         {
                             AutoWriteCard();
+                        }
+                        else if (this.IsLoaded)
+                        {
+                            dispatcherTimer.Start();
                         }
 
                         return;
@@ -270,15 +275,20 @@ namespace PeltaLin.WriteCardModule.Views
                 }
                 else
                 {
-                    if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow(this, LocalizeExtensions.Localize("该卡已被写过并不在导入列表中,是否更新并继续写卡"), LocalizeExtensions.Localize("提示"), LocalizeExtensions.Localize("继续"), LocalizeExtensions.Localize("暂停")) == PeltaLin.UIKit.Controls.MessageBoxResult.OK)
+                    dispatcherTimer.Stop();
+                    if (PeltaLin.UIKit.Controls.MessageBox.OKCancelShow(this, LocalizeExtensions.Localize("该卡已被写过并不在导入列表中,是否更新并继续写卡"), LocalizeExtensions.Localize("提示"), LocalizeExtensions.Localize("继续"), LocalizeExtensions.Localize("暂停")) != PeltaLin.UIKit.Controls.MessageBoxResult.OK)
                     {
-                        // Here OK also goes through the toggle and pauses; Cancel overwrites the
-                        // card with the next pending number.
+                        // Pausing goes through the toggle; continuing overwrites the card with the
+                        // next pending number.
                         AutoWriteCard();
                     }
                     else
                     {
                         WriteDefaultCard();
+                        if (this.IsLoaded)
+                        {
+                            dispatcherTimer.Start();
+                        }
                     }
                 }
             }
