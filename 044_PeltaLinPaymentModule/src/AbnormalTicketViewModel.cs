@@ -636,7 +636,7 @@ namespace PeltaLin.PaymentModule
 			private set
 			{
 				guider = value;
-				RaiseNotifyPropertyChanged("Guider");
+				RaiseNotifyPropertyChanged("Guiders");
 			}
 		}
 
