@@ -64,7 +64,7 @@ namespace PeltaLin.PaymentModule
                         _context.SetUseCoupons(coupons, out x, out errorMsg);
                         _paymentPageViewModel.RefreshOrderDiscountAndPayments();
                         #region 增加退券记录
-                        ConsumedCoupons.Where(o => o.IsSelected).ForEach(o =>
+                        ConsumedCoupons.Where(o => o.IsSelected && o.ChangeOrderConsumedCouponInfo.PromotionCoupon != null).ForEach(o =>
                         {
                             ChangeOrderInfo.AddCouponRefundRecord(new ChangeOrderCouponRefundRecord
                             {
