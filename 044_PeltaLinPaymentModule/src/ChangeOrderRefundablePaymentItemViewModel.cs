@@ -326,7 +326,11 @@ namespace PeltaLin.PaymentModule
             ticketPayment = _currentPaidPaymentInfo?.GetPaymentTicketPayment();
             // The discount amount is cleared on the original ticket payment so the snapshot is
             // rebuilt from the rate alone.
-            ticketPayment.PaymentDiscountAmount = 0;
+            if (ticketPayment != null)
+            {
+                ticketPayment.PaymentDiscountAmount = 0;
+            }
+
             return ticketPayment;
         }
 
