@@ -93,10 +93,15 @@ namespace PeltaLin.PaymentModule
             }
 
             // Select runs OnSelect, including the cashier check when the order is pending. The
-            // handler and Confirm run only if that check passes.
+            // handler runs only if that check passes, and Confirm only if the handler accepts the
+            // price.
             if (Select(false))
             {
                 DiscountByChangePriceHandler(newPrice);
+                if (!string.IsNullOrEmpty(ErrorInfo))
+                {
+                    return false;
+                }
                 return Confirm();
             }
             else
@@ -601,6 +606,10 @@ namespace PeltaLin.PaymentModule
             if (Select(false))
             {
                 DiscountByDeductionAmountHandler(deductionAmount);
+                if (!string.IsNullOrEmpty(ErrorInfo))
+                {
+                    return false;
+                }
 
                 return Confirm();
             }

@@ -174,6 +174,8 @@ namespace PeltaLin.PaymentModule
 			if (Select(false))
 			{
 				DiscountByDeductionAmountHandler(deductionAmount);
+				if (!string.IsNullOrEmpty(ErrorInfo))
+					return false;
 
 				return Confirm();
 			}
@@ -308,6 +310,8 @@ namespace PeltaLin.PaymentModule
 			if (Select(false))
 			{
 				DiscountByChangePriceHandler(newPrice);
+				if (!string.IsNullOrEmpty(ErrorInfo))
+					return false;
 
 				return Confirm();
 			}
