@@ -106,10 +106,11 @@ namespace PeltaLin.PaymentModule
             else if(IsCustomerDynamicCode(scanCode))//检测会员动态码
             {
                 // A member code pays directly and cannot join a mixed payment, so in partial pay
-                // mode the code is ignored and IsProcessing stays true.
+                // mode the code is ignored.
                 if (UsePartialPayMode == true)
                 {
                     //扫描会员动态码是直接支付的，不支持多种混合支付，所以强制退出多种混合支付
+                    IsProcessing = false;
                     return;
                 }
 
@@ -483,7 +484,7 @@ namespace PeltaLin.PaymentModule
                             return false;
                         }
                         //选择会员余额支付金额
-                        cardPayment.RequestPayAmount = Math.Min(Context.PayableAmount, cardPayment.CustomerBalance);
+                        cardPayment.RequestPayAmount = Math.Min(payRequestAmount, cardPayment.CustomerBalance);
                         if (cardPayment.ConfirmPayAmount())
                         {
                             WriteInfoLog($"确认储值卡待支付金额成功，金额：{cardPayment.PayAmount}");
