@@ -204,9 +204,11 @@ namespace PeltaLin.PaymentModule.Implementations
                 return false;
             }
             ThirdPayPosScanCode.BookAmount = BookAmount;
-            // The channel's message is overwritten below, so a channel-side rejection does not
-            // make this method fail.
-            this.ThirdPayPosScanCode.SetScanCode(code, out msg);
+            // A channel-side rejection fails this method and keeps the channel's message.
+            if (!this.ThirdPayPosScanCode.SetScanCode(code, out msg))
+            {
+                return false;
+            }
             // From here the channel payment is the only successful payment reported for this
             // package.
             this.SuccessPayments = new IPayment[] { ThirdPayPosScanCode };

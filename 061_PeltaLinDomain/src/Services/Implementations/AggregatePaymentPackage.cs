@@ -101,10 +101,11 @@ namespace PeltaLin.Domain.Services.Implementations
             }
             this.ThirdPayPosScanCode.BookAmount = this.BookAmount;
 
-            // The provider's own result and message from SetScanCode are thrown away. Once a
-            // provider is matched and its amount is set, this method always reports success with
-            // an empty message.
-            this.ThirdPayPosScanCode.SetScanCode(code, out msg);
+            // A provider-side rejection fails this method and keeps the provider's message.
+            if (!this.ThirdPayPosScanCode.SetScanCode(code, out msg))
+            {
+                return false;
+            }
             // Only the matched provider is recorded as a success, so receipt lines come from it
             // alone.
             this.SuccessPayments = new IPayment[] { this.ThirdPayPosScanCode };
