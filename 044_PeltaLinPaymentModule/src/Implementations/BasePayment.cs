@@ -358,6 +358,7 @@ namespace PeltaLin.PaymentModule.Implementations
             // A request of zero is treated as refund all that is pending.
             if (requestRefundAmount == 0)
             {
+                requestRefundAmount = pendingRefundAmount;
                 PayAmount = pendingRefundAmount;
             }
             else {
