@@ -101,14 +101,13 @@ namespace PeltaLin.PaymentModule.Implementations
 			var totalPayAmount = PayAmount;
 			var dealAmount = totalPayAmount;
 			// Each pass overwrites PayAmount and LocalOrderNo before BuildTicketPayment reads
-			// them, so this order must be kept. For example, a PayAmount of 30 across two groups
-			// gives 30 to the first payment and 0 to the second, because dealAmount is already
-			// used up.
+			// them, so this order must be kept. Each group is offered the deal value of its own
+			// coupons, limited by what dealAmount still holds.
 			foreach (var item in group)
 			{
 				if (group.Count > 1)
 				{
-					var payAmount = Math.Round(totalPayAmount, 2, MidpointRounding.AwayFromZero);
+					var payAmount = Math.Round(item.Sum(o => o.CommonCouponItem?.dealValue ?? 0.00M), 2, MidpointRounding.AwayFromZero);
 					if (dealAmount > payAmount)
 					{
 						this.PayAmount = payAmount;

@@ -369,7 +369,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (list.Count > 1)
                 {
                     var dealValue = orderNoGroup.Sum(o => o.DealValue);
-                    var amount = Math.Round(payAmount, 2, MidpointRounding.AwayFromZero);
+                    var amount = Math.Round(dealValue, 2, MidpointRounding.AwayFromZero);
                     if (leaveAmount > amount)
                     {
                         this.PayAmount = amount;
