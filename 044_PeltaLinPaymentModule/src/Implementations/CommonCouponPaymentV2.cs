@@ -166,8 +166,8 @@ namespace PeltaLin.PaymentModule.Implementations
         public bool IsFastConsumePaid { get; private set; }
         public long FastConsumeIdentity => this.PaymentId;
         /// <summary>
-        /// The result of SetUsedCoupons is discarded and this always returns true. FastPrepare
-        /// detects failure only by finding UsedCoupons empty afterwards.
+        /// Returns false with the message when SetUsedCoupons fails. FastPrepare also treats an
+        /// empty UsedCoupons afterwards as a failure.
         /// </summary>
         private bool SetCommonCoupon(IEnumerable<CommonCouponItem> coupons, int qty, out string msg)
         {
@@ -186,7 +186,10 @@ namespace PeltaLin.PaymentModule.Implementations
             }).ToList();
             // This runs the remote pre-consume check through ValiateCoupon and sets
             // _couponsAmount. FastConsumePrepared later feeds that amount into Caculate.
-            _ = SetUsedCoupons(commonCoupons, out decimal couponsAmount, out msg);
+            if (!SetUsedCoupons(commonCoupons, out decimal couponsAmount, out msg))
+            {
+                return false;
+            }
             return true;
         }
 
@@ -479,9 +482,9 @@ namespace PeltaLin.PaymentModule.Implementations
         {
             var msg = string.Empty;
 
-            // If no consume was ever attempted in this payment process, nothing was redeemed
-            // remotely. The status is set without calling the platform.
-            if (!_hasPayAction)
+            // If no consume was ever attempted in this payment process and nothing was paid by
+            // fast consume, nothing was redeemed remotely. The status is set without calling the platform.
+            if (!_hasPayAction && !this.IsFastConsumePaid)
             {
                 this.PayStatus = PayStatus.Canceled;
                 return true;
@@ -848,9 +851,9 @@ namespace PeltaLin.PaymentModule.Implementations
             commonCouponItem.couponType = couponItem.CouponType;
             commonCouponItem.couponCode = couponItem.CouponCode;
             commonCouponItem.couponName = couponItem.CouponName;
-            // Here dealValue takes the book amount rather than the usable amount. The fast path in
+            // Here dealValue takes the used amount. The fast path in
             // ValiateCoupon sums this value as the paid amount.
-            commonCouponItem.dealValue = couponItem.BookAmount;
+            commonCouponItem.dealValue = couponItem.CouponUseAmount;
             commonCouponItem.bookAmount = couponItem.BookAmount;
             commonCouponItem.couponGroupName = thirdPartyCouponConsumeV2ResponseModel.CouponGroupName;
             commonCouponItem.LocalOrderNo = thirdPartyCouponConsumeV2ResponseModel.LocalOrderNo;
