@@ -72,9 +72,10 @@ namespace PeltaLin.PaymentModule.Implementations
             if (context.Subsidyamountstatitis != null
                 && context.Subsidyamountstatitis.remainsSubsidyAmount > 0.0M)
             {
-                // Caps at the payable amount, e.g. payable 30 with 50 remaining pays 30. Returns
-                // false with 0 when no subsidy statistics exist or nothing remains.
-                payAmount = Math.Min(context.PayableAmount, context.Subsidyamountstatitis.remainsSubsidyAmount);
+                // Caps at the payable amount, taken as an absolute value so a refund is capped the
+                // same way, e.g. payable 30 (or -30) with 50 remaining pays 30. Returns false with
+                // 0 when no subsidy statistics exist or nothing remains.
+                payAmount = Math.Min(Math.Abs(context.PayableAmount), context.Subsidyamountstatitis.remainsSubsidyAmount);
                 return true;
             }
             return false;
