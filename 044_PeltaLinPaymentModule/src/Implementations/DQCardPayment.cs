@@ -334,6 +334,12 @@ namespace PeltaLin.PaymentModule.Implementations
             msg = string.Empty;
             CurrentContext = context;
 
+            if (this.UsedDQCards == null)
+            {
+                msg = LocalizeExtensions.Localize("请输入消费卡!", "PeltaLin.PaymentModule");
+                return false;
+            }
+
             // Amounts are compared as absolute values, so refund orders with negative amounts are
             // checked the same way.
             var orderAmount = Math.Abs(context.PayableAmount);
@@ -344,7 +350,7 @@ namespace PeltaLin.PaymentModule.Implementations
             if (context.FullCheck)
             {
                 var thisUnpayAmount = orderAmount - oldPayAmount;
-                // This throws if UsedDQCards is null, unlike GetActualPayAmount.
+                // UsedDQCards is known to be non-null here, as checked above.
                 this.PayAmount = this.UsedDQCards.ToList().Sum(o => o.UseAmount);
                 this.BookAmount = this.PayAmount;
                 if (thisUnpayAmount != this.PayAmount)
