@@ -153,6 +153,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             lock (_cancelSyncObject)
             {
+                this.CancelWait = false;
                 // With no pay request sent, or no payment id, there is nothing to cancel on the
                 // server, so the cancel counts as succeeded.
                 if (!HasPayAction)
@@ -193,8 +194,11 @@ namespace PeltaLin.PaymentModule.Implementations
                     }
                 }
 
-                // Cleared after every cancel attempt, whether or not it succeeded.
-                this.HasPayAction = false;
+                // Cleared only after a cancel attempt that succeeded.
+                if (ret)
+                {
+                    this.HasPayAction = false;
+                }
                 return ret;
             }
         }

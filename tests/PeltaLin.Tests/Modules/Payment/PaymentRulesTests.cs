@@ -249,6 +249,49 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal(30m, subsidy.PayAmount);
         }
 
+        // The deposit service of the store: every charge and cancel it is sent is approved.
+        private class Deposits : IDepositServices
+        {
+            public readonly List<string> Calls = new List<string>();
+            public bool AddDeposit(DepositSaveRequestModel r, out string m, out long u) { m = null; u = 0; return false; }
+            public bool QueryDepositList(DepositQueryRequestModel r, out List<DepositDTO> l, out string m) { l = null; m = null; return false; }
+            public bool PayDeposit(DepositPayRequestModel r, int t, out string m) { m = null; Calls.Add("pay"); return true; }
+            public bool CancelDeposit(DepositCancelRequestModel r, int t, out string m) { m = null; Calls.Add("cancel"); return true; }
+            public bool RefundDeposit(DepositRefundRequestModel r, int t, out string m) { m = null; return false; }
+            public bool RefundDepositToCustomer(DepositRefundToCustomerRequestModel r, int t, out string m) { m = null; return false; }
+            public DepositPageResponseModel SearchDepositPages(DepositPageRequestModel r, out string m) { m = null; return null; }
+            public DepositPage SearchDepositDetail(long u, out string m) { m = null; return null; }
+        }
+
+        // The cashier takes the deposit off the order before paying, then puts it back and pays: the
+        // deposit is charged.
+        [Fact]
+        public void Deposit_TakenOffBeforePaying_IsChargedWhenPaidAfterwards()
+        {
+            var deposits = new Deposits();
+            InstanceFactory.Current.MapDelegate<IDepositServices>(() => deposits);
+            var cashierBefore = Cashier.Current;
+            Cashier.Current = new Cashier { UId = 11, JobNumber = "1001" };
+            try
+            {
+                var cart = new Cart(70m);
+                var deposit = new PeltaLin.PaymentModule.Implementations.DepositPayment();
+                deposit.SetDeposit(new DepositDTO { uid = 5, balance = 100m }, out _);
+                Assert.True(deposit.Cannel(null));
+
+                Assert.True(Pay(deposit, cart, 70m, out var msg), msg);
+                Assert.True(deposit.DoPay(null));
+
+                Assert.Equal(PayStatus.Paid, deposit.PayStatus);
+                Assert.Equal(new[] { "pay" }, deposits.Calls);
+            }
+            finally
+            {
+                Cashier.Current = cashierBefore;
+                InstanceFactory.Current.MapDelegate<IDepositServices>(() => new PeltaLin.Domain.Services.Implementations.DepositServices()); // as the till's start maps it
+            }
+        }
+
         [Fact]
         public void Cash_FullCheck_RefusesChangeAboveTheLargestNote()
         {
