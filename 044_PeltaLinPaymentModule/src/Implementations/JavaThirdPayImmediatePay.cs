@@ -257,7 +257,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     if (UnifiedPaymentPosScanClientResult.paymentCode.HasValue)
                     {
-                        return UnifiedPaymentPosScanClientResult.paymentType;
+                        return base.PaymentStringId;
                     }
                 }
                 return base.PaymentStringId;
@@ -740,6 +740,7 @@ namespace PeltaLin.PaymentModule.Implementations
                                 {
                                     return false;
                                 }
+                                this.PayStatus = Domain.Objects.PayStatus.Paying;
                             }
                             else
                             {

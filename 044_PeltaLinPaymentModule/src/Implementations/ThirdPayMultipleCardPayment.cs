@@ -158,7 +158,7 @@ namespace PeltaLin.PaymentModule.Implementations
                     {
                         if (unifiedPaymentPosScanClientResult.paymentCode != null)
                         {
-                            return unifiedPaymentPosScanClientResult.paymentType;
+                            return base.PaymentStringId;
                         }
                     }
                 }
