@@ -189,9 +189,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 // 三方支付POS扫码优先使用支付返回的paymentCode，以解决由于config文件中没有配置该支付方式的问题
                 if (PayResult != null && string.IsNullOrEmpty(PayResult.paymentType) && PayResult.paymentCode.HasValue)
                 {
-                    // This branch runs only when paymentType is null or empty, so it returns that
-                    // empty value rather than the base id.
-                    return PayResult.paymentType;
+                    // This branch runs only when paymentType is null or empty, so the configured
+                    // base id is kept.
+                    return base.PaymentStringId;
                 }
                 return base.PaymentStringId;
             }
@@ -202,9 +202,9 @@ namespace PeltaLin.PaymentModule.Implementations
         }
 
         /// <summary>
-        /// Returns true only when nothing was ever sent, or when Cancel reports Paid. In the Paid
-        /// case the charge went through and PayStatus is left at Paid. Every other outcome is
-        /// logged as a manual cancel and returns false.
+        /// Returns true only when nothing was ever sent, or when Cancel reports Canceled. When
+        /// Cancel reports Paid the charge went through, PayStatus is left at Paid and false is
+        /// returned. Every outcome other than Paid is logged as a manual cancel.
         /// </summary>
         public virtual bool Cannel(Action<ProgressStep> checkProgressCallback)
         {
@@ -222,9 +222,9 @@ namespace PeltaLin.PaymentModule.Implementations
             if (PayStatus != Objects.PayStatus.Paid)
             {
                 WriteCancelPaymentLog(GetPaymentIdText(), errorCode, CancelResult?.payStatus ?? 0, msg);
-                return false;
+                return PayStatus == Objects.PayStatus.Canceled;
             }
-            return true;
+            return false;
         }
         protected virtual PayStatus Cancel(string localOrderNo, out UnifiedPaymentCancelResponseModel cancelResponse, out int errorCode, out string msg, int? timeout = null)
         {

@@ -158,9 +158,9 @@ namespace PeltaLin.Domain.Services.Implementations
                 if (this.UnifiedPaymentPosScanClientResult != null && string.IsNullOrEmpty(this.UnifiedPaymentPosScanClientResult.paymentType)
                     && this.UnifiedPaymentPosScanClientResult.paymentCode.HasValue)
                 {
-                    // This branch runs only when paymentType is null or empty, so it returns that
-                    // empty value, not the configured id.
-                    return this.UnifiedPaymentPosScanClientResult.paymentType;
+                    // This branch runs only when paymentType is null or empty, so the configured
+                    // base id is kept.
+                    return base.PaymentStringId;
                 }
                 return base.PaymentStringId;
             }

@@ -149,6 +149,25 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Empty(requests);
         }
 
+        // The customer is still confirming the charge when the cashier cancels, and the pay server answers
+        // the cancel that the charge went through: the cancel fails and the payment stays paid.
+        [Fact]
+        public void Cancel_AnsweredAsPaidByThePayServer_FailsAndTheChargeStaysPaid()
+        {
+            answer = body => body["code"] != null
+                ? new JObject { ["status"] = "success", ["data"] = new JObject { ["payStatus"] = 2, ["localOrderNo"] = "L-902" } }.ToString()
+                : new JObject { ["status"] = "success", ["data"] = new JObject { ["paid"] = true, ["payStatus"] = 3, ["localOrderNo"] = "L-902" } }.ToString();
+            var cart = new PaymentRulesTests.Cart(70m);
+            var payment = WeChat();
+            Assert.True(Pay(cart, payment, "134567890123456789", out var progress), progress);
+            Assert.Equal(PayStatus.Paying, payment.PayStatus);
+
+            Assert.False(payment.Cannel(null));
+
+            Assert.Equal(PayStatus.Paid, payment.PayStatus);
+            Assert.Equal("/peltalin-pay/payment/cancel", requests.Last().Key);
+        }
+
         private void Serve()
         {
             while (!stop.IsCancellationRequested)
