@@ -25,7 +25,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             // Refund and void must name the original transaction, so its invoice, trace, batch,
             // date and reference numbers are copied over.
-            if (transactionType == TransactionType.Refund || transactionType == TransactionType.Void)
+            if (transactionType == TransactionType.Refund || transactionType == TransactionType.Void || transactionType == TransactionType.Cancel)
             {
                 // With no stored result, the request goes out with none of the original references
                 // filled in.
