@@ -58,14 +58,15 @@ namespace PeltaLin.PaymentModule.Implementations
         }
 
         /// <summary>
-        /// Every new scan gets a new PaymentId, so a rescan after a failed attempt sends a
-        /// different merchant trade number unless a device result already supplies one.
+        /// Every new scan gets a new PaymentId and drops the previous device result, so a rescan
+        /// after a failed attempt sends a different merchant trade number.
         /// </summary>
         public virtual bool SetScanCode(string code, out string msg)
         {
             msg = string.Empty;
             _scanCode = (code ?? string.Empty).Trim();
             PaymentId = UIdGenerator.CreateNew();
+            DevicePayResult = null;
             return true;
         }
 
@@ -108,7 +109,19 @@ namespace PeltaLin.PaymentModule.Implementations
                 // The result is kept and stored before success is checked, so failed attempts are
                 // saved too and later void or refund requests can copy its reference fields.
                 DevicePayResult = payResult;
-                SavePayDeviceResult(payResult, success);
+                try
+                {
+                    SavePayDeviceResult(payResult, success);
+                }
+                catch (Exception)
+                {
+                    // A failed save does not undo a charge the device has taken: the payment
+                    // still counts as paid, and only a failed attempt passes the error on.
+                    if (!success)
+                    {
+                        throw;
+                    }
+                }
 
                 if (success)
                 {
@@ -413,14 +426,20 @@ namespace PeltaLin.PaymentModule.Implementations
 
             var payResults = ObjectsContainer.GetObject<IUnionPayResultRepository>(false).GetPayDeviceResults(orderUid) ?? Enumerable.Empty<PayDeviceResult>();
             // First looks for the result tied to this ticket payment, then takes the newest result
-            // of the order, which may belong to another payment on it.
+            // of the order that carries this payment's merchant trade number.
             var result = payResults.FirstOrDefault(o => o.TicketPaymentUid == TicketPaymentId);
             if (result != null)
             {
                 return result;
             }
 
-            return payResults.OrderByDescending(o => o.CreateDate).FirstOrDefault();
+            var merchantTradeNumber = GetMerchantTradeNumber();
+            if (string.IsNullOrEmpty(merchantTradeNumber))
+            {
+                return null;
+            }
+
+            return payResults.Where(o => o.MerchantTradeNumber == merchantTradeNumber).OrderByDescending(o => o.CreateDate).FirstOrDefault();
         }
 
         private static string GetPayResultMessage(PayDeviceResult payResult, string fallback)

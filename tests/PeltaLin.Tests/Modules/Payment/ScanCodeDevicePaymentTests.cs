@@ -102,6 +102,22 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal(1L, Rows("certificateNumber = 'C000123' AND orderUId = '1'"));
         }
 
+        // The customer's first code is refused and another is scanned: the second charge goes to the device
+        // under a trade number of its own, not again under the refused one's.
+        [Fact]
+        public void AnotherCode_AfterARefusal_IsChargedUnderANewTradeNumber()
+        {
+            var cart = new PaymentRulesTests.Cart(70m);
+            var payment = new OKCashierScanCodePayment(61, "扫码支付", "okcashier");
+            Assert.False(Pay(cart, payment, "289999999999999999", out _));
+
+            Assert.True(Pay(cart, payment, "134567890123456789", out var progress), progress);
+
+            Assert.Equal(2, device.Requests.Count);
+            Assert.False(string.IsNullOrEmpty(device.Requests[1].MerchantTradeNumber));
+            Assert.NotEqual(device.Requests[0].MerchantTradeNumber, device.Requests[1].MerchantTradeNumber);
+        }
+
         [Fact]
         public void ScannedCode_RefusedByTheDevice_LeavesTheOrderUnpaid()
         {
