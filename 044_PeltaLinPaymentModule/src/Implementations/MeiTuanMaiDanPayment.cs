@@ -496,7 +496,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var defaultCoupounPayCode = -201;
             // All coupons are grouped under one key, so every coupon folds into a single coupon
             // payment whose amount is the sum of the coupon values.
-            foreach (var group in MaiDanInfo.MeiTuanMaiDanCouponItemInfos.GroupBy(o => defaultCoupounPayCode).ToList())
+            foreach (var group in (MaiDanInfo?.MeiTuanMaiDanCouponItemInfos ?? new List<MeiTuanMaiDanCouponItemInfoEx>()).GroupBy(o => defaultCoupounPayCode).ToList())
             {
                 var cuppoonPayment = payments.FirstOrDefault(o => o.GetPaymentCode() == group.Key);
                 // When no coupon payment with code -201 is configured, a record payment with code
