@@ -128,8 +128,8 @@ namespace PeltaLin.PaymentModule.Implementations
         }
 
         /// <summary>
-        /// Success is decided only by the Ok status; refundResult is always left null and the
-        /// response body is not read.
+        /// Success is decided only by the Ok status; refundResult is read from the response on
+        /// success and stays null on failure.
         /// </summary>
         public bool Refund(MemberPayRefundRequestModel request, int timeout, out MemberPayRefundResponseModel refundResult, out string msg)
         {
@@ -139,7 +139,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var success = false;
             var onNotifyConnectionError = null as Delegate;
             refundResult = null;
-            var result = this.DoNewJavaPaymentRequest<MemberPayRefundRequestModel, ApiResult<MemberPayQueryResponseModel>>(
+            var result = this.DoNewJavaPaymentRequest<MemberPayRefundRequestModel, ApiResult<MemberPayRefundResponseModel>>(
                 "/peltalin-pay/v2/member/memberPayRefund",
                 request,
                 timeout,
@@ -148,6 +148,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             if (result != null && result.Status == ResponseStatus.Success)
             {
+                refundResult = result?.Result;
                 success = true;
             }
             else
