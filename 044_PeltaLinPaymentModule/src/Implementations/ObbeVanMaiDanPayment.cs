@@ -411,9 +411,8 @@ namespace PeltaLin.PaymentModule.Implementations
             // Vouchers are grouped by their custom receiving payment code, and a voucher without a
             // usable code falls into the default group -201. Each group becomes one extra ticket
             // payment line, so two vouchers with codes 5 and 5 and one with no code produce two
-            // lines. This loop dereferences ObbeVanMaiDanCouponItemInfos with no null check, so it
-            // relies on SearchScanCode having loaded a MaiDanInfo first.
-            foreach (var group in this.MaiDanInfo.ObbeVanMaiDanCouponItemInfos.GroupBy(
+            // lines. With no bill or no voucher list loaded, no voucher lines are added.
+            foreach (var group in (this.MaiDanInfo?.ObbeVanMaiDanCouponItemInfos ?? Enumerable.Empty<ObbeVanMaiDanCouponItemInfo>()).GroupBy(
                 o => o.CouponIncomeCustomPaymethod ?? defaultCoupounPayCode).ToList())
             {
                 var payInstance = paymentMethods.FirstOrDefault(o => o.GetPaymentCode() == group.Key);
