@@ -193,6 +193,7 @@ namespace PeltaLin.PaymentModule.Implementations
             var brandSettings = new BrandSettings();
             brandSettings.IsAutoGenerateBrandEnabled = settings.IsAutoGenerateBrandEnabled;
             brandSettings.IsDisplayBrandBoxEnabled = settings.IsDisplayBrandBoxEnabled;
+            brandSettings.IsDisplayBrandSettingContent = settings.IsDisplayBrandSettingContent;
             brandSettings.BrandPrefix = settings.BrandPrefix;
 
             int min = 0;
