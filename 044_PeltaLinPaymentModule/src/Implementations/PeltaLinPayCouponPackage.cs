@@ -76,6 +76,17 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (payment != null)
                 {
                     var realPayment = payment as BasePayment;                    
+                    // A second coupon for the same configured payment adds to that payment.
+                    if (_couponPayments.ContainsKey(realPayment))
+                    {
+                        realPayment.BookAmount = realPayment.PayAmount += payCoupon.PayAmount;
+                        decimal? addedBusiAmount = payCoupon.BusiPayAmount;
+                        decimal? storedBusiAmount = _couponPayments[realPayment];
+                        _couponPayments[realPayment] = storedBusiAmount.HasValue || addedBusiAmount.HasValue
+                            ? (storedBusiAmount ?? 0) + (addedBusiAmount ?? 0)
+                            : (decimal?)null;
+                        continue;
+                    }
                     realPayment.InitTicketPaymentId();
                     realPayment.CurrentContext = context;
                     realPayment.BookAmount = realPayment.PayAmount = payCoupon.PayAmount;

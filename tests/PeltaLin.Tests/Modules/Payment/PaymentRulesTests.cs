@@ -239,6 +239,31 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal(40m, cart.CustomerCreditAmount);
         }
 
+        // Two pay coupons of the same configured payment: that payment pays both.
+        [Fact]
+        public void PayCoupons_TwoOfTheSamePayment_ArePaidTogetherByIt()
+        {
+            var cart = new CouponCart(15m, new PeltaLinPayCoupon { PayCode = 50, PayAmount = 10m, BusiPayAmount = 12m },
+                new PeltaLinPayCoupon { PayCode = 50, PayAmount = 5m, BusiPayAmount = 6m });
+            var couponPayment = new RecordPayment(50, "券", "券");
+            var package = new PeltaLinPayCouponPackage();
+            package.SetCurrentPackagePayment(new IPayment[] { couponPayment });
+
+            Assert.True(Pay(package, cart, 15m, out var msg), msg);
+
+            Assert.Equal(15m, package.PayAmount);
+            Assert.Equal(15m, couponPayment.PayAmount);
+            package.OnPreparePaymentProcess();
+            Assert.Equal(18m, couponPayment.BusiPayAmount);
+        }
+
+        private class CouponCart : Cart
+        {
+            private readonly PeltaLinPayCoupon[] coupons;
+            public CouponCart(decimal amount, params PeltaLinPayCoupon[] coupons) : base(amount) { this.coupons = coupons; }
+            public override bool GetPeltaLinPayCouponInfo(out IEnumerable<PeltaLinPayCoupon> payCoupons) { payCoupons = coupons; return true; }
+        }
+
         [Fact]
         public void Subsidy_PaysTheOrderUpToWhatIsLeftOfIt()
         {
