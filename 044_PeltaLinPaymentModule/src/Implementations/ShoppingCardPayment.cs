@@ -47,8 +47,7 @@ namespace PeltaLin.PaymentModule.Implementations
                 // needs cards totalling 50.
                 var needPayAmount = orderAmount - paidAmount;
 
-                // Null card list counts as zero only on this branch; the request branch below
-                // throws on null.
+                // Null card list counts as zero here, as on the request branch below.
                 this.PayAmount = context.UsedShoppingCards?.Sum(o => o.Amount) ?? Decimal.Zero;
                 this.BookAmount = this.PayAmount;
 
@@ -63,7 +62,7 @@ namespace PeltaLin.PaymentModule.Implementations
 
             // Outside the full check the card total must equal the requested amount exactly, not
             // merely cover it.
-            this.PayAmount = context.UsedShoppingCards.ToList().Sum(o => o.Amount);
+            this.PayAmount = context.UsedShoppingCards?.ToList().Sum(o => o.Amount) ?? Decimal.Zero;
             this.BookAmount = this.PayAmount;
             if (requestPayAmount != this.PayAmount)
             {
