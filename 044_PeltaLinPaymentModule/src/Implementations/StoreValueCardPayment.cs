@@ -260,6 +260,13 @@ namespace PeltaLin.PaymentModule.Implementations
                 if (context.AllowCustomerCredit == true)
                 {
                     requestPayAmount = this.Customer.GetCardMoney() + this.Customer.creditLimit;
+
+                    if (this.Customer.Credit == 1)
+                    {
+                        context.CustomerCreditAmount = this.Customer.GetCardMoney() > decimal.Zero
+                            ? Math.Max(decimal.Zero, requestPayAmount - this.Customer.GetCardMoney())
+                            : requestPayAmount;
+                    }
                 }
                 else
                 {

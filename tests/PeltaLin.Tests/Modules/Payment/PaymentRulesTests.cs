@@ -36,9 +36,11 @@ namespace PeltaLin.Tests.Modules.Payment
 
         private class UserConfig : IUserConfigRepository
         {
+            // The till's setting that keeps the member card from paying by itself the part of the order it can cover.
+            public bool CapMemberCardAmount;
             public string GetValue(UserConfigKeys key, bool inDb = false) => "";
             public string GetValue(UserConfigKeys key, string defaultValue) => defaultValue;
-            public bool EqualsValue(UserConfigKeys key, string equalValue = "1") => false;
+            public bool EqualsValue(UserConfigKeys key, string equalValue = "1") => CapMemberCardAmount && key == UserConfigKeys.EnableMaxCustomerAutoCalculateAmount && equalValue == "1";
             public bool EqualsValue(UserConfigKeys key, string equalValue, bool allowEmpty = false, bool inDb = false) => false;
             public bool EqualsValue(UserConfigKeys key, string equalValue, string defaultValue = "", bool inDb = false) => false;
             public string GetValueFromDb(UserConfigKeys key, string defaultValue = "") => defaultValue;
@@ -237,6 +239,24 @@ namespace PeltaLin.Tests.Modules.Payment
             cart.AllowCustomerCredit = true;
             Assert.True(card.Caculate(cart, out var msg), msg);
             Assert.Equal(40m, cart.CustomerCreditAmount);
+        }
+
+        // With the till's member-card cap on and cash beside the card, the card pays the whole balance and
+        // the whole credit limit: the credit booked is the limit, not the shortfall of the amount asked.
+        [Fact]
+        public void MemberCredit_CardPaysBalanceAndLimit_TheWholeLimitIsBookedOnCredit()
+        {
+            InstanceFactory.Current.MapDelegate<IUserConfigRepository>(() => new UserConfig { CapMemberCardAmount = true });
+            var cart = new Cart(100m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 20m) { Credit = 1, creditLimit = 50m }, false, out _);
+            var card = new StoreValueCardPayment();
+            cart.OnPaymentSelected(new CashPayment(), out _);
+            cart.AllowCustomerCredit = true;
+
+            Assert.True(Pay(card, cart, 60m, out var msg), msg);
+
+            Assert.Equal(70m, card.PayAmount);
+            Assert.Equal(50m, cart.CustomerCreditAmount);
         }
 
         // Two pay coupons of the same configured payment: that payment pays both.
