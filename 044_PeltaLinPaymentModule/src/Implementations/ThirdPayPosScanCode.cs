@@ -98,9 +98,9 @@ namespace PeltaLin.PaymentModule.Implementations
                 {
                     if (string.IsNullOrEmpty(UnifiedPaymentPosScanClientResult.paymentType) && UnifiedPaymentPosScanClientResult.paymentCode != null)
                     {
-                        // Given the condition, this branch returns the empty or null paymentType
-                        // rather than the base value.
-                        return UnifiedPaymentPosScanClientResult.paymentType;
+                        // Given the condition, paymentType is empty or null here, so the configured
+                        // base value is kept.
+                        return base.PaymentStringId;
                     }
                 }
                 return base.PaymentStringId;
