@@ -98,15 +98,23 @@ namespace PeltaLin.PaymentModule.Models
                     {
                         if (IsTicketActivated(ticket.Sn)) continue;
 
-                        var abnormalRefundTicketProcess = new AbnormalRefundTicketProcess(ticket);
+                        try
+                        {
+                            var abnormalRefundTicketProcess = new AbnormalRefundTicketProcess(ticket);
 
-                        abnormalRefundTicketProcess.Execute(out message);
+                            abnormalRefundTicketProcess.Execute(out message);
+                        }
+                        catch (Exception ex)
+                        {
+                            // Each ticket's failure is logged and the pass moves on to the next ticket.
+                            LoggerFactory.GetLogger().ErrorFormat("后台退款失败：{0}".Localize(), ex.Message);
+                        }
                     }
                 }
                 catch (Exception ex)
                 {
-                    // Only the first failure is logged. The flag is never reset here, so later
-                    // failures stay silent for the life of the process.
+                    // Only the first failure outside the per-ticket refunds is logged. The flag is
+                    // never reset here, so later such failures stay silent for the life of the process.
                     if (!_hasErrorOnRefunding)
                     {
                         LoggerFactory.GetLogger().ErrorFormat("后台退款失败：{0}".Localize(), ex.Message);
