@@ -76,7 +76,7 @@ namespace PeltaLin.PaymentModule.Models
             var ticketRepository = ObjectsContainer.GetObject<ITicketRepository>();
             // The complete type and the timestamped remark are saved before submission, so they
             // persist even if submission fails.
-            ticketRepository.UpdateTicketCompleteType(ticket.UId, ticket.CompleteType);
+            ticketRepository.UpdateTicketCompleteType(ticket.UId, ticketCompleteType);
             ticket.Remark = String.Format(LocalizeExtensions.Localize("{0}({1} 后台补单上传)", "PeltaLin.PaymentModule"), ticket.Remark, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             ticketRepository.UpdateTicketRemark(ticket.UId, ticket.Remark);
 
