@@ -160,7 +160,7 @@ namespace PeltaLin.PaymentModule
                 refund.RefundCompleted -= RefundCompletedHandler;
 
                 var curRefundmentIndex = _refundMethods.IndexOf(refund);
-                if (curRefundmentIndex + 1 < _refundMethods.Count)
+                if (_refundMethods.Skip(curRefundmentIndex + 1).Any(item => !item.IsRefundSuccessful))
                 {
                     // Skips refunds that already succeeded and starts the first one that has not;
                     // the rest of the chain follows through this handler.
@@ -255,6 +255,7 @@ namespace PeltaLin.PaymentModule
                                 else
                                 {
                                     Logger.ErrorAsync(string.Format("内部错误：退款失败！PaymentCode={0}", refundMethodPaymentCode));
+                                    RefundCompleted?.Invoke(this, new RefundCompletedEventArgs(success: false));
                                 }
                             }
                             else
@@ -280,6 +281,7 @@ namespace PeltaLin.PaymentModule
                                 else
                                 {
                                     Logger.ErrorAsync(string.Format("内部错误：退款失败！PaymentCode={0}", refundMethodPaymentCode));
+                                    RefundCompleted?.Invoke(this, new RefundCompletedEventArgs(success: false));
                                 }
                             }
                         }
