@@ -162,11 +162,11 @@ namespace PeltaLin.PaymentModule
             if (MessageController.LoadingWindow("查询中....".Localize("PeltaLin.PaymentModule"),
                 () => this._obbeVanMaiDanPayment.SearchScanCode(scanCode, out message)) == true)
             {
-                // Coupons are grouped by promotion rule UId, and all coupons without a rule fall
-                // into a single null-key group. The row view model throws if a group holds coupons
-                // with different amounts.
+                // Coupons are grouped by promotion rule UId and coupon amount, and coupons without a
+                // rule fall into null-rule groups, one per amount. The row view model throws if a
+                // group holds coupons with different amounts.
                 foreach (var groupByItems in (this._obbeVanMaiDanPayment?.MaiDanInfo?.ObbeVanMaiDanCouponItemInfos??(new List<ObbeVanMaiDanPayment.ObbeVanMaiDanCouponItemInfo>()))
-                            .GroupBy(o=>o.PromotionRule?.UId).ToList())
+                            .GroupBy(o=>new { RuleUId = o.PromotionRule?.UId, o.CouponAmount }).ToList())
                 {
                     vms.Add(new MaiDanCouponItemInfoViewModel(groupByItems));
                 }
