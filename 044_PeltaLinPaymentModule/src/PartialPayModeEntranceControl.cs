@@ -21,7 +21,10 @@ namespace PeltaLin.PaymentModule
             }
             paymentPageViewModel.DisableAutoCalculate = true;
             //combo部分付款
-            paymentPageViewModel.SelectPaymentMethodViewModel.PaymentModeSwitchPolicy = PaymentModeSwitchPolicy.MultiOnly;
+            if (paymentPageViewModel.SelectPaymentMethodViewModel != null)
+            {
+                paymentPageViewModel.SelectPaymentMethodViewModel.PaymentModeSwitchPolicy = PaymentModeSwitchPolicy.MultiOnly;
+            }
         }
     }
 }
