@@ -224,7 +224,7 @@ namespace PeltaLin.PaymentModule
                 if (!payment.Visible)
                 {
                     payment.Visible = true;
-                    VisiblePayments = _originalVisiblePayments.Where(o => o.Visible);
+                    VisiblePayments = _originalVisiblePayments.Where(o => o.Visible).ToList();
                 }
                 return;
             }
@@ -283,7 +283,7 @@ namespace PeltaLin.PaymentModule
                 if (!payment.Visible)
                 {
                     payment.Visible = true;
-                    VisiblePayments = _originalVisiblePayments.Where(o => o.Visible);
+                    VisiblePayments = _originalVisiblePayments.Where(o => o.Visible).ToList();
                 }
                 return;
             }
@@ -291,7 +291,7 @@ namespace PeltaLin.PaymentModule
             // Shown only when the member has a pass product with AvailableTimes above 0; no member
             // or no data hides it.
             payment.Visible = _paymentPageViewModel.Context.Customer?.AttachedInfoResult?.customerPassProducts?.Any(o => o.AvailableTimes > 0) ?? false;//储值卡次数大于0时，显示储值卡付款方式
-            VisiblePayments = _originalVisiblePayments.Where(o => o.Visible);
+            VisiblePayments = _originalVisiblePayments.Where(o => o.Visible).ToList();
         }
 
         /// <summary>
