@@ -806,7 +806,8 @@ namespace PeltaLin.PaymentModule
                 _isSelected = value;
                 if (!_isSelected)
                 {
-                    this.RefundQuantity = 0;
+                    _refundQuantity = 0;
+                    this.RaiseNotifyPropertyChanged("RefundQuantity");
                 }
                 else if (this.RefundQuantity == 0)
                 {
