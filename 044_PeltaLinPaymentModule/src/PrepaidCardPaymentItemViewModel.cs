@@ -35,7 +35,7 @@ namespace PeltaLin.PaymentModule
             _context = _paymentViewModel.Context;
             _prepaidCardDto = prepaidCard;
 
-            this.CardAmount = prepaidCard.PrepaidCardRule.cardAmount;
+            this.CardAmount = prepaidCard.PrepaidCardRule?.cardAmount ?? 0m;
             this.Balance = prepaidCard.Balance;
             this.CardNo = prepaidCard.CardNumber;
             this.Uid = prepaidCard.UId;
@@ -142,8 +142,8 @@ namespace PeltaLin.PaymentModule
             if (!string.IsNullOrEmpty(_prepaidCardDto.Password))
             {
                 // A prompt appears only when the card has a password and its rule's posPayCheckPwd
-                // equals 1; otherwise the card passes with no prompt.
-                if (_prepaidCardDto?.PrepaidCardRule.posPayCheckPwd == 1)
+                // equals 1, or the card has no rule; otherwise the card passes with no prompt.
+                if ((_prepaidCardDto?.PrepaidCardRule?.posPayCheckPwd ?? 1) == 1)
                 {
                     if (!_controller.CheckPrepaidCardPassword(new CheckPasswordViewModel(_prepaidCardDto.Password)))
                     {
