@@ -96,6 +96,8 @@ namespace PosTouch
             if (dbFile != null)
             {
                 DBConnectionFactory.UseBaseDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetDirectoryName(dbFile)));
+                // the pool hands a free connection to any caller of its database, so those opened on the earlier folder go
+                DBConnectionFactory.CloseConnections(Databases.PosDb);
             }
             // a fresh install: the till database and the sync database from their empty templates
             DatabaseContext.IfNotExitCreateDB(Databases.PosDb);

@@ -14,6 +14,7 @@ namespace PeltaLin.Tests.Domain
     /// The LANDI AxPOS A8S terminal of the device framework, driven over HTTP against a terminal on
     /// the loopback: a QR refund built from the stored payment names the original ticket.
     /// </summary>
+    [Collection("Domain database")]
     public class LANDIAxPOSA8SDeviceTests : IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();

@@ -18,6 +18,7 @@ namespace PeltaLin.Tests.Domain
     /// 127.0.0.1: the amount goes in cents, AES-encrypted as hex, and the sale counts only when the
     /// terminal answers code 0 with the order paid.
     /// </summary>
+    [Collection("Domain database")]
     public class YingRongPayDeviceTests : IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();

@@ -16,6 +16,7 @@ namespace PeltaLin.Tests.Libraries39
     /// file lands in the folder and the caller's progress subscriber hears of it; an address answered with
     /// 404 gives false and leaves no file.
     /// </summary>
+    [Collection("Domain database")]
     public class ModuleDownloadTests : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();

@@ -17,6 +17,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
     // The express-service list screen's query: OrderAddressService as the module maps it, paged the
     // way OrderAddressListViewModel.Query calls it. The store back end is not here, so a double at the
     // store-API client answers the order-API call with the reply JSON given.
+    [Collection("Domain database")]
     public class ExpressServiceAddressListTests : IDisposable
     {
         private readonly WebOrderWriteOffTests.StoreApi api = new WebOrderWriteOffTests.StoreApi();

@@ -16,6 +16,7 @@ namespace PeltaLin.Tests.Modules.BackOffice
     // WriteOffServices as the write-off module maps and the WriteOff view models call it. The store
     // back end is not here, so the test maps a double at the store-API client (IStoreApiServices):
     // it records the path and the JSON body and answers with the reply JSON given.
+    [Collection("Domain database")]
     public class WebOrderWriteOffTests : IDisposable
     {
         private readonly StoreApi api = new StoreApi();

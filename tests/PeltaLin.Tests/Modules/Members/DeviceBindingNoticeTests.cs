@@ -10,6 +10,7 @@ using Xunit;
 
 namespace PeltaLin.Tests.Modules.Members
 {
+    [Collection("Domain database")]
     public class DeviceBindingNoticeTests : IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();

@@ -9,6 +9,7 @@ using Xunit;
 namespace PeltaLin.Tests.Modules.Payment
 {
     // The payment rules of PeltaLin.PaymentModule on one cart: how much each method pays of what is owed.
+    [Collection("Domain database")]
     public class PaymentRulesTests : System.IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();

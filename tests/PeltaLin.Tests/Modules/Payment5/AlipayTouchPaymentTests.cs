@@ -13,6 +13,7 @@ namespace PeltaLin.Tests.Modules.Payment5
     // The touch (碰一下) pay offer of the scan-code pay pages: the Domain's AlipayTouchPaymentService, which
     // the payment module maps for them. Touch pay is offered only to a till in the whitelist with the
     // store's config switched on, and then only for the pay methods the config allows.
+    [Collection("Domain database")]
     public class AlipayTouchPaymentTests : IDisposable
     {
         private readonly Dictionary<string, string> settings = new Dictionary<string, string>();

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace PeltaLin.Tests.Modules.Products3
 {
+    [Collection("Domain database")]
     public class BatchOperateInventoryNoticeTests : System.IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();

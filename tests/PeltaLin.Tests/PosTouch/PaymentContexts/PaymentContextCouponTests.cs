@@ -12,6 +12,7 @@ namespace PeltaLin.Tests.PosTouch.PaymentContexts
     /// <summary>
     /// The coupons of the store-order payment contexts (074 ViewModels/Payments).
     /// </summary>
+    [Collection("Domain database")]
     public class PaymentContextCouponTests : System.IDisposable
     {
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
