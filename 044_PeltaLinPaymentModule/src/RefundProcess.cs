@@ -175,6 +175,7 @@ namespace PeltaLin.PaymentModule
                 _multiRefund.CurrentRefundMethodChanged -= MultiRefundCurrentRefundMethodChangedHandler;
                 _multiRefund.RefundMethodsChanged -= MultiRefundRefundMethodsChangedHandler;
                 _multiRefund.Dispose();
+                _multiRefund = null;
             }
 
             // Fallbacks are record refund methods except code 2; when none exist, cash (code 1) is
@@ -189,9 +190,7 @@ namespace PeltaLin.PaymentModule
                 }
                 else
                 {
-                    // Without cash no MultiRefund is created; InternalRefund then uses
-                    // _multiRefund, which is null on a first run and the disposed earlier one
-                    // otherwise.
+                    // Without cash no MultiRefund is created and _multiRefund stays null.
                     Logger.ErrorAsync("未找到现金退款方式");
                     return;
                 }
@@ -314,6 +313,11 @@ namespace PeltaLin.PaymentModule
             }
 
             CreateAndInitMultiRefund(refundMethods);
+            if (_multiRefund == null)
+            {
+                RaiseProcessCompleted(false);
+                return;
+            }
             // Bound once here because the initial chain is built before MultiRefund raises change
             // events.
             RefundMethods = _multiRefund.RefundMethods;
