@@ -161,6 +161,7 @@ namespace PeltaLin.PaymentModule
             }
             catch
             {
+                Controller.ShowMessage("Key_Customer_Change_Into_Balance_Error".Localize("PeltaLin.PaymentModule", "零钱转存失败，请找零！"));
                 return true;
             }
         }
