@@ -74,8 +74,8 @@ namespace PeltaLin.PaymentModule
                 return;
             }
 
-            // This calls SelectOrderOperate on the base, not the unselect override.
-            base.SelectOrderOperate(paymentViewModel);
+            // Other operations are removed by the base unselect logic.
+            base.UnselectOrderOperatet(paymentViewModel);
         }
 
         public override void ConfirmOrderOperate(OrderOperateViewModel paymentViewModel)
