@@ -10,7 +10,7 @@ namespace PeltaLin.PaymentModule
     {
         /// <summary>
         /// Backing field for IsSelect; the setter raises the change notification under the name
-        /// "isSelect", not "IsSelect".
+        /// "IsSelect".
         /// </summary>
         private bool isSelect;
 
@@ -38,9 +38,9 @@ namespace PeltaLin.PaymentModule
             set
             {
                 isSelect = value;
-                // The notified name is lower-case, so a binding to the property name "IsSelect"
-                // receives no notification from this setter.
-                RaiseNotifyPropertyChanged("isSelect");
+                // The notified name matches the property name, so a binding to "IsSelect"
+                // receives the notification from this setter.
+                RaiseNotifyPropertyChanged("IsSelect");
             }
         }
 
