@@ -166,8 +166,12 @@ namespace PeltaLin.PaymentModule
             decimal otherPayAmount = _paymentViewModel.PayCards.Where(o => o != this && o.IsSelected).Sum(o => o.UseAmount);
             paiedAmount -= otherPayAmount;
 
-            // If other payments already exceed the payable amount the remainder is negative and
-            // the result can be negative; no floor at zero is applied here.
+            // If other payments already exceed the payable amount the remainder is negative, so
+            // it is floored at zero here.
+            if (paiedAmount < decimal.Zero)
+            {
+                paiedAmount = decimal.Zero;
+            }
             if (paiedAmount < requestUseAmount)
             {
                 requestUseAmount = paiedAmount;

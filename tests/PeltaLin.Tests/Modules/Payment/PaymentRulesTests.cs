@@ -196,6 +196,37 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal(60m, inCash);
         }
 
+        // The multi-card payment: a card picked when cash and the cards picked before it already
+        // cover the order takes nothing. Its view models are WPF Bindables (no constructor or change
+        // notice under Mono), so they are made bare with the fields the card's amount cap reads.
+        [Fact]
+        public void MultiCard_PickedWhenTheOrderIsAlreadyCovered_TakesNothing()
+        {
+            var cart = new Cart(100m);
+            Assert.True(Pay(new CashPayment(), cart, 30m, out _));
+            var cards = new System.Collections.ObjectModel.ObservableCollection<PeltaLin.PaymentModule.ThirdPayMultipleCardPaymentItemViewModel>();
+            var page = Bare<PeltaLin.PaymentModule.ThirdPayMultipleCardPaymentViewModel>();
+            page.GetType().GetProperty("PayCards").SetValue(page, new System.Collections.ObjectModel.ReadOnlyObservableCollection<PeltaLin.PaymentModule.ThirdPayMultipleCardPaymentItemViewModel>(cards));
+            foreach (var balance in new[] { 80m, 50m })
+            {
+                var card = Bare<PeltaLin.PaymentModule.ThirdPayMultipleCardPaymentItemViewModel>();
+                Set(card, "_paymentViewModel", page);
+                Set(card, "_context", cart);
+                card.GetType().GetProperty("Balance").SetValue(card, balance);
+                cards.Add(card);
+            }
+            Set(cards[0], "_isSelected", true);
+            Set(cards[0], "_useAmount", 80m);
+
+            var useAmount = (decimal)cards[1].GetType().GetMethod("GetUseAmount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(cards[1], new object[] { 50m });
+
+            Assert.Equal(0m, useAmount);
+        }
+
+        private static T Bare<T>() => (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
+
+        private static void Set(object o, string field, object value) => o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(o, value);
+
         // A partly paid order: what was paid before (less its refunds) is booked as one payment
         // whose amount can't be changed.
         [Fact]
