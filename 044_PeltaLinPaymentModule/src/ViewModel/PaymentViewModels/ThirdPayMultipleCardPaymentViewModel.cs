@@ -75,7 +75,7 @@ namespace PeltaLin.PaymentModule.ViewModel.PaymentViewModels
             // Take the status from the payment object, since a previous attempt may have left it
             // cancelled or succeeded.
             PayStatus = payment.PayStatus;
-            if (PayStatus != PayStatus.Cancel || PayStatus != PayStatus.Success)
+            if (PayStatus != PayStatus.Cancel && PayStatus != PayStatus.Success)
             {
                 payment.ResetPayStatus();
                 // 重结账
