@@ -38,6 +38,18 @@ namespace PeltaLin.PaymentModule.Views
                 this.SelectedPayments.CollectionChanged += this.SelectedPaymentsCollectionChanged;
             }
 
+            if (this._paymentPageViewModel != null && this._paymentPageViewModel.Entrance == PaymentEntrance.Cashier)
+            {
+                this.Visibility = this.CashPaymentIsSelected ? Visibility.Collapsed : Visibility.Visible;
+            }
+
+            if (this.CustomerBalanceTxt.DataContext is StoredValueCardPaymentViewModel storedValueCardPaymentViewModel)
+            {
+                this._storedValueCardPaymentViewModel = storedValueCardPaymentViewModel;
+                this._storedValueCardPaymentViewModel.PropertyChanged -= StoredValueCardPaymentViewModelPropertyChangedHandler;
+                this._storedValueCardPaymentViewModel.PropertyChanged += StoredValueCardPaymentViewModelPropertyChangedHandler;
+            }
+
             this.RefreshCustomerBalanceTextForeground();
         }
 
@@ -48,6 +60,10 @@ namespace PeltaLin.PaymentModule.Views
                 this.SelectedPayments.CollectionChanged -= this.SelectedPaymentsCollectionChanged;
             }
             this._paymentPageViewModel = null;
+            if (this._storedValueCardPaymentViewModel != null)
+            {
+                this._storedValueCardPaymentViewModel.PropertyChanged -= StoredValueCardPaymentViewModelPropertyChangedHandler;
+            }
             this._storedValueCardPaymentViewModel = null;
         }
 
