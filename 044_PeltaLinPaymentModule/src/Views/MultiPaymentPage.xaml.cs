@@ -55,7 +55,7 @@ namespace PeltaLin.PaymentModule.Views
             // navigating.
             if (!LoadingPaymentItemPage(_paymentProcess))
             {
-                _paymentProcess.CurrentPayingPaymentMethod.PayAsync();
+                _paymentProcess?.CurrentPayingPaymentMethod?.PayAsync();
             }
             Logger.Info(LogBuilder.Create(_paymentProcess?.OrderSn)
                 .IsPaymentMode()
