@@ -25,11 +25,12 @@ namespace PeltaLin.PaymentModule.Views
         /// </summary>
         private void ControlIsVisibleChangedHandler(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Three definitions are added each time both controls are visible, so repeated
-            // visibility changes keep appending columns; the layout relies on columns 0 and 2
+            // Existing definitions are cleared and three are added each time both controls are
+            // visible; the layout relies on columns 0 and 2
             // existing.
             if (PrivilegeCardsButton.Visibility == Visibility.Visible && IntelligenceRechargeViewControlLoader.Visibility == Visibility.Visible)
             {
+                Grid.ColumnDefinitions.Clear();
                 Grid.ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
                 Grid.ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition {Width = new GridLength(4, GridUnitType.Pixel)});
                 Grid.ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
