@@ -174,7 +174,7 @@ namespace PeltaLin.PaymentModule.Views
         private void TabControlSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (IsLoaded)
-                (DataContext as CreditTicketDiscountViewModel).ResetInputDicountInfo();
+                (DataContext as CreditTicketDiscountViewModel)?.ResetInputDicountInfo();
         }
     }
 }

@@ -175,7 +175,7 @@ namespace PeltaLin.PaymentModule.Views
             // The IsLoaded check keeps tab selection made during SetPageData from resetting the
             // input.
             if (this.IsLoaded)
-                (DataContext as TicketDiscountViewModel).ResetInputDicountInfo();
+                (DataContext as TicketDiscountViewModel)?.ResetInputDicountInfo();
         }
 
         private void FreeOrderClick(object sender, RoutedEventArgs e)
