@@ -97,6 +97,7 @@ namespace PeltaLin.PaymentModule.Views
             foreach (var oldElement in oldElements)
             {
                 oldElement.Visibility = Visibility.Collapsed;
+                oldElement.DataContext = null;
             }
 
             // Buttons beyond the data count stay collapsed; cached buttons are reused in order, so
