@@ -123,7 +123,7 @@ namespace PeltaLin.PaymentModule.Views
             var methodData = button?.DataContext as OperateMethodData;
             // SelectCommand runs before logging, so the logged IsChecked reflects the state after
             // this click.
-            methodData.SelectCommand.Execute(null);
+            methodData?.SelectCommand.Execute(null);
 
             var checkedText = (sender as ToggleButton)?.IsChecked?.ToString() ?? string.Empty;
 

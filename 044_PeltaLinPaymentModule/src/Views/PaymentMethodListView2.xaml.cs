@@ -157,7 +157,7 @@ namespace PeltaLin.PaymentModule.Views
         private void PaymentMethodButtonClick(object sender, RoutedEventArgs e)
         {
             var button = e.OriginalSource as ToggleButton;
-            (button?.DataContext as OperateMethodData).SelectCommand.Execute(null);
+            (button?.DataContext as OperateMethodData)?.SelectCommand.Execute(null);
 
             // 有两种情况，支付的情况是支付的viewmodel，退款时是退款的
             var paymentViewModel = (button?.DataContext as OperateMethodData)?.DataSource as PaymentViewModel; // 因为分为两种情况“支付”和“退款”统一处理会报空异常

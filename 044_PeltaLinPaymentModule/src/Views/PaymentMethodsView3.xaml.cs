@@ -100,14 +100,13 @@ namespace PeltaLin.PaymentModule.Views
 
         private void PaymentMethodButtonClick(object sender, RoutedEventArgs e)
         {
-            // The source is read from OriginalSource, and methodData is dereferenced before any
-            // null check. A click whose DataContext is not an OperateMethodData therefore throws
-            // at the next line.
+            // The source is read from OriginalSource. A click whose DataContext is not an
+            // OperateMethodData selects nothing and logs nothing.
             var button = e.OriginalSource as ToggleButton;
             var methodData = button?.DataContext as OperateMethodData;
             // The method is selected before logging, so the logged single or combined mode and the
             // usage counters reflect the state after the click.
-            methodData.SelectCommand.Execute(null);
+            methodData?.SelectCommand.Execute(null);
             var paymentVM = methodData?.DataSource as PaymentViewModel;
             if (paymentVM != null)
             {
