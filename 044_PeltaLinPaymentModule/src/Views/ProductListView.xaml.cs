@@ -30,6 +30,8 @@ namespace PeltaLin.PaymentModule.Views
 
             if (ticketItem != null)
             {
+                v.ProductDescriptionTags.Clear();
+
                 if (ticketItem.saleGuiderList != null && ticketItem.saleGuiderList.Any())
                 {
                     StringBuilder sb = new StringBuilder();

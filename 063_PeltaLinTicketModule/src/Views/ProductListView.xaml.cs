@@ -27,6 +27,7 @@ namespace PeltaLin.TicketModule.Views
         private void ProductItemLoadedHandler(object sender, RoutedEventArgs e)
         {
             var productItemView = sender as ProductItemView;
+            productItemView?.ProductDescriptionTags.Clear();
             var ticketItemViewModel = productItemView?.DataContext as TicketItemViewModel3;
             var ticketItem1 = ticketItemViewModel?.TicketItem;
 

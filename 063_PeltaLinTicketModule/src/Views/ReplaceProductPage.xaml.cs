@@ -38,6 +38,7 @@ namespace PeltaLin.TicketModule.Views
         private void ReturnedProductItemLoadedHandler(object sender, RoutedEventArgs e)
         {
             var productItemView = sender as ProductColumnView;
+            productItemView?.ProductDescriptionTags.Clear();
             var ticketItem1 = (productItemView?.DataContext as ReturnedProductInfoViewModel)?.TicketItemViewModel;
 
             if (ticketItem1 != null)

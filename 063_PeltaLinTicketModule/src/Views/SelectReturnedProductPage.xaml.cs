@@ -41,6 +41,7 @@ namespace PeltaLin.TicketModule.Views
         private void ProductItemLoadedHandler(object sender, RoutedEventArgs e)
         {
             var productColumnView = sender as ProductColumnView;
+            productColumnView?.ProductDescriptionTags.Clear();
             var viewModel = productColumnView?.DataContext as ReturnedProductInfoViewModel;
             var selectedTicketItem = viewModel?.TicketItemViewModel;
             if (selectedTicketItem != null)
