@@ -186,11 +186,11 @@ namespace PeltaLin.PaymentModule.Views
                 if (fastOperateItem != null)
                 {
                     var payMethodInfo = fastOperateItem as QuickPaymentSettingsViewModel.PayMethodInfo;
-                    if (payMethodInfo == null || notSupportedPayments == null || notSupportedPayments.Contains(payMethodInfo.Code))
+                    if (payMethodInfo == null || notSupportedPayments == null || !notSupportedPayments.Contains(payMethodInfo.Code))
                     {
-                        // The hotkey label comes from the entry's position i in the configured
-                        // list, so configured slot 15 and beyond gets None.
-                        fastOperateItem.ActionType = GetActionType(i);
+                        // The hotkey label comes from the entry's position in the displayed
+                        // list, so displayed slot 15 and beyond gets None.
+                        fastOperateItem.ActionType = GetActionType(fastOperateItems.Count);
                         fastOperateItems.Add(fastOperateItem);
                     }
                 }
