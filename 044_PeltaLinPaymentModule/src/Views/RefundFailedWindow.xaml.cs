@@ -49,7 +49,7 @@ namespace PeltaLin.PaymentModule.Views
 
             // An empty RefundMethods list also counts as all failed, because All returns true for
             // an empty sequence.
-            if (_multiRefund.RefundMethods.All(item => !item.IsRefundTimeout && !item.IsRefundSuccessful))
+            if (_multiRefund.RefundMethods == null || _multiRefund.RefundMethods.All(item => !item.IsRefundTimeout && !item.IsRefundSuccessful))
             {
                 // 所有退款方法都退款失败
                 IsAllRefundFailed = true;
