@@ -159,7 +159,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 else
                 {
-                    throw new Exception();
+                    return;
                 }
             }
         }
