@@ -296,13 +296,11 @@ namespace PeltaLin.PaymentModule.Views
                         // queued item is dropped; otherwise only the newest is kept. For example,
                         // with 3 queued and 3 on the page, the two oldest are unselected.
                         bool discardLast = (_selectPaymentMethodViewModel.PaymentPageViewModel.SelectedPayments.Count() != _selectedPaymentsQueue.Count());
-                        // Each pass unselects the oldest item and relies on OnUnselected removing
-                        // it from the queue. An item whose IsSelected stays set never leaves the
-                        // queue, so the count does not drop. Auto-cost payments are not unselected
-                        // here.
-                        while (_selectedPaymentsQueue.Count() != (discardLast ? 0 : 1))
+                        // Each item ahead of the kept one is unselected once, and OnUnselected
+                        // removes it from the queue. Auto-cost payments are not unselected here
+                        // and stay in the queue.
+                        foreach (var selectItem in _selectedPaymentsQueue.Take(_selectedPaymentsQueue.Count - (discardLast ? 0 : 1)).ToList())
                         {
-                            var selectItem = _selectedPaymentsQueue.FirstOrDefault();
                             if (selectItem != null && !(selectItem.OperateMethod is IAutoCostPaymentViewModel))
                             {
                                 selectItem.IsSelected = false;
