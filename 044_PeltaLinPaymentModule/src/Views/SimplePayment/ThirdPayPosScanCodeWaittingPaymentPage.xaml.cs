@@ -123,6 +123,7 @@ namespace PeltaLin.PaymentModule.Views.SimplePayment
                 // A cancelled payment hides the button again.
                 if (e.CurrentPaymentOperation == PaymentOperation.CancelPayment && e.IsSuccess == true)
                 {
+                    this.ManualCompletePaymentBtn.ClearBehaviors();
                     this.ManualCompletePaymentBtn.Visibility = Visibility.Hidden;
                 }
             }
