@@ -221,7 +221,7 @@ namespace PeltaLin.PaymentModule.Views
             //如果没有找到支付界面则启动默认界面支付
             if (!_hasFoundPaymentPage)
             {
-                this._paymentProcess.CurrentPayingPaymentMethod.PayAsync();
+                this._paymentProcess.CurrentPayingPaymentMethod?.PayAsync();
             }
 
             //记录数据
