@@ -320,6 +320,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 if (SetScanCode(textBox.Text))
                 {
+                    _obtainedScanCode = true;
                     PeltaLin.Domain.Services.DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.ScanQRCodeCount, 1);
                     CurrentPayment.PayAsync();
                 }
@@ -346,6 +347,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 if (SetScanCode(textBox.Text))
                 {                    
+                    _obtainedScanCode = true;
                     // On success it returns to the scan page before payment starts, so the
                     // processing bar shows.
                     SwitchPage();

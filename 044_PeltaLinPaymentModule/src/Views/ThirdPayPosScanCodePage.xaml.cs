@@ -109,6 +109,7 @@ namespace PeltaLin.PaymentModule.Views
                 {
                     DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.InputScanCount, 1);
                     textBox.Text = "";
+                    _obtainedScanCode = true;
                     CloseWindow();
                 }
                 // Focus returns to the same box so the next scanner input lands there.
@@ -187,6 +188,7 @@ namespace PeltaLin.PaymentModule.Views
                         // The "facecode:" prefix lets whoever reads ScanCode tell a face code from
                         // a scanned barcode.
                         ScanCode = "facecode:" + r.Data.faceCodeText;
+                        _obtainedScanCode = true;
                         Dispatcher.Invoke(new Action(() =>
                         {
                             CloseWindow();

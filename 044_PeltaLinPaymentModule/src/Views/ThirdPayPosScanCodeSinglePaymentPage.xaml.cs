@@ -319,6 +319,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 if (SetScanCode(paymentCodeTextBox.Text))
                 {
+                    this._obtainedScanCode = true;
                     DataReportServicesFactory.DataReportService.ReportCounter(DataReportKey.ThirdPayScanCodeTotalAmount);
                     CurrentPayment.PayAsync();
                 }
@@ -341,6 +342,7 @@ namespace PeltaLin.PaymentModule.Views
                 }
                 if (SetScanCode(paymentCodeTextBox.Text))
                 {
+                    this._obtainedScanCode = true;
                     // The keypad page is closed only when the code is accepted; on refusal the
                     // typed code stays for correcting.
                     SwitchPage();
