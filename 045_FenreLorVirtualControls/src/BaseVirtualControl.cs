@@ -560,11 +560,11 @@ namespace FenreLor.VirtualControls
             {
                 height = MinSize.Height;
             }
-            if (MaxSize.Width < width)
+            if (MaxSize.Width > 0 && MaxSize.Width < width)
             {
                 width = MaxSize.Width;
             }
-            if (MaxSize.Height < height)
+            if (MaxSize.Height > 0 && MaxSize.Height < height)
             {
                 height = MaxSize.Height;
             }
