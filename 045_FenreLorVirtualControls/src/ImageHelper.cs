@@ -26,7 +26,10 @@ namespace FenreLor.VirtualControls
             {
                 using(var stream = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
-                    image = System.Drawing.Image.FromStream(stream);
+                    var memory = new System.IO.MemoryStream();
+                    stream.CopyTo(memory);
+                    memory.Position = 0;
+                    image = System.Drawing.Image.FromStream(memory);
                     stream.Close();
                     stream.Dispose();
                 }
