@@ -43,6 +43,7 @@ namespace FenreLor.VirtualControls
         public MetroCanvas()
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             InitScrollBar();
         }
         /// <summary>
@@ -134,9 +135,9 @@ namespace FenreLor.VirtualControls
             metroScrollBar.Minimum = 0;
             metroScrollBar.MouseWheelBarPartitions = 10;
             metroScrollBar.Name = "metroScrollBar" + orientation.ToString();
-            // The orientation is always set to Vertical here, whatever is passed in. Only the
-            // placement below differs between the two bars.
-            metroScrollBar.Orientation = MetroScrollOrientation.Vertical;
+            // The orientation follows the value passed in, and the placement below differs
+            // between the two bars.
+            metroScrollBar.Orientation = orientation;
             metroScrollBar.ScrollbarSize = 25;
             metroScrollBar.TabIndex = 1;
             metroScrollBar.UseBarColor = true;
@@ -203,9 +204,10 @@ namespace FenreLor.VirtualControls
                     // Example: content 1500 wide in a 1000-wide canvas gives LargeChange 150.
                     // Integer division truncates.
                     horizontalScrollBar.LargeChange = maxWidth * 100 / Width;
-                    // Each refresh resets the bars to zero but leaves the x/y offsets as they are.
-                    // ScrollDisplayRectangle only caps those offsets at the maximum.
-                    horizontalScrollBar.Value = 0;
+                    // Each refresh keeps the bars at the current x/y offsets, capped at the maximum,
+                    // so the offsets and the bars agree.
+                    horizontalScrollBar.Value = Math.Min(x, maxWidth);
+                    x = horizontalScrollBar.Value;
                     horizontalScrollBar.BringToFront();
                 }
                 else if (horizontalScrollBar != null)
@@ -226,7 +228,8 @@ namespace FenreLor.VirtualControls
                     verticalScrollBar.Maximum = maxWidth;
                     verticalScrollBar.SmallChange = 10;
                     verticalScrollBar.LargeChange = maxWidth * 100 / Height;
-                    verticalScrollBar.Value = 0;
+                    verticalScrollBar.Value = Math.Min(y, maxWidth);
+                    y = verticalScrollBar.Value;
 
                     verticalScrollBar.BringToFront();
                 }
@@ -458,9 +461,8 @@ namespace FenreLor.VirtualControls
             try
             {
                 BufferedGraphicsContext currentContext = BufferedGraphicsManager.Current;
-                // The buffer is created for a new Graphics from CreateGraphics, which is not
-                // disposed here.
-                using (bufferedGraphics = currentContext.Allocate(CreateGraphics(), DisplayRectangle))
+                // The buffer is created for the Graphics of the paint event.
+                using (bufferedGraphics = currentContext.Allocate(e.Graphics, DisplayRectangle))
                 {
                     Graphics targetGraphics = bufferedGraphics.Graphics;
                     PaintEventArgs backBufferEevent = new PaintEventArgs(targetGraphics, DisplayRectangle);
