@@ -275,7 +275,7 @@ namespace FenreLor.VirtualControls
                     item.OnMeasure(new System.Drawing.SizeF(controlWidth, controlHeight), VirtualPanelLayoutMode.Grid);
 
                     offsetX += item.GetActualWidthWithMargin();
-                    offsetRowMax = item.GetActualHeightWithMargin();
+                    offsetRowMax = Math.Max(offsetRowMax, item.GetActualHeightWithMargin());
                 }
                 offsetY += offsetRowMax;
 
@@ -493,7 +493,7 @@ namespace FenreLor.VirtualControls
                         // The DefaultCell instance is appended to pad the last row up to
                         // countPerRow. This happens after layout, so the padding is not positioned
                         // in this pass.
-                        var countrest = countPerRow - this.Controls.Count % countPerRow;
+                        var countrest = (countPerRow - this.Controls.Count % countPerRow) % countPerRow;
                         if(this.UniformHeightInChilds)
                         {
                             var oh = this.DefaultCell.GetActualHeightWithMargin();

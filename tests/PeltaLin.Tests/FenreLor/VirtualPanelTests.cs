@@ -67,6 +67,18 @@ namespace PeltaLin.Tests.FenreLor
         }
 
         [Fact]
+        public void DefaultCellPadsTheLastRowOnlyOnceWhenMeasuredAgain()
+        {
+            var panel = new VirtualPanel { UniformWidthInChilds = true, UseDefaultCellFullRow = true, DefaultCell = Cell(100, 30) };
+            foreach (var c in new[] { Cell(100, 30), Cell(100, 30), Cell(100, 30) }) panel.AddVirtualControl(c);
+
+            panel.OnMeasureWrapContents(200, 0, out var height);
+            panel.OnMeasureWrapContents(200, 0, out height);
+
+            Assert.Equal(4, panel.Controls.Count);
+        }
+
+        [Fact]
         public void NestedPanelsAreDeeperThanTheirChildren()
         {
             var outer = new VirtualPanel();
