@@ -82,9 +82,9 @@ namespace FenreLor.VirtualControls
         {
             SizeF newSize;
             // GrowAndShrink returns the measured text size. GrowOnly, also used for any other
-            // value, keeps the current Size if the text needs less in either dimension. Both
+            // value, takes the larger of the current Size and the text size in each dimension. Both
             // results pass through the Min/Max limits. A Size of 100x30 and text measuring 120x20
-            // keep 100x30.
+            // give 120x30.
             switch(this.AutoSizeMode)
             {
                 case AutoSizeMode.GrowAndShrink:
@@ -95,10 +95,7 @@ namespace FenreLor.VirtualControls
                 default:
                     newSize = (SizeF)(System.Windows.Forms.TextRenderer.MeasureText(this.Text, this.TextFont, measureSizeInPanel.ToSize(),
                        FenreLor.Drawing.MetroPaint.GetTextFormatFlags(this.TextAlign, this.WrapToLine)));
-                    if(newSize.Height < this.Size.Height || newSize.Width < this.Size.Width)
-                    {
-                        newSize = this.Size;
-                    }
+                    newSize = new SizeF(Math.Max(newSize.Width, this.Size.Width), Math.Max(newSize.Height, this.Size.Height));
                     break;
             }
 
