@@ -46,7 +46,8 @@ namespace PeltaLin.WebOrderModule.CrossStorePrinter.ViewModels
             var userPrinterList = ObjectsContainer.GetObject<IUserPrinterRepository>().GetAll();
 
             // 设置默认状态
-            userPrinterList.Insert(0, new UserPrinter() { Name = "请选择" });
+            _placeholderPrinter = new UserPrinter() { Name = "请选择" };
+            userPrinterList.Insert(0, _placeholderPrinter);
 
             // 设置当前状态和可选状态列表
             CurrentUserPrinter = userPrinterList[0];
@@ -66,6 +67,11 @@ namespace PeltaLin.WebOrderModule.CrossStorePrinter.ViewModels
         public UserPrinter CurrentUserPrinter { get; set; }
 
         /// <summary>
+        /// 默认的“请选择”项
+        /// </summary>
+        private UserPrinter _placeholderPrinter;
+
+        /// <summary>
         /// 执行打印
         /// </summary>
         /// <returns></returns>
@@ -75,8 +81,8 @@ namespace PeltaLin.WebOrderModule.CrossStorePrinter.ViewModels
 
             try
             {
-                // If any of these is null, nothing is sent and false is returned.
-                if (CurrentUserPrinter != null && CurrentPrintTicket != null && CurrentPrintTicket.Ticket != null && CurrentPrintTicket.TicketItems != null)
+                // If any of these is null, or the default entry is selected, nothing is sent and false is returned.
+                if (CurrentUserPrinter != null && !ReferenceEquals(CurrentUserPrinter, _placeholderPrinter) && CurrentPrintTicket != null && CurrentPrintTicket.Ticket != null && CurrentPrintTicket.TicketItems != null)
                 {
                     // 根据选择的打印机给TicketItem赋值
                     foreach (var item in CurrentPrintTicket.TicketItems) {
