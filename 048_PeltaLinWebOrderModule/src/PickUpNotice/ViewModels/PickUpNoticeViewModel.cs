@@ -66,9 +66,9 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.ViewModels
             set
             {
                 inputKey = value;
-                // The name raised here is the field name, so bindings to InputKey do not receive
+                // The name raised here is the property name, so bindings to InputKey receive
                 // this change notification.
-                RaiseNotifyPropertyChanged("inputKey");
+                RaiseNotifyPropertyChanged("InputKey");
             }
         }
 
@@ -124,6 +124,7 @@ namespace PeltaLin.WebOrderModule.PickUpNotice.ViewModels
             {
                 return new ActionCommand(p =>
                 {
+                    this.CurrentPageNum = 1;
                     LoadPage(true);
                 });
             }
