@@ -57,7 +57,7 @@ namespace PeltaLin.WPFControls
 
             var baseColorObj = new DynamicResourceExtension(ResourceKey).ProvideValue(serviceProvider);
 
-            var baseColorBrush = baseColorObj as SolidColorBrush;
+            var baseColorBrush = (baseColorObj as SolidColorBrush) ?? (Application.Current?.TryFindResource(ResourceKey) as SolidColorBrush);
             if (baseColorBrush != null)
             {
                 var result = new SolidColorBrush(Color.FromArgb(Alpha, baseColorBrush.Color.R, baseColorBrush.Color.G, baseColorBrush.Color.B));
