@@ -59,7 +59,7 @@ namespace PeltaLin.WPFControls
                 // resourceKey ConstructorArgument names on the extension.
                 return new InstanceDescriptor(typeof(AlphaColorStaticResourceExtension).GetConstructor(new Type[]
 				{
-					typeof(object)}), new object[]
+					typeof(byte), typeof(string)}), new object[]
 				{
                     alphaColor.Alpha,
 					alphaColor.ResourceKey
