@@ -171,8 +171,9 @@ namespace PeltaLin.WPFControls
 
         protected override Size MeasureOverride(Size constraint)
         {
-            // Page info is recomputed on every measure pass from the width it is offered.
-            SizeToPageCount(constraint.Width);
+            // Page info is recomputed on every measure pass from the width it is offered, when that width is finite.
+            if (!double.IsInfinity(constraint.Width))
+                SizeToPageCount(constraint.Width);
             return base.MeasureOverride(constraint);
         }
     }
