@@ -240,7 +240,8 @@ namespace PeltaLin.WPFControls
             var expression = GetBindingExpression(PageCountProperty);
             // The first measure after the PageCount binding becomes active computes the layout
             // once, so the bound value is right before the first size change.
-            if (!loaded && expression != null && expression.Status == BindingStatus.Active)
+            if (!loaded && expression != null && expression.Status == BindingStatus.Active
+                && !double.IsInfinity(constraint.Width) && !double.IsInfinity(constraint.Height))
             {
                 SizeToPageCount(constraint.Width, constraint.Height);
                 loaded = true;
