@@ -14,8 +14,8 @@ namespace PeltaLin.WPFControls {
         private static void OnHotKeySourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             var control = d as HotKeyTip;
             if (control == null) return;
-            // Only a change of HotKeySource refreshes the text; changing HotKey alone leaves the
-            // old hint until the source is set again. A null source or a null result gives an
+            // A change of either HotKeySource or HotKey refreshes the text.
+            // A null source or a null result gives an
             // empty string, which the Text setter stores unbracketed.
             control.Text = control.HotKeySource?.GetHotKey(control.HotKey) ?? string.Empty;
             //强制触发属性Text的改变
@@ -64,7 +64,7 @@ namespace PeltaLin.WPFControls {
                 "HotKey",
                 typeof(int),
                 typeof(HotKeyTip),
-                new FrameworkPropertyMetadata(0));
+                new FrameworkPropertyMetadata(0, OnHotKeySourceChanged));
         /// <summary>
         /// 快捷键提示源
         /// </summary>
