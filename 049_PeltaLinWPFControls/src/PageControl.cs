@@ -19,7 +19,7 @@ namespace PeltaLin.WPFControls
             typeof(PageControl),
             new FrameworkPropertyMetadata(
                 0,
-                FrameworkPropertyMetadataOptions.None,
+                FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                 null, null,
                 false, UpdateSourceTrigger.PropertyChanged)
         );
