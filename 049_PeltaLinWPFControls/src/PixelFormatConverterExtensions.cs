@@ -23,9 +23,9 @@ namespace PeltaLin.WPFControls
             if (pixelFormat == DrawingImaging.PixelFormat.Format4bppIndexed) return PixelFormats.Indexed4;
             if (pixelFormat == DrawingImaging.PixelFormat.Format8bppIndexed) return PixelFormats.Indexed8;
             if (pixelFormat == DrawingImaging.PixelFormat.Format24bppRgb) return PixelFormats.Bgr24;
-            // Several formats share a target here, so converting one way and back does not always
+            // Converting one way and back does not always
             // return the starting format.
-            if (pixelFormat == DrawingImaging.PixelFormat.Format32bppArgb) return PixelFormats.Bgr32;
+            if (pixelFormat == DrawingImaging.PixelFormat.Format32bppArgb) return PixelFormats.Bgra32;
             if (pixelFormat == DrawingImaging.PixelFormat.Format32bppPArgb) return PixelFormats.Pbgra32;
             if (pixelFormat == DrawingImaging.PixelFormat.Format32bppRgb) return PixelFormats.Bgr32;
             if (pixelFormat == DrawingImaging.PixelFormat.Format48bppRgb) return PixelFormats.Rgb48;
@@ -46,6 +46,7 @@ namespace PeltaLin.WPFControls
             if (pixelFormat == PixelFormats.Bgr24) return DrawingImaging.PixelFormat.Format24bppRgb;
             // Bgr32 is matched here first, so the Format32bppRgb branch below is never reached.
             if (pixelFormat == PixelFormats.Bgr32) return DrawingImaging.PixelFormat.Format32bppArgb;
+            if (pixelFormat == PixelFormats.Bgra32) return DrawingImaging.PixelFormat.Format32bppArgb;
             if (pixelFormat == PixelFormats.Pbgra32) return DrawingImaging.PixelFormat.Format32bppPArgb;
             if (pixelFormat == PixelFormats.Bgr32) return DrawingImaging.PixelFormat.Format32bppRgb;
             if (pixelFormat == PixelFormats.Rgb48) return DrawingImaging.PixelFormat.Format48bppRgb;
@@ -67,9 +68,9 @@ namespace PeltaLin.WPFControls
                 Rectangle rect = new Rectangle(0, 0, w, h);
                 var data = Source.LockBits(rect, DrawingImaging.ImageLockMode.ReadWrite, Source.PixelFormat);
                 var ptr = data.Scan0;
-                // The byte count is width times height, so only one byte per pixel is copied, e.g.
-                // 10x10 gives 100 bytes whatever the pixel format or stride.
-                var bytes = w * h;
+                // The byte count is stride times height, so every row is copied whole,
+                // including any padding at the end of each row.
+                var bytes = data.Stride * h;
                 buffer = new byte[bytes];
                 System.Runtime.InteropServices.Marshal.Copy(ptr, buffer, 0, bytes);
                 Source.UnlockBits(data);
