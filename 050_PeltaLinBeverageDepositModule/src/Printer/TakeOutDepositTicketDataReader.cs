@@ -27,7 +27,7 @@ namespace PeltaLin.BeverageDepositModule.Printer
             }
             else
             {
-                return "#table{13,6,6,10}";
+                return "#table{10,4,4,7}";
             }
         }
         protected override string OnGetTemplate()
