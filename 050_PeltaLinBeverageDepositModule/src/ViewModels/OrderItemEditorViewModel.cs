@@ -361,10 +361,10 @@ namespace PeltaLin.BeverageDepositModule.ViewModels
                 return false;
             }
 
-            // The quantity has to be a whole number: a value such as 2.5 fails int.TryParse on its
-            // string form. The residual rate must be above 0 and at most 1.
+            // The quantity has to be a whole number: a value such as 2.5 is rejected, while 2.0
+            // counts as 2. The residual rate must be above 0 and at most 1.
             int depositQuantity = 0;
-            if (this.ResidualRate <= 0 || this.ResidualRate > 1 || this.DepositQuantity <= 0 || !int.TryParse(this.DepositQuantity.ToString(), out depositQuantity))
+            if (this.ResidualRate <= 0 || this.ResidualRate > 1 || this.DepositQuantity <= 0 || this.DepositQuantity != decimal.Truncate(this.DepositQuantity) || !int.TryParse(decimal.Truncate(this.DepositQuantity).ToString(), out depositQuantity))
             {
                 msg = string.Format(LocalizeExtensions.Localize("请正确设置商品【{0}】寄存数量！"), this.ProductName);
                 return false;

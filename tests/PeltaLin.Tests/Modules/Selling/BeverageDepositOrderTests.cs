@@ -149,6 +149,24 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.Equal(120M, back[1].toBackItems.Single().toBackTotalBuyPrice);
         }
 
+        [Fact]
+        public void The_editor_takes_a_whole_bottle_count_typed_with_a_decimal_place_and_refuses_a_fraction()
+        {
+            // the order editor's line as the order grid fills it (the editor's WPF notices do not run here)
+            var line = (OrderItemEditorViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(OrderItemEditorViewModel));
+            Action<string, object> set = (name, value) => typeof(OrderItemEditorViewModel).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(line, value);
+            var checkItem = typeof(OrderItemEditorViewModel).GetMethod("CheckItem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var args = new object[1];
+            line.product = new Product { uId = 801 };
+            set("residualRate", 1M);
+            set("expiredDateTime", (DateTime?)DateTime.Today.AddDays(30));
+
+            set("depositQuantity", 2.0M);
+            Assert.True((bool)checkItem.Invoke(line, args), (string)args[0]);
+            set("depositQuantity", 2.5M);
+            Assert.False((bool)checkItem.Invoke(line, args));
+        }
+
         /// <summary>The back office's deposit orders: added, listed, taken out line by line.</summary>
         private string Answer(string path, JObject body)
         {
