@@ -100,8 +100,11 @@ namespace PeltaLin.BeverageDepositModule.Views
             }
             catch (Exception ex)
             {
-                // Any exception is only logged. The window stays open and staff see no message.
+                // Any exception is logged and shown to staff. The window stays open.
                 LoggerFactory.GetLogger().ErrorAsync("取酒出错:".Localize() + ex.ToString());
+                IMessageController errController = InstanceFactory.Current.GetInstance<IMessageController>();
+                errController.SetOwner(this);
+                errController.Alert("取酒出错:".Localize() + ex.Message, null, null);
             }
         }
 
@@ -209,6 +212,9 @@ namespace PeltaLin.BeverageDepositModule.Views
             catch (Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync("取酒出错:".Localize() + ex.ToString());
+                IMessageController errController = InstanceFactory.Current.GetInstance<IMessageController>();
+                errController.SetOwner(this);
+                errController.Alert("取酒出错:".Localize() + ex.Message, null, null);
             }
         }
 
