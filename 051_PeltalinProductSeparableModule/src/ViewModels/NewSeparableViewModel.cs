@@ -216,9 +216,9 @@ namespace Peltalin.ProductSeparableModule.ViewModels
                 var item = NewItemViewModels.Find(T => T.IsFocusItem);
                 if(item !=null)
                 {
-                    // The check uses the bulk product's weighing flag, not the row's own
-                    // IsWeightProduct, so rows are filled only when the bulk product is weighed.
-                    if (this.IsWeightProduct)
+                    // The check uses the row's own IsWeightProduct flag, so a row is filled only
+                    // when its finished product is weighed.
+                    if (item.IsWeightProduct)
                     {
                         decimal nows = GetTransferUnitWeight(weight, item.BaseUnitName);
                         if (nows != item.Quantity)
