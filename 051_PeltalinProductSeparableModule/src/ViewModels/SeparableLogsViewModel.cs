@@ -26,9 +26,18 @@ namespace Peltalin.ProductSeparableModule.ViewModels
                 var service = InstanceFactory.Current.GetInstance<IProductSeperateServices>();
                 var cashierRepository = InstanceFactory.GetObject<ICashierRepository>();
                 var productRepository = InstanceFactory.Current.GetInstance<IProductRepository>();
-                // The query has no filter or paging arguments set here. The result is iterated
-                // without a null check, and message is not read.
+                // The query has no filter or paging arguments set here. When no result comes back,
+                // an empty list is kept and message, set only when the query failed, is shown.
                 var items = service.QueryProductSeparateLogs(null, 0, 0, out message);
+                if (items == null)
+                {
+                    this.SeparableLogItems = new List<SeparableLogsItemViewModel>();
+                    if (!string.IsNullOrEmpty(message))
+                    {
+                        System.Windows.MessageBox.Show(message);
+                    }
+                    return false;
+                }
                 List<SeparableLogsItemViewModel> itemViewModels = new List<SeparableLogsItemViewModel>();
 
                 long cashierUid = 0;
