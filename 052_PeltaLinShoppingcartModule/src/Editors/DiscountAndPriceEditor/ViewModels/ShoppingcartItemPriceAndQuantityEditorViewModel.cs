@@ -310,9 +310,9 @@ namespace PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.ViewModels
         /// <param name="newDiscountAmount"></param>
         public bool SetDiscountAmount(decimal newDiscountAmount, out string msg)
         {
-            // The amount is subtracted from the current subtotal, so it acts as a whole-line
-            // reduction on top of any earlier edit, not as a per-unit amount.
-            return SetSubtotalForDiscount(Subtotal - newDiscountAmount, out msg);
+            // The amount is a per-unit reduction from the system price, applied to the
+            // undiscounted line total.
+            return SetSubtotalForDiscount(systemPrice * Quantity + SubtotalCalculator.CalculateSubItemOriginalSubtotal(Quantity) - newDiscountAmount * Quantity, out msg);
         }
 
         /// <summary>
@@ -335,10 +335,9 @@ namespace PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.ViewModels
                 return false;
             }
 
-            // The range and back-office checks run only when the rate goes down; raising the rate
-            // back toward or past its current value skips them, so the "no higher price" rule is
-            // only checked here on a reduction.
-            if ((discountRate - newDiscountRate) > 0)
+            // The range and back-office checks run only when the rate goes up; lowering the rate
+            // skips them, so the "no higher price" rule is checked here on an increase.
+            if ((newDiscountRate - discountRate) > 0)
             {
                 // DiscountMaxRange is a multiple of the price, so it is scaled to percent; the
                 // default 10 allows rates up to 1000.
@@ -682,9 +681,9 @@ namespace PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.ViewModels
                     discountRate = discountableSubtotal / diffSubtotal * 100;
                     RaiseNotifyPropertyChanged("DiscountRate");
 
-                    // Negative when the subtotal is lowered; this sign is the reverse of what
-                    // SetDiscountRate and SetDiscountedPrice store.
-                    discountAmount = (newSubtotal - subtotalForApply) / Quantity;
+                    // Positive when the subtotal is lowered, matching what SetDiscountRate and
+                    // SetDiscountedPrice store.
+                    discountAmount = (subtotalForApply - newSubtotal) / Quantity;
                     RaiseNotifyPropertyChanged("DiscountAmount");
 
                     // Unit price is derived from the rate, so it stays consistent with the
