@@ -71,6 +71,10 @@ namespace PeltaLin.ShoppingcartModule.Editors.DiscountAndPriceEditor.Views
             // than 500 ms ago is still applied before the view model confirms.
             timer.Stop();
             OnTextBoxChanged(true);
+            if (changedTextBox != null)
+            {
+                return;
+            }
             string error;
             if (!editorViewModel.OnConfirm(out error))
             {
