@@ -663,11 +663,11 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
             // null AttributeNum counts as 1. A target of 5 with editors holding 2 and 1 leaves 2
             // to distribute.
             var distributionQuantity = quantity - item.EffectivePackageProductEditors.Sum(o => o.AttributeNum ?? 1);
-            // The outer loop ends only when the shortfall reaches exactly zero. A selected item
-            // with quantity 0 that matches an existing editor adds nothing, so in that case the
-            // loop never ends.
+            // The outer loop ends when the shortfall reaches zero, or when a whole pass reduces
+            // it no further, as happens when the selected items have quantity 0.
             while (distributionQuantity > 0)
             {
+                var previousDistributionQuantity = distributionQuantity;
                 if (item.SelectedItems?.Any() == true)
                 {
                     foreach (var selectedItem in item.SelectedItems)
@@ -719,6 +719,10 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                     // With nothing selected, all of the remainder goes to a single editor that has
                     // no option chosen, so one pass always finishes.
                     distributionQuantity = 0;
+                }
+                if (distributionQuantity == previousDistributionQuantity)
+                {
+                    break;
                 }
             }
             //更新最大可设置数量
