@@ -555,7 +555,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
             // In select-by-option mode the limit counts selected items, not quantities, so surplus
             // items are zeroed oldest first.
             var sortedItems = products.Where(o => o.IsSelected && changedItems.Contains(o) == false).OrderBy(o => o.LastUpdateTime).ToList();
-            var quantityDiffs = sortedItems.Count - OptionQuantity;
+            var quantityDiffs = sortedItems.Count + changedItems.Distinct().Count(o => o.IsSelected) - OptionQuantity;
 
             if (quantityDiffs > 0)
             {
