@@ -267,7 +267,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
         {
             // Shortfall beyond what this row holds, e.g. a batch of 5 from a row of 2 needs 3
             // more.
-            var remainingAttributeCount = this.valueNum - this.attributeNum;
+            var remainingAttributeCount = this.valueNum - (this.attributeNum ?? 1);
             var editors = this.promotionPackageItemViewModel.EffectivePackageProductEditors
                 .Where(o => {
                     var attributes = o.productAttributeViewModel.GetSelectedProductAttributes();
@@ -280,14 +280,15 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
             {
                 // Rows are drained in list order until the shortfall is covered; a row that gives
                 // everything is left at 0, not removed.
-                if (editor.AttributeNum > remainingAttributeCount)
+                var donorCount = editor.AttributeNum ?? 1;
+                if (donorCount > remainingAttributeCount)
                 {
-                    editor.AttributeNum -= remainingAttributeCount;
+                    editor.AttributeNum = donorCount - remainingAttributeCount;
                     break;
                 }
                 else
                 {
-                    remainingAttributeCount -= editor.AttributeNum;
+                    remainingAttributeCount -= donorCount;
                     editor.AttributeNum = 0;
                 }
             }
