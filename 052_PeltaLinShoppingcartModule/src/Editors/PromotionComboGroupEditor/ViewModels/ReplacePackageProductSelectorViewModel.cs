@@ -186,7 +186,7 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
         private decimal GetReplaceQuantity(decimal? stock)
         {
             // With a quantity of 1 or less there is nothing to split, so 1 is returned without
-            // asking.
+            // asking, or zero when the available stock is below 1.
             if (this.SourceQuantity > 1)
             {
                 //商品数量 大于 1 的情况下，弹出数量编辑窗口
@@ -211,6 +211,8 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionComboGroupEditor.ViewMode
                 else
                     return 0m;
             }
+            else if (stock.HasValue && stock.Value < 1)
+                return 0m;
             else
                 return 1;
         }
