@@ -49,11 +49,11 @@ namespace PeltaLin.ShoppingcartModule.Editors.PromotionGiftMatchEditor.Views
         }
 
         /// <summary>
-        /// The timer is never stopped here, so this handler keeps firing every 100 ms after the
-        /// first resize.
+        /// The timer is stopped here, so this handler runs once per settled resize.
         /// </summary>
         void Timer_Tick(object sender, EventArgs e)
         {
+            timer.Stop();
             // Positioning is skipped while the window is hidden, and the scroll height is left as
             // it was.
             if (IsVisible)
