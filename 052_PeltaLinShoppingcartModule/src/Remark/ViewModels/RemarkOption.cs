@@ -92,9 +92,26 @@ namespace PeltaLin.ShoppingcartModule.Remark.ViewModels
 				// the last matching separator's removal is kept.
 				foreach (var item in _separators)
 				{
-					if (remark.Contains(item + option))
+					var text = remark;
+					var found = false;
+					var index = text.IndexOf(item + option);
+					while (index >= 0)
 					{
-						toRemark = remark.Replace(item + option, string.Empty);
+						var end = index + 1 + option.Length;
+						if (end == text.Length || _separators.Contains(text[end]))
+						{
+							text = text.Remove(index, option.Length + 1);
+							found = true;
+							index = text.IndexOf(item + option, index);
+						}
+						else
+						{
+							index = text.IndexOf(item + option, index + 1);
+						}
+					}
+					if (found)
+					{
+						toRemark = text;
 						hasSeparator = true;
 					}
 				}
