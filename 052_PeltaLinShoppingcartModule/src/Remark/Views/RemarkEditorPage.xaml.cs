@@ -91,13 +91,19 @@ namespace PeltaLin.ShoppingcartModule.Remark.Views
                 base.OnClosing(e);
                 return;
             }
-            string msg;
+            string msg = null;
             if (_remarkViewModels.Any(o => o.IsConfirmed))
             {
                 // Any stops at the first failing Confirm, so the tabs after it are not confirmed
                 // on this attempt.
                 if (_remarkViewModels.Where(o => !o.IsConfirmed).Any(o => !o.Confirm(out msg)))
                 {
+                    if (!string.IsNullOrEmpty(msg))
+                    {
+                        var messageController = InstanceFactory.Current.GetInstance<IMessageController>();
+                        messageController.SetOwner(this);
+                        messageController.Alert(msg);
+                    }
                     e.Cancel = true;
                     return;
                 }
