@@ -39,9 +39,12 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels {
 		}
 		
 		internal void UpdateShoppingcart(global::PeltaLin.Domain.Objects.IShoppingcart shoppingcart) {
+			if (_shoppingcart != null) {
+				WeakEventManager<IShoppingcart, ShoppingcartCheckoutResponsedEventArgs>.RemoveHandler(_shoppingcart, "ShoppingcartCheckoutResponsed", _shoppingcartCheckoutResponsedHandler);
+			}
 			_shoppingcart = shoppingcart;
 			// Removing first keeps repeated calls with the same cart from adding duplicate
-			// handlers. A handler on an earlier cart is not removed.
+			// handlers. The handler on an earlier cart is removed as well.
 			WeakEventManager<IShoppingcart, ShoppingcartCheckoutResponsedEventArgs>.RemoveHandler(shoppingcart, "ShoppingcartCheckoutResponsed", _shoppingcartCheckoutResponsedHandler);
 			WeakEventManager<IShoppingcart, ShoppingcartCheckoutResponsedEventArgs>.AddHandler(shoppingcart, "ShoppingcartCheckoutResponsed", _shoppingcartCheckoutResponsedHandler);
 		}
