@@ -89,20 +89,17 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels
         {
             Product itemProduct = shoppingcartItem.BelongProduct;
 
-            // Some values are assigned through their setters and raise change notifications: Name,
-            // SalePrice, ImagePath, ProductType, ProductAttributes and DiscountType. Others are
-            // written straight to backing fields and raise none: system price, quantity, subtotal,
-            // original subtotal, remark, spec, guiders and batches. Bindings on those only refresh
-            // if something else notifies.
+            // All values are assigned through their setters and raise change notifications, so
+            // bindings refresh whenever the item is re-read.
             Name = itemProduct.name;
-            systemPrice = itemProduct.sellPrice;
+            SystemPrice = itemProduct.sellPrice;
             SalePrice = shoppingcartItem.PromotionalPrice;
-            quantity = shoppingcartItem.Quantity;
-            subtotal = shoppingcartItem.Subtotal;
+            Quantity = shoppingcartItem.Quantity;
+            Subtotal = shoppingcartItem.Subtotal;
             // This is the list-price total before promotions. For example, a sell price of 12.50
             // with quantity 3 gives 37.50. Compare it with Subtotal to show the saving.
-            originalSubtotal = systemPrice * quantity;
-            remark = shoppingcartItem.Remark;
+            OriginalSubtotal = systemPrice * quantity;
+            Remark = shoppingcartItem.Remark;
             this.ImagePath = itemProduct.path;
 
             this.ProductType = ProductType.COMMON;
@@ -114,7 +111,7 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels
             // 规格赋值，attribute6为优先级最高，其次是attribute1、attribute2
             if (!String.IsNullOrEmpty(itemProduct.attribute6))
             {
-                this.spec = itemProduct.attribute6;
+                this.Spec = itemProduct.attribute6;
             }
             else if (itemProduct.attribute8 == "1")
             {
@@ -131,15 +128,15 @@ namespace PeltaLin.ShoppingcartModule.Shoppingcart.ViewModels
                 {
                     attributes.Add(itemProduct.attribute2);
                 }
-                this.spec = String.Join(" ", attributes);
+                this.Spec = String.Join(" ", attributes);
             }
             // A null source collection becomes an empty list, so bindings never receive null.
             this.ProductAttributes = this.shoppingcartItem.Tags?.Select(t => new ShoppingcartItemProductAttributeViewModel(t)).ToList() 
                 ?? new List<ShoppingcartItemProductAttributeViewModel>();
-            this.guiders = shoppingcartItem.GuiderList?.Select(g => new ShoppingcartItemGuiderViewModel(g)).ToList()
+            this.Guiders = shoppingcartItem.GuiderList?.Select(g => new ShoppingcartItemGuiderViewModel(g)).ToList()
                 ?? new List<ShoppingcartItemGuiderViewModel>();
 
-            this.batchList = this.shoppingcartItem.batchCosts?.Select(b => new ShoppingcartItemBatchViewModel(b)).ToList()
+            this.BatchList = this.shoppingcartItem.batchCosts?.Select(b => new ShoppingcartItemBatchViewModel(b)).ToList()
              ?? new List<ShoppingcartItemBatchViewModel>();
 
             this.DiscountType = this.GetDiscountType(shoppingcartItem);
