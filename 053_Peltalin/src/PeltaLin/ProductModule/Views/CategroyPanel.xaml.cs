@@ -380,7 +380,7 @@ namespace PeltaLin.ProductModule.Views
                 for (int i = needCount; i < panel.Children.Count; i++)
                 {
                     UIElement node = panel.Children[i];
-                    if (node != null && node.IsVisible)
+                    if (node != null && node.Visibility != Visibility.Collapsed)
                     {
                         node.Visibility = Visibility.Collapsed;
                     }

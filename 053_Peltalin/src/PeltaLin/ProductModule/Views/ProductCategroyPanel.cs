@@ -283,7 +283,7 @@ namespace PeltaLin.ProductModule.Views
                 for (int i = PageSize; i < panel.Children.Count; i++)
                 {
                     UIElement node = panel.Children[i];
-                    if (node != null && node.IsVisible)
+                    if (node != null && node.Visibility != Visibility.Collapsed)
                     {
                         node.Visibility = Visibility.Collapsed;
                     }
