@@ -135,7 +135,7 @@ namespace PeltaLin.ProductModule.Views
             { 
                 //New Count
                 int d = -diff;
-                for (int i = count; i < d; i++)
+                for (int i = count; i < Children.Count; i++)
                 {
                     Children[i].Visibility = Visibility.Collapsed;
                 }
@@ -192,15 +192,16 @@ namespace PeltaLin.ProductModule.Views
                 Columns = columns;
             }
             int pageSize = columns * rows;
+            SetNewItemStyle(ItemSize);
             if(cachePageSize != pageSize)
             {
                 PageSize = pageSize;
-                // The nodes are re-filled only when a list is set, since the new page size may
-                // change which nodes exist.
-                if (DataSource != null)
-                {
-                    RefreshProductNodes(DataSource);
-                }
+            }
+            // The nodes are re-filled only when a list is set, since the new page size or tile
+            // size may change which nodes exist and which style they use.
+            if (DataSource != null)
+            {
+                RefreshProductNodes(DataSource);
             }
         }
 
@@ -315,7 +316,7 @@ namespace PeltaLin.ProductModule.Views
                 for (int i = dataCount; i < Children.Count; i++)
                 {
                     UIElement node = Children[i];
-                    if (node != null && node.IsVisible)
+                    if (node != null && node.Visibility == Visibility.Visible)
                     {
                         // Surplus nodes are Hidden, not Collapsed, so they still take grid cells
                         // and the following tiles keep their positions.
