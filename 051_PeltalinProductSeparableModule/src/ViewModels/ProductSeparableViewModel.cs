@@ -82,8 +82,8 @@ namespace Peltalin.ProductSeparableModule.ViewModels
                     // The query is deferred and runs again for every item in the loop below.
                     // Despite its name, hideProducts holds the matches, and those are the rows
                     // that get shown.
-                    var hideProducts = this.ProductList.Where(T =>T.product.fullBarcode.Contains(keyword) ||
-                                                              T.product.pinyin.ToLower().Contains(keywordLow) ||
+                    var hideProducts = this.ProductList.Where(T =>T.product.fullBarcode?.Contains(keyword) == true ||
+                                                              T.product.pinyin?.ToLower().Contains(keywordLow) == true ||
                                                               T.ProductName.Contains(keyword)).Select(T => T.SeparateUid);
                     foreach (var item in this.ProductList)
                     {

@@ -45,8 +45,8 @@ namespace PeltaLin.ProductModule.Models
                     List<ProductSeparable> productList = new List<ProductSeparable>();
                     currentKeyword = currentKeyword.ToLower();
                     // Matching is a case-insensitive substring on barcode, pinyin or name; a null
-                    // in any of those fields throws.
-                    productList = separableProducts.Where(T => T.CurrentProduct.fullBarcode.ToLower().Contains(currentKeyword) || T.CurrentProduct.pinyin.ToLower().Contains(currentKeyword) || T.CurrentProduct.name.ToLower().Contains(currentKeyword)).ToList();
+                    // barcode or pinyin never matches.
+                    productList = separableProducts.Where(T => (T.CurrentProduct.fullBarcode?.ToLower().Contains(currentKeyword) ?? false) || (T.CurrentProduct.pinyin?.ToLower().Contains(currentKeyword) ?? false) || T.CurrentProduct.name.ToLower().Contains(currentKeyword)).ToList();
                     if (productList != null && productList.Any())
                     {
                         // recordCount is the full match count before paging; a page past the end
