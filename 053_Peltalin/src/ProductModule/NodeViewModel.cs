@@ -63,7 +63,6 @@ namespace PeltaLin.ProductModule
             }
             set
             {
-                this.productName = value;
                 base.RaiseNotifyPropertyChanged<string>(ref this.productName, value, "ProductName");
             }
         }
@@ -76,7 +75,6 @@ namespace PeltaLin.ProductModule
             }
             set
             {
-                this.sellPrice = value;
                 base.RaiseNotifyPropertyChanged<decimal>(ref this.sellPrice, value, "SellPrice");
             }
         }
