@@ -141,10 +141,10 @@ namespace PeltaLin.ProductModule
                 if (EnableShowCreateCategoryNode)
                 {
                     // The create-category node is counted in the total and added after the
-                    // categories when start is not past the total; start is pageNum * pageSize,
+                    // categories when start reaches the total; start is pageNum * pageSize,
                     // the end of the current page.
                     recordCount++;
-                    if (start <= recordCount)
+                    if (start >= recordCount)
                     {
                         var newCategoryNodeViewModel = new NewCategoryNodeViewModel(productCategorySelector);
                         retGroupNodes.Add(newCategoryNodeViewModel);
