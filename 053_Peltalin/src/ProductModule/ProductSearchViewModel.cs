@@ -230,6 +230,7 @@ namespace PeltaLin.ProductModule
                     }
                     // Items are added to ProductItems one at a time, so each Add raises its own
                     // collection change.
+                    items.Add(productItem);
                     ProductItems.Add(productItem);
                 }
 
