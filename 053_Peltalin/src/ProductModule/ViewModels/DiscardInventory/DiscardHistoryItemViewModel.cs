@@ -387,8 +387,8 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
                     RaiseNotifyPropertyChanged(nameof(TotalQuantity));
                     TotalAmount = ProductItems == null ? decimal.Zero : ProductItems.Sum(i => i.Subtotal);
                     RaiseNotifyPropertyChanged(nameof(TotalAmount));
-                    // This is set unmasked even when the constructor masked the total as "**".
-                    TotalAmountInfo = AppConvert.ToMoney(TotalAmount);
+                    // The total stays "**" when the constructor masked it.
+                    TotalAmountInfo = TotalAmountInfo == "**" ? "**" : AppConvert.ToMoney(TotalAmount);
                 }
                 else if (!string.IsNullOrEmpty(msg))
                 {
