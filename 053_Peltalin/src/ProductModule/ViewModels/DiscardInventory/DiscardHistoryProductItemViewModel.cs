@@ -235,10 +235,12 @@ namespace PeltaLin.ProductModule.ViewModels.DiscardInventory
 
         public void CommitEditState()
         {
-            // After commit, Quantity holds the edited value, and TotalReverseQuantity still holds
-            // the previous corrections.
+            // After commit, Quantity holds the edited value, which already includes the previous
+            // corrections, so TotalReverseQuantity is cleared.
             Quantity = EditQuantity;
+            TotalReverseQuantity = 0;
             RaiseNotifyPropertyChanged(nameof(Quantity));
+            RaiseNotifyPropertyChanged(nameof(IsQuantityModified));
 
 
             ReasonUid = EditReasonUid;
