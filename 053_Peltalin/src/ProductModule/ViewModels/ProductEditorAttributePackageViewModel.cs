@@ -88,13 +88,18 @@ namespace PeltaLin.ProductModule.ViewModels
             get { return _isSelectAll; }
             set
             {
-                // Setting the value to false or null does not deselect the flavours; only true
-                // pushes selection down to them. Each IsSelect = true below calls
+                // Setting the value to null does not change the flavours; true and false push
+                // selection down to them. Each IsSelect = true below calls
                 // SetCheckAllState, which overwrites _isSelectAll.
                 _isSelectAll = value;
                 if (_isSelectAll == true)
                 {
                     ProductEditorAttributeViewModels.ForEach(o => o.IsSelect = true);
+                    SetSelectedProductEditorAttributeViewModels();
+                }
+                else if (_isSelectAll == false)
+                {
+                    ProductEditorAttributeViewModels.ForEach(o => o.IsSelect = false);
                     SetSelectedProductEditorAttributeViewModels();
                 }
                 // The owner is notified after the flavours are updated, so it reads the recomputed
@@ -145,11 +150,20 @@ namespace PeltaLin.ProductModule.ViewModels
                 var viewModel = new ProductEditorTagSelectorViewModel(_productEditorAttributeViewModels, "添加口味".Localize());
                 productEditorPringTagPage.DataContext = viewModel;
                 NavigationWindowService.ShowDialogWindow(productEditorPringTagPage, Window);
-                // Only OK commits. Cancel leaves the dialog's checkmarks changed until the next
-                // time the dialog opens.
+                // Only OK commits. Cancel resyncs the dialog's checkmarks from the committed
+                // selection.
                 if (productEditorPringTagPage.DialogResult == PeltaLin.UIKit.Controls.MessageBoxResult.OK)
                 {
                     SetSelectedProductEditorAttributeViewModels();
+                    if (SelectAction != null)
+                    {
+                        SelectAction();
+                    }
+                }
+                else
+                {
+                    _productEditorAttributeViewModels.ForEach(o => o.IsSelect = _selectedProductEditorAttributeViewModels.Any(p => p.ProductAttribute?.uid == o.ProductAttribute?.uid));
+                    SetCheckAllState();
                 }
             }
         }
