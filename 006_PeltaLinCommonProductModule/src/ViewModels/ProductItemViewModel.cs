@@ -107,9 +107,8 @@ namespace PeltaLin.CommonProductModule.ViewModels
                     Uri uri = new Uri(path);
                     if (!System.IO.File.Exists(path))
                     {
-                        // The download runs in the background, and ProductImage is not set when it
-                        // finishes. The thumbnail only appears when a later view model finds the
-                        // file on disk.
+                        // The download runs in the background, and ProductImage is set once the
+                        // file is on disk.
                         Task.Factory.StartNew(() =>
                         {
                             string dir = System.IO.Path.GetDirectoryName(path);
@@ -120,6 +119,10 @@ namespace PeltaLin.CommonProductModule.ViewModels
                             InstanceFactory.Current.GetInstance<IDownloadServices>().DownloadFile(PathHelper.Combine("https://productimages.example/", imageName), Path.GetFileName(path), path, (ProgressStep step) =>
                             {
                             });
+                            if (System.IO.File.Exists(path))
+                            {
+                                this.ProductImage = Domain.Objects.ProductImage.GetProductImageSourceWithIndustryVersion(path, false, true);
+                            }
                         });
                     }
                     else

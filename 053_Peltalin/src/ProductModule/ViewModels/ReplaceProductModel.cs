@@ -84,6 +84,10 @@ namespace PeltaLin.ProductModule.ViewModels
                             var fileName = Path.GetFileName(filePath);
                             // The remote path mirrors the local relative thumbnail name.
                             InstanceFactory.Current.GetInstance<IDownloadServices>().DownloadFile(PathHelper.Combine("https://storeimg.example/", imageName), fileName, filePath, (step) => { });
+                            if (File.Exists(filePath))
+                            {
+                                RaiseNotifyPropertyChanged("ProductImg");
+                            }
                         });
 
                         return null;
