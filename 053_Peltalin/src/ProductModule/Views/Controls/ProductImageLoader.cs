@@ -107,9 +107,13 @@ namespace PeltaLin.ProductModule.Views.Controls
             {
                 // 目前接口返回的都是原图url（非200*200），需要通过原图url获取200*200尺寸的图片，具体规则（原始url的后缀前加_200x200）
                 var extension = Path.GetExtension(imagePath);
+                if (string.IsNullOrEmpty(extension))
+                {
+                    return;
+                }
                 // For example, "p/12.jpg" becomes "p/12_200x200.jpg". Replace acts on every
-                // occurrence of the extension text. A path without an extension gives an empty
-                // search string, and string.Replace throws on that.
+                // occurrence of the extension text. A path without an extension keeps the
+                // default image.
                 var thumbnailImageUrl = imagePath.Replace(extension, "_200x200" + extension);
                 var filePath = PathHelper.Combine(PosClientContext.ApplicationPath, thumbnailImageUrl);
                 // This branch only queues the download. The control keeps the default image shown
@@ -209,7 +213,7 @@ namespace PeltaLin.ProductModule.Views.Controls
                         running = false;
                     }
                 }
-            }, token);
+            });
         }
 
         readonly object productImageLoaderAsyncState = new object();
@@ -245,7 +249,10 @@ namespace PeltaLin.ProductModule.Views.Controls
             }));
             if (imgRefresher != null)
             {
-                imgRefreshers.Add(imgRefresher);
+                lock (productImageLoaderAsyncState)
+                {
+                    imgRefreshers.Add(imgRefresher);
+                }
             }
         }
 
