@@ -36,6 +36,8 @@ namespace PeltaLin.ProductModule.Views
         private bool isActivatedScan = false;
         private int isAiScanRunning;
         private volatile bool isControlUnloaded;
+        private AIEvent aIEvent;
+        private SystenSettingChangedEvent systenSettingChangedEvent;
         /// <summary>
         ///  功能入口
         /// </summary>
@@ -111,23 +113,36 @@ namespace PeltaLin.ProductModule.Views
             this.productSeletor = new FreshAiProductSeletor() { ProductDataProvider = new AIProductDataProvider() { AIProductDataType = AIProductDataType.FreshCategory } };
             this.root.DataContext = this.productSeletor;
 
-            // The scale subscription is added on the first load and removed on the first unload
-            // that follows.
-            this.ExecuteOneTimeTaskOnControlLoaded(() =>
+            // The scale subscription is added on each load and removed on the unload that
+            // follows.
+            Action subscribeScale = null;
+            subscribeScale = () =>
             {
                 ElectrionicScaleModuleChangeEvent evt = new ElectrionicScaleModuleChangeEvent();
                 evt.AddEventHandler(WeightChanged, ThreadOption.UIThread);
                 this.ExecuteOneTimeTaskOnControlUnloaded(() =>
                 {
                     evt.RemoveEventHandler(WeightChanged);
+                    this.ExecuteOneTimeTaskOnControlLoaded(() => subscribeScale());
                 });
-            });
+            };
+            this.ExecuteOneTimeTaskOnControlLoaded(() => subscribeScale());
         }
 
         private void FreshAiProductSelectorView_Unloaded(object sender, RoutedEventArgs e)
         {
             isControlUnloaded = true;
             productSeletor.InvalidateScanResult();
+            if (aIEvent != null)
+            {
+                aIEvent.RemoveEventHandler(OnAIEvent);
+                aIEvent = null;
+            }
+            if (systenSettingChangedEvent != null)
+            {
+                systenSettingChangedEvent.RemoveEventHandler(CheckCameraChange);
+                systenSettingChangedEvent = null;
+            }
 
             // Must mirror the Loaded handler. The view is hosted either directly in a WPF Window
             // or in a WinForms Form through an ElementHost.
@@ -203,6 +218,7 @@ namespace PeltaLin.ProductModule.Views
             {
                 win.Activated += Win_Activated;
                 win.Deactivated += Win_Deactivated;
+                this.SetAIScan(win.IsActive);
             }
             else
             {
@@ -211,6 +227,7 @@ namespace PeltaLin.ProductModule.Views
                 {
                     form.Activated += Form_Activated;
                     form.Deactivate += Form_Deactivate;
+                    this.SetAIScan(System.Windows.Forms.Form.ActiveForm == form);
                 }
             }
 
@@ -302,10 +319,10 @@ namespace PeltaLin.ProductModule.Views
                      HotKeyActionType.PreviousPage,
                      PreviousPage));
 
-            AIEvent aIEvent = new AIEvent();
+            aIEvent = new AIEvent();
             aIEvent.AddEventHandler(OnAIEvent, ThreadOption.PublisherThread);
 
-            SystenSettingChangedEvent systenSettingChangedEvent = new SystenSettingChangedEvent();
+            systenSettingChangedEvent = new SystenSettingChangedEvent();
             systenSettingChangedEvent.AddEventHandler(CheckCameraChange, ThreadOption.BackgroudThread);
         }
 
