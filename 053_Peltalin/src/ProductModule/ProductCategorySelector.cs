@@ -31,13 +31,13 @@ namespace PeltaLin.ProductModule
             SubCategories.LoadPage = LoadSubCategories;
             Products = new ViewPager<NodeViewModel>();
             Products.LoadPage = LoadPageProducts;
-            _setting = setting;
+            _setting = setting ?? new ProductSelectorViewSetting();
             // This timer refreshes stock, stop-selling and sold-out state on the shown products
             // 500 ms after a product page loads; LoadPageProducts stops and restarts it.
             _timer = new DispatcherTimer();
             _timer.Tick += _timer_Tick;
             _timer.Interval = TimeSpan.FromMilliseconds(500);
-            if(setting.EnablePeriodTimeMenu)
+            if(_setting.EnablePeriodTimeMenu)
             {
                 InitPeriodTimeMenu();
             }

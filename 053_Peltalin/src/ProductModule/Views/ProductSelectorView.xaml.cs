@@ -377,9 +377,9 @@ namespace PeltaLin.ProductModule.Views
                 // view uses.
                 CreateSearchProductSelector();
                 productCategroySelectorView = new ProductCategroySelectorView(searchProductSelector);
-                // Dereferences _setting, so opening category mode before any ViewSetting has been
-                // applied throws.
-                productCategroySelectorView.EnableQuickShowKeyboard = this._setting.EnableSearchBoxClickToSearchView;
+                // Reads _setting; opening category mode before any ViewSetting has been applied
+                // keeps the setting's default, quick keyboard on.
+                productCategroySelectorView.EnableQuickShowKeyboard = this._setting?.EnableSearchBoxClickToSearchView ?? true;
                 productCategroySelectorView.DataContext = productSelector;
                 productCategroySelectorView.GotoAIScan += ProductCategroySelectorView_GotoAIScan;
                 productCategroySelectorView.GotoSearchProductView += ProductCategroySelectorView_GotoSearchProductView;
