@@ -15,7 +15,7 @@ namespace PeltaLin.ProductModule.Views
         {
             if (values == null || values.Length == 0) return Visibility.Collapsed;
 
-            if (values.All(o => o.Equals(false))) return Visibility.Collapsed;
+            if (values.All(o => false.Equals(o))) return Visibility.Collapsed;
 
             return Visibility.Visible;
         }
