@@ -69,6 +69,10 @@ namespace Peltalin.ProductSeparableModule.ViewModels
         {
             lock (SelectObj)
             {
+                if (ProductList == null)
+                {
+                    return;
+                }
                 if (!string.IsNullOrEmpty(this.keyword))
                 {
                     var keywordLow = this.keyword.ToLower();
