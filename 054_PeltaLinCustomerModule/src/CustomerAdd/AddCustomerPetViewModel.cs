@@ -209,6 +209,7 @@ namespace PeltaLin.CustomerModule.CustomerAdd
 
         private void Refresh()
         {
+            allPetTypes?.ForEach(o => o.IsSelect = false);
             DogTypes?.ForEach(o => o.IsSelect = false);
             CatTypes?.ForEach(o => o.IsSelect = false);
             OtherTypes?.ForEach(o => o.IsSelect = false);
