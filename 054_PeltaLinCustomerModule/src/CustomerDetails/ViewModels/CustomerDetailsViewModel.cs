@@ -747,7 +747,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                     customer.Money = 0m;
                     PrinterServices.RechargePrinter(customer, data.suggestionRefundAmount * -1m, 0m, customerMoney, LocalizeExtensions.Localize("现金", "PeltaLin.CustomerModule"), "", null, false, data.refundType, null);
                 }
-                return true;
+                return flag;
             });
             // A null result from the loading window counts as failure, the same as false.
             if (result ?? false)
