@@ -9,11 +9,12 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
         
         /// <summary>
         /// The category name is cleared first, so a null distributer or one with uid 0 shows no
-        /// name. ExpiredDate is assigned only when data is present.
+        /// name. ExpiredDate is likewise cleared first and set again only when data is present.
         /// </summary>
         public void Init(DistributerBasicInfo distributerInfo)
         {
             this.PartnerCategoryName = string.Empty;
+            this.ExpiredDate = null;
             if (distributerInfo == null || distributerInfo.uid == 0L)
             {
                 return;
