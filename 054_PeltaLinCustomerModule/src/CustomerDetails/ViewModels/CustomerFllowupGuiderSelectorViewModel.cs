@@ -30,6 +30,7 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             _customerFllowupGuiderViewModels.Clear();
             if (customerFllowupGuiders == null || !customerFllowupGuiders.Any())
             {
+                FllowupGuidersInfo = string.Empty;
                 return;
             }
             foreach (var item in customerFllowupGuiders)
