@@ -64,9 +64,9 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
                 {
                     foreach (var item in groupList)
                     {
-                        // Earliest expiry comes first and supplies the merged entry's uid. A null
-                        // ExpireDate sorts before any date in LINQ ordering.
-                        var passProductList = item.OrderBy(o => o.ExpireDate)?.ToList();
+                        // Earliest expiry comes first and supplies the merged entry's uid. Cards
+                        // with no ExpireDate come after every dated card.
+                        var passProductList = item.OrderBy(o => o.ExpireDate == null).ThenBy(o => o.ExpireDate)?.ToList();
                         List<CustomerPassProductViewModel> viewModels = new List<CustomerPassProductViewModel>();
                         foreach (var pass in passProductList)
                         {
@@ -302,6 +302,11 @@ namespace PeltaLin.CustomerModule.CustomerDetails.ViewModels
             else
             {
                 var product = InstanceFactory.Current.GetInstance<IProductRepository>().GetProductByUId(ProductUid.GetValueOrDefault());
+                if (product == null)
+                {
+                    msg = LocalizeExtensions.Localize("未能获取到商品信息！", "PeltaLin.CustomerModule");
+                    return false;
+                }
                 if (product != null)
                 {
                     if (shoppingcart.AddProductWithDefaultQuantity(
