@@ -188,6 +188,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
         }
         private DateTime _searchStartTime;
         private DateTime _searchEndTime;
+        private string _searchKeyword;
         private bool _isLoadingNext;
         private long _currentPage = 1;
         private int _pageSize = 20;
@@ -359,6 +360,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     usedEndDateTime = EndDateTime == null ? (DateTime?)null : Convert.ToDateTime(EndDateTime.Value.ToString("yyyy-MM-dd 23:59:59"))
                 };
                 _searchStartTime = queryModel.usedStartDateTime ?? DateTime.MinValue;
+                _searchKeyword = queryModel.searchStr;
                 // The paging query in SearchNext reuses these bounds, so later pages stay on the
                 // range of the first search even if the date pickers change. MinValue and MaxValue
                 // stand for an open bound and are turned back into null there.
@@ -413,6 +415,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                         int totalUseCount;
                         var queryModel = new QueryCustomerCouponCodePageRequestModel
                         {
+                            searchStr = _searchKeyword,
                             customerUid = CustomerHistoryViewModel.Current.CurrentCustomer.UId,
                             currentPage = (int)_currentPage,
                             pageSize = _pageSize,
