@@ -577,7 +577,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     var promotionCombos = allCombosList?.FirstOrDefault(o => o.PromotionRuleUId == discountDetail.discountRuleUid && o.ProductUId == item.productUid);
                     var promotionOptionPackage = promotionCombos == null ? null : packages?.FirstOrDefault(o => o.Uid == promotionCombos.PromotionOptionPackageUid);
 
-                    var attributeAmount = item.ticketItemAttributes?.Sum(o => Convert.ToDecimal(o.attributeValue) * (o.quantity ?? 1));
+                    var attributeAmount = item.ticketItemAttributes?.Sum(o => (decimal.TryParse(o.attributeValue, out var attrPrice) ? attrPrice : 0m) * (o.quantity ?? 1));
 
                     // Combo rows are matched by discountRuleUid, so all items under one rule share
                     // one header whatever their product.
