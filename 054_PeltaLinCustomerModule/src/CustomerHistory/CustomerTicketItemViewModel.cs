@@ -206,7 +206,7 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     // it. It adds the per-unit reduction back onto the total: totalAmount 48,
                     // sellPrice 20, discountPrice 16 and quantity 3 give 48 + 4 × 3 = 60.
                     DiscountTotalAmount = ticketItem.totalAmount + (ticketItem.sellPrice - discountPrice) * (ticketItem.quantity);
-                    IsDiscount = ticketItem.discount==100;
+                    IsDiscount = ticketItem.discount!=100;
             }
                 
             // Settings are read only here, so a setting changed later does not affect an item that

@@ -46,8 +46,8 @@ namespace PeltaLin.TicketModule.ViewModels
                 // With a sell price of 20, a discounted price of 17, quantity 2 and totalAmount
                 // 34, the result is 34 + 3 × 2 = 40.
                 DiscountTotalAmount = ta + (Item.sellPrice - discountPrice) * Item.quantity;
-                // IsDiscount is true only when discount is exactly 100, which means full price.
-                IsDiscount = Item.discount == 100;
+                // IsDiscount is true unless discount is exactly 100, which means full price.
+                IsDiscount = Item.discount != 100;
                 // Remarks is only created for a non-null item. Setting Size or Product on an
                 // instance built with null will then throw.
                 Remarks = new List<string>();
