@@ -32,12 +32,11 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
                 InvoiceUserSetting userconfig = ObjectsContainer.GetObject<IInvoiceUserSettingRepository>().GetInvoiceUserSetting(SecurityContext.Account.UserId);
 
                 List<ChargeRule> chargeRules = null;
-                // Charge rules are loaded only when a later step can read them: for the QR
-                // decision when no rule uid is given and no QR code was requested, or when the
-                // user's invoice setting is on with a print type other than 1; in any other case
-                // chargeRules stays null and the gift section is skipped even if a rule uid is
-                // set.
-                if ((rechargeOnlineRequestModel?.chargeRuleUid??0)==0 && !isPrintQRCode || (userconfig != null && userconfig.clientCustomerRechargeInvoiceSetting == 1 && userconfig?.rechargePrintType != 1))
+                // Charge rules are loaded only when a later step can read them: for the gift
+                // section when a rule uid is given, for the QR decision when no rule uid is given
+                // and no QR code was requested, or when the user's invoice setting is on with a
+                // print type other than 1; in any other case chargeRules stays null.
+                if ((rechargeOnlineRequestModel?.chargeRuleUid??0)!=0 || (rechargeOnlineRequestModel?.chargeRuleUid??0)==0 && !isPrintQRCode || (userconfig != null && userconfig.clientCustomerRechargeInvoiceSetting == 1 && userconfig?.rechargePrintType != 1))
                 {
                     chargeRules = ChargeRuleService.GetAllChargeRule();
                 }
@@ -132,7 +131,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
                 // is 2.
                 if (!isPrintQRCode && (userconfig == null || !(userconfig.clientCustomerRechargeInvoiceSetting == 1 && userconfig?.rechargePrintType != 1))
                 && (payMethod == "微信支付".Localize() || payMethod == "银联支付".Localize()|| payMethod == "支付宝支付".Localize())
-                && ((chargeRules?.FirstOrDefault(o=>o.Uid == rechargeOnlineRequestModel.chargeRuleUid))?.ChargeType == 0 
+                && ((chargeRules?.FirstOrDefault(o=>o.Uid == rechargeOnlineRequestModel?.chargeRuleUid))?.ChargeType == 0 
                 || (rechargeOnlineRequestModel?.chargeRuleUid == null || rechargeOnlineRequestModel?.chargeRuleUid==0) && rechargeOnlineRequestModel?.payMethodCode == 2)
                 )
                 {
