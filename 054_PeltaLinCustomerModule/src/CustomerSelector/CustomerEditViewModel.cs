@@ -379,8 +379,8 @@ namespace PeltaLin.CustomerModule.CustomerSelector
         }
 
         /// <summary>
-        /// Only other history items are cleared here. Search items stay selected and take
-        /// precedence in OnConfirm.
+        /// Other history items are cleared here, and search items are unselected before
+        /// confirming so the chosen history customer is used in OnConfirm.
         /// </summary>
         private void OnSelectedHistoryCustomerCallback(long customerUid)
         {
@@ -428,6 +428,13 @@ namespace PeltaLin.CustomerModule.CustomerSelector
                 if (workResult != true)
                 {
                     return;
+                }
+                foreach (var item in _customers.Where(o => o.IsSelected).ToList())
+                {
+                    var onUnselected = item.OnCustomerUnselected;
+                    item.OnCustomerUnselected = null;
+                    item.IsSelected = false;
+                    item.OnCustomerUnselected = onUnselected;
                 }
                 this.Confirm();
             }
