@@ -78,6 +78,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
         /// </summary>
         public void OnClosePage()
         {
+            new SystenSettingChangedEvent().RemoveEventHandler(CheckCameraChange);
             _customerSearchService = null;
             _messageController = null;
             _customerCamera = null;
@@ -89,6 +90,9 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
             this._customerCamera = customerCamera;
             this._customerSearchService = customerSearchService;
             this._messageController = messageController;
+            var evSystemSettingChanged = new SystenSettingChangedEvent();
+            evSystemSettingChanged.RemoveEventHandler(CheckCameraChange);
+            evSystemSettingChanged.AddEventHandler(CheckCameraChange, ThreadOption.UIThread);
             var setting = InstanceFactory.Current.GetInstance<ISystemSettingRepository>();
             // The camera starts only when CustomerFaceEnable is "1". Any other value, including
             // the default "0", hides and stops it.
