@@ -87,6 +87,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views.CustomerPrepaidCard
                         _hwndSource = PresentationSource.FromVisual(this) as HwndSource;
                         if (_hwndSource != null)
                         {
+                            _hwndSource.RemoveHook(_hwndSourceHook);
                             _hwndSource.AddHook(_hwndSourceHook);
                             RawInputDevice.RegisterDevice(HidUsageAndPage.Keyboard, RawInputDeviceFlags.None, _hwndSource.Handle);
                         }
