@@ -122,7 +122,7 @@ namespace PosTouch
             var provinceIndex = fixedAddress.IndexOf("省");
             // Municipality addresses have no "省"; for "上海市浦东新区" the first "市" stands in, giving
             // province part "上海" and detail "浦东新区".
-            if (provinceIndex < 0 && municipalities.Exists(o => rawAddress.Contains(o)))
+            if (provinceIndex < 0 && municipalities.Exists(o => rawAddress.IndexOf(o) >= 0 && rawAddress.IndexOf(o) < rawAddress.IndexOf("市")))
             {
                 provinceIndex = fixedAddress.IndexOf("市");
             }

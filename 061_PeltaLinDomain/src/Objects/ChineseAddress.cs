@@ -162,7 +162,7 @@ namespace PeltaLin.Domain.Objects
             int cut_number = sAddress.IndexOf("省");
             // Checks rawAddress rather than sAddress; the replacement only touches "省" so the
             // result is the same.
-            if (cut_number < 0 && municipalities.Exists(o => rawAddress.Contains(o)))
+            if (cut_number < 0 && municipalities.Exists(o => rawAddress.IndexOf(o) >= 0 && rawAddress.IndexOf(o) < rawAddress.IndexOf("市")))
             {
                 cut_number = sAddress.IndexOf("市");
             }

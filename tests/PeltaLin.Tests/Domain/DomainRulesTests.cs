@@ -44,6 +44,14 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void The_stores_receipt_address_keeps_a_city_whose_street_is_named_after_a_municipality()
+        {
+            // the parse behind Owner.Address, which receipts print as the store's address
+            Assert.Equal("苏州市北京路1号", ChineseAddress.Parse("苏州市北京路1号").ToAddressString(false));
+            Assert.Equal("上海市浦东新区世纪大道1号", ChineseAddress.Parse("上海市浦东新区世纪大道1号").ToAddressString(false));
+        }
+
+        [Fact]
         public void Only_the_table_actions_can_be_checked_by_the_table_auth_helper()
         {
             Assert.Equal(6, ChineseFoodTableActionAuthHelper.GetAllAuthKeys().Count());

@@ -81,10 +81,12 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
             {
                 sb.Append(AutonomousDistrict);
                 sb.Append("自治区");
-                // City may be null here; StringBuilder.Append(null) adds nothing, but "市" is still
-                // appended.
-                sb.Append(City);
-                sb.Append("市");
+                // As in the branches above, the "市" suffix is only added when City is present.
+                if (!String.IsNullOrEmpty(City))
+                {
+                    sb.Append(City);
+                    sb.Append("市");
+                }
             }
             else if (IsSpecialAdministrativeRegion)     //特别行政区
             {
@@ -109,7 +111,7 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
             int provinceSplitpoint = newRawAddress.IndexOf("省");
             // Tests rawAddress, not the normalized newRawAddress; the two differ only where "省省"
             // was collapsed, which cannot affect a municipality name check.
-            if (provinceSplitpoint < 0 && municipalities.Exists(o => rawAddress.Contains(o)))       //没找到省，并且该地址的确存在直辖市
+            if (provinceSplitpoint < 0 && municipalities.Exists(o => rawAddress.IndexOf(o) >= 0 && rawAddress.IndexOf(o) < rawAddress.IndexOf("市")))       //没找到省，并且该地址的确存在直辖市
             {
                 // Here "市" stands in for "省", so "上海市浦东新区" yields matchedAdmin "上海" and the later
                 // "市" search looks past it for a city.
