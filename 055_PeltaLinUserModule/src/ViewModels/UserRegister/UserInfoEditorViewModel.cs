@@ -156,7 +156,7 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
             // 判断是否为null或空字符串
             if (!string.IsNullOrEmpty(value))
             {
-                Regex regex = new Regex(@"^(\w)+(\.\w+)*@(\w)+((\.\w{2,3}){1,3})$");
+                Regex regex = new Regex(@"^[\w-]+(\.[\w-]+)*@[\w-]+(\.[\w-]+)*\.\w{2,}$");
                 result = regex.IsMatch(value);
             }
             return result;

@@ -20,6 +20,7 @@ namespace PeltaLin.Tests.Modules.Members
     using PeltaLin.Infrastructure.Data.Log;
     using PeltaLin.UserModule;
     using PeltaLin.UserModule.Models;
+    using PeltaLin.UserModule.ViewModels.UserRegister;
     using ObjectsContainer = PeltaLin.Infrastructure.ObjectsContainer;
 
     /// <summary>
@@ -165,6 +166,14 @@ namespace PeltaLin.Tests.Modules.Members
 
             Assert.Equal("/zdwlapi/customerFace/pageQueryCustomerFaceInfo  refused", requests[1]);
             Assert.Equal(Md5(lastBody + "store01" + PosClientContext.DeviceId + lastHeaders["time-stamp"] + "token-store01"), lastHeaders["data-token-signature-v2"]);
+        }
+
+        [Fact]
+        public void StoreRegistration_TakesAnEmailWithAHyphenOrALongTopLevelDomain()
+        {
+            Assert.True(UserInfoEditorViewModel.IsEmail("li-ming@peltalin-shop.com"));
+            Assert.True(UserInfoEditorViewModel.IsEmail("owner@shop.info"));
+            Assert.False(UserInfoEditorViewModel.IsEmail("owner@shop"));
         }
 
         private void SaveAccount(string account, string password)
