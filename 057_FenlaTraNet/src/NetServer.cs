@@ -351,6 +351,10 @@ namespace FenlaTra.Net
                 {
                     conn.ReconnectSuccess(socket);
                 }
+                else
+                {
+                    NetUtils.ReleaseObject(socket);
+                }
             }
             catch (Exception e)
             {
