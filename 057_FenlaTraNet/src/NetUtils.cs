@@ -566,7 +566,9 @@ namespace FenlaTra.Net
                 byte[] srcBytes = new byte[splitSize];
                 while (true)
                 {
-                    int rsize = src.Read(srcBytes, 0, splitSize);
+                    int rsize = 0, n;
+                    while (rsize < splitSize && (n = src.Read(srcBytes, rsize, splitSize - rsize)) > 0)
+                        rsize += n;
                     if (rsize <= 0)
                         break;
 
@@ -751,7 +753,9 @@ namespace FenlaTra.Net
                 {
                     int bsize = size - 1;   //已读取了1个字节的类型
                     byte[] bvalue = new byte[bsize];
-                    stream.Read(bvalue, 0, bsize);
+                    int offset = 0, n;
+                    while (offset < bsize && (n = stream.Read(bvalue, offset, bsize - offset)) > 0)
+                        offset += n;
                     value = bvalue;
                 }
                 else
