@@ -138,7 +138,7 @@ namespace PeltaLin.AIModule.ViewModels
                                         ClickResultName = SelectAIProductNodeViewModel.ProductName,
                                         ClickResult = SelectAIProductNodeViewModel.CurrentProduct.barcode,
                                         DetectResult = item.Key,
-                                        Score = (decimal)score / (decimal)totalCount,
+                                        Score = (decimal)score / (decimal)cout,
                                         UserId = Convert.ToInt64(SecurityContext.Account.UserId)
                                     };
                                     aiProductMappingRepository.ModifyAIProductMappingV3(result);
@@ -274,6 +274,11 @@ namespace PeltaLin.AIModule.ViewModels
                                         {
                                             //再删除收银的
                                             aiProductMappingRepository.DeleteAIProductMapping(strDelSql);
+                                        }
+                                        else
+                                        {
+                                            InstanceFactory.Current.GetInstance<IMessageController>(null).Alert(LocalizeExtensions.Localize("保存失败：", "PeltaLin.AIModule"));
+                                            return;
                                         }
                                     }
                                     InstanceFactory.Current.GetInstance<IMessageController>(null).Alert(LocalizeExtensions.Localize("保存成功", "PeltaLin.AIModule"));
