@@ -47,9 +47,11 @@ namespace PeltaLin.AIModule.ViewModels
             }
             lock (lockObj)
             {
-                // The flag is cleared only on the normal path; an exception thrown inside the lock
-                // leaves it set, so every later load returns empty.
+                // The flag is cleared on every path, including when an exception is thrown inside
+                // the lock.
                 isLoad = true;
+                try
+                {
                 var currentAIProductScanResponseModel = AIRecognitionServiceFactory.Create().AIGetImageIds();
                 if (currentAIProductScanResponseModel != null && currentAIProductScanResponseModel.Result)
                 {
@@ -106,8 +108,12 @@ namespace PeltaLin.AIModule.ViewModels
                 {
                     LoggerFactory.GetLogger().DebugAsync("[AI学习列表]获取AIGetImageIds对象为空".Localize());
                 }
-                isLoad = false;
                 return newImageGroups;
+                }
+                finally
+                {
+                    isLoad = false;
+                }
             }
         }
 
