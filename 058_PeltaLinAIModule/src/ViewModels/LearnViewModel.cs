@@ -82,6 +82,8 @@ namespace PeltaLin.AIModule.ViewModels
             lock (lockObj)
             {
                 isLoad = true;
+                try
+                {
                 int datasCount = 0;
                 var currentAIProductScanResponseModel = AIRecognitionServiceFactory.Create().AIGetImageIds();
                 // A null response throws here, unlike the null check in the invalid-groups screen.
@@ -145,6 +147,11 @@ namespace PeltaLin.AIModule.ViewModels
                 viewPager.DatasCount = datasCount;
                 isLoad = false;
                 return imageGroups;
+                }
+                finally
+                {
+                    isLoad = false;
+                }
             }
         }
         private void BulidImageGroup(ObservableCollection<AIProductImageGroup> imgGroups, List<string> imageList, Product item)
