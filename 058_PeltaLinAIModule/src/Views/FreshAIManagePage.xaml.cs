@@ -109,7 +109,8 @@ namespace PeltaLin.AIModule.Views
                     image.StreamSource = memory;
                     buffer = new byte[memory.Length];
                     memory.Read(buffer, 0, buffer.Length);
-                    // EndInit runs after the Read has left the stream at its end.
+                    // The Read left the stream at its end, so it is rewound before EndInit.
+                    memory.Seek(0, System.IO.SeekOrigin.Begin);
                     image.EndInit();
                     image.Freeze();
                 }
