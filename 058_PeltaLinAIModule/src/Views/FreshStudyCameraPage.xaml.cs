@@ -38,7 +38,7 @@ namespace PeltaLin.AIModule.Views
         {
             // Hiding this page stops the camera, so it does not keep running while the study tab
             // is shown.
-            if (this.Visibility == Visibility.Visible)
+            if (this.IsVisible)
             {
                 //显示选中的商品
                 btnProduct.DataContext = _freshAIManageViewModel.SelectAIProductNodeViewModel;
@@ -70,6 +70,7 @@ namespace PeltaLin.AIModule.Views
                         image.StreamSource = memory;
                         buffer = new byte[memory.Length];
                         memory.Read(buffer, 0, buffer.Length);
+                        memory.Seek(0, System.IO.SeekOrigin.Begin);
                         image.EndInit();
                         image.Freeze();
                     }
