@@ -37,6 +37,7 @@ namespace PeltaLin.MsgFramework.Core.Services
         private readonly UiThreadHost _popupUi;
         private readonly Timer _timer;
         private IPopupView _activePopup;
+        private bool _popupPending;
         private SystemTimer _popupCountdownTimer;
         private DateTime _popupDeadline;
         private int _popupHintBusy;
@@ -595,8 +596,9 @@ namespace PeltaLin.MsgFramework.Core.Services
         {
             lock (_popupLock)
             {
-                if (_activePopup == null)
+                if (_activePopup == null && !_popupPending)
                 {
+                    _popupPending = true;
                     // _activePopup is assigned inside this posted delegate, on PopupUIThread.
                     _popupUi.BeginInvoke(() =>
                     {
@@ -608,6 +610,13 @@ namespace PeltaLin.MsgFramework.Core.Services
                         catch (Exception e)
                         {
                             OnError(new NotificationErrorEventArgs { Exception = e, Message = message, Options = publishOptions, Channel = "popup", Phase = "ui" });
+                        }
+                        finally
+                        {
+                            lock (_popupLock)
+                            {
+                                _popupPending = false;
+                            }
                         }
                     });
                     return;
