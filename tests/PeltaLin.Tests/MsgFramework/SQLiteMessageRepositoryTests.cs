@@ -32,5 +32,15 @@ namespace PeltaLin.Tests.MsgFramework
             Assert.Null(page[0].Options.ToastDurationMs);
             Assert.Equal(5, repository.GetByFilters(null, null, type, null, MessageState.All, 0).Count);
         }
+
+        [Fact]
+        public void MessageSavedWithoutDelayReadsBackWithoutDelay()
+        {
+            var repository = new SQLiteMessageRepository();
+            var item = new MessageItem { Message = new Message { Type = "test-" + Guid.NewGuid().ToString("N") }, Options = new PublishOptions() };
+            repository.Save(item);
+
+            Assert.Null(repository.GetById(item.Message.Id).Message.DelayUntil);
+        }
     }
 }

@@ -380,7 +380,7 @@ namespace PeltaLin.MsgFramework.Infrastructure.Persistence
                 Body = Convert.ToString(r[4]),
                 CreatedAt = ParseDateTimeOffset(r[5]),
                 Priority = Convert.ToInt32(r[6]),
-                DelayUntil = (DateTimeOffset?)ParseDateTimeOffset(r[7]),
+                DelayUntil = r[7] == DBNull.Value ? (DateTimeOffset?)null : ParseDateTimeOffset(r[7]),
                 State = (MessageState)Convert.ToInt32(r[8]),
                 TtsText = Convert.ToString(r[9])
             };
