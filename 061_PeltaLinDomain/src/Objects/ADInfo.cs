@@ -92,13 +92,14 @@ namespace PeltaLin.Domain.Objects
 			// cached file. imgUrl must not be null.
 			var imgName = FormsAuthentication.HashPasswordForStoringInConfigFile(temp, "MD5");
 
-			var idx = imgUrl.LastIndexOf(".");
-			// Keeps the extension from the last dot, e.g. ".png". A dot at index 0 or no dot
-			// leaves the bare hash. A dot in a path segment with no extension also copies that
-			// tail.
-			if (idx > 0)
+			var path = imgUrl.Split('?', '#')[0];
+			var idx = path.LastIndexOf(".");
+			// Keeps the extension from the last dot of the last path segment, e.g. ".png". A dot
+			// at index 0, no dot in that segment, or an extension with characters not allowed in a
+			// file name leaves the bare hash.
+			if (idx > 0 && idx > path.LastIndexOf("/") && path.IndexOfAny(System.IO.Path.GetInvalidFileNameChars(), idx) < 0)
 			{
-				imgName += imgUrl.Substring(idx);
+				imgName += path.Substring(idx);
 			}
 			return imgName;
 		}

@@ -112,7 +112,7 @@ namespace PeltaLin.Domain.Objects.LocalWebsite
         /// </summary>
         public static void MenuIconDownload(string shortcutMenuIconUrl)
         {
-            string urlFileExtensioin = Path.GetExtension(shortcutMenuIconUrl);
+            string urlFileExtensioin = Path.GetExtension(shortcutMenuIconUrl.Split('?', '#')[0]);
 
             string fileName = System.Web.Security.FormsAuthentication.HashPasswordForStoringInConfigFile(shortcutMenuIconUrl, "MD5") + urlFileExtensioin;
 
