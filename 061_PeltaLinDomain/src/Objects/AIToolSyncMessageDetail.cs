@@ -67,7 +67,7 @@ namespace PeltaLin.Domain.Objects
             return new AIToolSyncMessageDetail
             {
                 uid = row.GetValue<long>("uid"),
-                AIToolSyncMessageUid = row.GetValue<long>("uid"),
+                AIToolSyncMessageUid = row.GetValue<long>("AIToolSyncMessageUid"),
                 cmd = row.GetValue<string>("cmd"),
                 modeltype = row.GetValue<int>("modeltype"),
                 barcode = row.GetValue<string>("barcode"),
