@@ -244,7 +244,7 @@ namespace PeltaLin.Domain.Objects
             }
             else if (Amount != null && WeightOrQuantity > 0)
             {
-                return Amount.Value / GetWeightOrQuantityEx();
+                return Amount.Value / (UseProduct == null ? WeightOrQuantity : GetWeightOrQuantityEx());
             }
             else
                 return null;
@@ -421,7 +421,7 @@ namespace PeltaLin.Domain.Objects
                     return p;
                 // Looks for a dot inside the field span in the original format; the extra
                 // character covers the dot itself.
-                var pindex = scaleBarcodeFormatString.IndexOf('.', index, p.Length + 1);
+                var pindex = scaleBarcodeFormatString.IndexOf('.', index, Math.Min(p.Length + 1, scaleBarcodeFormatString.Length - index));
                 if (pindex < 0)
                     return p;
 

@@ -34,6 +34,18 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void A_scale_format_without_decimal_points_ending_in_its_amount_reads_by_the_default_precisions()
+        {
+            var rule = new ProductWeightBarcodeRule();
+            rule.InitRule("FFWWWWWNNNNNEEEEEE");
+
+            BarcodeInfo info;
+            Assert.True(rule.TryParse("211234501250001575", out info));
+            Assert.Equal(1.25m, info.WeightOrQuantity);
+            Assert.Equal(15.75m, info.Amount);
+        }
+
+        [Fact]
         public void A_guiders_receipt_line_pads_the_name_counting_chinese_characters_as_two_columns()
         {
             var guider = new TicketItemGuider { Name = "张三", JobNumber = "007", Tel = "138", LeftSpace = 12 };
