@@ -131,6 +131,23 @@ namespace PeltaLin.Tests.Modules.Selling
         }
 
         [Fact]
+        public void An_approved_request_confirms_the_order_with_the_table_card_and_the_bottles_left_that_it_carried()
+        {
+            // the editor's request for an order with one of three bottles left, as the store server hands it back for approval
+            var request = BeverageDepositRequestOrderDomainMapper.ToCreateRequest(new BeverageDepositOrderDto
+            {
+                orderUid = 5001,
+                tableCardNo = "K8",
+                items = new List<BeverageDepositOrderItem> { new BeverageDepositOrderItem { id = 1, productUid = 801, depositQuantity = 3, remainQuantity = 1 } }
+            }, "Ann");
+            var approved = JObject.FromObject(request).ToObject<BeverageDepositRequestOrderDto>();
+
+            var order = BeverageDepositRequestOrderDomainMapper.ToConfirmedOrder(approved, 5001);
+            Assert.Equal("K8", order.tableCardNo);
+            Assert.Equal(new[] { 3M, 1M }, new[] { order.items.Single().depositQuantity, order.items.Single().remainQuantity });
+        }
+
+        [Fact]
         public void Expired_lines_chosen_for_batch_back_to_stock_go_back_one_request_per_order_at_their_buy_price()
         {
             var lines = new[]
