@@ -132,20 +132,25 @@ namespace PeltaLin.Domain.Objects
             {
                 int restBufferSize = contentLength;
                 int startOffset = 0;
+                int read;
                 // The body is read in chunks of at most MAX_READ_SIZE. Example: 20000 bytes are
                 // read as 16000 and then 4000.
                 while (restBufferSize > 0)
                 {
                     if (restBufferSize > MAX_READ_SIZE)
                     {
-                        ctbInterface.InPipe.Read(responseBuffer, startOffset, MAX_READ_SIZE);
-                        startOffset += MAX_READ_SIZE;
+                        read = ctbInterface.InPipe.Read(responseBuffer, startOffset, MAX_READ_SIZE);
                     }
                     else
                     {
-                        ctbInterface.InPipe.Read(responseBuffer, startOffset, restBufferSize);
+                        read = ctbInterface.InPipe.Read(responseBuffer, startOffset, restBufferSize);
                     }
-                    restBufferSize -= MAX_READ_SIZE;
+                    if (read <= 0)
+                    {
+                        break;
+                    }
+                    startOffset += read;
+                    restBufferSize -= read;
                 }
             }
 
