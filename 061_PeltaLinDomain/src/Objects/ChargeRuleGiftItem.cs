@@ -93,10 +93,10 @@ namespace PeltaLin.Domain.Objects
                     {
                         //得到卡包
                         var shoppingCardRuleRep = ObjectsContainer.GetObject<IShoppingCardRuleRepository>();
-                        // The returned rule is dereferenced without a null check, and GiftAmount
+                        // A rule that is not found leaves the name empty, and GiftAmount
                         // must be non-null here as well.
                         var shoppingCardRule = shoppingCardRuleRep.GetShoppingCardRuleByUId((long)GiftShoppingCardRuleUid);
-                        sbRuleMsg.Append(shoppingCardRule.Name);
+                        sbRuleMsg.Append(shoppingCardRule?.Name);
                         sbRuleMsg.Append("(");
                         sbRuleMsg.Append(AppConvert.ToMoney(GiftAmount.Value, false));
                         sbRuleMsg.Append(")");
