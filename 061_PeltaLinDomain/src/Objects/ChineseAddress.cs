@@ -125,12 +125,14 @@ namespace PeltaLin.Domain.Objects
             }
             else if (IsAutonomousDistrict)
             {
-                // Unlike the branches above, a null City here still appends "市", giving a bare
-                // suffix.
+                // As in the branches above, the "市" suffix is only added when City is present.
                 addressBuider.Append(AutonomousDistrict);
                 addressBuider.Append("自治区");
-                addressBuider.Append(City);
-                addressBuider.Append("市");
+                if (!string.IsNullOrEmpty(City))
+                {
+                    addressBuider.Append(City);
+                    addressBuider.Append("市");
+                }
             }
             else if (IsSpecialAdministrativeRegion)
             {
