@@ -71,6 +71,11 @@ namespace PeltaLin.Domain.Objects
             public int optionUid { get; set; }
 
             /// <summary>
+            /// 选项uid，对应存储JSON中的键 option_uid（仅用于读入）
+            /// </summary>
+            public int option_uid { set { optionUid = value; } }
+
+            /// <summary>
             /// 设置项key
             /// </summary>
             public string key { get; set; }
