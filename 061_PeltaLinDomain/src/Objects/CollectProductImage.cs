@@ -248,9 +248,9 @@ namespace PeltaLin.Domain.Objects
                 // The box is stored as corner points. For example, X=10 and Width=50 give xmin 10
                 // and xmax 60. manuallyAdd is 1 only when Confidence equals the ManualAdd marker
                 // value.
-                sb += string.Format(xmlTemplate, productArea.Product.fullBarcode, productArea.Product.name,
+                sb += string.Format(xmlTemplate, System.Security.SecurityElement.Escape(productArea.Product.fullBarcode), System.Security.SecurityElement.Escape(productArea.Product.name),
                     productArea.Confidence == ProductImageRecognitionResponseModel.ManualAdd ? 1 : 0, productArea.Location.X,
-                    productArea.Location.Y, productArea.Location.X + productArea.Location.Width, productArea.Location.Y + productArea.Location.Height, productArea.OriginalProduct?.fullBarcode, productArea.DetectResultList.ToJson());
+                    productArea.Location.Y, productArea.Location.X + productArea.Location.Width, productArea.Location.Y + productArea.Location.Height, System.Security.SecurityElement.Escape(productArea.OriginalProduct?.fullBarcode), System.Security.SecurityElement.Escape(productArea.DetectResultList.ToJson()));
                 // 人工编辑标签：manuallyAdd（0:系统生成标签 1:手动增加标签）；manuallyDelete（0:系统生成标签 1:手动删除标签）
             }
             return sb;
