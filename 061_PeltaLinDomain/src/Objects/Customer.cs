@@ -489,7 +489,9 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public Customer Clone()
         {
-            return JsonHelper.ToObject<Customer>(JsonHelper.ToJson(this));
+            var copy = JsonHelper.ToObject<Customer>(JsonHelper.ToJson(this));
+            copy.money = this.money;
+            return copy;
         }
 
         /// <summary>
