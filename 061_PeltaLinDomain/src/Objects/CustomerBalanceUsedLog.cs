@@ -49,8 +49,8 @@ namespace PeltaLin.Domain.Objects
         /// </summary>
         public int operateType
         {
-            // Takes 1 for a deduction or 2 for money returned by a refund; the derived amounts
-            // below add and subtract the same way for both.
+            // Takes 1 for a deduction or 2 for money returned by a refund; the derived before
+            // amounts below add the used amount for a deduction and subtract it for a refund.
             get; set;
         }
 
@@ -165,9 +165,9 @@ namespace PeltaLin.Domain.Objects
         {
             get
             {
-                // The balance before is after plus used, e.g. 50 + 30 = 80; this assumes usedMoney
-                // is stored as a positive amount.
-                return this.afterUsedMoney + this.usedMoney;
+                // For a deduction the balance before is after plus used, e.g. 50 + 30 = 80; this
+                // assumes usedMoney is stored as a positive amount.
+                return this.operateType == 2 ? this.afterUsedMoney - this.usedMoney : this.afterUsedMoney + this.usedMoney;
             }
         }
 
@@ -179,7 +179,7 @@ namespace PeltaLin.Domain.Objects
             get
             {
                 // E.g. 15 + 10 = 25 gift before the deduction.
-                return this.afterUsedGiftMoney + this.usedGiftMoney;
+                return this.operateType == 2 ? this.afterUsedGiftMoney - this.usedGiftMoney : this.afterUsedGiftMoney + this.usedGiftMoney;
             }
         }
 
@@ -192,7 +192,7 @@ namespace PeltaLin.Domain.Objects
             {
                 // E.g. 35 + 20 = 55, which also equals 80 - 25, so the before figures agree with
                 // each other.
-                return this.afterCustomerMoney + this.usedCustomerMoney;
+                return this.operateType == 2 ? this.afterCustomerMoney - this.usedCustomerMoney : this.afterCustomerMoney + this.usedCustomerMoney;
             }
         }
     }

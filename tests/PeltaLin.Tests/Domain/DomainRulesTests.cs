@@ -46,6 +46,13 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void A_refunds_card_balance_log_gives_the_balances_before_as_after_less_the_money_returned()
+        {
+            var refund = new CustomerBalanceUsedLog { operateType = 2, usedMoney = 30m, usedGiftMoney = 10m, afterUsedMoney = 80m, afterUsedGiftMoney = 25m };
+            Assert.Equal(new[] { 50m, 15m, 35m }, new[] { refund.beforeUsedMoney, refund.beforeUsedGiftMoney, refund.beforeCustomerMoney });
+        }
+
+        [Fact]
         public void A_guiders_receipt_line_pads_the_name_counting_chinese_characters_as_two_columns()
         {
             var guider = new TicketItemGuider { Name = "张三", JobNumber = "007", Tel = "138", LeftSpace = 12 };
