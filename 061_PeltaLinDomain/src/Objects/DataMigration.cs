@@ -167,9 +167,9 @@ namespace PeltaLin.Domain.Objects
                 sql = "SELECT * FROM ticketItem";
             tool.MigrationTableDatas("ticketItem", sql);
 
-            // Payments follow only the ticket date. An older ticket kept because of its sentState
-            // loses its payments.
-            sql = $"SELECT p.* FROM ticketPayment p INNER JOIN ticket t ON p.ticketuid = t.uid WHERE t.[datetime]>datetime('now', 'start of day','-{timeout} day')";
+            // Payments follow the ticket query, so an older ticket kept because of its sentState
+            // keeps its payments.
+            sql = $"SELECT p.* FROM ticketPayment p INNER JOIN ticket t ON p.ticketuid = t.uid WHERE t.[datetime]>datetime('now', 'start of day','-{timeout} day') or t.sentState!=0";
             if (PosClientContext.UseTestMode)
                 sql = "SELECT p.* FROM ticketPayment p ";
             tool.MigrationTableDatas("ticketPayment", sql);
