@@ -92,7 +92,7 @@ namespace PeltaLin.Domain.Objects
             CleanupRules.Add(new CleanupRule(
                 "ticketPayment",
                 new string[] { "ticketUid" },
-                "DELETE FROM ticketPayment WHERE NOT EXISTS (SELECT 1 FROM ticket t WHERE t.uid=ticketPayment.ticketuid AND t.[datetime]>datetime('now', 'start of day','-" + ticketTimeout + " day'))",
+                "DELETE FROM ticketPayment WHERE NOT EXISTS (SELECT 1 FROM ticket t WHERE t.uid=ticketPayment.ticketuid AND (t.[datetime]>datetime('now', 'start of day','-" + ticketTimeout + " day') OR t.sentState!=0))",
                 "已清理历史 ticketPayment。"));
 
             // An item survives if its own datetime is recent, or if its ticketUid belongs to a
