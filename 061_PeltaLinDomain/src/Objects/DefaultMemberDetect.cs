@@ -276,6 +276,7 @@ namespace PeltaLin.Domain.Objects
                             }
                             detectBitmap?.Dispose();
                         }
+                        tmpImage?.Dispose();
 
                         // The limit is checked even when no attempt ran on this frame. Once more
                         // than _faceDetectMaxCount attempts have failed, DetectFail is raised on
@@ -331,19 +332,22 @@ namespace PeltaLin.Domain.Objects
                                         // thread, where no catch applies.
                                         if (resultIdentifyItemList.Count > 0)
                                         {
-                                            foreach (IdentifyItem item in resultIdentifyItemList)
+                                            lock (faceIdentifyDic)
                                             {
-                                                string identifyKey = item.person_id;
-                                                if (faceIdentifyDic.ContainsKey(identifyKey) == true)
+                                                foreach (IdentifyItem item in resultIdentifyItemList)
                                                 {
-                                                    faceIdentifyDic[identifyKey] = faceIdentifyDic[identifyKey] + 1;
-                                                }
-                                                else
-                                                {
-                                                    faceIdentifyDic.Add(identifyKey, 1);
-                                                    if (string.IsNullOrEmpty(item.tag) == false && !personTagDic.ContainsKey(identifyKey))
+                                                    string identifyKey = item.person_id;
+                                                    if (faceIdentifyDic.ContainsKey(identifyKey) == true)
                                                     {
-                                                        personTagDic.Add(identifyKey, item.tag);
+                                                        faceIdentifyDic[identifyKey] = faceIdentifyDic[identifyKey] + 1;
+                                                    }
+                                                    else
+                                                    {
+                                                        faceIdentifyDic.Add(identifyKey, 1);
+                                                        if (string.IsNullOrEmpty(item.tag) == false && !personTagDic.ContainsKey(identifyKey))
+                                                        {
+                                                            personTagDic.Add(identifyKey, item.tag);
+                                                        }
                                                     }
                                                 }
                                             }
@@ -370,6 +374,7 @@ namespace PeltaLin.Domain.Objects
                                     }
                                 }
                                 detectBitmap?.Dispose();
+                                tmpImage?.Dispose();
                             });
                         }
                         else
@@ -404,13 +409,16 @@ namespace PeltaLin.Domain.Objects
         private void calcFaceResult(bool identifyEnd = false)
         {
             Dictionary<string, string> identifyOkDic = new Dictionary<string, string>();
-            foreach (var key in faceIdentifyDic.Keys)
+            lock (faceIdentifyDic)
             {
-                // Counts add up per result item. If one attempt returns the same person_id twice,
-                // that counts twice.
-                if (faceIdentifyDic[key] >= _faceIdentifySameMaxCount)
+                foreach (var key in faceIdentifyDic.Keys)
                 {
-                    identifyOkDic.Add(key, personTagDic.ContainsKey(key) ? personTagDic[key] : string.Empty);
+                    // Counts add up per result item. If one attempt returns the same person_id twice,
+                    // that counts twice.
+                    if (faceIdentifyDic[key] >= _faceIdentifySameMaxCount)
+                    {
+                        identifyOkDic.Add(key, personTagDic.ContainsKey(key) ? personTagDic[key] : string.Empty);
+                    }
                 }
             }
 
@@ -491,6 +499,7 @@ namespace PeltaLin.Domain.Objects
                                     }
                                 }
                                 detectBitmap?.Dispose();
+                                tmpImage?.Dispose();
                                 memberComingDetecting = false;
                             });
                         }
