@@ -3,10 +3,10 @@ namespace PeltaLin.Domain.Objects
     /// <summary>
     /// Shape expected of an inline item; it lists no members beyond those below.
     /// </summary>
-    public class ISettingInlineItem
+    public interface ISettingInlineItem
     {
-        string Id { get; }
-        ISettingItem Parent { get; }
+        SettingId Id { get; }
+        ISettingGroup Parent { get; }
 
         IRootItem RootItem { get; set; }
         IElementControl Element { get; set; }
