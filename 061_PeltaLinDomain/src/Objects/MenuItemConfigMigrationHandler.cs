@@ -166,9 +166,9 @@ namespace PeltaLin.Domain.Objects
 
             insertSql = insert.ToSql();
 
-            // Casting to long throws if the target table is empty, because ExecuteScalar then
-            // returns null.
-            maxId = (long)trans.ExecuteScalar(@"select id from MenuItemConfig order by id desc limit 1");
+            // ExecuteScalar returns null when the target table is empty, so the highest id is
+            // taken as 0.
+            maxId = (long?)trans.ExecuteScalar(@"select id from MenuItemConfig order by id desc limit 1") ?? 0;
             msg = string.Empty;
             toContinue = true;
             return true;
