@@ -83,8 +83,9 @@ namespace PeltaLin.Domain.Objects
         }
 
         /// <summary>
-        /// Fallback order: the exact edition pair, then the industry's Normal edition, then the
-        /// entry's own Command. A match whose Command is null is skipped.
+        /// Fallback order: the exact edition pair, then the industry's Normal edition, then an
+        /// entry registered for IndustryVersion.All, then the entry's own Command. A match whose
+        /// Command is null is skipped.
         /// </summary>
         public ICommand GetIndustryCommand(IndustryVersion industryVersion, SecondIndustryVersion secondIndustryVersion)
         {
@@ -98,6 +99,9 @@ namespace PeltaLin.Domain.Objects
             var configItem2 = VersionInfos.FirstOrDefault(o => o.IndustryVersion == industryVersion && o.SecondIndustryVersion == SecondIndustryVersion.Normal);
             if (configItem2 != null && configItem2.Command != null)
                 return configItem2.Command;
+            var configItem3 = VersionInfos.FirstOrDefault(o => o.IndustryVersion == IndustryVersion.All && o.Command != null);
+            if (configItem3 != null)
+                return configItem3.Command;
 
             return Command;
         }
