@@ -259,7 +259,7 @@ namespace PeltaLin.Domain.Objects
             bool isMeituanCouponNotShare = userConfigRepository.EqualsValue(UserConfigKeys.IsMeituanCouponNotShare, "1", "0");
             // With the setting on, both amounts use the original subtotals. With it off,
             // shouldReceivedMoney takes subtotal and shouldReceivedMoneyWithTaste takes
-            // shouldReceivedMoney, not subtotalWithAttributes.
+            // subtotalWithAttributes.
             var product = new ThirdPartyCouponProductInfoV2()
             {
                 barcode = this.barcode,
@@ -269,7 +269,7 @@ namespace PeltaLin.Domain.Objects
                 quantity = this.quantity,
                 batchAddUid = this.BatchAddUid,
                 shouldReceivedMoney = isMeituanCouponNotShare ? originalSubtotal : subtotal,
-                shouldReceivedMoneyWithTaste = isMeituanCouponNotShare ? originalSubtotalWithAttributes : shouldReceivedMoney
+                shouldReceivedMoneyWithTaste = isMeituanCouponNotShare ? originalSubtotalWithAttributes : subtotalWithAttributes
             };
             // A group uid of 0 means no promotion combo, and the combo fields are left unset.
             if (this.promotionComboGroupUId != 0)
