@@ -53,6 +53,7 @@ namespace PeltaLin.Domain.Objects
         /// <returns></returns>
         public ProductOrderStepResult ManualPerformStep(ProductOrderStep productOrderStep)
         {
+            RunningItem claimedItem = null;
             try
             {
                 lock (this.asyncState)
@@ -68,7 +69,7 @@ namespace PeltaLin.Domain.Objects
                         };
                     }
 
-                    this.manualRunningItem = new RunningItem()
+                    claimedItem = this.manualRunningItem = new RunningItem()
                     {
                         OrderNo = productOrderStep.WebOrderNo
                     };
@@ -80,7 +81,13 @@ namespace PeltaLin.Domain.Objects
             {
                 // Cleared even when the step throws, so the automatic flow does not keep
                 // re-queueing the order.
-                this.manualRunningItem = null;
+                lock (this.asyncState)
+                {
+                    if (this.manualRunningItem == claimedItem)
+                    {
+                        this.manualRunningItem = null;
+                    }
+                }
             }
         }
 
@@ -109,9 +116,12 @@ namespace PeltaLin.Domain.Objects
                             continue;
                         }
 
-                        runningItem = new RunningItem() { OrderNo = retryItem.OrderNo };
+                        lock (this.asyncState)
+                        {
+                            runningItem = new RunningItem() { OrderNo = retryItem.OrderNo };
 
-                        this.retryList.Remove(retryItem);
+                            this.retryList.Remove(retryItem);
+                        }
 
                         webOrderNo = retryItem.OrderNo;
                     }
@@ -132,7 +142,10 @@ namespace PeltaLin.Domain.Objects
 
                         retryItem.NextTime = DateTime.Now.Add(retryItem.RetryInterval);
 
-                        this.retryList.Add(retryItem);
+                        lock (this.asyncState)
+                        {
+                            this.retryList.Add(retryItem);
+                        }
 
                         continue;
                     }
@@ -159,13 +172,17 @@ namespace PeltaLin.Domain.Objects
                     // Example: a 30-second interval gives NextTime = now + 30 s.
                     retryItem.NextTime = DateTime.Now.Add(result.RetryInterval);
 
-                    this.retryList.Add(retryItem);
+                    lock (this.asyncState)
+                    {
+                        this.retryList.Add(retryItem);
+                    }
                 }
             }
             finally
             {
                 lock (this.asyncState)
                 {
+                    this.runningItem = null;
                     this.isRunning = false;
                 }
             }
@@ -183,6 +200,8 @@ namespace PeltaLin.Domain.Objects
         {
             lock (this.asyncState)
             {
+                this.runningItem = null;
+
                 if (this.webOrderNoQueue.Count > 0)
                 {
                     webOrderNo = this.webOrderNoQueue.Dequeue();

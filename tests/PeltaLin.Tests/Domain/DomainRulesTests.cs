@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using PeltaLin.Core;
 using PeltaLin.Domain.Objects;
 using PeltaLin.Domain.Services.Implementations.Coupon;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer;
@@ -90,6 +92,47 @@ namespace PeltaLin.Tests.Domain
             Assert.True(PeltalinH5PaySyncPolicy.ResolveFilterResult(PeltalinH5PaySyncPolicy.Evaluate(false, true), () => true));
         }
     
+
+        [Fact]
+        public void A_manual_step_runs_on_an_order_whose_automatic_run_has_finished()
+        {
+            var executor = new OrderExecutor();
+            InstanceFactory.Current.MapDelegateIfExitReplace<IProductOrderExecutor>(() => executor);
+            try
+            {
+                var processor = new ProductOrderProcessor();
+                processor.Add("W1");
+                processor.Start();
+                Assert.True(executor.AutoRun.Wait(5000));
+
+                ProductOrderStepResult result = null;
+                for (int i = 0; i < 50 && (result == null || !result.IsSuccess); i++)
+                {
+                    Thread.Sleep(20);
+                    result = processor.ManualPerformStep(new ProductOrderStep { WebOrderNo = "W1" });
+                }
+                Assert.True(result.IsSuccess, result.Message);
+            }
+            finally
+            {
+                InstanceFactory.Current.RemoveMap<IProductOrderExecutor>(null);
+            }
+        }
+
+        private class OrderExecutor : IProductOrderExecutor
+        {
+            public readonly ManualResetEventSlim AutoRun = new ManualResetEventSlim();
+
+            public ProductOrderStepResult AutoPerform(string webOrderNo)
+            {
+                AutoRun.Set();
+                return new ProductOrderStepResult { IsSuccess = true };
+            }
+
+            public ProductOrderStepResult ManualPerformStep(ProductOrderStep productOrderStep) => new ProductOrderStepResult { IsSuccess = true };
+
+            public string GetProcessingOrderNo() => null;
+        }
 
         [Fact]
         public void A_coupon_batch_is_refunded_on_the_platform_only_when_none_of_its_codes_is_active_there()
