@@ -52,9 +52,10 @@ namespace PeltaLin.Domain.Objects
             return dt.ToObjects((row) =>
             {
                 PromotionComboProduct promotionComboProduct = PromotionComboProduct.Create(row);
+                promotionOptionPackage = null;
 
                 // Short-circuit: when the package uid is 0 the lookup is skipped and the variable
-                // keeps the previous row's package, which is then assigned below.
+                // stays null for this row, which is then assigned below.
                 if (promotionComboProduct.PromotionCombo.PromotionOptionPackageUid != 0 && !promotionOptionPackages.TryGetValue(promotionComboProduct.PromotionCombo.PromotionOptionPackageUid, out promotionOptionPackage))
                 {
                     promotionOptionPackage = promotionComboProduct.PromotionOptionPackage;
