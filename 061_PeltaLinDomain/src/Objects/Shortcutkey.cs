@@ -13,6 +13,7 @@ namespace PeltaLin.Domain.Objects
         public List<ShortcutkeyModel> shortcutKeys { get; set; }
     }
 
+    [Serializable]
     public class ShortcutkeyModel
     {
         public int isShow { get; set; }
