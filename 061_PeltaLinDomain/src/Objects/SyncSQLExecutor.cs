@@ -110,7 +110,11 @@ namespace PeltaLin.Domain.Objects
         /// <returns></returns>
         public bool SaveChanges()
         {
-            SaveChanges(steps, ref sqlResults);
+            lock (asyncState)
+            {
+                SaveChanges(steps, ref sqlResults);
+                steps = new System.Collections.Generic.List<SyncSQLTaskItem>();
+            }
             if ((sqlResults?.Count ?? 0) > 0)
             {
                 //按表统一处理
