@@ -48,7 +48,7 @@ namespace PeltaLin.Domain.Objects
             // One history entry is produced per discount type in the stored JSON, all sharing the
             // same ticket and item identifiers from this row.
             var ticketItemDiscountHistoryList = new List<TicketItemDiscountHistory>();
-            foreach (var type in discountTypes)
+            foreach (var type in discountTypes ?? new List<TicketItemDiscountDetail>())
             {   //分摊的金额
                 // The per-unit discount is multiplied by this row's item quantity to get the
                 // apportioned amount.
