@@ -86,9 +86,9 @@ namespace PeltaLin.Domain.Objects
             tempValues.Add("newProductQuantity", newQuantity);
             tempValues.Add("oldProductQuantity", oldQuantity);
 
-            // Only builds the entry and discards it, so this event is not written as the other
+            // Writes the entry as the other
             // cart methods write theirs.
-            log.BuildLog(shoppingcart.Uid, TraceEvent.ShoppingcartItemIncreaseQuantity, tempValues, msg);
+            log.Log(shoppingcart.Uid, TraceEvent.ShoppingcartItemIncreaseQuantity, tempValues, msg);
         }
 
         /// <summary>
