@@ -168,8 +168,8 @@ namespace PeltaLin.Domain.Objects
                 //加入多张现金券优化使用
                 foreach (var voucher in vouchers)
                 {
-                    // Throws if a voucher has no goodDiscountInfos.
-                    var paymentDiscountProducts = voucher.goodDiscountInfos.OrderByDescending(o => o.promotionComboGroupUId).ToList();
+                    // A voucher with no goodDiscountInfos gets an empty product list.
+                    var paymentDiscountProducts = (voucher.goodDiscountInfos ?? Enumerable.Empty<PaymentDiscountProduct>()).OrderByDescending(o => o.promotionComboGroupUId).ToList();
                     doList.Add(new TicketPaymentDiscount() { type = "goods", discountAmount = voucher.discountAmount, discountType = this.discountType, discountCode = discountCode, discountGroupName = discountGroupName, discountName = discountName, Products = paymentDiscountProducts, discountTimes = discountTimes });
                 }
             }

@@ -135,6 +135,16 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void A_voucher_without_goods_still_gives_its_discount_row()
+        {
+            var discount = new PaymentDiscount { type = "voucher_info", discountInfo = "[{\"id\":\"V1\",\"discountAmount\":5}]" };
+
+            var row = discount.GetPaymentDiscounts(null).Single();
+            Assert.Equal(5m, row.discountAmount);
+            Assert.Empty(row.Products);
+        }
+
+        [Fact]
         public void A_coupon_batch_is_refunded_on_the_platform_only_when_none_of_its_codes_is_active_there()
         {
             var detail = new CouponConsumeRecoveryDetail
