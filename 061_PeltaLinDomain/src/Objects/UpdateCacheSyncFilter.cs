@@ -154,22 +154,26 @@ namespace PeltaLin.Domain.Objects
             {
                 refresher.Change(System.Threading.Timeout.Infinite, 0);
                 _syncEntityNames = syncEntityNames.Distinct().ToArray();
+                // Takes the names out here; names queued during the refresh stay for the timer
+                // that their match re-armed.
+                syncEntityNames.Clear();
             }
             foreach (var sen in _syncEntityNames)
             {
-                var o = obj;
-                if (o == null && CallBack != null)
+                try
                 {
-                    CallBack(sen);
+                    var o = obj;
+                    if (o == null && CallBack != null)
+                    {
+                        CallBack(sen);
+                    }
+                    else if (o != null)
+                        o.RefreshCache(sen);
                 }
-                else if (o != null)
-                    o.RefreshCache(sen);
-            }
-            // Clears the whole list, including names queued during the refresh, which then only
-            // run if another match re-arms the timer.
-            lock (asyncState)
-            {
-                syncEntityNames.Clear();
+                catch (Exception ex)
+                {
+                    PeltaLin.Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                }
             }
         }
 
