@@ -164,9 +164,9 @@ namespace PeltaLin.Domain.Objects
         {
             if (AtLeastAmount != null)
             {
-                // The minimum amount is divided by the portion length in minutes, not by
-                // SellPrice, so this value is not in the same units as AtLeastMinutesFormated.
-                return (AtLeastAmount ?? 1) / ((decimal?)MinutesForSalePrice ?? 1);
+                // The minimum amount is divided by SellPrice, in the same units as
+                // AtLeastMinutesFormated.
+                return (AtLeastAmount ?? 1) / (SellPrice ?? 1);
             }
             else
             {
@@ -204,10 +204,9 @@ namespace PeltaLin.Domain.Objects
                 {
                     //超出部分
                     int extraCopies;
-                    // Unlike getCopies, all extra time is free whenever the free minutes exceed
-                    // one portion. The remainder test compares with a nullable MinutesForFree, so
-                    // a null value never adds a portion.
-                    if (MinutesForFree.HasValue && MinutesForSalePrice.HasValue && MinutesForFree.Value > MinutesForSalePrice.Value)
+                    // As in getCopies, the whole overage is dropped when it fits inside the free
+                    // minutes, and a null MinutesForFree counts as zero.
+                    if ((MinutesForFree ?? 0) >= formatedTotalTime - (AtLeastMinutes ?? 0))
                     {
                         extraCopies = 0;
                     }
@@ -220,7 +219,7 @@ namespace PeltaLin.Domain.Objects
                         //超出部分余数分钟数
                         int extraMinute = extraTime % (MinutesForSalePrice ?? 1);
                         //超出部分有余数则加一份
-                        extraCopies = allCopies + (extraMinute > MinutesForFree ? 1 : 0);
+                        extraCopies = allCopies + (extraMinute > (MinutesForFree ?? 0) ? 1 : 0);
                     }
                     //超出部分加起钟数，按满足至低时间计算
                     return AtLeastAmount.Value / SellPrice.Value + extraCopies;

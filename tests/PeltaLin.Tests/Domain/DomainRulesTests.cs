@@ -145,6 +145,18 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void A_timed_product_with_a_minimum_charge_bills_the_minimums_portions_and_its_whole_overage()
+        {
+            // minimum 20 for the first 60 minutes, 10 a 30-minute portion, 40 free minutes
+            var product = new V_TimingProduct(1, 30, 60, 20m, 40, 10m);
+            // taken at reception: the portions the minimum charge buys
+            Assert.Equal(2m, product.getCopiesByTakeOrder());
+            // 200 minutes: 2 portions of minimum, the 140 over are 4 portions and 20 minutes within the free 40
+            Assert.Equal(6m, product.getCopies4FormatedTime(200));
+            Assert.Equal(product.getCopies(200), product.getCopies4FormatedTime(200));
+        }
+
+        [Fact]
         public void A_coupon_batch_is_refunded_on_the_platform_only_when_none_of_its_codes_is_active_there()
         {
             var detail = new CouponConsumeRecoveryDetail
