@@ -124,6 +124,7 @@ namespace PeltaLin.Domain.Objects
             {
                 if (downloader == null || !running)
                 {
+                    running = true;
                     downloader = new Thread(AutoDownload);
                     downloader.IsBackground = true;
                     downloader.Start();
@@ -219,13 +220,21 @@ namespace PeltaLin.Domain.Objects
                     Thread.Sleep(5);
                 }
             }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().Error("WebPack下载线程异常！", ex);
+            }
             finally
             {
                 lock (asyncState)
                 {
-                    // When the worker ends, callbacks still waiting are dropped, including any for
-                    // packs that were requeued.
-                    callbacks.Clear();
+                    if (downloader == Thread.CurrentThread)
+                    {
+                        running = false;
+                        // When the worker ends, callbacks still waiting are dropped, including any for
+                        // packs that were requeued.
+                        callbacks.Clear();
+                    }
                 }
             }
         }
