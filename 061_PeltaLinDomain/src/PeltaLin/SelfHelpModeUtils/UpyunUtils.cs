@@ -105,7 +105,10 @@ namespace PeltaLin.SelfHelpModeUtils
 
             try
             {
-                return UploadFile(new FileStream(url, FileMode.Open, FileAccess.Read), replaceExist, path);
+                using (FileStream fs = new FileStream(url, FileMode.Open, FileAccess.Read))
+                {
+                    return UploadFile(fs, replaceExist, path);
+                }
             }
             catch
             { 
