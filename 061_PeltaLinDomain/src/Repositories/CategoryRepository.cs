@@ -243,11 +243,10 @@ namespace PeltaLin.Domain.Repositories
             }
             if (hideFromClientEnable)
                 _cateSql = _cateSql.Where("ifnull(o.hideFromClient, 0) <> 1");
-            // This join reuses the alias p, which the table filter above also uses for product;
-            // passing both a tableUid and limitProductAuth puts two tables named p into the same
-            // query.
+            // This join uses its own alias, apart from the alias p that the table filter above
+            // uses for product, so a tableUid and limitProductAuth can be passed together.
             if (Cashier.Current.LimitProductAuth == 1 && limitProductAuth)
-                _cateSql.InnerJoin(new TableClause("cashierProductAuth p"), "c.uid = p.categoryUid and p.cashierUid=" + Cashier.Current.UId);
+                _cateSql.InnerJoin(new TableClause("cashierProductAuth cpa"), "c.uid = cpa.categoryUid and cpa.cashierUid=" + Cashier.Current.UId);
             IEnumerable<Category> categorys = new List<Category>();
             try
             {
@@ -322,7 +321,7 @@ namespace PeltaLin.Domain.Repositories
             }
             #endregion
             if (Cashier.Current.LimitProductAuth == 1 && limitProductAuth)
-                _cateSql.InnerJoin(new TableClause("cashierProductAuth p"), "c.uid = p.categoryUid and p.cashierUid=" + Cashier.Current.UId);
+                _cateSql.InnerJoin(new TableClause("cashierProductAuth cpa"), "c.uid = cpa.categoryUid and cpa.cashierUid=" + Cashier.Current.UId);
             IEnumerable<Category> categorys = new List<Category>();
             try
             {

@@ -98,5 +98,31 @@ namespace PeltaLin.Tests.Domain
             Assert.Equal(31L, repository.GetCategoryByName("Drinks").uid);
             Assert.Null(repository.GetCategoryByUid(32));
         }
+
+        [Fact]
+        public void ALimitedCashierPagesTheCategoriesItMaySellAtATable()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO category (uId, userId, parentId, name, enable) VALUES (41, 1, 0, 'Tea', 1), (42, 1, 0, 'Wine', 1)");
+                conn.ExecuteNonQuery("INSERT INTO product (uId, userId, categoryUId, name, enable) VALUES (601, 1, 41, 'green tea', 1), (602, 1, 42, 'red wine', 1)");
+                // wine is served at table 9 only
+                conn.ExecuteNonQuery("INSERT INTO productRestaurantTable (productUid, tableUid) VALUES (602, 9)");
+                conn.ExecuteNonQuery("INSERT INTO cashierProductAuth (categoryUid, cashierUid) VALUES (41, 7), (42, 7)");
+            }
+            var cashierBefore = Cashier.Current;
+            Cashier.Current = new Cashier { UId = 7, LimitProductAuth = 1 };
+            try
+            {
+                int count;
+                var categories = new CategoryRepository().GetCategoriesWithPage(0L, 0, 10, false, out count, true, 5);
+                Assert.Equal(new[] { "Tea" }, categories.Select(c => c.name));
+                Assert.Equal(1, count);
+            }
+            finally
+            {
+                Cashier.Current = cashierBefore;
+            }
+        }
     }
 }
