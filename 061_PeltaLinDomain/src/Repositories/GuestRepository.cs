@@ -32,7 +32,7 @@ namespace PeltaLin.Domain.Repositories
             {
                 Infrastructure.Data.Log.LoggerFactory.GetLogger().ErrorAsync("获取TravelToCustomerRule时出错：" + ex.ToString());
             }
-            return res.FirstOrDefault();
+            return res == null ? null : res.FirstOrDefault();
         }
     }
 }
