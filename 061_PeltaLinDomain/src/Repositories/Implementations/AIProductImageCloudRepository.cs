@@ -238,18 +238,16 @@ a.Barcode in (" + sql + " limit " + pageSize + " offset " + (pageIndex - 1) * pa
         }
 
         /// <summary>
-        /// The whole imageIds string is bound as a single value, so IN matches only an imageId
-        /// equal to that exact string; a comma-separated list is not split.
+        /// imageIds is split on commas and each part is bound as its own value, so IN matches an
+        /// imageId equal to any of the listed ids.
         /// </summary>
         public bool Remove(string imageIds)
         {
             bool flag = false;
-            string sql = @"DELETE FROM AIProductImageCloud WHERE imageId IN (@imageIds)";
+            SQLiteParameter[] parameters;
+            string sql = @"DELETE FROM AIProductImageCloud WHERE imageId IN (" + BuildImageIdIn(imageIds, out parameters) + ")";
             try
             {
-                SQLiteParameter[] parameters = {
-                    new SQLiteParameter("@imageIds", imageIds)
-                };
                 using (DBThreadConnection eConnection = DBConnectionFactory.Create(Databases.PosData))
                 {
                     // Returns false both when no row matched and when an error occurred.
@@ -271,12 +269,10 @@ a.Barcode in (" + sql + " limit " + pageSize + " offset " + (pageIndex - 1) * pa
         public bool Delete(string imageIds)
         {
             bool flag = false;
-            string sql = @"DELETE FROM AIProductImageCloud WHERE imageId IN (@imageIds)";
+            SQLiteParameter[] parameters;
+            string sql = @"DELETE FROM AIProductImageCloud WHERE imageId IN (" + BuildImageIdIn(imageIds, out parameters) + ")";
             try
             {
-                SQLiteParameter[] parameters = {
-                    new SQLiteParameter("@imageIds", imageIds)
-                };
                 using (DBThreadConnection eConnection = DBConnectionFactory.Create(Databases.PosData))
                 {
                     eConnection.ExecuteNonQuery(sql, parameters);
@@ -289,6 +285,19 @@ a.Barcode in (" + sql + " limit " + pageSize + " offset " + (pageIndex - 1) * pa
 
             }
             return flag;
+        }
+
+        private static string BuildImageIdIn(string imageIds, out SQLiteParameter[] parameters)
+        {
+            string[] ids = imageIds == null ? new string[] { null } : imageIds.Split(',');
+            parameters = new SQLiteParameter[ids.Length];
+            string[] names = new string[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                names[i] = "@imageId" + i;
+                parameters[i] = new SQLiteParameter(names[i], ids[i]);
+            }
+            return string.Join(",", names);
         }
     }
 }
