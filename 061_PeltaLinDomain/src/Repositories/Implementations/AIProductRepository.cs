@@ -288,7 +288,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             IEnumerable<AIProductReplaceDetailHistory> models = new List<AIProductReplaceDetailHistory>();
             // CreateTime is compared as text, so stored values must use SQLite's 'YYYY-MM-DD
             // HH:MM:SS' form for the cutoff to order correctly.
-            string getSql = $@"SELECT * FROM AIProductReplaceDetailHistory WHERE  CreateTime > datetime('now', 'start of day', '{day} day')  ORDER BY CreateTime DESC";
+            string getSql = @"SELECT * FROM AIProductReplaceDetailHistory WHERE  CreateTime > datetime('now', 'start of day', '-' || abs(@day) || ' day')  ORDER BY CreateTime DESC";
 
             DataTable dt;
             try
