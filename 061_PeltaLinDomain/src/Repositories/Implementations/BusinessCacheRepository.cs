@@ -63,12 +63,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 // The state is read later by the worker, so it must be set before the entry is
                 // queued.
                 cache.SqlState = BusinessDataState.InsertOrUpdate;
-            }
-            // The queue holds the object itself, not a copy; a later change to the same object
-            // before the worker reaches it is what gets written.
-            lock (uploadingListLock)
-            {
-                UploadingList.Add(cache);
+                // The queue holds the object itself, not a copy; a later change to the same object
+                // before the worker reaches it is what gets written.
+                lock (uploadingListLock)
+                {
+                    UploadingList.Add(cache);
+                }
             }
             AutoResetEvent.Set();
             return true;
@@ -85,14 +85,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     value.SqlState = BusinessDataState.Delete;
                     BusinessCaches.Remove(cacheKey);
                     businessDataCache = value;
+                    lock (uploadingListLock)
+                    {
+                        UploadingList.Add(businessDataCache);
+                    }
                 }
             }
             if (businessDataCache != null)
             {
-                lock (uploadingListLock)
-                {
-                    UploadingList.Add(businessDataCache);
-                }
                 // Only a key that was actually cached queues a delete; an unknown key returns
                 // false and touches no database row.
                 AutoResetEvent.Set();
@@ -161,9 +161,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             Thread workerThread = new Thread(new ThreadStart(() =>
             {
-                try
+                while (true)
                 {
-                    while (true)
+                    try
                     {
                         // A new connection is opened per wake-up and held while the queue is
                         // drained.
@@ -233,11 +233,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
                             }
 
                         }
-                        AutoResetEvent.WaitOne();
                     }
-                }
-                catch
-                {
+                    catch (Exception ex)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync("业务数据缓存更新SQL队列失败", ex);
+                    }
+                    AutoResetEvent.WaitOne();
                 }
             }));
             // Background so the worker does not keep the process alive; queued writes not yet run
