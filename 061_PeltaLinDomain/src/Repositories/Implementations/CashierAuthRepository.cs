@@ -368,7 +368,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// </summary>
         public void RefreshCache(long cashierId)
         {
-            InnerRefreshCache(cashierId);
+            lock (syncState)
+            {
+                caches = GetAuthByCashierIdFromDb(cashierId);
+                CacheCashierId = cashierId;
+            }
         }
         /// <summary>
         /// 缓存更新
@@ -382,7 +386,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 // The cache holds one cashier at a time. Rows are reloaded only when a different
                 // cashier id is asked for, so changes written for the same cashier stay unseen
-                // until CacheCashierId is reset.
+                // until RefreshCache is called or CacheCashierId is reset.
                 if (CacheCashierId != cashierId)
                 {
                     // The dictionary is replaced, not filled in place, so callers already holding
