@@ -43,9 +43,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var limitProductAuth= Cashier.Current.LimitProductAuth;
                 if(limitProductAuth!=null && limitProductAuth==(int)CashierLimitProductAuth.Limit)
                 {
-                    // The alias p is reused here; when TableUid is also set it collides with the
-                    // product join alias.
-                    select = select.InnerJoin(new TableClause("cashierProductAuth p"), "c.uid = p.categoryUid and p.cashierUid=" + Cashier.Current.UId);
+                    // The alias cpa is distinct from the product join alias used when TableUid is
+                    // set.
+                    select = select.InnerJoin(new TableClause("cashierProductAuth cpa"), "c.uid = cpa.categoryUid and cpa.cashierUid=" + Cashier.Current.UId);
                 }
             }
             return select;
