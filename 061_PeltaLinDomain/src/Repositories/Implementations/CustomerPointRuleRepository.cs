@@ -63,8 +63,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var startDate = Convert.ToDateTime(arr[0]);
                 var endDate = Convert.ToDateTime(arr[1]);
                 msg = msg + startDate.ToString("yyyy-MM-dd") + "~" + endDate.ToString("yyyy-MM-dd");
-                // The end date has a midnight time, so the whole last day is excluded unless
-                // limitDate includes a time.
+                // A date-only end value covers the whole of its last day.
+                if (endDate.TimeOfDay == TimeSpan.Zero) { endDate = endDate.AddDays(1).AddTicks(-1); }
                 return now >= startDate && now <= endDate;
             }
             else if (obj.limitDateType != null && obj.limitDateType == 2)
