@@ -70,7 +70,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 left join GuiderScheduleRule p on c.scheduleRuleUid == p.uid
 left join GuiderScheduleRuleItem p1 on p.uid == p1.ruleUid
 
-where datetime(strftime('%Y-%m-%d %H:%M:%S',c.datetime))== datetime(strftime('%Y-%m-%d', 'now'))
+where datetime(strftime('%Y-%m-%d %H:%M:%S',c.datetime))== datetime(strftime('%Y-%m-%d', 'now', 'localtime'))
 and((((strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) between p1.hourStart and p1.hourEnd) and p1.hourType = 1) 
 or c.scheduleType = 1 or(((strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) > p1.hourEnd or(strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) < p1.hourStart) and p1.hourType == 0))
 and c.guiderUid = a.uId) WHEN 1 THEN '休' ELSE(CASE(SELECT COUNT(1) FROM hangOrderItem WHERE saleGuiderList  LIKE '%' || a.uid || '%') WHEN 0 THEN '闲' ELSE  '忙' END)  END) AS GuiderStatus ";
@@ -136,7 +136,7 @@ and c.guiderUid = a.uId) WHEN 1 THEN '休' ELSE(CASE(SELECT COUNT(1) FROM hangOr
 left join GuiderScheduleRule p on c.scheduleRuleUid == p.uid
 left join GuiderScheduleRuleItem p1 on p.uid == p1.ruleUid
 
-where datetime(strftime('%Y-%m-%d %H:%M:%S',c.datetime))== datetime(strftime('%Y-%m-%d', 'now'))
+where datetime(strftime('%Y-%m-%d %H:%M:%S',c.datetime))== datetime(strftime('%Y-%m-%d', 'now', 'localtime'))
 and((((strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) between p1.hourStart and p1.hourEnd) and p1.hourType = 1) 
 or c.scheduleType = 1 or(((strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) > p1.hourEnd or(strftime('%s', 'now', 'localtime') - strftime('%s', c.datetime)) < p1.hourStart) and p1.hourType == 0))
 and c.guiderUid = a.uId) WHEN 1 THEN '休' ELSE(CASE(SELECT COUNT(1) FROM hangOrderItem WHERE saleGuiderList  LIKE '%' || a.uid || '%') WHEN 0 THEN '闲' ELSE  '忙' END)  END) AS GuiderStatus ";
