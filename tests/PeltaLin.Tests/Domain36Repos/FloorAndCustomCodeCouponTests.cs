@@ -84,5 +84,20 @@ namespace PeltaLin.Tests.Domain36Repos
             Assert.Equal(new long[] { 32 }, tables.GetRestaurantOpenTableRulesByTableUid(0).Select(o => o.Rule.Uid));
             Assert.Empty(tables.GetRestaurantOpenTableRulesByTableUid(12));
         }
+
+        [Fact]
+        public void The_floor_shows_each_parked_order_under_its_own_table()
+        {
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                connection.ExecuteNonQuery("INSERT INTO hangOrder(uId, areaUId, tableUId, markNo, datetime, totalAmount) VALUES(501, '2;', '11;', 1, '2024-05-01 12:00:00', 30), (502, '2;', '12;', 2, '2024-05-01 12:05:00', 18)");
+            }
+
+            // the held orders the Chinese-food floor (ucChineseFoodTakeOrderTable) puts on its tables
+            var held = global::PosTouch.HangGalvoNiaager.GetHangOrderByAreaUIdForChineseFood(2);
+
+            Assert.Equal(new long[] { 11, 12 }, held.Keys.OrderBy(o => o));
+            Assert.Equal(502, Assert.Single(held[12]).UId);
+        }
     }
 }

@@ -24,13 +24,13 @@ namespace PeltaLin.Domain.Repositories.Implementations
             try
             {
                 // "replace into" deletes any row with a matching key and inserts the new one, so
-                // columns missing from this list, such as type and ticketReferFrom, go back to
-                // their defaults for every order written here.
-                var sql = @"replace into hangOrder (uId, cashierUId, discount, datetime, customerNumber, customer, areaUId, areaJson, tableUId, tableJson, markNo, peopleQty, totalAmount, remark, sent, flag, payFlag, edition, byName, cid, webOrderUId, data,saleGuiderList,paymentInfo,appointmentTicketUId,deposit,AppointmentUid,pickupStoreName,pickerTel,pickerName,selfServiceOrderId)VALUES (@uId, @cashierUId, @discount, @datetime, @customerNumber, @customer, @areaUId, @areaJson, @tableUId, @tableJson, @markNo, @peopleQty, @totalAmount, @remark, @sent, @flag, @payFlag, @edition, @byName, @cid, @webOrderUId, @data,@saleGuiderList,@paymentInfo,@appointmentTicketUId,@deposit,@AppointmentUid,@pickupStoreName,@pickerTel,@pickerName,@selfServiceOrderId)";
-                // This column list is shorter than the one in AddHangOrderItems: batchCosts,
-                // productPacking, discountTypes, PromotionalMoney and the other columns left out
-                // are reset by the replace.
-                var sqlItem = @"replace into hangOrderItem (uId, hangOrderUId, manualDiscount, productUId, currPrice, quantity, remarks, tags, barcode, sort, groupUId, flag, servingTime,saleGuiderList,DisableMergeAndSplit,GroupBatchUId,PromotionalPrice,servingStartTime, batchAddUid, package)VALUES (@uId, @hangOrderUId, @manualDiscount, @productUId, @currPrice, @quantity, @remarks, @tags, @barcode, @sort, @groupUId, @flag, @servingTime,@saleGuiderList,@DisableMergeAndSplit,@GroupBatchUId,@PromotionalPrice,@servingStartTime, @batchAddUid, @package)";
+                // every column, including type and ticketReferFrom, is listed and written for
+                // every order here.
+                var sql = @"replace into hangOrder (uId, cashierUId, discount, datetime, customerNumber, customer, areaUId, areaJson, tableUId, tableJson, markNo, peopleQty, totalAmount, remark, sent, flag, payFlag, edition, byName, cid, webOrderUId, data,saleGuiderList,paymentInfo,appointmentTicketUId,deposit,AppointmentUid,pickupStoreName,pickerTel,pickerName,selfServiceOrderId,type,ticketReferFrom)VALUES (@uId, @cashierUId, @discount, @datetime, @customerNumber, @customer, @areaUId, @areaJson, @tableUId, @tableJson, @markNo, @peopleQty, @totalAmount, @remark, @sent, @flag, @payFlag, @edition, @byName, @cid, @webOrderUId, @data,@saleGuiderList,@paymentInfo,@appointmentTicketUId,@deposit,@AppointmentUid,@pickupStoreName,@pickerTel,@pickerName,@selfServiceOrderId,@type,@ticketReferFrom)";
+                // This column list covers the same columns as AddHangOrderItems, so batchCosts,
+                // productPacking, discountTypes, PromotionalMoney and the others are written back
+                // by the replace.
+                var sqlItem = @"replace into hangOrderItem (uId, hangOrderUId, manualDiscount, productUId, currPrice, quantity, remarks, tags, barcode, sort, groupUId, flag, servingTime,saleGuiderList,DisableMergeAndSplit,GroupBatchUId,PromotionalPrice,servingStartTime, batchAddUid, package,TicketItemNextConsumptionReminder,batchCosts,productPacking,buyPassProductAvailableTimes,discountTypes,strTagWeighLogSns,PromotionalMoney)VALUES (@uId, @hangOrderUId, @manualDiscount, @productUId, @currPrice, @quantity, @remarks, @tags, @barcode, @sort, @groupUId, @flag, @servingTime,@saleGuiderList,@DisableMergeAndSplit,@GroupBatchUId,@PromotionalPrice,@servingStartTime, @batchAddUid, @package,@TicketItemNextConsumptionReminder,@batchCosts,@productPacking,@buyPassProductAvailableTimes,@discountTypes,@strTagWeighLogSns,@PromotionalMoney)";
                 var usrIds = string.Join(",", orders.Select(o => o.UId.ToString()).ToArray());
                 // The delete runs after the upserts below, so every order passed in survives and
                 // every row not passed in is removed: the table ends up holding exactly this set.
@@ -61,7 +61,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                             new SQLiteParameter("@pickerTel", order.pickerTel),
                             new SQLiteParameter("@pickerName", order.pickerName),
                             new SQLiteParameter("@deposit", order.Deposit) ,
-                            new SQLiteParameter("@selfServiceOrderId", order.SelfServiceOrderId)
+                            new SQLiteParameter("@selfServiceOrderId", order.SelfServiceOrderId),
+                            new SQLiteParameter("@type", (int)order.HangOrderType),
+                            new SQLiteParameter("@ticketReferFrom", (order.ticketReferFrom ?? new TicketReferFrom()).ToJson())
                             );
                     }
 
@@ -87,7 +89,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                 new SQLiteParameter("@PromotionalPrice", orderItem.PromotionalPrice),
                                new SQLiteParameter("@servingStartTime", orderItem.ServingStartTime),
                                new SQLiteParameter("@batchAddUid", orderItem.BatchAddUid),
-                               new SQLiteParameter("@package",orderItem.Package)
+                               new SQLiteParameter("@package",orderItem.Package),
+                               new SQLiteParameter("@TicketItemNextConsumptionReminder", orderItem.TicketItemNextConsumptionReminder.ToJson()),
+                               new SQLiteParameter("@batchCosts", orderItem.BatchCosts),
+                               new SQLiteParameter("@productPacking", orderItem.ProductPacking),
+                               new SQLiteParameter("@buyPassProductAvailableTimes", orderItem.buyPassProductAvailableTimes),
+                               new SQLiteParameter("@discountTypes", orderItem.DiscountTypes),
+                               new SQLiteParameter("@strTagWeighLogSns", orderItem.StrTagWeighLogSns),
+                               new SQLiteParameter("@PromotionalMoney", orderItem.PromotionalMoney)
                             );
                     }
                     // The order matters: pruning before the upserts would wipe rows that the
@@ -303,9 +312,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
             if (tableUId == 0)
                 return false;
 
-            // LIKE matches the id as a substring, so 12 also matches 112 and 120. Rows come newest
-            // first, so the newest order gets the head count.
-            var sql = @"SELECT * FROM hangOrder WHERE tableUId like '%'||@tableUId||'%' order by datetime desc";
+            // LIKE matches the id as a whole ';'-separated segment, so 12 does not match 112 or
+            // 120. Rows come newest first, so the newest order gets the head count.
+            var sql = @"SELECT * FROM hangOrder WHERE ';'||tableUId||';' like '%;'||@tableUId||';%' order by datetime desc";
             var result = false;
             try
             {
@@ -474,9 +483,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
         public List<HangOrder> GetAllHangOrders()
         {
             var hangOrders = new List<HangOrder>();
-            // With aggregates and no GROUP BY, this gives at most one merged row for the whole
-            // table, not one per order.
-            var sql = @"SELECT uid, cashierUId, discount, min(datetime) as datetime, max(customerNumber) as customerNumber, customer, areaUId, areaJson, tableUId, tableJson, markNO, max(peopleQty) as peopleQty, sum(totalAmount) as totalAmount, group_concat(remark) remark, sent, flag, payFlag, edition, max(byName) byName, cid, webOrderUId, data,saleGuiderList,paymentInfo,appointmentTicketUId,deposit,AppointmentUid,pickerTel,pickerName,pickupStoreName FROM hangOrder";
+            // Rows are merged per mark number, giving one merged row for each parked order.
+            var sql = @"SELECT uid, cashierUId, discount, min(datetime) as datetime, max(customerNumber) as customerNumber, customer, areaUId, areaJson, tableUId, tableJson, markNO, max(peopleQty) as peopleQty, sum(totalAmount) as totalAmount, group_concat(remark) remark, sent, flag, payFlag, edition, max(byName) byName, cid, webOrderUId, data,saleGuiderList,paymentInfo,appointmentTicketUId,deposit,AppointmentUid,pickerTel,pickerName,pickupStoreName FROM hangOrder GROUP BY markNo";
             try
             {
                 using (var puow = DBConnectionFactory.Create(Databases.Pos))
