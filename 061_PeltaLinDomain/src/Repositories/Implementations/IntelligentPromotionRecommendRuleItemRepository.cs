@@ -61,6 +61,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
                         result = conn.ExecuteNonQuery(statementText, parameter1, parameter2, parameter3, parameter4, parameter5) > 0;
                     }
                 }
+
+                lock (intelligentPromotionRecommendRuleItemCacheSyncState)
+                {
+                    intelligentPromotionRecommendRuleItemCache.Remove(string.Format("{0}_{1}", ruleItem.ruleUserId, ruleItem.ruleUid));
+                }
             }
             catch (Exception ex)
             {
@@ -231,6 +236,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
                     result = conn.ExecuteNonQuery(statementText, parameter1, parameter2, parameter3, parameter4, parameter5) > 0;
                 }
+
+                lock (intelligentPromotionRecommendRuleItemCacheSyncState)
+                {
+                    intelligentPromotionRecommendRuleItemCache.Remove(string.Format("{0}_{1}", ruleItem.ruleUserId, ruleItem.ruleUid));
+                }
             }
             catch (Exception ex)
             {
@@ -257,6 +267,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
                     result = conn.ExecuteNonQuery(statementText, parameter1, parameter2) > 0;
                 }
+
+                lock (intelligentPromotionRecommendRuleItemCacheSyncState)
+                {
+                    intelligentPromotionRecommendRuleItemCache.Remove(GetCacheKey(ruleUserId, ruleUid));
+                }
             }
             catch (Exception ex)
             {
@@ -281,6 +296,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     var parameter1 = new SQLiteParameter("@ruleUid", ruleUid);
 
                     result = conn.ExecuteNonQuery(statementText, parameter1) > 0;
+                }
+
+                lock (intelligentPromotionRecommendRuleItemCacheSyncState)
+                {
+                    foreach (var key in intelligentPromotionRecommendRuleItemCache.Keys.Where(k => k.EndsWith("_" + ruleUid, StringComparison.Ordinal)).ToList())
+                    {
+                        intelligentPromotionRecommendRuleItemCache.Remove(key);
+                    }
                 }
             }
             catch (Exception ex)
