@@ -95,6 +95,16 @@ namespace PeltaLin.Tests.KDS
         }
 
         [Fact]
+        public void ClearScreen_RemovesAnOrderThatCameWithoutPayments()
+        {
+            var order = FromTill(1, "A12");
+            Assert.True(orders.AddKitchenOrder(order, null, order.OrderItems));
+
+            Assert.True(orders.DeleteAll());   // the screen's 清屏 command
+            Assert.Null(orders.GetKitchenOrdersForKDSNumberName("A12"));
+        }
+
+        [Fact]
         public void MealNotices_GoToTheStoreServer_AndOnlyASuccessReplyCounts()
         {
             var services = new ProductOrderServices();

@@ -115,6 +115,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception err)
             {
+                throw;
             }
 
             return false;
@@ -296,8 +297,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
         }
 
         /// <summary>
-        /// Removes orders, items and payments in one transaction. Each delete runs only if the
-        /// previous one removed at least one row.
+        /// Removes orders, items and payments in one transaction. All three deletes run, even on
+        /// tables that are already empty.
         /// </summary>
         public bool DeleteAll()
         {
@@ -308,18 +309,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     try
                     {
                          string delsql = "Delete from kitchenOrder_KDS" ;
-                         if (transaction.ExecuteNonQuery(delsql) > 0)
-                         {
-                             delsql = "Delete from kitchenOrderItem_KDS";
-                             if (transaction.ExecuteNonQuery(delsql) > 0)
-                             {
-                                 delsql = "Delete from kitchenOrderPayment_KDS";
-                                 if (transaction.ExecuteNonQuery(delsql) > 0)
-                                 {
-                                     transaction.Commit();
-                                 }
-                             }
-                         }
+                         transaction.ExecuteNonQuery(delsql);
+                         delsql = "Delete from kitchenOrderItem_KDS";
+                         transaction.ExecuteNonQuery(delsql);
+                         delsql = "Delete from kitchenOrderPayment_KDS";
+                         transaction.ExecuteNonQuery(delsql);
+                         transaction.Commit();
                         return true;
                     }
                     catch (Exception ex)
