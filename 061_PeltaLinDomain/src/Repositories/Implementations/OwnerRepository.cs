@@ -220,8 +220,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     // row found replaces the cached account.
                     using (var con =specifiedPath.Length==0? DBConnectionFactory.Create(Databases.AppData):DBThreadConnection.GetThreadConnection(Databases.TempAdd,specifiedPath)){
                         // HasUserView is static, so SQLITE_MASTER is checked for UserView only
-                        // until the first successful load in the process. After that, every read
-                        // queries UserView directly.
+                        // until the first load in the process that reads the view. After that,
+                        // every read queries UserView directly.
                         if (!HasUserView)
                         {
                             DataTable dt1 = con.GetDataTable("SELECT name FROM SQLITE_MASTER WHERE  name ='UserView'");
@@ -268,9 +268,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                         PosClientContext.IndustryVersion = SecurityContext.Account.IndustryVersion;
                         PosClientContext.UseFreeTrialMode = SecurityContext.Account.UseFreeTrialMode;
                     }
-                    // This is set after any load that does not throw, including one served by the
+                    // This is set only after a load that read UserView, not one served by the
                     // owner-table fallback.
-                    HasUserView=true;
+                    if (sSQL.Contains("UserView")) HasUserView=true;
                 }
                 else
                 {
