@@ -54,7 +54,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             try
             {
                 //获取挂单中的占用库存
-                var sql = @"SELECT productUid, SUM(quantity) AS stockOccupyQuantity FROM pendingOrderitem WHERE productUid IN (" + String.Join(",", productUids) + ")";
+                var sql = @"SELECT productUid, SUM(quantity) AS stockOccupyQuantity FROM pendingOrderitem WHERE productUid IN (" + String.Join(",", productUids) + ") GROUP BY productUid";
                 DataTable result;
                 using (var connnection = DBConnectionFactory.Create())
                 {
@@ -84,7 +84,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 //获取挂单中的占用库存
                 var sql = SqlStatements.Select("productUid, SUM(quantity) AS stockOccupyQuantity, SUM(CASE WHEN dishesStatus = 4 THEN quantity ELSE 0 END) AS serveOfFoodQuantity")
-                    .From("pendingOrderitem").Where("productUid IN(" + String.Join(", ", productUids) + ")");
+                    .From("pendingOrderitem").Where("productUid IN(" + String.Join(", ", productUids) + ")").GroupBy("productUid");
                 DataTable result;
                 using (var connnection = DBConnectionFactory.Create())
                 {
