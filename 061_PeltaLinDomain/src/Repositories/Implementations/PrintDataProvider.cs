@@ -617,19 +617,19 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                 case 0:
                                     List<NetPrinterAddress> reserveAddress = new List<NetPrinterAddress>();
                                     reserveAddress.Add(new NetPrinterAddress { Address = o.ReserveAddress, Port = 9100, DeviceType = TicketPrinterDevice.SummaryCash });
-                                    // Only device type 0 carries its reserve address to the
+                                    // Each device type carries its reserve address to the
                                     // caller.
                                     settings.NetPrinters.Add(new NetPrinterAddress { Address = o.Address, ReserveDevices = reserveAddress, Port = 9100, DeviceType = TicketPrinterDevice.SummaryCash });
                                     break;
                                 case 2:
                                     List<NetPrinterAddress> reserveAddress1 = new List<NetPrinterAddress>();
                                     reserveAddress1.Add(new NetPrinterAddress { Address = o.ReserveAddress, Port = 9100, DeviceType = TicketPrinterDevice.KitchenPrint });
-                                    settings.NetPrinters.Add(new NetPrinterAddress { Address = o.Address, Port = 9100, DeviceType = TicketPrinterDevice.KitchenPrint });
+                                    settings.NetPrinters.Add(new NetPrinterAddress { Address = o.Address, ReserveDevices = reserveAddress1, Port = 9100, DeviceType = TicketPrinterDevice.KitchenPrint });
                                     break;
                                 case 3:
                                     List<NetPrinterAddress> reserveAddress2 = new List<NetPrinterAddress>();
                                     reserveAddress2.Add(new NetPrinterAddress { Address = o.ReserveAddress, Port = 9100, DeviceType = TicketPrinterDevice.Collation });
-                                    settings.NetPrinters.Add(new NetPrinterAddress { Address = o.Address, Port = 9100, DeviceType = TicketPrinterDevice.Collation });
+                                    settings.NetPrinters.Add(new NetPrinterAddress { Address = o.Address, ReserveDevices = reserveAddress2, Port = 9100, DeviceType = TicketPrinterDevice.Collation });
                                     break;
                             }
 
