@@ -313,7 +313,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                .From("productAttribute a")
                .InnerJoin("productAttributeMapping m", "a.[uid] == m.[productAttributeUid]")
                .InnerJoin("productAttributePackage p", "p.[uid] == a.[packageUid]")
-               .Where($@"m.productUid IN ({string.Join(",", productUIds.Select(o => o.ToString()).ToArray())})");
+               .Where($@"m.productUid IN ({string.Join(",", productUIds.Select(o => o.ToString()).ToArray())})")
+               .Where("(p.packageType IN (3, 4) OR p.minTastes > 0)");
 
             try
             {
@@ -323,7 +324,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     dataTable = databaseConnection.GetDataTable(sql);
                 }
 
-                // Any row means at least one option package is linked to one of the products.
+                // Any row means at least one required option package (type 3 or 4, or with a minimum
+                // flavour count) is linked to one of the products.
                 // Unlike the other reads, a failure is rethrown here instead of turned into false.
                 return dataTable.Rows?.Count > 0;
             }

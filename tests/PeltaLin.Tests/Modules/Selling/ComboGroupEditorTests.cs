@@ -130,5 +130,22 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.Equal(60.00M, cart.GetTotalAmount());
             Assert.Equal(6M, cart.GetQuantityInShoppingcart(701) + cart.GetQuantityInShoppingcart(702));
         }
+
+        [Fact]
+        public void The_editor_asks_for_flavours_only_when_a_combo_product_has_a_required_package()
+        {
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                // the cola's ice package is an optional single choice (type 2), the fries' sauce a required one (type 4)
+                connection.ExecuteNonQuery("INSERT INTO ProductAttributePackage(uid, packageName, packageType) VALUES(51, 'Ice', 2), (52, 'Sauce', 4)");
+                connection.ExecuteNonQuery("INSERT INTO productAttribute(uid, attributeName, packageUid) VALUES(61, 'Less ice', 51), (62, 'Ketchup', 52)");
+                connection.ExecuteNonQuery("INSERT INTO productAttributeMapping(productAttributeUid, productUid) VALUES(61, 702), (62, 703)");
+            }
+            // what the editor's IsRequestProductAttribute asks for the combo's products
+            var attributes = InstanceFactory.Current.GetInstance<IProductAttributeRepository>(null, false, null);
+
+            Assert.False(attributes.IsAttributeRequired(new long[] { 701, 702 }));
+            Assert.True(attributes.IsAttributeRequired(new long[] { 701, 703 }));
+        }
     }
 }
