@@ -29,11 +29,11 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     }
                     foreach (DataRow row in dt.Rows)
                     {
-                        // The key joins the two ids as plain digits with no separator, so pairs
-                        // such as 1 and 23 and 12 and 3 both give "123" and share one entry. Rows
+                        // The key joins the two ids with a separator, so each pair gets its own
+                        // entry. Rows
                         // sort by isMaster, so the parent user's rows come last and overwrite any
                         // others for the same pair.
-                        categoryDisCacheDic[string.Concat(row.GetValue("productCategoryUid", 0L), row.GetValue("customerCategoryUid", 0L))] = row.GetValue("discount", 0M);
+                        categoryDisCacheDic[string.Concat(row.GetValue("productCategoryUid", 0L), "_", row.GetValue("customerCategoryUid", 0L))] = row.GetValue("discount", 0M);
                     }
                     return categoryDisCacheDic;
                 }
@@ -55,7 +55,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             var cacheDic = categoryDisCacheDicHelper.Value;
             // Keys must be built exactly as in the loader, by concatenating the product category
             // id and then the customer category id.
-            if (cacheDic != null) cacheDic.TryGetValue(string.Concat(productCategoryUId, customerCategoryUid), out discount);
+            if (cacheDic != null) cacheDic.TryGetValue(string.Concat(productCategoryUId, "_", customerCategoryUid), out discount);
             return discount;
         }
 
