@@ -513,13 +513,10 @@ namespace PeltaLin.Domain.Repositories.Implementations
             string sql = $"UPDATE productOrderAppointmentNotice SET isnotice = 1 WHERE orderNo in ({string.Join(",", pars.Select(p => p.ParameterName).ToArray())})";
             try
             {
-                DataTable dt;
                 using (DBThreadConnection dBThread = DBConnectionFactory.Create(Databases.Main))
                 {
-                    dt = dBThread.GetDataTable(sql, pars.ToArray());
+                    result = dBThread.ExecuteNonQuery(sql, pars.ToArray()) > 0;
                 }
-                if (dt != null && dt.Rows.Count > 0)
-                    result = true;
             }
             catch (Exception ex)
             {
@@ -635,6 +632,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                 .LeftOuterJoin(new TableClause("socketOrderItem i"), "i.orderId = s.Id")
                                 .Where("(p.isPickUpNotice IS NULL OR p.isPickUpNotice = 0) AND (s.orderSource IS NULL OR LOWER(s.orderSource) LIKE '%ziyin%') AND s.deliveryType = 3")
                                 .Where("s.reservationTime IS NOT NULL AND s.reservationTime BETWEEN @beginTime AND @endTime")
+                                .Where("NOT EXISTS (SELECT id FROM socketOrderItem WHERE state = 2 AND orderId = s.id)")
                                 .Where("s.state > 1 AND s.state != 3 AND s.state != 4 ")
                                 .GroupBy("s.orderNo");
 
