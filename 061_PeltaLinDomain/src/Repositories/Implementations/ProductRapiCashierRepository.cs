@@ -80,8 +80,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     {
                         LoggerFactory.GetLogger().ErrorAsync("更新常点商品错误:", ex);
                         // Exceptions are logged and swallowed; the caller sees only the boolean,
-                        // which may still be true from an earlier statement.
+                        // which is false after the rollback.
                         transaction.Rollback();
+                        rlt = false;
                     }
                 }
             }
