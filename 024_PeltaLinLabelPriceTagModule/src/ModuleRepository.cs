@@ -190,8 +190,8 @@ namespace PeltaLin.LabelPriceTagModule
                     {
                         #region 母婴用品版拓展
                         //母婴添加过期提示
-                        selectStatement = (SelectStatement)selectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
-                        fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                        selectStatement = (SelectStatement)selectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                        fuzzySelectStatement = (SelectStatement)fuzzySelectStatement.Columns("p3.uid as passProductUid").LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId").LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid").Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
                         #endregion 母婴用品版拓展
                     }
                     break;

@@ -133,12 +133,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
                              .Where("ifnull(b.showInRShop,1)=1")
                              .GroupBy("p.barcode");
                 // The leisure build compares only the end time, against local time. Other builds
-                // need the current time between begin and end, and SQLite's datetime('now')
-                // without 'localtime' is UTC. An item with no end time passes in both cases.
+                // need the current local time between begin and end. An item with no end time
+                // passes in both cases.
                 if (PosClientContext.IndustryVersion == IndustryVersion.Leisure)
                     select = select.Where("((DATETIME('now', 'localtime') < b.limitEndDateTime) or (b.limitEndDateTime is null)) ");//限时开放POS销售未过期
                 else
-                    select = select.Where("((datetime('now') between b.limitBeginDateTime and b.limitEndDateTime) or (b.limitEndDateTime is null)) ");//日常零售POS销售时间在限时时间内
+                    select = select.Where("((datetime('now', 'localtime') between b.limitBeginDateTime and b.limitEndDateTime) or (b.limitEndDateTime is null)) ");//日常零售POS销售时间在限时时间内
                 // Without a category, promotion products from every category are listed. The
                 // @categoryUid parameter is still passed, with a null value.
                 if (categoryUid != null)
@@ -320,7 +320,7 @@ and (p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or 
             // is added further down under the same flag. Keep the two conditions together. With
             // promotion search off, any product linked to a promotion is left out.
             if (productSelectorViewSetting.SearchPassProductEnabled)
-                wherestr1 += " and (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) ";
+                wherestr1 += " and (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) ";
             else
                 //产品列表只对大类不能销售优化，搜索的时候不判断的
                 wherestr1 +=

@@ -54,10 +54,10 @@ namespace PeltaLin.Domain.Repositories.Implementations
 			{
 				// Keeps products that have no pass promotion, or whose promotion and pass are both
 				// enabled, shown in RShop (a missing flag counts as shown) and dated to include
-				// today. A pass with no end date counts as current.
+				// now. A pass with no end date counts as current.
 				subSelect = subSelect.LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId")
 									.LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid")
-									.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))", false);
+									.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))", false);
 			}
 
 
@@ -174,7 +174,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 			{
 				subSelect = subSelect.LeftOuterJoin("PassProductPromotion p2", "p2.productUid = p1.uId")
 									.LeftOuterJoin("Passproduct p3", "p3.uid = p2.passproductUid")
-									.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))", false);
+									.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))", false);
 			}
 
 			if (PosClientContext.IsChineseFood)

@@ -89,7 +89,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 {
                     statement = statement.LeftOuterJoin(new TableClause("PassProductPromotion p2"), "p2.productUid = p1.uId")
                     .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
-                    .Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                    .Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
                 }
 
 
@@ -255,7 +255,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             {
                 statement = statement.LeftOuterJoin(new TableClause("PassProductPromotion p2"), "p2.productUid = p1.uId")
                        .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
-                       .Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                       .Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
             }
 
             if (PeltaLin.Domain.Objects.PosClientContext.IsChineseFood)
@@ -338,7 +338,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 .LeftOuterJoin(new TableClause("caseProductItemForRetail c2"), "p.uid = c2.caseProductUid")
                 .Where("(p.enable IS NULL OR p.enable == 1)\n                and ifnull(co.hideFromClient,0)=0 \n                AND (ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1)\n" +
                         "AND (p.nostock = 0 OR p.nostock is null) AND (p.isCaseProduct <> 1 OR p.isCaseProduct is null) AND (p.attribute9 Not In(1,3) OR p.attribute9 is null) AND (p4.isTiming = 0 OR p4.isTiming is null) AND c2.uid is null \n" +
-                        "and  (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) \n" +
+                        "and  (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) \n" +
                         "and (p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or p.FullBarcode like '%'||@Condition||'%' or p.series like '%'||@Condition||'%' or p.pinyin like '%'||@Condition||'%' or p.uId = @Condition) \n");
 
             // The count is taken before ORDER BY so that it counts all matches.

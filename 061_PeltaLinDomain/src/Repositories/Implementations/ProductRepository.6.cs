@@ -40,7 +40,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             .From("product p").LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime").LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId").LeftOuterJoin(new TableClause("category ca"), "p.categoryUId = ca.uId").LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1").LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId").LeftOuterJoin(new TableClause("PassProductPromotion p2"), "p2.productUid = p.uId").LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
             .Where(@"(p.enable IS NULL OR p.enable == 1) AND (p.attribute9 Not In(1,3,5) OR p.attribute9 is null) 
                 AND (ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1)
-and  (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) 
+and  (ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null)))) 
 and ((p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or p.FullBarcode like '%'||@Condition||'%' or p.series like '%'||@Condition||'%' or p.pinyin like '%'||@Condition||'%' or p.uId = @Condition) or p.attribute4 = @Condition)
 ", false);
             // This filter is added before ToCount so the total count and the page rows agree.

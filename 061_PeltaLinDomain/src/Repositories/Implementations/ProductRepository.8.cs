@@ -317,11 +317,11 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
             {
                 // A product that is not in any pass-product promotion (p2.uid null) is kept. A
                 // product that is in one is kept only when both links are enabled, the pass
-                // product shows in the shop, and today falls within its limit dates or it has no
+                // product shows in the shop, and now falls within its limit dates or it has no
                 // end date.
                 sql1 = sql1.LeftOuterJoin(new TableClause("PassProductPromotion p2"), "p2.productUid = p1.uId")
                 .LeftOuterJoin(new TableClause("Passproduct p3"), "p3.uid = p2.passproductUid")
-                    .Where(@"(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                    .Where(@"(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
             }
 
             if (PosClientContext.IsChineseFood)

@@ -81,9 +81,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
             if (options.ExcludeInvalidPassProduct)
             {
                 // A product with no pass promotion passes. One that has a promotion needs the
-                // promotion and the pass enabled, the pass shown, and today within the limit dates
+                // promotion and the pass enabled, the pass shown, and now within the limit dates
                 // or no end date.
-                select = select.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((date('now') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
+                select = select.Where("(ifnull(p2.uid, 0) == 0 or (p2.enable = 1 and p3.enable=1 and ifnull(p3.showInRShop,1)=1 and ((datetime('now', 'localtime') between p3.limitBeginDateTime and p3.limitEndDateTime) or (p3.limitEndDateTime is null))))");
             }
             if (options.CanAppointed)
             {
