@@ -100,9 +100,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 // The exact-match keys come first so that paging splits the rows the same way on
                 // each call. The visible order within the page is set again in memory below.
                 statement = statement
-                    .OrderBy("p1.FullBarcode = @Condition", desc: false)
-                    .OrderBy("p1.pinyin=@Condition", desc: false)
-                    .OrderBy("p1.name=@Condition", desc: false)
+                    .OrderBy("p1.FullBarcode = @Condition", desc: true)
+                    .OrderBy("p1.pinyin=@Condition", desc: true)
+                    .OrderBy("p1.name=@Condition", desc: true)
                     .OrderBy("p1.FullBarcode", desc: true)
                     .OrderBy("p1.pinyin", desc: true)
                   .Limit(pageSize)
@@ -292,7 +292,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             DataTable datas;
             using (var conn = DBConnectionFactory.Create(Databases.Core))
             {
-                datas = conn.GetPageDatas(ss, cs, pageNum, pageSize, out count, new SQLiteParameter("@Condition", keyword));
+                datas = conn.GetPageDatas(ss, cs, out count, new SQLiteParameter("@Condition", keyword));
             }
             // As in the general search, the page is re-sorted in memory by match tier and then by
             // name.
