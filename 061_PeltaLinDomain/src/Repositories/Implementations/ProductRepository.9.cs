@@ -119,7 +119,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             // 当前餐饮版、鲜花版、餐饮美食版、烘焙版专用功能
             if (PosClientContext.IndustryVersion != IndustryVersion.Fresh
                 && PosClientContext.IndustryVersion != IndustryVersion.Catering
-                && PosClientContext.IndustryVersion != IndustryVersion.StandardBase
+                && PosClientContext.IndustryVersion != IndustryVersion.ChinaeseFood
                 && PosClientContext.IndustryVersion != IndustryVersion.Baking)
             {
                 return true;
