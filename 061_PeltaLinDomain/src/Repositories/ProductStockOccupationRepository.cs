@@ -283,9 +283,8 @@ namespace PeltaLin.Domain.Repositories
         {
             var success = false;
             msg = "";
-            // The update matches by productUid only, so every detail row for that product changes
-            // state, across all orders.
-            var sql = "UPDATE productStockOccupationDetail SET state = @state WHERE productUid = @productUid";
+            // The update matches by uId, so only the detail rows passed in change state.
+            var sql = "UPDATE productStockOccupationDetail SET state = @state WHERE uId = @uId";
             try
             {
                 using (var unitOfWork = DBConnectionFactory.CreateUintOfWork(Databases.PosDb, true))
@@ -294,7 +293,7 @@ namespace PeltaLin.Domain.Repositories
                     {
                         unitOfWork.ExecuteCommand(sql,
                             new SQLiteParameter("@state", state),
-                            new SQLiteParameter("@productUid", item.ProductUid)
+                            new SQLiteParameter("@uId", item.UId)
                         );
                     }
 

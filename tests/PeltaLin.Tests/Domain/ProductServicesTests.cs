@@ -85,6 +85,21 @@ namespace PeltaLin.Tests.Domain
             Assert.Null(services.QueryProductSnVOs(new List<string> { "SN3" }));
         }
 
+        [Fact]
+        public void StockOccupation_ReportedForOneOrder_LeavesAnotherOrdersRowsToReport()
+        {
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                connection.ExecuteNonQuery("INSERT INTO productStockOccupationDetail(uId, productUid, orderSn, stockChangeNum) VALUES(1, 701, 'B2', 1), (2, 701, 'A1', 1)");
+            }
+            var repository = ObjectsContainer.GetObject<IProductStockOccupationRepository>();
+
+            // the store took order A1's report (ProductStockOccupationService.UploadStockOccupation marks it sent)
+            Assert.True(repository.SetUploadState(repository.GetDetailsWithNeedUpload().Where(o => o.OrderSn == "A1"), 1, out _));
+
+            Assert.Equal(new[] { "B2" }, repository.GetDetailsWithNeedUpload().Select(o => o.OrderSn));
+        }
+
         private class StoreApi : RealProxy
         {
             private readonly Func<object, object, object> answer;

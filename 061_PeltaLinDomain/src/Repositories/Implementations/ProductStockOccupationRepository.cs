@@ -327,16 +327,15 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             Boolean revalue = false;
             msg = "";
-            // Matches on productUid only, so every detail row for that product gets the new state,
-            // across all orders, including rows not in the passed list.
-            var sql = "UPDATE productStockOccupationDetail SET state = @state WHERE productUid = @productUid";
+            // Matches on uId, so only the detail rows in the passed list get the new state.
+            var sql = "UPDATE productStockOccupationDetail SET state = @state WHERE uId = @uId";
             try
             {
                 using (var connection = DBConnectionFactory.CreateUintOfWork(Databases.PeltaLin))
                 {
                     foreach (var item in details)
                     {
-                        connection.ExecuteCommand(sql, new SQLiteParameter("@state", state), new SQLiteParameter("@productUid", item.ProductUid));
+                        connection.ExecuteCommand(sql, new SQLiteParameter("@state", state), new SQLiteParameter("@uId", item.UId));
                     }
                     // The SaveChanges result is ignored, so revalue becomes true whenever no
                     // exception is thrown.
