@@ -22,7 +22,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// </summary>
         protected SelectStatement BuildSQL(SearchProductOptions options)
         {
-            var select = SqlStatements.Select(PRODUCT_ALIAS + ".*").From("product " + PRODUCT_ALIAS);
+            var select = SqlStatements.Select((options.ExcludeInvalidPassProduct ? "DISTINCT " : "") + PRODUCT_ALIAS + ".*").From("product " + PRODUCT_ALIAS);
             select = JoinTables(select, options);
             select = Where(select, options);
             return select;
