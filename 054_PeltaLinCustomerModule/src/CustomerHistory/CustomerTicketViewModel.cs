@@ -342,7 +342,8 @@ namespace PeltaLin.CustomerModule.CustomerHistory
                     // Clears every row, this one included, before selecting. This leaves exactly
                     // one row selected, and setting this row back to true always triggers a fresh
                     // load.
-                    foreach(var tikList in _historyTicketsView?.TicketListModels)
+                    if (_historyTicketsView != null)
+                    foreach(var tikList in _historyTicketsView.TicketListModels)
                     {
                         tikList.IsSelect = false;
                     }
