@@ -31,6 +31,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
         /// </summary>
         public bool SetCustomer(long customerUid)
         {
+            bool queryStarted = false;
             try
             {
                 //开启会员查询或者新增会员查询中
@@ -38,6 +39,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
                 {
                     return false;
                 }
+                queryStarted = true;
                 if (customerUid == 0)
                 {
                     return false;
@@ -71,9 +73,9 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
             }
             finally
             {
-                // The finally block releases the flag on every path. It checks for null because
-                // OnClosePage clears the service.
-                if (_customerSearchService != null)
+                // The finally block releases the flag this call took, on every path. It checks for
+                // null because OnClosePage clears the service.
+                if (queryStarted && _customerSearchService != null)
                 {
                     _customerSearchService.SetIsCustomerQuering(false);
                 }

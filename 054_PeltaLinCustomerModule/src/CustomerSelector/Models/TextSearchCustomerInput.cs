@@ -170,12 +170,14 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
         /// <param name="fromKeyboardDevice">是否由键盘触发（输入框中的Enter，保险柜上的专用按钮）</param>
         internal bool SearchCustomer(string keyword, bool fromKeyboardDevice, bool fromCardReader)
         {
+            bool queryStarted = false;
             try
             {
                 // Guards against overlapping searches. When a query is already running, this
                 // returns false without searching.
                 if (!this._customerSearchService.SetIsCustomerQuering(true))
                     return false;
+                queryStarted = true;
 
                 // The keyword is converted before any check, so the empty test, the repeat-keyword
                 // rule and the dynamic-code regex all see the converted text.
@@ -229,7 +231,8 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Models
             }
             finally
             {
-                _customerSearchService?.SetIsCustomerQuering(false);
+                if (queryStarted)
+                    _customerSearchService?.SetIsCustomerQuering(false);
             }
         }
 
