@@ -405,10 +405,10 @@ union all
                     dtPrivilegeCardData = con.GetDataTable(strSql7, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", cashierUId));
                     dtChargeOrderData = con.GetDataTable(strSql8, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", cashierUId));
                     dtTicket = con.GetDataTable(strSql9, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", cashierUId));
-                    // The socket-order and coupon queries bind Cashier.Current.UId rather than the
+                    // The socket-order query binds Cashier.Current.UId rather than the
                     // cashierUId argument.
                     dtSocketOrder = con.GetDataTable(strSql10, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", Cashier.Current.UId));
-                    dtCouponSaleData = con.GetDataTable(strSql11, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", Cashier.Current.UId));
+                    dtCouponSaleData = con.GetDataTable(strSql11, new SQLiteParameter("@start", start), new SQLiteParameter("@end", end), new SQLiteParameter("@cashierUId", cashierUId));
                 }
                 // Tickets and top-ups use their own subtypes, and pending orders use
                 // ReportHangOrder. Every other source maps to the base ReportOrder.
