@@ -128,15 +128,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
             string sql = string.Format(@"UPDATE semiFinishedProductNotice SET isRemind = 1 WHERE uid in ({0})", string.Join(",", lstProductUId.Select(o=>"'"+o+"'").ToArray()));
             try
             {
-                System.Data.DataTable dt;
                 using (var conn = PeltaLin.Domain.Objects.DBConnectionFactory.Create(Databases.PeltaLin))
                 {
-                    dt = conn.GetDataTable(sql);
+                    // True when at least one notice row was updated.
+                    var command = conn.SetCommand(sql);
+                    result = command.ExecuteNonQuery() > 0;
                 }
-                // An UPDATE yields no result rows, so this is true only if the data layer returns
-                // rows for it.
-                if (dt != null && dt.Rows.Count > 0)
-                    result = true;
             }
             catch (Exception ex)
             {
