@@ -344,7 +344,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     new SQLiteParameter("@customerDiscount", item.CustomerDiscount),
                     new SQLiteParameter("@customerPrice", item.CustomerPrice),
                     new SQLiteParameter("@isCustomerDiscount", item.IsCustomerDiscount),
-                    new SQLiteParameter("@isCustomerPoint", item.CustomerDiscount),
+                    new SQLiteParameter("@isCustomerPoint", item.IsCustomerPoint),
                     new SQLiteParameter("@orderId", item.OrderId),
                     new SQLiteParameter("@productBarcode", item.ProductBarcode),
                     new SQLiteParameter("@productDiscount", item.ProductDiscount),
