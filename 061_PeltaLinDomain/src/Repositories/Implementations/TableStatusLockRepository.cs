@@ -27,14 +27,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 {
                     var dt = dtc.GetDataTable(sql, new System.Data.SQLite.SQLiteParameter("@tableStatusUid", tableStatusUid));
                     // Any row for the uid counts as locked; on error the table is reported as
-                    // unlocked.
+                    // locked.
                     return dt?.Rows?.Count > 0;
                 }
             }
             catch (Exception e)
             {
                 LoggerFactory.GetLogger().ErrorAsync("判断tablestatus是否锁台失败！", e);
-                return false;
+                return true;
             }
         }
 
