@@ -94,8 +94,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     var entities = table.ToObjects(TableStatus.Create);
                     if (entities != null && entities.Count() > 0)
                     {
-                        // Rows with a null GroupUid all fall into a single group here.
-                        var entityGroups = entities.GroupBy(T => T.GroupUid);
+                        // Rows with a 0 GroupUid (null reads as 0) each form their own group here.
+                        var entityGroups = entities.GroupBy(T => T.GroupUid == 0 ? T.Uid : T.GroupUid);
                         foreach (var entityGroup in entityGroups)
                         {
                             // A group qualifies only when its latest created row has printed a
@@ -104,8 +104,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
                             if (entityGroup.OrderBy(T => T.CreatedDateTime).LastOrDefault().GetIsPrintPreOrderTicket())
                             {
                                 // The representative is the main table, with uid equal to groupUid
-                                // or groupUid 0. If no member matches, null is added to the list.
-                                ret.Add(entityGroup.FirstOrDefault(T => T.GroupUid == 0 || T.GroupUid == T.Uid));
+                                // or groupUid 0. If no member matches, the first member is added.
+                                ret.Add(entityGroup.FirstOrDefault(T => T.GroupUid == 0 || T.GroupUid == T.Uid) ?? entityGroup.First());
                             }
                         }
                     }
@@ -165,7 +165,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 if (tableStatusList != null && tableStatusList.Count() > 0)
                 {
                     int count = 0;
-                    var entityGroups = tableStatusList.GroupBy(T => T.GroupUid);
+                    var entityGroups = tableStatusList.GroupBy(T => T.GroupUid == 0 ? T.Uid : T.GroupUid);
                     foreach (var entityGroup in entityGroups)
                     {
                         if (entityGroup.OrderBy(T => T.CreatedDateTime).LastOrDefault().GetIsPrintPreOrderTicket())

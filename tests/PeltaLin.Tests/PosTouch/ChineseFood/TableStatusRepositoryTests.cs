@@ -77,6 +77,19 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
         }
 
         [Fact]
+        public void Waiting_to_pay_lists_and_counts_each_unmerged_table_without_a_group()
+        {
+            using (var connection = DBConnectionFactory.CreateByPath(dir, Databases.PosDb))
+            {
+                connection.ExecuteNonQuery("UPDATE TableStatus SET groupUid = NULL, status = 2, additionalInfo = '{\"IsPrintPreOrderTicket\":true}' WHERE uid IN (103, 104)");
+            }
+
+            var repository = new TableStatusRepository();
+            Assert.Equal(new long[] { 101, 103, 104 }, repository.GetRanges(1, TableInStatus.WaitingConsumption).Select(o => o.Uid).OrderBy(o => o));
+            Assert.Equal(3, repository.GetStatusCount(1)[(short)TableInStatus.WaitingConsumption]);
+        }
+
+        [Fact]
         public void Merged_tables_are_read_as_one_group_and_change_state_together()
         {
             var repository = new TableStatusRepository();
