@@ -343,9 +343,10 @@ namespace PeltaLin.Domain.Repositories.Implementations
                     foreach (long guiderUid in guiderIds)
                     {
                         if (guiders.Any(o => o.GuiderUid == guiderUid)) continue;
-                        // Each id costs one repository lookup. The returned guider is dereferenced
-                        // directly, so it must exist for every stored id.
+                        // Each id costs one repository lookup. Ids whose guider no longer exists
+                        // are skipped.
                         var guider = repo.GetGuiderByUId(guiderUid);
+                        if (guider == null) continue;
                         guiders.Add(new SaleGuider()
                         {
                             GuiderJobNumber = guider.JobNumber,
@@ -372,13 +373,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                         if (!guiders.Any(o => o.GuiderUid == guiderUid))
                         {
                             var guider = repo.GetGuiderByUId(guiderUid);
-                            guiders.Add(new SaleGuider()
-                            {
-                                GuiderJobNumber = guider.JobNumber,
-                                GuiderName = guider.Name,
-                                GuiderType = SaleGuiderType.RANDOM,
-                                GuiderUid = guider.UId
-                            });
+                            if (guider != null)
+                                guiders.Add(new SaleGuider()
+                                {
+                                    GuiderJobNumber = guider.JobNumber,
+                                    GuiderName = guider.Name,
+                                    GuiderType = SaleGuiderType.RANDOM,
+                                    GuiderUid = guider.UId
+                                });
                         }
                     }
                 }

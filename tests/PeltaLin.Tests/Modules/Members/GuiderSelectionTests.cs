@@ -61,6 +61,18 @@ namespace PeltaLin.Tests.Modules.Members
             Assert.All(old, o => Assert.Equal(SaleGuiderType.RANDOM, o.GuiderType));
         }
 
+        [Fact]
+        public void OldItems_StillLoad_WhenAGuiderTheyNameWasDeleted()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO ticketItem (uId, ticketUId, productUId, name, quantity, sellPrice, totalAmount, guiderUidList, guiderUId) VALUES (3, 902, 600, 'Wine', 1, 80, 80, '[99,21]', NULL), (4, 903, 600, 'Wine', 1, 80, 80, NULL, 99)");
+            }
+
+            Assert.Equal(new[] { "Any" }, new TicketRepository().GetTicketItemByTicketId(902).Single().saleGuiderList.Select(o => o.GuiderName));
+            Assert.Empty(new TicketRepository().GetTicketItemByTicketId(903).Single().saleGuiderList);
+        }
+
         public void Dispose()
         {
             DBConnectionFactory.CloseConnections(Databases.PosDb);
