@@ -18,16 +18,16 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// <summary>
         /// 缓存项
         /// </summary>
-        private static UserBrandNoRule cacheItem = null;
+        private static Tuple<short, UserBrandNoRule> cacheItem = null;
         /// <summary>
         /// 获取开单号查看配置信息
         /// </summary>
         /// <returns>查看配置信息</returns>
         public UserBrandNoRule GetBrandNoRule(short ruleType)
         {
-            // The cached rule is returned whatever ruleType is passed, so a later call with
-            // another type gets the first type's rule.
-            var model = cacheItem; if (model != null) return model;
+            // The cached rule is returned only when it was loaded for the same ruleType.
+            var cached = cacheItem; if (cached != null && cached.Item1 == ruleType) return cached.Item2;
+            UserBrandNoRule model = null;
             var selectSql = SqlStatements.Select("*").From("userBrandNoRule").Where("ruleType = @ruleType").Where("status = 1");
             try
             {
@@ -39,7 +39,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
                 // A null result is stored too, which leaves the cache empty and the next call
                 // queries again.
-                cacheItem= model= dt.FirstOrDefault(row => UserBrandNoRule.Create(row));
+                model= dt.FirstOrDefault(row => UserBrandNoRule.Create(row));
+                cacheItem = model == null ? null : Tuple.Create(ruleType, model);
 
             }
             catch (Exception ex)
