@@ -113,15 +113,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
         }
 
         /// <summary>
-        /// REPLACE removes any existing row with the same uid and inserts a new one, so columns not
-        /// listed here, such as PrintMode and DrivePrintName, come back as their defaults rather
-        /// than their old values.
+        /// Inserts a row for the uid if none exists, then updates its address, so columns not
+        /// listed here, such as PrintMode and DrivePrintName, keep their old values.
         /// </summary>
         public bool UpdateUserLabelPrinter(long printerUId, string address)
         {
             bool result = false;
 
-            string sql = @"Replace INTO userLabelPrinterSetting (
+            string sql = @"INSERT OR IGNORE INTO userLabelPrinterSetting (
                                    uid,
                                    address
                                )
@@ -129,6 +128,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                    @UId,
                                    @Address
                                );
+                               UPDATE userLabelPrinterSetting SET address = @Address WHERE uid = @UId;
             ";
             try
             {
