@@ -158,7 +158,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 "balanceWipeZeroFen = @balanceWipeZeroFen, balanceRoundingJiao = @balanceRoundingJiao, balanceRoundingFen = @balanceRoundingFen, " +
                 "balanceRoundingYuan = @balanceRoundingYuan, ticketReceiptMessage = @ticketReceiptMessage, webOrderRewarning = @webOrderRewarning, customerPayAuth = @customerPayAuth, customerPaidSendSms = @customerPaidSendSms, labelMessage = @labelMessage, " +
                 "ticketPrinterTemplate80 = @ticketPrinterTemplate80, ticketPrinterTemplate110 = @ticketPrinterTemplate110, selectedTicketPrinterTemplate = @selectedTicketPrinterTemplate, " +
-                "taxFeeRate = @taxFeeRate, serviceFeeRate = @serviceFeeRate, " +
+                "taxFeeRate = @taxFeeRate, serviceFeeRate = @serviceFeeRate, customerRechargeToHeadquarter = @customerRechargeToHeadquarter, " +
                  "kitchenPrinterTemplate = @kitchenPrinterTemplate, kitchenPrinterTemplate80 = @kitchenPrinterTemplate80, selectedKitchenPrinterTemplate =@selectedKitchenPrinterTemplate, "+
                  "chitPrinterTemplate = @chitPrinterTemplate, chitPrinterTemplate80 = @chitPrinterTemplate80, selectedChitPrinterTemplate =@selectedChitPrinterTemplate ";
             try
@@ -191,6 +191,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 new SQLiteParameter("@selectedTicketPrinterTemplate", userOption.SelectedTicketPrinterTemplate),
                 new SQLiteParameter("@taxFeeRate", userOption.TaxFeeRate),
                 new SQLiteParameter("@serviceFeeRate", userOption.ServiceFeeRate),
+                new SQLiteParameter("@customerRechargeToHeadquarter", userOption.CustomerRechargeToHeadquarter),
                 new SQLiteParameter("@kitchenPrinterTemplate", userOption.KitchenPrinterTemplate),
                 new SQLiteParameter("@kitchenPrinterTemplate80", userOption.KitchenPrinterTemplate80),
                 new SQLiteParameter("@selectedKitchenPrinterTemplate", userOption.SelectedKitchenPrinterTemplate),
