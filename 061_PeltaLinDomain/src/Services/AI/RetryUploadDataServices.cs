@@ -31,12 +31,20 @@ namespace PeltaLin.Domain.Services.AI
                     {
                         if (retryUploadData != null)
                         {
-                            // Each record stores the auth request as JSON along with the raw file
-                            // bytes.
-                            RenvarixAuthRequestModel RenvarixAuthRequestModel = JsonHelper.ToObject<RenvarixAuthRequestModel>(retryUploadData.JsonContent, null);
-                            // Each upload asks the store API for a fresh upload authorization
-                            // before sending the file.
-                            bool uploadResult = UploadUpyun(RenvarixAuthRequestModel, retryUploadData.FileBytes);
+                            bool uploadResult = false;
+                            try
+                            {
+                                // Each record stores the auth request as JSON along with the raw file
+                                // bytes.
+                                RenvarixAuthRequestModel RenvarixAuthRequestModel = JsonHelper.ToObject<RenvarixAuthRequestModel>(retryUploadData.JsonContent, null);
+                                // Each upload asks the store API for a fresh upload authorization
+                                // before sending the file.
+                                uploadResult = UploadUpyun(RenvarixAuthRequestModel, retryUploadData.FileBytes);
+                            }
+                            catch (Exception ex)
+                            {
+                                LoggerFactory.GetLogger().ErrorAsync("RetryUploadData出错", ex);
+                            }
                             if (uploadResult)
                             {
                                 // Success removes the record; failure keeps it and increments
@@ -55,7 +63,7 @@ namespace PeltaLin.Domain.Services.AI
             }
             catch (Exception ex)
             {
-                // A single exception stops the rest of the batch; the remaining records are
+                // A repository exception stops the rest of the batch; the remaining records are
                 // retried on the next call.
                 LoggerFactory.GetLogger().ErrorAsync("RetryUploadData出错", ex);
             }
