@@ -142,6 +142,7 @@ namespace PeltaLin.Domain.Services
             catch (Exception ex)
             {
                 result = false;
+                IsDownLoading = false;
                 LoggerFactory.GetLogger().ErrorAsync(ex.StackTrace);
             }
             return result;
