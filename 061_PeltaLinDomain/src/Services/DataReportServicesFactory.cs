@@ -13,7 +13,7 @@ namespace PeltaLin.Domain.Services
     {
         private static readonly object serviceLock = new object();
 
-        private static IDataReportServices dataReportService;
+        private static volatile IDataReportServices dataReportService;
         /// <summary>
         /// 数据上报服务
         /// </summary>
@@ -29,8 +29,9 @@ namespace PeltaLin.Domain.Services
                     {
                         if (dataReportService == null)
                         {
-                            dataReportService = new DataReportServices();
-                            dataReportService.InitService(true);
+                            IDataReportServices service = new DataReportServices();
+                            service.InitService(true);
+                            dataReportService = service;
                         }
                     }
                 }
