@@ -226,11 +226,13 @@ namespace PosTouch.Sync
                                                 }
                                                 else
                                                 {
-                                                    // A failed response with no error code is tried at
+                                                    // A failed response with no error code, or a code
+                                                    // other than -1 (network) and 1033 (the account
+                                                    // password to verify again), is tried at
                                                     // most four times; after that the batch is taken as
                                                     // an empty success so one bad batch does not block
                                                     // the queue forever.
-                                                    if (result.ErrorCode == null)
+                                                    if (result.ErrorCode != -1 && result.ErrorCode != 1033)
                                                     {
                                                         nServerErrorTimes++;
                                                         if (nServerErrorTimes > 3)
@@ -253,6 +255,15 @@ namespace PosTouch.Sync
                                                                 "网络故障", MessageBoxButtons.OK);
                                                         }
                                                     }
+                                                }
+                                            }
+                                            else
+                                            {
+                                                nServerErrorTimes++;
+                                                if (nServerErrorTimes > 3)
+                                                {
+                                                    data = new List<NotifyData>();
+                                                    break;
                                                 }
                                             }
                                             // The wait grows with the attempt number: i = 0 and 1

@@ -202,7 +202,7 @@ namespace PeltaLin.Domain.Services
                         var warn = 0;
                         var loop = 0;
                         int nError = 0;
-                        // Retries a batch until it succeeds or the handler stops. Wait(500 * i *
+                        // Retries a batch until it succeeds, gives up or the handler stops. Wait(500 * i *
                         // 2) grows the delay by one second per attempt: 0.5 s, 1 s, 2 s, 3 s.
                         for (int i = 0; i <= Int32.MaxValue; i++)
                         {
@@ -214,7 +214,8 @@ namespace PeltaLin.Domain.Services
                                     result = apiResult.Result;
                                     break;
                                 }
-                                else if(apiResult.ErrorCode == null)
+                                // 1033 (the account password to verify again) keeps retrying like -1.
+                                else if(apiResult.ErrorCode != -1 && apiResult.ErrorCode != 1033)
                                 {
                                     nError++;
                                     if (nError > 3)
@@ -235,6 +236,15 @@ namespace PeltaLin.Domain.Services
                                             syncHander.Alert("拉取通知/同步数据失败，请检查网络！", "网络故障");
                                         }
                                     }
+                                }
+                            }
+                            else
+                            {
+                                nError++;
+                                if (nError > 3)
+                                {
+                                    result = new List<NotifyData>();
+                                    break;
                                 }
                             }
                             if (Wait(500 * i * 2) == false)
