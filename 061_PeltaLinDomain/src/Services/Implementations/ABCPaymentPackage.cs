@@ -81,9 +81,11 @@ namespace PeltaLin.Domain.Services.Implementations
                 return false;
             }
             ThirdPayPosScanCode.BookAmount = BookAmount;
-            // The message from the inner payment is overwritten below, so a failure reported here
-            // does not stop the method returning true.
-            ThirdPayPosScanCode.SetScanCode(code, out msg);
+            // A failure reported by the inner payment is returned with its message.
+            if (!ThirdPayPosScanCode.SetScanCode(code, out msg))
+            {
+                return false;
+            }
             //可以收款设置
             SuccessPayments = new[] { ThirdPayPosScanCode };
             msg = string.Empty;
