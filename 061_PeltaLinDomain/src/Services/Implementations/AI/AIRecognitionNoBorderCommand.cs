@@ -370,12 +370,12 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                 if (size > 0)
                 {
                     // Each entry here is allotted category_str_length + 4 bytes, so for 3 learned
-                    // images the buffer is 3 * 54 = 162 bytes. AI_GetImageIds is still given
-                    // category_str_length as the width.
+                    // images the buffer is 3 * 54 = 162 bytes. AI_GetImageIds is given the same
+                    // width.
                     int length = category_str_length + 4;
                     byte[] filenames = new byte[size * length];
 
-                    int status = OAIRecognizer.AI_GetImageIds(filenames, category_str_length);
+                    int status = OAIRecognizer.AI_GetImageIds(filenames, length);
                     if (status == 1)
                     {
                         responseModel.Result = true;

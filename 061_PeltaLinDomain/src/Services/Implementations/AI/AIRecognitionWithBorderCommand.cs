@@ -512,7 +512,7 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                     // images need 10 × 54 = 540 bytes.
                     int imageid_str_length = category_str_length + 4;
                     byte[] buffer = new byte[count * imageid_str_length];
-                    int returnValue = PeltaLin.Domain.Services.Implementations.AI.TAIRecognizer.AI_GetImageIds(buffer, category_str_length);
+                    int returnValue = PeltaLin.Domain.Services.Implementations.AI.TAIRecognizer.AI_GetImageIds(buffer, imageid_str_length);
                     if (returnValue == PeltaLin.Domain.Services.Implementations.AI.TAIRecognizer.SUCCESS)
                     {
                         responseModel.Result = true;
