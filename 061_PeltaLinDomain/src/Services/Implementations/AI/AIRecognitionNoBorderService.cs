@@ -156,6 +156,8 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                 return remoteModelResult;
             }
 
+            //失败的话恢复之前的模型
+            AIProductExpandServicesV4.FailRestoreBackupFolder(AIProductExpandServicesV4.GetAIModeFileName());
             return new AIProductScanResponseModel(){Msg = "请关闭PosPal.ClientHost_x64进程后在操作"};
         }
         #endregion

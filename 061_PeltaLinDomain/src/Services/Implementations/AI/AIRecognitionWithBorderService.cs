@@ -126,6 +126,8 @@ namespace PeltaLin.Domain.Services.Implementations.AI
             }
             else
             {
+                //失败的话恢复之前的模型
+                AIProductExpandServicesV4.FailRestoreBackupFolder(AIProductExpandServicesV4.GetAIModeFileName());
                 AIProductScanResponseModel model = new AIProductScanResponseModel() { Msg = "请关闭PosPal.ClientHost_x64进程后在操作" };
                 return model;
             }
