@@ -181,13 +181,20 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                         PeltalinClientNotify(syncMsg.uid, PosClientContext.deviceId + $"设备号收到消息，删除失败：" + failParam.ToJson(), 30);
                     }
                     // The caller gets the barcodes that failed, and an empty list means all were
-                    // deleted. An exception also returns an empty list, so the two cases cannot be
-                    // told apart from the result alone.
+                    // deleted. An exception returns every requested barcode as failed.
                     return failParam;
                 }
                 catch (Exception ex) {
                     LoggerFactory.GetLogger().ErrorAsync($"AI工具删除执行DeleteDataV4失败: " + ex);
-                    return new List<string>();
+                    try
+                    {
+                        PeltalinClientNotify(syncMsg.uid, PosClientContext.deviceId + $"设备号收到消息，删除失败：" + ex.Message, 30);
+                    }
+                    catch (Exception notifyEx)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync($"AI工具删除通知失败: " + notifyEx);
+                    }
+                    return syncMsg?.param ?? new List<string>();
                 }
             }
         }
@@ -373,6 +380,8 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                     byte[] _buffer;
                     // Both the bitmap and the stream are disposed here, so the file on disk is not
                     // held open while the learning call runs.
+                    try
+                    {
                     using (var bitmap = new Bitmap(downloadFile))
                     using (var memoryStream = new MemoryStream())
                     {
@@ -386,6 +395,12 @@ namespace PeltaLin.Domain.Services.Implementations.AI
                             Location = new RectangleF(0, 0, bitmap.Width, bitmap.Height),
                         };
                         imageBuffer.Add(recordItem);
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync($"AI工具读取学习图片失败: {downloadFile} " + ex);
+                        return false;
                     }
                     if (_buffer != null)
                     {
