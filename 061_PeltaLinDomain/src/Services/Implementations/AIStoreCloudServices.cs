@@ -69,7 +69,7 @@ namespace PeltaLin.Domain.Services.Implementations
                     Directory.CreateDirectory(insertTempPath);
                 }
                 // A null id array skips the deletion step. The check in the loop below then treats
-                // every image as missing from the card, so all of them are re-registered.
+                // every image as missing from the card, so every local copy is re-registered.
                 if (acceleratorCardAllIds != null)
                 {
                     var allids = items.Select(t => t.imageId);
@@ -110,11 +110,11 @@ namespace PeltaLin.Domain.Services.Implementations
                     var localImage = System.IO.Path.Combine(insertTempPath, imageId);
                     if (!File.Exists(localImage))
                     {
-                        downloadServices.DownloadFile("http://custfile.example/" + basePath + imageId, imageId, insertTempPath, setp => { });
+                        downloadServices.DownloadFile("http://custfile.example/" + basePath + imageId, imageId, localImage, setp => { });
                     }
                     // An image is copied only if the card lacks it and the local file exists. That
                     // covers a download that did not produce a file.
-                    if (acceleratorCardAllIds == null || (!acceleratorCardAllIds.Contains(item.imageId) && System.IO.File.Exists(localImage)))
+                    if ((acceleratorCardAllIds == null || !acceleratorCardAllIds.Contains(item.imageId)) && System.IO.File.Exists(localImage))
                     {
                         if (!Directory.Exists(newAIFasterTempPath))
                         {
@@ -562,8 +562,8 @@ namespace PeltaLin.Domain.Services.Implementations
                         string localImage = Path.Combine(AITemp, fileName);
                         if (!File.Exists(localImage))
                         {
-                            // The path argument here is the full file path, whereas AICheckMode
-                            // passes the folder.
+                            // The path argument here is the full file path, as AICheckMode
+                            // passes it too.
                             downloadServices.DownloadFile("http://custfile.example/" + basePath + fileName, fileName, localImage,
                            step =>
                            {
