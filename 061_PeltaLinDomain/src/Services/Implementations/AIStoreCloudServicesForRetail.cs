@@ -494,6 +494,11 @@ namespace PeltaLin.Domain.Services.Implementations
                 //特征为空或需要刷新时重新提取特征
                 if (String.IsNullOrWhiteSpace(data.feature) | isRefreshFeature)
                 {
+                    if (!File.Exists(filePath))
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync("AI图片文件不存在imageid=" + data.imageId);
+                        continue;
+                    }
                     var imageBuffer = File.ReadAllBytes(filePath);
                     var model = new AIProductScanRequestModel()
                     {
