@@ -178,7 +178,15 @@ namespace PeltaLin.Domain.Services.Implementations
                 catch (Exception ex)
                 {
                     LoggerFactory.GetLogger().ErrorAsync($"AI工具删除执行DeleteDataV4失败: {ex}");
-                    return new List<string>();
+                    try
+                    {
+                        PeltalinClientNotify(syncMsg.uid, PosClientContext.deviceId + "设备号收到消息，删除失败：" + ex.Message, 30);
+                    }
+                    catch (Exception notifyEx)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync($"AI工具删除通知失败: {notifyEx}");
+                    }
+                    return syncMsg.param != null ? new List<string>(syncMsg.param) : null;
                 }
             }
         }
@@ -329,6 +337,8 @@ namespace PeltaLin.Domain.Services.Implementations
                         byte[] imageBuffer = null;
                         // The Bitmap keeps the downloaded file locked until disposed. Disposing it
                         // here, before the learn call, lets File.Delete below succeed.
+                        try
+                        {
                         using (Bitmap bm = new Bitmap(fullFileName))
                         {
                             using (MemoryStream ms = new MemoryStream())
@@ -344,6 +354,12 @@ namespace PeltaLin.Domain.Services.Implementations
                                 };
                                 productAreas.Add(p);
                             }
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            LoggerFactory.GetLogger().ErrorAsync($"AI工具读取学习图片失败: {fullFileName} " + ex);
+                            return false;
                         }
 
                         if (imageBuffer != null)
