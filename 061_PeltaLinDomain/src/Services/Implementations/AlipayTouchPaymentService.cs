@@ -144,6 +144,7 @@ namespace PeltaLin.Domain.Services.Implementations
             else
             {
                 useNFCCardPay = false;
+                _useCustomerPay = false;
                 status = GetScanCodeByTouch(payAmount, out string barcode, out message);
                 alipayTouchPaymentResult = new AlipayTouchPaymentResult { Barcode = barcode };
             }
@@ -303,6 +304,7 @@ namespace PeltaLin.Domain.Services.Implementations
             }
             else
             {
+                _useCustomerPay = false;
                 ret = _abcpService.StartFastNFCPay(payAmount, Guid.NewGuid().ToString(), out barCode, out message);
             }
 
