@@ -256,9 +256,9 @@ namespace PeltaLin.Domain.Services.Implementations
                 foreach (var commision in commisionDistributedInfo.commissions)
                 {
                     // The Contains check keeps each area once.
-                    if (!areaList.Contains(commisionDistributedInfo.areaId))
+                    if (!areaList.Contains(commision.areaId))
                     {
-                        areaList.Add(commisionDistributedInfo.areaId);   // 地区
+                        areaList.Add(commision.areaId);   // 地区
                     }
                 }
             }
