@@ -174,6 +174,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 {
                     LoggerFactory.GetLogger().ErrorAsync("BarcodeScaleDeviceServices-AutoTransferToDevices（EX）：", ex);
                     device.TransferState = "failure";
+                    GetTransferFailForBarcodeScaleso.Add(device);
                 }
             }
             // The driver message in msg is replaced by one general text when any scale failed.
