@@ -39,8 +39,8 @@ namespace PeltaLin.Domain.Services.Implementations
             {
                 var result = this.DoJavaApiRequest<BaseApiModel, ApiResult<List<BrotherUser>>>("peltalin-api2/pos/v1/user/queryAllBrotherUsers", new BaseApiModel(), 30000);
                 // The result is taken whatever the status; a message, if any, is logged, but the
-                // returned list still comes from the response.
-                brotherUsers = result.Result;
+                // returned list still comes from the response when it carries one.
+                brotherUsers = result.Result ?? new List<BrotherUser>();
                 var message = result.GetMessage();
                 if (!string.IsNullOrEmpty(message))
                 {
@@ -66,7 +66,7 @@ namespace PeltaLin.Domain.Services.Implementations
             try
             {
                 var result = this.DoJavaApiRequest<BaseApiModel, ApiResult<List<BrotherUser>>>("peltalin-api2/pos/v1/user/queryParentAndBrothersAndChildrenUsers", new BaseApiModel(), 30000);
-                brotherUsers = result.Result;
+                brotherUsers = result.Result ?? new List<BrotherUser>();
                 var message = result.GetMessage();
                 if (!string.IsNullOrEmpty(message))
                 {
@@ -145,7 +145,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 var result = this.DoJavaApiRequest<BaseApiModel, ApiResult<IEnumerable<string>>>("peltalin-api2/pos/v1/customer/queryCustomerShareUserIds", new BaseApiModel(), 30000);
                 // The returned ids are the user ids of every store in the account's
                 // customer-sharing group.
-                customerShareUserIds = result.Result;
+                customerShareUserIds = result.Result ?? new List<string>();
                 var message = result.GetMessage();
                 if (!string.IsNullOrEmpty(message))
                 {

@@ -45,5 +45,16 @@ namespace PeltaLin.Tests.PosTouch.Leisure
             Assert.Equal(new[] { "Store One", "Branch Seven" }, departments.Skip(1).Select(o => o.Text).ToArray());
             Assert.Contains(store.Requests, r => r.StartsWith("/peltalin-api2/pos/v1/user/queryAllBrotherUsers"));
         }
+
+        [Fact]
+        public void SiblingStoresRefusedWithoutData_AreAnEmptyList()
+        {
+            store.Reply = "{\"status\":\"error\",\"messages\":[\"busy\"]}";
+
+            var stores = new BrotherUserServices().QueryAllBrotherUsers();
+
+            Assert.NotNull(stores);
+            Assert.Empty(stores);
+        }
     }
 }
