@@ -394,8 +394,8 @@ namespace PeltaLin.Domain.Services.Implementations
         }
 
         /// <summary>
-        /// Replaces UsedCoupons entirely; qty is not used. Quantity keeps its default, so the
-        /// filters in DoPay and ValiateCoupon skip these entries unless Quantity is set later.
+        /// Replaces UsedCoupons entirely; every entry takes qty as its Quantity, so the filters in
+        /// DoPay and ValiateCoupon skip these entries when qty is zero or less.
         /// </summary>
         public bool SetCommonCoupon(IEnumerable<CommonCouponItem> coupons, int qty, out string msg)
         {
@@ -407,6 +407,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 CouponOrderNo = o.couponOrderNo,
                 CouponType = o.couponType,
                 DealValue = o.dealValue,
+                Quantity = qty,
                 PaymethodCode = this.paymentCode
             }).ToList();
             return true;
