@@ -84,6 +84,8 @@ namespace PeltaLin.Domain.Services.Implementations
         public override bool Premise(out string msg)
         {
             var success = base.Premise(out msg);
+            if (!success)
+                return false;
             if (File.Exists(ComponentPath))
             {
                 try
