@@ -33,9 +33,10 @@ namespace PeltaLin.Domain.Services.Implementations
             }
             catch(Exception ex)//泛型,异常处理
             {
-                // A failure is only written to the console and not rethrown, so the sync goes on
-                // with the next entity type and the callback is never invoked here.
+                // A failure is written to the console and rethrown to the caller;
+                // the callback is never invoked here.
                 System.Console.WriteLine(ex.ToString());
+                throw;
             }
         }
     }
