@@ -125,6 +125,8 @@ namespace PeltaLin.Domain.Services.Implementations
 			// after a cancel has finished.
 			lock (cancelEntrySyncObject)
 			{
+				// Interrupts a running wait so that it releases the inner lock.
+				cannelDelegate?.DynamicInvoke();
 				lock (cancelSyncObject)
 				{
 					// Set before the remote call so a failed cancel still counts as manual.
@@ -197,6 +199,8 @@ namespace PeltaLin.Domain.Services.Implementations
 		/// </summary>
 		public bool DoManualCompletion(ManualCompletionInformation info, Action<ProgressStep> checkProgressCallback)
 		{
+			// Interrupts a running wait so that it releases the lock.
+			cannelDelegate?.DynamicInvoke();
 			lock (cancelSyncObject)
 			{
 				HasManualCompletion = true;
