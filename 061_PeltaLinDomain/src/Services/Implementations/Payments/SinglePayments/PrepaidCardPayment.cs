@@ -26,7 +26,7 @@ namespace PeltaLin.Domain.Services.Implementations.Payments.SinglePayments
             var requestPayAmount = System.Math.Abs(context.RequestPayAmount);
             // Amount still due: payable 100 with 30 already paid leaves 70.
             var willPayAmount = payableAmount - paidAmount;
-            var allCardAmount = context.UsedShoppingCards.Sum(o => o.Amount);
+            var allCardAmount = context.UsedPrepaidCards.Sum(o => o.Amount);
             // The requested amount may not exceed the summed card amounts.
             if (requestPayAmount > allCardAmount)
             {
