@@ -237,9 +237,18 @@ namespace PeltaLin.Domain.Services.Implementations
                 // than the input or empty.
                 if (!string.IsNullOrEmpty(item.feature))
                 {
-                    // Convert.FromBase64String throws FormatException on malformed text, which
-                    // ends the whole push before anything is sent to the face service.
-                    var feature = Convert.FromBase64String(item.feature);
+                    // Convert.FromBase64String throws FormatException on malformed text. Such a
+                    // record is logged and skipped, and the rest are still pushed.
+                    byte[] feature;
+                    try
+                    {
+                        feature = Convert.FromBase64String(item.feature);
+                    }
+                    catch (FormatException ex)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync("人脸识别[同步]：特征值格式错误 " + item.customerUid, ex);
+                        continue;
+                    }
                     var faceID = new FeatureWithFaceID
                     {
                         feature = feature,

@@ -81,14 +81,23 @@ namespace PeltaLin.Domain.Services.Implementations
         public bool FacePushFeatureInit(IEnumerable<CustomerFaceOfflineInfo> list)
         {
             // Rows with an empty feature are skipped; a non-empty value that is not valid Base64
-            // throws from Convert.FromBase64String and ends initialization.
+            // is logged and skipped, and the rest are still pushed.
             List<FeatureWithFaceID> faceIdList = new List<FeatureWithFaceID>();
 
             foreach (var item in list)
             {
                 if (!string.IsNullOrEmpty(item.feature))
                 {
-                    byte[] feature = Convert.FromBase64String(item.feature);
+                    byte[] feature;
+                    try
+                    {
+                        feature = Convert.FromBase64String(item.feature);
+                    }
+                    catch (FormatException ex)
+                    {
+                        LoggerFactory.GetLogger().ErrorAsync("人脸识别[同步]：特征值格式错误 " + item.customerUid, ex);
+                        continue;
+                    }
                     var model = new FeatureWithFaceID()
                     {
                         feature = feature,
