@@ -110,12 +110,13 @@ namespace PeltaLin.Domain.Services.Implementations
                     if (span > ts)
                     {
                         // Each wait is capped at 14 days. A task due in 20 days sleeps 14 days and
-                        // is then queued anyway.
-                        if (span.TotalDays > 14)
+                        // then waits out the remaining time before it is queued.
+                        while (span.TotalDays > 14)
                         {
                             Thread.Sleep(new TimeSpan(14, 0, 0, 0));
+                            span = startTime - DateTime.Now;
                         }
-                        else
+                        if (span > ts)
                         {
                             Thread.Sleep(span);
                         }
