@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Runtime.InteropServices;
 using PeltaLin.Domain.Objects;
 using System.Drawing;
 using PeltaLin.SelfHelpModeUtils;
@@ -23,6 +24,9 @@ namespace PeltaLin.Domain.Services.Implementations
         private string m_secret_id;
         private string m_secret_key;
         private string detectUrl = "https://recognition.image.myqcloud.com/face/detect";
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
 
         /// <summary>
@@ -82,7 +86,15 @@ namespace PeltaLin.Domain.Services.Implementations
                             g.DrawImage(image, 0, 0, new Rectangle(intX, intY, intWidth, intHeight), GraphicsUnit.Pixel);
                             // FromHbitmap copies the pixels into a new bitmap, which is why rec
                             // and g can be disposed right after.
-                            image = Bitmap.FromHbitmap(rec.GetHbitmap());
+                            var hBitmap = rec.GetHbitmap();
+                            try
+                            {
+                                image = Bitmap.FromHbitmap(hBitmap);
+                            }
+                            finally
+                            {
+                                DeleteObject(hBitmap);
+                            }
                             g.Dispose();
                             rec.Dispose();
                             return true;
