@@ -72,9 +72,12 @@ namespace PeltaLin.Domain.Services.Implementations
         public static void UsedStoreOrderSeq(int seq)
         {
             const string sourceId = "StoreOrder";
-            if (_sourceSeqHistoryList.TryGetValue<SeqInfo>(o => o.SourceId == sourceId && o.Seq == seq, out var seqInfo))
+            lock (_asyncState)
             {
-                UsedSeq(sourceId, seqInfo.Seq, seqInfo.Date);
+                if (_sourceSeqHistoryList.TryGetValue<SeqInfo>(o => o.SourceId == sourceId && o.Seq == seq, out var seqInfo))
+                {
+                    UsedSeq(sourceId, seqInfo.Seq, seqInfo.Date);
+                }
             }
         }
 
@@ -83,9 +86,12 @@ namespace PeltaLin.Domain.Services.Implementations
             string sourceId = "ProductOrder." + weborderno;
             // Matches any reservation for this order number, since each product order source holds
             // at most one reservation.
-            if (_sourceSeqHistoryList.TryGetValue<SeqInfo>(o => o.SourceId == sourceId, out var seqInfo))
+            lock (_asyncState)
             {
-                UsedSeq(sourceId, seqInfo.Seq, seqInfo.Date);
+                if (_sourceSeqHistoryList.TryGetValue<SeqInfo>(o => o.SourceId == sourceId, out var seqInfo))
+                {
+                    UsedSeq(sourceId, seqInfo.Seq, seqInfo.Date);
+                }
             }
         }
         #endregion
