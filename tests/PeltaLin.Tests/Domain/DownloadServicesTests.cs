@@ -84,5 +84,13 @@ namespace PeltaLin.Tests.Domain
             Assert.True(Download("b.exe"));
             Assert.Equal("old", File.ReadAllText(Path.Combine(dir, "b.exe")));
         }
+
+        [Fact]
+        public void InstallDownload_ServerError_IsNotReportedAsDownloaded()
+        {
+            var served = Serve(500, "error");
+            Assert.False(Download("c.exe"));
+            served.Wait(5000);
+        }
     }
 }

@@ -533,6 +533,11 @@ namespace PeltaLin.Domain.Services.Implementations
 
                 });
 
+                if (!resultsSuccess)
+                {
+                    return false;
+                }
+
                 string localSetupFilePath = Path.Combine(updateStatus.SaveDir, result.url.Split('/').Last());
 
                 updateStatus.ToVersion = new Version(result.maxVersion);
