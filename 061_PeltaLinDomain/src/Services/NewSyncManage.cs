@@ -321,6 +321,8 @@ namespace PeltaLin.Domain.Services
                     }
                     else
                     {
+                        tokenGet = SecurityContext.Account.Password;
+                        mode = LoginMode.PwdLogin;
                         m_ErrorWaitTime += ERROR_WAIT_TIME;
                         if (m_ErrorWaitTime > MAX_ERROR_WAIT_TIME)
                         {
