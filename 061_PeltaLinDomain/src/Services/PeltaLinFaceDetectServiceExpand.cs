@@ -42,7 +42,7 @@ namespace PeltaLin.Domain.Services
 
             // The check only applies when face is enabled on the Posapal platform. An empty local
             // version means no model has been loaded yet, so there is nothing to compare.
-            if (model.IsOpen == 1 && model.FacePlatform == (int)FacePlatform.Posapal)
+            if (model != null && model.IsOpen == 1 && model.FacePlatform == (int)FacePlatform.Posapal)
             {             
                 string platformVersion = model.version;              
                 string localVersion = PeltaLinFaceDetectService.Instance.FaceModelVersion;
@@ -221,6 +221,7 @@ namespace PeltaLin.Domain.Services
 
 
             bool reuslt = false;
+            bool pageFailed = false;
             try
             {
                 IStoreApiServices storeApiServices = ObjectsContainer.GetObject<IStoreApiServices>(false);
@@ -255,30 +256,29 @@ namespace PeltaLin.Domain.Services
                                 var add = customerFaceOfflineInfoRepository.AddBatchCustomerFaceOfflineInfo(haveFaceData);
                                 if (add)
                                 {
-                                    // The last-query time advances only when both the local save
-                                    // and the engine push succeed, so a failed page is fetched
-                                    // again next sync.
+                                    // A page counts as failed unless both the local save and the
+                                    // engine push succeed, so the whole sync is fetched again
+                                    // next time.
                                     var addsucess = PeltaLinFaceDetectService.Instance.FacePushFeature(haveFaceData);
-                                    if (addsucess)
+                                    if (!addsucess)
                                     {
-                                        ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>(false);
-                                        systemSettingRepository.Set(SystemSettingKey.CustomerFaceLastQueryTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                                        pageFailed = true;
                                     }
 
                                 }
-                                else LoggerFactory.GetLogger().DebugAsync("人脸识别[同步]：添加数据出错" + formData.Msg);
+                                else { pageFailed = true; LoggerFactory.GetLogger().DebugAsync("人脸识别[同步]：添加数据出错" + formData.Msg); }
                             }
                         }
                         // Pages are fetched recursively until curPage*pageSize reaches totalSize,
-                        // e.g. 3*100 >= 250 stops after page 3. The recursive call's result is
-                        // ignored, and its msg overwrites this one. If Result is null this throws,
+                        // e.g. 3*100 >= 250 stops after page 3. A failed later page fails this
+                        // call too, and its msg overwrites this one. If Result is null this throws,
                         // and the catch reports failure.
                         if (formData.Result.curPage * formData.Result.pageSize < formData.Result.totalSize)
                         {
                             queryFaceDataRequestModel.curPage += 1;
-                            PageQueryCustomerFaceInfo(queryFaceDataRequestModel, out msg);
+                            if (!PageQueryCustomerFaceInfo(queryFaceDataRequestModel, out msg)) pageFailed = true;
                         }
-                        reuslt = true;
+                        reuslt = !pageFailed;
                     }
                     else
                     {
@@ -319,7 +319,12 @@ namespace PeltaLin.Domain.Services
                     faceLibVersion = PeltaLinFaceDetectService.Instance.FaceModelVersion,
                     lastQueryTime = lastQueryTime
                 };
-                return PageQueryCustomerFaceInfo(queryFaceDataRequestModel, out msg);
+                bool synced = PageQueryCustomerFaceInfo(queryFaceDataRequestModel, out msg);
+                if (synced)
+                {
+                    systemSettingRepository.Set(SystemSettingKey.CustomerFaceLastQueryTime, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                }
+                return synced;
             }
             else
                 return false;
