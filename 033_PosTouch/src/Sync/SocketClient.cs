@@ -846,10 +846,17 @@ namespace PosTouch.Sync
                 {
                     // Plain notices run asynchronously on the thread pool, so the receive loop is
                     // not blocked by handler work.
-                    NotifyHandler.BeginInvoke(resp.Notify, ar =>
+                    var handler = NotifyHandler;
+                    if (handler != null)
                     {
-                        NotifyHandler.EndInvoke(ar);
-                    }, null);
+                        foreach (INotifyHandler h in handler.GetInvocationList())
+                        {
+                            h.BeginInvoke(resp.Notify, ar =>
+                            {
+                                h.EndInvoke(ar);
+                            }, null);
+                        }
+                    }
                 }
             }
 
@@ -965,7 +972,7 @@ namespace PosTouch.Sync
             if (!shutdown)
             {
                 LoggerFactory.GetLogger().Info($"关闭, 准备重连.");
-                if (!this.BeginConnect())
+                if (m_bAutoReconnect && !this.BeginConnect())
                 {
                     LoggerFactory.GetLogger().Info($"发起重连失败.");
                 }
@@ -1119,6 +1126,10 @@ namespace PosTouch.Sync
             // then does not reconnect.
             m_Stoped = true;
             CloseClientSocket(true);
+            if (m_HeartTimer != null)
+            {
+                m_HeartTimer.Dispose();
+            }
             FastDetailNotifyHandler.Stop();
             SlowDetailNotifyHandler.Stop();
         }

@@ -790,10 +790,17 @@ namespace PeltaLin.Domain.Services
                 {
                     // Plain notifications are raised asynchronously so the receive thread is not
                     // blocked.
-                    NotifyHandler.BeginInvoke(resp.Notify, ar =>
+                    var handler = NotifyHandler;
+                    if (handler != null)
                     {
-                        NotifyHandler.EndInvoke(ar);
-                    }, null);
+                        foreach (INotifyHandler h in handler.GetInvocationList())
+                        {
+                            h.BeginInvoke(resp.Notify, ar =>
+                            {
+                                h.EndInvoke(ar);
+                            }, null);
+                        }
+                    }
                 }
             }
 
@@ -902,7 +909,7 @@ namespace PeltaLin.Domain.Services
             if (!shutdown)
             {
                 logger.Info("关闭, 准备重连.");
-                if (!BeginConnect())
+                if (m_bAutoReconnect && !BeginConnect())
                 {
                     logger.Info("发起重连失败.");
                 }
@@ -1053,6 +1060,10 @@ namespace PeltaLin.Domain.Services
         {
             m_Stoped = true;
             CloseClientSocket(true);
+            if (m_HeartTimer != null)
+            {
+                m_HeartTimer.Dispose();
+            }
             FastDetailNotifyHandler.Stop();
             SlowDetailNotifyHandler.Stop();
         }
