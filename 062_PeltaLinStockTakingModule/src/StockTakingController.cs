@@ -132,7 +132,7 @@ namespace PeltaLin.StockTakingModule
         {
             if (IsWindowClosed())
             {
-                MessageBox.OKShow(StockTakingService.CurrentWindow, "当前界面发生错误，无法弹窗".Localize(), "● 系统消息".Localize(), "确认".Localize());
+                MessageBox.OKShow(StockTakingService?.CurrentWindow, "当前界面发生错误，无法弹窗".Localize(), "● 系统消息".Localize(), "确认".Localize());
                 return;
             }
             MessageBox.OKShow(this.StockTakingService.CurrentWindow, message, "● 系统消息".Localize(), "确认".Localize());
@@ -142,7 +142,7 @@ namespace PeltaLin.StockTakingModule
         {
             if (IsWindowClosed())
             {
-                MessageBox.OKShow(StockTakingService.CurrentWindow, "当前界面发生错误，无法弹窗".Localize(), "● 系统消息".Localize(), "确认".Localize());
+                MessageBox.OKShow(StockTakingService?.CurrentWindow, "当前界面发生错误，无法弹窗".Localize(), "● 系统消息".Localize(), "确认".Localize());
                 return false;
             }
             // Both captions give an OK/Cancel box; only OK gives an OK box; no OK caption shows
