@@ -328,7 +328,7 @@ namespace PeltaLin.StockTakingModule.Views
                             return;
                         }
                         PageStoreDataGrid.ScrollIntoView(this.PageStoreDataGrid.Items[indexRow]);
-                        if (CurrViewModel.IsSearchMode)
+                        if (CurrViewModel?.IsSearchMode == true)
                         {
                             // Queued again at ContextIdle so the scrolled row has been generated
                             // and laid out before its cell is looked up. Taking the lock first
