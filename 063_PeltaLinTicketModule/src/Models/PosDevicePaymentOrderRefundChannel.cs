@@ -65,7 +65,7 @@ namespace PeltaLin.TicketModule.Models
                 // Union 3 payments with no record are dropped and left unrefunded on the device;
                 // any other payment with no record blocks the whole refund.
                 pPayment = pPayment.Where(o => !tmpPayments.Contains(o)).ToList();
-                if (pPayment.Any())
+                if (pPayment.Any(o => o.PayDeviceResult == null))
                 {
                     message = "未找到pos设备的支付记录，暂不支持退款！".Localize();
                     LoggerFactory.GetLogger().WarnFormat(
@@ -86,8 +86,11 @@ namespace PeltaLin.TicketModule.Models
                         BuildPaymentSummary(tmpPayments)
                         );
                     // Reached only when every payment without a record was union 3; payments that
-                    // did have records are not refunded here.
-                    return true;
+                    // did have records continue to the device refund below.
+                    if (!pPayment.Any())
+                    {
+                        return true;
+                    }
                 }
             }
 

@@ -87,13 +87,16 @@ namespace PeltaLin.TicketModule.Models
 
                 tmpPayments = tmpPayments.Where(o => !unknownDevicePayments.Contains(o)).ToList();
 
-                if (tmpPayments.Any())
+                if (tmpPayments.Any(o => o.PayDeviceResult == null))
                 {
                     message = LocalizeExtensions.Localize("未找到pos设备的支付记录，暂不支持退款！");
                     return false;
                 }
 
-                return true;
+                if (!tmpPayments.Any())
+                {
+                    return true;
+                }
             }
 
             var deviceRefundInfos = tmpPayments.Select(o => new PosDeviceRefundService.PosDeviceRefundInfo(o.PayMethodCode, o.PayDeviceResult, TransactionType.Refund, o.RefundAmount, null))
