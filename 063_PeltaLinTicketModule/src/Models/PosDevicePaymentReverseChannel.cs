@@ -76,7 +76,7 @@ namespace PeltaLin.TicketModule.Models
                 // Code 3 payments without a record are set aside. Any other device payment without
                 // a record aborts the whole refund.
                 refundPayments = refundPayments.Where(o => !tmpPayments.Contains(o)).ToList();
-                if (refundPayments.Any())
+                if (refundPayments.Any(o => o.PayDeviceResult == null))
                 {
                     message = "未找到pos设备的支付记录，暂不支持退款！".Localize();
                     LoggerFactory.GetLogger().WarnFormat(
@@ -94,8 +94,11 @@ namespace PeltaLin.TicketModule.Models
                     GetTicketUid(sourceTicket),
                     BuildPaymentSummary(tmpPayments));
                 // Only code 3 payments lacked a record, so they are skipped and the other device
-                // payments are not refunded here either.
-                return true;
+                // payments are refunded below.
+                if (!refundPayments.Any())
+                {
+                    return true;
+                }
             }
 
             // A missing PayMethodCode becomes 0. Every entry is built as a Reverse transaction for
