@@ -170,18 +170,22 @@ namespace PeltaLin.TicketModule.Models
 
             // These methods are refunded on the GMC terminal as a wave-card entry, and they never
             // take the JLPay detour below.
-            var isICCard = (refundInfo.PayMethod == PayMethod.JLK_JF.ToString() || refundInfo.PayMethod == PayMethod.银联预付扫码.ToString() || refundInfo.PayMethodCode == -85);
+            var isICCard = (refundInfo.PayMethod == nameof(PayMethod.JLK_JF) || refundInfo.PayMethod == PayMethod.银联预付扫码.ToString() || refundInfo.PayMethodCode == -85);
 
             // PayMethodCode 3, the JLK name and the IC-card methods all land here. Any non-null
             // result here stops later actions from seeing the payment.
-            if (refundInfo.PayMethodCode == 3 || refundInfo.PayMethod == PayMethod.JLK.ToString() || isICCard)
+            if (refundInfo.PayMethodCode == 3 || refundInfo.PayMethod == nameof(PayMethod.JLK) || isICCard)
             {
                 // If a JLPay terminal is present, non-IC payments are handed to JLPayDeviceRefund.
                 // That method can return null when the payment does not match its own codes, and
-                // this method then returns null too, so the later actions still get a turn.
+                // the payment is then refunded on the GMC terminal below.
                 if (JLPayDevice.IsExist && !isICCard)
                 {
-                    return this.JLPayDeviceRefund(ticket, refundInfo, out message);
+                    var jlPayResult = this.JLPayDeviceRefund(ticket, refundInfo, out message);
+                    if (jlPayResult != null)
+                    {
+                        return jlPayResult;
+                    }
                 }
 
                 if (!new GmcDevice().Enable)
@@ -302,7 +306,7 @@ namespace PeltaLin.TicketModule.Models
 
             // Matched by name or by codes 35/36. The names are normally claimed earlier by
             // GMCDeviceRefund.
-            if (refundInfo.PayMethod == PayMethod.JLK.ToString() || refundInfo.PayMethodCode == 35 || refundInfo.PayMethod == PayMethod.JLK_JF.ToString() || refundInfo.PayMethodCode == 36)
+            if (refundInfo.PayMethod == nameof(PayMethod.JLK) || refundInfo.PayMethodCode == 35 || refundInfo.PayMethod == nameof(PayMethod.JLK_JF) || refundInfo.PayMethodCode == 36)
             {
                 if (!new GmcJLKDevice().Enable)
                 {
