@@ -107,6 +107,8 @@ namespace PeltaLin.TicketModule.Models
                 return false;
             }
 
+            _canExecute = false;
+
             if (!this.CheckReturnProducts(out message))
             {
                 WriteInfoLog($"[校验选中的商品] 失败：{message ?? string.Empty}");

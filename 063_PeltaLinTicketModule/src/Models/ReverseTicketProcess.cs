@@ -131,6 +131,8 @@ namespace PeltaLin.TicketModule.Models
                 return false;
             }
 
+            _canExecute = false;
+
             if (_ticketRefundInfo == null)
             {
                 return false;

@@ -94,6 +94,8 @@ namespace PeltaLin.TicketModule.ViewModels.Impl
                 return false;
             }
 
+            _canExecute = false;
+
             if (_ticketRefundInfo == null)
             {
                 return false;
