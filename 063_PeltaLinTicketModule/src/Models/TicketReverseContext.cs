@@ -128,7 +128,7 @@ namespace PeltaLin.TicketModule.Models
                                 UId = ticketPayment?.UId ?? 0,
                                 PayMethod = ticketPayment?.PayMethod,
                                 TicketUId = ticketPayment?.TicketUId ?? request.TicketSource.UId,
-                                PayMethodCode = ticketPayment?.PayMethodCode,
+                                PayMethodCode = ticketPayment?.PayMethodCode ?? refundPayment.payMethodCode,
                                 Amount = refundPayment.remainedAmount,
                                 PayDeviceResult = localPayDeviceResult
                             };
