@@ -151,8 +151,8 @@ namespace PeltaLin.TicketModule.Models
                             var ticketPayment = request.TicketSourcePayments?.FirstOrDefault(o => o.PayMethodCode == refundPayment.payMethodCode);
 
                             PayDeviceResult payDeviceResult = ticketPayment?.PayDeviceResult;
-                            // The local pay history always wins; when it is blank the device
-                            // result is cleared even if the original ticket payment had one.
+                            // The local pay history wins; when it is blank the device result
+                            // of the original ticket payment is used.
                             if (!string.IsNullOrWhiteSpace(refundPayment.localPayHistory))
                             {
                                 payDeviceResult = Core.Json.JsonHelper
@@ -160,7 +160,7 @@ namespace PeltaLin.TicketModule.Models
                             }
                             else
                             {
-                                payDeviceResult = null;
+                                payDeviceResult = ticketPayment?.PayDeviceResult;
                             }
 
                             // With no matching ticket payment, UId becomes 0 and the ticket id

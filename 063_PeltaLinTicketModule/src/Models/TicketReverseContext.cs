@@ -112,15 +112,15 @@ namespace PeltaLin.TicketModule.Models
                             // payments share a code, the first one wins.
                             var ticketPayment = request.TicketPaymentsSource?.FirstOrDefault(o => o.PayMethodCode == refundPayment.payMethodCode);
                             var localPayDeviceResult = ticketPayment?.PayDeviceResult;
-                            // The device record always comes from the response. A record stored on
-                            // the ticket payment is ignored when the response has none.
+                            // The device record comes from the response. A record stored on the
+                            // ticket payment is used when the response has none.
                             if (!string.IsNullOrWhiteSpace(refundPayment.localPayHistory))
                             {
                                 localPayDeviceResult = JsonHelper.ToObject<PayDeviceResult>(refundPayment.localPayHistory);
                             }
                             else
                             {
-                                localPayDeviceResult = null;
+                                localPayDeviceResult = ticketPayment?.PayDeviceResult;
                             }
 
                             TicketPayment tp = new TicketPayment()

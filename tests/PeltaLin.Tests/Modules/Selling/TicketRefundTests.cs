@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PeltaLin.Domain.Objects;
+using PeltaLin.POSExternalDeviceServiceFramework.PayDevices;
 using PeltaLin.TicketModule.Models;
 using Xunit;
 using V = PeltaLin.Domain.Objects.ValidateTicketResponseModel;
@@ -40,6 +41,33 @@ namespace PeltaLin.Tests.Modules.Selling
 
             Assert.Equal(new[] { (1, 25m, 5L, 77L), (60, 20m, 0L, 77L) },
                 payments.Select(p => (p.PayMethodCode.Value, p.Amount, p.UId, p.TicketUId)));
+        }
+
+        [Fact]
+        public void A_till_refund_keeps_the_device_record_of_the_ticket_payment_and_the_server_pay_code()
+        {
+            var record = new PayDeviceResult();
+            var payments = new[] { new TicketPayment { UId = 5, TicketUId = 77, PayMethod = "card", PayMethodCode = 3, Amount = 30m, PayDeviceResult = record } };
+            var validation = new V
+            {
+                refundInfos = new V.RefundInfos
+                {
+                    refundPayments = new List<V.RefundPayment>
+                    {
+                        new V.RefundPayment { payMethodCode = 3, remainedAmount = 30m }, // no localPayHistory
+                        new V.RefundPayment { payMethodCode = 7, remainedAmount = 5m },  // not among the ticket's payments
+                    }
+                }
+            };
+
+            var voided = new TicketReverseContext(new TicketReverseServiceRequestModel { TicketSource = new Ticket { UId = 77 }, TicketPaymentsSource = payments }, validation).NeedClentRefundPayments;
+            var refunded = new TicketOrderRefundContext(new TicketRefundServiceRequestModel { TicketSource = new Ticket { UId = 77 }, TicketSourcePayments = payments }, validation).NeedClentRefundPayments;
+
+            foreach (var p in new[] { voided, refunded })
+            {
+                Assert.Equal(new int?[] { 3, 7 }, p.Select(o => o.PayMethodCode));
+                Assert.Same(record, p.First().PayDeviceResult);
+            }
         }
 
         [Fact]
