@@ -212,6 +212,8 @@ namespace PeltaLin.TicketModule.ViewModels
 
         private bool HasExternalDevicePayment(IEnumerable<TicketPayment> ticketPayments)
         {
+            if (ticketPayments == null)
+                return false;
             foreach (var ticketPayment in ticketPayments)
             {
                 if (ticketPayment.IsPayByUnionDevice())
