@@ -136,12 +136,12 @@ namespace PeltaLin.TicketModule.ViewModels
                         ticket.Refund = (int)YesOrNoEnum.Yes;
                     }
                     // For a sale tied to a table opening, the opening time becomes the hang time
-                    // and the ticket time is replaced by the finish time. That finish time must be
-                    // present, or reading its Value throws.
+                    // and the ticket time is replaced by the finish time. When the finish time is
+                    // missing, the ticket time is kept.
                     if (item.ticketOnTableOpeningTime != null)
                     {
                         ticket.HangOrderTime = item.ticketOnTableOpeningTime.openingTime;
-                        ticket.Datetime = item.ticketOnTableOpeningTime.finishedTime.Value;
+                        ticket.Datetime = item.ticketOnTableOpeningTime.finishedTime ?? ticket.Datetime;
                     }
                     tickets.Add(ticket);
                 }
