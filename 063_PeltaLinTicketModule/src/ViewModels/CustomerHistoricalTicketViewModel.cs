@@ -200,11 +200,16 @@ namespace PeltaLin.TicketModule.ViewModels
                 customerUid = CurrentCustomer?.UId ?? 0,
                 queryAllStoreConsume = this.IsQueryAllStoreConsume ? 1 : 0,
                 postBackParameter = this._currentPostBackParameter,
-                productName = this.SearchKeyword,
+                productName = this.ProductName,
                 queryFromTicketnextconsumptionreminder = this.IsNextConsumptionReminder ? 1 : 0,
             };
 
-            return this.QueryCustomerHistoricalTickets(request, out _currentPostBackParameter);
+            var result = this.QueryCustomerHistoricalTickets(request, out _currentPostBackParameter);
+            if (result != null && result.Any() && StoreId != 0)
+            {
+                result = result.Where(o => o.userId == StoreId).ToList();
+            }
+            return result;
         }
 
         /// <summary>
