@@ -247,7 +247,7 @@ namespace PeltaLin.TicketModule.ViewModels
         protected internal override IEnumerable<TicketViewModel3> FetchMoreSearchedDataCore()
         {
             // Reuses the post-back parameter from the last call and replaces it through the out
-            // argument. Here SearchKeyword is sent as productName, while Search sends ProductName.
+            // argument. ProductName is sent as productName, as in Search.
             QueryCustomerHistoryTicketRequestModel request = new QueryCustomerHistoryTicketRequestModel()
             {
                 startTime = this.StartDateTime,
@@ -255,12 +255,17 @@ namespace PeltaLin.TicketModule.ViewModels
                 customerUid = CurrentCustomer?.UId ?? 0,
                 queryAllStoreConsume = IsQueryAllStoreConsume ? 1 : 0,
                 postBackParameter = _currentPostBackParameter,
-                productName = this.SearchKeyword,
+                productName = this.ProductName,
                 queryFromTicketnextconsumptionreminder = IsNextConsumptionReminder ? 1 : 0
             };
 
             // 获取可用的历史消费记录
             var result = QueryCustomerHistoricalTickets(request, out _currentPostBackParameter) ?? new List<TicketViewModel3>();
+
+            if (result.Any() && StoreId != 0)//指定门店
+            {
+                result = result.Where(o => o.Ticket.UserId == StoreId).ToList();
+            }
 
             // 满足搜索关键字的订单
             return result.Where(o => FilterSearchedTicket(SearchKeyword, o)).ToList();
@@ -284,6 +289,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     response = service.GetCustomerTicketSimpleDetailsHistory(request, out msg);
                     if (response != null && response.Status == ResponseStatus.Success)
                     {
+                        msg = "";
                         break;
                     }
                     if (i == 2)
@@ -294,8 +300,8 @@ namespace PeltaLin.TicketModule.ViewModels
                     }
 
                 }
-                // Any message from the service counts as failure, even if a later attempt
-                // succeeded, because msg is not cleared between attempts.
+                // A message from the service counts as failure unless a later attempt
+                // succeeded, which clears msg.
                 return string.IsNullOrEmpty(msg);
             }))
             {
