@@ -716,15 +716,15 @@ namespace PeltaLin.TicketModule.ViewModels.New2
                 return BuildRefundMatchKey(ticketItemViewModel.TicketItem.ProductUId, ticketItemViewModel.TicketItem.Name, ticketItemViewModel.TicketItem.SellPrice);
             }
 
-            // A non-package line with a UId is keyed by it. The relation map groups by the same
-            // key, and such lines never meet the "product:" keys from BuildRefundItemSummaryMap.
-            if (ticketItemViewModel.TicketItem.UId != 0L)
+            // When the refund info carries item relations, a non-package line with a UId is keyed
+            // by it, and the relation map groups by the same key.
+            if (ticketItemViewModel.TicketItem.UId != 0L && (_ticketQueryRefundInfo?.TicketItemRelationList?.Any() ?? false))
             {
                 return "selluid:" + ticketItemViewModel.TicketItem.UId;
             }
 
             var sourceTicketItemId = GetSourceTicketItemId(ticketItemViewModel.TicketItem);
-            if (sourceTicketItemId != 0L)
+            if (sourceTicketItemId != 0L && (_ticketQueryRefundInfo?.TicketItemRelationList?.Any() ?? false))
             {
                 return "sellid:" + sourceTicketItemId;
             }
