@@ -36,7 +36,7 @@ namespace PeltaLin.TicketModule.ViewModels
             {
                 // Lines with ID 0 are keyed by their product uid, so two such lines for the same
                 // product share one key in the selection dictionary.
-                Items = new ObservableCollection<ProductForTicketViewModel>(selectedTicketInfo.TicketItems.Select(o => new ProductForTicketViewModel(_products.FirstOrDefault(p => p.uId == o.ProductUId), o.Quantity, o.ID==0?o.ProductUId:o.ID){IsSelect = dic != null && dic.Any(p => p.Key == o.ID||(o.ID==0&&p.Key==o.ProductUId))}));
+                Items = new ObservableCollection<ProductForTicketViewModel>(selectedTicketInfo.TicketItems.Where(o => _products.FirstOrDefault(p => p.uId == o.ProductUId) != null).Select(o => new ProductForTicketViewModel(_products.FirstOrDefault(p => p.uId == o.ProductUId), o.Quantity, o.ID==0?o.ProductUId:o.ID){IsSelect = dic != null && dic.Any(p => p.Key == o.ID||(o.ID==0&&p.Key==o.ProductUId))}));
             }
             // The incoming selection is kept as it is until Confirm rebuilds it.
             DicSelectedProducts = dic;
