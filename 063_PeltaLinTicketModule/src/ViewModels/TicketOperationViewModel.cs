@@ -321,15 +321,17 @@ namespace PeltaLin.TicketModule.ViewModels
                     if (ticketItems != null && ticketItems.Any())
                     {
                         //刷新商品行UId值（可能原单存储的打印手动设置值，导致打印出来的UId和本地显示不一致）
+                        var matchedItems = new List<TicketItem>();
                         foreach (var itemVM in this.TicketViewModel.TicketItemViewModels)
                         {
-                            // A row is matched on UId, product and quantity together; a row with
-                            // no match keeps its old item.
-                            var item = ticketItems.FirstOrDefault(i => i.UId == itemVM.TicketItem.UId
+                            // A row is matched on product and quantity together, each stored item
+                            // to one row only; a row with no match keeps its old item.
+                            var item = ticketItems.FirstOrDefault(i => !matchedItems.Contains(i)
                                 && i.ProductUId == itemVM.TicketItem.ProductUId
                                 && i.Quantity == itemVM.TicketItem.Quantity);
                             if (item != null)
                             {
+                                matchedItems.Add(item);
                                 itemVM.TicketItem = item;
                             }
                         }
