@@ -393,6 +393,7 @@ namespace PeltaLin.TicketModule.ViewModels
                 List<long> users = new List<long>();
                 // Staff are collected once per uid: sale-level staff first, then staff on items,
                 // in the order first seen.
+                if (ticket.saleGuiderList != null)
                 foreach (var item in ticket.saleGuiderList)
                 {
                     if (!users.Contains(item.GuiderUid))
@@ -1023,6 +1024,7 @@ namespace PeltaLin.TicketModule.ViewModels
                                     var _productbar = _productRepository.GetProductByUId(item.productUid);
                                     // The member-specific price is looked up only for sales with a
                                     // member uid. A price with no value prints as 0.
+                                    if (_productbar != null)
                                     ticketItemTemp.CustomerPrice = _productRepository.GetProductCustomerPriceNumber(_productbar.uId, currentCustomer.CustomerCategoryUId, currentCustomer.UId) ?? 0;
                                 }
                                 ticketItemTemp.ProductName = item.name;

@@ -97,6 +97,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     if (ticket.customerUid > 0 && customer != null)
                     {
                         var product = ObjectsContainer.GetObject<Domain.Repositories.IProductRepository>().GetProductByUId(ticketItem.productUid);
+                        if (product != null)
                         tempItem.CustomerPrice = ObjectsContainer.GetObject<Domain.Repositories.IProductRepository>().GetProductCustomerPriceNumber(product.uId, customer.CustomerCategoryUId, (customer as PeltaLin.Domain.Objects.UserBase).UId) ?? 0;
                     }
                     tempItem.ProductName = ticketItem.name;
