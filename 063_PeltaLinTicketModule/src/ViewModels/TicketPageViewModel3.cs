@@ -40,9 +40,8 @@ namespace PeltaLin.TicketModule.ViewModels
         }
 
         /// <summary>
-        /// The selector is assigned before the operations are created, so the first push of the
-        /// current ticket happens while the set is still empty; operations added later start with
-        /// no ticket until the selector's current ticket changes.
+        /// The selector is assigned before the operations are created, so its current ticket is
+        /// pushed again once all operations exist.
         /// </summary>
         public TicketPageViewModel3(TicketSelectorViewModel ticketSelector)
         {
@@ -185,6 +184,8 @@ namespace PeltaLin.TicketModule.ViewModels
                     Controller?.CloseHistoricalTicketPage();
                 }
             };
+
+            TicketSelectorCurrentTicketChanged(CurrentTicketSelector, new CurrentTicketChangedArgs(null, CurrentTicketSelector?.CurrentTicket));
         }
 
         public ViewController Controller { get; private set; }
