@@ -78,13 +78,14 @@ namespace PeltaLin.TicketModule.ViewModels
                         Amount = AppConvert.ToString(ticketItem.totalAmount),
                         OriginalPriceAmount = AppConvert.ToString(ticketItem.sellPrice * ticketItem.quantity + itemTotalPrice),
                     };
+                    staff = "";
                     if (PosClientContext.IndustryVersion == IndustryVersion.Swimming
                         && ticketItem.saleGuiderList != null
                         && ticketItem.saleGuiderList.Count > 0
                         )
                     {
-                        // staff is not reset for each line, so a line with no guiders shows the
-                        // text from the previous line.
+                        // staff is reset for each line, so a line with no guiders shows no
+                        // technician text.
                         staff = "技师：";
                         foreach (var guider in ticketItem.saleGuiderList)
                         {
