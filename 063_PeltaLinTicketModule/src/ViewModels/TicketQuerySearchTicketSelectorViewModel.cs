@@ -126,7 +126,7 @@ namespace PeltaLin.TicketModule.ViewModels
             }
 
             _rollId = string.Empty;
-            return localTickets;
+            return MergeTickets(localTickets, null);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace PeltaLin.TicketModule.ViewModels
                 }
 
                 _rollId = string.Empty;
-                return localTickets;
+                return MergeTickets(localTickets, null);
             }
 
             // Here a server cursor exists, so the next page comes only from the server. Duplicates
