@@ -370,7 +370,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     if (item.Type == "tax_fee")
                     {
                         refundFee.TaxFee = item.TotalReturnedAmount;
-                        refundFee.OriginServiceFee = item.OriginTotalReturnedAmount;
+                        refundFee.OriginTaxFee = item.OriginTotalReturnedAmount;
                     }
 
                     if (item.Type == "service_fee")
@@ -382,7 +382,7 @@ namespace PeltaLin.TicketModule.ViewModels
                     if (item.Type == "shipping_fee")
                     {
                         refundFee.ShippingFee = item.TotalReturnedAmount;
-                        refundFee.OriginServiceFee = item.OriginTotalReturnedAmount;
+                        refundFee.OriginShippingFee = item.OriginTotalReturnedAmount;
                     }
 
                     if (item.Type == "packaging_fee")
