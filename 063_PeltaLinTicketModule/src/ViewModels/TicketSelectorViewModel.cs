@@ -129,15 +129,15 @@ namespace PeltaLin.TicketModule.ViewModels
         private DateTime _endDateTime;
         public DateTime EndDateTime
         {
-            // Same window as StartDateTime, but a future end reads as today at 00:00, not
-            // 23:59:59, which drops the rest of today from the range.
+            // Same window as StartDateTime, but a future end reads as today at 23:59:59, so the
+            // whole of today stays in the range.
             get
             {
                 if (DateTime.Now.AddYears(-1).Date > _endDateTime.Date)
                     return DateTime.Now.AddYears(-1).Date;
 
                 if (_endDateTime.Date > DateTime.Now.Date)
-                    return DateTime.Now.Date;
+                    return DateTime.Now.Date.AddDays(1).AddSeconds(-1);
 
                 return _endDateTime;
             }
@@ -348,6 +348,11 @@ namespace PeltaLin.TicketModule.ViewModels
 
                             _tickets.Add(ticket);
                         }
+                    }
+
+                    if (task.IsFaulted)
+                    {
+                        SearchErrorMessage = task.Exception.GetBaseException().Message;
                     }
 
                     IsSearching = false;
