@@ -758,7 +758,7 @@ namespace PeltaLin.TicketModule.ViewModels
             private set
             {
                 guider = value;
-                RaiseNotifyPropertyChanged("Guider");
+                RaiseNotifyPropertyChanged("Guiders");
             }
         }
 
