@@ -250,6 +250,7 @@ namespace PeltaLin.TicketModule.ViewModels
 				var tbl = ObjectsContainer.GetObject<IRestaurantTableRepository>(false).GetRestaurantTableByUId(Ticket.TableUId);
 				if (tbl != null && tbl.UId > 0)
 				{
+					RestaurantTableInfo = string.Empty;
 
 					if (tbl.RestaurantAreaUId != 0)
 					{
@@ -477,8 +478,9 @@ namespace PeltaLin.TicketModule.ViewModels
 							// No ticket was fetched, or details were already present. Nothing is
 							// applied, but the view model is still marked initialized so later
 							// selections do not fetch again.
-							onInitialized?.Invoke();
+							IsLoadingDetail = false;
 							Initialized = true;
+							onInitialized?.Invoke();
 							return;
 						}
 
@@ -1664,7 +1666,7 @@ namespace PeltaLin.TicketModule.ViewModels
 			protected set
 			{
 				guider = value;
-				RaiseNotifyPropertyChanged("Guider");
+				RaiseNotifyPropertyChanged("Guiders");
 			}
 		}
 
