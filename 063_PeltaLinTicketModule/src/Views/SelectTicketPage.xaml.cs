@@ -97,6 +97,11 @@ namespace PeltaLin.TicketModule.Views
                 // outlives it.
                 _ticketPageViewModel.CurrentTicketSelector.PropertyChanged -= TicketSelectorPropertyChanged;
             }
+            if (_loadingViewId != null)
+            {
+                LoadingView.Close(_loadingViewId);
+                _loadingViewId = null;
+            }
             // Any close other than confirm clears the selection, so callers reading CurrentTicket
             // after the dialog see null on cancel.
             if (DialogResult != MessageBoxResult.OK && _ticketPageViewModel != null)
