@@ -566,6 +566,10 @@ namespace PeltaLin.Client
 						callback.Failure(404, String.Format("方法“{0}”不存在！", token));
 					}
 				}
+				else
+				{
+					return false;
+				}
 				return true;
 			}
 		}
