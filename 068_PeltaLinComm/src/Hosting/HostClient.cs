@@ -237,7 +237,7 @@ namespace PeltaLin.Comm.Hosting
                                     }
                                     if (tick > ProcessStartWaitTicks)
                                     {
-                                        SmUtils.ReleaseObject(p);
+                                        DelayReleaseProcess(p);
                                         throw new TimeoutException("启用宿主程序超时！");
                                     }
                                     Thread.Sleep(100);
