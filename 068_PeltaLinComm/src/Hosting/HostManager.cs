@@ -96,11 +96,11 @@ namespace PeltaLin.Comm.Hosting {
         private static System.Threading.Timer timer;
 
         /// <summary>
-        /// Adds ".dll" when it is missing and resolves the path through SysUtils. Throws if no file
+        /// Adds ".dll" when neither ".dll" nor ".exe" ends it and resolves the path through SysUtils. Throws if no file
         /// exists there.
         /// </summary>
         internal static string GetAssmblyFullPath(string assemblyPath) {
-            if (!assemblyPath.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)) {
+            if (!assemblyPath.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) && !assemblyPath.EndsWith(".exe", StringComparison.OrdinalIgnoreCase)) {
                 assemblyPath += ".dll";
             }
             string fullPath = SysUtils.GetPath(assemblyPath);
