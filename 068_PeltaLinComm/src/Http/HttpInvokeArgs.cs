@@ -202,9 +202,9 @@ namespace PeltaLin.Comm.Http
 
         if ((this.parseFlag & HttpBodyParseFlag.Form) == HttpBodyParseFlag.Form)
         {
-          // Form parsing reads its text through GetBodyString, so stringValue is only filled when
+          // Form parsing reads its text from stringValue, which is only filled when
           // the String flag is set as well; otherwise stringValue is null and Split throws.
-          string[] pairs = this.GetBodyString().Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
+          string[] pairs = this.stringValue.Split(new char[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
           Dictionary<string, string> formValue = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
           foreach (var pair in pairs)
           {

@@ -70,5 +70,22 @@ namespace PeltaLin.Tests.WebHost
                 server.StopHttp();
             }
         }
+
+        [Fact]
+        public void FormBodyParameterIsReadFromThePostedForm()
+        {
+            var server = new WebServer("SmWebHostTest3");
+            try
+            {
+                JsonObject answer = Send(server, "/print/DeletePrinterSetting", "name=");
+
+                Assert.False(answer.GetValue<bool>("success"));
+                Assert.Equal("打印机配置的名称，不能为空！", answer.GetValue<string>("errorMessage"));
+            }
+            finally
+            {
+                server.StopHttp();
+            }
+        }
     }
 }
