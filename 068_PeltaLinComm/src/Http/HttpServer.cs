@@ -218,7 +218,10 @@ namespace PeltaLin.Comm.Http
                     Stream stream = result as Stream;
                     if (stream != null)
                     {
-                        SysUtils.CopyStream(stream, response.OutputStream);//将返回结果结果的流拷贝到Http输出流里面，返回给浏览器/客户端
+                        using (stream)
+                        {
+                            SysUtils.CopyStream(stream, response.OutputStream);//将返回结果结果的流拷贝到Http输出流里面，返回给浏览器/客户端
+                        }
                     }
                 }
             }
@@ -228,7 +231,10 @@ namespace PeltaLin.Comm.Http
                 Stream stream = result as Stream;
                 if (stream != null)
                 {
-                    SysUtils.CopyStream(stream, response.OutputStream);
+                    using (stream)
+                    {
+                        SysUtils.CopyStream(stream, response.OutputStream);
+                    }
                 }
                 else
                 {
@@ -243,7 +249,10 @@ namespace PeltaLin.Comm.Http
                 Stream stream = result as Stream;
                 if (stream != null)
                 {
-                    SysUtils.CopyStream(stream, response.OutputStream);
+                    using (stream)
+                    {
+                        SysUtils.CopyStream(stream, response.OutputStream);
+                    }
                 }
             }
         }
