@@ -35,9 +35,11 @@ namespace PeltaLin.Infrastructure.Helpers
                             // 遍历现有的zip文件的条目并复制到新的zip文件中
                             while ((entry = zipInputStream.GetNextEntry()) != null)
                             {
-                                // Reusing the read entry keeps its name and metadata in the new
-                                // archive.
-                                zipOutputStream.PutNextEntry(entry);
+                                // A fresh entry keeps the name and time of the read entry in the
+                                // new archive.
+                                ZipEntry copyEntry = new ZipEntry(entry.Name);
+                                copyEntry.DateTime = entry.DateTime;
+                                zipOutputStream.PutNextEntry(copyEntry);
                                 zipInputStream.CopyTo(zipOutputStream);
                                 zipOutputStream.CloseEntry();
                             }
@@ -323,6 +325,8 @@ namespace PeltaLin.Infrastructure.Helpers
         /// </summary>
         public static void ZipFileFromDirectory(string rootPath, string destinationPath, int compressLevel, string passWord = "")
         {
+            try
+            {
             GetAllDirectories(rootPath);
 
 
@@ -368,6 +372,12 @@ namespace PeltaLin.Infrastructure.Helpers
             zip.Finish();
             zip.Close();
             GC.Collect();
+            }
+            finally
+            {
+                sfiles.Clear();
+                paths.Clear();
+            }
         }
 
         /// <summary>
