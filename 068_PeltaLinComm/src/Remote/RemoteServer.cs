@@ -139,6 +139,9 @@ namespace PeltaLin.Comm.Remote {
                 // is left for the periodic sweep to catch.
                 client.Closed += Client_Closed;
             }
+            catch (Exception) {
+                // A failed accept is dropped; listening continues below when the server is open.
+            }
             finally {
                 // 检查状态，是否需要继续接受连接
                 if (server == this.server && !server.IsClosed) {
@@ -295,8 +298,16 @@ namespace PeltaLin.Comm.Remote {
             }
 
             RemoteService remoteService;
-            // This lookup does not take serviceLock, unlike Register and Unregister.
-            if (dicServices.TryGetValue(service, out remoteService)) {
+            // This lookup takes serviceLock, like Register and Unregister.
+            bool found;
+            this.serviceLock.AcquireReaderLock(-1);
+            try {
+                found = dicServices.TryGetValue(service, out remoteService);
+            }
+            finally {
+                this.serviceLock.ReleaseReaderLock();
+            }
+            if (found) {
                 object result;
                 using (FixedStream fstream = new FixedStream(stream, argumentLength)) {
                     result = remoteService.InvokeMethod(args.Client, method, fstream);
