@@ -21,6 +21,8 @@ namespace PeltaLin.Comm.Serialize
             defaultTypeValues.Add(typeof(long), 0L);
             defaultTypeValues.Add(typeof(ulong), (ulong)0);
             defaultTypeValues.Add(typeof(decimal), Decimal.Zero);
+            defaultTypeValues.Add(typeof(double), 0d);
+            defaultTypeValues.Add(typeof(float), 0f);
             defaultTypeValues.Add(typeof(DateTime), DateTime.MinValue);
         }
 

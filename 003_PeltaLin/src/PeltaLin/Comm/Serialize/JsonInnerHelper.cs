@@ -21,7 +21,7 @@ namespace PeltaLin.Comm.Serialize
 
         /// <summary>
         /// Boxed defaults for the value types that CheckDefaultValue accepts with a null default.
-        /// double, float, enums and other structs are not listed.
+        /// Enums and other structs are not listed.
         /// </summary>
         static JsonInnerHelper()
         {
@@ -37,6 +37,8 @@ namespace PeltaLin.Comm.Serialize
             defaultTypeValues.Add(typeof(long), default(long));
             defaultTypeValues.Add(typeof(ulong), default(ulong));
             defaultTypeValues.Add(typeof(decimal), default(decimal));
+            defaultTypeValues.Add(typeof(double), default(double));
+            defaultTypeValues.Add(typeof(float), default(float));
             defaultTypeValues.Add(typeof(DateTime), default(DateTime));
         }
 
