@@ -791,6 +791,23 @@ namespace PeltaLin.Comm
 				}
 				SmUtils.ReleaseObject(this.handler);
 				this.handler = null;
+				List<SmChannel.WaitResult> pendingWaits;
+				lock (this.dicResposeWaitings)
+				{
+					pendingWaits = new List<SmChannel.WaitResult>(this.dicResposeWaitings.Values);
+					this.dicResposeWaitings.Clear();
+				}
+				foreach (SmChannel.WaitResult pendingWait in pendingWaits)
+				{
+					try
+					{
+						pendingWait.Finish(false, new ObjectDisposedException("handler", "共享内存管道已释放"));
+					}
+					catch (Exception ex2)
+					{
+						LogUtils.LogError(ex2);
+					}
+				}
 				SmChannelClosedHandler smChannelClosedHandler = this.closedHandler;
 				if (smChannelClosedHandler != null)
 				{

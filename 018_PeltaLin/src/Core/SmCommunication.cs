@@ -948,6 +948,24 @@ namespace PeltaLin.Core
                 }
                 SmUtils.ReleaseObject(handler);
                 handler = null;
+                // Outstanding requests are failed so their waiters and callbacks end.
+                List<WaitResult> pendingWaits;
+                lock (dicResposeWaitings)
+                {
+                    pendingWaits = new List<WaitResult>(dicResposeWaitings.Values);
+                    dicResposeWaitings.Clear();
+                }
+                foreach (WaitResult pendingWait in pendingWaits)
+                {
+                    try
+                    {
+                        pendingWait.Finish(false, new ObjectDisposedException("handler", "共享内存管道已释放"));
+                    }
+                    catch (Exception exp)
+                    {
+                        LogUtils.LogError(exp);
+                    }
+                }
                 // The delegate is copied so a concurrent unsubscribe cannot null it between the
                 // test and the call; exceptions from subscribers are logged, not rethrown.
                 var callback = closedHandler;
