@@ -353,7 +353,13 @@ namespace PeltaLin.Comm
                     {
                         //异步调用时立即返回，由回调方法等待对端数据写入完成，并通知调用方
                         var waitHandle = writeEndEvent;
-                        SmAsyncResult result = new SmAsyncResult(this, buffer, waitHandle, callback, state);
+                        var resultBuffer = buffer;
+                        if (length < buffer.Length)
+                        {
+                            resultBuffer = new byte[length];
+                            Buffer.BlockCopy(buffer, 0, resultBuffer, 0, length);
+                        }
+                        SmAsyncResult result = new SmAsyncResult(this, resultBuffer, waitHandle, callback, state);
                         ThreadPool.RegisterWaitForSingleObject(waitHandle, writeCallback,
                             result, 1000, true);
                     }
@@ -398,16 +404,11 @@ namespace PeltaLin.Comm
             {
                 try
                 {
-                    var readCount = result.Handler.InternalRead(result.Buffer);
-                    result.Finish(true, readCount);
+                    result.Finish(true, result.Buffer.Length);
                 }
                 catch (Exception ex)
                 {
                     result.Finish(false, ex);
-                }
-                finally
-                {
-                    Interlocked.CompareExchange(ref readStatus, 0, 1);
                 }
             }
             if (result.IsCompleted)

@@ -619,16 +619,11 @@ namespace PeltaLin.Core
             {
                 try
                 {
-                    int length = rs.Handler.InternalRead(rs.Buffer);
-                    rs.Finish(true, length);
+                    rs.Finish(true, rs.Buffer.Length);
                 }
                 catch (Exception ex)
                 {
                     rs.Finish(false, ex);
-                }
-                finally
-                {
-                    Interlocked.CompareExchange(ref readStatus, 0, 1);
                 }
             }
 
@@ -699,7 +694,13 @@ namespace PeltaLin.Core
 
                     if (isAsync)
                     {
-                        SmAsyncResult rs = new SmAsyncResult(this, buffer, writeEndEvent, callback, state);
+                        byte[] resultBuffer = buffer;
+                        if (length < buffer.Length)
+                        {
+                            resultBuffer = new byte[length];
+                            Buffer.BlockCopy(buffer, 0, resultBuffer, 0, length);
+                        }
+                        SmAsyncResult rs = new SmAsyncResult(this, resultBuffer, writeEndEvent, callback, state);
                         ThreadPool.RegisterWaitForSingleObject(writeEndEvent, writeCallback,
                             rs, 1000, true);
                     }
