@@ -232,7 +232,7 @@ namespace PeltaLin.Comm
             foreach (var pi in type.GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.SetProperty))
             {
                 ParameterInfo[] pis = pi.GetIndexParameters();
-                if (pis == null || pis.Length == 0)
+                if ((pis == null || pis.Length == 0) && pi.CanWrite)
                 {
                     dicProperties[pi.Name] = pi;
                 }
@@ -994,7 +994,7 @@ namespace PeltaLin.Comm
             {
                 throw new Exception(String.Format("当前时间“{0}”不合法。", nowTime));
             }
-            result = (nowTime.Year - 2010) & 47;
+            result = (nowTime.Year - 2010) & 63;
             // Each day-of-year slot is 366 wide so that leap years fit. Days and hours are not
             // packed as exact calendar time, only in increasing order.
             result = result * 366 + nowTime.DayOfYear;
@@ -1037,7 +1037,7 @@ namespace PeltaLin.Comm
                         Monitor.Exit(refIdLock);
                         canFin = false;
                         Thread.Sleep(0);
-                        return result;
+                        return NewRefId(serverFlag);
                     }
                     result = refIdBase;
                     refIdBit |= status;
