@@ -111,9 +111,8 @@ namespace PeltaLin.Comm.Threading
         {
             DateTime now = DateTime.Now;
 
-            // TryEnter skips a tick instead of blocking a pool thread. This is harmless because
-            // any thread holding the lock is about to call CheckScheduleWorks itself.
-            if (Monitor.TryEnter(schLock))
+            // Waits for the lock, so a tick is never skipped and the timer is always re-armed.
+            if (Monitor.TryEnter(schLock, Timeout.Infinite))
             {
                 try
                 {
@@ -456,6 +455,7 @@ namespace PeltaLin.Comm.Threading
             IThreadWorker worker = state as IThreadWorker;
             do
             {
+                ScheduleWork again = null;
                 // For TimerWork this stops overlapping timer ticks; a tick that arrives while a
                 // run is still going is skipped.
                 if (worker.CheckRuning())
@@ -474,7 +474,7 @@ namespace PeltaLin.Comm.Threading
                             if (work.Work.DoAgain(work, out nextTime))
                             {
                                 work.ExecuteTime = nextTime;
-                                AddScheduleWork(work);
+                                again = work;
                             }
                             else
                                 work.Status = ScheduleWork.Status_Finished;
@@ -504,6 +504,8 @@ namespace PeltaLin.Comm.Threading
                 }
                 else
                     worker = null;
+                if (again != null)
+                    AddScheduleWork(again);
             } while (worker != null);
         }
 
