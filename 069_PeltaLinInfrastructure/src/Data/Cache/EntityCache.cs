@@ -118,7 +118,7 @@ namespace PeltaLin.Infrastructure.Data.Cache
         /// <param name="dataAdapter">数据适配器</param>
         public void InitCache(IEntityCacheDataAdapter<TCacheItem, TId> dataAdapter)
         {
-            // The outer catch swallows every failure, including a failed load, and leaves
+            // The outer catch rethrows every failure, including a failed load, and leaves
             // initialized false, so the next GetEntities call tries again.
             try
             {
@@ -144,6 +144,7 @@ namespace PeltaLin.Infrastructure.Data.Cache
             }
             catch
             {
+                throw;
             }
         }
 
@@ -215,6 +216,11 @@ namespace PeltaLin.Infrastructure.Data.Cache
             try
             {
                 readerWriterLockSlim.EnterWriteLock();
+                // An unloaded cache has nothing to update; the first full load fetches these items.
+                if (cacheItems == null)
+                {
+                    return;
+                }
                 foreach (var item in items)
                 {
                     // Matches by GetId, not by reference. Each match costs a linear scan, so n
@@ -227,8 +233,7 @@ namespace PeltaLin.Infrastructure.Data.Cache
                         continue;
                     }
 
-                    // Throws a NullReferenceException if the cache was never loaded, because
-                    // cacheItems is still null.
+                    // cacheItems is not null here, because an unloaded cache returns early above.
                     cacheItems.AddLast(item);
                 }
             }
@@ -269,8 +274,7 @@ namespace PeltaLin.Infrastructure.Data.Cache
         /// <returns>EntityCacheReadOnlySpace，使用完毕记得释放</returns>
         public EntityCacheReadOnlySpace<TCacheItem> GetEntities()
         {
-            // Initialization may fail silently. The read space is then built over a null list, and
-            // enumerating it throws.
+            // A failed initialization throws here, so the read space is not built over a null list.
             if (!initialized) InitCache();
             // The returned object holds a read lock until it is disposed. Writers block until
             // then.
