@@ -20,6 +20,13 @@ namespace PeltaLin.Tests.Infrastructure
         }
 
         [Fact]
+        public void InsertKeepsAQuotedValueWithACommaWhole()
+        {
+            string sql = SqlStatements.Insert("note").Columns("id, text").Values("@id, 'a, b'").ToSql();
+            Assert.Equal("INSERT INTO note (id,text) VALUES (@id,'a, b')", sql);
+        }
+
+        [Fact]
         public void UpsertUpdatesTheConflictingRow()
         {
             string sql = SqlStatements.InsertOrUpdate("info")

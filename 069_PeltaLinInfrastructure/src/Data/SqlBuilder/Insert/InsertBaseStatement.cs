@@ -105,15 +105,42 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder.Insert
         }
 
         /// <summary>
-        /// Splitting on commas breaks a value that contains a comma, such as a quoted 'a,b', into
-        /// two items.
+        /// Splits on commas outside quotes, so a quoted value such as 'a,b' stays one item.
         /// </summary>
         public T Values(string values)
         {
-            var c = values.Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries)
-                .Select(o => o.Trim()).ToArray();
+            var c = SplitValues(values);
 
             return Values(c);
+        }
+
+        private static string[] SplitValues(string values)
+        {
+            var parts = new List<string>();
+            var current = new StringBuilder();
+            var quote = '\0';
+            foreach (var ch in values)
+            {
+                if (quote == '\0' && (ch == '\'' || ch == '"'))
+                {
+                    quote = ch;
+                }
+                else if (ch == quote)
+                {
+                    quote = '\0';
+                }
+                else if (ch == ',' && quote == '\0')
+                {
+                    if (current.Length > 0) parts.Add(current.ToString());
+                    current.Clear();
+                    continue;
+                }
+
+                current.Append(ch);
+            }
+
+            if (current.Length > 0) parts.Add(current.ToString());
+            return parts.Select(o => o.Trim()).ToArray();
         }
 
         public T Values(params string[] values)
