@@ -27,6 +27,22 @@ namespace PeltaLin.Tests.Infrastructure
         }
 
         [Fact]
+        public void WhereInDecimalsIgnoreACommaDecimalCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string sql = SqlStatements.Update("product").Set("enable", "0").WhereIn("price", new[] { 1.5m, 2m }).ToSql();
+                Assert.Equal("UPDATE product SET enable=0 WHERE price IN (1.5,2)", sql);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void UpsertUpdatesTheConflictingRow()
         {
             string sql = SqlStatements.InsertOrUpdate("info")

@@ -1,6 +1,7 @@
 using PeltaLin.Infrastructure.Data.SqlBuilder.Select;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace PeltaLin.Infrastructure.Data.SqlBuilder
@@ -185,20 +186,19 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder
 
             if (DecimalRange != null)
             {
-                // Values use the current culture's ToString. Under a culture with a comma decimal
-                // separator, 1.5 renders as 1,5, which would split into two list items.
-                return string.Join(",", DecimalRange);
+                // Values use the invariant culture, so 1.5 always renders as 1.5 and never as 1,5.
+                return string.Join(",", DecimalRange.Select(d => d.ToString(CultureInfo.InvariantCulture)));
             }
 
-            // Float and double also format through the current culture.
+            // Float and double also format through the invariant culture.
             if (FloatRange != null)
             {
-                return string.Join(",", FloatRange);
+                return string.Join(",", FloatRange.Select(f => f.ToString(CultureInfo.InvariantCulture)));
             }
 
             if (DoubleRange != null)
             {
-                return string.Join(",", DoubleRange);
+                return string.Join(",", DoubleRange.Select(d => d.ToString(CultureInfo.InvariantCulture)));
             }
 
             if (StringRange != null)
@@ -210,11 +210,10 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder
 
             if (EnumRange != null)
             {
-                // Both branches format with "D", so enums always render as their numeric value
-                // whatever UseName says.
+                // With UseName, enums render as quoted names; otherwise as their numeric value.
                 if (UseName)
                 {
-                    return string.Join(",", EnumRange.Select(o => o.ToString("D")));
+                    return "'" + string.Join("','", EnumRange.Select(o => o.ToString())) + "'";
                 }
 
                 return string.Join(",", EnumRange.Select(o => o.ToString("D")));

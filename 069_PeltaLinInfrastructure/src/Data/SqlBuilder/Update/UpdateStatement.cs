@@ -173,8 +173,7 @@ namespace PeltaLin.Infrastructure.Data.SqlBuilder.Update
         }
 
         /// <summary>
-        /// useName has no effect on rendering, because WhereInClause formats enums numerically
-        /// either way.
+        /// With useName, WhereInClause renders enums as quoted names; otherwise numerically.
         /// </summary>
         public UpdateStatement WhereIn(string clause,IEnumerable<Enum> range, bool useName = false, bool or = false)
         {
