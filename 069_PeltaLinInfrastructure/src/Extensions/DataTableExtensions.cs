@@ -392,7 +392,7 @@ namespace PeltaLin.Infrastructure.Extensions
             {
                 // Only properties that have a matching column are set. Other properties keep their
                 // constructor values.
-                if (table.Columns.IndexOf(prop.Name) != -1)
+                if (table.Columns.IndexOf(prop.Name) != -1 && prop.CanWrite)
                     plist.Add(prop);
             });
 
