@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -130,7 +131,7 @@ namespace PeltaLin.Infrastructure.Extensions
                         var c = source.ToString();
                         if (Regex.IsMatch(c, pattern))
                         {
-                            return Convert.ChangeType(source, tType);
+                            return Convert.ChangeType(source, tType, CultureInfo.InvariantCulture);
                         }
                         else
                         {
