@@ -22,6 +22,12 @@ namespace PeltaLin.Infrastructure.Helpers
                 _locationList.Add(control.Name, new System.Drawing.Point());
                 _isDownList.Add(control.Name, false);
 
+                control.Disposed += (object s, System.EventArgs ev) =>
+                {
+                    _locationList.Remove(control.Name);
+                    _isDownList.Remove(control.Name);
+                };
+
                 control.MouseDown += (object s, MouseEventArgs ev) =>
                 {
                     _isDownList[control.Name] = true;
