@@ -58,7 +58,8 @@ namespace PeltaLin.Infrastructure.Helpers
             s = s.Trim();
 
             // 时间戳字符串
-            if (long.TryParse(s, out long ts))
+            if (!(s.Length == 8 && DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out _))
+                && long.TryParse(s, out long ts))
             {
                 dt = FromUnix(ts);
                 return true;
