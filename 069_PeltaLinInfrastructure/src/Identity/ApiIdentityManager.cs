@@ -45,22 +45,17 @@ namespace PeltaLin.Infrastructure.Identity
         /// </summary>
         public IIdentityProvider Provider
         {
-            // The provider is static, so every ApiIdentityManager instance shares it. The lock
-            // ensures only one default is ever created.
+            // The provider is static, so every ApiIdentityManager instance shares it. Until one is
+            // set, each read builds a default over the calling thread's current context.
             get
             {
-                if (_provider == null)
+                var provider = _provider;
+                if (provider == null)
                 {
-                    lock (_lock)
-                    {
-                        if (_provider == null)
-                        {
-                            // 默认实现：从当前线程的IdentityContext获取
-                            _provider = new DefaultIdentityProvider(Current);
-                        }
-                    }
+                    // 默认实现：从当前线程的IdentityContext获取
+                    return new DefaultIdentityProvider(Current);
                 }
-                return _provider;
+                return provider;
             }
         }
 
