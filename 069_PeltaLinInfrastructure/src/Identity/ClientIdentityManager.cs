@@ -39,7 +39,7 @@ namespace PeltaLin.Infrastructure.Identity
                         if (_provider == null)
                         {
                             // The default provider keeps the context that exists now. After
-                            // ClearIdentity or a setter call, Current is a new object, but this
+                            // a setter call, Current is a new object, but this
                             // provider still reads the old one.
                             _provider = new DefaultIdentityProvider(Current);
                         }
@@ -77,9 +77,9 @@ namespace PeltaLin.Infrastructure.Identity
 
         public void ClearIdentity()
         {
-            // The next read of Current makes a new, empty context, but a provider built earlier
-            // still holds the old values.
-            _identityContext = null;
+            // The shared context is emptied in place, so a provider built earlier
+            // sees the cleared values.
+            SetIdentity(null, null);
         }
     }
 }

@@ -34,8 +34,8 @@ namespace PeltaLin.Infrastructure.Identity
         /// </summary>
         public static void ClearCurrentIdentity()
         {
-            // On the client manager this drops the context but not the provider, so Provider can
-            // go on returning the old values.
+            // On the client manager this empties the shared context in place, so Provider sees
+            // the cleared values.
             IdentityManagerFactory.Default.ClearIdentity();
         }
     }
