@@ -540,7 +540,7 @@ namespace PeltaLin.Infrastructure.Net.Http
                     {
                         // POST retries are handled in DoRequest, so a POST failure here is thrown
                         // straight away.
-                        if (request.Method.Equals(METHOD_GET))
+                        if (request.Method.Equals(METHOD_GET) && retryCount + 1 < 2)
                         {
                             if (HttpConnectDetect.GetInstance().AddHostForDetect(request.RequestUri.Host, request.RequestUri.Port, CurrentProxy) & canLimitConnectTimeout)
                             {
@@ -548,7 +548,8 @@ namespace PeltaLin.Infrastructure.Net.Http
                                 WebProxy proxyTemp = HttpConnectDetect.GetInstance().GetValidProxyWithWait(request.RequestUri.Host, request.RequestUri.Port, FirstSyncWaitCheckMills);
                                 if (proxyTemp != null)
                                 {
-                                    CurrentProxy = proxyTemp;
+                                    InitRequest();
+                                    request.Proxy = CurrentProxy = proxyTemp;
                                     retryCount++;
                                     continue;
                                 }
