@@ -238,12 +238,13 @@ namespace PeltaLin.Infrastructure.Net.Http
         public virtual Uri GetUri()
         {
             // A custom builder replaces the SchemeAndHost + Path combination entirely;
-            // UriParameters are not appended on this default path.
+            // on this default path UriParameters are appended as the query string.
             if (UriBuilder != null)
                 return UriBuilder.Build(this);
             // SchemeAndHost must be set when there is no builder, otherwise UriBuilder throws.
             var uriBuilder = new UriBuilder(SchemeAndHost);
             uriBuilder.Path = Path;
+            uriBuilder.Query = GetQueryString().TrimStart('?');
             return uriBuilder.Uri;
         }
 
@@ -291,8 +292,8 @@ namespace PeltaLin.Infrastructure.Net.Http
                 urlParamsStr.Append("?");
                 foreach (KeyValuePair<string, string> p in UriParameters)
                 {
-                    // Keys and values are added as they are, without URL encoding.
-                    urlParamsStr.AppendFormat("{0}={1}&", p.Key, p.Value);
+                    // Keys and values are URL encoded.
+                    urlParamsStr.AppendFormat("{0}={1}&", Uri.EscapeDataString(p.Key ?? string.Empty), Uri.EscapeDataString(p.Value ?? string.Empty));
                 }
 
                 queryString = urlParamsStr.ToString();
@@ -330,10 +331,9 @@ namespace PeltaLin.Infrastructure.Net.Http
         /// <returns></returns>
         public long GetTimeStamp()
         {
-            long timeStamp = (RequestDate.Ticks / 10000);//将Ticks转换成毫秒
+            long timeStamp = (RequestDate.UtcTicks / 10000);//将Ticks转换成毫秒
             // Ticks count from year 1 and this constant is the number of milliseconds from year 1
-            // to 1970-01-01. The offset of the DateTimeOffset is ignored, so the result is local
-            // clock time, not UTC.
+            // to 1970-01-01. UTC ticks are used, so the result is a true Unix timestamp.
             return timeStamp - 62135596800000;
         }
     }
