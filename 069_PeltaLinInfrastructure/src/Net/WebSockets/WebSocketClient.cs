@@ -67,9 +67,13 @@ namespace PeltaLin.Infrastructure.Net.WebSockets
                     }
 
                     tcpClient.EndConnect(connectResult);
+                    tcpClient.ReceiveTimeout = timeout;
+                    tcpClient.SendTimeout = timeout;
                     stream = CreateStream(uri, tcpClient, options);
                     WriteHandshake(uri, options.Headers);
                     ValidateHandshake();
+                    tcpClient.ReceiveTimeout = 0;
+                    tcpClient.SendTimeout = 0;
                     isConnected = true;
                     StartReceiveLoop(options.ReceiveThreadName);
                     return true;
@@ -184,34 +188,67 @@ namespace PeltaLin.Infrastructure.Net.WebSockets
             receiveThread = new Thread(ReceiveLoop);
             receiveThread.IsBackground = true;
             receiveThread.Name = string.IsNullOrWhiteSpace(threadName) ? "PeltaLin WebSocket Client" : threadName;
-            receiveThread.Start();
+            receiveThread.Start(stream);
         }
 
-        private void ReceiveLoop()
+        private void ReceiveLoop(object state)
         {
-            while (isConnected)
+            Stream current = (Stream)state;
+            while (isConnected && ReferenceEquals(stream, current))
             {
                 try
                 {
                     WebSocketFrame frame = ReadFrame();
                     if (frame == null)
                     {
-                        Close(true);
+                        CloseIfCurrent(current);
                         return;
                     }
                     HandleFrame(frame);
                 }
                 catch (Exception ex)
                 {
-                    if (!isClosing) RaiseError("WebSocket接收失败：" + ex.Message);
-                    Close(true);
+                    if (!isClosing && ReferenceEquals(stream, current)) RaiseError("WebSocket接收失败：" + ex.Message);
+                    CloseIfCurrent(current);
                     return;
                 }
             }
         }
 
+        private void CloseIfCurrent(Stream owner)
+        {
+            bool current;
+            lock (syncRoot)
+            {
+                current = owner != null && ReferenceEquals(stream, owner);
+                if (current) Close(false);
+            }
+            if (current) RaiseClosed();
+        }
+
+        private MemoryStream fragmentBuffer;
+        private int fragmentOpCode;
+
         private void HandleFrame(WebSocketFrame frame)
         {
+            if (frame.OpCode == 0x0 || ((frame.OpCode == 0x1 || frame.OpCode == 0x2) && !frame.Fin))
+            {
+                if (frame.OpCode != 0x0)
+                {
+                    fragmentOpCode = frame.OpCode;
+                    fragmentBuffer = new MemoryStream();
+                }
+                if (fragmentBuffer == null) return;
+                fragmentBuffer.Write(frame.Payload, 0, frame.Payload.Length);
+                if (!frame.Fin) return;
+                WebSocketFrame whole = new WebSocketFrame();
+                whole.OpCode = fragmentOpCode;
+                whole.Payload = fragmentBuffer.ToArray();
+                whole.Fin = true;
+                fragmentBuffer = null;
+                frame = whole;
+            }
+
             if (frame.OpCode == 0x1)
             {
                 RaiseText(Encoding.UTF8.GetString(frame.Payload));
@@ -264,6 +301,7 @@ namespace PeltaLin.Infrastructure.Net.WebSockets
             }
 
             WebSocketFrame item = new WebSocketFrame();
+            item.Fin = (first & 0x80) != 0;
             item.OpCode = opCode;
             item.Payload = payload;
             return item;
@@ -377,6 +415,8 @@ namespace PeltaLin.Infrastructure.Net.WebSockets
 
         private class WebSocketFrame
         {
+            public bool Fin { get; set; }
+
             public int OpCode { get; set; }
 
             public byte[] Payload { get; set; }
