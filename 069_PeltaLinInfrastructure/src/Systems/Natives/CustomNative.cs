@@ -126,11 +126,11 @@ namespace PeltaLin.Infrastructure.Systems.Natives
             // Any exception here is logged with its message and not rethrown.
             try
             {
-                // Only the digits after the first two are compared. 1585 gives 85 >= 80 and
-                // installs; 1575 gives 75 < 80 and only logs.
+                // The whole version number is compared. 1585 >= 1580 installs; 1575 < 1580
+                // only logs.
                 int cv = RemoveHighTwoDigits(version);
                 int lv = RemoveHighTwoDigits(EXCEPTION_FILTER_LEAST_VERSION);
-                if (cv >= lv)
+                if (version >= EXCEPTION_FILTER_LEAST_VERSION)
                 {
                     CustomNative.InstallExceptionHandler();
                 }
