@@ -26,7 +26,17 @@ namespace PeltaLin.Infrastructure.TraceLog.Models
             if (reader.TokenType == JsonToken.Null)
                 return null;
 
-            JToken token = JToken.Load(reader);
+            DateParseHandling previousDateParseHandling = reader.DateParseHandling;
+            reader.DateParseHandling = DateParseHandling.None;
+            JToken token;
+            try
+            {
+                token = JToken.Load(reader);
+            }
+            finally
+            {
+                reader.DateParseHandling = previousDateParseHandling;
+            }
             if (token == null || token.Type == JTokenType.Null)
                 return null;
 
