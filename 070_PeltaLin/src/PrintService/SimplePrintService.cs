@@ -24,10 +24,9 @@ namespace PeltaLin.PrintService
             // The first argument is always true here, so the provider always works in drive-print
             // mode.
             SimpleTagDataProvider dataProvider = new SimpleTagDataProvider(true,printSize,tpl);
-            // The caller's printAction is not passed on; every job is created as
-            // OpenCashBoxAndPrintPaper.
+            // The caller's printAction is passed on to the created job.
             SimpleTagTextTemplateTaskCreator creator
-                = new SimpleTagTextTemplateTaskCreator(PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintAction.OpenCashBoxAndPrintPaper,datas, dataProvider, printAdapterSettings);
+                = new SimpleTagTextTemplateTaskCreator(printAction,datas, dataProvider, printAdapterSettings);
             // Printing is queued as a task, so this returns before the job is printed.
             PrintServiceFactory.Create().AddPrintTask(creator);
         }
