@@ -63,7 +63,7 @@ namespace PeltaLin.LabelPriceTagModule
             // images match.
             SelectStatement selectStatement = SqlStatements.Select("p1.*,c.price timePrice,ifnull(img.path,'defaultImage') imgpath")
                     .From("product p1")
-                    .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime ")
+                    .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime ")
                     .LeftOuterJoin("productimage img", "p1.uId=img.productUId and isCover = 1 ")
                     .Where("(p1.enable Is NULL Or p1.enable=1)")
                     .GroupBy("p1.uId");
@@ -73,7 +73,7 @@ namespace PeltaLin.LabelPriceTagModule
             // several later filters are applied to only one of the two.
             SelectStatement fuzzySelectStatement = SqlStatements.Select("p1.*,c.price timePrice,ifnull(img.path,'defaultImage') imgpath")
                     .From("product p1")
-                    .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime ")
+                    .LeftOuterJoin("ProductPresetPrice c", "c.productUid=p1.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime ")
                     .LeftOuterJoin("productimage img", "p1.uId=img.productUId and isCover = 1 ")
                     .Where("(p1.enable Is NULL Or p1.enable=1)")
                     .GroupBy("p1.uId");

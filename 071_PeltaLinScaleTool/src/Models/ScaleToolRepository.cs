@@ -115,7 +115,7 @@ namespace PeltaLin.ScaleTool.Models
             // This matches only an enabled preset price whose begin/end window contains the
             // current SQLite time. When none matches, timePrice is NULL and the regular sellPrice
             // is used.
-            selectStatement = selectStatement.LeftOuterJoin(new TableClause("ProductPresetPrice cp"), "cp.productUid=p.uId and cp.enable=1 and datetime('now') between cp.beginDateTime and cp.endDateTime");
+            selectStatement = selectStatement.LeftOuterJoin(new TableClause("ProductPresetPrice cp"), "cp.productUid=p.uId and cp.enable=1 and datetime('now','localtime') between cp.beginDateTime and cp.endDateTime");
             selectStatement = selectStatement.Where(string.Format("s.ruleUid = '{0}'",ruleUid));
             selectStatement = selectStatement.Where("s.includeType = 1");
             var identificationCodeService = InstanceFactory.GetObject<IFreshIdentificationCodeService>();
@@ -453,7 +453,7 @@ namespace PeltaLin.ScaleTool.Models
             selectStatement = selectStatement.LeftOuterJoin(new TableClause("category c"), "c.uId = p.categoryUId");
             selectStatement = selectStatement.LeftOuterJoin(new TableClause("productCommonAttribute b"), "b.productUid = p.uid");
             selectStatement = selectStatement.LeftOuterJoin(new TableClause("cate ca"), "ca.productUid = p.uid");
-            selectStatement = selectStatement.LeftOuterJoin(new TableClause("ProductPresetPrice cp"), "cp.productUid=p.uId and cp.enable=1 and datetime('now') between cp.beginDateTime and cp.endDateTime");
+            selectStatement = selectStatement.LeftOuterJoin(new TableClause("ProductPresetPrice cp"), "cp.productUid=p.uId and cp.enable=1 and datetime('now','localtime') between cp.beginDateTime and cp.endDateTime");
             selectStatement = selectStatement.Where(string.Format("s.orderUid = '{0}'", taskUid));
             selectStatement = selectStatement.Where(isOpenIdentificationCode ? "(length(p.barcode) = 7 or length(p.barcode) = 5)" : "length(p.barcode) = 7");
             selectStatement = selectStatement.Where("(p.enable IS NULL OR p.enable == 1) and b.pluCode is not null and b.pluCode!=''");
@@ -494,8 +494,8 @@ namespace PeltaLin.ScaleTool.Models
                     selectStatement = selectStatement.From("promotionProductDiscount p");
                     selectStatement = selectStatement.InnerJoin("promotionRule r", "r.uid = p.promotionRuleUId");
                     selectStatement = selectStatement.Where("r.enable = 1 And type='PromotionProductDiscount'");
-                    // Promotion windows are compared against local time, while the
-                    // ProductPresetPrice join uses datetime('now'), which SQLite evaluates in UTC.
+                    // Promotion windows are compared against local time, as is the
+                    // ProductPresetPrice join above.
                     selectStatement = selectStatement.Where("r.startDatetime < datetime(CURRENT_TIMESTAMP, 'localtime') and datetime(CURRENT_TIMESTAMP,'localtime')< r.endDatetime");
                     selectStatement = selectStatement.Where(string.Format("p.productUid In({0})", string.Join(",", productUids.ToArray())));
 

@@ -111,7 +111,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                                                    + ", c.price timePrice"
                                                                    + ", min(p.Series) minSeries")
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                 .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -197,7 +197,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                                                    + ",p4.rShopDisplayName"
                                                                    )
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                 .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -299,7 +299,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                                                    + ",p4.rShopDisplayName"
                                                                    )
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                 .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -356,7 +356,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                                                                    + ",p4.rShopDisplayName"
                                                                    )
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                 .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")

@@ -57,7 +57,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var select = SqlStatements.Select(@"DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice, min(p.Series) minSeries")
                              .From("product p")
                              .LeftOuterJoin(new TableClause("ProductPresetPrice c"),
-                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                              .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                              .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                              .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -119,7 +119,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var select = SqlStatements.Select(@"DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice, min(p.Series) minSeries")
                              .From("product p")
                              .LeftOuterJoin(new TableClause("ProductPresetPrice c"),
-                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                              .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                              .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                              .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -196,7 +196,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var select = SqlStatements.Select(@"DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice, min(p.Series) minSeries")
                               .From("product p")
                               .LeftOuterJoin(new TableClause("ProductPresetPrice c"),
-                                  "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                                  "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                               .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                               .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                               .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -255,7 +255,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var select = SqlStatements.Select(@"DISTINCT p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice, min(p.Series) minSeries")
                               .From("product p")
                               .LeftOuterJoin(new TableClause("ProductPresetPrice c"),
-                                  "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                                  "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                               .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                               .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                               .LeftOuterJoin(new TableClause("productOption o"), "p.uId = o.productUId")
@@ -365,7 +365,7 @@ and (p.barcode like '%'||@Condition||'%' or p.name like '%'||@Condition||'%' or 
     when p.FullBarcode like @Condition||'%' then - 98
     else 0 end) ordernum").From("product p")
                              .LeftOuterJoin(new TableClause("ProductPresetPrice c"),
-                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                                 "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                              .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                              .LeftOuterJoin(new TableClause("category ca"), "p.categoryUId = ca.uId")
                              .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")

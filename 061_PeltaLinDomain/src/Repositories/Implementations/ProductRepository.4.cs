@@ -97,7 +97,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 			// gets the path 'defaultImage'.
 			var dataSql = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice")
 										.From("product p")
-										.LeftOuterJoin("ProductPresetPrice c", "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+										.LeftOuterJoin("ProductPresetPrice c", "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
 										.LeftOuterJoin("productImage img", "p.uId = img.productUId AND img.isCover = 1")
 										.WhereIn("p.uid", innerSelect);
 			//分页读取商品
@@ -205,7 +205,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
 			var dataSql = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice")
 										.From("product p")
-										.LeftOuterJoin("ProductPresetPrice c", "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+										.LeftOuterJoin("ProductPresetPrice c", "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
 										.LeftOuterJoin("productImage img", "p.uId = img.productUId AND img.isCover = 1")
 										.WhereIn("p.uid", innerSelect);
 			//分页读取商品

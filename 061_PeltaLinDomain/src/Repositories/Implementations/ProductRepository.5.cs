@@ -113,7 +113,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 var ss = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice")
                       .From("product p")
                       .WhereIn("p.uid", statement)
-                      .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                      .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                       .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1");
                 // The single @Condition parameter feeds every placeholder, including the ones in
                 // the uid subquery and in the count.
@@ -285,7 +285,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
             var ss = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice")
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                 .WhereIn("p.uid", statement2);
 
@@ -327,7 +327,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 "    when p.FullBarcode like @Condition||'%' then - 98\n" +
                 "    else 0 end) ordernum")
                 .From("product p")
-                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                 .LeftOuterJoin(new TableClause("categoryOption co"), "p.categoryUId = co.categoryId")
                 .LeftOuterJoin(new TableClause("category ca"), "p.categoryUId = ca.uId")
                 .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")

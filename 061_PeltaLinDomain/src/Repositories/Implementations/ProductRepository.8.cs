@@ -381,7 +381,7 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
             // Limit/Offset after them could cut the page at the wrong size.
             var sql = SqlStatements.Select("p.uid AS k,p.*,p.createdDatetime AS ctx,p.updateddatetime,ifnull(img.path, 'defaultImage') imgpath, c.price timePrice")
                   .From("product p")
-                  .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now') BETWEEN c.beginDateTime AND c.endDateTime")
+                  .LeftOuterJoin(new TableClause("ProductPresetPrice c"), "c.productUid = p.uId AND  c.enable = 1 AND datetime('now','localtime') BETWEEN c.beginDateTime AND c.endDateTime")
                    .LeftOuterJoin(new TableClause("productImage img"), "p.uId = img.productUId AND img.isCover = 1")
                   .WhereIn("p.uid", resultSql);
 

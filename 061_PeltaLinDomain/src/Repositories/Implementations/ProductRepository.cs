@@ -36,7 +36,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             // The ids are longs, so joining them straight into the IN clause puts only digits and
             // commas in the SQL.
             var sql = string.Format(@"Select p.uId,p.name,p.barcode,p.sellPrice,b.pluCode,c.price timePrice,img.path,ca.uId categoryUid,ca.name categoryName from product p
-left join ProductPresetPrice c on c.productUid=p.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime 
+left join ProductPresetPrice c on c.productUid=p.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime 
 left join productimage img on p.uId=img.productUId and isCover = 1 
 left join  productCommonAttribute b on b.productUid = p.uid
 LEFT JOIN productOption o ON p.uId = o.productUId
@@ -194,10 +194,10 @@ Where (p.enable IS NULL OR p.enable == 1) and b.pluCode is not null and b.pluCod
         /// <returns></returns>
         public decimal? GetProductPresetPrice(long productUid)
         {
-            // Null means no enabled preset price covers the current UTC time, or the lookup
+            // Null means no enabled preset price covers the current local time, or the lookup
             // failed.
             decimal? result = null;
-            string sql = @"SELECT price FROM ProductPresetPrice c where productUid=@productUid and  c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime;";
+            string sql = @"SELECT price FROM ProductPresetPrice c where productUid=@productUid and  c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime;";
             try
             {
                 DataTable table = null;
@@ -223,7 +223,7 @@ Where (p.enable IS NULL OR p.enable == 1) and b.pluCode is not null and b.pluCod
         {
             string sql = @"SELECT a.*,c.price timePrice,ifnull(img.path,'defaultImage') imgpath  FROM product a  
                 left join productimage img on a.uId=img.productUId and isCover = 1
-                left join ProductPresetPrice  c on c.productUid=a.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime
+                left join ProductPresetPrice  c on c.productUid=a.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime
                 WHERE a.UId = @UId";
             DataTable table = null;
             try
@@ -458,7 +458,7 @@ Where (p.enable IS NULL OR p.enable == 1) and b.pluCode is not null and b.pluCod
                             LEFT JOIN productOption o ON p1.uId = o.productUId 
                             LEFT JOIN category ca ON p1.categoryUId = ca.uId 
                             LEFT JOIN categoryOption co ON p1.categoryUId = co.categoryId  
-                            left join ProductPresetPrice  c on c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime  
+                            left join ProductPresetPrice  c on c.productUid=p1.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime  
                             where (ifnull(o.hideFromOrder, 0) = 1 Or ifnull(o.hideFromEShop, 0) <> 1) 
                             and p1.FullBarcode in ('" + JoinSqlLiterals(barcodes) + "') and (p1.enable IS NULL OR p1.enable == 1)";
             DataTable table = null;
@@ -480,7 +480,7 @@ Where (p.enable IS NULL OR p.enable == 1) and b.pluCode is not null and b.pluCod
 LEFT JOIN productOption o ON p1.uId = o.productUId 
 LEFT JOIN category ca ON p1.categoryUId = ca.uId 
 LEFT JOIN categoryOption co ON p1.categoryUId = co.categoryId  
-LEFT JOIN ProductPresetPrice  c on c.productUid=p1.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime  
+LEFT JOIN ProductPresetPrice  c on c.productUid=p1.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime  
 where p1.FullBarcode in ('" + JoinSqlLiterals(barcodes) + "') and (p1.enable IS NULL OR p1.enable == 1) and (p1.FullBarcode like @keyword or p1.name like @keyword or p1.pinyin like @keyword)";
             DataTable table = null;
             using (var db = DBConnectionFactory.Create(Objects.Databases.AppData))

@@ -310,7 +310,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         private DataTable QueryScaleProducts(string selection, params SQLiteParameter[] parameters)
         {
             var sql = $@"Select DISTINCT p.uId,p.name,p.barcode,p.sellPrice,p.productionDate,p.shelfLife,u.name baseUnitName,b.pluCode,c.price timePrice,img.path,ca.uId categoryUid,ca.name categoryName,t.isCounting from product p
-left join ProductPresetPrice c on c.productUid=p.uId and c.enable=1 and  datetime('now') between c.beginDateTime and c.endDateTime 
+left join ProductPresetPrice c on c.productUid=p.uId and c.enable=1 and  datetime('now','localtime') between c.beginDateTime and c.endDateTime 
 left join productimage img on p.uId=img.productUId and isCover = 1 
 left join productCommonAttribute b on b.productUid = p.uid
 LEFT JOIN productOption o ON p.uId = o.productUId
