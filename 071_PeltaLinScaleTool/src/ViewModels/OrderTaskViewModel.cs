@@ -265,6 +265,10 @@ namespace PeltaLin.ScaleTool.ViewModels
             // Runs the update on the UI thread, where the bound lists live.
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                if (this.AllOrderTasks == null || this.OrderTasks == null)
+                {
+                    return;
+                }
                 // A null setting means a full reload instead of a single-row update.
                 if (deviceSetting == null)
                 {
@@ -316,8 +320,8 @@ namespace PeltaLin.ScaleTool.ViewModels
             // CurrModeIndex is 1-based. Example: page 3 at 50 rows gives start 100. That shows
             // rows 100–149 when more than 150 exist, otherwise rows 100 to the end.
             int start = PageCurrCount * (CurrModeIndex - 1);//当前页起始索引
-            // A page index of 0 or below yields an empty page.
-            if (start < 0)
+            // A page index of 0 or below, or a start past the end of the list, yields an empty page.
+            if (start < 0 || start > AllOrderTasks.Count)
             {
                 OrderTasks = new List<OrderTaskItemViewModel>();
             }
@@ -327,8 +331,7 @@ namespace PeltaLin.ScaleTool.ViewModels
             }
             else
             {
-                // start may equal Count, which gives an empty page. A start beyond Count makes
-                // GetRange throw ArgumentException.
+                // start may equal Count, which gives an empty page.
                 OrderTasks = AllOrderTasks.GetRange(start, AllOrderTasks.Count - start);
             }
 
