@@ -71,6 +71,7 @@ namespace PeltaLin.ScaleTool.ViewModels
                 if (PageCurrCountModes.ContainsKey(selectPageCountMode))
                 {
                     PageCurrCount = this.pageCurrCountModes[selectPageCountMode];
+                    CurrModeIndex = 1;
                     RefreshCurrentGrid();
                 }
             }
@@ -124,13 +125,13 @@ namespace PeltaLin.ScaleTool.ViewModels
         {
             // Must be set first, because CheckDownloadStatus and LoadData read it.
             this.ItemViewModel = itemViewModel;
-            this.CheckDownloadStatus();
 
 
             IsSaveState = true;
             ButtonDisplayText = "编辑";
             PortNumber = this.ItemViewModel.PortNumber;
             IpAddress = this.ItemViewModel.IpAddress;
+            this.CheckDownloadStatus();
 
             this.ReturnAction = returnAction;
             foreach (var m in this.pageCurrCountModes)
