@@ -353,7 +353,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
         </FileIn>
     </DeviceInfo> 
     <!--Clear清空，Hold保留-->
-    <FileFormat type=""Clear"">
+    <FileFormat type=""" + (clearOld ? "Clear" : "Hold") + @""">
     </FileFormat>
 </File>", Encoding.UTF8);
 
