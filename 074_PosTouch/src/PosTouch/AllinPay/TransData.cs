@@ -9,37 +9,37 @@ namespace PosTouch.AllinPay
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct TransData
     {
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
         public char[] chnNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
         public char[] transType;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
         public char[] counterNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
         public char[] operatorNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 13)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 13)]
         public char[] amt;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 21)]
         public char[] seqNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 21)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 21)]
         public char[] originalNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 7)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 7)]
         public char[] voucherNo;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 13)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 13)]
         public char[] originalAmt;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 5)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
         public char[] originalDate;
 
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 7)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 7)]
         public char[] preNo;
     }
 }
