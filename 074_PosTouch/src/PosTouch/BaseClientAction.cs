@@ -423,9 +423,13 @@ namespace PosTouch
                 var callback = new ActionRequestCallbackData();
                 var msg = string.Empty;
 
-                // The query result of Send is not checked here. BeginRequest starts handling of
+                // A failed send ends the lock with false. Otherwise BeginRequest starts handling of
                 // whatever response the callback receives.
-                BaseClientAction.Send(ActionCode.ClientQueryPendingOrder, queryReq, out msg, callback);
+                if (!BaseClientAction.Send(ActionCode.ClientQueryPendingOrder, queryReq, out msg, callback))
+                {
+                    result = false;
+                    return false;
+                }
                 callback.BeginRequest();
                 return true;
             });
@@ -433,7 +437,8 @@ namespace PosTouch
             {
                 AppMessageBox.Show("获取挂单详细数据异常，请检查主分机连接！");
             }
-            // This always returns true. Only the message box signals failure.
+            // This returns false only when the remote query could not be sent. Other failures are
+            // signalled by the message box alone.
             return result;
         }
 
@@ -535,8 +540,8 @@ namespace PosTouch
             }
             printReceiptRequestModel.BuildDescription();
             var callback = new ActionRequestCallbackData();
-            // The response is waited for, but flag comes only from the send call. A bad response
-            // changes msg alone, and only when msg is empty.
+            // The response is waited for. A bad response returns false, and sets msg only when
+            // msg is empty.
             flag = client.SendActionRequest(ActionCode.PrintReceipt, printReceiptRequestModel, callback, out msg);
             callback.BeginRequest();
             if (callback.ResponseData == null || callback.ResponseData.code != 0)
@@ -545,7 +550,7 @@ namespace PosTouch
                 {
                     msg = "主机返回数据异常";
                 }
-                return flag;
+                return false;
             }
             return flag;
         }
@@ -576,8 +581,9 @@ namespace PosTouch
             if (callback.ResponseData == null || callback.ResponseData.code != 0)
             {
                 msg = "主机返回数据异常";
-                return flag;
+                return false;
             }
+            flag = false;
 
             //补全请求成功的情况
             if ((callback.ResponseData.data as ActionResponse) != null)
