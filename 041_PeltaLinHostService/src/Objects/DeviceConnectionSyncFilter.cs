@@ -103,9 +103,10 @@ namespace PeltaLin.HostService.Objects
                 if (data.actionName == "update")
                 {
                     // For updates, the key comes from the first condition parameter and the value
-                    // from the assignment. Any assignment overwrites the value.
+                    // from the configValue assignment.
                     var condition = data.condition?.conditionExpressions?.ElementAt(0);
-                    if (item != null && item.field != null && item.field.name != null && condition != null)
+                    if (item != null && item.field != null && item.field.name != null && condition != null
+                        && item.field.name.Equals("configValue", StringComparison.CurrentCultureIgnoreCase))
                     {
                         strKey = condition.parameter?.ToString() ?? "";
                         strValue = item.parameter?.ToString() ?? "";

@@ -93,6 +93,20 @@ namespace PeltaLin.Tests.PosTouch
         }
 
         [Fact]
+        public void A_synced_update_that_also_sets_its_update_time_takes_the_config_value()
+        {
+            var update = new SyncDefinitionItem
+            {
+                actionName = "update",
+                entityName = "SyncUserConfig",
+                assignExpressions = new List<Expression> { Assign("configValue", "1"), Assign("updatedDateTime", "2026-05-01 10:00:00") },
+                condition = new cn.dalrerio.peltalin.sync.query.Condition { conditionExpressions = new List<ConditionExpression> { ConditionExpression.eq(new Field("configTypeNumber"), (int)UserConfigKeys.是否使用主机菜单配置) } }
+            };
+            new SyncUserConfigFilter().Filter(update);
+            Assert.Equal("1", settings.GetValue(SystemSettingKey.UseHostMenu, null));
+        }
+
+        [Fact]
         public void A_synced_appointment_raises_a_notice_only_while_appointment_notices_are_on()
         {
             var row = new SyncDefinitionItem

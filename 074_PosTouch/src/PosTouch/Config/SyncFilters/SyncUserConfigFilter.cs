@@ -42,10 +42,11 @@ namespace PosTouch.Config.SyncFilters
                 if (data.actionName == "update")
                 {
                     // For an update, the config type number comes from the first condition
-                    // parameter, not from the assignments. Any assignment with a field name
-                    // supplies the value, whatever the field is called.
+                    // parameter, not from the assignments. Only the configValue assignment
+                    // supplies the value.
                     var condition = data.condition?.conditionExpressions?.ElementAt(0);
-                    if (assignItem != null && assignItem.field != null && assignItem.field.name != null && condition != null)
+                    if (assignItem != null && assignItem.field != null && assignItem.field.name != null && condition != null
+                        && assignItem.field.name.Equals("configValue", StringComparison.CurrentCultureIgnoreCase))
                     {
                         configTypeNumber = condition.parameter + "";
                         configValue = assignItem.parameter + "";
