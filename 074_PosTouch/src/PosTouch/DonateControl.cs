@@ -259,10 +259,9 @@ namespace PosTouch
 
         public Action CacheExpiredHandler
         {
-            // The handler is held through a WeakReference, so this control never keeps its target
-            // alive. Once the target is collected, the getter returns null.
+            // The handler is also held in cacheExpiredHandler, so it stays alive while it is set.
             get { return cacheExpiredHandlerRef.Target as Action; }
-            set { cacheExpiredHandlerRef.Target = value; }
+            set { cacheExpiredHandler = value; cacheExpiredHandlerRef.Target = value; }
         }
 
         public void SetVToolTip(ToolTip toolTip, string title)
@@ -275,6 +274,7 @@ namespace PosTouch
 
         StringCache titleCache;
         WeakReference cacheExpiredHandlerRef;
+        Action cacheExpiredHandler;
 
         /// <summary>
         /// Remembers the last split, keyed on the font instance, the title text and the width.
