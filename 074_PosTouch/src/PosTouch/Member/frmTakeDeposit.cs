@@ -309,6 +309,7 @@ namespace PosTouch.Member
                 if (!int.TryParse(cell.Controls["colCustomerUserId"].Text, out customerUserId)) continue;
                 if (!decimal.TryParse(cell.Controls["colNumber"].Text, out qty)) continue;
                 if (!decimal.TryParse(cell.Controls["colStock"].Text, out stock)) continue;
+                if (qty > stock) qty = stock;
 
                 // Collects row text into a comma list for the confirmation prompt; the trailing
                 // comma is cut off after the loop.
@@ -518,6 +519,7 @@ namespace PosTouch.Member
                 if (!int.TryParse(ctrl.Controls["colCustomerUserId"].Text, out customerUserId)) return;
                 if (!decimal.TryParse(ctrl.Controls["colNumber"].Text, out qty)) return;
                 if (!decimal.TryParse(ctrl.Controls["colStock"].Text, out stock)) return;
+                if (qty > stock) qty = stock;
 
                 // Only deposits charged to the current account can be exchanged.
                 if (chargeUserId != Convert.ToInt32(SecurityContext.Account.UserId))
@@ -531,6 +533,7 @@ namespace PosTouch.Member
                 using (var searchArg = new SearchProductF5Param())
                 {
                     var oldProduct = ProductManager.GetProductByUId(productUid);
+                    if (oldProduct == null) return;
                     searchArg.FormTitle = ("请选择要需要换的商品（只允许拉取同等价位商品）").Localize();
                     // The selector is limited to products at the old product's sell price, and
                     // LimitProductUid is set to the product being replaced.
