@@ -586,10 +586,10 @@ namespace PosTouch
             };
             ActionRequestCallbackData callBackData = new ActionRequestCallbackData();
             string msg = string.Empty;
-            BaseClientAction.Send(2016, model, out msg, callBackData);
+            sucess = BaseClientAction.Send(2016, model, out msg, callBackData);
             callBackData.BeginRequest();
-            // A missing response is read as code zero and therefore counts as success here.
-            sucess = (callBackData.ResponseData?.code ?? 0) == 0;
+            // Success needs a successful send and a response carrying code zero.
+            sucess = sucess && callBackData.ResponseData != null && callBackData.ResponseData.code == 0;
             if (sucess)
             {
                 // Stock reservation runs on a background task after the method has returned; its
