@@ -178,13 +178,14 @@ namespace PeltaLin.Domain.Objects
                     }
                 }
             }
-            finally
+            catch
             {
                 lock (this.asyncState)
                 {
                     this.runningItem = null;
                     this.isRunning = false;
                 }
+                throw;
             }
         }
 

@@ -83,13 +83,14 @@ namespace PosTouch.ProductOrder.Models
                     continue;
                 }
             }
-            finally
+            catch
             {
-                // Clears the flag even if a step throws, so the next Add can start a new worker.
+                // Clears the flag if a step throws, so the next Add can start a new worker.
                 lock (this.startAsynState)
                 {
                     this.isRunning = false;
                 }
+                throw;
             }
         }
 
