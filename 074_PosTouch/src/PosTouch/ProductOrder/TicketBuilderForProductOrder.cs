@@ -275,7 +275,7 @@ namespace PosTouch.ProductOrder
             ticket.discountDetails = new List<Ticket.TicketDiscountDetail>();
             ticket.ticketFeeOrign = new Ticket.TicketFeeOrign();
             ticket.shippingFeeSubsidy = myDiscountInfo.shippingFeeMerchantSubsidy ?? 0;
-            if (myDiscountInfo != null && myDiscountInfo.discountDetails.Count > 0)
+            if (myDiscountInfo != null)
             {
                 foreach (var item in myDiscountInfo.discountDetails)
                 {
