@@ -29,10 +29,11 @@ namespace PosTouch
         private string vToolTipTitle;
         private Control owner;
         /// <summary>
-        /// A weak reference, so holding the handler does not keep its target alive. Once that
-        /// target is collected, RefreshCache does nothing.
+        /// A weak reference to the handler; cacheExpiredHandler below keeps the handler alive
+        /// while it is set.
         /// </summary>
         private WeakReference cacheExpiredHandlerRef;
+        private Action cacheExpiredHandler;
         private ControlEventType allowEventTypes = ControlEventType.All;
 
         #endregion
@@ -173,7 +174,7 @@ namespace PosTouch
         public Action CacheExpiredHandler
         {
             get { return cacheExpiredHandlerRef.Target as Action; }
-            set { cacheExpiredHandlerRef.Target = value; }
+            set { cacheExpiredHandler = value; cacheExpiredHandlerRef.Target = value; }
         }
 
         /// <summary>
