@@ -72,7 +72,9 @@ namespace PosTouch.ViewModels
             Dictionary<long, string> tables = new Dictionary<long, string>();
             if (areaUid == null || areaUid == -1)
             {
+                allTables = null;
                 Tables = tables;
+                SelectTable = null;
                 return;
             }
             var tableR = ObjectsContainer.GetObject<IRestaurantTableRepository>();
