@@ -129,6 +129,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // the same batch number, including two empty ones, fall under one header.
                     var groupOrderItemModel =
                         allOrderItemViewModels.FirstOrDefault(T =>
+                            T.OrderItemType == ChineseFoodOrderItemType.Package &&
+                            string.IsNullOrWhiteSpace(T.PackageItems?.FirstOrDefault()?.CurrentItem?.StandardPackage) &&
                             T.GroupBatchNo == item.PromotionComboGroupBatchNo);
                     if (groupOrderItemModel == null)
                     {

@@ -201,7 +201,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 				// adds up its children. Example: children of 20 and 15 give a subtotal of 35.
 				if (pendingOrderItem.PromotionComboGroupUid > 0L || !string.IsNullOrEmpty(pendingOrderItem.PromotionComboGroupBatchNo))
 				{
-					PaidOrderItemViewModel paidOrderItemViewModel = list.FirstOrDefault((PaidOrderItemViewModel T) => T.GroupBatchNo == pendingOrderItem.PromotionComboGroupBatchNo);
+					PaidOrderItemViewModel paidOrderItemViewModel = list.FirstOrDefault((PaidOrderItemViewModel T) => T.OrderItemType == ChineseFoodOrderItemType.Package && T.GroupBatchNo == pendingOrderItem.PromotionComboGroupBatchNo);
 					if (paidOrderItemViewModel == null)
 					{
 						PaidOrderItemViewModel paidOrderItemViewModel2 = new PaidOrderItemViewModel();
