@@ -393,7 +393,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                 DishesStatus = status,
                                 PendingOrderUid = pendingOrder.Uid,
                                 PendingOrderRowVersion = pendingOrder.RowVersion,
-                                PendingOrderItemUids = orderItem.LorroDorInfos.Select(T => T.PendingOrderItemUid),
+                                PendingOrderItemUids = new List<long>() { lorroDorInfo.PendingOrderItemUid },
                                 TableStatusUid = pendingOrder.TableStatusUid
 
                             };
@@ -407,7 +407,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             {
                                 existPendingOrderItemUids.AddRange(existModel.PendingOrderItemUids);
                             }
-                            existPendingOrderItemUids.AddRange(orderItem.LorroDorInfos.Select(T => T.PendingOrderItemUid));
+                            existPendingOrderItemUids.Add(lorroDorInfo.PendingOrderItemUid);
 
                             existModel.PendingOrderItemUids = existPendingOrderItemUids;
                         }
