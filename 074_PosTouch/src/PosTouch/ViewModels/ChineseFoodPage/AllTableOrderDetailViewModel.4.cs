@@ -203,11 +203,15 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                             // 联台的菜品关联临时套餐分组，组别正常不能重复
                                             if (newItem.StandardPackage != null)
                                             {
-                                                // The indexer throws if this table's first dish had
-                                                // no standard package, because no group id was
-                                                // recorded for the table then. It then fails as soon
-                                                // as a later dish on that table does have one.
-                                                var newStandardPackageGroupBatchUId = multTable2LorroDorStandardPackageGroupBatchUId[lorrodorInfo.TableStatus.Uid];
+                                                // If this table's first dish had no standard package,
+                                                // no group id was recorded for the table then, so the
+                                                // first later dish that has one records it here.
+                                                long newStandardPackageGroupBatchUId;
+                                                if (!multTable2LorroDorStandardPackageGroupBatchUId.TryGetValue(lorrodorInfo.TableStatus.Uid, out newStandardPackageGroupBatchUId))
+                                                {
+                                                    newStandardPackageGroupBatchUId = UIdGenerator.CreateNew();
+                                                    multTable2LorroDorStandardPackageGroupBatchUId.Add(lorrodorInfo.TableStatus.Uid, newStandardPackageGroupBatchUId);
+                                                }
                                                 newItem.StandardPackage.GroupBatchUId = newStandardPackageGroupBatchUId;
                                             }
                                             CurrTicket.SetItem(multTable2VTicket[lorrodorInfo.TableStatus.Uid], newItem);
