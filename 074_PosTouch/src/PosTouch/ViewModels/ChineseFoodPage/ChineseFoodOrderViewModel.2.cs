@@ -203,7 +203,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     // Looks for a held-order temp record in the group that has miniAppLockTime
                     // set, which means online payment is running for it, and asks the operator how
                     // to proceed.
-                    WaitingWorkerThreadEx.LockForWPF("检测是否存在其他设备操作收银", () =>
+                    if (!WaitingWorkerThreadEx.LockForWPF("检测是否存在其他设备操作收银", () =>
                     {
                         LoggerFactory.GetLogger().Info("检测并添加线上收银锁".Localize());
                         var queryHangOrderTempByGroupUid = hangOrderService.QueryHangOrderTempByGroupUid(lockPendingOrderExtend.Order.Uid);
@@ -213,12 +213,13 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             if (AppMessageBox.Show("该单据正在操作线上收银，请确认！".Localize(), "确认".Localize(), "强制支付".Localize()) == DialogResult.OK)
                             {
                                 LoggerFactory.GetLogger().Info("线上已发起支付，取消收银操作".Localize());
-                                return true;
+                                return false;
                             }
                         }
                         LoggerFactory.GetLogger().Info("检测并添加线上收银锁完成".Localize());
                         return true;
-                    });
+                    }))
+                        return;
 
                     //准备联台/追加商品合并数据
                     var pendingOrders = new List<PendingOrder>();
