@@ -241,9 +241,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         item.ProductUid == addItem.ProductUid);
                     if (existing != null)
                     {
-                        // An existing package line is set to the incoming quantity rather than
-                        // increased by it, even though the log text says "增加".
-                        existing.Quantity = addItem.Quantity;
+                        // An existing package line is increased by the incoming quantity.
+                        existing.Quantity += addItem.Quantity;
                         LoggerFactory.GetLogger().InfoAsync($"餐标编辑：商品 ProductUId: {addItem.ProductUid} 数量增加 {addItem.Quantity}，当前数量: {existing.Quantity}");
                     }
                     else
