@@ -240,10 +240,14 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             break;
                         }
 
-                        // A missing first order or Order yields uid 0. The repository result is
-                        // used without a null check, so an unknown uid throws here.
+                        // A missing first order or Order yields uid 0. When the repository finds
+                        // no order for the uid, nothing is saved.
                         var pendingOrderUid = orderDto.OrderExtends.FirstOrDefault()?.Order?.Uid ?? 0L;
                         var pendingOrder = ObjectsContainer.GetObject<IPendingOrderRepository>().GetPendinOrderByUid(pendingOrderUid);
+                        if (pendingOrder == null)
+                        {
+                            break;
+                        }
                         ClientActionManager.SaveHangorderInOnline(new PendingOrderExtend { Items = pendingOrder.Items, Order = pendingOrder.Order }, null);
                         break;
                     }
