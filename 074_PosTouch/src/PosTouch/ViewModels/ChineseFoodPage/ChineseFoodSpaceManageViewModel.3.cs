@@ -110,7 +110,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                     });
                                 }
                             }
-                            else
+                            else if (this.ChineseFoodOrderViewModel.TableStatus != null)
                             {
                                 // The pending order uid is matched before the table uid, so a
                                 // deleted pending order shows the clear-table message even when
