@@ -50,9 +50,9 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
         private void InitDataForPendingOrderExtend(IEnumerable<PendingOrderExtend> pendingOrderExtends)
         {
-            // Orders with no order or no cashier ask for cashier uid 0.
+            // Items with no batch or no batch cashier ask for cashier uid 0.
             var cashierList = InstanceFactory.Current.GetInstance<ICashierRepository>()
-                .GetCashiers(pendingOrderExtends?.Select(o => o.Order?.CashierUid ?? 0));
+                .GetCashiers(pendingOrderExtends?.SelectMany(o => o.Items).Select(i => i.OrderBatch?.CashierUid ?? 0));
 
             // Items from all orders are sorted and grouped by batch creation time, so groups
             // appear oldest first; items without a batch share one null-keyed group.
