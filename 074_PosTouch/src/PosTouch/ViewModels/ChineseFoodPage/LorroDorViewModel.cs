@@ -71,7 +71,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var results = repo.GetLorroDorTableStatuses();
             // Rows are grouped by MarkNo, so each group becomes one joined-table entry on the
             // page.
-            var results1 = results.GroupBy(T => T.MarkNo);
+            var results1 = results?.GroupBy(T => T.MarkNo);
             var list = new List<LorroDorItemViewModel>();
             // If the repository returns null, the list stays empty and the page shows no groups.
             if (results != null && results1.Count() > 0)
