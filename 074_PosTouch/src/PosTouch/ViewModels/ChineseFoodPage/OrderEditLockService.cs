@@ -258,9 +258,10 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             var requestModel = BuildTableRequestModel(PayLockCode, tableStatuss);
             lock (LockLocalKey)
             {
-                // Every row here was built with the pay lock code, so the edit-lock call finds no
-                // matching rows and sends nothing.
+                // Rows are built for both the edit lock code and the pay lock code, so each call
+                // finds its matching rows.
                 var items = requestModel.LockData.Cast<LocalTableRowModel>().ToList();
+                items.AddRange(BuildTableRequestModel(EditLockCode, tableStatuss).LockData.Cast<LocalTableRowModel>());
                 UnLockBoth(EditLockCode, 7002, items);
                 UnLockBoth(PayLockCode, 7006, items);
             }
