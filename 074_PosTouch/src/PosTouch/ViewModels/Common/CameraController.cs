@@ -295,6 +295,7 @@ namespace PosTouch.ViewModels.Common
                 // All three handlers are attached before Start so no early frame or error is lost;
                 // Close detaches the same three.
                 videoCaptureDevice.NewFrame += VideoSource_NewFrame;
+                LastFrameTime = DateTime.Now;
                 videoCaptureDevice.Start();
                 VideoSource = videoCaptureDevice;
                 #endregion
