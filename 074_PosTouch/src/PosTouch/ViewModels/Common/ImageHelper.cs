@@ -96,10 +96,23 @@ namespace PosTouch.ViewModels.Common
             int bytesPerPixel = (bits + 7) / 8;
 
             // 4-byte allign for GDI
-            return 4 * (((width * bytesPerPixel) + 3) / 4);
+            return 4 * (((width * bits) + 31) / 32);
         }
 
         #region Bitmap to BitmapSource
+
+        /// <summary>
+        /// 获取Bitmap自身调色板
+        /// </summary>
+        private static System.Windows.Media.Imaging.BitmapPalette GetBitmapOwnPalette(System.Drawing.Bitmap bitmap, System.Windows.Media.PixelFormat format)
+        {
+            System.Windows.Media.Imaging.BitmapPalette palette = GetBitmapSourcePalette(format);
+            if (palette == null) return null;
+            System.Drawing.Color[] entries = bitmap.Palette.Entries;
+            if (entries.Length == 0) return palette;
+            return new System.Windows.Media.Imaging.BitmapPalette(
+                entries.Select(c => System.Windows.Media.Color.FromArgb(c.A, c.R, c.G, c.B)).ToList());
+        }
 
         /// <summary>
         /// BitmapSource像素格式转换为Bitmap像素格式
@@ -136,7 +149,7 @@ namespace PosTouch.ViewModels.Common
 
 
             System.Windows.Media.Imaging.WriteableBitmap bitmapSource = 
-                new System.Windows.Media.Imaging.WriteableBitmap(bitmap.Width, bitmap.Height, 96, 96, format, GetBitmapSourcePalette(format));
+                new System.Windows.Media.Imaging.WriteableBitmap(bitmap.Width, bitmap.Height, 96, 96, format, GetBitmapOwnPalette(bitmap, format));
 
             // The buffer size is height times the stride reported by LockBits, so padded rows are
             // copied as they are.
