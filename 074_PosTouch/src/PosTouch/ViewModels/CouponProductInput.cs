@@ -117,7 +117,7 @@ namespace PosTouch.ViewModels
                 else
                 {
                     addPromotionCoupons.Add(promotionCoupon);
-                    addPromotionCoupons.AddRange(couponInfo.OneCodeMultiCoupons);
+                    addPromotionCoupons.AddRange(couponInfo.OneCodeMultiCoupons.Where(o => o.Code != promotionCoupon.Code));
                 }
 
             }
