@@ -138,7 +138,7 @@ namespace PosTouch.ViewModels.Payments
             UpdatePayableAmount();//更新应退款金额
             // The payable amount is recomputed first, and the refund amount is set from it before
             // the selected payment calculates its share.
-            this.RefundAmount = this.PayableAmount;
+            this.RefundAmount = Math.Min(this.PayableAmount, 0);
 
             if (payment != null)
             {
@@ -372,7 +372,7 @@ namespace PosTouch.ViewModels.Payments
             }
 
             // PayableAmount is negative exactly when a refund is due. OnRefundableAmountChanged
-            // copies it into RefundAmount, so both carry the same sign.
+            // copies a negative value into RefundAmount, and zero otherwise.
             this.PayableAmount = payableAmountAfter;
 
             return payableAmountAfter;
