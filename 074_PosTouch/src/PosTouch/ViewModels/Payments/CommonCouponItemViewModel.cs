@@ -73,6 +73,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 this.quantity = value;
                 NotifyPropertyChanged(T => T.Quantity);
+                NotifyPropertyChanged(T => T.TotalAmount);
             }
         }
 
