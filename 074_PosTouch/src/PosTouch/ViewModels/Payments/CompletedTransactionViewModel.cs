@@ -351,11 +351,12 @@ namespace PosTouch.ViewModels.Payments
                     return;
                 }
             }
-            // OnCompletedBefore runs after all payments succeeded. If it fails here, the money is
-            // already taken and the method returns without any refund.
+            // OnCompletedBefore runs after all payments succeeded. If it fails here, the payments
+            // already made are refunded and the method returns.
             if (!context.OnCompletedBefore(out msg))
             {
                 AppMessageBox.Show(msg);
+                DoErrorRefund(pageViewModel.SelectedPayments);
                 return;
             }
            
