@@ -70,12 +70,10 @@ namespace PosTouch.ViewModels.Payments
                 ticket.DiscountAmountWithRounding = ticket.DiscountAmountWithRounding +
                                                     (extend.Order.OriginalTotalAmount - extend.Order.TotalAmount);
 
-                // Adds the running DiscountAmountWithRounding, not only this order's share, so
-                // each merged order also re-adds the discount of every order before it. With
-                // orders discounted 2 and 3 and wipe-zero 0, the running figure goes 2 then 5, and
-                // this field goes 2 then 2+5=7.
+                // Adds only this order's discount plus its wipe-zero. With orders discounted 2
+                // and 3 and wipe-zero 0, this field goes 2 then 2+3=5.
                 ticket.DiscountAmountNoWithRounding = ticket.DiscountAmountNoWithRounding +
-                                                      ticket.DiscountAmountWithRounding +
+                                                      (extend.Order.OriginalTotalAmount - extend.Order.TotalAmount) +
                                                       extend.Order.WipeZero;
 
                 // 如果有积分,一定有用户
