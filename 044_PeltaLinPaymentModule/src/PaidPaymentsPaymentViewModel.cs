@@ -310,8 +310,8 @@ namespace PeltaLin.PaymentModule
                             String msg = String.Empty;
                             // The original payment is recorded against the refund ticket before
                             // refreshing, so the rebuilt rows include the new negative record.
-                            this._context.OnCompletedOfPartialRefund(this._payTicketPayment, refundContext.RefundTicketPayment, ref msg);
-                            this.Controller.ShowMessage("退款成功！".Localize());
+                            bool saved = this._context.OnCompletedOfPartialRefund(this._payTicketPayment, refundContext.RefundTicketPayment, ref msg);
+                            this.Controller.ShowMessage(saved ? "退款成功！".Localize() : msg);
                             this.Controller?.ClosePaidPaymentsRefundDialog();
                             this._paymentPageViewModel.RefreshPromotion();
                             this._paidPaymentsPaymentViewModel.RefreshPaidPayments();

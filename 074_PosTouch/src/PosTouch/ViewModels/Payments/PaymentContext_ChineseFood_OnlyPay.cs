@@ -300,9 +300,12 @@ namespace PosTouch.ViewModels.Payments
                 Uidx = paidTicketPayment.UId,
             };
 
-            // The host result is not checked here; the refresh and the true return happen even if
-            // the send fails, and msg carries its message.
-            SaveRefundPaymentsToHost(new List<PaidTicketPayment>() { ticketPayment }, out msg);
+            // The refresh and the true return happen only after the host accepts the refund;
+            // otherwise false is returned and msg carries its message.
+            if (!SaveRefundPaymentsToHost(new List<PaidTicketPayment>() { ticketPayment }, out msg))
+            {
+                return false;
+            }
 
             RefreshPaidTicketPaymentsAndCoupons();
 
