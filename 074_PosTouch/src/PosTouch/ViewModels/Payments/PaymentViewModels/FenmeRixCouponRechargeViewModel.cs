@@ -75,10 +75,15 @@ namespace PosTouch.ViewModels.Payments.PaymentViewModels
                            if (searching) return;
                            searching = true;
                        }
-                       doSearch();
-                       // Cleared outside the lock, and not cleared if the search throws, which
-                       // would leave later searches ignored.
-                       searching = false;
+                       try
+                       {
+                           doSearch();
+                       }
+                       finally
+                       {
+                           // Cleared outside the lock, also when the search throws.
+                           searching = false;
+                       }
                    });
             }
         }
