@@ -60,8 +60,12 @@ namespace PosTouch.ViewModels.Payments
                 {
                     return false;
                 }
+                if (reverseResult == true)
+                {
+                    result = true;
+                }
             }
-            // result is never assigned in the loop, so success and no-op both come back as null.
+            // result is set when any payment is reversed, so only a no-op comes back as null.
             return result;
         }
 
@@ -129,7 +133,7 @@ namespace PosTouch.ViewModels.Payments
                     var unionPayResult = UnionPayResultManager.GetUnionPaySuccessResultByOrderId(orderId);
                     // Only a stored result with code "00" is reversed; others leave result
                     // unchanged.
-                    if (unionPayResult.RetCode == "00")
+                    if (unionPayResult != null && unionPayResult.RetCode == "00")
                     {
                         //联迪 A8 退款需要商户订单号和日期
                         if (ticketPayment.PayMethodCode == -1325 || ticketPayment.PayMethodCode == -1326 || ticketPayment.PayMethodCode == -1327 || ticketPayment.PayMethodCode == -1328 || ticketPayment.PayMethodCode == -1329)
@@ -155,8 +159,8 @@ namespace PosTouch.ViewModels.Payments
                                 operType, "", ticket?.UId ?? UIdGenerator.CreateNew(), unionPayResult.AuthorizationNumber,
                                 unionPayResult.CreateDate.ToString("HHmmss"), unionPayResult.BatchNumber, backTicket ?? unionPayResult.MerchantNumber, unionPayResult.InvoiceNumber, ticketPayment.Uid);
                         }
-                        // A failed reversal sets false and the message, but the later assignment
-                        // still overwrites result with true.
+                        // A failed reversal sets false and the message, and the later assignment
+                        // keeps result false.
                         if (unionPayResult.RetCode != "00")
                         {
                             message = "银联操作：" + unionPayResult.Message;
@@ -168,7 +172,7 @@ namespace PosTouch.ViewModels.Payments
                             gmc.Print();
                         }
 
-                        result = true;
+                        result = unionPayResult.RetCode == "00";
                     }
                 }
             }
@@ -177,7 +181,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 var orderId = ticket.Sn;
                 var unionPayResult = UnionPayResultManager.GetUnionPaySuccessResultByOrderId(orderId);
-                if (unionPayResult.RetCode == "00")
+                if (unionPayResult != null && unionPayResult.RetCode == "00")
                 {
                     CallAllinPay allinPay = new CallAllinPay();
                     if (allinPay.BackPay(ticket.TotalAmount, unionPayResult.CertificateNumber, unionPayResult.TradingRefNumber, unionPayResult.TradingDate, out unionPayResult))
@@ -202,7 +206,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 var orderId = ticket.Sn;
                 var unionPayResult = UnionPayResultManager.GetUnionPaySuccessResultByOrderId(orderId);
-                if (unionPayResult.RetCode == "00")
+                if (unionPayResult != null && unionPayResult.RetCode == "00")
                 {
                     // The payment's library is reloaded from its configured path before each
                     // reversal.
@@ -221,9 +225,15 @@ namespace PosTouch.ViewModels.Payments
                     }
                 }
             }
-            // The Lakala call always runs last and overwrites any earlier result and message; for
-            // other methods it returns null.
-            result = LKLRefund(ticket, ticketPayment, out message);
+            // The Lakala call always runs last and replaces the result and message only for Lakala
+            // methods; for other methods it returns null.
+            string lklMessage;
+            var lklResult = LKLRefund(ticket, ticketPayment, out lklMessage);
+            if (lklResult != null)
+            {
+                result = lklResult;
+                message = lklMessage;
+            }
             return result;
         }
 
@@ -237,6 +247,10 @@ namespace PosTouch.ViewModels.Payments
             {
                 bool? result = null;
                 var upResult = UnionPayResultManager.GetUnionPaySuccessResultByOrderId(ticket.Sn);
+                if (upResult == null)
+                {
+                    return result;
+                }
                 // The original transaction details are stored as JSON in the saved result's
                 // message.
                 var lklCodePayTransResult = JsonHelper.ToObject<LKLCodePayTransResult>(upResult.Message);
