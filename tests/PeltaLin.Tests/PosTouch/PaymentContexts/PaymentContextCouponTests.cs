@@ -19,6 +19,7 @@ namespace PeltaLin.Tests.PosTouch.PaymentContexts
 
         public void Dispose()
         {
+            ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IUserConfigRepository>().RefreshCache(); // the settings a test saved
             till.Dispose();
         }
 
@@ -72,6 +73,32 @@ namespace PeltaLin.Tests.PosTouch.PaymentContexts
             var used = Assert.Single(cart.UsedCouponInfoList);
             Assert.Equal("C300", used.Coupon.Code);
             Assert.Equal(20m, used.FinaOffsetAmount);
+        }
+
+        /// <summary>
+        /// Building the sale's lines with the new guider commissions on (StoreOrderPayCompleteProcess): a
+        /// guider whose commission was chosen keeps it, one without gets the default commission.
+        /// </summary>
+        [Fact]
+        public void A_guiders_chosen_commission_is_kept_when_the_sale_lines_are_built()
+        {
+            ObjectsContainer.GetObject<PeltaLin.Domain.Repositories.IUserConfigRepository>().SaveUserConfig(new UserConfig { ConfigTypeNumber = (int)UserConfigKeys.UseNewGuider, ConfigValue = "1" });
+            var chosen = new NewSchemeCommission { CommissionRuleSourceType = CommissionRuleSourceType.PRODUCT_SELL };
+            var cart = new V_Ticket { TotalAmount = 20m };
+            cart.Items.Add(new V_TicketItem
+            {
+                ProductUId = 901, Quantity = 1, Price = 20m, PromotionalMoney = 20m,
+                GuiderList = new List<SaleGuider>
+                {
+                    new SaleGuider { GuiderUid = 1, NewSchemeCommissions = new List<NewSchemeCommission> { chosen } },
+                    new SaleGuider { GuiderUid = 2 }
+                }
+            });
+
+            var line = new StoreOrderPayCompleteProcess().BuildToTicketItems(new Ticket(), new StoreOrderPaymentCaculateContext(cart, null)).Single();
+
+            Assert.Same(chosen, line.saleGuiderList[0].NewSchemeCommissions.Single());
+            Assert.Equal(CommissionRuleSourceType.Other, line.saleGuiderList[1].NewSchemeCommissions.Single().CommissionRuleSourceType);
         }
     }
 }

@@ -564,7 +564,7 @@ namespace PosTouch.ViewModels.Payments
             {
                 // Guiders that already have commissions keep them. A null list or an empty list is
                 // replaced with a single commission of the given source type.
-                if (saleGuider.NewSchemeCommissions != null && !saleGuider.NewSchemeCommissions.Any())
+                if (saleGuider.NewSchemeCommissions != null && saleGuider.NewSchemeCommissions.Any())
                     continue;
                 NewSchemeCommission commission = new NewSchemeCommission()
                 {
