@@ -84,10 +84,9 @@ namespace PosTouch.ViewModels.Payments
             {
                 if (PeltaLin.Plugin.Score.ScoreEarningManager.isScoreEnabled)
                 {
-                    // When scoring is on, the result of addScore becomes the submit result, so a
-                    // false from it reports the whole submit as failed even though the order was
-                    // saved.
-                    return this.addScore();
+                    // When scoring is on, points are awarded after the order is saved; the result
+                    // of addScore does not change the submit result.
+                    this.addScore();
                 }
             }
             catch (Exception e)
