@@ -170,7 +170,9 @@ namespace PosTouch.ViewModels.Payments
                     // so the base does not include them.
                     pageViewModel.RefreshOrderDiscountAndPayments();
                     OrderAmount = context.GetOrderDiscountBaseOnAmount();
-                    DiscountRate = discountRate;
+                    discountAmount = (OrderAmount - TotalAmountByDisableEntireDiscount) * discountRate / 100 + TotalAmountByDisableEntireDiscount;
+                    this.NotifyPropertyChanged(o => o.DiscountRate);
+                    this.NotifyPropertyChanged(o => o.DiscountAmount);
                     pageViewModel.PaymentOpratePageData = this;
                 });
             }
