@@ -50,6 +50,11 @@ namespace PosTouch.ViewModels.Payments
                         VelteRixCardQRCode cardInfo = VelteRixCardQRCode.Parse(ScanCode);
                         if (cardInfo != null && !string.IsNullOrEmpty(cardInfo.card))
                         {
+                            if (Cards != null && Cards.Any(T => T.CardNo == cardInfo.card))
+                            {
+                                AppMessageBox.Show(LocalizeExtensions.Localize("读取卡号已存在列表内，请确认！"));
+                                return;
+                            }
                             card = cardInfo.card;
                             code = cardInfo.code;
                         }
@@ -70,7 +75,7 @@ namespace PosTouch.ViewModels.Payments
                                 return;
                             }
                             // A card already in the list is rejected so its balance cannot be
-                            // counted twice. QR-read cards skip this check.
+                            // counted twice. QR-read cards are checked the same way.
                             if (Cards != null && Cards.Any(T => T.CardNo == cardData.CardNumber))
                             {
                                 AppMessageBox.Show(LocalizeExtensions.Localize("读取卡号已存在列表内，请确认！"));
