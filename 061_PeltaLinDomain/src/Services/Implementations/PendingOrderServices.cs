@@ -80,9 +80,9 @@ namespace PeltaLin.Domain.Services.Implementations
                 }
             }
 
-            // AdditionalPrice is per unit, so the attribute subtotal is divided by quantity, with
-            // zero treated as 1. For example, a subtotal of 6 over quantity 3 gives 2. A quantity
-            // of 0 keeps the whole subtotal.
+            // AdditionalPrice and DiscountedAdditionalPrice are per unit, so the attribute
+            // subtotals are divided by quantity, with zero treated as 1. For example, a subtotal
+            // of 6 over quantity 3 gives 2. A quantity of 0 keeps the whole subtotal.
             V_TicketItem posItem = new V_TicketItem()
             {
                 ProductUId = item.ProductUid,
@@ -90,7 +90,7 @@ namespace PeltaLin.Domain.Services.Implementations
                 Remark = item.Remark,
                 Quantity = item.Quantity,
                 Price = item.SellPrice,
-                DiscountedAdditionalPrice = item.DiscountedProductAttributeSubtotal,
+                DiscountedAdditionalPrice = item.DiscountedProductAttributeSubtotal / (item.Quantity == 0 ? 1 : item.Quantity),
                 AdditionalPrice = item.ProductAttributeSubtotal / (item.Quantity == 0 ? 1 : item.Quantity),
                 PromotionalPrice = item.PromotionalPrice,
                 CustomerDiscount = item.CustomerDiscount,

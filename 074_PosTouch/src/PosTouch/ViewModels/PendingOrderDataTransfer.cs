@@ -23,6 +23,10 @@ namespace PosTouch.ViewModels
             // The source fields are set after the base conversion, overriding the default source
             // type, uid and number it writes.
             PendingOrderExtend result = ConvertVTicketToPendingOrderExtend(ticket, tableStatus, orderUid, oldPendingOrderExtend);
+            if (result == null)
+            {
+                return null;
+            }
             result.Order.SourceType = pendingOrderSourceType;
             result.Order.SourceNumber = sourceNumber;
             result.Order.SourceUid = sourceUid;
@@ -309,8 +313,8 @@ namespace PosTouch.ViewModels
                 Quantity = item.Quantity,
                 Price = item.SellPrice,
                 Tags = item.ProductAttributes?.ToList(),
-                AdditionalPrice = item.ProductAttributeSubtotal,
-                DiscountedAdditionalPrice = item.DiscountedProductAttributeSubtotal,
+                AdditionalPrice = item.Quantity == 0 ? 0 : item.ProductAttributeSubtotal / item.Quantity,
+                DiscountedAdditionalPrice = item.Quantity == 0 ? 0 : item.DiscountedProductAttributeSubtotal / item.Quantity,
                 PromotionalPrice = item.PromotionalPrice,
                 CustomerDiscount = item.CustomerDiscount,
                 ManualDiscount = item.ManualDiscount,

@@ -49,6 +49,19 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
         }
 
         [Fact]
+        public void A_held_dish_of_three_brings_its_attribute_prices_back_per_unit()
+        {
+            // held as the till holds it: the line's attribute subtotals, 3 x 2.00 and 3 x 1.50 after discount
+            var held = new PendingOrderItem { ProductUid = 77, Quantity = 3, SellPrice = 10, ProductAttributeSubtotal = 6m, DiscountedProductAttributeSubtotal = 4.5m };
+
+            var restored = global::PosTouch.ViewModels.PendingOrderDataTransfer.ConvertPendingOrderItemToVTicketItem(held, new Product { uId = 77 });
+            var atTable = new PeltaLin.Domain.Services.Implementations.PendingOrderServices().ConvertPendingOrderItemToVTicketItem(held, new Product { uId = 77 });
+
+            Assert.Equal(new decimal?[] { 2m, 1.5m }, new[] { restored.AdditionalPrice, restored.DiscountedAdditionalPrice });
+            Assert.Equal(new decimal?[] { 2m, 1.5m }, new[] { atTable.AdditionalPrice, atTable.DiscountedAdditionalPrice });
+        }
+
+        [Fact]
         public void Linked_tables_waiting_to_be_cleared_take_new_dishes_as_a_copy_of_the_occupied_table()
         {
             var linked = new[]
