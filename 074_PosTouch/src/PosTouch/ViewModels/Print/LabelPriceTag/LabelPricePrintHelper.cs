@@ -446,6 +446,7 @@ namespace PosTouch.ViewModels.Print.LabelPriceTag
                     if (!itemModel.IsSelected)
                         continue;
                     GetProductNewAttribute(itemModel.Product, out string pCode, out string color, out string rule);
+                    pCode = pCode ?? string.Empty;
                     // A barcode with an appended series counts toward the 14-character limit.
                     if (pCode.Length>14)
                     {
