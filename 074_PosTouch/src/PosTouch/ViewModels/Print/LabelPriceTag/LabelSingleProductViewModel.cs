@@ -332,8 +332,8 @@ namespace PosTouch.ViewModels.Print.LabelPriceTag
                 foreach (ProductItemViewModel productItem in this._currentProductList)
                 {
                     // Stock of zero or less prints 0 copies, as the help message says.
-                    // Convert.ToInt16 throws when stock is above 32767, e.g. 40000.
-                    productItem.PrintNumber = System.Convert.ToInt16(productItem.Product.stock > 0 ? productItem.Product.stock : 0);
+                    // The count is capped at 32767, as the print passes it on as a 16-bit copy count.
+                    productItem.PrintNumber = System.Convert.ToInt32(productItem.Product.stock > 0 ? System.Math.Min(productItem.Product.stock, short.MaxValue) : 0);
                 }
             }
             else if (this._useUnifiedNumberPrint)
