@@ -156,18 +156,18 @@ namespace PosTouch.ViewModels
 
         public static int GetDefaultProductionDepartmentId(ISystemSettingRepository settingRepository)
         {
-            // A saved positive id is returned at once, without loading the store list.
+            // A saved positive id is returned at once when it appears in the current store list.
             var saved = settingRepository.GetValue(SystemSettingKey.MachineId, "");
             int id;
-            if (int.TryParse(saved, out id) && id > 0)
+            int defaultReceiveStoreUid;
+            var productionDepartments = BuildWebOrderProductionDepartmentShop(out defaultReceiveStoreUid);
+            if (int.TryParse(saved, out id) && id > 0 && productionDepartments.Any(o => Convert.ToString(o.Value) == id.ToString()))
             {
                 return id;
             }
 
-            int defaultReceiveStoreUid;
-            var productionDepartments = BuildWebOrderProductionDepartmentShop(out defaultReceiveStoreUid);
-            // Reaching here means the saved value is missing, non-numeric or not positive; a
-            // non-numeric value falls back to the default receive store.
+            // Reaching here means the saved value is missing, non-numeric, not positive or not in
+            // the store list; a non-numeric value falls back to the default receive store.
             if (!int.TryParse(settingRepository.GetValue(SystemSettingKey.MachineId, defaultReceiveStoreUid.ToString()), out id))
             {
                 id = defaultReceiveStoreUid;
