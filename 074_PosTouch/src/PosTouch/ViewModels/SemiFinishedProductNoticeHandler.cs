@@ -313,6 +313,11 @@ namespace PosTouch.ViewModels
                 {
                     var product = ProductManager.GetProductByUId(productUid);
                     var semiProduct = repository.GetSemiFinishedProductByUid(product.uId);
+                    if (semiProduct == null)
+                    {
+                        continue;
+                    }
+
                     var saleoff = repository.GetSemiFinishedSaleOffByUid(product.uId);
                     if (saleoff != null && saleoff.UpdateTime.Date == DateTime.Now.Date)
                     {
