@@ -312,7 +312,7 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
 			}
 			get
 			{
-				return !isPopupReadOnly;
+				return isPopupReadOnly;
 			}
 		}
 
