@@ -79,9 +79,9 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
                 // Row numbers start at 1, for example three items give rows 1, 2 and 3.
                 sb.Append((++rowNumber).ToString());
                 sb.Append(",");
-                sb.Append(item.CategoryName);
+                sb.Append(csvField(item.CategoryName));
                 sb.Append(",");
-                sb.Append(item.Name);
+                sb.Append(csvField(item.Name));
                 // The tab in front of the barcode makes a spreadsheet keep it as text, so leading
                 // zeros and long digit runs are not turned into numbers.
                 sb.Append(",\t");
@@ -113,9 +113,9 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
             {
                 sb.Append((++rowNumber).ToString());
                 sb.Append(",");
-                sb.Append(item.CategoryName);
+                sb.Append(csvField(item.CategoryName));
                 sb.Append(",");
-                sb.Append(item.Name);
+                sb.Append(csvField(item.Name));
                 sb.Append(",\t");
                 sb.Append(item.Barcode);
                 if (isStocktakingLookOrginal)
@@ -128,6 +128,15 @@ namespace PosTouch.ViewModels.Stock.StockTemplate
             }
             return sb.ToString();
         }
+        private static string csvField(string value)
+        {
+            if (value == null || value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
+        }
+
         private static void createCSV(string fileName, string content)
         {
             try
