@@ -815,6 +815,7 @@ namespace PosTouch.ViewModels
             ProductImagePath = picturePath;
 
             string ext = Path.GetExtension(picturePath);
+            if (string.IsNullOrEmpty(ext)) return;
             // Every occurrence of the extension is replaced. For example, "a/b.jpg" is requested
             // as "a/b.jpg!/fwfh2/60x60" and stored locally as "a/b_60x60.jpg".
             var imageName = picturePath.Replace(ext, ext + "!/fwfh2/60x60");
