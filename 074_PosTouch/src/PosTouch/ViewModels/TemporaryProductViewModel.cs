@@ -213,7 +213,7 @@ namespace PosTouch.ViewModels
                 }
             }
             // 设置选中的厨打设置
-            UserPrinters = new ObservableCollection<ProductEditorPringTagViewModel>(ProductEditorPringTagViewModelList.Where(T => categoryPrinter.PrinterUids.Contains(T.UserPrinterUId.ToString())));
+            UserPrinters = new ObservableCollection<ProductEditorPringTagViewModel>(ProductEditorPringTagViewModelList.Where(T => T.IsSelect == true));
         }
         private string productName;
         /// <summary>
