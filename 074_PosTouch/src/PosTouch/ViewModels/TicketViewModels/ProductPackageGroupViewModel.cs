@@ -92,10 +92,8 @@ namespace PosTouch.ViewModels.TicketViewModels
             {
                 return;
             }
-            // weightUnit 2 is treated as jin and every other value as kg. The jin label goes
-            // through Localize, so if the localized text differs from "斤" no inner case matches
-            // and the weight is written back unconverted.
-            switch (productPackageOption.weightUnit == 2 ? "斤".Localize() : "kg")
+            // weightUnit 2 is treated as jin and every other value as kg.
+            switch (productPackageOption.weightUnit == 2 ? "斤" : "kg")
             {
                 case "kg":
                     // Only the base unit is lowercased, so "G" and "KG" match but the Chinese unit
