@@ -28,7 +28,7 @@ namespace PosTouch.ViewModels.TicketViewModels
 
                 // The add entry goes after the real pots, so with no selection FirstOrDefault
                 // picks the first real pot, never the add entry.
-                ticketPockets.Add(new TicketItemPocketAddItemViewModel(this));
+                ticketPockets.Add(new TicketItemPocketAddItemViewModel(this, ticketPockets.Count));
                 if (selectedPocket == null)
                     ticketPockets.FirstOrDefault().IsSelect = true;
                 else
@@ -46,7 +46,7 @@ namespace PosTouch.ViewModels.TicketViewModels
                 // With no pots, a default pot built from 0 is shown selected, so there is always
                 // something to pick.
                 TicketItemPocketItemViewModels.Add(new TicketItemPocketItemViewModel(this, 0) { IsSelect = true });
-                TicketItemPocketItemViewModels.Add(new TicketItemPocketAddItemViewModel(this));
+                TicketItemPocketItemViewModels.Add(new TicketItemPocketAddItemViewModel(this, TicketItemPocketItemViewModels.Count));
             }
         }
 
@@ -90,7 +90,7 @@ namespace PosTouch.ViewModels.TicketViewModels
             if (TicketItemPocketItemViewModels == null)
             {
                 TicketItemPocketItemViewModels = new ObservableCollection<TicketItemPocketItemViewModel>();
-                TicketItemPocketItemViewModels.Add(new TicketItemPocketAddItemViewModel(this));
+                TicketItemPocketItemViewModels.Add(new TicketItemPocketAddItemViewModel(this, TicketItemPocketItemViewModels.Count));
             }
             // Counts real pots only, so the new pot lands just before the add entry; e.g. two pots
             // plus add gives count 2, insert at index 2, built from 2.
