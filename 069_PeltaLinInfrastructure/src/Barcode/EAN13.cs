@@ -81,7 +81,7 @@ namespace PeltaLin.Infrastructure.Barcode
             string str = content;
             char[] cs = str.ToCharArray();
             if (font.Unit == GraphicsUnit.Millimeter)
-            { font = new Font(font.FontFamily, font.Size / 25.4f * graphics.DpiX, font.Style, GraphicsUnit.Pixel); }
+            { font = new Font(font.FontFamily, font.Size / 25.4f * (graphics != null ? graphics.DpiX : 96f), font.Style, GraphicsUnit.Pixel); }
             else if (font.Unit != GraphicsUnit.Pixel)
             {
                 font = new Font(font.FontFamily, font.SizeInPoints * (graphics != null ? graphics.DpiY : 96f) / 72f, font.Style, GraphicsUnit.Pixel);
