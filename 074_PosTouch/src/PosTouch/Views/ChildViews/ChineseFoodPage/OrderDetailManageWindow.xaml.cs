@@ -66,7 +66,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
         /// </summary>
         private void OrderDetailWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (!IsVisible && WindowReferenceGuard.ShouldClear(ChineseFoodOrderViewModel.Current.OrderDetailWindow, this)) {
+            if (!IsVisible && ChineseFoodOrderViewModel.Current != null && WindowReferenceGuard.ShouldClear(ChineseFoodOrderViewModel.Current.OrderDetailWindow, this)) {
                 ChineseFoodOrderViewModel.Current.OrderDetailWindow = null;
             }
         }
@@ -91,7 +91,7 @@ namespace PosTouch.Views.ChildViews.ChineseFoodPage
                 }
             }
             this.DataContext = null;
-            // Current is null-checked here but not in the visibility handler.
+            // Current is null-checked here as in the visibility handler.
             if (ChineseFoodOrderViewModel.Current != null && WindowReferenceGuard.ShouldClear(ChineseFoodOrderViewModel.Current.OrderDetailWindow, this))
             {
                 ChineseFoodOrderViewModel.Current.OrderDetailWindow = null;
