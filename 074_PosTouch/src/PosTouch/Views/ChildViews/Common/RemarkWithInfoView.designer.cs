@@ -123,7 +123,7 @@ namespace PosTouch.Views.ChildViews.Common
             this.txtContent.Border = new System.Windows.Forms.Padding(1);
             this.txtContent.Font = new System.Drawing.Font("微软雅黑", 16F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             this.txtContent.IconRectangle = new System.Drawing.Rectangle(0, 0, 0, 0);
-            this.txtContent.IsNumberValidation = true;
+            this.txtContent.IsNumberValidation = false;
             this.txtContent.Lines = new string[0];
             this.txtContent.Location = new System.Drawing.Point(10, 63);
             this.txtContent.Margin = new System.Windows.Forms.Padding(0);

@@ -274,7 +274,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor
             this.txtProductRemark.Border = new System.Windows.Forms.Padding(1, 0, 0, 0);
             this.txtProductRemark.Font = new System.Drawing.Font("微软雅黑", 12F);
             this.txtProductRemark.IconRectangle = new System.Drawing.Rectangle(0, 0, 0, 0);
-            this.txtProductRemark.IsNumberValidation = true;
+            this.txtProductRemark.IsNumberValidation = false;
             this.txtProductRemark.Lines = new string[0];
             this.txtProductRemark.Location = new System.Drawing.Point(89, 0);
             this.txtProductRemark.MaxLength = 200;
