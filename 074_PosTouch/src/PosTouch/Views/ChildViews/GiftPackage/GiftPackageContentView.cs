@@ -59,15 +59,30 @@ namespace PosTouch.Views.ChildViews.GiftPackage
         }
         #region UI事件
 
+        private bool searchFocused;
+
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
-            // OnLayout runs on every layout pass, so the search box takes focus again and selects
-            // all each time the view is laid out.
-            this.txtNumber.Focus();
+            // OnLayout runs on every layout pass, so the search box only takes focus and selects
+            // all on the first pass after the view is shown.
+            if (this.searchFocused || !this.txtNumber.Focus())
+            {
+                return;
+            }
+            this.searchFocused = true;
             // The prompt is real text rather than a placeholder, so selecting it all lets the
             // first keystroke replace it.
             this.txtNumber.SelectAll();
+        }
+
+        protected override void OnVisibleChanged(System.EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!this.Visible)
+            {
+                this.searchFocused = false;
+            }
         }
 
         #endregion
