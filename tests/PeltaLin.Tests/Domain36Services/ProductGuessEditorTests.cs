@@ -39,6 +39,7 @@ namespace PeltaLin.Tests.Domain36Services
             store.Reply = "{\"status\":\"success\",\"data\":{\"barcode\":\"6901234567892\",\"productName\":\"Oolong Tea 500ml\",\"sellPrice\":4.5}}";
             var page = new ProductEditorPage();
             page.GoPage(null, new Stack<IPage>());
+            page.CurrentForm.Show();
             try
             {
                 var model = (ProductEditorViewModel)page.PageViewModel;
@@ -48,13 +49,40 @@ namespace PeltaLin.Tests.Domain36Services
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
 
                 // the guess fills the barcode, the name, then the price (the last)
-                for (int i = 0; i < 100 && model.ProductSellPrice == 0m; i++) Thread.Sleep(50);
+                for (int i = 0; i < 100 && model.ProductSellPrice == 0m; i++) { Thread.Sleep(50); Application.DoEvents(); }
                 Assert.Equal("Oolong Tea 500ml", model.ProductName);
                 Assert.Equal(4.5m, model.ProductSellPrice);
                 Assert.Equal("6901234567892", model.BarCode);
                 Assert.Single(store.Requests);
                 Assert.StartsWith("/peltalin-api/api/auth/pad/productguess/get/ ", store.Requests[0]);
                 Assert.Contains("\"barcode\":\"6901234567892\"", store.Requests[0]);
+            }
+            finally
+            {
+                page.CurrentForm.Dispose();
+            }
+        }
+
+        [Fact]
+        public void TheGuessIsWrittenOnTheUiThread()
+        {
+            store.Reply = "{\"status\":\"success\",\"data\":{\"barcode\":\"6901234567892\",\"productName\":\"Oolong Tea 500ml\",\"sellPrice\":4.5}}";
+            var page = new ProductEditorPage();
+            page.GoPage(null, new Stack<IPage>());
+            page.CurrentForm.Show();
+            try
+            {
+                var model = (ProductEditorViewModel)page.PageViewModel;
+                var threads = new List<int>();
+                model.PropertyChanged += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
+                var box = (TextBox)typeof(global::PosTouch.Views.ChildViews.Products.ProductEditor.OrdinaryProductView)
+                    .GetField("txtBarCode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page.PageView);
+                box.Text = "6901234567892";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+
+                for (int i = 0; i < 100 && model.ProductSellPrice == 0m; i++) { Thread.Sleep(50); Application.DoEvents(); }
+                Assert.Equal(4.5m, model.ProductSellPrice);
+                Assert.All(threads, id => Assert.Equal(Thread.CurrentThread.ManagedThreadId, id));
             }
             finally
             {

@@ -245,6 +245,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor
                     {
                         // The lookup runs on a thread-pool thread, so the Enter key returns at
                         // once while the service call completes.
+                        var barCode = txtBarCode.Text.Trim();
                         ThreadPool.QueueUserWorkItem((obj) =>
                         {
                             // Any failure, including a missing service, is swallowed, and the form
@@ -253,7 +254,7 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor
                             {
                                 var viewModel = CurrentPage.PageViewModel as PosTouch.ViewModels.Products.ProductEditor.ProductEditorViewModel;
                                 var productService = ObjectsContainer.GetObject<IProductServices>(false);
-                                var product = productService.GuessProduct(txtBarCode.Text.Trim());   
+                                var product = productService.GuessProduct(barCode);   
                                 // With no suggested product, the name, price and barcode in the
                                 // model stay unchanged.
                                 if (product != null)
@@ -261,9 +262,12 @@ namespace PosTouch.Views.ChildViews.Products.ProductEditor
                                     // Only on a match is the trimmed barcode written back. The
                                     // suggested name and sell price then overwrite any values
                                     // already entered.
-                                    viewModel.BarCode = txtBarCode.Text.Trim();
-                                    viewModel.ProductName = product.productName;
-                                    viewModel.ProductSellPrice = product.sellPrice; 
+                                    this.BeginInvoke((MethodInvoker)(() =>
+                                    {
+                                        viewModel.BarCode = barCode;
+                                        viewModel.ProductName = product.productName;
+                                        viewModel.ProductSellPrice = product.sellPrice;
+                                    }));
                                 }
                             }
                             catch { }
