@@ -160,6 +160,8 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
             if (IsCardReaderEnabled == false)
                 return;
 
+            _lastReadCardDeviceText = null;
+
             // Only loop mode starts reading at turn on; single mode waits for Read.
             if(IsLoopReading)
                 RunCardReader();
@@ -188,7 +190,7 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
                     return;
                 }
                 // The same card repeated in a row is skipped until another card is read; this
-                // value is never reset.
+                // value is reset when the reader is turned on.
                 if (_lastReadCardDeviceText == response.CardNo)
                 {
                     return;

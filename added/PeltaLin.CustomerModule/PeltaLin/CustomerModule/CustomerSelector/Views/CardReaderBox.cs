@@ -145,6 +145,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.Views
                 return;
             }
             _isRunning = true;
+            _lastReadCardNumber = null;
             if (UseLoopReadFromDevice)
             {
                 _localDeviceServices.AutoReadCardNumber(AutoReadCardNumberCallback);
