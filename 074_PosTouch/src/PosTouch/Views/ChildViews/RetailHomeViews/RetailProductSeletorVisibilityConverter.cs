@@ -16,9 +16,9 @@ namespace PosTouch.Views.ChildViews.RetailHomeViews
         {
             if (values == null)
                 return Visibility.Collapsed;
-            // Every value must be a boxed Visibility; an unset binding value will make the cast
-            // throw.
-            if (values.Any(o => (Visibility)o == Visibility.Visible))
+            // A value that is not a boxed Visibility (such as an unset binding value) counts as
+            // not visible.
+            if (values.Any(o => o is Visibility && (Visibility)o == Visibility.Visible))
                 return Visibility.Visible;
             else
                 return Visibility.Collapsed;
