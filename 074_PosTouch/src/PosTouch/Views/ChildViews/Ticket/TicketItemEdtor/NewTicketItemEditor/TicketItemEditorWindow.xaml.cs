@@ -68,14 +68,14 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.NewTicketItemEditor
                     ElectronicScalePanelViewModel.Current.AddListener(ticketItemEditorWindow);
                 }), System.Windows.Threading.DispatcherPriority.Loaded);
 
-                // Old-mode view is 400x608. A retail item with at least one attribute group is
+                // Old-mode view is 400x608. A catering item with at least one attribute group is
                 // 960x640. Anything else is 800x606.
                 if (ticketItemForRetailViewModel.IsShowTicketItemOldModeView)
                 {
                     ticketItemEditorWindow.Height = 608;
                     ticketItemEditorWindow.Width = 400;
                 }
-                else if (PosClientContext.IndustryVersion == IndustryVersion.Retail
+                else if (PosClientContext.IndustryVersion == IndustryVersion.Catering
                          && ticketItemForRetailViewModel.ProductAttributeViewModel != null
                          && ticketItemForRetailViewModel.ProductAttributeViewModel.ProductAttributeGroups != null
                          && ticketItemForRetailViewModel.ProductAttributeViewModel.ProductAttributeGroups.Count > 0)
