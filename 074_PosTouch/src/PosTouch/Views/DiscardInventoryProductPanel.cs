@@ -50,11 +50,13 @@ namespace PosTouch.Views
             if (double.IsInfinity(availableSize.Height))
             {
                 // With unbounded height, the reported height is one row of childSize height plus
-                // margin per child, plus the padding and one extra margin.
-                availableSize.Height = InternalChildren.Count * (childSize.Height + childMarginRight) + panelPaddingRight + childMarginRight;
+                // margin per ColumnCount children, as arrange places them, plus the padding and
+                // one extra margin.
+                int rows = ColumnCount > 0 ? (InternalChildren.Count + ColumnCount - 1) / ColumnCount : InternalChildren.Count;
+                availableSize.Height = rows * (childSize.Height + childMarginRight) + panelPaddingRight + childMarginRight;
             }
 
-            if (double.IsInfinity(availableSize.Height))
+            if (double.IsInfinity(availableSize.Width))
             {
                 availableSize.Width = InternalChildren.Count * 250;
             }
@@ -217,6 +219,7 @@ namespace PosTouch.Views
             double blank = 8;
             double childWidth = 172;
             double childHeight = 74;
+            // An unbounded height yields the row cap below.
 
             // Wider screens get larger gaps. A width of exactly 1400 matches neither branch and
             // keeps the defaults.
@@ -240,7 +243,7 @@ namespace PosTouch.Views
             double innerWidth = width - board;
             double innerHeight = height - topBottom;
             int columnCount = (int)Math.Truncate(innerWidth / childw);
-            int rowCount = (int)Math.Truncate(innerHeight / childh);
+            int rowCount = double.IsInfinity(innerHeight) ? int.MaxValue : (int)Math.Truncate(innerHeight / childh);
 
             // Column count is capped by screen width: more than 5 columns become 6 below 1400, and
             // more than 6 become 7 above it. No more than 8 rows are shown.
