@@ -95,7 +95,7 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
                 // than over it.
                 Point position = currentControl.PointToScreen(new Point());
  
-                metropopup.Show(new System.Drawing.Point((int)position.X, (int)position.Y), (int)currentControl.Height);
+                metropopup.Show(new System.Drawing.Point((int)position.X, (int)position.Y), (int)currentControl.ActualHeight);
             }
 
            
@@ -143,20 +143,20 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
         }
 
         /// <summary>
-        /// The control adopts the full size it is offered, so the layout decides the button size.
+        /// The control adopts the full size it is offered in each bounded direction, so the layout decides the button size.
         /// </summary>
         protected override Size MeasureOverride(Size constraint)
         {
-            Width = constraint.Width;
-            Height = constraint.Height;
-            return  base.MeasureOverride(constraint);
+            Size desired = base.MeasureOverride(constraint);
+            return new Size(double.IsInfinity(constraint.Width) ? desired.Width : constraint.Width,
+                double.IsInfinity(constraint.Height) ? desired.Height : constraint.Height);
         }
 
         private void OnRenderContent(DrawingContext drawingContext)
         {
-            // Width and Height are NaN until the first measure pass, and drawing into an empty
+            // ActualWidth and ActualHeight are 0 until the first layout pass, and drawing into an empty
             // area is pointless.
-            if (Height == 0 || Width == 0||double.IsNaN( Height)||double.IsNaN(Width)) return;
+            if (ActualHeight == 0 || ActualWidth == 0||double.IsNaN( ActualHeight)||double.IsNaN(ActualWidth)) return;
             double iconLeft;
             double captionTop=0;
             double iconTop=0;
@@ -171,7 +171,7 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
                                  new Typeface(this.FontFamily, this.FontStyle, this.FontWeight, this.FontStretch),
                                  12, this.Foreground);
                 formattedText.TextAlignment = TextAlignment.Center;
-                formattedText.MaxTextWidth = this.Width;
+                formattedText.MaxTextWidth = this.ActualWidth;
                 // The caption gets a fixed 16-unit band for its 12-unit font, whatever the text
                 // measures.
                 captionHeight = 16;
@@ -181,12 +181,12 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
                     // The caption and icon are centred as one block with the icon on top. With
                     // Height 80, icon 32 and gap 3, the total is 51 and captionTop is 14.5 + 35 =
                     // 49.5.
-                    captionTop = (this.Height - totalHeight) / 2 + Icon.Height + CaptionIconGap;
+                    captionTop = (this.ActualHeight - totalHeight) / 2 + Icon.Height + CaptionIconGap;
                 }
                 else
                 {
                     totalHeight = captionHeight;
-                    captionTop = (this.Height - totalHeight) / 2;
+                    captionTop = (this.ActualHeight - totalHeight) / 2;
                 }
                 drawingContext.DrawText(formattedText, new Point(0, captionTop));
             }
@@ -194,7 +194,7 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
             //Icon
             if (Icon != null)
             {
-                iconLeft = ((this.Width - Icon.Width) / 2);
+                iconLeft = ((this.ActualWidth - Icon.Width) / 2);
                 // captionTop stays 0 when no caption is drawn, and in that case the icon is
                 // centred on its own.
                 if (captionTop != 0)
@@ -204,7 +204,7 @@ new FrameworkPropertyMetadata("", PopupViewNamePropertyChanged, PopupViewNameCoe
                 }
                 else
                 {
-                    iconTop = (this.Height - Icon.Height) / 2;
+                    iconTop = (this.ActualHeight - Icon.Height) / 2;
                 }
 
                 // The rectangle is truncated to whole units.
