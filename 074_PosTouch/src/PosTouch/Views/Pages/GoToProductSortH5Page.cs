@@ -64,9 +64,9 @@ namespace PosTouch.Views.Pages
         public override void Show()
         {
             string address;
-            // This path already carries forClientFrame=true, so returnUrl ends up with the flag
-            // twice, for example "/Product/Sort?forClientFrame=true?forClientFrame=true".
-            string current = "/Product/Sort?forClientFrame=true";
+            // The forClientFrame flag is appended once below, giving
+            // "/Product/Sort?forClientFrame=true".
+            string current = "/Product/Sort";
             string returnUrl = string.Format("{0}?forClientFrame=true", current);
             //获取连接
             if (GetAddress(returnUrl,out address))
