@@ -14,12 +14,13 @@ namespace PosTouch.Views
     public class ShoppingcartComboGroupItemControl : Control
     {
         /// <summary>
-        /// Every property sets AffectsRender, so changing any of them only redraws the row. Height
-        /// is recomputed only when a layout pass measures again.
+        /// Every property sets AffectsRender. Caption, Remark and DiscountType also set
+        /// AffectsMeasure, so changing them measures the row again. Height is recomputed only
+        /// when a layout pass measures again.
         /// </summary>
         public static readonly DependencyProperty CaptionProperty =
             DependencyProperty.RegisterAttached("Caption", typeof(string), typeof(ShoppingcartComboGroupItemControl),
-                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true });
+                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty NumberProperty =
             DependencyProperty.RegisterAttached("Number", typeof(decimal), typeof(ShoppingcartComboGroupItemControl),
@@ -43,11 +44,11 @@ namespace PosTouch.Views
 
         public static readonly DependencyProperty RemarkProperty =
             DependencyProperty.RegisterAttached("Remark", typeof(string), typeof(ShoppingcartComboGroupItemControl),
-                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true });
+                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty DiscountTypeProperty =
             DependencyProperty.RegisterAttached("DiscountType", typeof(string), typeof(ShoppingcartComboGroupItemControl),
-                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true });
+                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty RemarkForegroundProperty =
             DependencyProperty.RegisterAttached("RemarkForeground", typeof(Brush), typeof(ShoppingcartComboGroupItemControl),
