@@ -297,6 +297,11 @@ namespace PosTouch.Views
         protected override Size MeasureOverride(Size constraint)
         {
             double width = constraint.Width;
+            // An unbounded width takes the narrowest wide row.
+            if (double.IsInfinity(width))
+            {
+                width = 384;
+            }
             // Rows 384 wide or wider start at 56; narrower rows start at 44 and then get 22 more
             // for the extra caption line, for a total of 66.
             double height = 56;
@@ -308,7 +313,7 @@ namespace PosTouch.Views
 
             // The 28 is taken from the width in addition to both side margins. For a width of 300
             // this gives 300 - 24 - 28 = 248.
-            double maxTextWidth = width - marginLeft * 2 - 28;
+            double maxTextWidth = System.Math.Max(0, width - marginLeft * 2 - 28);
 
             // MaxTextHeight of 22 keeps the caption on one line, and CharacterEllipsis cuts off
             // whatever does not fit.
@@ -352,7 +357,7 @@ namespace PosTouch.Views
                 }
                 else
                 {
-                    captionFormattedText.MaxTextWidth -= discountTypeFormattedText.Width + 4;
+                    captionFormattedText.MaxTextWidth = System.Math.Max(0, captionFormattedText.MaxTextWidth - discountTypeFormattedText.Width - 4);
                 }
             }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -18,7 +19,7 @@ namespace PosTouch.Views
     {
         public static readonly DependencyProperty CaptionProperty =
             DependencyProperty.RegisterAttached("Caption", typeof(string), typeof(ShoppingcartComboGroupProductItemControl),
-                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true });
+                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty NumberProperty =
             DependencyProperty.RegisterAttached("Number", typeof(decimal), typeof(ShoppingcartComboGroupProductItemControl),
@@ -26,11 +27,11 @@ namespace PosTouch.Views
 
         public static readonly DependencyProperty RemarkProperty =
             DependencyProperty.RegisterAttached("Remark", typeof(string), typeof(ShoppingcartComboGroupProductItemControl),
-                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true });
+                new FrameworkPropertyMetadata(string.Empty) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty ProductAttributesProperty =
             DependencyProperty.RegisterAttached("ProductAttributes", typeof(IEnumerable<ProductAttribute>), typeof(ShoppingcartComboGroupProductItemControl), 
-            new FrameworkPropertyMetadata(null) { AffectsRender = true });
+            new FrameworkPropertyMetadata(null) { AffectsRender = true, AffectsMeasure = true });
 
         public static readonly DependencyProperty RemarkForegroundProperty =
             DependencyProperty.RegisterAttached("RemarkForeground", typeof(Brush), typeof(ShoppingcartComboGroupProductItemControl),
@@ -173,13 +174,15 @@ namespace PosTouch.Views
         }
 
         /// <summary>
-        /// Returns without changing anything when there are no attributes. The old text stays and
-        /// MeasureOverride still draws it, so clearing the attributes does not clear the line.
+        /// Clears the text and its highlight entries when there are no attributes, so
+        /// MeasureOverride draws no attribute line.
         /// </summary>
         private void BuildProductAttributesText()
         {
             if (ProductAttributes == null || !ProductAttributes.Any())
             {
+                ProductAttributesText = null;
+                ProductAttributesTextStartPoints.Clear();
                 return;
             }
 
@@ -217,7 +220,7 @@ namespace PosTouch.Views
         {            
             double width = constraint.Width;
             double height = 32;
-            double maxTextWidth = width - marginLeft * 2;
+            double maxTextWidth;
 
             captionFormattedText = new FormattedText(Caption ?? string.Empty, CultureInfo.CurrentUICulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), 16.0, Foreground)
             {
@@ -226,9 +229,14 @@ namespace PosTouch.Views
             };
             
             captionTopLine = false;
+            if (double.IsInfinity(width))
+            {
+                width = captionFormattedText.WidthIncludingTrailingWhitespace + 88;
+            }
+            maxTextWidth = Math.Max(0, width - marginLeft * 2);
             // 88 is held back to the right of the caption: the 64-wide quantity column plus the
             // margins.
-            captionFormattedText.MaxTextWidth = width - 88;
+            captionFormattedText.MaxTextWidth = Math.Max(0, width - 88);
             BuildProductAttributesText();
 
             Typeface regularFont = new Typeface(FontFamily, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
