@@ -348,6 +348,7 @@ namespace PosTouch.Views
                 e.Property == IsReservedWarningProperty ||
                 e.Property == ServiceBellCountProperty ||
                 e.Property == AppintmentTableInfoProperty ||
+                e.Property == IsUnfinishProperty ||
                 e.Property == AppointmentTableStatusModelProperty ||
                 e.Property == ForegroundProperty ||
                 e.Property == FontFamilyProperty ||
