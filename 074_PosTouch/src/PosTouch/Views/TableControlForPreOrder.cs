@@ -263,7 +263,7 @@ namespace PosTouch.Views
                     drawingContext.DrawRoundedRectangle(brush, null, rect, 8, 8);
 
                     System.Windows.Media.FormattedText fmtText2 = new System.Windows.Media.FormattedText(
-                        "已上齐",
+                        "超时",
                     System.Globalization.CultureInfo.CurrentUICulture,
                     System.Windows.FlowDirection.LeftToRight, typeface1, 14, TableInStatusForeground);
                     // The badge label is inset 8 px from the badge's left and 1 px from its top.
