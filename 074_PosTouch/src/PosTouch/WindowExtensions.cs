@@ -209,7 +209,7 @@ namespace PosTouch
                         else
                             break;
                     }
-                    while (info.Read(out value));
+                    while (!info.Read(out value));
                 }
                 return value;
             }
