@@ -392,9 +392,21 @@ namespace PosTouch
                         // the pay-code service sent them.
                         if (customer.Enable == 1L)
                         {
-                            // The result of this call is not checked, and customer is replaced by
-                            // its out value.
-                            QueryCustomerByUid(SecurityContext.Account, customer.UId, out customer);
+                            // The full record from the uid lookup replaces the pay-code answer;
+                            // if that lookup fails, the pay-code answer is kept.
+                            Customer fullCustomer = null;
+                            try
+                            {
+                                QueryCustomerByUid(SecurityContext.Account, customer.UId, out fullCustomer);
+                            }
+                            catch (Exception uidEx)
+                            {
+                                LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
+                            }
+                            if (fullCustomer != null)
+                            {
+                                customer = fullCustomer;
+                            }
                             CustomerAttachedInfo attachedInfo = null;
                             QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customer.UId, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(customer.UId).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
                             string msg = string.Empty;
@@ -545,7 +557,20 @@ namespace PosTouch
 					Customer data = apiResult.Data;
 					if (data != null && data.Enable == 1L)
 					{
-						QueryCustomerByUid(SecurityContext.Account, data.UId, out data);
+						// If the uid lookup fails, the pay-code answer is kept.
+						Customer fullData = null;
+						try
+						{
+							QueryCustomerByUid(SecurityContext.Account, data.UId, out fullData);
+						}
+						catch (Exception uidEx)
+						{
+							LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
+						}
+						if (fullData != null)
+						{
+							data = fullData;
+						}
 						CustomerAttachedInfo attachedInfo = null;
 						// Same attached-info request as the multi-code path except for the
 						// thirteenth flag, which is false here and true there.

@@ -267,8 +267,20 @@ namespace PosTouch._BLL
                     if (data != null && data.Enable == 1)
                     {
                         // The pay-code answer is replaced by the full record from the uid lookup;
-                        // if that lookup fails, data becomes null.
-                        CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, data.UId, out data);
+                        // if that lookup fails, the pay-code answer is kept.
+                        PeltaLin.Domain.Objects.Customer fullData = null;
+                        try
+                        {
+                            CustomerManagerEx.QueryCustomerByUid(SecurityContext.Account, data.UId, out fullData);
+                        }
+                        catch (Exception uidEx)
+                        {
+                            LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
+                        }
+                        if (fullData != null)
+                        {
+                            data = fullData;
+                        }
                         CustomerAttachedInfo attachInfo = null;
                         // Each flag asks for one kind of attached data only when the shop uses it,
                         // such as shopping cards, pass products, coupons, tags, pet or

@@ -89,6 +89,33 @@ namespace PeltaLin.Tests.Modules.Members
             Assert.Equal(2, calls.Count);
         }
 
+        [Fact]
+        public void PayCodeMember_IsKept_WhenTheFullRecordLookupFails()
+        {
+            var accountBefore = SecurityContext.Account;
+            typeof(SecurityContext).GetProperty("Account").SetValue(null, new Owner { Account = "store01", Password = "pw", UserId = "42" });
+            var api = new StoreApi((path, body) =>
+            {
+                calls.Add(path + " " + (body as string));
+                if ((body as string) == "pos/v1/Customer/AuthCodeToCustomer")
+                    return new ApiResult<Customer> { Status = ResponseStatus.Success, Data = new Customer(801, "Ann", "A001", 0, 0) { Enable = 1 } };
+                if (((string)path).EndsWith("queryCustomerByUid"))
+                    return "{\"status\":\"fail\",\"messages\":[\"timeout\"]}";     // the uid lookup fails
+                return new QueryAttachedInfoResponseModel { Status = ResponseStatus.Fail, Message = "none" };
+            });
+            InstanceFactory.Current.MapDelegateIfExitReplace(() => (IStoreApiServices)api.GetTransparentProxy());
+            try
+            {
+                var member = CustomerManagerEx.QueryCustomerByPayCode("28880001", -2900);
+                Assert.Equal(801, member?.UId);      // the pay-code answer, not "no member"
+                Assert.Contains(calls, c => c.Contains("queryCustomerByUid"));
+            }
+            finally
+            {
+                typeof(SecurityContext).GetProperty("Account").SetValue(null, accountBefore);
+            }
+        }
+
         private class StoreApi : RealProxy
         {
             private readonly Func<object, object, object> answer;
