@@ -977,6 +977,8 @@ namespace PosTouch._Common.Printer.PrintDataReader
 
                     rowHeadingsText = "";
                     rowHeadingsText = Read(model, foot);
+                    if (rowHeadingsText == CustomerizeString)
+                        rowHeadingsText = "";
                     run = new Run(rowHeadingsText)
                     {
                         FontSize = fontSize,
