@@ -241,11 +241,13 @@ namespace PosTouch._Model
                     var stock = ProductManager.GetProductStock(product, item.Quantity, out name);
                     if (stock < 0)
                     {
-                        // When GetProductStock returns a name the product is added to
-                        // noStockProductNames, which is never read, so only products without a
-                        // name block the order.
+                        // When GetProductStock returns a name the shortage is reported under that
+                        // name; otherwise it is reported under the product name.
                         if (!string.IsNullOrEmpty(name))
+                        {
                             noStockProductNames.Add(name);
+                            sb.AppendLine(string.Format(LocalizeExtensions.Localize("【{0}】 库存发生变动，库存差 【{1}】"), name, Math.Abs(stock)));
+                        }
                         else
                         {
                             sb.AppendLine(string.Format(LocalizeExtensions.Localize("【{0}】 库存发生变动，库存差 【{1}】"), product.name, Math.Abs(stock)));

@@ -11,6 +11,7 @@ namespace PeltaLin.Tests.PosTouch.CartStockRule
     using global::PosTouch.DAL;
     using global::PosTouch.ViewModels.Products;
     using PeltaLin.Core;
+    using PeltaLin.Infrastructure;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
     using PeltaLin.Domain.Repositories.Implementations;
@@ -45,6 +46,7 @@ namespace PeltaLin.Tests.PosTouch.CartStockRule
             CaseProductItemForRetailManagerEx.ClearCache();
             SellOffViewModel.Current().SellOffProductUids = null;
             new UserOptionRepository().ClearCache();
+            ObjectsContainer.GetObject<IUserConfigRepository>().RefreshCache();
             WaitingWorkerThread.LockFunc = null;
             store.Dispose();
             SQLiteConnection.ClearAllPools();
@@ -98,6 +100,34 @@ namespace PeltaLin.Tests.PosTouch.CartStockRule
             Assert.Equal("商品[Beef noodles]没有库存了，请先进货吧！", msg);
             Assert.True(Add(cart, 802, 1, out msg), msg);
             Assert.Empty(store.Requests);
+        }
+
+        [Fact]
+        public void An_order_whose_case_product_runs_short_of_a_raw_material_is_refused_under_that_material()
+        {
+            var cart = NewCart(1);
+            ObjectsContainer.GetObject<IUserConfigRepository>().SaveUserConfig(new UserConfig { ConfigTypeNumber = (int)UserConfigKeys.IsUseInventoryLock, ConfigValue = "1" });
+            var industry = PosClientContext.IndustryVersion;
+            PosClientContext.IndustryVersion = IndustryVersion.Normal;
+            // a tea set takes 2 of the tea leaves, of which 1 is left
+            DBHelper.ExecuteCommand("INSERT INTO product(uId, name, sellPrice, buyPrice, stock, enable, isCaseProduct) VALUES(300, 'Tea set', 20, 8, 5, 1, 1), (301, 'Tea leaves', 5, 2, 1, 1, 0)");
+            var caseItems = GlobalProperty.CURRENTCASEPRODUCTITEM;
+            GlobalProperty.CURRENTCASEPRODUCTITEM = new System.Collections.Generic.Dictionary<long, System.Collections.Generic.List<CaseProductItem>>
+            {
+                [300] = new System.Collections.Generic.List<CaseProductItem> { new CaseProductItem { caseProductUid = 300, caseItemProductUid = 301, caseItemProductQuantity = 2 } }
+            };
+            try
+            {
+                cart.Shoppingcart.Items.Add(new V_TicketItem { ProductUId = 300, Quantity = 1 });
+
+                Assert.False(cart.TryPlaceOrder(true, out var msg));
+                Assert.Contains("【Tea leaves】", msg);
+            }
+            finally
+            {
+                GlobalProperty.CURRENTCASEPRODUCTITEM = caseItems;
+                PosClientContext.IndustryVersion = industry;
+            }
         }
     }
 }
