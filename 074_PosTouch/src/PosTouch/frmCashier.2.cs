@@ -154,16 +154,20 @@ namespace PosTouch
                                     GlobalProperty.CURRENTTICKET.TotalAmount, 0, 0, isEmptyMarkNO, lstMarkNOs, syncSub, applyCustomerPoint, true, null);
 
                         // The follow-up state is cleared so the next checkout does not submit it
-                        // again. An exception before this point leaves it set.
+                        // again. On an exception the catch below clears it.
                         gje.RefundOtherTicket = null;
                         gje.RefundSubimtType = 0;
                         gje._isSecondRefundSubimt = false;
                         GlobalProperty.CURRENTGUIDER = new PeltaLin.Domain.Objects.Guider();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
                         // Once the first ticket is confirmed, a failure in the follow-up submit
                         // still reports success, so the completed sale is not treated as failed.
+                        LoggerFactory.GetLogger().InfoFormat("follow-up submit failed: {0}", ex);
+                        gje.RefundOtherTicket = null;
+                        gje.RefundSubimtType = 0;
+                        gje._isSecondRefundSubimt = false;
                         return true;
                     }
                 }
