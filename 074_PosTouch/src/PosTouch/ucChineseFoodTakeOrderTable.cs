@@ -46,14 +46,14 @@ namespace PosTouch
                     restaurantTables = restaurantTableRepository.GetRanges(0).ToList();
                 }              
              
-               // Loaded on the pool thread and assigned before the filter uses it.
-               this._dicHangOrdersForArea = HangGalvoNiaager.GetHangOrderByAreaUIdForChineseFood(areaUId);
+               // Loaded on the pool thread; the filter uses this worker's own copy.
+               var dicHangOrdersForArea = HangGalvoNiaager.GetHangOrderByAreaUIdForChineseFood(areaUId);
                 if (this.IsFilterActive && string.IsNullOrEmpty(this.searchKey))
                 {
                     // Keeps a table unless its UId maps to a non-null, non-empty order list. A
                     // table whose UId is missing from the dictionary falls through to the Count
                     // check, so the indexer is still evaluated for it.
-                    restaurantTables = restaurantTables.FindAll(o => !(this._dicHangOrdersForArea.ContainsKey(o.UId) && this._dicHangOrdersForArea[o.UId] != null) || this._dicHangOrdersForArea[o.UId].Count == 0);
+                    restaurantTables = restaurantTables.FindAll(o => !(dicHangOrdersForArea.ContainsKey(o.UId) && dicHangOrdersForArea[o.UId] != null) || dicHangOrdersForArea[o.UId].Count == 0);
                 }
                 // A looping reload keeps the current page; only an explicit refresh jumps back to
                 // page 1.
@@ -67,6 +67,7 @@ namespace PosTouch
                 {
                     lock (this.syncstate)
                     {
+                        this._dicHangOrdersForArea = dicHangOrdersForArea;
                         this._restaurantTables = restaurantTables;
                         this.riAllCount.Text = this._restaurantTables.Count.ToString();
                         this.riEmptyCount.Text = this.EmptyTable(this._restaurantTables)?.Count.ToString();
