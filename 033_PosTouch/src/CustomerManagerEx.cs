@@ -392,21 +392,8 @@ namespace PosTouch
                         // the pay-code service sent them.
                         if (customer.Enable == 1L)
                         {
-                            // The full record from the uid lookup replaces the pay-code answer;
-                            // if that lookup fails, the pay-code answer is kept.
-                            Customer fullCustomer = null;
-                            try
-                            {
-                                QueryCustomerByUid(SecurityContext.Account, customer.UId, out fullCustomer);
-                            }
-                            catch (Exception uidEx)
-                            {
-                                LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
-                            }
-                            if (fullCustomer != null)
-                            {
-                                customer = fullCustomer;
-                            }
+                            // The full record from the uid lookup replaces the pay-code answer.
+                            customer = QueryFullCustomer(customer);
                             CustomerAttachedInfo attachedInfo = null;
                             QueryAttachedInfoRequestModel queryAttachedInfoRequestModel = new QueryAttachedInfoRequestModel(customer.UId, ShoppingCardRuleManager.IsExistsRule, DAL.PassProductService.IsExistPassProduct() || ObjectsContainer.GetObject<ICustomerPassProductRepository>().GetCustomerPassProductUid(customer.UId).Count > 0L, PromotionCouponManager.IsExistsPromotionCoupon, CustomerTagManager.IsExistsCustomerTag, PosClientContext.IndustryVersion == IndustryVersion.XieKe, PosClientContext.IndustryVersion == IndustryVersion.Pharmacy, cashCouponRepository.IsExistCashCouponRule(), false, null, null, false, true, false);
                             string msg = string.Empty;
@@ -557,20 +544,7 @@ namespace PosTouch
 					Customer data = apiResult.Data;
 					if (data != null && data.Enable == 1L)
 					{
-						// If the uid lookup fails, the pay-code answer is kept.
-						Customer fullData = null;
-						try
-						{
-							QueryCustomerByUid(SecurityContext.Account, data.UId, out fullData);
-						}
-						catch (Exception uidEx)
-						{
-							LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
-						}
-						if (fullData != null)
-						{
-							data = fullData;
-						}
+						data = QueryFullCustomer(data);
 						CustomerAttachedInfo attachedInfo = null;
 						// Same attached-info request as the multi-code path except for the
 						// thirteenth flag, which is false here and true there.
@@ -617,6 +591,24 @@ namespace PosTouch
 			result = null;
 			LoggerFactory.GetLogger().ErrorAsync(msg);
 			return false;
+		}
+
+		/// <summary>
+		/// The full record of a member the pay-code service found; if the uid lookup fails, the
+		/// pay-code answer is kept.
+		/// </summary>
+		private static Customer QueryFullCustomer(Customer customer)
+		{
+			Customer fullCustomer = null;
+			try
+			{
+				QueryCustomerByUid(SecurityContext.Account, customer.UId, out fullCustomer);
+			}
+			catch (Exception uidEx)
+			{
+				LoggerFactory.GetLogger().ErrorAsync(uidEx.ToString());
+			}
+			return fullCustomer ?? customer;
 		}
 
 		/// <summary>
