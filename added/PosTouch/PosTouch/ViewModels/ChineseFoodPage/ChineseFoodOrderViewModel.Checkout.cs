@@ -15,7 +15,7 @@ using TableStatus = PeltaLin.Domain.Objects.TableStatus;
 namespace PosTouch.ViewModels.ChineseFoodPage
 {
     /// <summary>
-    /// What the checkout of the open order (ConfirmTicket, ChineseFoodOrderViewModel.2.cs) reads from the screen:
+    /// What the checkout of the open order (ConfirmTicket, ChineseFoodOrderViewModel.ConfirmTicket.cs) reads from the screen:
     /// the amount still unpaid, the group's orders paid before (with their coupons), the orders appended to the
     /// table, the linked tables' lines, the order's batches, and the closing of the order window.
     /// </summary>
