@@ -14,7 +14,7 @@ using PeltaLin.Infrastructure.Data.Log;
 namespace PosTouch.ProductOrder
 {
     /// <summary>
-    /// 【网络订单】 The web-order window, code half of 074 ProductOrder/frmProductOrder.2.cs (its
+    /// 【网络订单】 The web-order window, code half of 074 ProductOrder/frmProductOrder.Designer.cs (its
     /// InitializeComponent) and frmProductOrder.cs (the kitchen notice, the checkout and the held
     /// sale of an order): the designer's controls, the web orders kept in posDB (socketOrder) of the
     /// day's time range (cBeginTime/cEndTime) and search text (wtxtSearch), shown in the order list
