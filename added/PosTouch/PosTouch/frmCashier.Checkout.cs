@@ -19,7 +19,7 @@ namespace PosTouch
     /// The checkout of the sale in hand (GlobalProperty.CURRENTTICKET, the cart frmMain fills): the
     /// ticket and its lines built from the cart (InitTicket), the payments the cashier keys in, and the
     /// saving of the ticket through confirmTicket (frmCashier.xaml.cs) by the checkout step of
-    /// frmCashier.2.cs.
+    /// frmCashier.CheckoutStep.cs.
     /// </summary>
     public partial class frmCashier
     {

@@ -5,7 +5,7 @@ namespace PosTouch
 {
     /// <summary>
     /// The checkout screen's members that no part holds: frmCashier.cs is its layout, frmCashier.xaml.cs
-    /// the saving of a ticket (confirmTicket), frmCashier.2.cs and frmCashier.class.cs the state classes of
+    /// the saving of a ticket (confirmTicket), frmCashier.CheckoutStep.cs and frmCashier.class.cs the state classes of
     /// its checkout and online payment steps. Written here from those files and the screens that call it.
     /// </summary>
     public partial class frmCashier
