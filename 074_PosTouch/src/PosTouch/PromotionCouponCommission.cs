@@ -1,32 +1,18 @@
 using System;
-using System.Collections.Generic;
-using PeltaLin.Infrastructure.Log;
 
 namespace PosTouch
 {
+    /// <summary>
+    /// Enable is an int rather than a bool, so it is compared as a number when read.
+    /// </summary>
     [Serializable]
-    class ValidatePaymentStatusRequestModel : BaseApiModel
+    class PromotionCouponCommission
     {
-        public ValidatePaymentStatusRequestModel()
-        {
+        public long UId { get; set; }
 
-        }
-        /// <summary>
-        /// Copies the owner's account and password into the request so the service can authenticate
-        /// the call; a null owner throws here.
-        /// </summary>
-        public ValidatePaymentStatusRequestModel(PeltaLin.Domain.Objects.Owner user)
-        {
-            this.account = user.Account;
-            this.password = user.Password;
-        }
-        public List<ValidateOrder> orders { get; set; }
+        public string couponTemplate { get; set; }
 
-    }
+        public int enable { get; set; }
 
-    [Serializable]
-    class ValidatePaymentStatusResponeModel : NewJsonResult
-    {
-        public OrderStatusResult result { get; set; }
     }
 }
