@@ -27,7 +27,7 @@ namespace PosTouch.P
             if (socketOrder == null)
                 return null;
 
-            if (!SocketGalvoNiaagerBase.IsPlatformOrder(socketOrder))
+            if (!SocketManagerBase.IsPlatformOrder(socketOrder))
                 return null;
 
             var orderPlatforms = ObjectsContainer.GetObject<IUserPrinterRepository>(false).GetDefaultWaiMaiPrinterUids();

@@ -32,7 +32,7 @@ namespace PeltaLin.WebOrderModule.Common
             // as an ordinary notification.
             if (message.SubType == "OrderDeliveryDowngrade" && content != null && !string.IsNullOrEmpty(content.OrderNo))
             {
-                SocketGalvoNiaagerBase.DoActionForOrderDeliveryDowngrade(content.OrderNo);
+                SocketManagerBase.DoActionForOrderDeliveryDowngrade(content.OrderNo);
                 return;
             }
             // The event is raised even when content is null, with OrderNo and HandleAction left

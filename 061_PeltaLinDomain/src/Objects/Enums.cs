@@ -520,7 +520,7 @@ namespace PeltaLin.Domain.Objects
         ProductSort = 71,
         RFIDManualBind = 72,
         Report = 73,
-        ProductGalvoNiaage = 74,
+        ProductManage = 74,
         PreBookingOrder = 75,
         TableOptLog = 111,
         DeviceManage = 112,

@@ -47,7 +47,7 @@ namespace PosTouch
                 }              
              
                // Loaded on the pool thread; the filter uses this worker's own copy.
-               var dicHangOrdersForArea = HangGalvoNiaager.GetHangOrderByAreaUIdForChineseFood(areaUId);
+               var dicHangOrdersForArea = HangManager.GetHangOrderByAreaUIdForChineseFood(areaUId);
                 if (this.IsFilterActive && string.IsNullOrEmpty(this.searchKey))
                 {
                     // Keeps a table unless its UId maps to a non-null, non-empty order list. A

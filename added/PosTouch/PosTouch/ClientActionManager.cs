@@ -42,7 +42,7 @@ namespace PosTouch
             {
                 return false;
             }
-            var removed = HangGalvoNiaager.RemoveHangorderInOnline(paidOrder.Order.Uid, paidOrder.Order.TableUid.ToString());
+            var removed = HangManager.RemoveHangorderInOnline(paidOrder.Order.Uid, paidOrder.Order.TableUid.ToString());
             var saved = SaveHangorderInOnline(remainingOrder, SplitRemainingTableState, paidOrder.Order.Uid);
             return removed && saved;
         }

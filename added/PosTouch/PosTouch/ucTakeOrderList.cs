@@ -246,7 +246,7 @@ namespace PosTouch
             foreach (var held in repository.GetAllHangOrdersByMarkNO(order.MarkNo))
             {
                 ok &= repository.DeleteHangOrderByHangOrderUid(held.UId);
-                HangGalvoNiaager.RemoveHangorderInOnline(held.UId, held.TableUId);
+                HangManager.RemoveHangorderInOnline(held.UId, held.TableUId);
             }
             return ok;
         }

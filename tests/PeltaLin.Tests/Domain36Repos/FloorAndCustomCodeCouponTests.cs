@@ -94,7 +94,7 @@ namespace PeltaLin.Tests.Domain36Repos
             }
 
             // the held orders the Chinese-food floor (ucChineseFoodTakeOrderTable) puts on its tables
-            var held = global::PosTouch.HangGalvoNiaager.GetHangOrderByAreaUIdForChineseFood(2);
+            var held = global::PosTouch.HangManager.GetHangOrderByAreaUIdForChineseFood(2);
 
             Assert.Equal(new long[] { 11, 12 }, held.Keys.OrderBy(o => o));
             Assert.Equal(502, Assert.Single(held[12]).UId);

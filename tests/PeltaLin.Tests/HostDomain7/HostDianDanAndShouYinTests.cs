@@ -16,7 +16,7 @@ using static PeltaLin.Tests.HostService.HostDatabase;
 namespace PeltaLin.Tests.HostDomain7
 {
     /// <summary>
-    /// 点单并收银 (action 2016) as the till sends it (PendingGalvoNiaager: the host's records of the order,
+    /// 点单并收银 (action 2016) as the till sends it (PendingManager: the host's records of the order,
     /// its lines and payments, the table session as the till's record) handled by the host's action
     /// handler over the host's database: the table's session and settled order are stored; a table another
     /// device opened under another group is refused.

@@ -106,12 +106,12 @@ namespace PeltaLin.WebOrderWriteOffModule
                             .SetCommand(DoOpenCommunityGroupPurchaseOrder);
 
             #region 本机网单管理
-            MenuRegisterManager.Create("外卖商品管理".Localize(), PeltaLin.Domain.Objects.MenuIds.ProductGalvoNiaage, PeltaLin.Domain.Objects.MenuCategory.Management)
+            MenuRegisterManager.Create("外卖商品管理".Localize(), PeltaLin.Domain.Objects.MenuIds.ProductManage, PeltaLin.Domain.Objects.MenuCategory.Management)
                             .AddIndustryVersion(IndustryVersion.All)
                             .DisplayInMainMenu()
                             .DisplayInShortcut(false)
                             .SetImage("&#xe738;", "pack://application:,,,/PeltaLin.Resources;component/Images/Menu/MainIcons/m_productGalvoNiaage.png")
-                            .SetCommand(new ActionCommand(OpenProductGalvoNiaage));
+                            .SetCommand(new ActionCommand(OpenProductManage));
             #endregion
 
             #region 条码出餐
@@ -204,7 +204,7 @@ namespace PeltaLin.WebOrderWriteOffModule
             }
         }
 
-        internal void OpenProductGalvoNiaage()
+        internal void OpenProductManage()
         {
             var service = InstanceFactory.Current.GetInstance<ISystemServices>();
             string title; string address;

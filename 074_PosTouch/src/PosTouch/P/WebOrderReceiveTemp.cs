@@ -360,7 +360,7 @@ namespace PosTouch.P
             // quantity column above.
             context.AppendLine($"{StringHelper.PadRight("合计", @_.TicketPrintSize - 13, " ", true)}{totalQuantity.ToString().PadRight(7)}{totalAmountWithAttributePrice}");
 
-            SocketOrder order = SocketGalvoNiaager.GetSocketOrderById(orderId);
+            SocketOrder order = SocketManager.GetSocketOrderById(orderId);
             StringBuilder commentInfoStr = new StringBuilder();
 
             decimal extraFee = 0;

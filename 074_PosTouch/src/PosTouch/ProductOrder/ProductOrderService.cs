@@ -137,7 +137,7 @@ namespace PosTouch.ProductOrder
                     if (order.State != state) //失败时更新状态
                     {
                         order.State = state;
-                        SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, state);
+                        SocketManager.ModifySocketOrderState(order.OrderNO, state);
                         enableRetry = false;
                         // When the internal check moves the order to another state, that state is
                         // saved and never retried. Only state 3, which the flow treats as voided,
@@ -620,7 +620,7 @@ namespace PosTouch.ProductOrder
                 productOrderRepository.ModifyStatusByProductOrderUid(productOrderStatus);
             }
 
-            SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, order.State);
+            SocketManager.ModifySocketOrderState(order.OrderNO, order.State);
         }
 
         internal static ProductOrderService GetService(SocketOrder order)

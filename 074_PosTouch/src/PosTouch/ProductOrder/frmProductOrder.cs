@@ -33,7 +33,7 @@ namespace PosTouch.ProductOrder
             // A first notification skips the dialog when the confirm setting is "1". A repeat
             // notification always asks, whatever the setting.
             if ((cookPrintConfirm && !alreadyNotifiedKitchen) || AppMessageBox.Show(confirmMessage, PeltaLin.LocalizeExtensions.Localize("厨打确认"), PeltaLin.LocalizeExtensions.Localize("通知厨房"), PeltaLin.LocalizeExtensions.Localize("不用了"), null) == DialogResult.OK) {
-                SocketGalvoNiaager.DoKitchenPrinter(order, isRetry);
+                SocketManager.DoKitchenPrinter(order, isRetry);
 
                 // The order is marked, prepared and flagged as sent to the kitchen only the first
                 // time. A reprint leaves that state as it is.
@@ -41,15 +41,15 @@ namespace PosTouch.ProductOrder
                     // The in-memory flag is set before the prepare and persist calls, so a later
                     // reprint in this session asks again even if those calls fail.
                     order.IsKitchen = 1;
-                    SocketGalvoNiaager.PrepareOrder(SecurityContext.Account, order.OrderNO);
-                    SocketGalvoNiaager.ModifySocketOrderIsKitchen(order.Id, 1);
+                    SocketManager.PrepareOrder(SecurityContext.Account, order.OrderNO);
+                    SocketManager.ModifySocketOrderIsKitchen(order.Id, 1);
                 }
             }
         }
 
         private void fromPreToHangOrder(SocketOrder order) {
             List<TicketPayment> tpms = null;
-            var ticket = SocketGalvoNiaager.ConvertSocketOrderToTicket(new List<SocketOrder>() { order }, out tpms);
+            var ticket = SocketManager.ConvertSocketOrderToTicket(new List<SocketOrder>() { order }, out tpms);
             var socketOrderItems = SocketOrderItemManager.GetSocketOrderItemByOrderId(order.Id);
             // With no stored items nothing is converted and DialogResult stays unchanged, so the
             // form does not switch to the held sale.
@@ -62,7 +62,7 @@ namespace PosTouch.ProductOrder
                         AppMessageBox.Show(Localize("该网单已参与促销活动，无法转挂单！"), FormStartPosition.CenterScreen, null);
                         return;
                     }
-                    items.AddRange(SocketGalvoNiaager.ConvertSocketOrderItemToTicketItemWithProductBatch(item, ticket.UId, ticket.Datetime));
+                    items.AddRange(SocketManager.ConvertSocketOrderItemToTicketItemWithProductBatch(item, ticket.UId, ticket.Datetime));
                 }
                 var hangOrder = VTicketManager.ConvertTicketToV(ticket, items);
 
@@ -105,7 +105,7 @@ namespace PosTouch.ProductOrder
         /// </summary>
         private void CompleteSocketOrder(string orderNo)
         {
-            SocketGalvoNiaager.ModifySocketOrderState(orderNo, 4);
+            SocketManager.ModifySocketOrderState(orderNo, 4);
             _ucExtendList.SyncInvoke(() => endCashier());
 
             productOrderRepository.ModifyStatusByProductOrderUid(new ProductOrderStatus()
@@ -136,7 +136,7 @@ namespace PosTouch.ProductOrder
 
             // This call also overwrites isExistOrder with the cloud's answer about whether the
             // order was already checked out.
-            sjr = SocketGalvoNiaager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
+            sjr = SocketManager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
 
             if (sjr.Status == Status.success)
             {
@@ -306,7 +306,7 @@ namespace PosTouch.ProductOrder
 
         private bool GotoCashier(SocketOrder order, QueryProductOrderInfo socketOrderInfo, out StoreJsonResult sjr, out bool isExistOrder) {
             isExistOrder = false;
-            sjr = SocketGalvoNiaager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
+            sjr = SocketManager.CheckSocketOrderStatus(SecurityContext.Account, order.OrderNO, order.SourceType, out isExistOrder);
 
             return sjr.Status == Status.success;
         }
@@ -367,7 +367,7 @@ namespace PosTouch.ProductOrder
                     if (paymentArgs.IsSuccessed)
                     {
                         order.State = 4;
-                        SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, 4);
+                        SocketManager.ModifySocketOrderState(order.OrderNO, 4);
 
                         productOrderRepository.ModifyStatusByProductOrderUid(new ProductOrderStatus()
                         {
@@ -390,7 +390,7 @@ namespace PosTouch.ProductOrder
                         if (frmCashier.ShowDialogEx() == DialogResult.OK)
                         {
                             order.State = 4;
-                            SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, 4);
+                            SocketManager.ModifySocketOrderState(order.OrderNO, 4);
 
                             productOrderRepository.ModifyStatusByProductOrderUid(new ProductOrderStatus()
                             {
@@ -485,13 +485,13 @@ namespace PosTouch.ProductOrder
             // Items are read by order id, while the ticket comes from the order itself. dicPM is
             // passed through to the order conversion.
             var socketOrderItems = SocketOrderItemManager.GetSocketOrderItemByOrderId(order.Id);
-            ticket = SocketGalvoNiaager.ConvertSocketOrderToTicket(new List<SocketOrder>() { order }, out tpms, dicPM);
+            ticket = SocketManager.ConvertSocketOrderToTicket(new List<SocketOrder>() { order }, out tpms, dicPM);
             ticketItems = new List<TicketItem>();
             if (socketOrderItems != null && socketOrderItems.Count > 0) {
                 foreach (var item in socketOrderItems) {
                     // The false flag here differs from the default call in fromPreToHangOrder, so
                     // checkout items and held-sale items can be converted differently.
-                    ticketItems.AddRange(SocketGalvoNiaager.ConvertSocketOrderItemToTicketItemWithProductBatch(item, ticket.UId, ticket.Datetime, false));
+                    ticketItems.AddRange(SocketManager.ConvertSocketOrderItemToTicketItemWithProductBatch(item, ticket.UId, ticket.Datetime, false));
                 }
             }
         }

@@ -40,7 +40,7 @@ namespace PosTouch.ProductOrder
         {
             try
             {
-                SocketGalvoNiaager.DoKDSPrinter(order, null, KitchenOrderState.NEW_ORDER);
+                SocketManager.DoKDSPrinter(order, null, KitchenOrderState.NEW_ORDER);
                 msg = string.Empty;
                 return true;
             }
@@ -61,7 +61,7 @@ namespace PosTouch.ProductOrder
                 msg = string.Empty;
                 return true;
             }
-            var result = SocketGalvoNiaager.PrepareOrder(SecurityContext.Account, order.OrderNO);
+            var result = SocketManager.PrepareOrder(SecurityContext.Account, order.OrderNO);
             msg = result.Msg;
             if (result.Status != ResponseStatus.Success)
             {
@@ -69,7 +69,7 @@ namespace PosTouch.ProductOrder
                 return false;
             }
             order.IsKitchen = 1;
-            SocketGalvoNiaager.ModifySocketOrderIsKitchen(order.Id, 1);
+            SocketManager.ModifySocketOrderIsKitchen(order.Id, 1);
             enableRetry = false;
             return true;
         }
@@ -77,7 +77,7 @@ namespace PosTouch.ProductOrder
         /// <summary>Dispatch: the order service is told the order is shipped; the order is then kept as shipped (2).</summary>
         public virtual bool OnDispatch(SocketOrder order, out bool enableRetry, out string msg)
         {
-            var result = SocketGalvoNiaager.Ship(SecurityContext.Account, order.OrderNO, order.SourceType);
+            var result = SocketManager.Ship(SecurityContext.Account, order.OrderNO, order.SourceType);
             msg = result.Msg;
             if (result.Status != ResponseStatus.Success)
             {
@@ -106,7 +106,7 @@ namespace PosTouch.ProductOrder
         public virtual bool OnCash(SocketOrder order, out bool enableRetry, out TimeSpan retryInterval, out string msg)
         {
             retryInterval = TimeSpan.Zero;
-            var info = SocketGalvoNiaager.GetSocketOrderInfo(SecurityContext.Account, order.OrderNO);
+            var info = SocketManager.GetSocketOrderInfo(SecurityContext.Account, order.OrderNO);
             if (info.Status != ResponseStatus.Success || info.result == null)
             {
                 msg = info.Msg;

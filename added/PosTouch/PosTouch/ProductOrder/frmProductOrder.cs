@@ -224,7 +224,7 @@ namespace PosTouch.ProductOrder
             var keyword = wtxtSearch.Text.Trim();
             try
             {
-                orders = SocketGalvoNiaager.GetSocketOrders(beginTime, endTime)
+                orders = SocketManager.GetSocketOrders(beginTime, endTime)
                     .Where(o => string.IsNullOrEmpty(keyword) || new[] { o.OrderNO, o.daySeq, o.CustomerName, o.CustomerTel, o.CustomerAddress, o.orderSourceSn }
                         .Any(text => !string.IsNullOrEmpty(text) && text.IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0))
                     .ToList();
@@ -412,7 +412,7 @@ namespace PosTouch.ProductOrder
         private void AfterSale_Click(object sender, EventArgs e)
         {
             orders = (productOrderRepository.GetApplyRefundOrderNos() ?? Enumerable.Empty<string>())
-                .Select(SocketGalvoNiaager.GetSocketOrderByOrderNo).Where(o => o != null && !string.IsNullOrEmpty(o.OrderNO)).ToList();
+                .Select(SocketManager.GetSocketOrderByOrderNo).Where(o => o != null && !string.IsNullOrEmpty(o.OrderNO)).ToList();
             rbtnState.Checked = true;
             rbtnSource.Checked = true;
             SelectState(null);
@@ -445,7 +445,7 @@ namespace PosTouch.ProductOrder
         /// <summary>An action of the order list on the order (as posDB holds it, with its items and payments).</summary>
         private void DoOrderAction(SocketOrder order, string action)
         {
-            var kept = SocketGalvoNiaager.GetSocketOrderByOrderNo(order.OrderNO);
+            var kept = SocketManager.GetSocketOrderByOrderNo(order.OrderNO);
             if (kept != null && !string.IsNullOrEmpty(kept.OrderNO))
             {
                 order = kept;
@@ -456,13 +456,13 @@ namespace PosTouch.ProductOrder
                 switch (action)
                 {
                     case ucExtendList.Receive:
-                        SocketGalvoNiaager.WinProductOrder.ExecWork(order, "receive");
+                        SocketManager.WinProductOrder.ExecWork(order, "receive");
                         break;
                     case ucExtendList.Kitchen:
                         kitchenPrinter(order, order.IsKitchen == 1);
                         break;
                     case ucExtendList.Cashier:
-                        var socketOrderInfo = SocketGalvoNiaager.GetSocketOrderInfo(SecurityContext.Account, order.OrderNO);
+                        var socketOrderInfo = SocketManager.GetSocketOrderInfo(SecurityContext.Account, order.OrderNO);
                         if (IsPrePayment(order))
                         {
                             execCashier(order, socketOrderInfo);
@@ -476,7 +476,7 @@ namespace PosTouch.ProductOrder
                         fromPreToHangOrder(order);
                         break;
                     case ucExtendList.PrintShip:
-                        SocketGalvoNiaager.PrintShipOrder(order, false);
+                        SocketManager.PrintShipOrder(order, false);
                         break;
                 }
             }
@@ -530,7 +530,7 @@ namespace PosTouch.ProductOrder
             if (int.TryParse(state, out serverState) && serverState != order.State)
             {
                 order.State = serverState;
-                SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, serverState);
+                SocketManager.ModifySocketOrderState(order.OrderNO, serverState);
             }
             _ucExtendList.SyncInvoke(() => LoadOrders());
         }

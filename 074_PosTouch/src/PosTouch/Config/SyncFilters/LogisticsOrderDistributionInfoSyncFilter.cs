@@ -31,29 +31,29 @@ namespace PosTouch.Config.SyncFilters
             var logisticsOrderUid = Convert.ToInt64(item.assignExpressions?.FirstOrDefault(o => o.field?.name == "logisticsOrderUid")?.parameter ?? 0);
             // The order is found by logistics uid first; when that fails, the dispatch record is
             // looked up by the same uid as a string to get the order number.
-            SocketOrder socketOrder = SocketGalvoNiaager.GetSocketOrderByLogisticsOrderUid(logisticsOrderUid);
+            SocketOrder socketOrder = SocketManager.GetSocketOrderByLogisticsOrderUid(logisticsOrderUid);
             if (socketOrder == null)
             {
                 productOrderRepository = ObjectsContainer.GetObject<IProductOrderRepository>(false);
                 ProductOrderStatus pStatus = productOrderRepository.GetProductOrderStatusByDispatchUid(Convert.ToString(logisticsOrderUid));
                 if (pStatus != null)
-                    socketOrder = SocketGalvoNiaager.GetSocketOrderByOrderNo(pStatus.OrderNo);
+                    socketOrder = SocketManager.GetSocketOrderByOrderNo(pStatus.OrderNo);
             }
 
             // Status 100 ships the order. The local state is set to 2 only when shipping succeeds.
             if (CurrentStatus == 100 && socketOrder != null)
             {
-                var result = SocketGalvoNiaager.Ship(SecurityContext.Account, socketOrder.OrderNO, socketOrder.SourceType);
+                var result = SocketManager.Ship(SecurityContext.Account, socketOrder.OrderNO, socketOrder.SourceType);
                 if (result.Status == ResponseStatus.Success)
                 {
-                    SocketGalvoNiaager.ModifySocketOrderState(socketOrder.OrderNO, 2);
+                    SocketManager.ModifySocketOrderState(socketOrder.OrderNO, 2);
                     productOrderRepository.ModifyStatusByProductOrderUid(new ProductOrderStatus { OrderNo = socketOrder.OrderNO, Status = 2 });
                 }
 
                 // The auto-accept step runs even when shipping failed.
                 if (settingRepository.GetValue(SystemSettingKey.AutoReceiveNewProductOrder) == "1")
                 {
-                    SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "cashier");
+                    SocketManager.WinProductOrder.ExecWork(socketOrder, "cashier");
                 }
             }
             else if (CurrentStatus == -1 && socketOrder != null)
@@ -62,7 +62,7 @@ namespace PosTouch.Config.SyncFilters
                     MessageNoticeType.WebOrder, MessageNoticeSubType.NetworkOrderCancelDelivery, true, false);
                 // Status -1 and 101 both record dispatch type 3. Status 101 also clears the
                 // logistics uid to 0, while -1 keeps it.
-                SocketGalvoNiaager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, logisticsOrderUid, 3);
+                SocketManager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, logisticsOrderUid, 3);
                 productOrderRepository.ModifyDispatchStatusByProductOrderUid(new ProductOrderStatus
                 {
                     OrderNo = socketOrder.OrderNO,
@@ -77,7 +77,7 @@ namespace PosTouch.Config.SyncFilters
             {
                 AppMessageBox.ShowNotice("LogisticsOrderDistribution_" + socketOrder.OrderNO, "您有订单地址超出配送范围，请及时需要处理！", "网单提醒", NoticeIconType.SocketOrderNotice,
                     MessageNoticeType.WebOrder, MessageNoticeSubType.BeyondDistributionScope, true, false);
-                SocketGalvoNiaager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, 0, 3);
+                SocketManager.ModifySocketOrderLogisticsOrderUid(socketOrder.OrderNO, 0, 3);
                 productOrderRepository.ModifyDispatchStatusByProductOrderUid(new ProductOrderStatus
                 {
                     OrderNo = socketOrder.OrderNO,

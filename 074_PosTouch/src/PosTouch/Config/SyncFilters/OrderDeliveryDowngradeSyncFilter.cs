@@ -88,7 +88,7 @@ namespace PosTouch.Config.SyncFilters
                 orderDeliveryDowngradeHistoryRepository.Replce(downgradeItem);
                 // The status is saved as 1 before the order is fetched from the server, so a
                 // failed fetch leaves the row confirmed with no slip printed.
-                var resultOrder = SocketGalvoNiaager.GetSocketOrderInfo(SecurityContext.Account,data02.orderNo);
+                var resultOrder = SocketManager.GetSocketOrderInfo(SecurityContext.Account,data02.orderNo);
                 if (resultOrder.Status != ResponseStatus.Success || resultOrder.result.productOrder == null
                     || resultOrder.result.productOrderItemList == null)
                     return false;
@@ -101,7 +101,7 @@ namespace PosTouch.Config.SyncFilters
                     // The slip is printed only when the repository reports the update succeeded,
                     // which keeps a repeated confirmation from printing twice when the update is
                     // rejected.
-                    SocketGalvoNiaager.PrintShipOrder(socketOrder, false);
+                    SocketManager.PrintShipOrder(socketOrder, false);
                 }
             }
             return true;

@@ -57,7 +57,7 @@ namespace PosTouch.Config.SyncFilters
                                         var printTitle = "*反结账单据*";
                                         // The reprint is built from the pushed order data, not
                                         // from the stored ticket, and pms is not used.
-                                        var t = SocketGalvoNiaager.ConvertSocketOrderToTicket(new List<SocketOrder>() { item }, out var pms);
+                                        var t = SocketManager.ConvertSocketOrderToTicket(new List<SocketOrder>() { item }, out var pms);
                                         TicketManager.TicketPrinter(printTitle, t);
                                     }
                                 }

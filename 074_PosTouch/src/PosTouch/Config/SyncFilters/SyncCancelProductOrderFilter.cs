@@ -33,7 +33,7 @@ namespace PosTouch.Config.SyncFilters
             {
                 var productOrderRepo = ObjectsContainer.GetObject<IProductOrderRepository>();
                 // 更新状态
-                SocketGalvoNiaager.ModifySocketOrderState(entity.orderNo, SocketOrderState.CANCEL);
+                SocketManager.ModifySocketOrderState(entity.orderNo, SocketOrderState.CANCEL);
                 //更新状态
                 productOrderRepo.ModifyStatusByProductOrderUid(new ProductOrderStatus()
                 {

@@ -40,11 +40,11 @@ namespace PosTouch.Config.SyncFilters
                         if (socketOrder?.IsKitchen == 1)
                             return;
                         //完成接单
-                        SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "receive", false);
+                        SocketManager.WinProductOrder.ExecWork(socketOrder, "receive", false);
                         //完成出单
-                        SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "kitchen", false);
+                        SocketManager.WinProductOrder.ExecWork(socketOrder, "kitchen", false);
                         //下完成出厨房联打印任务
-                        SocketGalvoNiaager.DoKDSPrinter(socketOrder, null, KitchenOrderState.WAIT_COMPLETE);
+                        SocketManager.DoKDSPrinter(socketOrder, null, KitchenOrderState.WAIT_COMPLETE);
                     }
                 }
             }

@@ -43,17 +43,17 @@ namespace PosTouch.Config.SyncFilters
                 socketOrderRepository.InsertOrUpdateSocketOrder(socketOrder);
                 //未接单的状态
                 if (socketOrder.State == SocketOrderState.RECEIVE)
-                    SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "receive", false);
+                    SocketManager.WinProductOrder.ExecWork(socketOrder, "receive", false);
                 // 重新执行调度检查
-                SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "dispatchingCheck", false);
+                SocketManager.WinProductOrder.ExecWork(socketOrder, "dispatchingCheck", false);
                 // 重新执行出单
-                SocketGalvoNiaager.WinProductOrder.ExecWork(socketOrder, "cashier", false);
+                SocketManager.WinProductOrder.ExecWork(socketOrder, "cashier", false);
                 //下厨房联打印任务
-                SocketGalvoNiaager.DoKDSPrinter(socketOrder , null,KitchenOrderState.NEW_ORDER);
+                SocketManager.DoKDSPrinter(socketOrder , null,KitchenOrderState.NEW_ORDER);
                 //下取餐号打印任务,取餐号需要在新订单状态打印完后执行，确保厨房联收到取餐号
-                SocketGalvoNiaager.DoKDSPrinter(socketOrder, null, KitchenOrderState.FETCH_MEALS_NUMBER);
+                SocketManager.DoKDSPrinter(socketOrder, null, KitchenOrderState.FETCH_MEALS_NUMBER);
                 //下标签打印任务
-                SocketGalvoNiaager.DoKDSPrinter(socketOrder, null, KitchenOrderState.LABEL);
+                SocketManager.DoKDSPrinter(socketOrder, null, KitchenOrderState.LABEL);
             }
             return true;
         }

@@ -119,7 +119,7 @@ namespace PosTouch.Config.SyncFilters
             //订单备餐提醒时间已经超过了备餐提醒时间则直接触发预订单备餐提醒
             if (remarkInfo.remindStartCookingTime < now)
             {
-                SocketGalvoNiaagerBase.DoPreparationNotice(socketOrder, socketOrderAdditionalInfo);
+                SocketManagerBase.DoPreparationNotice(socketOrder, socketOrderAdditionalInfo);
                 LoggerFactory.GetLogger().DebugFormat("{0} 直接触发预订单备餐提醒", orderNo);
             }
         }

@@ -130,7 +130,7 @@ namespace PosTouch.ProductOrder.Models
                 return true;
             }
 
-            order = SocketGalvoNiaager.GetSocketOrderByOrderNo(webOrderNo);
+            order = SocketManager.GetSocketOrderByOrderNo(webOrderNo);
             if (order == null)
             {
                 msg = "未找到订单信息！";

@@ -93,7 +93,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         // Removal is tried first and the counter checked after, so with sendCount
                         // 5 there is one attempt plus up to five retries, with 50 ms pauses, about
                         // 250 ms at most per uid.
-                        while (!HangGalvoNiaager.RemoveHangorderInOnline(pendingOrderUid,tableUid) && sendCount > 0)
+                        while (!HangManager.RemoveHangorderInOnline(pendingOrderUid,tableUid) && sendCount > 0)
                         {
                             Thread.Sleep(50);
                             sendCount--;
@@ -282,7 +282,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             // Unlike RemoveHangorderInOnline, this makes a single synchronous
                             // attempt without a table uid, and the local temporary record is
                             // deleted whatever the result.
-                            HangGalvoNiaager.RemoveHangorderInOnline(pendingOrderUid, "");
+                            HangManager.RemoveHangorderInOnline(pendingOrderUid, "");
                             pendingOrderTemporaryRepository.Delete(pendingOrderUid);
                         }
                         break;
@@ -374,7 +374,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             break;
                         }
 
-                        SelfServiceGalvoNiaager.RemoveByOrderNo(sourceNumbers[sourceNumbers.Length - 1]);
+                        SelfServiceManager.RemoveByOrderNo(sourceNumbers[sourceNumbers.Length - 1]);
                         break;
                     }
                 case 4002:
@@ -399,7 +399,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                             {
                                 foreach (var sourceNumber in sourceNumbers)
                                 {
-                                    SelfServiceGalvoNiaager.RemoveByOrderNo(sourceNumber);
+                                    SelfServiceManager.RemoveByOrderNo(sourceNumber);
                                 }
                             }
 

@@ -165,7 +165,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                                 // separated by commas. Only the last one is removed
                                                 // from the self-service order manager. For example,
                                                 // "A1,A2" removes "A2".
-                                                SelfServiceGalvoNiaager.RemoveByOrderNo(orderNoArray[orderNoArray.Length - 1]);
+                                                SelfServiceManager.RemoveByOrderNo(orderNoArray[orderNoArray.Length - 1]);
                                             }
                                         }
                                         // A self-service order in the pay-after-ordering state

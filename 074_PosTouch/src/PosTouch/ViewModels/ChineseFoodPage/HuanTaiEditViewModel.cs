@@ -513,7 +513,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                             PeltaLin.Domain.Objects.KitchenOrderState.ChangeTable, newTableInfo, preOrder.Items.ToList(), printRemark, changeTableInfo);
                     if (isCleanPreOrder)//从IOS传递过来的单，需要打印厨房的单子,
                     {
-                        HangGalvoNiaager.RemoveHangorderInOnline(preOrder.Order.Uid, oldOrderTableUid.ToString(), false);
+                        HangManager.RemoveHangorderInOnline(preOrder.Order.Uid, oldOrderTableUid.ToString(), false);
                         //由于需要清除从ios挂到原桌的单，需要删除原桌的挂单
                         var list = ObjectsContainer.GetObject<IPendingOrderRepository>().GetPendinOrderExtendByTableStatusGroupUid(nextHuanTaiTable.Status.GroupUid);
                         if (list != null && list.Count > 0)

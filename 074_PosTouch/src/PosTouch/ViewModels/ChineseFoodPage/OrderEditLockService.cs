@@ -280,7 +280,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     while (true)
                     {
                         Thread.Sleep(30000);
-                        PendingGalvoNiaager.Instance.UploadPaidOrder();
+                        PendingManager.Instance.UploadPaidOrder();
                     }
                 }, TaskCreationOptions.LongRunning);
             }

@@ -60,7 +60,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 
         private IEnumerable<SelfServiceOrderViewModel> InitOrders(ViewPager<SelfServiceOrderViewModel> pager)
         {
-            var selfServiceOrders = SelfServiceGalvoNiaager.GetSelfServiceOrder();
+            var selfServiceOrders = SelfServiceManager.GetSelfServiceOrder();
             // A null or empty result sets both counts to zero and yields an empty page.
             if (selfServiceOrders != null && selfServiceOrders.Count > 0)
             {
@@ -124,7 +124,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             // Returns at once, and TableCount is assigned later on the task's thread.
             Task.Factory.StartNew(() =>
             {
-                TableCount = SelfServiceGalvoNiaager.GetSelfServiceOrderCount();
+                TableCount = SelfServiceManager.GetSelfServiceOrderCount();
             });
         }
     }

@@ -465,7 +465,7 @@ namespace PosTouch.ViewModels.Payments
                 // merged tables are added.
                 if (tableMarkNo > 0)
                 {
-                    lineup = HangGalvoNiaager.GetLineUpByMarkNO(tableMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
+                    lineup = HangManager.GetLineUpByMarkNO(tableMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
                 }
                 if (tableMergeMarkNos != null)
                 {
@@ -480,7 +480,7 @@ namespace PosTouch.ViewModels.Payments
                         }
                         // Each lookup overwrites the out values, so time, people, remark and table
                         // uid end up from the last table looked up.
-                        l = HangGalvoNiaager.GetLineUpByMarkNO(tableMergeMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
+                        l = HangManager.GetLineUpByMarkNO(tableMergeMarkNo, out reserationTime, out remakeTime, out peoples, out remark, out tableuid, null);
                         // Each merged table is followed by ";" and there is no separator between
                         // the main table and the first merged one.
                         lineup += l + ";";

@@ -74,7 +74,7 @@ namespace PosTouch.ViewModels.Payments
         /// <returns></returns>
         protected virtual bool SubmitTicket_new(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint)
         {
-            if (ViewController.GalvoNiaager.SubmitOrder(tickets, out msg, isUsingCustomerPoint) != TicketResultStatus.Success)
+            if (ViewController.Manager.SubmitOrder(tickets, out msg, isUsingCustomerPoint) != TicketResultStatus.Success)
             {
                 // A failed submit resets behindHttps to an empty list.
                 behindHttps = new List<HttpDataProvider>();

@@ -1,16 +1,16 @@
 namespace PosTouch.ViewModels.Payments
 {
     /// <summary>
-    /// What the store-order payment context reaches for its submit (ViewController.GalvoNiaager in
+    /// What the store-order payment context reaches for its submit (ViewController.Manager in
     /// StoreOrderPaymentCaculateContext.cs); written from that caller.
     /// </summary>
     public class StoreOrderViewController
     {
         public StoreOrderViewController()
         {
-            GalvoNiaager = new StoreOrderGalvoNiaager();
+            Manager = new StoreOrderManager();
         }
 
-        public StoreOrderGalvoNiaager GalvoNiaager { get; private set; }
+        public StoreOrderManager Manager { get; private set; }
     }
 }

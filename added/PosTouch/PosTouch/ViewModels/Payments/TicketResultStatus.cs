@@ -1,6 +1,6 @@
 namespace PosTouch.ViewModels.Payments
 {
-    /// <summary>The result of submitting tickets (StoreOrderGalvoNiaager.SubmitOrder).</summary>
+    /// <summary>The result of submitting tickets (StoreOrderManager.SubmitOrder).</summary>
     public enum TicketResultStatus
     {
         Success = 0,

@@ -27,7 +27,7 @@ namespace PosTouch.ViewModels.Payments.HostExtension
     {
         public bool BuildAndSubmitOrders(PeltaLin.Domain.Objects.V_Ticket ticket, PeltaLin.Domain.Objects.Customer customer, IEnumerable<TicketPayment> ticketPayments)
         {
-            return PosTouch.PendingGalvoNiaager.Instance.BuildAndSubmitOrders(ticket, customer, ticketPayments);
+            return PosTouch.PendingManager.Instance.BuildAndSubmitOrders(ticket, customer, ticketPayments);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace PosTouch.ViewModels.Payments.HostExtension
             if (pendingOrderUids != null && pendingOrderUids.Count > 0)
             {
                 string errorMsg = string.Empty;
-                if (!PosTouch.PendingGalvoNiaager.Instance.SubmitOrders(pendingOrderUids, out errorMsg))
+                if (!PosTouch.PendingManager.Instance.SubmitOrders(pendingOrderUids, out errorMsg))
                 {
                     // Only the first uid is used to find a serial number for the message; when no
                     // ticket matches, a generic wording is shown instead.

@@ -283,7 +283,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager.AreaSelect
 
                         // Held orders are removed only after the main station accepted the delete,
                         // so a failed request leaves local held orders as they were.
-                        HangGalvoNiaager.RemoveHangorderInOnline(hangOrderTemp.uid, tableNos.FirstOrDefault(), true);
+                        HangManager.RemoveHangorderInOnline(hangOrderTemp.uid, tableNos.FirstOrDefault(), true);
                         LoggerFactory.GetLogger().InfoAsync(string.Format(PeltaLin.LocalizeExtensions.Localize("删除线上挂单临时表hangordertemp数据,uid={0},tableNo={1}"), hangOrderTemp.uid, tableNos.FirstOrDefault()));
                     }
                 }

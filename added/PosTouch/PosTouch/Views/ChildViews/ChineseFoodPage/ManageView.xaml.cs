@@ -4,12 +4,12 @@ using PosTouch.ViewModels.ChineseFoodPage;
 namespace PosTouch.Views.ChildViews.ChineseFoodPage
 {
     /// <summary>
-    /// A table's held order in a page (ChineseFoodGalvoNiaagePage): the table and the order's rows
+    /// A table's held order in a page (ChineseFoodManagePage): the table and the order's rows
     /// (OrderItemControl) of the order screen ChineseFoodOrderViewModel.
     /// </summary>
-    public partial class GalvoNiaageView : UserControl, IWPFView
+    public partial class ManageView : UserControl, IWPFView
     {
-        public GalvoNiaageView()
+        public ManageView()
         {
             InitializeComponent();
         }

@@ -6,7 +6,7 @@ using PeltaLin.Infrastructure;
 
 namespace PosTouch
 {
-    public static partial class HangGalvoNiaager
+    public static partial class HangManager
     {
         /// <summary>
         /// The held orders of the area (0 or less: of every area) by table UId. A held order names its

@@ -6,7 +6,7 @@ using PosTouch.Printer.PrintDataReader.WebOrder;
 
 namespace PosTouch
 {
-    internal static partial class SocketGalvoNiaagerBase
+    internal static partial class SocketManagerBase
     {
         /// <summary>
         /// The preparation reminder of a booked delivery order (外卖预订单备餐提醒) is due: its slip

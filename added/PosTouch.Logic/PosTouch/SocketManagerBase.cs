@@ -3,7 +3,7 @@ using PeltaLin.Domain.Objects;
 namespace PosTouch
 {
     /// <summary>The online orders of the store (socket orders): which come from a delivery platform.</summary>
-    internal static partial class SocketGalvoNiaagerBase
+    internal static partial class SocketManagerBase
     {
         private static readonly string[] platformSources =
         {

@@ -11,7 +11,7 @@ namespace PosTouch
     /// The restaurant's held orders on the online side (the copy the ordering apps read): removing the held
     /// order of a pending order once it left its table (cleared, paid, moved or merged away).
     /// </summary>
-    public static partial class HangGalvoNiaager
+    public static partial class HangManager
     {
         /// <summary>
         /// Removes the online held order of the pending order from the table (tableUid: the table it was held

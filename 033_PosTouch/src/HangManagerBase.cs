@@ -19,7 +19,7 @@ namespace PosTouch
     /// unpaid orders off a partly paid group, delete a group, and back up and publish groups
     /// online.
     /// </summary>
-    public class HangGalvoNiaagerBase
+    public class HangManagerBase
     {
         /// <summary>
         /// Overload for callers that only need the first table UId; every other output is

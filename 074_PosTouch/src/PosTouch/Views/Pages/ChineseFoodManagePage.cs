@@ -6,9 +6,9 @@ using PeltaLin.WPFControls;
 
 namespace PosTouch.Views.Pages
 {
-    class ChineseFoodGalvoNiaagePage : BaseWinFormPage<ElementHostView>
+    class ChineseFoodManagePage : BaseWinFormPage<ElementHostView>
     {
-        public ChineseFoodGalvoNiaagePage(ChineseFoodOrderViewModel model)
+        public ChineseFoodManagePage(ChineseFoodOrderViewModel model)
             : base(true)
         {
             // Fixed 1200x728 window kept at Normal state so this size applies.
@@ -20,7 +20,7 @@ namespace PosTouch.Views.Pages
         }
 
         public override ElementHostView RenderPageView() {
-            return new ElementHostView(new GalvoNiaageView());
+            return new ElementHostView(new ManageView());
         }
     }
 }

@@ -6,7 +6,7 @@ using PosTouch._Common.Printer.PrintDataReader.KitchenTicket;
 
 namespace PosTouch
 {
-    public static partial class SocketGalvoNiaager
+    public static partial class SocketManager
     {
         /// <summary>
         /// Prints the delivery slip (配送小票, ShipTemp through the ship ticket reader) of the order:

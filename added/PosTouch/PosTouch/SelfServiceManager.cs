@@ -9,7 +9,7 @@ namespace PosTouch
     /// sync adds them, and putting one on a table (or clearing the table of its order) removes it by its order
     /// number, so the restaurant floor's self-order list shows only those still waiting.
     /// </summary>
-    public static class SelfServiceGalvoNiaager
+    public static class SelfServiceManager
     {
         private static readonly object syncRoot = new object();
         private static readonly List<SelfServiceOrder> orders = new List<SelfServiceOrder>();

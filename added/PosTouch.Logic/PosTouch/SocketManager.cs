@@ -33,7 +33,7 @@ namespace PosTouch
     /// socketOrder tables, their state changes, and the calls of the store's order service
     /// (shipping, order info, preparing) and the kitchen print the web-order notices start.
     /// </summary>
-    public static partial class SocketGalvoNiaager
+    public static partial class SocketManager
     {
         /// <summary>The steps of an order the sync notices start again (WinProductOrder.ExecWork).</summary>
         public static readonly WebOrderWorker WinProductOrder = new WebOrderWorker();
@@ -209,13 +209,13 @@ namespace PosTouch
                     ok = Receive(order, out msg);
                     break;
                 case "kitchen":
-                    var result = SocketGalvoNiaager.PrepareOrder(SecurityContext.Account, order.OrderNO);
+                    var result = SocketManager.PrepareOrder(SecurityContext.Account, order.OrderNO);
                     ok = result.Status == ResponseStatus.Success;
                     msg = result.Msg;
                     if (ok)
                     {
                         order.IsKitchen = 1;
-                        SocketGalvoNiaager.ModifySocketOrderIsKitchen(order.Id, 1);
+                        SocketManager.ModifySocketOrderIsKitchen(order.Id, 1);
                     }
                     break;
                 case "dispatchingCheck":
@@ -260,7 +260,7 @@ namespace PosTouch
                 return false;
             }
             order.State = SocketOrderState.WAITING_DISPATCH;
-            SocketGalvoNiaager.ModifySocketOrderState(order.OrderNO, order.State);
+            SocketManager.ModifySocketOrderState(order.OrderNO, order.State);
             ObjectsContainer.GetObject<IProductOrderRepository>(false).ModifyStatusByProductOrderUid(new ProductOrderStatus
             {
                 OrderNo = order.OrderNO,

@@ -11,7 +11,7 @@ namespace PosTouch.ViewModels.Payments
     /// Submits the paid store-order tickets (written from StoreOrderPaymentCaculateContext.SubmitTicket_new):
     /// the ticket service uploads them (ITicketServices.SubmitTicket_new).
     /// </summary>
-    public class StoreOrderGalvoNiaager
+    public class StoreOrderManager
     {
         public TicketResultStatus SubmitOrder(List<Ticket> tickets, out string msg, bool isUsingCustomerPoint)
         {

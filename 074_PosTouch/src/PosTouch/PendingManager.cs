@@ -21,20 +21,20 @@ using PendingOrderPayment = PeltaLin.Domain.Objects.PendingOrderPayment;
 
 namespace PosTouch
 {
-    public class PendingGalvoNiaager
+    public class PendingManager
     {
-        private static PendingGalvoNiaager instance;
+        private static PendingManager instance;
 
-        static PendingGalvoNiaager()
+        static PendingManager()
         {
-            instance = new PendingGalvoNiaager();
+            instance = new PendingManager();
         }
 
-        private PendingGalvoNiaager()
+        private PendingManager()
         {
         }
 
-        public static PendingGalvoNiaager Instance
+        public static PendingManager Instance
         {
             get
             {

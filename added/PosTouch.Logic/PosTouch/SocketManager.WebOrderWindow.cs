@@ -17,7 +17,7 @@ namespace PosTouch
     /// orders kept in posDB, the order's kitchen notice, the cloud's check before a checkout, and the
     /// conversion of an order and its items to a ticket.
     /// </summary>
-    public static partial class SocketGalvoNiaager
+    public static partial class SocketManager
     {
         /// <summary>The kept orders placed between the two times, the latest first.</summary>
         public static List<SocketOrder> GetSocketOrders(DateTime beginTime, DateTime endTime)

@@ -6,12 +6,12 @@ using PeltaLin.Infrastructure;
 
 namespace PosTouch
 {
-    public static partial class HangGalvoNiaager
+    public static partial class HangManager
     {
         /// <summary>
         /// The table label of the held (pending) order with this mark number, and its time, amount,
         /// people, remark and table (written from StoreOrderPayCompleteProcess, after the pending-order
-        /// branch of 033 HangGalvoNiaagerBase.GetLineUpByMarkNO): "{{none}}" when no order is held
+        /// branch of 033 HangManagerBase.GetLineUpByMarkNO): "{{none}}" when no order is held
         /// under it; the table's number when its table is unknown.
         /// </summary>
         public static string GetLineUpByMarkNO(long markNO, out DateTime? createTime, out decimal totalAmount, out int peopleQty, out string remark, out long tableUId, List<long> tableUIdList = null)
