@@ -326,7 +326,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
 				// after the event is raised.
 				var eventArgs = new RequestCashierManagerEventArgs()
 				{
-					CashierAuthVerify = new CashierAuthVerify((CashierAuthKey)1377242648924369935, false, 1L),
+					CashierAuthVerify = new CashierAuthVerify(CashierAuthKey.Reversed, false, 1L),
 					EnableUseCashierManagerAuth = false
 				};
 
