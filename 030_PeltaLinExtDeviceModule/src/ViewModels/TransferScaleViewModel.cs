@@ -88,7 +88,7 @@ namespace PeltaLin.ExtDeviceModule.ViewModels
                 // stored DeviceType. This runs after SelectedManufacturer, whose setter has
                 // already reset the type list and port; DeviceName, Ip, Port and Remark are
                 // restored afterwards, so the saved port overrides the default.
-                if (setting.DeviceManufacturers == (BarcodeScaleDeviceManufacturers)1)
+                if (setting.DeviceManufacturers == BarcodeScaleDeviceManufacturers.Aclas)
                 {
                     this.SelectedDeviceType = 1001;
                 }
