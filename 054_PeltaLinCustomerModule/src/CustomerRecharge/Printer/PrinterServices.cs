@@ -392,7 +392,7 @@ namespace PeltaLin.CustomerModule.CustomerRecharge.Printer
 
             // This ticket goes out with print action -1 and no print type argument, unlike the
             // recharge ticket.
-            AppPrinter.getAppPrinter().AddTagTicketItem((PrintAction)(-1), ticketTemplate, new BuyPassProductTicketDataReader());
+            AppPrinter.getAppPrinter().AddTagTicketItem(PrintAction.None, ticketTemplate, new BuyPassProductTicketDataReader());
         }
         #endregion
 
