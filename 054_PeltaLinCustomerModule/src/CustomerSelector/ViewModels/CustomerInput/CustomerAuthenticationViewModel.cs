@@ -121,7 +121,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
             // setting 2601. Both hold the same JSON shape.
             if (this._context.SelectedPayments.Any(o => o.GetPaymentCode() == 2 || o.GetPaymentCode() == 4 || o.GetPaymentCode() == 19))
             {
-                string value = this._configRepository.GetValue((UserConfigKeys)1205, false);
+                string value = this._configRepository.GetValue(UserConfigKeys.SendSmsForCustomer, false);
                 if (!string.IsNullOrEmpty(value))
                 {
                     JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
@@ -145,7 +145,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
             }
             else
             {
-                string value = this._configRepository.GetValue((UserConfigKeys)2601, false);
+                string value = this._configRepository.GetValue(UserConfigKeys.SendSmsForNoneCardPayment, false);
                 if (!string.IsNullOrEmpty(value))
                 {
                     JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
@@ -178,7 +178,7 @@ namespace PeltaLin.CustomerModule.CustomerSelector.ViewModels.CustomerInput
             // other payment mix reads setting 122, where only "1" turns the password on.
             if (!this._context.SelectedPayments.Any(o => o.GetPaymentCode() == 2 || o.GetPaymentCode() == 4 || o.GetPaymentCode() == 19))
             {
-                return this._configRepository.EqualsValue((UserConfigKeys)122, "1");
+                return this._configRepository.EqualsValue(UserConfigKeys.ENTERPWDFORNONMEMBERCARDPAYMENT, "1");
             }
             // A missing user option record reads as not required.
             return this._userOptionRepository.Get()?.CustomerPayAuth == 1;
