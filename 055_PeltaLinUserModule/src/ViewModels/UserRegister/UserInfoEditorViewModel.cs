@@ -126,7 +126,7 @@ namespace PeltaLin.UserModule.ViewModels.UserRegister
         private void DataInit()
         {
             IndustryVersions = EnumExtensions
-                .GetDescriptions<IndustryVersion>(unchecked((IndustryVersion)(-2)));
+                .GetDescriptions<IndustryVersion>(IndustryVersion.All);
 
             Provinces = ProvinceCity.GetProvince();
             Province = Provinces.FirstOrDefault();
