@@ -265,7 +265,7 @@ namespace PeltaLin.ScaleTool.ViewModels
             var deviceManufactures = PeltaLin.Infrastructure.Extensions.EnumExtensions.GetDescriptions<BarcodeScaleDeviceManufacturers>().FirstOrDefault(T => T.Value == ItemViewModel.brandName);
             // -1 marks an unknown brand. If no member has that value, ToString yields "-1" and the
             // lookup key becomes "BarcodeScaleDevice-1".
-            ScaleDeviceManufacturers = (BarcodeScaleDeviceManufacturers)(-1);
+            ScaleDeviceManufacturers = BarcodeScaleDeviceManufacturers.None;
             if (!deviceManufactures.Equals(default(KeyValuePair<BarcodeScaleDeviceManufacturers, string>)))
             {
                 ScaleDeviceManufacturers = deviceManufactures.Key;
