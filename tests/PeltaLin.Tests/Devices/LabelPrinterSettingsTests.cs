@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.Devices3
+namespace PeltaLin.Tests.Devices
 {
     using PeltaLin.Comm.Sqlite;
     using PeltaLin.Core;

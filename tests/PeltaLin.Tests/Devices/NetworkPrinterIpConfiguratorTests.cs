@@ -6,7 +6,7 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
-namespace PeltaLin.Tests.Devices2
+namespace PeltaLin.Tests.Devices
 {
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.IpConfiguration;
 
