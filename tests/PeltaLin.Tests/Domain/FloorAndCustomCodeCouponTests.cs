@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.Domain36Repos
+namespace PeltaLin.Tests.Domain
 {
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
@@ -20,7 +20,7 @@ namespace PeltaLin.Tests.Domain36Repos
     [Collection("Domain database")]
     public class FloorAndCustomCodeCouponTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "i36-repos-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "floor-coupons-" + Guid.NewGuid().ToString("N"));
 
         public FloorAndCustomCodeCouponTests()
         {
