@@ -5,7 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
-namespace PeltaLin.Tests.Domain36Services
+namespace PeltaLin.Tests.PosTouch.Products
 {
     using global::PosTouch.ViewModels.Products.ProductEditor;
     using global::PosTouch.Views;
