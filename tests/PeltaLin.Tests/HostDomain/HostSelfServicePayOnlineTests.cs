@@ -17,7 +17,7 @@ using PeltaLin.Persistence;
 using Xunit;
 using static PeltaLin.Tests.HostService.HostDatabase;
 
-namespace PeltaLin.Tests.HostDomain8
+namespace PeltaLin.Tests.HostDomain
 {
     /// <summary>
     /// 在线支付 (action 4010, SelfServicePayOnlineAction) sent on behalf of a device through the host's socket server on

@@ -12,7 +12,7 @@ using PeltaLin.Persistence;
 using Xunit;
 using static PeltaLin.Tests.HostService.HostDatabase;
 
-namespace PeltaLin.Tests.HostDomain2
+namespace PeltaLin.Tests.HostDomain
 {
     /// <summary>
     /// Table and order actions of the newer host form handled by the host's action handler over the

@@ -13,7 +13,7 @@ using PeltaLin.Persistence;
 using Xunit;
 using static PeltaLin.Tests.HostService.HostDatabase;
 
-namespace PeltaLin.Tests.HostDomain7
+namespace PeltaLin.Tests.HostDomain
 {
     /// <summary>
     /// 点单并收银 (action 2016) as the till sends it (PendingManager: the host's records of the order,
