@@ -8,7 +8,7 @@ using System.Net.Sockets;
 using System.Text;
 using Xunit;
 
-namespace PeltaLin.Tests.Libraries39
+namespace PeltaLin.Tests.Libraries
 {
     using PeltaLin.Comm.Sqlite;
     using PeltaLin.Core;

@@ -9,7 +9,7 @@ using ModuleUpgrade.ModuleUpgrade.ModuleUpgradeModel;
 using PeltaLin.Core;
 using Xunit;
 
-namespace PeltaLin.Tests.Libraries39
+namespace PeltaLin.Tests.Libraries
 {
     /// <summary>
     /// 005's module download (DownLoadHelp.DownloadFileNewGrade) from an HTTP server on 127.0.0.1: the served
