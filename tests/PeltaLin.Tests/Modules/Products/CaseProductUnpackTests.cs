@@ -2,7 +2,7 @@ using System;
 using System.Data.SQLite;
 using Xunit;
 
-namespace PeltaLin.Tests.Products2
+namespace PeltaLin.Tests.Modules.Products
 {
     using global::PosTouch;
     using global::PosTouch.DAL;

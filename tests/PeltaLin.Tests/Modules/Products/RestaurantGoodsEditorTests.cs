@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.Products2
+namespace PeltaLin.Tests.Modules.Products
 {
     using global::PosTouch;
     using global::PosTouch.DAL;
@@ -17,7 +17,7 @@ namespace PeltaLin.Tests.Products2
     [Collection("Domain database")]
     public class RestaurantGoodsEditorTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "p2-goods-editor-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "goods-editor-" + Guid.NewGuid().ToString("N"));
 
         public RestaurantGoodsEditorTests()
         {
