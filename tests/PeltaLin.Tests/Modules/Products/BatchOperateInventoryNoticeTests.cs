@@ -6,7 +6,7 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.ProductModule.Models;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.Products3
+namespace PeltaLin.Tests.Modules.Products
 {
     [Collection("Domain database")]
     public class BatchOperateInventoryNoticeTests : System.IDisposable
