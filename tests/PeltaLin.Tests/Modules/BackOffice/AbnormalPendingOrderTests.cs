@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.BackOffice4
+namespace PeltaLin.Tests.Modules.BackOffice
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;

@@ -3,7 +3,7 @@ using System.Data.SQLite;
 using System.IO;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.BackOffice6
+namespace PeltaLin.Tests.Modules.BackOffice
 {
     using PeltaLin.Comm.Sqlite;
     using PeltaLin.Core;
@@ -21,7 +21,7 @@ namespace PeltaLin.Tests.Modules.BackOffice6
     [Collection("Domain database")]
     public class LabelPrinterSettingTests : IDisposable
     {
-        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "bo6-settings-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
+        private readonly string dbFile = Path.Combine(Path.GetTempPath(), "label-printer-settings-" + Guid.NewGuid().ToString("N"), "PosDB", "posDB.db");
 
         public LabelPrinterSettingTests()
         {

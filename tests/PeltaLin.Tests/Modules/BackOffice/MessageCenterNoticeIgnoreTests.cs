@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.BackOffice6
+namespace PeltaLin.Tests.Modules.BackOffice
 {
     using PeltaLin.Domain.Objects;
     using PeltaLin.MessageCenterModule.Services;
