@@ -4,7 +4,7 @@ using System.Data.SQLite;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.Inventory7
+namespace PeltaLin.Tests.Modules.Inventory
 {
     using global::PosTouch;
     using global::PosTouch.DAL;
