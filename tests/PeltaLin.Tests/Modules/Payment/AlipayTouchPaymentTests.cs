@@ -8,7 +8,7 @@ using PeltaLin.Domain.Services.Implementations;
 using PeltaLin.PaymentModule.Implementations;
 using Xunit;
 
-namespace PeltaLin.Tests.Modules.Payment5
+namespace PeltaLin.Tests.Modules.Payment
 {
     // The touch (碰一下) pay offer of the scan-code pay pages: the Domain's AlipayTouchPaymentService, which
     // the payment module maps for them. Touch pay is offered only to a till in the whitelist with the
