@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.PosTouch.ChineseFood5
+namespace PeltaLin.Tests.PosTouch.ChineseFood
 {
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
@@ -22,7 +22,7 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood5
     [Collection("Domain database")]
     public class TableBookingTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "cf5-booking-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "cf-booking-" + Guid.NewGuid().ToString("N"));
 
         public TableBookingTests()
         {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.PosTouch.ChineseFood8
+namespace PeltaLin.Tests.PosTouch.ChineseFood
 {
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
