@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-namespace PeltaLin.Tests.PosTouch.Leisure2
+namespace PeltaLin.Tests.PosTouch.Leisure
 {
     using PeltaLin.Domain.Objects;
     using global::PosTouch;
