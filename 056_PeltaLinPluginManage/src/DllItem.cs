@@ -30,15 +30,6 @@ namespace PeltaLin.PluginManage
             {
                 return false;
             }
-            Assembly entryAssembly = Assembly.GetEntryAssembly();
-            if (entryAssembly != null)
-            {
-                AssemblyName name = entryAssembly.GetName();
-                if (name.Version.Build.ToString().StartsWith("5"))
-                {
-                    return true;
-                }
-            }
             X509Certificate2 certificateFromDll = GetCertificateFromDll(dllFileName);
             if (certificateFromDll == null)
             {
