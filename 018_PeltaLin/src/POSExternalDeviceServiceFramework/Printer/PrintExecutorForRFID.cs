@@ -25,8 +25,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 IsPausePrint = false;
                 if (!IsActive)
                 {
-                    Task.Factory.StartNew(CheckTask, null);
                     IsActive = true;
+                    Task.Factory.StartNew(CheckTask, null);
                 }
             }
         }
