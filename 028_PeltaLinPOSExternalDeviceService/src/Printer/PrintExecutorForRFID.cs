@@ -22,8 +22,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 this.IsPausePrint = false;
                 if (!IsActive)
                 {
-                    Task.Factory.StartNew(this.CheckTask, null);
                     IsActive = true;
+                    Task.Factory.StartNew(this.CheckTask, null);
                 }
             }
         }
