@@ -82,6 +82,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 else if (setPrintingState)
                 {
                     printTask.State = PrintState.Printing;
+                    // Reset here, so a signal left by the worker's earlier task does not release a
+                    // wait for this one.
+                    printStartAsyncState.Reset();
+                    printEndAsyncState.Reset();
                     printTask.PrintStartAsyncState = printStartAsyncState;
                     printTask.PrintEndAsyncState = printEndAsyncState;
                 }
@@ -168,11 +172,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             var startAsyncState = printTask.PrintStartAsyncState;
             if (startAsyncState != null)
             {
-                // Reset before WaitOne discards any earlier signal, so only a Set after this call
-                // releases the waiter. A Set made between the null check and Reset is lost.
+                // A start the worker has already signalled releases the wait at once.
                 try
                 {
-                    startAsyncState.Reset();
                     startAsyncState.WaitOne();
                 }
                 catch (ObjectDisposedException)
@@ -191,7 +193,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             {
                 try
                 {
-                    endAsyncState.Reset();
                     endAsyncState.WaitOne();
                 }
                 catch (ObjectDisposedException)

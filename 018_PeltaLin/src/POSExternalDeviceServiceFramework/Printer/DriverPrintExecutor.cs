@@ -80,7 +80,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 {
                     printTask.State = PrintState.Printing;
                     // The task takes the calling worker's own events, so waiters are released by
-                    // the thread that actually prints the task.
+                    // the thread that actually prints the task. They are reset first, so a signal
+                    // left by the worker's earlier task does not release a wait for this one.
+                    printStartAsyncState.Reset();
+                    printEndAsyncState.Reset();
                     printTask.PrintStartAsyncState = printStartAsyncState;
                     printTask.PrintEndAsyncState = printEndAsyncState;
                 }
@@ -175,11 +178,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             var printEvent = printTask.PrintStartAsyncState;
             if (printEvent != null)
             {
-                // The event is reset before waiting, so a signal from an earlier task does not
-                // release this wait early.
+                // A start the worker has already signalled releases the wait at once.
                 try
                 {
-                    printEvent.Reset();
                     printEvent.WaitOne();
                 }
                 catch (ObjectDisposedException)
@@ -199,7 +200,6 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
             {
                 try
                 {
-                    printEvent.Reset();
                     printEvent.WaitOne();
                 }
                 catch (ObjectDisposedException)
