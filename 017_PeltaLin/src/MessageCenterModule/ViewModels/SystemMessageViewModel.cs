@@ -178,7 +178,7 @@ namespace PeltaLin.MessageCenterModule.ViewModels
             }
         }
 
-        private MessageState? stateFilter;
+        private MessageState? stateFilter = MessageState.Todo;
         public MessageState? StateFilter
         {
             get { return stateFilter; }
