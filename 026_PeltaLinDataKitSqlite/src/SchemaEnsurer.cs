@@ -185,7 +185,7 @@ namespace PeltaLin.DataKit.Sqlite
             for (int i = 0; i < index.Columns.Count; i++)
             {
                 if (i > 0) sb.Append(",");
-                sb.Append(index.Columns[i]);
+                sb.Append(QuoteIdentifier(index.Columns[i]));
             }
             sb.Append(");");
             return sb.ToString();
