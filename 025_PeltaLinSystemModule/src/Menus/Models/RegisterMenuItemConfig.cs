@@ -26,7 +26,7 @@ namespace PeltaLin.SystemModule.Menus.Models
                 MenuCategory = (MenuCategory)(config.MenuCategory ?? 0),
                 MenuId = config.MenuButtonId,
                 ShortcutMenuImage = config.ImageKeyForShortcutMenu,
-                DefualtSortNumberInMainMenu = config.ShortcutMenuSortNumber,
+                DefualtSortNumberInMainMenu = config.SortNumber,
                 DefualtSortNumberInShortcutMenu = config.ShortcutMenuSortNumber,
                 VersionInfos = new List<IndustryVersionInfo>()
             };
