@@ -135,12 +135,14 @@ namespace PeltaLin.SystemModule.Settings.Config
                 {
                     string ip;
                     string message;
-                    // The verify result is ignored; IsMultipleHost and MasterHostIp are written
-                    // whatever ip and message come back.
-                    loaclDeviceServices.VerfyClient(1, args.GetText.Trim(), out ip, out message);
-                    ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
-                    systemSettingRepository.Set(SystemSettingKey.IsExtension, "1");
-                    systemSettingRepository.Set(SystemSettingKey.AccessHostIPInExtension, ip);
+                    // Branch mode and the host IP are written only when the host accepts the
+                    // code; the message is shown either way.
+                    if (loaclDeviceServices.VerfyClient(1, args.GetText.Trim(), out ip, out message))
+                    {
+                        ISystemSettingRepository systemSettingRepository = ObjectsContainer.GetObject<ISystemSettingRepository>();
+                        systemSettingRepository.Set(SystemSettingKey.IsExtension, "1");
+                        systemSettingRepository.Set(SystemSettingKey.AccessHostIPInExtension, ip);
+                    }
                     MessageBox.Show(loadEventArgs.GetWindowOwner(), message, LocalizeExtensions.Localize("提示", "PeltaLin.SystemModule"));
                     return true;
                 });
