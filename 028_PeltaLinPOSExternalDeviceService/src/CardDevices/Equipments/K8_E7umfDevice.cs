@@ -513,7 +513,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
 
         private bool ConnectToDevice(string port, int band)
         {
-            bool hasConnected = true;
+            bool hasConnected = false;
             try
             {
                 // "USB" must match exactly. Port 100 with baud 0 selects the USB interface, as
@@ -521,12 +521,13 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 if (port == "USB")
                 {
                     icdev = fw_init(100, 0);
+                    hasConnected = icdev > 0;
                 }
                 else
                 {
                     Int16 portNum = 0;
                     // The "COM" prefix is stripped before parsing. A name that does not parse
-                    // leaves icdev unchanged and skips fw_init.
+                    // skips fw_init and is reported as not connected.
                     if (Int16.TryParse(port.Replace("COM", ""), out portNum))
                     {
                         // Port names are taken as one-based and passed to fw_init as zero-based,
@@ -537,7 +538,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                             portNum -= 1;
                         }
                         icdev = fw_init(portNum, band);
-                        hasConnected = true;
+                        hasConnected = icdev > 0;
                     }
                 }
             }
