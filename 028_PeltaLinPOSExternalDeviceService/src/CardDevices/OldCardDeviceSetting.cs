@@ -3,8 +3,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices
     public class OldCardDeviceSetting : CardDeviceSetting
     {
         /// <summary>
-        /// Returns the number after "COM", or 1 when it does not parse. The setter adds one, so the
-        /// two sides are not symmetric: setting 2 stores "COM3", and reading that back gives 3.
+        /// Returns the number after "COM", or 1 when it does not parse. Setting 2 stores "COM2", and
+        /// reading that back gives 2.
         /// </summary>
         public short IntPort
         {
@@ -18,7 +18,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices
 
                 return port;
             }
-            set { Port = "COM" + (value + 1); }
+            set { Port = "COM" + value; }
         }
 
         /// <summary>
