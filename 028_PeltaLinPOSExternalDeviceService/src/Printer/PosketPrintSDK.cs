@@ -363,7 +363,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 imgBuffer = buffer;
                 nFileLen = (uint)stream.Length;
             }
-            var errCode = PTK_AnyGraphicsPrintFromMemory((int)(recf.x * conversion), (int)(recf.y * conversion), "img", 3, nFileLen, 0, (uint)(recf.width * conversion), (uint)(recf.height * conversion), 0, imgBuffer);
+            var errCode = PTK_AnyGraphicsPrintFromMemory((int)(recf.x * conversion), (int)(recf.y * conversion), "img", 2, nFileLen, 0, (uint)(recf.width * conversion), (uint)(recf.height * conversion), 0, imgBuffer);
             if (errCode != 0)
                 LogErrorInfo("Rfid绘制Barcode失败！", errCode);
         }
@@ -389,7 +389,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
                 imgBuffer = buffer;
                 nFileLen = (uint)stream.Length;
             }
-            var errCode = PTK_AnyGraphicsPrintFromMemory((int)(recf.x * conversion), (int)(recf.y * conversion), "img", 3, nFileLen, 0, (uint)(recf.width * conversion), (uint)(recf.height * conversion), 0, imgBuffer);
+            var errCode = PTK_AnyGraphicsPrintFromMemory((int)(recf.x * conversion), (int)(recf.y * conversion), "img", 2, nFileLen, 0, (uint)(recf.width * conversion), (uint)(recf.height * conversion), 0, imgBuffer);
 
             if (errCode != 0)
                 LogErrorInfo("Rfid绘制Image失败！", errCode);
