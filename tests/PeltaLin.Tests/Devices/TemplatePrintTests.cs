@@ -113,6 +113,21 @@ namespace PeltaLin.Tests.Devices
             Assert.EndsWith(",\"6901234567892\"\r\n", tspl);
         }
 
+        [Fact]
+        public void LabelBarcodeTakesItsCellPlaceAndHeightAndTheNextCellFollowsIt()
+        {
+            var row = new TemplateRow();
+            row.Cells.Add(new TextCell("AB"));
+            row.Cells.Add(new BarcodeCell(BarcodeType.CODE128, "123", 200, 80));
+            row.Cells.Add(new TextCell("C"));
+            var doc = new PeltalinPrintDocument { PageWidth = 60, PageHeight = 40, Margin = new Padding(16, 8, 0, 0), Rows = new[] { row } };
+
+            var tspl = LabelCommand.ConvetToLabelCommand(doc, new PrintAdapterSettings()).Select(c => Encoding.Default.GetString(c.GetBytes())).ToList();
+
+            Assert.Contains("BARCODE 40,8,\"128\",80,1,0,2,2,\"123\"\r\n", tspl);
+            Assert.Contains("TEXT 240,8,\"TSS24.BF2\",0,1,1,\"C\"\r\n", tspl);
+        }
+
         class Provider : ITextTemplatePrintDataProvider, IPrinterInfoProvider
         {
             readonly string template;

@@ -198,9 +198,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
                             {
                                 rowHeight = (int)barcodeCell.Height;
                             }
-                            // A barcode is given only its y position, and it does not move
-                            // xInlabel forward, so any following cell starts at the same x.
-                            printDatas.Add(new LabelBarcode(yInLabel, barcodeCell.Content));
+                            // A barcode is placed at the current x with the cell's height, and the
+                            // next cell on the row starts after the cell's width.
+                            printDatas.Add(new LabelBarcode(yInLabel, barcodeCell.Content) { X = xInlabel, Height = (int)barcodeCell.Height });
+                            xInlabel += (int)barcodeCell.Width;
                             break;
                         case ContentType.QRCCode:
                             var qrCell = cell as QRCodeCell;

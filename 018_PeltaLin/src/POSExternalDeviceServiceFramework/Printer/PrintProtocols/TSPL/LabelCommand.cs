@@ -208,9 +208,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintProtocols.TSPL
                             {
                                 y = (int)barcodeCell.Height;
                             }
-                            // The barcode always uses the default X and the other defaults, and
-                            // does not advance x, so later cells in the row may overlap it.
-                            var labelBarcode = new LabelBarcode(row_y, barcodeCell.Content);
+                            // The barcode is placed at the current x with the cell's height, and
+                            // later cells in the row start after the cell's width.
+                            var labelBarcode = new LabelBarcode(row_y, barcodeCell.Content) { X = x, Height = (int)barcodeCell.Height };
+                            x += (int)barcodeCell.Width;
                             if (barcodeCell.BarcodeType == BarcodeType.EAN13)
                             {
                                 labelBarcode.CodeType = "EAN13";
