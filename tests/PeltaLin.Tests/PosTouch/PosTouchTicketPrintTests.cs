@@ -3,6 +3,7 @@ using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Cells;
 using PeltaLin.POSExternalDeviceServiceFramework.Printer.TemplateAnalyzer.Formatters;
 using PosTouch.Printer.PrintDataReader.RechargeTicket;
+using PosTouch.Printer.PrintDataReader;
 using PeltaLin.Domain.Objects;
 using PosTouch;
 using PosTouch.P;
@@ -69,6 +70,14 @@ namespace PeltaLin.Tests.PosTouch
             Assert.Equal("Grilled salmon" + new string(' ', 8) + "0   1", lines[7]);
             Assert.Equal(" with lemon", lines[8]);
             Assert.Equal("总件数：3" + new string(' ', 7) + "   总计：25", lines[10]); // a Chinese character takes two columns
+        }
+
+        [Fact]
+        public void A_client_printer_width_of_58_or_110_mm_picks_that_template_size()
+        {
+            Assert.Equal(PrintTemplateSize.Ticket58, TagTicketDataReader.GetPrintTemplateSize(58));
+            Assert.Equal(PrintTemplateSize.Ticket110, TagTicketDataReader.GetPrintTemplateSize(110));
+            Assert.Equal(PrintTemplateSize.Ticket58, TagTicketDataReader.GetPrintTemplateSize(0));
         }
     }
 }

@@ -448,10 +448,10 @@ namespace PosTouch.Printer.PrintDataReader
 		{
 			switch (size)
 			{
-				case 0: return PrintTemplateSize.Ticket58;
+				case 0: case 58: return PrintTemplateSize.Ticket58;
 				case 1: return PrintTemplateSize.Ticket80;
-				case 2: return PrintTemplateSize.Ticket110;
-				// Unknown size codes fall back to 80 mm.
+				case 2: case 110: return PrintTemplateSize.Ticket110;
+				// Size codes 0 to 2 and the widths 58 and 110 are matched; anything else falls back to 80 mm.
 				default: return PrintTemplateSize.Ticket80;
 			}
 		}
