@@ -15,6 +15,7 @@ namespace PeltaLin.Domain.Objects
                 case DishesStatus.UrgentProduction: return "加急";
                 case DishesStatus.InProduction: return "制作中";
                 case DishesStatus.ServeOfFood: return "已上菜";
+                case DishesStatus.RePrint: return "重印";
                 default: return string.Empty;
             }
         }

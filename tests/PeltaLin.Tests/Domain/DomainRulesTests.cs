@@ -193,5 +193,11 @@ namespace PeltaLin.Tests.Domain
             Assert.Equal(RfidPrintFailureStage.EpcMismatch, other.FailureStage);
             Assert.Equal(RfidPrintResultState.DefiniteFailure, other.State);
         }
+
+        [Fact]
+        public void A_reprinted_dish_has_a_status_label()
+        {
+            Assert.Equal("重印", DishesStatusUtil.SwitchDishesStatusName(DishesStatus.RePrint));
+        }
     }
 }
