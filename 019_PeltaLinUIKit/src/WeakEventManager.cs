@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 
@@ -121,8 +122,8 @@ namespace PeltaLin.UIKit
         /// </summary>
         public void AddHandler(object source, EventHandler<TEventArgs> handler)
         {
-            // The listener holds source and handler weakly; the caller must keep the handler
-            // delegate alive, or it can be collected and the listener stops firing.
+            // The listener holds source and handler weakly; the handler delegate lives as long as
+            // its target, so a method group or lambda keeps firing while its target is alive.
             Listener<TEventArgs> listener = new Listener<TEventArgs>(source, handler);
             this.ProtectedAddListener(source, listener);
             listeners.Add(listener);
@@ -224,11 +225,12 @@ namespace PeltaLin.UIKit
             private static readonly object StaticObject = new object();
 
             /// <summary>
-            /// Both references are weak, so neither the target nor the handler is kept alive by
-            /// this listener.
+            /// Both references are weak, so neither the target nor the handler's target is kept
+            /// alive by this listener; _handlerKeeper keeps the delegate as long as its target.
             /// </summary>
             private WeakReference _target;
             private WeakReference _handler;
+            private readonly ConditionalWeakTable<object, Delegate> _handlerKeeper = new ConditionalWeakTable<object, Delegate>();
 
             /// <summary>
             /// Listening target object.
@@ -273,6 +275,7 @@ namespace PeltaLin.UIKit
                 // IsAlive stays true for it.
                 _target = new WeakReference(target ?? StaticObject);
                 _handler = new WeakReference(handler);
+                _handlerKeeper.Add(handler?.Target ?? StaticObject, handler);
             }
 
             /// <summary>
