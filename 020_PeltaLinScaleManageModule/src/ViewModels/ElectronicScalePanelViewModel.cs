@@ -115,8 +115,8 @@ namespace PeltaLin.ScaleManageModule.ViewModels
             {
                 // Shows disconnected until the next reading sets IsConnected again.
                 IsConnected = false;
-                weight = decimal.Zero;
-                isStable = false;
+                Weight = decimal.Zero;
+                IsStable = false;
                 var eventEx = new ElectrionicScaleModuleEvent();
                 eventEx.RaiseEvent(new ElectrionicScaleModuleArgs(ScaleManageType.ConnectThreadPool));
             }
@@ -131,8 +131,8 @@ namespace PeltaLin.ScaleManageModule.ViewModels
             try
             {
                 IsConnected = false;
-                weight = decimal.Zero;
-                isStable = false;
+                Weight = decimal.Zero;
+                IsStable = false;
                 var eventEx = new ElectrionicScaleModuleEvent();
                 var moduleArgs = new ElectrionicScaleModuleArgs(ScaleManageType.Connect);
                 eventEx.RaiseEvent(moduleArgs);
