@@ -539,9 +539,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     }
 
 
-                    // ConnectToDevice reports failure only when fw_init throws; a non-zero or
-                    // error handle returned by fw_init is not checked here, so a missing reader
-                    // usually surfaces later as a failed card search.
+                    // ConnectToDevice reports failure when fw_init throws or returns no handle
+                    // above 0.
                     if (!ConnectToDevice(setting.Port, setting.BaudRate))
                     {
                         msg = "未能连接到设备，请确认连接是否正常，配置是否正确！";
@@ -1015,7 +1014,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
         /// <returns></returns>
         private bool ConnectToDevice(string port, int band)
         {
-            bool lresult = true;
+            bool lresult = false;
             try
             {
                 //如果没有设置端口，续打开自加载dll的，开启usb通信
@@ -1024,13 +1023,14 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     if (icdev != 0)
                         Close();
                     icdev = fw_init(100, 0);
+                    lresult = icdev > 0;
                 }
                 else
                 {
                     short portNumber;
                     // "COM3" becomes 3 and is then made zero based as 2; numbers above 100 are
-                    // passed unchanged. A port that does not parse leaves icdev unchanged and
-                    // still reports success.
+                    // passed unchanged. A port that does not parse skips fw_init and is
+                    // reported as not connected.
                     if (short.TryParse(port.Replace("COM", ""), out portNumber))
                     {
                         if (portNumber <= 100)
@@ -1038,7 +1038,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                         if (icdev != 0)
                             Close();
                         icdev = fw_init(portNumber, band);
-                        lresult = true;
+                        lresult = icdev > 0;
                     }
                 }
             }
