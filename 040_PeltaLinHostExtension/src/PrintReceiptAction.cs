@@ -66,12 +66,15 @@ namespace PeltaLin.HostExtension
 
         /// <summary>
         /// Every service returned is called, but only the last result is returned. If GetInstances
-        /// yields nothing, the result is null.
+        /// yields nothing, the result is null. A request with only a print task id is a reprint of a
+        /// failed kitchen task and goes to the kitchen print service.
         /// </summary>
         public ActionResponse BuildAndSend(PrintReceiptRequestModel actionData)
         {
             ActionResponse result = null;
-            IEnumerable<PrintReceiptService> printReceiptServices = PrintReceiptService.GetInstances(actionData.ClientPrintData);
+            IEnumerable<PrintReceiptService> printReceiptServices = actionData.ClientPrintData == null && !string.IsNullOrEmpty(actionData.PrintTaskId)
+                ? new[] { PrintReceiptService.GetInstance(PrintServiceType.KitchenPrint) }.Where(s => s != null)
+                : PrintReceiptService.GetInstances(actionData.ClientPrintData);
             foreach (var i in printReceiptServices)
             {
                 result = i.BuildAndSend(actionData);

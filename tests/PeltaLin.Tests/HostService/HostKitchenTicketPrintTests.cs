@@ -158,6 +158,20 @@ namespace PeltaLin.Tests.HostService
             }
         }
 
+        [Fact]
+        public void A_reprint_asked_by_a_failed_tasks_id_alone_is_taken_by_the_kitchen_print_service()
+        {
+            string msg;
+            Assert.True(service.StartServer(out msg), msg);
+
+            // the failed-print popup's retry: only the print task id, no print data
+            var response = new PrintReceiptAction().BuildAndSend(new PrintReceiptRequestModel { UserId = 1, FromDeviceId = "dev-k", PrintTaskId = "T1" });
+
+            // accepted by the kitchen print service (which reprints on its own thread)
+            Assert.NotNull(response);
+            Assert.Equal(0, response.Code);
+        }
+
         /// <summary>
         /// The kitchen printer: the bytes of the first connection, read until the host goes quiet;
         /// like an ESC/POS printer it answers each real-time status request (DLE EOT n) with an
