@@ -297,11 +297,12 @@ namespace PeltaLin.HostService.ViewModels.Setting
                     IsEnableTestPrint = !string.IsNullOrEmpty(kitchenTotalPrinterIP) && StringHelper.IsIPAddress(kitchenTotalPrinterIP);
                     if (IsEnableTestPrint)
                     {
-                        thread = ThreadManager.CreateBackgroundThread(obj =>
+                        // Its own thread, not the device status one that InitData and Save abort.
+                        var probeThread = ThreadManager.CreateBackgroundThread(obj =>
                         {
                             IsTotalPrinterConnect = NetWorkHelper.IsLANWork(kitchenTotalPrinterIP, 9100, 100);
                         });
-                        thread.Start();
+                        probeThread.Start();
                     }
                     else
                     {
