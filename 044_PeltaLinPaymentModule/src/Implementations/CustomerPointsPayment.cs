@@ -223,6 +223,7 @@ namespace PeltaLin.PaymentModule.Implementations {
                     PayStatus = PayStatus.Canceled;
                 }
                 else {
+                    isSuccess = false;
                     PayStatus = PayStatus.Error;
                 }
                 // 取消，设置支付进度信息
@@ -282,6 +283,7 @@ namespace PeltaLin.PaymentModule.Implementations {
                             PayStatus = PayStatus.Paid;
                         }
                         else {
+                            isSuccess = false;
                             // A timeout or an HTTP 5xx error leaves the result unknown, so the
                             // status is PayTimeOut, not PayFail.
                             if (PredefinedErrors.IsTimeOut(errMessage)) {
@@ -306,6 +308,7 @@ namespace PeltaLin.PaymentModule.Implementations {
             catch (Exception exp) {
                 // An exception, including a null response, is treated as a definite failure.
                 // HasPayAction may already be true here.
+                isSuccess = false;
                 PayStatus = PayStatus.Error;
                 _localOrderNo = null;
                 errMessage = string.Format("调用{0}支付方式时出错！信息：".Localize(), PaymentName) + exp.Message;
@@ -335,6 +338,7 @@ namespace PeltaLin.PaymentModule.Implementations {
                     PayStatus = PayStatus.Refunded;
                 }
                 else {
+                    isSuccess = false;
                     PayStatus = PayStatus.Error;
                 }
             }

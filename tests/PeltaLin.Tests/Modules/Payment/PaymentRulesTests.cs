@@ -369,6 +369,50 @@ namespace PeltaLin.Tests.Modules.Payment
             }
         }
 
+        // The external points service: it answers each charge and cancel with the given status.
+        private class PointsService : IExternalCustomerPointsService
+        {
+            public string PayStatus, CancelStatus;
+            public bool QueryPoint(ExternalCustomerPointsQueryPointRequestModel r, int t, out ExternalCustomerPointsQueryPointResponseModel s, out string m) { m = null; s = new ExternalCustomerPointsQueryPointResponseModel { deductAmount = 30m, currencyType = "amount" }; return true; }
+            public bool UsePoint(ExternalCustomerPointsUsePointRequestModel r, int t, out ExternalCustomerPointsUsePointResponseModel s, out string m) { m = null; s = new ExternalCustomerPointsUsePointResponseModel { payStatus = PayStatus, localOrderNo = "P-1" }; return true; }
+            public bool CancelPoint(ExternalCustomerPointsCancelPointRequestModel r, int t, out ExternalCustomerPointsCancelPointResponseModel s, out string m) { m = null; s = new ExternalCustomerPointsCancelPointResponseModel { cancelStatus = CancelStatus }; return true; }
+            public bool RefundPoint(ExternalCustomerPointsRefundPointRequestModel r, int t, out ExternalCustomerPointsRefundPointResponseModel s, out string m) { m = null; s = null; return false; }
+            public bool QueryDeduction(ExternalCustomerPointsQueryDeductionRequestModel r, int t, out ExternalCustomerPointsQueryDeductionResponseModel s, out string m) { m = null; s = null; return false; }
+        }
+
+        // A member pays 30 with external points and the points service refuses the charge, or later
+        // its cancel: the payment is not taken as paid, nor the points as given back.
+        [Fact]
+        public void CustomerPoints_ChargeOrCancelRefusedByThePointsService_Fails()
+        {
+            var service = new PointsService { PayStatus = "fail", CancelStatus = "fail" };
+            InstanceFactory.Current.MapDelegate<IExternalCustomerPointsService>(() => service);
+            try
+            {
+                using (var connection = PeltaLin.Domain.Objects.DBConnectionFactory.Create(Databases.Cashier))
+                {
+                    connection.ExecuteNonQuery("INSERT INTO customerPointPaySwitch (id, code, usePeltalinCustomer, currencyType) VALUES (1, '70', 0, 'amount')");
+                }
+                var cart = new Cart(30m);
+                var points = new CustomerPointsPayment(70, "积分", "points");
+                Assert.True(points.QueryCustomerPoints("M1", out _, out var msg), msg);
+                points.SetUseAmount(30m);
+                Assert.True(Pay(points, cart, 30m, out msg), msg);
+
+                Assert.False(points.DoPay(null));
+                Assert.Equal(PayStatus.Error, points.PayStatus);
+
+                service.PayStatus = "success";
+                Assert.True(points.DoPay(null));
+                Assert.False(points.Cannel(null));
+                Assert.False(points.DoRefund(out _));
+            }
+            finally
+            {
+                InstanceFactory.Current.MapDelegate<IExternalCustomerPointsService>(() => new PeltaLin.Domain.Services.Implementations.ExternalCustomerPointsService());
+            }
+        }
+
         [Fact]
         public void Cash_FullCheck_RefusesChangeAboveTheLargestNote()
         {
