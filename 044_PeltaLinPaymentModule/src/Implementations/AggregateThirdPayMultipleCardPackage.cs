@@ -19,8 +19,9 @@ namespace PeltaLin.PaymentModule.Implementations
     public class AggregateThirdPayMultipleCardPackage : BasePaymentPackage, IPayResultQueryable, ICardPayable, IPaymentCallable
     {
         /// <summary>
-        /// Set while Cannel or DoRefund holds _cancelSyncObject; DoPay checks it under the same
-        /// lock before starting each card, so a cancel stops any further cards from being charged.
+        /// Set by Cannel or DoRefund and kept until ResetPayStatus; DoPay checks it under
+        /// _cancelSyncObject before starting each card, so a cancel stops any further cards from
+        /// being charged.
         /// </summary>
         private bool _canceling;
         private object _cancelSyncObject = new object();
@@ -128,7 +129,6 @@ namespace PeltaLin.PaymentModule.Implementations
                     right = false;
                 }
 
-                this._canceling = false;
                 return right;
             }
         }
@@ -253,7 +253,6 @@ namespace PeltaLin.PaymentModule.Implementations
                     right = false;
                 }
 
-                this._canceling = false;
                 return right;
             }
         }

@@ -369,6 +369,33 @@ namespace PeltaLin.Tests.Modules.Payment
             }
         }
 
+        // A card of the multi-card payment: it records each charge.
+        private class Card : RecordPayment, IPaymentCallable
+        {
+            public int Charges;
+            public Card(int code) : base(code, "卡", "卡") { }
+            public bool HasPayAction => Charges > 0;
+            public override bool DoPay(System.Action<ProgressStep> c) { Charges++; PayStatus = PayStatus.Paid; return true; }
+            public bool DoRefund(out string m) { m = null; PayStatus = PayStatus.Refunded; return true; }
+            public bool Cannel(System.Action<ProgressStep> c) { PayStatus = PayStatus.Canceled; return true; }
+            public bool DoManualCompletion(ManualCompletionInformation i, System.Action<ProgressStep> c) => false;
+        }
+
+        // The cashier cancels the multi-card payment after it started and before it charges its next
+        // card: no further card is charged.
+        [Fact]
+        public void MultiCard_CancelledBeforeItsNextCard_ChargesNoFurtherCard()
+        {
+            var cards = new[] { new Card(61), new Card(62) };
+            var package = new AggregateThirdPayMultipleCardPackage("卡项", 60);
+            typeof(BasePaymentPackage).GetProperty("SuccessPayments").SetValue(package, cards);
+
+            Assert.True(package.Cannel(null));
+            Assert.False(package.DoPay(null));
+
+            Assert.Equal(0, cards[0].Charges + cards[1].Charges);
+        }
+
         // The external points service: it answers each charge and cancel with the given status.
         private class PointsService : IExternalCustomerPointsService
         {
