@@ -193,7 +193,7 @@ namespace PeltaLin.PaymentModule
             Controller.OpenUseCustomerPointsDialog(this);
 
             // The dialog call returns once the dialog closes. The payment counts as selected only
-            // if ConfirmPayAmount ran and left a positive amount; otherwise the selection is
+            // if ConfirmPayAmount succeeded and left a positive amount; otherwise the selection is
             // undone.
             if (_useAmount != null && _useAmount > 0 && _hasConfirmPayAmount)
             {
@@ -206,7 +206,6 @@ namespace PeltaLin.PaymentModule
 
         public override bool ConfirmPayAmount(out string msg)
         {
-            _hasConfirmPayAmount = true;
             msg = string.Empty;
 
             decimal useValue = UseValue ?? 0;
@@ -310,6 +309,7 @@ namespace PeltaLin.PaymentModule
                 return false;
             }
 
+            _hasConfirmPayAmount = true;
             Controller.CloseUseCustomerPointsDialog();
 
             // If part of the bill is still unpaid, multi-payment mode is enabled so the rest can
