@@ -93,13 +93,12 @@ namespace PeltaLin.PaymentModule
         }
 
         /// <summary>
-        /// Precondition: queryDebtInfo is not null, since its fields are read right after it is
-        /// stored. CreditAmount, UsedAmount and the Is*Enabled flags raise no change notification,
-        /// so bound views only see them through DebtInfo's notification, which fires first.
+        /// Precondition: queryDebtInfo is not null, since its fields are read. CreditAmount,
+        /// UsedAmount and the Is*Enabled flags raise no change notification, so bound views only
+        /// see them through DebtInfo's notification, which fires last.
         /// </summary>
         internal void SetDebtInfo(Domain.Objects.QueryDebtInfo queryDebtInfo)
         {
-            this.DebtInfo = queryDebtInfo;
             // The subject-level figures win when an arrear is present, e.g. subject available 300
             // and arrear 200 give a limit of 500; a null subject available credit then counts as
             // 0.
@@ -112,6 +111,7 @@ namespace PeltaLin.PaymentModule
             // Any validateType other than 1 or 2 enables neither check.
             this.IsPasswordEnabled = queryDebtInfo.validateType == 1;
             this.IsCodeEnabled = queryDebtInfo.validateType == 2;
+            this.DebtInfo = queryDebtInfo;
         }
 
     }
