@@ -151,7 +151,7 @@ namespace PeltaLin.PaymentModule.Implementations
                         var payStatus = this.PayStatus;
                         // Polls every 500 ms with no overall limit; the loop ends only on cancel,
                         // success, a non-waiting result, or two timeouts in a row.
-                        while (payStatus == PayStatus.Paying)
+                        while (payStatus == PayStatus.Paying || payStatus == PayStatus.Timeout)
                         {
                             //如果取消的话，就取消循环
                             if (_cancelWait)

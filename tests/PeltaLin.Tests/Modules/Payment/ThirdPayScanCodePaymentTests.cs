@@ -168,6 +168,31 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal("/peltalin-pay/payment/cancel", requests.Last().Key);
         }
 
+        // The member's stored-value card charged online (PaymentModule OnlineStoreValueCardPayment): the pay server
+        // holds the charge as waiting, one status query times out (the server leaves both its tries unanswered for
+        // the query's 8 s), and the next query reports it paid: the payment polls on and pays the order.
+        [Fact]
+        public void MemberCardOnline_OneStatusQueryTimedOut_PollsOnAndPays()
+        {
+            var queries = 0;
+            answer = body => body["customerUid"] != null
+                ? new JObject { ["status"] = "success", ["data"] = new JObject { ["payStatus"] = 0 } }.ToString()
+                : ++queries <= 2 ? null
+                : new JObject { ["status"] = "success", ["data"] = new JObject { ["payStatus"] = 3, ["localOrderNo"] = "L-903" } }.ToString();
+            var cart = new PaymentRulesTests.Cart(40m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 40m), false, out _);
+            var type = typeof(StoreValueCardPayment).Assembly.GetType("PeltaLin.PaymentModule.Implementations.OnlineStoreValueCardPayment");
+            var payment = (StoreValueCardPayment)Activator.CreateInstance(type, true);
+            cart.OnPaymentSelected(payment, out _);
+            cart.RequestPayAmount = 40m;
+            Assert.True(payment.Caculate(cart, out var msg), msg);
+
+            Assert.True(payment.DoPay(step => msg = step.Message), msg);
+
+            Assert.Equal(PayStatus.Paid, payment.PayStatus);
+            Assert.Equal(3, requests.Count(r => r.Key == "/peltalin-pay/v2/member/memberPayQuery"));
+        }
+
         private void Serve()
         {
             while (!stop.IsCancellationRequested)
@@ -184,7 +209,12 @@ namespace PeltaLin.Tests.Modules.Payment
                 {
                     requests.Add(new KeyValuePair<string, JObject>(ctx.Request.Url.AbsolutePath, json));
                 }
-                var bytes = Encoding.UTF8.GetBytes(answer(json));
+                var reply = answer(json);
+                if (reply == null)
+                {
+                    continue; // no answer: the request waits out its timeout
+                }
+                var bytes = Encoding.UTF8.GetBytes(reply);
                 ctx.Response.ContentType = "application/json; charset=utf-8";
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                 ctx.Response.Close();
