@@ -190,7 +190,6 @@ namespace PeltaLin.PaymentModule
 
             _promotionItems.Clear();
 
-            var totalPromotionDiscountAmount = 0m;
             foreach (var rule in itemWrappers)
             {
                 //  过滤优惠金额为零的促销活动
@@ -204,13 +203,7 @@ namespace PeltaLin.PaymentModule
                     RefreshPromotionSummaryInfo();
                 };
                 _promotionItems.Add(item);
-
-                totalPromotionDiscountAmount += rule.DiscountAmount;
             }
-
-            // Deduction counts every listed promotion, selected or not, minus coupon money already
-            // used. For example, promotions of 30 and 20 with 15 in coupons give 35.
-            DeductionAmount = totalPromotionDiscountAmount - Context.UsedCouponDiscountMoney;
 
             RefreshPromotionSummaryInfo();
         }
@@ -233,6 +226,9 @@ namespace PeltaLin.PaymentModule
 
             SelectedPromotionCount = promotionCount;
             TotalDiscountAmount = promotionDiscountAmount;
+            // Deduction counts the selected promotions minus coupon money already used, with a
+            // floor of zero. For example, selected promotions of 30 and 20 with 15 in coupons give 35.
+            DeductionAmount = System.Math.Max(promotionDiscountAmount - Context.UsedCouponDiscountMoney, 0m);
 
             if (promotionCount > 0)
             {
