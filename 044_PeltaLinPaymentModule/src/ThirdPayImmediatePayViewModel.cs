@@ -44,9 +44,8 @@ namespace PeltaLin.PaymentModule
         }
 
         /// <summary>
-        /// A stored DoPayFailed/DoPaySucceed is intended to be reused. However, the condition on
-        /// the next check is true for every status, so ResetPayStatus always runs and the outcome
-        /// depends on the status the payment reports after the reset.
+        /// A stored Error or Paid outcome is reused; any other status (such as Canceled, from which
+        /// the page's retry starts) is reset and the payment runs again.
         /// </summary>
         protected internal override bool DoPay()
         {
@@ -58,7 +57,7 @@ namespace PeltaLin.PaymentModule
             var payment = (IPaymentCallable)Payment;
 
             PayStatus = payment.PayStatus;
-            if (PayStatus != PayStatus.Error || PayStatus != PayStatus.Paid)
+            if (PayStatus != PayStatus.Error && PayStatus != PayStatus.Paid)
             {
                 payment.ResetPayStatus();
                 PayStatus = payment.PayStatus;
