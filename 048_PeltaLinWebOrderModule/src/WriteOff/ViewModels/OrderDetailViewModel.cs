@@ -208,23 +208,27 @@ namespace PeltaLin.WebOrderModule.WriteOff.ViewModels
             {
                 msg = "核销成功！".Localize();
                 MessageBox.Show(Window.GetWindow(OrderDetailWindow), msg, "系统消息".Localize());
-                // This path dereferences SocketOrderInfo.productOrder, so it assumes the group-buy
-                // order was built from a linked product order.
-                var orderInfo = SocketOrderInfo.productOrder;
-                // The sequence is fetched before the empty check and marked used after it, so a
-                // brand number is generated at most once per order and only when the user config
-                // enables brand numbers.
-                TicketSNBuilder.GetProductOrderSeq(orderInfo.OrderNO);
-                if (string.IsNullOrEmpty(orderInfo.daySeq))
+                // Only a group-buy order built from a linked product order has a socket order, and so
+                // a day sequence; one built from the group-buy detail alone has none (and nothing for
+                // PrintManager to print), and goes on to the requery.
+                if (SocketOrderInfo != null)
                 {
-                    IBrandService brandService = BrandNumberGeneratorFactory.Create();
-                    if (ObjectsContainer.GetObject<IUserConfigRepository>(false).EqualsValue(UserConfigKeys.UseBrandNumber, "1"))
+                    var orderInfo = SocketOrderInfo.productOrder;
+                    // The sequence is fetched before the empty check and marked used after it, so a
+                    // brand number is generated at most once per order and only when the user config
+                    // enables brand numbers.
+                    TicketSNBuilder.GetProductOrderSeq(orderInfo.OrderNO);
+                    if (string.IsNullOrEmpty(orderInfo.daySeq))
                     {
-                        string sn = TicketSNBuilder.GetProductOrderSn(orderInfo.OrderNO);
-                        orderInfo.daySeq = brandService.GenerateBrandNumber(sn);
+                        IBrandService brandService = BrandNumberGeneratorFactory.Create();
+                        if (ObjectsContainer.GetObject<IUserConfigRepository>(false).EqualsValue(UserConfigKeys.UseBrandNumber, "1"))
+                        {
+                            string sn = TicketSNBuilder.GetProductOrderSn(orderInfo.OrderNO);
+                            orderInfo.daySeq = brandService.GenerateBrandNumber(sn);
+                        }
                     }
+                    TicketSNBuilder.UsedProductOrderSeq(orderInfo.OrderNO);
                 }
-                TicketSNBuilder.UsedProductOrderSeq(orderInfo.OrderNO);
                 if (settingRepository.GetValue(SystemSettingKey.AutoPrintOnlineOrder, PosClientContext.IndustryVersion == IndustryVersion.Catering ? "1" : "0") == "1")
                 {
                     PeltaLin.WebOrderWriteOffModule.WriteOff.PrintManager.Print(SocketOrderInfo);
