@@ -226,7 +226,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             // 供应商选择
             var d2 = (sender as Border)?.DataContext as EditDomainItemViewModel;
             if (d2 == null) { return; }
-            var supplyRepository = new SelectedSupplierViewModel(d2.ProductUid);
+            var supplyRepository = new SelectedSupplierViewModel(d2.ProductUid, d2.SupplierUid);
             // The header supplier is merged into the per-product list only under the "stockflowin"
             // permission, so it can be picked even when that product has no record of it.
             var judIsNewOutWarehouse = ObjectsContainer.GetObject<IUserConfigRepository>().GetValue(UserConfigKeys.PosouttypeVVV).Contains("stockflowin");

@@ -37,10 +37,12 @@ namespace PeltaLin.ProductModule.Views.Inventory
         }
         /// <summary>
         /// Builds the supplier list from the enabled suppliers; productUid 0 (the default) means a
-        /// new product, so every enabled supplier is shown without narrowing.
+        /// new product, so every enabled supplier is shown without narrowing. supplierUid is the
+        /// product's current supplier, kept in the list under "stockflowin" even when not active.
         /// </summary>
-        public SelectedSupplierViewModel(long productUid = 0)
+        public SelectedSupplierViewModel(long productUid = 0, long? supplierUid = null)
         {
+            SupplierUid = supplierUid;
             SupplierList = new ObservableCollection<SupplyItemViewModel>();
             List<Supplier> supplierlist = null;
             var iSupplierRepository = InstanceFactory.Current.GetInstance<ISupplierRepository>();
@@ -65,9 +67,8 @@ namespace PeltaLin.ProductModule.Views.Inventory
                     //默认供应商将提前加载不管该供应商是否已经停用还是处于同一个商品激活不激活状态
                     if (userConfigRepository.GetValue(UserConfigKeys.ConfigSettingViewItems).Contains("stockflowin"))
                     {
-                        // SupplierUid is read here inside the constructor, before any caller can
-                        // set it, so DefaultSupplierUid only differs from 0 if the property
-                        // already holds a value at this point.
+                        // SupplierUid is the current supplier the caller passed in; without one
+                        // DefaultSupplierUid stays 0.
                         if (SupplierUid > 0)
                         {
                             DefaultSupplierUid = SupplierUid ?? 0;

@@ -116,7 +116,7 @@ namespace PeltaLin.ProductModule.Views.OutboudOrder
 
             if (!((sender as Border)?.DataContext is OutboundOrderItemViewModel vm)) return;
 
-            var selectedSupplierViewModel = new SelectedSupplierViewModel(vm.UId);
+            var selectedSupplierViewModel = new SelectedSupplierViewModel(vm.UId, vm.supplierId);
 
             // When the outbound type setting contains "stockflowin", the order's chosen supplier
             // is added to this line's list unless a supplier with the same uid is already there.

@@ -203,7 +203,7 @@ namespace PeltaLin.ProductModule.Views.Inventory
             }
 
             //获取商品的供应商列表
-            var @VM = new SelectedSupplierViewModel(vm.ProductUid);
+            var @VM = new SelectedSupplierViewModel(vm.ProductUid, vm.SupplierUid);
 
             
             var userConfigRepository = ObjectsContainer.GetObject<IUserConfigRepository>();
