@@ -50,10 +50,6 @@ namespace PeltaLin.ProductModule.Views.ProductionProduct
                 this.pendingWeightOperation.Abort();
             }
             this.pendingWeightOperation = null;
-            // Both handlers are detached, so after the first unload this instance does not
-            // resubscribe to the scale if it is shown again.
-            this.Loaded -= Page_Loaded;
-            this.Unloaded -= Page_Unloaded;
         }
 
         /// <summary>
