@@ -376,9 +376,9 @@ namespace PeltaLin.CustomerModule.CustomerAdd
                 {
                     customerKinship.birthDay = birthday;
                     customerKinship.birthYear = birthday.Value.Year;
-                    // birthMonthDay receives the month only: 2010-03-15 gives birthYear 2010,
-                    // birthMonthDay 3.
-                    customerKinship.birthMonthDay = birthday.Value.Month;
+                    // birthMonthDay holds month and day as MMdd: 2010-03-15 gives birthYear 2010,
+                    // birthMonthDay 315.
+                    customerKinship.birthMonthDay = birthday.Value.Month * 100 + birthday.Value.Day;
                 }
 
                 customerKinship.enable = 1;

@@ -20,6 +20,7 @@ namespace PeltaLin.Tests.Modules.Members
     public class AddCustomerTests : IDisposable
     {
         private readonly List<AddCustomerRequest> sent = new List<AddCustomerRequest>();
+        private readonly List<CustomerKinShipRequestModel> kinships = new List<CustomerKinShipRequestModel>();
         private readonly PeltaLin.Tests.PosTouch.TillStart till = new PeltaLin.Tests.PosTouch.TillStart();
 
         public AddCustomerTests()
@@ -28,7 +29,7 @@ namespace PeltaLin.Tests.Modules.Members
             {
                 sent.Add(request);
                 return new ApiResult { Status = ResponseStatus.Fail, Message = "手机号已存在" };
-            });
+            }, kinships);
             InstanceFactory.Current.MapDelegateIfExitReplace(() => (ICustomerServices)services.GetTransparentProxy());
         }
 
@@ -65,15 +66,46 @@ namespace PeltaLin.Tests.Modules.Members
             Assert.Equal(1, request.sdkCustomer.enable);
         }
 
+        /// <summary>
+        /// A relative saved from the member's relatives page (AddCustomerKinshipViewModel.Add; the page's view model is
+        /// a WPF Bindable, so it is made without its constructor) carries the birthday's month and day as MMdd.
+        /// </summary>
+        [Fact]
+        public void RelativeSavedWithABirthday_CarriesItsMonthAndDay()
+        {
+            var page = (AddCustomerKinshipViewModel)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(AddCustomerKinshipViewModel));
+            // The setters raise their change on WPF's dispatcher (not under Mono), so the fields the form binds are set.
+            Action<string, object> set = (field, value) => typeof(AddCustomerKinshipViewModel).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(page, value);
+            set("name", "Bo");
+            set("tel", "13800000002");
+            set("isValidForPhoneNumber", true);
+            set("birthday", (DateTime?)new DateTime(2010, 3, 15));
+            set("dicRelativeTypes", new List<string>());
+            set("dicSexs", new List<string>());
+            page.Customer = new Customer { UId = 5 };
+
+            typeof(AddCustomerKinshipViewModel).GetMethod("Add", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(page, null);
+
+            var kinship = Assert.Single(kinships).kinshipInfo;
+            Assert.Equal(2010, kinship.birthYear);
+            Assert.Equal(315, kinship.birthMonthDay);
+        }
+
         private class CustomerServicesProxy : RealProxy
         {
             private readonly Func<AddCustomerRequest, ApiResult> addCustomer;
+            private readonly List<CustomerKinShipRequestModel> kinships;
 
-            public CustomerServicesProxy(Func<AddCustomerRequest, ApiResult> addCustomer) : base(typeof(ICustomerServices)) { this.addCustomer = addCustomer; }
+            public CustomerServicesProxy(Func<AddCustomerRequest, ApiResult> addCustomer, List<CustomerKinShipRequestModel> kinships) : base(typeof(ICustomerServices)) { this.addCustomer = addCustomer; this.kinships = kinships; }
 
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
+                if (call.MethodName == "AddOrUpdateCustomerKinShip")
+                {
+                    kinships.Add((CustomerKinShipRequestModel)call.Args[0]);
+                    return new ReturnMessage(true, new[] { call.Args[0], call.Args[1], "" }, 3, call.LogicalCallContext, call);
+                }
                 if (call.MethodName != "AddCustomer")
                 {
                     throw new NotSupportedException(call.MethodName);
