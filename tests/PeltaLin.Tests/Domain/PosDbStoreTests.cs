@@ -124,5 +124,20 @@ namespace PeltaLin.Tests.Domain
                 Cashier.Current = cashierBefore;
             }
         }
+
+        [Fact]
+        public void ReloadingAMemberWhoseCardsAreAllGoneOnTheServerClearsItsLocalCards()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO customerPassProduct (uid, passProductUid, customerUid, availableTimes) VALUES (9001, 61, 801, 2), (9002, 61, 802, 1)");
+            }
+
+            Assert.True(new CustomerPassProductRepository().ReloadCustomerPassProduct(801, new List<CustomerPassProduct>()));
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                Assert.Equal("9002", conn.ExecuteScalar("SELECT group_concat(uid) FROM customerPassProduct"));
+            }
+        }
     }
 }

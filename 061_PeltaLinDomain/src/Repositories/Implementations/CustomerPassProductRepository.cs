@@ -187,7 +187,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 sqlExecList.Add(1, sqlExecuteDelete);
                 sqlParamList.Add(1, new SQLiteParameter[] { new SQLiteParameter("CustomerUid", customerUid) });
                 //组合数据
-                if (customerPassProducts?.Any() == true)
+                if (customerPassProducts != null)
                 {
                     foreach (CustomerPassProduct item in customerPassProducts)
                     {
