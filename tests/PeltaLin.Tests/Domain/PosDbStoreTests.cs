@@ -126,6 +126,22 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void AIImagesOfSeveralIdentitiesAreRemovedTogether()
+        {
+            var repository = new AIProductImageRepository();
+            foreach (var id in new[] { "6901_1", "6901_2", "6902_1" })
+            {
+                Assert.True(repository.Add(id.Substring(0, 4), id, new byte[] { 1 }, "study"));
+            }
+
+            Assert.True(repository.RemoveMore("6901_1,6901_2"));
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                Assert.Equal("6902_1", conn.ExecuteScalar("SELECT group_concat(identityId) FROM AIProductImage"));
+            }
+        }
+
+        [Fact]
         public void ReloadingAMemberWhoseCardsAreAllGoneOnTheServerClearsItsLocalCards()
         {
             using (var conn = DBConnectionFactory.Create(Databases.PosDb))

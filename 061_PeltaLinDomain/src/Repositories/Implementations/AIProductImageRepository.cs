@@ -176,17 +176,13 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             var result = false;
             #region Sql
-            // The whole string binds as one value, so this deletes only a row whose identityId
-            // equals it exactly; a comma-separated list such as "a,b" is not split into two ids.
-            var sql = "DELETE FROM AIProductImage WHERE identityId IN (@identityId)";
+            // A comma-separated list such as "a,b" binds each id as its own parameter.
+            var identityIds = (MoreidentityId ?? string.Empty).Split(',');
+            var sql = "DELETE FROM AIProductImage WHERE identityId IN (" + string.Join(",", identityIds.Select((id, i) => "@identityId" + i)) + ")";
             #endregion
             try
             {
-                var parameters = new[] {
-                    
-                   new SQLiteParameter("@identityId",MoreidentityId),
-                   
-                };
+                var parameters = identityIds.Select((id, i) => new SQLiteParameter("@identityId" + i, id)).ToArray();
                 using (var dbContext = DBConnectionFactory.Create(Databases.Default))
                 {
                     result = dbContext.ExecuteNonQuery(sql, parameters) > 0;
