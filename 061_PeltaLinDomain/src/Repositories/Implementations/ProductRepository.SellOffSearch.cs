@@ -72,23 +72,26 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
 			//搜索条码，英文，拼音完全符合条件
 			var clonePageSql_PerfectFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ", false);
+					.Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ", false).Columns("1 AS tier");
 
 			//搜索条码/名称开头完全符合的条件
 			var clonePageSql_NameFFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ", false);
+					.Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ", false).Columns("2 AS tier");
 
 			//搜索条码/名称中包含关键字的条件
 			var clonePageSql_KeywordFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ", false);
+					.Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ", false).Columns("3 AS tier");
 
 
-			// UNION merges the three ranked sets and drops uids found by more than one of them.
+			// UNION merges the three ranked sets; a uid found by more than one of them keeps its
+			// best tier, and the page is cut from the uids in tier order.
 			// Offset assumes pageNum starts at 1: pageNum 3 with pageSize 20 skips 40 rows and
 			// takes the next 20.
 			var innerSelect = SqlStatements.Select("uid")
 				.From(clonePageSql_PerfectFirst.Union(clonePageSql_NameFFirst)
 				.Union(clonePageSql_KeywordFirst))
+				.GroupBy("uid")
+				.OrderBy("MIN(tier), uid")
 				.Limit(pageSize)
 				.Offset((pageNum - 1) * pageSize);
 
@@ -186,20 +189,22 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
 			//搜索条码，英文，拼音完全符合条件
 			var clonePageSql_PerfectFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ", false);
+					.Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ", false).Columns("1 AS tier");
 
 			//搜索条码/名称开头完全符合的条件
 			var clonePageSql_NameFFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ", false);
+					.Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ", false).Columns("2 AS tier");
 
 			//搜索条码/名称中包含关键字的条件
 			var clonePageSql_KeywordFirst = (SelectStatement)subSelect.Clone()
-					.Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ", false);
+					.Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ", false).Columns("3 AS tier");
 
 
 			var innerSelect = SqlStatements.Select("uid")
 				.From(clonePageSql_PerfectFirst.Union(clonePageSql_NameFFirst)
 				.Union(clonePageSql_KeywordFirst))
+				.GroupBy("uid")
+				.OrderBy("MIN(tier), uid")
 				.Limit(pageSize)
 				.Offset((pageNum - 1) * pageSize);
 
