@@ -136,6 +136,7 @@ namespace PeltaLin.Tests.Domain
             int count;
             Assert.Equal(new[] { "tea", "milk tea" }, repository.GetSellOffProductsWithKeyword("tea", 1, 2, out count).Select(p => p.name));
             Assert.Equal(3, count);
+            Assert.Equal(new[] { "ice tea" }, repository.GetSellOffProductsWithKeyword("tea", 2, 2, out count).Select(p => p.name));
         }
 
         [Fact]

@@ -111,7 +111,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 			{
 				// The single @Condition parameter feeds every keyword filter in both the page
 				// query and the count query.
-				dt = conn.GetPageDatas(dataSql, countSql, pageNum, pageSize, out count,
+				dt = conn.GetPageDatas(dataSql, countSql, out count,
 					new SQLiteParameter("@Condition", keyword));
 			}
 
@@ -218,7 +218,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
 
 			using (DBThreadConnection conn = DBConnectionFactory.Create(Databases.SqlLite))
 			{
-				dt = conn.GetPageDatas(dataSql, countSql, pageNum, pageSize, out count,
+				dt = conn.GetPageDatas(dataSql, countSql, out count,
 					new SQLiteParameter("@Condition", keyword));
 			}
 
