@@ -142,6 +142,7 @@ namespace PeltaLin.TicketModule.Models
                         isRefundOrder = true;
                     }
 
+                    var abnormalState = _abnormalReturnTicketInfo.AbnormalState;
                     _abnormalReturnTicketInfo.AbnormalState = (int)AbnormalTicketState.End;
                     var ticketServices = ObjectsContainer.GetObject<ITicketServices>();
 
@@ -161,12 +162,13 @@ namespace PeltaLin.TicketModule.Models
                         }
                     }
 
-                    // On save failure the state has already been set to End in memory and is
-                    // persisted with the error, so this ticket is not retried.
+                    // On save failure the state goes back to what it was and is persisted with
+                    // the error, so this ticket is pulled again.
                     if (!ticketRepository.AddTicket(tmpClientTicket, ticketPayments, ticketItems))
                     {
                         message = "保存退货单失败！".Localize();
                         _abnormalReturnTicketInfo.ErrorMessage = message;
+                        _abnormalReturnTicketInfo.AbnormalState = abnormalState;
                         ticketRepository.SaveAbnormalReturnTicketInfos(new List<AbnormalReturnTicketInfo>() { _abnormalReturnTicketInfo });
 
                         Logger.Error(string.Format("保存退货单失败：{0}", tmpClientTicket.UId));

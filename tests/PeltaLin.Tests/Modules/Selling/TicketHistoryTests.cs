@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,6 +27,7 @@ namespace PeltaLin.Tests.Modules.Selling
     using PeltaLin.Domain.Services.Implementations;
     using PeltaLin.Infrastructure;
     using PeltaLin.Infrastructure.Data.Log;
+    using PeltaLin.TicketModule.Models;
     using PeltaLin.TicketModule.ViewModels.Impl;
 
     /// <summary>
@@ -242,6 +245,44 @@ namespace PeltaLin.Tests.Modules.Selling
             finally
             {
                 TicketHasBeenRefundedEvent.Current.RemoveEventHandler(onRefunded);
+            }
+        }
+
+        [Fact]
+        public void A_refund_ticket_pulled_in_the_background_that_fails_to_save_is_pulled_again()
+        {
+            answer = (path, body) => path.EndsWith("/ticket/queryTicketDetails")
+                ? new JObject { ["status"] = "success", ["data"] = new JObject { ["uid"] = 1902, ["sn"] = body["ticketSn"], ["datetime"] = DateTime.Now, ["totalAmount"] = -5, ["refund"] = 1 } }.ToString()
+                : "{\"status\":\"fail\",\"messages\":[\"unknown\"]}";
+            var repository = ObjectsContainer.GetObject<ITicketRepository>();
+            InstanceFactory.Current.MapDelegateIfExitReplace<ITicketRepository>(() => (ITicketRepository)new SaveFails(repository).GetTransparentProxy());
+            try
+            {
+                var info = new AbnormalReturnTicketInfo { SourceTicketUid = 1002, TicketSn = "20240502100000003", AbnormalState = 1 };
+                Assert.False(new PullTicketProcess(info).Execute());
+
+                Assert.Equal(1, Assert.Single(repository.GetAbnormalReturnTicketInfos(1)).RetryCount); // still waiting to be pulled
+                Assert.True(new PullTicketProcess(info).GetRetryDelayMilliseconds().HasValue);
+            }
+            finally
+            {
+                InstanceFactory.Current.MapDelegateIfExitReplace<ITicketRepository>(() => new TicketRepository());
+            }
+        }
+
+        /// <summary>The till's ticket store, whose saving of a whole ticket fails (a full disk).</summary>
+        private class SaveFails : RealProxy
+        {
+            private readonly ITicketRepository inner;
+
+            public SaveFails(ITicketRepository inner) : base(typeof(ITicketRepository)) { this.inner = inner; }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var args = call.Args;
+                var result = call.MethodName == "AddTicket" && args.Length == 3 ? false : call.MethodBase.Invoke(inner, args);
+                return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
             }
         }
 
