@@ -179,6 +179,7 @@ namespace PeltaLin.TicketModule.Models
                     {
                         message = string.Format("关联退货单失败：{0}，{1}".Localize(), tmpClientTicket.UId, _abnormalReturnTicketInfo.SourceTicketUid);
                         _abnormalReturnTicketInfo.ErrorMessage = message;
+                        _abnormalReturnTicketInfo.AbnormalState = abnormalState;
                         ticketRepository.SaveAbnormalReturnTicketInfos(new List<AbnormalReturnTicketInfo>() { _abnormalReturnTicketInfo });
 
                         return false;

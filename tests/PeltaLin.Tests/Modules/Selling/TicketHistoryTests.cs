@@ -255,14 +255,17 @@ namespace PeltaLin.Tests.Modules.Selling
                 ? new JObject { ["status"] = "success", ["data"] = new JObject { ["uid"] = 1902, ["sn"] = body["ticketSn"], ["datetime"] = DateTime.Now, ["totalAmount"] = -5, ["refund"] = 1 } }.ToString()
                 : "{\"status\":\"fail\",\"messages\":[\"unknown\"]}";
             var repository = ObjectsContainer.GetObject<ITicketRepository>();
-            InstanceFactory.Current.MapDelegateIfExitReplace<ITicketRepository>(() => (ITicketRepository)new SaveFails(repository).GetTransparentProxy());
             try
             {
-                var info = new AbnormalReturnTicketInfo { SourceTicketUid = 1002, TicketSn = "20240502100000003", AbnormalState = 1 };
-                Assert.False(new PullTicketProcess(info).Execute());
+                foreach (var failing in new[] { "AddTicket", "AddTicketSellReturnRelation" }) // the ticket, or its link to the sale
+                {
+                    InstanceFactory.Current.MapDelegateIfExitReplace<ITicketRepository>(() => (ITicketRepository)new SaveFails(repository, failing).GetTransparentProxy());
+                    var info = new AbnormalReturnTicketInfo { SourceTicketUid = 1002, TicketSn = failing, AbnormalState = 1 };
+                    Assert.False(new PullTicketProcess(info).Execute());
 
-                Assert.Equal(1, Assert.Single(repository.GetAbnormalReturnTicketInfos(1)).RetryCount); // still waiting to be pulled
-                Assert.True(new PullTicketProcess(info).GetRetryDelayMilliseconds().HasValue);
+                    Assert.Equal(1, repository.GetAbnormalReturnTicketInfos(1).Single(o => o.TicketSn == failing).RetryCount); // still waiting to be pulled
+                    Assert.True(new PullTicketProcess(info).GetRetryDelayMilliseconds().HasValue);
+                }
             }
             finally
             {
@@ -270,18 +273,19 @@ namespace PeltaLin.Tests.Modules.Selling
             }
         }
 
-        /// <summary>The till's ticket store, whose saving of a whole ticket fails (a full disk).</summary>
+        /// <summary>The till's ticket store, whose given save (of three arguments) fails, as on a full disk.</summary>
         private class SaveFails : RealProxy
         {
             private readonly ITicketRepository inner;
+            private readonly string failing;
 
-            public SaveFails(ITicketRepository inner) : base(typeof(ITicketRepository)) { this.inner = inner; }
+            public SaveFails(ITicketRepository inner, string failing) : base(typeof(ITicketRepository)) { this.inner = inner; this.failing = failing; }
 
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
                 var args = call.Args;
-                var result = call.MethodName == "AddTicket" && args.Length == 3 ? false : call.MethodBase.Invoke(inner, args);
+                var result = call.MethodName == failing && args.Length == 3 ? false : call.MethodBase.Invoke(inner, args);
                 return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
             }
         }
