@@ -324,9 +324,9 @@ namespace PeltaLin.PaymentModule
             var payment = (IPaymentCallable)Payment;
 
             PayStatus = payment.PayStatus;
-            // This condition is true for every status, so a reset always happens. The VerifyError
-            // assignment is overwritten straight away by the status read back.
-            if (PayStatus != PayStatus.Error || PayStatus != PayStatus.Paid)
+            // A stored Error or Paid outcome is reused; any other status is reset first. The
+            // VerifyError assignment is overwritten straight away by the status read back.
+            if (PayStatus != PayStatus.Error && PayStatus != PayStatus.Paid)
             {
                 payment.ResetPayStatus();
 
