@@ -140,6 +140,19 @@ namespace PeltaLin.Tests.Domain
         }
 
         [Fact]
+        public void ScaleAndPromotionRuleSearchesPageTheExactMatchFirst()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("INSERT INTO product (uId, userId, name, enable) VALUES (601, 1, 'milk tea', 1), (602, 1, 'ice tea', 1), (701, 1, 'tea', 1)");
+                conn.ExecuteNonQuery("INSERT INTO cate (productUid, isWeighing) VALUES (601, 1), (602, 1), (701, 1)");
+            }
+            var repository = new ProductRepository();
+            int count;
+            Assert.Equal(new[] { "tea", "milk tea" }, repository.GetAIProductsWithKeyword("tea", 1, 2, out count).Select(p => p.name));
+        }
+
+        [Fact]
         public void AIImagesOfSeveralIdentitiesAreRemovedTogether()
         {
             var repository = new AIProductImageRepository();

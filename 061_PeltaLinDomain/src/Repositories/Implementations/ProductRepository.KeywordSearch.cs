@@ -268,18 +268,20 @@ namespace PeltaLin.Domain.Repositories.Implementations
                               .Where("(p1.attribute4 like '%'||@Condition||'%' or p1.name like '%'||@Condition||'%' or p1.FullBarcode like '%'||@Condition||'%' or p1.pinyin like '%'||@Condition||'%' or p1.uId = @Condition) ");
 
             // Tier 1 holds exact matches on any field, including the plain Barcode.
-            var orderBy_p1 = statement.Clone().Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ");
+            var orderBy_p1 = statement.Clone().Where("(p1.attribute4 =@Condition or p1.name =@Condition or p1.Barcode =@Condition or p1.FullBarcode =@Condition or p1.pinyin =@Condition or p1.uId = @Condition) ").Columns("1 AS tier");
 
             // Tier 2 holds prefix matches.
-            var orderBy_p2 = statement.Clone().Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ");
+            var orderBy_p2 = statement.Clone().Where("(p1.attribute4 like @Condition||'%' or p1.name like @Condition||'%' or p1.FullBarcode like @Condition||'%' or p1.pinyin like @Condition||'%') ").Columns("2 AS tier");
 
             // Tier 3 needs at least one character before the keyword ('%_'), so it catches matches
             // that do not start the field.
-            var orderBy_p3 = statement.Clone().Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ");
+            var orderBy_p3 = statement.Clone().Where("(p1.attribute4 like '%_'||@Condition||'%' or p1.name like '%_'||@Condition||'%' or p1.FullBarcode like '%_'||@Condition||'%' or p1.pinyin like '%_'||@Condition||'%') ").Columns("3 AS tier");
 
             // Paging is applied to the union of the three tiers. A product can satisfy more than
-            // one tier.
+            // one tier; it keeps its best one, and the page is cut from the uids in tier order.
             var statement2 = SqlStatements.Select("uid").From(orderBy_p1.Union(orderBy_p2, true).Union(orderBy_p3, true))
+                .GroupBy("uid")
+                .OrderBy("MIN(tier), uid")
                 .Limit(pageSize)
                 .Offset((pageNum - 1) * pageSize);
 
