@@ -150,6 +150,7 @@ namespace PeltaLin.Tests.Domain
             var repository = new ProductRepository();
             int count;
             Assert.Equal(new[] { "tea", "milk tea" }, repository.GetAIProductsWithKeyword("tea", 1, 2, out count).Select(p => p.name));
+            Assert.Equal(new[] { "tea", "milk tea" }, repository.GetProductInPromotionProductSelectionRule(null, "tea", new PeltaLin.Infrastructure.Data.DataPageInfo { PageSize = 2, OffsetSize = 0 }, out count).Select(p => p.name));
         }
 
         [Fact]

@@ -333,9 +333,9 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
 
             // sql2..sql4 start as separate copies so that each tier can get its own keyword
             // condition and joins without changing the base query.
-            var sql2 = sql1.Clone();
-            var sql3 = sql1.Clone();
-            var sql4 = sql1.Clone();
+            var sql2 = sql1.Clone().Columns("1 AS tier");
+            var sql3 = sql1.Clone().Columns("2 AS tier");
+            var sql4 = sql1.Clone().Columns("3 AS tier");
 
             if (!string.IsNullOrEmpty(keyword))
             {
@@ -362,8 +362,9 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
                 .Where("IFNULL(co.hideFromClient,0)=0 ");
             }
             // Keyword search stacks three tiers in a fixed order: exact match first, then prefix
-            // match, then a match that needs at least one character before the keyword. Union with
-            // the distinct flag keeps a product that hits more than one tier only once.
+            // match, then a match that needs at least one character before the keyword. A product
+            // that hits more than one tier is kept once, in its best tier, and the page is cut from
+            // the uids in tier order.
             ISetQuery unionSql = sql2.Union(sql3, true).Union(sql4, true);
             // With no keyword, the exact-match tier carries no keyword filter at all, so it alone
             // already lists every product that passed the rules.
@@ -373,6 +374,8 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
             }
             var resultSql = SqlStatements.Select("uid")
                   .From(unionSql)
+                  .GroupBy("uid")
+                  .OrderBy("MIN(tier), uid")
                   .Limit(productPageInfo.PageSize)
                   .Offset(productPageInfo.OffsetSize);
 
@@ -392,9 +395,8 @@ inner join SeparableProductItem s on s.subProductUid=p.uid where (p.enable IS NU
                 dt = ctx.GetPageDatas(sql, sql1WithCount, productPageInfo.PageNum, productPageInfo.PageSize, out recordCount, new SQLiteParameter("@Condition", keyword));
             }
 
-            // Only the chosen page is sorted here, by keyword relevance and then by name. The
-            // database order across the union is not kept, so this ordering holds within one page
-            // only.
+            // Only the chosen page is sorted here, by keyword relevance and then by name; across
+            // pages only the tier order of resultSql holds.
             products = dt.ToObjects<Product>(row => Product.CreateProduct(row), true)
                 .OrderBy(o => OrderByKeyword(o, keyword))
                 .ThenBy(o => o.name);
