@@ -125,7 +125,7 @@ namespace PeltaLin.Infrastructure.Extensions
             List<string> resultList = new List<string> { };
             var type = enumValue.GetType();
             var field = type.GetField(enumValue.ToString());
-            var attr = field.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
+            var attr = field?.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
             if (attr == null || attr.Length <= 0) return resultList;
             else
             {   //对枚举说明的每个ID进行取值
@@ -191,7 +191,7 @@ namespace PeltaLin.Infrastructure.Extensions
             var result = defaultValue;
             var type = enumValue.GetType();
             var field = type.GetField(enumValue.ToString());
-            var attr = field.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
+            var attr = field?.GetCustomAttributes(typeof(EnumDescriptionAttribute), false);
             if (attr == null || attr.Length <= 0)
                 return result;
             else
@@ -222,7 +222,7 @@ namespace PeltaLin.Infrastructure.Extensions
             var type = enumValue.GetType();
             var field = type.GetField(enumValue.ToString());
 
-            var attr = field.GetCustomAttributes(typeof(EnumOpenWayAttribute), false);
+            var attr = field?.GetCustomAttributes(typeof(EnumOpenWayAttribute), false);
             if (attr == null || attr.Length <= 0)
                 return result;
             else

@@ -18,5 +18,16 @@ namespace PeltaLin.Tests.Infrastructure
             Assert.Equal("中餐", industries[IndustryVersion.ChineseFood]);
             Assert.Equal(11, industries.Count);
         }
+
+        /// <summary>
+        /// An industry number the enum does not name (e.g. one a newer back office sends) gets the
+        /// caller's default text, as one that has no description does.
+        /// </summary>
+        [Fact]
+        public void AnUnnamedIndustryNumber_GetsTheDefaultDescription()
+        {
+            Assert.Equal("未知", ((IndustryVersion)7001).GetDescription(defaultValue: "未知"));
+            Assert.Equal("未知", IndustryVersion.All.GetDescription(defaultValue: "未知"));
+        }
     }
 }
