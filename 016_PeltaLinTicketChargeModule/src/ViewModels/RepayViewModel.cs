@@ -20,6 +20,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
         public WindowEx RepayWindow;
         static RepayViewModel current;
         private string inputKey;
+        private string searchKey;
         private bool isQueryExpiredNoRefund;
         private RepayViewModel() { }
         /// <summary>
@@ -61,6 +62,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
         /// </summary>
         public void InitData()
         {
+            searchKey = InputKey;
             Task.Factory.StartNew(() =>
             {
                 var userService = ObjectsContainer.GetObject<IBrotherUserServices>();
@@ -87,7 +89,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
             {
                 var requestData = new GetDebtSubjectForClientRequestModel
                 {
-                    keyword = InputKey,
+                    keyword = searchKey,
                     curPage = page.CurrentPageNum,
                     pageSize = page.PageSize,
                     queryExpiredNoRefund = IsQueryExpiredNoRefund,
@@ -113,8 +115,8 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                     }
                 }
             }
-            // The keyword is cleared after every load, so it applies to one search only; later
-            // page changes run without it.
+            // The box is cleared after every load; the keyword searched stays in searchKey, so
+            // later page changes and refreshes keep to it.
             InputKey = string.Empty;
             return ChargePeopleInfoViewModels;
         }
@@ -161,6 +163,7 @@ namespace PeltaLin.TicketChargeModule.ViewModels
                 return new ActionCommand(obj =>
                 {
                     // Going back to page 1 reloads the list with the current InputKey.
+                    searchKey = InputKey;
                     ChargePeopleInfos.CurrentPageNum = 1;
                 });
             }
