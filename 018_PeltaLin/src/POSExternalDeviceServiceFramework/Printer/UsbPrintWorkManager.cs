@@ -213,7 +213,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 			{
 				// The second interface class only adds devices not already found through the
 				// first, compared after GetPath strips both class GUIDs. If the first class found
-				// nothing, the second list is dropped entirely.
+				// nothing, the second list is taken whole.
 				if (devicesArrays.Count > 0)
 				{
 					foreach (var path in deviceInterfaceDetail)
@@ -228,6 +228,8 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Printer
 						}
 					}
 				}
+				else
+					devicesArrays.AddRange(deviceInterfaceDetail);
 			}
 
 			if (devicesArrays.Any() && ignoreDevicePaths != null &&
