@@ -130,7 +130,11 @@ namespace PeltaLin.UIKit.Controls {
 
                         // 将剪贴板中的文本粘贴至控件
                         // ApplicationCommands： 包含应用程序级别定义的命令
+                        // previewText is the whole text after the paste, so it replaces the box's
+                        // text rather than going in at the caret; then the user's text goes back.
+                        SelectAll();
                         ApplicationCommands.Paste.Execute(previewText, this);
+                        Clipboard.SetData(DataFormats.Text, text);
 
                         // The reissued paste goes through this handler again and is checked
                         // against the constraint there.
