@@ -116,11 +116,11 @@ namespace PeltaLin.Tests.PosTouch
                 assignExpressions = new List<Expression> { Assign("uid", 42L), Assign("beginDateTime", new DateTime(2026, 5, 1, 10, 0, 0)) }
             };
 
-            settings.Set(SystemSettingKey.Pop3Server, "0");
+            settings.Set(SystemSettingKey.POSPFUNCTION_098, "0");
             Assert.True(new AppointmentNoticeSyncFilter().Filter(row));
             Assert.Empty(RecordingNoticeController.Shown);
 
-            settings.Set(SystemSettingKey.Pop3Server, "1");
+            settings.Set(SystemSettingKey.POSPFUNCTION_098, "1");
             Assert.True(new AppointmentNoticeSyncFilter().Filter(row));
             var notice = Assert.Single(RecordingNoticeController.Shown);
             Assert.Equal("预约提醒", notice.Title);

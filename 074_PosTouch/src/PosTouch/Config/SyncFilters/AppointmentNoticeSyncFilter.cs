@@ -36,7 +36,7 @@ namespace PosTouch.Config.SyncFilters
             // The notice is skipped entirely for the Yding industry version.
             if (PosClientContext.IndustryVersion != IndustryVersion.Yding)
             {
-                if (systemSettingRepository.EqualsValue(SystemSettingKey.Pop3Server, "1", "1"))
+                if (systemSettingRepository.EqualsValue(SystemSettingKey.POSPFUNCTION_098, "1", "1"))
                 {
                     // The notice key embeds the serialized uid and begin time, so two appointments
                     // with the same uid and time share one key.
