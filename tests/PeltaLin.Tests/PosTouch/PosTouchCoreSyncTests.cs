@@ -130,6 +130,21 @@ namespace PeltaLin.Tests.PosTouch
             Assert.Contains("42", notice.MessageSource);
         }
 
+        [Fact]
+        public void An_appointment_cancel_notification_raises_a_cancel_notice_while_appointment_notices_are_on()
+        {
+            settings.Set(SystemSettingKey.Pop3Server, "0");
+            settings.Set(SystemSettingKey.POSPFUNCTION_098, "1");
+
+            new AppointmentCancelReminderNotificationSubscriber().Process(new cn.dalrerio.peltalin.sync.entity.SyncSystemNotification
+            {
+                content = "{\"content\":\"您的预约单被取消\",\"appointment\":{\"uid\":42,\"beginDateTime\":\"2026-05-01 10:00:00\"}}"
+            });
+
+            Assert.True(System.Threading.SpinWait.SpinUntil(() => RecordingNoticeController.Shown.Count > 0, 5000));
+            Assert.Equal(MessageNoticeSubType.AppointmentCancelNotice, RecordingNoticeController.Shown[0].MessageNoticeSubType);
+        }
+
         public class RecordingNoticeController : INoticeMessageController
         {
             public static readonly List<NoticeMessageContent> Shown = new List<NoticeMessageContent>();

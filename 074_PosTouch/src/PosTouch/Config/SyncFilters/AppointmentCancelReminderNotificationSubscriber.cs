@@ -41,7 +41,7 @@ namespace PosTouch.Config.SyncFilters
                         appointmentType = tempAppointmentModel.appointment?.appointmentType
                     };
                     string jsonData = JsonHelper.ToJson(data);
-                    if (systemSettingRepository.EqualsValue(SystemSettingKey.Pop3Server, "1", "1"))
+                    if (systemSettingRepository.EqualsValue(SystemSettingKey.POSPFUNCTION_098, "1", "1"))
                     {
                         NoticeIconType noticeIconType = NoticeIconType.AppointmentReminder;
                         MessageNoticeSubType noticeSubType = MessageNoticeSubType.AppointmentNotice;
