@@ -13,6 +13,11 @@ namespace PeltaLin.Domain.Repositories
         bool DeleteProductBestBeforeForBatchForProductUid(long productUid);
 
         /// <summary>
+        /// Deletes the record of one batch; the product's other batches keep theirs.
+        /// </summary>
+        bool DeleteProductBestBeforeForBatchForBatchUid(long productBatchUid);
+
+        /// <summary>
         /// Returns product uids for the given type code.
         /// </summary>
         IEnumerable<long> GetProductBestBeforeForBatch(int type);

@@ -145,6 +145,26 @@ namespace PeltaLin.Tests.PosTouch
             Assert.Equal(MessageNoticeSubType.AppointmentCancelNotice, RecordingNoticeController.Shown[0].MessageNoticeSubType);
         }
 
+        [Fact]
+        public void A_synced_batch_with_no_stock_left_keeps_the_shelf_life_windows_of_the_products_other_batches()
+        {
+            global::PosTouch.DAL.DBHelper.ExecuteCommand("INSERT INTO cate(productUid, enableBestBefore, bestBeforeSetting) VALUES(1, 1, '[{\"max\":72},{\"min\":24}]')");
+            SyncDefinitionItem Batch(long uid, decimal stock) => new SyncDefinitionItem
+            {
+                actionName = "insert",
+                entityName = "SyncProductBatch",
+                assignExpressions = new List<Expression> { Assign("uid", uid), Assign("productUid", 1L), Assign("enabled", 1), Assign("currentStock", stock), Assign("productionDate", new DateTime(2026, 5, 1)) }
+            };
+            var filter = new SyncProductBatchFilter();
+            Assert.True(filter.Filter(Batch(10, 5)));
+            Assert.True(filter.Filter(Batch(11, 5)));
+
+            Assert.True(filter.Filter(Batch(11, 0)));
+
+            Assert.Equal(1, global::PosTouch.DAL.DBHelper.GetScalar("SELECT count(*) FROM productBestBeforeForBatch WHERE productBatchUid = 10"));
+            Assert.Equal(0, global::PosTouch.DAL.DBHelper.GetScalar("SELECT count(*) FROM productBestBeforeForBatch WHERE productBatchUid = 11"));
+        }
+
         public class RecordingNoticeController : INoticeMessageController
         {
             public static readonly List<NoticeMessageContent> Shown = new List<NoticeMessageContent>();

@@ -92,6 +92,25 @@ namespace PeltaLin.Domain.Repositories.Implementations
             return false;
         }
         /// <summary>
+        /// 删除一个批次的最佳赏味期
+        /// </summary>
+        public bool DeleteProductBestBeforeForBatchForBatchUid(long productBatchUid)
+        {
+            try
+            {
+                using (var connection = DBConnectionFactory.Create(Databases.PointOfSale))
+                {
+                    // False when no row matched, as well as on error.
+                    return connection.ExecuteNonQuery("DELETE from productBestBeforeForBatch WHERE productBatchUid = @productBatchUid", new SQLiteParameter("@productBatchUid", productBatchUid)) > 0;
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggerFactory.GetLogger().ErrorFormatAsync(LocalizeExtensions.Localize("Key_删除商品批次最佳赏味期记录失败:", "Full", defaultText: "删除商品批次最佳赏味期记录失败:{0}"), ex.ToString());
+            }
+            return false;
+        }
+        /// <summary>
         /// 删除所有商品批次最佳赏味期
         /// </summary>
         public bool DeleteAllProductBestBeforeForBatch()

@@ -127,10 +127,10 @@ namespace PosTouch.Config.SyncFilters
                 }
 
                 // Any path that did not store a window (no stock, rules off, fewer than two
-                // entries, or the store returned false) removes the product's shelf-life rows,
-                // keyed by product rather than batch uid.
+                // entries, or the store returned false) removes this batch's shelf-life row; the
+                // product's other batches keep theirs.
                 if(lRel==false)
-                     lRel = productBestBeforeForBatchRepository.DeleteProductBestBeforeForBatchForProductUid(productUid);
+                     lRel = productBestBeforeForBatchRepository.DeleteProductBestBeforeForBatchForBatchUid(uid);
             }
             catch (Exception ex)
             {
