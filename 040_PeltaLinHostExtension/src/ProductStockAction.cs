@@ -66,16 +66,17 @@ namespace PeltaLin.HostExtension
                             model.ProductStockOccupationDetailList = queryStockOccupationResult.productStockOccupationDetailList;
                             ProductStockOccupationService productStockOccupationService = new ProductStockOccupationService();
                             string addMsg = "";
-                            productStockOccupationService.AddRange(model.OrderSn, model.UserId, model.ProductStockList, model.ProductStockOccupationDetailList, out addMsg);
+                            if (!productStockOccupationService.AddRange(model.OrderSn, model.UserId, model.ProductStockList, model.ProductStockOccupationDetailList, out addMsg))
+                                return ActionResponse.Fail(addMsg);
                         }
                     }
                 }
             }
             catch (Exception ex)
             {
-                // Failures are logged and swallowed, so the caller still gets Success with
-                // whatever fields were filled before the exception.
+                // Failures are logged and reported to the caller as a failed action.
                 LoggerFactory.GetLogger().Error("获取最新库存失败！", ex);
+                return ActionResponse.Fail("获取最新库存失败！");
             }
             if (callBack != null)
                 callBack(model);
