@@ -128,8 +128,8 @@ namespace PosTouch.ViewModels
 
                     //销售单
                     var ticket = frmC.getTicket(GlobalProperty.CURRENTCUSTOMER, V_CalculateDiscountResult.Current.Rounding ?? 0M);
-                    ticket.TotalAmount = GlobalProperty.CURRENTTICKET?.TotalAmount ?? 0M - GlobalProperty.CURRENTTICKET?.FreePayment?.PointToMoney ??
-                                         0M - GlobalProperty.CURRENTTICKET?.FreePayment?.RefundMoney ?? 0M;
+                    ticket.TotalAmount = (GlobalProperty.CURRENTTICKET?.TotalAmount ?? 0M) - (GlobalProperty.CURRENTTICKET?.FreePayment?.PointToMoney ??
+                                         0M) - (GlobalProperty.CURRENTTICKET?.FreePayment?.RefundMoney ?? 0M);
                     frmC._currTotalAmount = ticket.TotalAmount;
                     // The new serial and uid are taken before the payment row is built, because
                     // the payment is keyed to ticket.UId.
