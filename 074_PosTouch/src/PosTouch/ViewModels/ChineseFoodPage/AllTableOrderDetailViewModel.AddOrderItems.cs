@@ -171,11 +171,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                                         if (lorrodorInfo.Quantity <= decimal.Zero) continue;
                                         V_TicketItem newItem = item.Clone(false);
                                         newItem.Quantity = lorrodorInfo.Quantity;
-                                        // Each table's package quantity is the table's share
-                                        // divided by the number of tables, not by the share
-                                        // itself. For example, a share of 2 across 4 tables gives
-                                        // a package quantity of 0.5.
-                                        if (newItem.Package != null) newItem.Package.Qty = lorrodorInfo.Quantity / item.LorroDorTableInfos.Count;
+                                        // Each table's package quantity is the table's share.
+                                        if (newItem.Package != null) newItem.Package.Qty = lorrodorInfo.Quantity;
                                         else if (newItem.StandardPackage != null) { newItem.StandardPackage.Qty = newItem.StandardPackage.Qty / item.LorroDorTableInfos.Count; newItem.StandardPackage.Price = newItem.StandardPackage.Price / item.LorroDorTableInfos.Count; }
                                         // Every per-table copy gets a fresh id. The append branch
                                         // later uses these ids to pick out only the new lines for

@@ -147,9 +147,8 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     clone.Quantity = lorroDorTableInfo.Quantity;
                     if (clone.Package != null)
                     {
-                        // The package quantity is this table's share divided by the number of
-                        // linked tables, not the share itself.
-                        clone.Package.Qty = lorroDorTableInfo.Quantity / item.LorroDorTableInfos.Count;
+                        // The package quantity is this table's share.
+                        clone.Package.Qty = lorroDorTableInfo.Quantity;
                     }
                     else if (clone.StandardPackage != null)
                     {
