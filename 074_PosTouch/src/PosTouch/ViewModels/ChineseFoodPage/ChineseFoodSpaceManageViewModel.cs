@@ -96,10 +96,6 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         continue;
 
                     hasStatus = true;
-                    // Under the All filter, a table with a status gets no status tile here.
-                    // Because hasStatus is already set, it gets no plain tile either.
-                    if (selectedStatus == TableInStatus.AllStatus)
-                        continue;
 
                     var tableViewModel = CreateTableViewModelWithStatus(table, status, tableData, repositories);
                     tableViewModels.Add(tableViewModel);
