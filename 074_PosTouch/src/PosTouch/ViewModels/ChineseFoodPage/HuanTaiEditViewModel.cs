@@ -381,10 +381,9 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                         {
                             var seatFeeProduct = PeltaLin.Domain.Objects.Product.BuildSeatFee(nextTable.CurrentTable.seatingFee.Value, nextTable.CurrentTable.RestaurantAreaUId);
                             var newSeatItem = VTicketManager.ConvertItem(seatFeeProduct, totalPeopleCount);
-                            // Items[0] is safe here only because at least one item was added or
-                            // already present; when every source item is a seat fee and the target
-                            // ticket was empty, the list is empty.
-                            newSeatItem.OrderBatchUid = nextOrderVTicket.Items[0].OrderBatchUid;
+                            // The line takes the batch of the first item; when every source item is
+                            // a seat fee and the target ticket was empty, it takes the moved batch.
+                            newSeatItem.OrderBatchUid = nextOrderVTicket.Items.FirstOrDefault()?.OrderBatchUid ?? newOrderBatchUid;
                             CurrTicket.SetItem(nextOrderVTicket, newSeatItem);
                         }
                     }
