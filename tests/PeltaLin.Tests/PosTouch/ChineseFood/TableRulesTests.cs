@@ -122,5 +122,23 @@ namespace PeltaLin.Tests.PosTouch.ChineseFood
             Assert.Equal(1, back[0].minSellQuantity);
             Assert.Null(ChineseFoodOrderDataTransferBase.GetAttributes(new System.Collections.Generic.List<ProductAttribute>()));
         }
+
+        [Fact]
+        public void A_held_order_whose_back_office_upload_fails_is_only_logged()
+        {
+            var cashierBefore = Cashier.Current;
+            Cashier.Current = new Cashier { UId = 7 };
+            // the store API double throws for a plain request, as a failed call does
+            InstanceFactory.Current.MapDelegateIfExitReplace<PeltaLin.Domain.Services.IStoreApiServices>(() => new Modules.BackOffice.WebOrderWriteOffTests.StoreApi());
+            try
+            {
+                LogSensitiveDataManager.UploadPendingOrder(new TableStatus { TableUid = 21 }, new PendingOrder { Uid = 5 }, new[] { new PendingOrderItem { Uid = 6, ProductUid = 901 } });
+            }
+            finally
+            {
+                InstanceFactory.Current.RemoveMap<PeltaLin.Domain.Services.IStoreApiServices>(null);
+                Cashier.Current = cashierBefore;
+            }
+        }
     }
 }

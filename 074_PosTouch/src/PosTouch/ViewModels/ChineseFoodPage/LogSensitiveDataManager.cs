@@ -147,10 +147,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
 				data = requestData
 			};
 			string apiUrl = APIHelper.GetApiUrl("peltalin-api2/pos/v1/hangOrder/addHangOrder");
-			JsonResult jsonResult = JsonHelper.ToObject<JsonResult>(WebHelper.RequestUrl(apiUrl, request.ToJson(null), 30000, null), null);
-			if (jsonResult.Status != Status.success)
+			try
 			{
-				LoggerFactory.GetLogger().ErrorAsync(LocalizeExtensions.Localize("添加挂单请求API出错：") + jsonResult.Message);
+				JsonResult jsonResult = JsonHelper.ToObject<JsonResult>(WebHelper.RequestUrl(apiUrl, request.ToJson(null), 30000, null), null);
+				if (jsonResult.Status != Status.success)
+				{
+					LoggerFactory.GetLogger().ErrorAsync(LocalizeExtensions.Localize("添加挂单请求API出错：") + jsonResult.Message);
+				}
+			}
+			catch (Exception ex)
+			{
+				LoggerFactory.GetLogger().ErrorAsync(LocalizeExtensions.Localize("添加挂单请求出错：") + ex.Message);
 			}
 		}
 
