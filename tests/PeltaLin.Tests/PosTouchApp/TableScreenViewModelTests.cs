@@ -59,6 +59,26 @@ namespace PeltaLin.Tests.PosTouchApp
             }
         }
 
+        [Fact]
+        public void A_refresh_asked_as_a_build_pass_ends_cancels_no_disposed_token()
+        {
+            var committed = new ManualResetEventSlim();
+            var goOn = new ManualResetEventSlim();
+            using (var coordinator = new TableRefreshCoordinator<string, string>((request, token) => request, (generation, request, result) => { },
+                action => { action(); committed.Set(); goOn.Wait(); }))
+            {
+                var syncRoot = typeof(TableRefreshCoordinator<string, string>).GetField("syncRoot", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(coordinator);
+                coordinator.RequestRefresh("area 1");
+                committed.Wait();
+                lock (syncRoot) // the worker ends its pass and waits here to clear its token source
+                {
+                    goOn.Set();
+                    Thread.Sleep(200);
+                    coordinator.RequestRefresh("area 2");
+                }
+            }
+        }
+
         private static async Task WithinFiveSeconds(Task task)
         {
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(5000)));

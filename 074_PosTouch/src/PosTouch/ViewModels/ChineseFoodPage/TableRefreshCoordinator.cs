@@ -244,18 +244,17 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                     }
                 }
 
-                cancellation.Dispose();
-
                 bool shouldFinish;
                 lock (syncRoot)
                 {
                     // Clears the field only if it still holds this loop's source. RequestRefresh
-                    // may already have cancelled it, and a disposed source must not be cancelled
-                    // again.
+                    // may already have cancelled it. The source is disposed here, under the lock,
+                    // so RequestRefresh or Dispose never cancels a disposed source.
                     if (ReferenceEquals(activeCancellation, cancellation))
                     {
                         activeCancellation = null;
                     }
+                    cancellation.Dispose();
 
                     // The worker stops only when no newer request arrived during this pass.
                     // Otherwise it loops and builds again.
