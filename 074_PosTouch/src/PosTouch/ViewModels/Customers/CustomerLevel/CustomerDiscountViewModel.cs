@@ -76,14 +76,14 @@ namespace PosTouch.ViewModels.Customers.CustomerLevel
                 // new search restart paging even when dates change.
                 CurrentPageNum = 2;
                 var tickets = customerServices.QueryCustomerDisctountTickets(model, out msg);
+                // A new collection replaces the old one, also when nothing is found, so rows from
+                // an earlier search are dropped and bindings see the change notification.
+                CustomerDiscountDetailViewModels = new ObservableCollection<CustomerDiscountDetailViewModel>();
                 if (tickets != null && tickets.Any())
                 {
                     // Categories are read once per response, and each ticket's level name is
                     // looked up in that list. An unknown category uid leaves LevelName null.
                     var categories = customerServices.GetCustomerCategories().ToList();
-                    // A new collection replaces the old one, so rows from an earlier search are
-                    // dropped and bindings see the change notification.
-                    CustomerDiscountDetailViewModels = new ObservableCollection<CustomerDiscountDetailViewModel>();
                     foreach (var ticket in tickets)
                     {
                         var customerDiscountDetailViewModel = new CustomerDiscountDetailViewModel() { };
