@@ -55,9 +55,10 @@ namespace PosTouch.ViewModels.Payments
             while (true)
             {
                 // Checked before every dialog display, so a payment that has already finished or
-                // failed is never waited on again.
+                // failed is never waited on again. Its outcome is read from the status the device
+                // set, as the worker may not have stored its result yet.
                 if (Payment.PayStatus != PayStatus.Paying)
-                    return result;
+                    return Payment.PayStatus == PayStatus.Paid;
                 paymentWaitingView.Message = "Key_等待被扫支付完成".Localize("Full", "正在调用支付，请稍等...");
                 paymentWaitingView.Title = "Key_支付中".Localize("Full", "支付中");
                 paymentWaitingView.CompleteShow = true;
