@@ -235,7 +235,7 @@ namespace PosTouch.ViewModels.Print.LabelPriceTag
                             (ContentViewModel as LabelPriceTagBatchViewModel).SetByCreaDate(obj);
                             break;
                         case PrintPriceTagSubPageEnum.Promotion:
-                            (ContentViewModel as LabelPriceTagBatchViewModel).SetSelectScreenDic(obj);
+                            (ContentViewModel as LabelPriceTagBatchViewModel).SetSelectPromotionDic(obj);
                             break;
                         case PrintPriceTagSubPageEnum.SingleProduct:
                             (ContentViewModel as LabelSingleProductViewModel).SetSelectProductDic(obj);
