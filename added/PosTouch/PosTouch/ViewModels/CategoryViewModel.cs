@@ -8,7 +8,7 @@ namespace PosTouch.ViewModels
     /// <summary>
     /// The product range chooser (CategoryView, "选择商品范围"): the whole store (IsAll) or the products
     /// of the categories ticked (IsSelectCategory, CategoryItemViewModels from the store's categories);
-    /// close goes back from the page.
+    /// close goes back from the page, confirm goes back with OK so the opener reads the choice.
     /// </summary>
     public class CategoryViewModel : BaseWinFormViewModel<CategoryViewModel>
     {
@@ -22,6 +22,11 @@ namespace PosTouch.ViewModels
             AllCommand = new ActionCommand(o => IsAll = true);
             CategoryCommand = new ActionCommand(o => IsAll = false);
             CloseCommand = new ActionCommand(o => CurrentPage?.Back());
+            ConfirmCommand = new ActionCommand(o =>
+            {
+                CurrentPage.PageDialogResult = System.Windows.Forms.DialogResult.OK;
+                CurrentPage.Back();
+            });
         }
 
         public ObservableCollection<CategoryItemViewModel> CategoryItemViewModels { get; private set; }
@@ -48,6 +53,8 @@ namespace PosTouch.ViewModels
         public IViewCommand CategoryCommand { get; private set; }
 
         public IViewCommand CloseCommand { get; private set; }
+
+        public IViewCommand ConfirmCommand { get; private set; }
     }
 
     /// <summary>

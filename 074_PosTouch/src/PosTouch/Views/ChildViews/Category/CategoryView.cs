@@ -101,6 +101,7 @@ namespace PosTouch.Views.ChildViews.Category
                 // the same way.
                 this.CreateEventBinding(btnTitleClose, ControlEventSource.Click, vm.CloseCommand, null);
                 this.CreateEventBinding(btnCancel, ControlEventSource.Click, vm.CloseCommand, null);
+                this.CreateEventBinding(btnConfirm, ControlEventSource.Click, vm.ConfirmCommand, null);
             }
         }
         #endregion
