@@ -20,7 +20,7 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForCatering
 
         /// <summary>
         /// Shared by all instances and filled once by the static constructor. Keys are the
-        /// CommandParameter strings from the XAML: "0" to "9", "." and "Backspace".
+        /// CommandParameter strings from the XAML: "0" to "9", ".", "Backspace" and "Enter".
         /// </summary>
         private static readonly Dictionary<String, KeyItemViewModel> KEYS = new Dictionary<String, KeyItemViewModel>();
         /// <summary>
@@ -239,6 +239,11 @@ namespace PosTouch.Views.ChildViews.Ticket.TicketItemEdtor.TicketItemForCatering
             // This name must match btnDel's CommandParameter exactly.
             keyName = "Backspace";
             keyItem = new KeyItemViewModel(Keys.Back, keyName, false, true);
+            KEYS.Add(keyName, keyItem);
+
+            // This name must match btnSure's CommandParameter exactly.
+            keyName = "Enter";
+            keyItem = new KeyItemViewModel(Keys.Return, keyName, false, true);
             KEYS.Add(keyName, keyItem);
 
             keyName = ".";
