@@ -442,7 +442,8 @@ namespace PosTouch
                             //是否初始化成功
                             if (_pwdKeyboardDeivce.Init(out message))
                             {
-                                this.txtCustomerPwd.Text = _pwdKeyboardDeivce.GetPassword();
+                                string password = _pwdKeyboardDeivce.GetPassword();
+                                this.Invoke(new System.Action(delegate { this.txtCustomerPwd.Text = password; }));
                                 _pwdKeyboardDeivce.Cannel(out message);
                             }
                         }
@@ -842,7 +843,8 @@ namespace PosTouch
                 //是否初始化成功
                 if (_pwdKeyboardDeivce.Init(out message))
                 {
-                    this.txtCustomerPwd.Text = _pwdKeyboardDeivce.GetPassword();
+                    string password = _pwdKeyboardDeivce.GetPassword();
+                    this.Invoke(new System.Action(delegate { this.txtCustomerPwd.Text = password; }));
                     _pwdKeyboardDeivce.Cannel(out message);
                 }
             }
