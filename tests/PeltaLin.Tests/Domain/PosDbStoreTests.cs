@@ -183,5 +183,16 @@ namespace PeltaLin.Tests.Domain
                 Assert.Equal("9002", conn.ExecuteScalar("SELECT group_concat(uid) FROM customerPassProduct"));
             }
         }
+
+        [Fact]
+        public void APriceThatCannotBeReadIsNoZeroBuyPrice()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("DROP TABLE productPrice"); // the read fails
+            }
+            Assert.Null(new ProductPriceRepository().GetProductPriceByProductUid(601));
+        }
+
     }
 }

@@ -42,9 +42,8 @@ namespace PeltaLin.Domain.Repositories.Implementations
         /// </summary>
         public ProductPrice GetProductPriceByProductUid(long productUid)
         {
-            // This default is returned only when the query throws; if no row matches,
-            // FirstOrDefault makes the result null.
-            ProductPrice productPrice =new ProductPrice();
+            // Null is returned when no row matches and when the query throws.
+            ProductPrice productPrice =null;
 
             string sql = "SELECT * FROM productPrice WHERE productUid = @productUid";
             try
@@ -58,8 +57,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             }
             catch (Exception ex)
             {
-                // On failure the caller gets a fresh ProductPrice, not null, so an error looks
-                // different from a missing price.
+                // On failure the caller gets null, as for a missing price, not a zero price.
                 LoggerFactory.GetLogger().ErrorAsync("根据ProductUid获取ProductPrice时出错："+ex.ToString());
             }
             return productPrice;
