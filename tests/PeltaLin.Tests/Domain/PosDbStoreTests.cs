@@ -194,5 +194,15 @@ namespace PeltaLin.Tests.Domain
             Assert.Null(new ProductPriceRepository().GetProductPriceByProductUid(601));
         }
 
+        [Fact]
+        public void TakeawaySubitemsThatCannotBeStoredReportTheFailure()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosDb))
+            {
+                conn.ExecuteNonQuery("DROP TABLE SocketOrderItemTakeawaySubItem"); // the save fails
+            }
+            var subitems = new List<SocketOrderItemTakeAwaySubitem> { new SocketOrderItemTakeAwaySubitem { id = 1, productOrderId = 2, productName = "tea" } };
+            Assert.ThrowsAny<System.Data.SQLite.SQLiteException>(() => new SocketOrderItemTakeAwaySubitemRepository().AddTakeAwaySubitem(subitems));
+        }
     }
 }

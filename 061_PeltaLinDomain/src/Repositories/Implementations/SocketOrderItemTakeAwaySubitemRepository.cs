@@ -25,7 +25,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
         {
             try
             {
-                // Failures are only logged, so callers cannot tell whether the save succeeded.
+                // Failures are logged and rethrown, so callers know the subitems were not stored.
                 if (subitems == null || !subitems.Any()) return;
       
                 // REPLACE deletes and then re-inserts a row that clashes on a unique key such as
@@ -51,6 +51,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
             catch (Exception ex)
             {
                 LoggerFactory.GetLogger().ErrorAsync(ex.ToString());
+                throw;
             }
         }
         /// <summary>
