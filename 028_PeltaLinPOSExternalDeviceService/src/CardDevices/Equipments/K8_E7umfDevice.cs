@@ -455,7 +455,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                 }
 
                 //装载密码
-                if (fw_load_key(icdev, (byte)RFCardKeyMode.AKey, Convert.ToByte(setting.CardNumberSector),
+                if (fw_load_key(icdev, (byte)setting.RFCardKeyMode, Convert.ToByte(setting.CardNumberSector),
                            defaultInitialKey) != 0)
                 {
                     msg = "装载密码失败！";
@@ -467,7 +467,7 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     msg = "寻卡失败!fw_card error!";
                     return false;
                 }
-                if (fw_authentication(icdev, (byte)RFCardKeyMode.AKey, Convert.ToByte(setting.CardNumberSector)) != 0)
+                if (fw_authentication(icdev, (byte)setting.RFCardKeyMode, Convert.ToByte(setting.CardNumberSector)) != 0)
                 {
                     msg = "认证失败！";
                     return false;
