@@ -444,9 +444,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     return false;
                 }
 
-                // Writes 100 bytes starting at user-area offset 32, regardless of the read range
-                // in SLE4442Start and SLE4442End.
-                short status = swr_4442(icdev, 32, 100, writerArray);
+                // Writes 100 bytes starting at SLE4442Start, the offset the read takes the number
+                // from.
+                short status = swr_4442(icdev, (short)setting.SLE4442Start, 100, writerArray);
 
                 if (status == 0)
                 {

@@ -334,10 +334,9 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.CardDevices.Equipments
                     return false;
                 }
 
-                // Writes 100 bytes starting at card offset 32, so bytes 32 to 131 are overwritten.
-                // Offsets 0 to 31 hold the chip data that ReadCardID returns, and this write
-                // leaves them alone.
-                short rtn_code = swr_4442(icdev, 32, (short)100, p_string);
+                // Writes 100 bytes starting at the configured SLE4442Start, the offset ReadNumber
+                // reads the number from, so a start of 32 overwrites bytes 32 to 131.
+                short rtn_code = swr_4442(icdev, (short)setting.SLE4442Start, (short)100, p_string);
 
                 if (rtn_code == 0)
                 {
