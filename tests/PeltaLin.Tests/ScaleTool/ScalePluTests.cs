@@ -69,5 +69,21 @@ namespace PeltaLin.Tests.ScaleTool
 
             Assert.False(new DahuaBarcodeScaleDevice().DownloadPLU(device, products, out _));
         }
+
+        [Fact]
+        public void SiGangCsvKeepsANameWithACommaInOneColumn()
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add("PLUNo");
+            table.Columns.Add("Commodity1");
+            table.Columns.Add("UnitPrice");
+            table.Rows.Add("1", "Apple, red", "12.50");
+            string file = System.IO.Path.GetTempFileName();
+
+            SiGangBarcodeScaleDevice.SaveCsv(table, file);
+
+            Assert.Equal("1,\"Apple, red\",12.50", System.IO.File.ReadAllLines(file)[0]);
+            System.IO.File.Delete(file);
+        }
     }
 }

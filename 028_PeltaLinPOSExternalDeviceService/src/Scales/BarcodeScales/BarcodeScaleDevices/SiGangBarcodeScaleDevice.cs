@@ -358,9 +358,10 @@ namespace PeltaLin.POSExternalDeviceServiceFramework.Scales.BarcodeScales.Barcod
                     data = string.Empty;
                     for (int j = 0; j < dt.Columns.Count; j++)
                     {
-                        // Values are joined without quoting. A comma inside a product name would
-                        // split it into extra columns.
-                        data += dt.Rows[i][j].ToString();
+                        // A value holding a comma, quote or line break is quoted with its quotes
+                        // doubled, so a comma inside a product name stays in its own column.
+                        string value = dt.Rows[i][j].ToString();
+                        data += value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
                         if (j < dt.Columns.Count - 1)
                         {
                             data += ",";
