@@ -998,10 +998,10 @@ namespace PosTouch.P
         {
             var source = OrderSourceTemp.Other;
 
-            // An empty webOrderNo returns WebOrder before orderSource is looked at.
+            // An empty webOrderNo is a till (POS) order, returned before orderSource is looked at.
             if (string.IsNullOrEmpty(webOrderNo))
             {
-                return OrderSourceTemp.WebOrder;
+                return OrderSourceTemp.POS;
             }
             switch (orderSource)
             {

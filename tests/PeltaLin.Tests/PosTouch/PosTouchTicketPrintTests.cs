@@ -79,5 +79,11 @@ namespace PeltaLin.Tests.PosTouch
             Assert.Equal(PrintTemplateSize.Ticket110, TagTicketDataReader.GetPrintTemplateSize(110));
             Assert.Equal(PrintTemplateSize.Ticket58, TagTicketDataReader.GetPrintTemplateSize(0));
         }
+
+        [Fact]
+        public void A_till_ticket_with_no_web_order_number_is_a_POS_order()
+        {
+            Assert.Equal(OrderSourceTemp.POS, new DataTemp().GetOrderSource());
+        }
     }
 }
