@@ -526,14 +526,14 @@ namespace PeltaLin.HostService.ViewModels.Setting
 
             try
             {
-                // An invalid address is not stored. It is cleared on screen and a message is
-                // shown, but saved still becomes true. Save returns false only when an exception
-                // is thrown in this block.
+                // An invalid address is not stored. In network mode it is cleared on screen and a
+                // message is shown; cloud and driver modes need no address. saved still becomes
+                // true. Save returns false only when an exception is thrown in this block.
                 if (StringHelper.IsIPAddress(KitchenTotalPrinterIP))
                 {
                     repository.Set(SystemSettingKey.KitchenTotalPrinterIP, KitchenTotalPrinterIP);
                 }
-                else
+                else if (Convert.ToInt32(repository.GetValue(SystemSettingKey.KitchenTotalPrinterMode, "0")).Prase<PrintModeEnum>() == PrintModeEnum.NetworkPrint)
                 {
                     KitchenTotalPrinterIP = "";
                     MessageBox.OKShow(MainWindowViewModel.Current.Window, "厨房总控机 IP 地址设置有误！".Localize(), "提示".Localize(), "确认".Localize());
