@@ -179,6 +179,13 @@ namespace PeltaLin.PaymentModule.Implementations
                                     break;
                                 }
 
+                                // A failed or refunded result ends the polling, so the payment
+                                // takes that status instead of staying in Paying.
+                                if (payStatus == PayStatus.Error || payStatus == PayStatus.Refunded)
+                                {
+                                    this.PayStatus = payStatus;
+                                }
+
 
                                 // Two timed-out queries in a row fail the payment; any other
                                 // result resets the count, so timeout, waiting, timeout keeps

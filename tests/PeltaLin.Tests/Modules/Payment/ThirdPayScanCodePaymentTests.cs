@@ -193,6 +193,25 @@ namespace PeltaLin.Tests.Modules.Payment
             Assert.Equal(3, requests.Count(r => r.Key == "/peltalin-pay/v2/member/memberPayQuery"));
         }
 
+        // The member's stored-value card charged online: the pay server holds the charge as waiting and the status
+        // query then reports it failed (7): the payment ends failed, not still paying, so the page can be left.
+        [Fact]
+        public void MemberCardOnline_StatusQueryFailed_EndsFailed()
+        {
+            answer = body => new JObject { ["status"] = "success", ["data"] = new JObject { ["payStatus"] = body["customerUid"] != null ? 0 : 7 } }.ToString();
+            var cart = new PaymentRulesTests.Cart(40m);
+            cart.ChangeCustomer(new Customer(9, "M", "9", 0m, 40m), false, out _);
+            var type = typeof(StoreValueCardPayment).Assembly.GetType("PeltaLin.PaymentModule.Implementations.OnlineStoreValueCardPayment");
+            var payment = (StoreValueCardPayment)Activator.CreateInstance(type, true);
+            cart.OnPaymentSelected(payment, out _);
+            cart.RequestPayAmount = 40m;
+            Assert.True(payment.Caculate(cart, out var msg), msg);
+
+            Assert.False(payment.DoPay(null));
+
+            Assert.Equal(PayStatus.Error, payment.PayStatus);
+        }
+
         private void Serve()
         {
             while (!stop.IsCancellationRequested)
