@@ -63,9 +63,10 @@ namespace PeltaLin.PaymentModule
             }
             else
             {
-                if (temp.SelectPayment())
+                // A refused amount stops the flow, so nothing is paid with an unconfirmed amount.
+                if (temp.SelectPayment() && !temp.ConfirmPayAmount())
                 {
-                    temp.ConfirmPayAmount();
+                    return;
                 }
             }
 
