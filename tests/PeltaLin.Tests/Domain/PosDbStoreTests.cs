@@ -204,5 +204,19 @@ namespace PeltaLin.Tests.Domain
             var subitems = new List<SocketOrderItemTakeAwaySubitem> { new SocketOrderItemTakeAwaySubitem { id = 1, productOrderId = 2, productName = "tea" } };
             Assert.ThrowsAny<System.Data.SQLite.SQLiteException>(() => new SocketOrderItemTakeAwaySubitemRepository().AddTakeAwaySubitem(subitems));
         }
+
+        [Fact]
+        public void AnOnlinePayRecordNamingSeveralHeldOrdersIsCompletedByAnyOfThem()
+        {
+            using (var conn = DBConnectionFactory.Create(Databases.PosData))
+            {
+                conn.ExecuteNonQuery("INSERT INTO hangOrderOnline (uid, hangOrderUids, isComplete, retryTimes) VALUES (5, '11,12', 0, 0)");
+            }
+            Assert.True(new HangOrderOnlineRepository().CompleteByHangOrderUid(12));
+            using (var conn = DBConnectionFactory.Create(Databases.PosData))
+            {
+                Assert.Equal(1L, Convert.ToInt64(conn.ExecuteScalar("SELECT isComplete FROM hangOrderOnline WHERE uid = 5")));
+            }
+        }
     }
 }

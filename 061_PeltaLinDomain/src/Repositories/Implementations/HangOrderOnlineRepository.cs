@@ -81,9 +81,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
             bool flag = false;
             // Zero and negative uids are rejected before any database access.
             if (hangOrderUid <= 0) return flag;
-            // LIKE has no wildcards here, so it matches only rows whose hangOrderUids is exactly
-            // this one uid, not a list that contains it.
-            var sql = "UPDATE hangOrderOnline SET isComplete = 1 WHERE hangOrderUids LIKE '" + hangOrderUid + "'";
+            // LIKE matches the uid anywhere in hangOrderUids, so a row listing several uids is
+            // completed by any of them.
+            var sql = "UPDATE hangOrderOnline SET isComplete = 1 WHERE hangOrderUids LIKE '%" + hangOrderUid + "%'";
             try
             {
                 using (DBThreadConnection connection = DBConnectionFactory.Create(PeltaLin.Domain.Objects.Databases.PosData))
