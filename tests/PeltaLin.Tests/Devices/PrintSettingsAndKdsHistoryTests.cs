@@ -10,6 +10,7 @@ namespace PeltaLin.Tests.Devices
     using PeltaLin.Core;
     using PeltaLin.Domain.Objects;
     using PeltaLin.Domain.Repositories;
+    using PeltaLin.Domain.Repositories.Implementations;
     using PeltaLin.Infrastructure;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer;
     using PeltaLin.POSExternalDeviceServiceFramework.Printer.Kds;
@@ -92,6 +93,24 @@ namespace PeltaLin.Tests.Devices
             var resend = new KdsTask(task.History);
             resend.CheckInitHistory();
             Assert.Same(task.History, resend.History);
+        }
+
+        [Fact]
+        public void PagingThePrintAndKdsHistoryShowsEveryRecordOnSomePage()
+        {
+            var t = new DateTime(2026, 1, 2, 10, 0, 0);
+            using (var conn = DBConnectionFactory.Create())
+            {
+                conn.ExecuteNonQuery("INSERT INTO PrintHistory (id, State, AddQueueTime) VALUES ('P-1', @state, @t1), ('P-2', @state, @t2)",
+                    new SQLiteParameter("@state", (int)PrintState.Success), new SQLiteParameter("@t1", t.AddMinutes(4)), new SQLiteParameter("@t2", t.AddMinutes(3)));
+            }
+            new KdsHistoryRepository().SaveHistory(new KdsHistory { Id = "K-1", CreateTime = t.AddMinutes(2), UpdateTime = t });
+            new KdsHistoryRepository().SaveHistory(new KdsHistory { Id = "K-2", CreateTime = t.AddMinutes(1), UpdateTime = t });
+
+            var repository = new PrintHistoryRepository();
+            int count;
+            var pages = repository.GetTasks(-1, 0, t, t.AddHours(1), 1, 2, out count).Concat(repository.GetTasks(-1, 0, t, t.AddHours(1), 2, 2, out count));
+            Assert.Equal("P-1|P-2|K-1|K-2", string.Join("|", pages.Select(o => o.Key?.Id ?? o.Value.Id)));
         }
 
         [Fact]

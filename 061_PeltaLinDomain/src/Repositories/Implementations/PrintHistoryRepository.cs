@@ -183,17 +183,16 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 int kdsCount = 0;
                 using (var dbThreadConnection = DBConnectionFactory.Create(Databases.PeltaLinData))
                 {
-                    dtPrintData = dbThreadConnection.GetPageDatas(selectStatement, pageIndex, pageSize, out count,
+                    dtPrintData = dbThreadConnection.GetPageDatas(selectStatement, 1, pageIndex * pageSize, out count,
                                         new SQLiteParameter("@printAction", printAction),
                                         new SQLiteParameter("@printState", printState),
                                         new SQLiteParameter("@beginDate", beginDate),
                                         new SQLiteParameter("@endDate", endDate));
                     if (selectKdsSelectStatement != null)
                     {
-                        // The KDS table is paged with the same pageIndex and pageSize as the print
-                        // table, independently. Pages past the first do not line up with a single
-                        // merged ordering.
-                        dtKdsData = dbThreadConnection.GetPageDatas(selectKdsSelectStatement, pageIndex, pageSize, out kdsCount,
+                        // Like the print table, the KDS table gives its rows up to the end of the
+                        // page, so the page cut below from the merged ordering misses none.
+                        dtKdsData = dbThreadConnection.GetPageDatas(selectKdsSelectStatement, 1, pageIndex * pageSize, out kdsCount,
                                                                new SQLiteParameter("@printAction", printAction),
                                                                new SQLiteParameter("@kdsState", (int)ConvertKdsState((PeltaLin.POSExternalDeviceServiceFramework.Printer.PrintState)printState)),
                                                                new SQLiteParameter("@beginDate", beginDate),
@@ -241,12 +240,12 @@ namespace PeltaLin.Domain.Repositories.Implementations
     }
     , null)
     ));
-                // KDS rows come first in the list and print rows follow, and each query was paged
-                // on its own, so this re-sorts the merged set by time and trims it back to one
-                // page. Print rows sort by AddQueueTime and KDS rows by createTime. With pageSize
-                // 20 up to 40 rows can arrive here and only the newest 20 are kept. recordCount is
+                // KDS rows come first in the list and print rows follow, each read up to the end
+                // of the page, so this re-sorts the merged set by time and cuts the page from it.
+                // Print rows sort by AddQueueTime and KDS rows by createTime. With pageIndex 2 and
+                // pageSize 20 up to 80 rows can arrive here; rows 21 to 40 are kept. recordCount is
                 // still the sum of both totals.
-                return listRet.OrderByDescending(o => o.Key?.AddQueueTime??o.Value?.CreateTime).Take(pageSize).ToList();
+                return listRet.OrderByDescending(o => o.Key?.AddQueueTime??o.Value?.CreateTime).Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
             }
             catch (Exception e)
             {

@@ -75,8 +75,9 @@ namespace PeltaLin.Domain.Repositories.Implementations
         }
 
         /// <summary>
-        /// Print rows (and, for printAction 0 or 3, KDS rows) of the period, each table paged on its
-        /// own, merged newest first and cut to one page; recordCount is the sum of both totals.
+        /// Print rows (and, for printAction 0 or 3, KDS rows) of the period: each table gives its
+        /// rows up to the end of the page, merged newest first and the page cut from them;
+        /// recordCount is the sum of both totals.
         /// </summary>
         public IEnumerable<KeyValuePair<PrintTask, KdsHistory>> GetTasks(int printState, int printAction, DateTime beginDate, DateTime endDate, int pageIndex, int pageSize, out int recordCount)
         {
@@ -92,7 +93,7 @@ namespace PeltaLin.Domain.Repositories.Implementations
                 int count, kdsCount = 0;
                 using (var connection = DBConnectionFactory.Create(Databases.PeltaLinData))
                 {
-                    var printRows = connection.GetPageDatas(select, pageIndex, pageSize, out count,
+                    var printRows = connection.GetPageDatas(select, 1, pageIndex * pageSize, out count,
                         new SQLiteParameter("@printAction", printAction), new SQLiteParameter("@printState", printState),
                         new SQLiteParameter("@beginDate", beginDate), new SQLiteParameter("@endDate", endDate));
                     if (printAction == 0 || printAction == 3)
@@ -103,14 +104,14 @@ namespace PeltaLin.Domain.Repositories.Implementations
                         {
                             kdsSelect = kdsSelect.Where("( b.status= @kdsState )");
                         }
-                        var kdsRows = connection.GetPageDatas(kdsSelect, pageIndex, pageSize, out kdsCount,
+                        var kdsRows = connection.GetPageDatas(kdsSelect, 1, pageIndex * pageSize, out kdsCount,
                             new SQLiteParameter("@kdsState", printState), new SQLiteParameter("@beginDate", beginDate), new SQLiteParameter("@endDate", endDate));
                         result.AddRange(kdsRows.ToObjects(row => new KeyValuePair<PrintTask, KdsHistory>(null, ToKdsHistory(row))));
                     }
                     result.AddRange(printRows.ToObjects(row => new KeyValuePair<PrintTask, KdsHistory>(ToPrintTask(row, false), null)));
                 }
                 recordCount = count + kdsCount;
-                return result.OrderByDescending(o => o.Key?.AddQueueTime ?? o.Value?.CreateTime).Take(pageSize).ToList();
+                return result.OrderByDescending(o => o.Key?.AddQueueTime ?? o.Value?.CreateTime).Skip((pageIndex - 1) * pageSize).Take(pageSize).ToList();
             }
             catch (Exception e)
             {
