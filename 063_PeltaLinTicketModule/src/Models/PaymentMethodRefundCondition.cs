@@ -162,9 +162,9 @@ namespace PeltaLin.TicketModule.Models
             // 线上配置新三方驱动支持的支付方式，在非取消模式时不支持退款（与其该验证放到新三方支付里做，倒不如放到退款引擎中统一验证可扩展性更好
             var configs = _paymentRepository.GetNewThirdPartyDrivePayConfigs() ?? new List<NewThirdPartyDrivePayConfig>();
 
-            // Applies in every mode, so a payment using any of these configured codes refuses the
-            // refund outright.
-            if (configs.Any() && request.TicketSourcePayments.Any(o => configs.Any(c => c.PaymethodCode == o.PayMethodCode)))
+            // Applies outside cancel mode, so there a payment using any of these configured codes
+            // refuses the refund outright.
+            if (mode != TicketRefundServiceMode.CancelTicket && configs.Any() && request.TicketSourcePayments.Any(o => configs.Any(c => c.PaymethodCode == o.PayMethodCode)))
             {
                 message = "本单据不支持退货！".Localize();
                 return false;

@@ -9,6 +9,7 @@ using V = PeltaLin.Domain.Objects.ValidateTicketResponseModel;
 
 namespace PeltaLin.Tests.Modules.Selling
 {
+    [Collection("Domain database")]
     public class TicketRefundTests
     {
         [Fact]
@@ -146,6 +147,30 @@ namespace PeltaLin.Tests.Modules.Selling
             Assert.NotEmpty(msg);
             Assert.False(rule.Check(all, new[] { Return(seatFee, 1m), Return(dish, 0m) }, out msg));
             Assert.True(rule.Check(all, new[] { Return(seatFee, 1m), Return(dish, 1m) }, out msg));
+        }
+
+        [Fact]
+        public void Cancelling_a_ticket_paid_with_a_configured_third_party_drive_method_is_allowed_and_returning_it_is_not()
+        {
+            using (new PeltaLin.Tests.PosTouch.TillStart())
+            {
+                using (var connection = PeltaLin.Domain.Objects.DBConnectionFactory.Create(Databases.Cashier))
+                {
+                    connection.ExecuteNonQuery("INSERT INTO newThirdPartyDrivePayConfig (userId, paymethod, paymethodCode, enable) VALUES (1, 'drive', -3222, 1)");
+                }
+                var request = new TicketRefundServiceRequestModel
+                {
+                    Mode = TicketRefundServiceMode.CancelTicket,
+                    TicketSource = new Ticket { UId = 77 },
+                    TicketSourceUid = 77,
+                    TicketSourceItems = new[] { new TicketItem { UId = 1, TicketUId = 77 } },
+                    TicketSourcePayments = new[] { new TicketPayment { UId = 5, TicketUId = 77, PayMethod = "drive", PayMethodCode = -3222, Amount = 30m } }
+                };
+
+                Assert.True(new PaymentMethodRefundCondition().Check(request, out string msg), msg);
+                request.Mode = TicketRefundServiceMode.Void;
+                Assert.False(new PaymentMethodRefundCondition().Check(request, out msg));
+            }
         }
     }
 }
