@@ -50,10 +50,9 @@ namespace PeltaLin.Comm.Serialize
                 case TypeCode.Char:
                     obj = '\0';
                     break;
-                // Unlike the defaultTypeValues table, which holds DateTime.MinValue, this returns
-                // the current time.
+                // Like the defaultTypeValues table, this returns DateTime.MinValue.
                 case TypeCode.DateTime:
-                    obj = DateTime.Now;
+                    obj = DateTime.MinValue;
                     break;
                 case TypeCode.Decimal:
                     obj = 0M;

@@ -67,6 +67,13 @@ namespace PeltaLin.Tests.Comm
         }
 
         [Fact]
+        public void EmptyOrMissingDateReadsAsTheFixedDefault()
+        {
+            Assert.Equal(DateTime.MinValue, JsonSerializer.ConvertValue<DateTime>(""));
+            Assert.Equal(DateTime.MinValue, JsonSerializer.ConvertValue<DateTime>(null));
+        }
+
+        [Fact]
         public void TruncatedInputIsRejected()
         {
             var error = Assert.ThrowsAny<Exception>(() => JsonSerializer.Deserialize("{\"a\":1"));

@@ -85,8 +85,8 @@ namespace PeltaLin.Comm.Serialize
                             break;
 
                         case TypeCode.DateTime:
-                            // An empty string gives the current local time, not DateTime.MinValue.
-                            value = DateTime.Now;
+                            // An empty string gives DateTime.MinValue.
+                            value = DateTime.MinValue;
                             break;
 
                         case TypeCode.Decimal:
