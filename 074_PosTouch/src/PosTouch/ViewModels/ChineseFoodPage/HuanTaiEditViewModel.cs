@@ -328,14 +328,14 @@ namespace PosTouch.ViewModels.ChineseFoodPage
             PendingOrderExtend nextOrder = pendingOrderRepository.GetPendinOrderByTableStatusUid(nextTable.Status.Uid);
 
             // The target's guest count becomes the sum of both tables. It is written to the target
-            // status before the request is sent, and the same total is used for the ticket, the
-            // seat fee quantity and the order's people count.
+            // status before the request is sent (and put back if the request fails), and the same
+            // total is used for the ticket, the seat fee quantity and the order's people count.
             int totalPeopleCount = preTable.Status.PeopleCount + nextTable.Status.PeopleCount;
-            nextTable.Status.PeopleCount = totalPeopleCount;
 
             //如果新台有未结订单
             if (nextOrder != null)
             {
+                nextTable.Status.PeopleCount = totalPeopleCount;
                 TableTransferRecord transferRecord = CreateTableTransferRecord(preTable.CurrentTable.UId, preTable.Name, nextTable.CurrentTable.UId, nextTable.Name);
                 OrderBatchTableTransferHistoryHelper.Append(GetTransferItems(preOrder), transferRecord);
                 var nextOrderVTicket = ChineseFoodOrderDataTransfer.ConvertPendingOrderExtendToVTicket(nextOrder, nextTable.CurrentTable);
@@ -455,6 +455,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 }
                 else
                 {
+                    nextTable.Status.PeopleCount = totalPeopleCount - preTable.Status.PeopleCount;
                     AppMessageBox.Show(errorMsg);
                     return;
                 }
