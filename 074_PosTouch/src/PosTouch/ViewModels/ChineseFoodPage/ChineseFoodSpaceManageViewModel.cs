@@ -145,11 +145,11 @@ namespace PosTouch.ViewModels.ChineseFoodPage
                 PaidTableStatuses = tableData.PaidStatuses.Where(T => T.GroupUid == status.GroupUid)
             };
 
-            // A to-be-cleared table sums the served counts across every order in its group. Other
-            // statuses show only their own order.
+            // A to-be-cleared table sums the amounts and served counts across every order in its
+            // group. Other statuses show only their own order.
             if (status.Status == TableInStatus.ToBeCleared)
             {
-                ApplyToBeClearedServeOfFoodCountInfo(tableViewModel, status, tableData, repositories);
+                ProcessToBeClearedStatus(tableViewModel, status, tableData, repositories);
             }
             else
             {
