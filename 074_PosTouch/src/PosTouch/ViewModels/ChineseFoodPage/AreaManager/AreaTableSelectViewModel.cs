@@ -102,7 +102,7 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
         {
             get => areaSelected;
             // Setting this does not refresh anything; RefreshArea assigns it and then reloads the
-            // tables and the filter counts itself.
+            // filter counts and the tables itself.
             set => areaSelected = value;
         }
 
@@ -480,9 +480,10 @@ namespace PosTouch.ViewModels.ChineseFoodPage.AreaManager
                     area.IsChecked = false;
                 }
             }
-            Tables.Refresh(true);
-            // The status counts are recalculated for the new area after the tables are reloaded.
+            // The status counts are recalculated for the new area before the tables are reloaded,
+            // because the table pager takes its total count from the selected filter's count.
             InitTableCountInFilters();
+            Tables.Refresh(true);
         }
 
         /// <summary>
