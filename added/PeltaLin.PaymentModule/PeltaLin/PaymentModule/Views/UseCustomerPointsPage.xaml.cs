@@ -22,6 +22,12 @@ namespace PeltaLin.PaymentModule.Views
             DataContext = viewModel;
         }
 
+        // UseValue has a private setter, so the typed value reaches the view model through its SetUseValueCommand.
+        private void UseValueChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+            _viewModel?.SetUseValueCommand.Execute(UseValueBox.Text);
+        }
+
         private void ConfirmClick(object sender, RoutedEventArgs e)
         {
             string msg;
